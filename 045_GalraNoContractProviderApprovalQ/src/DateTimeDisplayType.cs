@@ -1,0 +1,12 @@
+namespace GalraNo.Contract.ProviderApprovalQueue
+{
+    /// <summary>
+    /// Chooses which QueueItem timestamp is shown for an entry.
+    /// </summary>
+    public enum DateTimeDisplayType
+    {
+        CreateTimestamp,
+        ModifyTimestamp,
+        EncounterTimestamp
+    }
+}

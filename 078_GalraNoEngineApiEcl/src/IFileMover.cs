@@ -1,0 +1,23 @@
+#region
+
+using System.ServiceModel;
+using GalraNo.Contract.ECL;
+using GalraNo.Contract.Vault;
+
+#endregion
+
+namespace GalraNo.Engine.Api.Ecl
+{
+    /// <summary>
+    /// Name and Namespace fix the wire contract independently of the interface name.
+    /// </summary>
+    [ServiceContract(Namespace = "GalraNo.Engine.Api.Ecl", Name = "FileMover")]
+    public interface IFileMover
+    {
+        [OperationContract]
+        NGFileInfo Retrieve(FetchRequest request);
+
+        [OperationContract]
+        bool Store(StoreImageRequest request);
+    }
+}

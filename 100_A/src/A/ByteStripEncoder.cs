@@ -1,0 +1,61 @@
+using ImageGear.Core;
+
+namespace A
+{
+    /// <summary>
+    /// Encodes 8-bit and lower depth rows, through the packed or unpacked copy chosen at
+    /// construction.
+    /// </summary>
+    internal class ByteStripEncoder : GTB.ETB
+    {
+        public ByteStripEncoder(ImGearDIB image, GTB.WSB settings, EQ encoder)
+        {
+            this.image = image;
+            this.settings = settings;
+            this.encoder = encoder;
+            this.rowsPerStrip = settings.SH;
+            this.isPacked = (this.settings.VH == GTB.LSB.A);
+            this.row = (byte[])GTB.TAB(this.settings.II, this.image, this.settings.AI, this.settings.JE[0], this.settings.QH, this.isPacked);
+        }
+
+        /// <summary>
+        /// Rows past the image height are still written from the unchanged buffer so every strip
+        /// holds rowsPerStrip rows.
+        /// </summary>
+        public override int AB(FH stream, int firstRow, int left, int width, int options)
+        {
+            int length = this.row.Length;
+            int rowIndex = firstRow;
+            for (int i = 0; i < this.rowsPerStrip; i++)
+            {
+                if (rowIndex < this.image.Height)
+                {
+                    if (this.isPacked)
+                    {
+                        GTB.YAB(this.settings, this.image, this.row, rowIndex, stream.FC, left, width, options);
+                    }
+                    else
+                    {
+                        GTB.ABB(this.settings, this.image, this.row, rowIndex, stream.FC, left, width);
+                    }
+                }
+                // With no encoder, rows are prepared in the buffer but nothing is written.
+                if (this.encoder != null)
+                {
+                    this.encoder.P(stream, this.row, 0, length);
+                }
+                rowIndex++;
+            }
+            return rowIndex;
+        }
+        public override void BB()
+        {
+        }
+        private ImGearDIB image;
+        private GTB.WSB settings;
+        private byte[] row;
+        private EQ encoder;
+        private int rowsPerStrip;
+        private bool isPacked;
+    }
+}

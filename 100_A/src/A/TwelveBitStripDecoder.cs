@@ -1,0 +1,45 @@
+using ImageGear.Core;
+
+namespace A
+{
+    /// <summary>
+    /// Decodes 12-bit rows; storing always goes through GTB.WAB whatever the packing setting.
+    /// </summary>
+    internal class TwelveBitStripDecoder : GTB.BTB
+    {
+        public TwelveBitStripDecoder(ImGearDIB image, GTB.WSB settings, CH decoder)
+        {
+            this.image = image;
+            this.settings = settings;
+            this.decoder = decoder;
+            this.rowsPerStrip = settings.SH;
+            this.isPacked = (this.settings.VH == GTB.LSB.A);
+            this.row = (byte[])GTB.UAB(this.image, this.settings.AI, this.settings.JE[0], this.settings.QH, this.isPacked);
+        }
+
+        /// <summary>
+        /// Reads up to rowsPerStrip rows, capped by the image height, and returns the next row
+        /// index.
+        /// </summary>
+        public override int W(FH stream, int firstRow, int options)
+        {
+            int length = this.row.Length;
+            int rowIndex = firstRow;
+            int rowCount = 0;
+            while (rowCount < this.rowsPerStrip && rowIndex < this.image.Height)
+            {
+                this.decoder.DB(stream, this.row, 0, length);
+                GTB.WAB(this.settings, this.image, this.row, 0, length, rowIndex, stream.FC);
+                rowCount++;
+                rowIndex++;
+            }
+            return rowIndex;
+        }
+        private ImGearDIB image;
+        private GTB.WSB settings;
+        private byte[] row;
+        private CH decoder;
+        private int rowsPerStrip;
+        private bool isPacked;
+    }
+}

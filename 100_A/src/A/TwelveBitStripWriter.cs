@@ -1,0 +1,50 @@
+using ImageGear.Core;
+using NUA = A.VN;
+using WAB = A.OQ;
+
+namespace A
+{
+	internal class TwelveBitStripWriter : VN.LUB
+	{
+		public TwelveBitStripWriter(ImGearDIB dib, VN.DUB info, WAB output)
+		{
+			this.dib = dib;
+			this.info = info;
+			this.output = output;
+			this.rowsPerStrip = info.RH;
+			this.contiguous = (this.info.UH == VN.STB.A);
+			this.rowBuffer = (byte[])(object)VN.OAB(this.info.HI, this.dib, this.info.ZH, this.info.JE[0], this.info.PH, this.contiguous);
+		}
+		/// <summary>
+		/// Emits rowsPerStrip rows whatever the image height is. It returns startRow plus
+		/// rowsPerStrip.
+		/// </summary>
+		public override int AB(RL context, int startRow, int offset, int length, int component)
+		{
+			int num = this.rowBuffer.Length;
+			int num2 = startRow;
+			for (int i = 0; i < this.rowsPerStrip; i++)
+			{
+				if (num2 < (int)this.dib.Height)
+				{
+					// Only VAB is used here, whatever the contiguity, to pack this row into the
+					// buffer.
+					VN.VAB(this.info, this.dib, this.rowBuffer, num2, context.FC, offset, length);
+				}
+				// This is also reached past the image height, resending the last filled row.
+				this.output.P(context, this.rowBuffer, 0, num);
+				num2++;
+			}
+			return num2;
+		}
+		public override void BB()
+		{
+		}
+		private ImGearDIB dib;
+		private VN.DUB info;
+		private byte[] rowBuffer;
+		private WAB output;
+		private int rowsPerStrip;
+		private bool contiguous;
+	}
+}

@@ -1,0 +1,8 @@
+namespace A
+{
+	internal enum GMD
+	{
+		A,
+		B
+	}
+}

@@ -1,0 +1,11 @@
+namespace A
+{
+	internal enum HMD
+	{
+		A,
+		B,
+		C,
+		D,
+		E
+	}
+}

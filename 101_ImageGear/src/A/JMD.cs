@@ -1,0 +1,11 @@
+namespace A
+{
+	internal enum JMD
+	{
+		A,
+		B,
+		C,
+		D,
+		E
+	}
+}

@@ -1,0 +1,13 @@
+namespace A
+{
+    class LPD
+    {
+
+        internal string Value;
+
+        internal LPD(string value)
+        {
+            this.Value = value;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace A
+{
+	internal enum OMD
+	{
+		A,
+		B,
+		C
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ImageGear.Formats.PDF
+{
+	[Flags]
+	public enum ImGearPDEXGroupCreateFlags
+	{
+		TRANSPARENCY = 1
+	}
+}

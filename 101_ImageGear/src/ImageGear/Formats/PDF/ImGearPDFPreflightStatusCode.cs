@@ -1,0 +1,11 @@
+namespace ImageGear.Formats.PDF
+{
+	public enum ImGearPDFPreflightStatusCode
+	{
+		Fixed,
+		Warning,
+		Fixable,
+		Failed,
+		Unfixable
+	}
+}

@@ -1,0 +1,585 @@
+using System;
+using System.Collections.Generic;
+
+using ImageGear.Core;
+using A;
+
+namespace ImageGear.Formats.XMP.DynamicMedia
+{
+    /// <summary>
+    /// Structures in this file convert to and from name/value pairs; SD reads pairs and TD writes
+    /// them, using the same key names so a round trip keeps each field.
+    /// </summary>
+    public class ImGearXMPProjectLink : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPString type;
+        private ImGearXMPString path;
+
+        public ImGearXMPProjectLink()
+        { }
+
+        internal ImGearXMPProjectLink(HUD[] pairs)
+            : base(pairs)
+        { }
+
+        public ImGearXMPString Type
+        {
+            get { return type; }
+            set { type = value; }
+        }
+
+        public ImGearXMPString Path
+        {
+            get { return path; }
+            set { path = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement Project Link as string */ }
+
+        /// <summary>
+        /// Unknown keys are skipped. For a duplicate key the last pair wins, since each match
+        /// overwrites the field.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {
+                    case "type":
+                        {
+                            type = new ImGearXMPString(pairs[i].B);
+                            break;
+                        }
+                    case "path":
+                        {
+                            path = new ImGearXMPString(pairs[i].B);
+                            break;
+                        }
+                    default:
+                        break;
+                }
+            }
+        }
+
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            if (type != null) { list.Add(new HUD("type", type.Value)); }
+            if (path != null) { list.Add(new HUD("path", path.Value)); }
+
+            // Null rather than an empty array when no field is set, so callers must check for
+            // null.
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+    }
+
+    public class ImGearXMPTime : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPInteger timeValue;
+        private ImGearXMPRational timeScale;
+
+        public ImGearXMPTime()
+        { }
+
+        internal ImGearXMPTime(HUD[] pairs)
+            : base(pairs)
+        { }
+
+        public ImGearXMPInteger Value
+        {
+            get { return timeValue; }
+            set { timeValue = value; }
+        }
+
+        public ImGearXMPRational Scale
+        {
+            get { return timeScale; }
+            set { timeScale = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement Time as string */ }
+
+        internal static ImGearXMPTime UD(String text)
+        {
+            return null;
+        }
+
+        /// <summary>
+        /// A "value" that isn't a whole number makes Int32.Parse throw, for example "abc", or
+        /// "3000000000", which is above Int32.MaxValue.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {
+                    case "value":
+                        {
+                            this.timeValue = new ImGearXMPInteger(Int32.Parse(pairs[i].B));
+                            break;
+                        }
+                    case "scale":
+                        {
+                            // Scale is parsed from its text form through
+                            // ImGearRationalInt.FromString.
+                            this.timeScale = new ImGearXMPRational(ImGearRationalInt.FromString(pairs[i].B));
+                            break;
+                        }
+                    default:
+                        break;
+                }
+            }
+        }
+
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            // Written back as text so that SD can parse it again; for example a value of 100
+            // becomes "100".
+            if (timeValue != null) { list.Add(new HUD("value", timeValue.Value.ToString())); }
+            if (timeScale != null) { list.Add(new HUD("scale", timeScale.Value.ToString())); }
+
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+
+    }
+
+    public class ImGearXMPTimecode : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPString timeValue;
+        private ImGearXMPString timeFormat;
+
+        public ImGearXMPTimecode()
+        { }
+
+        internal ImGearXMPTimecode(HUD[] pairs)
+            : base(pairs)
+        { }
+
+        public ImGearXMPString TimeValue
+        {
+            get { return timeValue; }
+            set { timeValue = value; }
+        }
+
+        public ImGearXMPString TimeFormat
+        {
+            get { return timeFormat; }
+            set { timeFormat = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement Timecode as string */ }
+
+        /// <summary>
+        /// Both fields are kept as plain strings, so no pair here can fail to parse.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {
+                    case "timeValue":
+                        {
+                            this.timeValue = new ImGearXMPString(pairs[i].B);
+                            break;
+                        }
+                    case "timeFormat":
+                        {
+                            this.timeFormat = new ImGearXMPString(pairs[i].B);
+                            break;
+                        }
+                    default:
+                        break;
+                }
+            }
+        }
+
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            if (timeValue != null) { list.Add(new HUD("timeValue", timeValue.Value)); }
+            if (timeFormat != null) { list.Add(new HUD("timeFormat", timeFormat.Value)); }
+
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+    }
+
+    public class ImGearXMPMarker : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPTime startTime;
+        private ImGearXMPTime duration;
+        private ImGearXMPString comment;
+        private ImGearXMPString name;
+        private ImGearXMPString location;
+        private ImGearXMPString target;
+        private ImGearXMPString type;
+
+        public ImGearXMPMarker()
+        { }
+
+        internal ImGearXMPMarker(HUD[] pairs)
+            : base(pairs)
+        { }
+
+        public ImGearXMPTime StartTime
+        {
+            get { return startTime; }
+            set { startTime = value; }
+        }
+
+        public ImGearXMPTime Duration
+        {
+            get { return duration; }
+            set { duration = value; }
+        }
+
+        public ImGearXMPString Comment
+        {
+            get { return comment; }
+            set { comment = value; }
+        }
+
+        public ImGearXMPString Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+
+        public ImGearXMPString Location
+        {
+            get { return location; }
+            set { location = value; }
+        }
+
+        public ImGearXMPString Target
+        {
+            get { return target; }
+            set { target = value; }
+        }
+
+        public ImGearXMPString Type
+        {
+            get { return type; }
+            set { type = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement Marker as string */ }
+
+        /// <summary>
+        /// Time fields go through ImGearXMPTime.UD, which returns null for every input, so
+        /// startTime and duration stay null after reading.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {                    
+                    case "startTime":
+                        startTime = ImGearXMPTime.UD(pairs[i].B); break;
+                    case "duration":
+                        duration = ImGearXMPTime.UD(pairs[i].B); break;
+                    case "comment":
+                        comment = ImGearXMPString.UD(pairs[i].B); break;
+                    case "name":
+                        name = ImGearXMPString.UD(pairs[i].B); break;
+                    case "location":
+                        location = ImGearXMPString.UD(pairs[i].B); break;
+                    case "target":
+                        target = ImGearXMPString.UD(pairs[i].B); break;                                            
+                    case "type":
+                        type = ImGearXMPString.UD(pairs[i].B); break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            // Each line writes only a field that is set; the key names here must match the case
+            // labels in SD.
+            if (startTime != null) { list.Add(new HUD("startTime", startTime.Value.ToString())); }
+            if (duration != null) { list.Add(new HUD("duration", duration.Value.ToString())); }
+            if (comment != null) { list.Add(new HUD("comment", comment.Value.ToString())); }
+            if (name != null) { list.Add(new HUD("name", name.Value.ToString())); }
+            if (location != null) { list.Add(new HUD("location", location.Value.ToString())); }
+            if (target != null) { list.Add(new HUD("target", target.Value.ToString())); }
+            if (type != null) { list.Add(new HUD("type", type.Value.ToString())); }
+
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+    }
+
+    public class ImGearXMPMedia : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPString path;
+        private ImGearXMPString track;
+        private ImGearXMPTime startTime;
+        private ImGearXMPTime duration;
+        private ImGearXMPBoolean managed;
+        private ImGearXMPString webStatement;
+
+        public ImGearXMPMedia()
+        { }
+
+        internal ImGearXMPMedia(HUD[] pairs)
+            : base(pairs)
+        { }
+
+
+        public ImGearXMPString Path 
+        {
+            get { return path; }
+            set { path = value; }
+        }
+
+        public ImGearXMPString Track
+        {
+            get { return track; }
+            set { track = value; }
+        }
+
+        public ImGearXMPTime StartTime
+        {
+            get { return startTime; }
+            set { startTime = value; }
+        }
+
+        public ImGearXMPTime Duration
+        {
+            get { return duration; }
+            set { duration = value; }
+        }
+
+        public ImGearXMPBoolean Managed
+        {
+            get { return managed; }
+            set { managed = value; }
+        }
+
+        public ImGearXMPString WebStatement
+        {
+            get { return webStatement; }
+            set { webStatement = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement Media as string */ }
+
+        /// <summary>
+        /// The managed flag uses the key "ManagedFromFileRef", not "managed"; TD writes the same
+        /// key so that reading and writing stay paired.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {
+                    case "path":
+                        path = ImGearXMPString.UD(pairs[i].B); break;
+                    case "track":
+                        track = ImGearXMPString.UD(pairs[i].B); break;
+                    case "startTime":
+                        startTime = ImGearXMPTime.UD(pairs[i].B); break;
+                    case "duration":
+                        duration = ImGearXMPTime.UD(pairs[i].B); break;
+                    case "ManagedFromFileRef":
+                        managed = ImGearXMPBoolean.UD(pairs[i].B); break;
+                    case "webStatement":
+                        webStatement = ImGearXMPString.UD(pairs[i].B); break;
+                    default:
+                        break;
+                }
+            }
+        }
+        
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            if (path != null) { list.Add(new HUD("path", path.Value.ToString())); }
+            if (track != null) { list.Add(new HUD("track", track.Value.ToString())); }
+            if (startTime != null) { list.Add(new HUD("startTime", startTime.Value.ToString())); }
+            if (duration != null) { list.Add(new HUD("duration", duration.Value.ToString())); }
+            // This must keep the same key that SD reads, or the flag is lost on a round trip.
+            if (managed != null) { list.Add(new HUD("ManagedFromFileRef", managed.Value.ToString())); }
+            if (webStatement != null) { list.Add(new HUD("webStatement", webStatement.Value.ToString())); }
+            
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+    }
+
+    public class ImGearXMPTimeScaleStretch : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPString quality;
+        private ImGearXMPReal frameSize;
+        private ImGearXMPReal frameOverlappingPercentage;
+
+        public ImGearXMPTimeScaleStretch()
+        { }
+
+        internal ImGearXMPTimeScaleStretch(HUD[] pairs)
+            : base(pairs)
+        { }
+
+
+        public ImGearXMPString Quality
+        {
+            get { return quality; }
+            set { quality = value; }
+        }
+
+        public ImGearXMPReal FrameSize
+        {
+            get { return frameSize; }
+            set { frameSize = value; }
+        }
+
+        public ImGearXMPReal FrameOverlappingPercentage
+        {
+            get { return frameOverlappingPercentage; }
+            set { frameOverlappingPercentage = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement TimeScaleStretch as string */ }
+
+        /// <summary>
+        /// Real values are parsed through ImGearXMPReal.B; a key that appears twice keeps the later
+        /// value.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {
+                    case "quality":
+                        quality = ImGearXMPString.UD(pairs[i].B); break;
+                    case "frameSize":
+                        frameSize = ImGearXMPReal.B(pairs[i].B); break;
+                    case "frameOverlappingPercentage":
+                        frameOverlappingPercentage = ImGearXMPReal.B(pairs[i].B); break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            if (quality != null) { list.Add(new HUD("quality", quality.Value.ToString())); }
+            if (frameSize != null) { list.Add(new HUD("frameSize", frameSize.Value.ToString())); }
+            if (frameOverlappingPercentage != null) { list.Add(new HUD("frameOverlappingPercentage", frameOverlappingPercentage.Value.ToString())); }
+
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+    }
+
+    public class ImGearXMPBeatSpliceStretch : ImGearXMPStructure
+    {
+        internal const String A = "http://ns.adobe.com/xmp/1.0/DynamicMedia/";
+        internal const String B = "xmpDM";
+
+        private ImGearXMPBoolean useFileBeatsMarker;
+        private ImGearXMPReal riseInDecibel;
+        private ImGearXMPTime riseInTimeDuration;
+
+        public ImGearXMPBeatSpliceStretch()
+        { }
+
+        internal ImGearXMPBeatSpliceStretch(HUD[] pairs)
+            : base(pairs)
+        { }
+
+
+        public ImGearXMPBoolean UseFileBeatsMarker
+        {
+            get { return useFileBeatsMarker; }
+            set { useFileBeatsMarker = value; }
+        }
+
+        public ImGearXMPReal RiseInDecibel
+        {
+            get { return riseInDecibel; }
+            set { riseInDecibel = value; }
+        }
+
+        public ImGearXMPTime RiseInTimeDuration
+        {
+            get { return riseInTimeDuration; }
+            set { riseInTimeDuration = value; }
+        }
+
+        internal override void SD(String text)
+        { /* there is no need to implement BeatSpliceStretch as string */ }
+
+        /// <summary>
+        /// As in the other structures, riseInTimeDuration comes from ImGearXMPTime.UD and so stays
+        /// null after reading.
+        /// </summary>
+        internal override void SD(HUD[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i++)
+            {
+                switch (pairs[i].A)
+                {
+                    case "useFileBeatsMarker":
+                        useFileBeatsMarker = ImGearXMPBoolean.UD(pairs[i].B); break;
+                    case "riseInDecibel":
+                        riseInDecibel = ImGearXMPReal.B(pairs[i].B); break;
+                    case "riseInTimeDuration":
+                        riseInTimeDuration = ImGearXMPTime.UD(pairs[i].B); break;
+                    default:
+                        break;
+                }
+            }
+        }
+
+        internal override HUD[] TD()
+        {
+            List<HUD> list = new List<HUD>();
+
+            // Boolean and real values are written using their ToString text.
+            if (useFileBeatsMarker != null) { list.Add(new HUD("useFileBeatsMarker", useFileBeatsMarker.Value.ToString())); }
+            if (riseInDecibel != null) { list.Add(new HUD("riseInDecibel", riseInDecibel.Value.ToString())); }
+            if (riseInTimeDuration != null) { list.Add(new HUD("riseInTimeDuration", riseInTimeDuration.Value.ToString())); }
+
+            return (list.Count > 0) ? list.ToArray() : null;
+        }
+    }
+}

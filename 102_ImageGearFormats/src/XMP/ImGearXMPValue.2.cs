@@ -1,0 +1,38 @@
+using System.Security;
+using ImageGear.Core;
+
+namespace ImageGear.Formats.XMP
+{
+	/// <summary>
+	/// Defines an XMP Value object.
+	/// </summary>
+	/// <remarks>
+	/// <para>There are several data types defined by the XMP standard: Text, Date,
+	/// Aliases [Boolean, Integer, Real, Rational, Lang-Alt, Locale], Structures, Struct Aliases, and
+	/// Ordered Arrays [Bag, Seq, and Alt].</para>
+	/// <para>The .NET framework doesn't provide a suitable type for every XMP type. To
+	/// make it easier to deal with XMP properties in your images, ImageGear provides the
+	/// class @句(ImGearXMPValue). This class serves as an abstract base class for all 
+	/// values derived from XMP.</para>
+	/// </remarks>
+	/// <seealso cref="ImGearXMPProperty"/>
+	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPArray`1"/>
+	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPLangAlt"/>
+	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPRational"/>
+	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPAlt`1"/>
+	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPBag`1"/>
+	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPSeq`1"/>
+
+	public abstract class ImGearXMPValue
+	{
+		//-------------------------C# architecture--------------------------
+
+		#region Internal
+
+		internal virtual void SetStringValue( string s )
+		{
+		}
+
+		#endregion		
+	}
+}

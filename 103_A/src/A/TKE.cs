@@ -1,0 +1,9 @@
+using ImageGear.Vector;
+
+namespace A;
+
+internal enum TKE
+{
+	A = 0,
+	B = 1
+}

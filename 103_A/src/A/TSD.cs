@@ -1,0 +1,8 @@
+using ImageGear.Vector;
+
+namespace A;
+
+internal interface TSD
+{
+	VYD YF { get; }
+}

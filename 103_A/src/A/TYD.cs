@@ -1,0 +1,10 @@
+using ImageGear.Vector;
+
+namespace A;
+
+internal interface TYD
+{
+	MDE B { get; }
+
+	MDE C { get; }
+}

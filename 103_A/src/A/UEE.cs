@@ -1,0 +1,8 @@
+using System.Xml;
+
+namespace A;
+
+internal interface UEE
+{
+	KTD WE(XmlElement A, string B);
+}

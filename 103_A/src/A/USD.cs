@@ -1,0 +1,12 @@
+using ImageGear.Vector;
+
+namespace A;
+
+internal interface USD : KSD, JSD, ISD, CSD, PSD, BSD, OSD, DSD, RSD, SSD, TSD, MSD
+{
+	TYD ZF { get; }
+
+	TYD AG { get; }
+
+	TYD BG { get; }
+}

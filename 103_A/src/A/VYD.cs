@@ -1,0 +1,8 @@
+namespace A;
+
+internal interface VYD
+{
+	bool C { get; set; }
+
+	bool D { get; }
+}

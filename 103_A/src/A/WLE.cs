@@ -1,0 +1,10 @@
+using ImageGear.Vector;
+
+namespace A;
+
+internal enum WLE
+{
+	A,
+	B,
+	C
+}

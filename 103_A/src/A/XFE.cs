@@ -1,0 +1,6 @@
+namespace A;
+
+internal interface XFE
+{
+	double E { get; set; }
+}

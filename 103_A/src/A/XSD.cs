@@ -1,0 +1,8 @@
+using ImageGear.Vector;
+
+namespace A;
+
+internal interface XSD
+{
+	PJE CG { get; }
+}

@@ -1,0 +1,8 @@
+namespace A;
+
+internal interface YYD : RTD
+{
+	new double Q { get; set; }
+
+	new double R { get; set; }
+}

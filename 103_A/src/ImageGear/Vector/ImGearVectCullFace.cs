@@ -1,0 +1,8 @@
+namespace ImageGear.Vector;
+
+public enum ImGearVectCullFace
+{
+	NONE = 0,
+	BACK = 1,
+	FRONT = 2
+}

@@ -1,0 +1,67 @@
+using System.Collections;
+using System.Text;
+
+namespace ImageGear.Recognition
+{
+    public sealed class ImGearRecOutputFormatCollection
+    {
+        private ArrayList formats = new ArrayList();
+
+        internal ImGearRecOutputFormatCollection()
+        {
+        }
+
+        /// <summary>
+        /// True for the seven fixed format names that are handled apart from the public format
+        /// list.
+        /// </summary>
+        internal static bool B(string name)
+        {
+            if (!(name == A.ABF.B(5351)) && !(name == A.ABF.B(5394)) && !(name == A.ABF.B(5433)) && !(name == A.ABF.B(5484)) && !(name == A.ABF.B(5545)) && !(name == A.ABF.B(5604)))
+                return name == A.ABF.B(5643);
+            return true;
+        }
+
+        /// <summary>
+        /// Loads lazily and, like the code page list, re-enumerates when empty; excluded names
+        /// never appear in the list.
+        /// </summary>
+        private void EnsureLoaded()
+        {
+            if (this.formats.Count != 0)
+                return;
+            var stringBuilder = new StringBuilder(256);
+            int num1;
+            for (int num2 = A.QAF.RB(stringBuilder, stringBuilder.Capacity); num2 == 0; num2 = A.QAF.SB(stringBuilder, stringBuilder.Capacity))
+            {
+                string name = stringBuilder.ToString();
+                if (!ImGearRecOutputFormatCollection.B(name))
+                {
+                    var fafC = new A.FAF();
+                    num1 = A.QAF.TB(name, out fafC);
+                    A.UZE.B(num1);
+                    var recOutputFormat = new ImGearRecOutputFormat(name, fafC.C);
+                    this.formats.Add(recOutputFormat);
+                }
+            }
+        }
+
+        public ImGearRecOutputFormat this[int index]
+        {
+            get
+            {
+                this.EnsureLoaded();
+                return (ImGearRecOutputFormat)this.formats[index];
+            }
+        }
+
+        public int Count
+        {
+            get
+            {
+                this.EnsureLoaded();
+                return this.formats.Count;
+            }
+        }
+    }
+}

@@ -1,0 +1,315 @@
+using ImageGear.Core;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Runtime.InteropServices;
+
+namespace ImageGear.Recognition
+{
+    /// <summary>
+    /// Wraps a native page handle; the image and zone helpers point back to this page.
+    /// </summary>
+    public sealed class ImGearRecPage : ImGearRecSettingsCollectionObjectBase, IDisposable
+    {
+        private readonly ImGearRecognition parent;
+        private bool disposed;
+        private bool ownsHandle = true;
+        private IntPtr handle = IntPtr.Zero;
+        private bool recognizedAgain;
+        private ImGearRecStatistics statistics;
+        private ImGearRecZoneCollection zones;
+        private ImGearRecImage image;
+
+        internal ImGearRecPage(A.RAF settings, ImGearRecognition recognition, IntPtr pageHandle)
+        {
+            this.VB = settings;
+            this.parent = recognition;
+            this.handle = pageHandle;
+            this.statistics = new ImGearRecStatistics(settings);
+            this.zones = new ImGearRecZoneCollection(settings, recognition);
+            this.image = new ImGearRecImage(settings);
+            this.image.JC = this;
+            this.zones.JC = this;
+            // The image is initialised only after its back-reference to this page is set.
+            this.image.KC();
+        }
+
+        ~ImGearRecPage() => this.Dispose(false);
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize((object)this);
+        }
+
+        /// <summary>
+        /// The native page is freed at most once, and only while ownsHandle is true and the handle
+        /// is not IntPtr.Zero. A handle cleared by a document transfer is skipped.
+        /// </summary>
+        private void Dispose(bool disposing)
+        {
+            A.UZE.A(string.Format(A.ABF.B(5745), (object)disposing.ToString()));
+            if (!this.disposed)
+            {
+                if (this.ownsHandle && this.handle != IntPtr.Zero)
+                {
+                    A.UZE.A(A.ABF.B(5844));
+                    int errorCode = A.QAF.N(this.handle);
+                    A.UZE.B(errorCode);
+                    this.handle = IntPtr.Zero;
+                    this.ownsHandle = false;
+                }
+            }
+            this.disposed = true;
+        }
+
+        internal IntPtr EC
+        {
+            get => this.handle;
+            set => this.handle = value;
+        }
+
+        /// <summary>
+        /// Parses a null-separated char buffer. The first char after each null is only recorded as
+        /// the key index, and the chars after it form the value. For "\0Xab\0" the result is key 1,
+        /// value "b". Empty values are dropped.
+        /// </summary>
+        internal List<KeyValuePair<uint, string>> FC()
+        {
+            int num = 0;
+            int count;
+            var keyValuePairList = new List<KeyValuePair<uint, string>>();
+            num = A.QAF.XE(this.handle, out var source, out count);
+            A.UZE.B(num);
+            var destination = new char[count];
+            Marshal.Copy(source, destination, 0, count);
+            // The native buffer is freed right after copying, so only the managed copy is read.
+            num = A.QAF.AF(source);
+            A.UZE.B(num);
+            bool flag = false;
+            string str = "";
+            uint key = 0;
+            // A trailing run with no closing null is not added.
+            for (uint index = 0; (long)index < count; ++index)
+            {
+                if (destination[(int)index] == 0)
+                {
+                    if (!string.IsNullOrEmpty(str))
+                        keyValuePairList.Add(new KeyValuePair<uint, string>(key, str));
+                    str = string.Empty;
+                    flag = false;
+                }
+                else if (flag)
+                    str += destination[(int)index].ToString();
+                else
+                {
+                    key = index;
+                    flag = true;
+                }
+            }
+            return keyValuePairList;
+        }
+
+        internal List<KeyValuePair<uint, string>> GC()
+        {
+            int num = 0;
+            int count;
+            var keyValuePairList = new List<KeyValuePair<uint, string>>();
+            num = A.QAF.YE(this.handle, out var source, out count);
+            A.UZE.B(num);
+            var destination = new char[count];
+            Marshal.Copy(source, destination, 0, count);
+            num = A.QAF.AF(source);
+            A.UZE.B(num);
+            bool flag = false;
+            string str = "";
+            uint key = 0;
+            for (uint index = 0; (long)index < count; ++index)
+            {
+                if (destination[(int)index] == 0)
+                {
+                    if (!string.IsNullOrEmpty(str))
+                        keyValuePairList.Add(new KeyValuePair<uint, string>(key, str));
+                    str = string.Empty;
+                    flag = false;
+                }
+                else if (flag)
+                    str += destination[(int)index].ToString();
+                else
+                {
+                    key = index;
+                    flag = true;
+                }
+            }
+            return keyValuePairList;
+        }
+
+        /// <summary>
+        /// Each int is unpacked low byte to high as R, G, B, A. For 0x80FF0010 this gives R 0x10, G
+        /// 0x00, B 0xFF, A 0x80.
+        /// </summary>
+        internal List<Color> HC()
+        {
+            int num = 0;
+            int count;
+            var colorList = new List<Color>();
+            num = A.QAF.ZE(this.handle, out var source, out count);
+            A.UZE.B(num);
+            var destination = new int[count];
+            Marshal.Copy(source, destination, 0, count);
+            num = A.QAF.AF(source);
+            A.UZE.B(num);
+            for (uint index = 0; (long)index < count; ++index)
+            {
+                int num1 = (int)(byte)(destination[(int)index] & (int)byte.MaxValue);
+                int num2 = (int)(byte)(destination[(int)index] >> 8 & (int)byte.MaxValue);
+                int num3 = (int)(byte)(destination[(int)index] >> 16 & (int)byte.MaxValue);
+                int num4 = (int)(byte)(destination[(int)index] >> 24 & (int)byte.MaxValue);
+                colorList.Add(Color.FromArgb(num4, num1, num2, num3));
+            }
+            return colorList;
+        }
+
+        public ImGearRecImage Image => this.image;
+
+        public ImGearRecognition Parent => this.parent;
+
+        public ImGearRecStatistics Statistics => this.statistics;
+
+        public ImGearRecZoneCollection Zones => this.zones;
+
+        public bool IsValid => this.handle != IntPtr.Zero;
+
+        public void DeleteRecognitionData()
+        {
+            int num = A.QAF.UE(this.handle);
+            A.UZE.B(num);
+        }
+
+        public ImGearRecFillingMethod DetectFillingMethod()
+        {
+            ImGearRecFillingMethod recFillingMethod;
+            try
+            {
+                this.parent.BC(true);
+                int num = A.QAF.TE(this.VB.B, this.handle, out recFillingMethod);
+                A.UZE.B(num);
+            }
+            finally
+            {
+                this.parent.BC(false);
+            }
+            return recFillingMethod;
+        }
+
+        public ImGearRecLetter[] GetLetters()
+        {
+            // The colour and string tables are read before the loop, so every letter is built from
+            // the same lists.
+            int num1 = A.QAF.VE(this.handle, A.YZE.D, out var source, out var count);
+            A.UZE.B(num1);
+            var recLetterArray = new ImGearRecLetter[count];
+            var structure = new A.MAF();
+            IntPtr num2 = source;
+            List<KeyValuePair<uint, string>> keyValuePairList1 = this.FC();
+            List<KeyValuePair<uint, string>> keyValuePairList2 = this.GC();
+            List<Color> colorList = this.HC();
+            for (int index = 0; index < count; ++index)
+            {
+                Marshal.PtrToStructure(num2, (object)structure);
+                // Steps by the marshalled struct size, which assumes the native array is packed
+                // the same way.
+                num2 += Marshal.SizeOf((object)structure);
+                recLetterArray[index] = new ImGearRecLetter(structure, keyValuePairList1, keyValuePairList2, colorList);
+            }
+            num1 = A.QAF.AF(source);
+            A.UZE.B(num1);
+            return recLetterArray;
+        }
+
+        /// <summary>
+        /// Null and empty arrays are both rejected before any memory is allocated.
+        /// </summary>
+        public void SetLetters(ImGearRecLetter[] letters)
+        {
+            if (letters == null)
+                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5905));
+            if (letters.Length == 0)
+                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5950));
+            var structure = new A.MAF();
+            IntPtr num1 = Marshal.AllocCoTaskMem(Marshal.SizeOf((object)structure) * letters.Length);
+            var ptr = num1;
+            try
+            {
+                for (int index = 0; index < letters.Length; ++index)
+                {
+                    letters[index].CB(structure);
+                    Marshal.StructureToPtr((object)structure, ptr, false);
+                    ptr += Marshal.SizeOf((object)structure);
+                }
+                int letterCount = letters.Length;
+                int num2 = A.QAF.WE(A.ZZE.A, this.handle, A.YZE.D, num1, letterCount);
+                A.UZE.B(num2);
+            }
+            finally
+            {
+                // The unmanaged block is always freed; the native call is expected to copy the
+                // letters rather than keep the pointer.
+                Marshal.FreeCoTaskMem(num1);
+            }
+        }
+
+        public void Recognize()
+        {
+            // Language settings and zones are pushed to the engine before recognition.
+            A.TAF languageSettings = this.Parent.Recognition.LanguageEnabled.NC();
+            A.UAF.M(languageSettings);
+            this.Zones.SC();
+            A.UZE.A(A.ABF.B(5997));
+            try
+            {
+                this.parent.BC(true);
+                int num = A.QAF.S(this.VB.B, this.handle, IntPtr.Zero);
+                A.UZE.B(num);
+                if (ImGearLicense.G)
+                {
+                    // A second recognition pass runs at most once in this page's lifetime, only
+                    // under ImGearLicense.G and when A.WAF.M reports it is needed.
+                    if (!this.recognizedAgain)
+                    {
+                        var wafP = new A.WAF(this, true);
+                        if (wafP.M())
+                        {
+                            this.recognizedAgain = true;
+                            num = A.QAF.S(this.VB.B, this.handle, IntPtr.Zero);
+                            A.UZE.B(num);
+                        }
+                    }
+                }
+                this.Zones.PC();
+            }
+            finally
+            {
+                this.parent.BC(false);
+            }
+            A.UZE.A(A.ABF.B(6042));
+            // Statistics are refreshed only after a successful run, since a throw skips this line.
+            this.statistics.IC();
+        }
+
+        public void CreatePDFPage(
+          ImageGear.Formats.PDF.ImGearPDFDocument outputDocument,
+          ImGearRecPDFOutputOptions options)
+        {
+            A.SAF.BC(this, outputDocument, null, options);
+        }
+
+        public void PopulatePDFPage(
+          ImageGear.Formats.PDF.ImGearPDFDocument outputDocument,
+          ImageGear.Formats.PDF.ImGearPDFPage outputPage,
+          ImGearRecPDFOutputOptions options)
+        {
+            A.SAF.BC(this, outputDocument, outputPage, options);
+        }
+    }
+}

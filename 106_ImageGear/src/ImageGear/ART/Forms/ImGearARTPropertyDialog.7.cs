@@ -1,0 +1,406 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+using ImageGear.Windows.Forms;
+using ImageGear.ART;
+using ImageGear.Core;
+using ART.Forms;
+
+namespace ImageGear.ART.Forms
+{
+    /// <summary>
+    /// Summary description for ImGearARTPropertyDialog.
+    /// </summary>
+    public partial class ImGearARTPropertyDialog : System.Windows.Forms.Form
+    {
+        #region Event handlers
+        /// <summary>
+        /// Applies the chosen callout style to a text or text-callout mark. The list index is cast
+        /// directly to the callout type, so the order of the list items must match the order of the
+        /// enum values. Marks without a callout are left unchanged.
+        /// </summary>
+        private void cbCalloutStyle_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+          switch (AE.Type)
+          {
+            case ImGearARTMarkType.TextCallout:
+              if (((ImGearARTTextCallout)AE).Callout != null)
+                ((ImGearARTTextCallout)AE).Callout.Type = (ImGearARTCalloutType)FD.SelectedIndex;
+              break;
+            case ImGearARTMarkType.Text:
+              if (((ImGearARTText)AE).Callout != null)
+                ((ImGearARTText)AE).Callout.Type = (ImGearARTCalloutType)FD.SelectedIndex;
+              break;
+          } // switch
+
+          UpdateAndRender();
+        }
+        /// <summary>
+        /// When the box is checked, the callout line color is set to null so no line is drawn, and
+        /// the line color controls are disabled. When it is cleared, the line becomes white and the
+        /// color swatch shows that white.
+        /// </summary>
+        private void cbNoCalloutLine_CheckedChanged(object sender, System.EventArgs e)
+        {
+          switch (AE.Type)
+          {
+            case ImGearARTMarkType.TextCallout:
+              ImGearARTTextCallout marktc = (ImGearARTTextCallout)AE;
+              if (ID.Checked == true)
+              {
+                if ((marktc.Callout != null) && (marktc.Callout.Line != null))
+                  marktc.Callout.Line.Color = null;
+                // With no line color there is nothing to show, so the swatch takes the form's
+                // background color.
+                HD.BackColor = this.BackColor;
+              }
+              else
+              {
+                if ((marktc.Callout != null) && (marktc.Callout.Line != null))
+                {
+                  // A null color means "no line", so clearing the box must set a real color or the
+                  // line stays hidden.
+                  marktc.Callout.Line.Color = new ImGearRGBQuad(255, 255, 255);
+                  HD.BackColor = Color.FromArgb(marktc.Callout.Line.Color.Red,
+                    marktc.Callout.Line.Color.Green, marktc.Callout.Line.Color.Blue);
+                }
+              }
+              break;
+            case ImGearARTMarkType.Text:
+              ImGearARTText markt = (ImGearARTText)AE;
+              if (ID.Checked == true)
+              {
+                if ((markt.Callout != null) && (markt.Callout.Line != null))
+                  markt.Callout.Line.Color = null;
+                HD.BackColor = this.BackColor;
+              }
+              else
+              {
+                if ((markt.Callout != null) && (markt.Callout.Line != null))
+                {
+                  markt.Callout.Line.Color = new ImGearRGBQuad(255, 255, 255);
+                  HD.BackColor = Color.FromArgb(markt.Callout.Line.Color.Red,
+                    markt.Callout.Line.Color.Green, markt.Callout.Line.Color.Blue);
+                }
+              }
+              break;
+          }
+          // Run after the switch so the color controls follow the checkbox for every mark type,
+          // including types that have no callout.
+          if (ID.Checked == true)
+          {
+            GD.Enabled = false;
+            HD.Enabled = false;
+          }
+          else
+          {
+            GD.Enabled = true;
+            HD.Enabled = true;
+          }
+
+          UpdateAndRender();
+        }
+        /// <summary>
+        /// Refreshes the five statistics boxes. The page resolution is assigned first because area
+        /// and length are converted from pixels using it.
+        /// </summary>
+        private void set_statistics()
+        {
+          ImGearARTMarkStatistics stat = AE.Statistics;
+          // Assumes R.Page and its DIB are non-null; every handler that calls this relies on that
+          // assumption.
+          stat.Resolution = R.Page.DIB.ImageResolution;
+          TD.Text = stat.BoundsArea.ToString();
+          UD.Text = stat.BoundsPerimeter.ToString();
+          VD.Text = stat.Area.ToString();
+          SD.Text = stat.Perimeter.ToString();
+          RD.Text = stat.Length.ToString();
+        }
+        /// <summary>
+        /// Every property change goes through here so the statistics boxes are refreshed before the
+        /// mark is redrawn.
+        /// </summary>
+        private void UpdateAndRender()
+        {
+          set_statistics();
+          R.Update();
+        }
+        /// <summary>
+        /// Switches a ruler or poly ruler to a new unit by rewriting its aspect ratio and label. If
+        /// the page or image is missing, the function only refreshes.
+        /// </summary>
+        private void cbUnit_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+
+          if (ZD.SelectedItem != null)
+          {
+            if (R.Page != null)
+            {
+              if (R.Page.DIB != null)
+              {
+                // A 1/1 ratio is the fallback when neither branch below sets a value.
+                int numX = 1;
+                int denX = 1;
+                int numY = 1;
+                int denY = 1;
+
+                ImGearARTMeasurementUnit Maxunits = (ImGearARTMeasurementUnit)ZD.SelectedItem;
+                bool realAspect = false;
+
+                if ((R.Display != null))
+                {
+                  if (R.Display.ARTPage is ImGearARTPage)
+                  {
+                    // In real-aspect mode the unit's own ratio is used for both axes, and the
+                    // image resolution is ignored.
+                    if(((ImGearARTPage)R.Display.ARTPage).AspectKind == ImGearARTAspectKind.Real )
+                    {
+                      // we are in real aspect mode; do not mess with aspect settings
+                      numX = Maxunits.AspectNumerator;
+                      denX = Maxunits.AspectDenominator;
+                      numY = Maxunits.AspectNumerator;
+                      denY = Maxunits.AspectDenominator;
+                      realAspect = true;
+                    }
+                  }
+                }
+
+                // Otherwise the ratios are derived from the image resolution and the selected
+                // unit.
+                if (!realAspect)
+                {
+                  ImGearARTCallbacks ARTCallbacks = new ImGearARTCallbacks();
+                  ARTCallbacks.Resolution = R.Page.DIB.ImageResolution;
+                  ARTCallbacks.MaxStatisticsUnits = Maxunits;
+                  ARTCallbacks.SetResolution();
+                  numX = ARTCallbacks.numX;
+                  denX = ARTCallbacks.denX;
+                  numY = ARTCallbacks.numY;
+                  denY = ARTCallbacks.denY;
+                }
+
+                switch (AE.Type)
+                {
+                  case ImGearARTMarkType.Ruler: // ruler mark
+            
+                    ImGearARTRuler unitruler = (ImGearARTRuler)AE;
+                    string currentLabel = unitruler.Label;
+                    // The "/Inch" suffix is removed so that, for example, a label "mm/Inch" can be
+                    // looked up as "mm".
+                    currentLabel = currentLabel.Replace("/Inch", "");
+
+                    ImGearARTMeasurementUnit currentMU = GetMeasurementUnitFromLabel(currentLabel);
+
+                    // Returns early, skipping the re-render, when the mark already shows this
+                    // unit. This also stops the handler from rewriting a label it has just set
+                    // itself.
+                    if (currentMU.Name == Maxunits.Name)
+                      return;
+                    
+                    unitruler.AspectNumeratorX = numX;
+                    unitruler.AspectNumeratorY = numY;
+                    unitruler.AspectDenominatorX= denX;
+                    unitruler.AspectDenominatorY = denY;
+                    // The label carries the unit identity, and it is read back the next time the
+                    // unit changes.
+                    unitruler.Label = Maxunits.Abbreviation;
+                    break;
+                  case ImGearARTMarkType.PolyRuler: // poly ruler mark
+
+                    ImGearARTPolyRuler unitpolyruler = (ImGearARTPolyRuler)AE;
+                    string pCurrentLabel = unitpolyruler.Label;
+                    pCurrentLabel = pCurrentLabel.Replace("/Inch", "");
+
+                    ImGearARTMeasurementUnit pCurrentMU = GetMeasurementUnitFromLabel(pCurrentLabel);
+
+                    if (pCurrentMU.Name == Maxunits.Name)
+                      return;
+                     
+                    unitpolyruler.AspectNumeratorX = numX;
+                    unitpolyruler.AspectNumeratorY = numY;
+                    unitpolyruler.AspectDenominatorX= denX;
+                    unitpolyruler.AspectDenominatorY = denY;
+                    unitpolyruler.Label = Maxunits.Abbreviation;
+                    break;
+                }
+              }
+            }
+          }
+          UpdateAndRender();
+        }
+        /// <summary>
+        /// Changes only the statistics unit. The mark's geometry and label are left as they are, so
+        /// a redraw is not needed.
+        /// </summary>
+        private void cbUnit2_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+          if (CE.SelectedItem != null)
+          {
+            if (CE.SelectedItem is ImGearARTMeasurementUnit)
+            {
+              AE.Statistics.Unit = (ImGearARTMeasurementUnit)CE.SelectedItem;
+              set_statistics();
+            }
+          }
+        }
+        private void cbAutoSize_CheckedChanged(object sender, System.EventArgs e)
+        {
+          switch(AE.Type)
+          {
+            case ImGearARTMarkType.Text:
+            ((ImGearARTText)AE).AutoSize = EE.Checked;
+              break;
+            case ImGearARTMarkType.PopupText:
+            ((ImGearARTPopupText)AE).AutoSize = EE.Checked;
+              break;
+          }
+          UpdateAndRender();
+        }
+        /// <summary>
+        /// A null check is needed because ValueChanged can fire during form setup, before GE is
+        /// assigned.
+        /// </summary>
+        private void nudPadding_ValueChanged(object sender, System.EventArgs e)
+        {
+          if (GE != null)
+          {
+            switch (AE.Type)
+            {
+              case ImGearARTMarkType.Text:
+                ((ImGearARTText)AE).Padding = new ImGearARTThickness((int)GE.Value);
+                break;
+              case ImGearARTMarkType.PopupText:
+                ((ImGearARTPopupText)AE).Padding = new ImGearARTThickness((int)GE.Value);
+                break;
+            }
+            UpdateAndRender();
+          }
+        }
+        private void cbShowLabel_CheckedChanged(object sender, System.EventArgs e)
+        {
+          switch (AE.Type)
+          {
+            case ImGearARTMarkType.Protractor:
+              ((ImGearARTProtractor)AE).IsLabelVisible = HE.Checked;
+              break;
+            case ImGearARTMarkType.Ruler:
+              ((ImGearARTRuler)AE).IsLabelVisible = HE.Checked;
+              break;
+            case ImGearARTMarkType.PolyRuler:
+              ((ImGearARTPolyRuler)AE).IsLabelVisible = HE.Checked;
+              break;
+          }
+          UpdateAndRender();
+        }
+        /// <summary>
+        /// The cap style index is cast straight to the enum, so the combo box items must follow the
+        /// order of the enum values.
+        /// </summary>
+        private void cbCapStyle_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+          switch (AE.Type)
+          {
+            case ImGearARTMarkType.Line:
+              ((ImGearARTLine)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              break;
+            case ImGearARTMarkType.Polyline:
+              ((ImGearARTPolyline)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              break;
+            case ImGearARTMarkType.Ruler:
+              ((ImGearARTRuler)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              break;
+
+            case ImGearARTMarkType.PolyRuler:
+              ((ImGearARTPolyRuler)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              break;
+            case ImGearARTMarkType.Protractor:
+              ((ImGearARTProtractor)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              break;
+            case ImGearARTMarkType.Curve:
+              ((ImGearARTCurve)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              break;
+          }
+          UpdateAndRender();
+        }
+        /// <summary>
+        /// As with cap style, the list order must match the join style enum. Marks not listed here
+        /// ignore the change.
+        /// </summary>
+        private void cbJoinStyle_SelectedIndexChanged(object sender, System.EventArgs e)
+        {
+          switch (AE.Type)
+          {
+            case ImGearARTMarkType.Polyline:
+              ((ImGearARTPolyline)AE).JoinStyle = (ImGearARTJoinStyle)KE.SelectedIndex;
+              break;
+            case ImGearARTMarkType.PolyRuler:
+              ((ImGearARTPolyRuler)AE).JoinStyle = (ImGearARTJoinStyle)KE.SelectedIndex;
+              break;
+            case ImGearARTMarkType.Protractor:
+              ((ImGearARTProtractor)AE).JoinStyle = (ImGearARTJoinStyle)KE.SelectedIndex;
+              break;
+          }
+          UpdateAndRender();
+        }
+
+        /// <summary>
+        /// Finds a unit from a label. An exact key match in PE is tried first, then the first unit
+        /// whose name appears anywhere in the label, ignoring case. Because of this, the order in
+        /// which PE is enumerated decides which unit wins when names overlap.
+        /// </summary>
+        private ImGearARTMeasurementUnit GetMeasurementUnitFromLabel(string LabelText)
+        {
+          ImGearARTMeasurementUnit currentMU;
+          if (PE.ContainsKey(LabelText))
+            currentMU = (ImGearARTMeasurementUnit)PE[LabelText];
+          else
+          { // some unit abbreviations overlap, so
+            // loop through the unit map
+            // returning the first Measurement Unit whose name
+            // is contained in the label
+            foreach (ImGearARTMeasurementUnit CurrMeasurementUnit in PE.Values)
+            {
+              if (LabelText.IndexOf(CurrMeasurementUnit.Name, StringComparison.OrdinalIgnoreCase) >= 0)
+              {
+                currentMU = CurrMeasurementUnit;
+                return currentMU;
+              }
+            }
+
+            // still did not find anything; the foot symbol means feet
+            if (String.Compare(LabelText, "'", StringComparison.OrdinalIgnoreCase) == 0)
+              return ImGearARTMeasurementUnit.Foot;
+
+            // Reached only when every lookup above has failed, so indexing the map with a key it
+            // lacks throws here.
+            currentMU = (ImGearARTMeasurementUnit)PE[LabelText];
+          }
+
+          return currentMU;
+          
+        }
+        private void cbHighlighter_CheckedChanged(object sender, System.EventArgs e)
+        {
+          switch (AE.Type)
+          {
+            case ImGearARTMarkType.Line:
+              ((ImGearARTLine)AE).IsHighlighter = ME.Checked;
+              break;
+            case ImGearARTMarkType.Polyline:
+              ((ImGearARTPolyline)AE).IsHighlighter = ME.Checked;
+              break;
+            case ImGearARTMarkType.Polygon:
+              ((ImGearARTPolygon)AE).IsHighlighter = ME.Checked;
+              break;
+            case ImGearARTMarkType.Rectangle:
+              ((ImGearARTRectangle)AE).IsHighlighter = ME.Checked;
+              break;
+            case ImGearARTMarkType.Ellipse:
+              ((ImGearARTEllipse)AE).IsHighlighter = ME.Checked;
+              break;
+          }
+          UpdateAndRender();
+        }
+        #endregion
+    }
+}

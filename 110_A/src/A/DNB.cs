@@ -1,0 +1,404 @@
+using System;
+using System.Collections.Generic;
+
+using ImageGear.Core;
+using ImageGear.Formats;
+
+namespace A
+{
+	/// <exclude/>
+	internal class DNB : ANB
+	{
+		// Tags used by this format
+		private const int PreviewImageStartTag = 46275; // PREVIEW_IMAGE_START tag
+		private const int MovImageTemplateTag = 46279; // MOV_IMAGE template tag
+		private const int MakerNotesTag = 50459; // Manufacturer Notes tag
+		
+		// The maker of most cameras using the .3FR format
+		private const String HasselbladMake = "Hasselblad";
+
+		// Camera ImageInfo name to ID translation
+		private ANB.TMB[] CameraModels = new ANB.TMB[]
+			{
+				new ANB.TMB(XRB.B(1050), String.Empty,
+					ANB.CameraModelIDs.HASSELBLAD_CFV, 0, ANB.MMB.D, 0, 0, 0, 0, 0, 0, 0, 0, 32767,
+					-0.25),
+				new ANB.TMB(XRB.B(1057), String.Empty,
+					ANB.CameraModelIDs.HASSELBLAD_H3D, 0, ANB.MMB.B, 5444, 7248, 0, 0, 4, 7, 0, 0,
+					32000, -0.25),
+				new ANB.TMB(XRB.B(1064), String.Empty,
+					ANB.CameraModelIDs.HASSELBLAD_H4D, 0, ANB.MMB.B, 5502, 7328, 0, 0, 4, 41, 0, 0,
+					32000, -0.25
+				),
+			};
+
+		/// <summary>
+		/// Initializes a new instance of the DNB class.
+		/// </summary>
+		public DNB()
+		{
+			Initialize();
+		}
+
+		private void Initialize()
+		{
+			// File Format Constants
+			base.A = ImGearFormats.HASSELBLAD_3FR;
+			base.B = XRB.B(893);
+			base.C = XRB.B(900);
+			base.D = XRB.B(953);
+		}
+
+		#region File format operations
+		/// <summary>
+		/// Loads TIFF metata information (optionally) and reads its image.
+		/// </summary>
+		/// <param name="A"></param>
+		/// <param name="B"></param>
+		/// <param name="C"></param>
+		/// <param name="D"></param>
+		/// <param name="E"></param>
+		/// <param name="F"></param>
+		public override YU KO(XZ A, int B, bool C, TU D, UU E,
+			ImGearLoadOptions F)
+		{
+			ImGearMetadataTree metadataTree = null;
+
+			if (E != null && E.A != null)
+				metadataTree = (ImGearMetadataTree)E.A.Child;
+
+			if (metadataTree == null)
+			{
+				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+				metadataTree = (ImGearMetadataTree)tiffFilter.HAB(A, 0);
+			}
+
+			if (metadataTree == null)
+			{
+				ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FORMAT,
+					XRB.B(976));
+			}
+
+			RawImage image = new RawImage(A);
+			// GetCameraModel may replace metadataTree with the maker-notes tree, so LoadMetadata
+			// below reads that tree.
+			image.TE = GetCameraModel(ref metadataTree, out image.PreviewData);
+			image.LoadMetadata(metadataTree);
+
+			// An embedded preview is decoded from its own byte array, so the strip offset into the
+			// file is cleared.
+			if (image.PreviewData != null)
+				image.LE = 0;
+
+			image.YM();
+
+			// Falls back to the full image height and width when no value was set.
+			if (image.DE == 0)
+				image.DE = image.FE;
+
+			if (image.EE == 0)
+				image.EE = image.GE;
+
+			if (C)
+				image.BuildMetadata((ImGearMetadataTree)metadataTree.Clone());
+
+			WMB info = (WMB)D;
+			image.UE = info.J;
+			image.VE = info.K;
+			image.WE = info.L;
+
+			return image;
+		}
+		/// <summary>
+		/// Checks for decoding support for file.
+		/// </summary>
+		/// <param name="A"></param>
+		/// <param name="B"></param>
+		/// <returns></returns>
+		public override bool CO(XZ A, ref UU B)
+		{
+			// Same thing as TIFF
+			if (B.A != null)
+			{
+				if (B.A.Format == ImGearMetadataFormats.TIF)
+				{
+					return IsSupported((ImGearMetadataTree)B.A.Child);
+				}
+			}
+
+			// Load from the image...
+			BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+
+			if (tiffFilter.CO(A, ref B))
+			{
+				BTB.RSB tiffImage = (BTB.RSB)tiffFilter.KO(A, 0, true, tiffFilter.IO(), new UU(),
+					new ImGearLoadOptions());
+
+				if (tiffImage.WL != null)
+				{
+					// A metadata tree with no children is treated as unsupported.
+					if (tiffImage.WL.Children.Count > 0)
+					{
+						ImGearMetadataHead head = new ImGearMetadataHead(
+							ImGearMetadataFormats.TIF);
+						head.Child = tiffImage.WL.Clone();
+
+						B.A = head;
+						ANB.EX(A, B, 0);
+
+						return IsSupported(tiffImage.WL);
+					}
+				}
+			}
+
+			return false;
+		}
+		private bool IsSupported(ImGearMetadataTree A)
+		{
+			byte[] B;
+			return GetCameraModel(ref A, out B).C != ANB.CameraModelIDs.UNKNOWN;
+		}
+
+		/// <summary>
+		/// Identifies the camera. When the file carries maker notes that parse as TIFF, A is
+		/// replaced by that tree, and the caller's reference changes too. B receives the preview
+		/// bytes only when the MOV template tag is present.
+		/// </summary>
+		private ANB.TMB GetCameraModel(ref ImGearMetadataTree A, out byte[] B)
+		{
+			B = null;
+			String model = String.Empty;
+			ANB.UMB table = new ANB.UMB(CameraModels);
+			
+			ImGearMetadataLeaf leaf;
+			leaf = ANB.CX(A, MovImageTemplateTag); // MOV_IMAGE_TEMPLATE
+
+			if (leaf != null)
+			{
+				leaf = ANB.CX(A, PreviewImageStartTag); // PREVIEW_IMAGE_START
+				if (leaf != null && (leaf.Data is byte[]))
+					B = (byte[])leaf.Data;
+			}
+
+			leaf = ANB.CX(A, MakerNotesTag); // MAKER_NOTES
+			if (leaf != null && leaf.Data is byte[])
+			{
+				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+				using (XZ makerNotesStream = XZ.CC((byte[])leaf.Data))
+				{
+					BTB.RSB makerNotes = (BTB.RSB)tiffFilter.KO(makerNotesStream, 0, true, tiffFilter.IO(), new UU(),
+						new ImGearLoadOptions());
+
+					if (makerNotes.WL != null && makerNotes.WL.Children.Count > 0)
+						A = makerNotes.WL;
+				}
+			}
+
+			ImGearMetadataTree imageInfo = ANB.DX(A);
+
+			if (imageInfo != null)
+			{
+				leaf = ANB.CX(imageInfo, 21); // IMAGEINFO_MODEL
+				if (leaf != null)
+				{
+					if (leaf.Data is String)
+						model = (String)leaf.Data;
+				}
+			}
+
+			// Models without the expected prefix map to the unknown entry.
+			if (!model.StartsWith(XRB.B(1029)))
+				return UMB.B;
+
+			// Removes the prefix plus one separator character. A model no longer than that is
+			// looked up unchanged.
+			if (model.Length > XRB.B(1029).Length + 1)
+				model = model.Remove(0, XRB.B(1029).Length + 1);
+
+			ANB.TMB entry = table.C(model);
+			return entry;
+		}
+		#endregion
+
+		#region Raster-based file format operations
+		/// <summary>
+		/// Returns image raster representing current page.
+		/// </summary>
+		/// <returns>ImGearRasterPage object</returns>
+		// = Renders image to raster
+		public override ImGearRasterPage NO(YU A)
+		{
+			ImGearRasterPage page = base.NO(A);
+			page.Orientation = new ImGearOrientation((A as RawImage).OrientationMode);
+			return page;
+		}
+
+		/// <summary>
+		/// Loads image into QLV structure representing image
+		/// from TIFF file.
+		/// </summary>
+		/// <param name="A"></param>
+		/// <param name="B"></param>
+		/// <param name="C"></param>
+		// = Loads raster
+		public override void MO(ImGearRasterPage A, XZ B, YU C)
+		{
+			RawImage image = C as RawImage;
+
+			if (image.PreviewData == null)
+			{
+				base.MO(A, B, C);
+				return;
+			}
+		   
+			// The preview is decoded from memory. FC is copied from the file stream so that the
+			// in-memory stream matches it.
+			using (XZ preview = XZ.CC(image.PreviewData))
+			{
+				preview.FC = B.FC;
+				base.MO(A, preview, C);
+			}
+		}
+		#endregion
+
+		#region Page-based file format operations
+		/// <summary>
+		/// Loads page.
+		/// </summary>
+		/// <param name="A"></param>
+		/// <param name="B"></param>
+		/// <param name="C"></param>
+		/// <param name="D"></param>
+		/// <returns></returns>
+		// = Prepares for partial raster loading
+		public override ZU SO(XZ A, int B, bool C, TU D)
+		{
+			RawPage page = new RawPage(A);
+			return page;
+		}
+
+		/// <summary>
+		/// Renders page.
+		/// </summary>
+		/// <param name="A"></param>
+		/// <returns></returns>
+		// = Renders image raster
+		public override ImGearRasterPage UO(ZU A)
+		{
+			RawPage page = (RawPage)A;
+			return page.TiffFilter.NO(page.TiffImage);
+		}
+
+		/// <summary>
+		/// Loads page raster.
+		/// </summary>
+		/// <param name="A"></param>
+		/// <param name="B"></param>
+		/// <param name="C"></param>
+		// = Loads raster into conventional loaded structure
+		public override void TO(ImGearRasterPage A, XZ B, ZU C)
+		{
+			RawPage page = (RawPage)C;
+			page.TiffFilter.MO(A, B, page.TiffImage);
+		}
+		#endregion
+		internal class RawImage : VMB
+		{
+			public byte[] PreviewData = null;
+
+			public ImGearOrientationModes OrientationMode = ImGearOrientationModes.TOP_LEFT;
+
+			public RawImage(XZ A)
+			{
+			}
+
+			public override ImGearCompressions VL { get { return ImGearCompressions.JPEG; } }
+
+			/// <summary>
+			/// The raw size, depth and strip offset come from the SUB_IFDS directory, and
+			/// orientation comes from the top level.
+			/// </summary>
+			public void LoadMetadata(ImGearMetadataTree A)
+			{
+				//Call Meta Data
+				ANB.GX(this, A);
+
+				// Extract the raw image directory.
+				ImGearMetadataTree rawIfd = A.Children.M(ImGearTIFTagIDs.SUB_IFDS);
+
+				ImGearMetadataLeaf leaf = ANB.CX(rawIfd, 256); // ImageWidth
+				if (leaf != null)
+					GE = BTB.AAB(leaf.Data);
+
+				leaf = ANB.CX(rawIfd, 257); // ImageLength
+				if (leaf != null)
+					FE = BTB.AAB(leaf.Data);
+
+				leaf = ANB.CX(rawIfd, 258); // BitsPerSample
+				if (leaf != null)
+					JE = BTB.AAB(leaf.Data);
+
+				leaf = ANB.CX(rawIfd, 277); // SamplesPerPixel
+				if (leaf != null)
+					KE = BTB.AAB(leaf.Data);
+
+				leaf = ANB.CX(rawIfd, 273); // StripOffsets
+				if (leaf != null)
+					LE = BTB.AAB(leaf.Data);
+
+
+			    leaf = A.Children.L(ImGearTIFTagIDs.ORIENTATION); // Orientation
+				if (leaf != null)
+					OrientationMode = (ImGearOrientationModes)BTB.AAB(leaf.Data);
+
+				// White balance multipliers are the reciprocals of AsShotNeutral, so a neutral of
+				// 0.5 becomes a multiplier of 2.0. With fewer than three values the multipliers
+				// stay at 1.0.
+				leaf = ANB.CX(A, 50728); // AsShotNeutral
+				ImGearRationalInt[] neutral = (leaf != null) ? leaf.Data as ImGearRationalInt[] : null;
+				if (neutral != null && neutral.Length >= 3)
+				{
+					PE = new double[] { 1.0 / neutral[0].ToDouble(), 1.0 / neutral[1].ToDouble(), 
+                    1.0 / neutral[2].ToDouble()};
+				}
+				else
+					PE = new double[] { 1.0, 1.0, 1.0 };
+
+				OE = XRB.B(1029) + XRB.B(1071) + TE.A;
+			}
+
+			public void BuildMetadata(ImGearMetadataTree A)
+			{
+				B = new ImGearMetadataTree(ImGearMetadataFormats.CAMERA_RAW, 1300);
+				int index = B.Children.Add(BN(false));
+				B.Children.Add(A);
+
+				ImGearMetadataTree whiteBalance = VM(ref QE);
+				if (whiteBalance != null)
+				{
+					int whiteBalanceIndex = B.Children.Add((ImGearMetadataNode)whiteBalance);
+				}
+			}
+		}
+
+		internal class RawPage : ZU
+		{
+			public YU TiffImage;
+			public BV TiffFilter;
+
+			/// <summary>
+			/// Rewinds the stream and loads it through the TIFF filter, and rendering then goes
+			/// through that filter.
+			/// </summary>
+			public RawPage(XZ A)
+			{
+				A.SB(0, NCB.A);
+				TiffFilter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+
+				TiffImage = TiffFilter.KO(A, 0, true, TiffFilter.IO(), new UU(), new ImGearLoadOptions());
+			}
+
+			public override ImGearCompressions VL { get { return TiffImage.VL; } }
+		}
+	}
+}

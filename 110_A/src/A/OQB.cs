@@ -1,0 +1,1424 @@
+namespace A
+{
+	using System;
+	using System.Runtime.CompilerServices;
+
+	using ImageGear.Core;
+	using ImageGear.Formats;
+
+	internal class OQB : ANB
+	{
+		public OQB()
+		{
+			InitializeFields();
+		}
+		private void InitializeFields()
+		{
+			#region Inicialización de campos
+
+			A = (global::ImageGear.Formats.ImGearFormats)51;
+			B = global::XRB.B(8117);
+			C = global::XRB.B(8124);
+			D = global::XRB.B(8175);
+			#endregion
+		}
+		private ANB.TMB[] GetCameraModels()
+		{
+			ANB.TMB[] result;
+
+			ANB.TMB[] models = new ANB.TMB[] 
+			{
+				// EOS Digital Rebel XTi
+
+				new ANB.TMB(
+					global::XRB.B(8186),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS Digital Rebel XTi
+
+				new ANB.TMB(
+					global::XRB.B(8229),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS Digital Rebel XTi
+
+				new ANB.TMB(
+					global::XRB.B(8262),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS Digital Rebel XT
+
+				new ANB.TMB(
+					global::XRB.B(8299),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
+					12,
+					ANB.MMB.D,
+					2314,
+					3474,
+					2328,
+					3516,
+					14,
+					42,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS Digital Rebel XT
+
+				new ANB.TMB(
+					global::XRB.B(8336),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
+					12,
+					ANB.MMB.D,
+					2314,
+					3474,
+					2328,
+					3516,
+					14,
+					42,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS 350D
+
+				new ANB.TMB(
+					global::XRB.B(8377),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_350D_DIGITAL,
+					12,
+					ANB.MMB.D,
+					2314,
+					3474,
+					2328,
+					3516,
+					14,
+					42,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS 5D Mark II
+
+				new ANB.TMB(
+					global::XRB.B(8410),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_5DMarkII,
+					12,
+					ANB.MMB.D,
+					3753,
+					5634,
+					3804,
+					5792,
+					51,
+					14,
+					0,
+					0,
+					15600,
+					0.65
+				),
+				// EOS 50D
+
+				new ANB.TMB(
+					global::XRB.B(8439),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_50D,
+					14,
+					ANB.MMB.D,
+					3177,
+					4770,
+					3228,
+					4832,
+					51,
+					62,
+					0,
+					0,
+					15500,
+					1.4
+				),
+				// EOS 550D
+
+				new ANB.TMB(
+					global::XRB.B(8454),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_550D,
+					14,
+					ANB.MMB.D,
+					3465,
+					5202,
+					3516,
+					5344,
+					51,
+					142,
+					0,
+					0,
+					15500,
+					1.4
+				),
+				// EOS 5D
+
+				new ANB.TMB(
+					global::XRB.B(8471),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_5D,
+					12,
+					ANB.MMB.D,
+					2920,
+					4386,
+					2954,
+					4476,
+					34,
+					90,
+					0,
+					0,
+					3700,
+					0.25
+				),
+				// EOS 7D
+
+				new ANB.TMB(
+					global::XRB.B(8484),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_7D,
+					14,
+					ANB.MMB.D,
+					3465,
+					5202,
+					3516,
+					5360,
+					51,
+					158,
+					0,
+					0,
+					15760,
+					0.0
+				),
+				// EOS 7D
+
+				new ANB.TMB(
+					global::XRB.B(8484),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_7D,
+					14,
+					ANB.MMB.D,
+					3465,
+					5202,
+					3516,
+					5360,
+					51,
+					158,
+					0,
+					0,
+					15760,
+					0.0
+				),
+				// EOS-1D Mark III
+
+				new ANB.TMB(
+					global::XRB.B(8497),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DMarkIII,
+					16,
+					ANB.MMB.D,
+					2600,
+					3908,
+					2622,
+					3984,
+					20,
+					76,
+					0,
+					0,
+					15100,
+					1.35
+				),
+				// EOS-1D Mark IV
+
+				new ANB.TMB(
+					global::XRB.B(8528),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DMarkIV,
+					14,
+					ANB.MMB.D,
+					3273,
+					4916,
+					3318,
+					5120,
+					45,
+					142,
+					0,
+					0,
+					15100,
+					0.0
+				),
+				// EOS-1Ds Mark III
+
+				new ANB.TMB(
+					global::XRB.B(8557),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DsMarkIII,
+					16,
+					ANB.MMB.D,
+					3752,
+					5640,
+					3774,
+					5712,
+					20,
+					62,
+					0,
+					0,
+					15100,
+					0.35
+				),
+				// EOS-1Ds Mark II
+
+				new ANB.TMB(
+					global::XRB.B(8590),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DsMarkII,
+					12,
+					ANB.MMB.D,
+					3336,
+					5010,
+					3349,
+					5108,
+					13,
+					98,
+					0,
+					0,
+					3700,
+					0.35
+				),
+				// EOS-1Ds
+
+				new ANB.TMB(
+					global::XRB.B(8621),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DS,
+					12,
+					ANB.MMB.B,
+					2718,
+					4082,
+					0,
+					0,
+					0,
+					0,
+					0,
+					0,
+					3500,
+					0.0
+				),
+				// EOS-1D Mark II N
+
+				new ANB.TMB(
+					global::XRB.B(8636),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DMarkIIN,
+					12,
+					ANB.MMB.D,
+					2348,
+					3522,
+					2360,
+					3596,
+					12,
+					74,
+					0,
+					0,
+					3700,
+					0.25
+				),
+				// EOS-1D Mark II
+
+				new ANB.TMB(
+					global::XRB.B(8669),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DMarkII,
+					12,
+					ANB.MMB.D,
+					2348,
+					3522,
+					2360,
+					3596,
+					12,
+					74,
+					0,
+					0,
+					3700,
+					0.35
+				),
+				// EOS 40D
+
+				new ANB.TMB(
+					global::XRB.B(8698),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_40D,
+					12,
+					ANB.MMB.D,
+					2602,
+					3908,
+					2622,
+					3944,
+					18,
+					30,
+					0,
+					0,
+					13600,
+					0.0
+				),
+				// EOS 30D
+
+				new ANB.TMB(
+					global::XRB.B(8713),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_30D,
+					12,
+					ANB.MMB.D,
+					2348,
+					3522,
+					2360,
+					3596,
+					12,
+					74,
+					0,
+					0,
+					0,
+					0.0
+				),
+				// EOS 20D
+
+				new ANB.TMB(
+					global::XRB.B(8728),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_20D,
+					12,
+					ANB.MMB.D,
+					2348,
+					3522,
+					2360,
+					3596,
+					12,
+					74,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// EOS 20D
+
+				new ANB.TMB(
+					global::XRB.B(8743),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_20D,
+					12,
+					ANB.MMB.D,
+					2348,
+					3522,
+					2360,
+					3596,
+					12,
+					74,
+					0,
+					0,
+					0,
+					0.25
+				),
+				// PowerShot G9
+
+				new ANB.TMB(
+					global::XRB.B(8760),
+					"",
+					ANB.CameraModelIDs.CANON_POWERSHOT_G9,
+					12,
+					ANB.MMB.D,
+					3024,
+					4032,
+					3048,
+					4104,
+					12,
+					48,
+					0,
+					0,
+					0,
+					-0.6
+				),
+				// EOS 1D X
+
+				new ANB.TMB(
+					global::XRB.B(8785),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1DX,
+					14,
+					ANB.MMB.D,
+					3482,
+					5218,
+					3584,
+					5344,
+					100,
+					126,
+					0,
+					0,
+					15438,
+					0.01
+				),
+				// EOS-1D
+
+				new ANB.TMB(
+					global::XRB.B(8802),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1D,
+					12,
+					ANB.MMB.B,
+					1662,
+					2496,
+					0,
+					0,
+					0,
+					0,
+					0,
+					0,
+					3500,
+					0.25
+				),
+				// EOS 450D
+
+				new ANB.TMB(
+					global::XRB.B(8815),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_450D,
+					14,
+					ANB.MMB.D,
+					2856,
+					4290,
+					2876,
+					4312,
+					18,
+					22,
+					0,
+					0,
+					16000,
+					1.0
+				),
+				// EOS 450D
+
+				new ANB.TMB(
+					global::XRB.B(8832),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_450D,
+					14,
+					ANB.MMB.D,
+					2856,
+					4290,
+					2876,
+					4312,
+					18,
+					22,
+					0,
+					0,
+					16000,
+					0.0
+				),
+				// EOS 450D
+
+				new ANB.TMB(
+					global::XRB.B(8875),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_450D,
+					14,
+					ANB.MMB.D,
+					2856,
+					4290,
+					2876,
+					4312,
+					18,
+					22,
+					0,
+					0,
+					16000,
+					0.0
+				),
+				// EOS 500D
+
+				new ANB.TMB(
+					global::XRB.B(8914),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_500D,
+					14,
+					ANB.MMB.D,
+					3178,
+					4770,
+					3204,
+					4832,
+					26,
+					62,
+					0,
+					0,
+					13200,
+					0.15
+				),
+				// EOS 500D
+
+				new ANB.TMB(
+					global::XRB.B(8931),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_500D,
+					14,
+					ANB.MMB.D,
+					3178,
+					4770,
+					3204,
+					4832,
+					26,
+					62,
+					0,
+					0,
+					13200,
+					0.15
+				),
+				// EOS 500D
+
+				new ANB.TMB(
+					global::XRB.B(8958),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_500D,
+					14,
+					ANB.MMB.D,
+					3178,
+					4770,
+					3204,
+					4832,
+					26,
+					62,
+					0,
+					0,
+					13200,
+					0.15
+				),
+				// EOS 1000D
+
+				new ANB.TMB(
+					global::XRB.B(8997),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1000D,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					3600,
+					0.25
+				),
+				// EOS 1000D
+
+				new ANB.TMB(
+					global::XRB.B(9016),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1000D,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					3600,
+					0.25
+				),
+				// EOS 1000D
+
+				new ANB.TMB(
+					global::XRB.B(9057),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_1000D,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					3600,
+					0.25
+				),
+				// EOS D2000C
+
+				new ANB.TMB(
+					global::XRB.B(9094),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_D2000C,
+					12,
+					ANB.MMB.B,
+					1160,
+					1736,
+					1160,
+					1736,
+					0,
+					0,
+					0,
+					0,
+					0,
+					0.5
+				),
+				// EOS K215
+
+				new ANB.TMB(
+					global::XRB.B(9115),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_K215,
+					14,
+					ANB.MMB.D,
+					3752,
+					5640,
+					3774,
+					5712,
+					20,
+					62,
+					0,
+					0,
+					15100,
+					0.35
+				),
+				// EOS K236
+
+				new ANB.TMB(
+					global::XRB.B(9132),
+					"",
+					ANB.CameraModelIDs.CANON_EOS_K236,
+					12,
+					ANB.MMB.D,
+					2602,
+					3906,
+					2622,
+					3948,
+					18,
+					42,
+					0,
+					0,
+					3650,
+					0.25
+				),
+				// PowerShot G10
+
+				new ANB.TMB(
+					global::XRB.B(9149),
+					"",
+					ANB.CameraModelIDs.CANON_POWERSHOT_G10,
+					12,
+					ANB.MMB.E,
+					3326,
+					4432,
+					3348,
+					4480,
+					10,
+					12,
+					0,
+					0,
+					0,
+					-0.6
+				),
+				// PowerShot G11
+
+				new ANB.TMB(
+					global::XRB.B(9176),
+					"",
+					ANB.CameraModelIDs.CANON_POWERSHOT_G11,
+					12,
+					ANB.MMB.D,
+					2760,
+					3684,
+					2784,
+					3744,
+					16,
+					8,
+					0,
+					0,
+					0,
+					0.0
+				),
+				// PowerShot S90
+
+				new ANB.TMB(
+					global::XRB.B(9203),
+					"",
+					ANB.CameraModelIDs.CANON_POWERSHOT_S90,
+					12,
+					ANB.MMB.D,
+					2760,
+					3684,
+					2784,
+					3744,
+					16,
+					8,
+					0,
+					0,
+					0,
+					0.0
+				),
+				// PowerShot SX1 IS
+
+				new ANB.TMB(
+					global::XRB.B(9230),
+					"",
+					ANB.CameraModelIDs.CANON_POWERSHOT_SX1_IS,
+					12,
+					ANB.MMB.D,
+					2760,
+					3960,
+					2772,
+					4152,
+					12,
+					192,
+					0,
+					0,
+					0,
+					-0.6
+				)
+			};
+
+			result = models;
+			
+			return result;
+		}
+		private ANB.TMB DetectCameraModel(ImageGear.Core.ImGearMetadataTree tiffTree)
+		{
+			ImageGear.Core.ImGearMetadataLeaf leaf;
+			string make = "";
+			string modelName = "";
+			int photometric = 0;
+			int samplesPerPixel = 0;
+			ImageGear.Core.ImGearMetadataTree makerNotes = null;
+			int rawOffset = 0;
+			ANB.UMB modelTable = new ANB.UMB(this.GetCameraModels());
+			leaf = ANB.CX(tiffTree, 0x10f);
+			if (leaf != null)
+			{
+				if (leaf.Data is string)
+				{
+					make = (string)leaf.Data;
+				}
+			}
+			leaf = ANB.CX(tiffTree, 0x110);
+			if (leaf != null)
+			{
+				if (leaf.Data is string)
+				{
+					modelName = (string)leaf.Data;
+				}
+			}
+			leaf = ANB.CX(tiffTree, 0x106);
+			if (leaf != null)
+			{
+				photometric = BTB.AAB(leaf.Data);
+			}
+			leaf = ANB.CX(tiffTree, 0x115);
+			if (leaf != null)
+			{
+				samplesPerPixel = BTB.AAB(leaf.Data);
+			}
+			if (modelName.IndexOf(global::XRB.B(5301)) == 0)
+			{
+				modelName = modelName.Substring(global::XRB.B(5301).Length + 1, (modelName.Length - global::XRB.B(5301).Length) - 1);
+			}
+			else
+			{
+				if (make.IndexOf(global::XRB.B(5301)) != 0)
+				{
+					return ANB.UMB.B;
+				}
+			}
+			ANB.TMB cameraModel = modelTable.C(modelName);
+			makerNotes = ANB.DX(tiffTree);
+			if (makerNotes != null)
+			{
+				leaf = ANB.CX(makerNotes, 0x81);
+				if (leaf != null)
+				{
+					rawOffset = BTB.AAB(leaf.Data);
+				}
+			}
+			if ((int)cameraModel.C != 0)
+			{
+				if (make.IndexOf(global::XRB.B(5301)) == 0)
+				{
+					switch (cameraModel.C)
+					{
+						case ANB.CameraModelIDs.CANON_EOS_1DS:
+						case ANB.CameraModelIDs.CANON_EOS_1D:
+							if ((photometric == 2) && (samplesPerPixel == 3))
+							{
+								if (rawOffset > 0)
+								{
+									return cameraModel;
+								}
+							}
+							break;
+
+						case ANB.CameraModelIDs.CANON_EOS_D2000C:
+							if ((photometric == 2) && (samplesPerPixel == 3))
+							{
+								if (rawOffset == 0)
+								{
+									return cameraModel;
+								}
+							}
+							break;
+
+						default:
+							if (photometric == 0)
+							{
+								if (samplesPerPixel == 0)
+								{
+									if (rawOffset == 0)
+									{
+										return cameraModel;
+									}
+								}
+							}
+							break;
+					}
+					return ANB.UMB.B;
+				}
+			}
+			return ANB.UMB.B;
+		}
+		internal static void EZ(XZ A, ref ImageGear.Core.ImGearMetadataTree B)
+		{
+			A.SB(0L, 0);
+			BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
+			BTB.QSB header = new BTB.QSB(0);
+			header.Q(A);
+			long firstOffset = A.JC();
+			long position = A.SB(firstOffset, 0);
+			BTB.TSB directory = new BTB.TSB(0, (ImageGear.Formats.ImGearMetadataFormats)20);
+			directory.M(A);
+			while (directory.I > 0)
+			{
+				long nextPosition = A.SB(directory.I, 0);
+				directory.M(A);
+				ImageGear.Core.ImGearMetadataTree directoryTree = directory.S(A);
+				B.Children.Add(directoryTree.Clone());
+			}
+		}
+		public override YU KO(XZ A, int B, bool C, TU D, UU E, ImGearLoadOptions F)
+		{
+			#region Inicialización de campos
+
+			ImageGear.Core.ImGearMetadataTree tiffTree = null;
+			#endregion
+
+			if (E.A != null)
+			{
+				tiffTree = (ImageGear.Core.ImGearMetadataTree)(E.A.Child);
+			}
+			if (tiffTree == null)
+			{
+				long position = A.SB(0L, 0);
+				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
+				BTB.RSB tiffInfo = (BTB.RSB)tiffFilter.KO(A, 0, true, tiffFilter.IO(), new UU(), F);
+				if (tiffInfo.WL != null)
+				{
+					if (tiffInfo.WL.Children.Count > 0)
+					{
+						tiffTree = (ImageGear.Core.ImGearMetadataTree)(tiffInfo.WL.Clone());
+					}
+				}
+			}
+			if (tiffTree == null)
+			{
+				ImageGear.Core.ImGearException.ThrowError((ImGearErrorCodes)10, global::XRB.B(9263));
+			}
+			OQB.MQB info = new OQB.MQB();
+			info.TE = this.DetectCameraModel(tiffTree);
+			if (info.LE == 0)
+			{
+				OQB.EZ(A, ref tiffTree);
+			}
+			info.CN(tiffTree);
+			info.YM();
+			info.TN();
+			if (C)
+			{
+				info.DN((ImageGear.Core.ImGearMetadataTree)(tiffTree.Clone()));
+			}
+			ANB.WMB options = (ANB.WMB)D;
+			info.UE = options.J;
+			info.VE = options.K;
+			info.WE = options.L;
+			info.HO(A);
+			return info;
+		}
+		public override ImageGear.Core.ImGearRasterPage NO(YU A)
+		{
+			ImageGear.Core.ImGearRasterPage page = base.NO(A);
+			page.Orientation = new ImageGear.Core.ImGearOrientation(((object)A is OQB.MQB) ? ((OQB.MQB)(object)A).XE : ImGearOrientationModes.TOP_LEFT);
+			return page;
+		}
+		private bool IsSupportedModel(ImageGear.Core.ImGearMetadataTree tiffTree)
+		{
+			ANB.TMB cameraModel = this.DetectCameraModel(tiffTree);
+			return (cameraModel.C != ANB.CameraModelIDs.UNKNOWN);
+		}
+		public override bool CO(XZ A, ref UU B)
+		{
+			if (B.A != null)
+			{
+				if (B.A.Format == (ImGearMetadataFormats)20)
+				{
+					return this.IsSupportedModel((ImageGear.Core.ImGearMetadataTree)(B.A.Child));
+				}
+			}
+			BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
+			if (tiffFilter.CO(A, ref B))
+			{
+				BTB.RSB tiffInfo = (BTB.RSB)tiffFilter.KO(A, 0, true, tiffFilter.IO(), new UU(), new ImGearLoadOptions());
+				if (tiffInfo.WL != null)
+				{
+					if (tiffInfo.WL.Children.Count > 0)
+					{
+						ImageGear.Core.ImGearMetadataHead head = new ImageGear.Core.ImGearMetadataHead((ImGearMetadataFormats)0x14);
+						head.Child = tiffInfo.WL.Clone();
+						B.A = head;
+						ANB.EX(A, B, 0L);
+						return this.IsSupportedModel(tiffInfo.WL);
+					}
+				}
+			}
+			return false;
+		}
+		public override ZU SO(XZ A, int B, bool C, TU D)
+		{
+			OQB.NQB context = new OQB.NQB(A);
+			return context;
+		}
+		public override ImageGear.Core.ImGearRasterPage UO(ZU A)
+		{
+			OQB.NQB context = (OQB.NQB)A;
+			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
+			{
+				return context.AF.NO(context.ZE);
+			}
+			return context.DF.NO(context.CF);
+		}
+		public override void TO(ImageGear.Core.ImGearRasterPage A, XZ B, ZU C)
+		{
+			OQB.NQB context = (OQB.NQB)C;
+			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
+			{
+				context.AF.MO(A, B, context.ZE);
+				return;
+			}
+			long position = B.SB(context.VG, 0);
+			HAC.AB((OO)A.DIB, B, ((PVB.MVB)context.CF).ZI);
+		}
+
+		#region Clases anidadas
+
+		internal class LQB
+		{
+			#region Inicialización de campos
+
+			public int A;
+			public int B;
+			public int C;
+			#endregion
+
+			public LQB(int A, int B, int C)
+			{
+				this.A = A;
+				this.B = B;
+				this.C = C;
+			}
+		}
+		internal class MQB : ANB.VMB
+		{
+			#region Inicialización de campos
+
+			public OQB.LQB OG;
+			public int[] PG;
+			public bool QG;
+			public int RG;
+			public int SG;
+			public uint TG;
+			public short[] BG;
+			public ImGearOrientationModes XE = ImGearOrientationModes.TOP_LEFT;
+			#endregion
+
+			private void ReadMakerNotes(ImageGear.Core.ImGearMetadataTree tiffTree)
+			{
+				ImageGear.Core.ImGearMetadataLeaf leaf;
+				int whiteBalanceIndex;
+				int index;
+				int channel;
+				ImageGear.Core.ImGearMetadataTree makerNotes = ANB.DX(tiffTree);
+				if (makerNotes != null)
+				{
+					if (this.TE.C == ANB.CameraModelIDs.CANON_POWERSHOT_G9)
+					{
+						whiteBalanceIndex = 0;
+						leaf = ANB.CX(makerNotes, 4);
+						if (leaf != null)
+						{
+							if (leaf.Data != null)
+							{
+								if (leaf.Data is short[])
+								{
+									short[] cameraSettings = leaf.Data as short[];
+									if ((cameraSettings.Length > 0x1a) && (cameraSettings.Length < 0x23))
+									{
+										whiteBalanceIndex = (cameraSettings[6] << 0x10) + cameraSettings[7];
+									}
+								}
+							}
+						}
+						leaf = ANB.CX(makerNotes, 0x29);
+						if (leaf != null)
+						{
+							if (leaf.Data != null)
+							{
+								if (leaf.Data is byte[])
+								{
+									byte[] whiteBalanceData = leaf.Data as byte[];
+									int[] whiteBalanceSlots = new int[] { 0, 1, 2, 3, 4, 7, 8, 0, 0, 0, 0, 0, 0, 0, 5, 8, 9, 6 };
+									int slot = ((whiteBalanceIndex >= 0) && (whiteBalanceIndex < 0x12)) ? whiteBalanceSlots[whiteBalanceIndex] : 0;
+									int offset = 8 + (0x20 * slot);
+									int[] levels = YY.E(4, whiteBalanceData, offset, (UCB)0);
+									this.PE = new double[4];
+									for (channel = 0; channel < 4; channel++)
+									{
+										this.PE[((channel ^ (channel >> 1)) ^ 1)] = (double)(levels[channel]);
+									}
+								}
+							}
+						}
+					}
+					leaf = ANB.CX(makerNotes, 0x10);
+					if (leaf != null)
+					{
+						if (leaf.Data is int)
+						{
+							this.TG = BTB.BAB(leaf.Data);
+						}
+					}
+					leaf = ANB.CX(makerNotes, 0x81);
+					if (leaf != null)
+					{
+						this.LE = BTB.AAB(leaf.Data);
+					}
+					leaf = ANB.CX(makerNotes, 0x4001);
+					if (leaf != null)
+					{
+						if (leaf.Data is System.Array)
+						{
+							int[] colorData = BTB.CAB(leaf.Data);
+							if (colorData == null)
+							{
+								byte[] colorBytes = leaf.Data as byte[];
+								if (colorBytes == null)
+								{
+									return;
+								}
+								colorData = new int[colorBytes.Length / 2];
+								for (index = 0; index < (colorBytes.Length / 2); index++)
+								{
+									colorData[index] = colorBytes[index * 2] | (colorBytes[(index * 2) + 1] << 8);
+								}
+							}
+							int position = (colorData.Length == 0x246) ? 0x19 : ((colorData.Length == 0x28d) ? 0x22 : ((colorData.Length == 0xa00) ? 0x47 : 0x3f));
+							if (colorData.Length < (position + 4 + 11 + 4))
+							{
+								return;
+							}
+							this.PE = new double[4];
+							for (channel = 0; channel < 4; channel++)
+							{
+								this.PE[channel ^ (channel >> 1)] = (double)(colorData[position++]);
+							}
+							this.PE = (double[])(YY.K(this.PE, 3));
+							if ((this.TE.C == ANB.CameraModelIDs.CANON_EOS_1DMarkIII) && (this.PE[2] >= this.PE[1]))
+							{
+								if (this.PE[1] >= this.PE[0])
+								{
+									this.PE = null;
+								}
+							}
+							this.PG = new int[4];
+							position += 11;
+							for (channel = 0; channel < 4; channel++)
+							{
+								this.PG[channel ^ (channel >> 1)] = colorData[position++];
+							}
+						}
+					}
+				}
+			}
+			private void ReadCameraInfo(ImageGear.Core.ImGearMetadataTree tiffTree)
+			{
+				ANB.GX(this, tiffTree);
+				this.OE = global::XRB.B(5301) + global::XRB.B(1071) + this.TE.A;
+				ImageGear.Core.ImGearMetadataLeaf orientationLeaf = tiffTree.Children.L((ImGearTIFTagIDs)274);
+				if (orientationLeaf != null)
+				{
+					int orientation = BTB.AAB(orientationLeaf.Data);
+					if (Enum.IsDefined(typeof(ImGearOrientationModes), orientation))
+					{
+						this.XE = (ImGearOrientationModes)orientation;
+					}
+				}
+			}
+			internal static ImageGear.Core.ImGearMetadataNode FO(ImageGear.Core.ImGearMetadataTree A, int B, int C)
+			{
+				ImageGear.Core.ImGearMetadataNode node = null;
+				for (int i = 0; (i < A.Children.Count) && (C >= 0); i++)
+				{
+					if (A.Children[i].Tag == B)
+					{
+						if (C == 0)
+						{
+							node = A.Children[i];
+							break;
+						}
+						C--;
+					}
+				}
+				return node;
+			}
+			private void ReadRawImageInfo(ImageGear.Core.ImGearMetadataTree tiffTree)
+			{
+				ImageGear.Core.ImGearMetadataNode node = OQB.MQB.FO(tiffTree, 20, 2);
+				if ((node == null) || !(node is ImageGear.Core.ImGearMetadataTree))
+				{
+					node = OQB.MQB.FO(tiffTree, 330, 1);
+				}
+				if (node != null)
+				{
+					if (node is ImageGear.Core.ImGearMetadataTree)
+					{
+						ImageGear.Core.ImGearMetadataTree rawTree = (ImageGear.Core.ImGearMetadataTree)node;
+						ImageGear.Core.ImGearMetadataLeaf leaf = ANB.CX(rawTree, 0x111);
+						if (leaf != null)
+						{
+							this.LE = BTB.AAB(leaf.Data);
+						}
+						leaf = ANB.CX(rawTree, 0xc640);
+						if (leaf != null)
+						{
+							int[] values = BTB.CAB(leaf.Data);
+							if ((values != null) && (values.Length == 3))
+							{
+								this.OG = new OQB.LQB(values[0], values[1], values[2]);
+							}
+						}
+						leaf = ANB.CX(rawTree, 0x123);
+						if (leaf != null)
+						{
+							if (leaf.Data is short[])
+							{
+								this.BG = leaf.Data as short[];
+								if (this.BG.Length > 200)
+								{
+									this.TE.L = (double)(this.BG[200]);
+								}
+							}
+						}
+					}
+				}
+			}
+			public void TN()
+			{
+				if (this.TE.C != ANB.CameraModelIDs.CANON_EOS_1D)
+				{
+					if (this.TE.C != ANB.CameraModelIDs.CANON_EOS_1DS)
+					{
+						if (this.TE.C != ANB.CameraModelIDs.CANON_EOS_D2000C)
+						{
+							this.RE = new ImGearRectangle(
+								new ImGearPoint(
+									0, 
+									this.HE), 
+								new ImGearPoint(
+									this.IE, 
+									this.DE));
+						}
+					}
+				}
+			}
+			public void CN(ImageGear.Core.ImGearMetadataTree A)
+			{
+				this.ReadCameraInfo(A);
+				this.ReadMakerNotes(A);
+				if ((this.TE.C == ANB.CameraModelIDs.CANON_EOS_1D) || (this.TE.C == ANB.CameraModelIDs.CANON_EOS_1DS))
+				{
+					this.PE = ANB.VMB.XM(this.TE);
+					this.PE = (double[])YY.K(this.PE, 3);
+				}
+				else
+				{
+					this.ReadRawImageInfo(A);
+				}
+			}
+			public void DN(ImageGear.Core.ImGearMetadataTree A)
+			{
+				this.B = new ImageGear.Core.ImGearMetadataTree((ImGearMetadataFormats)0x514, 0x514);
+				this.B.Children.Add(this.BN(false));
+				int index = this.B.Children.Add(A);
+				ImageGear.Core.ImGearMetadataTree extraTree = this.VM(ref this.QE);
+				if (extraTree != null)
+				{
+					this.B.Children.Add(extraTree);
+				}
+			}
+			public void HO(XZ A)
+			{
+				long savedPosition = A.PB;
+				long position = A.SB(this.LE, 0);
+				HAC decoder = new HAC();
+				HAC.ZZB frame = decoder.V(A, new HAC.TYB());
+				this.QG = (frame.A.H.Length == 3) && (frame.A.H[0].F == 2);
+				if (this.QG)
+				{
+					this.GE = frame.A.F;
+					this.EE = this.GE;
+					this.FE = frame.A.E;
+					this.DE = this.FE;
+					switch (this.EE)
+					{
+						case 0xd10:
+							this.EE -= 0x48;
+							break;
+
+						case 0xf20:
+							this.EE -= 6;
+							break;
+					}
+					this.IE = 0;
+					this.HE = 0;
+					this.KE = frame.A.H.Length;
+					this.JE = frame.A.D;
+					this.RG = frame.A.H[0].F;
+					this.SG = frame.A.H[0].G;
+				}
+				A.PB = savedPosition;
+			}
+			public override ImGearCompressions VL
+			{
+				get
+				{
+					return (ImGearCompressions)7;
+				}
+			}
+		}
+		internal class NQB : ZU
+		{
+			#region Inicialización de campos
+
+			public YU ZE;
+			public BV AF;
+			public ANB.CameraModelIDs UG;
+			public BV DF;
+			public YU CF;
+			public long VG;
+			#endregion
+
+			public NQB(XZ A) : base()
+			{
+				OQB filter = new OQB();
+				long position = A.SB(0L, 0);
+				OQB.MQB info = (OQB.MQB)filter.KO(A, 0, true, filter.IO(), new UU(), new ImGearLoadOptions());
+				this.UG = info.TE.C;
+				if (this.UG != ANB.CameraModelIDs.CANON_EOS_1D)
+				{
+					if (this.UG != ANB.CameraModelIDs.CANON_EOS_1DS)
+					{
+						if (this.UG != ANB.CameraModelIDs.CANON_EOS_D2000C)
+						{
+							this.ReadRawImage(A);
+							return;
+						}
+					}
+				}
+				position = A.SB(0L, 0);
+				this.AF = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
+				this.ZE = this.AF.KO(A, 0, true, this.AF.IO(), new UU(), new ImGearLoadOptions());
+			}
+			private void ReadRawImage(XZ stream)
+			{
+				ImageGear.Core.ImGearMetadataTree tiffTree = new ImageGear.Core.ImGearMetadataTree((ImGearMetadataFormats)20, 0x44c);
+				OQB.EZ(stream, ref tiffTree);
+				ImageGear.Core.ImGearMetadataNode node = OQB.MQB.FO(tiffTree, 20, 0);
+				if (node != null)
+				{
+					ImageGear.Core.ImGearMetadataTree directoryTree = (ImageGear.Core.ImGearMetadataTree)node;
+					ImageGear.Core.ImGearMetadataLeaf leaf = ANB.CX(directoryTree, 0x201);
+					if (leaf != null)
+					{
+						this.VG = BTB.AAB(leaf.Data);
+						this.DF = (BV)ImGearFileFormats.Filters.Get((ImGearFormats)46);
+						long position = stream.SB(this.VG, 0);
+						this.CF = this.DF.KO(stream, 0, false, this.DF.IO());
+					}
+				}
+			}
+			public override ImGearCompressions VL
+			{
+				get
+				{
+				return (ImGearCompressions)7;
+				}
+			}
+		}
+		#endregion
+	}
+}

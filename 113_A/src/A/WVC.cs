@@ -1,0 +1,633 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Media;
+using DocumentFormat.OpenXml;
+using DocumentFormat.OpenXml.Drawing.Charts;
+using Underline = DocumentFormat.OpenXml.Wordprocessing.Underline;
+using UnderlineValues = DocumentFormat.OpenXml.Wordprocessing.UnderlineValues;
+
+namespace A
+{
+    internal class WVC : XQC
+    {
+        private readonly BarChart barChart;
+        private double gapWidth = 1.5;
+        private double overlap;
+        private const double LabelMargin = 4;
+
+        #region Construction/Destruction
+
+        private WVC(BarChart chart, AZC chartSpace) : base(chartSpace)
+        {
+            barChart = chart;
+        }
+
+        public static XQC AB(BarChart chart, AZC chartSpace)
+        {
+            WVC result = new WVC(chart, chartSpace);
+            result.AB();
+            return result;
+        }
+        #endregion
+
+        public override LID O
+        {
+            get
+            {
+                return LID.C;
+            }
+        }
+
+        /// <summary>
+        /// Stacked bars have no room outside their ends, so their labels go in the centre by
+        /// default.
+        /// </summary>
+        public override DataLabelPositionValues P
+        {
+            get
+            {
+                if (SeriesGrouping != GroupingValues.Standard)
+                    return DataLabelPositionValues.Center;
+                return DataLabelPositionValues.OutsideEnd;
+            }
+        }
+
+        public override void Q()
+        {
+            uint seriesIndex = 0;
+            foreach (SVC series in U)
+            {
+                int pointCount = series.JF;
+                for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
+                {
+                    SVC baseSeries = this.GetStackBaseSeries(series, pointIndex);
+                    bool valueAxisVertical;
+                    OTD rect = this.GetBarRect(series, seriesIndex, pointIndex, baseSeries, out valueAxisVertical);
+                    if (rect != null)
+                    {
+                        // Each bar becomes its own closed four-corner path, which is added to the
+                        // plot area's visual.
+                        YUC path = series.MF(Parent.PlotArea.QE.BindingElement, false);
+                        path.IsClosed = true;
+                        path.IH();
+                        path.CE(rect.F, rect.G, true);
+                        path.LH(rect.F + rect.H, rect.G, true);
+                        path.LH(rect.F + rect.H, rect.G + rect.I, true);
+                        path.LH(rect.F, rect.G + rect.I, true);
+                        path.JH();
+                        // The path is offset by the plot area's starting position.
+                        path.BE(Parent.PlotArea.InitialRect.F, Parent.PlotArea.InitialRect.G);
+                        path.ZD();
+                        Parent.PlotArea.QE.QG(path);
+                    }
+                }
+                ++seriesIndex;
+            }
+        }
+
+        public override void R()
+        {
+            uint seriesIndex = 0;
+            foreach (SVC series in U)
+            {
+                if (series.KF)
+                {
+                    int pointCount = series.JF;
+                    for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
+                    {
+                        SVC baseSeries = this.GetStackBaseSeries(series, pointIndex);
+                        bool valueAxisVertical;
+                        OTD rect = this.GetBarRect(series, seriesIndex, pointIndex, baseSeries, out valueAxisVertical);
+                        XYC label = series.NF(pointIndex);
+                        // Points without a label object are skipped. The bar rectangle is still
+                        // computed for them.
+                        if (label == null)
+                            continue;
+                        double x = 0;
+                        double y = 0;
+                        bool insideBase = false;
+                        switch (series.LabelPos)
+                        {
+                        case DataLabelPositionValues.OutsideEnd:
+                            if (valueAxisVertical)
+                            {
+                                x = rect.F + rect.H / 2 - label.PE.H / 2;
+                                // A positive height means the bar grows downward from G, so the
+                                // label goes above the rectangle's top edge. Otherwise it goes
+                                // below.
+                                if (rect.I > 0)
+                                    y = rect.G - label.PE.I - LabelMargin;
+                                else
+                                    y = rect.G + LabelMargin;
+                            }
+                            else
+                            {
+                                y = rect.G + rect.I / 2 - label.PE.I / 2;
+                                // Bars with a negative width extend to the left, so the label is
+                                // placed left of the bar's far end.
+                                if (rect.H < 0)
+                                    x = rect.F + rect.H - label.PE.H - LabelMargin;
+                                else
+                                    x = rect.F + rect.H + LabelMargin;
+                            }
+                            break;
+                        case DataLabelPositionValues.InsideBase:
+                            insideBase = true;
+                            break;
+                        case DataLabelPositionValues.InsideEnd:
+                            if (valueAxisVertical)
+                            {
+                                x = rect.F + rect.H / 2 - label.PE.H / 2;
+                                if (rect.I < 0)
+                                    y = rect.G - label.PE.I - LabelMargin;
+                                else
+                                    y = rect.G + LabelMargin;
+                                // When the label would spill past the bar's other end, the bar is
+                                // too short for InsideEnd, and the label falls back to InsideBase.
+                                if (y + label.PE.I > rect.G + rect.I)
+                                    insideBase = true;
+                            }
+                            else
+                            {
+                                y = rect.G + rect.I / 2 - label.PE.I / 2;
+                                if (rect.H > 0)
+                                {
+                                    x = rect.F + rect.H - label.PE.H - LabelMargin;
+                                    // This is the same fallback for horizontal bars: the label
+                                    // would start before the bar's origin.
+                                    if (x < rect.F)
+                                        insideBase = true;
+                                }
+                                else
+                                {
+                                    x = rect.F + rect.H + LabelMargin;
+                                    if (x + label.PE.H > rect.F)
+                                        insideBase = true;
+                                }
+                            }
+                            break;
+                        case DataLabelPositionValues.Center:
+                            x = rect.F + rect.H / 2 - label.PE.H / 2;
+                            y = rect.G + rect.I / 2 - label.PE.I / 2;
+                            break;
+                        }
+                        // Places the label at the bar's base end, inside the bar, for InsideBase
+                        // itself and for InsideEnd labels that did not fit.
+                        if (insideBase)
+                        {
+                            if (valueAxisVertical)
+                            {
+                                x = rect.F + rect.H / 2 - label.PE.H / 2;
+                                if (rect.I > 0)
+                                    y = rect.G + rect.I - label.PE.I - LabelMargin;
+                                else
+                                    y = rect.G + rect.I + LabelMargin;
+                            }
+                            else
+                            {
+                                y = rect.G + rect.I / 2 - label.PE.I / 2;
+                                if (rect.H < 0)
+                                    x = rect.F - label.PE.H - LabelMargin;
+                                else
+                                    x = rect.F + LabelMargin;
+                            }
+                        }
+                        label.QE.BE(x, y);
+                        label.QE.ZD();
+                        Parent.PlotArea.QE.QG(label.QE);
+                    }
+                    // seriesIndex is increased per point and only for labelled series, unlike in Q
+                    // where it goes up once per series.
+                    ++seriesIndex;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads series, axis ids, grouping, gap width and overlap from the chart's child elements
+        /// in document order.
+        /// </summary>
+        protected override void S()
+        {
+            foreach (OpenXmlElement element in barChart.Elements())
+            {
+                BarChartSeries series = element as BarChartSeries;
+                if (series != null)
+                    this.BB(series);
+                else
+                {
+                    AxisId axisId = element as AxisId;
+                    if (axisId != null)
+                        this.CB(axisId);
+                    else
+                    {
+                        BarGrouping grouping = element as BarGrouping;
+                        if (grouping != null)
+                        {
+                            if (grouping.Val == null || !grouping.Val.HasValue)
+                                continue;
+                            switch (grouping.Val.Value)
+                            {
+                            case BarGroupingValues.Stacked:
+                                SeriesGrouping = GroupingValues.Stacked;
+                                break;
+                            case BarGroupingValues.PercentStacked:
+                                SeriesGrouping = GroupingValues.PercentStacked;
+                                break;
+                            case BarGroupingValues.Clustered:
+                            // Clustered and Standard bars are both laid out side by side with no
+                            // stacking.
+                            case BarGroupingValues.Standard:
+                                SeriesGrouping = GroupingValues.Standard;
+                                break;
+                            }
+                        }
+                        else
+                        {
+                            GapWidth gap = element as GapWidth;
+                            if (gap != null)
+                            {
+                                if (gap.Val != null)
+                                {
+                                    if (gap.Val.HasValue)
+                                        gapWidth = gap.Val.Value / 100.0;
+                                }
+                            }
+                            else
+                            {
+                                Overlap seriesOverlap = element as Overlap;
+                                if (seriesOverlap != null)
+                                {
+                                    if (seriesOverlap.Val != null)
+                                    {
+                                        if (seriesOverlap.Val.HasValue)
+                                            overlap = seriesOverlap.Val.Value / 100.0;
+                                    }
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+        }
+        #region Implementation
+
+        private OTD GetBarRect(SVC series, uint seriesIndex, int pointIndex, SVC baseSeries, out bool valueAxisVertical)
+        {
+            KJE categoryPoint = null;
+            KJE valuePoint = null;
+            VVC categoryAxis = null;
+            VVC valueAxis = null;
+            foreach (VVC axis in Parent.PlotArea.EH)
+            {
+                if (!Y(axis.Id))
+                    continue;
+                if (axis.Type == TVC.A)
+                {
+                    categoryPoint = axis.BG(pointIndex, true);
+                    categoryAxis = axis;
+                }
+                else
+                {
+                    valueAxis = axis;
+                    double? value = series.VerticalValues.G(pointIndex);
+                    if (value.HasValue)
+                        valuePoint = axis.BG(value.Value, true);
+                }
+            }
+            valueAxisVertical = (valueAxis != null) && valueAxis.IsVertical;
+            // With no category position or no value for this point, there is no bar to draw.
+            // Callers must handle null.
+            if (categoryPoint == null || valuePoint == null)
+                return null;
+            // The category and value points are summed to get one plot point, so each axis is
+            // taken to add only along its own direction.
+            KJE point = new KJE(categoryPoint.C + valuePoint.C, categoryPoint.D + valuePoint.D);
+            KJE basePoint = (baseSeries != null) ? GetBaseValuePoint(baseSeries, pointIndex) : null;
+            var segment = categoryAxis.CG(point, true);
+            if (segment == null)
+                return null;
+            double length = System.Math.Abs(categoryAxis.IsVertical ? segment.D.D - segment.C.D : segment.D.C - segment.C.C);
+            // Each bar takes one width and the category gap takes gapWidth widths. Adjacent bars
+            // share overlap of a width, so V bars plus the gap fill the category. Example: length
+            // 100, V 3, gapWidth 1.5, overlap 0 gives a bar width of 100 / 4.5, about 22.2.
+            double barWidth = length / (V + gapWidth - overlap * (V - 1));
+            // Half the gap goes before the first bar, so the group is centred in its category
+            // slot.
+            double gapOffset = barWidth * gapWidth / 2.0;
+            double overlapWidth = barWidth * overlap;
+            double x;
+            double y;
+            double width;
+            double height;
+            if (categoryAxis.IsVertical)
+            {
+                if (categoryAxis.IsSwapped)
+                {
+                    x = segment.D.C;
+                    // On a swapped axis the series order is reversed, so series 0 ends up at the
+                    // far end of the category.
+                    y = segment.D.D + gapOffset + (V - 1 - seriesIndex) * barWidth - (V - 1 - seriesIndex) * overlapWidth;
+                    width = point.C - segment.D.C;
+                    height = barWidth;
+                }
+                else
+                {
+                    x = segment.C.C;
+                    // Each later series moves one bar width along, less the overlapped part. With
+                    // overlap 1 all series sit at the same place.
+                    y = segment.C.D + gapOffset + seriesIndex * barWidth - seriesIndex * overlapWidth;
+                    width = point.C - segment.D.C;
+                    height = barWidth;
+                }
+                if (basePoint != null)
+                {
+                    // A stacked bar starts where the base series ends, so the start moves to the
+                    // base value and the length shrinks by the same amount.
+                    x += basePoint.C - segment.C.C;
+                    width -= basePoint.C - segment.C.C;
+                }
+            }
+            else
+            {
+                if (categoryAxis.IsSwapped)
+                {
+                    x = segment.D.C + gapOffset + (V - 1 - seriesIndex) * barWidth - (V - 1 - seriesIndex) * overlapWidth;
+                    y = point.D;
+                    width = barWidth;
+                    height = segment.C.D - point.D;
+                }
+                else
+                {
+                    x = segment.C.C + gapOffset + seriesIndex * barWidth - seriesIndex * overlapWidth;
+                    y = point.D;
+                    width = barWidth;
+                    height = segment.C.D - point.D;
+                }
+                if (basePoint != null)
+                {
+                    // The bar is shortened by the base series height, so only the part above the
+                    // series below it is drawn.
+                    height -= segment.C.D - basePoint.D;
+                }
+            }
+            return new OTD(x, y, width, height);
+        }
+
+        private KJE GetBaseValuePoint(SVC baseSeries, int pointIndex)
+        {
+            foreach (VVC axis in Parent.PlotArea.EH)
+            {
+                if (Y(axis.Id) && (axis.Type == TVC.B))
+                {
+                    double? value = baseSeries.VerticalValues.G(pointIndex);
+                    if (value.HasValue)
+                        return axis.BG(value.Value, true);
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns the nearest earlier series whose value at this point has the same sign. That
+        /// series is the base the bar stacks on. Returns null for unstacked charts, for missing
+        /// values, and when no earlier series matches.
+        /// </summary>
+        private SVC GetStackBaseSeries(SVC series, int pointIndex)
+        {
+            if (SeriesGrouping == GroupingValues.Standard)
+                return null;
+            double? value = series.ValueAxisValues.G(pointIndex);
+            if (!value.HasValue)
+                return null;
+            uint index = series.Index;
+            for (uint previous = GetPreviousSeriesIndex(index); previous != uint.MaxValue; previous = GetPreviousSeriesIndex(previous))
+            {
+                SVC previousSeries = Z(previous);
+                double? previousValue = previousSeries.ValueAxisValues.G(pointIndex);
+                // An earlier series with no value here is skipped, and the search goes on further
+                // back.
+                if (!previousValue.HasValue)
+                    continue;
+                // Positive bars stack on positive bars and negative on negative. A zero gives a
+                // sign product of 0, so it matches either side.
+                if (System.Math.Sign(value.Value) * System.Math.Sign(previousValue.Value) >= 0)
+                    return previousSeries;
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Returns the index that comes just before the given one in X's order. Returns
+        /// uint.MaxValue when the index is the first one or is not found, which ends the stacking
+        /// walk.
+        /// </summary>
+        private uint GetPreviousSeriesIndex(uint index)
+        {
+            uint previous = uint.MaxValue;
+            foreach (uint current in X)
+            {
+                if (current == index)
+                    break;
+                previous = current;
+            }
+            return previous;
+        }
+        #endregion
+    }
+
+    internal static class XVC
+    {
+        #region Public static methods
+        /// <summary>
+        /// Builds an underline decoration from the Word underline settings and stores it on the run
+        /// properties. Dashed styles get a dash pattern, and heavy styles use a 1.0 pen instead of
+        /// 0.5.
+        /// </summary>
+        public static void A(YXC properties, Underline underline, Brush defaultBrush, OLD context)
+        {
+            var decorations = new TextDecorationCollection(TextDecorations.Underline);
+            if (decorations.Count == 0)
+                return;
+            Brush brush = YHD.A(underline.Color, underline.ThemeColor, underline.ThemeShade, underline.ThemeTint, defaultBrush as SolidColorBrush, context);
+            TextDecoration decoration = decorations[0].Clone();
+            if (underline.Val != null)
+            {
+                switch (underline.Val.Value)
+                {
+                case UnderlineValues.None:
+                    // An explicit None leaves the properties untouched, so no underline is added.
+                    return;
+                case UnderlineValues.Thick:
+                    decoration.Pen = new Pen(brush, 1.0);
+                    break;
+                case UnderlineValues.Dotted:
+                    decoration.Pen = new Pen(brush, 0.5);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 2, 4 }, 0);
+                    break;
+                case UnderlineValues.DottedHeavy:
+                    decoration.Pen = new Pen(brush, 1.0);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 1, 3 }, 0);
+                    break;
+                case UnderlineValues.Dash:
+                    decoration.Pen = new Pen(brush, 0.5);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 12, 8 }, 0);
+                    break;
+                case UnderlineValues.DashedHeavy:
+                    decoration.Pen = new Pen(brush, 1.0);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 6, 4 }, 0);
+                    break;
+                case UnderlineValues.DashLong:
+                    decoration.Pen = new Pen(brush, 0.5);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 24, 14 }, 0);
+                    break;
+                case UnderlineValues.DashLongHeavy:
+                    decoration.Pen = new Pen(brush, 1.0);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 20, 10 }, 0);
+                    break;
+                case UnderlineValues.DotDash:
+                    decoration.Pen = new Pen(brush, 0.5);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 2, 5, 12, 5 }, 0);
+                    break;
+                case UnderlineValues.DashDotHeavy:
+                    decoration.Pen = new Pen(brush, 1.0);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 1, 4, 6, 4 }, 0);
+                    break;
+                case UnderlineValues.DotDotDash:
+                    decoration.Pen = new Pen(brush, 0.5);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 2, 5, 2, 5, 12, 5 }, 0);
+                    break;
+                case UnderlineValues.DashDotDotHeavy:
+                    decoration.Pen = new Pen(brush, 1.0);
+                    decoration.Pen.DashStyle = new DashStyle(new double[] { 1, 4, 1, 4, 6, 4 }, 0);
+                    break;
+                default:
+                    decoration.Pen = new Pen(brush, 0.5);
+                    break;
+                }
+            }
+            else
+                decoration.Pen = new Pen(brush, 0.5);
+            // The cloned template is swapped in for the original, so the collection holds exactly
+            // one underline.
+            decorations.Remove(decorations[0]);
+            decorations.Add(decoration);
+            properties.BB<TextDecorationCollection>(TWC.F(DWC.U, decorations));
+        }
+
+        /// <summary>
+        /// Draws an underline for a run. Decorations without a pen are ignored.
+        /// </summary>
+        public static void B(DWC run, TextDecoration decoration)
+        {
+            if (decoration.Pen == null)
+                return;
+            SolidColorBrush brush = decoration.Pen.Brush as SolidColorBrush;
+            WED path = WED.GE(run.BindingElement, null, false);
+            // Black is used when the pen brush is not a solid colour.
+            path.HD = (brush != null) ? brush.Color : System.Windows.Media.Color.FromRgb(0, 0, 0);
+            if (decoration.Pen.DashStyle != null)
+            {
+                DoubleCollection dashes = decoration.Pen.DashStyle.Dashes;
+                if (dashes != null)
+                {
+                    if (dashes.Count > 0)
+                    {
+                        double[] dashArray = new double[dashes.Count];
+                        dashes.CopyTo(dashArray, 0);
+                        path.ID = dashArray;
+                    }
+                }
+            }
+            double y = run.BoundingBox.G - run.Metrics.ActualBaseline + run.Metrics.Baseline + decoration.Pen.Thickness;
+            double thickness;
+            // When a neighbouring run has the same dash pattern, the run's own metrics are used.
+            // This keeps a continuous underline level across runs. Otherwise the typeface values
+            // scaled by the em size are used.
+            if (SameDashes(FindDecoration(run.Previous as DWC, TextDecorationLocation.Underline), decoration) || SameDashes(FindDecoration(run.Next as DWC, TextDecorationLocation.Underline), decoration))
+            {
+                y += run.Metrics.UnderlinePosition;
+                thickness = run.Metrics.UnderlineThickness;
+            }
+            else
+            {
+                y += System.Math.Abs(run.Metrics.Properties.Typeface.UnderlinePosition * run.Metrics.Properties.FontRenderingEmSize);
+                thickness = run.Metrics.Properties.Typeface.UnderlineThickness * run.Metrics.Properties.FontRenderingEmSize;
+            }
+            path.GD = thickness;
+            path.UE();
+            path.XC(run.BoundingBox.F, y, true);
+            path.XE(run.BoundingBox.F + run.BoundingBox.H, y, true);
+            path.VE();
+            path.UC();
+            run.IE(path);
+        }
+
+        public static void C(DWC run)
+        {
+            WED path = WED.GE(run.BindingElement, null, false);
+            path.HD = System.Windows.Media.Color.FromRgb(0, 0, 0);
+            path.GD = run.Metrics.Properties.Typeface.StrikethroughThickness * run.Metrics.Properties.FontRenderingEmSize;
+            // The strikethrough position is measured up from the baseline, so it is subtracted,
+            // along with the line thickness.
+            double y = run.BoundingBox.G - run.Metrics.ActualBaseline + run.Metrics.Baseline - path.GD - run.Metrics.Properties.Typeface.StrikethroughPosition * run.Metrics.Properties.FontRenderingEmSize;
+            path.UE();
+            path.XC(run.BoundingBox.F, y, true);
+            path.XE(run.BoundingBox.F + run.BoundingBox.H, y, true);
+            path.VE();
+            path.UC();
+            run.IE(path);
+        }
+        #endregion
+
+        #region Private static methods
+        private static TextDecoration FindDecoration(DWC run, TextDecorationLocation location)
+        {
+            if (run == null || run.Style == null)
+                return null;
+            TextDecorationCollection decorations = null;
+            if (run.Style.Z(DWC.U, ref decorations))
+            {
+                foreach (var decoration in decorations)
+                {
+                    if (decoration.Location == location)
+                        return decoration;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Two decorations match only when both have pens and have equal dash lists. Both having no
+        /// dash style also counts as a match.
+        /// </summary>
+        private static bool SameDashes(TextDecoration first, TextDecoration second)
+        {
+            if (first == null || second == null)
+                return false;
+            if (first.Pen == null || second.Pen == null)
+                return false;
+            if (first.Pen.DashStyle == null)
+            {
+                if (second.Pen.DashStyle == null)
+                    return true;
+            }
+            if (first.Pen.DashStyle == null || second.Pen.DashStyle == null)
+                return false;
+            var firstDashes = first.Pen.DashStyle.Dashes;
+            var secondDashes = second.Pen.DashStyle.Dashes;
+            if (firstDashes == null && secondDashes == null)
+                return true;
+            if (firstDashes == null || secondDashes == null || firstDashes.Count != secondDashes.Count)
+                return false;
+            for (int index = 0; index < firstDashes.Count; ++index)
+            {
+                if (firstDashes[index] != secondDashes[index])
+                    return false;
+            }
+            return true;
+        }
+        #endregion
+    }
+}

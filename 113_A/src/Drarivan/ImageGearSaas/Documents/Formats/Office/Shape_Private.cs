@@ -1,0 +1,1043 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.IO.Packaging;
+using System.Linq;
+using System.Windows.Media;
+using DocumentFormat.OpenXml;
+
+using Documents = System.Windows.Documents;
+using vml = DocumentFormat.OpenXml.Vml;
+
+namespace Drarivan.ImageGearSaas.Documents.Formats.Office
+{
+    #region QYC
+
+    internal class QYC : DVC
+    {
+        private vml.Line line;
+
+        public QYC(vml.Line line, LXC owner, DGD document, LCD layout, DVC baseShape) : base(line, owner, document, layout, baseShape)
+        {
+            this.line = line;
+        }
+
+        public static void Z(vml.Line line, LXC owner, DGD document, LCD layout)
+        {
+            QYC shape = new QYC(line, owner, document, layout, null);
+            shape.Z();
+            owner.QJ(shape.Container);
+        }
+
+        public override void Z()
+        {
+            base.Z();
+
+            Color strokeColor = Attributes.Y ?? Colors.Black;
+            double strokeWeight = Attributes.Z;
+
+            // A stroked line, meaning stroked is absent or true, is never thinner than 1. An
+            // explicitly unstroked line keeps its weight, which may be 0. A weight of 0 leaves the
+            // path without stroke colour or width below.
+            if ((line.Stroked == null || line.Stroked.Value) && strokeWeight < 1.0)
+            {
+                strokeWeight = 1.0;
+            }
+
+            double startX;
+            double startY;
+            double endX;
+            double endY;
+
+            // The flip value decides which stored corner becomes the start and which the end.
+            // vertFlip swaps only the X ends, horz swaps only the Y ends, and vertical and
+            // horzFlip swap both. Any other value keeps N,O as the start and G,H as the end.
+            switch (Attributes.BB)
+            {
+                case "vertFlip":
+                    endX = Attributes.N;
+                    startY = Attributes.O;
+                    startX = Attributes.G;
+                    endY = Attributes.H;
+                    break;
+                case "horz":
+                    startX = Attributes.N;
+                    endY = Attributes.O;
+                    endX = Attributes.G;
+                    startY = Attributes.H;
+                    break;
+                case "vertical":
+                case "horzFlip":
+                    endX = Attributes.N;
+                    endY = Attributes.O;
+                    startX = Attributes.G;
+                    startY = Attributes.H;
+                    break;
+                default:
+                    startX = Attributes.N;
+                    startY = Attributes.O;
+                    endX = Attributes.G;
+                    endY = Attributes.H;
+                    break;
+            }
+
+            // Coordinates are mapped through the parent group's transform only when Attributes.I
+            // is false and the line sits inside a parent. Both ends must go through the same
+            // transform, so the start and the end are each passed to D in turn.
+            if (!Attributes.I && line.Parent != null)
+            {
+                IVC transform = new IVC(Document.ShapeTypeStorage, line.Parent, ParentParagraph.BindingElement.SP.TN);
+                System.Windows.Point point = transform.D(new System.Windows.Point(startX, startY));
+                startX = point.X;
+                startY = point.Y;
+                point.X = endX;
+                point.Y = endY;
+                point = transform.D(point);
+                endX = point.X;
+                endY = point.Y;
+            }
+
+            KBD path = KBD.GH(Container.BindingElement, "http://schemas.openxmlformats.org/officeDocument/2006/drawingml/2006/main");
+            path.TK();
+            path.ME(startX, startY, true);
+            path.XK(endX, endY, true);
+            path.UK();
+            path.IE();
+            if (strokeWeight != 0.0)
+            {
+                path.RF = strokeColor;
+                path.QF = strokeWeight;
+            }
+
+            Container.Add(path);
+            // The margin is twice the stroke weight on each side. For example, a weight of 1.5
+            // gives a margin of 3, so DB receives the width reduced by 6.
+            double margin = (2.0 * strokeWeight);
+            DB(Size.Width - 2.0 * margin, margin, margin);
+            path.TF = ZZC.E(StrokeDashArray, strokeWeight);
+            // The line becomes a floater only when its attribute says so and it either has no base
+            // shape or its base shape is itself floating. The paragraph is flagged in that case as
+            // well.
+            if (Attributes.M == EJD.DJD.C && (BaseElement == null || BaseElement.Container.IsFloater))
+            {
+                Container.IsFloater = true;
+                ParentParagraph.TextFlags |= OWC.I;
+            }
+        }
+
+        protected override EJD AB()
+        {
+            EJD result = new EJD((string)line.Style);
+            result.D.Add("coordsize", (string)line.CoordinateSize);
+            result.D.Add("coordorigin", (string)line.CoordinateOrigin);
+            result.D.Add("strokecolor", (string)line.StrokeColor);
+            result.D.Add("strokeweight", (string)line.StrokeWeight);
+            string from = line.From.Value;
+            char[] separator = new char[1]
+            {
+                ','
+            };
+            // from and to are expected as "x,y". A value without a comma makes the [1] index
+            // throw, and a missing From or To makes .Value throw.
+            string[] fromParts = from.Split(separator);
+            string to = line.To.Value;
+            char[] separator2 = new char[1]
+            {
+                ','
+            };
+            string[] toParts = to.Split(separator2);
+            result.D["_x0078_xxx1"] = fromParts[0];
+            result.D["_y0079_yyy1"] = fromParts[1];
+            result.D["_x0078_xxx2"] = toParts[0];
+            result.D["_y0079_yyy2"] = toParts[1];
+            // This runs after coordsize and coordorigin were already added above. It adds them
+            // again with Dictionary-style Add semantics, which relies on D accepting repeated
+            // keys.
+            AddCoordinateAttributes(result);
+            return result;
+        }
+
+        private void AddCoordinateAttributes(EJD attributes)
+        {
+            // The defaults are filled in only when at least one coordinate attribute is present.
+            // Then a missing origin becomes "0,0" and a missing size becomes "1000,1000".
+            if (line.CoordinateSize != null || line.CoordinateOrigin != null)
+            {
+                if (line.CoordinateOrigin != null)
+                {
+                    attributes.D.Add("coordorigin", (string)line.CoordinateOrigin);
+                }
+                else
+                {
+                    attributes.D.Add("coordorigin", "0,0");
+                }
+
+                if (line.CoordinateSize != null)
+                {
+                    attributes.D.Add("coordsize", (string)line.CoordinateSize);
+                }
+                else
+                {
+                    attributes.D.Add("coordsize", "1000,1000");
+                }
+            }
+        }
+    }
+
+    #endregion
+
+    #region RYC
+
+    [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "This inheritance has a good maintainability - shut up.")]
+    internal class RYC : LQC
+    {
+        private System.Windows.Media.GradientBrush brush;
+
+        public System.Windows.Media.GradientBrush Brush
+        {
+            get
+            {
+                return brush;
+            }
+            private set
+            {
+                brush = value;
+            }
+        }
+
+        private RYC(JSD element) : base(element)
+        {
+        }
+
+        public static RYC UG(DocumentFormat.OpenXml.Drawing.GradientFill gradientFill, RZC bounds, double rotation, LXC owner)
+        {
+            var gradientStops = new GradientStopCollection();
+            if (gradientFill.GradientStopList != null)
+            {
+                foreach (OpenXmlElement child in gradientFill.GradientStopList)
+                {
+                    DocumentFormat.OpenXml.Drawing.GradientStop gradientStop = (DocumentFormat.OpenXml.Drawing.GradientStop)child;
+                    GHD colorReader = new GHD(gradientFill);
+                    colorReader.N(gradientStop);
+                    Color? color = colorReader.M();
+                    if (color.HasValue)
+                    {
+                        System.Windows.Media.GradientStop stop = new System.Windows.Media.GradientStop
+                        {
+                            Color = color.Value,
+                            Offset = JDD.G(gradientStop.Position.Value)
+                        };
+                        gradientStops.Add(stop);
+                    }
+                }
+            }
+
+            // Stops whose colour cannot be resolved are dropped. With no usable stops, no fill is
+            // produced at all.
+            if (gradientStops.Count == 0)
+            {
+                return null;
+            }
+
+            // An explicit rotWithShape="0" ignores the shape rotation. An absent attribute keeps
+            // it.
+            if (gradientFill.RotateWithShape != null && !gradientFill.RotateWithShape.Value)
+            {
+                rotation = 0.0;
+            }
+
+            System.Windows.Media.GradientBrush gradientBrush = null;
+            // When several lin or path children are present, the last one that yields a brush
+            // wins.
+            foreach (OpenXmlElement element in gradientFill.Elements())
+            {
+                DocumentFormat.OpenXml.Drawing.LinearGradientFill linearGradientFill = element as DocumentFormat.OpenXml.Drawing.LinearGradientFill;
+                if (linearGradientFill != null)
+                {
+                    gradientBrush = CreateLinearBrush(linearGradientFill, gradientStops, bounds, rotation);
+                    continue;
+                }
+
+                DocumentFormat.OpenXml.Drawing.PathGradientFill pathGradientFill = element as DocumentFormat.OpenXml.Drawing.PathGradientFill;
+                if (pathGradientFill != null)
+                {
+                    gradientBrush = CreateRadialBrush(pathGradientFill, gradientStops, rotation);
+                }
+            }
+
+            if (gradientBrush == null)
+            {
+                return null;
+            }
+
+            return FromBrush(gradientBrush, bounds, owner);
+        }
+
+        protected override JQC IF(OIE document)
+        {
+            return new RYC(document.CreateElement(string.Empty, CF, "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD)
+            {
+                IsRoot = true
+            };
+        }
+
+        protected override JQC JF(OIE document)
+        {
+            return new RYC(document.CreateElement(string.Empty, PF, "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD);
+        }
+
+        private static RYC FromBrush(System.Windows.Media.GradientBrush brush, RZC bounds, LXC owner)
+        {
+            RYC fill;
+            if (brush is System.Windows.Media.LinearGradientBrush linearBrush)
+            {
+                fill = new RYC(owner.BindingElement.SP.CreateElement(string.Empty, "lin", "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD);
+                fill.BG("x0", Math.Round(linearBrush.StartPoint.X, 2));
+                fill.BG("y0", Math.Round(linearBrush.StartPoint.Y, 2));
+                fill.BG("x1", Math.Round(linearBrush.EndPoint.X, 2));
+                fill.BG("y1", Math.Round(linearBrush.EndPoint.Y, 2));
+                // Absolute mapping is marked with "flip" so the stored start and end points are
+                // read as absolute rather than relative.
+                if (linearBrush.MappingMode == System.Windows.Media.BrushMappingMode.Absolute)
+                {
+                    fill.KH = "flip";
+                }
+            }
+            else
+            {
+                if (!(brush is System.Windows.Media.RadialGradientBrush radialBrush))
+                {
+                    return null;
+                }
+
+                fill = new RYC(owner.BindingElement.SP.CreateElement(string.Empty, "path", "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD);
+                double centerX = Math.Round(radialBrush.Center.X, 2);
+                double centerY = Math.Round(radialBrush.Center.Y, 2);
+                double originX = Math.Round(radialBrush.GradientOrigin.X, 2);
+                double originY = Math.Round(radialBrush.GradientOrigin.Y, 2);
+
+                // A radial fill in a non-square box is stored in square units. The centre and
+                // origin are scaled along the longer side's partner axis, and the aspect ratio is
+                // written to JH. For example, a width of 200 and a height of 100 halve cy and fy
+                // and write "val funcname(1.00, 2.00)".
+                if (bounds != null && !bounds.I && bounds.Width != bounds.Height)
+                {
+                    if (bounds.Width > bounds.Height)
+                    {
+                        centerY *= bounds.Height / bounds.Width;
+                        originY *= bounds.Height / bounds.Width;
+                        fill.JH = string.Format(CultureInfo.InvariantCulture, "val funcname({0:N2}, {1:N2})", 1.0, bounds.Width / bounds.Height);
+                    }
+                    else
+                    {
+                        centerX *= bounds.Width / bounds.Height;
+                        originX *= bounds.Width / bounds.Height;
+                        fill.JH = string.Format(CultureInfo.InvariantCulture, "val funcname({0:N2}, {1:N2})", bounds.Height / bounds.Width, 1.0);
+                    }
+                }
+
+                fill.BG("cx", centerX);
+                fill.BG("cy", centerY);
+                fill.BG("fx", originX);
+                fill.BG("fy", originY);
+                // Only RadiusX is written. CreateRadialBrush always sets RadiusY equal to it.
+                fill.BG("r", radialBrush.RadiusX);
+            }
+
+            foreach (System.Windows.Media.GradientStop gradientStop in brush.GradientStops)
+            {
+                fill.MH(gradientStop.Offset, gradientStop.Color);
+            }
+
+            fill.Brush = brush;
+            fill.EF(owner, null);
+            return fill;
+        }
+
+        private static System.Windows.Media.GradientBrush CreateLinearBrush(DocumentFormat.OpenXml.Drawing.LinearGradientFill linearFill, System.Windows.Media.GradientStopCollection stops, RZC bounds, double rotation)
+        {
+            double angle = JDD.H(linearFill.Angle);
+            if (rotation > 0.0)
+            {
+                // The rotation is added with a single wrap, so a sum of 400 gives 40. Only
+                // positive rotations are applied, and a negative rotation is ignored.
+                angle = ((!(angle + rotation >= 360.0)) ? (angle + rotation) : (angle + rotation - 360.0));
+            }
+
+            // LH returns start and end points relative to the box, in the 0 to 1 range. They are
+            // scaled into absolute coordinates, hence the Absolute mapping mode. For example, a
+            // box at X 10 with width 200 maps 0.5 to 110.
+            LQC.LH(angle, bounds.Width, bounds.Height, out double startX, out double startY, out double endX, out double endY);
+            startX = bounds.X + startX * bounds.Width;
+            startY = bounds.Y + startY * bounds.Height;
+            endX = bounds.X + endX * bounds.Width;
+            endY = bounds.Y + endY * bounds.Height;
+            return new System.Windows.Media.LinearGradientBrush(stops, new System.Windows.Point(startX, startY), new System.Windows.Point(endX, endY))
+            {
+                MappingMode = System.Windows.Media.BrushMappingMode.Absolute
+            };
+        }
+
+        private static System.Windows.Media.GradientBrush CreateRadialBrush(DocumentFormat.OpenXml.Drawing.PathGradientFill pathFill, System.Windows.Media.GradientStopCollection stops, double rotation)
+        {
+            if (pathFill.Path == null || !pathFill.Path.HasValue)
+            {
+                return null;
+            }
+
+            System.Windows.Media.RadialGradientBrush radialGradientBrush = null;
+            // Only circle path fills produce a brush. Rect and shape paths return null, and the
+            // whole gradient then yields no fill.
+            if (pathFill.Path.Value == DocumentFormat.OpenXml.Drawing.PathShadeValues.Circle)
+            {
+                radialGradientBrush = new System.Windows.Media.RadialGradientBrush(stops);
+                if (pathFill.FillToRectangle != null)
+                {
+                    double centerX = 0.0;
+                    double centerY = 0.0;
+                    double maxX = 1.0;
+                    double maxY = 1.0;
+                    if (pathFill.FillToRectangle.Left != null)
+                    {
+                        centerX = JDD.G(pathFill.FillToRectangle.Left.Value);
+                    }
+
+                    if (pathFill.FillToRectangle.Top != null)
+                    {
+                        centerY = JDD.G(pathFill.FillToRectangle.Top.Value);
+                    }
+
+                    // A rotated shape rotates the fill-to centre about the middle of the box,
+                    // (0.5, 0.5).
+                    if (rotation > 0.0)
+                    {
+                        double rotatedX = Math.Cos(rotation * Math.PI / 180.0) * (centerX - 0.5) - Math.Sin(rotation * Math.PI / 180.0) * (centerY - 0.5) + 0.5;
+                        double rotatedY = Math.Sin(rotation * Math.PI / 180.0) * (centerX - 0.5) + Math.Cos(rotation * Math.PI / 180.0) * (centerY - 0.5) + 0.5;
+                        centerX = rotatedX;
+                        centerY = rotatedY;
+                    }
+
+                    // The radius is the distance from the centre to the farthest corner of the
+                    // unit box, so the gradient reaches every corner. For example, a centre at
+                    // (0.2, 0.3) uses the corner (1, 1) and gives a radius of about 1.06.
+                    double cornerX = (!(centerX <= maxX - centerX)) ? 0.0 : maxX;
+                    double cornerY = (!(centerY <= maxY - centerY)) ? 0.0 : maxY;
+                    double radiusX = Math.Sqrt(Math.Pow(Math.Abs(centerX - cornerX), 2.0) + Math.Pow(Math.Abs(centerY - cornerY), 2.0));
+                    double radiusY = radiusX;
+                    radialGradientBrush.Center = new System.Windows.Point(centerX, centerY);
+                    radialGradientBrush.GradientOrigin = new System.Windows.Point(centerX, centerY);
+                    radialGradientBrush.RadiusX = (radialGradientBrush.RadiusY = Math.Max(radiusX, radiusY));
+                }
+            }
+
+            return radialGradientBrush;
+        }
+    }
+
+    #endregion
+
+    #region TYC
+
+    internal class TYC
+    {
+        private const string RelationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument";
+        private const string DocumentContentType = "application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml";
+        private const string TemplateContentType = "application/vnd.openxmlformats-officedocument.wordprocessingml.template.main+xml";
+        private const string MacroDocumentContentType = "application/vnd.ms-word.document.macroEnabled.main+xml";
+        private const string MacroTemplateContentType = "application/vnd.ms-word.template.macroEnabledTemplate.main+xml";
+        private Stream input;
+
+        private byte[] zipSignature = new byte[4]
+        {
+            80,
+            75,
+            3,
+            4
+        };
+
+        public TYC(Stream stream)
+        {
+            // The stream must be seekable. Every check starts from position 0.
+            input = stream;
+            input.Seek(0L, SeekOrigin.Begin);
+        }
+
+        [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "It is by design, any thrown exception means incorrect WordprocessingML package.")]
+        public bool H()
+        {
+            try
+            {
+                if (HasZipSignature())
+                {
+                    // Any package whose main part is one of the four word-processing content types
+                    // counts. Template and macro-enabled variants pass as well.
+                    return (GetDocumentType() & SYC.F) == SYC.F;
+                }
+            }
+            catch (Exception)
+            {
+            }
+            finally
+            {
+                // The stream is always rewound so the caller can read it again from the start.
+                input.Seek(0L, SeekOrigin.Begin);
+            }
+
+            return false;
+        }
+
+        private bool HasZipSignature()
+        {
+            byte[] header = new byte[4];
+            // A stream shorter than four bytes leaves zeros in the unread slots, so the comparison
+            // fails rather than throwing.
+            input.Read(header, 0, 4);
+
+            if (zipSignature[0] == header[0] && zipSignature[1] == header[1] && zipSignature[2] == header[2])
+            {
+                return zipSignature[3] == header[3];
+            }
+
+            return false;
+        }
+
+        private SYC GetDocumentType()
+        {
+            // The signature check advanced the stream, and Package.Open needs the package from its
+            // first byte.
+            input.Seek(0L, SeekOrigin.Begin);
+
+            try
+            {
+                using (Package package = Package.Open(input))
+                {
+                    PackageRelationshipCollection relationshipsByType = package.GetRelationshipsByType("http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument");
+                    if (relationshipsByType != null && relationshipsByType.Count() != 0)
+                    {
+                        // Only the first officeDocument relationship is examined.
+                        string text = relationshipsByType.ElementAt(0).TargetUri.OriginalString;
+                        if (!string.IsNullOrEmpty(text))
+                        {
+                            // Package parts are addressed by absolute part names, so a relative
+                            // target is made to start with "/".
+                            if (!text.StartsWith("/", StringComparison.Ordinal))
+                            {
+                                text = "/" + text;
+                            }
+                            PackagePart part = package.GetPart(new Uri(text, UriKind.Relative));
+                            if (part != null)
+                            {
+                                if (string.Compare(part.ContentType, "application/vnd.openxmlformats-officedocument.wordprocessingml.document.main+xml", StringComparison.OrdinalIgnoreCase) == 0)
+                                {
+                                    return SYC.B | SYC.F;
+                                }
+
+                                if (string.Compare(part.ContentType, "application/vnd.openxmlformats-officedocument.wordprocessingml.template.main+xml", StringComparison.OrdinalIgnoreCase) == 0)
+                                {
+                                    return SYC.C | SYC.F;
+                                }
+
+                                if (string.Compare(part.ContentType, "application/vnd.ms-word.document.macroEnabled.main+xml", StringComparison.OrdinalIgnoreCase) == 0)
+                                {
+                                    return SYC.D | SYC.F;
+                                }
+
+                                if (string.Compare(part.ContentType, "application/vnd.ms-word.template.macroEnabledTemplate.main+xml", StringComparison.OrdinalIgnoreCase) == 0)
+                                {
+                                    return SYC.E | SYC.F;
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+
+            // SYC.A is also returned for unknown content types and for I/O errors, and it never
+            // includes SYC.F.
+            return SYC.A;
+        }
+    }
+
+    #endregion
+
+    #region UYC
+
+    internal class UYC : HSC
+    {
+        private UYC(JSD element) : base(element)
+        {
+        }
+
+        public double HI
+        {
+            get
+            {
+                return GF<double>("x0");
+            }
+            set
+            {
+                HF("x0", Math.Round(value, 2));
+            }
+        }
+
+        public double II
+        {
+            get
+            {
+                return GF<double>("y0");
+            }
+            set
+            {
+                HF("y0", Math.Round(value, 2));
+            }
+        }
+
+        public double JI
+        {
+            get
+            {
+                return GF<double>("x1");
+            }
+            set
+            {
+                HF("x1", Math.Round(value, 2));
+            }
+        }
+
+        public double KI
+        {
+            get
+            {
+                return GF<double>("y1");
+            }
+            set
+            {
+                HF("y1", Math.Round(value, 2));
+            }
+        }
+
+        public static UYC AG(OIE document, System.Windows.Media.LinearGradientBrush brush)
+        {
+            UYC fill = new UYC(document.CreateElement(string.Empty, "lin", "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD)
+            {
+                HI = brush.StartPoint.X,
+                II = brush.StartPoint.Y,
+                JI = brush.EndPoint.X,
+                KI = brush.EndPoint.Y
+            };
+            if (brush.MappingMode == System.Windows.Media.BrushMappingMode.Absolute)
+            {
+                fill.TG = "flip";
+            }
+
+            foreach (var gradientStop in brush.GradientStops)
+            {
+                fill.UG(gradientStop.Offset, gradientStop.Color);
+            }
+
+            return fill;
+        }
+
+        /// <summary>
+        /// Translating the fill moves both gradient end points by the same amount as the base
+        /// element.
+        /// </summary>
+        public override void BE(double dx, double dy)
+        {
+            base.BE(dx, dy);
+            HI += dx;
+            II += dy;
+            JI += dx;
+            KI += dy;
+        }
+
+        protected override FSC TE(OIE document)
+        {
+            return new UYC(document.CreateElement(string.Empty, NE, "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD)
+            {
+                IsRoot = true
+            };
+        }
+
+        protected override FSC UE(OIE document)
+        {
+            return new UYC(document.CreateElement(string.Empty, "lin", "http://schemas.openxmlformats.org/drawingml/2006/main") as JSD);
+        }
+    }
+
+    #endregion
+
+    #region VYC
+
+    internal class VYC : OQC
+    {
+        public VYC(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD settings) : base(shape, transform, adjustValues, settings)
+        {
+        }
+
+        /// <summary>
+        /// The top and bottom guides both come from the two adjustment values.
+        /// </summary>
+        protected override void S()
+        {
+            Formula.D("t", "#0,#1");
+            Formula.D("b", "#0,#1");
+        }
+
+        protected override System.Collections.Generic.ICollection<VKD> R(System.Collections.Generic.ICollection<OPC> guides)
+        {
+            Formula.D("dx", "val #1");
+            Formula.D("dy", "val #0");
+            Formula.D("adx", "abs #1");
+            Formula.D("a3", "sum #1 0 #0");
+            Formula.D("x0", "#0");
+            Formula.D("x3", "wd2+adx");
+            Formula.D("y0", "#1");
+            Formula.D("y1", "sum #0 0 #1");
+            Formula.D(WLD.B(4061), WLD.B(24185));
+            Formula.D("x1", WLD.B(24212));
+            // Horizontal guides are read through V and vertical guides through W.
+            double left = V("t");
+            double tipX = V("r");
+            double arrowTop = W("dy");
+            double arrowBottom = W("a3");
+            double x0 = V("x0");
+            double y0 = W("y0");
+            double y1 = W("y1");
+            double tipY = W("y3");
+            // The text box is inset by the shaft's left edge and top, and by the distance from the
+            // right and bottom edges to x1 and y1.
+            T.Left = Formula.E("t");
+            T.Top = Formula.E("y0");
+            T.Right = base.Width - Formula.E("x1");
+            T.Bottom = base.Height - Formula.E("y1");
+            YUC path = YUC.AG(base.Shape.BindingElement, "http://schemas.openxmlformats.org/officeDocument/2006/drawingml/2006/main");
+            path.IsClosed = true;
+            path.IH();
+            // Seven points make a closed outline. The shaft runs from left to x0, rises to the top
+            // of the arrow, goes to the tip, comes back down to the bottom of the arrow, and
+            // closes along the lower edge of the shaft.
+            path.CE(left, y0, true);
+            path.LH(x0, y0, true);
+            path.LH(x0, arrowTop, true);
+            path.LH(tipX, tipY, true);
+            path.LH(x0, arrowBottom, true);
+            path.LH(x0, y1, true);
+            path.LH(left, y1, true);
+            // The shape transform is applied before JH and ZD. Applied afterwards, it would not
+            // reach the rendered path.
+            path.KH(base.ShapeTransform);
+            path.JH();
+            path.ZD();
+            VKD item = new VKD(path, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
+            return new List<VKD>(1)
+            {
+                item
+            };
+        }
+    }
+
+    #endregion
+
+    #region WYC
+
+    internal class WYC : XQC
+    {
+        private const double LabelOffset = 8.0;
+
+        private readonly DocumentFormat.OpenXml.Drawing.Charts.ScatterChart chart;
+
+        private DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues style;
+
+        private WYC(DocumentFormat.OpenXml.Drawing.Charts.ScatterChart chart, AZC owner) : base(owner)
+        {
+            this.chart = chart;
+            Style = DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.LineMarker;
+        }
+
+        public DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues Style
+        {
+            get
+            {
+                return style;
+            }
+            private set
+            {
+                style = value;
+            }
+        }
+
+        /// <summary>
+        /// Line, Marker, Smooth and None map to LID.B, which makes Q build a connecting path. Every
+        /// other style, including the default LineMarker, maps to LID.A and builds no path.
+        /// </summary>
+        public override LID O
+        {
+            get
+            {
+                switch (Style)
+                {
+                    case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.None:
+                    case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Line:
+                    case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Marker:
+                    case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Smooth:
+                        return LID.B;
+                    default:
+                        return LID.A;
+                }
+            }
+        }
+
+        public override DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues P
+        {
+            get
+            {
+                return DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues.Right;
+            }
+        }
+
+        public static XQC AB(DocumentFormat.OpenXml.Drawing.Charts.ScatterChart chart, AZC owner)
+        {
+            WYC scatter = new WYC(chart, owner);
+            scatter.AB();
+            return scatter;
+        }
+
+        public override void Q()
+        {
+            foreach (SVC series in U)
+            {
+                int pointCount = series.JF;
+                List<KJE> markers = null;
+
+                if (ShowMarker)
+                {
+                    DocumentFormat.OpenXml.Drawing.Charts.MarkerStyleValues markerStyle = YKD.TH(series);
+                    // Picture markers get no marker list, so DB is never called for them.
+                    if (markerStyle != DocumentFormat.OpenXml.Drawing.Charts.MarkerStyleValues.Picture)
+                    {
+                        markers = new List<KJE>(pointCount);
+                    }
+                }
+
+                YUC path = null;
+                if (O == LID.B)
+                {
+                    path = series.MF(Parent.PlotArea.QE.BindingElement);
+                    path.IsClosed = false;
+                    path.IH();
+                }
+
+                KJE previous = null;
+                for (int i = 0; i < pointCount; i++)
+                {
+                    KJE point = GetPoint(series, i);
+                    if (point != null)
+                    {
+                        if (markers != null)
+                        {
+                            markers.Add(point);
+                        }
+
+                        if (path != null)
+                        {
+                            if (previous == null)
+                            {
+                                path.CE(point.C, point.D, true);
+                            }
+                            else
+                            {
+                                path.LH(point.C, point.D, true);
+                            }
+                        }
+                    }
+
+                    // previous is updated even when point is null. After a gap the next valid
+                    // point therefore uses LH from the last slot rather than CE, and the line only
+                    // starts a new figure when the very first slot is valid.
+                    previous = point;
+                }
+
+                if (path != null)
+                {
+                    path.JH();
+                    // The path points are plot-relative. Shifting by the plot area's initial
+                    // origin must happen after JH and before ZD, or the line is rendered without
+                    // the offset.
+                    path.BE(Parent.PlotArea.InitialRect.F, Parent.PlotArea.InitialRect.G);
+                    path.ZD();
+                    Parent.PlotArea.QE.QG(path);
+                }
+
+                if (markers != null)
+                {
+                    DB(series, markers);
+                }
+            }
+        }
+
+        public override void R()
+        {
+            foreach (SVC series in U)
+            {
+                if (!series.KF)
+                {
+                    continue;
+                }
+
+                int pointCount = series.JF;
+                for (int i = 0; i < pointCount; i++)
+                {
+                    KJE point = GetPoint(series, i);
+                    // Label placement stops at the first point that cannot be positioned. Later
+                    // labels in that series are not drawn, even if their points are valid, unlike
+                    // Q, which skips a gap and keeps drawing.
+                    if (point == null)
+                    {
+                        break;
+                    }
+
+                    XYC label = series.NF(i);
+                    if (label != null)
+                    {
+                        switch (series.LabelPos)
+                        {
+                            case DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues.Left:
+                                // Each offset moves the label's top-left corner so the label sits
+                                // LabelOffset (8) away from the point on the chosen side. Labels
+                                // to the left or right are centred vertically, and labels above or
+                                // below are centred horizontally. For example, Left with a label
+                                // 30 wide and 10 high moves the corner by (-38, -5).
+                                point.C -= label.PE.H + 8.0;
+                                point.D -= label.PE.I / 2.0;
+                                break;
+                            case DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues.Right:
+                                point.C += 8.0;
+                                point.D -= label.PE.I / 2.0;
+                                break;
+                            case DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues.Top:
+                                point.C -= label.PE.H / 2.0;
+                                point.D -= label.PE.I + 8.0;
+                                break;
+                            case DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues.Bottom:
+                                point.C -= label.PE.H / 2.0;
+                                point.D += 8.0;
+                                break;
+                            case DocumentFormat.OpenXml.Drawing.Charts.DataLabelPositionValues.Center:
+                                point.C -= label.PE.H / 2.0;
+                                point.D -= label.PE.I / 2.0;
+                                break;
+                        }
+
+                        // The label is moved in place to its final corner before it is rendered
+                        // and added to the plot area. Rendering before the move would draw it at
+                        // its unshifted position.
+                        label.QE.BE(point.C, point.D);
+                        label.QE.ZD();
+                        Parent.PlotArea.QE.QG(label.QE);
+                    }
+                }
+            }
+        }
+
+        protected override void S()
+        {
+            foreach (OpenXmlElement element in chart.Elements())
+            {
+                DocumentFormat.OpenXml.Drawing.Charts.ScatterChartSeries scatterChartSeries = element as DocumentFormat.OpenXml.Drawing.Charts.ScatterChartSeries;
+                if (scatterChartSeries != null)
+                {
+                    BB(scatterChartSeries);
+                    continue;
+                }
+
+                DocumentFormat.OpenXml.Drawing.Charts.AxisId axisId = element as DocumentFormat.OpenXml.Drawing.Charts.AxisId;
+                if (axisId != null)
+                {
+                    CB(axisId);
+                    continue;
+                }
+
+                DocumentFormat.OpenXml.Drawing.Charts.ScatterStyle scatterStyle = element as DocumentFormat.OpenXml.Drawing.Charts.ScatterStyle;
+                if (scatterStyle != null)
+                {
+                    // A ScatterStyle with no value falls back to LineMarker, the same default the
+                    // constructor sets.
+                    Style = scatterStyle.Val ?? DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.LineMarker;
+                }
+            }
+
+            // The line-only and smooth styles still turn markers on here. Only None and Marker
+            // leave ShowMarker false, which does not mirror the O mapping.
+            ShowMarker = ((Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.LineMarker) || (Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Line) || (Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Smooth));
+        }
+
+        /// <summary>
+        /// Builds a plot position by asking each axis the series uses for an offset along its own
+        /// direction and adding the two results. If either the horizontal or the vertical offset is
+        /// missing, the point is null, so a gap in either value list hides that point.
+        /// </summary>
+        private KJE GetPoint(SVC series, int index)
+        {
+            KJE horizontal = null;
+            KJE vertical = null;
+
+            foreach (VVC axis in Parent.PlotArea.EH)
+            {
+                if (!Y(axis.Id))
+                {
+                    continue;
+                }
+
+                // A category axis only falls back to the point index when the series has no values
+                // for that direction. With values present, a category axis is read through the
+                // value lists like any other axis.
+                bool hasValues = (axis.IsVertical && series.VerticalValues.Values != null) || (!axis.IsVertical && series.HorizontalValues.Values != null);
+                if (axis.Type == DocumentFormat.OpenXml.Drawing.Charts.AxisValues.CategoryAxis && !hasValues)
+                {
+                    KJE position = axis.BG((double)index, true);
+                    if (axis.IsVertical)
+                    {
+                        vertical = position;
+                    }
+                    else
+                    {
+                        horizontal = position;
+                    }
+                }
+                else if (axis.IsVertical)
+                {
+                    double? value = series.VerticalValues.G(index);
+                    if (value.HasValue)
+                    {
+                        vertical = axis.BG(value.Value, true);
+                    }
+                }
+                else
+                {
+                    double? value = series.HorizontalValues.G(index);
+                    if (value.HasValue)
+                    {
+                        horizontal = axis.BG(value.Value, true);
+                    }
+                }
+            }
+
+            if (horizontal != null && vertical != null)
+            {
+                // Each axis gives a position that is meaningful only in its own direction, so the
+                // components are summed. For example, a horizontal result of (40, 0) and a
+                // vertical result of (0, 25) give (40, 25).
+                return new KJE(horizontal.C + vertical.C, horizontal.D + vertical.D);
+            }
+
+            return null;
+        }
+    }
+
+    #endregion
+}

@@ -1,0 +1,173 @@
+using System.Collections.Generic;
+using AdjustValueList = DocumentFormat.OpenXml.Drawing.AdjustValueList;
+using PathFillModeValues = DocumentFormat.OpenXml.Drawing.PathFillModeValues;
+using Transform = System.Windows.Media.Transform;
+
+namespace ImageGear.Formats.Conversion
+{
+  /// <summary>
+  /// Specialized shape for the curved arrow pointing up.
+  /// </summary>
+  internal class CurvedUpArrow : ShapeRule
+  {
+    // pairs of formula name and expression keys added before the paths are built
+    private static readonly int[,] RenderFormulas =
+    {
+      { 5059, 9869 },
+      { 5101, 5106 },
+      { 5143, 9896 },
+      { 5175, 5180 },
+      { 5211, 5216 },
+      { 5247, 5252 },
+      { 28121, 28126 },
+      { 5301, 28149 },
+      { 5325, 5330 },
+      { 5351, 5356 },
+      { 5377, 5384 },
+      { 5405, 5412 },
+      { 4570, 28168 },
+      { 5452, 28191 },
+      { 5500, 5505 },
+      { 5542, 12093 },
+      { 4931, 28224 },
+      { 5599, 28245 },
+      { 5621, 5626 },
+      { 5647, 5652 },
+      { 5673, 5678 },
+      { 6481, 28262 },
+      { 3528, 28283 },
+      { 12816, 28304 },
+      { 5771, 5776 },
+      { 5797, 5802 },
+      { 4936, 28325 },
+      { 12852, 28346 },
+      { 5868, 5875 },
+      { 10554, 28367 },
+      { 3408, 28388 },
+      { 4484, 28407 },
+      { 5958, 5971 },
+      { 6022, 28426 },
+      { 5996, 28447 },
+      { 6048, 6055 },
+      { 6074, 28468 },
+      { 4440, 6108 },
+      { 28491, 28506 },
+      { 6187, 28533 },
+      { 6141, 6154 },
+      { 28562, 28575 },
+    };
+
+    /// <summary>
+    /// Constructor.
+    /// </summary>
+    /// <param name="shape">The originating shape for the rule.</param>
+    /// <param name="transform">Shape transform.</param>
+    /// <param name="avLst">Shape Adjustment Value List.</param>
+    /// <param name="createDefaultFormulas">Creates default built-in formulas.</param>
+    public CurvedUpArrow(Shape shape, Transform transform, AdjustValueList avLst, CreateDefaultFormulas createDefaultFormulas) :
+      base(shape, transform, avLst, createDefaultFormulas)
+    {
+    }
+
+    /// <summary>
+    /// Overridable method to allow derived classes to add specific formulas.
+    /// </summary>
+    protected override void AddAdditionalFormulas()
+    {
+      Formula.AddAdditionalFormula(StringTable.Get(3607), StringTable.Get(5012));
+      Formula.AddAdditionalFormula(StringTable.Get(3637), StringTable.Get(5031));
+      Formula.AddAdditionalFormula(StringTable.Get(5050), StringTable.Get(5012));
+    }
+
+    /// <summary>
+    /// Overridable method to calculate shape paths and create corresponding render nodes.
+    /// </summary>
+    /// <param name="pathNodes">Path nodes derived from the transformed paths.</param>
+    /// <returns>Collection of render nodes, each respresenting one portion of the shape.</returns>
+    protected override ICollection<PathDataNode> GetRenderNodes(ICollection<TransformedPathNode> pathNodes)
+    {
+      // Must run before the evaluations below, which look these names up.
+      for (int index = 0; index < RenderFormulas.GetLength(0); index++)
+        Formula.AddAdditionalFormula(StringTable.Get(RenderFormulas[index, 0]), StringTable.Get(RenderFormulas[index, 1]));
+
+      var left = EvaluateX(StringTable.Get(3550));
+      var top = EvaluateY(StringTable.Get(3553));
+      var bottom = EvaluateY(StringTable.Get(3556));
+      var arcWidth = Formula.Evaluate(StringTable.Get(28121));
+      // arcWidth and arcHeight are radii for the ellipse used by every arc on the three paths.
+      var arcHeight = Formula.Evaluate(StringTable.Get(7777));
+      var x1 = EvaluateX(StringTable.Get(4931));
+      var x2 = EvaluateX(StringTable.Get(4936));
+      var x3 = EvaluateX(StringTable.Get(3528));
+      var x4 = EvaluateX(StringTable.Get(10554));
+      var x5 = EvaluateX(StringTable.Get(12816));
+      var x6 = EvaluateX(StringTable.Get(12852));
+      var y1 = EvaluateY(StringTable.Get(3408));
+      // x7 uses the key of the formula that gives arcWidth, so the shade begins one arc width from
+      // the left.
+      var x7 = EvaluateX(StringTable.Get(28121));
+      var x8 = EvaluateX(StringTable.Get(5175));
+      var x9 = EvaluateX(StringTable.Get(5996));
+      var y2 = EvaluateY(StringTable.Get(6022));
+      var rotation = GetArcRotation();
+      // The name says clockwise, but it holds IsCounterClockWise; each arc below sets its sweep
+      // from this value or its inverse.
+      var clockwise = IsCounterClockWise;
+
+      // filled arrow body
+      var arrowPath = PathData.Create(Shape.BindingElement, StringTable.Get(28604));
+      arrowPath.IsClosed = true;
+      arrowPath.Init();
+      arrowPath.MoveTo(x4, top, true);
+      arrowPath.LineTo(x6, y1, true);
+      arrowPath.LineTo(x5, y1, true);
+      // The two arcs that share one sweep make up the outer curve through the bottom, and the
+      // inverted arc returns along the inner curve to the head.
+      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x1, bottom, true);
+      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x9, y2, true);
+      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x3, y1, true);
+      arrowPath.LineTo(x2, y1, true);
+      arrowPath.ApplyTransformations(ShapeTransform);
+      arrowPath.Finish();
+      arrowPath.FinalizeGeometry();
+
+      // shaded underside
+      var shadePath = PathData.Create(Shape.BindingElement, StringTable.Get(28633));
+      shadePath.IsClosed = true;
+      shadePath.Init();
+      shadePath.MoveTo(x7, bottom, true);
+      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, left, top, true);
+      shadePath.LineTo(x8, top, true);
+      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x1, bottom, true);
+      shadePath.ApplyTransformations(ShapeTransform);
+      shadePath.Finish();
+      shadePath.FinalizeGeometry();
+
+      // outline
+      var outlinePath = PathData.Create(Shape.BindingElement, StringTable.Get(28662));
+      outlinePath.Init();
+      outlinePath.MoveTo(x9, y2, true);
+      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x3, y1, true);
+      outlinePath.LineTo(x2, y1, true);
+      outlinePath.LineTo(x4, top, true);
+      outlinePath.LineTo(x6, y1, true);
+      outlinePath.LineTo(x5, y1, true);
+      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x1, bottom, true);
+      outlinePath.LineTo(x7, bottom, true);
+      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, left, top, true);
+      outlinePath.LineTo(x8, top, true);
+      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x9, y2, true);
+      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x1, bottom, true);
+      outlinePath.ApplyTransformations(ShapeTransform);
+      outlinePath.Finish();
+      outlinePath.FinalizeGeometry();
+
+      // The order sets the drawing order: body, then shade over it, then the outline on top.
+      var nodes = new List<PathDataNode>(3);
+      nodes.Add(new PathDataNode(arrowPath, false, PathFillModeValues.Norm));
+      nodes.Add(new PathDataNode(shadePath, false, PathFillModeValues.DarkenLess));
+      nodes.Add(new PathDataNode(outlinePath, true, PathFillModeValues.None));
+      return nodes;
+    }
+  }
+}

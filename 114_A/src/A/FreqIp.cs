@@ -1,0 +1,187 @@
+using System;
+using ImageGear.Core;
+using ImageGear.Processing;
+using ImageGear.FreqIP;
+
+namespace A {
+    internal class ChannelScaleCorrection
+    {
+        public ChannelScaleCorrection(ImGearRasterPage page, double[] scales, ImGearPoint center)
+        {
+            int border = 0;
+            int width = page.DIB.Width;
+            int height = page.DIB.Height;
+            /* Исходный цвет пространства,*/
+            ImGearColorSpaceIDs colorSpace = page.DIB.ColorSpace.Value;
+            if (colorSpace != ImGearColorSpaceIDs.I)
+                ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.I));
+            // Border is the largest shrink across the three channels. For example, with scales
+            // {1.0, 1.25, 2.0} on a 400x300 page, shrink is 0, 0.2 and 0.5, so border =
+            // (int)(0.5*400) = 200. A scale of 1.0 gives shrink 0, and a scale below 1 gives a
+            // negative shrink that never raises border.
+            for (int channel = 0; channel < 3; channel++)
+            {        
+                // A scale of zero makes 1.0/scales[channel] infinite; scales must hold at least
+                // three entries.
+                double shrink = 1.0 - (1.0 / scales[channel]);
+                if (shrink * width > border)
+                    border = (int)(shrink * width);
+                if (shrink * height > border)
+                    border = (int)(shrink * height);
+            }
+            // The strips are copied before any channel is scaled, because scaling rewrites the
+            // page and the originals would otherwise be lost.
+            ImGearRasterPage topStrip = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(0, 0), new ImGearPoint(width - 1, border)));
+            ImGearRasterPage bottomStrip = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(0, height - 1 - border), new ImGearPoint(width - 1, height - 1)));
+            ImGearRasterPage leftStrip = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(0, 0), new ImGearPoint(border, height - 1)));
+            ImGearRasterPage rightStrip = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(width - 1 - border, 0), new ImGearPoint(width - 1, height - 1)));
+            for (int channel = 0; channel < 3; channel++)
+            {
+                // Channels with a factor of exactly 1.0 are left untouched, which saves a copy and
+                // a resample.
+                if (scales[channel] != 1.0)
+                {
+                    ImGearRasterPage channelPage = ImGearRasterProcessing.CreateChannelCopy(page, channel);
+                    this.ScaleQuadrants(channelPage, center, scales[channel]);
+                    ImGearRasterProcessing.UpdateChannelFrom(new ImGearChannelRef(page, channel), new ImGearChannelRef(channelPage));
+                }
+            }
+            // The saved strips are merged back after scaling so the border pixels keep their
+            // original values. The bottom and right offsets must match the rectangles used when
+            // the strips were copied.
+            ImGearRasterProcessing.Merge(page, topStrip, 0, 0, ImGearMergeModes.DST_IN);
+            ImGearRasterProcessing.Merge(page, leftStrip, 0, 0, ImGearMergeModes.DST_IN);
+            ImGearRasterProcessing.Merge(page, rightStrip, width - 1 - border, 0, ImGearMergeModes.DST_IN);
+            ImGearRasterProcessing.Merge(page, bottomStrip, 0, height - 1 - border, ImGearMergeModes.DST_IN);
+            if (colorSpace != ImGearColorSpaceIDs.I)
+                ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(colorSpace));
+        }
+
+        /// <summary>
+        /// Splits the page into four rectangles meeting at center and resizes each with the bicubic
+        /// factor. The flips before resizing put the corner that touches center at the origin, so
+        /// scaling grows away from center; the matching flips afterwards restore orientation.
+        /// </summary>
+        private void ScaleQuadrants(ImGearRasterPage page, ImGearPoint center, double scale)
+        {
+            ImGearRasterPage topLeft = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(0, 0), center));
+            ImGearRasterPage topRight = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(page.DIB.Width - 1, 0), center));
+            ImGearRasterPage bottomLeft = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(0, page.DIB.Height - 1), center));
+            ImGearRasterPage bottomRight = page.DuplicateRect(new ImGearRectangle(new ImGearPoint(page.DIB.Width - 1, page.DIB.Height - 1), center));
+            // topLeft needs both flips, while topRight and bottomLeft each need one. bottomRight
+            // already has center at its origin.
+            ImGearProcessing.Flip(topLeft, ImGearFlipModes.HORIZONTAL);
+            ImGearProcessing.Flip(topLeft, ImGearFlipModes.VERTICAL);
+            ImGearProcessing.Flip(bottomLeft, ImGearFlipModes.HORIZONTAL);
+            ImGearProcessing.Flip(topRight, ImGearFlipModes.VERTICAL);
+            ImGearBicubicInterpolationOptions options = new ImGearBicubicInterpolationOptions();
+            options.H = scale;
+            options.I = scale;
+            // offset is 0, so sizes and merge positions are unchanged. Any other value would
+            // shrink every quadrant and shift the top-left merge.
+            int offset = 0;
+            ImGearProcessing.Resize(topLeft, topLeft.DIB.Width - offset, topLeft.DIB.Height - offset, options);
+            ImGearProcessing.Resize(topRight, topRight.DIB.Width - offset, topRight.DIB.Height - offset, options);
+            ImGearProcessing.Resize(bottomLeft, bottomLeft.DIB.Width - offset, bottomLeft.DIB.Height - offset, options);
+            ImGearProcessing.Resize(bottomRight, bottomRight.DIB.Width - offset, bottomRight.DIB.Height - offset, options);
+            ImGearProcessing.Flip(topLeft, ImGearFlipModes.HORIZONTAL);
+            ImGearProcessing.Flip(topLeft, ImGearFlipModes.VERTICAL);
+            ImGearProcessing.Flip(bottomLeft, ImGearFlipModes.HORIZONTAL);
+            ImGearProcessing.Flip(topRight, ImGearFlipModes.VERTICAL);
+            // Each quadrant is merged back at the corner it came from: the left ones at x 0, the
+            // right ones at center.X, the lower ones at center.Y.
+            ImGearRasterProcessing.Merge(page, topLeft, offset, offset, ImGearMergeModes.DST_IN);
+            ImGearRasterProcessing.Merge(page, topRight, center.X, offset, ImGearMergeModes.DST_IN);
+            ImGearRasterProcessing.Merge(page, bottomLeft, offset, center.Y, ImGearMergeModes.DST_IN);
+            ImGearRasterProcessing.Merge(page, bottomRight, center.X, center.Y, ImGearMergeModes.DST_IN);
+        }
+    }
+    /// <summary>
+    /// Base for deconvolution filters. Apply transforms the image and the kernel with a 2D FFT,
+    /// lets the subclass rewrite the image spectrum in place, then inverse-transforms and clamps
+    /// the result to bytes.
+    /// </summary>
+    internal abstract class FrequencyDomainFilter
+    {
+        private ImGearRasterPage page;
+
+        private double[] kernel;
+
+        private int kernelLength;
+
+        private int width;
+
+        private int height;
+
+        private int channelCount;
+
+        private int size;
+        protected abstract void FilterSpectrum(double[] imageRe, double[] imageIm, double[] kernelRe, double[] kernelIm, int count);
+
+        public FrequencyDomainFilter(ImGearRasterPage page, double[] kernel, int kernelLength)
+        {
+            this.page = page;
+            this.channelCount = page.DIB.ChannelCount;
+            this.width = page.DIB.Width;
+            this.height = page.DIB.Height;
+            // Buffers are sized width*height*channelCount, but only width values per row are
+            // copied in and out, so any extra length stays zero.
+            this.size = this.width * this.height * this.channelCount;
+            this.kernel = kernel;
+            this.kernelLength = kernelLength;
+        }
+        public void Apply()
+        {
+            int row;
+            double[] re = new double[this.size];
+            double[] im = new double[this.size];
+            double[] spectrumRe = new double[this.size];
+            double[] spectrumIm = new double[this.size];
+            for (row = 0; row < this.height; row++)
+            {
+                ImGearArrayRef raster = this.page.DIB.GetRaster(row);
+                Array.Copy(raster.Content, raster.Offset, re, row * this.width, this.width);
+            }
+            // The imaginary input must be zero, since the image is real-valued data.
+            Array.Clear(im, 0, im.Length);
+            RYE.F(re, im, spectrumRe, spectrumIm, PYE.A, ImGearFFTScalingMethods.UNITY, false, this.width, this.height);
+            // re is reused as the kernel input, so it is cleared first; otherwise image samples
+            // would remain past kernelLength.
+            Array.Clear(re, 0, re.Length);
+            // Clamping kernelLength keeps Array.Copy inside the buffer. The kernel is placed at
+            // the buffer start with zero padding to the image size, so both spectra share the same
+            // grid.
+            if (this.kernelLength > this.size)
+                this.kernelLength = this.size;
+            Array.Copy(this.kernel, 0, re, 0, this.kernelLength);
+            double[] kernelRe = new double[this.size];
+            double[] kernelIm = new double[this.size];
+            RYE.F(re, im, kernelRe, kernelIm, PYE.A, ImGearFFTScalingMethods.UNITY, false, this.width, this.height);
+            this.FilterSpectrum(spectrumRe, spectrumIm, kernelRe, kernelIm, this.size);
+            // The inverse uses the N scaling method, whereas both forward passes use UNITY.
+            RYE.F(spectrumRe, spectrumIm, re, im, PYE.B, ImGearFFTScalingMethods.N, false, this.width, this.height);
+            byte[] result = new byte[this.size];
+            this.ToBytes(re, result, this.size);
+            for (row = 0; row < this.height; row++)
+            {
+                ImGearArrayRef raster = this.page.DIB.GetRaster(row);
+                Array.Copy(result, row * this.width, raster.Content, raster.Offset, this.width);
+            }
+        }
+
+        /// <summary>
+        /// Saturates to 0..255 and truncates fractions, so 254.9 becomes 254 and -3 becomes 0.
+        /// </summary>
+        private void ToBytes(double[] source, byte[] target, int count)
+        {
+            for (int i = 0; i < count; i++)
+                if (source[i] < 0.0)
+                    target[i] = 0;
+                else
+                    if (source[i] > 255.0)
+                    target[i] = 255;
+                else
+                    target[i] = (byte)source[i];
+        }
+    }
+}

@@ -1,0 +1,39 @@
+using ImageGear.Web;
+
+
+namespace A
+{
+    /// <summary>
+    /// Represents a thread item. The reference to its processing object.
+    /// </summary>
+    internal class UZE
+    {
+        private string m_sName;
+        private int m_iIndex;
+        private bool m_bFlag;
+        
+        internal UZE(int index, string name)
+        {
+            m_sName = name;
+            m_iIndex = index;
+        }
+
+        /// <summary>
+        /// The name is built from the two parts joined by a separator. The index stays 0.
+        /// </summary>
+        internal UZE(string first, string second)
+        {
+            m_sName = first + UAF.B(14459) + second;
+        }
+
+        internal bool D
+        {
+            get { return m_bFlag; }
+            set { m_bFlag = value; }
+        }
+        internal string E
+        {
+            get { return m_sName; }
+        }
+    }
+    }

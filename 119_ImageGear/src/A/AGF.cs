@@ -1,0 +1,102 @@
+using System.Windows.Controls;
+
+using ImageGear.ART;
+using ImageGear.Windows.Controls;
+
+namespace A
+{
+    /// <summary>
+    /// Context-menu handler for a protractor mark: width, pen style and precision; it has no
+    /// line-length items.
+    /// </summary>
+    internal class AGF : SFF
+    {
+        ImGearARTProtractor protractor;
+
+        public AGF(LEF owner, ImGearARTProtractor protractor)
+            : base(owner)
+        {
+            this.protractor = protractor;
+        }
+
+        protected override void K(ref MenuItem item)
+        {
+            if (item.Command == this.A.RH)
+            {
+                int width = this.A.SF(item.CommandParameter);
+                if (width >= 0)
+                {
+                    // Only values of 0 or more can be checked, since a negative parsed value is
+                    // skipped.
+                    if (protractor.Width == width)
+                    {
+                        item.IsChecked = true;
+                        return;
+                    }
+                }
+            }
+            else if (item.Command == this.A.UH)
+            {
+                if (item.CommandParameter is ImGearARTPenStyle)
+                {
+                    ImGearARTPenStyle style = (ImGearARTPenStyle)item.CommandParameter;
+                    if (protractor.Style == style)
+                    {
+                        item.IsChecked = true;
+                        return;
+                    }
+                }
+            }
+            else if (item.Command == this.A.VH)
+            {
+                int precision = this.A.SF(item.CommandParameter);
+                if (precision >= 0)
+                {
+                    if (this.protractor.Precision == precision)
+                    {
+                        item.IsChecked = true;
+                        return;
+                    }
+                }
+            }
+            else
+            {
+                base.K(ref item);
+            }
+        }
+
+        #region Methods overridden from Protractor Tool
+
+        public override void L(int width)
+        {
+            // Negative widths are ignored.
+            if (width >= 0)
+            {
+                protractor.Width = width;
+                this.A.JF(true);
+            }
+        }
+
+        public override void O(ImGearARTPenStyle style)
+        {
+            protractor.Style = style;
+            this.A.JF(true);
+        }
+
+        public override void P(int precision)
+        {
+            // Negative precision is ignored, so the mark keeps its current value.
+            if (precision >= 0)
+            {
+                protractor.Precision = precision;
+                this.A.JF(true);
+            }
+        }
+
+        public override ImGearARTMark D()
+        {
+            return protractor;
+        }
+        #endregion Methods overridden from Protractor Tool
+    }
+}

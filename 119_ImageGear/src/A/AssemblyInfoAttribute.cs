@@ -1,0 +1,11 @@
+using System;
+
+namespace A
+{
+    public class AssemblyInfoAttribute : System.Attribute
+    {
+        public AssemblyInfoAttribute(String str)
+        {
+        }
+    }
+}

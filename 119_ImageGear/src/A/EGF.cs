@@ -1,0 +1,112 @@
+using System.Windows.Controls;
+
+using ImageGear.ART;
+using ImageGear.Windows.Controls;
+using ImageGear.Core;
+
+namespace A
+{
+    /// <summary>
+    /// Context-menu handler for a popup text mark: border width, border style and orientation.
+    /// </summary>
+    internal class EGF : SFF
+    {
+        ImGearARTPopupText popupText;
+
+        public EGF(LEF owner, ImGearARTPopupText popupText)
+            : base(owner)
+        {
+            this.popupText = popupText;
+        }
+
+        protected override void K(ref MenuItem item)
+        {
+            if (item.Command == this.A.RH)
+            {
+                int width = this.A.SF(item.CommandParameter);
+                if (width >= 0)
+                {
+                    // No border counts as width 0.
+                    if (popupText.Border != null)
+                    {
+                        if (popupText.Border.Width == width)
+                        {
+                            item.IsChecked = true;
+                            return;
+                        }
+                    }
+                    else if (width == 0)
+                    {
+                        item.IsChecked = true;
+                        return;
+                    }
+                }
+            }
+            else if (item.Command == this.A.UH)
+            {
+                if (item.CommandParameter is ImGearARTPenStyle)
+                {
+                    ImGearARTPenStyle style = (ImGearARTPenStyle)item.CommandParameter;
+                    // Without a border, no style item is checked.
+                    if (popupText.Border != null)
+                    {
+                        if (popupText.Border.Style == style)
+                        {
+                            item.IsChecked = true;
+                            return;
+                        }
+                    }
+                }
+            }
+            else if (item.Command == this.A.WH)
+            {
+                if (item.CommandParameter is ImGearOrientationModes)
+                {
+                    ImGearOrientationModes orientation = (ImGearOrientationModes)item.CommandParameter;
+                    if (popupText.Orientation == orientation)
+                    {
+                        item.IsChecked = true;
+                        return;
+                    }
+                }
+            }
+            else
+                base.K(ref item);
+        }
+
+        public override void L(int width)
+        {
+            // Negative widths are ignored.
+            if (width < 0)
+                return;
+
+            // A missing border is created with width 0, then given the requested width.
+            if (popupText.Border == null)
+                popupText.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 0);
+
+            popupText.Border.Width = width;
+            this.A.JF(true);
+        }
+
+        public override void O(ImGearARTPenStyle style)
+        {
+            // A missing border is created with width 1 so that the style is visible.
+            if (popupText.Border == null)
+                popupText.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 1);
+
+            popupText.Border.Style = style;
+            this.A.JF(true);
+        }
+
+        public override void Q(ImGearOrientationModes orientation)
+        {
+            popupText.Orientation = orientation;
+            this.A.JF(true);
+        }
+
+        public override ImGearARTMark D()
+        {
+            return popupText;
+        }
+    }
+}
