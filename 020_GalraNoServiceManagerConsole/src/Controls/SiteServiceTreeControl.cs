@@ -181,9 +181,9 @@ namespace GalraNo.ServiceManager.Console.Controls
                 if (node.Tag is Server)
                 {
                     Status status = (node.Tag as Server).Status();
-                    node.ImageIndex = status == Status.Up ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
-                    node.SelectedImageIndex = status == Status.Up ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
-                    node.ForeColor = status == Status.Up ? Color.Green : Color.Red;
+                    node.ImageIndex = status == Status.Running ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
+                    node.SelectedImageIndex = status == Status.Running ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
+                    node.ForeColor = status == Status.Running ? Color.Green : Color.Red;
                 }
                 else
                 {
@@ -325,8 +325,8 @@ namespace GalraNo.ServiceManager.Console.Controls
                         {
                             GalraNo.ServiceManager.Contract.Service.Status processStatus = serverprocess.Status();
 
-                            int iconidx = processStatus == Status.Up ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
-                            Color forecolr = processStatus == Status.Up ? Color.Green : Color.Red;
+                            int iconidx = processStatus == Status.Running ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
+                            Color forecolr = processStatus == Status.Running ? Color.Green : Color.Red;
 
                             TreeNode tnDiag = new TreeNode("Diagnostics",
                                                            (int)Resources_Images.gauge1, (int)Resources_Images.gauge1);   //- Diagnostic Node
@@ -423,8 +423,8 @@ namespace GalraNo.ServiceManager.Console.Controls
                         {
                             GalraNo.ServiceManager.Contract.Service.Status processStatus = serverprocess.Status();
 
-                            int iconidx = processStatus == Status.Up ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
-                            Color forecolr = processStatus == Status.Up ? Color.Green : Color.Red;
+                            int iconidx = processStatus == Status.Running ? (int)Resources_Images.up_16x16 : (int)Resources_Images.down_16x16;
+                            Color forecolr = processStatus == Status.Running ? Color.Green : Color.Red;
 
                             TreeNode tnDiag = new TreeNode("Diagnostics",
                                                            (int)Resources_Images.gauge1, (int)Resources_Images.gauge1);   //- Diagnostic Node

@@ -181,7 +181,7 @@ namespace GalraNo.ServiceManager.Console.Summary
                     // When Summary is true the same image is shown whatever the servers' state.
                     // Otherwise only the first server's status picks between the online image and
                     // the other one, so the icon reflects value[0] alone.
-                    pictureBox1.Image = (Summary) ? GlobalSettings.LargeImageList.Images[5] : value[0].Status() == Contract.Service.Status.Online ? GlobalSettings.LargeImageList.Images[7] : GlobalSettings.LargeImageList.Images[8];
+                    pictureBox1.Image = (Summary) ? GlobalSettings.LargeImageList.Images[5] : value[0].Status() == Contract.Service.Status.Running ? GlobalSettings.LargeImageList.Images[7] : GlobalSettings.LargeImageList.Images[8];
                     System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
                 }
                 catch (Exception ex)

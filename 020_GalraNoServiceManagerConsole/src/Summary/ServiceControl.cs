@@ -87,7 +87,7 @@ namespace GalraNo.ServiceManager.Console.Summary
                         this._gridControl.BlankImage,
                         server.Name,
                         server.Address,
-                        server.Status() == GalraNo.ServiceManager.Contract.Service.Status.Ok ? "Running" : "Stopped"
+                        server.Status() == GalraNo.ServiceManager.Contract.Service.Status.Running ? "Running" : "Stopped"
                     });
 					// The Tag holds the Server so the double-click handler can get it back.
 					row.Tag = server;
