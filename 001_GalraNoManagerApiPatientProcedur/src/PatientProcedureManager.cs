@@ -67,10 +67,10 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 CurrentLocationId = (location != null) ? location.LocationId : Guid.Empty,
                 CurrentLocationName = (location != null) ? location.LocationName : String.Empty,
                 CurrentProviderName = (provider != null) ? provider.Description : String.Empty,
-                AddAllowed = Session.User.HasPermission(PermissionType.ADD, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop),
-                DeleteAllowed = Session.User.HasPermission(PermissionType.DELETE, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop),
-                ViewAllowed = Session.User.HasPermission(PermissionType.VIEW, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop),
-                UpdateAllowed = Session.User.HasPermission(PermissionType.UPDATE, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop)
+                AddAllowed = Session.User.HasPermission(PermissionType.Add, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop),
+                DeleteAllowed = Session.User.HasPermission(PermissionType.Delete, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop),
+                ViewAllowed = Session.User.HasPermission(PermissionType.View, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop),
+                UpdateAllowed = Session.User.HasPermission(PermissionType.Update, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop)
             };
 
             using (var svc = CreateService<IOrganizationalUnitsEngine>())
@@ -228,7 +228,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 throw new ArgumentException("PatientProcedureManager.Add: " + Resources.ExceptionPatientProcedureRequired);
             }
 
-            if (!Session.User.HasPermission(PermissionType.ADD, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
+            if (!Session.User.HasPermission(PermissionType.Add, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
             {
                 return clinicalChartResult;
             }
@@ -348,7 +348,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 throw new ArgumentException("PatientProcedureManager.Update: " + Resources.ExceptionPatientProcedureRequired);
             }
 
-            if (!Session.User.HasPermission(PermissionType.UPDATE, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
+            if (!Session.User.HasPermission(PermissionType.Update, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
             {
                 return false;
             }
@@ -423,7 +423,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 ClinicalChartResult = new Contract.ClinicalChart.ClinicalChartResult()
             };
 
-            if (!Session.User.HasPermission(PermissionType.ADD, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
+            if (!Session.User.HasPermission(PermissionType.Add, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
             {
                 return patientProcedureNewResult;
             }
@@ -587,7 +587,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 throw new ArgumentException("PatientProcedureManager.Delete: " + Resources.ExceptionPatientProcedureIdRequired);
             }
 
-            if (!Session.User.HasPermission(PermissionType.DELETE, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
+            if (!Session.User.HasPermission(PermissionType.Delete, PermissionTokenType.FEATURE, PermPos.ProceduresDesktop))
             {
                 return false;
             }

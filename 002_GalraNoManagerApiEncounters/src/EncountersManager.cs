@@ -8,7 +8,7 @@ using GalraNo.iFX.Server.Core;
 
 namespace GalraNo.Manager.Api.Encounters
 {
-    public class EncountersManager : ServiceBase
+    public class EncountersManager : ServiceBase, IEncountersManager
     {
         /// <summary>
         /// Method to get the provider encounters.

@@ -15,6 +15,7 @@ namespace GalraNo.Contract.Api
         ReviewAll, 
         Fax,        
         Image,      
-        IcsImage    
+        IcsImage,
+        Print
     }
 }

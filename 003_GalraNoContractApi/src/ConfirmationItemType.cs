@@ -17,6 +17,12 @@ namespace GalraNo.Contract.Api
         MedicalQuestion,
         MedicationManagement,
         OutgoingCall,
-        OtherCall
+        OtherCall,
+        MedicationInformation,
+        PatientDetails,
+        PatientProcedure,
+        PatientProblemList,
+        Encounter,
+        MessagesFromSim
     }
 }

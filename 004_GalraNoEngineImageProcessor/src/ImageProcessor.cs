@@ -95,9 +95,9 @@ namespace GalraNo.Engine.ImageProcessor
                 switch (cInfo.InputFormat)
                 {
                     case FileFormat.None:
-                    case FileFormat.MsWord:
-                    case FileFormat.RichText:
-                    case FileFormat.EHRHighE:
+                    case FileFormat.DOC:
+                    case FileFormat.RTF:
+                    case FileFormat.HED:
                         {
                             cOutput = ConvertUsingAspose(cInfo);
                         }
@@ -198,7 +198,7 @@ namespace GalraNo.Engine.ImageProcessor
                         case FileFormat.Tiff300DpiLzw:
                             ImGearFileFormats.SavePage(imPage, ms, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW, savingOptions);
                             break;
-                        case FileFormat.Jpeg:
+                        case FileFormat.JPG:
                             ImGearFileFormats.SavePage(imPage, ms, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.JPG, savingOptions);
                             break;
                         default:
@@ -276,7 +276,7 @@ namespace GalraNo.Engine.ImageProcessor
                     case FileFormat.Tiff300DpiLzw:
                             ImGearFileFormats.SavePage(imPage, ms, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW, savingOptions);
                         break;
-                    case FileFormat.Jpeg:
+                    case FileFormat.JPG:
                             ImGearFileFormats.SavePage(imPage, ms, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.JPG, savingOptions);
                         break;
                     default:
@@ -408,7 +408,7 @@ namespace GalraNo.Engine.ImageProcessor
                 throw;
             }
 
-            if (convertInfo.InputFileFormat == GalraNo.Contract.ECL.FileFormat.EHRHighE)
+            if (convertInfo.InputFileFormat == GalraNo.Contract.ECL.FileFormat.HED)
             {
                 Logger.Trace($"Convert Doc Page To Image - Converting HED to RTF (Thread Id: {Thread.CurrentThread.ManagedThreadId}) - Repository: EHRDocument, Id: {convertInfo.EntityID}, PageNum: {convertInfo.PageNumber}");
 
@@ -520,10 +520,10 @@ namespace GalraNo.Engine.ImageProcessor
 						}
 						switch (convertInfo.InputFileFormat)
                         {
-                            case FileFormat.RichText:
+                            case FileFormat.RTF:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.RichTextFormat);
                                 break;
-                            case FileFormat.EHRHighE:
+                            case FileFormat.HED:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.RichTextFormat);
                                 // HED-derived RTF gets fixed margins of 25 and a 850x1100 page,
                                 // overriding whatever the RTF carries, so page breaks and page
@@ -538,7 +538,7 @@ namespace GalraNo.Engine.ImageProcessor
                             case FileFormat.None:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.InternalUnicodeFormat);
                                 break;
-                            case FileFormat.MsWord:
+                            case FileFormat.DOC:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.MSWord);
                                 break;
                             case FileFormat.PlainText:
@@ -620,7 +620,7 @@ namespace GalraNo.Engine.ImageProcessor
 
             // HED input uses the same 10-second convert-and-retry cycle. It has no zero-length
             // check, so a reported success is accepted as is.
-            if (convertInfo.InputFileFormat == GalraNo.Contract.ECL.FileFormat.EHRHighE)
+            if (convertInfo.InputFileFormat == GalraNo.Contract.ECL.FileFormat.HED)
             {
                 bool retry = true;
                 CreateProcessor child = new CreateProcessor();
@@ -705,16 +705,16 @@ namespace GalraNo.Engine.ImageProcessor
 
                         switch (convertInfo.InputFileFormat)
                         {
-                            case FileFormat.RichText:
+                            case FileFormat.RTF:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.RichTextFormat);
                                 break;
-                            case FileFormat.EHRHighE:
+                            case FileFormat.HED:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.RichTextFormat);
                                 break;
                             case FileFormat.None:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.InternalUnicodeFormat);
                                 break;
-                            case FileFormat.MsWord:
+                            case FileFormat.DOC:
                                 tx.Load(m_fsTxt, TXTextControl.StreamType.MSWord);
                                 break;
                             case FileFormat.PlainText:
@@ -923,7 +923,7 @@ namespace GalraNo.Engine.ImageProcessor
 
             // HED input is converted to RTF by the helper process within the same 10-second retry
             // window, and the name then points at "<guid>.RTF".
-            if (cInfo.InputFormat == FileFormat.EHRHighE)
+            if (cInfo.InputFormat == FileFormat.HED)
             {
                 //EHRHighE
                 bool retry = true;
@@ -1105,7 +1105,7 @@ namespace GalraNo.Engine.ImageProcessor
                         case FileFormat.PDF:
                             ImGearFileFormats.SaveDocument(imDoc, fs, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.PDF, savingOptions);
                             break;
-                        case FileFormat.Jpeg:
+                        case FileFormat.JPG:
                             ImGearFileFormats.SaveDocument(imDoc, fs, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.JPG, savingOptions);
                             break;
                         default:

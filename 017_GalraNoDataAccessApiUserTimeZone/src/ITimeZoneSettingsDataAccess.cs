@@ -8,7 +8,7 @@ namespace GalraNo.DataAccess.Api.UserTimeZone
     /// Both operations are exposed over WCF, so their signatures form part of the wire contract.
     /// </summary>
     [ServiceContract(Namespace = "http://contracts.example")]
-    public interface ITimeZoneSettingsDataAccess
+    public interface ITimeZoneSettingsDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         TimeZoneSettings GetTimeZoneSettings(string timeZone);

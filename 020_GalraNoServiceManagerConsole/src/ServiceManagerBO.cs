@@ -1,4 +1,5 @@
 using GalraNo.Core.Logging;
+using Server = GalraNo.ServiceManager.BL.Console.Configuration.Server;
 using GalraNo.ServiceManager.BL.Console.Configuration;
 using GalraNo.ServiceManager.BL.Console.Discovery;
 using GalraNo.ServiceManager.Console.Common;

@@ -75,7 +75,7 @@ namespace GalraNo.Manager.Api.PatientProblems
             {
 				new ConfirmationMessage()
                 {
-                    ConfirmationAction = ConfirmationAction.Added,
+                    ConfirmationAction = ConfirmationAction.Add,
                     ItemDescription = problemRecord.Description, 
                     ItemId = problemRecord.Id, 
 					ItemSelectable = true
@@ -237,7 +237,7 @@ namespace GalraNo.Manager.Api.PatientProblems
             {
 				new ConfirmationMessage()
                 {
-                    ConfirmationAction = ConfirmationAction.Added,
+                    ConfirmationAction = ConfirmationAction.Add,
                     ItemDescription = patientDiagnosis.Description,
                     ItemId = patientDiagnosis.UniqueId,
 					ItemSelectable = false

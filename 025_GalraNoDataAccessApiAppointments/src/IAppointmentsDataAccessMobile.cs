@@ -12,7 +12,7 @@ namespace GalraNo.DataAccess.Api.Appointments
 	/// current contract.
 	/// </summary>
 	[ServiceContract(Namespace = "http://www.galrano.example")]
-	public interface IAppointmentsDataAccessMobile
+	public interface IAppointmentsDataAccessMobile : GalraNo.iFX.Contract.IService
 	{
 		#region Provider
 		/// <summary>

@@ -154,7 +154,7 @@ namespace GalraNo.Manager.Api.Patient
                                                                                                             =
                                                                                                             ConfirmationAction
                                                                                                             .
-                                                                                                            InsertPost,
+                                                                                                            Add,
                                                                                                         ItemDescription
                                                                                                             =
                                                                                                             String.

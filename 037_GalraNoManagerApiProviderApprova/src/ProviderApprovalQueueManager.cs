@@ -900,7 +900,7 @@ namespace GalraNo.Manager.Api.ProviderApprovalQueue
             PatientEclItemListing patientEclItemListing;
             using (EclEngine eclEngine = new EclEngine(Session))
             {
-                patientEclItemListing = eclEngine.GetPatientEclItemListing(personId, DocumentRepository.Ehr, itemId);
+                patientEclItemListing = eclEngine.GetPatientEclItemListing(personId, DocumentRepository.EHR, itemId);
             }
             return patientEclItemListing;
         }
@@ -916,7 +916,7 @@ namespace GalraNo.Manager.Api.ProviderApprovalQueue
             PatientEclItemListing patientEclItemListing;
             using (EclEngine eclEngine = new EclEngine(Session))
             {
-                patientEclItemListing = eclEngine.GetPatientEclItemListing(personId, DocumentRepository.EhrImage, itemId);
+                patientEclItemListing = eclEngine.GetPatientEclItemListing(personId, DocumentRepository.EHRImage, itemId);
             }
             return patientEclItemListing;
         }
@@ -932,7 +932,7 @@ namespace GalraNo.Manager.Api.ProviderApprovalQueue
             PatientEclItemListing patientEclItemListing;
             using (EclEngine eclEngine = new EclEngine(Session))
             {
-                patientEclItemListing = eclEngine.GetPatientEclItemListing(personId, DocumentRepository.Ics, itemId);
+                patientEclItemListing = eclEngine.GetPatientEclItemListing(personId, DocumentRepository.ICS, itemId);
             }
             return patientEclItemListing;
         }

@@ -5,7 +5,7 @@ using GalraNo.Contract.Api.Transcriptions;
 namespace GalraNo.DataAccess.Api.Transcriptions
 {
 	[ServiceContract(Namespace = "http://www.galrano.com")]
-	public interface ITranscriptionsDataAccess
+	public interface ITranscriptionsDataAccess : GalraNo.iFX.Contract.IService
 	{
 		/// <summary>
 		/// This throws when no encounter matches or audioBytes is null. The new file is named after

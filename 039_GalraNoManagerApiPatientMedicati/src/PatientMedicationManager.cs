@@ -300,7 +300,7 @@ namespace GalraNo.Manager.Api.PatientMedication
              {
                  new ConfirmationMessage
                  {
-                     ConfirmationAction = GalraNo.Contract.Api.ConfirmationAction .Modify,
+                     ConfirmationAction = GalraNo.Contract.Api.ConfirmationAction .Update,
                      ItemDescription = patientMedication.MedicationName,
                      ItemId = patientMedication.UniqueId,
                      ItemSelectable = true
@@ -582,7 +582,7 @@ namespace GalraNo.Manager.Api.PatientMedication
 
             var confirmationMessage = new ConfirmationMessage
             {
-                ConfirmationAction = GalraNo.Contract.Api.ConfirmationAction.Modify,
+                ConfirmationAction = GalraNo.Contract.Api.ConfirmationAction.Update,
                 ItemDescription = patientMedication.MedicationName,
                 ItemId = patientMedication.UniqueId,
                 ItemSelectable = true

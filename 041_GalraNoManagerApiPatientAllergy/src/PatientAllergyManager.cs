@@ -52,7 +52,7 @@ namespace GalraNo.Manager.Api.PatientAllergy
             {  
                 Reactions = ListCache.Lists.AllergyReactions.Where(ar => ar.DeleteIndicator.Equals('N')).Select(ar => (new Contract.AllergyMaster.AllergyReaction {Id = ar.Id, Description = ar.Description, DeleteIndicator = (ar.DeleteIndicator == 'Y')})).ToArray(),
                 Severities = ListCache.Lists.CodeTables
-                  .Where(ct => ct.CodeType == CodeTables.CodeTypes.AllergySeverities.ToString())
+                  .Where(ct => ct.CodeType == CodeTables.CodeTypes.AllergySeverity.ToString())
                   .Select(ct => new AllergySeverity { Code = ct.Code, Description = ct.Description, DeleteIndicator = (ct.DeleteIndicator == 'Y') }).ToArray(),
                 ViewAllowed = Session.User.HasPermission(PermissionType.View, PermissionTokenType.UiToken, Perms.PatientAllergy),
                 AddAllowed = Session.User.HasPermission(PermissionType.Add, PermissionTokenType.UiToken, Perms.PatientAllergy),

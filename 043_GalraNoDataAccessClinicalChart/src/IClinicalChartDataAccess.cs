@@ -43,7 +43,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IActiveModules 
+    public interface IActiveModules : GalraNo.iFX.Contract.IService
     {
         /// <summary>
         /// Answers whether the chart can be opened for editing by this session and source
@@ -80,7 +80,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     /// transaction.
     /// </summary>
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IEncounterHistoryDataAccess
+    public interface IEncounterHistoryDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         PatientEncounter Add(PatientEncounter encounter, EncounterAddSettings addSettings, Guid smartTransactionId);
@@ -121,14 +121,14 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IHistoryOfPresentIllnessDataAccess
+    public interface IHistoryOfPresentIllnessDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<GalraNo.Contract.Api.ClinicalChart.HPIListing> GetSummary(Guid personId);
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientAllergyDataAccess
+    public interface IPatientAllergyDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<GalraNo.Contract.Api.ClinicalChart.PatientAllergyListing> Get(Guid personId);
@@ -172,7 +172,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     /// Patient read and add both run under a caller-supplied transaction id.
     /// </summary>
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientDataAccess
+    public interface IPatientDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         Patient Get(Guid personId, Guid transactionId);
@@ -182,7 +182,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientDiagnosisDataAccess
+    public interface IPatientDiagnosisDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<PatientDiagnosis> Get(Guid personId);
@@ -215,7 +215,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientExtendedDataAccess
+    public interface IPatientExtendedDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         PatientExtended Get(Guid personId);
@@ -273,7 +273,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientMedicationDataAccess
+    public interface IPatientMedicationDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<PatientMedication> Get(Guid personId);
@@ -310,7 +310,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientOrderDataAccess
+    public interface IPatientOrderDataAccess : GalraNo.iFX.Contract.IService
     {
         /// <summary>
         /// Dates are converted by default; pass false to receive them unconverted.
@@ -326,7 +326,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientProcedureDataAccess
+    public interface IPatientProcedureDataAccess : GalraNo.iFX.Contract.IService
     {
         /// <summary>
         /// The converLocalTime parameter name stands as written; callers passing it by name must
@@ -357,7 +357,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface IPatientResultDataAccess
+    public interface IPatientResultDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<ReportedPanel> Get(Guid personId);
@@ -373,7 +373,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]
-    public interface ITelephoneCallDataAccess
+    public interface ITelephoneCallDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<TelephoneCallListing> GetSummary(Guid personId);

@@ -396,7 +396,7 @@ namespace GalraNo.DataAccess.ClinicalChart
         {
             string noLock = "";
             // The NOLOCK table hint is SQL Server syntax, so it is only added for that driver.
-            if (dbClient.DBType == DatabaseType.MSSqlServer)
+            if (dbClient.DBType == DatabaseType.SqlServer)
             {
                 noLock = " WITH (NOLOCK) ";
             }

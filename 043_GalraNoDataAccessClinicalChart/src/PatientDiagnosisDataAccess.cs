@@ -110,7 +110,7 @@ namespace GalraNo.DataAccess.ClinicalChart
             String         nolock = "";
             // NOLOCK is SQL Server syntax and is added only there. Reads may then see rows from
             // transactions that have not committed.
-            if (dbClient.DBType == DatabaseType.SQLSERVER)
+            if (dbClient.DBType == DatabaseType.SqlServer)
                 nolock = " WITH (NOLOCK) ";
                     // The icd9cm join is an inner join in the WHERE clause, so a diagnosis whose
                     // icd9cm_code_id has no master row is never returned. Status and severity are

@@ -63,7 +63,7 @@ namespace GalraNo.DataAccess.ClinicalChart
             var withNolock = "";
             // The NOLOCK hint is SQL Server syntax, so other database types get an empty string to
             // keep the statement valid.
-            if (dbClient.DBType == DatabaseType.SQLServer)
+            if (dbClient.DBType == DatabaseType.SqlServer)
             {
                 withNolock = " WITH (NOLOCK) ";
             }

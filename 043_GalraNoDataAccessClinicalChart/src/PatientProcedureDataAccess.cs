@@ -3,7 +3,7 @@ namespace GalraNo.DataAccess.ClinicalChart
     using GalraNo.Contract.ClinicalChart;
     using GalraNo.Core;
     using GalraNo.Data;
-    using GalraNo.Data.DBCommand;
+    using static GalraNo.Data.DBCommand;
     using GalraNo.DataAccess.PersonAccessibility;
     using GalraNo.iFX.Cache;
     using GalraNo.iFX.Core;

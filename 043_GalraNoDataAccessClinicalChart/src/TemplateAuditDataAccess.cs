@@ -74,7 +74,7 @@ namespace GalraNo.DataAccess.ClinicalChart
         {
             // NOLOCK is emitted only for SQL Server; other drivers get plain table names.
             string nolock = "";
-            if (dbClient.DBType == DatabaseType.SQLServer)
+            if (dbClient.DBType == DatabaseType.SqlServer)
             {
                 nolock = " WITH (NOLOCK) ";
             }

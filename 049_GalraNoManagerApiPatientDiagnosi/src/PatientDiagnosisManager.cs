@@ -369,7 +369,7 @@ namespace GalraNo.Manager.Api.PatientDiagnosis
 
             var msg = new ConfirmationMessage
             {
-                ConfirmationAction = ConfirmationAction.Change,
+                ConfirmationAction = ConfirmationAction.Update,
                 ItemDescription = patientDiagnosis.Description,
                 ItemId = patientDiagnosis.UniqueId,
                 ItemSelectable = true
@@ -448,7 +448,7 @@ namespace GalraNo.Manager.Api.PatientDiagnosis
                 confirmationMsg = Session.GetContext<ApiContext>().ConfirmationMessages;
             }
 
-            Session.GetContext<ApiContext>().ConfirmationItemType = ConfirmationItemType.Unknown;
+            Session.GetContext<ApiContext>().ConfirmationItemType = ConfirmationItemType.None;
             Session.GetContext<ApiContext>().ConfirmationMessages = new List<ConfirmationMessage>();
 
             return confirmationMsg;

@@ -72,7 +72,7 @@ namespace GalraNo.Contract.Api.Ecl
         /// The date of service.
         /// </value>
         [DataMember]
-        public DateTime IcsDateOfService { get; set; }
+        public DateTime? IcsDateOfService { get; set; }
 
         /// <summary>
         /// Gets or sets the create time stamp.
@@ -127,7 +127,7 @@ namespace GalraNo.Contract.Api.Ecl
         /// The encounter date time.
         /// </value>
         [DataMember]
-        public DateTime EncounterDateTime { get; set; }
+        public DateTime? EncounterDateTime { get; set; }
 
         /// <summary>
         /// Gets or sets the encounter time zone abbreviation.

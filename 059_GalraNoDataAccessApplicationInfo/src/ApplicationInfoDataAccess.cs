@@ -13,7 +13,7 @@ namespace GalraNo.DataAccess.ApplicationInfo
     /// state is shared between calls.
     /// </summary>
     [InProcServiceBehavior]
-    public class ApplicationInfoDataAccess : IApplicationInfoDataAccess
+    public class ApplicationInfoDataAccess : InProcServiceBase, IApplicationInfoDataAccess
     {
 
         public bool GetDatabaseStatus()

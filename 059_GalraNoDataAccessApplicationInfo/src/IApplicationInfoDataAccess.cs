@@ -8,7 +8,7 @@ namespace GalraNo.DataAccess.ApplicationInfo
     /// changing it changes the contract.
     /// </summary>
     [ServiceContract(Namespace = "http://www.galrano.example")]
-    public interface IApplicationInfoDataAccess
+    public interface IApplicationInfoDataAccess : GalraNo.iFX.Contract.IService
     {
         /// <summary>
         /// True when the main database answers a query, false on any failure.

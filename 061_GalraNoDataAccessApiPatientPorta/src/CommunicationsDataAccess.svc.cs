@@ -11,7 +11,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
     /// SOAP actions and message elements against it.
     /// </summary>
     [ServiceContract(Namespace = "http://www.galrano.example")]
-    public interface ICommunicationsDataAccess
+    public interface ICommunicationsDataAccess : GalraNo.iFX.Contract.IService
     {
         /// <summary>
         /// Takes no practice or user argument, so anything it scopes by must come from the service

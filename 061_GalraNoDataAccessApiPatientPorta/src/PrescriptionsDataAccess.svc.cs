@@ -10,7 +10,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
     /// lose their bindings.
     /// </summary>
     [ServiceContract(Namespace = "http://www.galrano.example")]
-    public interface IPrescriptionsDataAccess
+    public interface IPrescriptionsDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         PrescriptionsSummary GetPrescriptionInboxItems(string practiceId, string userId);

@@ -15,6 +15,7 @@ using GalraNo.Audit.Client;
 using GalraNo.SigEvents;
 using GalraNo.Engine.ImageProcessor;
 using System.Diagnostics;
+using ServiceBase = System.ServiceProcess.ServiceBase;
 
 namespace GalraNo.Service.ApiHost
 {
@@ -46,7 +47,7 @@ namespace GalraNo.Service.ApiHost
 
             // Start logging to the XLogWriter point to the default log location
             Logger.StartLogging(new XLogWriter(ServiceName,
-                                               (AppDomain.CurrentDomain.BaseDirectory + @"Logs\" + ServiceName + ".log")));
+                                               System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"Logs\" + ServiceName + ".log")));
 
             // Required setting for other static classes that need to know about the process instance
             InstanceMgr.InitializeProcessInstance(new InstanceMgr(ServiceName, Logger.DefaultLogTarget));

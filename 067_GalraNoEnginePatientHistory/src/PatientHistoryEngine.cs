@@ -12,7 +12,7 @@ using GalraNo.iFX.Contract;
 namespace GalraNo.Engine.PatientHistory
 {
     [ServiceContract(Namespace = "http://www.contracts.example")]
-    public interface IPatientHistoryEngine
+    public interface IPatientHistoryEngine : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<PatientEncounter> GetPatientHistory(Guid personId, string _m_enterpriseId = null, string _m_practiceId = null, bool? _IsEnterpriseChart = null, int userId = -9999);

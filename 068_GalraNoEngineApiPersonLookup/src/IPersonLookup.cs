@@ -9,7 +9,7 @@ namespace GalraNo.Engine.Api.PersonLookup
     /// This is a WCF contract, so renaming this namespace changes the service's wire identity.
     /// </summary>
     [ServiceContract(Namespace = "http://www.services.example")]
-    public interface IPersonLookup
+    public interface IPersonLookup : GalraNo.iFX.Contract.IService
     {
         /// <summary>
         /// Maps internal search hits to API results, hiding details where policy requires.

@@ -255,7 +255,7 @@ namespace GalraNo.Engine.Api.MobileNote
             // A new database client is made on every call, so each DATE or TIME field makes its
             // own lookup.
             DatabaseClient databaseClient = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString);
-            databaseClient.TimeZoneDbHelper.GetLocalizedInfo(inputDate, referenceId, ref localizedDate, ref timeZoneName);
+            databaseClient.TimeZoneDbHelper.GetLocalizedInfo(inputDate, referenceId, out localizedDate, out timeZoneName);
 
             // Gives a 12-hour time, for example "03/07/2024, 02:05 PM". The time zone name is
             // fetched but not included in the output.

@@ -10,7 +10,7 @@ namespace GalraNo.DataAccess.PatientVitalSigns
 	/// or it is not exposed to clients.
 	/// </summary>
 	[ServiceContract(Namespace = "http://www.vendor.example")]
-	public interface IPatientVitalSignsDataAccess
+	public interface IPatientVitalSignsDataAccess : GalraNo.iFX.Contract.IService
 	{
 		/// <summary>
 		/// Optional parameters are not carried in WCF metadata, so generated proxies may need

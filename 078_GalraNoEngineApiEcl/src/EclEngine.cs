@@ -613,7 +613,7 @@ namespace GalraNo.Engine.Api.Ecl
                 pageNumberToGet++;
 
                 // Break the loop...
-                if (DocumentRepositoryType == DocumentRepository.EHR && fileFormat == FileFormat.RTFFormat)
+                if (DocumentRepositoryType == DocumentRepository.EHR && fileFormat == FileFormat.RTF)
                 {
                     break;
                 }
@@ -830,7 +830,7 @@ namespace GalraNo.Engine.Api.Ecl
                 StreamType streamType;
 
                 // Convert our annotation into a valid text control stream...
-                if (ngFile.BinaryType == FileFormat.HighEdit)
+                if (ngFile.BinaryType == FileFormat.HED)
                 {
                     // HighEdit can only be signed by converting it to RTF, so it requires the RTF
                     // preference.
@@ -846,7 +846,7 @@ namespace GalraNo.Engine.Api.Ecl
                         var fileInfo = new EHRDocumentPageConversionInfo
                         {
                             InputFileStream = ngFile.FileByteStream,
-                            InputFileFormat = FileFormat.HighEdit
+                            InputFileFormat = FileFormat.HED
                         };
                         var imgProcessor = new GalraNo.Engine.ImageProcessor.ImageProcessor();
                         // The conversion writes an RTF temp file. That path is loaded, while the
@@ -854,7 +854,7 @@ namespace GalraNo.Engine.Api.Ecl
                         string rtfFilePath = imgProcessor.GetTempFilePath(fileInfo);
 
                         // Open the converted RTF...
-                        load = this.OpenDocumentTxText(rtfFilePath, FileFormat.RTFFormat, textControl, out streamType);
+                        load = this.OpenDocumentTxText(rtfFilePath, FileFormat.RTF, textControl, out streamType);
                     }
                     catch (Exception ex)
                     {
@@ -911,7 +911,7 @@ namespace GalraNo.Engine.Api.Ecl
                 textControl.ApplicationFields.Add((ApplicationField)signatureField);
 
                 // Save doc...
-                this.SaveDocument(streamType, textControl, ngFile.FileName, saveAsRtf, archive, documentId, ngFile.BinaryType == FileFormat.HighEdit);
+                this.SaveDocument(streamType, textControl, ngFile.FileName, saveAsRtf, archive, documentId, ngFile.BinaryType == FileFormat.HED);
                 Logger.Trace("CreateEmrDocumentSignatureAnnotation: Successfully saved annotation ('" + signOffString + "')");
             }
 
@@ -984,7 +984,7 @@ namespace GalraNo.Engine.Api.Ecl
 							break;
                         case DocumentRepository.EHR:
                             Logger.Trace($"Fetching File - Converting EHR Document to {fileFormat} (Thread Id: {Thread.CurrentThread.ManagedThreadId}) - Repository: {request.repository}, Id: {request.EntityId}, PageNum: {request.FrameNbr}");
-                            conversionOutput = (fileFormat == FileFormat.RTFFormat) ? imageProcessor.ConvertDocumentPageToRTF(conversionInput) : imageProcessor.ConvertDocumentPageToImage(conversionInput);
+                            conversionOutput = (fileFormat == FileFormat.RTF) ? imageProcessor.ConvertDocumentPageToRTF(conversionInput) : imageProcessor.ConvertDocumentPageToImage(conversionInput);
                             Logger.Trace($"Fetching File - Converting EHR Document to {fileFormat} complete (Thread Id: {Thread.CurrentThread.ManagedThreadId}) - Repository: {request.repository}, Id: {request.EntityId}, PageNum: {request.FrameNbr}");
                             // Records the requested format as the result's type, so callers see
                             // JPG or RTF instead of the stored format.
@@ -1296,7 +1296,7 @@ namespace GalraNo.Engine.Api.Ecl
 
             switch (ngFormat)
             {
-                case FileFormat.RTFFormat:
+                case FileFormat.RTF:
                     sType = StreamType.RichTextFormat;
                     break;
                 case FileFormat.DOC:

@@ -62,15 +62,15 @@ namespace GalraNo.Engine.Api.Ecl
             // map to PDF. Codes not in the list are tagged Unknown rather than rejected.
             if (fp.FileFormat != null)
             {
-                if (fp.FileFormat.ToUpper().Equals("WRD")) fileInfo.BinaryType = FileFormat.WORD_BINARY_DOC;
-                else if (fp.FileFormat.ToUpper().Equals("JP2")) fileInfo.BinaryType = FileFormat.JPG2;
-                else if (fp.FileFormat.ToUpper().Equals("HED")) fileInfo.BinaryType = FileFormat.TRIOHED;
+                if (fp.FileFormat.ToUpper().Equals("WRD")) fileInfo.BinaryType = FileFormat.DOC;
+                else if (fp.FileFormat.ToUpper().Equals("JP2")) fileInfo.BinaryType = FileFormat.JP2;
+                else if (fp.FileFormat.ToUpper().Equals("HED")) fileInfo.BinaryType = FileFormat.HED;
                 else if (fp.FileFormat.ToUpper().Equals("RTF")) fileInfo.BinaryType = FileFormat.RTF;
                 else if (fp.FileFormat.ToUpper().Equals("PDF")) fileInfo.BinaryType = FileFormat.PDF;
-                else if (fp.FileFormat.ToUpper().Equals("TIF")) fileInfo.BinaryType = FileFormat.TIFF;
+                else if (fp.FileFormat.ToUpper().Equals("TIF")) fileInfo.BinaryType = FileFormat.TIF;
                 else if (fp.FileFormat.ToUpper().Equals("PCX")) fileInfo.BinaryType = FileFormat.PCX;
                 else if (fp.FileFormat.ToUpper().Equals("ASC")) fileInfo.BinaryType = FileFormat.ASC;
-                else if (fp.FileFormat.ToUpper().Equals("DCX")) fileInfo.BinaryType = FileFormat.WORD_XML_DOCX;
+                else if (fp.FileFormat.ToUpper().Equals("DCX")) fileInfo.BinaryType = FileFormat.DOCX;
                 else fileInfo.BinaryType = FileFormat.Unknown;
             }
             else
@@ -79,7 +79,7 @@ namespace GalraNo.Engine.Api.Ecl
                 // case-sensitive while the ".PDF" check is not, so "scan.JP2" stays Unknown.
                 fileInfo.BinaryType = FileFormat.Unknown;
                 // last ditch effort to figure out the type by probing the extension
-                if (fileInfo.FileName.Contains(".jp2")) fileInfo.BinaryType = FileFormat.JPG2;
+                if (fileInfo.FileName.Contains(".jp2")) fileInfo.BinaryType = FileFormat.JP2;
                 else if (fileInfo.FileName.ToUpper().Contains(".PDF")) fileInfo.BinaryType = FileFormat.PDF;
             }
 
@@ -173,12 +173,12 @@ namespace GalraNo.Engine.Api.Ecl
                 // FileBytes throws NullReferenceException, which the catch below rewraps.
                 if (storeImageRequest.FileBytes.StartsWith("data:image/doc;base64,"))
                 {
-                    storeImageRequest.BinaryType = FileFormat.WORD_BINARY_DOC;
+                    storeImageRequest.BinaryType = FileFormat.DOC;
                     storeImageRequest.FileName += ".doc";
                 }
                 else if (storeImageRequest.FileBytes.StartsWith("data:image/docx;base64,"))
                 {
-                    storeImageRequest.BinaryType = FileFormat.WORD_XML_DOCX;
+                    storeImageRequest.BinaryType = FileFormat.DOCX;
                     storeImageRequest.FileName += ".docx";
                 }
                 else if (storeImageRequest.FileBytes.StartsWith("data:image/rtf;base64,"))
@@ -188,12 +188,12 @@ namespace GalraNo.Engine.Api.Ecl
                 }
                 else if(storeImageRequest.FileBytes.StartsWith("data:image/jp2;base64,"))
                 {
-                    storeImageRequest.BinaryType = FileFormat.JPG2;
+                    storeImageRequest.BinaryType = FileFormat.JP2;
                     storeImageRequest.FileName += ".jp2";
                 }
                 else if (storeImageRequest.FileBytes.StartsWith("data:image/hed;base64,"))
                 {
-                    storeImageRequest.BinaryType = FileFormat.TRIOHED;
+                    storeImageRequest.BinaryType = FileFormat.HED;
                     storeImageRequest.FileName += ".hed";
                 }
                 else if (storeImageRequest.FileBytes.StartsWith("data:image/pdf;base64,"))
@@ -213,7 +213,7 @@ namespace GalraNo.Engine.Api.Ecl
                 }
                 else if (storeImageRequest.FileBytes.StartsWith("data:image/tiff;base64,"))
                 {
-                    storeImageRequest.BinaryType = FileFormat.TIFF;
+                    storeImageRequest.BinaryType = FileFormat.TIF;
                     storeImageRequest.FileName += ".tiff";
                 }
                 else if (storeImageRequest.FileBytes.StartsWith("data:image/gif;base64,"))
@@ -270,14 +270,14 @@ namespace GalraNo.Engine.Api.Ecl
                     }
                     break;
 
-                case DocumentRepository.EHRDOCUMENT:
+                case DocumentRepository.EHR:
                     using (var dac = new EHRDocumentDataAccess())
                     {
                         ret = dac.GetEHRDocument(request.EntityId);
                     }
                     break;
 
-                case DocumentRepository.EHRIMAGE:
+                case DocumentRepository.EHRImage:
                     using (var dac = new EHRImageDataAccess())
                     {
                         ret = dac.GetEHRImage(request.EntityId);

@@ -1077,8 +1077,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             dip.Cause = patMedItem.GCN_SeqNo.ToString();
             dip.CauseText = patMedItem.IsGenericSelected ? patMedItem.GenericName : patMedItem.BrandName;
             dip.Warning = Resources.DUR_DESC_DUPLICATE;
-            dip.WarningType = WarningType.Duplicate;
-            dip.EventType = EventType.DuplicateMedication;
+            dip.WarningType = WarningType.DrugDuplicate;
+            dip.EventType = EventType.DrugDuplicate;
             dip.SeverityLevel = (int)DURSeverityLevels.Serious;
             dip.SeverityDescription = Resources.INTERACTIONS_SEVERE;
             String warningDetail = String.Format(Resources.DUR_WARNING_DETAIL_DUPLICATE, (criteria.GenericIndicator ? (!String.IsNullOrEmpty(criteria.GenericName) ? criteria.GenericName : patMedItem.GenericName) : criteria.BrandName + " (" + criteria.GenericName + ")"));
@@ -1105,8 +1105,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             // A null NDC is recorded as "0" so the cause is never null.
             dip.Cause = ndc == null ? "0" : ndc;
             dip.CauseText = medName;
-            dip.WarningType = WarningType.UDM;
-            dip.EventType = EventType.UDM;
+            dip.WarningType = WarningType.UDMAlert;
+            dip.EventType = EventType.UDMAlert;
             dip.Warning = Resources.DUR_WARNING_UDM;
             dip.Description = Resources.DUR_DESC_UDM;
             dip.IsRequired = false;
@@ -1146,8 +1146,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             dip.SeverityLevel = severityLevel;
             dip.Cause = pa.AllergyId;
             dip.CauseText = pa.Description;
-            dip.WarningType = WarningType.UDA;
-            dip.EventType = EventType.UDA;
+            dip.WarningType = WarningType.UDAAlert;
+            dip.EventType = EventType.UDAAlert;
             dip.Warning = Resources.DUR_WARNING_UDA;
             dip.Description = Resources.DUR_DESC_UDA;
             dip.IsRequired = false;
@@ -1185,8 +1185,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             dip.SeverityLevel = severityLevel;
             dip.Cause = pa.AllergyId;
             dip.CauseText = String.Format(Resources.DUR_CAUSE_TEXT_INEFFECTIVE,pa.AllergyComment);
-            dip.WarningType = WarningType.Ineffective;
-            dip.EventType = EventType.INEFFECTIVE_ALLERGY;
+            dip.WarningType = WarningType.IneffectiveMedAlert;
+            dip.EventType = EventType.IneffectiveMedAlert;
             dip.Warning = Resources.DUR_WARNING_INEFFECTIVE;
             dip.Description = Resources.DUR_DESC_INEFFECTIVE;
             dip.IsRequired = false;
@@ -1476,7 +1476,7 @@ namespace GalraNo.Engine.DrugUtilizationReview
             problem.IsRequired = true;
             problem.Display = true;
             problem.Warning = "Rx Cancelled in DUR";
-            problem.EventType = EventType.CancelInDur;
+            problem.EventType = EventType.DURCancelled;
             problem.Cause = cause;
             problem.CauseText = causeText;
             problem.OverrideText = reasonText;
@@ -1523,8 +1523,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
                 dip.Cause = dam.Description;
             }
 
-            dip.WarningType = (WarningType.DrugToAllergy);
-            dip.EventType = EventType.DrugToAllergy;
+            dip.WarningType = (WarningType.DrugAllergy);
+            dip.EventType = EventType.DrugAllergy;
 
             if (isDrugToAllergy)
             {
@@ -1808,8 +1808,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             dip.IsRequired = textRequiredForDrugToDrugInteraction;
             dip.Cause = drugInteraction.GCNSeqNo.ToString();
             dip.CauseText = drugInteraction.MedicationName;
-            dip.WarningType = (WarningType.DrugToDrug);
-            dip.EventType = (EventType.DrugToDrug);
+            dip.WarningType = (WarningType.DrugDrug);
+            dip.EventType = (EventType.DrugDrug);
             dip.SeverityLevel = drugInteraction.Level;
             dip.MonographTitle = drugInteraction.MonographTitle;
             dip.MonographText = drugInteraction.Monograph;
@@ -1979,8 +1979,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             // Cause is the ICD code, which also selects the matching patient diagnosis for its
             // user description.
             dip.Cause = patContraInd.SearchICD; // we must use the icd 9 code
-            dip.WarningType = WarningType.Contraindication;
-            dip.EventType = (EventType.ContraIndication);
+            dip.WarningType = WarningType.DrugCondition;
+            dip.EventType = (EventType.DrugCondition);
             dip.SeverityLevel = patContraInd.SeverityLevel;
 
             String diagDescription = string.Empty;
@@ -2045,8 +2045,8 @@ namespace GalraNo.Engine.DrugUtilizationReview
             // For a new diagnosis the cause is the brand name, because there is no single
             // prescription to reference.
             dip.Cause = patContraInd.BrandName;
-            dip.WarningType = WarningType.Contraindication;
-            dip.EventType = (EventType.ContraIndication);
+            dip.WarningType = WarningType.DrugCondition;
+            dip.EventType = (EventType.DrugCondition);
             dip.SeverityLevel = patContraInd.SeverityLevel;
             dip.CauseText = patContraInd.BrandName + " Rx";
             dip.Warning = String.Format(Resources.DUR_WARNING_CONTRAINDICATION, patContraInd.SearchICD);

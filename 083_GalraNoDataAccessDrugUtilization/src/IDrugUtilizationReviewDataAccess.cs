@@ -10,7 +10,7 @@ namespace GalraNo.DataAccess.DrugUtilizationReview
     /// contract, so changing it breaks existing clients.
     /// </summary>
     [ServiceContract(Namespace = "http://www.clinicalvendor.example")]
-    public interface IDrugUtilizationReviewDataAccess
+    public interface IDrugUtilizationReviewDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
         IEnumerable<GalraNo.Contract.ClinicalChart.PatientAllergy> GetIneffectiveAllergies(System.Guid personId);

@@ -112,7 +112,7 @@ namespace GalraNo.Manager.Api.Caching
                             {
                                 // Every page is requested as PDF, whatever repository the item
                                 // comes from.
-                                var fileFormat = FileFormat.Pdf;
+                                var fileFormat = FileFormat.PDF;
                                 var eclPages = GetPatientEclItemPages(patientId
                                                                       , item.Id
                                                                       , item.ItemType

@@ -4,7 +4,7 @@ using ImageGear.Core;
 
 namespace A
 {
-    internal abstract class CCB
+    public abstract class CCB
 	{
 		protected abstract IImGearMetadataDictRecord D(int index);
 

@@ -13,7 +13,7 @@ namespace A
 
         #region methods
 
-        public static JS Create(RM.QM format)
+        public static PixelConverter Create(RM.QM format)
         {
             return Color4To3Transforms.Create(new Converter(format.B), format);
         }

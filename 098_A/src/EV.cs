@@ -9,7 +9,7 @@ namespace A
     /// target channel row, so rows is the target channel count and columns the source count.
     /// </summary>
     internal abstract class MatrixTransform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -82,7 +82,7 @@ namespace A
         /// For each pixel, reads columns samples from the source index and writes rows samples at
         /// the target index, then moves each index by its step. A count of zero writes nothing.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             byte[] sourceData = (byte[])source.Content;
             byte[] targetData = (byte[])target.Content;
@@ -202,7 +202,7 @@ namespace A
             }
         }
 
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             short[] sourceData = (short[])source.Content;
             short[] targetData = (short[])target.Content;
@@ -262,7 +262,7 @@ namespace A
 
         #region methods
 
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             int[] sourceData = (int[])source.Content;
             int[] targetData = (int[])target.Content;

@@ -480,8 +480,8 @@ namespace A
         private ImGearColorSpace colorSpace;
         private ImGearArrayRef rgbBuffer;
         private int rgbStride;
-        private JS toRgb;
-        private JS fromRgb;
+        private PixelConverter toRgb;
+        private PixelConverter fromRgb;
         private AL blender;
         private uint[] blendColor;
         private static readonly ImGearColorSpace RgbSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
@@ -511,8 +511,8 @@ namespace A
             }
             else
             {
-                toRgb = JS.BB(WBB.B, colorSpace, null, RgbSpace);
-                fromRgb = JS.BB(WBB.B, RgbSpace, null, colorSpace);
+                toRgb = PixelConverter.BB(WBB.B, colorSpace, null, RgbSpace);
+                fromRgb = PixelConverter.BB(WBB.B, RgbSpace, null, colorSpace);
             }
         }
 

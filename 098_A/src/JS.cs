@@ -101,28 +101,28 @@ namespace A
                     return RgbToGrayFactory.Create(options);
 
                 case IG.ImGearColorSpaceIDs.IHS:
-                    return ST.A(options);
+                    return RgbToHsi.Create(options);
 
                 case IG.ImGearColorSpaceIDs.HLS:
-                    return WT.A(options);
+                    return RgbToHls.Create(options);
 
                 case IG.ImGearColorSpaceIDs.LAB:
-                    return AU.A(options);
+                    return RgbToLab.Create(options);
 
                 case IG.ImGearColorSpaceIDs.YIQ:
-                    return MU.A(options);
+                    return RgbToYiq.Create(options);
 
                 case IG.ImGearColorSpaceIDs.CMY:
-                    return OU.A(options);
+                    return RgbToCmy.Create(options);
 
                 case IG.ImGearColorSpaceIDs.CMYK:
-                    return DV.A(options);
+                    return RgbToCmyk.Create(options);
 
                 case IG.ImGearColorSpaceIDs.YCbCr:
-                    return IU.A(options);
+                    return RgbToYCbCr.Create(options);
 
                 case IG.ImGearColorSpaceIDs.YUV:
-                    return EU.A(options);
+                    return RgbToYuv.Create(options);
 
                 default:
                     IG.ImGearException.ThrowError(IG.ImGearErrorCodes.PARAMETER_HAS_INVALID_VALUE, QDB.B(11487));
@@ -159,31 +159,31 @@ namespace A
                 case IG.ImGearColorSpaceIDs.I:
                     // The palette must be an ImGearRGBQuad[]. Any other object type fails the
                     // cast.
-                    return FT.A(options, (IG.ImGearRGBQuad[])palette);
+                    return PaletteConverterFactory.Create(options, (IG.ImGearRGBQuad[])palette);
 
                 case IG.ImGearColorSpaceIDs.IHS:
-                    return QT.A(options);
+                    return HsiToRgb.Create(options);
 
                 case IG.ImGearColorSpaceIDs.HLS:
-                    return UT.A(options);
+                    return HlsToRgb.Create(options);
 
                 case IG.ImGearColorSpaceIDs.LAB:
-                    return YT.A(options);
+                    return LabToRgb.Create(options);
 
                 case IG.ImGearColorSpaceIDs.YIQ:
-                    return KU.A(options);
+                    return YiqToRgb.Create(options);
 
                 case IG.ImGearColorSpaceIDs.CMY:
-                    return OU.A(options);
+                    return RgbToCmy.Create(options);
 
                 case IG.ImGearColorSpaceIDs.CMYK:
-                    return BV.A(options);
+                    return CmykToRgb.Create(options);
 
                 case IG.ImGearColorSpaceIDs.YCbCr:
-                    return GU.A(options);
+                    return YCbCrToRgb.Create(options);
 
                 case IG.ImGearColorSpaceIDs.YUV:
-                    return CU.A(options);
+                    return YuvToRgb.Create(options);
 
                 default:
                     IG.ImGearException.ThrowError(IG.ImGearErrorCodes.PARAMETER_HAS_INVALID_VALUE, QDB.B(11487));
@@ -611,16 +611,48 @@ namespace A
             switch (options.A)
             {
                 case WN.VN.B:
-                    return new CT(palette);
+                    return new PaletteByteConverter(palette);
 
                 case WN.VN.C:
-                    return new DT(palette);
+                    return new PaletteShortConverter(palette);
 
                 case WN.VN.D:
-                    return new ET(palette);
+                    return new PaletteIntConverter(palette);
 
                 default:
                     return null;
+            }
+        }
+    }
+}
+
+namespace A
+{
+    using IG = ImageGear.Core;
+
+    internal sealed class PaletteByteConverter : PixelConverter
+    {
+        IG.ImGearRGBQuad[] palette;
+
+        public PaletteByteConverter(IG.ImGearRGBQuad[] palette)
+        {
+            this.palette = palette;
+        }
+
+        public override void Convert(IG.ImGearArrayRef source, int sourceStride, IG.ImGearArrayRef target, int targetStride, int count)
+        {
+            byte[] numArray = (byte[])source.Content;
+            byte[] numArray2 = (byte[])target.Content;
+            int num = source.Offset;
+            int num2 = target.Offset;
+            while (count-- != 0)
+            {
+                IG.IImGearRGBQuad entry = palette[numArray[num]];
+                numArray2[num2] = entry.Red;
+                numArray2[num2 + 1] = entry.Green;
+                numArray2[num2 + 2] = entry.Blue;
+                num += sourceStride;
+                num2 += targetStride;
             }
         }
     }

@@ -17,7 +17,7 @@ namespace A
         /// Picks the loop by the element type in format.A. Any other value returns null, so callers
         /// must check the result. One converter instance serves every pixel of the run.
         /// </summary>
-        public static JS Create(KT converter, RM.QM format)
+        public static PixelConverter Create(KT converter, RM.QM format)
         {
             SM.B(format);
 
@@ -38,7 +38,7 @@ namespace A
 
     #region class ByteColor3Transform
     internal sealed class ByteColor3Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -57,7 +57,7 @@ namespace A
         /// between pixel starts, so padded or interleaved layouts work. A count of zero touches
         /// nothing, and count must not be negative.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             byte[] sourceData = (byte[])source.Content;
             byte[] targetData = (byte[])target.Content;
@@ -89,7 +89,7 @@ namespace A
 
     #region class ShortColor3Transform
     internal sealed class ShortColor3Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -105,7 +105,7 @@ namespace A
         /// <summary>
         /// This is the same loop over 16-bit elements, which Color3 reads and writes as unsigned.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             short[] sourceData = (short[])source.Content;
             short[] targetData = (short[])target.Content;
@@ -134,7 +134,7 @@ namespace A
 
     #region class IntColor3Transform
     internal sealed class IntColor3Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -150,7 +150,7 @@ namespace A
         /// <summary>
         /// This is the same loop over 32-bit elements, read and written as unsigned.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             int[] sourceData = (int[])source.Content;
             int[] targetData = (int[])target.Content;

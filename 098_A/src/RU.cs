@@ -17,7 +17,7 @@ namespace A
         /// Picks the loop by the element type in format.A. Any other value returns null, so callers
         /// must check the result. One converter instance serves every pixel of the run.
         /// </summary>
-        public static JS Create(QU converter, RM.QM format)
+        public static PixelConverter Create(QU converter, RM.QM format)
         {
             SM.B(format);
 
@@ -38,7 +38,7 @@ namespace A
 
     #region class ByteColor3To4Transform
     internal sealed class ByteColor3To4Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -55,7 +55,7 @@ namespace A
         /// its own step, so targetStep must leave room for four elements per pixel. A count of zero
         /// touches nothing, and count must not be negative.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             byte[] sourceData = (byte[])source.Content;
             byte[] targetData = (byte[])target.Content;
@@ -87,7 +87,7 @@ namespace A
 
     #region class ShortColor3To4Transform
     internal sealed class ShortColor3To4Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -103,7 +103,7 @@ namespace A
         /// This is the same three-to-four loop over 16-bit elements, which Color3 and Color4 read
         /// and write as unsigned.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             short[] sourceData = (short[])source.Content;
             short[] targetData = (short[])target.Content;
@@ -132,7 +132,7 @@ namespace A
 
     #region class IntColor3To4Transform
     internal sealed class IntColor3To4Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -147,7 +147,7 @@ namespace A
         /// <summary>
         /// This is the same three-to-four loop over 32-bit elements, read and written as unsigned.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             int[] sourceData = (int[])source.Content;
             int[] targetData = (int[])target.Content;

@@ -17,7 +17,7 @@ namespace A
         /// Picks the loop by the element type in format.A. Any other value returns null, so callers
         /// must check the result. One converter instance serves every pixel of the run.
         /// </summary>
-        public static JS Create(VU converter, RM.QM format)
+        public static PixelConverter Create(VU converter, RM.QM format)
         {
             SM.B(format);
 
@@ -38,7 +38,7 @@ namespace A
 
     #region class ByteColor4To3Transform
     internal sealed class ByteColor4To3Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -55,7 +55,7 @@ namespace A
         /// its own step, so sourceStep must cover four elements per pixel. A count of zero touches
         /// nothing, and count must not be negative.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             byte[] sourceData = (byte[])source.Content;
             byte[] targetData = (byte[])target.Content;
@@ -87,7 +87,7 @@ namespace A
 
     #region class ShortColor4To3Transform
     internal sealed class ShortColor4To3Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -103,7 +103,7 @@ namespace A
         /// This is the same four-to-three loop over 16-bit elements, which Color4 and Color3 read
         /// and write as unsigned.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             short[] sourceData = (short[])source.Content;
             short[] targetData = (short[])target.Content;
@@ -132,7 +132,7 @@ namespace A
 
     #region class IntColor4To3Transform
     internal sealed class IntColor4To3Transform
-        : JS
+        : PixelConverter
     {
         #region constructors
 
@@ -147,7 +147,7 @@ namespace A
         /// <summary>
         /// This is the same four-to-three loop over 32-bit elements, read and written as unsigned.
         /// </summary>
-        public override void Y(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
+        public override void Convert(ImGearArrayRef source, int sourceStep, ImGearArrayRef target, int targetStep, int count)
         {
             int[] sourceData = (int[])source.Content;
             int[] targetData = (int[])target.Content;

@@ -39,6 +39,7 @@ namespace GalraNo.HighEdit
             var createParams = new CreateParams
             {
                 ClassName = NativeHighEdit.CLASS_HIGHEDIT,
+                Caption = string.Empty, // Mono's window creation does not accept a null caption
                 Style = 0x2FF0B80, // WS_CLIPCHILDREN | WS_OVERLAPPEDWINDOW | WS_VSCROLL | WS_HSCROLL | HS_PROFILE | HS_NOTIFY | HS_UNDO | HS_HEADFOOT
                 X = x,
                 Y = y,
@@ -174,7 +175,12 @@ namespace GalraNo.HighEdit
         private void Dispose(bool disposing)
         {
             // Destroying the window triggers OnHandleChange, which marks this wrapper as disposed.
-            DestroyHandle();
+            // Mono destroys only windows that belong to a Control, so there the handle is only
+            // released and the window goes with its thread.
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                DestroyHandle();
+            }
             ReleaseHandle();
         }
 

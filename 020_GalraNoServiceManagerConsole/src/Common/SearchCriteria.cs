@@ -10,6 +10,7 @@ namespace GalraNo.ServiceManager.Console.Common
         public string[] Values;
         public string SelectedValue;
         public SearchCriteria() { } 
+        public SearchCriteria( string name ) : this( name, null ) { }
         public SearchCriteria( string name, string[] values )
         {
             Name = name;

@@ -48,7 +48,7 @@ namespace GalraNo.Api.Edge.Installer.Engine
 		}
 
 		/// <summary>
-		/// Matches add elements by a "name" attribute and writes "value"; returns false on failure.
+		/// Matches add elements by their "key" attribute and writes "value"; returns false on failure.
 		/// </summary>
 		public bool SetAppSetting(XmlDocument doc, string name, string value)
 		{
@@ -60,13 +60,13 @@ namespace GalraNo.Api.Edge.Installer.Engine
 				}
 
 				// find item, create if required
-				var el = doc.SelectSingleNode(string.Format("/configuration/appSettings/add[@name='{0}']", name)) as XmlElement;
+				var el = doc.SelectSingleNode(string.Format("/configuration/appSettings/add[@key='{0}']", name)) as XmlElement;
 
 				if (el == null)
 				{
 					var cs = (XmlElement) doc.SelectSingleNode("/configuration/appSettings");
 					el = doc.CreateElement("add");
-					el.SetAttribute("name", name);
+					el.SetAttribute("key", name);
 					cs.AppendChild(el);
 				}
 

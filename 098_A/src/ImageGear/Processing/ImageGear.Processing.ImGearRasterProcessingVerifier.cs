@@ -26,7 +26,7 @@ namespace ImageGear.Processing
             // every verifier that calls this method checks the Processing licence even when the
             // page turns out empty. Reordering it after the DIB test would skip the check for
             // empty pages.
-            ImGearLicense.I(LicenseComponent.Processing, StringTable.Get(3829));
+            ImGearLicense.I(LicenseComponent.Processing, global::A.QDB.B(3829));
             return !page.DIB.IsEmpty();
         }
 
@@ -45,7 +45,7 @@ namespace ImageGear.Processing
             }
 
             // Every valid DIB except a bitonal one is accepted, including non-simple DIB types.
-            if (page.DIB is BitonalDIB)
+            if (page.DIB is global::A.WY)
             {
                 return false;
             }
@@ -96,7 +96,7 @@ namespace ImageGear.Processing
         /// </returns>
         public bool CanApplyReduce(ImGearRasterPage page, ImGearReductionMethods reductionMethod)
         {
-            if (!this.IsPageValid(page) || !(page.DIB is SimpleDIB))
+            if (!this.IsPageValid(page) || !(page.DIB is global::A.SK))
             {
                 return false;
             }
@@ -197,7 +197,7 @@ namespace ImageGear.Processing
                 return false;
             }
 
-            if (!(page.DIB is SimpleDIB))
+            if (!(page.DIB is global::A.SK))
             {
                 return false;
             }
@@ -273,7 +273,7 @@ namespace ImageGear.Processing
 
             // Bitonal pages get their own mode test; every other DIB type goes through
             // ContrastUtils.
-            if (page.DIB is BitonalDIB)
+            if (page.DIB is global::A.WY)
             {
                 return BitonalContrast.IsSupported(page.DIB, mode);
             }
@@ -301,7 +301,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if adjust contrast can be applied; <c>false</c> otherwise.</returns>
         public bool CanApplyAdjustContrast(ImGearRasterPage page, ImGearContrastModes mode)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB && ContrastUtils.CheckMode(page.DIB, ref mode);
+            return this.IsPageValid(page) && page.DIB is global::A.SK && ContrastUtils.CheckMode(page.DIB, ref mode);
         }
 
         /// <summary>
@@ -322,7 +322,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if stretch contrast can be applied; <c>false</c> otherwise.</returns>
         public bool CanApplyStretchContrast(ImGearRasterPage page, ImGearContrastModes mode)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB && ContrastUtils.CheckMode(page.DIB, ref mode);
+            return this.IsPageValid(page) && page.DIB is global::A.SK && ContrastUtils.CheckMode(page.DIB, ref mode);
         }
 
 		/// <summary>
@@ -345,7 +345,7 @@ namespace ImageGear.Processing
         {
             // Equalize also needs 16 bits per channel or fewer, which the other contrast
             // operations do not require.
-            return this.IsPageValid(page) && page.DIB is SimpleDIB && ContrastUtils.CheckMode(page.DIB, ref mode) && page.DIB.BitsPerChannel <= 16;
+            return this.IsPageValid(page) && page.DIB is global::A.SK && ContrastUtils.CheckMode(page.DIB, ref mode) && page.DIB.BitsPerChannel <= 16;
         }
 
 		/// <summary>
@@ -378,7 +378,7 @@ namespace ImageGear.Processing
                 return false;
             }
 
-            if (!(page.DIB is SimpleDIB)) return false;
+            if (!(page.DIB is global::A.SK)) return false;
 
             // Only a simple DIB without a palette qualifies.
             if (page.DIB.Palette != null) return false;
@@ -408,7 +408,7 @@ namespace ImageGear.Processing
         {
             // Despeckle, skew detection and deskew accept bitonal DIBs only, while the filters
             // below accept simple DIBs only.
-            return this.IsPageValid(page) && page.DIB is BitonalDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.WY;
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if skew angle can be found; <c>false</c> otherwise.</returns>
         public bool CanApplyFindSkewAngle(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is BitonalDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.WY;
         }
 
         /// <summary>
@@ -428,7 +428,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if page can be deskewed; <c>false</c> otherwise.</returns>
         public bool CanApplyDeskew(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is BitonalDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.WY;
         }
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if convolve can be applied; <c>false</c> otherwise.</returns>
         public bool CanApplyConvolve(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.SK;
         }
 
         /// <summary>
@@ -448,7 +448,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if sharpen can be applied; <c>false</c> otherwise.</returns>
         public bool CanApplySharpen(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.SK;
         }
 
         /// <summary>
@@ -458,7 +458,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if filter with median can be applied; <c>false</c> otherwise.</returns>
         public bool CanApplyFilterWithMedian(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.SK;
         }
 
         /// <summary>
@@ -468,7 +468,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if filter with unsharp mask can be applied; <c>false</c> otherwise.</returns>
         public bool CanApplyFilterWithUnsharpMask(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.SK;
         }
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace ImageGear.Processing
         /// <returns><c>true</c> if image can be smoothed; <c>false</c> otherwise.</returns>
         public bool CanApplySmooth(ImGearRasterPage page)
         {
-            return this.IsPageValid(page) && page.DIB is SimpleDIB;
+            return this.IsPageValid(page) && page.DIB is global::A.SK;
         }
 
         /// <summary>
@@ -495,7 +495,7 @@ namespace ImageGear.Processing
                 return false;
             }
 
-            if (!(page.DIB is SimpleDIB))
+            if (!(page.DIB is global::A.SK))
             {
                 return false;
             }
@@ -591,10 +591,10 @@ namespace ImageGear.Processing
         {
             if (this.IsPageValid(page))
             {
-                if (page.DIB is SimpleDIB)
+                if (page.DIB is global::A.SK)
                 {
                     // Once the generic checks pass, compatibility is left to the operation itself.
-                    return GeomDespeckle.IsCompatible(page.DIB);
+                    return global::A.YZ.D(page.DIB);
                 }
             }
 
@@ -612,7 +612,7 @@ namespace ImageGear.Processing
         {
             if (this.IsPageValid(page))
             {
-                if (page.DIB is SimpleDIB)
+                if (page.DIB is global::A.SK)
                 {
                     return LocalEnhancement.IsCompatible(page.DIB);
                 }
@@ -630,11 +630,11 @@ namespace ImageGear.Processing
 		/// </returns>
 		public bool CanApplyAddTilt(ImGearRasterPage page)
         {
-            if (this.IsPageValid(page) && page.DIB is SimpleDIB)
+            if (this.IsPageValid(page) && page.DIB is global::A.SK)
             {
                 // The add, find and remove tilt checks all use the same TiltCorrection
                 // compatibility test.
-                return TiltCorrection.IsCompatible(page.DIB);
+                return global::A.MCB.E(page.DIB);
             }
             return false;
         }
@@ -650,9 +650,9 @@ namespace ImageGear.Processing
         {
             if (this.IsPageValid(page))
             {
-                if (page.DIB is SimpleDIB)
+                if (page.DIB is global::A.SK)
                 {
-                    return TiltCorrection.IsCompatible(page.DIB);
+                    return global::A.MCB.E(page.DIB);
                 }
             }
             return false;
@@ -669,9 +669,9 @@ namespace ImageGear.Processing
         {
             if (this.IsPageValid(page))
             {
-                if (page.DIB is SimpleDIB)
+                if (page.DIB is global::A.SK)
                 {
-                    return TiltCorrection.IsCompatible(page.DIB);
+                    return global::A.MCB.E(page.DIB);
                 }
             }
             return false;

@@ -1,0 +1,38 @@
+using System;
+
+namespace ImageGear.Core
+{
+    /// <summary>
+    /// Colour space identifiers. The low byte (ColorMask) selects the colour model; the bits above
+    /// it add alpha, premultiplied alpha, extra channels and gamma to that model.
+    /// </summary>
+    [Flags]
+    public enum ImGearColorSpaceIDs
+    {
+        NONE = 0,
+        RGB = 1,
+        Gy = 2,
+        I = 3,
+        IHS = 4,
+        HLS = 5,
+        LAB = 6,
+        YIQ = 7,
+        CMY = 8,
+        CMYK = 9,
+        YCbCr = 10,
+        YUV = 11,
+        ColorMask = 0xFF,
+        Alpha = 0x100,
+        Premultiplied = 0x200,
+        Ex = 0x400,
+        Extra = 0x800,
+        Gamma = 0x1000,
+        WholePixelFlag = 0x2000,
+        RGBA = RGB | Alpha,
+        RGBPA = RGB | Alpha | Premultiplied,
+        RGBAEx = RGBA | Ex,
+        RGBPAEx = RGBPA | Ex,
+        ImCsGrayscale = Gy,
+        ImCsBinary = I,
+    }
+}

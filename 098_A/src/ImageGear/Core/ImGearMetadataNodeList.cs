@@ -1,0 +1,146 @@
+using System;
+using System.Collections;
+
+namespace ImageGear.Core
+{
+    /// <summary>
+    /// The children of a metadata tree. A node added here gets the tree as its parent; a node is
+    /// found by its tag or by its name.
+    /// </summary>
+    [Serializable]
+    public class ImGearMetadataNodeList : IEnumerable
+    {
+        private readonly ArrayList nodes = new ArrayList();
+        private readonly ImGearMetadataTree owner;
+
+        internal ImGearMetadataNodeList(ImGearMetadataTree owner)
+        {
+            this.owner = owner;
+        }
+
+        public int Count
+        {
+            get { return nodes.Count; }
+        }
+
+        public ImGearMetadataNode this[int index]
+        {
+            get { return (ImGearMetadataNode)nodes[index]; }
+        }
+
+        public int Add(ImGearMetadataNode node)
+        {
+            node.Parent = owner;
+            return nodes.Add(node);
+        }
+
+        /// <summary>Adds node before the first child with a greater tag.</summary>
+        public int AddOrdered(ImGearMetadataNode node)
+        {
+            int index = 0;
+            while (index < nodes.Count && this[index].Tag <= node.Tag)
+            {
+                index++;
+            }
+            Insert(index, node);
+            return index;
+        }
+
+        public void Insert(int index, ImGearMetadataNode node)
+        {
+            node.Parent = owner;
+            nodes.Insert(index, node);
+        }
+
+        public bool Contains(ImGearMetadataNode node)
+        {
+            return nodes.Contains(node);
+        }
+
+        public int IndexOf(ImGearMetadataNode node)
+        {
+            return nodes.IndexOf(node);
+        }
+
+        public void Remove(ImGearMetadataNode node)
+        {
+            if (nodes.Contains(node))
+            {
+                nodes.Remove(node);
+                node.Parent = null;
+            }
+        }
+
+        /// <summary>Removes the first child with the given tag or name.</summary>
+        public void Remove(object tag)
+        {
+            ImGearMetadataNode node = LookUp(tag);
+            if (node != null)
+            {
+                Remove(node);
+            }
+        }
+
+        public void RemoveAt(int index)
+        {
+            this[index].Parent = null;
+            nodes.RemoveAt(index);
+        }
+
+        public void Clear()
+        {
+            foreach (ImGearMetadataNode node in nodes)
+            {
+                node.Parent = null;
+            }
+            nodes.Clear();
+        }
+
+        /// <summary>
+        /// The first child with the given tag, or with the given name when tag is a string; null
+        /// when there is none.
+        /// </summary>
+        public ImGearMetadataNode LookUp(object tag)
+        {
+            string name = tag as string;
+            int number = name == null ? Convert.ToInt32(tag) : 0;
+            foreach (ImGearMetadataNode node in nodes)
+            {
+                if (name != null ? name == node.Name : number == node.Tag)
+                {
+                    return node;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The first leaf child with the given tag or name.</summary>
+        public ImGearMetadataLeaf LookUpLeaf(object tag)
+        {
+            return LookUp(tag) as ImGearMetadataLeaf;
+        }
+
+        /// <summary>The first tree child with the given tag or name.</summary>
+        public ImGearMetadataTree LookUpTree(object tag)
+        {
+            return LookUp(tag) as ImGearMetadataTree;
+        }
+
+        /// <summary>LookUpLeaf, by the name the format modules call it.</summary>
+        public ImGearMetadataLeaf L(object tag)
+        {
+            return LookUpLeaf(tag);
+        }
+
+        /// <summary>LookUpTree, by the name the format modules call it.</summary>
+        public ImGearMetadataTree M(object tag)
+        {
+            return LookUpTree(tag);
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return nodes.GetEnumerator();
+        }
+    }
+}

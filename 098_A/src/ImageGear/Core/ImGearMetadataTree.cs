@@ -1,0 +1,118 @@
+using System;
+using ImageGear.Formats;
+
+namespace ImageGear.Core
+{
+    /// <summary>A metadata node that holds further nodes.</summary>
+    [Serializable]
+    public class ImGearMetadataTree : ImGearMetadataNode
+    {
+        private ImGearMetadataNodeList children;
+
+        public ImGearMetadataTree()
+            : this(ImGearMetadataFormats.UNKNOWN, 0, null)
+        {
+        }
+
+        public ImGearMetadataTree(ImGearMetadataFormats format, int tag)
+            : this(format, tag, null)
+        {
+        }
+
+        public ImGearMetadataTree(ImGearMetadataFormats format, int tag, string name)
+            : base(format, tag, name)
+        {
+            children = new ImGearMetadataNodeList(this);
+        }
+
+        public ImGearMetadataNodeList Children
+        {
+            get { return children; }
+        }
+
+        /// <summary>The first child, or null.</summary>
+        public ImGearMetadataNode Child
+        {
+            get { return children.Count == 0 ? null : children[0]; }
+        }
+
+        /// <summary>The data of the leaf child with the given tag, or null.</summary>
+        public object GetTag(object tag)
+        {
+            ImGearMetadataLeaf leaf = children.L(tag);
+            return leaf == null ? null : leaf.Data;
+        }
+
+        /// <summary>Sets the data of the leaf child with the given tag, adding the leaf if there is none.</summary>
+        public void SetTag(ImGearMetadataFormats format, object tag, object value)
+        {
+            ImGearMetadataLeaf leaf = children.L(tag);
+            ImGearNativeDataTypes type = value is string || value is string[] ? ImGearNativeDataTypes.ASCII
+                : value is byte[] ? ImGearNativeDataTypes.BYTE
+                : value is ushort[] || value is short[] ? ImGearNativeDataTypes.SHORT
+                : ImGearNativeDataTypes.LONG;
+            if (leaf == null)
+            {
+                children.AddOrdered(new ImGearMetadataLeaf(format, Convert.ToInt32(tag), value, type, true));
+            }
+            else
+            {
+                leaf.Data = value;
+                leaf.NativeType = type;
+            }
+        }
+
+        public string GetTagAsString(object tag)
+        {
+            return GetTag(tag) as string;
+        }
+
+        public void SetTagAsString(ImGearMetadataFormats format, object tag, string value)
+        {
+            SetTag(format, tag, value);
+        }
+
+        public byte[] GetTagAsBytes(object tag)
+        {
+            return GetTag(tag) as byte[];
+        }
+
+        public void SetTagAsBytes(ImGearMetadataFormats format, object tag, byte[] value)
+        {
+            SetTag(format, tag, value);
+        }
+
+        public string[] GetTagAsStringArray(object tag)
+        {
+            return GetTag(tag) as string[];
+        }
+
+        public void SetTagAsStringArray(ImGearMetadataFormats format, object tag, string[] value)
+        {
+            SetTag(format, tag, value);
+        }
+
+        /// <summary>A deep copy: every child is cloned into the new tree.</summary>
+        public override object Clone()
+        {
+            ImGearMetadataTree tree = (ImGearMetadataTree)MemberwiseClone();
+            tree.Parent = null;
+            tree.children = new ImGearMetadataNodeList(tree);
+            foreach (ImGearMetadataNode child in children)
+            {
+                tree.children.Add((ImGearMetadataNode)child.Clone());
+            }
+            return tree;
+        }
+    }
+
+    /// <summary>The root of a page's metadata: one tree for each format the page carries.</summary>
+    [Serializable]
+    public class ImGearMetadataHead : ImGearMetadataTree
+    {
+        public ImGearMetadataHead()
+            : base(ImGearMetadataFormats.ROOT, 0, null)
+        {
+        }
+    }
+}

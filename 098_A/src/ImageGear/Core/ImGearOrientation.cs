@@ -1,0 +1,83 @@
+using System;
+
+namespace ImageGear.Core
+{
+    /// <summary>Where the first row and column of a raster lie, numbered as in TIFF.</summary>
+    public enum ImGearOrientationModes
+    {
+        TOP_LEFT = 1,
+        TOP_RIGHT = 2,
+        BOTTOM_RIGHT = 3,
+        BOTTOM_LEFT = 4,
+        LEFT_TOP = 5,
+        RIGHT_TOP = 6,
+        RIGHT_BOTTOM = 7,
+        LEFT_BOTTOM = 8,
+        ImOrientNormal = TOP_LEFT,
+    }
+
+    /// <summary>A page's orientation.</summary>
+    [Serializable]
+    public class ImGearOrientation : ICloneable
+    {
+        private ImGearOrientationModes value = ImGearOrientationModes.TOP_LEFT;
+
+        public ImGearOrientation()
+        {
+        }
+
+        public ImGearOrientation(ImGearOrientationModes value)
+        {
+            this.value = value;
+        }
+
+        public ImGearOrientationModes Value
+        {
+            get { return value; }
+            set { this.value = value; }
+        }
+
+        public object Clone()
+        {
+            return new ImGearOrientation(value);
+        }
+
+        // The linear part of each orientation's mapping of (x, y), indexed by the mode value:
+        // {xx, xy, yx, yy} with x' = xx * x + xy * y and y' = yx * x + yy * y.
+        private static readonly int[][] matrices =
+        {
+            null,
+            new[] { 1, 0, 0, 1 },
+            new[] { -1, 0, 0, 1 },
+            new[] { -1, 0, 0, -1 },
+            new[] { 1, 0, 0, -1 },
+            new[] { 0, 1, 1, 0 },
+            new[] { 0, -1, 1, 0 },
+            new[] { 0, -1, -1, 0 },
+            new[] { 0, 1, -1, 0 },
+        };
+
+        /// <summary>The orientation of applying first, then second.</summary>
+        public static ImGearOrientation Combine(ImGearOrientation first, ImGearOrientation second)
+        {
+            int[] a = matrices[(int)first.Value];
+            int[] b = matrices[(int)second.Value];
+            int[] product = { b[0] * a[0] + b[1] * a[2], b[0] * a[1] + b[1] * a[3], b[2] * a[0] + b[3] * a[2], b[2] * a[1] + b[3] * a[3] };
+            for (int mode = 1; mode < matrices.Length; mode++)
+            {
+                int[] m = matrices[mode];
+                if (m[0] == product[0] && m[1] == product[1] && m[2] == product[2] && m[3] == product[3])
+                {
+                    return new ImGearOrientation((ImGearOrientationModes)mode);
+                }
+            }
+            return new ImGearOrientation();
+        }
+
+        /// <summary>Combine, by the name the display modules call it.</summary>
+        public static ImGearOrientation L(ImGearOrientation first, ImGearOrientation second)
+        {
+            return Combine(first, second);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+
+namespace ImageGear.Core
+{
+    /// <summary>
+    /// A page of a document: its pixels (DIB, for raster pages), its metadata and orientation.
+    /// </summary>
+    [Serializable]
+    public abstract class ImGearPage : ICloneable
+    {
+        private ImGearMetadataHead metadata = new ImGearMetadataHead();
+        private ImGearOrientation orientation = new ImGearOrientation();
+        private ImGearTransparency transparency;
+
+        public abstract ImGearDIB DIB { get; }
+
+        public ImGearMetadataHead Metadata
+        {
+            get { return metadata; }
+            set { metadata = value; }
+        }
+
+        public ImGearOrientation Orientation
+        {
+            get { return orientation; }
+            set { orientation = value; }
+        }
+
+        /// <summary>The colour shown as transparent, or null.</summary>
+        public ImGearTransparency Transparency
+        {
+            get { return transparency; }
+            set { transparency = value; }
+        }
+
+        /// <summary>A deep copy: the pixels, metadata and orientation are copied.</summary>
+        public virtual object Clone()
+        {
+            ImGearPage page = (ImGearPage)MemberwiseClone();
+            page.metadata = (ImGearMetadataHead)metadata.Clone();
+            page.orientation = (ImGearOrientation)orientation.Clone();
+            page.transparency = transparency == null ? null : (ImGearTransparency)transparency.Clone();
+            return page;
+        }
+    }
+}

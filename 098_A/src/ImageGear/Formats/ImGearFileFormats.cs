@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using A;
+using ImageGear.Core;
+
+namespace ImageGear.Formats
+{
+    /// <summary>
+    /// The format registry: it finds the filter that reads a stream and hands pages to the filter
+    /// that writes the chosen format.
+    /// </summary>
+    public sealed class ImGearFileFormats
+    {
+        private static readonly ImGearFileFilters filters = new ImGearFileFilters();
+        private static readonly ImGearFileFilters registered = new ImGearFileFilters();
+
+        private ImGearFileFormats()
+        {
+        }
+
+        /// <summary>The filters asked when a stream is loaded or a page saved.</summary>
+        public static ImGearFileFilters Filters
+        {
+            get { return filters; }
+        }
+
+        /// <summary>The filters as the format modules registered them.</summary>
+        public static ImGearFileFilters M
+        {
+            get { return registered; }
+        }
+
+        /// <summary>The filter that reads the stream, or null when none does.</summary>
+        public static IImGearFormat Detect(Stream stream)
+        {
+            FH io = new StreamAdapter(stream, XY.A, false);
+            return Find(io);
+        }
+
+        public static int GetPageCount(Stream stream, ImGearLoadOptions loadOptions)
+        {
+            FH io = new StreamAdapter(stream, XY.A, false);
+            KY filter = Find(io, loadOptions);
+            return filter.TN(io, filter.MO());
+        }
+
+        public static ImGearPage LoadPage(Stream stream, int pageIndex)
+        {
+            return LoadPage(stream, pageIndex, null);
+        }
+
+        public static ImGearPage LoadPage(Stream stream, int pageIndex, ImGearLoadOptions loadOptions)
+        {
+            FH io = new StreamAdapter(stream, XY.A, false);
+            KY filter = Find(io, loadOptions);
+            return Load(filter, io, pageIndex);
+        }
+
+        /// <summary>Loads count pages from firstPage on; a count of -1 loads them all.</summary>
+        public static ImGearDocument LoadDocument(Stream stream, int firstPage, int count)
+        {
+            FH io = new StreamAdapter(stream, XY.A, false);
+            KY filter = Find(io, null);
+            int pages = filter.TN(io, filter.MO());
+            int last = count < 0 ? pages : Math.Min(pages, firstPage + count);
+            ImGearDocument document = new ImGearDocument();
+            for (int i = firstPage; i < last; i++)
+            {
+                document.Pages.Add(Load(filter, io, i));
+            }
+            return document;
+        }
+
+        public static void SavePage(ImGearPage page, Stream stream, int pageIndex, ImGearSavingModes savingMode, ImGearSavingFormats savingFormat)
+        {
+            SavePage(page, stream, pageIndex, savingMode, savingFormat, null);
+        }
+
+        public static void SavePage(ImGearPage page, Stream stream, int pageIndex, ImGearSavingModes savingMode, ImGearSavingFormats savingFormat, ImGearSaveOptions saveOptions)
+        {
+            ImGearRasterPage raster = page as ImGearRasterPage;
+            if (raster == null)
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, QDB.B(48342));
+            }
+            KY filter = filters.Get((ImGearFormats)((int)savingFormat >> 16)) as KY;
+            if (filter == null)
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FORMAT, QDB.B(48342));
+            }
+            FH io = new StreamAdapter(stream, XY.A, false);
+            if (savingMode == ImGearSavingModes.OVERWRITE)
+            {
+                io.NB();
+            }
+            filter.BP(raster, io, pageIndex, (ImGearCompressions)((int)savingFormat & 0xFFFF), savingMode, saveOptions ?? new ImGearSaveOptions(), filter.MO());
+            io.TB();
+        }
+
+        /// <summary>Saves the pages one after another from pageIndex on.</summary>
+        public static void SaveDocument(ImGearDocument document, Stream stream, int pageIndex, ImGearSavingModes savingMode, ImGearSavingFormats savingFormat, ImGearSaveOptions saveOptions)
+        {
+            for (int i = 0; i < document.Pages.Count; i++)
+            {
+                SavePage(document.Pages[i], stream, pageIndex + i, i == 0 ? savingMode : ImGearSavingModes.APPEND, savingFormat, saveOptions);
+            }
+        }
+
+        private static ImGearPage Load(KY filter, FH io, int pageIndex)
+        {
+            HY info = filter.OO(io, pageIndex, true, filter.MO());
+            ImGearRasterPage page = filter.RO(info);
+            filter.QO(page, io, info);
+            return page;
+        }
+
+        private static KY Find(FH io)
+        {
+            foreach (IImGearFormat format in filters)
+            {
+                KY filter = format as KY;
+                if (filter != null)
+                {
+                    io.SB(0, EZ.A);
+                    bool found = filter.GO(io);
+                    io.SB(0, EZ.A);
+                    if (found)
+                    {
+                        return filter;
+                    }
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The filter of the load options' format, else the one that detects the stream.</summary>
+        private static KY Find(FH io, ImGearLoadOptions loadOptions)
+        {
+            KY filter = loadOptions != null && loadOptions.Format != ImGearFormats.UNKNOWN
+                ? filters.Get(loadOptions.Format) as KY
+                : Find(io);
+            if (filter == null)
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_FORMAT, QDB.B(48342));
+            }
+            return filter;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace ImageGear.Internal
+{
+    /// <summary>The parts of the library a licence check is made for.</summary>
+    public enum LicenseComponent
+    {
+        Core = 0,
+        Formats = 1,
+        Processing = 2,
+        Display = 3,
+        Jpeg2000 = 4,
+    }
+}

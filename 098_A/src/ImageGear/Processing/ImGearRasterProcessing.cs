@@ -1,0 +1,87 @@
+using System;
+using A;
+using ImageGear.Core;
+
+namespace ImageGear.Processing
+{
+    /// <summary>Processing of raster pages: colour conversion and region encryption.</summary>
+    public sealed class ImGearRasterProcessing
+    {
+        private static readonly ImGearRasterProcessingVerifier verifier = new ImGearRasterProcessingVerifier();
+
+        private ImGearRasterProcessing()
+        {
+        }
+
+        /// <summary>Tells which operations can be applied to a page.</summary>
+        public static ImGearRasterProcessingVerifier Verifier
+        {
+            get { return verifier; }
+        }
+
+        /// <summary>
+        /// Converts the page's pixels into colorSpace, keeping the channel depth; indexed pixels
+        /// are converted through the palette.
+        /// </summary>
+        public static void ConvertColorSpace(ImGearRasterPage page, ImGearColorSpace colorSpace)
+        {
+            if (!verifier.CanApplyConvertColorSpace(page, colorSpace))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearDIB source = page.DIB;
+            int bits = source.BitsPerChannel;
+            int[] depths = new int[colorSpace.ColorChannelCount + colorSpace.AlphaChannelCount];
+            for (int i = 0; i < depths.Length; i++)
+            {
+                depths[i] = bits;
+            }
+            ImGearDIB target = ImGearDIB.M(source.Width, source.Height, colorSpace, depths, true);
+            ImGearDIB.N(target, source);
+            RM.QM options = new RM.QM(WN.J(source.GetRaster(0).Content), bits);
+            PixelConverter converter = PixelConverter.Create(options, source.ColorSpace, source.Palette, colorSpace);
+            for (int y = 0; y < source.Height; y++)
+            {
+                converter.Convert(source.GetRaster(y), source.ChannelCount, target.GetRaster(y), target.ChannelCount, source.Width);
+            }
+            page.ProcessingResult = target;
+        }
+
+        /// <summary>
+        /// Inverts the page's colour channels in its region of interest; an indexed page has its
+        /// palette inverted instead.
+        /// </summary>
+        public static void InvertContrast(ImGearRasterPage page)
+        {
+            if (!verifier.CanApplyInvertContrast(page, ImGearContrastModes.AUTO))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearRectangle region = page.ROI == null ? null : page.ROI.BoundRectangle;
+            page.ProcessingResult = SJ.D(page.DIB, ImGearContrastModes.AUTO, 0, page.DIB.ColorSpace.ColorChannelCount, region, false);
+        }
+
+        /// <summary>Scrambles the page's region of interest (the whole page without one) with password.</summary>
+        public static void Encrypt(ImGearRasterPage page, string password)
+        {
+            Crypt(page, password, true);
+        }
+
+        /// <summary>Restores a region that Encrypt scrambled with the same password and region.</summary>
+        public static void Decrypt(ImGearRasterPage page, string password)
+        {
+            Crypt(page, password, false);
+        }
+
+        private static void Crypt(ImGearRasterPage page, string password, bool encrypt)
+        {
+            if (!verifier.CanApplyCrypt(page, password))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.PARAMETER_HAS_INVALID_VALUE, QDB.B(48063));
+            }
+            ImGearRectangle region = page.ROI == null ? new ImGearRectangle() : page.ROI.BoundRectangle;
+            ImageScrambler scrambler = new ImageScrambler(page.DIB, password, region);
+            page.ProcessingResult = encrypt ? scrambler.Scramble() : scrambler.Unscramble();
+        }
+    }
+}

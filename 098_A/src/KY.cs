@@ -1,0 +1,94 @@
+using System;
+using ImageGear.Core;
+using ImageGear.Formats;
+
+namespace A
+{
+    /// <summary>The settings a filter reads from its control parameters for one load or save.</summary>
+    public abstract class CY
+    {
+    }
+
+    /// <summary>What a filter read from a page's header: size, format, compression, metadata.</summary>
+    public abstract class HY
+    {
+        public virtual ImGearCompressions VL
+        {
+            get { return ImGearCompressions.NONE; }
+        }
+    }
+
+    /// <summary>
+    /// The base of the file format filters. A filter says what format it is (A, the names and
+    /// MIME types in B to F) and which settings it has (G); it tells whether a stream holds its
+    /// format (GO), counts the pages (TN), reads a page's header (OO), makes the page the header
+    /// describes (RO), reads the pixels into it (QO) and saves a page (BP).
+    /// </summary>
+    public abstract class KY : IImGearFormat
+    {
+        /// <summary>The format.</summary>
+        public ImGearFormats A;
+
+        /// <summary>The format's names and MIME types.</summary>
+        public string B;
+        public string C;
+        public string D;
+        public string E;
+        public string F;
+
+        /// <summary>The filter's settings.</summary>
+        public ImGearControlParameters G = new ImGearControlParameters();
+
+        public ImGearFormats ID
+        {
+            get { return A; }
+        }
+
+        public string DefaultExtension
+        {
+            get { return B; }
+        }
+
+        public string FullName
+        {
+            get { return C; }
+        }
+
+        public string MIMEType
+        {
+            get { return D; }
+        }
+
+        public ImGearControlParameters Parameters
+        {
+            get { return G; }
+        }
+
+        /// <summary>True when the stream holds this format.</summary>
+        public abstract bool GO(FH stream);
+
+        /// <summary>The number of pages in the stream.</summary>
+        public abstract int TN(FH stream, CY parameters);
+
+        /// <summary>The settings for one load or save, taken from G.</summary>
+        public abstract CY MO();
+
+        /// <summary>Reads the header of page pageIndex.</summary>
+        public abstract HY OO(FH stream, int pageIndex, bool loadMetadata, CY parameters);
+
+        /// <summary>Makes the page the header describes, with its pixels still to be read.</summary>
+        public abstract ImGearRasterPage RO(HY info);
+
+        /// <summary>Reads the pixels of the page the header describes.</summary>
+        public abstract void QO(ImGearRasterPage page, FH stream, HY info);
+
+        /// <summary>Saves page as page pageIndex of the stream.</summary>
+        public abstract void BP(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY parameters);
+
+        /// <summary>Writes a copy of source with the metadata of page pageIndex replaced.</summary>
+        public virtual void FO(FH source, FH target, ImGearMetadataHead metadata, int pageIndex)
+        {
+            ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, QDB.B(48342));
+        }
+    }
+}

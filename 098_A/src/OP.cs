@@ -1,0 +1,41 @@
+namespace A
+{
+    /// <summary>Channel depth helpers.</summary>
+    internal static class OP
+    {
+        /// <summary>The storage width of a channel of the given depth: 8, 16 or 32, else 0.</summary>
+        public static int G(int bitsPerChannel)
+        {
+            if (bitsPerChannel >= 1 && bitsPerChannel <= 8)
+            {
+                return 8;
+            }
+            if (bitsPerChannel > 8 && bitsPerChannel <= 16)
+            {
+                return 16;
+            }
+            if (bitsPerChannel > 16 && bitsPerChannel <= 32)
+            {
+                return 32;
+            }
+            return 0;
+        }
+
+        /// <summary>The depth all channels share, or -1 when they differ or there are none.</summary>
+        public static int M(int[] channelDepths)
+        {
+            if (channelDepths == null || channelDepths.Length == 0)
+            {
+                return -1;
+            }
+            foreach (int depth in channelDepths)
+            {
+                if (depth != channelDepths[0])
+                {
+                    return -1;
+                }
+            }
+            return channelDepths[0];
+        }
+    }
+}

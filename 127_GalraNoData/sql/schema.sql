@@ -1,0 +1,1576 @@
+-- Schema of the main database: the tables, columns and stored procedures the code uses, in SQL
+-- Server's dialect. Batches are separated by GO; one column a line.
+
+CREATE TABLE configuration_options (
+    app_name varchar(30) NOT NULL,
+    instance_name varchar(30) NOT NULL,
+    key_name varchar(60) NOT NULL,
+    option_value varchar(255) NULL,
+    PRIMARY KEY (app_name, instance_name, key_name)
+);
+
+CREATE TABLE version (
+    product_id varchar(10) NULL,
+    version varchar(30) NULL,
+    delete_ind char(1) NULL,
+    create_timestamp datetime NULL
+);
+
+-- Zones that the *_tz columns refer to by reference_id (tz database names).
+CREATE TABLE time_zone_reference (
+    reference_id int NOT NULL PRIMARY KEY,
+    zone_name varchar(64) NOT NULL
+);
+
+GO
+
+-- Tables and columns named by the code's own statements.
+CREATE TABLE accounts (
+    acct_id uniqueidentifier NULL,
+    acct_nbr int NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    enterprise_id char(5) NULL,
+    guar_id uniqueidentifier NULL,
+    guar_type varchar(255) NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE all_appointments (
+    appt_date varchar(20) NULL,
+    begintime varchar(255) NULL
+);
+
+CREATE TABLE allergy_delete_reason (
+    comments varchar(255) NULL,
+    provider_id uniqueidentifier NULL
+);
+
+CREATE TABLE allergy_mstr (
+    allergy_id uniqueidentifier NULL,
+    allergy_type_id uniqueidentifier NULL,
+    description varchar(255) NULL
+);
+
+CREATE TABLE appointment_members (
+    appt_date varchar(20) NULL,
+    appt_id uniqueidentifier NULL,
+    delete_ind char(1) NULL,
+    practice_id char(4) NULL,
+    resource_id uniqueidentifier NULL
+);
+
+CREATE TABLE appointments (
+    appt_date varchar(20) NULL,
+    appt_id uniqueidentifier NULL,
+    appt_type varchar(255) NULL,
+    begintime varchar(255) NULL,
+    cancel_ind char(1) NULL,
+    delete_ind char(1) NULL,
+    details varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    event_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    rendering_provider_id uniqueidentifier NULL,
+    resched_ind char(1) NULL,
+    workflow_room varchar(255) NULL,
+    workflow_status varchar(255) NULL
+);
+
+CREATE TABLE btu_version (
+    btu_version varchar(255) NULL
+);
+
+CREATE TABLE charges (
+    practice_id char(4) NULL,
+    source_id uniqueidentifier NULL,
+    source_type varchar(255) NULL
+);
+
+CREATE TABLE claims (
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE code_tables (
+    code varchar(255) NULL,
+    code_type varchar(255) NULL,
+    description varchar(255) NULL
+);
+
+CREATE TABLE diagnosis_code_mstr (
+    delete_ind char(1) NULL,
+    diagnosis_code_id varchar(255) NULL,
+    icd9cm_code_id varchar(255) NULL
+);
+
+CREATE TABLE diagnosis_severity_mstr (
+    description varchar(255) NULL,
+    severity_id uniqueidentifier NULL
+);
+
+CREATE TABLE diagnosis_status_mstr (
+    description varchar(255) NULL,
+    status_id uniqueidentifier NULL
+);
+
+CREATE TABLE doc_field_mstr (
+    description varchar(255) NULL,
+    doc_field_id uniqueidentifier NULL
+);
+
+CREATE TABLE doc_queue_final (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE doc_queue_pend (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE doc_type_mstr (
+    description varchar(255) NULL,
+    doc_type_id uniqueidentifier NULL
+);
+
+CREATE TABLE document (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    delete_ind char(1) NULL,
+    description varchar(255) NULL,
+    doc_number varchar(255) NULL,
+    doc_type_id uniqueidentifier NULL,
+    document_id uniqueidentifier NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL
+);
+
+CREATE TABLE dur_audit (
+    audit_id uniqueidentifier NULL,
+    create_timestamp datetime NULL,
+    event_data varchar(255) NULL,
+    event_text varchar(255) NULL
+);
+
+CREATE TABLE employer_mstr (
+    employer_id uniqueidentifier NULL
+);
+
+CREATE TABLE employer_payers (
+    delete_ind char(1) NULL,
+    employer_id uniqueidentifier NULL,
+    employer_payer_id uniqueidentifier NULL,
+    payer_id uniqueidentifier NULL
+);
+
+CREATE TABLE enc_sliding_fee_schedules (
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE encounter_audit (
+    audit_timestamp datetime NULL,
+    audit_timestamp_tz int NULL,
+    audit_type varchar(255) NULL,
+    enc_create_time varchar(255) NULL,
+    enc_create_time_tz int NULL,
+    enc_id uniqueidentifier NULL,
+    enc_modify_time varchar(255) NULL,
+    enc_modify_time_tz int NULL,
+    enterprise_id char(5) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    uniq_id uniqueidentifier NULL,
+    user_id int NULL
+);
+
+CREATE TABLE encounter_diags (
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    icd9cm_code_desc varchar(255) NULL,
+    icd9cm_code_id varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    seq_nbr int NULL
+);
+
+CREATE TABLE encounter_notes (
+    delete_ind char(1) NULL,
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE encounter_payer (
+    cob varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    insured_person_id uniqueidentifier NULL,
+    payer_id uniqueidentifier NULL,
+    person_payer_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE encounter_ub92_information (
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE encounters_proc_codes (
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE encounters_ud_specific (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    practice_id char(4) NULL,
+    ud_specific1 varchar(255) NULL,
+    ud_specific10 varchar(255) NULL,
+    ud_specific11 varchar(255) NULL,
+    ud_specific12 varchar(255) NULL,
+    ud_specific13 varchar(255) NULL,
+    ud_specific14 varchar(255) NULL,
+    ud_specific15 varchar(255) NULL,
+    ud_specific16 varchar(255) NULL,
+    ud_specific17 varchar(255) NULL,
+    ud_specific18 varchar(255) NULL,
+    ud_specific19 varchar(255) NULL,
+    ud_specific2 varchar(255) NULL,
+    ud_specific20 varchar(255) NULL,
+    ud_specific21 varchar(255) NULL,
+    ud_specific22 varchar(255) NULL,
+    ud_specific23 varchar(255) NULL,
+    ud_specific24 varchar(255) NULL,
+    ud_specific25 varchar(255) NULL,
+    ud_specific26 varchar(255) NULL,
+    ud_specific27 varchar(255) NULL,
+    ud_specific28 varchar(255) NULL,
+    ud_specific29 varchar(255) NULL,
+    ud_specific3 varchar(255) NULL,
+    ud_specific30 varchar(255) NULL,
+    ud_specific31 varchar(255) NULL,
+    ud_specific32 varchar(255) NULL,
+    ud_specific33 varchar(255) NULL,
+    ud_specific34 varchar(255) NULL,
+    ud_specific35 varchar(255) NULL,
+    ud_specific36 varchar(255) NULL,
+    ud_specific37 varchar(255) NULL,
+    ud_specific38 varchar(255) NULL,
+    ud_specific39 varchar(255) NULL,
+    ud_specific4 varchar(255) NULL,
+    ud_specific40 varchar(255) NULL,
+    ud_specific41 varchar(255) NULL,
+    ud_specific42 varchar(255) NULL,
+    ud_specific43 varchar(255) NULL,
+    ud_specific44 varchar(255) NULL,
+    ud_specific45 varchar(255) NULL,
+    ud_specific46 varchar(255) NULL,
+    ud_specific47 varchar(255) NULL,
+    ud_specific48 varchar(255) NULL,
+    ud_specific49 varchar(255) NULL,
+    ud_specific5 varchar(255) NULL,
+    ud_specific50 varchar(255) NULL,
+    ud_specific6 varchar(255) NULL,
+    ud_specific7 varchar(255) NULL,
+    ud_specific8 varchar(255) NULL,
+    ud_specific9 varchar(255) NULL
+);
+
+CREATE TABLE epm_user_pref (
+    annotation_color varchar(255) NULL,
+    annotation_font varchar(255) NULL,
+    annotation_font_size varchar(255) NULL,
+    default_watermark_text varchar(255) NULL,
+    default_watermark_text_ind char(1) NULL,
+    disable_signature_warning_ind char(1) NULL,
+    single_click_signature_ind char(1) NULL,
+    spool_each_page_ind char(1) NULL,
+    user_id int NULL
+);
+
+CREATE TABLE equip_report_types (
+    equip_report_description varchar(255) NULL,
+    equip_report_num varchar(255) NULL
+);
+
+CREATE TABLE equipment_tests (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE events (
+    event varchar(255) NULL,
+    event_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE ext_charge_holding_tank (
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE hopi_ (
+    detail1 varchar(255) NULL,
+    detail2 varchar(255) NULL,
+    detail3 varchar(255) NULL,
+    detail4 varchar(255) NULL,
+    detail5 varchar(255) NULL,
+    detail6 varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL
+);
+
+CREATE TABLE hopi_ex_ (
+    cc_number varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    seq_no int NULL,
+    txt_chief_complaint varchar(255) NULL,
+    txt_note varchar(255) NULL,
+    txt_reason varchar(255) NULL,
+    txt_specialty varchar(255) NULL
+);
+
+CREATE TABLE icd9cm_code_mstr (
+    delete_ind char(1) NULL,
+    description varchar(255) NULL,
+    icd9cm_code_id varchar(255) NULL,
+    risk_adjust_code_ind char(1) NULL
+);
+
+CREATE TABLE ics_annotation (
+    annotation_blob image NULL
+);
+
+CREATE TABLE imaging_annotation (
+    annotation_blob image NULL
+);
+
+CREATE TABLE index_value (
+    doc_field_id uniqueidentifier NULL,
+    document_id uniqueidentifier NULL,
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    value varchar(255) NULL
+);
+
+CREATE TABLE intrf_enc_g_xref (
+    guid_id uniqueidentifier NULL
+);
+
+CREATE TABLE intrf_enc_xref (
+    internal_rec_id uniqueidentifier NULL
+);
+
+CREATE TABLE lab_nor (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    delete_ind char(1) NULL,
+    documents_ind char(1) NULL,
+    enc_id uniqueidentifier NULL,
+    enc_timestamp datetime NULL,
+    enc_timestamp_tz int NULL,
+    enterprise_id char(5) NULL,
+    generated_by varchar(255) NULL,
+    intrf_msg varchar(255) NULL,
+    lab_id varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    ng_order_ind char(1) NULL,
+    ngn_status varchar(255) NULL,
+    order_num varchar(255) NULL,
+    order_type varchar(255) NULL,
+    ordering_provider varchar(255) NULL,
+    paq_provider_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    sign_off_date varchar(20) NULL,
+    sign_off_date_tz int NULL,
+    sign_off_person varchar(255) NULL,
+    signoff_comments_ind char(1) NULL,
+    test_desc varchar(255) NULL,
+    test_location varchar(255) NULL,
+    test_status varchar(255) NULL,
+    ufo_num varchar(255) NULL
+);
+
+CREATE TABLE lab_order_signoff (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    order_id uniqueidentifier NULL,
+    signoff_comment varchar(255) NULL
+);
+
+CREATE TABLE lab_results_obr_p (
+    coll_date_time varchar(255) NULL,
+    coll_date_time_tz int NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    date_time_reported varchar(255) NULL,
+    date_time_reported_tz int NULL,
+    delete_ind char(1) NULL,
+    ng_test_desc varchar(255) NULL,
+    ngn_order_num varchar(255) NULL,
+    obr_comment varchar(255) NULL,
+    obs_batt_id varchar(255) NULL,
+    order_result_stat varchar(255) NULL,
+    spec_src_code1 varchar(255) NULL,
+    spec_src_code1_txt varchar(255) NULL,
+    test_desc varchar(255) NULL,
+    unique_obr_num varchar(255) NULL
+);
+
+CREATE TABLE lab_results_obx (
+    abnorm_flags varchar(255) NULL,
+    clinical_name varchar(255) NULL,
+    comment_ind char(1) NULL,
+    create_timestamp datetime NULL,
+    delete_ind char(1) NULL,
+    loinc_code varchar(255) NULL,
+    obs_date_time varchar(255) NULL,
+    obs_date_time_tz int NULL,
+    obs_id varchar(255) NULL,
+    observ_result_stat varchar(255) NULL,
+    observ_value varchar(255) NULL,
+    obx_seq_num varchar(255) NULL,
+    prod_id_code1 varchar(255) NULL,
+    prod_id_code1_txt varchar(255) NULL,
+    prod_id_code1_typ varchar(255) NULL,
+    ref_range varchar(255) NULL,
+    result_comment varchar(255) NULL,
+    result_desc varchar(255) NULL,
+    result_seq_num varchar(255) NULL,
+    unique_obr_num varchar(255) NULL,
+    units varchar(255) NULL
+);
+
+CREATE TABLE location_mstr (
+    location_id uniqueidentifier NULL,
+    location_name varchar(255) NULL
+);
+
+CREATE TABLE master_im_ (
+    chiefcomplaint1 varchar(255) NULL,
+    chiefcomplaint2 varchar(255) NULL,
+    chiefcomplaint3 varchar(255) NULL,
+    chiefcomplaint4 varchar(255) NULL,
+    chiefcomplaint5 varchar(255) NULL,
+    chiefcomplaint6 varchar(255) NULL,
+    chk_medreviewed varchar(255) NULL,
+    chk_noallergies varchar(255) NULL,
+    chk_nomed varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE mstr_lists (
+    delete_ind char(1) NULL,
+    list_order varchar(255) NULL,
+    mstr_list_item_desc varchar(255) NULL,
+    mstr_list_type varchar(255) NULL,
+    show_in_emr_ind char(1) NULL
+);
+
+CREATE TABLE notes (
+    appt_id uniqueidentifier NULL,
+    delete_ind char(1) NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE page (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    document_id uniqueidentifier NULL,
+    file_name varchar(255) NULL,
+    location varchar(255) NULL,
+    page_id uniqueidentifier NULL,
+    sequence_nbr int NULL,
+    sub_location varchar(255) NULL
+);
+
+CREATE TABLE paq_custom_rules (
+    practice_id char(4) NULL,
+    user_id int NULL
+);
+
+CREATE TABLE paq_quick_comments (
+    practice_id char(4) NULL,
+    user_id int NULL
+);
+
+CREATE TABLE paq_signoff_history (
+    app_created_by varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    item_file varchar(255) NULL,
+    item_format varchar(255) NULL,
+    item_id uniqueidentifier NULL,
+    item_name varchar(255) NULL,
+    item_type varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    provider_id uniqueidentifier NULL,
+    reassigned_provider_id uniqueidentifier NULL,
+    signoff_action varchar(255) NULL,
+    signoff_desc varchar(255) NULL,
+    signoff_user_id uniqueidentifier NULL,
+    unique_id uniqueidentifier NULL
+);
+
+CREATE TABLE pat_apt_status_hx_ (
+    enc_id uniqueidentifier NULL
+);
+
+CREATE TABLE patient (
+    guar_id uniqueidentifier NULL,
+    med_rec_nbr int NULL,
+    person_id uniqueidentifier NULL,
+    relation_code varchar(255) NULL
+);
+
+CREATE TABLE patient_ (
+    blood_type varchar(255) NULL,
+    cell_phone varchar(255) NULL,
+    emer_addr1 varchar(255) NULL,
+    emer_addr2 varchar(255) NULL,
+    emer_altphone varchar(255) NULL,
+    emer_city varchar(255) NULL,
+    emer_first varchar(255) NULL,
+    emer_last varchar(255) NULL,
+    emer_mi varchar(255) NULL,
+    emer_phone varchar(255) NULL,
+    emer_relation varchar(255) NULL,
+    emer_state varchar(255) NULL,
+    emer_zip varchar(255) NULL,
+    enterprise_id char(5) NULL,
+    no_active_meds_ind char(1) NULL,
+    noallergies varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    pharm1fax varchar(255) NULL,
+    pharm2fax varchar(255) NULL,
+    pharm_1 varchar(255) NULL,
+    pharm_2 varchar(255) NULL,
+    pharm_phone1 varchar(255) NULL,
+    pharm_phone2 varchar(255) NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE patient_allergy (
+    allergy_id uniqueidentifier NULL,
+    allergy_type_id uniqueidentifier NULL,
+    audit_id uniqueidentifier NULL,
+    date_onset varchar(255) NULL,
+    date_resolved varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    rxn_desc varchar(255) NULL,
+    uniq_id uniqueidentifier NULL
+);
+
+CREATE TABLE patient_allergy_reactions (
+    patient_allergy_id uniqueidentifier NULL,
+    reaction_code varchar(255) NULL,
+    reaction_desc varchar(255) NULL
+);
+
+CREATE TABLE patient_audio (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE patient_diagnosis (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    date_diagnosed varchar(255) NULL,
+    date_onset_sympt varchar(255) NULL,
+    date_resolved varchar(255) NULL,
+    description varchar(255) NULL,
+    diagnosis_code_id varchar(255) NULL,
+    dx_priority varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    encounter_dx_priority varchar(255) NULL,
+    enterprise_id char(5) NULL,
+    icd9cm_code_id varchar(255) NULL,
+    location_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    note varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    provider_id uniqueidentifier NULL,
+    row_timestamp datetime NULL,
+    severity_id uniqueidentifier NULL,
+    source_product_id uniqueidentifier NULL,
+    status_id uniqueidentifier NULL,
+    uniq_id uniqueidentifier NULL
+);
+
+CREATE TABLE patient_documents (
+    app_created_by varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    document_desc varchar(255) NULL,
+    document_id uniqueidentifier NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    file_format varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    signoff_status varchar(255) NULL
+);
+
+CREATE TABLE patient_documents_archive (
+    archive_doc_id uniqueidentifier NULL,
+    binarydata image NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    document_desc varchar(255) NULL,
+    document_id uniqueidentifier NULL,
+    document_status varchar(255) NULL,
+    document_type varchar(255) NULL,
+    enterprise_id char(5) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE patient_email (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE patient_encounter (
+    admit_date varchar(20) NULL,
+    billable_ind char(1) NULL,
+    billable_timestamp datetime NULL,
+    billable_timestamp_tz int NULL,
+    case_id uniqueidentifier NULL,
+    casemgt_case_id uniqueidentifier NULL,
+    clinical_ind char(1) NULL,
+    cob1_insured_person_id uniqueidentifier NULL,
+    cob1_payer_id uniqueidentifier NULL,
+    cob1_person_payer_id uniqueidentifier NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    discharge_date varchar(20) NULL,
+    enc_id uniqueidentifier NULL,
+    enc_nbr int NULL,
+    enc_status varchar(255) NULL,
+    enc_timestamp datetime NULL,
+    enc_timestamp_tz int NULL,
+    enterprise_id char(5) NULL,
+    group_enc_id uniqueidentifier NULL,
+    guar_id uniqueidentifier NULL,
+    guar_type varchar(255) NULL,
+    location_id uniqueidentifier NULL,
+    lock_ind char(1) NULL,
+    lock_timestamp datetime NULL,
+    lock_timestamp_tz int NULL,
+    locked_by int NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    onset_date varchar(20) NULL,
+    onset_time varchar(255) NULL,
+    optical_ind char(1) NULL,
+    parent_enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    refer_provider_id uniqueidentifier NULL,
+    refer_provider_name varchar(255) NULL,
+    remarks varchar(255) NULL,
+    rendering_provider_id uniqueidentifier NULL,
+    site_id varchar(255) NULL,
+    source_product_id uniqueidentifier NULL
+);
+
+CREATE TABLE patient_equip_rpt (
+    create_timestamp datetime NULL,
+    equip_report_num varchar(255) NULL,
+    test_status varchar(255) NULL,
+    uniq_id uniqueidentifier NULL
+);
+
+CREATE TABLE patient_group_members (
+    group_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL
+);
+
+CREATE TABLE patient_ics_images (
+    document_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    signoff_status varchar(255) NULL
+);
+
+CREATE TABLE patient_images (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    image_desc varchar(255) NULL,
+    image_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    orig_image_file varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    signoff_status varchar(255) NULL
+);
+
+CREATE TABLE patient_medication (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE patient_notes (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE patient_procedure (
+    amount varchar(255) NULL,
+    cpt4_code_id varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    delete_ind char(1) NULL,
+    diagnosis_code_id_1 varchar(255) NULL,
+    diagnosis_code_id_2 varchar(255) NULL,
+    diagnosis_code_id_3 varchar(255) NULL,
+    diagnosis_code_id_4 varchar(255) NULL,
+    diagnosis_code_id_5 varchar(255) NULL,
+    diagnosis_code_id_6 varchar(255) NULL,
+    diagnosis_code_id_7 varchar(255) NULL,
+    diagnosis_code_id_8 varchar(255) NULL,
+    diagnosis_code_lib_id_1 varchar(255) NULL,
+    diagnosis_code_lib_id_2 varchar(255) NULL,
+    diagnosis_code_lib_id_3 varchar(255) NULL,
+    diagnosis_code_lib_id_4 varchar(255) NULL,
+    diagnosis_code_lib_id_5 varchar(255) NULL,
+    diagnosis_code_lib_id_6 varchar(255) NULL,
+    diagnosis_code_lib_id_7 varchar(255) NULL,
+    diagnosis_code_lib_id_8 varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    location_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modifier_id_1 varchar(255) NULL,
+    modifier_id_2 varchar(255) NULL,
+    modifier_id_3 varchar(255) NULL,
+    modifier_id_4 varchar(255) NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    note varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    place_of_service varchar(255) NULL,
+    practice_id char(4) NULL,
+    provider_id uniqueidentifier NULL,
+    quadrant varchar(255) NULL,
+    service_date varchar(20) NULL,
+    service_item_desc varchar(255) NULL,
+    service_item_id uniqueidentifier NULL,
+    service_item_lib_id uniqueidentifier NULL,
+    source_product_id uniqueidentifier NULL,
+    suppress_billing_ind char(1) NULL,
+    surface varchar(255) NULL,
+    tooth varchar(255) NULL,
+    uniq_id uniqueidentifier NULL,
+    units varchar(255) NULL
+);
+
+CREATE TABLE patient_referral (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE payer_mstr (
+    payer_id uniqueidentifier NULL,
+    payer_name varchar(255) NULL
+);
+
+CREATE TABLE pending_charge (
+    enc_id uniqueidentifier NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE person (
+    alt_phone varchar(255) NULL,
+    alt_phone_ext varchar(255) NULL,
+    cell_phone varchar(255) NULL,
+    date_of_birth varchar(20) NULL,
+    day_phone varchar(255) NULL,
+    day_phone_ext varchar(255) NULL,
+    email_address varchar(255) NULL,
+    first_name varchar(255) NULL,
+    home_phone varchar(255) NULL,
+    image_id uniqueidentifier NULL,
+    last_name varchar(255) NULL,
+    marital_status varchar(255) NULL,
+    middle_name varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    person_nbr int NULL,
+    primarycare_prov_name varchar(255) NULL,
+    religion varchar(255) NULL,
+    sex char(1) NULL
+);
+
+CREATE TABLE person_employers (
+    employer_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL
+);
+
+CREATE TABLE person_payer (
+    active_ind char(1) NULL,
+    def_cob varchar(255) NULL,
+    default_payer_date varchar(20) NULL,
+    delete_ind char(1) NULL,
+    employer_id uniqueidentifier NULL,
+    payer_id uniqueidentifier NULL,
+    payer_name varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    person_payer_id uniqueidentifier NULL,
+    policy_eff_date varchar(20) NULL,
+    policy_exp_date varchar(20) NULL
+);
+
+CREATE TABLE person_payers_rel_exclud (
+    employer_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    person_payer_id uniqueidentifier NULL,
+    relation_person_id uniqueidentifier NULL
+);
+
+CREATE TABLE person_race_xref (
+    person_id uniqueidentifier NULL
+);
+
+CREATE TABLE person_relationship (
+    delete_ind char(1) NULL,
+    person_id uniqueidentifier NULL,
+    related_person_id uniqueidentifier NULL,
+    relation_code varchar(255) NULL
+);
+
+CREATE TABLE person_supp_role_xref (
+    support_role_code varchar(255) NULL,
+    support_role_id uniqueidentifier NULL
+);
+
+CREATE TABLE person_support_role (
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    cell_phone varchar(255) NULL,
+    city varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    relation_code varchar(255) NULL,
+    state varchar(255) NULL,
+    support_role_id uniqueidentifier NULL,
+    zip varchar(255) NULL
+);
+
+CREATE TABLE practice_mstr_files (
+    mstr_file_id uniqueidentifier NULL,
+    mstr_file_type varchar(255) NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE preference_list (
+    preference_id uniqueidentifier NULL,
+    preference_value varchar(255) NULL,
+    user_id int NULL
+);
+
+CREATE TABLE preferences (
+    preference_id uniqueidentifier NULL,
+    preference_name varchar(255) NULL
+);
+
+CREATE TABLE provider_mstr (
+    degree varchar(255) NULL,
+    delete_ind char(1) NULL,
+    description varchar(255) NULL,
+    first_name varchar(255) NULL,
+    last_name varchar(255) NULL,
+    middle_name varchar(255) NULL,
+    provider_id uniqueidentifier NULL
+);
+
+CREATE TABLE provider_practice_mstr (
+    attending_ind char(1) NULL,
+    delete_ind char(1) NULL,
+    practice_id char(4) NULL,
+    provider_id uniqueidentifier NULL
+);
+
+CREATE TABLE resources (
+    delete_ind char(1) NULL,
+    description varchar(255) NULL,
+    phys_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    resource_id uniqueidentifier NULL
+);
+
+CREATE TABLE rx_refill_request (
+    workflow_task_id uniqueidentifier NULL
+);
+
+CREATE TABLE security_items (
+    delete_ind char(1) NULL,
+    description varchar(255) NULL,
+    item_type varchar(255) NULL,
+    perm_pos varchar(255) NULL
+);
+
+CREATE TABLE signoff_map (
+    item_name varchar(255) NULL,
+    item_type varchar(255) NULL,
+    practice_id char(4) NULL
+);
+
+CREATE TABLE signoff_queue (
+    item_key varchar(255) NULL
+);
+
+CREATE TABLE system_counters (
+    counter_nbr int NULL,
+    counter_type varchar(255) NULL
+);
+
+CREATE TABLE task_appointment_xref (
+    appointment_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    task_id uniqueidentifier NULL
+);
+
+CREATE TABLE task_encounter_xref (
+    encounter_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    task_id uniqueidentifier NULL
+);
+
+CREATE TABLE task_mstr (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    task_id uniqueidentifier NULL,
+    task_source_type varchar(255) NULL
+);
+
+CREATE TABLE telephone_call_ (
+    call_details varchar(255) NULL,
+    chk_med_quest_dp varchar(255) NULL,
+    chk_other_dp varchar(255) NULL,
+    chk_outgoing_call_dp varchar(255) NULL,
+    chk_rx_renewal_dp varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    mas_time varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    msg_date varchar(20) NULL,
+    opt_medmngt_status varchar(255) NULL,
+    opt_medquest_status varchar(255) NULL,
+    opt_other_status varchar(255) NULL,
+    opt_outgoingcall_status varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    taken_by varchar(255) NULL
+);
+
+CREATE TABLE telephone_contact_ (
+    comments varchar(255) NULL,
+    contactdate varchar(255) NULL,
+    contacttime varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    employee varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    mt varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    seq_no int NULL,
+    txt_contact_by varchar(255) NULL,
+    txt_reason varchar(255) NULL,
+    txt_tasked_to varchar(255) NULL,
+    txt_type varchar(255) NULL
+);
+
+CREATE TABLE telephone_med_mngt_ (
+    chk_approved varchar(255) NULL,
+    chk_approved2 varchar(255) NULL,
+    chk_approved3 varchar(255) NULL,
+    chk_approved4 varchar(255) NULL,
+    chk_approved5 varchar(255) NULL,
+    chk_approved6 varchar(255) NULL,
+    chk_appt_sched varchar(255) NULL,
+    chk_appt_sched2 varchar(255) NULL,
+    chk_appt_sched3 varchar(255) NULL,
+    chk_appt_sched4 varchar(255) NULL,
+    chk_appt_sched5 varchar(255) NULL,
+    chk_appt_sched6 varchar(255) NULL,
+    chk_call varchar(255) NULL,
+    chk_call2 varchar(255) NULL,
+    chk_call3 varchar(255) NULL,
+    chk_call4 varchar(255) NULL,
+    chk_call5 varchar(255) NULL,
+    chk_call6 varchar(255) NULL,
+    chk_e_rx varchar(255) NULL,
+    chk_e_rx2 varchar(255) NULL,
+    chk_e_rx3 varchar(255) NULL,
+    chk_e_rx4 varchar(255) NULL,
+    chk_e_rx5 varchar(255) NULL,
+    chk_e_rx6 varchar(255) NULL,
+    chk_fax varchar(255) NULL,
+    chk_fax2 varchar(255) NULL,
+    chk_fax3 varchar(255) NULL,
+    chk_fax4 varchar(255) NULL,
+    chk_fax5 varchar(255) NULL,
+    chk_fax6 varchar(255) NULL,
+    chk_not_approved varchar(255) NULL,
+    chk_not_approved2 varchar(255) NULL,
+    chk_not_approved3 varchar(255) NULL,
+    chk_not_approved4 varchar(255) NULL,
+    chk_not_approved5 varchar(255) NULL,
+    chk_not_approved6 varchar(255) NULL,
+    chk_patient varchar(255) NULL,
+    chk_printed varchar(255) NULL,
+    chk_printed2 varchar(255) NULL,
+    chk_printed3 varchar(255) NULL,
+    chk_printed4 varchar(255) NULL,
+    chk_printed5 varchar(255) NULL,
+    chk_printed6 varchar(255) NULL,
+    chk_req_notification varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    opt_med_pop varchar(255) NULL,
+    opt_med_pop1 varchar(255) NULL,
+    opt_med_pop2 varchar(255) NULL,
+    opt_med_pop3 varchar(255) NULL,
+    opt_med_pop4 varchar(255) NULL,
+    opt_med_pop5 varchar(255) NULL,
+    opt_med_pop6 varchar(255) NULL,
+    opt_preferred_contact varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    pre_pharmacy varchar(255) NULL,
+    rxrefill_pharselect varchar(255) NULL,
+    txt_call_date varchar(20) NULL,
+    txt_call_takenby varchar(255) NULL,
+    txt_call_takenby_uid varchar(255) NULL,
+    txt_call_time varchar(255) NULL,
+    txt_call_type varchar(255) NULL,
+    txt_com_qu_ref1 varchar(255) NULL,
+    txt_com_qu_ref2 varchar(255) NULL,
+    txt_com_qu_ref3 varchar(255) NULL,
+    txt_com_qu_ref4 varchar(255) NULL,
+    txt_com_qu_ref5 varchar(255) NULL,
+    txt_com_qu_ref6 varchar(255) NULL,
+    txt_comment varchar(255) NULL,
+    txt_concern varchar(255) NULL,
+    txt_contact_type varchar(255) NULL,
+    txt_contact_type_hld varchar(255) NULL,
+    txt_duration varchar(255) NULL,
+    txt_email varchar(255) NULL,
+    txt_ext varchar(255) NULL,
+    txt_initial_user_name varchar(255) NULL,
+    txt_med varchar(255) NULL,
+    txt_med2 varchar(255) NULL,
+    txt_med3 varchar(255) NULL,
+    txt_med4 varchar(255) NULL,
+    txt_med5 varchar(255) NULL,
+    txt_med6 varchar(255) NULL,
+    txt_name varchar(255) NULL,
+    txt_notification varchar(255) NULL,
+    txt_phone_other varchar(255) NULL,
+    txt_phone_other_ext varchar(255) NULL,
+    txt_relationship varchar(255) NULL,
+    txt_relationship_hld varchar(255) NULL,
+    txt_return_call varchar(255) NULL,
+    txt_strength1 varchar(255) NULL,
+    txt_strength2 varchar(255) NULL,
+    txt_strength3 varchar(255) NULL,
+    txt_strength4 varchar(255) NULL,
+    txt_strength5 varchar(255) NULL,
+    txt_strength6 varchar(255) NULL,
+    txt_task_priority varchar(255) NULL,
+    txt_tasked_to varchar(255) NULL,
+    txt_tasked_to_uid varchar(255) NULL,
+    txt_urgency varchar(255) NULL
+);
+
+CREATE TABLE telephone_med_prescribe_ (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    txt_sig_desc1 varchar(255) NULL,
+    txt_sig_desc2 varchar(255) NULL,
+    txt_sig_desc3 varchar(255) NULL,
+    txt_sig_desc5 varchar(255) NULL,
+    txt_sig_desc6 varchar(255) NULL,
+    txt_sig_desc7 varchar(255) NULL
+);
+
+CREATE TABLE telephone_med_quest_ (
+    chk_adjust_med varchar(255) NULL,
+    chk_already_saved varchar(255) NULL,
+    chk_com_adjust varchar(255) NULL,
+    chk_com_appt varchar(255) NULL,
+    chk_com_counsel varchar(255) NULL,
+    chk_com_new_med varchar(255) NULL,
+    chk_com_other varchar(255) NULL,
+    chk_com_referral varchar(255) NULL,
+    chk_com_send_res varchar(255) NULL,
+    chk_counsel_pt varchar(255) NULL,
+    chk_new_med varchar(255) NULL,
+    chk_other_action varchar(255) NULL,
+    chk_patient varchar(255) NULL,
+    chk_referral varchar(255) NULL,
+    chk_sched_appt varchar(255) NULL,
+    chk_send_results varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    opt_preferred_contact varchar(255) NULL,
+    txt_adjust_med varchar(255) NULL,
+    txt_appt_when varchar(255) NULL,
+    txt_call_date varchar(20) NULL,
+    txt_call_takenby varchar(255) NULL,
+    txt_call_takenby_uid varchar(255) NULL,
+    txt_call_time varchar(255) NULL,
+    txt_call_type varchar(255) NULL,
+    txt_comment varchar(255) NULL,
+    txt_concern varchar(255) NULL,
+    txt_contact_type varchar(255) NULL,
+    txt_counsel_pt varchar(255) NULL,
+    txt_duration varchar(255) NULL,
+    txt_name varchar(255) NULL,
+    txt_new_med varchar(255) NULL,
+    txt_other varchar(255) NULL,
+    txt_phone_other varchar(255) NULL,
+    txt_phone_other_ext varchar(255) NULL,
+    txt_relationship varchar(255) NULL,
+    txt_send_ref varchar(255) NULL,
+    txt_task_priority varchar(255) NULL,
+    txt_tasked_to varchar(255) NULL,
+    txt_tasked_to_uid varchar(255) NULL,
+    txt_test_resul varchar(255) NULL,
+    txt_urgency varchar(255) NULL
+);
+
+CREATE TABLE telephone_outgoing_ (
+    chk_action_1 varchar(255) NULL,
+    chk_action_2 varchar(255) NULL,
+    chk_action_3 varchar(255) NULL,
+    chk_action_4 varchar(255) NULL,
+    chk_action_5 varchar(255) NULL,
+    chk_action_6 varchar(255) NULL,
+    chk_already_saved varchar(255) NULL,
+    chk_patient varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    opt_preferred_contact varchar(255) NULL,
+    txt_actions_1 varchar(255) NULL,
+    txt_actions_2 varchar(255) NULL,
+    txt_actions_3 varchar(255) NULL,
+    txt_actions_4 varchar(255) NULL,
+    txt_actions_5 varchar(255) NULL,
+    txt_actions_6 varchar(255) NULL,
+    txt_call_date varchar(20) NULL,
+    txt_call_takenby varchar(255) NULL,
+    txt_call_takenby_uid varchar(255) NULL,
+    txt_call_time varchar(255) NULL,
+    txt_call_type varchar(255) NULL,
+    txt_comment varchar(255) NULL,
+    txt_contact_type varchar(255) NULL,
+    txt_name varchar(255) NULL,
+    txt_phone_other varchar(255) NULL,
+    txt_phone_other_ext varchar(255) NULL,
+    txt_relationship varchar(255) NULL,
+    txt_task_priority varchar(255) NULL,
+    txt_tasked_to varchar(255) NULL,
+    txt_tasked_to_uid varchar(255) NULL,
+    txt_urgency varchar(255) NULL
+);
+
+CREATE TABLE telephoneother_ (
+    chk_action_1 varchar(255) NULL,
+    chk_action_2 varchar(255) NULL,
+    chk_action_3 varchar(255) NULL,
+    chk_action_4 varchar(255) NULL,
+    chk_action_5 varchar(255) NULL,
+    chk_action_6 varchar(255) NULL,
+    chk_action_7 varchar(255) NULL,
+    chk_already_saved varchar(255) NULL,
+    chk_com_act1 varchar(255) NULL,
+    chk_com_act2 varchar(255) NULL,
+    chk_com_act3 varchar(255) NULL,
+    chk_com_act4 varchar(255) NULL,
+    chk_com_act5 varchar(255) NULL,
+    chk_com_act6 varchar(255) NULL,
+    chk_com_act7 varchar(255) NULL,
+    chk_patient varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    opt_preferred_contact varchar(255) NULL,
+    txt_actions_1 varchar(255) NULL,
+    txt_actions_2 varchar(255) NULL,
+    txt_actions_3 varchar(255) NULL,
+    txt_actions_4 varchar(255) NULL,
+    txt_actions_5 varchar(255) NULL,
+    txt_actions_6 varchar(255) NULL,
+    txt_actions_7 varchar(255) NULL,
+    txt_call_date varchar(20) NULL,
+    txt_call_takenby varchar(255) NULL,
+    txt_call_takenby_uid varchar(255) NULL,
+    txt_call_time varchar(255) NULL,
+    txt_call_type varchar(255) NULL,
+    txt_comment varchar(255) NULL,
+    txt_contact_type varchar(255) NULL,
+    txt_name varchar(255) NULL,
+    txt_phone_other varchar(255) NULL,
+    txt_phone_other_ext varchar(255) NULL,
+    txt_relationship varchar(255) NULL,
+    txt_task_priority varchar(255) NULL,
+    txt_tasked_to varchar(255) NULL,
+    txt_tasked_to_uid varchar(255) NULL,
+    txt_urgency varchar(255) NULL
+);
+
+CREATE TABLE template_audit (
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id char(5) NULL,
+    group_enc_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    parent_template_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    template_id uniqueidentifier NULL,
+    template_type varchar(255) NULL
+);
+
+CREATE TABLE templates (
+    perm_pos varchar(255) NULL,
+    source_template varchar(255) NULL,
+    template_display_name varchar(255) NULL,
+    template_id uniqueidentifier NULL,
+    template_name varchar(255) NULL,
+    template_type varchar(255) NULL
+);
+
+CREATE TABLE trans_detail (
+    practice_id char(4) NULL,
+    source_id uniqueidentifier NULL
+);
+
+CREATE TABLE transactions (
+    practice_id char(4) NULL,
+    source_id uniqueidentifier NULL,
+    source_type varchar(255) NULL
+);
+
+CREATE TABLE user_mstr (
+    email_login_id varchar(255) NULL,
+    first_name varchar(255) NULL,
+    last_name varchar(255) NULL,
+    login_id varchar(255) NULL,
+    mi varchar(255) NULL,
+    password varchar(255) NULL,
+    user_id int NULL
+);
+
+CREATE TABLE user_provider_relationship (
+    relationship_desc varchar(255) NULL,
+    relationship_id uniqueidentifier NULL
+);
+
+CREATE TABLE user_provider_xref (
+    relationship_id uniqueidentifier NULL,
+    user_id int NULL
+);
+
+CREATE TABLE user_todo_list (
+    pat_item_type varchar(255) NULL,
+    task_completed varchar(255) NULL,
+    task_deleted varchar(255) NULL,
+    task_id uniqueidentifier NULL
+);
+
+CREATE TABLE view_cat_assign_mstr (
+    cat_id uniqueidentifier NULL,
+    object_name varchar(255) NULL
+);
+
+CREATE TABLE view_categories_mstr (
+    cat_desc varchar(255) NULL,
+    cat_id uniqueidentifier NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE view_history (
+    cat_id uniqueidentifier NULL,
+    enc_id uniqueidentifier NULL,
+    enc_timestamp datetime NULL,
+    enc_timestamp_tz int NULL,
+    enterprise_id char(5) NULL,
+    object_id uniqueidentifier NULL,
+    object_type varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id char(4) NULL,
+    view_history_id uniqueidentifier NULL
+);
+GO
+
+-- The file vault's binary stores, one a repository.
+CREATE TABLE binarydataimg (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    binaryid uniqueidentifier NOT NULL PRIMARY KEY,
+    binarytype varchar(10) NULL,
+    binarydescription varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modify_timestamp datetime NULL,
+    modified_by int NULL,
+    binarydata image NULL
+);
+
+CREATE TABLE binarydatadoc (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    binaryid uniqueidentifier NOT NULL PRIMARY KEY,
+    binarytype varchar(10) NULL,
+    binarydescription varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modify_timestamp datetime NULL,
+    modified_by int NULL,
+    binarydata image NULL
+);
+
+CREATE TABLE binarydataaudio (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    binaryid uniqueidentifier NOT NULL PRIMARY KEY,
+    binarytype varchar(10) NULL,
+    binarydescription varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modify_timestamp datetime NULL,
+    modified_by int NULL,
+    binarydata image NULL
+);
+
+CREATE TABLE binarydatanote (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    binaryid uniqueidentifier NOT NULL PRIMARY KEY,
+    binarytype varchar(10) NULL,
+    binarydescription varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modify_timestamp datetime NULL,
+    modified_by int NULL,
+    binarydata image NULL
+);
+
+CREATE TABLE binarydataemail (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    binaryid uniqueidentifier NOT NULL PRIMARY KEY,
+    binarytype varchar(10) NULL,
+    binarydescription varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modify_timestamp datetime NULL,
+    modified_by int NULL,
+    binarydata image NULL
+);
+
+CREATE TABLE binarydataequip (
+    enterprise_id char(5) NULL,
+    practice_id char(4) NULL,
+    binaryid uniqueidentifier NOT NULL PRIMARY KEY,
+    binarytype varchar(10) NULL,
+    binarydescription varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    modify_timestamp datetime NULL,
+    modified_by int NULL,
+    binarydata image NULL
+);
+GO
+
+-- Patients with an appointment tomorrow that is neither cancelled nor deleted.
+CREATE PROCEDURE ng_mobile_GetNextDayAppointmentPatients
+    @pi_enterprise_id char(5)
+AS
+BEGIN
+    SELECT DISTINCT a.person_id
+    FROM appointments a WITH (NOLOCK)
+    WHERE a.enterprise_id = @pi_enterprise_id
+      AND a.appt_date = CONVERT(char(8), DATEADD(day, 1, GETDATE()), 112)
+      AND a.person_id IS NOT NULL
+      AND ISNULL(a.cancel_ind, 'N') = 'N'
+      AND ISNULL(a.delete_ind, 'N') = 'N';
+END
+GO
+
+CREATE PROCEDURE ng_mobile_GetNextDayAppointmentPatientsByProviderId
+    @pi_provider_id uniqueidentifier
+AS
+BEGIN
+    SELECT DISTINCT a.person_id
+    FROM appointments a WITH (NOLOCK)
+    WHERE a.rendering_provider_id = @pi_provider_id
+      AND a.appt_date = CONVERT(char(8), DATEADD(day, 1, GETDATE()), 112)
+      AND a.person_id IS NOT NULL
+      AND ISNULL(a.cancel_ind, 'N') = 'N'
+      AND ISNULL(a.delete_ind, 'N') = 'N';
+END
+GO
+
+-- The next number of a counter, e.g. "0001encounter" for practice 0001's encounter numbers.
+CREATE PROCEDURE ng_get_system_counter_nbr
+    @po_result_code int OUTPUT,
+    @po_result_message varchar(255) OUTPUT,
+    @pi_counter_type varchar(30),
+    @po_counter_nbr int OUTPUT
+AS
+BEGIN
+    UPDATE system_counters SET counter_nbr = counter_nbr + 1 WHERE counter_type = @pi_counter_type;
+    INSERT INTO system_counters (counter_type, counter_nbr)
+        SELECT @pi_counter_type, 1 WHERE NOT EXISTS (SELECT 1 FROM system_counters WHERE counter_type = @pi_counter_type);
+    SET @po_counter_nbr = (SELECT counter_nbr FROM system_counters WHERE counter_type = @pi_counter_type);
+    SET @po_result_code = 0;
+    SET @po_result_message = '';
+END
+GO
+
+-- A guarantor's account in a practice, numbered after the practice's last one.
+CREATE PROCEDURE ng_add_account
+    @po_result_code int OUTPUT,
+    @po_result_message varchar(255) OUTPUT,
+    @pi_practice_id char(4),
+    @pi_enterprise_id char(5),
+    @pi_site_id char(3),
+    @pio_acct_id varchar(36) OUTPUT,
+    @po_acct_nbr int OUTPUT,
+    @pi_guar_id uniqueidentifier,
+    @pi_guar_type char(1),
+    @pi_user_id int
+AS
+BEGIN
+    SET @pio_acct_id = NEWID();
+    SET @po_acct_nbr = (SELECT ISNULL(MAX(acct_nbr), 0) + 1 FROM accounts WHERE practice_id = @pi_practice_id);
+    INSERT INTO accounts (acct_id, acct_nbr, practice_id, enterprise_id, guar_id, guar_type, created_by, create_timestamp)
+        VALUES (@pio_acct_id, @po_acct_nbr, @pi_practice_id, @pi_enterprise_id, @pi_guar_id, @pi_guar_type, @pi_user_id, GETDATE());
+    SET @po_result_code = 0;
+    SET @po_result_message = '';
+END
+GO
+
+-- Marks a patient as taking no active medications (Y) or clears the mark.
+CREATE PROCEDURE ng_med_set_no_active_meds_ind
+    @pi_sPracticeId char(4),
+    @pi_sPersonId uniqueidentifier,
+    @pi_sNoActiveMeds char(1)
+AS
+BEGIN
+    UPDATE patient_ SET no_active_meds_ind = @pi_sNoActiveMeds
+    WHERE person_id = @pi_sPersonId AND practice_id = @pi_sPracticeId;
+END
+GO
+
+-- A patient's lab results, panel by panel; an empty practice id means every practice of the
+-- enterprise (an enterprise chart).
+CREATE PROCEDURE ng_lab_get_results
+    @pi_person_id uniqueidentifier,
+    @pi_enterprise_id char(5),
+    @pi_practice_id char(4)
+AS
+BEGIN
+    SELECT r.obs_batt_id, r.test_desc, x.obs_id, l.enc_id,
+        x.result_desc, x.observ_value, x.abnorm_flags, r.coll_date_time, l.create_timestamp AS orderTime,
+        x.units, x.ref_range, x.obx_seq_num, r.unique_obr_num, x.obs_date_time,
+        x.create_timestamp AS resultTime, x.result_seq_num, x.comment_ind, r.ngn_order_num,
+        x.result_comment AS comments, r.create_timestamp AS panelTime, r.obr_comment,
+        r.order_result_stat AS panelStatus, x.observ_result_stat, r.ng_test_desc, x.clinical_name,
+        r.coll_date_time_tz, l.create_timestamp_tz AS order_create_timestamp_tz
+    FROM lab_nor l WITH (NOLOCK), lab_results_obr_p r WITH (NOLOCK)
+        LEFT JOIN lab_results_obx x WITH (NOLOCK) ON (r.unique_obr_num = x.unique_obr_num AND ISNULL(x.delete_ind, 'N') <> 'Y')
+    WHERE l.person_id = @pi_person_id
+      AND l.enterprise_id = @pi_enterprise_id
+      AND (@pi_practice_id = '' OR l.practice_id = @pi_practice_id)
+      AND l.order_num = r.ngn_order_num
+      AND ISNULL(l.delete_ind, 'N') <> 'Y'
+      AND ISNULL(r.delete_ind, 'N') <> 'Y'
+    ORDER BY r.test_desc, r.create_timestamp DESC, x.result_seq_num;
+END
+GO

@@ -1,0 +1,22 @@
+using System.Configuration;
+using GalraNo.Data;
+
+namespace GalraNo.iFX.Core
+{
+    /// <summary>
+    /// The process's settings, from its configuration file: the main database is the connection
+    /// string named "Main", opened with the SQL Server driver.
+    /// </summary>
+    public static class Settings
+    {
+        public static DatabaseDriver MainDbDriver
+        {
+            get { return DatabaseDriver.SqlClient; }
+        }
+
+        public static string MainDbConnectionString
+        {
+            get { return ConfigurationManager.ConnectionStrings["Main"].ConnectionString; }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+namespace GalraNo.iFX.Server.Core
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Configuration;
+    using System.ServiceModel;
+    using System.ServiceModel.Configuration;
+
+    /// <summary>
+    /// Hosts every service named in the system.serviceModel/services section of the host's
+    /// config, with the endpoints given there, then calls back the host.
+    /// </summary>
+    public class LaunchHost
+    {
+        private readonly Action _started;
+        private readonly List<ServiceHostBase> _hosts = new List<ServiceHostBase>();
+
+        public LaunchHost(Action started)
+        {
+            _started = started;
+        }
+
+        internal void Open()
+        {
+            var services = (ServicesSection)ConfigurationManager.GetSection("system.serviceModel/services");
+            if (services != null)
+            {
+                foreach (ServiceElement service in services.Services)
+                {
+                    var type = ServiceFactory.FindType(service.Name);
+                    if (type == null)
+                    {
+                        throw new ConfigurationErrorsException("The service " + service.Name + " is not in the program's assemblies.");
+                    }
+
+                    var host = new ManagerServiceHost(type);
+                    host.Open();
+                    _hosts.Add(host);
+                }
+            }
+
+            if (_started != null)
+            {
+                _started();
+            }
+        }
+
+        internal void Close()
+        {
+            foreach (var host in _hosts)
+            {
+                if (host.State == CommunicationState.Opened)
+                {
+                    host.Close();
+                }
+                else
+                {
+                    host.Abort();
+                }
+            }
+            _hosts.Clear();
+        }
+    }
+}

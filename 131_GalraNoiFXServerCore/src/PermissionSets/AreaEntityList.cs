@@ -1,0 +1,10 @@
+namespace GalraNo.iFX.PermissionSets
+{
+    /// <summary>
+    /// Security positions of the modules' areas.
+    /// </summary>
+    public enum AreaEntityList
+    {
+        Patients
+    }
+}

@@ -1,0 +1,35 @@
+namespace GalraNo.iFX.Cache
+{
+    using System;
+    using GalraNo.iFX.Data.Entity;
+
+    /// <summary>
+    /// A provider. (provider_mstr)
+    /// </summary>
+    public class Provider
+    {
+        [Column("provider_id")]
+        public Guid ProviderId { get; set; }
+
+        [Column("description")]
+        public string Description { get; set; }
+
+        [Column("last_name")]
+        public string LastName { get; set; }
+
+        [Column("first_name")]
+        public string FirstName { get; set; }
+
+        [Column("middle_name")]
+        public string MiddleName { get; set; }
+
+        [Column("degree")]
+        public string Degree { get; set; }
+
+        [Column("national_provider_id")]
+        public string NationalProviderId { get; set; }
+
+        [Column("delete_ind")]
+        public bool DeleteInd { get; set; }
+    }
+}

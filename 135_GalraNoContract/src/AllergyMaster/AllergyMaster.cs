@@ -1,0 +1,26 @@
+namespace GalraNo.Contract.AllergyMaster
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.AllergyMaster")]
+    public class AllergyMaster
+    {
+        [DataMember]
+        public string AllergyId { get; set; }
+
+        [DataMember]
+        public string AllergyType { get; set; }
+
+        [DataMember]
+        public AllergyTypeId AllergyTypeId { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public string LegacyAllergyType { get; set; }
+
+        [DataMember]
+        public int LegacyAllergyTypeId { get; set; }
+    }
+}

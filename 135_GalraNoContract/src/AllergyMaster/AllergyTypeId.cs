@@ -1,0 +1,13 @@
+namespace GalraNo.Contract.AllergyMaster
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// The allergy_type_id code of an allergen; callers carry it as its number.
+    /// </summary>
+    [DataContract(Namespace = "GalraNo.Contract.AllergyMaster")]
+    public enum AllergyTypeId
+    {
+
+    }
+}

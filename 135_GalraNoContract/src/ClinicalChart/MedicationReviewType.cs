@@ -1,0 +1,11 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public enum MedicationReviewType
+    {
+        [EnumMember]
+        NoMedication
+    }
+}

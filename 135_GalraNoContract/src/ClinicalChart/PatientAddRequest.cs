@@ -1,0 +1,22 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System.Runtime.Serialization;
+
+    using GalraNo.Contract.Persons;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientAddRequest
+    {
+        [DataMember]
+        public bool AddPatientOnlyInd { get; set; }
+
+        [DataMember]
+        public Patient Patient { get; set; }
+
+        [DataMember]
+        public Person Person { get; set; }
+
+        [DataMember]
+        public int UserId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientReport
+    {
+
+    }
+}

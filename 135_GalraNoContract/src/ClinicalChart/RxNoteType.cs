@@ -1,0 +1,24 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class RxNoteType
+    {
+        [DataMember]
+        public string NoteTypeDescription { get; set; }
+
+        [DataMember]
+        public RxNoteTypeId NoteTypeId { get; set; }
+
+        public RxNoteType()
+        {
+        }
+
+        public RxNoteType(RxNoteTypeId noteTypeId, string noteTypeDescription)
+        {
+            NoteTypeId = noteTypeId;
+            NoteTypeDescription = noteTypeDescription;
+        }
+    }
+}

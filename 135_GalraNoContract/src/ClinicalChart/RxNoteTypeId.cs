@@ -1,0 +1,13 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public enum RxNoteTypeId
+    {
+        [EnumMember]
+        NA,
+        [EnumMember]
+        Other
+    }
+}

@@ -1,0 +1,33 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class TelephoneCall
+    {
+        [DataMember]
+        public DateTime CallDate { get; set; }
+
+        [DataMember]
+        public string CallTime { get; set; }
+
+        [DataMember]
+        public Guid EncounterId { get; set; }
+
+        [DataMember]
+        public DateTime EncounterTimestamp { get; set; }
+
+        [DataMember]
+        public Guid LocationId { get; set; }
+
+        [DataMember]
+        public Guid PersonId { get; set; }
+
+        [DataMember]
+        public string Reason { get; set; }
+
+        [DataMember]
+        public string TakenBy { get; set; }
+    }
+}

@@ -1,0 +1,30 @@
+namespace GalraNo.Contract.ClinicalChart
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ValidationPreferences
+    {
+        [DataMember]
+        public bool AllowNonNumericQuantity { get; set; }
+
+        [DataMember]
+        public bool CheckDeaRefillLimit { get; set; }
+
+        [DataMember]
+        public Guid DeaId { get; set; }
+
+        [DataMember]
+        public bool DeaRefillLimitUserOverride { get; set; }
+
+        [DataMember]
+        public bool DiagnosisRequired { get; set; }
+
+        [DataMember]
+        public bool SigRequired { get; set; }
+
+        [DataMember]
+        public bool StopDateRequired { get; set; }
+    }
+}

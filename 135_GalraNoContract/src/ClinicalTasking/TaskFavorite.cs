@@ -1,0 +1,10 @@
+namespace GalraNo.Contract.ClinicalTasking
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class TaskFavorite
+    {
+
+    }
+}

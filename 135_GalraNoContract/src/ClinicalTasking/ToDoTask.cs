@@ -1,0 +1,33 @@
+namespace GalraNo.Contract.ClinicalTasking
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class ToDoTask
+    {
+        [DataMember]
+        public string AttachedItemId { get; set; }
+
+        [DataMember]
+        public string AttachedPersonFirstName { get; set; }
+
+        [DataMember]
+        public Guid? AttachedPersonId { get; set; }
+
+        [DataMember]
+        public string AttachedPersonLastName { get; set; }
+
+        [DataMember]
+        public string AttachedPersonMiddleName { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
+
+        [DataMember]
+        public DateTime DueDate { get; set; }
+
+        [DataMember]
+        public Guid UniqueId { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace GalraNo.Contract.Common.Resulting
+{
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// The results of one test over time.
+    /// </summary>
+    [DataContract(Namespace = "GalraNo.Contract.Common.Resulting")]
+    public class LabOrderTrendResultListing
+    {
+        [DataMember]
+        public string ResultName { get; set; }
+
+        [DataMember]
+        public List<LabOrderTrendResultListingItem> Results { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+namespace GalraNo.Contract.DiagnosisMaster
+{
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.DiagnosisMaster")]
+    public class DiagnosisGroups
+    {
+        [DataMember]
+        public IEnumerable<DiagnosisCategory> Categories { get; set; }
+
+        [DataMember]
+        public IEnumerable<DiagnosisMaster> ChronicDiagnoses { get; set; }
+
+        [DataMember]
+        public List<DiagnosisMaster> FavoriteDiagnoses { get; set; }
+
+        [DataMember]
+        public IEnumerable<DiagnosisCategory> Favorites { get; set; }
+
+        [DataMember]
+        public IEnumerable<DiagnosisMaster> PatientDiagnoses { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalraNo.Contract.ElectronicContentLib
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ElectronicContentLib")]
+    public class AnnotationPreferences
+    {
+
+    }
+}

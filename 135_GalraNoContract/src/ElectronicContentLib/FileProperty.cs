@@ -1,0 +1,26 @@
+namespace GalraNo.Contract.ElectronicContentLib
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ElectronicContentLib")]
+    public class FileProperty
+    {
+        [DataMember]
+        public string Dsn { get; set; }
+
+        [DataMember]
+        public string FileFormat { get; set; }
+
+        [DataMember]
+        public string FileName { get; set; }
+
+        [DataMember]
+        public string Location { get; set; }
+
+        [DataMember]
+        public string StorageType { get; set; }
+
+        [DataMember]
+        public string SubLocation { get; set; }
+    }
+}

@@ -1,0 +1,36 @@
+namespace GalraNo.Contract.MedicationMaster
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// What a dosing check is run for.
+    /// </summary>
+    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class DosingCriteria
+    {
+        [DataMember]
+        public Guid CustomSigId { get; set; }
+
+        [DataMember]
+        public int GcnSeqNo { get; set; }
+
+        [DataMember]
+        public int GeriatricAgeInYears { get; set; }
+
+        [DataMember]
+        public string PatientAgeInDays { get; set; }
+
+        [DataMember]
+        public string PatientAgeInYears { get; set; }
+
+        [DataMember]
+        public double PatientWeightInKg { get; set; }
+
+        [DataMember]
+        public int PediatricAgeInYears { get; set; }
+
+        [DataMember]
+        public int PoeostrId { get; set; }
+    }
+}

@@ -1,0 +1,72 @@
+namespace GalraNo.Contract.MedicationMaster
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class MedicationMaster
+    {
+        [DataMember]
+        public string BrandName { get; set; }
+
+        [DataMember]
+        public DateTime DateStopped { get; set; }
+
+        [DataMember]
+        public string Dose { get; set; }
+
+        [DataMember]
+        public string Form { get; set; }
+
+        [DataMember]
+        public int GcnSeqno { get; set; }
+
+        [DataMember]
+        public string GenericIndicator { get; set; }
+
+        [DataMember]
+        public string GenericName { get; set; }
+
+        [DataMember]
+        public bool GenericOkInd { get; set; }
+
+        [DataMember]
+        public int HICLSeqno { get; set; }
+
+        [DataMember]
+        public bool IsGenericOk { get; set; }
+
+        [DataMember]
+        public int LimitRefillsCount { get; set; }
+
+        [DataMember]
+        public DateTime LimitRefillsDate { get; set; }
+
+        [DataMember]
+        public bool LimitRefillsInd { get; set; }
+
+        [DataMember]
+        public int MedId { get; set; }
+
+        [DataMember]
+        public string NdcId { get; set; }
+
+        [DataMember]
+        public string Quantity { get; set; }
+
+        [DataMember]
+        public string Refills { get; set; }
+
+        [DataMember]
+        public string RxUnitCode { get; set; }
+
+        [DataMember]
+        public string SigDesc { get; set; }
+
+        [DataMember]
+        public DateTime StartDate { get; set; }
+
+        [DataMember]
+        public string Units { get; set; }
+    }
+}

@@ -1,0 +1,16 @@
+namespace GalraNo.Contract.Orders
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// The kind of an order, stored as the first letter of order_type.
+    /// </summary>
+    [DataContract(Namespace = "GalraNo.Contract.Orders")]
+    public enum OrderType
+    {
+        [EnumMember]
+        None = 0,
+        [EnumMember]
+        Lab = 'L'
+    }
+}

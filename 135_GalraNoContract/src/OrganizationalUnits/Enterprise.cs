@@ -1,0 +1,14 @@
+namespace GalraNo.Contract.OrganizationalUnits
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.OrganizationalUnits")]
+    public class Enterprise
+    {
+        [DataMember]
+        public string EnterpriseId { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace GalraNo.Contract.PatientVitalSigns
+{
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// The age group vital-sign ranges are chosen by.
+    /// </summary>
+    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    public enum PatientTypes
+    {
+        [EnumMember]
+        Infant,
+        [EnumMember]
+        Children,
+        [EnumMember]
+        Adult
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalraNo.Contract.PersonLookup
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
+    public class DuplicateCheckResult
+    {
+
+    }
+}

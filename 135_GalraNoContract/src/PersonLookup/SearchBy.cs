@@ -1,0 +1,13 @@
+namespace GalraNo.Contract.PersonLookup
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
+    public enum SearchBy
+    {
+        [EnumMember]
+        PersonDetails,
+        [EnumMember]
+        MedicalRecordNumber
+    }
+}

@@ -1,0 +1,18 @@
+namespace GalraNo.Contract.Pharmacies
+{
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.Pharmacies")]
+    public class PharmacySearchResult
+    {
+        [DataMember]
+        public List<string> Errors { get; set; }
+
+        [DataMember]
+        public List<Pharmacy> Pharmacies { get; set; }
+
+        [DataMember]
+        public bool Succeeded { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalraNo.Contract.ProcedureMaster
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.ProcedureMaster")]
+    public class SearchCriteria
+    {
+
+    }
+}

@@ -1,0 +1,10 @@
+namespace GalraNo.Contract.Providers
+{
+    using System.Runtime.Serialization;
+
+    [DataContract(Namespace = "GalraNo.Contract.Providers")]
+    public class Country
+    {
+
+    }
+}

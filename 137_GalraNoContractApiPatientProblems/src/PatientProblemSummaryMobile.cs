@@ -1,0 +1,17 @@
+namespace GalraNo.Contract.Api.PatientProblems
+{
+    using System.Collections.Generic;
+    using System.Runtime.Serialization;
+
+    using GalraNo.Contract.PatientProblems;
+
+    [DataContract(Namespace = "GalraNo.Contract.Api.PatientProblems")]
+    public class PatientProblemSummaryMobile
+    {
+        [DataMember]
+        public IEnumerable<ConfirmationMessage> ConfirmationMessages { get; set; }
+
+        [DataMember]
+        public IEnumerable<PatientProblemRecord> PatientProblems { get; set; }
+    }
+}

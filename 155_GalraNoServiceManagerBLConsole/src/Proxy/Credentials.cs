@@ -1,0 +1,64 @@
+using System;
+using System.Net;
+using System.ServiceModel;
+using GalraNo.ServiceManager.BL.Console.Common;
+using GalraNo.ServiceManager.Contract.Service;
+
+namespace GalraNo.ServiceManager.BL.Console.Proxy
+{
+    /// <summary>
+    /// The account the console uses to reach a server's Remote Manager.
+    /// </summary>
+    public class Credentials
+    {
+        public Credentials(string username, string password, string domain)
+        {
+            Username = username;
+            Password = password;
+            Domain = domain;
+        }
+
+        public string Username { get; private set; }
+        public string Password { get; private set; }
+        public string Domain { get; private set; }
+    }
+
+    /// <summary>
+    /// Opens a channel to the Remote Manager of a server.
+    /// </summary>
+    internal static class RemoteManagerProxy
+    {
+        public static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(30);
+
+        public static T Call<T>(IPAddress address, Credentials credentials, TimeSpan timeout, Func<IRemoteManager, T> call)
+        {
+            BasicHttpBinding binding = new BasicHttpBinding
+            {
+                MaxReceivedMessageSize = 64 * 1024 * 1024,
+                OpenTimeout = timeout,
+                SendTimeout = timeout,
+                ReceiveTimeout = timeout
+            };
+            binding.ReaderQuotas.MaxStringContentLength = 64 * 1024 * 1024;
+            binding.ReaderQuotas.MaxArrayLength = 64 * 1024 * 1024;
+
+            ChannelFactory<IRemoteManager> factory = new ChannelFactory<IRemoteManager>(binding, new EndpointAddress(RemoteManagerEndpoint.ServiceUri(address)));
+            if (credentials != null)
+                factory.Credentials.Windows.ClientCredential = new NetworkCredential(credentials.Username, credentials.Password, credentials.Domain);
+            IRemoteManager channel = factory.CreateChannel();
+            try
+            {
+                T result = call(channel);
+                ((IClientChannel)channel).Close();
+                factory.Close();
+                return result;
+            }
+            catch
+            {
+                ((IClientChannel)channel).Abort();
+                factory.Abort();
+                throw;
+            }
+        }
+    }
+}

@@ -1,0 +1,76 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+
+/// <summary>
+/// Drives the console's forms from a test: answers dialogs as they show, turns message boxes
+/// into failures, and reads the forms' private controls.
+/// </summary>
+static class Ui
+{
+    /// <summary>Runs act on the next shown form of type T, from inside its modal loop.</summary>
+    public static void When<T>(Action<T> act) where T : Form
+    {
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form == null) return;
+            timer.Dispose();
+            act(form);
+        };
+        timer.Start();
+    }
+
+    /// <summary>
+    /// Keeps the text of every message box that shows, to fail the test with, and answers it:
+    /// Yes where it asks, else it is closed.
+    /// </summary>
+    public static List<string> CatchMessageBoxes()
+    {
+        List<string> messages = new List<string>();
+        Timer timer = new Timer { Interval = 200 };
+        timer.Tick += (s, e) =>
+        {
+            foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())
+            {
+                FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                messages.Add(text != null ? (string)text.GetValue(box) : box.Text);
+                Button yes = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
+                if (yes != null) yes.PerformClick(); else box.Close();
+            }
+        };
+        timer.Start();
+        return messages;
+    }
+
+    /// <summary>Pumps messages until the condition holds; false on timeout.</summary>
+    public static bool Pump(Func<bool> until, int seconds = 30)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (DateTime.Now < end)
+        {
+            Application.DoEvents();
+            if (until()) return true;
+            System.Threading.Thread.Sleep(50);
+        }
+        return false;
+    }
+
+    public static T Get<T>(object o, string field)
+    {
+        for (Type t = o.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+            if (f != null) return (T)f.GetValue(o);
+        }
+        throw new MissingFieldException(o.GetType().Name, field);
+    }
+
+    public static object Call(object o, string method, params object[] args)
+    {
+        return o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(o, args);
+    }
+}

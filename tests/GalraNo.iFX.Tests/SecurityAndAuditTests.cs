@@ -1,0 +1,50 @@
+using System.Linq;
+using GalraNo.Contract.Audit.Common;
+using GalraNo.iFX.Core;
+using GalraNo.iFX.PermissionSets;
+using GalraNo.iFX.Server.Security;
+using Xunit;
+
+namespace GalraNo.iFX.Tests
+{
+    public class SecurityAndAuditTests
+    {
+        [Fact]
+        public void UserHasOnlyThePermissionsLoadedForHim()
+        {
+            var user = new User(7, "00001", "0001");
+            Assert.False(user.HasPermission(PermissionType.View, PermissionTokenType.Enterprise, PermPos.ChartPatientMedications));
+
+            user.Permissions = new PermissionSet(new[]
+            {
+                new Permission(PermissionType.View, PermissionTokenType.Enterprise, (long)PermPos.ChartPatientMedications),
+                new Permission(PermissionType.Add, PermissionTokenType.FEATURE, 891)
+            });
+
+            Assert.True(user.HasPermission(PermissionType.View, PermissionTokenType.Enterprise, PermPos.ChartPatientMedications));
+            Assert.False(user.HasPermission(PermissionType.Delete, PermissionTokenType.Enterprise, PermPos.ChartPatientMedications));
+            Assert.True(user.OperationAllowed(891));
+            Assert.False(user.OperationAllowed(70));
+        }
+
+        private class Record
+        {
+            public string PracticeId { get; set; }
+            public string EncounterId { get; set; }
+            public string Description { get; set; }
+        }
+
+        [Fact]
+        public void DataTrailLeavesOutTheOmittedFieldsAndKeepsChanges()
+        {
+            var record = new Record { PracticeId = "0001", EncounterId = "E1", Description = "Penicillin" };
+
+            var trail = record.ToDataTrail(OmitType.Encounter | OmitType.Practice);
+            Assert.Equal(new[] { "Description=Penicillin" }, trail.Select(t => t.ToString()));
+            Assert.Empty(record.ToDataTrail(OmitType.All));
+
+            var changed = new Record { PracticeId = "0001", EncounterId = "E1", Description = "Latex" };
+            Assert.Equal(new[] { "Description: Penicillin -> Latex" }, record.CompareTo(changed).ToDataTrail().Select(t => t.ToString()));
+        }
+    }
+}

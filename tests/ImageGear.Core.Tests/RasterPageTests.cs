@@ -1,0 +1,161 @@
+using A;
+using ImageGear.Core;
+using ImageGear.Evaluation;
+using ImageGear.Formats;
+using ImageGear.Processing;
+using Xunit;
+
+namespace ImageGear.Core.Tests
+{
+    public class RasterPageTests
+    {
+        private static ImGearRasterPage MakeRgbPage(int width, int height)
+        {
+            ImGearRasterPage page = new ImGearRasterPage(width, height, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new int[] { 8, 8, 8 }, true);
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    ImGearPixel pixel = new ImGearPixel(3, 8);
+                    pixel[0] = 10 * x;
+                    pixel[1] = 10 * y;
+                    pixel[2] = 200;
+                    page.DIB.UpdatePixelFrom(x, y, pixel);
+                }
+            }
+            return page;
+        }
+
+        [Fact]
+        public void DibPixelsRoundTripAndCloneIsDeep()
+        {
+            ImGearRasterPage page = MakeRgbPage(3, 2);
+            Assert.Equal(new[] { 20, 10, 200 }, Samples(page.DIB.GetPixelCopy(2, 1)));
+
+            ImGearPixelArray row = page.DIB.GetRowCopy(0, 1, 3);
+            page.DIB.UpdateRowFrom(0, 0, row);
+            Assert.Equal(new[] { 10, 10, 200 }, Samples(page.DIB.GetPixelCopy(1, 0)));
+
+            ImGearRasterPage copy = (ImGearRasterPage)page.Clone();
+            page.DIB.UpdatePixelFrom(0, 0, new ImGearPixel(3, 8));
+            Assert.Equal(new[] { 0, 10, 200 }, Samples(copy.DIB.GetPixelCopy(0, 0)));
+        }
+
+        [Fact]
+        public void ColourConversionGoesToCmykAndBackInEvaluation()
+        {
+            StartEvaluation();
+            ImGearRasterPage page = MakeRgbPage(2, 1);
+            ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.CMYK));
+            Assert.Equal(4, page.DIB.ChannelCount);
+            // (0, 0, 200): no cyan or magenta, full yellow once the key of 55 is taken out.
+            Assert.Equal(new[] { 255, 255, 0, 55 }, Samples(page.DIB.GetPixelCopy(0, 0)));
+
+            ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.RGB));
+            Assert.Equal(new[] { 10, 0, 200 }, Samples(page.DIB.GetPixelCopy(1, 0)));
+        }
+
+        [Fact]
+        public void InvertContrastInvertsOnlyTheRegionInEvaluation()
+        {
+            StartEvaluation();
+            ImGearRasterPage page = MakeRgbPage(3, 3);
+            page.ROI = new ImGearROIRectangle(1, 1, 2, 2);
+            ImGearRasterProcessing.InvertContrast(page);
+            Assert.Equal(new[] { 245, 245, 55 }, Samples(page.DIB.GetPixelCopy(1, 1)));
+            Assert.Equal(new[] { 0, 0, 200 }, Samples(page.DIB.GetPixelCopy(0, 0)));
+        }
+
+        [Fact]
+        public void EncryptScramblesTheRegionAndDecryptRestoresIt()
+        {
+            ImGearRasterPage page = MakeRgbPage(4, 4);
+            page.ROI = new ImGearROIRectangle(1, 1, 2, 2);
+            ImGearRasterProcessing.Encrypt(page, "key");
+            Assert.NotEqual(new[] { 10, 10, 200 }, Samples(page.DIB.GetPixelCopy(1, 1)));
+            Assert.Equal(new[] { 0, 0, 200 }, Samples(page.DIB.GetPixelCopy(0, 0)));
+
+            ImGearRasterProcessing.Decrypt(page, "key");
+            Assert.Equal(new[] { 20, 20, 200 }, Samples(page.DIB.GetPixelCopy(2, 2)));
+            Assert.Equal(new[] { 10, 10, 200 }, Samples(page.DIB.GetPixelCopy(1, 1)));
+        }
+
+        [Fact]
+        public void RotationTurnsQuarterAndHalf()
+        {
+            ImGearRasterPage page = MakeRgbPage(3, 2);
+            ImGearDIB turned = ML.B(page.DIB, ImGearRotationValues.VALUE_90);
+            Assert.Equal(2, turned.Width);
+            Assert.Equal(3, turned.Height);
+            // Clockwise: the bottom-left source pixel (0, 1) becomes the top-left one.
+            Assert.Equal(new[] { 0, 10, 200 }, Samples(turned.GetPixelCopy(0, 0)));
+            Assert.Equal(new[] { 20, 0, 200 }, Samples(turned.GetPixelCopy(1, 2)));
+
+            ImGearDIB half = ML.B(page.DIB, ImGearRotationValues.VALUE_180);
+            Assert.Same(page.DIB, half);
+            Assert.Equal(new[] { 20, 10, 200 }, Samples(half.GetPixelCopy(0, 0)));
+        }
+
+        [Fact]
+        public void ResizeScalesThePageInEvaluation()
+        {
+            StartEvaluation();
+            ImGearRasterPage page = MakeRgbPage(2, 2);
+            ImGearProcessing.Resize(page, 4, 4, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NEAREST_NEIGHBOR));
+            Assert.Equal(4, page.DIB.Width);
+            Assert.Equal(new[] { 0, 0, 200 }, Samples(page.DIB.GetPixelCopy(1, 1)));
+            Assert.Equal(new[] { 10, 10, 200 }, Samples(page.DIB.GetPixelCopy(3, 3)));
+        }
+
+        [Fact]
+        public void MetadataTreeHoldsNodesAndLeavesThroughAPageClone()
+        {
+            ImGearRasterPage page = MakeRgbPage(1, 1);
+            ImGearMetadataTree tiff = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 0, "TIFF");
+            page.Metadata.Children.Add(tiff);
+            tiff.Children.AddOrdered(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, 305, "software", ImGearNativeDataTypes.ASCII, true));
+            tiff.Children.AddOrdered(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, 256, 1, ImGearNativeDataTypes.LONG, true));
+
+            Assert.Equal(256, tiff.Children[0].Tag);
+            Assert.Same(tiff, page.Metadata.Children.M("TIFF"));
+            Assert.Same(page.Metadata, tiff.Parent);
+
+            ImGearRasterPage copy = (ImGearRasterPage)page.Clone();
+            tiff.Children.Remove(305);
+            Assert.Null(tiff.Children.L(305));
+            Assert.Equal("software", copy.Metadata.Children.M(0).Children.L(305).Data);
+        }
+
+        [Fact]
+        public void ProcessingCheckStopsWithoutLicenceAndRunsInEvaluation()
+        {
+            ImGearRasterPage page = MakeRgbPage(2, 2);
+            ImGearRasterProcessingVerifier verifier = ImGearRasterProcessing.Verifier;
+            ImGearLicense.D(null);
+            ImGearLicense.SetSolutionName("unlicensed");
+            ImGearLicense.SetSolutionKey(1, 2, 3, 4);
+            ImGearException stopped = Assert.Throws<ImGearException>(() => verifier.CanApplyGaussianBlur(page));
+            Assert.Equal(ImGearErrorCodes.PRODUCT_NOT_LICENSED, stopped.ErrorCode);
+
+            StartEvaluation();
+            Assert.True(verifier.CanApplyGaussianBlur(page));
+            Assert.False(verifier.CanApplyGaussianBlur(new ImGearRasterPage(0, 0, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new int[] { 8, 8, 8 }, true)));
+        }
+
+        private static void StartEvaluation()
+        {
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+        }
+
+        private static int[] Samples(ImGearPixel pixel)
+        {
+            int[] result = new int[pixel.ChannelCount];
+            for (int i = 0; i < result.Length; i++)
+            {
+                result[i] = pixel[i];
+            }
+            return result;
+        }
+    }
+}
