@@ -36,13 +36,24 @@ namespace GalraNo.API.PLSR.ClientProxy
         // Called from COM when created.
         public ApiUserRegistrationProxy()
         {
-            // The COM path has no arguments, so the connection details are taken from the process
-            // instance's database. Only the two values are kept; the client itself is disposed
-            // here.
+            // The COM path has no arguments, so the connection details and the service URI are
+            // taken from the process instance's database. Only the values are kept; the client
+            // itself is disposed here.
             using (DatabaseClient aDB = new DatabaseClient(InstanceMgr.ProcessInstance))
             {
                 _databaseDriver = aDB.DBDriver.DBDriverType;
                 _connectionString = aDB.ConnectionString;
+                // The service URI is the API/PLSR Client/URI option; when it is missing,
+                // RegisterUser reports that before any call is made.
+                string plsrUri = aDB.ExecuteSmartValue(
+                    "SELECT option_value FROM configuration_options WHERE app_name = @app_nameParam AND instance_name = @instance_nameParam AND key_name = @key_nameParam",
+                    new SmartParam("@app_nameParam", "API"),
+                    new SmartParam("@instance_nameParam", "PLSR Client"),
+                    new SmartParam("@key_nameParam", "URI")).GetString();
+                if (!string.IsNullOrEmpty(plsrUri))
+                {
+                    _plsrUri = new Uri(plsrUri);
+                }
             }
         }
 

@@ -7,6 +7,9 @@ using GalraNo.Contract.OrganizationalUnits;
 using GalraNo.Engine.OrganizationalUnits;
 using GalraNo.iFX.Cache;
 using GalraNo.iFX.Server.Core;
+using Enterprise = GalraNo.Contract.OrganizationalUnits.Enterprise;
+using Location = GalraNo.Contract.OrganizationalUnits.Location;
+using Practice = GalraNo.Contract.OrganizationalUnits.Practice;
 
 namespace GalraNo.Manager.Api.Organization
 {

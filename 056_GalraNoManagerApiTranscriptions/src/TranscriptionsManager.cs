@@ -10,7 +10,7 @@ namespace GalraNo.Manager.Api.Transcriptions
 	/// <summary>
 	/// Mid Tier Class for calling the Business Logic and Data Access methods for Transcriptions.
 	/// </summary>
-    public class TranscriptionsManager : ServiceBase
+    public class TranscriptionsManager : ServiceBase, ITranscriptionsManager
     {
         /// <summary>
         /// Disposal runs outside any transaction scope.

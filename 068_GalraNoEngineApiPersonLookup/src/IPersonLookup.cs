@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.ServiceModel;
-using Contract = GalraNo.Contract.PersonLookup;
-using ApiContract = GalraNo.Contract.Api.PersonLookup;
 
 namespace GalraNo.Engine.Api.PersonLookup
 {
+    using Contract = GalraNo.Contract.PersonLookup;
+    using ApiContract = GalraNo.Contract.Api.PersonLookup;
+
     /// <summary>
     /// This is a WCF contract, so renaming this namespace changes the service's wire identity.
     /// </summary>

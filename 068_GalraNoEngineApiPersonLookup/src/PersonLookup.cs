@@ -1,13 +1,14 @@
 using System.Collections.Generic;
 using System.ServiceModel;
-using Contract = GalraNo.Contract.PersonLookup;
-using ApiContract = GalraNo.Contract.Api.PersonLookup;
 using GalraNo.iFX.Cache;
 using GalraNo.iFX.Server.Core;
 using System.Linq;
 
 namespace GalraNo.Engine.Api.PersonLookup
 {
+    using Contract = GalraNo.Contract.PersonLookup;
+    using ApiContract = GalraNo.Contract.Api.PersonLookup;
+
     [InProcServiceBehavior]
     public class PersonLookup: InProcServiceBase, IPersonLookup
     {

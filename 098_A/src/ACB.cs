@@ -7,7 +7,7 @@ using ImageGear.Processing;
 
 namespace A
 {
-	internal class ACB
+	public class ACB
 	{
 	    /// <summary>
 	    /// Diagnostic switch: the trace messages below are written only when this is true and the
@@ -224,7 +224,7 @@ namespace A
 		/// depth for each surplus channel and recompute the total. Otherwise the format's own
 		/// depths and total are returned as a copy.
 		/// </summary>
-		public static void G(MBB image, YBB format, out int[] depths, out int total)
+		public static void G(MBB image, MX format, out int[] depths, out int total)
 		{
 		    depths = (int[])format.C.Clone();
 		    total = format.D;
@@ -255,7 +255,7 @@ namespace A
 		    }
 		}
 
-		public static bool H(MBB image, RBB result, ArrayList formats)
+		public static bool H(MBB image, FX result, ArrayList formats)
 		{
 		    return ACB.H(image, result, formats, null);
 		}
@@ -264,7 +264,7 @@ namespace A
 		/// First pass: looks for formats in the image's own colour space, or in the gray/indexed
 		/// pairing. Returns true and fills result when a usable match is found.
 		/// </summary>
-		public static bool H(MBB image, RBB result, ArrayList formats, ImGearRGBQuad[] palette)
+		public static bool H(MBB image, FX result, ArrayList formats, ImGearRGBQuad[] palette)
 		{
 		    int bestIndex = -1;
 		    int bestLoss = -1;
@@ -277,7 +277,7 @@ namespace A
 		    int i = 0;
 		    while (i < formats.Count && !exactFound)
 		    {
-		        YBB format = (YBB)formats[i];
+		        MX format = (MX)formats[i];
 		        if (format.B.Value == image.A.Value)
 		        {
 		            int[] formatDepths = (int[])format.C.Clone();
@@ -355,14 +355,14 @@ namespace A
 		    }
 		    if (bestIndex >= 0)
 		    {
-		        result.G = ((YBB)formats[bestIndex]).E;
-		        result.H = ((YBB)formats[bestIndex]).F;
+		        result.G = ((MX)formats[bestIndex]).E;
+		        result.H = ((MX)formats[bestIndex]).F;
 		        result.C = bestDepths;
 		        if (viaIndexed || viaGray)
 		        {
 		            // Only the pairing case changes the target colour space; otherwise result.A
 		            // keeps its default value.
-		            result.A.Value = ((YBB)formats[bestIndex]).B.Value;
+		            result.A.Value = ((MX)formats[bestIndex]).B.Value;
 		        }
 		        return true;
 		    }
@@ -387,7 +387,7 @@ namespace A
 		/// Ranks how far the format's colour model is from the image's. TBB.A means the same model;
 		/// TBB.E is used for an unknown model or when either model is 0.
 		/// </summary>
-		private static TBB ClassifyConversion(ImGearDIB dib, YBB format)
+		private static TBB ClassifyConversion(ImGearDIB dib, MX format)
 		{
 		    // Maps colour-model IDs to class rows. IDs outside this table fall back to UBB.F.
 		    UBB[] colorClasses = new UBB[]
@@ -474,7 +474,7 @@ namespace A
 		    return conversions[(int)imageClass, (int)formatClass];
 		}
 
-		private static bool LosesExtraChannels(ImGearDIB dib, YBB format)
+		private static bool LosesExtraChannels(ImGearDIB dib, MX format)
 		{
 		    return dib.ColorSpace.ContainsExtra && !format.B.ContainsExtra;
 		}
@@ -533,10 +533,10 @@ namespace A
 		    return !losesExtra && best.F;
 		}
 
-		public static RBB N(ImGearDIB dib, ArrayList formats, ImGearRasterConversionModes mode, bool trace)
+		public static FX N(ImGearDIB dib, ArrayList formats, ImGearRasterConversionModes mode, bool trace)
 		{
 		    MBB image = new MBB(dib);
-		    RBB result = new RBB();
+		    FX result = new FX();
 		    // The early pass is used only when mode is 0; any other mode needs the full scoring so
 		    // the quality can be checked.
 		    if (ACB.H(image, result, formats, dib.Palette) && mode == 0)
@@ -570,7 +570,7 @@ namespace A
 		    SBB best = new SBB();
 		    for (int i = 0; i < formats.Count; i++)
 		    {
-		        YBB format = (YBB)formats[i];
+		        MX format = (MX)formats[i];
 		        int[] depths;
 		        if (format.B.Value != image.A.Value)
 		        {
@@ -654,7 +654,7 @@ namespace A
 		        int alphaDepth = dib.ColorSpace.ContainsAlpha && !format.B.ContainsAlpha ? dib.ChannelDepths[dib.ColorSpace.AlphaIndex] : 0;
 		        if (ACB.A && trace && best.A >= 0)
 		        {
-		            ACB.O(QDB.B(51864), formats[best.A] as YBB, best.B, best.E, best.D, best.F);
+		            ACB.O(QDB.B(51864), formats[best.A] as MX, best.B, best.E, best.D, best.F);
 		            ACB.O(QDB.B(51879), format, quality, conversion, channelLoss, losesExtra);
 		        }
 		        if (ACB.IsBetterMatch(quality, conversion, channelLoss, losesExtra, alphaDepth, best))
@@ -714,22 +714,22 @@ namespace A
 		    {
 		        return null;
 		    }
-		    YBB bestFormat = (YBB)formats[best.A];
+		    MX bestFormat = (MX)formats[best.A];
 		    if (bestFormat.B.Value != image.A.Value)
 		    {
 		        result.A = bestFormat.B;
 		    }
 		    result.C = best.C;
-		    result.G = ((YBB)formats[best.A]).E;
-		    result.H = ((YBB)formats[best.A]).F;
+		    result.G = ((MX)formats[best.A]).E;
+		    result.H = ((MX)formats[best.A]).F;
 		    if (ACB.A && trace && best.A >= 0)
 		    {
-		        ACB.O(QDB.B(51936), formats[best.A] as YBB, best.B, best.E, best.D, best.F);
+		        ACB.O(QDB.B(51936), formats[best.A] as MX, best.B, best.E, best.D, best.F);
 		    }
 		    return result;
 		}
 
-		internal static void O(string label, YBB format, int quality, TBB conversion, int channelLoss, bool losesExtra)
+		internal static void O(string label, MX format, int quality, TBB conversion, int channelLoss, bool losesExtra)
 		{
 		    BCB.A(string.Format(QDB.B(51949), (object)label, (object)format.B.Value));
 		    for (int i = 0; i < format.C.Length; i++)
@@ -749,7 +749,7 @@ namespace A
 		/// <summary>
 		/// Whole-row reader that returns the DIB raster unchanged.
 		/// </summary>
-		public static ImGearArrayRef P(ImGearDIB dib, int row, RBB context)
+		public static ImGearArrayRef P(ImGearDIB dib, int row, FX context)
 		{
 		    return dib.GetRaster(row);
 		}
@@ -758,13 +758,13 @@ namespace A
 		/// Crops a row by moving the offset start pixels in; this assumes one array element per
 		/// channel of each pixel.
 		/// </summary>
-		public static ImGearArrayRef Q(ImGearDIB dib, int row, int start, int width, RBB context)
+		public static ImGearArrayRef Q(ImGearDIB dib, int row, int start, int width, FX context)
 		{
 		    ImGearArrayRef raster = dib.GetRaster(row);
 		    if (start != 0 || width != dib.Width)
 		    {
-		        // Cropping by offset is not allowed for CX DIBs; R copies the pixels instead.
-		        if (dib is CX)
+		        // Cropping by offset is not allowed for WY DIBs; R copies the pixels instead.
+		        if (dib is WY)
 		        {
 		            ImGearException.ThrowError(ImGearErrorCodes.INTERNAL_FAILURE);
 		        }
@@ -773,9 +773,9 @@ namespace A
 		    return raster;
 		}
 
-		public static ImGearArrayRef R(ImGearDIB dib, int row, int start, int width, RBB context)
+		public static ImGearArrayRef R(ImGearDIB dib, int row, int start, int width, FX context)
 		{
-		    if (dib is OO)
+		    if (dib is SK)
 		    {
 		        ImGearException.ThrowError(ImGearErrorCodes.INTERNAL_FAILURE);
 		    }
@@ -784,7 +784,7 @@ namespace A
 		    return context.M;
 		}
 
-		public static ImGearArrayRef S(ImGearDIB dib, int row, RBB context)
+		public static ImGearArrayRef S(ImGearDIB dib, int row, FX context)
 		{
 		    ImGearArrayRef imGearArrayRef = dib.GetRaster(row);
 		    // Applies the lookup first, into its own buffer, so that the source raster stays
@@ -800,7 +800,7 @@ namespace A
 		    return context.M;
 		}
 
-		public static ImGearArrayRef T(ImGearDIB dib, int row, int start, int width, RBB context)
+		public static ImGearArrayRef T(ImGearDIB dib, int row, int start, int width, FX context)
 		{
 		    // A full-width request goes through S so that the lookup step is applied.
 		    if (start == 0 && width == dib.Width)
@@ -809,7 +809,7 @@ namespace A
 		    }
 		    ImGearArrayRef raster = dib.GetRaster(row);
 		    ImGearArrayRef source;
-		    if (dib is CX)
+		    if (dib is WY)
 		    {
 		        QQ.V((int[])raster.Content, start, width, (int[])context.N.Content);
 		        source = context.N;
@@ -823,14 +823,14 @@ namespace A
 		    return context.M;
 		}
 
-		public static RBB U(ImGearPage page, ArrayList formats, ImGearSaveOptions saveOptions, bool prepareRows)
+		public static FX U(ImGearPage page, ArrayList formats, ImGearSaveOptions saveOptions, bool prepareRows)
 		{
 		    return ACB.U(page, formats, saveOptions, prepareRows, false);
 		}
 
-		public static RBB U(ImGearPage page, ArrayList formats, ImGearSaveOptions saveOptions, bool prepareRows, bool flag)
+		public static FX U(ImGearPage page, ArrayList formats, ImGearSaveOptions saveOptions, bool prepareRows, bool flag)
 		{
-		    RBB.QBB options = new RBB.QBB(saveOptions);
+		    FX.QBB options = new FX.QBB(saveOptions);
 		    options.A = prepareRows;
 		    options.C = formats;
 		    options.D = true;
@@ -843,10 +843,10 @@ namespace A
 		/// set up the lookup, then the depths, then the readers, palette and profile. Later steps
 		/// read the result.D flag set earlier.
 		/// </summary>
-		public static RBB U(ImGearPage page, RBB.QBB options)
+		public static FX U(ImGearPage page, FX.QBB options)
 		{
 		    ACB.FilterByColorSpace(ref options);
-		    RBB result = ACB.N(page.DIB, options.C, options.B, options.A);
+		    FX result = ACB.N(page.DIB, options.C, options.B, options.A);
 		    if (result == null)
 		    {
 		        return null;
@@ -893,7 +893,7 @@ namespace A
 		/// When options.E is nonzero, keep only formats whose colour space ID equals it exactly. An
 		/// empty list makes the layout choice fail.
 		/// </summary>
-		private static void FilterByColorSpace(ref RBB.QBB options)
+		private static void FilterByColorSpace(ref FX.QBB options)
 		{
 		    if (options.E == 0)
 		    {
@@ -902,7 +902,7 @@ namespace A
 		    ArrayList arrayList = new ArrayList();
 		    for (int i = 0; i < options.C.Count; i++)
 		    {
-		        YBB format = options.C[i] as YBB;
+		        MX format = options.C[i] as MX;
 		        if (format.B.Value == options.E)
 		        {
 		            arrayList.Add(format);
@@ -911,17 +911,17 @@ namespace A
 		    options.C = arrayList;
 		}
 
-		private static void SetupLookup(RBB result, ImGearPage page, RBB.QBB options)
+		private static void SetupLookup(FX result, ImGearPage page, FX.QBB options)
 		{
 		    VBB lookup = VBB.D(page, result);
 		    if (!result.D)
 		    {
-		        result.H = YBB.A;
+		        result.H = MX.A;
 		    }
 		    // A lookup that is still active forces conversion: the direct path and the signed flag
 		    // are turned off.
 		    lookup = VBB.F(lookup, VBB.E(result.H));
-		    if (VBB.H(lookup, YBB.A))
+		    if (VBB.H(lookup, MX.A))
 		    {
 		        result.D = false;
 		        result.H = lookup;
@@ -930,7 +930,7 @@ namespace A
 		    }
 		    if (options.A)
 		    {
-		        if (VBB.H(lookup, YBB.A))
+		        if (VBB.H(lookup, MX.A))
 		        {
 		            // The lookup buffer covers the crop width when one is set, or else the full
 		            // width.
@@ -939,7 +939,7 @@ namespace A
 		    }
 		}
 
-		private static void SetupChannelDepths(RBB result, ImGearPage page)
+		private static void SetupChannelDepths(FX result, ImGearPage page)
 		{
 		    if (result.C == null)
 		    {
@@ -953,15 +953,15 @@ namespace A
 		    }
 		}
 
-		private static void SetupDirectReaders(RBB result, ImGearRasterPage page, RBB.QBB options)
+		private static void SetupDirectReaders(FX result, ImGearRasterPage page, FX.QBB options)
 		{
-		    // A crop narrower than the page needs a reader that takes start and width. CX DIBs get
+		    // A crop narrower than the page needs a reader that takes start and width. WY DIBs get
 		    // copy buffers, and other DIBs use offset cropping.
 		    if (0 < options.F)
 		    {
 		        if (options.F != page.DIB.Width)
 		        {
-		            if (page.DIB is CX)
+		            if (page.DIB is WY)
 		            {
 		                result.K = null;
 		                result.L = new OBB(ACB.R);
@@ -978,7 +978,7 @@ namespace A
 		    result.L = new OBB(ACB.Q);
 		}
 
-		private static void SetupConverter(RBB result, ImGearPage page, RBB.QBB options)
+		private static void SetupConverter(FX result, ImGearPage page, FX.QBB options)
 		{
 		    ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
 		    FR.DR settings = default(FR.DR);
@@ -1024,16 +1024,16 @@ namespace A
 		    result.F = CR.D(imGearRasterPage, result.A, result.C, CR.AR.A, settings);
 		}
 
-		private static void SetupConvertingReaders(RBB result, ImGearPage page, RBB.QBB options)
+		private static void SetupConvertingReaders(FX result, ImGearPage page, FX.QBB options)
 		{
 		    int width = 0 < options.F ? options.F : page.DIB.Width;
 		    result.K = new NBB(ACB.S);
 		    result.L = new OBB(ACB.T);
 		    // The output buffer uses the target depths and the crop width.
 		    result.M = QQ.L(result.C, width);
-		    if (page.DIB is CX)
+		    if (page.DIB is WY)
 		    {
-		        // A crop on a CX DIB also needs a copy buffer for the source span.
+		        // A crop on a WY DIB also needs a copy buffer for the source span.
 		        if (width != page.DIB.Width)
 		        {
 		            result.N = QQ.L(page.DIB.ChannelDepths, width);
@@ -1061,7 +1061,7 @@ namespace A
 		    }
 		}
 
-		private static void SetupPaletteAndProfile(RBB result, ImGearRasterPage page, RBB.QBB options)
+		private static void SetupPaletteAndProfile(FX result, ImGearRasterPage page, FX.QBB options)
 		{
 		    if (result.D)
 		    {

@@ -29,7 +29,7 @@ namespace A
 			// finding the closest to what we want
 			ImGearSaveOptions SO = new ImGearSaveOptions();
 			SO.ConversionMode = ImGearRasterConversionModes.ANY;
-			FX PD = OX.U(page, IL, SO, true);
+			FX PD = ACB.U(page, IL, SO, true);
 			
 			// Calc the number of bits per pixel in my color image
 			int BPP = 0, BPPA = 0;

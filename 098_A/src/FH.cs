@@ -77,6 +77,18 @@ namespace A
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>A new stream in memory, to write and read back.</summary>
+        public static FH DC()
+        {
+            return new StreamAdapter(new MemoryStream(), XY.A, true);
+        }
+
+        /// <summary>A stream over count bytes of data from offset, read in the given byte order.</summary>
+        public static FH CC(byte[] data, int offset, int count, XY byteOrder)
+        {
+            return new StreamAdapter(new MemoryStream(data, offset, count, false), byteOrder, true);
+        }
+
         /// <summary>Reads a 16-bit number.</summary>
         public short HC()
         {

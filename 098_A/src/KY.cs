@@ -12,10 +12,38 @@ namespace A
     /// <summary>What a filter read from a page's header: size, format, compression, metadata.</summary>
     public abstract class HY
     {
+        /// <summary>The metadata read with the header.</summary>
+        public ImGearMetadataTree WL;
+
+        /// <summary>The palette read with the header.</summary>
+        public ImGearRGBQuad[] YL;
+
         public virtual ImGearCompressions VL
         {
             get { return ImGearCompressions.NONE; }
         }
+    }
+
+    /// <summary>What a filter read of a whole file: its metadata (A) and the offsets of its pages (B).</summary>
+    public abstract class JY
+    {
+        public ImGearMetadataTree A;
+
+        public int[] B;
+
+        /// <summary>The number of pages found.</summary>
+        public int L
+        {
+            get { return B == null ? 0 : B.Length; }
+        }
+    }
+
+    /// <summary>What the caller of a load already knows of the file: metadata attached to it (A, B).</summary>
+    public struct DY
+    {
+        public ImGearMetadataHead A;
+
+        public ImGearMetadataHead B;
     }
 
     /// <summary>
@@ -76,6 +104,24 @@ namespace A
         /// <summary>Reads the header of page pageIndex.</summary>
         public abstract HY OO(FH stream, int pageIndex, bool loadMetadata, CY parameters);
 
+        /// <summary>Reads the header of page pageIndex, knowing what info holds and with the load options.</summary>
+        public virtual HY OO(FH stream, int pageIndex, bool loadMetadata, CY parameters, DY info, ImGearLoadOptions loadOptions)
+        {
+            return OO(stream, pageIndex, loadMetadata, parameters);
+        }
+
+        /// <summary>True when the stream holds this format, knowing what info holds.</summary>
+        public virtual bool GO(FH stream, ref DY info)
+        {
+            return GO(stream);
+        }
+
+        /// <summary>Reads what the whole file holds; null from a filter that reads no such thing.</summary>
+        public virtual JY ZO(FH stream, bool loadMetadata, CY parameters)
+        {
+            return null;
+        }
+
         /// <summary>Makes the page the header describes, with its pixels still to be read.</summary>
         public abstract ImGearRasterPage RO(HY info);
 
@@ -84,6 +130,21 @@ namespace A
 
         /// <summary>Saves page as page pageIndex of the stream.</summary>
         public abstract void BP(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY parameters);
+
+        /// <summary>How page is written with these settings and compression (see ACB.U).</summary>
+        public FX DP(ImGearRasterPage page, CY parameters, ImGearCompressions compression, ImGearSaveOptions saveOptions)
+        {
+            return DP(page, parameters, compression, saveOptions, true);
+        }
+
+        /// <summary>
+        /// How page is written, with the row readers when prepareRows is set; null when the
+        /// filter writes no pixel format that fits, as for a filter that does not save.
+        /// </summary>
+        public virtual FX DP(ImGearRasterPage page, CY parameters, ImGearCompressions compression, ImGearSaveOptions saveOptions, bool prepareRows)
+        {
+            return null;
+        }
 
         /// <summary>Writes a copy of source with the metadata of page pageIndex replaced.</summary>
         public virtual void FO(FH source, FH target, ImGearMetadataHead metadata, int pageIndex)

@@ -3,13 +3,18 @@ using ImageGear.Core;
 namespace A
 {
     /// <summary>A conversion of packed pixels from one colour space into another.</summary>
-    internal sealed class RM
+    public sealed class RM
     {
         private readonly PixelConverter converter;
         private readonly int sourceStride;
         private readonly int targetStride;
 
-        public RM(PixelConverter converter, int sourceStride, int targetStride)
+        /// <summary>The source format a profile transform is made for (N), the palette of the converted values (O), the profile transform (Q).</summary>
+        public object N;
+        public object O;
+        public object Q;
+
+        internal RM(PixelConverter converter, int sourceStride, int targetStride)
         {
             this.converter = converter;
             this.sourceStride = sourceStride;

@@ -5,7 +5,8 @@ namespace A
 {
     /// <summary>
     /// The DIB that keeps its samples in one array, row after row, one element a sample: bytes
-    /// for depths up to 8 bits, shorts up to 16 and ints above.
+    /// for depths up to 8 bits, shorts up to 16 and ints above. Each row is padded to a multiple
+    /// of four bytes, as in a packed DIB.
     /// </summary>
     [Serializable]
     public class SK : ImGearDIB
@@ -25,7 +26,13 @@ namespace A
         /// <summary>Row stride in elements.</summary>
         public int P()
         {
-            return Width * ChannelCount;
+            int elementSize = OP.G(BitsPerChannel) / 8;
+            if (elementSize == 0)
+            {
+                elementSize = 4;
+            }
+            int rowBytes = (Width * ChannelCount * elementSize + 3) & ~3;
+            return rowBytes / elementSize;
         }
 
         /// <summary>Index of the first element of row y.</summary>

@@ -89,5 +89,89 @@ namespace A
                 }
             }
         }
+    
+        /// <summary>Unpacks width 4-bit pixels, first pixel in the high half of a byte, one a byte.</summary>
+        public static void EB(byte[] packed, int offset, byte[] target, int targetOffset, int width)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                byte value = packed[offset + (x >> 1)];
+                target[targetOffset + x] = (byte)((x & 1) == 0 ? value >> 4 : value & 0x0F);
+            }
+        }
+
+        /// <summary>Packs width 4-bit pixels, one a byte, into count bytes, first pixel in the high half.</summary>
+        public static void FB(byte[] source, int offset, byte[] packed, int count, int width)
+        {
+            Array.Clear(packed, 0, count);
+            for (int x = 0; x < width; x++)
+            {
+                packed[x >> 1] |= (byte)((x & 1) == 0 ? (source[offset + x] & 0x0F) << 4 : source[offset + x] & 0x0F);
+            }
+        }
+
+        /// <summary>Swaps the first and third sample of width 3-byte pixels, which turns RGB into BGR and back.</summary>
+        public static void X(byte[] pixels, int offset, int width)
+        {
+            for (int x = 0; x < width; x++, offset += 3)
+            {
+                byte first = pixels[offset];
+                pixels[offset] = pixels[offset + 2];
+                pixels[offset + 2] = first;
+            }
+        }
+
+        /// <summary>Turns width 4-byte BGRX pixels into 3-byte RGB pixels.</summary>
+        public static void Y(byte[] source, byte[] target, int offset, int width)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                target[offset + 3 * x] = source[4 * x + 2];
+                target[offset + 3 * x + 1] = source[4 * x + 1];
+                target[offset + 3 * x + 2] = source[4 * x];
+            }
+        }
+
+        /// <summary>Splits width 16-bit pixels into red, green and blue samples by the three masks.</summary>
+        public static void GB(short[] source, Array target, int offset, int width, int redMask, int greenMask, int blueMask)
+        {
+            int[] masks = { redMask, greenMask, blueMask };
+            for (int x = 0; x < width; x++)
+            {
+                int pixel = (ushort)source[x];
+                for (int c = 0; c < 3; c++)
+                {
+                    int value = pixel & masks[c];
+                    int mask = masks[c];
+                    while (mask != 0 && (mask & 1) == 0)
+                    {
+                        mask >>= 1;
+                        value >>= 1;
+                    }
+                    SK.R(target, offset + 3 * x + c, value);
+                }
+            }
+        }
+
+        /// <summary>Splits width 32-bit pixels into red, green, blue and, with an alpha mask, alpha samples.</summary>
+        public static void HB(int[] source, Array target, int offset, int width, int redMask, int greenMask, int blueMask, int alphaMask)
+        {
+            int[] masks = alphaMask != 0 ? new[] { redMask, greenMask, blueMask, alphaMask } : new[] { redMask, greenMask, blueMask };
+            for (int x = 0; x < width; x++)
+            {
+                uint pixel = (uint)source[x];
+                for (int c = 0; c < masks.Length; c++)
+                {
+                    uint mask = (uint)masks[c];
+                    uint value = pixel & mask;
+                    while (mask != 0 && (mask & 1) == 0)
+                    {
+                        mask >>= 1;
+                        value >>= 1;
+                    }
+                    SK.R(target, offset + masks.Length * x + c, (int)value);
+                }
+            }
+        }
     }
 }

@@ -16,24 +16,19 @@ CREATE TABLE version (
     create_timestamp datetime NULL
 );
 
--- Zones that the *_tz columns refer to by reference_id (tz database names).
-CREATE TABLE time_zone_reference (
-    reference_id int NOT NULL PRIMARY KEY,
-    zone_name varchar(64) NOT NULL
-);
-
 GO
 
--- Tables and columns named by the code's own statements.
+-- Tables and columns named by the code's own statements; timezone_xref.reference_id is what
+-- the *_tz columns hold.
 CREATE TABLE accounts (
     acct_id uniqueidentifier NULL,
     acct_nbr int NULL,
     create_timestamp datetime NULL,
     created_by int NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     guar_id uniqueidentifier NULL,
     guar_type varchar(255) NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE all_appointments (
@@ -52,11 +47,17 @@ CREATE TABLE allergy_mstr (
     description varchar(255) NULL
 );
 
+CREATE TABLE allergy_reaction_mstr (
+    delete_ind char(1) NULL,
+    description varchar(255) NULL,
+    reaction_id varchar(255) NULL
+);
+
 CREATE TABLE appointment_members (
     appt_date varchar(20) NULL,
     appt_id uniqueidentifier NULL,
     delete_ind char(1) NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     resource_id uniqueidentifier NULL
 );
 
@@ -69,16 +70,24 @@ CREATE TABLE appointments (
     delete_ind char(1) NULL,
     details varchar(255) NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     event_id uniqueidentifier NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     rendering_provider_id uniqueidentifier NULL,
     resched_ind char(1) NULL,
     workflow_room varchar(255) NULL,
     workflow_status varchar(255) NULL
+);
+
+CREATE TABLE audit_log (
+    audit_event varchar(255) NULL,
+    audit_group varchar(255) NULL,
+    create_timestamp datetime NULL,
+    details varchar(255) NULL,
+    session_id uniqueidentifier NULL
 );
 
 CREATE TABLE btu_version (
@@ -86,36 +95,43 @@ CREATE TABLE btu_version (
 );
 
 CREATE TABLE charges (
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     source_id uniqueidentifier NULL,
     source_type varchar(255) NULL
 );
 
 CREATE TABLE claims (
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE code_tables (
     code varchar(255) NULL,
     code_type varchar(255) NULL,
+    delete_ind char(1) NULL,
     description varchar(255) NULL
 );
 
 CREATE TABLE diagnosis_code_mstr (
     delete_ind char(1) NULL,
+    description varchar(255) NULL,
     diagnosis_code_id varchar(255) NULL,
+    diagnosis_code_lib_id uniqueidentifier NULL,
     icd9cm_code_id varchar(255) NULL
 );
 
 CREATE TABLE diagnosis_severity_mstr (
+    delete_ind char(1) NULL,
     description varchar(255) NULL,
-    severity_id uniqueidentifier NULL
+    note varchar(255) NULL,
+    severity_id int NULL
 );
 
 CREATE TABLE diagnosis_status_mstr (
+    delete_ind char(1) NULL,
     description varchar(255) NULL,
-    status_id uniqueidentifier NULL
+    note varchar(255) NULL,
+    status_id int NULL
 );
 
 CREATE TABLE doc_field_mstr (
@@ -126,13 +142,13 @@ CREATE TABLE doc_field_mstr (
 CREATE TABLE doc_queue_final (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE doc_queue_pend (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE doc_type_mstr (
@@ -172,7 +188,7 @@ CREATE TABLE employer_payers (
 
 CREATE TABLE enc_sliding_fee_schedules (
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE encounter_audit (
@@ -184,9 +200,9 @@ CREATE TABLE encounter_audit (
     enc_id uniqueidentifier NULL,
     enc_modify_time varchar(255) NULL,
     enc_modify_time_tz int NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     uniq_id uniqueidentifier NULL,
     user_id int NULL
 );
@@ -200,14 +216,14 @@ CREATE TABLE encounter_diags (
     modified_by int NULL,
     modify_timestamp datetime NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     seq_nbr int NULL
 );
 
 CREATE TABLE encounter_notes (
     delete_ind char(1) NULL,
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE encounter_payer (
@@ -216,17 +232,17 @@ CREATE TABLE encounter_payer (
     insured_person_id uniqueidentifier NULL,
     payer_id uniqueidentifier NULL,
     person_payer_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE encounter_ub92_information (
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE encounters_proc_codes (
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE encounters_ud_specific (
@@ -237,7 +253,7 @@ CREATE TABLE encounters_ud_specific (
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     ud_specific1 varchar(255) NULL,
     ud_specific10 varchar(255) NULL,
     ud_specific11 varchar(255) NULL,
@@ -290,6 +306,12 @@ CREATE TABLE encounters_ud_specific (
     ud_specific9 varchar(255) NULL
 );
 
+CREATE TABLE enterprise (
+    delete_ind char(1) NULL,
+    enterprise_id varchar(255) NULL,
+    enterprise_name varchar(255) NULL
+);
+
 CREATE TABLE epm_user_pref (
     annotation_color varchar(255) NULL,
     annotation_font varchar(255) NULL,
@@ -310,18 +332,31 @@ CREATE TABLE equip_report_types (
 CREATE TABLE equipment_tests (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
+);
+
+CREATE TABLE erx_provider_mstr (
+    enroll_date datetime NULL,
+    fax varchar(255) NULL,
+    phone varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    provider_id uniqueidentifier NULL,
+    require_supervisor_ind char(1) NULL,
+    spi_nbr varchar(255) NULL,
+    supervising_provider_id uniqueidentifier NULL,
+    surescripts_service_level int NULL,
+    unenroll_date datetime NULL
 );
 
 CREATE TABLE events (
     event varchar(255) NULL,
     event_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE ext_charge_holding_tank (
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE hopi_ (
@@ -386,7 +421,7 @@ CREATE TABLE lab_nor (
     enc_id uniqueidentifier NULL,
     enc_timestamp datetime NULL,
     enc_timestamp_tz int NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     generated_by varchar(255) NULL,
     intrf_msg varchar(255) NULL,
     lab_id varchar(255) NULL,
@@ -400,7 +435,7 @@ CREATE TABLE lab_nor (
     ordering_provider varchar(255) NULL,
     paq_provider_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     sign_off_date varchar(20) NULL,
     sign_off_date_tz int NULL,
     sign_off_person varchar(255) NULL,
@@ -462,6 +497,10 @@ CREATE TABLE lab_results_obx (
     units varchar(255) NULL
 );
 
+CREATE TABLE local_site_info (
+    site_id varchar(255) NULL
+);
+
 CREATE TABLE location_mstr (
     location_id uniqueidentifier NULL,
     location_name varchar(255) NULL
@@ -481,12 +520,12 @@ CREATE TABLE master_im_ (
     create_timestamp_tz int NULL,
     created_by int NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE mstr_lists (
@@ -500,7 +539,7 @@ CREATE TABLE mstr_lists (
 CREATE TABLE notes (
     appt_id uniqueidentifier NULL,
     delete_ind char(1) NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE page (
@@ -515,12 +554,12 @@ CREATE TABLE page (
 );
 
 CREATE TABLE paq_custom_rules (
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     user_id int NULL
 );
 
 CREATE TABLE paq_quick_comments (
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     user_id int NULL
 );
 
@@ -530,7 +569,7 @@ CREATE TABLE paq_signoff_history (
     create_timestamp_tz int NULL,
     created_by int NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     item_file varchar(255) NULL,
     item_format varchar(255) NULL,
     item_id uniqueidentifier NULL,
@@ -540,7 +579,7 @@ CREATE TABLE paq_signoff_history (
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     provider_id uniqueidentifier NULL,
     reassigned_provider_id uniqueidentifier NULL,
     signoff_action varchar(255) NULL,
@@ -557,6 +596,7 @@ CREATE TABLE patient (
     guar_id uniqueidentifier NULL,
     med_rec_nbr int NULL,
     person_id uniqueidentifier NULL,
+    practice_id varchar(255) NULL,
     relation_code varchar(255) NULL
 );
 
@@ -574,7 +614,7 @@ CREATE TABLE patient_ (
     emer_relation varchar(255) NULL,
     emer_state varchar(255) NULL,
     emer_zip varchar(255) NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     no_active_meds_ind char(1) NULL,
     noallergies varchar(255) NULL,
     person_id uniqueidentifier NULL,
@@ -584,7 +624,7 @@ CREATE TABLE patient_ (
     pharm_2 varchar(255) NULL,
     pharm_phone1 varchar(255) NULL,
     pharm_phone2 varchar(255) NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE patient_allergy (
@@ -594,9 +634,9 @@ CREATE TABLE patient_allergy (
     date_onset varchar(255) NULL,
     date_resolved varchar(255) NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     rxn_desc varchar(255) NULL,
     uniq_id uniqueidentifier NULL
 );
@@ -610,7 +650,7 @@ CREATE TABLE patient_allergy_reactions (
 CREATE TABLE patient_audio (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE patient_diagnosis (
@@ -625,7 +665,7 @@ CREATE TABLE patient_diagnosis (
     dx_priority varchar(255) NULL,
     enc_id uniqueidentifier NULL,
     encounter_dx_priority varchar(255) NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     icd9cm_code_id varchar(255) NULL,
     location_id uniqueidentifier NULL,
     modified_by int NULL,
@@ -633,12 +673,12 @@ CREATE TABLE patient_diagnosis (
     modify_timestamp_tz int NULL,
     note varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     provider_id uniqueidentifier NULL,
     row_timestamp datetime NULL,
-    severity_id uniqueidentifier NULL,
+    severity_id int NULL,
     source_product_id uniqueidentifier NULL,
-    status_id uniqueidentifier NULL,
+    status_id int NULL,
     uniq_id uniqueidentifier NULL
 );
 
@@ -646,16 +686,18 @@ CREATE TABLE patient_documents (
     app_created_by varchar(255) NULL,
     create_timestamp datetime NULL,
     create_timestamp_tz int NULL,
+    created_by int NULL,
     document_desc varchar(255) NULL,
     document_id uniqueidentifier NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     file_format varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
+    paq_provider_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     signoff_status varchar(255) NULL
 );
 
@@ -669,17 +711,17 @@ CREATE TABLE patient_documents_archive (
     document_id uniqueidentifier NULL,
     document_status varchar(255) NULL,
     document_type varchar(255) NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE patient_email (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE patient_encounter (
@@ -701,7 +743,7 @@ CREATE TABLE patient_encounter (
     enc_status varchar(255) NULL,
     enc_timestamp datetime NULL,
     enc_timestamp_tz int NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     group_enc_id uniqueidentifier NULL,
     guar_id uniqueidentifier NULL,
     guar_type varchar(255) NULL,
@@ -718,7 +760,7 @@ CREATE TABLE patient_encounter (
     optical_ind char(1) NULL,
     parent_enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     refer_provider_id uniqueidentifier NULL,
     refer_provider_name varchar(255) NULL,
     remarks varchar(255) NULL,
@@ -735,7 +777,7 @@ CREATE TABLE patient_equip_rpt (
 );
 
 CREATE TABLE patient_group_members (
-    group_id uniqueidentifier NULL,
+    group_id int NULL,
     person_id uniqueidentifier NULL
 );
 
@@ -747,31 +789,35 @@ CREATE TABLE patient_ics_images (
 );
 
 CREATE TABLE patient_images (
+    app_created_by varchar(255) NULL,
     create_timestamp datetime NULL,
     create_timestamp_tz int NULL,
+    created_by int NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
+    file_format varchar(255) NULL,
     image_desc varchar(255) NULL,
     image_id uniqueidentifier NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
     orig_image_file varchar(255) NULL,
+    paq_provider_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     signoff_status varchar(255) NULL
 );
 
 CREATE TABLE patient_medication (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE patient_notes (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE patient_procedure (
@@ -798,7 +844,7 @@ CREATE TABLE patient_procedure (
     diagnosis_code_lib_id_7 varchar(255) NULL,
     diagnosis_code_lib_id_8 varchar(255) NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     location_id uniqueidentifier NULL,
     modified_by int NULL,
     modifier_id_1 varchar(255) NULL,
@@ -810,7 +856,7 @@ CREATE TABLE patient_procedure (
     note varchar(255) NULL,
     person_id uniqueidentifier NULL,
     place_of_service varchar(255) NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     provider_id uniqueidentifier NULL,
     quadrant varchar(255) NULL,
     service_date varchar(20) NULL,
@@ -828,7 +874,7 @@ CREATE TABLE patient_procedure (
 CREATE TABLE patient_referral (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE payer_mstr (
@@ -838,7 +884,7 @@ CREATE TABLE payer_mstr (
 
 CREATE TABLE pending_charge (
     enc_id uniqueidentifier NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE person (
@@ -914,17 +960,57 @@ CREATE TABLE person_support_role (
     modified_by int NULL,
     modify_timestamp datetime NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     relation_code varchar(255) NULL,
     state varchar(255) NULL,
     support_role_id uniqueidentifier NULL,
     zip varchar(255) NULL
 );
 
+CREATE TABLE pharmacy_mstr (
+    active_erx_ind varchar(255) NULL,
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    alt_phone varchar(255) NULL,
+    alt_phone_desc varchar(255) NULL,
+    chief_pharm_name varchar(255) NULL,
+    city varchar(255) NULL,
+    delete_ind char(1) NULL,
+    fax varchar(255) NULL,
+    mail_order_ind varchar(255) NULL,
+    name varchar(255) NULL,
+    ncpdp_id varchar(255) NULL,
+    pharmacy_id uniqueidentifier NULL,
+    pharmacy_model varchar(255) NULL,
+    phone varchar(255) NULL,
+    rx_by_fax_ind varchar(255) NULL,
+    rxhub_enroll_date datetime NULL,
+    rxhub_unenroll_date datetime NULL,
+    state varchar(255) NULL,
+    surescripts_enroll_date datetime NULL,
+    surescripts_unenroll_date datetime NULL,
+    zip varchar(255) NULL
+);
+
+CREATE TABLE practice (
+    delete_ind char(1) NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    practice_name varchar(255) NULL
+);
+
 CREATE TABLE practice_mstr_files (
     mstr_file_id uniqueidentifier NULL,
     mstr_file_type varchar(255) NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
+);
+
+CREATE TABLE preference_groups (
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    pref_group varchar(255) NULL,
+    pref_key varchar(255) NULL,
+    pref_value varchar(255) NULL
 );
 
 CREATE TABLE preference_list (
@@ -942,16 +1028,24 @@ CREATE TABLE provider_mstr (
     degree varchar(255) NULL,
     delete_ind char(1) NULL,
     description varchar(255) NULL,
+    email varchar(255) NULL,
     first_name varchar(255) NULL,
     last_name varchar(255) NULL,
     middle_name varchar(255) NULL,
-    provider_id uniqueidentifier NULL
+    national_provider_id varchar(255) NULL,
+    other_lic_desc varchar(255) NULL,
+    other_lic_id varchar(255) NULL,
+    provider_id uniqueidentifier NULL,
+    salutory_name varchar(255) NULL
 );
 
 CREATE TABLE provider_practice_mstr (
     attending_ind char(1) NULL,
+    dea_nbr varchar(255) NULL,
     delete_ind char(1) NULL,
-    practice_id char(4) NULL,
+    enable_paq_ind char(1) NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
     provider_id uniqueidentifier NULL
 );
 
@@ -959,12 +1053,18 @@ CREATE TABLE resources (
     delete_ind char(1) NULL,
     description varchar(255) NULL,
     phys_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     resource_id uniqueidentifier NULL
 );
 
 CREATE TABLE rx_refill_request (
     workflow_task_id uniqueidentifier NULL
+);
+
+CREATE TABLE security_groups (
+    enterprise_id varchar(255) NULL,
+    group_id int NULL,
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE security_items (
@@ -977,7 +1077,7 @@ CREATE TABLE security_items (
 CREATE TABLE signoff_map (
     item_name varchar(255) NULL,
     item_type varchar(255) NULL,
-    practice_id char(4) NULL
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE signoff_queue (
@@ -991,21 +1091,21 @@ CREATE TABLE system_counters (
 
 CREATE TABLE task_appointment_xref (
     appointment_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     task_id uniqueidentifier NULL
 );
 
 CREATE TABLE task_encounter_xref (
     encounter_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     task_id uniqueidentifier NULL
 );
 
 CREATE TABLE task_mstr (
-    enterprise_id char(5) NULL,
-    practice_id char(4) NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
     task_id uniqueidentifier NULL,
     task_source_type varchar(255) NULL
 );
@@ -1020,7 +1120,7 @@ CREATE TABLE telephone_call_ (
     create_timestamp_tz int NULL,
     created_by int NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     mas_time varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
@@ -1031,7 +1131,7 @@ CREATE TABLE telephone_call_ (
     opt_other_status varchar(255) NULL,
     opt_outgoingcall_status varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     taken_by varchar(255) NULL
 );
 
@@ -1044,13 +1144,13 @@ CREATE TABLE telephone_contact_ (
     created_by int NULL,
     employee varchar(255) NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
     mt varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     seq_no int NULL,
     txt_contact_by varchar(255) NULL,
     txt_reason varchar(255) NULL,
@@ -1164,12 +1264,12 @@ CREATE TABLE telephone_med_prescribe_ (
     create_timestamp_tz int NULL,
     created_by int NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     txt_sig_desc1 varchar(255) NULL,
     txt_sig_desc2 varchar(255) NULL,
     txt_sig_desc3 varchar(255) NULL,
@@ -1304,13 +1404,13 @@ CREATE TABLE template_audit (
     create_timestamp datetime NULL,
     created_by int NULL,
     enc_id uniqueidentifier NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     group_enc_id uniqueidentifier NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     parent_template_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     template_id uniqueidentifier NULL,
     template_type varchar(255) NULL
 );
@@ -1324,15 +1424,26 @@ CREATE TABLE templates (
     template_type varchar(255) NULL
 );
 
+CREATE TABLE timezone_xref (
+    reference_id int NULL,
+    windows_zone_name varchar(255) NULL,
+    zone_name varchar(255) NULL
+);
+
 CREATE TABLE trans_detail (
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     source_id uniqueidentifier NULL
 );
 
 CREATE TABLE transactions (
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     source_id uniqueidentifier NULL,
     source_type varchar(255) NULL
+);
+
+CREATE TABLE user_group_xref (
+    group_id int NULL,
+    user_id int NULL
 );
 
 CREATE TABLE user_mstr (
@@ -1342,16 +1453,30 @@ CREATE TABLE user_mstr (
     login_id varchar(255) NULL,
     mi varchar(255) NULL,
     password varchar(255) NULL,
+    privacy_level int NULL,
+    user_id int NULL
+);
+
+CREATE TABLE user_pref (
+    enterprise_id varchar(255) NULL,
+    item_name varchar(255) NULL,
+    item_value varchar(255) NULL,
+    practice_id varchar(255) NULL,
     user_id int NULL
 );
 
 CREATE TABLE user_provider_relationship (
     relationship_desc varchar(255) NULL,
-    relationship_id uniqueidentifier NULL
+    relationship_id int NULL
 );
 
 CREATE TABLE user_provider_xref (
-    relationship_id uniqueidentifier NULL,
+    effective_date datetime NULL,
+    end_date datetime NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    provider_id uniqueidentifier NULL,
+    relationship_id int NULL,
     user_id int NULL
 );
 
@@ -1378,12 +1503,19 @@ CREATE TABLE view_history (
     enc_id uniqueidentifier NULL,
     enc_timestamp datetime NULL,
     enc_timestamp_tz int NULL,
-    enterprise_id char(5) NULL,
+    enterprise_id varchar(255) NULL,
     object_id uniqueidentifier NULL,
     object_type varchar(255) NULL,
     person_id uniqueidentifier NULL,
-    practice_id char(4) NULL,
+    practice_id varchar(255) NULL,
     view_history_id uniqueidentifier NULL
+);
+
+CREATE TABLE zip_code_mstr (
+    city varchar(255) NULL,
+    latitude float NULL,
+    longitude float NULL,
+    state varchar(255) NULL
 );
 GO
 
@@ -1572,5 +1704,94 @@ BEGIN
       AND ISNULL(l.delete_ind, 'N') <> 'Y'
       AND ISNULL(r.delete_ind, 'N') <> 'Y'
     ORDER BY r.test_desc, r.create_timestamp DESC, x.result_seq_num;
+END
+GO
+
+-- The sign-off queue: documents, images and lab orders waiting for (or given) a provider's
+-- sign-off, with the patient and encounter they belong to. Labs are pending until signed off.
+CREATE VIEW paq_queue_items AS
+    SELECT 'D' AS [Item Type], d.person_id, d.enc_id, e.enc_timestamp, d.document_id AS [Unique ID],
+        d.document_desc AS [Item Name], d.document_desc AS [Item Desc], NULL AS [Item File], d.file_format AS [Format],
+        d.created_by, d.create_timestamp, d.modified_by, d.modify_timestamp, d.app_created_by,
+        d.create_timestamp_tz, d.modify_timestamp_tz, e.enc_timestamp_tz, NULL AS perm_pos, NULL AS [Secondary ID],
+        p.last_name, p.first_name, p.middle_name, p.date_of_birth, p.sex, pt.med_rec_nbr, d.signoff_status AS status,
+        d.enterprise_id, d.practice_id, d.paq_provider_id
+    FROM patient_documents d WITH (NOLOCK)
+        INNER JOIN person p WITH (NOLOCK) ON p.person_id = d.person_id
+        LEFT JOIN patient_encounter e WITH (NOLOCK) ON e.enc_id = d.enc_id
+        LEFT JOIN patient pt WITH (NOLOCK) ON pt.person_id = d.person_id AND pt.practice_id = d.practice_id
+    UNION ALL
+    SELECT 'I', i.person_id, i.enc_id, e.enc_timestamp, i.image_id, i.image_desc, i.image_desc, i.orig_image_file, i.file_format,
+        i.created_by, i.create_timestamp, i.modified_by, i.modify_timestamp, i.app_created_by,
+        i.create_timestamp_tz, i.modify_timestamp_tz, e.enc_timestamp_tz, NULL, NULL,
+        p.last_name, p.first_name, p.middle_name, p.date_of_birth, p.sex, pt.med_rec_nbr, i.signoff_status,
+        i.enterprise_id, i.practice_id, i.paq_provider_id
+    FROM patient_images i WITH (NOLOCK)
+        INNER JOIN person p WITH (NOLOCK) ON p.person_id = i.person_id
+        LEFT JOIN patient_encounter e WITH (NOLOCK) ON e.enc_id = i.enc_id
+        LEFT JOIN patient pt WITH (NOLOCK) ON pt.person_id = i.person_id AND pt.practice_id = i.practice_id
+    UNION ALL
+    SELECT 'L', l.person_id, l.enc_id, l.enc_timestamp, l.order_num, l.test_desc, l.test_desc, NULL, NULL,
+        l.created_by, l.create_timestamp, l.modified_by, l.modify_timestamp, NULL,
+        l.create_timestamp_tz, l.modify_timestamp_tz, l.enc_timestamp_tz, NULL, NULL,
+        p.last_name, p.first_name, p.middle_name, p.date_of_birth, p.sex, pt.med_rec_nbr,
+        CASE WHEN l.sign_off_date IS NULL THEN 'P' ELSE 'A' END,
+        l.enterprise_id, l.practice_id, l.paq_provider_id
+    FROM lab_nor l WITH (NOLOCK)
+        INNER JOIN person p WITH (NOLOCK) ON p.person_id = l.person_id
+        LEFT JOIN patient pt WITH (NOLOCK) ON pt.person_id = l.person_id AND pt.practice_id = l.practice_id
+    WHERE ISNULL(l.delete_ind, 'N') <> 'Y';
+GO
+
+-- A provider's queue in one sign-off status, of the item kinds asked for.
+CREATE PROCEDURE ng_provider_approval_queue_mobile
+    @pi_enterprise_id char(5),
+    @pi_practice_id char(4),
+    @pi_provider_id uniqueidentifier,
+    @pi_all_practices_flag bit = 0,
+    @pi_signoff_status char(1),
+    @pi_use_documents_flag bit,
+    @pi_use_notes_flag bit,
+    @pi_use_images_flag bit,
+    @pi_use_ics_flag bit,
+    @pi_use_labs_flag bit,
+    @pi_provider_type char(1),
+    @pi_include_exclude_flag int = 0,
+    @pi_current_user_id int = 0,
+    @pi_use_reports_flag bit = 0,
+    @pi_use_hie_flag bit = 0
+AS
+BEGIN
+    SELECT * FROM paq_queue_items
+    WHERE enterprise_id = @pi_enterprise_id
+      AND (@pi_all_practices_flag = 1 OR practice_id = @pi_practice_id)
+      AND paq_provider_id = @pi_provider_id
+      AND status = @pi_signoff_status
+      AND ((@pi_use_documents_flag = 1 AND [Item Type] = 'D')
+        OR (@pi_use_images_flag = 1 AND [Item Type] = 'I')
+        OR (@pi_use_labs_flag = 1 AND [Item Type] = 'L'))
+    ORDER BY create_timestamp DESC;
+END
+GO
+
+-- Pending items of a provider whose name or patient matches the search text.
+CREATE PROCEDURE ng_search_provider_approval_queue_mobile
+    @pi_searchtext varchar(100),
+    @pi_searchType varchar(10),
+    @pi_enterprise_id char(5),
+    @pi_practice_id char(4),
+    @pi_provider_id uniqueidentifier,
+    @pi_provider_type char(1),
+    @pi_all_practices_flag bit = 0,
+    @pi_current_user_id int = 0
+AS
+BEGIN
+    SELECT * FROM paq_queue_items
+    WHERE enterprise_id = @pi_enterprise_id
+      AND (@pi_all_practices_flag = 1 OR practice_id = @pi_practice_id)
+      AND paq_provider_id = @pi_provider_id
+      AND status = 'P'
+      AND (CHARINDEX(@pi_searchtext, [Item Name]) > 0 OR CHARINDEX(@pi_searchtext, last_name) > 0 OR CHARINDEX(@pi_searchtext, first_name) > 0)
+    ORDER BY create_timestamp DESC;
 END
 GO

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.Tablet.ProviderDashboard
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Tablet.ProviderDashboard")]
-    public class ActionItem
+    [DataContract(Name = "ActionItem", Namespace = "GalraNo.Contract.Tablet.ProviderDashboard")]
+    public class ActionItem : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public ActionItemType ActionItemType { get; set; }
 

@@ -2,7 +2,7 @@ namespace GalraNo.Contract.Tablet.ProviderDashboard
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Tablet.ProviderDashboard")]
+    [DataContract(Name = "ActionItemType", Namespace = "GalraNo.Contract.Tablet.ProviderDashboard")]
     public enum ActionItemType
     {
         [EnumMember]

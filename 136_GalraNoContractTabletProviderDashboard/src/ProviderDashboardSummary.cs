@@ -5,9 +5,11 @@ namespace GalraNo.Contract.Tablet.ProviderDashboard
 
     using GalraNo.Contract.Appointments;
 
-    [DataContract(Namespace = "GalraNo.Contract.Tablet.ProviderDashboard")]
-    public class ProviderDashboardSummary
+    [DataContract(Name = "ProviderDashboardSummary", Namespace = "GalraNo.Contract.Tablet.ProviderDashboard")]
+    public class ProviderDashboardSummary : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public IEnumerable<ActionItem> ActionItems { get; set; }
 

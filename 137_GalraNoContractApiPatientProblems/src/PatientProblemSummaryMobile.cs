@@ -5,9 +5,11 @@ namespace GalraNo.Contract.Api.PatientProblems
 
     using GalraNo.Contract.PatientProblems;
 
-    [DataContract(Namespace = "GalraNo.Contract.Api.PatientProblems")]
-    public class PatientProblemSummaryMobile
+    [DataContract(Name = "PatientProblemSummaryMobile", Namespace = "GalraNo.Contract.Api.PatientProblems")]
+    public class PatientProblemSummaryMobile : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public IEnumerable<ConfirmationMessage> ConfirmationMessages { get; set; }
 

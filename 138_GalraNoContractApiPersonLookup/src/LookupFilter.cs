@@ -6,9 +6,11 @@ namespace GalraNo.Contract.Api.PersonLookup
     /// <summary>
     /// What the caller searches persons by, one page at a time.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Api.PersonLookup")]
-    public class LookupFilter
+    [DataContract(Name = "LookupFilter", Namespace = "GalraNo.Contract.Api.PersonLookup")]
+    public class LookupFilter : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string LastName { get; set; }
 

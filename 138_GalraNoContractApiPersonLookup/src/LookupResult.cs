@@ -6,9 +6,11 @@ namespace GalraNo.Contract.Api.PersonLookup
     /// <summary>
     /// A person found by a lookup, as the client shows it.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Api.PersonLookup")]
-    public class LookupResult
+    [DataContract(Name = "LookupResult", Namespace = "GalraNo.Contract.Api.PersonLookup")]
+    public class LookupResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid PersonId { get; set; }
 

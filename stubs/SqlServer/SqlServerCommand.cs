@@ -165,6 +165,20 @@ namespace GalraNo.Stubs.SqlServer
         }
 
         /// <summary>
+        /// A value as SQL Server keeps it: a character as text, a bit as 1 or 0.
+        /// </summary>
+        private static object ToSqlite(object value)
+        {
+            if (value == null)
+                return DBNull.Value;
+            if (value is char)
+                return value.ToString();
+            if (value is bool)
+                return (bool)value ? 1 : 0;
+            return value;
+        }
+
+        /// <summary>
         /// Runs one statement, rewritten, with the variables it names bound as parameters.
         /// </summary>
         private T Execute<T>(string statement, Dictionary<string, object> variables, Func<SqliteCommand, T> execute)
@@ -174,7 +188,7 @@ namespace GalraNo.Stubs.SqlServer
             {
                 object value;
                 if (variables.TryGetValue(name, out value))
-                    command.Parameters.Add(new SqliteParameter(name, value ?? DBNull.Value));
+                    command.Parameters.Add(new SqliteParameter(name, ToSqlite(value)));
             }
             return execute(command);
         }

@@ -22,6 +22,8 @@ namespace GalraNo.Stubs.SqlServer
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'", Options);
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", Options);
             sql = Regex.Replace(sql, @"\bLEN\s*\(", "LENGTH(", Options);
+            // A + beside a text literal joins text.
+            sql = Regex.Replace(sql, @"'\s*\+(?!\s*\d)|(?<!\d\s*)\+\s*'", m => m.Value.Replace("+", "||"), Options);
             // Functions whose first argument is a type or date part take it as text.
             sql = Regex.Replace(sql, @"\b(CONVERT|DATEADD|DATEDIFF|DATEPART)\s*\(\s*(\w+(?:\s*\(\s*\d+\s*\))?)\s*,", "$1('$2',", Options);
             Match top = Regex.Match(sql, @"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*(?:\(\s*(\w+|@\w+)\s*\)|(\d+|@\w+))\s*", Options);
@@ -120,8 +122,8 @@ namespace GalraNo.Stubs.SqlServer
         /// </summary>
         public static void CreateSystemViews(SqliteConnection connection)
         {
-            Run(connection, "CREATE TEMP VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT m.name AS TABLE_NAME, p.name AS COLUMN_NAME, p.type AS DATA_TYPE, p.cid + 1 AS ORDINAL_POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view')");
-            Run(connection, "CREATE TEMP VIEW IF NOT EXISTS sysobjects AS SELECT name, CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' ELSE type END AS xtype FROM sqlite_master UNION ALL SELECT name, 'P' FROM standin_procedures");
+            Run(connection, "CREATE TEMP VIEW IF NOT EXISTS INFORMATION_SCHEMA_COLUMNS AS SELECT m.name COLLATE NOCASE AS TABLE_NAME, p.name COLLATE NOCASE AS COLUMN_NAME, p.type AS DATA_TYPE, p.cid + 1 AS ORDINAL_POSITION FROM sqlite_master m JOIN pragma_table_info(m.name) p WHERE m.type IN ('table', 'view')");
+            Run(connection, "CREATE TEMP VIEW IF NOT EXISTS sysobjects AS SELECT name COLLATE NOCASE AS name, CASE type WHEN 'table' THEN 'U' WHEN 'view' THEN 'V' ELSE type END AS xtype FROM sqlite_master UNION ALL SELECT name, 'P' FROM standin_procedures");
         }
 
         private static void Run(SqliteConnection connection, string sql, params object[] parameters)

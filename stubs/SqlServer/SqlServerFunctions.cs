@@ -62,6 +62,20 @@ namespace GalraNo.Stubs.SqlServer
             }
         }
 
+        /// <summary>
+        /// CHARINDEX(find, text): the 1-based place of find in text, ignoring case; 0 if absent.
+        /// </summary>
+        [SqliteFunction(Name = "CHARINDEX", Arguments = 2, FuncType = FunctionType.Scalar)]
+        private class CharIndex : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                if (args[0] is DBNull || args[1] is DBNull)
+                    return DBNull.Value;
+                return Convert.ToString(args[1]).IndexOf(Convert.ToString(args[0]), StringComparison.OrdinalIgnoreCase) + 1;
+            }
+        }
+
         [SqliteFunction(Name = "DATEDIFF", Arguments = 3, FuncType = FunctionType.Scalar)]
         private class DateDiff : SqliteFunction
         {
@@ -108,6 +122,33 @@ namespace GalraNo.Stubs.SqlServer
                     case "minute": case "mi": case "n": return date.Minute;
                     default: return date.Day;
                 }
+            }
+        }
+
+        [SqliteFunction(Name = "YEAR", Arguments = 1, FuncType = FunctionType.Scalar)]
+        private class Year : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return args[0] is DBNull ? DBNull.Value : (object)ToDate(args[0]).Year;
+            }
+        }
+
+        [SqliteFunction(Name = "MONTH", Arguments = 1, FuncType = FunctionType.Scalar)]
+        private class Month : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return args[0] is DBNull ? DBNull.Value : (object)ToDate(args[0]).Month;
+            }
+        }
+
+        [SqliteFunction(Name = "DAY", Arguments = 1, FuncType = FunctionType.Scalar)]
+        private class Day : SqliteFunction
+        {
+            public override object Invoke(object[] args)
+            {
+                return args[0] is DBNull ? DBNull.Value : (object)ToDate(args[0]).Day;
             }
         }
 

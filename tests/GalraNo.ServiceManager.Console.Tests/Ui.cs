@@ -26,7 +26,7 @@ static class Ui
 
     /// <summary>
     /// Keeps the text of every message box that shows, to fail the test with, and answers it:
-    /// Yes where it asks, else it is closed.
+    /// Yes where it asks, else its first button.
     /// </summary>
     public static List<string> CatchMessageBoxes()
     {
@@ -38,8 +38,8 @@ static class Ui
             {
                 FieldInfo text = box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                 messages.Add(text != null ? (string)text.GetValue(box) : box.Text);
-                Button yes = box.Controls.OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Yes");
-                if (yes != null) yes.PerformClick(); else box.Close();
+                Button[] buttons = box.Controls.OfType<Button>().ToArray();
+                (buttons.FirstOrDefault(b => b.Text.Replace("&", "") == "Yes") ?? buttons.First()).PerformClick();
             }
         };
         timer.Start();

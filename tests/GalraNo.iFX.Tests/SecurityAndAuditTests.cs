@@ -1,5 +1,9 @@
+using System;
 using System.Linq;
+using GalraNo.Audit.Client;
 using GalraNo.Contract.Audit.Common;
+using GalraNo.Core;
+using GalraNo.Data;
 using GalraNo.iFX.Core;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.iFX.Server.Security;
@@ -45,6 +49,27 @@ namespace GalraNo.iFX.Tests
 
             var changed = new Record { PracticeId = "0001", EncounterId = "E1", Description = "Latex" };
             Assert.Equal(new[] { "Description: Penicillin -> Latex" }, record.CompareTo(changed).ToDataTrail().Select(t => t.ToString()));
+        }
+
+        [Fact]
+        public void SessionAuditRecordsGoToTheAuditTable()
+        {
+            HostingTests.NewDatabase();
+            var sessionId = Guid.NewGuid().ToString();
+            var personId = Guid.NewGuid();
+
+            AuditLog.LoadAuditSettings(sessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            Assert.Equal(AuditStatus.Valid, AuditLog.Status);
+            AuditLog.Context[sessionId].Chart.ChartAccessed(personId, "Lane, Ada");
+            AuditLog.RemoveContext(sessionId);
+
+            Assert.False(AuditLog.Context.ContainsKey(sessionId));
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                var details = db.ExecuteSmartValue("SELECT details FROM audit_log WHERE session_id = @session_id AND audit_group = @audit_group AND audit_event = @audit_event",
+                    new SmartParam("@session_id", sessionId), new SmartParam("@audit_group", "Chart"), new SmartParam("@audit_event", "ChartAccessed"));
+                Assert.Equal(personId + " | Lane, Ada", details.GetString());
+            }
         }
     }
 }

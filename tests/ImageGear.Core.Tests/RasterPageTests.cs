@@ -81,6 +81,29 @@ namespace ImageGear.Core.Tests
         }
 
         [Fact]
+        public void BmpPackerPacksAPageIntoAPackedDibAndBack()
+        {
+            // Packing takes the page the licence hands out: in trial-dialog evaluation the page itself.
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.TrialDialog;
+            ImGearEvaluationManager.Initialize();
+            ImGearRasterPage page = MakeRgbPage(3, 2);
+            page.DIB.ImageResolution = new ImGearResolution(300, 1, 300, 1, ImGearResolutionUnits.INCHES);
+            BmpPacker packer = new BmpPacker();
+            System.IntPtr packed = packer.Pack(page);
+            try
+            {
+                ImGearDIB dib = packer.Unpack(packed);
+                Assert.Equal(3, dib.Width);
+                Assert.Equal(new[] { 20, 10, 200 }, Samples(dib.GetPixelCopy(2, 1)));
+                Assert.Equal(11811, dib.ImageResolution.XNumerator);
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.FreeHGlobal(packed);
+            }
+        }
+
+        [Fact]
         public void RotationTurnsQuarterAndHalf()
         {
             ImGearRasterPage page = MakeRgbPage(3, 2);

@@ -2,3 +2,11 @@ using System.Runtime.CompilerServices;
 
 // The core's tests reach the internal conversion, rotation and DIB classes.
 [assembly: InternalsVisibleTo("ImageGear.Core.Tests")]
+
+// The format filters are built on the core's internal filter, stream and DIB classes.
+[assembly: InternalsVisibleTo("ImageGear.Formats.Common")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.Advanced")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.CameraRaw")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.JPEG2K")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.Tests")]

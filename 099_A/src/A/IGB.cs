@@ -132,7 +132,7 @@ internal class IGB : KY
 
 		if (stream.PB == stream.QB - 1)
 		{
-			ImGearException.ThrowError(ImGearErrorCodes.DataError, "Wrong .igb format");
+			ImGearException.ThrowError(ImGearErrorCodes.INVALIDDATA, "Wrong .igb format");
 		}
 
 		return found;
@@ -170,8 +170,8 @@ internal class IGB : KY
         HGB pageMetadata = (HGB)metadata;
 
         ArrayList formats = new ArrayList();
-        int index = formats.Add(new MX(ImGearColorSpaceIDs.Bilevel1, 1, 0, null));
-        FX converted = OX.U(page, formats, options, flag);
+        int index = formats.Add(new MX(ImGearColorSpaceIDs.I, 1, 0, null));
+        FX converted = ACB.U(page, formats, options, flag);
 		return converted;
 	}
 
@@ -306,7 +306,7 @@ internal class IGB : KY
 		{
 			if (converted == null)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.CannotRenderPage, JMB.B(448),
+				ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, JMB.B(448),
 							(int)ImGearFormats.XBM, (int)compression);
 			}
 			GGB info = new GGB();
@@ -333,7 +333,7 @@ internal class IGB : KY
 		ImGearRasterPage page = null;
 		int[] bitDepths = new int[] { 1 };
 
-        page = new ImGearRasterPage((int)imageInfo.K, (int)imageInfo.L, new ImGearColorSpace(ImGearColorSpaceIDs.Bilevel1), bitDepths, false);
+        page = new ImGearRasterPage((int)imageInfo.K, (int)imageInfo.L, new ImGearColorSpace(ImGearColorSpaceIDs.I), bitDepths, false);
 
 		page.DIB.ImageResolution = imageInfo.KB;
         page.Metadata.Child = (ImGearMetadataNode)imageInfo.WL;
@@ -475,7 +475,7 @@ internal class IGB : KY
 		}
 		catch (System.IO.EndOfStreamException)
 		{
-			ImGearWarning.D(ImGearErrorCodes.EndOfFile, "Premature end of file reading.");
+			ImGearWarning.D(ImGearErrorCodes.IG_ERROR_UNEXPECTED_E_O_F, "Premature end of file reading.");
 		}
 		finally
 		{
@@ -494,7 +494,7 @@ internal class IGB : KY
 		{
 			// Default resolution
             KB = new ImGearResolution();
-            KB.Units = ImGearResolutionUnits.Inch;
+            KB.Units = ImGearResolutionUnits.INCHES;
             KB.XNumerator = KB.YNumerator = 300;
             KB.XDenominator = KB.YDenominator = 1;
 		}
@@ -551,7 +551,7 @@ internal class IGB : KY
 
 			if (L == 0 || K == 0)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.DataError, "Image size not found in .igb file.");
+				ImGearException.ThrowError(ImGearErrorCodes.INVALIDDATA, "Image size not found in .igb file.");
 			}
 
 			//not used
@@ -587,7 +587,7 @@ internal class IGB : KY
 		{
 			get
 			{
-				return ImGearCompressions.Uncompressed;
+				return ImGearCompressions.NONE;
 			}
 		}
 	}

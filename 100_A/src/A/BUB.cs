@@ -57,13 +57,13 @@ namespace A
             switch (parameters.EI)
             {
                 case GTB.SSB.A:
-                    this.coder = CreateFaxCoder(this.stream, invBits, alignBytes, image.Width, HQ.A, hasOptions, optionEnabled);
+                    this.coder = CreateFaxCoder(this.stream, invBits, alignBytes, image.Width, HQ.CcittRle, hasOptions, optionEnabled);
                     break;
                 case GTB.SSB.B:
-                    this.coder = CreateFaxCoder(this.stream, invBits, alignBytes, image.Width, HQ.B, hasOptions, optionEnabled);
+                    this.coder = CreateFaxCoder(this.stream, invBits, alignBytes, image.Width, HQ.Group3OneD, hasOptions, optionEnabled);
                     break;
                 case GTB.SSB.C:
-                    this.coder = CreateFaxCoder(this.stream, invBits, alignBytes, image.Width, HQ.C, hasOptions, optionEnabled);
+                    this.coder = CreateFaxCoder(this.stream, invBits, alignBytes, image.Width, HQ.Group3OneDAligned, hasOptions, optionEnabled);
                     break;
                 case GTB.SSB.F:
                     {
@@ -83,7 +83,7 @@ namespace A
                             byteCount = parameters.GH.Length;
                         }
 
-                        this.coder = CreateLengthLimitedCoder(this.stream, HQ.D, invBits, alignBytes, image.Width, byteCount);
+                        this.coder = CreateLengthLimitedCoder(this.stream, HQ.Group3TwoD, invBits, alignBytes, image.Width, byteCount);
                         break;
                     }
             }

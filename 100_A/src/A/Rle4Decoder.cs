@@ -43,7 +43,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearException.ThrowError(ImGearErrorCodes.ImpossibleRasterOperation, KBC.B(31200));
+                            ImGearException.ThrowError(ImGearErrorCodes.RASTER_INVALID_DATA, KBC.B(31200));
                         }
                     }
                     else
@@ -97,7 +97,7 @@ namespace A
                             }
                             else
                             {
-                                ImGearException.ThrowError(ImGearErrorCodes.ImpossibleRasterOperation, KBC.B(31200));
+                                ImGearException.ThrowError(ImGearErrorCodes.RASTER_INVALID_DATA, KBC.B(31200));
                                 base.state.Mode = 2;
                             }
                         }
@@ -167,7 +167,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearException.ThrowError(ImGearErrorCodes.ImpossibleRasterOperation, KBC.B(31200));
+                            ImGearException.ThrowError(ImGearErrorCodes.RASTER_INVALID_DATA, KBC.B(31200));
                             base.state.Mode = 2;
                         }
                         break;

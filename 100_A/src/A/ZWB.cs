@@ -867,7 +867,7 @@ namespace A
 		private void ReadRle4Rows(ImGearRasterPage page, FH stream, TWB header)
 		{
 			SK dib = (SK)((ImGearPage)page).DIB;
-			DXB decoder = new DXB();
+			Rle4Decoder decoder = new Rle4Decoder();
 			int rowStride = ZWB.GetRowStride(dib.Width, 8);
 			byte[] buffer = new byte[rowStride];
 			try
@@ -901,7 +901,7 @@ namespace A
 		{
 			SK dib = (SK)((ImGearPage)page).DIB;
 			int rowStride = ZWB.GetRowStride(dib.Width, 8);
-			CXB decoder = new CXB();
+			Rle8Decoder decoder = new Rle8Decoder();
 			try
 			{
 				for (int i = 0; i < dib.Height; i++)
@@ -1499,15 +1499,15 @@ namespace A
 		private void WriteRle4Row(ImGearRasterPage page, FH stream, FX conversion, int rowIndex, EXB encoder)
 		{
 			ImGearArrayRef imGearArrayRef = conversion.K(((ImGearPage)page).DIB, rowIndex, conversion);
-			FXB fXB = new FXB(encoder.W);
-			fXB.Y(stream, (byte[])imGearArrayRef.Content, imGearArrayRef.Offset, ((ImGearPage)page).DIB.Width, rowIndex);
+			Rle4Encoder fXB = new Rle4Encoder(encoder.W);
+			fXB.EncodeRow(stream, (byte[])imGearArrayRef.Content, imGearArrayRef.Offset, ((ImGearPage)page).DIB.Width, rowIndex);
 		}
 
 		private void WriteRle8Row(ImGearRasterPage page, FH stream, FX conversion, int rowIndex, EXB encoder)
 		{
 			ImGearArrayRef imGearArrayRef = conversion.K(((ImGearPage)page).DIB, rowIndex, conversion);
-			GXB gXB = new GXB(encoder.W);
-			gXB.Y(stream, (byte[])imGearArrayRef.Content, imGearArrayRef.Offset, ZWB.GetRowStride(((ImGearPage)page).DIB.Width, 8), rowIndex);
+			Rle8Encoder gXB = new Rle8Encoder(encoder.W);
+			gXB.EncodeRow(stream, (byte[])imGearArrayRef.Content, imGearArrayRef.Offset, ZWB.GetRowStride(((ImGearPage)page).DIB.Width, 8), rowIndex);
 		}
 
 		private int[] GetChannelMasks(int[] channelDepths, int bitCount)
@@ -1578,7 +1578,7 @@ namespace A
 			}
 			arrayList.Add(new MX((ImGearColorSpaceIDs)3, 4, 0, new YWB(XWB.B)));
 			arrayList.Add(new MX((ImGearColorSpaceIDs)3, 8, 0, new YWB(XWB.C)));
-			FX fx = OX.U((ImGearPage)A, arrayList, D, E);
+			FX fx = ACB.U((ImGearPage)A, arrayList, D, E);
 			if (fx == null)
 			{
 				return null;

@@ -111,8 +111,8 @@ namespace A
 				// Only the low byte of the color space ID is compared, so flag bits above it do
 				// not change the gray or color choice.
 				ImGearColorSpaceIDs id = color.DIB.ColorSpace.Value & (ImGearColorSpaceIDs)0xff;
-				if (id == ImGearColorSpaceIDs.ImCsGrayscale ||
-					id == ImGearColorSpaceIDs.ImCsBinary)
+				if (id == ImGearColorSpaceIDs.Gy ||
+					id == ImGearColorSpaceIDs.I)
 				{
 					// WPF elements must be created and rendered on an STA thread, and the caller's
 					// thread may not be one. Join makes the call synchronous, so the returned page
@@ -228,7 +228,7 @@ namespace A
 			// the page's own orientation is.
 			GEB info = new GEB(evaluation.DesignWidth, evaluation.DesignHeight,
 				0, 0, page.DIB.Width, page.DIB.Height,
-				ImGearOrientationModes.ImOrientNormal);
+				ImGearOrientationModes.TOP_LEFT);
 
 			DSE bitmap = new DSE((int)info.F.Width, (int)info.F.Height);
 
@@ -259,7 +259,7 @@ namespace A
 
 			GEB info = new GEB(evaluation.DesignWidth, evaluation.DesignHeight,
 				0, 0, page.DIB.Width, page.DIB.Height,
-				ImGearOrientationModes.ImOrientNormal);
+				ImGearOrientationModes.TOP_LEFT);
 
 			DSE bitmap = new DSE((int)info.F.Width, (int)info.F.Height);
 
@@ -276,7 +276,7 @@ namespace A
 		private void WatermarkBitmap(DSE image)
 		{
 			ImGearRectangle view = new ImGearRectangle(0, 0, image.C.PixelWidth, image.C.PixelHeight);
-			WatermarkBitmap(image, view, ImGearOrientationModes.ImOrientNormal);
+			WatermarkBitmap(image, view, ImGearOrientationModes.TOP_LEFT);
 		}
 
 		/// <summary>
@@ -299,7 +299,7 @@ namespace A
 			{
 				System.Windows.Shapes.Rectangle rc = image as System.Windows.Shapes.Rectangle;
 				GEB info = new GEB(evaluation.DesignWidth, evaluation.DesignHeight,
-					0, 0, (int)rc.Width, (int)rc.Height, ImGearOrientationModes.ImOrientNormal);
+					0, 0, (int)rc.Width, (int)rc.Height, ImGearOrientationModes.TOP_LEFT);
 
 				System.Windows.Media.ScaleTransform scale = new System.Windows.Media.ScaleTransform();
 				scale.ScaleX = info.E;

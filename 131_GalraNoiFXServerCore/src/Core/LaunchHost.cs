@@ -5,6 +5,7 @@ namespace GalraNo.iFX.Server.Core
     using System.Configuration;
     using System.ServiceModel;
     using System.ServiceModel.Configuration;
+    using GalraNo.Core.Logging;
 
     /// <summary>
     /// Hosts every service named in the system.serviceModel/services section of the host's
@@ -34,8 +35,12 @@ namespace GalraNo.iFX.Server.Core
                     }
 
                     var host = new ManagerServiceHost(type);
-                    host.Open();
                     _hosts.Add(host);
+                    host.Open();
+                    foreach (var endpoint in host.Description.Endpoints)
+                    {
+                        Logger.Info("Hosting " + service.Name + " at " + endpoint.Address.Uri);
+                    }
                 }
             }
 

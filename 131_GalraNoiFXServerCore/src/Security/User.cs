@@ -1,5 +1,7 @@
 namespace GalraNo.iFX.Server.Security
 {
+    using System.Linq;
+    using GalraNo.iFX.Cache;
     using GalraNo.iFX.Contract.Common;
     using GalraNo.iFX.PermissionSets;
 
@@ -22,7 +24,17 @@ namespace GalraNo.iFX.Server.Security
 
         public string PracticeId { get; private set; }
 
-        public string UserName { get; set; }
+        /// <summary>
+        /// The user's full name from the user list, "Last, First MI".
+        /// </summary>
+        public string UserName
+        {
+            get
+            {
+                var user = ListCache.Lists.Users.SingleOrDefault(u => u.UserId == UserId);
+                return user == null ? null : (user.LastName + ", " + user.FirstName + " " + user.MiddleInitial).Trim();
+            }
+        }
 
         public PermissionSet Permissions { get; set; }
 

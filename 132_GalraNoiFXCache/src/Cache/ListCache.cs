@@ -20,107 +20,118 @@ namespace GalraNo.iFX.Cache
         {
             public static IEnumerable<Provider> Providers
             {
-                get { return Load<Provider>("SELECT provider_id, description, last_name, first_name, middle_name, degree, national_provider_id, delete_ind FROM provider_mstr"); }
+                get { return Load<Provider>("SELECT * FROM provider_mstr"); }
             }
 
             public static IEnumerable<ErxProvider> ErxProviders
             {
-                get { return Load<ErxProvider>("SELECT provider_id, practice_id, spi_nbr, supervising_provider_id, require_supervisor_ind, surescripts_service_level, phone, fax, enroll_date, unenroll_date FROM erx_provider_mstr"); }
+                get { return Load<ErxProvider>("SELECT * FROM erx_provider_mstr"); }
             }
 
             public static IEnumerable<ProviderPractice> ProviderPractices
             {
-                get { return Load<ProviderPractice>("SELECT provider_id, enterprise_id, practice_id, dea_nbr, attending_ind, enable_paq_ind, delete_ind FROM provider_practice_mstr"); }
+                get { return Load<ProviderPractice>("SELECT * FROM provider_practice_mstr"); }
             }
 
             public static IEnumerable<User> Users
             {
-                get { return Load<User>("SELECT user_id, last_name, first_name, mi, privacy_level FROM user_mstr"); }
+                get { return Load<User>("SELECT * FROM user_mstr"); }
             }
 
             public static IEnumerable<Pharmacy> Pharmacies
             {
-                get { return Load<Pharmacy>("SELECT pharmacy_id, name, address_line_1, address_line_2, city, state, zip, phone, alt_phone, alt_phone_desc, fax, ncpdp_id, chief_pharm_name, rx_by_fax_ind, mail_order_ind, pharmacy_model, surescripts_enroll_date, surescripts_unenroll_date, rxhub_enroll_date, rxhub_unenroll_date, delete_ind FROM pharmacy_mstr"); }
+                get { return Load<Pharmacy>("SELECT * FROM pharmacy_mstr"); }
             }
 
             public static IEnumerable<Location> Locations
             {
-                get { return Load<Location>("SELECT location_id, location_name FROM location_mstr"); }
+                get { return Load<Location>("SELECT * FROM location_mstr"); }
             }
 
             public static IEnumerable<UserGroupXref> UserGroupXrefs
             {
-                get { return Load<UserGroupXref>("SELECT user_id, group_id FROM user_group_xref"); }
+                get { return Load<UserGroupXref>("SELECT * FROM user_group_xref"); }
             }
 
             public static IEnumerable<SecurityGroup> SecurityGroups
             {
-                get { return Load<SecurityGroup>("SELECT group_id, enterprise_id, practice_id FROM security_groups"); }
+                get { return Load<SecurityGroup>("SELECT * FROM security_groups"); }
             }
 
             public static IEnumerable<Enterprise> Enterprises
             {
-                get { return Load<Enterprise>("SELECT enterprise_id, enterprise_name, delete_ind FROM enterprise"); }
+                get { return Load<Enterprise>("SELECT * FROM enterprise"); }
             }
 
             public static IEnumerable<Practice> Practices
             {
-                get { return Load<Practice>("SELECT practice_id, enterprise_id, practice_name, delete_ind FROM practice"); }
+                get { return Load<Practice>("SELECT * FROM practice"); }
             }
 
             public static IEnumerable<DiagnosisCode> DiagnosisCodes
             {
-                get { return Load<DiagnosisCode>("SELECT diagnosis_code_id, diagnosis_code_lib_id, description FROM diagnosis_code_mstr"); }
+                get { return Load<DiagnosisCode>("SELECT * FROM diagnosis_code_mstr"); }
             }
 
             public static IEnumerable<ZipCode> ZipCodes
             {
-                get { return Load<ZipCode>("SELECT city, state, latitude, longitude FROM zip_code_mstr"); }
+                get { return Load<ZipCode>("SELECT * FROM zip_code_mstr"); }
             }
 
             public static IEnumerable<CodeTable> CodeTables
             {
-                get { return Load<CodeTable>("SELECT code_type, code, description, delete_ind FROM code_tables"); }
+                get { return Load<CodeTable>("SELECT * FROM code_tables"); }
             }
 
             public static IEnumerable<AllergyReaction> AllergyReactions
             {
-                get { return Load<AllergyReaction>("SELECT reaction_id, description, delete_ind FROM allergy_reaction_mstr"); }
+                get { return Load<AllergyReaction>("SELECT * FROM allergy_reaction_mstr"); }
             }
 
             public static IEnumerable<UserProviderXref> UserProviderXrefs
             {
-                get { return Load<UserProviderXref>("SELECT user_id, provider_id, enterprise_id, practice_id, relationship_id, effective_date, end_date FROM user_provider_xref"); }
+                get { return Load<UserProviderXref>("SELECT * FROM user_provider_xref"); }
             }
 
             public static IEnumerable<UserProviderRelationship> UserProviderRelationships
             {
-                get { return Load<UserProviderRelationship>("SELECT relationship_id, relationship_desc FROM user_provider_relationship"); }
+                get { return Load<UserProviderRelationship>("SELECT * FROM user_provider_relationship"); }
             }
 
             public static IEnumerable<TimezoneXref> TimezoneXrefs
             {
-                get { return Load<TimezoneXref>("SELECT zone_name, windows_zone_name FROM timezone_xref"); }
+                get { return Load<TimezoneXref>("SELECT * FROM timezone_xref"); }
             }
 
             public static IEnumerable<LocalSite> LocalSites
             {
-                get { return Load<LocalSite>("SELECT site_id FROM local_site_info"); }
+                get { return Load<LocalSite>("SELECT * FROM local_site_info"); }
             }
 
             public static IEnumerable<DiagnosisStatus> DiagnosisStatuses
             {
-                get { return Load<DiagnosisStatus>("SELECT status_id, description, note, delete_ind FROM diagnosis_status_mstr"); }
+                get { return Load<DiagnosisStatus>("SELECT * FROM diagnosis_status_mstr"); }
             }
 
             public static IEnumerable<DiagnosisSeverity> DiagnosisSeverities
             {
-                get { return Load<DiagnosisSeverity>("SELECT severity_id, description, note, delete_ind FROM diagnosis_severity_mstr"); }
+                get { return Load<DiagnosisSeverity>("SELECT * FROM diagnosis_severity_mstr"); }
             }
 
             public static IEnumerable<ConfigurationOption> ConfigOptions
             {
-                get { return Load<ConfigurationOption>("SELECT app_name, instance_name, key_name, option_value FROM configuration_options"); }
+                get { return Load<ConfigurationOption>("SELECT * FROM configuration_options"); }
+            }
+        }
+
+        /// <summary>
+        /// Drops the lists read so far; each is read again on its next use.
+        /// </summary>
+        public static void Refresh()
+        {
+            lock (_lists)
+            {
+                _lists.Clear();
             }
         }
 

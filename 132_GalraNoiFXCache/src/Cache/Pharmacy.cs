@@ -56,6 +56,9 @@ namespace GalraNo.iFX.Cache
         [Column("pharmacy_model")]
         public string PharmacyModel { get; set; }
 
+        [Column("active_erx_ind")]
+        public string ActiveErxInd { get; set; }
+
         [Column("surescripts_enroll_date")]
         public DateTime SurescriptsEnrollDate { get; set; }
 

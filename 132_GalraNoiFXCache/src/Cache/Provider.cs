@@ -29,6 +29,18 @@ namespace GalraNo.iFX.Cache
         [Column("national_provider_id")]
         public string NationalProviderId { get; set; }
 
+        [Column("salutory_name")]
+        public string SalutoryName { get; set; }
+
+        [Column("email")]
+        public string Email { get; set; }
+
+        [Column("other_lic_id")]
+        public string OtherLicId { get; set; }
+
+        [Column("other_lic_desc")]
+        public string OtherLicDescription { get; set; }
+
         [Column("delete_ind")]
         public bool DeleteInd { get; set; }
     }

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.AllergyMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.AllergyMaster")]
-    public class AllergyMaster
+    [DataContract(Name = "AllergyMaster", Namespace = "GalraNo.Contract.AllergyMaster")]
+    public class AllergyMaster : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string AllergyId { get; set; }
 

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.AllergyMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.AllergyMaster")]
-    public class AllergyReaction
+    [DataContract(Name = "AllergyReaction", Namespace = "GalraNo.Contract.AllergyMaster")]
+    public class AllergyReaction : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool DeleteIndicator { get; set; }
 

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.AllergyMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.AllergyMaster")]
-    public class AllergySeverity
+    [DataContract(Name = "AllergySeverity", Namespace = "GalraNo.Contract.AllergyMaster")]
+    public class AllergySeverity : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string Code { get; set; }
 

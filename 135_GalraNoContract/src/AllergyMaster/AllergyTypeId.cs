@@ -5,7 +5,7 @@ namespace GalraNo.Contract.AllergyMaster
     /// <summary>
     /// The allergy_type_id code of an allergen; callers carry it as its number.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.AllergyMaster")]
+    [DataContract(Name = "AllergyTypeId", Namespace = "GalraNo.Contract.AllergyMaster")]
     public enum AllergyTypeId
     {
 

@@ -5,7 +5,7 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// Who looks after a child during the week.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    [DataContract(Name = "ChildCareProvider", Namespace = "GalraNo.Contract.ClinicalChart")]
     public enum ChildCareProvider
     {
         [EnumMember]

@@ -12,9 +12,11 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// A patient's chart as loaded for one user.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ClinicalChart
+    [DataContract(Name = "ClinicalChart", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ClinicalChart : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public IEnumerable<PatientChronicProblem> ChronicProblems { get; set; }
 

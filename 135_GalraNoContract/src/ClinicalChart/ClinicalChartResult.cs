@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ClinicalChartResult
+    [DataContract(Name = "ClinicalChartResult", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ClinicalChartResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public List<string> Errors { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ClinicalChartSummary
+    [DataContract(Name = "ClinicalChartSummary", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ClinicalChartSummary : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public int ActiveMedicationsCount { get; set; }
 

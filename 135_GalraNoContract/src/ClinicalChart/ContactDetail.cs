@@ -5,9 +5,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ContactDetail
+    [DataContract(Name = "ContactDetail", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ContactDetail : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         [Column("comments")]
         public string Comments { get; set; }

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class DiagnosisSeverity
+    [DataContract(Name = "DiagnosisSeverity", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class DiagnosisSeverity : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string Description { get; set; }
 

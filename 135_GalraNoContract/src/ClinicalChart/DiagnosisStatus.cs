@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class DiagnosisStatus
+    [DataContract(Name = "DiagnosisStatus", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class DiagnosisStatus : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string Description { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class EncounterAddSettings
+    [DataContract(Name = "EncounterAddSettings", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class EncounterAddSettings : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool AddPatientEncounterOnlyIndicator { get; set; }
 

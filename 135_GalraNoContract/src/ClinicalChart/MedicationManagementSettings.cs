@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class MedicationManagementSettings
+    [DataContract(Name = "MedicationManagementSettings", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class MedicationManagementSettings : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public IEnumerable<string> ContactTypes { get; set; }
 

@@ -2,7 +2,7 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    [DataContract(Name = "MedicationReviewType", Namespace = "GalraNo.Contract.ClinicalChart")]
     public enum MedicationReviewType
     {
         [EnumMember]

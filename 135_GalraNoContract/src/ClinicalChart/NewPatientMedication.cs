@@ -3,7 +3,7 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    [DataContract(Name = "NewPatientMedication", Namespace = "GalraNo.Contract.ClinicalChart")]
     public class NewPatientMedication : PatientMedication
     {
         [DataMember]

@@ -4,76 +4,101 @@ namespace GalraNo.Contract.ClinicalChart
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class OtherCall
+    using GalraNo.iFX.Data.Entity;
+
+    [DataContract(Name = "OtherCall", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class OtherCall : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
+        [Column("txt_actions_4")]
         public string AdjustMed { get; set; }
 
         [DataMember]
+        [Column("txt_actions_1")]
         public string ApptWhen { get; set; }
 
         [DataMember]
-        public string AssignedGroups { get; set; }
+        public List<int> AssignedGroups { get; set; }
 
         [DataMember]
-        public string AssignedUsers { get; set; }
+        public List<int> AssignedUsers { get; set; }
 
         [DataMember]
+        [Column("txt_call_date")]
         public DateTime CallDate { get; set; }
 
         [DataMember]
+        [Column("txt_call_time")]
         public string CallTime { get; set; }
 
         [DataMember]
+        [Column("chk_action_4")]
         public string ChkAdjustMed { get; set; }
 
         [DataMember]
+        [Column("chk_com_act4")]
         public string ChkComAdjust { get; set; }
 
         [DataMember]
+        [Column("chk_com_act1")]
         public string ChkComAppt { get; set; }
 
         [DataMember]
+        [Column("chk_com_act6")]
         public string ChkComCounsel { get; set; }
 
         [DataMember]
+        [Column("chk_com_act3")]
         public string ChkComNewMed { get; set; }
 
         [DataMember]
+        [Column("chk_com_act7")]
         public string ChkComOther { get; set; }
 
         [DataMember]
+        [Column("chk_com_act2")]
         public string ChkComReferral { get; set; }
 
         [DataMember]
+        [Column("chk_com_act5")]
         public string ChkComSendRes { get; set; }
 
         [DataMember]
+        [Column("chk_action_6")]
         public string ChkCounselPt { get; set; }
 
         [DataMember]
+        [Column("chk_action_3")]
         public string ChkNewMed { get; set; }
 
         [DataMember]
+        [Column("chk_action_7")]
         public string ChkOtherAction { get; set; }
 
         [DataMember]
+        [Column("opt_other_status")]
         public string ChkOtherCallStatus { get; set; }
 
         [DataMember]
+        [Column("chk_patient")]
         public string ChkPatient { get; set; }
 
         [DataMember]
+        [Column("chk_action_2")]
         public string ChkReferral { get; set; }
 
         [DataMember]
+        [Column("chk_action_1")]
         public string ChkSchedAppt { get; set; }
 
         [DataMember]
+        [Column("chk_action_5")]
         public string ChkSendResults { get; set; }
 
         [DataMember]
+        [Column("txt_comment")]
         public string Comments { get; set; }
 
         [DataMember]
@@ -83,54 +108,69 @@ namespace GalraNo.Contract.ClinicalChart
         public ContactInformation ContactInfo { get; set; }
 
         [DataMember]
+        [Column("txt_contact_type")]
         public string ContactType { get; set; }
 
         [DataMember]
+        [Column("txt_actions_6")]
         public string CounselPt { get; set; }
 
         [DataMember]
+        [Column("enc_id")]
         public Guid EncounterId { get; set; }
 
         [DataMember]
+        [Column("txt_name")]
         public string Name { get; set; }
 
         [DataMember]
+        [Column("txt_actions_3")]
         public string NewMed { get; set; }
 
         [DataMember]
+        [Column("opt_preferred_contact")]
         public string OptPreferredContact { get; set; }
 
         [DataMember]
+        [Column("txt_actions_7")]
         public string OtherAction { get; set; }
 
         [DataMember]
         public Guid PersonId { get; set; }
 
         [DataMember]
+        [Column("txt_phone_other")]
         public string PhoneOther { get; set; }
 
         [DataMember]
+        [Column("txt_phone_other_ext")]
         public string PhoneOtherExt { get; set; }
 
         [DataMember]
+        [Column("txt_relationship")]
         public string Relationship { get; set; }
 
         [DataMember]
+        [Column("txt_actions_2")]
         public string SendRef { get; set; }
 
         [DataMember]
         public TelephoneCallSettings Settings { get; set; }
 
         [DataMember]
+        [Column("txt_task_priority")]
         public string TaskPriority { get; set; }
 
         [DataMember]
+        [Column("txt_tasked_to")]
         public string TaskedTo { get; set; }
 
         [DataMember]
+        [Column("txt_actions_5")]
         public string TestResul { get; set; }
 
         [DataMember]
+        [Column("txt_urgency")]
         public string Urgency { get; set; }
     }
 }

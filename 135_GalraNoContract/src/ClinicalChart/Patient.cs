@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class Patient
+    [DataContract(Name = "Patient", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class Patient : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool PrintStmtIndicator { get; set; }
 

@@ -4,9 +4,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.Contract.Persons;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientAddRequest
+    [DataContract(Name = "PatientAddRequest", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientAddRequest : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool AddPatientOnlyInd { get; set; }
 

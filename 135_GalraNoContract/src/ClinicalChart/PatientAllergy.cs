@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientAllergy
+    [DataContract(Name = "PatientAllergy", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientAllergy : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string AllergyComment { get; set; }
 

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientDemographics
+    [DataContract(Name = "PatientDemographics", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientDemographics : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public int AgeInDays { get; set; }
 

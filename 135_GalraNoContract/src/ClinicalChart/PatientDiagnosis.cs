@@ -5,9 +5,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientDiagnosis
+    [DataContract(Name = "PatientDiagnosis", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientDiagnosis : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         [Column("chronic_ind")]
         public string ChronicInd { get; set; }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientEmail
+    [DataContract(Name = "PatientEmail", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientEmail : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -5,9 +5,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientEncounter
+    [DataContract(Name = "PatientEncounter", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientEncounter : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         [Column("admit_date")]
         public string AdmitDate { get; set; }

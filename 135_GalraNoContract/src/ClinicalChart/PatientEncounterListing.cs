@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientEncounterListing
+    [DataContract(Name = "PatientEncounterListing", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientEncounterListing : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid EncounterId { get; set; }
 

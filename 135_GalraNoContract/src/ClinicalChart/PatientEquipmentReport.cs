@@ -5,9 +5,23 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientEquipmentReport
+    [DataContract(Name = "PatientEquipmentReport", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientEquipmentReport : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        [Column("create_timestamp")]
+        public DateTime CreateTimestamp { get; set; }
+
+        [DataMember]
+        [Column("equip_report_description")]
+        public string EquipReportDescription { get; set; }
+
+        [DataMember]
+        [Column("test_status")]
+        public string TestStatus { get; set; }
+
         [DataMember]
         [Column("uniq_id")]
         public Guid UniqId { get; set; }

@@ -4,9 +4,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientExtended
+    [DataContract(Name = "PatientExtended", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientExtended : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         [Column("blood_type")]
         public string BloodType { get; set; }

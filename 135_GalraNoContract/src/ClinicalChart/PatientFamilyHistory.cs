@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientFamilyHistory
+    [DataContract(Name = "PatientFamilyHistory", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientFamilyHistory : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid UniqueId { get; set; }
     }

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientHistories
+    [DataContract(Name = "PatientHistories", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientHistories : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public DateTime CreateTimestamp { get; set; }
 

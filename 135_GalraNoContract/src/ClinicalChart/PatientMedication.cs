@@ -3,11 +3,14 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
+    using GalraNo.Contract.MedicationMaster;
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientMedication
+    [DataContract(Name = "PatientMedication", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientMedication : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         [Column("prior_auth_id")]
         public string PriorAuthorizationId { get; set; }
@@ -25,7 +28,7 @@ namespace GalraNo.Contract.ClinicalChart
         public Guid CustomDosageId { get; set; }
 
         [DataMember]
-        public string CustomSig { get; set; }
+        public CustomDosageOrder CustomSig { get; set; }
 
         [DataMember]
         public string DeaId { get; set; }

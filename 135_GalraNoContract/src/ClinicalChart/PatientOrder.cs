@@ -5,9 +5,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.Contract.Orders;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientOrder
+    [DataContract(Name = "PatientOrder", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientOrder : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string CreateTimeZoneAbbreviation { get; set; }
 

@@ -5,9 +5,11 @@ namespace GalraNo.Contract.ClinicalChart
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientProcedure
+    [DataContract(Name = "PatientProcedure", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientProcedure : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public decimal UnitFee { get; set; }
 

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class PatientReport
+    [DataContract(Name = "PatientReport", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class PatientReport : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

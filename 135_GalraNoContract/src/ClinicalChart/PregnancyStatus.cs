@@ -5,7 +5,7 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// The pregnantNow code of an obstetric history; callers carry it as its number or name.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    [DataContract(Name = "PregnancyStatus", Namespace = "GalraNo.Contract.ClinicalChart")]
     public enum PregnancyStatus
     {
 

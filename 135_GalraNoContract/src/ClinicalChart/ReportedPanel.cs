@@ -9,9 +9,11 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// A lab panel (an observation battery) of an order, with its results.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ReportedPanel
+    [DataContract(Name = "ReportedPanel", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ReportedPanel : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid PanelID { get; set; }
 

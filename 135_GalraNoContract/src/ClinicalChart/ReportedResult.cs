@@ -8,9 +8,11 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// One observation (result) of a lab panel.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ReportedResult
+    [DataContract(Name = "ReportedResult", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ReportedResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid PanelID { get; set; }
 

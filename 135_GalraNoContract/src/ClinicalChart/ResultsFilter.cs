@@ -6,9 +6,11 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// Which lab results of a person to show.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ResultsFilter
+    [DataContract(Name = "ResultsFilter", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ResultsFilter : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid PersonId { get; set; }
 

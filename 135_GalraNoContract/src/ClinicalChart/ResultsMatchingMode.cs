@@ -5,7 +5,7 @@ namespace GalraNo.Contract.ClinicalChart
     /// <summary>
     /// Whether a result must meet every condition of a filter or any one of them.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    [DataContract(Name = "ResultsMatchingMode", Namespace = "GalraNo.Contract.ClinicalChart")]
     public enum ResultsMatchingMode
     {
         [EnumMember]

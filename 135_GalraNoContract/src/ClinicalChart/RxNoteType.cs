@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class RxNoteType
+    [DataContract(Name = "RxNoteType", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class RxNoteType : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string NoteTypeDescription { get; set; }
 

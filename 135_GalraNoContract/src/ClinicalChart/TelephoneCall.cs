@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class TelephoneCall
+    [DataContract(Name = "TelephoneCall", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class TelephoneCall : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public DateTime CallDate { get; set; }
 

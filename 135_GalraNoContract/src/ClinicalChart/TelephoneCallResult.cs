@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class TelephoneCallResult
+    [DataContract(Name = "TelephoneCallResult", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class TelephoneCallResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid EncounterId { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class TelephoneCallSettings
+    [DataContract(Name = "TelephoneCallSettings", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class TelephoneCallSettings : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public IEnumerable<string> AppointmentScheduleList { get; set; }
 

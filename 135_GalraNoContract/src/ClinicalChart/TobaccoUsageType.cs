@@ -2,7 +2,7 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
+    [DataContract(Name = "TobaccoUsageType", Namespace = "GalraNo.Contract.ClinicalChart")]
     public enum TobaccoUsageType
     {
         [EnumMember]

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ClinicalChart
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ValidationErrorMessage
+    [DataContract(Name = "ValidationErrorMessage", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ValidationErrorMessage : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string FieldType { get; set; }
 

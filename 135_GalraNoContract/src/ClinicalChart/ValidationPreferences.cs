@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalChart
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalChart")]
-    public class ValidationPreferences
+    [DataContract(Name = "ValidationPreferences", Namespace = "GalraNo.Contract.ClinicalChart")]
+    public class ValidationPreferences : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool AllowNonNumericQuantity { get; set; }
 

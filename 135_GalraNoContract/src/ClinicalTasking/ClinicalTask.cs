@@ -1,16 +1,19 @@
 namespace GalraNo.Contract.ClinicalTasking
 {
     using System;
+    using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class ClinicalTask
+    [DataContract(Name = "ClinicalTask", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class ClinicalTask : IExtensibleDataObject
     {
-        [DataMember]
-        public string AssignedGroups { get; set; }
+        public ExtensionDataObject ExtensionData { get; set; }
 
         [DataMember]
-        public string AssignedUsers { get; set; }
+        public List<int> AssignedGroups { get; set; }
+
+        [DataMember]
+        public List<int> AssignedUsers { get; set; }
 
         [DataMember]
         public Guid AttachedEncounterId { get; set; }
@@ -22,7 +25,7 @@ namespace GalraNo.Contract.ClinicalTasking
         public string AttachedItemId { get; set; }
 
         [DataMember]
-        public string AttachedItemType { get; set; }
+        public PatientItemType AttachedItemType { get; set; }
 
         [DataMember]
         public Guid? AttachedPersonId { get; set; }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalTasking
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class SimpleUser
+    [DataContract(Name = "SimpleUser", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class SimpleUser : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalTasking
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class TaskCategory
+    [DataContract(Name = "TaskCategory", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class TaskCategory : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalTasking
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class TaskFavorite
+    [DataContract(Name = "TaskFavorite", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class TaskFavorite : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

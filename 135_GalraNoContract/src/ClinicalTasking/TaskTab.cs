@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalTasking
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class TaskTab
+    [DataContract(Name = "TaskTab", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class TaskTab : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

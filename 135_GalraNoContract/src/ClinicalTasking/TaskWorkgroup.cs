@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ClinicalTasking
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class TaskWorkgroup
+    [DataContract(Name = "TaskWorkgroup", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class TaskWorkgroup : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ClinicalTasking
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class ToDoTask
+    [DataContract(Name = "ToDoTask", Namespace = "GalraNo.Contract.ClinicalTasking")]
+    public class ToDoTask : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string AttachedItemId { get; set; }
 

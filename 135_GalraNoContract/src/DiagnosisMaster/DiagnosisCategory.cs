@@ -3,9 +3,11 @@ namespace GalraNo.Contract.DiagnosisMaster
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.DiagnosisMaster")]
-    public class DiagnosisCategory
+    [DataContract(Name = "DiagnosisCategory", Namespace = "GalraNo.Contract.DiagnosisMaster")]
+    public class DiagnosisCategory : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid Id { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.DiagnosisMaster
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.DiagnosisMaster")]
-    public class DiagnosisGroups
+    [DataContract(Name = "DiagnosisGroups", Namespace = "GalraNo.Contract.DiagnosisMaster")]
+    public class DiagnosisGroups : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public IEnumerable<DiagnosisCategory> Categories { get; set; }
 

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.DiagnosisMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.DiagnosisMaster")]
-    public class DiagnosisMaster
+    [DataContract(Name = "DiagnosisMaster", Namespace = "GalraNo.Contract.DiagnosisMaster")]
+    public class DiagnosisMaster : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

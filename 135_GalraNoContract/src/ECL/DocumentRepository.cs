@@ -2,7 +2,7 @@ namespace GalraNo.Contract.ECL
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ECL")]
+    [DataContract(Name = "DocumentRepository", Namespace = "GalraNo.Contract.ECL")]
     public enum DocumentRepository
     {
         [EnumMember]

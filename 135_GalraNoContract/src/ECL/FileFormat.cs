@@ -2,7 +2,7 @@ namespace GalraNo.Contract.ECL
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ECL")]
+    [DataContract(Name = "FileFormat", Namespace = "GalraNo.Contract.ECL")]
     public enum FileFormat
     {
         [EnumMember]

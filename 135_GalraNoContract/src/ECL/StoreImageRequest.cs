@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ECL
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ECL")]
-    public class StoreImageRequest
+    [DataContract(Name = "StoreImageRequest", Namespace = "GalraNo.Contract.ECL")]
+    public class StoreImageRequest : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string BasePath { get; set; }
 

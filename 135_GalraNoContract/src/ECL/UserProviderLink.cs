@@ -3,9 +3,11 @@ namespace GalraNo.Contract.ECL
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ECL")]
-    public class UserProviderLink
+    [DataContract(Name = "UserProviderLink", Namespace = "GalraNo.Contract.ECL")]
+    public class UserProviderLink : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string Degree { get; set; }
 

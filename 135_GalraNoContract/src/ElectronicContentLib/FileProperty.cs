@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ElectronicContentLib
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ElectronicContentLib")]
-    public class FileProperty
+    [DataContract(Name = "FileProperty", Namespace = "GalraNo.Contract.ElectronicContentLib")]
+    public class FileProperty : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string Dsn { get; set; }
 

@@ -6,9 +6,11 @@ namespace GalraNo.Contract.ElectronicContentLib
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ElectronicContentLib")]
-    public class PatientDocument
+    [DataContract(Name = "PatientDocument", Namespace = "GalraNo.Contract.ElectronicContentLib")]
+    public class PatientDocument : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         [Column("app_created_by")]
         public string AppCreatedBy { get; set; }

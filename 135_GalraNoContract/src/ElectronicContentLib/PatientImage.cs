@@ -6,9 +6,11 @@ namespace GalraNo.Contract.ElectronicContentLib
 
     using GalraNo.iFX.Data.Entity;
 
-    [DataContract(Namespace = "GalraNo.Contract.ElectronicContentLib")]
-    public class PatientImage
+    [DataContract(Name = "PatientImage", Namespace = "GalraNo.Contract.ElectronicContentLib")]
+    public class PatientImage : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public List<string> Categories { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.Erx
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Erx")]
-    public class ErxRefillDetails
+    [DataContract(Name = "ErxRefillDetails", Namespace = "GalraNo.Contract.Erx")]
+    public class ErxRefillDetails : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public DateTime CreateTimestamp { get; set; }
 

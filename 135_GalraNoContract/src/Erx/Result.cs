@@ -3,9 +3,11 @@ namespace GalraNo.Contract.Erx
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Erx")]
-    public class Result
+    [DataContract(Name = "Result", Namespace = "GalraNo.Contract.Erx")]
+    public class Result : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public List<string> Errors { get; set; }
 

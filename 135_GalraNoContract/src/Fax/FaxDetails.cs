@@ -2,9 +2,9 @@ namespace GalraNo.Contract.Fax
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Fax")]
-    public class FaxDetails
+    [DataContract(Name = "FaxDetails", Namespace = "GalraNo.Contract.Fax")]
+    public class FaxDetails : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.Fax
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Fax")]
-    public class FaxPreferences
+    [DataContract(Name = "FaxPreferences", Namespace = "GalraNo.Contract.Fax")]
+    public class FaxPreferences : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool EnableFaxCoverPage { get; set; }
 

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.Fax
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Fax")]
-    public class ProviderDetails
+    [DataContract(Name = "ProviderDetails", Namespace = "GalraNo.Contract.Fax")]
+    public class ProviderDetails : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -3,9 +3,14 @@ namespace GalraNo.Contract.MedicationMaster
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class CustomDosageOrder
+    [DataContract(Name = "CustomDosageOrder", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class CustomDosageOrder : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public Guid UniqueId { get; set; }
+
         [DataMember]
         public double Dosage { get; set; }
 

@@ -2,7 +2,10 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
+    /// <summary>
+    /// The time unit of a custom dosage interval.
+    /// </summary>
+    [DataContract(Name = "CustomDosageOrderIntervalUnit", Namespace = "GalraNo.Contract.MedicationMaster")]
     public enum CustomDosageOrderIntervalUnit
     {
 

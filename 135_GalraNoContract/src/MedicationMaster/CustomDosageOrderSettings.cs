@@ -3,9 +3,11 @@ namespace GalraNo.Contract.MedicationMaster
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class CustomDosageOrderSettings
+    [DataContract(Name = "CustomDosageOrderSettings", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class CustomDosageOrderSettings : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public List<string> AdminOptions { get; set; }
 

@@ -6,9 +6,11 @@ namespace GalraNo.Contract.MedicationMaster
     /// <summary>
     /// What a dosing check is run for.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class DosingCriteria
+    [DataContract(Name = "DosingCriteria", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class DosingCriteria : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid CustomSigId { get; set; }
 

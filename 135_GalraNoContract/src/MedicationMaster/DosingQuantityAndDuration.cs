@@ -5,9 +5,11 @@ namespace GalraNo.Contract.MedicationMaster
     /// <summary>
     /// The quantity and duration worked out from a dosage order.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class DosingQuantityAndDuration
+    [DataContract(Name = "DosingQuantityAndDuration", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class DosingQuantityAndDuration : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public int Duration { get; set; }
 

@@ -2,8 +2,11 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class Interval
+    /// <summary>
+    /// How a custom dosage repeats.
+    /// </summary>
+    [DataContract(Name = "Interval", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public enum Interval
     {
 
     }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class LocationInformation
+    [DataContract(Name = "LocationInformation", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class LocationInformation : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

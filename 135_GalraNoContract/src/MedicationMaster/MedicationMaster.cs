@@ -3,9 +3,14 @@ namespace GalraNo.Contract.MedicationMaster
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class MedicationMaster
+    [DataContract(Name = "MedicationMaster", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class MedicationMaster : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public CustomDosageOrder CustomSig { get; set; }
+
         [DataMember]
         public string BrandName { get; set; }
 

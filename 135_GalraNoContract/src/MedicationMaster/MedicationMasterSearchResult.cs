@@ -3,9 +3,11 @@ namespace GalraNo.Contract.MedicationMaster
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class MedicationMasterSearchResult
+    [DataContract(Name = "MedicationMasterSearchResult", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class MedicationMasterSearchResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string GcnSeqNo { get; set; }
 

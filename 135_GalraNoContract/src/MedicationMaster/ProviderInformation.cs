@@ -2,9 +2,9 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class ProviderInformation
+    [DataContract(Name = "ProviderInformation", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class ProviderInformation : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

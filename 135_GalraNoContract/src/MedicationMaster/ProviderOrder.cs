@@ -2,9 +2,9 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class ProviderOrder
+    [DataContract(Name = "ProviderOrder", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class ProviderOrder : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

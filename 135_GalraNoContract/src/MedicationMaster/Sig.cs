@@ -3,9 +3,11 @@ namespace GalraNo.Contract.MedicationMaster
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class Sig
+    [DataContract(Name = "Sig", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class Sig : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid CustomSigId { get; set; }
 

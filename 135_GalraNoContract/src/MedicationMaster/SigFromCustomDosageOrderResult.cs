@@ -2,9 +2,9 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class SigFromCustomDosageOrderResult
+    [DataContract(Name = "SigFromCustomDosageOrderResult", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class SigFromCustomDosageOrderResult : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.MedicationMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.MedicationMaster")]
-    public class SigUnit
+    [DataContract(Name = "SigUnit", Namespace = "GalraNo.Contract.MedicationMaster")]
+    public class SigUnit : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ModifierMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ModifierMaster")]
-    public class ModifierMaster
+    [DataContract(Name = "ModifierMaster", Namespace = "GalraNo.Contract.ModifierMaster")]
+    public class ModifierMaster : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -5,7 +5,7 @@ namespace GalraNo.Contract.Orders
     /// <summary>
     /// How far a lab result lies outside its reference range; a higher value is more severe.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Orders")]
+    [DataContract(Name = "AbnormalFlag", Namespace = "GalraNo.Contract.Orders")]
     public enum AbnormalFlag
     {
         [EnumMember]

@@ -5,7 +5,7 @@ namespace GalraNo.Contract.Orders
     /// <summary>
     /// The kind of an order, stored as the first letter of order_type.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Orders")]
+    [DataContract(Name = "OrderType", Namespace = "GalraNo.Contract.Orders")]
     public enum OrderType
     {
         [EnumMember]

@@ -5,7 +5,7 @@ namespace GalraNo.Contract.Orders
     /// <summary>
     /// The HL7 status of a lab panel or result.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Orders")]
+    [DataContract(Name = "ResultStatus", Namespace = "GalraNo.Contract.Orders")]
     public enum ResultStatus
     {
         [EnumMember]

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.OrganizationalUnits
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.OrganizationalUnits")]
-    public class Enterprise
+    [DataContract(Name = "Enterprise", Namespace = "GalraNo.Contract.OrganizationalUnits")]
+    public class Enterprise : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string EnterpriseId { get; set; }
 

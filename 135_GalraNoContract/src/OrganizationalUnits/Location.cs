@@ -2,9 +2,9 @@ namespace GalraNo.Contract.OrganizationalUnits
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.OrganizationalUnits")]
-    public class Location
+    [DataContract(Name = "Location", Namespace = "GalraNo.Contract.OrganizationalUnits")]
+    public class Location : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

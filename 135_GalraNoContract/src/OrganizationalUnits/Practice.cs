@@ -2,9 +2,11 @@ namespace GalraNo.Contract.OrganizationalUnits
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.OrganizationalUnits")]
-    public class Practice
+    [DataContract(Name = "Practice", Namespace = "GalraNo.Contract.OrganizationalUnits")]
+    public class Practice : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string EnterpriseId { get; set; }
 

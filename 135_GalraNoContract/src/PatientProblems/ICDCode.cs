@@ -2,9 +2,9 @@ namespace GalraNo.Contract.PatientProblems
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientProblems")]
-    public class ICDCode
+    [DataContract(Name = "ICDCode", Namespace = "GalraNo.Contract.PatientProblems")]
+    public class ICDCode : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.PatientProblems
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientProblems")]
-    public class PatientProblemNote
+    [DataContract(Name = "PatientProblemNote", Namespace = "GalraNo.Contract.PatientProblems")]
+    public class PatientProblemNote : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.PatientProblems
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientProblems")]
-    public class PatientProblemRecord
+    [DataContract(Name = "PatientProblemRecord", Namespace = "GalraNo.Contract.PatientProblems")]
+    public class PatientProblemRecord : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public int CreatedBy { get; set; }
 

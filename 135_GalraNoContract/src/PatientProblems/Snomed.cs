@@ -2,9 +2,9 @@ namespace GalraNo.Contract.PatientProblems
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientProblems")]
-    public class Snomed
+    [DataContract(Name = "Snomed", Namespace = "GalraNo.Contract.PatientProblems")]
+    public class Snomed : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

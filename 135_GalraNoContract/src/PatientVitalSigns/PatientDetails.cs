@@ -2,9 +2,11 @@ namespace GalraNo.Contract.PatientVitalSigns
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
-    public class PatientDetails
+    [DataContract(Name = "PatientDetails", Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    public class PatientDetails : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool IsDiabetic { get; set; }
 

@@ -5,7 +5,7 @@ namespace GalraNo.Contract.PatientVitalSigns
     /// <summary>
     /// The age group vital-sign ranges are chosen by.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    [DataContract(Name = "PatientTypes", Namespace = "GalraNo.Contract.PatientVitalSigns")]
     public enum PatientTypes
     {
         [EnumMember]

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.PatientVitalSigns
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
-    public class PatientVitalSigns
+    [DataContract(Name = "PatientVitalSigns", Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    public class PatientVitalSigns : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public double BMI { get; set; }
 
@@ -34,19 +36,19 @@ namespace GalraNo.Contract.PatientVitalSigns
         public double WaistHipRatio { get; set; }
 
         [DataMember]
-        public string Height_Cm { get; set; }
+        public double? Height_Cm { get; set; }
 
         [DataMember]
-        public string Height_Ft { get; set; }
+        public double? Height_Ft { get; set; }
 
         [DataMember]
-        public string Height_In { get; set; }
+        public double? Height_In { get; set; }
 
         [DataMember]
-        public string HipCircumference_Cm { get; set; }
+        public double? HipCircumference_Cm { get; set; }
 
         [DataMember]
-        public string HipCircumference_In { get; set; }
+        public double? HipCircumference_In { get; set; }
 
         [DataMember]
         public DateTime MeasurementDate { get; set; }
@@ -55,15 +57,15 @@ namespace GalraNo.Contract.PatientVitalSigns
         public Guid PersonId { get; set; }
 
         [DataMember]
-        public string WaistCircumference_Cm { get; set; }
+        public double? WaistCircumference_Cm { get; set; }
 
         [DataMember]
-        public string WaistCircumference_In { get; set; }
+        public double? WaistCircumference_In { get; set; }
 
         [DataMember]
-        public string Weight_Kg { get; set; }
+        public double? Weight_Kg { get; set; }
 
         [DataMember]
-        public string Weight_Lb { get; set; }
+        public double? Weight_Lb { get; set; }
     }
 }

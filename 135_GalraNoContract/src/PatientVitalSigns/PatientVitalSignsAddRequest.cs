@@ -3,9 +3,11 @@ namespace GalraNo.Contract.PatientVitalSigns
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
-    public class PatientVitalSignsAddRequest
+    [DataContract(Name = "PatientVitalSignsAddRequest", Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    public class PatientVitalSignsAddRequest : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid EncounterLocationId { get; set; }
 

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.PatientVitalSigns
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
-    public class PatientVitalSignsSettings
+    [DataContract(Name = "PatientVitalSignsSettings", Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    public class PatientVitalSignsSettings : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public double BMIThresholdObese { get; set; }
 

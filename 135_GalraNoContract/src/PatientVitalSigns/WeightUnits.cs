@@ -2,7 +2,7 @@ namespace GalraNo.Contract.PatientVitalSigns
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PatientVitalSigns")]
+    [DataContract(Name = "WeightUnits", Namespace = "GalraNo.Contract.PatientVitalSigns")]
     public enum WeightUnits
     {
         [EnumMember]

@@ -6,9 +6,11 @@ namespace GalraNo.Contract.PersonLookup
     /// <summary>
     /// The person details a duplicate check looks for.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
-    public class DuplicateCheckRequest
+    [DataContract(Name = "DuplicateCheckRequest", Namespace = "GalraNo.Contract.PersonLookup")]
+    public class DuplicateCheckRequest : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public bool CheckDupeDemo { get; set; }
 

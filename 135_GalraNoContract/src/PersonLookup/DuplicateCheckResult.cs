@@ -2,9 +2,9 @@ namespace GalraNo.Contract.PersonLookup
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
-    public class DuplicateCheckResult
+    [DataContract(Name = "DuplicateCheckResult", Namespace = "GalraNo.Contract.PersonLookup")]
+    public class DuplicateCheckResult : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -6,9 +6,11 @@ namespace GalraNo.Contract.PersonLookup
     /// <summary>
     /// What a person search looks for and who may see the results.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
-    public class FilterCriteria
+    [DataContract(Name = "FilterCriteria", Namespace = "GalraNo.Contract.PersonLookup")]
+    public class FilterCriteria : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public SearchBy SearchBy { get; set; }
 

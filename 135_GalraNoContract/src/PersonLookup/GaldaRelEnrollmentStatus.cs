@@ -2,7 +2,7 @@ namespace GalraNo.Contract.PersonLookup
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
+    [DataContract(Name = "GaldaRelEnrollmentStatus", Namespace = "GalraNo.Contract.PersonLookup")]
     public enum GaldaRelEnrollmentStatus
     {
         [EnumMember]

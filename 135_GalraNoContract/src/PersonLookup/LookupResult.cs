@@ -6,9 +6,11 @@ namespace GalraNo.Contract.PersonLookup
     /// <summary>
     /// A person found by a search, as the lookup data access reads it.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.PersonLookup")]
-    public class LookupResult
+    [DataContract(Name = "LookupResult", Namespace = "GalraNo.Contract.PersonLookup")]
+    public class LookupResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public Guid PersonId { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.Persons
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Persons")]
-    public class Person
+    [DataContract(Name = "Person", Namespace = "GalraNo.Contract.Persons")]
+    public class Person : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string EnterpriseId { get; set; }
 

@@ -3,9 +3,11 @@ namespace GalraNo.Contract.Pharmacies
     using System;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Pharmacies")]
-    public class Pharmacy
+    [DataContract(Name = "Pharmacy", Namespace = "GalraNo.Contract.Pharmacies")]
+    public class Pharmacy : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string ActiveErxInd { get; set; }
 

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.Pharmacies
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Pharmacies")]
-    public class PharmacySearchCriteria
+    [DataContract(Name = "PharmacySearchCriteria", Namespace = "GalraNo.Contract.Pharmacies")]
+    public class PharmacySearchCriteria : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string AddressLine1 { get; set; }
 

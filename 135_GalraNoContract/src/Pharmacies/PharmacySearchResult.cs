@@ -3,9 +3,11 @@ namespace GalraNo.Contract.Pharmacies
     using System.Collections.Generic;
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Pharmacies")]
-    public class PharmacySearchResult
+    [DataContract(Name = "PharmacySearchResult", Namespace = "GalraNo.Contract.Pharmacies")]
+    public class PharmacySearchResult : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public List<string> Errors { get; set; }
 

@@ -2,9 +2,11 @@ namespace GalraNo.Contract.ProcedureMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ProcedureMaster")]
-    public class ProcedureMaster
+    [DataContract(Name = "ProcedureMaster", Namespace = "GalraNo.Contract.ProcedureMaster")]
+    public class ProcedureMaster : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string CPT4CodeId { get; set; }
 

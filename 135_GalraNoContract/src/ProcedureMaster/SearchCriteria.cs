@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ProcedureMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ProcedureMaster")]
-    public class SearchCriteria
+    [DataContract(Name = "SearchCriteria", Namespace = "GalraNo.Contract.ProcedureMaster")]
+    public class SearchCriteria : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

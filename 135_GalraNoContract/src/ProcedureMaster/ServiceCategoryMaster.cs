@@ -2,9 +2,9 @@ namespace GalraNo.Contract.ProcedureMaster
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.ProcedureMaster")]
-    public class ServiceCategoryMaster
+    [DataContract(Name = "ServiceCategoryMaster", Namespace = "GalraNo.Contract.ProcedureMaster")]
+    public class ServiceCategoryMaster : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.Providers
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Providers")]
-    public class Country
+    [DataContract(Name = "Country", Namespace = "GalraNo.Contract.Providers")]
+    public class Country : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.Providers
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.Providers")]
-    public class Provider
+    [DataContract(Name = "Provider", Namespace = "GalraNo.Contract.Providers")]
+    public class Provider : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

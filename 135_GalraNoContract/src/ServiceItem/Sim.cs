@@ -5,9 +5,11 @@ namespace GalraNo.Contract.ServiceItem
     /// <summary>
     /// A service item's billing details for a charge.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.ServiceItem")]
-    public class Sim
+    [DataContract(Name = "Sim", Namespace = "GalraNo.Contract.ServiceItem")]
+    public class Sim : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string CPT4Code { get; set; }
 

@@ -2,9 +2,9 @@ namespace GalraNo.Contract.TimeZones
 {
     using System.Runtime.Serialization;
 
-    [DataContract(Namespace = "GalraNo.Contract.TimeZones")]
-    public class TimeZone
+    [DataContract(Name = "TimeZone", Namespace = "GalraNo.Contract.TimeZones")]
+    public class TimeZone : IExtensibleDataObject
     {
-
+        public ExtensionDataObject ExtensionData { get; set; }
     }
 }

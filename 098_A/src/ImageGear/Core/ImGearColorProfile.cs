@@ -52,6 +52,15 @@ namespace ImageGear.Core
         }
     }
 
+    /// <summary>How colours outside the target's gamut are rendered in a profile conversion.</summary>
+    public enum ImGearRenderingIntents
+    {
+        PERCEPTUAL = 0,
+        RELATIVE_COLORIMETRIC = 1,
+        SATURATION = 2,
+        ABSOLUTE_COLORIMETRIC = 3,
+    }
+
     /// <summary>
     /// Whether colour conversion goes through ICC profiles, and the profiles it uses for RGB and
     /// CMYK. Profiles are off until EnableProfiles is set.
@@ -67,5 +76,33 @@ namespace ImageGear.Core
         public static ImGearColorProfile RgbProfile { get; set; }
 
         public static ImGearColorProfile CmykProfile { get; set; }
+
+        /// <summary>The rendering intent profile conversions use.</summary>
+        public static ImGearRenderingIntents RenderingIntent { get; set; }
+
+        /// <summary>The profile for pixels of colorSpace: the RGB or CMYK profile, else none.</summary>
+        internal static ImGearColorProfile E(ImGearColorSpace colorSpace)
+        {
+            switch (colorSpace.Color)
+            {
+                case ImGearColorSpaceIDs.RGB:
+                    return RgbProfile;
+                case ImGearColorSpaceIDs.CMYK:
+                    return CmykProfile;
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>The profile of a page: its own, else the one for its colour space.</summary>
+        internal static ImGearColorProfile E(ImGearPage page)
+        {
+            ImGearRasterPage raster = page as ImGearRasterPage;
+            if (raster != null && raster.ColorProfile != null)
+            {
+                return raster.ColorProfile;
+            }
+            return E(page.DIB.ColorSpace);
+        }
     }
 }

@@ -32,7 +32,5 @@ namespace ImageGear.Core
         RGBPA = RGB | Alpha | Premultiplied,
         RGBAEx = RGBA | Ex,
         RGBPAEx = RGBPA | Ex,
-        ImCsGrayscale = Gy,
-        ImCsBinary = I,
     }
 }

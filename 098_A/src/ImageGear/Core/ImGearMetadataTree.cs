@@ -30,10 +30,21 @@ namespace ImageGear.Core
             get { return children; }
         }
 
-        /// <summary>The first child, or null.</summary>
+        /// <summary>The first child, or null; setting it puts the node first, in place of the old one.</summary>
         public ImGearMetadataNode Child
         {
             get { return children.Count == 0 ? null : children[0]; }
+            set
+            {
+                if (children.Count != 0)
+                {
+                    children.Remove(children[0]);
+                }
+                if (value != null)
+                {
+                    children.Insert(0, value);
+                }
+            }
         }
 
         /// <summary>The data of the leaf child with the given tag, or null.</summary>

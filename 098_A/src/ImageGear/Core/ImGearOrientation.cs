@@ -13,7 +13,6 @@ namespace ImageGear.Core
         RIGHT_TOP = 6,
         RIGHT_BOTTOM = 7,
         LEFT_BOTTOM = 8,
-        ImOrientNormal = TOP_LEFT,
     }
 
     /// <summary>A page's orientation.</summary>

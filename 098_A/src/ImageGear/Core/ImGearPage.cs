@@ -33,8 +33,13 @@ namespace ImageGear.Core
             set { transparency = value; }
         }
 
+        object ICloneable.Clone()
+        {
+            return Clone();
+        }
+
         /// <summary>A deep copy: the pixels, metadata and orientation are copied.</summary>
-        public virtual object Clone()
+        public virtual ImGearPage Clone()
         {
             ImGearPage page = (ImGearPage)MemberwiseClone();
             page.metadata = (ImGearMetadataHead)metadata.Clone();

@@ -86,7 +86,7 @@ namespace ImageGear.Core
             set { colorProfile = value; }
         }
 
-        public override object Clone()
+        public override ImGearPage Clone()
         {
             ImGearRasterPage page = (ImGearRasterPage)base.Clone();
             page.dib = (ImGearDIB)dib.Clone();

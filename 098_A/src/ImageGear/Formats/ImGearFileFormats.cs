@@ -110,6 +110,7 @@ namespace ImageGear.Formats
         {
             HY info = filter.OO(io, pageIndex, true, filter.MO());
             ImGearRasterPage page = filter.RO(info);
+            page.DIB.AllocateImage();
             filter.QO(page, io, info);
             return page;
         }

@@ -18,4 +18,29 @@ namespace ImageGear.Formats
         DOUBLE = 12,
         STRING = 13,
     }
+
+    /// <summary>Sizes of the native data types.</summary>
+    internal static class ImGearNativeDataTypeHelper
+    {
+        /// <summary>The size in bytes of one value of the type.</summary>
+        public static int GetValueSize(ImGearNativeDataTypes type)
+        {
+            switch (type)
+            {
+                case ImGearNativeDataTypes.SHORT:
+                case ImGearNativeDataTypes.SSHORT:
+                    return 2;
+                case ImGearNativeDataTypes.LONG:
+                case ImGearNativeDataTypes.SLONG:
+                case ImGearNativeDataTypes.FLOAT:
+                    return 4;
+                case ImGearNativeDataTypes.RATIONAL:
+                case ImGearNativeDataTypes.SRATIONAL:
+                case ImGearNativeDataTypes.DOUBLE:
+                    return 8;
+                default:
+                    return 1;
+            }
+        }
+    }
 }

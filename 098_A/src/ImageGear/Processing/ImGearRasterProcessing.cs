@@ -61,6 +61,21 @@ namespace ImageGear.Processing
             page.ProcessingResult = SJ.D(page.DIB, ImGearContrastModes.AUTO, 0, page.DIB.ColorSpace.ColorChannelCount, region, false);
         }
 
+        /// <summary>
+        /// Puts width pixels of channels samples from source through a lookup table (an int
+        /// array indexed by sample) into target; without a table the samples are copied.
+        /// </summary>
+        internal static void L(ImGearArrayRef source, ImGearArrayRef target, int width, int channels, object table)
+        {
+            int[] lookup = table as int[];
+            int count = width * channels;
+            for (int i = 0; i < count; i++)
+            {
+                int value = Convert.ToInt32(source.Content.GetValue(source.Offset + i));
+                SK.R(target.Content, target.Offset + i, lookup == null ? value : lookup[value]);
+            }
+        }
+
         /// <summary>Scrambles the page's region of interest (the whole page without one) with password.</summary>
         public static void Encrypt(ImGearRasterPage page, string password)
         {

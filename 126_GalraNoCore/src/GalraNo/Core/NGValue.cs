@@ -25,18 +25,26 @@ namespace GalraNo.Core
             get { return IsNull; }
         }
 
+        public bool IsNullOrEmpty
+        {
+            get { return GetString().Length == 0; }
+        }
+
         public string GetString()
         {
             if (IsNull)
                 return string.Empty;
-            if (Value is DateTime)
-                return ((DateTime)Value).ToString("yyyyMMdd");
             return Convert.ToString(Value).TrimEnd();
         }
 
         public int GetInt32()
         {
             return Convert.ToInt32(Value is string ? ((string)Value).Trim() : Value);
+        }
+
+        public short GetInt16()
+        {
+            return Convert.ToInt16(Value is string ? ((string)Value).Trim() : Value);
         }
 
         public int GetInt32Safe()
@@ -74,6 +82,14 @@ namespace GalraNo.Core
             if (Value is byte[])
                 return new Guid((byte[])Value);
             return new Guid(Convert.ToString(Value).Trim());
+        }
+
+        /// <summary>
+        /// The text of a unique identifier, as the value holds it.
+        /// </summary>
+        public string GetGuid()
+        {
+            return GetString();
         }
 
         public Guid GetSysGuidSafe()

@@ -21,6 +21,7 @@ namespace GalraNo.Data
             DateTime wallTime;
             string abbreviation;
             dbHelper.GetLocalizedInfo(serverTime, ReferenceId, out wallTime, out abbreviation);
+            WallTime = wallTime;
             Abbreviation = abbreviation;
             TimeZoneInfo zone = dbHelper.GetTimeZone(ReferenceId);
             WallUtcOffset = zone == null ? dbHelper.ServerUtcOffset : zone.GetUtcOffset(wallTime);
@@ -35,6 +36,16 @@ namespace GalraNo.Data
         public string Abbreviation { get; private set; }
 
         public TimeSpan WallUtcOffset { get; private set; }
+
+        private DateTime WallTime { get; set; }
+
+        /// <summary>
+        /// The time as shown in the zone; a Z in the format stands for the zone's abbreviation.
+        /// </summary>
+        public string ToString(string format)
+        {
+            return WallTime.ToString(format.Replace("Z", "'" + Abbreviation + "'"));
+        }
 
         /// <summary>
         /// The server time of a wall time given in the zone.

@@ -4,8 +4,8 @@ namespace GalraNo.Data
 {
     /// <summary>
     /// The database server's clock and the time zones its rows refer to. A *_tz column holds the
-    /// reference id of a zone in time_zone_reference; zone names are tz database names (spaces
-    /// written as underscores). Time zones are enabled when that table lists any zone.
+    /// reference_id of a zone in timezone_xref; zone names are tz database names (spaces written
+    /// as underscores). Time zones are enabled when that table lists any zone.
     /// </summary>
     public class TimeZoneDbHelper
     {
@@ -45,7 +45,7 @@ namespace GalraNo.Data
 
         public bool TimeZonesEnabled
         {
-            get { return _client.ExecuteSmartValue("SELECT COUNT(*) FROM time_zone_reference").GetInt32Safe() > 0; }
+            get { return _client.ExecuteSmartValue("SELECT COUNT(*) FROM timezone_xref").GetInt32Safe() > 0; }
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace GalraNo.Data
         {
             if (string.IsNullOrEmpty(timeZone))
                 return 0;
-            return _client.ExecuteSmartValue("SELECT reference_id FROM time_zone_reference WHERE zone_name = @zone_name",
+            return _client.ExecuteSmartValue("SELECT reference_id FROM timezone_xref WHERE zone_name = @zone_name",
                 new SmartParam("@zone_name", timeZone.Replace(' ', '_'))).GetInt32Safe();
         }
 
@@ -63,7 +63,7 @@ namespace GalraNo.Data
         {
             if (referenceId == 0)
                 return null;
-            string zone = _client.ExecuteSmartValue("SELECT zone_name FROM time_zone_reference WHERE reference_id = @reference_id",
+            string zone = _client.ExecuteSmartValue("SELECT zone_name FROM timezone_xref WHERE reference_id = @reference_id",
                 new SmartParam("@reference_id", referenceId)).GetString();
             return zone.Length == 0 ? null : TimeZoneInfo.FindSystemTimeZoneById(zone);
         }

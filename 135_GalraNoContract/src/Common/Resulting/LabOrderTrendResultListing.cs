@@ -6,9 +6,11 @@ namespace GalraNo.Contract.Common.Resulting
     /// <summary>
     /// The results of one test over time.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Common.Resulting")]
-    public class LabOrderTrendResultListing
+    [DataContract(Name = "LabOrderTrendResultListing", Namespace = "GalraNo.Contract.Common.Resulting")]
+    public class LabOrderTrendResultListing : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string ResultName { get; set; }
 

@@ -6,9 +6,11 @@ namespace GalraNo.Contract.Common.Resulting
     /// <summary>
     /// One result of a test, as a trend listing shows it.
     /// </summary>
-    [DataContract(Namespace = "GalraNo.Contract.Common.Resulting")]
-    public class LabOrderTrendResultListingItem
+    [DataContract(Name = "LabOrderTrendResultListingItem", Namespace = "GalraNo.Contract.Common.Resulting")]
+    public class LabOrderTrendResultListingItem : IExtensibleDataObject
     {
+        public ExtensionDataObject ExtensionData { get; set; }
+
         [DataMember]
         public string Comment { get; set; }
 

@@ -4,7 +4,7 @@ using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.TIF;
 
-namespace ImageGear.Formats.TIF
+namespace A
 {
 	/// <summary>
 	/// Summary description for ImGearTIFFCommon.

@@ -1,6 +1,7 @@
 using System;
 
 using ImageGear.Core;
+using A;
 
 namespace ImageGear.Formats.TIF
 {

@@ -1,6 +1,7 @@
 using System;
     
 using ImageGear.Core;
+using A;
 using ImageGear.Formats;
     
 namespace ImageGear.Formats.TIF

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 
 using ImageGear.Core;
+using A;
 
 namespace ImageGear.Formats.TIF
 {

@@ -1,4 +1,5 @@
 using System.IO;
+using A;
     
 namespace ImageGear.Formats.TIF
 {

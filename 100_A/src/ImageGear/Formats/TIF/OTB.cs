@@ -1,4 +1,5 @@
 using ImageGear.Core;
+using A;
 
 namespace ImageGear.Formats.TIF
 {

@@ -1,12 +1,13 @@
+using System;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization;
 
 namespace GalraNo.iFX.Core
 {
     /// <summary>
-    /// Compares the record as the user saved it with the record read back from the database: the
-    /// required data members must be the same, or the save is refused.
+    /// Compares the record as the user saved it with the record read back from the database: every
+    /// data member the saved record gives a value must have come back the same, or the save is
+    /// refused. Members the user left empty (the database fills them) are not compared.
     /// </summary>
     public static class PatientSafetyCheck
     {
@@ -17,8 +18,11 @@ namespace GalraNo.iFX.Core
 
             foreach (CompareResult difference in cached.CompareTo(stored))
             {
-                var member = typeof(T).GetProperty(difference.PropertyName).GetCustomAttributes(typeof(DataMemberAttribute), true).Cast<DataMemberAttribute>().FirstOrDefault();
-                if (member != null && member.IsRequired)
+                var property = typeof(T).GetProperty(difference.PropertyName);
+                object value = difference.OriginalValue;
+                bool empty = value == null || value as string == string.Empty
+                    || (property.PropertyType.IsValueType && value.Equals(Activator.CreateInstance(property.PropertyType)));
+                if (!empty && property.GetCustomAttributes(typeof(DataMemberAttribute), true).Any())
                     throw new PatientSafetyException(typeof(T).Name + "." + difference.PropertyName + " differs from the saved value.");
             }
         }

@@ -1,4 +1,4 @@
-namespace GalraNo.Contract.Audit.Common
+namespace GalraNo.Audit.Client
 {
     using System;
 

@@ -1,8 +1,9 @@
-namespace GalraNo.Contract.Audit.Common
+namespace GalraNo.Audit.Client
 {
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using GalraNo.Contract.Audit.Common;
     using GalraNo.iFX.Core;
 
     public static class DataTrailHelper

@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using System.ServiceModel;
+using GalraNo.Contract.PersonLookup;
+using GalraNo.DataAccess.PersonAccessibility;
+
+namespace GalraNo.DataAccess.PersonLookup
+{
+    /// <summary>
+    /// Finds the persons that match the criteria, within the rules.
+    /// </summary>
+    [ServiceContract(Namespace = "http://www.galrano.example")]
+    public interface IPersonLookup : GalraNo.iFX.Contract.IService
+    {
+        [OperationContract]
+        IEnumerable<LookupResult> Find(FilterCriteria filterCriteria, Rules rules);
+    }
+}
