@@ -140,6 +140,15 @@ namespace A
             WriteNumber(value, 4);
         }
 
+        /// <summary>Writes count shorts of data from offset, each in the byte order FC.</summary>
+        public void XB(short[] data, int offset, int count)
+        {
+            for (int i = offset; i < offset + count; i++)
+            {
+                WriteNumber(data[i], 2);
+            }
+        }
+
         private long ReadNumber(int size)
         {
             VB(number, 0, size);

@@ -116,6 +116,24 @@ namespace A
             return GO(stream);
         }
 
+        /// <summary>True when the stream holds this format, with what the load options and info tell of the file.</summary>
+        protected bool SN(FH stream, ImGearLoadOptions loadOptions, ref DY info)
+        {
+            return GO(stream, ref info);
+        }
+
+        /// <summary>Reads the metadata of page pageIndex alone.</summary>
+        public virtual ImGearMetadataHead DO(FH stream, int pageIndex, ImGearLoadOptions loadOptions)
+        {
+            ImGearMetadataHead head = new ImGearMetadataHead();
+            HY info = OO(stream, pageIndex, true, MO());
+            if (info.WL != null)
+            {
+                head.Children.Add(info.WL);
+            }
+            return head;
+        }
+
         /// <summary>Reads what the whole file holds; null from a filter that reads no such thing.</summary>
         public virtual JY ZO(FH stream, bool loadMetadata, CY parameters)
         {

@@ -6,6 +6,10 @@ CREATE TABLE configuration_options (
     instance_name varchar(30) NOT NULL,
     key_name varchar(60) NOT NULL,
     option_value varchar(255) NULL,
+    created_by int NULL,
+    modified_by int NULL,
+    create_timestamp datetime NULL,
+    modify_timestamp datetime NULL,
     PRIMARY KEY (app_name, instance_name, key_name)
 );
 
@@ -32,13 +36,15 @@ CREATE TABLE accounts (
 );
 
 CREATE TABLE all_appointments (
+    appointment_date varchar(20) NULL,
     appt_date varchar(20) NULL,
     begintime varchar(255) NULL
 );
 
 CREATE TABLE allergy_delete_reason (
     comments varchar(255) NULL,
-    provider_id uniqueidentifier NULL
+    provider_id uniqueidentifier NULL,
+    sort_order varchar(255) NULL
 );
 
 CREATE TABLE allergy_mstr (
@@ -67,17 +73,25 @@ CREATE TABLE appointments (
     appt_type varchar(255) NULL,
     begintime varchar(255) NULL,
     cancel_ind char(1) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
     delete_ind char(1) NULL,
+    description varchar(255) NULL,
     details varchar(255) NULL,
+    duration varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    endtime varchar(255) NULL,
     enterprise_id varchar(255) NULL,
     event_id uniqueidentifier NULL,
+    location_id uniqueidentifier NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL,
     rendering_provider_id uniqueidentifier NULL,
     resched_ind char(1) NULL,
+    room varchar(255) NULL,
+    status varchar(255) NULL,
     workflow_room varchar(255) NULL,
     workflow_status varchar(255) NULL
 );
@@ -91,7 +105,8 @@ CREATE TABLE audit_log (
 );
 
 CREATE TABLE btu_version (
-    btu_version varchar(255) NULL
+    btu_version varchar(255) NULL,
+    create_timestamp datetime NULL
 );
 
 CREATE TABLE charges (
@@ -356,7 +371,8 @@ CREATE TABLE events (
 
 CREATE TABLE ext_charge_holding_tank (
     enc_id uniqueidentifier NULL,
-    practice_id varchar(255) NULL
+    practice_id varchar(255) NULL,
+    transaction_id uniqueidentifier NULL
 );
 
 CREATE TABLE hopi_ (
@@ -536,6 +552,10 @@ CREATE TABLE mstr_lists (
     show_in_emr_ind char(1) NULL
 );
 
+CREATE TABLE ng_export (
+    enc_id uniqueidentifier NULL
+);
+
 CREATE TABLE notes (
     appt_id uniqueidentifier NULL,
     delete_ind char(1) NULL,
@@ -545,6 +565,7 @@ CREATE TABLE notes (
 CREATE TABLE page (
     create_timestamp datetime NULL,
     create_timestamp_tz int NULL,
+    delete_ind char(1) NULL,
     document_id uniqueidentifier NULL,
     file_name varchar(255) NULL,
     location varchar(255) NULL,
@@ -642,6 +663,7 @@ CREATE TABLE patient_allergy (
 );
 
 CREATE TABLE patient_allergy_reactions (
+    modify_timestamp datetime NULL,
     patient_allergy_id uniqueidentifier NULL,
     reaction_code varchar(255) NULL,
     reaction_desc varchar(255) NULL
@@ -736,6 +758,7 @@ CREATE TABLE patient_encounter (
     cob1_payer_id uniqueidentifier NULL,
     cob1_person_payer_id uniqueidentifier NULL,
     create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
     created_by int NULL,
     discharge_date varchar(20) NULL,
     enc_id uniqueidentifier NULL,
@@ -783,8 +806,11 @@ CREATE TABLE patient_group_members (
 
 CREATE TABLE patient_ics_images (
     document_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
+    person_id uniqueidentifier NULL,
+    practice_id varchar(255) NULL,
     signoff_status varchar(255) NULL
 );
 
@@ -809,13 +835,23 @@ CREATE TABLE patient_images (
 );
 
 CREATE TABLE patient_medication (
+    date_stopped varchar(255) NULL,
+    enc_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    practice_id varchar(255) NULL,
+    start_date varchar(20) NULL
+);
+
+CREATE TABLE patient_notes (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL
 );
 
-CREATE TABLE patient_notes (
-    enc_id uniqueidentifier NULL,
+CREATE TABLE patient_problems (
+    delete_ind char(1) NULL,
+    enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL
 );
@@ -894,6 +930,8 @@ CREATE TABLE person (
     date_of_birth varchar(20) NULL,
     day_phone varchar(255) NULL,
     day_phone_ext varchar(255) NULL,
+    delete_ind char(1) NULL,
+    doc_type_id uniqueidentifier NULL,
     email_address varchar(255) NULL,
     first_name varchar(255) NULL,
     home_phone varchar(255) NULL,
@@ -1058,6 +1096,9 @@ CREATE TABLE resources (
 );
 
 CREATE TABLE rx_refill_request (
+    matched_person_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    refill_response varchar(255) NULL,
     workflow_task_id uniqueidentifier NULL
 );
 
@@ -1082,6 +1123,11 @@ CREATE TABLE signoff_map (
 
 CREATE TABLE signoff_queue (
     item_key varchar(255) NULL
+);
+
+CREATE TABLE sysobjects (
+    name varchar(255) NULL,
+    xtype varchar(255) NULL
 );
 
 CREATE TABLE system_counters (
@@ -1519,6 +1565,15 @@ CREATE TABLE zip_code_mstr (
 );
 GO
 
+-- Whether an encounter is locked (Y or N).
+CREATE FUNCTION dbo.fn_is_encounter_Locked (@enc_id uniqueidentifier)
+RETURNS char(1)
+AS
+BEGIN
+    RETURN (SELECT ISNULL(MAX(lock_ind), 'N') FROM patient_encounter WHERE enc_id = @enc_id);
+END
+GO
+
 -- The file vault's binary stores, one a repository.
 CREATE TABLE binarydataimg (
     enterprise_id char(5) NULL,
@@ -1793,5 +1848,43 @@ BEGIN
       AND status = 'P'
       AND (CHARINDEX(@pi_searchtext, [Item Name]) > 0 OR CHARINDEX(@pi_searchtext, last_name) > 0 OR CHARINDEX(@pi_searchtext, first_name) > 0)
     ORDER BY create_timestamp DESC;
+END
+GO
+
+-- A new appointment with the resources it books (the ids listed in @pi_resources_id).
+CREATE PROCEDURE ng_add_appointment
+    @po_result_code smallint OUTPUT,
+    @po_result_message varchar(255) OUTPUT,
+    @pi_user_id int,
+    @pi_insert_resources_ind char(1),
+    @pi_resources_id nvarchar(4000),
+    @pi_practice_id char(4),
+    @pi_appt_date char(8),
+    @pi_begintime char(4),
+    @pi_endtime char(4),
+    @pi_event_id uniqueidentifier,
+    @pi_duration int,
+    @pi_appt_type char(1),
+    @pio_appt_id uniqueidentifier OUTPUT,
+    @pi_location_id uniqueidentifier,
+    @pi_call_ng_update_slot_from_appt int = 0,
+    @pi_rendering_provider_id uniqueidentifier = NULL,
+    @pi_workflow_status varchar(30) = NULL,
+    @pi_details varchar(255) = NULL,
+    @pi_person_id uniqueidentifier = NULL
+AS
+BEGIN
+    SET @pio_appt_id = NEWID();
+    INSERT INTO appointments (appt_id, practice_id, appt_date, begintime, endtime, event_id, duration, appt_type, location_id,
+        rendering_provider_id, workflow_status, details, person_id, cancel_ind, delete_ind, created_by, create_timestamp, modified_by, modify_timestamp)
+    VALUES (@pio_appt_id, @pi_practice_id, @pi_appt_date, @pi_begintime, @pi_endtime, @pi_event_id, @pi_duration, @pi_appt_type, @pi_location_id,
+        @pi_rendering_provider_id, @pi_workflow_status, @pi_details, @pi_person_id, 'N', 'N', @pi_user_id, GETDATE(), @pi_user_id, GETDATE());
+    INSERT INTO appointment_members (appt_id, appt_date, practice_id, resource_id, delete_ind)
+        SELECT @pio_appt_id, @pi_appt_date, @pi_practice_id, r.resource_id, 'N'
+        FROM resources r
+        WHERE @pi_insert_resources_ind = 'Y' AND r.practice_id = @pi_practice_id
+          AND CHARINDEX(CONVERT(varchar(36), r.resource_id), @pi_resources_id) > 0;
+    SET @po_result_code = 0;
+    SET @po_result_message = '';
 END
 GO

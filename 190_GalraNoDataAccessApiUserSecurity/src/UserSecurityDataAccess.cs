@@ -106,8 +106,7 @@ namespace GalraNo.DataAccess.Api.UserSecurity
         [OperationBehavior(TransactionScopeRequired = false)]
         public void RefreshListCache()
         {
-            // TEMP until GalraNo.iFX.Cache holds a way to read the lists again.
-            throw new NotSupportedException();
+            ListCache.Refresh();
         }
     }
 }

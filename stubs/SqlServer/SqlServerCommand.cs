@@ -183,6 +183,7 @@ namespace GalraNo.Stubs.SqlServer
         /// </summary>
         private T Execute<T>(string statement, Dictionary<string, object> variables, Func<SqliteCommand, T> execute)
         {
+            statement = SqlServerDialect.ExpandFunctions(statement, _connection.Functions);
             var command = new SqliteCommand(SqlServerDialect.Rewrite(statement), _connection.Inner, (SqliteTransaction)DbTransaction);
             foreach (string name in Regex.Matches(command.CommandText, @"@\w+").Cast<Match>().Select(m => m.Value).Distinct())
             {

@@ -2,6 +2,7 @@
 // is created from the schema script (the "Schema" key, or sql/schema.sql in the application
 // folder) on first open.
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 using System.IO;
@@ -23,6 +24,11 @@ namespace GalraNo.Stubs.SqlServer
         {
             get { return _inner; }
         }
+
+        /// <summary>
+        /// The schema's scalar functions by name: their parameters (comma separated) and body.
+        /// </summary>
+        internal Dictionary<string, string[]> Functions { get; private set; }
 
         public override string ConnectionString
         {
@@ -67,6 +73,13 @@ namespace GalraNo.Stubs.SqlServer
                 SqlServerDialect.LoadSchema(_inner, File.ReadAllText(schema));
             }
             SqlServerDialect.CreateSystemViews(_inner);
+            Functions = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+            using (var command = new SqliteCommand("SELECT name, parameters, body FROM standin_functions", _inner))
+            using (SqliteDataReader reader = command.ExecuteReader())
+            {
+                while (reader.Read())
+                    Functions[reader.GetString(0)] = new[] { reader.GetString(1), reader.GetString(2) };
+            }
         }
 
         public override void Close()

@@ -1,6 +1,7 @@
 // Stand-in for SQL Server: what of its dialect SQLite lacks, rewritten statement by statement, and
 // the loading of the schema script (T-SQL batches separated by GO, stored procedures included).
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using Mono.Data.Sqlite;
@@ -29,6 +30,31 @@ namespace GalraNo.Stubs.SqlServer
             Match top = Regex.Match(sql, @"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*(?:\(\s*(\w+|@\w+)\s*\)|(\d+|@\w+))\s*", Options);
             if (top.Success)
                 sql = top.Groups[1].Value + sql.Substring(top.Length) + " LIMIT " + (top.Groups[2].Success ? top.Groups[2].Value : top.Groups[3].Value);
+            return sql;
+        }
+
+        /// <summary>
+        /// Puts the body of each scalar function of the schema in place of its calls, with the
+        /// call's arguments for the function's parameters.
+        /// </summary>
+        public static string ExpandFunctions(string sql, IDictionary<string, string[]> functions)
+        {
+            foreach (KeyValuePair<string, string[]> function in functions)
+            {
+                Match call;
+                while ((call = Regex.Match(sql, @"(?:\bdbo\.)?\b" + function.Key + @"\s*\(", Options)).Success)
+                {
+                    int end = call.Index + call.Length;
+                    for (int depth = 0; depth > 0 || sql[end] != ')'; end++)
+                        depth += sql[end] == '(' ? 1 : sql[end] == ')' ? -1 : 0;
+                    string[] arguments = Split(sql.Substring(call.Index + call.Length, end - call.Index - call.Length), ',').ToArray();
+                    string[] parameters = function.Value[0].Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+                    string body = function.Value[1];
+                    for (int i = 0; i < parameters.Length; i++)
+                        body = Regex.Replace(body, parameters[i] + @"\b", "(" + arguments[i].Trim() + ")", Options);
+                    sql = sql.Substring(0, call.Index) + "(" + body + ")" + sql.Substring(end + 1);
+                }
+            }
             return sql;
         }
 
@@ -78,12 +104,18 @@ namespace GalraNo.Stubs.SqlServer
             using (SqliteTransaction transaction = connection.BeginTransaction())
             {
                 Run(connection, "CREATE TABLE standin_procedures (name varchar(128) COLLATE NOCASE PRIMARY KEY, body text)");
+                Run(connection, "CREATE TABLE standin_functions (name varchar(128) COLLATE NOCASE PRIMARY KEY, parameters text, body text)");
                 Run(connection, "CREATE TABLE INFORMATION_SCHEMA_PARAMETERS (SPECIFIC_NAME varchar(128) COLLATE NOCASE, PARAMETER_NAME varchar(128) COLLATE NOCASE, ORDINAL_POSITION int, PARAMETER_MODE varchar(10), DATA_TYPE varchar(128), PARAMETER_DEFAULT text)");
                 script = Regex.Replace(script, @"^\s*--.*$", string.Empty, RegexOptions.Multiline);
                 foreach (string batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.IgnoreCase | RegexOptions.Multiline))
                 {
                     Match procedure = Regex.Match(batch, @"^\s*CREATE\s+PROC(?:EDURE)?\s+(?:dbo\.)?\[?(\w+)\]?(.*?)\bAS\b(.*)$", Options);
-                    if (procedure.Success)
+                    Match function = Regex.Match(batch, @"^\s*CREATE\s+FUNCTION\s+(?:dbo\.)?\[?(\w+)\]?\s*\((.*?)\)\s*RETURNS\s+.*?\bAS\s+BEGIN\s+RETURN\s*(.*?);?\s*END\s*$", Options);
+                    if (function.Success)
+                        Run(connection, "INSERT INTO standin_functions (name, parameters, body) VALUES (@name, @parameters, @body)",
+                            "@name", function.Groups[1].Value, "@parameters", string.Join(",", Regex.Matches(function.Groups[2].Value, @"@\w+").Cast<Match>().Select(m => m.Value)),
+                            "@body", function.Groups[3].Value);
+                    else if (procedure.Success)
                         AddProcedure(connection, procedure.Groups[1].Value, procedure.Groups[2].Value, procedure.Groups[3].Value);
                     else if (batch.Trim().Length > 0)
                     {

@@ -70,7 +70,7 @@ public class ServerManagementTests
                     Control<TextBox>(cred, "_password2TextBox").Text = "secret";
                     Control<TextBox>(cred, "_domainTextBox").Text = "LAB";
                     Control<Button>(cred, "_addCredentialButton").PerformClick();
-                    Control<Button>(cred, "_doneButton").PerformClick();
+                    ((Button)cred.Controls.Find("_doneButton", true).Single()).PerformClick();
                 });
                 Control<Button>(dlg, "_createNewUserCredentialButton").PerformClick();
                 Control<Button>(dlg, "_cancelButton").PerformClick();

@@ -10,6 +10,8 @@ using System.Windows.Forms;
 /// </summary>
 static class Ui
 {
+    private static List<string> _messages = new List<string>();
+
     /// <summary>Runs act on the next shown form of type T, from inside its modal loop.</summary>
     public static void When<T>(Action<T> act) where T : Form
     {
@@ -19,7 +21,13 @@ static class Ui
             T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
             if (form == null) return;
             timer.Dispose();
-            act(form);
+            // Posted, not run in the tick, so the dialogs it opens still get their timers.
+            // A failing step closes the dialog and is kept with the message boxes.
+            form.BeginInvoke((MethodInvoker)(() =>
+            {
+                try { act(form); }
+                catch (Exception ex) { _messages.Add(ex.ToString()); form.Close(); }
+            }));
         };
         timer.Start();
     }
@@ -30,7 +38,7 @@ static class Ui
     /// </summary>
     public static List<string> CatchMessageBoxes()
     {
-        List<string> messages = new List<string>();
+        List<string> messages = _messages = new List<string>();
         Timer timer = new Timer { Interval = 200 };
         timer.Tick += (s, e) =>
         {

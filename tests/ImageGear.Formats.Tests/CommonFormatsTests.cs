@@ -15,6 +15,7 @@ namespace ImageGear.Formats.Tests
         static CommonFormatsTests()
         {
             ImGearFileFormats.Filters.Add(new ZWB());
+            ImGearFileFormats.Filters.Add(new ESB());
         }
 
         private static ImGearRasterPage MakeRgbPage(int width, int height)
@@ -52,6 +53,21 @@ namespace ImageGear.Formats.Tests
                     Assert.Equal(((byte[])expected.Content)[expected.Offset + i], ((byte[])actual.Content)[actual.Offset + i]);
                 }
             }
+        }
+
+        [Fact]
+        public void ClipboardFileRoundTripKeepsThePixels()
+        {
+            ImGearRasterPage page = MakeRgbPage(4, 2);
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.CLP << 16));
+
+            stream.Position = 0;
+            Assert.Equal(ImGearFormats.CLP, ImGearFileFormats.Detect(stream).ID);
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            ImGearArrayRef expected = page.DIB.GetRaster(1);
+            ImGearArrayRef actual = loaded.DIB.GetRaster(1);
+            Assert.Equal(((byte[])expected.Content)[expected.Offset + 11], ((byte[])actual.Content)[actual.Offset + 11]);
         }
     }
 }

@@ -380,8 +380,8 @@ namespace GalraNo.ServiceManager.Console.Dialogs
         /// </summary>
         private static String EnsureInsideFolder(String baseFolder, String path)
         {
-            String root = System.IO.Path.GetFullPath(baseFolder + "\\");
-            String full = System.IO.Path.GetFullPath(path);
+            String root = System.IO.Path.GetFullPath((baseFolder + "\\").Replace('\\', System.IO.Path.DirectorySeparatorChar));
+            String full = System.IO.Path.GetFullPath(path.Replace('\\', System.IO.Path.DirectorySeparatorChar));
             if (!full.StartsWith(root, StringComparison.OrdinalIgnoreCase))
             {
                 throw new InvalidDataException(String.Format("The path '{0}' lies outside '{1}'.", path, root));

@@ -9,4 +9,3 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.CameraRaw")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.JPEG2K")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
-[assembly: InternalsVisibleTo("ImageGear.Formats.Tests")]

@@ -43,13 +43,13 @@ namespace A
         public override FX DP(ImageGear.Core.ImGearRasterPage page, CY parameters, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSaveOptions options, bool flag)
         {
             ArrayList list = new ArrayList();
-            int index_BW = list.Add(new MX(ImGearColorSpaceIDs.BW, 1, 0, null));
-            list.Add(new MX(ImGearColorSpaceIDs.BW, 8, 0, null));
-            list.Add(new MX(ImGearColorSpaceIDs.BW, 16, 0, null));
+            int index_BW = list.Add(new MX(ImGearColorSpaceIDs.Gy, 1, 0, null));
+            list.Add(new MX(ImGearColorSpaceIDs.Gy, 8, 0, null));
+            list.Add(new MX(ImGearColorSpaceIDs.Gy, 16, 0, null));
             list.Add(new MX(ImGearColorSpaceIDs.RGB, 8, 0, null));
             list.Add(new MX(ImGearColorSpaceIDs.RGB, 16, 0, null));
 
-            FX encoder_to_use = OX.U(page, list, options, flag);
+            FX encoder_to_use = ACB.U(page, list, options, flag);
             return encoder_to_use;
         }
 
@@ -58,7 +58,7 @@ namespace A
             PbmImage pbm = (PbmImage)image;
             ImGearRasterPage page = null;
             int[] bits;
-            ImGearResolution resolution = default(ImGearResolution);
+            ImGearResolution resolution = new ImGearResolution();
             resolution.Units = default(ImGearResolutionUnits);
             resolution.XNumerator = resolution.YNumerator = 0;
             resolution.XDenominator = 1;
@@ -69,7 +69,7 @@ namespace A
                 case PlainBitmap:
                 case RawBitmap:
                     bits = new int[1] {1};
-                    page = new ImGearRasterPage(pbm.Header.Width, pbm.Header.Height, new ImGearColorSpace(ImGearColorSpaceIDs.BW), bits, false);
+                    page = new ImGearRasterPage(pbm.Header.Width, pbm.Header.Height, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), bits, false);
                     break;
                 case PlainGray:
                 case RawGray:
@@ -82,7 +82,7 @@ namespace A
                     {
                         bits[0] = 8;
                     }
-                    page = new ImGearRasterPage(pbm.Header.Width, pbm.Header.Height, new ImGearColorSpace(ImGearColorSpaceIDs.BW), bits, false);
+                    page = new ImGearRasterPage(pbm.Header.Width, pbm.Header.Height, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), bits, false);
                     break;
                 case PlainColor:
                 case RawColor:
@@ -112,7 +112,7 @@ namespace A
                 return false;
             }
 
-            stream.FC = XY.C;
+            stream.FC = XY.B;
 
             byte first = stream.UB();
 
@@ -165,7 +165,7 @@ namespace A
                 }
             }
 
-            stream.SB(-1L, EZ.J);
+            stream.SB(-1L, EZ.B);
         }
 
         private byte[] ReadComment(FH stream, long end)
@@ -189,14 +189,14 @@ namespace A
 
                 if (num2 > 1)
                 {
-                    stream.SB(position, EZ.I);
+                    stream.SB(position, EZ.A);
                     buffer = stream.PC(num2 - 1);
                 }
                 this.SkipWhitespace(stream, end);
             }
             else
             {
-                long position2 = stream.SB(-1L, EZ.J);
+                long position2 = stream.SB(-1L, EZ.B);
             }
 
             return buffer;
@@ -223,9 +223,9 @@ namespace A
         public override HY OO(FH stream, int index, bool readMetadata, CY parameters)
         {
             PbmImage new_pbm = new PbmImage();
-            stream.SB(0L, EZ.K);
+            stream.SB(0L, EZ.C);
             new_pbm.EndPosition = stream.PB;
-            stream.SB(1L, EZ.I);
+            stream.SB(1L, EZ.A);
             new_pbm.Header.SubType = (char)stream.UB();
 
             if ((((new_pbm.Header.SubType == PlainBitmap) || (new_pbm.Header.SubType == PlainGray)) || (new_pbm.Header.SubType == PlainColor)))
@@ -261,15 +261,15 @@ namespace A
             if (readMetadata) //if I need metadata
             {
                 new_pbm.WL = new ImGearMetadataTree(ImGearMetadataFormats.PBM, HeaderTag);
-                int child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, SubTypeTag, new_pbm.Header.SubType, ImGearNativeDataTypes.CharString, true));
-                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, WidthTag, new_pbm.Header.Width, ImGearNativeDataTypes.Int32Bit, true));
-                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, HeightTag, new_pbm.Header.Height, ImGearNativeDataTypes.Int32Bit, true));
-                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, MaxValueTag, new_pbm.Header.MaxValue, ImGearNativeDataTypes.Int32Bit, true));
-                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, BitsPerChannelTag, new_pbm.Header.BitsPerChannel, ImGearNativeDataTypes.Int32Bit, true));
+                int child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, SubTypeTag, new_pbm.Header.SubType, ImGearNativeDataTypes.ASCII, true));
+                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, WidthTag, new_pbm.Header.Width, ImGearNativeDataTypes.SLONG, true));
+                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, HeightTag, new_pbm.Header.Height, ImGearNativeDataTypes.SLONG, true));
+                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, MaxValueTag, new_pbm.Header.MaxValue, ImGearNativeDataTypes.SLONG, true));
+                child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, BitsPerChannelTag, new_pbm.Header.BitsPerChannel, ImGearNativeDataTypes.SLONG, true));
 
                 if ((new_pbm.Header.SubType == PlainBitmap) || (new_pbm.Header.SubType == PlainGray) || (new_pbm.Header.SubType == PlainColor))
                 {
-                    child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, CommentTag, new_pbm.Header.Comment, ImGearNativeDataTypes.UnicodeString, false));
+                    child_pos = new_pbm.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PBM, CommentTag, new_pbm.Header.Comment, ImGearNativeDataTypes.STRING, false));
                 }
             }
             return new_pbm;
@@ -346,7 +346,7 @@ namespace A
             pbm_instance.Header.Width = page.DIB.Width;
             pbm_instance.Header.Height = page.DIB.Height;
 
-            stream.FC = XY.C;
+            stream.FC = XY.B;
             stream.XB((byte)MagicPrefix);
             stream.XB((byte)(pbm_instance.Header.SubType));
 
@@ -553,13 +553,13 @@ namespace A
             char imageType = ' ';
             ImGearDIB pbm_image = page.DIB;
             PbmOptions pbm_options = (PbmOptions)parameters;
-            DFB num = (((compression == ImageGear.Formats.ImGearCompressions.None) || (compression == (ImageGear.Formats.ImGearCompressions)1)) || (compression == ImageGear.Formats.ImGearCompressions.MSB)) ? DFB.B : DFB.A;
+            DFB num = (((compression == ImageGear.Formats.ImGearCompressions.NONE) || (compression == (ImageGear.Formats.ImGearCompressions)1)) || (compression == ImageGear.Formats.ImGearCompressions.NONE)) ? DFB.B : DFB.A;
             FX saveOutType = base.DP(page, parameters, compression, options);
             try
             {
                 if (saveOutType == null)
                 {
-                    ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.CannotCreateDataObject, JMB.B(448), 10, (int)compression);
+                    ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.CAN_NOT_SAVE, JMB.B(448), 10, (int)compression);
                 }
 
                 this.WriteHeader(page, stream, num, saveOutType, ref imageType);
@@ -651,11 +651,11 @@ namespace A
             }
             catch (System.IO.EndOfStreamException)
             {
-                ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.InternalError, JMB.B(823));
+                ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.INTERNAL_ERROR, JMB.B(823));
             }
             finally
             {
-                stream.SB(0L, EZ.I);
+                stream.SB(0L, EZ.A);
             }
         }
 
@@ -730,11 +730,11 @@ namespace A
             }
             catch (System.IO.EndOfStreamException)
             {
-                ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.InternalError, JMB.B(888));
+                ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.INTERNAL_ERROR, JMB.B(888));
             }
             finally
             {
-                long tmp2 = stream.SB(0L, EZ.I);
+                long tmp2 = stream.SB(0L, EZ.A);
             }
         }
 
@@ -792,7 +792,7 @@ namespace A
             }
             finally
             {
-                long tmp2 = stream.SB(0L, EZ.I);
+                long tmp2 = stream.SB(0L, EZ.A);
             }
         }
 
@@ -822,7 +822,7 @@ namespace A
             }
             finally
             {
-                stream.SB(0L, EZ.I);
+                stream.SB(0L, EZ.A);
             }
         }
 
@@ -872,11 +872,11 @@ namespace A
                 {
                     if (Header.SubType == PlainBitmap || Header.SubType == PlainGray || Header.SubType == PlainColor)
                     {
-                        return ImGearCompressions.LogicalRle;
+                        return ImGearCompressions.NONE;
                     }
                     else
                     {
-                        return ImGearCompressions.MSB;
+                        return ImGearCompressions.NONE;
                     }
                 }
             }
@@ -916,9 +916,9 @@ namespace A
             public FFB(FH source)
             {
                 long position = source.PB;
-                long position2 = source.SB(0L, EZ.K);
+                long position2 = source.SB(0L, EZ.C);
                 this.end = source.PB;
-                source.SB(position, EZ.I);
+                source.SB(position, EZ.A);
                 this.stream = source;
 
                 this.current = source.UB();

@@ -250,7 +250,7 @@ internal class IGB : KY
 		{
 			if (lineCounter == 0)
 			{
-				stream.XB(0x20); /* start each line with a space */
+				stream.XB((byte)0x20); /* start each line with a space */
 			}
 			WriteValue(stream, values[i]);
 			if (lineCounter == ValuesPerLine)
@@ -406,7 +406,7 @@ internal class IGB : KY
 		info.BM(stream);
 		if (createMetadata)
 		{
-            info.WL = new ImGearMetadataTree(ImGearMetadataFormats.XBM, (long)ImGearMetadataFormats.XBM);
+            info.WL = new ImGearMetadataTree(ImGearMetadataFormats.XBM, (int)ImGearMetadataFormats.XBM);
 		}
 		return info;
 	}
@@ -578,6 +578,7 @@ internal class IGB : KY
 					JB = FGB.C;
 				}
 			}
+			stream.SB(dataStart, EZ.A);
 			base.YL = new ImGearRGBQuad[2] { new ImGearRGBQuad(), new ImGearRGBQuad() };
             base.YL[0].Red = base.YL[0].Green = base.YL[0].Blue = 0xFF;
             base.YL[1].Red = base.YL[1].Green = base.YL[1].Blue = 0;

@@ -61,7 +61,7 @@ namespace A
         {
             // Rewind first, because the signature check may already have advanced the stream past
             // the first two bytes.
-            stream.FC = XY.SEEK_SET;
+            stream.FC = XY.A;
             ImageInfo info = new ImageInfo();
             // Header fields are read strictly in file order; 13 shorts, 2 bytes, 1 int and 480
             // text bytes give 26 + 2 + 4 + 480 = 512 bytes, so adding, removing or reordering a
@@ -124,7 +124,7 @@ namespace A
             // Only a single 1-bit entry is offered, so the save path can accept no other color
             // space.
             int index = arrayList.Add(new MX((ImGearColorSpaceIDs)3, 1, 0, null));
-            FX m = OX.U(page, arrayList, saveOptions, flag);
+            FX m = ACB.U(page, arrayList, saveOptions, flag);
             return m;
         }
 

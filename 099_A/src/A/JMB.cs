@@ -18,12 +18,21 @@ namespace A
 				byte[] tmp_key_bytes = Convert.FromBase64String(s);
                 s = Encoding.UTF8.GetString(tmp_key_bytes, 0, tmp_key_bytes.Length);
                 System.IO.Stream manifest_stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(s);
-                A = IMB.H(manifest_stream);
+                // The encrypted table is not part of this build: without it an entry is known
+                // only by its number, as the core's string table gives it.
+                if (manifest_stream != null)
+                {
+                    A = IMB.H(manifest_stream);
+                }
 			}
 		}
 
 		internal static string B(int offset)
 		{
+			if (JMB.A == null)
+			{
+				return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			}
 			int string_length = 0;
 			if ((JMB.A[offset] & 0x80) == 0x0)
 			{

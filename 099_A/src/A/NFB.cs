@@ -42,9 +42,9 @@ namespace A
                 get 
                 {
                     if (Storage == 1)
-                    	return ImGearCompressions.GRFormatsRGBARLE; 
+                    	return ImGearCompressions.RLE; 
                     else
-                    	return ImGearCompressions.GRFormatsRLEPacked; 
+                    	return ImGearCompressions.NONE; 
                 }
             }
             #endregion
@@ -77,42 +77,42 @@ namespace A
             bool convert)  
         {
         	
-            if (compression == ImGearCompressions.GRFormatsCompressionDefault)
+            if (compression == ImGearCompressions.AUTO)
             {
-            	compression = ImGearCompressions.GRFormatsRLEPacked;
+            	compression = ImGearCompressions.NONE;
             }
         	
         	switch(compression)
             {
-            	case ImGearCompressions.GRFormatsRLEPacked:
-            	case ImGearCompressions.GRFormatsRGBARLE:
-            		((SgiSaveState)saveState).UseRle = !(compression == ImGearCompressions.GRFormatsRLEPacked);
+            	case ImGearCompressions.NONE:
+            	case ImGearCompressions.RLE:
+            		((SgiSaveState)saveState).UseRle = !(compression == ImGearCompressions.NONE);
             		
                     ArrayList ws = new ArrayList();
                     ws.Add(new MX(
-                        ImGearColorSpaceIDs.GRColorSpaceGray,
+                        ImGearColorSpaceIDs.Gy,
                         8,
                         0,
                         null));
                     ws.Add(new MX(
-                        ImGearColorSpaceIDs.GRColorSpaceGray32,
-                        8,
-                        0,
-                        null));
-                        
-                    ws.Add(new MX(
-                        ImGearColorSpaceIDs.GRColorSpaceHSL,
+                        (ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha),
                         8,
                         0,
                         null));
                         
                     ws.Add(new MX(
-                        ImGearColorSpaceIDs.GRColorSpaceHSL32,
+                        ImGearColorSpaceIDs.RGB,
+                        8,
+                        0,
+                        null));
+                        
+                    ws.Add(new MX(
+                        ImGearColorSpaceIDs.RGBA,
                         8,
                         0,
                         null));
 
-                    FX dib = OX.U(
+                    FX dib = ACB.U(
                         page,
                         ws,
                         options,
@@ -127,7 +127,7 @@ namespace A
         
         private void InitializeFormatInfo()
         {
-            this.A = ImGearFormats.GRFormatsSGI;
+            this.A = ImGearFormats.SGI;
             B = JMB.B(1112);
             C = JMB.B(1119);
             D = JMB.B(1164);
@@ -141,7 +141,7 @@ namespace A
         public override bool GO(FH stream)
         {
         	bool ret = false;
-			stream.FC = XY.OictOrderBitHighLittle;
+			stream.FC = XY.B;
 			
 			if (stream.RB(2))
 			{
@@ -151,7 +151,7 @@ namespace A
 					ret = true;
 				}
 			}
-        	stream.SB(0,EZ.GenesisFormatsFromBegin);
+        	stream.SB(0,EZ.A);
 			return ret;	       
         }
         
@@ -161,13 +161,13 @@ namespace A
             ImGearRasterPage page = null;
             int[] b_arr;
 			SgiHeader header = (SgiHeader)headerInfo;
-			ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.None);
+			ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.NONE);
 			
 			header.ExtraChannels = 0;
 			switch(header.Dimension)
 			{
 				case 1:
-					colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceGray32);
+					colorSpace = new ImGearColorSpace((ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha));
 					header.YSize = 1;
 					header.ZSize = 1;
 					break;
@@ -175,11 +175,11 @@ namespace A
 					if (header.ZSize > 1)
 					{
 						header.ExtraChannels = (ushort)(header.ZSize - 1);
-						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceGray32);
+						colorSpace = new ImGearColorSpace((ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha));
 					}
 					else
 					{
-						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceGray);
+						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
 					}
 					break;
 				default:
@@ -187,21 +187,21 @@ namespace A
 					{
 						case 2:
 							header.ExtraChannels = (ushort)(header.ZSize - 1);
-							colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceGray32);
+							colorSpace = new ImGearColorSpace((ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha));
 							break;
                         case 3:
-							colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceHSL);
+							colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
 							break;
 						default:
 		                    if (header.ZSize > 3)
 		                    {
 		                        header.ExtraChannels = (ushort)(header.ZSize - 3);
-		                        colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceHSL32);
+		                        colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGBA);
 		                    }
 		                    else
 		                    {
 		                    	header.ExtraChannels = 0;
-					            colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRColorSpaceHSL);
+					            colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
 					    	}
 							break;
 					}
@@ -212,7 +212,7 @@ namespace A
 			{
 				b_arr[i] = 8;
 			}
-			if (colorSpace.Value != ImGearColorSpaceIDs.None)
+			if (colorSpace.Value != ImGearColorSpaceIDs.NONE)
             {
                 page = new ImGearRasterPage(
                     header.XSize,
@@ -238,22 +238,22 @@ namespace A
             channelCount = 0;
             switch (dib.A.Value)
             {
-                case ImGearColorSpaceIDs.GRColorSpaceGray:
+                case ImGearColorSpaceIDs.Gy:
                     isGray = true;
                     hasAlpha = false;
                     channelCount = 1;
                     break;
-                case ImGearColorSpaceIDs.GRColorSpaceGray32:
+                case (ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha):
                     isGray = true;
                     hasAlpha = true;
                     channelCount = 2;
                     break;
-                case ImGearColorSpaceIDs.GRColorSpaceHSL:
+                case ImGearColorSpaceIDs.RGB:
                     isGray = false;
                     hasAlpha = false;
                     channelCount = 3;
                     break;
-                case ImGearColorSpaceIDs.GRColorSpaceHSL32:
+                case ImGearColorSpaceIDs.RGBA:
                     isGray = false;
                     hasAlpha = true;
                     channelCount = 4;
@@ -314,7 +314,7 @@ namespace A
             SgiSaveState saveState,
             FX dib)
         {
-            stream.FC = XY.OictOrderBitHighLittle;
+            stream.FC = XY.B;
             int channelCount;
             bool isGray;
             bool hasAlpha;
@@ -449,7 +449,7 @@ namespace A
                 /*
                 * Skip the scanline tables for now; they are written at the end.
                 */
-                stream.SB((height * channelCount * 4 * 2), EZ.GenesisFormatsFromCurrent);
+                stream.SB((height * channelCount * 4 * 2), EZ.B);
             }
             int tableIndex = 0;
             int[] channelOffsets = new int[channelCount];
@@ -490,14 +490,14 @@ namespace A
                     }
                     else
                     {
-                        stream.SB((width * header.YSize * channel + width * row + dataStart), EZ.GenesisFormatsFromBegin);
+                        stream.SB((width * header.YSize * channel + width * row + dataStart), EZ.A);
                         stream.XB(rowBuffer);
                     }
                 }
             }
 			if (header.Storage == 1)
 			{
-			    stream.SB(tableStart, EZ.GenesisFormatsFromBegin);
+			    stream.SB(tableStart, EZ.A);
                 for (i = 0; i < startTableLength; i ++)
                     stream.XB((int)rowStarts[i]);
                 for (i = 0; i < lengthTableLength; i++)
@@ -519,14 +519,14 @@ namespace A
             {
                 if (dib == null)
                 {
-                	ImGearException.ThrowError(ImGearErrorCodes.GRUnsupportedParameterValue,
+                	ImGearException.ThrowError(ImGearErrorCodes.PARAMETER_HAS_INVALID_VALUE,
 	                			JMB.B(448),
-	                			(int)ImGearFormats.GRFormatsSGI, 
+	                			(int)ImGearFormats.SGI, 
 	                			(int)compression);
                 }
 
                 SgiSaveState state = (SgiSaveState)saveState; 
-                if (compression == ImGearCompressions.GRFormatsRGBARLE)
+                if (compression == ImGearCompressions.RLE)
                 {
                 	state.UseRle = true;
                 }
@@ -549,7 +549,7 @@ namespace A
         public override HY OO(FH stream,int pageIndex, bool loadMetadata, CY state)
         {
             SgiHeader header = new SgiHeader();
-			stream.FC = XY.OictOrderBitHighLittle;
+			stream.FC = XY.B;
             header.Magic = (ushort)stream.HC();
             header.Storage = stream.UB();
             header.BytesPerChannel = stream.UB();
@@ -566,19 +566,19 @@ namespace A
             // 512 check
     		if ((stream.PB != 512))
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.GRInvalidFileStructure,
+				ImGearException.ThrowError(ImGearErrorCodes.INVALID_FILE_FORMAT,
 	                			JMB.B(1178),
 	                			(int)stream.PB);
 			}
             if (header.Magic != 474) /* kIrisMagic */
             {
-                ImGearException.ThrowError(ImGearErrorCodes.GRUnsupportedFileFormat,
+                ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FILE_FORMAT,
 	                			JMB.B(1227),
 	                			(int)header.Magic);
             }
             if (header.ColorMap == 3)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.GRUnsupportedFileFormat,
+                ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FILE_FORMAT,
 	                			JMB.B(1264),
 	                			(int)header.ColorMap);
             }
@@ -591,79 +591,79 @@ namespace A
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemMagic,
 		                header.Magic,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUShort,
+		                ImGearNativeDataTypes.SHORT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageStorage,
 		                header.Storage,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqByte,
+		                ImGearNativeDataTypes.BYTE,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageBPC,
 		                header.BytesPerChannel,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqByte,
+		                ImGearNativeDataTypes.BYTE,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageDimension,
 		                header.Dimension,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUShort,
+		                ImGearNativeDataTypes.SHORT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageXSize,
 		                header.XSize,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUShort,
+		                ImGearNativeDataTypes.SHORT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageYSize,
 		                header.YSize,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUShort,
+		                ImGearNativeDataTypes.SHORT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageZSize,
 		                header.ZSize,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUShort,
+		                ImGearNativeDataTypes.SHORT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImagePixMin,
 		                header.PixMin,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUInt,
+		                ImGearNativeDataTypes.LONG,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImagePixMax,
 		                header.PixMax,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUInt,
+		                ImGearNativeDataTypes.LONG,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageDummy,
 		                header.Dummy,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeSingleRectangular,
+		                ImGearNativeDataTypes.FLOAT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageName,
 		                header.ImageName,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeSingleRectangular,
+		                ImGearNativeDataTypes.FLOAT,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageColorMap,
 		                header.ColorMap,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeUSeqUInt,
+		                ImGearNativeDataTypes.LONG,
 		                false));
 		            header.WL.Children.Add(new ImGearMetadataLeaf(
 		                ImGearMetadataFormats.GRFormatsSGIMagic,
 		                (int)ImGearSGITagIDs.kEItemImageImageData,
 		                header.Reserved,
-		                ImGearNativeDataTypes.GRFormatsNativeTypeSingleRectangular,
+		                ImGearNativeDataTypes.FLOAT,
 		                false));
 		        }
             }
@@ -760,7 +760,7 @@ namespace A
                 {
                     for (i = 0; i < header.ZSize; i ++)
                     {
-                        stream.SB(header.RowStarts[i*header.YSize+row],EZ.GenesisFormatsFromBegin);
+                        stream.SB(header.RowStarts[i*header.YSize+row],EZ.A);
                         packedRows[i] = stream.PC((int)header.RowLengths[i * header.YSize + row]);
                         UnpackRleRow( packedRows[i], rows[i], packedRows[i].Length, width);
                     }
@@ -771,7 +771,7 @@ namespace A
                     for (i = 0; i < header.ZSize; i ++)
                     {
                         rows [i] = stream.PC(width);
-                        stream.SB((rowStart + i * width * header.YSize), EZ.GenesisFormatsFromBegin);
+                        stream.SB((rowStart + i * width * header.YSize), EZ.A);
                     }
                 }
                 ImGearArrayRef raster = page.DIB.GetRaster(height - row - 1);
@@ -820,7 +820,7 @@ namespace A
                 for (i = 0; i < header.ZSize; i ++)
                 {
                     channelReaders[i] = new AGB.QFB(stream);
-                    stream.SB((width * header.YSize), EZ.GenesisFormatsFromCurrent);
+                    stream.SB((width * header.YSize), EZ.B);
                 }
             }
 
@@ -830,7 +830,7 @@ namespace A
                 {
                     for (i = 0; i < header.ZSize; i ++)
                     {
-                        stream.SB(header.RowStarts[i*header.YSize+row],EZ.GenesisFormatsFromBegin);
+                        stream.SB(header.RowStarts[i*header.YSize+row],EZ.A);
                         packedRows[i] = stream.PC((int)header.RowLengths[i * header.YSize + row]);
                         UnpackRleRow( packedRows[i], rows[i], packedRows[i].Length, width);
                     }
@@ -882,7 +882,7 @@ namespace A
                 case 1:
                     break;
                 default:
-                    ImGearException.ThrowError(ImGearErrorCodes.GRInvalidFileStructure,
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_FILE_FORMAT,
                                     JMB.B(1264),
                                     (int)header.ColorMap);
                     break;

@@ -109,7 +109,7 @@ namespace A
             }
             else
             {
-                ImGearException.ThrowError(ImGearErrorCodes.UnknownCompr, JMB.B(36), (int)ImGearFormats.IMG, (int)imgInfo.Header.Compression);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_COMPRESSION, JMB.B(36), (int)ImGearFormats.IMG, (int)imgInfo.Header.Compression);
             }
 
             s = A.Seek(8, SeekOrigin.Current);
@@ -193,7 +193,7 @@ namespace A
         public override FX QuerySavingCapabilities(ImGearRasterPage A, CY B, ImGearCompressions imCompr, ImGearSaveOptions imSaveOpts, bool imColorChange)
         {
             ArrayList alOptions = new ArrayList();
-            alOptions.Add(new MX(ImGearColorSpaceIDs.MONOCHROME, (int)1, 0, null));
+            alOptions.Add(new MX(ImGearColorSpaceIDs.Gy, (int)1, 0, null));
             FX pCaps;
             pCaps = OX.Initialize(A, alOptions, imSaveOpts, imColorChange);
             return pCaps;

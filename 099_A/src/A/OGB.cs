@@ -22,12 +22,12 @@ namespace A
 			// reports as an error.
 			switch (imGearCompression)
 			{
-				case ImGearCompressions.IG_COMPRESSION_AUTO:
-				case ImGearCompressions.IG_COMPRESSION_NONE:
+				case ImGearCompressions.AUTO:
+				case ImGearCompressions.NONE:
 				{
 					arrayList = new ArrayList();
 					arrayList.Add(new MX(ImGearColorSpaceIDs.CMYK, 8, 0, null));
-					transform = OX.U(page, arrayList, options, option);
+					transform = ACB.U(page, arrayList, options, option);
 					break;
 				}
 				default:
@@ -41,7 +41,7 @@ namespace A
 
 		private void Initialize()
 		{
-			this.A = ImGearFormats.IG_FORMAT_SCI_CT;
+			this.A = ImGearFormats.SCI_CT;
 			B = JMB.B(2113);
 			C = JMB.B(2120);
 			D = JMB.B(2167);
@@ -52,7 +52,7 @@ namespace A
 			bool flag;
 			if (stream.RB(80))
 			{
-				stream.FC = XY.IG_SEEK_SET;
+				stream.FC = XY.A;
 				byte[] bytes = stream.PC(80);
 				string text = KGB.J(bytes);
 				text = text.ToLower();
@@ -60,7 +60,7 @@ namespace A
 				// offset 80, where WriteHeader puts the file type, must also match.
 				if (text.IndexOf(JMB.B(2178)) >= 0)
 				{
-					stream.SB(80, EZ.IG_SEEK_SET);
+					stream.SB(80, EZ.A);
 					bytes = stream.PC(2);
 					if (bytes[0] == 67)
 					{
@@ -132,12 +132,12 @@ namespace A
 			pageInfo.Parameters.Width = page.DIB.Width;
 			// Zero means top-down and unmirrored in QO.
 			pageInfo.Parameters.ScanDirection = 0;
-			stream.FC = XY.IG_SEEK_SET;
+			stream.FC = XY.A;
 			stream.XB(pageInfo.Name);
-			stream.SB(80, EZ.IG_SEEK_SET);
+			stream.SB(80, EZ.A);
 			stream.XB((short)pageInfo.FileType);
 			KGB.P(stream, pageInfo.Length);
-			stream.SB(1024, EZ.IG_SEEK_SET);
+			stream.SB(1024, EZ.A);
 			stream.XB(pageInfo.Parameters.Units);
 			stream.XB(pageInfo.Parameters.ChannelCount);
 			stream.XB((short)pageInfo.Parameters.ChannelMask);
@@ -146,7 +146,7 @@ namespace A
 			KGB.P(stream, pageInfo.Parameters.Height);
 			KGB.P(stream, pageInfo.Parameters.Width);
 			stream.XB(pageInfo.Parameters.ScanDirection);
-			stream.SB(2048, EZ.IG_SEEK_SET);
+			stream.SB(2048, EZ.A);
 			state.Header = pageInfo;
 		}
 
@@ -190,9 +190,9 @@ namespace A
 		{
 			OGB.SaveState saveState = (OGB.SaveState)state;
 			// AUTO is mapped to NONE before the transform is built.
-			if (compression == ImGearCompressions.IG_COMPRESSION_AUTO)
+			if (compression == ImGearCompressions.AUTO)
 			{
-				compression = ImGearCompressions.IG_COMPRESSION_NONE;
+				compression = ImGearCompressions.NONE;
 			}
 			using (FX transform = base.DP(page, state, compression, options))
 			{
@@ -214,10 +214,10 @@ namespace A
 		public override HY OO(FH stream, int pageIndex, bool readMetadata, CY state)
 		{
 			OGB.PageInfo pageInfo = new OGB.PageInfo();
-			stream.SB(80, EZ.IG_SEEK_SET);
+			stream.SB(80, EZ.A);
 			pageInfo.FileType = (KGB.JGB)stream.HC();
 			pageInfo.Length = KGB.O(stream);
-			stream.SB(1024, EZ.IG_SEEK_SET);
+			stream.SB(1024, EZ.A);
 			pageInfo.Parameters.Units = stream.UB();
 			pageInfo.Parameters.ChannelCount = stream.UB();
 			pageInfo.Parameters.ChannelMask = (ushort)stream.HC();
@@ -231,16 +231,16 @@ namespace A
 			pageInfo.WL = new ImGearMetadataTree(ImGearMetadataFormats.IG_MDF_SCI_CT, 17);
 			if (readMetadata)
 			{
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4100, pageInfo.FileType, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT32, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4101, pageInfo.Length, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT32, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4102, pageInfo.Parameters.Units, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT16, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4103, pageInfo.Parameters.ChannelCount, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT16, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4104, pageInfo.Parameters.ChannelMask, ImGearNativeDataTypes.IG_MD_ENTYPE_BYTE, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4105, pageInfo.Parameters.PhysicalHeight, ImGearNativeDataTypes.IG_MD_ENTYPE_DOUBLE, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4106, pageInfo.Parameters.PhysicalWidth, ImGearNativeDataTypes.IG_MD_ENTYPE_DOUBLE, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4107, pageInfo.Parameters.Height, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT32, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4108, pageInfo.Parameters.Width, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT32, false));
-				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4109, pageInfo.Parameters.ScanDirection, ImGearNativeDataTypes.IG_MD_ENTYPE_UINT16, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4100, pageInfo.FileType, ImGearNativeDataTypes.LONG, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4101, pageInfo.Length, ImGearNativeDataTypes.LONG, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4102, pageInfo.Parameters.Units, ImGearNativeDataTypes.SHORT, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4103, pageInfo.Parameters.ChannelCount, ImGearNativeDataTypes.SHORT, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4104, pageInfo.Parameters.ChannelMask, ImGearNativeDataTypes.BYTE, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4105, pageInfo.Parameters.PhysicalHeight, ImGearNativeDataTypes.DOUBLE, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4106, pageInfo.Parameters.PhysicalWidth, ImGearNativeDataTypes.DOUBLE, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4107, pageInfo.Parameters.Height, ImGearNativeDataTypes.LONG, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4108, pageInfo.Parameters.Width, ImGearNativeDataTypes.LONG, false));
+				pageInfo.WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IG_MDF_SCI_CT, 4109, pageInfo.Parameters.ScanDirection, ImGearNativeDataTypes.SHORT, false));
 			}
 			return pageInfo;
 		}
@@ -271,7 +271,7 @@ namespace A
 			}
 			// Image data always starts at offset 2048. A seek that lands elsewhere is treated as a
 			// bad size.
-			int position = (int)stream.SB(2048, EZ.IG_SEEK_SET);
+			int position = (int)stream.SB(2048, EZ.A);
 			if (position != 2048)
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_INVALID_IMAGE_SIZE);
@@ -382,7 +382,7 @@ namespace A
 			{
 				get
 				{
-					return ImGearCompressions.IG_COMPRESSION_NONE;
+					return ImGearCompressions.NONE;
 				}
 			}
 

@@ -395,7 +395,7 @@ namespace A
         {
             ArrayList colorSpaces = new ArrayList();
             colorSpaces.Add(new MX((ImGearColorSpaceIDs)3, 1, 0, null));
-            FX converter = OX.U(page, colorSpaces, saveOptions, force);
+            FX converter = ACB.U(page, colorSpaces, saveOptions, force);
             return converter;
         }
 

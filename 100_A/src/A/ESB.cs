@@ -50,7 +50,7 @@ namespace A
             ZWB.UWB dibOptions = new ZWB.UWB();
             dibOptions.YB = false;
             dibOptions.ZB = 1;
-            if (comp == ImGearCompressions.UNKNOWN)
+            if (comp == ImGearCompressions.AUTO)
             {
                 comp = ImGearCompressions.NONE;
             }
@@ -84,7 +84,7 @@ namespace A
         /// </summary>
         public override void BP(ImGearRasterPage image, FH stream, int index, ImGearCompressions comp, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CY options)
         {
-            stream.FC = XY.LittleEndian;
+            stream.FC = XY.A;
             FX reader = base.DP(image, options, comp, saveOptions);
             try
             {
@@ -109,10 +109,10 @@ namespace A
                 uint dataLength = (uint)stream.PB - DataOffset;
 
                 // Fill in the data length of the bitmap entry
-                stream.SB(DataLengthPosition, EZ.Begin);
+                stream.SB(DataLengthPosition, EZ.A);
                 stream.XB(dataLength);
                 // The stream is left at position 0 after the length has been patched.
-                stream.SB(0, EZ.Begin);
+                stream.SB(0, EZ.A);
             }
             finally
             {
@@ -141,7 +141,7 @@ namespace A
             if (base.SN(stream, loadOptions, ref info))
             {
                 // Restore file position at the start of the file
-                stream.SB(fileStart, EZ.Begin);
+                stream.SB(fileStart, EZ.A);
 
                 HY hb = this.OO(stream, index, true, this.MO(), info, loadOptions);
 
@@ -168,7 +168,7 @@ namespace A
             else
             {
                 // Restore file position at the start of the file
-                stream.SB(fileStart, EZ.Begin);
+                stream.SB(fileStart, EZ.A);
             }
 
             return metadataHead;
@@ -286,8 +286,8 @@ namespace A
         /// </summary>
         public override void FO(FH source, FH destination, ImGearMetadataHead metadataHead, int index)
         {
-            source.FC = XY.LittleEndian;
-            destination.FC = XY.LittleEndian;
+            source.FC = XY.A;
+            destination.FC = XY.A;
             FileHeaderRecord inHeader;
             FormatEntryRecord outEntry;
             inHeader = FileHeaderRecord.Read(source);
@@ -301,8 +301,8 @@ namespace A
                 outEntry.DataOffset = (uint)(outEntry.DataOffset + delta_off);
                 FormatEntryRecord.Write(destination, outEntry);
                 // The data is read at the stored offset, and the new offset is used to write it.
-                source.SB(outEntry.DataOffset - delta_off, EZ.Begin);
-                destination.SB(outEntry.DataOffset, EZ.Begin);
+                source.SB(outEntry.DataOffset - delta_off, EZ.A);
+                destination.SB(outEntry.DataOffset, EZ.A);
                 if (outEntry.FormatId == DibFormatId)
                 {
                     ZWB.TLB(source, destination, metadataHead);
@@ -311,8 +311,8 @@ namespace A
                     CopyEntryData(source, destination, outEntry.DataLength);
                 // Both streams go back to just after the current 89-byte entry so the next entry
                 // can be read. The data copy leaves the positions elsewhere.
-                source.SB(off_reread + FormatEntryRecord.Size, EZ.Begin);
-                destination.SB(off_rewrite + FormatEntryRecord.Size, EZ.Begin);
+                source.SB(off_reread + FormatEntryRecord.Size, EZ.A);
+                destination.SB(off_rewrite + FormatEntryRecord.Size, EZ.A);
             }
         }
 
@@ -339,7 +339,7 @@ namespace A
         /// </summary>
         public override HY OO(FH stream, int index, bool getMetadata, CY loadOptions)
         {
-            stream.SB(0, EZ.Begin);
+            stream.SB(0, EZ.A);
             ClipboardHeader header = new ClipboardHeader();
             header.FileHeader.FileId = (ushort)stream.HC();
             header.FileHeader.FormatCount = stream.HC();
@@ -362,22 +362,22 @@ namespace A
             if (dirHeader.FormatId == DibFormatId)
             {
                 ZWB dibDriver = new ZWB();
-                stream.SB(dirHeader.DataOffset, EZ.Begin);
+                stream.SB(dirHeader.DataOffset, EZ.A);
                 // The load options must be bitmap options or this cast throws.
                 ZWB.UWB dibOptions = (ZWB.UWB)loadOptions;
                 header.DibDriver = dibDriver;
                 header.DibHeader = (ZWB.TWB)dibDriver.OO(stream, index, true, dibOptions);
                 ImGearMetadataNode metadata = header.DibHeader.WL;
                 if (IsBitfieldsDib(metadata))
-                    stream.SB(-12, EZ.Current);	// step back 12 bytes for 32-bit bit-field bitmaps
+                    stream.SB(-12, EZ.B);	// step back 12 bytes for 32-bit bit-field bitmaps
 
                 // The result is a CLP tree holding the file id, the format count and copies of the
                 // bitmap leaves. It replaces the bitmap metadata.
                 if (getMetadata)
                 {
                     ImGearMetadataTree node = new ImGearMetadataTree(ImGearMetadataFormats.CLP, ClipboardTag);
-                    node.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.CLP, FileIdTag, header.FileHeader.FileId, ImGearNativeDataTypes.Gear_uint32_t, true));
-                    node.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.CLP, FormatCountTag, header.FileHeader.FormatCount, ImGearNativeDataTypes.Gear_uint32_t, true));
+                    node.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.CLP, FileIdTag, header.FileHeader.FileId, ImGearNativeDataTypes.LONG, true));
+                    node.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.CLP, FormatCountTag, header.FileHeader.FormatCount, ImGearNativeDataTypes.LONG, true));
                     metadata = header.DibHeader.WL;
 
                     ImGearMetadataTree dibTree = (ImGearMetadataTree)metadata;
@@ -390,7 +390,7 @@ namespace A
                         {
                             ImGearMetadataLeaf leaf = (ImGearMetadataLeaf)dibTree.Children[i];
                             if (leaf.Tag != 1 && leaf.Tag != 117)
-                                node.Children.Add(leaf.Clone());
+                                node.Children.Add((ImGearMetadataLeaf)leaf.Clone());
                         }
                     }
 
@@ -406,8 +406,8 @@ namespace A
         /// </summary>
         public override bool GO(FH stream)
         {
-            stream.FC = XY.LittleEndian;
-            stream.SB(0, EZ.Begin);
+            stream.FC = XY.A;
+            stream.SB(0, EZ.A);
             if (!stream.RB(FileIdSize))
             {
                 return false;

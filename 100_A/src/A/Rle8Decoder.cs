@@ -42,7 +42,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearException.ThrowError(ImGearErrorCodes.ImpossibleRasterOperation, KBC.B(31200));
+                            ImGearException.ThrowError(ImGearErrorCodes.RASTER_INVALID_DATA, KBC.B(31200));
                         }
                     }
                     else
@@ -119,7 +119,7 @@ namespace A
                             }
                             else
                             {
-                                ImGearException.ThrowError(ImGearErrorCodes.ImpossibleRasterOperation, KBC.B(31200));
+                                ImGearException.ThrowError(ImGearErrorCodes.RASTER_INVALID_DATA, KBC.B(31200));
                                 base.state.Mode = 2;
                             }
                         }
@@ -141,7 +141,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearException.ThrowError(ImGearErrorCodes.ImpossibleRasterOperation, KBC.B(31200));
+                            ImGearException.ThrowError(ImGearErrorCodes.RASTER_INVALID_DATA, KBC.B(31200));
                             base.state.Mode = 2;
                         }
                         break;

@@ -12,7 +12,7 @@ namespace GalraNo.Contract.ClinicalChart
         public int ActiveMedicationsCount { get; set; }
 
         [DataMember]
-        public string Demographics { get; set; }
+        public PatientDemographics Demographics { get; set; }
 
         [DataMember]
         public int EhrDocumentsCount { get; set; }

@@ -57,6 +57,6 @@ namespace GalraNo.Contract.ClinicalChart
         public string PracticeId { get; set; }
 
         [DataMember]
-        public string PregnancyStatus { get; set; }
+        public PregnancyStatus PregnancyStatus { get; set; }
     }
 }

@@ -36,6 +36,6 @@ namespace GalraNo.Contract.ECL
         public string PracticeId { get; set; }
 
         [DataMember]
-        public string repository { get; set; }
+        public DocumentRepository repository { get; set; }
     }
 }

@@ -13,5 +13,12 @@ namespace GalraNo.DataAccess.PersonLookup
     {
         [OperationContract]
         IEnumerable<LookupResult> Find(FilterCriteria filterCriteria, Rules rules);
+
+        /// <summary>
+        /// The persons of the enterprise that a new person may repeat, by demographics or SSN as
+        /// the request asks.
+        /// </summary>
+        [OperationContract]
+        IEnumerable<DuplicateCheckResult> PerformDuplicateCheck(DuplicateCheckRequest request);
     }
 }

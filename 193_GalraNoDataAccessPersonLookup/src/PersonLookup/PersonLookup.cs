@@ -46,11 +46,15 @@ namespace GalraNo.DataAccess.PersonLookup
             }
             sql.Append(" ORDER BY p.last_name, p.first_name, p.middle_name");
 
-            using (var personRules = new PersonRules())
+            SmartRow[] persons;
             using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            using (var persons = new SmartDataTable(sql.ToString(), db, parameters.ToArray()))
+            using (var table = new SmartDataTable(sql.ToString(), db, parameters.ToArray()))
             {
-                // Materialized before the table is disposed.
+                persons = table.ToArray();
+            }
+
+            using (var personRules = new PersonRules())
+            {
                 return persons.Select(p => new LookupResult
                 {
                     PersonId = p["person_id"].GetSysGuid(),
@@ -70,6 +74,40 @@ namespace GalraNo.DataAccess.PersonLookup
                     SSN = p["ssn"].GetString(),
                     MedicalRecordNumber = p["med_rec_nbr"].GetString()
                 }).ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Demographics match on the first four letters of the last name, the sex and the birth
+        /// date; an SSN the practice excludes matches nothing.
+        /// </summary>
+        [OperationBehavior(TransactionScopeRequired = false)]
+        public IEnumerable<DuplicateCheckResult> PerformDuplicateCheck(DuplicateCheckRequest request)
+        {
+            var checks = new List<string>();
+            var parameters = new List<SmartParam> { new SmartParam("@enterprise_id", request.EnterpriseId) };
+            if (request.CheckDupeDemo)
+            {
+                checks.Add("(p.last_name LIKE @last_name AND p.sex = @sex AND p.date_of_birth = @date_of_birth)");
+                parameters.Add(new SmartParam("@last_name", new string((request.LastName ?? string.Empty).Take(4).ToArray()) + "%"));
+                parameters.Add(new SmartParam("@sex", request.Sex));
+                parameters.Add(new SmartParam("@date_of_birth", new NGValue(request.DateOfBirth).GetNGDate()));
+            }
+            if (request.CheckDupeSsn && !request.ExcludeAllSsn && request.Ssn != request.ExcludeSsn)
+            {
+                checks.Add("p.ssn = @ssn");
+                parameters.Add(new SmartParam("@ssn", request.Ssn));
+            }
+            if (checks.Count == 0)
+            {
+                return new DuplicateCheckResult[0];
+            }
+
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            using (var persons = new SmartDataTable("SELECT DISTINCT p.person_id FROM person p, patient pt, practice pr WHERE pt.person_id = p.person_id " +
+                "AND pr.practice_id = pt.practice_id AND pr.enterprise_id = @enterprise_id AND (" + string.Join(" OR ", checks.ToArray()) + ")", db, parameters.ToArray()))
+            {
+                return persons.Select(p => new DuplicateCheckResult()).ToArray();
             }
         }
 

@@ -125,5 +125,11 @@ namespace ImageGear.Core
             : base(ImGearMetadataFormats.ROOT, 0, null)
         {
         }
+
+        /// <summary>The root of metadata read from a file of the given format.</summary>
+        public ImGearMetadataHead(ImGearMetadataFormats format)
+            : base(format, 0, null)
+        {
+        }
     }
 }

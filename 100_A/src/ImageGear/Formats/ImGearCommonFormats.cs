@@ -8,7 +8,7 @@ namespace ImageGear.Formats{
         /// Validates the licence first, then registers the same handlers in both filter lists.
         /// </summary>
         public static void Initialize(){
-            ImageGear.Core.ImGearLicense.I(global::A.CP.BC, global::A.KBC.B(9731));
+            ImageGear.Core.ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, global::A.KBC.B(9731));
             AddFilters(ImGearFileFormats.Filters);
             AddFilters(ImGearFileFormats.M);
         }

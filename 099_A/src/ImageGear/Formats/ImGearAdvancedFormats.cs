@@ -1,0 +1,27 @@
+namespace ImageGear.Formats
+{
+    /// <summary>
+    /// The entry of the advanced formats: checks the licence, then adds this assembly's format
+    /// filters to both filter lists, as ImGearCommonFormats does for the common formats.
+    /// </summary>
+    public sealed class ImGearAdvancedFormats
+    {
+        private ImGearAdvancedFormats()
+        {
+        }
+
+        public static void Initialize()
+        {
+            ImageGear.Core.ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, "ImGearAdvancedFormats");
+            AddFilters(ImGearFileFormats.Filters);
+            AddFilters(ImGearFileFormats.M);
+        }
+
+        private static void AddFilters(ImGearFileFilters filters)
+        {
+            filters.Add(new global::A.IGB());
+            filters.Add(new global::A.GFB());
+            filters.Add(new global::A.NFB());
+        }
+    }
+}

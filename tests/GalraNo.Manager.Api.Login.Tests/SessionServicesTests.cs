@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Linq;
+using GalraNo.Contract.Api;
+using GalraNo.Contract.Api.ApplicationInfo;
+using GalraNo.Contract.Api.Organization;
+using GalraNo.Contract.Api.PersonLookup;
+using GalraNo.Contract.License;
+using GalraNo.Manager.Api.UserSecurity;
+using GalraNo.Manager.License;
+using Xunit;
+
+namespace GalraNo.Manager.Api.Login.Tests
+{
+    /// <summary>
+    /// The services that read the logged-in session, created in-process by CreateService from the
+    /// user security service as the managers create each other; and the application information
+    /// service over WCF.
+    /// </summary>
+    [Collection("host")]
+    public class SessionServicesTests
+    {
+        private static UserSecurityManager LogIn()
+        {
+            var security = new UserSecurityManager();
+            Assert.True(security.Login("ada", "pw-1", "00001", "0001", LoginHost.LocationId, Guid.Empty, "America/Chicago"));
+            return security;
+        }
+
+        [Fact]
+        public void LoginReadsTheUsersTimeZone()
+        {
+            var settings = LogIn().Session.GetContext<ApiContext>().TimeZoneSettings;
+            Assert.Equal("America/Chicago", settings.TimeZoneName);
+            Assert.Equal("Central Standard Time", settings.WindowsTimeZone);
+        }
+
+        [Fact]
+        public void OrganizationListsWhatTheUsersGroupsReach()
+        {
+            var organization = LogIn().CreateService<IOrganizationManager>();
+            Assert.Equal(new[] { "North Clinics" }, organization.GetEnterprises().Select(e => e.Name));
+            Assert.Equal(new[] { "0001" }, organization.GetPractices("00001").Select(p => p.PracticeId));
+            Assert.Null(organization.GetPractice("0002"));
+            Assert.Equal(new[] { LoginHost.LocationId }, organization.GetLocations("0001").Select(l => l.LocationId));
+        }
+
+        [Fact]
+        public void PersonLookupFindsByNameAndMarksThePracticesPatients()
+        {
+            var lookup = LogIn().CreateService<IPersonLookupManager>();
+            var found = lookup.Find(new LookupFilter { LastName = "Smith", PageSize = 10 }).ToArray();
+            Assert.Equal(new[] { "Smith", "Smithers" }, found.Select(p => p.LastName));
+            Assert.Equal(found[0].PersonId, found[0].PatientPersonId);
+            Assert.Equal("42", found[0].MedicalRecordNumber);
+            Assert.Equal(Guid.Empty, found[1].PatientPersonId);
+            Assert.Throws<ApplicationException>(() => lookup.Find(new LookupFilter { PageSize = 10 }));
+        }
+
+        [Fact]
+        public void LicenceWithAKeyNoVerifierAcceptsRefusesEveryProduct()
+        {
+            var license = LogIn().CreateService<LicenseManager>();
+            var validation = license.ValidateProduct(eProduct.Core);
+            Assert.Equal("KEY-0001", validation.LicenseKey);
+            Assert.False(validation.Valid);
+            Assert.False(license.AuthorizeUser("1", eProduct.Scheduling, "00001", "0001").Valid);
+            Assert.Empty(license.ProductsForUser("1", "00001", "0001"));
+        }
+
+        [Fact]
+        public void ApplicationInfoReportsDatabaseVersionUnlicensedKeyAndLogs()
+        {
+            var logs = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Logs");
+            Directory.CreateDirectory(logs);
+            File.WriteAllText(Path.Combine(logs, "api.log"), "started");
+            var info = LoginHost.Channel<IApplicationInfoManager>(8712, "ApplicationInfoManager");
+
+            Assert.True(info.GetDatabaseStatus());
+            var application = info.GetApplicationInfo();
+            Assert.Equal("5.8.1", application.ComponentVersions.Single(c => c.Name == "DB").Version);
+            Assert.Equal("KEY-0001", application.LicenseKey);
+            Assert.False(application.LicenseKeyValid);
+            Assert.Contains("api.log", info.Logs().Select(l => l.Name));
+            Assert.NotEmpty(info.Log(new LogRequest { LogName = "api.log" }).Content);
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System.IO;
+using A;
+using ImageGear.Core;
+using ImageGear.Formats;
+using Xunit;
+
+namespace ImageGear.Formats.Tests
+{
+    public class AdvancedFormatsTests
+    {
+        static AdvancedFormatsTests()
+        {
+            ImGearFileFormats.Filters.Add(new IGB());
+            ImGearFileFormats.Filters.Add(new GFB());
+            ImGearFileFormats.Filters.Add(new NFB());
+        }
+
+        [Fact]
+        public void XbmRoundTripKeepsEveryPixel()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(11, 3, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);
+            for (int y = 0; y < 3; y++)
+            {
+                for (int x = 0; x < 11; x++)
+                {
+                    ((int[])page.DIB.GetRaster(y).Content)[x] = (x + y) % 3 == 0 ? 1 : 0;
+                }
+            }
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.XBM << 16));
+
+            stream.Position = 0;
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            Assert.Equal(11, loaded.DIB.Width);
+            for (int y = 0; y < 3; y++)
+            {
+                Assert.Equal((int[])page.DIB.GetRaster(y).Content, (int[])loaded.DIB.GetRaster(y).Content);
+            }
+        }
+
+        [Fact]
+        public void PbmRoundTripKeepsEveryGreySample()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(7, 2, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 8 }, true);
+            ImGearArrayRef row = page.DIB.GetRaster(1);
+            ((byte[])row.Content)[row.Offset + 6] = 200;
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.PBM << 16));
+
+            stream.Position = 0;
+            Assert.Equal(ImGearFormats.PBM, ImGearFileFormats.Detect(stream).ID);
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            ImGearArrayRef loadedRow = loaded.DIB.GetRaster(1);
+            Assert.Equal(200, ((byte[])loadedRow.Content)[loadedRow.Offset + 6]);
+            Assert.Equal(0, ((byte[])loadedRow.Content)[loadedRow.Offset + 5]);
+        }
+
+        [Fact]
+        public void SgiRoundTripKeepsEveryRgbSampleCompressedOrNot()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(5, 2, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+            ImGearArrayRef row = page.DIB.GetRaster(0);
+            for (int i = 0; i < 15; i++)
+            {
+                ((byte[])row.Content)[row.Offset + i] = (byte)(i < 6 ? 9 : 17 * i);
+            }
+            foreach (ImGearCompressions compression in new[] { ImGearCompressions.NONE, ImGearCompressions.RLE })
+            {
+                MemoryStream stream = new MemoryStream();
+                ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.SGI << 16 | (int)compression));
+
+                stream.Position = 0;
+                ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+                ImGearArrayRef loadedRow = loaded.DIB.GetRaster(0);
+                for (int i = 0; i < 15; i++)
+                {
+                    Assert.Equal(((byte[])row.Content)[row.Offset + i], ((byte[])loadedRow.Content)[loadedRow.Offset + i]);
+                }
+            }
+        }
+
+        [Fact]
+        public void InitializeWithoutLicenceOrEvaluationIsRefused()
+        {
+            ImGearException refused = Assert.Throws<ImGearException>(() => ImGearAdvancedFormats.Initialize());
+            Assert.Equal(ImGearErrorCodes.PRODUCT_NOT_LICENSED, refused.ErrorCode);
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using System;
+using System.ServiceModel;
+using GalraNo.Audit.Client;
+using GalraNo.Core;
+using GalraNo.Data;
+using GalraNo.iFX.Core;
+using GalraNo.iFX.Server.Core;
+using GalraNo.iFX.Server.SessionManagement;
+using GalraNo.SigEvents;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GalraNo.Manager.Api.Login.Tests
+{
+    /// <summary>
+    /// A new database with one enterprise, practice, location, patient and two users, and the
+    /// hosting the API host starts after its licence check: its session wiring, then LaunchHost
+    /// with the host's config.
+    /// </summary>
+    public class LoginHost : IDisposable
+    {
+        public static readonly Guid LocationId = Guid.NewGuid();
+
+        public LoginHost()
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                Insert(db, "user_mstr (user_id, login_id, password, pin, last_name, first_name)", 1, "ada", "pw-1", "pin-1", "Lane", "Ada");
+                Insert(db, "user_mstr (user_id, login_id, password, pin, last_name, first_name)", 2, "bob", "pw-2", "pin-2", "Reed", "Bob");
+                Insert(db, "enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
+                Insert(db, "practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
+                Insert(db, "practice (practice_id, enterprise_id, practice_name, delete_ind)", "0002", "00001", "Hill Road", "N");
+                Insert(db, "security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
+                Insert(db, "user_group_xref (user_id, group_id)", 1, 10);
+                Insert(db, "user_group_xref (user_id, group_id)", 2, 10);
+                Insert(db, "location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
+                Insert(db, "practice_location_xref (practice_id, location_id)", "0001", LocationId);
+                Insert(db, "timezone_xref (zone_name, windows_zone_name)", "America/Chicago", "Central Standard Time");
+                Insert(db, "version (product_id, version, delete_ind, create_timestamp)", "PKG", "5.8.1", "N", DateTime.Now);
+                Insert(db, "configuration_options (app_name, instance_name, key_name, option_value)", "API", "PLSR Client", "LicenseKey", "KEY-0001");
+                var personId = Guid.NewGuid();
+                Insert(db, "person (person_id, last_name, first_name, date_of_birth, city)", personId, "Smith", "John", "19700101", "Springfield");
+                Insert(db, "patient (person_id, practice_id, med_rec_nbr)", personId, "0001", 42);
+                Insert(db, "person (person_id, last_name, first_name)", Guid.NewGuid(), "Smithers", "Jane");
+            }
+
+            // As the API host does for each session.
+            SessionManager.SessionAddedEvent += OnSessionAdded;
+            HostHelpers.Start(new LaunchHost(null));
+        }
+
+        public void Dispose()
+        {
+            HostHelpers.Close();
+            SessionManager.SessionAddedEvent -= OnSessionAdded;
+        }
+
+        public static T Channel<T>(int port, string name)
+        {
+            return new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/GalraNo/" + name).CreateChannel();
+        }
+
+        private static void OnSessionAdded(object sender, SessionEventArgs e)
+        {
+            AuditLog.LoadAuditSettings(e.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            SigEventClient.AddContext(e.SessionId);
+        }
+
+        private static void Insert(DatabaseClient db, string table, params object[] values)
+        {
+            var columns = table.Substring(table.IndexOf('(') + 1).TrimEnd(')').Split(',');
+            var parameters = new SmartParam[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
+            }
+            db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
+        }
+    }
+
+    [CollectionDefinition("host")]
+    public class HostCollection : ICollectionFixture<LoginHost>
+    {
+    }
+}

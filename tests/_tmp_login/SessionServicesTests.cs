@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using GalraNo.Contract.Api;
+using GalraNo.Contract.Api.PersonLookup;
+using GalraNo.Contract.License;
+using GalraNo.Manager.Api.UserSecurity;
+using GalraNo.Manager.License;
+using Xunit;
+
+namespace GalraNo.Manager.Api.Login.Tests
+{
+    /// <summary>
+    /// The services that read the logged-in session, created in-process by CreateService from the
+    /// user security service as the managers create each other; and the application information
+    /// service over WCF.
+    /// </summary>
+    [Collection("host")]
+    public class SessionServicesTests
+    {
+        private static UserSecurityManager LogIn()
+        {
+            var security = new UserSecurityManager();
+            Assert.True(security.Login("ada", "pw-1", "00001", "0001", LoginHost.LocationId, Guid.Empty, "America/Chicago"));
+            return security;
+        }
+
+        [Fact]
+        public void LoginReadsTheUsersTimeZone()
+        {
+            var settings = LogIn().Session.GetContext<ApiContext>().TimeZoneSettings;
+            Assert.Equal("America/Chicago", settings.TimeZoneName);
+            Assert.Equal("Central Standard Time", settings.WindowsTimeZone);
+        }
+
+
+        [Fact]
+        public void PersonLookupFindsByNameAndMarksThePracticesPatients()
+        {
+            var lookup = LogIn().CreateService<IPersonLookupManager>();
+            var found = lookup.Find(new LookupFilter { LastName = "Smith", PageSize = 10 }).ToArray();
+            Assert.Equal(new[] { "Smith", "Smithers" }, found.Select(p => p.LastName));
+            Assert.Equal(found[0].PersonId, found[0].PatientPersonId);
+            Assert.Equal("42", found[0].MedicalRecordNumber);
+            Assert.Equal(Guid.Empty, found[1].PatientPersonId);
+            Assert.Throws<ApplicationException>(() => lookup.Find(new LookupFilter { PageSize = 10 }));
+        }
+
+        [Fact]
+        public void LicenceWithAKeyNoVerifierAcceptsRefusesEveryProduct()
+        {
+            var license = LogIn().CreateService<LicenseManager>();
+            var validation = license.ValidateProduct(eProduct.Core);
+            Assert.Equal("KEY-0001", validation.LicenseKey);
+            Assert.False(validation.Valid);
+            Assert.False(license.AuthorizeUser("1", eProduct.Scheduling, "00001", "0001").Valid);
+            Assert.Empty(license.ProductsForUser("1", "00001", "0001"));
+        }
+
+    }
+}
