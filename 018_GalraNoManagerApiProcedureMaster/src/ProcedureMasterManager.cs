@@ -12,7 +12,7 @@ namespace GalraNo.Manager.Api.ProcedureMaster
     /// <summary> 
     /// Procedure master manager
     /// </summary> 
-    public class ProcedureMasterManager : ServiceBase
+    public class ProcedureMasterManager : ServiceBase, IProcedureMasterManager
     {
         [OperationBehavior(TransactionScopeRequired = false)]
         public override void Dispose()

@@ -44,7 +44,7 @@ namespace GalraNo.DataAccess.Api.Transcriptions
                 {
                     // The folder name is the provider Guid in upper case, so one provider always
                     // maps to one folder.
-                    var folder = @"\\fileserver.example\AudioShare\Entrada\AudioIn\" + actualId.ToString().ToUpper();
+                    var folder = (Settings.AudioInFolder ?? @"\\fileserver.example\AudioShare\Entrada\AudioIn\") + actualId.ToString().ToUpper();
                     try
                     {
                         System.IO.Directory.CreateDirectory(folder);
@@ -101,7 +101,7 @@ namespace GalraNo.DataAccess.Api.Transcriptions
                 }
             }
 
-            var folder = @"\\fileserver.example\AudioShare\Entrada\AudioIn\" + providerId.ToString().ToUpper();
+            var folder = (Settings.AudioInFolder ?? @"\\fileserver.example\AudioShare\Entrada\AudioIn\") + providerId.ToString().ToUpper();
             try
             {
                 System.IO.Directory.CreateDirectory(folder);

@@ -6,6 +6,7 @@ using GalraNo.iFX.Server.Core;
 using GalraNo.Contract.ClinicalChart;
 using GalraNo.Data;
 using Convert = GalraNo.Contract.Orders.Convert;
+using GalraNo.Contract.Orders;
 using System.Data;
 using GalraNo.DataAccess.PersonAccessibility;
 using GalraNo.iFX.Core;

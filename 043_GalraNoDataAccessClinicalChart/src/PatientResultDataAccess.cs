@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.ServiceModel;
-using GalraNo.Common.TimeZoneUtility;
 using GalraNo.Contract.Api.ClinicalChart;
 using GalraNo.Contract.ClinicalChart;
 using GalraNo.Contract.ClinicalTasking;

@@ -7,7 +7,7 @@ using GalraNo.DataAccess.DocumentManagement;
 
 namespace GalraNo.Manager.Api.DocumentManagement
 {
-    public class DocumentManagementManager : ServiceBase
+    public class DocumentManagementManager : ServiceBase, IDocumentManagementManager
     {
 
         [OperationBehavior(TransactionScopeRequired = false)]

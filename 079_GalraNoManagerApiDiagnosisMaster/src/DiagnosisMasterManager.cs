@@ -16,7 +16,7 @@ namespace GalraNo.Manager.Api.DiagnosisMaster
     /// <summary>
     ///     Implementation of the Diagnosis Master Manager
     /// </summary>
-    public class DiagnosisMasterManager : ServiceBase
+    public class DiagnosisMasterManager : ServiceBase, IDiagnosisMasterManager
     {
         #region Public Methods
 

@@ -28,9 +28,7 @@ namespace A
         /// <summary>A copy of array with length elements: cut, or filled out with zeros.</summary>
         public static Array K(Array array, int length)
         {
-            Array result = Array.CreateInstance(array.GetType().GetElementType(), length);
-            Array.Copy(array, result, Math.Min(length, array.Length));
-            return result;
+            return YY.K(array, length);
         }
 
         private static byte[] Ordered(byte[] data, int offset, int size, XY byteOrder)

@@ -48,8 +48,8 @@ CREATE TABLE allergy_delete_reason (
 );
 
 CREATE TABLE allergy_mstr (
-    allergy_id uniqueidentifier NULL,
-    allergy_type_id uniqueidentifier NULL,
+    allergy_id varchar(255) NULL,
+    allergy_type_id int NULL,
     description varchar(255) NULL
 );
 
@@ -615,6 +615,8 @@ CREATE TABLE pat_apt_status_hx_ (
 
 CREATE TABLE patient (
     guar_id uniqueidentifier NULL,
+    guar_type varchar(255) NULL,
+    print_stmt_ind char(1) NULL,
     med_rec_nbr int NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL,
@@ -850,6 +852,12 @@ CREATE TABLE patient_notes (
 );
 
 CREATE TABLE patient_problems (
+    created_by int NULL,
+    date_resolved varchar(255) NULL,
+    description varchar(255) NULL,
+    id uniqueidentifier NULL,
+    modified_by int NULL,
+    resolved_by int NULL,
     delete_ind char(1) NULL,
     enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
@@ -924,6 +932,14 @@ CREATE TABLE pending_charge (
 );
 
 CREATE TABLE person (
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    city varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    ssn varchar(255) NULL,
+    state varchar(255) NULL,
+    zip varchar(255) NULL,
     alt_phone varchar(255) NULL,
     alt_phone_ext varchar(255) NULL,
     cell_phone varchar(255) NULL,
@@ -1888,3 +1904,57 @@ BEGIN
     SET @po_result_message = '';
 END
 GO
+
+-- Master data of the allergy, diagnosis, procedure and modifier pick lists.
+CREATE TABLE allergy_base_ingredient (
+    allergy_id varchar(255) NULL,
+    allergy_type_id int NULL,
+    base_allergy_id varchar(255) NULL,
+    base_allergy_type_id int NULL
+);
+
+CREATE TABLE diagnosis_category_mstr (
+    category_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    description varchar(255) NULL
+);
+
+CREATE TABLE diagnosis_category_members (
+    category_id uniqueidentifier NULL,
+    diagnosis_code_id varchar(255) NULL
+);
+
+CREATE TABLE service_category_mstr (
+    category_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    description varchar(255) NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE service_item_mstr (
+    service_item_lib_id uniqueidentifier NULL,
+    service_item_id varchar(255) NULL,
+    description varchar(255) NULL,
+    cpt4_code_id varchar(255) NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE modifier_mstr (
+    modifier_id varchar(255) NULL,
+    description varchar(255) NULL,
+    delete_ind char(1) NULL
+);
+GO
+
+CREATE TABLE active_modules (
+    create_timestamp datetime NULL,
+    person_id uniqueidentifier NULL,
+    session_id varchar(255) NULL,
+    source_application varchar(255) NULL
+);
+
+CREATE TABLE patient_reports (
+    enc_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    practice_id varchar(255) NULL
+);

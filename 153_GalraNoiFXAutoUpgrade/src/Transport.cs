@@ -55,7 +55,7 @@ namespace GalraNo.iFX.AutoUpgrade
         /// </summary>
         public void DownloadFile(string sourcePath, string destinationFolder, string fileName, string targetName)
         {
-            string target = Path.Combine(destinationFolder, String.IsNullOrEmpty(targetName) ? fileName : targetName);
+            string target = Path.Combine(destinationFolder, (String.IsNullOrEmpty(targetName) ? fileName : targetName).Replace('\\', Path.DirectorySeparatorChar));
             string folder = Path.GetDirectoryName(target);
             if (!Directory.Exists(folder)) Directory.CreateDirectory(folder);
 

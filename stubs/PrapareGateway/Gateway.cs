@@ -11,7 +11,6 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 using Newtonsoft.Json;
 
 namespace PrapareGateway
@@ -88,7 +87,14 @@ namespace PrapareGateway
                 {
                     form = reader.ReadToEnd();
                 }
-                body = IssueToken(HttpUtility.ParseQueryString(form), ref status);
+                // Parsed here rather than by System.Web, whose loading would take over the process's
+                // configuration on Mono.
+                var fields = new System.Collections.Specialized.NameValueCollection();
+                foreach (var pair in form.Split('&').Select(x => x.Split('=')).Where(x => x.Length == 2))
+                {
+                    fields.Add(Uri.UnescapeDataString(pair[0].Replace('+', ' ')), Uri.UnescapeDataString(pair[1].Replace('+', ' ')));
+                }
+                body = IssueToken(fields, ref status);
             }
             else if (!IsAuthorized(request.Headers["Authorization"]))
             {

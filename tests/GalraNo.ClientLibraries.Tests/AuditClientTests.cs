@@ -20,7 +20,6 @@ namespace GalraNo.ClientLibraries.Tests
         {
             // Mono's System.Messaging reaches its queues through RabbitMQ.
             Environment.SetEnvironmentVariable("MONO_MESSAGING_PROVIDER", "rabbitmq");
-            Assert.True(ConfigurationManager.ConnectionStrings["GalraNoMobile"] != null, ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).FilePath);
             var queuePath = @".\private$\galrano_audit_" + Guid.NewGuid().ToString("N");
             using (var db = new DatabaseClient(null, DatabaseDriver.SqlClient, ConfigurationManager.ConnectionStrings["GalraNoMobile"].ConnectionString))
             {

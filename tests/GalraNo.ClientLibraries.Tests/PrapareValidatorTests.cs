@@ -19,8 +19,26 @@ namespace GalraNo.ClientLibraries.Tests
             using (new Gateway(gateway))
             {
                 var form = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "prapare-form.json"));
-                return PrapareValidator.Validate(edit(form.Replace("{gateway}", gateway)));
+                // RestSharp loads System.Web, which on Mono takes over its domain's configuration, so
+                // the validator runs in a domain of its own and the other tests keep theirs.
+                var domain = AppDomain.CreateDomain("validator", null, AppDomain.CurrentDomain.SetupInformation);
+                try
+                {
+                    domain.SetData("form", edit(form.Replace("{gateway}", gateway)));
+                    domain.DoCallBack(ValidateInDomain);
+                    return (string)domain.GetData("result");
+                }
+                finally
+                {
+                    AppDomain.Unload(domain);
+                }
             }
+        }
+
+        private static void ValidateInDomain()
+        {
+            var domain = AppDomain.CurrentDomain;
+            domain.SetData("result", PrapareValidator.Validate((string)domain.GetData("form")));
         }
 
         [Fact]

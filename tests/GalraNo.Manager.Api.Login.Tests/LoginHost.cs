@@ -25,26 +25,23 @@ namespace GalraNo.Manager.Api.Login.Tests
         public LoginHost()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                Insert(db, "user_mstr (user_id, login_id, password, pin, last_name, first_name)", 1, "ada", "pw-1", "pin-1", "Lane", "Ada");
-                Insert(db, "user_mstr (user_id, login_id, password, pin, last_name, first_name)", 2, "bob", "pw-2", "pin-2", "Reed", "Bob");
-                Insert(db, "enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
-                Insert(db, "practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
-                Insert(db, "practice (practice_id, enterprise_id, practice_name, delete_ind)", "0002", "00001", "Hill Road", "N");
-                Insert(db, "security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
-                Insert(db, "user_group_xref (user_id, group_id)", 1, 10);
-                Insert(db, "user_group_xref (user_id, group_id)", 2, 10);
-                Insert(db, "location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
-                Insert(db, "practice_location_xref (practice_id, location_id)", "0001", LocationId);
-                Insert(db, "timezone_xref (zone_name, windows_zone_name)", "America/Chicago", "Central Standard Time");
-                Insert(db, "version (product_id, version, delete_ind, create_timestamp)", "PKG", "5.8.1", "N", DateTime.Now);
-                Insert(db, "configuration_options (app_name, instance_name, key_name, option_value)", "API", "PLSR Client", "LicenseKey", "KEY-0001");
-                var personId = Guid.NewGuid();
-                Insert(db, "person (person_id, last_name, first_name, date_of_birth, city)", personId, "Smith", "John", "19700101", "Springfield");
-                Insert(db, "patient (person_id, practice_id, med_rec_nbr)", personId, "0001", 42);
-                Insert(db, "person (person_id, last_name, first_name)", Guid.NewGuid(), "Smithers", "Jane");
-            }
+            Insert("user_mstr (user_id, login_id, password, pin, last_name, first_name)", 1, "ada", "pw-1", "pin-1", "Lane", "Ada");
+            Insert("user_mstr (user_id, login_id, password, pin, last_name, first_name)", 2, "bob", "pw-2", "pin-2", "Reed", "Bob");
+            Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
+            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
+            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0002", "00001", "Hill Road", "N");
+            Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
+            Insert("user_group_xref (user_id, group_id)", 1, 10);
+            Insert("user_group_xref (user_id, group_id)", 2, 10);
+            Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
+            Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
+            Insert("timezone_xref (zone_name, windows_zone_name)", "America/Chicago", "Central Standard Time");
+            Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "5.8.1", "N", DateTime.Now);
+            Insert("configuration_options (app_name, instance_name, key_name, option_value)", "API", "PLSR Client", "LicenseKey", "KEY-0001");
+            var personId = Guid.NewGuid();
+            Insert("person (person_id, last_name, first_name, date_of_birth, city)", personId, "Smith", "John", "19700101", "Springfield");
+            Insert("patient (person_id, practice_id, med_rec_nbr)", personId, "0001", 42);
+            Insert("person (person_id, last_name, first_name)", Guid.NewGuid(), "Smithers", "Jane");
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;
@@ -68,7 +65,7 @@ namespace GalraNo.Manager.Api.Login.Tests
             SigEventClient.AddContext(e.SessionId);
         }
 
-        private static void Insert(DatabaseClient db, string table, params object[] values)
+        public static void Insert(string table, params object[] values)
         {
             var columns = table.Substring(table.IndexOf('(') + 1).TrimEnd(')').Split(',');
             var parameters = new SmartParam[values.Length];
@@ -76,7 +73,10 @@ namespace GalraNo.Manager.Api.Login.Tests
             {
                 parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
             }
-            db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
+            }
         }
     }
 

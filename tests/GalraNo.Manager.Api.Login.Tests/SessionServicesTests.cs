@@ -36,13 +36,20 @@ namespace GalraNo.Manager.Api.Login.Tests
         }
 
         [Fact]
-        public void OrganizationListsWhatTheUsersGroupsReach()
+        public void OrganizationListsWhatTheUsersGroupsReachAfterTheCacheIsRefreshed()
         {
-            var organization = LogIn().CreateService<IOrganizationManager>();
+            var security = LogIn();
+            var organization = security.CreateService<IOrganizationManager>();
             Assert.Equal(new[] { "North Clinics" }, organization.GetEnterprises().Select(e => e.Name));
             Assert.Equal(new[] { "0001" }, organization.GetPractices("00001").Select(p => p.PracticeId));
             Assert.Null(organization.GetPractice("0002"));
             Assert.Equal(new[] { LoginHost.LocationId }, organization.GetLocations("0001").Select(l => l.LocationId));
+
+            LoginHost.Insert("security_groups (group_id, enterprise_id, practice_id)", 11, "00001", "0002");
+            LoginHost.Insert("user_group_xref (user_id, group_id)", 1, 11);
+            Assert.Null(organization.GetPractice("0002"));
+            security.RefreshListCache();
+            Assert.Equal("Hill Road", organization.GetPractice("0002").Name);
         }
 
         [Fact]

@@ -70,10 +70,12 @@ public class ConsoleFixture : IDisposable
         return Ui.Get<TreeView>(Ui.Get<object>(form, "_siteServiceTreeControl"), "_siteServiceTreeView");
     }
 
-    /// <summary>The page the main window shows.</summary>
-    public static Control Page(ServiceManagerForm form)
+    /// <summary>The page the main window shows, of type T; else the failure tells the errors shown.</summary>
+    public static T Page<T>(ServiceManagerForm form, System.Collections.Generic.List<string> messages) where T : Control
     {
-        return Ui.Get<Panel>(form, "_contentPanel").Controls.Cast<Control>().SingleOrDefault();
+        Control page = Ui.Get<Panel>(form, "_contentPanel").Controls.Cast<Control>().SingleOrDefault();
+        Assert.True(page is T, typeof(T).Name + " expected; " + string.Join("\n", messages));
+        return (T)page;
     }
 
     public void Dispose()

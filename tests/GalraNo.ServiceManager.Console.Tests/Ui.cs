@@ -11,6 +11,7 @@ using System.Windows.Forms;
 static class Ui
 {
     private static List<string> _messages = new List<string>();
+    private static Timer _messageTimer;
 
     /// <summary>Runs act on the next shown form of type T, from inside its modal loop.</summary>
     public static void When<T>(Action<T> act) where T : Form
@@ -39,7 +40,8 @@ static class Ui
     public static List<string> CatchMessageBoxes()
     {
         List<string> messages = _messages = new List<string>();
-        Timer timer = new Timer { Interval = 200 };
+        if (_messageTimer != null) _messageTimer.Dispose();
+        Timer timer = _messageTimer = new Timer { Interval = 200 };
         timer.Tick += (s, e) =>
         {
             foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToArray())

@@ -41,13 +41,13 @@ public class ViewTests
         var messages = Ui.CatchMessageBoxes();
         using (ServiceManagerForm form = _fixture.OpenConsole())
         {
-            Assert.Equal("Service Components", Assert.IsType<ServiceComponentSummaryControl>(ConsoleFixture.Page(form)).Title);
+            Assert.Equal("Service Components", ConsoleFixture.Page<ServiceComponentSummaryControl>(form, messages).Title);
             form.SelectTreeViewNode(@"Services\Billing");
-            Assert.Equal("GalraNo Billing Instance", Assert.IsType<ServiceSummaryControl>(ConsoleFixture.Page(form)).Title);
+            Assert.Equal("GalraNo Billing Instance", ConsoleFixture.Page<ServiceSummaryControl>(form, messages).Title);
             form.SelectTreeViewNode("Sites");
-            Assert.IsType<SiteComponentSummaryControl>(ConsoleFixture.Page(form));
+            ConsoleFixture.Page<SiteComponentSummaryControl>(form, messages);
             form.SelectTreeViewNode(@"Sites\Portal\Servers");
-            Assert.IsType<ServerSummeryControl>(ConsoleFixture.Page(form));
+            ConsoleFixture.Page<ServerSummeryControl>(form, messages);
         }
         Assert.Empty(messages);
     }
@@ -59,7 +59,7 @@ public class ViewTests
         using (ServiceManagerForm form = _fixture.OpenConsole())
         {
             form.SelectTreeViewNode(@"Services\Billing\srv1\Diagnostics");
-            ServerControl page = Assert.IsType<ServerControl>(ConsoleFixture.Page(form));
+            ServerControl page = ConsoleFixture.Page<ServerControl>(form, messages);
             Assert.Equal("Running", Ui.Get<Label>(page, "_statusLabel").Text);
             Assert.Equal("Immediate Attention Required", Ui.Get<Label>(page, "_attentionLabel").Text);
             Assert.StartsWith("Disk Usage ", Ui.Get<NGProgressCtrl>(page, "_diskProgressCtrl").StatusText);
@@ -75,7 +75,7 @@ public class ViewTests
         using (ServiceManagerForm form = _fixture.OpenConsole())
         {
             form.SelectTreeViewNode(@"Services\Billing\srv1\Log");
-            LogViewerControl page = Assert.IsType<LogViewerControl>(ConsoleFixture.Page(form));
+            LogViewerControl page = ConsoleFixture.Page<LogViewerControl>(form, messages);
             LogResultsControl full = Ui.Get<LogResultsControl>(page, "_fullLogControl");
             BindingSource pages = Ui.Get<BindingSource>(page, "logBindingSource");
             // Each page ends with a blank row.

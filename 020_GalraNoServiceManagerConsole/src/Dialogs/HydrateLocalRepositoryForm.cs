@@ -57,11 +57,11 @@ namespace GalraNo.ServiceManager.Console.Dialogs
             if (String.IsNullOrEmpty(componentType))
             {
                 // An empty component type would otherwise leave a doubled separator in the path.
-                downloadPath = GlobalSettings.AutoUpgradeRepository + "\\" + versionInfo.ComponentName + "\\" + versionInfo.ReleaseVersion;
+                downloadPath = System.IO.Path.Combine(GlobalSettings.AutoUpgradeRepository, versionInfo.ComponentName, versionInfo.ReleaseVersion);
             }
             else
             {
-                downloadPath = GlobalSettings.AutoUpgradeRepository + "\\" + componentType + "\\" + versionInfo.ComponentName + "\\" + versionInfo.ReleaseVersion;
+                downloadPath = System.IO.Path.Combine(GlobalSettings.AutoUpgradeRepository, componentType, versionInfo.ComponentName, versionInfo.ReleaseVersion);
             }
             EnsureInsideFolder(GlobalSettings.AutoUpgradeRepository, downloadPath);
 

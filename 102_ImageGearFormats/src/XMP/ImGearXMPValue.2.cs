@@ -23,7 +23,7 @@ namespace ImageGear.Formats.XMP
 	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPBag`1"/>
 	/// <seealso cref="T:ImageGear.Formats.XMP.ImGearXMPSeq`1"/>
 
-	public abstract class ImGearXMPValue
+	public abstract partial class ImGearXMPValue
 	{
 		//-------------------------C# architecture--------------------------
 

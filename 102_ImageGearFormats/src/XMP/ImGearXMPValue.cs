@@ -6,14 +6,8 @@ namespace ImageGear.Formats.XMP
    ///		Remarks:
    ///			This class is the base type for all types of the values that stored in the XMP tree.
    /// </summary>
-   public abstract class ImGearXMPValue
+   public abstract partial class ImGearXMPValue
    {
-      /// <summary>
-      /// Every concrete value type must override this, even with an empty body, as the structure
-      /// types do.
-      /// </summary>
-      internal abstract void SetStringValue(string str);
-
       #region /// Protected Constructors ///
 
       /// <summary>

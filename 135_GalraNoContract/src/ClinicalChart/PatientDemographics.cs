@@ -15,5 +15,8 @@ namespace GalraNo.Contract.ClinicalChart
 
         [DataMember]
         public bool IsPediatricPatient { get; set; }
+
+        [DataMember]
+        public string Sex { get; set; }
     }
 }

@@ -11,16 +11,16 @@ namespace GalraNo.Contract.ClinicalChart
         public ExtensionDataObject ExtensionData { get; set; }
 
         [DataMember]
-        public string AlcoholUsage { get; set; }
+        public AlcoholUsage AlcoholUsage { get; set; }
 
         [DataMember]
-        public string RadonInHome { get; set; }
+        public RadonInHome RadonInHome { get; set; }
 
         [DataMember]
-        public string SeatBeltsUsage { get; set; }
+        public SeatBeltsUsage SeatBeltsUsage { get; set; }
 
         [DataMember]
-        public string TobaccoUsage { get; set; }
+        public TobaccoUsage TobaccoUsage { get; set; }
 
         [DataMember]
         public bool TravelExposure { get; set; }
@@ -40,6 +40,7 @@ namespace GalraNo.Contract.ClinicalChart
         public string Religion { get; set; }
 
         [DataMember]
+        [Column("enc_id")]
         public Guid EncounterId { get; set; }
     }
 }

@@ -6,5 +6,14 @@ namespace GalraNo.Contract.DiagnosisMaster
     public class DiagnosisMaster : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string DiagnosisCodeId { get; set; }
+
+        [DataMember]
+        public string IcdCodeId { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
     }
 }

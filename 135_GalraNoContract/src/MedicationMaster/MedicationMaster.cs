@@ -73,5 +73,20 @@ namespace GalraNo.Contract.MedicationMaster
 
         [DataMember]
         public string Units { get; set; }
+
+        /// <summary>
+        /// Whether medication names show in tall-man lettering for this practice: the practice
+        /// preference "TallManEnabled" (Y or 1) in preference_groups.
+        /// </summary>
+        public bool IsTallManEnabled(string userId, string practiceId, string enterpriseId)
+        {
+            using (var client = new GalraNo.Data.DatabaseClient(GalraNo.Core.InstanceMgr.ProcessInstance, GalraNo.iFX.Core.Settings.MainDbDriver, GalraNo.iFX.Core.Settings.MainDbConnectionString))
+            {
+                string value = client.ExecuteSmartValue("SELECT pref_value FROM preference_groups WHERE pref_key = 'TallManEnabled' AND enterprise_id = @enterpriseId AND practice_id = @practiceId",
+                    new GalraNo.Data.SmartParam("@enterpriseId", enterpriseId),
+                    new GalraNo.Data.SmartParam("@practiceId", practiceId)).GetString();
+                return value == "Y" || value == "1";
+            }
+        }
     }
 }

@@ -6,5 +6,11 @@ namespace GalraNo.Contract.ModifierMaster
     public class ModifierMaster : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string ModifierId { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
     }
 }

@@ -6,5 +6,11 @@ namespace GalraNo.Contract.ProcedureMaster
     public class SearchCriteria : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string SearchPhrase { get; set; }
+
+        [DataMember]
+        public bool StartWith { get; set; }
     }
 }

@@ -6,5 +6,11 @@ namespace GalraNo.Contract.ProcedureMaster
     public class ServiceCategoryMaster : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public System.Guid Id { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
     }
 }

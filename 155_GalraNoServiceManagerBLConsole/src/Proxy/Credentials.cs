@@ -1,6 +1,8 @@
 using System;
 using System.Net;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Text;
 using GalraNo.ServiceManager.BL.Console.Common;
 using GalraNo.ServiceManager.Contract.Service;
 
@@ -32,15 +34,17 @@ namespace GalraNo.ServiceManager.BL.Console.Proxy
 
         public static T Call<T>(IPAddress address, Credentials credentials, TimeSpan timeout, Func<IRemoteManager, T> call)
         {
-            BasicHttpBinding binding = new BasicHttpBinding
+            // A basic HTTP (SOAP 1.1) binding; each call has a connection of its own.
+            TextMessageEncodingBindingElement encoding = new TextMessageEncodingBindingElement(MessageVersion.Soap11, Encoding.UTF8);
+            encoding.ReaderQuotas.MaxStringContentLength = 64 * 1024 * 1024;
+            encoding.ReaderQuotas.MaxArrayLength = 64 * 1024 * 1024;
+            HttpTransportBindingElement transport = new HttpTransportBindingElement { MaxReceivedMessageSize = 64 * 1024 * 1024, KeepAliveEnabled = false };
+            CustomBinding binding = new CustomBinding(encoding, transport)
             {
-                MaxReceivedMessageSize = 64 * 1024 * 1024,
                 OpenTimeout = timeout,
                 SendTimeout = timeout,
                 ReceiveTimeout = timeout
             };
-            binding.ReaderQuotas.MaxStringContentLength = 64 * 1024 * 1024;
-            binding.ReaderQuotas.MaxArrayLength = 64 * 1024 * 1024;
 
             ChannelFactory<IRemoteManager> factory = new ChannelFactory<IRemoteManager>(binding, new EndpointAddress(RemoteManagerEndpoint.ServiceUri(address)));
             if (credentials != null)

@@ -67,6 +67,14 @@ namespace GalraNo.iFX.Core
                 action(item);
         }
 
+        /// <summary>
+        /// A copy of the object, property by property, handed to the change, which returns the result.
+        /// </summary>
+        public static T Copy<T>(this T source, Func<T, T> change) where T : new()
+        {
+            return change(Map<T, T>(source));
+        }
+
         private static TTo Map<TFrom, TTo>(TFrom source) where TTo : new()
         {
             if (source == null)

@@ -18,5 +18,13 @@ namespace GalraNo.iFX.Core
         {
             get { return ConfigurationManager.ConnectionStrings["Main"].ConnectionString; }
         }
+
+        /// <summary>
+        /// The folder that dictation audio is written to (appSetting "AudioInFolder"), or null.
+        /// </summary>
+        public static string AudioInFolder
+        {
+            get { return ConfigurationManager.AppSettings["AudioInFolder"]; }
+        }
     }
 }
