@@ -12,6 +12,7 @@ namespace GalraNo.Contract.ProviderApprovalQueue
         LockEncounter,
         SendToGaldaRel,
         SendToPatientPortal,
-        Unknown
+        Unknown,
+        None = Unknown
     }
 }

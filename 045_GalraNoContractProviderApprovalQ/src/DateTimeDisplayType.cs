@@ -7,6 +7,9 @@ namespace GalraNo.Contract.ProviderApprovalQueue
     {
         CreateTimestamp,
         ModifyTimestamp,
-        EncounterTimestamp
+        EncounterTimestamp,
+        Created = CreateTimestamp,
+        Modified = ModifyTimestamp,
+        Encounter = EncounterTimestamp
     }
 }

@@ -12,6 +12,30 @@ namespace GalraNo.Contract.ProviderApprovalQueue
         LabResult,
         Order,
         HIE,
-        Unknown
+        Unknown,
+        Allergy,
+        Immunization,
+        Vitals,
+        MedicationRequest,
+        OutsidePatientDocument,
+        ProviderAttestations,
+        ReviewIn,
+        ReviewOut,
+        Rx,
+        Charge,
+        DataImport,
+        OrderVerification,
+        Feedback,
+
+        // The names other callers give the kinds above.
+        MedicalDocument = Document,
+        ViewableImage = Image,
+        ICSImage = IcsImage,
+        Lab = LabResult,
+        OrderResult = Order,
+        document = Document,
+        image = Image,
+        imageGroup = IcsImage,
+        labResult = LabResult
     }
 }

@@ -10,6 +10,7 @@ namespace GalraNo.Contract.ProviderApprovalQueue
 		Abnormal,
 		Low,
 		High,
-		VeryHigh
+		VeryHigh,
+		None = NotDefined
     }
 }

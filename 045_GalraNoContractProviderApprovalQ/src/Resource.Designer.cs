@@ -65,6 +65,12 @@ namespace GalraNo.Contract.ProviderApprovalQueue {
                 return ResourceManager.GetString("Order", resourceCulture);
             }
         }
+        
+        public static string VeryHigh {
+            get {
+                return ResourceManager.GetString("VeryHigh", resourceCulture);
+            }
+        }
     }
 }
 #pragma warning restore 1591

@@ -11,5 +11,8 @@ namespace GalraNo.Contract.ProviderApprovalQueue
         ItemDescription,
         PatientName,
         DateTime,
+        Priority,
+        Type = ItemType,
+        Name = PatientName,
     }
 }

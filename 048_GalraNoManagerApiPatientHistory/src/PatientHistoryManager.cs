@@ -14,7 +14,7 @@ namespace GalraNo.Manager.Api.PatientHistory
     /// its own data access instance.
     /// </summary>
     public class PatientHistoryManager 
-        : ServiceBase
+        : ServiceBase, IPatientHistoryManager
     {
         /// <summary>
         /// No ambient transaction is required, because these operations only read.

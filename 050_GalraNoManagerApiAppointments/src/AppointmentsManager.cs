@@ -5,8 +5,6 @@ namespace GalraNo.Manager.Api.Appointments
     using System.Linq;
     using System.ServiceModel;
     using iFX.Cache;
-    using iFX.Contract.Exceptions;
-    using iFX.Contract.ValidationResult;
     using iFX.PermissionSets;
     using iFX.Server.Core;
     using Contract.Appointments;
@@ -16,6 +14,8 @@ namespace GalraNo.Manager.Api.Appointments
     using DataAccess.Api.Appointments;
     using Engine.Api.Appointments;
     using Engine.License;
+    using IAppointmentsManager = Contract.Api.Appointments.IAppointmentsManager;
+    using AppointmentsSettings = Contract.Api.Appointments.AppointmentsSettings;
 
     [IntranetServiceBehavior]
     public class AppointmentsManager : ServiceBase, IAppointmentsManager
@@ -129,7 +129,7 @@ namespace GalraNo.Manager.Api.Appointments
                         summary.Appointments = appointmentsEngine.GetNextAndLastAppointmentsByResource(
                             onlyForCurrentProvider,
                             personId,
-                            identifySelectedProvider: showCancelled,
+                            showCancelled: showCancelled,
                             stafs: stafs);
                     }
                     else
@@ -137,7 +137,7 @@ namespace GalraNo.Manager.Api.Appointments
                         summary.Appointments = appointmentsEngine.GetNextAndLastAppointmentsByProvider(
                             onlyForCurrentProvider,
                             personId,
-                            identifySelectedProvider: showCancelled);
+                            showCancelled: showCancelled);
                     }
                 }
             }
@@ -330,7 +330,7 @@ namespace GalraNo.Manager.Api.Appointments
         public IList<Appointment> GetPatientAppointments(DateTime startDate, DateTime endDate, Guid personId) {
             var engine = this.CreateService<Engine.Appointments.IAppointmentsEngine>();
             using (engine as IDisposable) {
-                return engine.GetPatientAppointments(startDate, endDate, identifySelectedProvider: false, personId: personId);
+                return engine.GetPatientAppointments(startDate, endDate, showCancelled: false, personId: personId);
             }
         }
 

@@ -127,7 +127,26 @@ namespace GalraNo.Contract.Api.PatientPortal
         ICSImages = 7,
 
         [EnumMember]
-        PatientEducation = 8
+        PatientEducation = 8,
+
+        // The attachment lists the portal data access (061) offers by these names.
+        [EnumMember]
+        None = 9,
+
+        [EnumMember]
+        PatientDoc = 10,
+
+        [EnumMember]
+        Image = 11,
+
+        [EnumMember]
+        ICSImage = 12,
+
+        [EnumMember]
+        Report = 13,
+
+        [EnumMember]
+        PatentEducation = 14
     }
 
     public enum MedicationRenewalStatus : int

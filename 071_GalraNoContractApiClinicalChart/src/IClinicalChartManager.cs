@@ -23,6 +23,12 @@ namespace GalraNo.Contract.Api.ClinicalChart
         IEnumerable<HPIListing> GetHistoryOfPresentIllness(Guid personId);
 
         [OperationContract]
+        bool EditMode(Guid personId);
+
+        [OperationContract]
+        bool ReadOnlyMode(Guid personId);
+
+        [OperationContract]
         Demographics.Demographics GetDemographics(Guid PersonId);
 
     }

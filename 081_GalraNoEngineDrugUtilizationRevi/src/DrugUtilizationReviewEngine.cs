@@ -7,7 +7,6 @@ using System.ServiceModel;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Core;
 using GalraNo.iFX.Cache;
-using GalraNo.iFX.Cache.ListCache;
 
 using GalraNo.Data;
 

@@ -13,11 +13,14 @@ using GalraNo.iFX.Cache;
 using GalraNo.iFX.Core;
 using GalraNo.iFX.Formatter;
 using GalraNo.iFX.Server.Core;
+using SortOrder = GalraNo.Contract.ProviderApprovalQueue.SortOrder;
 
 namespace GalraNo.Engine.Api.ProviderApprovalQueue
 {
+    using ProviderApprovalQueue = GalraNo.Contract.ProviderApprovalQueue.Resource;
+
     [InProcServiceBehavior]
-    public class ProviderApprovalQueueEngine : InProcServiceBase, IProviderApprovalQueueEngine
+    public class ProviderApprovalQueueEngine : InProcServiceBase, IProviderApprovalQueueEngine, GalraNo.Engine.Tablet.ProviderApprovalQueue.IProviderApprovalQueueEngine
     {
         private const string PaqSettings = "PAQ Settings";
         private const string DefaultPaqSettings = "1103D0014M";
@@ -93,6 +96,15 @@ namespace GalraNo.Engine.Api.ProviderApprovalQueue
                 accessInfo.AccessAllowed = true;
             }
             return accessInfo;
+        }
+
+        /// <summary>
+        /// The provider's pending or rejected item of this id, or null.
+        /// </summary>
+        [OperationBehavior(TransactionScopeRequired = false)]
+        public QueueItemListing GetItem(Guid providerId, QueueItemType queueItemType, Guid itemId)
+        {
+            return GetPendingItems(providerId, queueItemType).Concat(GetRejectedItems(providerId, queueItemType)).FirstOrDefault(item => item.UniqueId == itemId);
         }
 
         [OperationBehavior(TransactionScopeRequired = false)]

@@ -27,7 +27,15 @@ namespace GalraNo.Contract.Api.ProviderApprovalQueue
             ProviderLinkExpired,
             ProviderLinkNotYetActive,
             ProviderLinkedDisabled,
-            PaqDisabledForLinkedProvider
+            PaqDisabledForLinkedProvider,
+
+            // The names the engine gives the reasons above.
+            VendorIsNotPaq = PaqUseNotAllowed,
+            ProviderRemovedFromList = UserNotLinkedToProvider,
+            RelationshipNotActive = ProviderLinkExpired,
+            RelationshipNotEffective = ProviderLinkNotYetActive,
+            ProviderDeleted = ProviderLinkedDisabled,
+            NotEnabledForPaq = PaqDisabledForLinkedProvider
         }
     }
 }

@@ -12,7 +12,9 @@ namespace GalraNo.Contract.Api.ProviderApprovalQueue
         IcsImage,
         LabResult,
         Reports,
-        HIE
+        HIE,
+        None,
+        Unknown
     }
     /// <summary>
     /// Enum members serialize by name, so renaming or reordering affects stored or sent values.
@@ -22,6 +24,7 @@ namespace GalraNo.Contract.Api.ProviderApprovalQueue
         Pending,
         Abnormal,
         Rejected,
-        Normal
+        Normal,
+        Expire
     }
 }

@@ -185,7 +185,9 @@ namespace GalraNo.HighEdit
             Trace.WriteLine("Control created!");
 
             // This is called from the worker thread during WM_CREATE, and it releases the wait in
-            // Initialize.
+            // Initialize. That is still inside the wrapper's constructor, before its result is
+            // assigned, so the wrapper is taken from the sender here.
+            m_HighEdit = (HighEditWrapper) sender;
             m_WaitHandle.Set();
         }
 

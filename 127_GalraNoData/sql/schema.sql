@@ -1936,7 +1936,17 @@ CREATE TABLE service_item_mstr (
     service_item_id varchar(255) NULL,
     description varchar(255) NULL,
     cpt4_code_id varchar(255) NULL,
+    def_quantity decimal(10,2) NULL,
+    price decimal(10,2) NULL,
+    place_of_service varchar(255) NULL,
+    modifier_id_1 varchar(255) NULL,
+    modifier_id_2 varchar(255) NULL,
     delete_ind char(1) NULL
+);
+
+CREATE TABLE service_item_group_members (
+    service_item_id varchar(255) NULL,
+    member_service_item_id varchar(255) NULL
 );
 
 CREATE TABLE modifier_mstr (

@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using GalraNo.Contract.ClinicalChart;
 
 namespace GalraNo.Engine.PatientDemographics
 {
@@ -11,7 +10,7 @@ namespace GalraNo.Engine.PatientDemographics
         /// The patient's age and sex, or null for an unknown person.
         /// </summary>
         [OperationContract]
-        PatientDemographics Get(Guid personId);
+        GalraNo.Contract.ClinicalChart.PatientDemographics Get(Guid personId);
 
         [OperationContract]
         GalraNo.Contract.Api.Demographics.Demographics GetDemographics(Guid personId);

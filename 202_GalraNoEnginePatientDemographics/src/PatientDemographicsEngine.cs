@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using GalraNo.Contract.ClinicalChart;
 using GalraNo.Contract.Persons;
 using GalraNo.DataAccess.Api.Demographics;
 using GalraNo.DataAccess.PatientVitalSigns;

@@ -16,7 +16,7 @@ using GalraNo.ServiceManager.Contract.Service;
 
 namespace RemoteManagerAgent
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false)]
     public class RemoteManager : IRemoteManager
     {
         private const string ComponentName = "GalraNo.ServiceManager.Service.RemoteHost";

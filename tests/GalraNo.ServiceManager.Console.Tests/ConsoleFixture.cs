@@ -5,13 +5,13 @@ using System.Net;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using GalraNo.ServiceManager.Console;
-using RemoteManagerAgent;
+using System.Diagnostics;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A Remote Manager stand-in on 127.0.0.1 whose machine runs one service (its process is this
+/// A Remote Manager stand-in (its own process) on 127.0.0.1 whose machine runs one service (its process is this
 /// test's mono) and one stopped site, each with a log of 45 events and one archived log; and the
 /// console's repository (TestRepository, as the test config says) listing it as server srv1.
 /// </summary>
@@ -20,7 +20,7 @@ public class ConsoleFixture : IDisposable
     public const string RemoteHost = "GalraNo.ServiceManager.Service.RemoteHost";
     public readonly string AgentFolder = Path.Combine(Path.GetTempPath(), "smc-agent-" + Guid.NewGuid().ToString("N"));
     public readonly string Repository = Path.GetFullPath("TestRepository");
-    private readonly RemoteManagerHost _host;
+    private readonly Process _agent;
 
     public ConsoleFixture()
     {
@@ -36,8 +36,13 @@ public class ConsoleFixture : IDisposable
             File.WriteAllText(Path.Combine(AgentFolder, "Logs", "Archive", name + ".old.log"), Event(1, "Warn", "Archived warning"));
         }
         WriteManifest(AgentFolder, "1.0.0.0");
-        _host = new RemoteManagerHost(IPAddress.Loopback, AgentFolder);
-        _host.Start();
+        _agent = Process.Start(new ProcessStartInfo("mono", "GalraNo.ServiceManager.Service.RemoteHost.exe \"" + AgentFolder + "\"")
+        {
+            UseShellExecute = false,
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true
+        });
+        Assert.Contains("listening", _agent.StandardOutput.ReadLine());
     }
 
     public static string Event(int i, string level, string message)
@@ -58,6 +63,8 @@ public class ConsoleFixture : IDisposable
         if (Directory.Exists(Repository)) Directory.Delete(Repository, true);
         Directory.CreateDirectory(Repository);
         File.WriteAllText(Path.Combine(Repository, "Servers.xml"), "<servers><server name=\"srv1\" address=\"127.0.0.1\" credential=\"\" validated=\"true\" /></servers>");
+        // The window's thread gets the context a WinForms program has, not the test runner's.
+        System.Threading.SynchronizationContext.SetSynchronizationContext(null);
         ServiceManagerForm form = new ServiceManagerForm();
         form.Show();
         TreeView tree = Tree(form);
@@ -80,7 +87,8 @@ public class ConsoleFixture : IDisposable
 
     public void Dispose()
     {
-        _host.Dispose();
+        _agent.Kill();
+        _agent.WaitForExit();
         Directory.Delete(AgentFolder, true);
     }
 }

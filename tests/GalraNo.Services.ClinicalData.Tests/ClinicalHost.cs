@@ -49,8 +49,14 @@ namespace GalraNo.Services.ClinicalData.Tests
                     try
                     {
                         var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
-                        calls(factory.CreateChannel());
-                        factory.Close();
+                        try
+                        {
+                            calls(factory.CreateChannel());
+                        }
+                        finally
+                        {
+                            factory.Abort();
+                        }
                     }
                     finally
                     {

@@ -14,7 +14,7 @@ namespace GalraNo.Contract.ServiceItem
         public string CPT4Code { get; set; }
 
         [DataMember]
-        public string DefQuantity { get; set; }
+        public decimal DefQuantity { get; set; }
 
         [DataMember]
         public string Description { get; set; }

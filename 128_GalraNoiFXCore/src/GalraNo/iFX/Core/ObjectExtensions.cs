@@ -59,6 +59,14 @@ namespace GalraNo.iFX.Core
         }
 
         /// <summary>
+        /// True for a null list or one without items.
+        /// </summary>
+        public static bool IsNullOrEmpty<T>(this IEnumerable<T> items)
+        {
+            return items == null || !items.Any();
+        }
+
+        /// <summary>
         /// Runs the action on each item of the list.
         /// </summary>
         public static void Update<T>(this IEnumerable<T> items, Action<T> action)

@@ -26,5 +26,21 @@ namespace GalraNo.iFX.Core
         {
             get { return ConfigurationManager.AppSettings["AudioInFolder"]; }
         }
+
+        /// <summary>
+        /// The folder that EHR documents are filed in (appSetting "EhrDocumentFolder"), or null.
+        /// </summary>
+        public static string EhrDocumentFolder
+        {
+            get { return ConfigurationManager.AppSettings["EhrDocumentFolder"]; }
+        }
+
+        /// <summary>
+        /// The folder that EHR images are filed in (appSetting "EhrImageFolder"), or null.
+        /// </summary>
+        public static string EhrImageFolder
+        {
+            get { return ConfigurationManager.AppSettings["EhrImageFolder"]; }
+        }
     }
 }

@@ -1,0 +1,119 @@
+using System;
+using GalraNo.Audit.Client;
+using GalraNo.Core;
+using GalraNo.Data;
+using GalraNo.iFX.Core;
+using GalraNo.iFX.PermissionSets;
+using GalraNo.iFX.Server.Core;
+using GalraNo.iFX.Server.SessionManagement;
+using GalraNo.Manager.Api.UserSecurity;
+using GalraNo.SigEvents;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GalraNo.Services.Appointments.Tests
+{
+    /// <summary>
+    /// A new database with one practice, its provider (whose resource is R1), another resource,
+    /// a patient with an appointment on each resource today and a document pending in the
+    /// provider's approval queue; no licence key. Then the hosting the API host starts after its
+    /// licence check. The user-bound services are reached from a logged-in user security service
+    /// through CreateService, as the managers create each other.
+    /// </summary>
+    public class AppointmentsHost : IDisposable
+    {
+        public static readonly Guid LocationId = Guid.NewGuid();
+        public static readonly Guid ProviderId = Guid.NewGuid();
+        public static readonly Guid PersonId = Guid.NewGuid();
+        public static readonly Guid EventId = Guid.NewGuid();
+        public static readonly Guid R1 = Guid.NewGuid();
+        public static readonly Guid R2 = Guid.NewGuid();
+        public static readonly Guid DocumentId = Guid.NewGuid();
+        public static readonly string Today = DateTime.Today.ToString("yyyyMMdd");
+
+        public AppointmentsHost()
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
+            Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
+            Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
+            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
+            Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
+            Insert("user_group_xref (user_id, group_id)", 1, 10);
+            Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
+            Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
+            Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", ProviderId, "Dr. Reed", "Reed", "Bob", "MD", "N");
+            Insert("provider_practice_mstr (provider_id, enterprise_id, practice_id, attending_ind, delete_ind, enable_paq_ind)", ProviderId, "00001", "0001", "Y", "N", "Y");
+            Insert("user_provider_xref (user_id, enterprise_id, practice_id, provider_id, relationship_id)", 1, "00001", "0001", ProviderId, 1);
+            Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "ShowEventsForAllShareTypesOnSchedule", "false");
+            Insert("preference_groups (pref_group, pref_key, pref_value)", "System", "DefaultPAQPaymentPrecedence", "Y");
+            Grant(PermissionType.Appointments, PermissionTokenType.Token, (long)PermPos.ViewAppointments);
+            Insert("user_pref (enterprise_id, practice_id, user_id, item_name, item_value)", "00001", "0001", -1, "ApptColorMap001", "Arrived                         |0,255,0");
+
+            Insert("person (person_id, last_name, first_name, sex, date_of_birth)", PersonId, "Smith", "John", "M", "19700101");
+            Insert("patient (person_id, practice_id, med_rec_nbr)", PersonId, "0001", 42);
+            Insert("resources (resource_id, description, phys_id, practice_id, delete_ind)", R1, "Dr. Reed", ProviderId, "0001", "N");
+            Insert("resources (resource_id, description, phys_id, practice_id, delete_ind)", R2, "Room 2", Guid.NewGuid(), "0001", "N");
+            Insert("events (event_id, event, practice_id)", EventId, "Office visit", "0001");
+            Appointment(R1, "0900", "Arrived");
+            Appointment(R2, "1000", "Booked");
+            Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp)",
+                DocumentId, "Referral letter", PersonId, "00001", "0001", ProviderId, "P", "FILEMON", DateTime.Now);
+
+            // As the API host does for each session.
+            SessionManager.SessionAddedEvent += OnSessionAdded;
+            HostHelpers.Start(new LaunchHost(null));
+        }
+
+        public void Dispose()
+        {
+            HostHelpers.Close();
+            SessionManager.SessionAddedEvent -= OnSessionAdded;
+        }
+
+        public static UserSecurityManager LogIn()
+        {
+            var security = new UserSecurityManager();
+            Assert.True(security.Login("ada", "pw-1", "00001", "0001", LocationId, ProviderId, "America/Chicago"));
+            return security;
+        }
+
+        private static void Appointment(Guid resourceId, string begin, string status)
+        {
+            var apptId = Guid.NewGuid();
+            Insert("appointments (appt_id, practice_id, appt_date, begintime, endtime, duration, event_id, location_id, person_id, workflow_status, cancel_ind, delete_ind)",
+                apptId, "0001", Today, begin, begin, 30, EventId, LocationId, PersonId, status, "N", "N");
+            Insert("appointment_members (appt_id, appt_date, practice_id, resource_id, delete_ind)", apptId, Today, "0001", resourceId, "N");
+        }
+
+        private static void Grant(PermissionType type, PermissionTokenType token, long position)
+        {
+            Insert("security_group_permissions (group_id, permission_type, token_type, position)", 10, type.ToString(), token.ToString(), position);
+        }
+
+        private static void OnSessionAdded(object sender, SessionEventArgs e)
+        {
+            AuditLog.LoadAuditSettings(e.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            SigEventClient.AddContext(e.SessionId);
+        }
+
+        public static void Insert(string table, params object[] values)
+        {
+            var columns = table.Substring(table.IndexOf('(') + 1).TrimEnd(')').Split(',');
+            var parameters = new SmartParam[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
+            }
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
+            }
+        }
+    }
+
+    [CollectionDefinition("host")]
+    public class HostCollection : ICollectionFixture<AppointmentsHost>
+    {
+    }
+}

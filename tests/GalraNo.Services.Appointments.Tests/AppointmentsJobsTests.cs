@@ -1,0 +1,60 @@
+using System;
+using System.Linq;
+using GalraNo.Contract.Api.ProviderApprovalQueue;
+using GalraNo.Contract.Appointments;
+using Xunit;
+using IApiAppointmentsManager = GalraNo.Contract.Api.Appointments.IAppointmentsManager;
+using ITabletApprovalQueueManager = GalraNo.Contract.Tablet.ProviderApprovalQueue.IProviderApprovalQueueManager;
+
+namespace GalraNo.Services.Appointments.Tests
+{
+    [Collection("host")]
+    public class AppointmentsJobsTests
+    {
+        [Fact]
+        public void UnlicensedScheduleShowsOnlyTheCurrentProvidersResource()
+        {
+            var appointments = AppointmentsHost.LogIn().CreateService<IApiAppointmentsManager>();
+            var settings = appointments.GetSettings();
+            Assert.True(settings.ViewByResources);
+            Assert.True(settings.OnlyForCurrentProvider);
+
+            var summary = appointments.GetAppointmentSummary(DateTime.Today, false, new[] { AppointmentsHost.R1, AppointmentsHost.R2 });
+            Assert.True(summary.ViewAllowed);
+            var appointment = Assert.Single(summary.Appointments);
+            Assert.Equal(AppointmentsHost.R1, appointment.ResourceId);
+            Assert.Equal(DateTime.Today.AddHours(9), appointment.ApptDate);
+            Assert.Equal("0,255,0", appointment.DisplayColorString);
+        }
+
+        [Fact]
+        public void AddedAppointmentIsBookedOnItsResource()
+        {
+            var engine = AppointmentsHost.LogIn().CreateService<GalraNo.Engine.Appointments.IAppointmentsEngine>();
+            var appt = new Appointment { ApptDate = DateTime.Today.AddHours(14), Duration = 45, EventId = AppointmentsHost.EventId, PersonId = AppointmentsHost.PersonId, LocationId = AppointmentsHost.LocationId, Status = "Booked" };
+            var added = engine.Add(appt, new[] { AppointmentsHost.R2 });
+            Assert.Equal("1445", added.EndTime);
+
+            var booked = engine.Get(new[] { AppointmentsHost.R2 }, DateTime.Today, DateTime.Today, false).Single(a => a.BeginTime == "1400");
+            Assert.Equal(AppointmentsHost.PersonId, booked.PersonId);
+            Assert.Equal(DateTime.Today.AddHours(14), booked.ApptDate);
+
+            var unknown = Guid.NewGuid();
+            var ex = Assert.Throws<ArgumentException>(() => engine.Add(appt, new[] { unknown }));
+            Assert.Contains(unknown.ToString(), ex.Message);
+        }
+
+        [Fact]
+        public void TabletQueueListsThePendingDocumentWithItsViewPermission()
+        {
+            var queue = AppointmentsHost.LogIn().CreateService<ITabletApprovalQueueManager>();
+            var summary = queue.GetQueueItemSummary(AppointmentsHost.ProviderId, QueueItemType.All);
+            var item = Assert.Single(summary.PendingQueueListings);
+            Assert.Equal(AppointmentsHost.DocumentId, item.UniqueId);
+            Assert.Equal("Referral letter", item.ItemDescription);
+            // FILEMON documents need the RTF documents position, which the user lacks.
+            Assert.False(item.ViewAllowed);
+            Assert.Empty(summary.RejectedQueueListings);
+        }
+    }
+}

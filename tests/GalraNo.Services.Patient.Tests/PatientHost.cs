@@ -1,0 +1,95 @@
+using System;
+using GalraNo.Audit.Client;
+using GalraNo.Core;
+using GalraNo.Data;
+using GalraNo.iFX.Core;
+using GalraNo.iFX.PermissionSets;
+using GalraNo.iFX.Server.Core;
+using GalraNo.iFX.Server.SessionManagement;
+using GalraNo.Manager.Api.UserSecurity;
+using GalraNo.SigEvents;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GalraNo.Services.Patient.Tests
+{
+    /// <summary>
+    /// A new database with one practice, provider, user and patient, and the hosting the API host
+    /// starts after its licence check. The user-bound services are reached from a logged-in user
+    /// security service through CreateService, as the managers create each other.
+    /// </summary>
+    public class PatientHost : IDisposable
+    {
+        public static readonly Guid LocationId = Guid.NewGuid();
+        public static readonly Guid ProviderId = Guid.NewGuid();
+        public static readonly Guid PersonId = Guid.NewGuid();
+
+        public PatientHost()
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
+            Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
+            Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
+            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
+            Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
+            Insert("user_group_xref (user_id, group_id)", 1, 10);
+            Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
+            Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
+            Insert("provider_mstr (provider_id, description, last_name, first_name)", ProviderId, "Dr. Reed", "Reed", "Bob");
+            Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "DuplicateCheckDemographics", "true");
+            Grant(PermissionType.Add, PermissionTokenType.Module, (long)AreaEntityList.Patients);
+            Grant(PermissionType.Update, PermissionTokenType.Module, (long)AreaEntityList.Patients);
+            Grant(PermissionType.Execute, PermissionTokenType.BusinesRuler, 25);
+            Grant(PermissionType.Execute, PermissionTokenType.BusinesRuler, 891);
+            Insert("person (person_id, person_nbr, last_name, first_name, sex, date_of_birth, city)", PersonId, 501, "Smith", "John", "M", DateTime.Today.AddYears(-10).ToString("yyyyMMdd"), "Springfield");
+            Insert("patient (person_id, practice_id, med_rec_nbr)", PersonId, "0001", 42);
+
+            // As the API host does for each session.
+            SessionManager.SessionAddedEvent += OnSessionAdded;
+            HostHelpers.Start(new LaunchHost(null));
+        }
+
+        public void Dispose()
+        {
+            HostHelpers.Close();
+            SessionManager.SessionAddedEvent -= OnSessionAdded;
+        }
+
+        public static UserSecurityManager LogIn()
+        {
+            var security = new UserSecurityManager();
+            Assert.True(security.Login("ada", "pw-1", "00001", "0001", LocationId, ProviderId, "America/Chicago"));
+            return security;
+        }
+
+        private static void Grant(PermissionType type, PermissionTokenType token, long position)
+        {
+            Insert("security_group_permissions (group_id, permission_type, token_type, position)", 10, type.ToString(), token.ToString(), position);
+        }
+
+        private static void OnSessionAdded(object sender, SessionEventArgs e)
+        {
+            AuditLog.LoadAuditSettings(e.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            SigEventClient.AddContext(e.SessionId);
+        }
+
+        public static void Insert(string table, params object[] values)
+        {
+            var columns = table.Substring(table.IndexOf('(') + 1).TrimEnd(')').Split(',');
+            var parameters = new SmartParam[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
+            }
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
+            }
+        }
+    }
+
+    [CollectionDefinition("host")]
+    public class HostCollection : ICollectionFixture<PatientHost>
+    {
+    }
+}
