@@ -11,7 +11,7 @@ using GalraNo.iFX.Core;
 namespace GalraNo.DataAccess.FileVault
 {
 	[ServiceContract(Namespace = "GalraNo.DataAccess.FileVault", Name = "Vault")]
-	public interface IVault
+	public interface IVault : GalraNo.iFX.Contract.IService
 	{
 		[OperationContract]
 		bool Store(StoreImageRequest request);

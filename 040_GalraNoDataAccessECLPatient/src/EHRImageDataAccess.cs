@@ -13,7 +13,7 @@ namespace GalraNo.DataAccess.ECLPatient
     /// patient_images, and the file of a stored one.
     /// </summary>
     [InProcServiceBehaviorAttribute]
-    public class EHRImageDataAccess : InProcServiceBase
+    public class EHRImageDataAccess : InProcServiceBase, IDisposable
     {
         /// <summary>
         /// The place for the next image: a file in the EHR image folder named by a new id.

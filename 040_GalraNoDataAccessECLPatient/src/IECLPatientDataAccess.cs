@@ -10,7 +10,7 @@ namespace GalraNo.DataAccess.ECLPatient
     /// is fine as long as these stay unchanged.
     /// </summary>
     [ServiceContract(Namespace = "GalraNo.DataAccess.ECLPatient", Name = "IEclPatientDataAccess")]
-    public interface IEclPatientDataAccess
+    public interface IEclPatientDataAccess : GalraNo.iFX.Contract.IService
     {
         // Patient Document
         [OperationContract]

@@ -21,9 +21,9 @@ namespace GalraNo.DataAccess.ClinicalChart
                                       " WHERE person_id = @personId AND practice_id = @practiceId";
 
         private const string SqlAddPerson = "INSERT INTO person (person_id, first_name, last_name, middle_name, address_line_1, address_line_2, " +
-                                            " city, state, zip, home_phone, date_of_birth, sex, ssn, primarycare_prov_name, delete_ind, modified_by, modify_timestamp) " +
+                                            " city, state, zip, home_phone, date_of_birth, sex, ssn, enterprise_id, practice_id, primarycare_prov_id, primarycare_prov_name, delete_ind, modified_by, modify_timestamp) " +
                                             " VALUES (@personId, @firstName, @lastName, @middleName, @addressLine1, @addressLine2, @city, @state, @zip, " +
-                                            " @homePhone, @dateOfBirth, @sex, @ssn, @pcpName, 'N', @userId, GETDATE())";
+                                            " @homePhone, @dateOfBirth, @sex, @ssn, @enterpriseId, @practiceId, @pcpId, @pcpName, 'N', @userId, GETDATE())";
 
         private const string SqlAddPatient = "INSERT INTO patient (person_id, practice_id, med_rec_nbr, guar_id, guar_type, print_stmt_ind) " +
                                              " SELECT @personId, @practiceId, ISNULL(MAX(med_rec_nbr), 0) + 1, @personId, 'P', @printStmtInd " +
@@ -74,7 +74,7 @@ namespace GalraNo.DataAccess.ClinicalChart
                 {
                     PersonId = row["person_id"].GetSysGuid(),
                     MedRecNumber = row["med_rec_nbr"].GetString(),
-                    GuarId = row["guar_id"].GetSysGuid(),
+                    GuarId = row["guar_id"].GetSysGuidSafe(),
                     GuarType = row["guar_type"].GetString(),
                     PrintStmtIndicator = row["print_stmt_ind"].GetString() == "Y"
                 };
@@ -105,6 +105,9 @@ namespace GalraNo.DataAccess.ClinicalChart
                     new SmartParam("@dateOfBirth", new NGValue(person.DateOfBirth).GetNGDate(), ParameterDirection.Input),
                     new SmartParam("@sex", person.Sex, ParameterDirection.Input),
                     new SmartParam("@ssn", person.Ssn, ParameterDirection.Input),
+                    new SmartParam("@enterpriseId", person.EnterpriseId, ParameterDirection.Input),
+                    new SmartParam("@practiceId", person.PracticeId, ParameterDirection.Input),
+                    new SmartParam("@pcpId", person.PrimaryCareProviderId, ParameterDirection.Input),
                     new SmartParam("@pcpName", person.PrimaryCareProviderName, ParameterDirection.Input),
                     new SmartParam("@userId", patientAddRequest.UserId, ParameterDirection.Input));
             }

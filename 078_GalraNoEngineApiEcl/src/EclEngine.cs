@@ -917,6 +917,27 @@ namespace GalraNo.Engine.Api.Ecl
 
             return true;
         }
+
+        /// <summary>
+        /// Whether the session user may view a document: by the application that created it
+        /// (ROSETTA, FILEMON, DOCMON), else by its permission position, else as unassigned.
+        /// </summary>
+        public bool GetDocumentPermission(int docPermPos, string appName)
+        {
+            if (string.Compare(appName, "ROSETTA", true) == 0)
+            {
+                return _session.User.HasPermission(GalraNo.iFX.PermissionSets.PermissionType.Feature, GalraNo.iFX.PermissionSets.PermissionTokenType.SiteUse, IDDMR_DOCUMENTS_ROSETTA);
+            }
+            if (string.Compare(appName, "FILEMON", true) == 0 || string.Compare(appName, "DOCMON", true) == 0)
+            {
+                return _session.User.HasPermission(GalraNo.iFX.PermissionSets.PermissionType.Feature, GalraNo.iFX.PermissionSets.PermissionTokenType.SiteUse, IDDMR_DOCUMENTS_RTF);
+            }
+            if (docPermPos <= 0)
+            {
+                return _session.User.HasPermission(GalraNo.iFX.PermissionSets.PermissionType.Feature, GalraNo.iFX.PermissionSets.PermissionTokenType.SiteUse, IDDMR_DOCUMENTS_UNASSIGNED);
+            }
+            return _session.User.HasPermission(GalraNo.iFX.PermissionSets.PermissionType.Feature, GalraNo.iFX.PermissionSets.PermissionTokenType.Report, docPermPos);
+        }
             
         #endregion
 

@@ -12,7 +12,7 @@ namespace GalraNo.Engine.Api.Ecl
     /// Name and Namespace fix the wire contract independently of the interface name.
     /// </summary>
     [ServiceContract(Namespace = "GalraNo.Engine.Api.Ecl", Name = "FileMover")]
-    public interface IFileMover
+    public interface IFileMover : iFX.Contract.IService
     {
         [OperationContract]
         NGFileInfo Retrieve(FetchRequest request);

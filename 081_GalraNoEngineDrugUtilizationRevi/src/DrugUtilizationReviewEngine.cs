@@ -7,6 +7,7 @@ using System.ServiceModel;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Core;
 using GalraNo.iFX.Cache;
+using static GalraNo.iFX.Cache.ListCache;
 
 using GalraNo.Data;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using GalraNo.Contract.Api.Caching;
 using GalraNo.Contract.Api.Ecl;
 using GalraNo.Contract.ClinicalChart;
 using GalraNo.Contract.ECL;
@@ -12,7 +13,7 @@ using GalraNo.iFX.Server.Core;
 
 namespace GalraNo.Manager.Api.Caching
 {
-    public class AppFabricPatientManager : ServiceBase
+    public class AppFabricPatientManager : ServiceBase, IAppFabricPatientManager
     {
         #region IDisposable
         /// <summary>

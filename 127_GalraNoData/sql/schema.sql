@@ -242,6 +242,28 @@ CREATE TABLE encounter_notes (
 );
 
 CREATE TABLE encounter_payer (
+    auth_code_id uniqueidentifier NULL,
+    claim_type varchar(255) NULL,
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    encounter_copay_amt varchar(255) NULL,
+    enterprise_id varchar(255) NULL,
+    gabetterhealth_nbr varchar(255) NULL,
+    ins_type varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    notify_date varchar(20) NULL,
+    notify_user_id int NULL,
+    opt_claim_value_1 varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    precert_nbr varchar(255) NULL,
+    pro_date varchar(20) NULL,
+    pro_procedure varchar(255) NULL,
+    pro_state varchar(255) NULL,
+    release_of_info varchar(255) NULL,
+    use_rem_enc_auth_ind char(1) NULL,
+    verify_date varchar(20) NULL,
+    verify_user_id int NULL,
     cob varchar(255) NULL,
     enc_id uniqueidentifier NULL,
     insured_person_id uniqueidentifier NULL,
@@ -620,7 +642,8 @@ CREATE TABLE patient (
     med_rec_nbr int NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL,
-    relation_code varchar(255) NULL
+    relation_code varchar(255) NULL,
+    privacy_level int NULL
 );
 
 CREATE TABLE patient_ (
@@ -858,6 +881,7 @@ CREATE TABLE patient_problems (
     id uniqueidentifier NULL,
     modified_by int NULL,
     resolved_by int NULL,
+    resolved_reason varchar(255) NULL,
     delete_ind char(1) NULL,
     enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
@@ -935,8 +959,11 @@ CREATE TABLE person (
     address_line_1 varchar(255) NULL,
     address_line_2 varchar(255) NULL,
     city varchar(255) NULL,
+    enterprise_id varchar(255) NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
+    practice_id varchar(255) NULL,
+    primarycare_prov_id uniqueidentifier NULL,
     ssn varchar(255) NULL,
     state varchar(255) NULL,
     zip varchar(255) NULL,
@@ -1169,7 +1196,10 @@ CREATE TABLE task_mstr (
     enterprise_id varchar(255) NULL,
     practice_id varchar(255) NULL,
     task_id uniqueidentifier NULL,
-    task_source_type varchar(255) NULL
+    task_source_type varchar(255) NULL,
+    task_desc varchar(255) NULL,
+    task_due_date datetime NULL,
+    task_person_id uniqueidentifier NULL
 );
 
 CREATE TABLE telephone_call_ (
@@ -1546,7 +1576,9 @@ CREATE TABLE user_todo_list (
     pat_item_type varchar(255) NULL,
     task_completed varchar(255) NULL,
     task_deleted varchar(255) NULL,
-    task_id uniqueidentifier NULL
+    task_id uniqueidentifier NULL,
+    user_id int NULL,
+    pat_item_id varchar(255) NULL
 );
 
 CREATE TABLE view_cat_assign_mstr (
@@ -1967,4 +1999,138 @@ CREATE TABLE patient_reports (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL
+);
+
+-- The patients a user is shown or kept from when patients are shared (appointment lists).
+CREATE TABLE user_person_filter (
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    user_id int NULL,
+    incl_ind char(1) NULL,
+    excl_ind char(1) NULL
+);
+
+-- A person's profile photo as the client sends it (the ECL engine's profile photo).
+CREATE TABLE person_photo (
+    person_id uniqueidentifier NULL,
+    photo text NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL
+);
+
+-- The SNOMED problem list's concepts, their ICD mapping, notes and the problems users track.
+CREATE TABLE snomed_concept_mstr (
+    concept_id varchar(20) NULL,
+    description varchar(255) NULL
+);
+
+CREATE TABLE snomed_icd_map (
+    concept_id varchar(20) NULL,
+    icd_code varchar(20) NULL,
+    description varchar(255) NULL,
+    effective_date varchar(8) NULL,
+    end_date varchar(8) NULL
+);
+
+CREATE TABLE patient_problem_notes (
+    note_id uniqueidentifier NULL,
+    problem_id uniqueidentifier NULL,
+    note varchar(2000) NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL
+);
+
+CREATE TABLE user_tracked_problems (
+    user_id int NULL,
+    problem_id uniqueidentifier NULL
+);
+GO
+
+-- The drug knowledge base the drug utilization review reads, and its override reasons.
+CREATE TABLE fdb_gcn (
+    gcn_seqno int NULL,
+    hicl_seqno int NULL
+);
+
+CREATE TABLE fdb_drug_allergy (
+    hicl_seqno int NULL,
+    hic_seqn int NULL,
+    hic_root int NULL,
+    dam_agcsp int NULL,
+    dam_agccs int NULL,
+    description varchar(255) NULL
+);
+
+CREATE TABLE fdb_drug_interaction (
+    gcn_seqno_1 int NULL,
+    gcn_seqno_2 int NULL,
+    di_code int NULL,
+    di_desc varchar(255) NULL,
+    sig_lvl int NULL,
+    mono_id int NULL,
+    clinical_effect varchar(10) NULL
+);
+
+CREATE TABLE fdb_clinical_effect (
+    clinical_effect_code varchar(10) NULL,
+    description varchar(255) NULL
+);
+
+CREATE TABLE fdb_drug_disease (
+    gcn_seqno int NULL,
+    ddxcn int NULL,
+    dxid int NULL,
+    ddxcn_sl int NULL,
+    fml_nav_code int NULL,
+    dxid_desc56 varchar(56) NULL,
+    search_icd varchar(20) NULL
+);
+
+CREATE TABLE fdb_pediatric (
+    gcn_seqno int NULL,
+    pedi_code int NULL,
+    pedi_desc varchar(255) NULL,
+    pedi_sl int NULL,
+    pedi_minag int NULL,
+    pedi_maxag int NULL,
+    pedi_prctn varchar(255) NULL
+);
+
+CREATE TABLE fdb_geriatric (
+    gcn_seqno int NULL,
+    geri_code int NULL,
+    geri_desc varchar(255) NULL,
+    geri_sl int NULL,
+    geri_rnl bit NULL,
+    geri_hep bit NULL,
+    geri_card bit NULL,
+    geri_pulm bit NULL,
+    geri_neur bit NULL,
+    geri_end bit NULL,
+    geri_cmnt varchar(255) NULL
+);
+
+CREATE TABLE dur_override_reason (
+    provider_id uniqueidentifier NULL,
+    reason varchar(255) NULL,
+    sort_order int NULL
+);
+GO
+
+-- The appointments by provider, as the provider views of the schedule read them.
+CREATE TABLE pat_apt_hist (
+    pat_apt_hist_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    provider_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    location_id uniqueidentifier NULL,
+    appointment_date datetime NULL,
+    date_cancelled datetime NULL,
+    reason varchar(255) NULL,
+    appt_subject varchar(255) NULL,
+    room varchar(255) NULL,
+    status varchar(255) NULL,
+    delete_ind char(1) NULL
 );

@@ -15,7 +15,7 @@ namespace GalraNo.DataAccess.Persons
     {
         private const string SqlGet = "SELECT person_id, first_name, last_name, middle_name, address_line_1, address_line_2, " +
                                       " city, state, zip, home_phone, day_phone, day_phone_ext, alt_phone, alt_phone_ext, cell_phone, " +
-                                      " date_of_birth, sex, ssn FROM person WHERE person_id = @personId";
+                                      " date_of_birth, sex, ssn, enterprise_id, practice_id, primarycare_prov_id, primarycare_prov_name FROM person WHERE person_id = @personId";
 
         private const string SqlUpdate = "UPDATE person SET first_name = @firstName, last_name = @lastName, middle_name = @middleName, " +
                                          " address_line_1 = @addressLine1, address_line_2 = @addressLine2, city = @city, state = @state, " +
@@ -61,7 +61,11 @@ namespace GalraNo.DataAccess.Persons
                     CellPhone = row["cell_phone"].GetString(),
                     DateOfBirth = row["date_of_birth"].GetDateTime(),
                     Sex = row["sex"].GetString(),
-                    Ssn = row["ssn"].GetString()
+                    Ssn = row["ssn"].GetString(),
+                    EnterpriseId = row["enterprise_id"].GetString(),
+                    PracticeId = row["practice_id"].GetString(),
+                    PrimaryCareProviderId = row["primarycare_prov_id"].GetSysGuidSafe(),
+                    PrimaryCareProviderName = row["primarycare_prov_name"].GetString()
                 };
             }
         }

@@ -14,7 +14,7 @@ namespace GalraNo.DataAccess.PatientProblems
     /// The patient's problem list (patient_problems), for the user, enterprise and practice given.
     /// </summary>
     [InProcServiceBehavior]
-    public class PatientProblemsDataAccess : InProcServiceBase
+    public partial class PatientProblemsDataAccess : InProcServiceBase
     {
         private const string SqlProblemList = "SELECT id, person_id, description, date_resolved, created_by, modified_by, resolved_by " +
                                               " FROM patient_problems WHERE person_id = @personId AND enterprise_id = @enterpriseId " +

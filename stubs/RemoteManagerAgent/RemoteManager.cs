@@ -45,6 +45,11 @@ namespace RemoteManagerAgent
         /// <summary>Running while a process has the component's process word in its command line.</summary>
         public Status GetStatus(string componentName)
         {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            try { return GetStatus2(componentName); } finally { File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " status " + sw.ElapsedMilliseconds + "\n"); }
+        }
+        public Status GetStatus2(string componentName)
+        {
             XElement component = Component(componentName);
             if (component == null) return Status.Unknown;
             string word = (string)component.Attribute("process");
@@ -59,6 +64,11 @@ namespace RemoteManagerAgent
         }
 
         public List<DiagnosticCounter> GetDiagnostics()
+        {
+            var sw0 = System.Diagnostics.Stopwatch.StartNew();
+            try { return GetDiagnostics2(); } finally { File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " diag " + sw0.ElapsedMilliseconds + "\n"); }
+        }
+        public List<DiagnosticCounter> GetDiagnostics2()
         {
             List<DiagnosticCounter> counters = new List<DiagnosticCounter>();
             counters.Add(Counter("OS Full Name", null, OsName()));
@@ -79,14 +89,20 @@ namespace RemoteManagerAgent
             double speed = net2[1] * 1000000.0 / 8 / 2;
             counters.Add(Counter("% Network Utilization", "_Total", speed > 0 ? 100.0 * (net2[0] - net1[0]) / speed : 0));
 
-            // The system drive is reported as Windows names it.
-            foreach (DriveInfo drive in DriveInfo.GetDrives().Where(d => d.IsReady && d.TotalSize > 0 && (d.Name == "/" || d.DriveType == DriveType.Fixed)))
-                counters.Add(Counter("% Free Space", drive.Name == "/" ? "LogicalDisk.C:" : "LogicalDisk." + drive.Name, 100.0 * drive.AvailableFreeSpace / drive.TotalSize));
+            // The system drive, as Windows names it.
+            DriveInfo system = new DriveInfo("/");
+            counters.Add(Counter("% Free Space", "LogicalDisk.C:", 100.0 * system.AvailableFreeSpace / system.TotalSize));
             return counters;
         }
 
         /// <summary>The active log, or the one at fileName relative to the log's folder, as &lt;log&gt; of &lt;event&gt;s.</summary>
         public string GetLog(string componentName, string fileName)
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew();
+            File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " log start\n");
+            try { return GetLog2(componentName, fileName); } finally { File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " log " + sw.ElapsedMilliseconds + "\n"); }
+        }
+        public string GetLog2(string componentName, string fileName)
         {
             string active = LogPath(componentName);
             string path = String.IsNullOrEmpty(fileName) ? active : Path.Combine(Path.GetDirectoryName(active), fileName.Replace('\\', Path.DirectorySeparatorChar));

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using GalraNo.Audit.Client;
 using GalraNo.Core;
 using GalraNo.Data;
@@ -16,8 +17,8 @@ namespace GalraNo.Services.Appointments.Tests
 {
     /// <summary>
     /// A new database with one practice, its provider (whose resource is R1), another resource,
-    /// a patient with an appointment on each resource today and a document pending in the
-    /// provider's approval queue; no licence key. Then the hosting the API host starts after its
+    /// a patient with an appointment on each resource today, a document pending in the
+    /// provider's approval queue and a to-do task for the user; no licence key. Then the hosting the API host starts after its
     /// licence check. The user-bound services are reached from a logged-in user security service
     /// through CreateService, as the managers create each other.
     /// </summary>
@@ -30,11 +31,15 @@ namespace GalraNo.Services.Appointments.Tests
         public static readonly Guid R1 = Guid.NewGuid();
         public static readonly Guid R2 = Guid.NewGuid();
         public static readonly Guid DocumentId = Guid.NewGuid();
+        public static readonly Guid TaskId = Guid.NewGuid();
         public static readonly string Today = DateTime.Today.ToString("yyyyMMdd");
 
         public AppointmentsHost()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
+            // The log-in tables of 190_GalraNoDataAccessApiUserSecurity/sql/schema-login.sql, until the main schema holds them.
+            Execute("CREATE TABLE IF NOT EXISTS security_group_permissions (group_id int NOT NULL, permission_type varchar(30) NOT NULL, token_type varchar(30) NOT NULL, position bigint NOT NULL)");
+            Execute("CREATE TABLE IF NOT EXISTS practice_location_xref (practice_id varchar(4) NOT NULL, location_id uniqueidentifier NOT NULL)");
             Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
             Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
             Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
@@ -48,6 +53,11 @@ namespace GalraNo.Services.Appointments.Tests
             Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "ShowEventsForAllShareTypesOnSchedule", "false");
             Insert("preference_groups (pref_group, pref_key, pref_value)", "System", "DefaultPAQPaymentPrecedence", "Y");
             Grant(PermissionType.Appointments, PermissionTokenType.Token, (long)PermPos.ViewAppointments);
+            Grant(PermissionType.Functional, PermissionTokenType.Module, (long)PermPos.ScheduleModule);
+            Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "AppointmentResourceOn", "true");
+            Insert("user_pref (enterprise_id, practice_id, user_id, item_name, item_value)", "00001", "0001", 1, "View Appts By Resource", "Y");
+            // The position that opens documents filed by FILEMON.
+            Grant(PermissionType.Employee, PermissionTokenType.Position, 662);
             Insert("user_pref (enterprise_id, practice_id, user_id, item_name, item_value)", "00001", "0001", -1, "ApptColorMap001", "Arrived                         |0,255,0");
 
             Insert("person (person_id, last_name, first_name, sex, date_of_birth)", PersonId, "Smith", "John", "M", "19700101");
@@ -57,12 +67,18 @@ namespace GalraNo.Services.Appointments.Tests
             Insert("events (event_id, event, practice_id)", EventId, "Office visit", "0001");
             Appointment(R1, "0900", "Arrived");
             Appointment(R2, "1000", "Booked");
+            Insert("task_mstr (task_id, enterprise_id, practice_id, task_desc, task_due_date, task_person_id)", TaskId, "00001", "0001", "Call back about labs", DateTime.Today.AddDays(1), PersonId);
+            Insert("user_todo_list (task_id, user_id, task_completed, task_deleted)", TaskId, 1, "N", "N");
             Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp)",
                 DocumentId, "Referral letter", PersonId, "00001", "0001", ProviderId, "P", "FILEMON", DateTime.Now);
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;
-            HostHelpers.Start(new LaunchHost(null));
+            // On a thread of its own: Mono's net.tcp channels leave a finished transaction scope on
+            // the thread that opens them, and the connections opened there after it enlist in it.
+            var start = new Thread(() => HostHelpers.Start(new LaunchHost(null)));
+            start.Start();
+            start.Join();
         }
 
         public void Dispose()
@@ -95,6 +111,14 @@ namespace GalraNo.Services.Appointments.Tests
         {
             AuditLog.LoadAuditSettings(e.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
             SigEventClient.AddContext(e.SessionId);
+        }
+
+        private static void Execute(string sql)
+        {
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                db.ExecuteNonQuery(sql);
+            }
         }
 
         public static void Insert(string table, params object[] values)

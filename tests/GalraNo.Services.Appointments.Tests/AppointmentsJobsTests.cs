@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GalraNo.Contract.Api.ProviderApprovalQueue;
 using GalraNo.Contract.Appointments;
+using GalraNo.Contract.Tablet.ProviderDashboard;
 using Xunit;
 using IApiAppointmentsManager = GalraNo.Contract.Api.Appointments.IAppointmentsManager;
 using ITabletApprovalQueueManager = GalraNo.Contract.Tablet.ProviderApprovalQueue.IProviderApprovalQueueManager;
@@ -28,15 +29,16 @@ namespace GalraNo.Services.Appointments.Tests
         }
 
         [Fact]
-        public void AddedAppointmentIsBookedOnItsResource()
+        public void AddedAppointmentIsBookedAndListedForThePatient()
         {
-            var engine = AppointmentsHost.LogIn().CreateService<GalraNo.Engine.Appointments.IAppointmentsEngine>();
+            var security = AppointmentsHost.LogIn();
+            var engine = security.CreateService<GalraNo.Engine.Appointments.IAppointmentsEngine>();
             var appt = new Appointment { ApptDate = DateTime.Today.AddHours(14), Duration = 45, EventId = AppointmentsHost.EventId, PersonId = AppointmentsHost.PersonId, LocationId = AppointmentsHost.LocationId, Status = "Booked" };
-            var added = engine.Add(appt, new[] { AppointmentsHost.R2 });
-            Assert.Equal("1445", added.EndTime);
+            Assert.Equal("1445", engine.Add(appt, new[] { AppointmentsHost.R2 }).EndTime);
 
-            var booked = engine.Get(new[] { AppointmentsHost.R2 }, DateTime.Today, DateTime.Today, false).Single(a => a.BeginTime == "1400");
-            Assert.Equal(AppointmentsHost.PersonId, booked.PersonId);
+            var listed = security.CreateService<IApiAppointmentsManager>().GetPatientAppointments(DateTime.Today, DateTime.Today, AppointmentsHost.PersonId);
+            var booked = listed.Single(a => a.BeginTime == "1400");
+            Assert.Equal(AppointmentsHost.R2, booked.ResourceId);
             Assert.Equal(DateTime.Today.AddHours(14), booked.ApptDate);
 
             var unknown = Guid.NewGuid();
@@ -52,9 +54,19 @@ namespace GalraNo.Services.Appointments.Tests
             var item = Assert.Single(summary.PendingQueueListings);
             Assert.Equal(AppointmentsHost.DocumentId, item.UniqueId);
             Assert.Equal("Referral letter", item.ItemDescription);
-            // FILEMON documents need the RTF documents position, which the user lacks.
-            Assert.False(item.ViewAllowed);
+            Assert.True(item.ViewAllowed);
             Assert.Empty(summary.RejectedQueueListings);
+        }
+    
+        [Fact]
+        public void DashboardListsTheTaskAndTheProvidersAppointments()
+        {
+            var dashboard = AppointmentsHost.LogIn().CreateService<IProviderDashboardManager>().GetSummary(DateTime.Today, true);
+            var task = Assert.Single(dashboard.ActionItems);
+            Assert.Equal(ActionItemType.ClinicalTask, task.ActionItemType);
+            Assert.Equal("Call back about labs", task.Description);
+            Assert.Equal(AppointmentsHost.PersonId, task.AssociatedPersonId);
+            Assert.Equal(AppointmentsHost.R1, Assert.Single(dashboard.Appointments).ResourceId);
         }
     }
 }

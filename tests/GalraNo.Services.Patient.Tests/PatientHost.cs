@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using GalraNo.Audit.Client;
 using GalraNo.Core;
 using GalraNo.Data;
@@ -37,6 +38,8 @@ namespace GalraNo.Services.Patient.Tests
             Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
             Insert("provider_mstr (provider_id, description, last_name, first_name)", ProviderId, "Dr. Reed", "Reed", "Bob");
             Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "DuplicateCheckDemographics", "true");
+            Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "PracticeDefaults", "00001", "0001", "DefaultClinicalEncounters", "true");
+            Insert("local_site_info (site_id)", "001");
             Grant(PermissionType.Add, PermissionTokenType.Module, (long)AreaEntityList.Patients);
             Grant(PermissionType.Update, PermissionTokenType.Module, (long)AreaEntityList.Patients);
             Grant(PermissionType.Execute, PermissionTokenType.BusinesRuler, 25);
@@ -46,12 +49,14 @@ namespace GalraNo.Services.Patient.Tests
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;
-            HostHelpers.Start(new LaunchHost(null));
+            // On a thread of its own, as the API host does: Mono's net.tcp channels leave a finished
+            // transaction scope on the thread that opens them.
+            OnOwnThread(() => HostHelpers.Start(new LaunchHost(null)));
         }
 
         public void Dispose()
         {
-            HostHelpers.Close();
+            OnOwnThread(HostHelpers.Close);
             SessionManager.SessionAddedEvent -= OnSessionAdded;
         }
 
@@ -60,6 +65,13 @@ namespace GalraNo.Services.Patient.Tests
             var security = new UserSecurityManager();
             Assert.True(security.Login("ada", "pw-1", "00001", "0001", LocationId, ProviderId, "America/Chicago"));
             return security;
+        }
+
+        public static void OnOwnThread(ThreadStart action)
+        {
+            var thread = new Thread(action);
+            thread.Start();
+            thread.Join();
         }
 
         private static void Grant(PermissionType type, PermissionTokenType token, long position)

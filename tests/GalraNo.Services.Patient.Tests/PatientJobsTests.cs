@@ -98,10 +98,12 @@ namespace GalraNo.Services.Patient.Tests
         {
             var encounterId = Guid.NewGuid();
             PatientHost.Insert("patient_encounter (enc_id, person_id, rendering_provider_id)", encounterId, PatientHost.PersonId, PatientHost.ProviderId);
-            var factory = new ChannelFactory<ITranscriptionsManager>(new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8702/GalraNo/TranscriptionsManager");
-
-            factory.CreateChannel().PostAudioBytes(encounterId, new byte[] { 1, 2, 3 }, true, "Follow Up", Guid.Empty);
-            factory.Close();
+            PatientHost.OnOwnThread(() =>
+            {
+                var factory = new ChannelFactory<ITranscriptionsManager>(new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8702/GalraNo/TranscriptionsManager");
+                factory.CreateChannel().PostAudioBytes(encounterId, new byte[] { 1, 2, 3 }, true, "Follow Up", Guid.Empty);
+                factory.Close();
+            });
 
             var folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AudioIn", PatientHost.ProviderId.ToString().ToUpper());
             var file = Directory.GetFiles(folder).Single();

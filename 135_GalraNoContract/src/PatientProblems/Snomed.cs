@@ -6,5 +6,11 @@ namespace GalraNo.Contract.PatientProblems
     public class Snomed : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string ConceptId { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
     }
 }

@@ -48,8 +48,14 @@ namespace GalraNo.Data
 
         internal static void AddColumns(DataTable table, IDataRecord record)
         {
+            // A name the result repeats is numbered, as a data adapter fills it (name, name1, ...).
             for (int i = 0; i < record.FieldCount; i++)
-                table.Columns.Add(record.GetName(i), typeof(object));
+            {
+                string name = record.GetName(i);
+                for (int n = 1; table.Columns.Contains(name); n++)
+                    name = record.GetName(i) + n;
+                table.Columns.Add(name, typeof(object));
+            }
         }
 
         internal static SmartRow ReadRow(DataTable table, IDataRecord record)

@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalraNo.Audit.Client;
+using GalraNo.Contract.Api.ClinicalChart;
+using GalraNo.iFX.Core;
+using GalraNo.iFX.PermissionSets;
+using GalraNo.iFX.Server.Security;
+using GalraNo.Manager.Api.PatientCharge;
+using Xunit;
+
+namespace GalraNo.Services.ClinicalData.Tests
+{
+    public class ChargeTests
+    {
+        public ChargeTests()
+        {
+            ClinicalHost.NewDatabase();
+        }
+
+        [Fact]
+        public void ModifiersListTheActiveOnes()
+        {
+            ClinicalHost.Insert("modifier_mstr (modifier_id, description, delete_ind)", "59", "Distinct procedural service", "N");
+            ClinicalHost.Insert("modifier_mstr (modifier_id, description, delete_ind)", "25", "Significant, separate E/M service", "N");
+            ClinicalHost.Insert("modifier_mstr (modifier_id, description, delete_ind)", "AA", "Retired", "Y");
+
+            ClinicalHost.Hosted<IPatientChargeManager>(ClinicalHost.Base + "3/GalraNo/PatientChargeManager", manager =>
+                Assert.Equal(new[] { "25", "59" }, manager.GetModifiers().Select(m => m.ModifierId)));
+        }
+    
+        [Fact]
+        public void AddedChargeTakesTheServiceItemsPriceAndPlaceOfService()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = Guid.NewGuid();
+            ClinicalHost.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp)", encounterId, personId, "00001", "0001", "Y", "Y", DateTime.Today);
+            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "99213", "Office visit", "99213", 1, 75.5, "11", "N");
+
+            // A signed-in user allowed to create charges, as the log-in leaves the session.
+            var manager = new PatientChargeManager();
+            manager.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { new Permission(PermissionType.Create, PermissionTokenType.Unknown, 26) }) };
+            AuditLog.LoadAuditSettings(manager.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+
+            var result = manager.Add(new List<PatientProcedure> { new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemId = "99213", Units = 2 } });
+
+            Assert.True(result.Succeeded);
+            var charge = manager.GetPatientProcedures(personId).Single();
+            Assert.Equal("Office visit", charge.ServiceItemDesc);
+        }
+    }
+}
