@@ -701,6 +701,8 @@ CREATE TABLE patient_audio (
 );
 
 CREATE TABLE patient_diagnosis (
+    chronic_ind char(1) NULL,
+    diagnosis_code_lib_id varchar(255) NULL,
     create_timestamp datetime NULL,
     create_timestamp_tz int NULL,
     created_by int NULL,
@@ -772,6 +774,13 @@ CREATE TABLE patient_email (
 );
 
 CREATE TABLE patient_encounter (
+    bp_diastolic varchar(255) NULL,
+    bp_systolic varchar(255) NULL,
+    prim_er_billing_status varchar(255) NULL,
+    print_stmt_ind char(1) NULL,
+    pulse varchar(255) NULL,
+    sec_er_billing_status varchar(255) NULL,
+    sim_emr_prompt_ind char(1) NULL,
     admit_date varchar(20) NULL,
     billable_ind char(1) NULL,
     billable_timestamp datetime NULL,
@@ -890,6 +899,8 @@ CREATE TABLE patient_problems (
 
 CREATE TABLE patient_procedure (
     amount varchar(255) NULL,
+    date_resolved varchar(8) NULL,
+    row_timestamp datetime NULL,
     cpt4_code_id varchar(255) NULL,
     create_timestamp datetime NULL,
     create_timestamp_tz int NULL,
@@ -929,7 +940,7 @@ CREATE TABLE patient_procedure (
     quadrant varchar(255) NULL,
     service_date varchar(20) NULL,
     service_item_desc varchar(255) NULL,
-    service_item_id uniqueidentifier NULL,
+    service_item_id varchar(255) NULL,
     service_item_lib_id uniqueidentifier NULL,
     source_product_id uniqueidentifier NULL,
     suppress_billing_ind char(1) NULL,
@@ -946,6 +957,7 @@ CREATE TABLE patient_referral (
 );
 
 CREATE TABLE payer_mstr (
+    delete_ind char(1) NULL,
     payer_id uniqueidentifier NULL,
     payer_name varchar(255) NULL
 );

@@ -45,11 +45,6 @@ namespace RemoteManagerAgent
         /// <summary>Running while a process has the component's process word in its command line.</summary>
         public Status GetStatus(string componentName)
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            try { return GetStatus2(componentName); } finally { File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " status " + sw.ElapsedMilliseconds + "\n"); }
-        }
-        public Status GetStatus2(string componentName)
-        {
             XElement component = Component(componentName);
             if (component == null) return Status.Unknown;
             string word = (string)component.Attribute("process");
@@ -64,11 +59,6 @@ namespace RemoteManagerAgent
         }
 
         public List<DiagnosticCounter> GetDiagnostics()
-        {
-            var sw0 = System.Diagnostics.Stopwatch.StartNew();
-            try { return GetDiagnostics2(); } finally { File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " diag " + sw0.ElapsedMilliseconds + "\n"); }
-        }
-        public List<DiagnosticCounter> GetDiagnostics2()
         {
             List<DiagnosticCounter> counters = new List<DiagnosticCounter>();
             counters.Add(Counter("OS Full Name", null, OsName()));
@@ -97,12 +87,6 @@ namespace RemoteManagerAgent
 
         /// <summary>The active log, or the one at fileName relative to the log's folder, as &lt;log&gt; of &lt;event&gt;s.</summary>
         public string GetLog(string componentName, string fileName)
-        {
-            var sw = System.Diagnostics.Stopwatch.StartNew();
-            File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " log start\n");
-            try { return GetLog2(componentName, fileName); } finally { File.AppendAllText("/tmp/agent-trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " log " + sw.ElapsedMilliseconds + "\n"); }
-        }
-        public string GetLog2(string componentName, string fileName)
         {
             string active = LogPath(componentName);
             string path = String.IsNullOrEmpty(fileName) ? active : Path.Combine(Path.GetDirectoryName(active), fileName.Replace('\\', Path.DirectorySeparatorChar));

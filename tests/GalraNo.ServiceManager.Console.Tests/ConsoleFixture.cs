@@ -63,9 +63,6 @@ public class ConsoleFixture : IDisposable
         if (Directory.Exists(Repository)) Directory.Delete(Repository, true);
         Directory.CreateDirectory(Repository);
         File.WriteAllText(Path.Combine(Repository, "Servers.xml"), "<servers><server name=\"srv1\" address=\"127.0.0.1\" credential=\"\" validated=\"true\" /></servers>");
-        // The window's thread gets the context a WinForms program has, not the test runner's.
-        System.Threading.SynchronizationContext.SetSynchronizationContext(null);
-        ServicePointManager.DefaultConnectionLimit = 100;
         ServiceManagerForm form = new ServiceManagerForm();
         form.Show();
         TreeView tree = Tree(form);

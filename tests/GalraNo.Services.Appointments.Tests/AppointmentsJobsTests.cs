@@ -57,7 +57,7 @@ namespace GalraNo.Services.Appointments.Tests
             Assert.True(item.ViewAllowed);
             Assert.Empty(summary.RejectedQueueListings);
         }
-    
+
         [Fact]
         public void DashboardListsTheTaskAndTheProvidersAppointments()
         {

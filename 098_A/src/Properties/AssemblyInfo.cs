@@ -2,6 +2,7 @@ using System.Runtime.CompilerServices;
 
 // The core's tests reach the internal conversion, rotation and DIB classes.
 [assembly: InternalsVisibleTo("ImageGear.Core.Tests")]
+[assembly: InternalsVisibleTo("ImageGear.Processing")]
 
 // The format filters are built on the core's internal filter, stream and DIB classes.
 [assembly: InternalsVisibleTo("ImageGear.Formats.Common")]

@@ -13,7 +13,7 @@ namespace A
 		/// </summary>
 		public static ImGearDIB A(ImGearDIB image, ImGearPoint center, float curvature, int radiusX, int radiusY, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 		{
-			KN target = (KN)image;
+			SK target = (SK)image;
 			ZVE effect = new ZVE(target, center, curvature, radiusX, radiusY, flag, fillPixel, first, second, region);
 			effect.SH();
 			return target;

@@ -7,7 +7,7 @@ internal class ByteModeHistogram : ModeHistogram {
   private byte[] destination;
   private byte[] source;
   
-  public ByteModeHistogram(KN image)
+  public ByteModeHistogram(SK image)
         : base(image) {
     destination = (byte[]) image.A;
   }

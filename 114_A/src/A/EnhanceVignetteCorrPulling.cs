@@ -144,7 +144,7 @@ internal class KVE
     private int brushWidth;
     private ImGearBrushType brushType;
     private ImGearPixel bkColor;
-    private KN source;
+    private SK source;
     private ushort[, ] brush;
     private ushort[, ] prev;
     private int softEdge;
@@ -155,7 +155,7 @@ internal class KVE
     /// </summary>
     public KVE(ImGearDIB src, int _radius, ImGearBrushType _brushType, int _softedge, ImGearPixel _bkColor)
     {
-	   source = (KN) src;
+	   source = (SK) src;
 		
 	   brushWidth = _radius * 2;
 	   brushType = _brushType;
@@ -250,7 +250,7 @@ internal class KVE
 	   }
     }
 
-    private KN Apply()
+    private SK Apply()
     {
 	    int x0, y0, y1;
 	
@@ -264,7 +264,7 @@ internal class KVE
 	
 	    // The result keeps the source size and format. Pixels start as the background colour, or
 	    // as a copy of the source when there is none.
-	    KN result = new KN(ww, hh, source.ColorSpace, source.ChannelDepths, true);
+	    SK result = new SK(ww, hh, source.ColorSpace, source.ChannelDepths, true);
 	    ImGearDIB.N((ImGearDIB)result, (ImGearDIB)source);
 	
 	    sbyte[] hsrc_data = null, hdst_data = null;
@@ -586,14 +586,14 @@ internal class LVE
 	    if (width <= 0) return dib;
 	    int i, j, i0, i1;
 
-	    KN srcDib = (KN)dib;
+	    SK srcDib = (SK)dib;
 	    int channelCount = srcDib.ChannelCount;
 	    int bitsPerChannel = srcDib.BitsPerChannel;
 	    bool isSigned = srcDib.Signed;
 	    int w = srcDib.Width, h = srcDib.Height;
 	
 	    width *= 2;
-	    KN vgnDib = new KN(w + width, h + width, srcDib.ColorSpace, srcDib.ChannelDepths, true);
+	    SK vgnDib = new SK(w + width, h + width, srcDib.ColorSpace, srcDib.ChannelDepths, true);
 	    ImGearDIB.N((ImGearDIB)vgnDib, (ImGearDIB)srcDib);
 	
 	    // Steps of 1/(width-1) make the last of width samples reach exactly 1. width is at least 2
@@ -697,13 +697,13 @@ internal class MVE : OL
 {
     protected ImGearPoint AC;
     protected int BC;
-    protected KN Z;
-    protected KN CC;
+    protected SK Z;
+    protected SK CC;
     protected double[] DC;
     protected bool EC;
     protected ImGearPixel FC;
     
-    public MVE(KN src, ImGearPoint point,  int radius, bool jump, 
+    public MVE(SK src, ImGearPoint point,  int radius, bool jump, 
             ImGearPixel bkgnColor, int erosionLimit, int templateType, IImGearRectangle roi) : base(src, erosionLimit, templateType, roi)
     {
 	    this.Z = src;
@@ -814,7 +814,7 @@ internal class MVE : OL
 	   int rightDist = Z.Width - AC.X - 1;			// distance to the right screen border in points
 	   int bottomDist = Z.Height - AC.Y - 1;			// distance to the bottom screen border in points
         
-	   CC = new KN(b_width, b_height, Z.ColorSpace, Z.ChannelDepths, true);
+	   CC = new SK(b_width, b_height, Z.ColorSpace, Z.ChannelDepths, true);
 	   if (FC != null)
 	   {
 		   for (i = 0; i < b_width; i++)
@@ -986,7 +986,7 @@ internal class NVE : MVE
 {
     protected float GC;
 
-    public NVE(KN src, ImGearPoint point,  int radius, float factor, bool jump,
+    public NVE(SK src, ImGearPoint point,  int radius, float factor, bool jump,
          ImGearPixel bkgnColor, int erosionLimit, int templateType, IImGearRectangle roi) : base(src, point, radius, jump, bkgnColor, erosionLimit, templateType, roi)
     {
 	    this.GC = factor;
@@ -1039,7 +1039,7 @@ internal class OVE
 	    int erosionLimit, int templateType, IImGearRectangle roi)
     {
 	    // The filter writes into dib itself, and the same object is returned.
-	    KN kdib = (KN) dib;
+	    SK kdib = (SK) dib;
 	    NVE filter = new NVE(kdib, point, radius, factor, jump, bkgnColor, 
 		    erosionLimit, templateType, roi);
 	    filter.SH();

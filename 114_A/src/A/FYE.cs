@@ -43,7 +43,7 @@ namespace A {
             if (src is GP) {
                 type = Type.GetType(TZE.B(577));
             } else {
-                type = ((KN)src).A.GetType().GetElementType();
+                type = ((SK)src).A.GetType().GetElementType();
             }
 
             // The blur window holds the band height plus dilation rows on each side.

@@ -12,7 +12,7 @@ internal class FftConvolution {
   /// </summary>
   internal static void Convolve(ImGearRasterPage page, int[] kernel, int kernelWidth, int kernelHeight, double scale, 
 		  bool addSource) {
-    ImGearDIB dib = ((ImGearPage) page).DIB as KN;
+    ImGearDIB dib = ((ImGearPage) page).DIB as SK;
     int width = dib.Width;
     int height = dib.Height;
     int channelCount = dib.ChannelCount;

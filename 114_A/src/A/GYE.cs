@@ -52,11 +52,11 @@ namespace A {
 
         // for pixel images
         public virtual ImGearDIB ApplyDisturbWithWritePixel() {
-            KN inputPixelSrc = (KN)_inverseSrc;
+            SK inputPixelSrc = (SK)_inverseSrc;
 
             int _width = _inverseSrc.Width;
             int _height = _inverseSrc.Height;
-            KN resultDib = (KN)ImGearDIB.M(_width, _height, inputPixelSrc.ColorSpace,
+            SK resultDib = (SK)ImGearDIB.M(_width, _height, inputPixelSrc.ColorSpace,
               inputPixelSrc.ChannelDepths, true);
 
             // Starts from a copy of the source, so pixels outside the rectangle keep their values.
@@ -289,7 +289,7 @@ namespace A {
             HYE disturb = new HYE(src, xDistance, yDistance, volume, rect);
 
             // Pixel images and packed run images need separate copy paths.
-            if (src is KN)
+            if (src is SK)
                 return disturb.ApplyDisturbWithWritePixel();
 
             return disturb.ApplyDisturbWithWriteRun();

@@ -84,7 +84,7 @@ namespace A {
             private int[] _32bitStdSrc;
 
             /// <summary>
-            /// Only pixel images of 8, 16 or 32 bits get direct arrays; the cast to KN assumes
+            /// Only pixel images of 8, 16 or 32 bits get direct arrays; the cast to SK assumes
             /// this.
             /// </summary>
             public KYE(ImGearDIB src) {
@@ -104,15 +104,15 @@ namespace A {
                 switch (this._src.BitsPerChannel) {
                     case 8:
                         _8bitPix = (byte[])pixel.A;
-                        _8bitStdSrc = (byte[])((KN)this._src).A;
+                        _8bitStdSrc = (byte[])((SK)this._src).A;
                         break;
                     case 16:
                         _16bitPix = (short[])pixel.A;
-                        _16bitStdSrc = (short[])((KN)this._src).A;
+                        _16bitStdSrc = (short[])((SK)this._src).A;
                         break;
                     case 32:
                         _32bitPix = (int[])pixel.A;
-                        _32bitStdSrc = (int[])((KN)this._src).A;
+                        _32bitStdSrc = (int[])((SK)this._src).A;
                         break;
                 }
             }
@@ -124,7 +124,7 @@ namespace A {
                     // Packed images expose one value per pixel via T, placed in channel 0.
                     pixel[0] = ((GP)_src).T(x, y);
                 } else {
-                    int offset = ((KN)_src).S(y) + x * channels;
+                    int offset = ((SK)_src).S(y) + x * channels;
 
                     switch (_src.BitsPerChannel) {
                         case 8:

@@ -16,7 +16,7 @@ namespace A
 
         private float diagonal;
 
-        public LinearPaletteWave(KN image, float angleDegrees, float[] shape, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
+        public LinearPaletteWave(SK image, float angleDegrees, float[] shape, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
             : base(image, shape, amplitudes, frequency, phase, damping, area)
         {
             angle = (float)((double)angleDegrees * System.Math.PI / 180.0 - System.Math.PI / 2.0);

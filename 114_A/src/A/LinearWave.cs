@@ -16,7 +16,7 @@ namespace A
 
         private float diagonal;
 
-        public LinearWave(KN image, float angleDegrees, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
+        public LinearWave(SK image, float angleDegrees, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
             : base(image, amplitudes, frequency, phase, damping, area)
         {
             // Subtracting 90 degrees makes 0 degrees run along the vertical axis.

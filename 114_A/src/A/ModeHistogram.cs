@@ -9,7 +9,7 @@ internal class ModeHistogram {
   protected HistogramNode Head;
   protected HistogramNode Tail;
   
-  public ModeHistogram(KN image) {
+  public ModeHistogram(SK image) {
     int binCount = image.BitsPerChannel <= 8 ? 256 : 65536;
     Nodes = new HistogramNode[binCount];
     Tail = new HistogramNode();

@@ -12,7 +12,7 @@ namespace A
         public NYE(ImageGear.Core.ImGearDIB image, double saturation, double noiseLevel, double contrast, double scratchLevel, int scratchCount, double[] shift, ImageGear.Core.IImGearRectangle rectangle) :
             base(image, rectangle)
         {
-            dib = (KN)image;
+            dib = (SK)image;
             if (noiseLevel < 0)
                 noiseLevel = 0;
             // Saturation, contrast and scratch level become 8.8 fixed-point factors, so 1.0 maps
@@ -395,7 +395,7 @@ namespace A
         int saturationFactor;
         int contrastFactor;
         int scratchFactor;
-        KN dib;
+        SK dib;
         Random random;
         int maxValue;
         int minValue;

@@ -5,7 +5,7 @@ namespace A
 {
 	internal class PVE : MVE
 	{
-		public PVE(KN image, ImGearPoint center, float amplitude, float frequency, float phase, float damping, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
+		public PVE(SK image, ImGearPoint center, float amplitude, float frequency, float phase, float damping, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 			: base(image, center, 0, flag, fillPixel, first, second, region)
 		{
 			// BC becomes the distance in pixels from the center to the farthest corner of the

@@ -10,7 +10,7 @@ namespace A
     {
         protected float[] waveShape;
 
-        public PaletteWave(KN image, float[] shape, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
+        public PaletteWave(SK image, float[] shape, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
             : base(image, amplitudes, frequency, phase, damping, area)
         {
             // Period in samples: frequency 0.1 gives 2*pi/(0.2*pi) = 10 samples. The period is

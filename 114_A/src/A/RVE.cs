@@ -21,7 +21,7 @@ namespace A
 		/// The ripple runs across lines of the given angle in radians. Its table length is the
 		/// region diagonal, e.g. 300 by 400 gives 500.
 		/// </summary>
-		public RVE(KN image, float angle, float amplitude, float frequency, float phase, float damping, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
+		public RVE(SK image, float angle, float amplitude, float frequency, float phase, float damping, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 			: base(image, new ImGearPoint(0, 0), 0, flag, fillPixel, first, second, region)
 		{
 			int width = base.C;

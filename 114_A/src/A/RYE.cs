@@ -53,7 +53,7 @@ namespace A
                 return true;
 
             ImGearLicense.C(
-                VN.E,
+                ImageGear.Internal.LicenseComponent.Processing,
                 10);
 
             // The licence is checked before the loader or transform is set up, so an unlicensed
@@ -280,18 +280,18 @@ namespace A
                 interleaved[2 * index + 1] = inImaginary[index];
             }
 
-            KXE input = new KXE(interleaved);
-            KXE output = new KXE(input.D);
+            FftwBuffer input = new FftwBuffer(interleaved);
+            FftwBuffer output = new FftwBuffer(input.Length);
             // Direction 0 maps to exponent sign -1 and any other direction to +1. This relies on
             // the numeric value of PYE, not on its name.
             IXE sign = (IXE)((int)direction == 0 ? -1 : 1);
             // Height is passed before width, matching row-major storage in which width is the
             // fastest-varying dimension.
-            LXE plan = LXE.D(height, width, input, output, sign, HXE.H);
-            plan.C();
+            FftwPlan plan = FftwPlan.Create(height, width, input, output, sign, HXE.H);
+            plan.Execute();
 
             double[] result = new double[interleaved.Length];
-            output.E(result);
+            output.CopyTo(result);
             for (index = 0; index < inReal.Length; index++)
             {
                 outReal[index] = result[2 * index];

@@ -12,7 +12,7 @@ namespace A
 
         private int centerY;
 
-        public RadialPaletteWave(KN image, ImGearPoint center, float[] shape, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
+        public RadialPaletteWave(SK image, ImGearPoint center, float[] shape, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
             : base(image, shape, amplitudes, frequency, phase, damping, area)
         {
             centerX = center.X;

@@ -11,7 +11,7 @@ namespace A
 
         private int centerY;
 
-        public RadialWave(KN image, ImGearPoint center, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
+        public RadialWave(SK image, ImGearPoint center, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
             : base(image, amplitudes, frequency, phase, damping, area)
         {
             centerX = center.X;

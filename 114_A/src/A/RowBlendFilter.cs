@@ -16,7 +16,7 @@ internal class RowBlendFilter : NL {
   public RowBlendFilter(ImGearDIB image, int radius, IImGearRectangle rectangle) : base(image, rectangle) {
     sourceImage = image;
     filterRadius = radius;
-    Type elementType = ((KN)image).A.GetType().GetElementType();
+    Type elementType = ((SK)image).A.GetType().GetElementType();
     rowWindow = new EYE();
     rowWindow.F(this.C, filterRadius + 1, 0, elementType, image.ChannelCount);
     rowWindow.I();

@@ -13,7 +13,7 @@ namespace A
 		/// </summary>
 		public static ImGearDIB A(ImGearDIB image, float angle, float amplitude, float frequency, float phase, float damping, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 		{
-			KN target = (KN)image;
+			SK target = (SK)image;
 			RVE effect = null;
 			effect = new RVE(target, angle, amplitude, frequency, phase, damping, flag, fillPixel, first, second, region);
 			if (effect != null)

@@ -62,12 +62,12 @@ internal class ShearProcessor {
     if (style == ImGearShearFillStyle.BACKGROUND) {
       Byte zero = 0;
       Type elementType;
-      // GP images are handled as byte data; other images take their element type from the KN pixel
+      // GP images are handled as byte data; other images take their element type from the SK pixel
       // array.
       if (image is GP) {
 		elementType = zero.GetType();
       } else {
-		elementType = ((KN)image).A.GetType().GetElementType();
+		elementType = ((SK)image).A.GetType().GetElementType();
       }
       backgroundChannels = image.ChannelCount;
       background = Array.CreateInstance(elementType, lineLength * image.ChannelCount);

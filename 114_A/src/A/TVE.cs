@@ -9,7 +9,7 @@ namespace A
 	/// </summary>
 	internal class TVE : OL
 	{
-		protected KN Z;
+		protected SK Z;
 
 		protected ImGearPoint NC;
 
@@ -21,7 +21,7 @@ namespace A
 
 		protected ImGearPixel FC;
 
-		public TVE(KN image, ImGearPoint corner1, ImGearPoint corner2, ImGearPoint corner3, ImGearPoint corner4, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
+		public TVE(SK image, ImGearPoint corner1, ImGearPoint corner2, ImGearPoint corner3, ImGearPoint corner4, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 			: base(image, first, second, region)
 		{
 			Z = image;
@@ -37,11 +37,11 @@ namespace A
 			FC = fillPixel;
 		}
 
-		public KN SH()
+		public SK SH()
 		{
 			int width = Z.Width;
 			int height = Z.Height;
-			KN result = new KN(width, height, Z.ColorSpace, Z.ChannelDepths, true);
+			SK result = new SK(width, height, Z.ColorSpace, Z.ChannelDepths, true);
 			// The result starts as a copy of the source and is then overwritten pixel by pixel.
 			ImGearDIB.N(result, Z);
 			int x;

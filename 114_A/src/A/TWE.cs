@@ -29,7 +29,7 @@ namespace A
 		private double dirX;
 
 		private double[][] ringGradient;
-		private KN image;
+		private SK image;
 
 		private sbyte [] sbytePixels;
 		private byte [] bytePixels;
@@ -66,7 +66,7 @@ namespace A
 			settings = param;
 			centerX = center.X;
 			centerY = center.Y;
-			image = (KN)src;
+			image = (SK)src;
 
 			midX = ((ImGearDIB)image).Width / 2;
 			midY = ((ImGearDIB)image).Height / 2;

@@ -47,7 +47,7 @@ namespace A
 			bitsPerChannel = pattern.BitsPerChannel;
 			isSigned = pattern.Signed;
 			bias = 0;
-			pixels = ((KN)pattern).A;
+			pixels = ((SK)pattern).A;
 			// Unsigned samples are re-centred by about half their range, so mid-grey gives zero
 			// strength. Any depth other than 8, 16 or 32 leaves every typed array null.
 			switch (bitsPerChannel)
@@ -83,7 +83,7 @@ namespace A
 
 			patternWidth = pattern.Width;
 			patternHeight = pattern.Height;
-			patternStride = ((KN)pattern).P();
+			patternStride = ((SK)pattern).P();
 			channelCount = pattern.ChannelCount;
 			// Amplitude is divided by 2^(bits-8) and later by 2^bits. For 16 bits and amplitude 1
 			// that gives 1/256/65536. The gradient is then scaled back up to roughly pixels.
@@ -113,7 +113,7 @@ namespace A
 		{
 			if (pixels == null)
 				return Z;
-			if (Z is KN)
+			if (Z is SK)
 				return base.DH();
 			return base.EH();
 		}
@@ -233,7 +233,7 @@ namespace A
 			)
 		{
 			TYE filter = new TYE(image, pattern, amplitude, patternScale, offsetX, offsetY, smoothing, invert, roi);
-			if (image is KN)
+			if (image is SK)
 				return filter.DH();
 			return filter.EH();
 		}

@@ -11,7 +11,7 @@ namespace A
 		/// Cylindrical bulge along a horizontal or vertical band. position sets only one coordinate
 		/// of the center.
 		/// </summary>
-		public VVE(KN image, int position, int radius, int depth, bool vertical, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
+		public VVE(SK image, int position, int radius, int depth, bool vertical, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 			: base(image, new ImGearPoint(0, 0), radius, flag, fillPixel, first, second, region)
 		{
 			if (vertical)

@@ -173,7 +173,7 @@ namespace A
 		{
 			VYE filter = new VYE(image, null, smoothing, null);
 			filter.TJ(amplitude, waveX, waveY, lengthX, phaseX, lengthY, phaseY, angle);
-			if (image is KN)
+			if (image is SK)
 				return filter.DH();
 			return filter.EH();
 		}

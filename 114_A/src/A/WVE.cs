@@ -13,7 +13,7 @@ namespace A
 		/// </summary>
 		public static ImGearDIB A(ImGearDIB image, int position, int radius, int depth, bool vertical, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 		{
-			KN target = (KN)image;
+			SK target = (SK)image;
 			VVE effect = new VVE(target, position, radius, depth, vertical, flag, fillPixel, first, second, region);
 			effect.SH();
 			return target;

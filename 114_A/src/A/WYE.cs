@@ -27,22 +27,22 @@ namespace A
 			{
 				case ImGearRipplePattern.RIPPLE_SINE:
 					TYE sine = new TYE(image, WYE.CreateMosaicPattern(width, height), amplitude, 1, 0, 0, smoothing, invert, roi);
-					if (image is KN)
+					if (image is SK)
 						return sine.DH();
 					return sine.EH();
 				case ImGearRipplePattern.RIPPLE_SAW1:
 					TYE saw1 = new TYE(image, WYE.CreatePyramidPattern(width, height), amplitude, 1, 0, 0, smoothing, invert, roi);
-					if (image is KN)
+					if (image is SK)
 						return saw1.DH();
 					return saw1.EH();
 				case ImGearRipplePattern.RIPPLE_SAW2:
 					TYE saw2 = new TYE(image, WYE.CreateSawPattern(width, height), amplitude, 1, 0, 0, smoothing, invert, roi);
-					if (image is KN)
+					if (image is SK)
 						return saw2.DH();
 					return saw2.EH();
 				case ImGearRipplePattern.RIPPLE_ROUND:
 					TYE round = new TYE(image, WYE.CreateFramePattern(width, height), amplitude, 1, 0, 0, smoothing, invert, roi);
-					if (image is KN)
+					if (image is SK)
 						return round.DH();
 					return round.EH();
 				case ImGearRipplePattern.RIPPLE_TRIANGLE:
@@ -60,7 +60,7 @@ namespace A
 						0,
 						(pattern == ImGearRipplePattern.RIPPLE_TRIANGLE) ? 0 : 45
 						);
-					if (image is KN)
+					if (image is SK)
 						return rops.DH();
 					return rops.EH();
 				default:
@@ -107,7 +107,7 @@ namespace A
 				++height;
 
 			int[ ] pf = { 16 };
-			KN pattern = (KN)ImGearDIB.M(
+			SK pattern = (SK)ImGearDIB.M(
 				width,
 				height,
 				new ImGearColorSpace(ImGearColorSpaceIDs.RGB),
@@ -154,7 +154,7 @@ namespace A
 				++height;
 
 			int[ ] pf = { 16 };
-			KN pattern = (KN)ImGearDIB.M(
+			SK pattern = (SK)ImGearDIB.M(
 				width,
 				height,
 				new ImGearColorSpace(ImGearColorSpaceIDs.RGB),
@@ -214,7 +214,7 @@ namespace A
 				++height;
 
 			int[ ] pf = { 16 };
-			KN pattern = (KN)ImGearDIB.M(
+			SK pattern = (SK)ImGearDIB.M(
 				width,
 				height,
 				new ImGearColorSpace(ImGearColorSpaceIDs.RGB),
@@ -266,7 +266,7 @@ namespace A
 			//create image to mosaic
 
 			int[ ] BitsPerChannel = { 16 };
-			KN mosaicImage = (KN)ImGearDIB.M(
+			SK mosaicImage = (SK)ImGearDIB.M(
 				width,
 				height,
 				new ImGearColorSpace(ImGearColorSpaceIDs.RGB),

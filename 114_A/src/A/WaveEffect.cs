@@ -9,7 +9,7 @@ namespace A
     /// </summary>
     internal class WaveEffect : NL
     {
-        protected KN image;
+        protected SK image;
 
         protected float[] profile;
 
@@ -21,7 +21,7 @@ namespace A
 
         protected float damping;
 
-        public WaveEffect(KN image, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
+        public WaveEffect(SK image, float[] amplitudes, float frequency, float phase, float damping, IImGearRectangle area)
             : base((ImGearDIB)image, area)
         {
             this.image = image;

@@ -9,7 +9,7 @@ namespace A
 		/// Spherical bulge around center. The table is built as in the cylindrical version, except
 		/// that negative depth starts at offset 0.
 		/// </summary>
-		public XVE(KN image, ImGearPoint center, int radius, int depth, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
+		public XVE(SK image, ImGearPoint center, int radius, int depth, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 			: base(image, center, radius, flag, fillPixel, first, second, region)
 		{
 			// Clamping keeps magnitude below 2*BC, so the square root argument stays positive.

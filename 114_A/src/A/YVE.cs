@@ -13,7 +13,7 @@ namespace A
 		/// </summary>
 		public static ImGearDIB A(ImGearDIB image, ImGearPoint center, int radius, int depth, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 		{
-			KN target = (KN)image;
+			SK target = (SK)image;
 			XVE effect = new XVE(target, center, radius, depth, flag, fillPixel, first, second, region);
 			effect.SH();
 			return target;

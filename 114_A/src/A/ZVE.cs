@@ -12,7 +12,7 @@ namespace A
 		/// <summary>
 		/// Elliptical curve warp. Negative radii are clamped to 0.
 		/// </summary>
-		public ZVE(KN image, ImGearPoint center, float curvature, int radiusX, int radiusY, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
+		public ZVE(SK image, ImGearPoint center, float curvature, int radiusX, int radiusY, bool flag, ImGearPixel fillPixel, int first, int second, IImGearRectangle region)
 			: base(image, center, 0, flag, fillPixel, first, second, region)
 		{
 			SC = radiusX;

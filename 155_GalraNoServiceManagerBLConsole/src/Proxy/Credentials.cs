@@ -3,6 +3,7 @@ using System.Net;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Text;
+using System.Threading;
 using GalraNo.ServiceManager.BL.Console.Common;
 using GalraNo.ServiceManager.Contract.Service;
 
@@ -50,6 +51,10 @@ namespace GalraNo.ServiceManager.BL.Console.Proxy
             if (credentials != null)
                 factory.Credentials.Windows.ClientCredential = new NetworkCredential(credentials.Username, credentials.Password, credentials.Domain);
             IRemoteManager channel = factory.CreateChannel();
+            // The call blocks its thread; its reply must not wait for that thread's (the UI's)
+            // synchronization context.
+            SynchronizationContext context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(null);
             try
             {
                 T result = call(channel);
@@ -62,6 +67,10 @@ namespace GalraNo.ServiceManager.BL.Console.Proxy
                 ((IClientChannel)channel).Abort();
                 factory.Abort();
                 throw;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
             }
         }
     }

@@ -146,7 +146,7 @@ namespace ImageGear.FreqIP
             // pixel casts.
             double normalizationCoefficient = maxPixelValue / (maxData - minData);
 
-            ImGearRasterPage returnPage = new ImGearRasterPage(mWidth, mHeight, new ImGearColorSpace(ImGearColorSpaceIDs.Gray), new int[1] { bitDepth }, true);
+            ImGearRasterPage returnPage = new ImGearRasterPage(mWidth, mHeight, new ImGearColorSpace(ImGearColorSpaceIDs.I), new int[1] { bitDepth }, true);
 
             ImGearArrayRef rowReference;
             int nextData;
@@ -327,7 +327,7 @@ namespace ImageGear.FreqIP
             int bitDepth = imagePage.DIB.BitDepth;
 
             // Only single-channel grey pages of 8, 16 or 32 bits can be loaded.
-            if(PageColorSpace.Value != ImGearColorSpaceIDs.Gray || PageChannelCount != 1 || (bitDepth != 8 && bitDepth !=16 && bitDepth != 32)) {
+            if(PageColorSpace.Value != ImGearColorSpaceIDs.I || PageChannelCount != 1 || (bitDepth != 8 && bitDepth !=16 && bitDepth != 32)) {
                 ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION);
             }
             

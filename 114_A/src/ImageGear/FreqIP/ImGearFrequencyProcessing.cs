@@ -40,7 +40,7 @@ namespace ImageGear.FreqIP
 			ImGearColorSpace colorSpace = page.DIB.ColorSpace;
 			int channelCount = page.DIB.ChannelCount;
 			int bitDepth = page.DIB.BitDepth;
-			if (colorSpace.Value != ImGearColorSpaceIDs.GRAY || channelCount != 1 || bitDepth != 8)
+			if (colorSpace.Value != ImGearColorSpaceIDs.I || channelCount != 1 || bitDepth != 8)
 			{
 				return false;
 			}
@@ -61,7 +61,7 @@ namespace ImageGear.FreqIP
 			int channelCount = page.DIB.ChannelCount;
 			int bitDepth = page.DIB.BitDepth;
 
-			if (colorSpace.Value == ImGearColorSpaceIDs.GRAY && channelCount == 1)
+			if (colorSpace.Value == ImGearColorSpaceIDs.I && channelCount == 1)
 			{
 				switch (bitDepth)
 				{
@@ -308,7 +308,7 @@ namespace ImageGear.FreqIP
 			}
 
 			KZE filter = new KZE(page, filterBrand, lowerCutoffFrequency, higherCutoffFrequency, filterOrder, rippleFactor);
-			filter.M();
+			filter.Apply();
 		}
 
 		public static void Convolve(
@@ -329,7 +329,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_BAD_INPUT_COLOR_SPACE);
 			}
 			
-			PUE.A(page, matrix, matrixWidth, matrixHeight, normalizer, addResultToOriginalPixels);
+			FftConvolution.Convolve(page, matrix, matrixWidth, matrixHeight, normalizer, addResultToOriginalPixels);
 		}
 
 		public static ImGearComplexObject ForwardFFT(
@@ -420,7 +420,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_INVALID_INPUT_COMPLEX_OBJECT);
 			}
 
-			return XYE.A(value, PYE.A);
+			return DiscreteTransforms.CosineTransform(value, PYE.A);
 		}
 
 		public static ImGearComplexObject ForwardDCTFromImage(ImGearPage page)
@@ -436,7 +436,7 @@ namespace ImageGear.FreqIP
 			}
 
 			ImGearComplexObject co = new ImGearComplexObject(page, (ImGearPage)null);
-			return XYE.A(co, PYE.A);
+			return DiscreteTransforms.CosineTransform(co, PYE.A);
 		}
 
 		public static ImGearComplexObject InverseDCT(ImGearComplexObject value)
@@ -451,7 +451,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_INVALID_INPUT_COMPLEX_OBJECT);
 			}
 
-			return XYE.A(value, PYE.B);
+			return DiscreteTransforms.CosineTransform(value, PYE.B);
 		}
 
 		public static ImGearPage InverseDCTToImage(ImGearComplexObject value)
@@ -466,7 +466,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_INVALID_INPUT_COMPLEX_OBJECT);
 			}
 
-			ImGearComplexObject co = XYE.A(value, PYE.B);
+			ImGearComplexObject co = DiscreteTransforms.CosineTransform(value, PYE.B);
 			return co.ToImage(ImGearCoObjConvType.REAL);
 		}
 
@@ -482,7 +482,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_INVALID_INPUT_COMPLEX_OBJECT);
 			}
 
-			return XYE.B(value, PYE.A);
+			return DiscreteTransforms.SineTransform(value, PYE.A);
 		}
 
 		public static ImGearComplexObject ForwardDSTFromImage(ImGearPage page)
@@ -498,7 +498,7 @@ namespace ImageGear.FreqIP
 			}
 
 			ImGearComplexObject co = new ImGearComplexObject(page, (ImGearPage)null);
-			return XYE.B(co, PYE.A);
+			return DiscreteTransforms.SineTransform(co, PYE.A);
 		}
 
 		public static ImGearComplexObject InverseDST(ImGearComplexObject value)
@@ -513,7 +513,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_INVALID_INPUT_COMPLEX_OBJECT);
 			}
 
-			return XYE.B(value, PYE.B);
+			return DiscreteTransforms.SineTransform(value, PYE.B);
 		}
 
 		public static ImGearPage InverseDSTToImage(ImGearComplexObject value)
@@ -528,7 +528,7 @@ namespace ImageGear.FreqIP
 				ImGearException.ThrowError(ImGearErrorCodes.UE_ERROR_LFT_INVALID_INPUT_COMPLEX_OBJECT);
 			}
 
-			ImGearComplexObject co = XYE.B(value, PYE.B);
+			ImGearComplexObject co = DiscreteTransforms.SineTransform(value, PYE.B);
 			return co.ToImage(ImGearCoObjConvType.REAL);
 		}
 
@@ -549,7 +549,7 @@ namespace ImageGear.FreqIP
 			}
 
 			FXE filter = new FXE(page, spreadFunctionVector, spreadFunctionVectorSize, wienerConstant);
-			filter.K();
+			filter.Apply();
 		}
 
 		public static void InverseRestore(
@@ -569,7 +569,7 @@ namespace ImageGear.FreqIP
 			}
 
 			GXE filter = new GXE(page, spreadFunctionVector, spreadFunctionVectorSize, threshold);
-			filter.K();
+			filter.Apply();
 		}
 	}
 } // ImageGear.FreqIP

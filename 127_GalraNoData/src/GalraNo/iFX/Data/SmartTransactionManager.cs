@@ -12,7 +12,7 @@ namespace GalraNo.iFX.Data
     /// </summary>
     public static class SmartTransactionManager
     {
-        private static readonly Dictionary<Guid, DatabaseClient> _dbClients = new Dictionary<Guid, DatabaseClient>();
+        private static readonly Dictionary<Guid, DatabaseClient> _dbClients = new TransactionClients();
 
         public static IDictionary<Guid, DatabaseClient> DbClients
         {
@@ -57,6 +57,19 @@ namespace GalraNo.iFX.Data
             DatabaseClient client = Remove(transactionId);
             if (client != null)
                 client.Dispose();
+        }
+
+        /// <summary>
+        /// The transactions' clients; reading a transaction's client through DbClients opens it as
+        /// GetDatabaseClient does.
+        /// </summary>
+        private sealed class TransactionClients : Dictionary<Guid, DatabaseClient>, IDictionary<Guid, DatabaseClient>
+        {
+            DatabaseClient IDictionary<Guid, DatabaseClient>.this[Guid transactionId]
+            {
+                get { return GetDatabaseClient(transactionId); }
+                set { this[transactionId] = value; }
+            }
         }
 
         private static DatabaseClient Remove(Guid transactionId)

@@ -1,1 +1,0 @@
-namespace GalraNo.iFX.Core { public static class Compression { public static byte[] Deflate(string f) { return System.IO.File.ReadAllBytes(f); } } }
