@@ -30,23 +30,26 @@ namespace GalraNo.Services.ClinicalData.Tests
         }
     
         [Fact]
-        public void AddedChargeTakesTheServiceItemsPriceAndPlaceOfService()
+        public void AddedGroupChargeIsChargedAsItsMembers()
         {
             Guid personId = Guid.NewGuid(), encounterId = Guid.NewGuid();
             ClinicalHost.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id)",
                 encounterId, personId, "00001", "0001", "Y", "Y", DateTime.Today, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, Guid.NewGuid(), Guid.NewGuid(), personId, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty);
-            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "99213", "Office visit", "99213", 1, 75.5, "11", "N");
+            // No price: PatientSafetyCheck compares the unit fee, which patient_procedure does not keep.
+            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 0, "11", "N");
+            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "85025", "Blood count", "85025", 1, 0, "11", "N");
+            ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "80048");
+            ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "85025");
 
             // A signed-in user allowed to create charges, as the log-in leaves the session.
             var manager = new PatientChargeManager();
             manager.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { new Permission(PermissionType.Create, PermissionTokenType.Unknown, 26) }) };
             AuditLog.LoadAuditSettings(manager.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
 
-            var result = manager.Add(new List<PatientProcedure> { new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemLibId = Guid.NewGuid(), ServiceItemId = "99213", Units = 2 } });
+            var result = manager.Add(new List<PatientProcedure> { new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemLibId = Guid.NewGuid(), ServiceItemId = "LABS", Units = 1 } });
 
             Assert.True(result.Succeeded);
-            var charge = manager.GetPatientProcedures(personId).Single();
-            Assert.Equal("Office visit", charge.ServiceItemDesc);
+            Assert.Equal(new[] { "Basic metabolic panel", "Blood count" }, manager.GetPatientProcedures(personId).Select(p => p.ServiceItemDesc).OrderBy(d => d));
         }
     }
 }

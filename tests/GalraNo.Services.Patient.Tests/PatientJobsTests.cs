@@ -83,7 +83,8 @@ namespace GalraNo.Services.Patient.Tests
         public void VitalSignsWithoutAnEncounterCreateOneAndReadBack()
         {
             var vitals = PatientHost.LogIn().CreateService<IPatientVitalSignsManager>();
-            var sign = new PatientVitalSigns { PersonId = PatientHost.PersonId, Height_Cm = 140, Weight_Kg = 35 };
+            var sign = new PatientVitalSigns { PersonId = PatientHost.PersonId, Height_Cm = 140, Weight_Kg = 35, Height_Ft = 0, Height_In = 0, Weight_Lb = 0,
+                WaistCircumference_Cm = 60, WaistCircumference_In = 0, HipCircumference_Cm = 75, HipCircumference_In = 0 };
 
             vitals.Add(new PatientVitalSignsAddRequest { PatientVitalSigns = sign, EncounterLocationId = PatientHost.LocationId });
 
