@@ -727,7 +727,7 @@ CREATE TABLE patient_diagnosis (
     provider_id uniqueidentifier NULL,
     row_timestamp datetime NULL,
     severity_id int NULL,
-    source_product_id uniqueidentifier NULL,
+    source_product_id varchar(255) NULL,
     status_id int NULL,
     uniq_id uniqueidentifier NULL
 );
@@ -824,7 +824,7 @@ CREATE TABLE patient_encounter (
     remarks varchar(255) NULL,
     rendering_provider_id uniqueidentifier NULL,
     site_id varchar(255) NULL,
-    source_product_id uniqueidentifier NULL
+    source_product_id varchar(255) NULL
 );
 
 CREATE TABLE patient_equip_rpt (
@@ -943,7 +943,7 @@ CREATE TABLE patient_procedure (
     service_item_desc varchar(255) NULL,
     service_item_id varchar(255) NULL,
     service_item_lib_id uniqueidentifier NULL,
-    source_product_id uniqueidentifier NULL,
+    source_product_id varchar(255) NULL,
     suppress_billing_ind char(1) NULL,
     surface varchar(255) NULL,
     tooth varchar(255) NULL,

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GalraNo.Audit.Client;
 using GalraNo.Contract.Api.ClinicalChart;
-using GalraNo.iFX.Core;
 using GalraNo.iFX.PermissionSets;
-using GalraNo.iFX.Server.Security;
 using GalraNo.Manager.Api.PatientCharge;
 using Xunit;
 
@@ -32,19 +29,13 @@ namespace GalraNo.Services.ClinicalData.Tests
         [Fact]
         public void AddedGroupChargeIsChargedAsItsMembers()
         {
-            Guid personId = Guid.NewGuid(), encounterId = Guid.NewGuid();
-            ClinicalHost.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id)",
-                encounterId, personId, "00001", "0001", "Y", "Y", DateTime.Today, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, Guid.NewGuid(), Guid.NewGuid(), personId, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty);
-            // No price: PatientSafetyCheck compares the unit fee, which patient_procedure does not keep.
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
             ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 0, "11", "N");
             ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "85025", "Blood count", "85025", 1, 0, "11", "N");
             ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "80048");
             ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "85025");
 
-            // A signed-in user allowed to create charges, as the log-in leaves the session.
-            var manager = new PatientChargeManager();
-            manager.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { new Permission(PermissionType.Create, PermissionTokenType.Unknown, 26) }) };
-            AuditLog.LoadAuditSettings(manager.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            var manager = ClinicalHost.SignedIn(new PatientChargeManager(), new Permission(PermissionType.Create, PermissionTokenType.Unknown, 26));
 
             var result = manager.Add(new List<PatientProcedure> { new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemLibId = Guid.NewGuid(), ServiceItemId = "LABS", Units = 1 } });
 

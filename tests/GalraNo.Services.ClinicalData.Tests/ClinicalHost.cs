@@ -1,10 +1,13 @@
 using System;
 using System.ServiceModel;
 using System.Threading;
+using GalraNo.Audit.Client;
 using GalraNo.Core;
 using GalraNo.Data;
 using GalraNo.iFX.Core;
+using GalraNo.iFX.PermissionSets;
 using GalraNo.iFX.Server.Core;
+using GalraNo.iFX.Server.Security;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -36,6 +39,27 @@ namespace GalraNo.Services.ClinicalData.Tests
             {
                 db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")", parms);
             }
+        }
+
+        /// <summary>
+        /// A clinical encounter of a new patient of practice 0001.
+        /// </summary>
+        internal static Guid NewEncounter(Guid personId)
+        {
+            Guid encounterId = Guid.NewGuid();
+            Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id)",
+                encounterId, personId, "00001", "0001", "Y", "Y", DateTime.Today, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, Guid.NewGuid(), Guid.NewGuid(), personId, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty);
+            return encounterId;
+        }
+
+        /// <summary>
+        /// Signs a user with the permission in to the service's session, as the log-in leaves it.
+        /// </summary>
+        internal static T SignedIn<T>(T service, Permission permission) where T : ServiceBase
+        {
+            service.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { permission }) };
+            AuditLog.LoadAuditSettings(service.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            return service;
         }
 
         internal static void Hosted<T>(string address, Action<T> calls)

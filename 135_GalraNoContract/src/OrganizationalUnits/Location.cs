@@ -6,5 +6,11 @@ namespace GalraNo.Contract.OrganizationalUnits
     public class Location : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public System.Guid LocationId { get; set; }
+
+        [DataMember]
+        public string Name { get; set; }
     }
 }

@@ -157,5 +157,7 @@ namespace ImageGear.Core
         WRONG_DATA_TYPE = 149,
         XMP_METADATA_TREE_INCORRECT_NAME = 150,
         ImErrorEvaluation = 1000,
+        errBarcodeRead = 1001,
+        errFileNotFound = 1002,
     }
 }

@@ -77,6 +77,9 @@ namespace GalraNo.Core
 
         public Guid GetSysGuid()
         {
+            // A null identifier (an encounter without parent, group or case) reads as Guid.Empty.
+            if (IsNull)
+                return Guid.Empty;
             if (Value is Guid)
                 return (Guid)Value;
             if (Value is byte[])
