@@ -1,17 +1,16 @@
 /*
  * Stand-in for the native barcode engine (Drarivan.BarcodeXpress7.Common.7.0.11.0.ssm) that
  * ImageGear.Barcode (062_A) embeds, extracts and loads through WorkerLoader. The real engine
- * can't be had here; this plain stand-in lets the code run: it keeps each barcode's settings,
- * picks the smallest DataMatrix size that holds the text (one codeword a character), and draws
- * the symbol's solid and dotted borders with the text's bits laid out row by row inside them
- * (no error correction, no standard module placement) into the caller's 8-bit buffer.
+ * can't be had here; this stand-in keeps each barcode's settings and hands the DataMatrix
+ * encoding to Debian's libdmtx, drawing the symbol into the caller's 8-bit buffer.
  * ImageGear.Barcode.dll.config maps the engine's name to this library's soname, which matches
  * the copy WorkerLoader has already loaded.
  *
- * Build: gcc -shared -fPIC -O2 -Wl,-soname,libBarcodeNative.so -o stubs/BarcodeNative/libBarcodeNative.so stubs/BarcodeNative/barcode.c
+ * Build: gcc -shared -fPIC -O2 -Wl,-soname,libBarcodeNative.so -o stubs/BarcodeNative/libBarcodeNative.so stubs/BarcodeNative/barcode.c -ldmtx
  */
 #include <stdlib.h>
 #include <string.h>
+#include <dmtx.h>
 
 #define ERR_BAD_HANDLE 9001
 #define ERR_TOO_LONG 9004
@@ -76,38 +75,49 @@ int BarcodeSetArea(Barcode *b, int left, int top, int width, int height)
   return 0;
 }
 
-/* Draws the symbol into an 8-bit buffer (0 dark, 255 light) of the given size. */
+/* Draws the symbol into an 8-bit buffer (0 dark, 255 light) of the given size. The encoding
+   (codewords, error correction, module placement) is handed to Debian's libdmtx. */
 int BarcodeWrite(Barcode *b, unsigned char *image, int imageWidth, int imageHeight, int stride)
 {
-  int i, n = sizeof(sizes) / sizeof(sizes[0]), len, rows = 0, cols = 0, capacity = 0, module, r, c;
+  int i, n = sizeof(sizes) / sizeof(sizes[0]), len, sizeIdx = DmtxSymbolSquareAuto, rows, cols, module, r, c, v;
+  DmtxEncode *enc;
   if (!b) return ERR_BAD_HANDLE;
   len = b->text ? (int)strlen(b->text) : 0;
-  for (i = 0; i < n; i++)
+  if (b->rows != -1 && b->cols != -1)
   {
-    if (b->rows == -1 || b->cols == -1 ? sizes[i][2] >= len && sizes[i][0] == sizes[i][1]
-                                       : sizes[i][0] == b->rows && sizes[i][1] == b->cols)
-    {
-      rows = sizes[i][0]; cols = sizes[i][1]; capacity = sizes[i][2];
-      break;
-    }
+    /* the table's order is libdmtx's size index */
+    for (sizeIdx = -1, i = 0; i < n; i++)
+      if (sizes[i][0] == b->rows && sizes[i][1] == b->cols) sizeIdx = i;
+    if (sizeIdx == -1) return ERR_NO_SIZE;
   }
-  if (rows == 0) return b->rows == -1 ? ERR_TOO_LONG : ERR_NO_SIZE;
-  if (len > capacity) return ERR_TOO_LONG;
+  enc = dmtxEncodeCreate();
+  dmtxEncodeSetProp(enc, DmtxPropSizeRequest, sizeIdx);
+  dmtxEncodeSetProp(enc, DmtxPropModuleSize, 1);
+  dmtxEncodeSetProp(enc, DmtxPropMarginSize, 0);
+  if (dmtxEncodeDataMatrix(enc, len, (unsigned char *)b->text) == DmtxFail)
+  {
+    dmtxEncodeDestroy(&enc);
+    return ERR_TOO_LONG;
+  }
+  rows = dmtxGetSymbolAttribute(DmtxSymAttribSymbolRows, enc->region.sizeIdx);
+  cols = dmtxGetSymbolAttribute(DmtxSymAttribSymbolCols, enc->region.sizeIdx);
   module = b->width / cols < b->height / rows ? b->width / cols : b->height / rows;
   if (module < 1 || b->left < 0 || b->top < 0 || b->left + cols * module > imageWidth || b->top + rows * module > imageHeight)
+  {
+    dmtxEncodeDestroy(&enc);
     return ERR_AREA;
+  }
   for (r = 0; r < rows; r++)
     for (c = 0; c < cols; c++)
     {
-      int dark, bit = (r - 1) * (cols - 2) + (c - 1), x, y;
-      if (c == 0 || r == rows - 1) dark = 1;
-      else if (r == 0) dark = c % 2 == 0;
-      else if (c == cols - 1) dark = r % 2 == 1;
-      else dark = bit / 8 < len && ((unsigned char)b->text[bit / 8] >> (7 - bit % 8)) & 1;
+      int x, y;
+      /* libdmtx's image has its origin at the bottom left */
+      dmtxImageGetPixelValue(enc->image, c, rows - 1 - r, 0, &v);
       for (y = 0; y < module; y++)
         for (x = 0; x < module; x++)
-          image[(b->top + r * module + y) * stride + b->left + c * module + x] = dark ? 0 : 255;
+          image[(b->top + r * module + y) * stride + b->left + c * module + x] = v < 128 ? 0 : 255;
     }
+  dmtxEncodeDestroy(&enc);
   b->rowsCreated = rows;
   b->colsCreated = cols;
   return 0;
