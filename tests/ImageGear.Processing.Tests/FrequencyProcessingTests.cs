@@ -41,7 +41,7 @@ namespace ImageGear.Processing.Tests
         public void InitializeFftwStopsWithoutLicenceEvenInEvaluation()
         {
             StartBehindLicence(false);
-            ImGearEvaluationManager.Mode = ImGearEvaluationMode.TrialDialog;
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
             ImGearEvaluationManager.Initialize();
             ImGearException e = Assert.Throws<ImGearException>(() => ImGearFrequencyProcessing.InitializeFFTW());
             Assert.Equal(ImGearErrorCodes.S_NOLICENSE, e.ErrorCode);
