@@ -73,6 +73,9 @@ namespace GalraNo.Manager.Api.Login.Tests
             {
                 parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
             }
+            // Written outside the test thread's ambient transaction, which the database stand-in's
+            // connections would enlist in and which never completes.
+            using (new System.Transactions.TransactionScope(System.Transactions.TransactionScopeOption.Suppress))
             using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
             {
                 db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GalraNo.Contract.Api;
+using GalraNo.Contract.Api.Organization;
 using GalraNo.Contract.Api.PersonLookup;
 using GalraNo.Contract.License;
 using GalraNo.Manager.Api.UserSecurity;
@@ -16,7 +17,7 @@ namespace GalraNo.Manager.Api.Login.Tests
     [Collection("host")]
     public class SessionServicesTests
     {
-        internal static UserSecurityManager LogIn()
+        private static UserSecurityManager LogIn()
         {
             var security = new UserSecurityManager();
             Assert.True(security.Login("ada", "pw-1", "00001", "0001", LoginHost.LocationId, Guid.Empty, "America/Chicago"));
@@ -31,6 +32,22 @@ namespace GalraNo.Manager.Api.Login.Tests
             Assert.Equal("Central Standard Time", settings.WindowsTimeZone);
         }
 
+        [Fact]
+        public void OrganizationListsWhatTheUsersGroupsReachAfterTheCacheIsRefreshed()
+        {
+            var security = LogIn();
+            var organization = security.CreateService<IOrganizationManager>();
+            Assert.Equal(new[] { "North Clinics" }, organization.GetEnterprises().Select(e => e.Name));
+            Assert.Equal(new[] { "0001" }, organization.GetPractices("00001").Select(p => p.PracticeId));
+            Assert.Null(organization.GetPractice("0002"));
+            Assert.Equal(new[] { LoginHost.LocationId }, organization.GetLocations("0001").Select(l => l.LocationId));
+
+            LoginHost.Insert("security_groups (group_id, enterprise_id, practice_id)", 11, "00001", "0002");
+            LoginHost.Insert("user_group_xref (user_id, group_id)", 1, 11);
+            Assert.Null(organization.GetPractice("0002"));
+            security.RefreshListCache();
+            Assert.Equal("Hill Road", organization.GetPractice("0002").Name);
+        }
 
         [Fact]
         public void PersonLookupFindsByNameAndMarksThePracticesPatients()

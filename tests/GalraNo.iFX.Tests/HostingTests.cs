@@ -21,8 +21,8 @@ namespace GalraNo.iFX.Tests
     /// </summary>
     public class HostingTests
     {
-        private const string Address = "net.tcp://localhost:8701/GalraNo/EncountersManager";
-        private const string UserSecurityAddress = "net.tcp://localhost:8700/GalraNo/UserSecurityManager";
+        private const string Address = "net.tcp://localhost:8801/GalraNo/EncountersManager";
+        private const string UserSecurityAddress = "net.tcp://localhost:8800/GalraNo/UserSecurityManager";
 
         /// <summary>
         /// The next connection creates the database (the config's Data Source, in the working
