@@ -875,7 +875,14 @@ CREATE TABLE patient_medication (
     enterprise_id varchar(255) NULL,
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL,
-    start_date varchar(20) NULL
+    start_date varchar(20) NULL,
+    gcn_seqno int NULL,
+    hicl_seqno int NULL,
+    medication_name varchar(255) NULL,
+    generic_name varchar(255) NULL,
+    brand_name varchar(255) NULL,
+    marked_ineffective char(1) NULL,
+    note varchar(255) NULL
 );
 
 CREATE TABLE patient_notes (
@@ -2083,6 +2090,16 @@ CREATE TABLE fdb_drug_interaction (
     sig_lvl int NULL,
     mono_id int NULL,
     clinical_effect varchar(10) NULL
+);
+
+CREATE TABLE fdb_hicl_hic (
+    hicl_seqno int NULL,
+    hic_seqn int NULL
+);
+
+CREATE TABLE fdb_hic (
+    hic_seqn int NULL,
+    hic_root int NULL
 );
 
 CREATE TABLE fdb_clinical_effect (

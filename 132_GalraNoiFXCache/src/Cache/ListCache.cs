@@ -122,6 +122,16 @@ namespace GalraNo.iFX.Cache
             {
                 get { return Load<ConfigurationOption>("SELECT * FROM configuration_options"); }
             }
+
+            public static IEnumerable<IngredientToListEntry> IngredientToListEntries
+            {
+                get { return Load<IngredientToListEntry>("SELECT * FROM fdb_hicl_hic"); }
+            }
+
+            public static IEnumerable<IngredientCode> IngredientCodes
+            {
+                get { return Load<IngredientCode>("SELECT * FROM fdb_hic"); }
+            }
         }
 
         /// <summary>
