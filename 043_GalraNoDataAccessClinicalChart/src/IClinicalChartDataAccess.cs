@@ -134,7 +134,7 @@ namespace GalraNo.DataAccess.ClinicalChart
         IEnumerable<GalraNo.Contract.Api.ClinicalChart.PatientAllergyListing> Get(Guid personId);
 
         [OperationContract]
-        GalraNo.Contract.Api.ClinicalChart.PatientAllergyMobile GetByUniqueId(Guid uniqueId, Guid smartTransactionId);
+        GalraNo.Contract.Api.ClinicalChart.PatientAllergyMobile GetByUniqueId(Guid uniqueId, Guid smartTransactionId = default(Guid));
 
         [OperationContract]
         void Update(PatientAllergy allergy, Guid smartTransactionId);

@@ -452,6 +452,8 @@ namespace GalraNo.DataAccess.ClinicalChart
                     patAllergy.WhoReviewed = row["WhoReviewed"].GetString();
                     patAllergy.AllergyId = row["allergy_id"].GetString();
                     patAllergy.AllergyTypeId = row["allergy_type_id"].GetInt32();
+                    // Add stores the legacy type id as allergy_type_id.
+                    patAllergy.LegacyTypeId = patAllergy.AllergyTypeId;
                     patAllergy.AllergyType = row["allergy_type"].GetString();
                     patAllergy.AllergyComment = row["allergy_comment"].GetString();
                     patAllergy.Description = row["description"].GetString();

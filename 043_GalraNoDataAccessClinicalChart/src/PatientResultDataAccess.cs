@@ -186,6 +186,7 @@ namespace GalraNo.DataAccess.ClinicalChart
 				    {
 				        PanelID = unique_obr_num,
 				        ObservationID = obsID,
+				        Description = r["result_desc"].GetString(),
 				        ObxSequence = r["obx_seq_num"].GetInt32Safe(),
 				        ClinicalName = r["clinical_name"].GetString(),
 				        Value = r["observ_value"].GetString(),

@@ -675,8 +675,8 @@ CREATE TABLE patient_ (
 );
 
 CREATE TABLE patient_allergy (
-    allergy_id uniqueidentifier NULL,
-    allergy_type_id uniqueidentifier NULL,
+    allergy_id varchar(255) NULL,
+    allergy_type_id int NULL,
     audit_id uniqueidentifier NULL,
     date_onset varchar(255) NULL,
     date_resolved varchar(255) NULL,
@@ -685,7 +685,22 @@ CREATE TABLE patient_allergy (
     person_id uniqueidentifier NULL,
     practice_id varchar(255) NULL,
     rxn_desc varchar(255) NULL,
-    uniq_id uniqueidentifier NULL
+    uniq_id uniqueidentifier NULL,
+    allergy_type varchar(255) NULL,
+    allergy_comment varchar(255) NULL,
+    provider_id uniqueidentifier NULL,
+    location_id uniqueidentifier NULL,
+    created_by varchar(255) NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    modified_by varchar(255) NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    source_product_id varchar(255) NULL,
+    severity_code int NULL,
+    intolerance_ind varchar(255) NULL,
+    causative_agent varchar(255) NULL,
+    row_timestamp datetime NULL
 );
 
 CREATE TABLE patient_allergy_reactions (
@@ -1316,6 +1331,9 @@ CREATE TABLE telephone_med_mngt_ (
     chk_printed6 varchar(255) NULL,
     chk_req_notification varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
     opt_med_pop varchar(255) NULL,
     opt_med_pop1 varchar(255) NULL,
     opt_med_pop2 varchar(255) NULL,
@@ -1408,6 +1426,9 @@ CREATE TABLE telephone_med_quest_ (
     chk_sched_appt varchar(255) NULL,
     chk_send_results varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
     opt_preferred_contact varchar(255) NULL,
     txt_adjust_med varchar(255) NULL,
     txt_appt_when varchar(255) NULL,
@@ -1445,6 +1466,9 @@ CREATE TABLE telephone_outgoing_ (
     chk_already_saved varchar(255) NULL,
     chk_patient varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
     opt_preferred_contact varchar(255) NULL,
     txt_actions_1 varchar(255) NULL,
     txt_actions_2 varchar(255) NULL,
@@ -1487,6 +1511,9 @@ CREATE TABLE telephoneother_ (
     chk_com_act7 varchar(255) NULL,
     chk_patient varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
     opt_preferred_contact varchar(255) NULL,
     txt_actions_1 varchar(255) NULL,
     txt_actions_2 varchar(255) NULL,
@@ -1629,7 +1656,14 @@ CREATE TABLE zip_code_mstr (
     city varchar(255) NULL,
     latitude float NULL,
     longitude float NULL,
-    state varchar(255) NULL
+    state varchar(255) NULL,
+    zip varchar(255) NULL
+);
+
+-- The patients allowed to have their prescriptions sent to a mail-order pharmacy.
+CREATE TABLE patient_mail_order_permission (
+    person_id uniqueidentifier NULL,
+    permission_ind char(1) NULL
 );
 GO
 
@@ -2064,6 +2098,45 @@ CREATE TABLE patient_problem_notes (
 CREATE TABLE user_tracked_problems (
     user_id int NULL,
     problem_id uniqueidentifier NULL
+);
+GO
+
+-- The medication catalogue the medication searches read, and the providers' favourite orders.
+CREATE TABLE fdb_medication (
+    ndc_id varchar(255) NULL,
+    medid varchar(255) NULL,
+    medid_desc varchar(255) NULL,
+    med_name varchar(255) NULL,
+    brand_name varchar(255) NULL,
+    generic_name varchar(255) NULL,
+    generic_indicator char(1) NULL,
+    dose varchar(255) NULL,
+    gcn_seqno int NULL,
+    hicl_seqno int NULL,
+    dea_class_code varchar(255) NULL,
+    route_desc varchar(255) NULL,
+    dosage_form_desc varchar(255) NULL,
+    strength varchar(255) NULL,
+    strength_uom varchar(255) NULL,
+    hic3 varchar(255) NULL,
+    hic3_desc varchar(255) NULL
+);
+
+CREATE TABLE provider_order_group (
+    order_group_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    private_group_ind char(1) NULL,
+    group_name varchar(255) NULL,
+    seq_num int NULL,
+    default_ind char(1) NULL
+);
+
+CREATE TABLE provider_order_favorite (
+    order_group_id uniqueidentifier NULL,
+    provider_order_id uniqueidentifier NULL,
+    ndc_id varchar(255) NULL,
+    sig_desc varchar(255) NULL,
+    units varchar(255) NULL
 );
 GO
 

@@ -57,5 +57,31 @@ namespace GalraNo.DataAccess.ClinicalTasking
             }
             return limit.HasValue ? tasks.Take(limit.Value).ToList() : tasks;
         }
+
+        [OperationBehavior(TransactionScopeRequired = true)]
+        public Guid Add(ClinicalTask task)
+        {
+            var taskId = Guid.NewGuid();
+            var itemType = task.AttachedItemType.ToString();
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                db.ExecuteNonQuery("INSERT INTO task_mstr (enterprise_id, practice_id, task_id, task_source_type, task_desc, task_due_date, task_person_id) " +
+                    "VALUES (@enterprise_id, @practice_id, @task_id, @source_type, @task_desc, @due_date, @person_id)",
+                    new SmartParam("@enterprise_id", Session.EnterpriseId), new SmartParam("@practice_id", Session.PracticeId), new SmartParam("@task_id", taskId),
+                    new SmartParam("@source_type", itemType), new SmartParam("@task_desc", task.Subject), new SmartParam("@due_date", task.DueDate),
+                    new SmartParam("@person_id", (object)task.AttachedPersonId ?? DBNull.Value));
+                if (task.AttachedEncounterId != Guid.Empty)
+                    db.ExecuteNonQuery("INSERT INTO task_encounter_xref (encounter_id, practice_id, task_id) VALUES (@encounter_id, @practice_id, @task_id)",
+                        new SmartParam("@encounter_id", task.AttachedEncounterId), new SmartParam("@practice_id", Session.PracticeId), new SmartParam("@task_id", taskId));
+                foreach (int userId in task.AssignedUsers ?? new List<int>())
+                    db.ExecuteNonQuery("INSERT INTO user_todo_list (pat_item_type, task_completed, task_deleted, task_id, user_id, pat_item_id) VALUES (@item_type, 'N', 'N', @task_id, @user_id, @item_id)",
+                        new SmartParam("@item_type", itemType), new SmartParam("@task_id", taskId), new SmartParam("@user_id", userId), new SmartParam("@item_id", task.AttachedItemId));
+                foreach (int groupId in task.AssignedGroups ?? new List<int>())
+                    db.ExecuteNonQuery("INSERT INTO user_todo_list (pat_item_type, task_completed, task_deleted, task_id, user_id, pat_item_id) " +
+                        "SELECT @item_type, 'N', 'N', @task_id, user_id, @item_id FROM user_group_xref WHERE group_id = @group_id",
+                        new SmartParam("@item_type", itemType), new SmartParam("@task_id", taskId), new SmartParam("@group_id", groupId), new SmartParam("@item_id", task.AttachedItemId));
+            }
+            return taskId;
+        }
     }
 }

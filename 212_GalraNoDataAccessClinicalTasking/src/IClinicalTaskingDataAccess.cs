@@ -17,5 +17,11 @@ namespace GalraNo.DataAccess.ClinicalTasking
         /// </summary>
         [OperationContract]
         IEnumerable<ToDoTask> GetTasks(DateTime? startDate, DateTime? endDate, bool showCompleted, bool showDeleted, bool currentUserOnly, int? limit);
+
+        /// <summary>
+        /// Stores the task and puts it on the to-do list of each assigned user and of each member of the assigned groups.
+        /// </summary>
+        [OperationContract]
+        Guid Add(ClinicalTask task);
     }
 }

@@ -23,6 +23,8 @@ namespace GalraNo.Stubs.SqlServer
             sql = Regex.Replace(sql, @"(?<![\w'])N'", "'", Options);
             sql = Regex.Replace(sql, @"\bISNULL\s*\(", "IFNULL(", Options);
             sql = Regex.Replace(sql, @"\bLEN\s*\(", "LENGTH(", Options);
+            // An ODBC escape: { fn NOW() } is the server's time.
+            sql = Regex.Replace(sql, @"\{\s*fn\s+NOW\s*\(\s*\)\s*\}", "GETDATE()", Options);
             // A + beside a text literal joins text.
             sql = Regex.Replace(sql, @"'\s*\+(?!\s*\d)|(?<!\d\s*)\+\s*'", m => m.Value.Replace("+", "||"), Options);
             // Functions whose first argument is a type or date part take it as text.

@@ -69,6 +69,17 @@ namespace GalraNo.iFX.Cache
             return groups.Values.ToList();
         }
 
+        /// <summary>
+        /// Drops the preferences read so far; they are read again on their next use.
+        /// </summary>
+        public static void Refresh()
+        {
+            lock (_lock)
+            {
+                _rows = null;
+            }
+        }
+
         private static IEnumerable<SmartRow> Rows(string group)
         {
             lock (_lock)

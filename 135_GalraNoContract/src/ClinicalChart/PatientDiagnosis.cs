@@ -120,6 +120,7 @@ namespace GalraNo.Contract.ClinicalChart
         [Column("uniq_id")]
         public Guid UniqueId { get; set; }
 
+        [Column("description")]
         [DataMember]
         public string UserDescription { get; set; }
     }

@@ -2,12 +2,13 @@ namespace GalraNo.Contract.ClinicalTasking
 {
     using System.Runtime.Serialization;
 
+    /// <summary>
+    /// The priority of a task.
+    /// </summary>
     [DataContract(Name = "TaskPriority", Namespace = "GalraNo.Contract.ClinicalTasking")]
-    public class TaskPriority : IExtensibleDataObject
+    public enum TaskPriority
     {
-        public ExtensionDataObject ExtensionData { get; set; }
-
-        [DataMember]
-        public string Normal { get; set; }
+        [EnumMember]
+        Normal
     }
 }

@@ -21,6 +21,7 @@ namespace GalraNo.Audit.Client
             ApplicationAccess = new AuditApplicationAccess(this);
             Chart = new AuditChart(this);
             ChartSummary = new AuditChartSummary(this);
+            Order = new AuditOrder(this);
             Paq = new AuditPaq(this);
             Person = new AuditPerson(this);
             SystemAudit = new AuditSystemAudit(this);
@@ -33,6 +34,8 @@ namespace GalraNo.Audit.Client
         public AuditChart Chart { get; private set; }
 
         public AuditChartSummary ChartSummary { get; private set; }
+
+        public AuditOrder Order { get; private set; }
 
         public AuditPaq Paq { get; private set; }
 

@@ -40,6 +40,13 @@ namespace GalraNo.Audit.Client
         public void ChartCreated(params object[] details) { Write("ChartCreated", details); }
     }
 
+    public class AuditOrder : AuditGroup
+    {
+        internal AuditOrder(AuditContext context) : base(context, "Order") { }
+
+        public void OrdersViewed(params object[] details) { Write("OrdersViewed", details); }
+    }
+
     public class AuditChartSummary : AuditGroup
     {
         internal AuditChartSummary(AuditContext context) : base(context, "ChartSummary") { }

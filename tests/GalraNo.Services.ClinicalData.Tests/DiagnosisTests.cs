@@ -1,0 +1,33 @@
+using System;
+using System.Linq;
+using GalraNo.Contract.Api.ClinicalChart;
+using GalraNo.iFX.PermissionSets;
+using GalraNo.Manager.Api.PatientDiagnosis;
+using Xunit;
+
+namespace GalraNo.Services.ClinicalData.Tests
+{
+    public class DiagnosisTests
+    {
+        public DiagnosisTests()
+        {
+            ClinicalHost.NewDatabase();
+        }
+
+        [Fact]
+        public void DiagnosisContraindicatingATakenDrugIsReported()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
+            ClinicalHost.Insert("patient_medication (person_id, gcn_seqno, generic_name, brand_name)", personId, 100, "propranolol", "Inderal");
+            ClinicalHost.Insert("preference_groups (pref_group, practice_id, pref_key, pref_value)", "Practice", "0001", "InternalCodeLibraryId", Guid.NewGuid().ToString());
+            GalraNo.iFX.Cache.PreferenceCache.Refresh();
+            ClinicalHost.Insert("icd9cm_code_mstr (icd9cm_code_id, description)", "J45", "Asthma");
+            ClinicalHost.Insert("fdb_drug_disease (gcn_seqno, ddxcn, dxid, ddxcn_sl, dxid_desc56, search_icd)", 100, 1, 2, 1, "Asthma", "J45");
+            var manager = ClinicalHost.SignedIn(new PatientDiagnosisManager(), new Permission(PermissionType.Add, PermissionTokenType.Normal, (long)PermPos.Diagnoses));
+
+            var problems = manager.Add(new PatientDiagnosisAddRequest { PatientDiagnosis = new PatientDiagnosisMobile { PersonId = personId, EncounterId = encounterId, IcdCodeId = "J45", DiagnosisCodeId = "J45", Description = "Asthma", UserDescription = "Asthma" } });
+
+            Assert.Single(problems);
+        }
+    }
+}

@@ -1,0 +1,49 @@
+using System;
+using GalraNo.Audit.Client;
+using GalraNo.Core;
+using GalraNo.Data;
+using GalraNo.iFX.Core;
+using GalraNo.iFX.PermissionSets;
+using GalraNo.iFX.Server.Core;
+using GalraNo.iFX.Server.Security;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace GalraNo.Services.Orders.Tests
+{
+    /// <summary>
+    /// A new database, and managers run in-process in a logged-in session, as the host creates them.
+    /// </summary>
+    internal static class OrdersHost
+    {
+        internal static void NewDatabase()
+        {
+            System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
+        }
+
+        internal static void Insert(string table, params object[] values)
+        {
+            var names = new string[values.Length];
+            var parms = new SmartParam[values.Length];
+            for (int i = 0; i < values.Length; i++)
+            {
+                names[i] = "@p" + i;
+                parms[i] = new SmartParam(names[i], values[i]);
+            }
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")", parms);
+            }
+        }
+
+        /// <summary>
+        /// Signs a user with the permission in to the service's session, as the log-in leaves it.
+        /// </summary>
+        internal static T SignedIn<T>(T service, Permission permission) where T : ServiceBase
+        {
+            service.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { permission }) };
+            AuditLog.LoadAuditSettings(service.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            return service;
+        }
+    }
+}
