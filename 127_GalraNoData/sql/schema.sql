@@ -44,7 +44,10 @@ CREATE TABLE all_appointments (
 CREATE TABLE allergy_delete_reason (
     comments varchar(255) NULL,
     provider_id uniqueidentifier NULL,
-    sort_order varchar(255) NULL
+    sort_order int NULL,
+    in_use_ind char(1) NULL,
+    created_by int NULL,
+    modified_by int NULL
 );
 
 CREATE TABLE allergy_mstr (
@@ -185,9 +188,19 @@ CREATE TABLE document (
 
 CREATE TABLE dur_audit (
     audit_id uniqueidentifier NULL,
-    create_timestamp datetime NULL,
+    create_timestamp datetime NULL DEFAULT CURRENT_TIMESTAMP,
     event_data varchar(255) NULL,
-    event_text varchar(255) NULL
+    event_text varchar(255) NULL,
+    uniq_id uniqueidentifier NULL,
+    created_by int NULL,
+    modified_by int NULL,
+    event_type_id int NULL,
+    dur_source int NULL,
+    dur_action int NULL,
+    causative_agent varchar(255) NULL,
+    override_text varchar(255) NULL,
+    create_timestamp_tz int NULL,
+    modify_timestamp_tz int NULL
 );
 
 CREATE TABLE employer_mstr (
@@ -469,7 +482,7 @@ CREATE TABLE lab_nor (
     modify_timestamp_tz int NULL,
     ng_order_ind char(1) NULL,
     ngn_status varchar(255) NULL,
-    order_num varchar(255) NULL,
+    order_num uniqueidentifier NULL,
     order_type varchar(255) NULL,
     ordering_provider varchar(255) NULL,
     paq_provider_id uniqueidentifier NULL,
@@ -1331,6 +1344,11 @@ CREATE TABLE telephone_med_mngt_ (
     chk_printed6 varchar(255) NULL,
     chk_req_notification varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
@@ -1426,6 +1444,12 @@ CREATE TABLE telephone_med_quest_ (
     chk_sched_appt varchar(255) NULL,
     chk_send_results varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
@@ -1466,6 +1490,12 @@ CREATE TABLE telephone_outgoing_ (
     chk_already_saved varchar(255) NULL,
     chk_patient varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
@@ -1511,6 +1541,12 @@ CREATE TABLE telephoneother_ (
     chk_com_act7 varchar(255) NULL,
     chk_patient varchar(255) NULL,
     enc_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    practice_id varchar(255) NULL,
+    person_id uniqueidentifier NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
     modified_by int NULL,
     modify_timestamp datetime NULL,
     modify_timestamp_tz int NULL,
@@ -1630,6 +1666,7 @@ CREATE TABLE user_todo_list (
 
 CREATE TABLE view_cat_assign_mstr (
     cat_id uniqueidentifier NULL,
+    create_timestamp datetime NULL,
     object_name varchar(255) NULL
 );
 

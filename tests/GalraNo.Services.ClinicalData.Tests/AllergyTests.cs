@@ -27,5 +27,38 @@ namespace GalraNo.Services.ClinicalData.Tests
             manager.Session.User.Permissions = new PermissionSet(new[] { new Permission(PermissionType.View, PermissionTokenType.UiToken, (long)Perms.PatientAllergy) });
             Assert.Equal("Penicillin", manager.GetAllergies(personId).Single().Description);
         }
+
+        [Fact]
+        public void AllergyIsDeletedWithAKeptReason()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
+            var manager = ClinicalHost.SignedIn(new PatientAllergyManager(), new Permission(PermissionType.Add, PermissionTokenType.UiToken, (long)Perms.PatientAllergy));
+            manager.Add(new PatientAllergyAddRequest { PatientAllergy = new PatientAllergyMobile { PersonId = personId, EncounterId = encounterId, AllergyId = "PCN", AllergyTypeId = 1, LegacyTypeId = 1 } });
+            manager.Session.User.Permissions = new PermissionSet(new[] { new Permission(PermissionType.View, PermissionTokenType.UiToken, (long)Perms.PatientAllergy), new Permission(PermissionType.Delete, PermissionTokenType.UiToken, (long)Perms.PatientAllergy) });
+
+            manager.AddAllergyDeletionReason("Entered in error");
+            manager.Delete(personId, manager.GetAllergies(personId).Single().UniqueId, "Entered in error");
+
+            Assert.Empty(manager.GetAllergies(personId));
+            Assert.Equal("Entered in error", manager.GetReasonsByProviderId().Comments.Single());
+        }
+
+        [Fact]
+        public void EditedAllergyIsReviewed()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
+            var manager = ClinicalHost.SignedIn(new PatientAllergyManager(), new Permission(PermissionType.Add, PermissionTokenType.UiToken, (long)Perms.PatientAllergy));
+            manager.Add(new PatientAllergyAddRequest { PatientAllergy = new PatientAllergyMobile { PersonId = personId, EncounterId = encounterId, AllergyId = "PCN", AllergyTypeId = 1, LegacyTypeId = 1 } });
+            manager.Session.User.Permissions = new PermissionSet(new[] { new Permission(PermissionType.View, PermissionTokenType.UiToken, (long)Perms.PatientAllergy), new Permission(PermissionType.Update, PermissionTokenType.UiToken, (long)Perms.PatientAllergy) });
+            var allergy = manager.GetDetail(personId, manager.GetAllergies(personId).Single().UniqueId);
+
+            allergy.RxnDesc = "Hives";
+            manager.Update(allergy);
+            manager.ReviewAll(new[] { allergy.UniqueId });
+
+            allergy = manager.GetDetail(personId, allergy.UniqueId);
+            Assert.Equal("Hives", allergy.RxnDesc);
+            Assert.NotEqual(DateTime.MinValue, allergy.WhenReviewed);
+        }
     }
 }

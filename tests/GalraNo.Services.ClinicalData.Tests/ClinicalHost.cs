@@ -59,6 +59,7 @@ namespace GalraNo.Services.ClinicalData.Tests
         {
             service.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { permission }) };
             AuditLog.LoadAuditSettings(service.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
+            GalraNo.SigEvents.SigEventClient.AddContext(service.Session.SessionId);
             return service;
         }
 

@@ -29,5 +29,20 @@ namespace GalraNo.Services.ClinicalData.Tests
 
             Assert.Single(problems);
         }
+
+        [Fact]
+        public void FavoriteDiagnosesArePickedFromTheirCategory()
+        {
+            Guid favoriteId = Guid.NewGuid();
+            ClinicalHost.Insert("diagnosis_code_mstr (diagnosis_code_id, icd9cm_code_id, description)", "J45", "J45", "Asthma");
+            ClinicalHost.Insert("diagnosis_category_mstr (category_id, description)", favoriteId, "Lungs");
+            ClinicalHost.Insert("diagnosis_category_members (category_id, diagnosis_code_id)", favoriteId, "J45");
+            var manager = ClinicalHost.SignedIn(new PatientDiagnosisManager(), new Permission(PermissionType.View, PermissionTokenType.Normal, (long)PermPos.Diagnoses));
+
+            var groups = manager.GetGroups(Guid.NewGuid());
+
+            Assert.Equal("Lungs", groups.Favorites.Single().Description);
+            Assert.Equal("Asthma", groups.FavoriteDiagnoses.Single().Description);
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System;
+using System.ServiceModel;
+using System.Threading;
 using GalraNo.Audit.Client;
 using GalraNo.Core;
 using GalraNo.Data;
@@ -12,7 +14,8 @@ using GalraNo.iFX.Server.Security;
 namespace GalraNo.Services.Orders.Tests
 {
     /// <summary>
-    /// A new database, and managers run in-process in a logged-in session, as the host creates them.
+    /// A new database; managers run in-process in a logged-in session, as the host creates them,
+    /// or behind the hosting the API host starts after its licence check, on a thread of their own.
     /// </summary>
     internal static class OrdersHost
     {
@@ -44,6 +47,44 @@ namespace GalraNo.Services.Orders.Tests
             service.Session.User = new User(7, "00001", "0001") { Permissions = new PermissionSet(new[] { permission }) };
             AuditLog.LoadAuditSettings(service.Session.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
             return service;
+        }
+
+        internal static void Hosted<T>(string address, Action<T> calls)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    HostHelpers.Start(new LaunchHost(null));
+                    try
+                    {
+                        var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+                        try
+                        {
+                            calls(factory.CreateChannel());
+                        }
+                        finally
+                        {
+                            factory.Abort();
+                        }
+                    }
+                    finally
+                    {
+                        HostHelpers.Close();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+            {
+                throw new Exception(failure.Message, failure);
+            }
         }
     }
 }
