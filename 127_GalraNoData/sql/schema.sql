@@ -1628,6 +1628,7 @@ CREATE TABLE user_mstr (
     login_id varchar(255) NULL,
     mi varchar(255) NULL,
     password varchar(255) NULL,
+    pin varchar(255) NULL,
     privacy_level int NULL,
     user_id int NULL
 );
@@ -2509,4 +2510,19 @@ CREATE TABLE ros_allergic_ (
     animals_home1 varchar(255) NULL,
     animals_home2 varchar(255) NULL,
     enc_id uniqueidentifier NULL
+);
+
+-- The permissions granted to the members of a security group: PermissionType and
+-- PermissionTokenType by name, and the security position.
+CREATE TABLE security_group_permissions (
+    group_id int NOT NULL,
+    permission_type varchar(30) NOT NULL,
+    token_type varchar(30) NOT NULL,
+    position bigint NOT NULL
+);
+
+-- The locations a practice works at.
+CREATE TABLE practice_location_xref (
+    practice_id varchar(4) NOT NULL,
+    location_id uniqueidentifier NOT NULL
 );

@@ -37,9 +37,6 @@ namespace GalraNo.Services.Appointments.Tests
         public AppointmentsHost()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            // The log-in tables of 190_GalraNoDataAccessApiUserSecurity/sql/schema-login.sql, until the main schema holds them.
-            Execute("CREATE TABLE IF NOT EXISTS security_group_permissions (group_id int NOT NULL, permission_type varchar(30) NOT NULL, token_type varchar(30) NOT NULL, position bigint NOT NULL)");
-            Execute("CREATE TABLE IF NOT EXISTS practice_location_xref (practice_id varchar(4) NOT NULL, location_id uniqueidentifier NOT NULL)");
             Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
             Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
             Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
@@ -111,14 +108,6 @@ namespace GalraNo.Services.Appointments.Tests
         {
             AuditLog.LoadAuditSettings(e.SessionId, Settings.MainDbDriver, Settings.MainDbConnectionString);
             SigEventClient.AddContext(e.SessionId);
-        }
-
-        private static void Execute(string sql)
-        {
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery(sql);
-            }
         }
 
         public static void Insert(string table, params object[] values)
