@@ -554,6 +554,13 @@ CREATE TABLE local_site_info (
 );
 
 CREATE TABLE location_mstr (
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    city varchar(255) NULL,
+    state varchar(255) NULL,
+    zip varchar(255) NULL,
+    phone varchar(255) NULL,
+    fax varchar(255) NULL,
     location_id uniqueidentifier NULL,
     location_name varchar(255) NULL
 );
@@ -1122,6 +1129,13 @@ CREATE TABLE pharmacy_mstr (
 );
 
 CREATE TABLE practice (
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    city varchar(255) NULL,
+    state varchar(255) NULL,
+    zip varchar(255) NULL,
+    phone varchar(255) NULL,
+    fax varchar(255) NULL,
     delete_ind char(1) NULL,
     enterprise_id varchar(255) NULL,
     practice_id varchar(255) NULL,

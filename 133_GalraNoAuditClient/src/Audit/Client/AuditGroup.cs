@@ -63,6 +63,8 @@ namespace GalraNo.Audit.Client
 
         public void AllergyViewAll(params object[] details) { Write("AllergyViewAll", details); }
 
+        public void DocumentCreated(params object[] details) { Write("DocumentCreated", details); }
+
         public void DiagnosisAdded(params object[] details) { Write("DiagnosisAdded", details); }
 
         public void DiagnosisModified(params object[] details) { Write("DiagnosisModified", details); }
