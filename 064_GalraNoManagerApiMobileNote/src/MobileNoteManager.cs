@@ -146,7 +146,12 @@ namespace GalraNo.Manager.Api.MobileNote
                     // Create and Save HealthRecord Document
                     ehrDocumentDataAccess.SaveEHRDocument(document, documentStream);
                 }
-                patientDocument = existingPatientDocuments.Where(doc => doc.DocumentId == fileId).SingleOrDefault();
+                // Read again after the save, as the list read before it never holds the new document.
+                eclDataAccess = CreateService<IEclPatientDataAccess>();
+                using (eclDataAccess as IDisposable)
+                {
+                    patientDocument = eclDataAccess.GetPatientDocuments(mobileNoteSaveRequest.PersonId).Where(doc => doc.DocumentId == fileId).SingleOrDefault();
+                }
             }
 
             // log document create
