@@ -30,7 +30,7 @@ namespace GalraNo.Services.ClinicalData.Tests
         public void AddedGroupChargeIsChargedAsItsMembers()
         {
             Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
-            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 0, "11", "N");
+            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 12.5m, "11", "N");
             ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "85025", "Blood count", "85025", 1, 0, "11", "N");
             ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "80048");
             ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "85025");
