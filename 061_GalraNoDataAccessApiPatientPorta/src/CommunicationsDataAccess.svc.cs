@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ServiceModel;
 using System.Security.Claims;
-using GalraNo.DataAccess.Api.PatientPortal.Services;
 using GalraNo.Contract.Api.PatientPortal;
 
 namespace GalraNo.DataAccess.Api.PatientPortal

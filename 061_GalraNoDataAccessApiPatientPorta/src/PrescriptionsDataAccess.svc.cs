@@ -1,6 +1,5 @@
 using System.ServiceModel;
 using System.Security.Claims;
-using GalraNo.DataAccess.Api.PatientPortal.Services;
 using GalraNo.Contract.Api.PatientPortal;
 
 namespace GalraNo.DataAccess.Api.PatientPortal

@@ -387,6 +387,11 @@ CREATE TABLE equipment_tests (
 );
 
 CREATE TABLE erx_provider_mstr (
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    city varchar(255) NULL,
+    state varchar(255) NULL,
+    zip varchar(255) NULL,
     enroll_date datetime NULL,
     fax varchar(255) NULL,
     phone varchar(255) NULL,
@@ -917,7 +922,70 @@ CREATE TABLE patient_medication (
     generic_name varchar(255) NULL,
     brand_name varchar(255) NULL,
     marked_ineffective char(1) NULL,
-    note varchar(255) NULL
+    note varchar(255) NULL,
+    uniq_id uniqueidentifier NULL,
+    sig_desc varchar(255) NULL,
+    rx_refills varchar(10) NULL,
+    delete_ind char(1) NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    location_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    ndc_id varchar(255) NULL,
+    medid int NULL,
+    sig_codes varchar(255) NULL,
+    rx_quanity varchar(255) NULL,
+    generic_ok_ind char(1) NULL,
+    samples_ind char(1) NULL,
+    dispense_as_writtn_ind char(1) NULL,
+    org_refills varchar(10) NULL,
+    date_last_refilled varchar(8) NULL,
+    prescribed_else_ind char(1) NULL,
+    rx_units varchar(255) NULL,
+    rx_comment varchar(255) NULL,
+    rx_special_instruction varchar(255) NULL,
+    print_spanish_ind char(1) NULL,
+    selected_generic_ind char(1) NULL,
+    diagnosis_code_id varchar(255) NULL,
+    diagnosis_code_id2 varchar(255) NULL,
+    diagnosis_code_id3 varchar(255) NULL,
+    reprndc_ind char(1) NULL,
+    prn_ind char(1) NULL,
+    prn_reason varchar(255) NULL,
+    formulary_id uniqueidentifier NULL,
+    Formu_Override_code varchar(255) NULL,
+    Formu_Override_text varchar(255) NULL,
+    original_rx_ndc varchar(255) NULL,
+    formu_status varchar(255) NULL,
+    dur_audit_mask int NULL,
+    dur_audit_id uniqueidentifier NULL,
+    send_audit_id uniqueidentifier NULL,
+    last_audit_type char(1) NULL,
+    lot_number varchar(255) NULL,
+    expiration_date varchar(255) NULL,
+    renew_parent_id uniqueidentifier NULL,
+    ng_med_rx_unit_code varchar(255) NULL,
+    old_uniq_id uniqueidentifier NULL,
+    rx_renew_note varchar(255) NULL,
+    poeostrid int NULL,
+    refill_limit int NULL,
+    refill_limit_date varchar(8) NULL,
+    prescribed_else_location varchar(255) NULL,
+    prior_auth_ind char(1) NULL,
+    prior_auth_id varchar(255) NULL,
+    prior_auth_date varchar(8) NULL,
+    privacy_ind char(1) NULL,
+    refills_left int NULL,
+    custom_dosage_order_id uniqueidentifier NULL,
+    auto_calc_ind char(1) NULL,
+    pbm_id varchar(255) NULL,
+    formu_data varchar(255) NULL,
+    formu_summ_data varchar(255) NULL,
+    source_product_id varchar(255) NULL
 );
 
 CREATE TABLE patient_notes (
@@ -1168,6 +1236,12 @@ CREATE TABLE preferences (
 );
 
 CREATE TABLE provider_mstr (
+    address_line_1 varchar(255) NULL,
+    address_line_2 varchar(255) NULL,
+    city varchar(255) NULL,
+    state varchar(255) NULL,
+    zip varchar(255) NULL,
+    phone varchar(255) NULL,
     degree varchar(255) NULL,
     delete_ind char(1) NULL,
     description varchar(255) NULL,
@@ -1889,6 +1963,103 @@ BEGIN
 END
 GO
 
+-- A new medication of the patient (the encounter is the one given), and the renewal of one: a
+-- copy of it with the renewal's dates, quantity and sig, whose parent is the medication renewed.
+CREATE PROCEDURE ng_add_patient_med
+    @po_result_code int OUTPUT,
+    @po_result_message varchar(255) OUTPUT,
+    @po_new_med_id uniqueidentifier OUTPUT,
+    @pio_enc_id uniqueidentifier OUTPUT,
+    @pi_enterprise_id char(5),
+    @pi_practice_id char(4),
+    @pi_person_id uniqueidentifier,
+    @pi_ndc_id varchar(255),
+    @pi_provider_id uniqueidentifier,
+    @pi_user_id int,
+    @pi_location_id uniqueidentifier,
+    @pi_start_date varchar(8),
+    @pi_stop_date varchar(8),
+    @pi_sig_codes varchar(255),
+    @pi_rx_quantity varchar(255),
+    @pi_rx_refill varchar(10),
+    @pi_generic_ok char(1),
+    @pi_dispensed_as_wrtn char(1),
+    @pi_org_refills varchar(10),
+    @pi_sig_desc varchar(255),
+    @pi_rxelsewhere char(1),
+    @pi_rx_units varchar(255),
+    @pi_diagcode varchar(255),
+    @pi_rx_unit_code varchar(255),
+    @pi_renew_parent_id uniqueidentifier,
+    @pi_refill_limit int,
+    @pi_special_instructions varchar(255),
+    @pi_custom_dosage_id uniqueidentifier,
+    @pi_poeostr_id int,
+    @pi_refills_left int,
+    @pi_prn_ind char(1),
+    @pi_prn_reason varchar(255),
+    @pi_create_timestamp_tz int,
+    @pi_modify_timestamp_tz int,
+    @pi_med_id int,
+    @pi_gcn_seqno int,
+    @pi_medication_name varchar(255)
+AS
+BEGIN
+    SET @po_new_med_id = NEWID();
+    INSERT INTO patient_medication (uniq_id, enc_id, enterprise_id, practice_id, person_id, ndc_id, provider_id, location_id, start_date, date_stopped,
+        sig_codes, rx_quanity, rx_refills, generic_ok_ind, dispense_as_writtn_ind, org_refills, sig_desc, prescribed_else_ind, rx_units, diagnosis_code_id,
+        ng_med_rx_unit_code, renew_parent_id, refill_limit, rx_special_instruction, custom_dosage_order_id, poeostrid, refills_left, prn_ind, prn_reason,
+        medid, gcn_seqno, medication_name, hicl_seqno, generic_name, brand_name, marked_ineffective, delete_ind,
+        created_by, create_timestamp, create_timestamp_tz, modified_by, modify_timestamp, modify_timestamp_tz)
+    SELECT @po_new_med_id, @pio_enc_id, @pi_enterprise_id, @pi_practice_id, @pi_person_id, @pi_ndc_id, @pi_provider_id, @pi_location_id, @pi_start_date, @pi_stop_date,
+        @pi_sig_codes, @pi_rx_quantity, @pi_rx_refill, @pi_generic_ok, @pi_dispensed_as_wrtn, @pi_org_refills, @pi_sig_desc, @pi_rxelsewhere, @pi_rx_units, @pi_diagcode,
+        @pi_rx_unit_code, @pi_renew_parent_id, @pi_refill_limit, @pi_special_instructions, @pi_custom_dosage_id, @pi_poeostr_id, @pi_refills_left, @pi_prn_ind, @pi_prn_reason,
+        @pi_med_id, @pi_gcn_seqno, @pi_medication_name, (SELECT MAX(hicl_seqno) FROM fdb_medication WHERE ndc_id = @pi_ndc_id),
+        (SELECT MAX(generic_name) FROM fdb_medication WHERE ndc_id = @pi_ndc_id), (SELECT MAX(brand_name) FROM fdb_medication WHERE ndc_id = @pi_ndc_id), 'N', 'N',
+        @pi_user_id, GETDATE(), @pi_create_timestamp_tz, @pi_user_id, GETDATE(), @pi_modify_timestamp_tz;
+    SET @po_result_code = 0;
+    SET @po_result_message = '';
+END
+GO
+
+CREATE PROCEDURE ng_renew_patient_med
+    @po_result_code int OUTPUT,
+    @po_result_message varchar(255) OUTPUT,
+    @po_new_med_id uniqueidentifier OUTPUT,
+    @pio_enc_id uniqueidentifier OUTPUT,
+    @pi_old_med_id uniqueidentifier,
+    @pi_provider_id uniqueidentifier,
+    @pi_user_id int,
+    @pi_location_id uniqueidentifier,
+    @pi_start_date varchar(8),
+    @pi_stop_date varchar(8),
+    @pi_sig_codes varchar(255),
+    @pi_rx_quantity varchar(255),
+    @pi_rx_refill varchar(10),
+    @pi_sig_desc varchar(255),
+    @pi_rx_units varchar(255),
+    @pi_custom_dosage_id uniqueidentifier,
+    @pi_poeostr_id int,
+    @pi_modify_timestamp_tz int
+AS
+BEGIN
+    SET @po_new_med_id = NEWID();
+    INSERT INTO patient_medication (uniq_id, enc_id, enterprise_id, practice_id, person_id, ndc_id, provider_id, location_id, start_date, date_stopped,
+        sig_codes, rx_quanity, rx_refills, generic_ok_ind, dispense_as_writtn_ind, org_refills, sig_desc, prescribed_else_ind, rx_units, diagnosis_code_id,
+        ng_med_rx_unit_code, renew_parent_id, refill_limit, rx_special_instruction, custom_dosage_order_id, poeostrid, refills_left, prn_ind, prn_reason,
+        medid, gcn_seqno, medication_name, hicl_seqno, generic_name, brand_name, marked_ineffective, delete_ind,
+        created_by, create_timestamp, create_timestamp_tz, modified_by, modify_timestamp, modify_timestamp_tz)
+    SELECT @po_new_med_id, @pio_enc_id, enterprise_id, practice_id, person_id, ndc_id, @pi_provider_id, @pi_location_id, @pi_start_date, @pi_stop_date,
+        @pi_sig_codes, @pi_rx_quantity, @pi_rx_refill, generic_ok_ind, dispense_as_writtn_ind, @pi_rx_refill, @pi_sig_desc, prescribed_else_ind, @pi_rx_units, diagnosis_code_id,
+        ng_med_rx_unit_code, @pi_old_med_id, refill_limit, rx_special_instruction, @pi_custom_dosage_id, @pi_poeostr_id, @pi_rx_refill, prn_ind, prn_reason,
+        medid, gcn_seqno, medication_name, hicl_seqno, generic_name, brand_name, 'N', 'N',
+        @pi_user_id, GETDATE(), @pi_modify_timestamp_tz, @pi_user_id, GETDATE(), @pi_modify_timestamp_tz
+    FROM patient_medication WHERE uniq_id = @pi_old_med_id;
+    SET @po_result_code = 0;
+    SET @po_result_message = '';
+END
+GO
+
 -- A patient's lab results, panel by panel; an empty practice id means every practice of the
 -- enterprise (an enterprise chart).
 CREATE PROCEDURE ng_lab_get_results
@@ -2171,7 +2342,8 @@ CREATE TABLE fdb_medication (
     strength varchar(255) NULL,
     strength_uom varchar(255) NULL,
     hic3 varchar(255) NULL,
-    hic3_desc varchar(255) NULL
+    hic3_desc varchar(255) NULL,
+    erx_excluded_ind char(1) NULL
 );
 
 CREATE TABLE provider_order_group (
@@ -2189,6 +2361,84 @@ CREATE TABLE provider_order_favorite (
     ndc_id varchar(255) NULL,
     sig_desc varchar(255) NULL,
     units varchar(255) NULL
+);
+
+-- The medication master's dosage orders (one a POEOStrId), usual daily doses by age, the
+-- providers' saved orders and custom dosage orders. interval_type and interval_unit hold the
+-- Interval and CustomDosageOrderIntervalUnit members by number.
+CREATE TABLE fdb_med_name_search_mstr (
+    medid int NULL,
+    medid_desc varchar(255) NULL
+);
+
+CREATE TABLE med_rx_notes (
+    note_id uniqueidentifier NULL,
+    note_type int NULL,
+    note varchar(255) NULL,
+    medication_id uniqueidentifier NULL,
+    created_by int NULL,
+    modified_by int NULL,
+    create_timestamp datetime NULL,
+    modify_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    modify_timestamp_tz int NULL
+);
+
+CREATE TABLE prescription_audit (
+    uniq_id uniqueidentifier NULL,
+    medication_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    operation_type char(1) NULL,
+    destination varchar(255) NULL,
+    destination_id uniqueidentifier NULL,
+    message_id varchar(255) NULL,
+    create_timestamp datetime NULL
+);
+
+CREATE TABLE fdb_dosage_order (
+    poeostrid int NULL,
+    gcn_seqno int NULL,
+    default_ind char(1) NULL,
+    sig_desc varchar(255) NULL,
+    dosage_low varchar(255) NULL,
+    dosage_unit_low varchar(255) NULL,
+    quantity varchar(255) NULL,
+    interval_type int NULL,
+    interval_value varchar(255) NULL,
+    interval_unit int NULL,
+    duration varchar(255) NULL,
+    duration_unit varchar(255) NULL
+);
+
+CREATE TABLE fdb_dose_range (
+    gcn_seqno int NULL,
+    min_age_days int NULL,
+    max_age_days int NULL,
+    dose_low float NULL,
+    dose_high float NULL,
+    dose_unit varchar(255) NULL,
+    per_kg_ind char(1) NULL
+);
+
+CREATE TABLE provider_order (
+    provider_order_id uniqueidentifier NULL,
+    dosage_low varchar(255) NULL,
+    dosage_unit_low varchar(255) NULL
+);
+
+CREATE TABLE custom_dosage_order (
+    uniq_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    location_id uniqueidentifier NULL,
+    gcn_seqno varchar(255) NULL,
+    dosage float NULL,
+    dosage_unit varchar(255) NULL,
+    quantity varchar(255) NULL,
+    interval_type int NULL,
+    interval_value varchar(255) NULL,
+    interval_unit int NULL,
+    duration varchar(255) NULL,
+    duration_unit varchar(255) NULL
 );
 GO
 
@@ -2539,4 +2789,155 @@ CREATE TABLE security_group_permissions (
 CREATE TABLE practice_location_xref (
     practice_id varchar(4) NOT NULL,
     location_id uniqueidentifier NOT NULL
+);
+
+-- The patient portal's own tables (GalraNo.GaldaRel): the practices enrolled in the portal,
+-- secure messages with their recipients and attachments, prescription renewal requests with
+-- their medications and notes, the users' routing rules, groups, online profiles and default
+-- responses. Times are UTC.
+CREATE TABLE nx_practice (
+    nx_practice_id varchar(36) NOT NULL,
+    practice_id varchar(4) NOT NULL,
+    enterprise_id varchar(5) NULL
+);
+
+CREATE TABLE nx_communications (
+    comm_id varchar(36) NOT NULL,
+    practice_id varchar(4) NULL,
+    nx_practice_id varchar(36) NULL,
+    sender_id varchar(36) NULL,
+    sender_type varchar(20) NULL,
+    sender_name varchar(255) NULL,
+    subject varchar(255) NULL,
+    body text NULL,
+    high_priority_ind char(1) NULL,
+    read_receipt_ind char(1) NULL,
+    unread_notify_ind char(1) NULL,
+    unread_notify_interval int NULL,
+    delivery_date datetime NULL,
+    sent_when datetime NULL,
+    enc_id varchar(36) NULL,
+    parent_comm_id varchar(36) NULL,
+    delete_ind char(1) NULL,
+    modified_by varchar(36) NULL,
+    modify_timestamp datetime NULL
+);
+
+CREATE TABLE nx_comm_recipients (
+    recipient_id varchar(36) NOT NULL,
+    comm_id varchar(36) NOT NULL,
+    address_id varchar(36) NULL,
+    address_type varchar(20) NULL,
+    name varchar(255) NULL,
+    received_when datetime NULL,
+    read_when datetime NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE nx_comm_attachments (
+    attachment_row_id varchar(36) NOT NULL,
+    comm_id varchar(36) NOT NULL,
+    attachment_type int NULL,
+    attachment_id varchar(36) NULL,
+    attachment_name varchar(255) NULL,
+    provider_id varchar(36) NULL,
+    location_id varchar(36) NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE nx_med_renewal (
+    trans_id varchar(36) NOT NULL,
+    nx_practice_id varchar(36) NULL,
+    person_id varchar(36) NULL,
+    patient_first_name varchar(60) NULL,
+    patient_last_name varchar(60) NULL,
+    patient_dob datetime NULL,
+    rr_category_name varchar(255) NULL,
+    sub_category_name varchar(255) NULL,
+    recipient_name varchar(255) NULL,
+    assigned_to varchar(36) NULL,
+    assigned_to_type varchar(20) NULL,
+    pharmacy_id varchar(36) NULL,
+    alt_pharmacy_id varchar(36) NULL,
+    request_reason text NULL,
+    request_date datetime NULL,
+    response_date datetime NULL,
+    renewal_response text NULL,
+    handled_when datetime NULL,
+    read_when datetime NULL,
+    exported_when datetime NULL,
+    delete_ind char(1) NOT NULL DEFAULT 'N',
+    modified_by varchar(36) NULL,
+    modify_timestamp datetime NULL
+);
+
+CREATE TABLE nx_med_renewal_items (
+    item_id varchar(36) NOT NULL,
+    trans_id varchar(36) NOT NULL,
+    medication_id varchar(36) NULL,
+    provider_first_name varchar(60) NULL,
+    provider_last_name varchar(60) NULL,
+    status int NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE nx_object_notes (
+    note_id varchar(36) NOT NULL,
+    object_id varchar(36) NOT NULL,
+    note_type int NULL,
+    note_text text NULL,
+    created_by_first_name varchar(60) NULL,
+    created_by_last_name varchar(60) NULL,
+    create_timestamp datetime NULL
+);
+
+CREATE TABLE nx_user_routing_rules (
+    nx_practice_id varchar(36) NOT NULL,
+    user_id varchar(36) NOT NULL,
+    category int NOT NULL,
+    rr_category_name varchar(255) NOT NULL
+);
+
+CREATE TABLE nx_user_groups (
+    group_id varchar(36) NOT NULL,
+    practice_id varchar(4) NOT NULL,
+    group_name varchar(255) NULL,
+    group_type char(1) NOT NULL,
+    delete_ind char(1) NULL
+);
+
+CREATE TABLE nx_online_profiles (
+    profile_id varchar(36) NOT NULL,
+    nx_practice_id varchar(36) NOT NULL,
+    user_id varchar(36) NOT NULL,
+    name varchar(255) NULL
+);
+
+CREATE TABLE nx_default_responses (
+    response_id varchar(36) NOT NULL,
+    nx_practice_id varchar(36) NOT NULL,
+    user_id varchar(36) NULL,
+    name varchar(255) NULL,
+    response_text text NULL
+);
+
+-- A patient's alternate pharmacies, and the education material given to a patient.
+CREATE TABLE patient_alternate_pharmacy (
+    alt_pharmacy_id varchar(36) NOT NULL,
+    person_id uniqueidentifier NULL,
+    name varchar(255) NULL,
+    address_line_1 varchar(255) NULL,
+    city varchar(60) NULL,
+    state varchar(2) NULL,
+    zip varchar(10) NULL,
+    phone varchar(20) NULL,
+    alt_phone varchar(20) NULL
+);
+
+CREATE TABLE patient_education (
+    education_id uniqueidentifier NOT NULL,
+    person_id uniqueidentifier NULL,
+    practice_id varchar(4) NULL,
+    enc_id uniqueidentifier NULL,
+    description varchar(255) NULL
 );

@@ -18,5 +18,11 @@ namespace GalraNo.DataAccess.PersonAccessibility
         /// </summary>
         [OperationContract]
         bool IsEnterpriseChart(string enterpriseId, Guid personId);
+
+        /// <summary>
+        /// True when the session's practice is enrolled in the patient portal.
+        /// </summary>
+        [OperationContract]
+        bool IsGaldaRelEnabled();
     }
 }

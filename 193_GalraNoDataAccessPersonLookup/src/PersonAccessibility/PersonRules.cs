@@ -40,5 +40,18 @@ namespace GalraNo.DataAccess.PersonAccessibility
                     new SmartParam("@enterprise_id", enterpriseId), new SmartParam("@person_id", personId)).GetInt32Safe() > 0;
             }
         }
+
+        /// <summary>
+        /// A practice is enrolled in the patient portal when the portal knows it (nx_practice).
+        /// </summary>
+        [OperationBehavior(TransactionScopeRequired = false)]
+        public bool IsGaldaRelEnabled()
+        {
+            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
+            {
+                return db.ExecuteSmartValue("SELECT COUNT(*) FROM nx_practice WHERE practice_id = @practice_id",
+                    new SmartParam("@practice_id", Session.PracticeId)).GetInt32Safe() > 0;
+            }
+        }
     }
 }

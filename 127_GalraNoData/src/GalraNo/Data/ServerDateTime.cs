@@ -13,6 +13,16 @@ namespace GalraNo.Data
             Abbreviation = string.Empty;
         }
 
+        /// <summary>
+        /// A time shown as it is, in no named zone.
+        /// </summary>
+        public ServerDateTime(DateTime serverTime)
+            : this()
+        {
+            ServerTime = serverTime;
+            WallTime = serverTime;
+        }
+
         public ServerDateTime(TimeZoneDbHelper dbHelper, DateTime serverTime, string timeZone)
         {
             DbHelper = dbHelper;
@@ -45,6 +55,11 @@ namespace GalraNo.Data
         public string ToString(string format)
         {
             return WallTime.ToString(format.Replace("Z", "'" + Abbreviation + "'"));
+        }
+
+        public override string ToString()
+        {
+            return ToString("G");
         }
 
         /// <summary>
