@@ -21,7 +21,12 @@ namespace AssemblyInfo
                 byte[] decodedString = Convert.FromBase64String(encodedString);
                 encodedString = Encoding.UTF8.GetString(decodedString, 0, decodedString.Length);
                 Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(encodedString);
-                ResourceBytes = ResourceStreamDecoder.ReadResource(stream);
+                // The table's resource is not part of this build; then an entry is known only by
+                // its offset, which is what ReadString returns.
+                if (stream != null)
+                {
+                    ResourceBytes = ResourceStreamDecoder.ReadResource(stream);
+                }
             }
         }
         #endregion Constant Data
@@ -33,6 +38,10 @@ namespace AssemblyInfo
 
         internal static string ReadString(int offset)
         {
+            if (ResourceBytes == null)
+            {
+                return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
             int len = 0;
             // The length prefix has three forms. High bit clear means one byte (0 to 127). Bits 10
             // mean two bytes holding a 14-bit length. Bits 11 mean four bytes holding a 30-bit

@@ -139,7 +139,7 @@ namespace AssemblyInfo
             }
             finally
             {
-                long ret = source.SB(pos, StreamSeekMode.BEGINNING_OF_FILE);
+                long ret = source.SB(pos, StreamSeekMode.A);
             }
             return isJpeg;
         }
@@ -350,11 +350,11 @@ namespace AssemblyInfo
             }
             else if (alphaMode == 1)
             {
-                ret = new ImGearColorSpace(colorSpaceId | ImGearColorSpaceIDs.ALPHA);
+                ret = new ImGearColorSpace(colorSpaceId | ImGearColorSpaceIDs.Alpha);
             }
             else
             {
-                ret = new ImGearColorSpace(colorSpaceId | ImGearColorSpaceIDs.ALPHA | ImGearColorSpaceIDs.PREMULTIPLIED);
+                ret = new ImGearColorSpace(colorSpaceId | ImGearColorSpaceIDs.Alpha | ImGearColorSpaceIDs.Premultiplied);
             }
             return ret;
         }
@@ -445,7 +445,7 @@ namespace AssemblyInfo
             #endregion
             #region Public Methods
 
-            public override ImGearCompressions Compression { get { return ImGearCompressions.JPEG2K; } }
+            public override ImGearCompressions Compression { get { return ImGearCompressions.JPEG_2000; } }
             #endregion
         }
 
@@ -481,7 +481,7 @@ namespace AssemblyInfo
 
             // Resolution is stored as a ratio over 1 in inches. It stays 0 unless ResolutionX and
             // ResolutionY were set.
-            page.DIB.ImageResolution = new ImGearResolution(svar.ResolutionX, 1, svar.ResolutionY, 1, ImGearResolutionUnits.INCH);
+            page.DIB.ImageResolution = new ImGearResolution(svar.ResolutionX, 1, svar.ResolutionY, 1, ImGearResolutionUnits.INCHES);
             page.DIB.Palette = svar.YL;
 
             // The metadata tree detached in LoadPage becomes the page's metadata.
@@ -627,12 +627,12 @@ namespace AssemblyInfo
             // at 8 and 16 bits and RGB at 8 bits are offered for both formats.
             if (element.FileFormat == ImGearJPEG2KType.FILE_FORMAT)
             {
-                rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.BINARY, 1, 0, null));
-                rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.BINARY, 4, 0, null));
-                rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.BINARY, 8, 0, null));
+                rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.I, 1, 0, null));
+                rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.I, 4, 0, null));
+                rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.I, 8, 0, null));
             }
-            rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.MONOCHROME, 8, 0, null));
-            rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.MONOCHROME, 16, 0, null));
+            rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.Gy, 8, 0, null));
+            rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.Gy, 16, 0, null));
 
             int RGBIndex = rgbIDs.Add(new ChannelDescriptor(ImGearColorSpaceIDs.RGB, 8, 0, null));
 

@@ -936,7 +936,7 @@ namespace AssemblyInfo
         {
             PageState pageState = (PageState)Marshal.PtrToStructure(state, typeof(PageState));
             bool result = true;
-            StreamSeekMode[] modes = new StreamSeekMode[] { StreamSeekMode.Begin, StreamSeekMode.Current, StreamSeekMode.End };
+            StreamSeekMode[] modes = new StreamSeekMode[] { StreamSeekMode.A, StreamSeekMode.B, StreamSeekMode.C };
             try
             {
                 pageState.Context.SB((long)offset, modes[origin]);

@@ -37,7 +37,7 @@ namespace AssemblyInfo
 		}
 
 
-		override public CodecHandle CreateHandle()
+		override public CodecHandle CreateDefaultOptions()
 		{
 			return ImGearJPEG2K.ReadOptions(G);
 		}
@@ -48,7 +48,7 @@ namespace AssemblyInfo
 		/// and 20 to 22 match the expected signature values; any exception while peeking counts as
 		/// not recognised.
 		/// </summary>
-		override public bool IsJpxStream(DataSource source)
+		override public bool IsJpeg2KFile(DataSource source)
 		{
 			bool Result = false;
 			try
@@ -83,10 +83,9 @@ namespace AssemblyInfo
 
 
 		/// <summary>
-		/// Despite its name, this only asks the native codec for the page count of the source; the
-		/// returned value is that count.
+		/// Asks the native codec for the page count of the source.
 		/// </summary>
-		override public int Encode(DataSource source, CodecHandle handle)
+		override public int GetPageCount(DataSource source, CodecHandle handle)
 		{
 			ImGearJPEG2K.Jpeg2KOptions Options = (ImGearJPEG2K.Jpeg2KOptions)handle;
 			ImGearJPEG2K.NativeOptions Data = new ImGearJPEG2K.NativeOptions(Options,
@@ -123,10 +122,10 @@ namespace AssemblyInfo
 
 		/// <summary>
 		/// Reads only the header of one page: size, channel count and depth, color space, palette
-		/// and metadata tree; pixel data is decoded later in SyncPageState using the options stored
+		/// and metadata tree; pixel data is decoded later in WriteRasterPage using the options stored
 		/// on the result.
 		/// </summary>
-		override public PageInfo ReadPage(DataSource source, int pageIndex, bool flag, CodecHandle handle)
+		override public PageInfo LoadPage(DataSource source, int pageIndex, bool flag, CodecHandle handle)
 		{
 			ImGearJPEG2K.Jpeg2KOptions Options = (ImGearJPEG2K.Jpeg2KOptions)handle;
 			JpxPageData Decompress_Tree = new JpxPageData();
@@ -135,7 +134,7 @@ namespace AssemblyInfo
 			Jpeg2kNativeMethods.PageState c_Data;
 			c_Data = default(Jpeg2kNativeMethods.PageState);
 			IntPtr p_Data = IntPtr.Zero;
-			// SyncPageState later reads Weights from this, so it must be set before the page info
+			// WriteRasterPage later reads Weights from this, so it must be set before the page info
 			// is returned.
 			Decompress_Tree.SourceImage = Options;
 			try
@@ -215,7 +214,7 @@ namespace AssemblyInfo
 
 
 		/// <summary>
-		/// Per-page state passed between ReadPage, CreateRasterPage and SyncPageState, and used in
+		/// Per-page state passed between LoadPage, CreateRasterPage and WriteRasterPage, and used in
 		/// SavePage to drive the write.
 		/// </summary>
 		private class JpxPageData : PageInfo
@@ -382,9 +381,9 @@ namespace AssemblyInfo
 			}
 
 
-			public override ImGearCompressions CompressionType
+			public override ImGearCompressions Compression
 			{
-				get { return ImGearCompressions.JPEG2K; }
+				get { return ImGearCompressions.JPEG_2000; }
 			}
 		}
 
@@ -408,7 +407,7 @@ namespace AssemblyInfo
 		}
 
 
-		override public PageInfo ReadPageWithOptions(
+		override public PageInfo LoadPageWithOptions(
 			DataSource source, 
 			int pageIndex, 
 			bool flag, 
@@ -416,9 +415,9 @@ namespace AssemblyInfo
 			ReadContext context, 
 			ImGearLoadOptions loadOptions)
 		{
-			PageInfo Result = ReadPage(source, pageIndex, flag, handle);
+			PageInfo Result = LoadPage(source, pageIndex, flag, handle);
 
-			// Replaces the metadata tree gathered by ReadPage with the result of XMP parsing under
+			// Replaces the metadata tree gathered by LoadPage with the result of XMP parsing under
 			// the caller's load options.
 			ImGearJPEG2K.ParseXmpMetadata(Result.WL, loadOptions, 28, 29,
 				30, ImGearMetadataFormats.JPX, 
@@ -448,7 +447,7 @@ namespace AssemblyInfo
 				BitsPerSample, false);
 
 			Page.DIB.ImageResolution = new ImGearResolution(Input.ResolutionX, 1, Input.ResolutionY, 1,
-				ImGearResolutionUnits.INCH);
+				ImGearResolutionUnits.INCHES);
 			Page.DIB.Palette = Input.YL;
 			Page.Metadata.Child = Input.WL;
 
@@ -456,7 +455,7 @@ namespace AssemblyInfo
 		}
 
 
-		override public void SyncPageState(ImGearRasterPage page, DataSource source, PageInfo info)
+		override public void WriteRasterPage(ImGearRasterPage page, DataSource source, PageInfo info)
 		{
 			// Rewinds the source so the native reader decodes from the start of the file, not from
 			// where the header read stopped.
@@ -474,7 +473,7 @@ namespace AssemblyInfo
 				p_Data = System.Runtime.InteropServices.Marshal.AllocHGlobal(
 					System.Runtime.InteropServices.Marshal.SizeOf(c_Data));
 				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, true);
-				// Uses the EncodeParams and SourceImage captured in ReadPage; page info that lacks
+				// Uses the EncodeParams and SourceImage captured in LoadPage; page info that lacks
 				// them makes this call fail.
 				int Result = Jpeg2kNativeMethods.ig_net_jpx_read(p_Data, ref POutput.EncodeParams, POutput.SourceImage.Weights, 1);
 			}
@@ -539,7 +538,7 @@ namespace AssemblyInfo
 		}
 
 
-		override public SaveContext BuildSaveDescriptor(
+		override public SaveContext CreateSaveContext(
 			ImGearRasterPage page,
 			CodecHandle handle, 
 			ImGearCompressions compression, 
@@ -553,12 +552,12 @@ namespace AssemblyInfo
 
 			if (Options.FileFormat == ImGearJPEG2KType.FILE_FORMAT)
 			{
-				PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.BGR, 1, 0,
+				PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.I, 1, 0,
 					new ChannelTag(ChannelKind.Indexed1Bit)));
-				PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.BGR, 4, 0,
+				PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.I, 4, 0,
 					new ChannelTag(ChannelKind.Indexed4Bit)));
 				int UnusedStream = PutLast.Add(new ChannelDescriptor(
-					ImGearColorSpaceIDs.BGR, 8, 0, new ChannelTag(ChannelKind.Indexed8Bit)));
+					ImGearColorSpaceIDs.I, 8, 0, new ChannelTag(ChannelKind.Indexed8Bit)));
 			}
 
 			int Dex1 = PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.RGB, 8, 0,
@@ -567,7 +566,7 @@ namespace AssemblyInfo
 				new ChannelTag(ChannelKind.Rgb16)));
 			int Dex3 = PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.I, 8, 0,
 				new ChannelTag(ChannelKind.Gray8)));
-			PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.YCBCR, 8, 0,
+			PutLast.Add(new ChannelDescriptor(ImGearColorSpaceIDs.YCbCr, 8, 0,
 				new ChannelTag(ChannelKind.Extra8)));
 
 			SaveContext Set = SaveHelper.U(page, PutLast, saveOptions, flag);
@@ -624,7 +623,7 @@ namespace AssemblyInfo
 			ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions,
 			CodecHandle handle)
 		{
-			using (SaveContext Input = base.ZO(page, handle, compression, saveOptions))
+			using (SaveContext Input = base.CreateSaveContext(page, handle, compression, saveOptions))
 			{
 				// Rejects a missing save context, and any color space value with bits set above
 				// the lowest two.
@@ -665,7 +664,7 @@ namespace AssemblyInfo
 		/// Copies page metadata from source to target through the native codec, using default
 		/// options with FileFormat set to 0.
 		/// </summary>
-		override public void ReadMetadataHead(DataSource source, DataSource target, ImGearMetadataHead head, int index)
+		override public void CopyMetadata(DataSource source, DataSource target, ImGearMetadataHead head, int index)
 		{
 			Jpeg2kNativeMethods.PageState c_A;
 			c_A = default(Jpeg2kNativeMethods.PageState);
@@ -694,7 +693,7 @@ namespace AssemblyInfo
 					System.Runtime.InteropServices.Marshal.SizeOf(c_Data));
 				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, false);
 				ImGearJPEG2K.NativeOptions Data = new ImGearJPEG2K.NativeOptions(
-					(ImGearJPEG2K.Jpeg2KOptions)CreateHandle(), ImGearJPEG2KCompressions.LOSSY, 0);
+					(ImGearJPEG2K.Jpeg2KOptions)CreateDefaultOptions(), ImGearJPEG2KCompressions.LOSSY, 0);
 				Data.FileFormat = 0;
 				int Result = Jpeg2kNativeMethods.ig_net_jpx_update_page_metadata(p_A, p_Data, ref Data, 0);
 			}

@@ -220,7 +220,7 @@ namespace ImageGear.Formats.JPEG2K
             {
                 // Works on a clone so that the tree returned to the caller is not changed when the
                 // XMP tree is swapped for a byte leaf.
-                page.Metadata.Child = original.Clone();
+                page.Metadata.Child = (ImGearMetadataNode)original.Clone();
                 ImGearMetadataTree xmp = XmpSupport.FindTree(page.Metadata);
                 if (xmp != null)
                 {

@@ -1,0 +1,34 @@
+namespace ImageGear.Formats
+{
+    /// <summary>
+    /// The entry of the camera raw formats: checks the licence, then adds this assembly's format
+    /// filters to both filter lists, as ImGearCommonFormats does for the common formats.
+    /// </summary>
+    public sealed class ImGearCameraRawFormats
+    {
+        private ImGearCameraRawFormats()
+        {
+        }
+
+        public static void Initialize()
+        {
+            ImageGear.Core.ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, "ImGearCameraRawFormats");
+            AddFilters(ImGearFileFormats.Filters);
+            AddFilters(ImGearFileFormats.M);
+        }
+
+        private static void AddFilters(ImGearFileFilters filters)
+        {
+            // Work in progress (issue 13): the camera raw filter (UQB, on the TIFF filter BTB of the
+            // common formats) and the camera filters on the camera raw base (the Canon OQB, the
+            // Hasselblad DNB, the Pentax HNB, RawSony, ImGearPhaseOneFilter) are not built yet;
+            // they are registered here as they compile.
+            //filters.Add(new global::ImageGear.Formats.Common.UQB());
+            //filters.Add(new global::A.OQB());
+            //filters.Add(new global::A.DNB());
+            //filters.Add(new global::A.HNB());
+            //filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());
+            //filters.Add(new global::ImageGear.Formats.ImGearPhaseOneFilter());
+        }
+    }
+}
