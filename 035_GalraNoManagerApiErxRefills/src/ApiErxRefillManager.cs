@@ -29,7 +29,6 @@ using GalraNo.iFX.Server.Core;
 using GalraNo.Contract.Api.UserTimeZone;
 using GalraNo.Engine.Api.UserTimeZone;
 using GalraNo.Contract;
-using GalraNo.Contract.Audit.Server;
 namespace GalraNo.Manager.Api.ErxRefills
 {
     [IntranetServiceBehaviorAttribute]

@@ -446,11 +446,40 @@ CREATE TABLE icd9cm_code_mstr (
 );
 
 CREATE TABLE ics_annotation (
-    annotation_blob image NULL
+    annotation_blob image NULL,
+    annotation_id uniqueidentifier NULL,
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    document_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    page_id uniqueidentifier NULL,
+    page_number int NULL
 );
 
 CREATE TABLE imaging_annotation (
-    annotation_blob image NULL
+    annotation_blob image NULL,
+    create_timestamp datetime NULL,
+    image_id uniqueidentifier NULL,
+    page_number int NULL
+);
+
+CREATE TABLE imaging_preferences (
+    create_timestamp datetime NULL,
+    create_timestamp_tz int NULL,
+    created_by int NULL,
+    enterprise_id char(5) NULL,
+    ipreference_id uniqueidentifier NULL,
+    item_id uniqueidentifier NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    modify_timestamp_tz int NULL,
+    page_number int NULL,
+    practice_id char(4) NULL,
+    preference varchar(255) NULL,
+    preference_type int NULL
 );
 
 CREATE TABLE index_value (
@@ -811,7 +840,14 @@ CREATE TABLE patient_documents_archive (
 CREATE TABLE patient_email (
     enc_id uniqueidentifier NULL,
     person_id uniqueidentifier NULL,
-    practice_id varchar(255) NULL
+    practice_id varchar(255) NULL,
+    email_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
+    file_path varchar(255) NULL,
+    store_as_blob_ind char(1) NULL,
+    blob_dsn varchar(255) NULL,
+    created_by int NULL,
+    create_timestamp datetime NULL
 );
 
 CREATE TABLE patient_encounter (
@@ -1278,7 +1314,49 @@ CREATE TABLE rx_refill_request (
     matched_person_id uniqueidentifier NULL,
     provider_id uniqueidentifier NULL,
     refill_response varchar(255) NULL,
-    workflow_task_id uniqueidentifier NULL
+    workflow_task_id uniqueidentifier NULL,
+    request_id uniqueidentifier NULL,
+    practice_id varchar(255) NULL,
+    pharmacy_id uniqueidentifier NULL,
+    ndc_id varchar(255) NULL,
+    request_med varchar(255) NULL,
+    req_refill_qty varchar(10) NULL,
+    requested_amount varchar(255) NULL,
+    days_supply varchar(10) NULL,
+    sig varchar(255) NULL,
+    dea_class varchar(10) NULL,
+    last_fill_date varchar(8) NULL,
+    notes varchar(255) NULL,
+    status char(1) NULL,
+    enmail_id uniqueidentifier NULL,
+    create_timestamp datetime NULL
+);
+
+CREATE TABLE erx_message_history (
+    message_id uniqueidentifier NULL,
+    enrollment_type varchar(255) NULL,
+    message_type varchar(255) NULL,
+    message_text text NULL,
+    pharmacy_id uniqueidentifier NULL,
+    provider_id uniqueidentifier NULL,
+    person_id uniqueidentifier NULL,
+    order_id uniqueidentifier NULL,
+    response_type varchar(255) NULL,
+    response_text text NULL,
+    create_timestamp datetime NULL
+);
+
+CREATE TABLE surescripts_msg_export (
+    message_id uniqueidentifier NULL,
+    message_type varchar(255) NULL,
+    message_text text NULL,
+    status char(1) NULL,
+    create_timestamp datetime NULL
+);
+
+CREATE TABLE surescripts_settings (
+    account_id varchar(255) NULL,
+    portal_id varchar(255) NULL
 );
 
 CREATE TABLE security_groups (

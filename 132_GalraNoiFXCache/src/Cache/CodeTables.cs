@@ -7,7 +7,9 @@ namespace GalraNo.iFX.Cache
     {
         public enum CodeTypes
         {
-            AllergySeverity
+            AllergySeverity,
+            SigUnit,
+            PrnReason
         }
     }
 }

@@ -26,6 +26,21 @@ namespace GalraNo.iFX.Cache
         [Column("surescripts_service_level")]
         public int SureScriptsServiceLevel { get; set; }
 
+        [Column("address_line_1")]
+        public string AddressLine1 { get; set; }
+
+        [Column("address_line_2")]
+        public string AddressLine2 { get; set; }
+
+        [Column("city")]
+        public string City { get; set; }
+
+        [Column("state")]
+        public string State { get; set; }
+
+        [Column("zip")]
+        public string Zip { get; set; }
+
         [Column("phone")]
         public string Phone { get; set; }
 

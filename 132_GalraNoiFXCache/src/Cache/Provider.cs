@@ -41,6 +41,24 @@ namespace GalraNo.iFX.Cache
         [Column("other_lic_desc")]
         public string OtherLicDescription { get; set; }
 
+        [Column("address_line_1")]
+        public string AddressLine1 { get; set; }
+
+        [Column("address_line_2")]
+        public string AddressLine2 { get; set; }
+
+        [Column("city")]
+        public string City { get; set; }
+
+        [Column("state")]
+        public string State { get; set; }
+
+        [Column("zip")]
+        public string ZipCode { get; set; }
+
+        [Column("phone")]
+        public string PhoneNumber { get; set; }
+
         [Column("delete_ind")]
         public bool DeleteInd { get; set; }
     }

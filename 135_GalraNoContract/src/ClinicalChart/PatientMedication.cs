@@ -37,8 +37,10 @@ namespace GalraNo.Contract.ClinicalChart
         [Column("dispense_as_written_ind")]
         public bool DispenseAsWritten { get; set; }
 
+        /// <summary>
+        /// The dosage of the medication's order, worked out on reading (as DosageUnits).
+        /// </summary>
         [DataMember]
-        [Column("dose")]
         public string Dosage { get; set; }
 
         [DataMember]
@@ -108,6 +110,13 @@ namespace GalraNo.Contract.ClinicalChart
         [DataMember]
         [Column("ndc_id")]
         public string NDC_ID { get; set; }
+
+        /// <summary>
+        /// The name the medication was recorded under, for one the catalogue does not name.
+        /// </summary>
+        [DataMember]
+        [Column("patient_medication_name")]
+        public string PatientMedicationName { get; set; }
 
         [DataMember]
         public RxNote Note { get; set; }

@@ -8,7 +8,7 @@ namespace GalraNo.Contract.ClinicalChart
         public ExtensionDataObject ExtensionData { get; set; }
 
         [DataMember]
-        public string FieldType { get; set; }
+        public ValidationErrorFieldType FieldType { get; set; }
 
         [DataMember]
         public string Message { get; set; }

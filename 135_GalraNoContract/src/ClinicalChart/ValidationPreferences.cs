@@ -15,7 +15,7 @@ namespace GalraNo.Contract.ClinicalChart
         public bool CheckDeaRefillLimit { get; set; }
 
         [DataMember]
-        public Guid DeaId { get; set; }
+        public string DeaId { get; set; }
 
         [DataMember]
         public bool DeaRefillLimitUserOverride { get; set; }

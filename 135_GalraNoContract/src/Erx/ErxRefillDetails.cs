@@ -18,7 +18,7 @@ namespace GalraNo.Contract.Erx
         public string DeaClass { get; set; }
 
         [DataMember]
-        public DateTime LastFillDate { get; set; }
+        public string LastFillDate { get; set; }
 
         [DataMember]
         public Guid MessageId { get; set; }

@@ -15,6 +15,16 @@ namespace GalraNo.Contract.Erx
         [EnumMember]
         eSURESCRIPTS_10_6,
         [EnumMember]
-        eSURESCRIPTS_CANADA
+        eSURESCRIPTS_CANADA,
+        [EnumMember]
+        SureScripts,
+        [EnumMember]
+        ERxNet,
+        [EnumMember]
+        Standard,
+        [EnumMember]
+        Conformant,
+        [EnumMember]
+        Pilot
     }
 }

@@ -6,5 +6,11 @@ namespace GalraNo.Contract.Fax
     public class ProviderDetails : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string ProviderName { get; set; }
+
+        [DataMember]
+        public string NationalProviderId { get; set; }
     }
 }

@@ -8,6 +8,16 @@ namespace GalraNo.Contract.MedicationMaster
     [DataContract(Name = "CustomDosageOrderIntervalUnit", Namespace = "GalraNo.Contract.MedicationMaster")]
     public enum CustomDosageOrderIntervalUnit
     {
+        [EnumMember]
+        Hour,
 
+        [EnumMember]
+        Day,
+
+        [EnumMember]
+        Week,
+
+        [EnumMember]
+        Month
     }
 }

@@ -12,7 +12,7 @@ namespace GalraNo.Contract.MedicationMaster
         public List<string> AdminOptions { get; set; }
 
         [DataMember]
-        public string QuantityOptions { get; set; }
+        public IEnumerable<SigUnit> QuantityOptions { get; set; }
 
         [DataMember]
         public List<string> RouteOptions { get; set; }

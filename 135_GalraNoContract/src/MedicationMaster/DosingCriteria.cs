@@ -21,10 +21,10 @@ namespace GalraNo.Contract.MedicationMaster
         public int GeriatricAgeInYears { get; set; }
 
         [DataMember]
-        public string PatientAgeInDays { get; set; }
+        public int PatientAgeInDays { get; set; }
 
         [DataMember]
-        public string PatientAgeInYears { get; set; }
+        public int PatientAgeInYears { get; set; }
 
         [DataMember]
         public double PatientWeightInKg { get; set; }

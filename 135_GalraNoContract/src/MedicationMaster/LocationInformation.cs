@@ -6,5 +6,11 @@ namespace GalraNo.Contract.MedicationMaster
     public class LocationInformation : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public System.Guid LocationId { get; set; }
+
+        [DataMember]
+        public string LocationName { get; set; }
     }
 }

@@ -18,6 +18,9 @@ namespace GalraNo.Contract.MedicationMaster
         public DateTime DateStopped { get; set; }
 
         [DataMember]
+        public string DeaId { get; set; }
+
+        [DataMember]
         public string Dose { get; set; }
 
         [DataMember]

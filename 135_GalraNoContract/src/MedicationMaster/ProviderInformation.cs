@@ -6,5 +6,11 @@ namespace GalraNo.Contract.MedicationMaster
     public class ProviderInformation : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public System.Guid ProviderId { get; set; }
+
+        [DataMember]
+        public string ProviderName { get; set; }
     }
 }

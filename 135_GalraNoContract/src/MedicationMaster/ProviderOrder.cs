@@ -6,5 +6,11 @@ namespace GalraNo.Contract.MedicationMaster
     public class ProviderOrder : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string DosageLow { get; set; }
+
+        [DataMember]
+        public string DosageUnitLow { get; set; }
     }
 }

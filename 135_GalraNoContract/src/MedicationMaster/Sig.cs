@@ -13,5 +13,8 @@ namespace GalraNo.Contract.MedicationMaster
 
         [DataMember]
         public string SigKey { get; set; }
+
+        [DataMember]
+        public string SigDescription { get; set; }
     }
 }

@@ -6,5 +6,8 @@ namespace GalraNo.Contract.MedicationMaster
     public class SigFromCustomDosageOrderResult : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string SigDescription { get; set; }
     }
 }

@@ -6,5 +6,11 @@ namespace GalraNo.Contract.MedicationMaster
     public class SigUnit : IExtensibleDataObject
     {
         public ExtensionDataObject ExtensionData { get; set; }
+
+        [DataMember]
+        public string Code { get; set; }
+
+        [DataMember]
+        public string Description { get; set; }
     }
 }

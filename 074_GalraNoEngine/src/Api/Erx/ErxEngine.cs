@@ -152,7 +152,7 @@ namespace GalraNo.Engine.Api.Erx
         /// problems at once. Only the person lookup touches the database. The prescriber,
         /// supervisor and pharmacy checks read ListCache.
         /// </summary>
-        private IEnumerable<string> ValidatePerSureScriptsVersion420Format(PatientMedication patientMedication, Pharmacy destination, Guid providerId)
+        private List<string> ValidatePerSureScriptsVersion420Format(PatientMedication patientMedication, Pharmacy destination, Guid providerId)
         {
             List<string> validationErrors = new List<string>();
 
@@ -564,7 +564,7 @@ namespace GalraNo.Engine.Api.Erx
         /// These are the same rules as the 4.2 format. The two methods are kept side by side, so a
         /// change to one must be repeated in the other and in the 10.6 method.
         /// </summary>
-        private IEnumerable<string> ValidatePerSureScriptsVersion81EFormat(PatientMedication patientMedication, Pharmacy destination, Guid providerId)
+        private List<string> ValidatePerSureScriptsVersion81EFormat(PatientMedication patientMedication, Pharmacy destination, Guid providerId)
         {
             List<string> validationErrors = new List<string>();
 
@@ -927,7 +927,7 @@ namespace GalraNo.Engine.Api.Erx
         /// These are the 4.2 and 8.1E rules with two differences. A null patient AddressLine1 is
         /// allowed, and a quantity that parses to zero is rejected.
         /// </summary>
-        private IEnumerable<string> ValidatePerSureScriptsVersion106Format(PatientMedication patientMedication, Pharmacy destination, Guid providerId)
+        private List<string> ValidatePerSureScriptsVersion106Format(PatientMedication patientMedication, Pharmacy destination, Guid providerId)
         {
             List<string> validationErrors = new List<string>();
 

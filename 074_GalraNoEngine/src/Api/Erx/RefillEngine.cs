@@ -1531,7 +1531,7 @@ namespace GalraNo.Engine.Api.Erx
             }
             // Denial passes 0 refills, which the note ignores on the denied branch, together with
             // the caller's reason.
-            Guid enmailId = CreatePatientEmailPerSureScriptsVersion420Format( erxRefillDetails, encounterId, false, 0, deniedRefillRequest.Reason, deniedRefillRequest.Note );
+            Guid enmailId = CreatePatientEmailPerSureScriptsVersion420Format( erxRefillDetails, encounterId, false, 0, (GalraNo.Engine.Erx.SureScripts._4_20.enumSureScriptsDenyReason)deniedRefillRequest.Reason, deniedRefillRequest.Note );
             erxDataAccess = this.CreateService<IErxDataAccess>();
             using ( erxDataAccess as IDisposable )
             {
@@ -1703,7 +1703,7 @@ namespace GalraNo.Engine.Api.Erx
                     erxDataAccess.CompleteErxRefillRequestWorkflowTask( taskId );
                 }
             }
-            Guid enmailId = CreatePatientEmailPerSureScriptsVersion81EFormat( erxRefillDetails, encounterId, false, 0, deniedRefillRequest.Reason, deniedRefillRequest.Note );
+            Guid enmailId = CreatePatientEmailPerSureScriptsVersion81EFormat( erxRefillDetails, encounterId, false, 0, (GalraNo.Engine.Erx.SureScripts._8_1E.enumSureScriptsDenyReason)deniedRefillRequest.Reason, deniedRefillRequest.Note );
             erxDataAccess = this.CreateService<IErxDataAccess>();
             using ( erxDataAccess as IDisposable )
             {
@@ -1750,7 +1750,7 @@ namespace GalraNo.Engine.Api.Erx
             refillResponse.Header.AuthenticateInd = false;
             refillResponse.ApprovalStatus.Approved = false;
             refillResponse.ApprovalStatus.Response = GalraNo.Erx.Data.enumSureScriptsRefillStatus.DENIED;
-            refillResponse.ApprovalStatus.DenyReason = deniedRefillRequest.Reason;
+            refillResponse.ApprovalStatus.DenyReason = (GalraNo.Erx.Data.enumSureScriptsDenyReason)deniedRefillRequest.Reason;
             refillResponse.ApprovalStatus.Note = deniedRefillRequest.Note;
             refillResponse.MedicationPrescribed.Refills.Quantity = "0";
             // 10.6 denial uses "number of refills" as the refill type. 10.6 approval uses
