@@ -307,6 +307,9 @@ namespace GalraNo.DataAccess.ClinicalChart
 
         [OperationContract]
         void SetNoActiveMedsInd(Guid personId, string practiceId, string flag, Guid transactionid);
+
+        [OperationContract]
+        void MarkAsIneffective(Guid medicationUniqueId, Guid transactionId);
     }
 
     [ServiceContract(Namespace = "http://www.clinicalservices.example")]

@@ -763,6 +763,16 @@ namespace GalraNo.DataAccess.ClinicalChart
                 dbClient.ExecuteStoredProcedure(sproc, parameters.ToArray());
             }
         }
+
+        /// <summary>
+        /// Marks the medication as ineffective for the patient (marked_ineffective Y), in the transaction.
+        /// </summary>
+        [OperationBehavior(TransactionScopeRequired = false)]
+        public void MarkAsIneffective(Guid medicationUniqueId, Guid transactionId)
+        {
+            SmartTransactionManager.GetDatabaseClient(transactionId).ExecuteNonQuery("UPDATE patient_medication SET marked_ineffective = 'Y' WHERE uniq_id = @uniq_id",
+                new SmartParam("@uniq_id", medicationUniqueId, ParameterDirection.Input));
+        }
     }
 
     #endregion PatientMedicationDataAccess class
