@@ -1074,6 +1074,11 @@ namespace A
 		                ? page.DIB.Palette
 		                : GP.J(depth));
 		        }
+		        // Direct indexed output keeps the page's own palette.
+		        else if (ImGearColorSpaceIDs.I == result.A.Color)
+		        {
+		            result.B.B = page.DIB.Palette;
+		        }
 		    }
 		    else
 		    {

@@ -77,6 +77,23 @@ namespace A
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>A stream over a stream that can seek.</summary>
+        public static FH ZB(Stream stream)
+        {
+            return new StreamAdapter(stream, XY.A, false);
+        }
+
+        /// <summary>Writes everything this stream holds, from its start, to target at target's position.</summary>
+        public void EC(FH target)
+        {
+            long position = PB;
+            byte[] data = new byte[QB];
+            SB(0, EZ.A);
+            VB(data, 0, data.Length);
+            target.XB(data, 0, data.Length);
+            PB = position;
+        }
+
         /// <summary>A new stream in memory, to write and read back.</summary>
         public static FH DC()
         {

@@ -169,5 +169,53 @@ namespace A
         {
             ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, QDB.B(48342));
         }
+
+        /// <summary>Reads the metadata of the whole file alone.</summary>
+        public virtual ImGearMetadataHead CO(FH stream, ImGearLoadOptions loadOptions)
+        {
+            ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, QDB.B(48342));
+            return null;
+        }
+
+        /// <summary>Reads the pixels of one tile of the page the header describes.</summary>
+        public virtual void SO(ImGearRasterPage page, FH stream, HY info, IImGearPoint tile)
+        {
+            ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, QDB.B(48342));
+        }
+
+        /// <summary>The size of the page the header describes.</summary>
+        public virtual ImGearSize UO(HY info)
+        {
+            return new ImGearSize();
+        }
+
+        /// <summary>The size of a tile of the page the header describes; 0 by 0 when it is not tiled.</summary>
+        public virtual ImGearSize VO(HY info)
+        {
+            return new ImGearSize();
+        }
+
+        /// <summary>True when the page the header describes is stored in tiles.</summary>
+        public virtual bool TO(HY info)
+        {
+            return false;
+        }
+
+        /// <summary>Reads the header of the thumbnail stored with page pageIndex; null when there is none.</summary>
+        public virtual IY WO(FH stream, int pageIndex, bool loadMetadata, CY parameters)
+        {
+            return null;
+        }
+
+        /// <summary>Makes the thumbnail page the thumbnail header describes.</summary>
+        public virtual ImGearRasterPage YO(IY info)
+        {
+            return null;
+        }
+
+        /// <summary>Reads the pixels of the thumbnail the thumbnail header describes.</summary>
+        public virtual void XO(ImGearRasterPage page, FH stream, IY info)
+        {
+        }
     }
 }

@@ -21,6 +21,17 @@ namespace A
             return 0;
         }
 
+        /// <summary>The bits of a pixel: the sum of the channel depths.</summary>
+        public static int N(int[] channelDepths)
+        {
+            int bits = 0;
+            foreach (int depth in channelDepths)
+            {
+                bits += depth;
+            }
+            return bits;
+        }
+
         /// <summary>The depth all channels share, or -1 when they differ or there are none.</summary>
         public static int M(int[] channelDepths)
         {

@@ -22,6 +22,12 @@ namespace A
             B = 1,
         }
 
+        /// <summary>How rows of these channel depths are held: A for bitonal rows (one 1-bit channel, an int a pixel), else B.</summary>
+        public static UN H(int[] channelDepths)
+        {
+            return channelDepths.Length == 1 && channelDepths[0] == 1 ? UN.A : UN.B;
+        }
+
         /// <summary>The element type of an array: B byte, C short, D int, else A.</summary>
         public static VN J(Array array)
         {
@@ -107,6 +113,28 @@ namespace A
             for (int x = 0; x < width; x++)
             {
                 packed[x >> 1] |= (byte)((x & 1) == 0 ? (source[offset + x] & 0x0F) << 4 : source[offset + x] & 0x0F);
+            }
+        }
+
+        /// <summary>Unpacks width 1-bit pixels, first pixel in the highest bit, one a byte.</summary>
+        public static void Z(byte[] packed, int offset, byte[] target, int targetOffset, int width)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                target[targetOffset + x] = (byte)((packed[offset + (x >> 3)] >> (7 - (x & 7))) & 1);
+            }
+        }
+
+        /// <summary>Packs width 1-bit pixels, one a byte, into count bytes, first pixel in the highest bit.</summary>
+        public static void AB(byte[] source, int offset, byte[] packed, int count, int width)
+        {
+            Array.Clear(packed, 0, count);
+            for (int x = 0; x < width && offset + x < source.Length; x++)
+            {
+                if ((source[offset + x] & 1) != 0)
+                {
+                    packed[x >> 3] |= (byte)(0x80 >> (x & 7));
+                }
             }
         }
 

@@ -15,7 +15,10 @@ namespace ImageGear.Formats.Tests
         static CommonFormatsTests()
         {
             ImGearFileFormats.Filters.Add(new ZWB());
+            ImGearFileFormats.Filters.Add(new MUB());
             ImGearFileFormats.Filters.Add(new ESB());
+            ImGearFileFormats.Filters.Add(new VVB());
+            ImGearFileFormats.Filters.Add(new YZB());
         }
 
         private static ImGearRasterPage MakeRgbPage(int width, int height)
@@ -49,6 +52,71 @@ namespace ImageGear.Formats.Tests
                 ImGearArrayRef expected = page.DIB.GetRaster(y);
                 ImGearArrayRef actual = loaded.DIB.GetRaster(y);
                 for (int i = 0; i < 15; i++)
+                {
+                    Assert.Equal(((byte[])expected.Content)[expected.Offset + i], ((byte[])actual.Content)[actual.Offset + i]);
+                }
+            }
+        }
+
+        [Fact]
+        public void GifRoundTripKeepsEveryIndexAndThePalette()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(37, 5, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 8 }, true);
+            ImGearRGBQuad[] palette = new ImGearRGBQuad[256];
+            for (int i = 0; i < 256; i++)
+            {
+                palette[i] = new ImGearRGBQuad(i, 255 - i, i / 2);
+            }
+            page.DIB.Palette = palette;
+            for (int y = 0; y < 5; y++)
+            {
+                ImGearArrayRef row = page.DIB.GetRaster(y);
+                for (int x = 0; x < 37; x++)
+                {
+                    ((byte[])row.Content)[row.Offset + x] = (byte)(x < 20 ? 7 : x * y * 13);
+                }
+            }
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.GIF);
+
+            stream.Position = 0;
+            Assert.Equal(ImGearFormats.GIF, ImGearFileFormats.Detect(stream).ID);
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            Assert.Equal(palette[200].Green, loaded.DIB.Palette[200].Green);
+            for (int y = 0; y < 5; y++)
+            {
+                ImGearArrayRef expected = page.DIB.GetRaster(y);
+                ImGearArrayRef actual = loaded.DIB.GetRaster(y);
+                for (int x = 0; x < 37; x++)
+                {
+                    Assert.Equal(((byte[])expected.Content)[expected.Offset + x], ((byte[])actual.Content)[actual.Offset + x]);
+                }
+            }
+        }
+
+        [Fact]
+        public void SunRasterRunLengthRoundTripKeepsEveryRgbSample()
+        {
+            // Row 0 is one long run of 0x80 bytes, longer than a run can say; row 1 has no runs.
+            ImGearRasterPage page = MakeRgbPage(300, 2);
+            ImGearArrayRef first = page.DIB.GetRaster(0);
+            for (int i = 0; i < 900; i++)
+            {
+                ((byte[])first.Content)[first.Offset + i] = 0x80;
+            }
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.RAS << 16 | (int)ImGearCompressions.RLE));
+
+            stream.Position = 0;
+            Assert.Equal(ImGearFormats.RAS, ImGearFileFormats.Detect(stream).ID);
+            Assert.True(stream.Length < 32 + 2 * 900);
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            Assert.Equal(300, loaded.DIB.Width);
+            for (int y = 0; y < 2; y++)
+            {
+                ImGearArrayRef expected = page.DIB.GetRaster(y);
+                ImGearArrayRef actual = loaded.DIB.GetRaster(y);
+                for (int i = 0; i < 900; i++)
                 {
                     Assert.Equal(((byte[])expected.Content)[expected.Offset + i], ((byte[])actual.Content)[actual.Offset + i]);
                 }

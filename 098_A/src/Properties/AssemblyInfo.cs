@@ -10,3 +10,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.CameraRaw")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.JPEG2K")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.PDF")]
+
+// The annotation part draws and burns its marks with the core's internal page, DIB and display members.
+[assembly: InternalsVisibleTo("ImageGear.ART")]

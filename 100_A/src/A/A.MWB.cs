@@ -24,9 +24,9 @@ namespace A {
                 return;
             }
 
-            bool isGif = metadata.Child.Format == ImGearMetadataFormats.ImGearMetadataFormat_GIF;
+            bool isGif = metadata.Child.Format == ImGearMetadataFormats.GIF;
 
-            bool isPng = metadata.Child.Format == ImGearMetadataFormats.ImGearMetadataFormat_PNG;
+            bool isPng = metadata.Child.Format == ImGearMetadataFormats.PNG;
 
             if (!isGif) {
                 if (!isPng) {
@@ -542,7 +542,7 @@ namespace A {
 
                 // Sets a byte order for reading the chunk fields and restores it before the normal
                 // return. The early returns skip that restore.
-                H.FC = XY.XB;
+                H.FC = XY.B;
 
                 if (C == B) {
 

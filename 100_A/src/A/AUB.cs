@@ -26,7 +26,7 @@ namespace A
 
 			// Bits are inverted for every fill order except OSB.A.
 			bool invertBits = (parameters.WH != GTB.OSB.A);
-			bool isNotMinIsWhite = (parameters.RH != ImGearPhotoInterpretations.Min_Is_White);
+			bool isNotMinIsWhite = (parameters.RH != ImGearPhotoInterpretations.MIN_IS_WHITE);
 			this.coder = this.CreateCoder(invertBits, isNotMinIsWhite);
 		}
 

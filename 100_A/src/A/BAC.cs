@@ -16,7 +16,7 @@ namespace A
 		/// </summary>
 		public static BAC GB(ImGearDIB dib, GTB.WSB info, FH stream)
 		{
-			if (info.EP(ImageGear.Formats.ImGearTIFTagIDs.ImGearTIFTagIDJPEGInterchangeFormat) != null || GTB.QAB(stream, info.GH[0]))
+			if (info.EP(ImageGear.Formats.ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT) != null || GTB.QAB(stream, info.GH[0]))
 			{
 				if (info.GH.Length == 1)
 				{

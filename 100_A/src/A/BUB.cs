@@ -1,6 +1,7 @@
 using System;
 using ImageGear.Core;
 using ImageGear.Formats.TIF;
+using ImageGear.Formats.Common;
 
 namespace A
 {

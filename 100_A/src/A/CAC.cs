@@ -41,7 +41,7 @@ namespace A
 			}
 			if (this.info.GH.Length > 1)
 			{
-				ImGearMetadataLeaf rowsPerStrip = this.info.EP(ImageGear.Formats.ImGearTIFTagIDs.ImGearTIFTagIDRowsPerStrip);
+				ImGearMetadataLeaf rowsPerStrip = this.info.EP(ImageGear.Formats.ImGearTIFTagIDs.ROWS_PER_STRIP);
 				if (rowsPerStrip != null)
 				{
 					this.info.SH = GTB.FAB(rowsPerStrip.Data);
@@ -69,7 +69,7 @@ namespace A
 		/// </summary>
 		private void ReadTables(FH stream, GTB.WSB info, PZB.HZB decoder)
 		{
-			ImGearMetadataLeaf tables = GTB.GX(this.info.WL, ImageGear.Formats.ImGearTIFTagIDs.ImGearTIFTagIDJPEGTables);
+			ImGearMetadataLeaf tables = GTB.GX(this.info.WL, ImageGear.Formats.ImGearTIFTagIDs.JPEGQTABLES);
 			if (tables != null)
 			{
 				if (tables.Data is Array)
@@ -95,7 +95,7 @@ namespace A
 			}
 			if (decoder.A.A == AYB.E)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorUnsupportedFile, KBC.B(33094));
+				ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FILE_FORMAT, KBC.B(33094));
 			}
 			if (decoder.E == null)
 			{

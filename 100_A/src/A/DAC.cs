@@ -30,13 +30,13 @@ namespace A
 			}
 			if (this.jpeg.A.A == AYB.E)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorUnsupportedFile, KBC.B(33094));
+				ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FILE_FORMAT, KBC.B(33094));
 			}
 			if (this.jpeg.E == null)
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorMissingMetadata, KBC.B(31548));
 			}
-			ImGearMetadataLeaf rowsPerStrip = this.info.EP(ImageGear.Formats.ImGearTIFTagIDs.ImGearTIFTagIDRowsPerStrip);
+			ImGearMetadataLeaf rowsPerStrip = this.info.EP(ImageGear.Formats.ImGearTIFTagIDs.ROWS_PER_STRIP);
 			if (rowsPerStrip != null)
 			{
 				this.info.SH = GTB.FAB(rowsPerStrip.Data);

@@ -80,7 +80,7 @@ namespace A
 				}
 				if (!matches)
 				{
-					stream.SB((long)(-prefix.Length), EZ.Current);
+					stream.SB((long)(-prefix.Length), EZ.B);
 				}
 				PZB.BB(image, stream, header);
 			}
@@ -97,7 +97,7 @@ namespace A
 			PZB.HYB.GYB[] components = new PZB.HYB.GYB[tiffInfo.QH];
 			int horizontalSubsampling = 1;
 			int verticalSubsampling = 1;
-			ImGearMetadataLeaf leaf = tiffInfo.EP(ImGearTIFTagIDs.YCbCrSubSampling);
+			ImGearMetadataLeaf leaf = tiffInfo.EP(ImGearTIFTagIDs.YCBCR_SUBSAMPLING);
 			if (leaf != null)
 			{
 				int[] subsampling = GTB.HAB(leaf.Data);
@@ -126,7 +126,7 @@ namespace A
 				components[i].C = (byte)i;
 			}
 			result.A = new PZB.HYB(AYB.SOF0, 0, (byte)tiffInfo.JE[0], (ushort)tiffInfo.L, (ushort)tiffInfo.K, components);
-			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGQTables);
+			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGQTABLES);
 			if (leaf != null)
 			{
 				int[] offsets = GTB.HAB(leaf.Data);
@@ -136,7 +136,7 @@ namespace A
 					for (int j = 0; j < offsets.Length; j++)
 					{
 						tables[j] = new int[64];
-						stream.SB((long)offsets[j], EZ.Begin);
+						stream.SB((long)offsets[j], EZ.A);
 						// Each quantisation table is read as 64 single values from its offset.
 						for (int k = 0; k < 64; k++)
 						{
@@ -150,7 +150,7 @@ namespace A
 			int[] acOffsets = null;
 			PZB.KYB.JYB[] dcTables = null;
 			PZB.KYB.JYB[] acTables = null;
-			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGDCTables);
+			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGDCTABLES);
 			if (leaf != null)
 			{
 				dcOffsets = GTB.HAB(leaf.Data);
@@ -159,7 +159,7 @@ namespace A
 					dcTables = ReadHuffmanTables(stream, dcOffsets, 0);
 				}
 			}
-			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGACTables);
+			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGACTABLES);
 			if (leaf != null)
 			{
 				acOffsets = GTB.HAB(leaf.Data);
@@ -194,7 +194,7 @@ namespace A
 			PZB.KYB.JYB[] tables = new PZB.KYB.JYB[offsets.Length];
 			for (int i = 0; i < offsets.Length; i++)
 			{
-				stream.SB((long)offsets[i], EZ.Begin);
+				stream.SB((long)offsets[i], EZ.A);
 				tables[i] = PZB.KYB.AD(stream, tableClass, i);
 			}
 			return tables;

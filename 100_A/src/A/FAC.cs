@@ -34,9 +34,9 @@ namespace A
 			tiffInfo = info;
 			// The buffer width depends on YH. It is either K or AI.
 			width = ((!info.YH) ? info.K : info.AI);
-			IImGearFormat imGearFormat = ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+			IImGearFormat imGearFormat = ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
 			NVB tiffFilter = (NVB)(object)imGearFormat;
-			NVB.LVB filterOptions = (NVB.LVB)(object)((GY)tiffFilter).MO();
+			NVB.LVB filterOptions = (NVB.LVB)(object)((KY)tiffFilter).MO();
 			options = new PZB.BYB(filterOptions);
 			options.E = false;
 			options.F = false;
@@ -48,12 +48,12 @@ namespace A
 		{
 			if (source == null)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.TIFFBadFileFormat, KBC.B(95), 46, 0);
+				ImGearException.ThrowError(ImGearErrorCodes.INVALID_FILE_FORMAT, KBC.B(95), 46, 0);
 			}
 			XY savedByteOrder = stream.FC;
 			// JPEG markers are written in fixed big-endian order regardless of the TIFF's byte
 			// order. The caller's order is restored afterwards.
-			stream.FC = XY.LF;
+			stream.FC = XY.B;
 			header = new PZB.HZB();
 			header.GB(page, source, options);
 			stream.XB(StartOfImage);

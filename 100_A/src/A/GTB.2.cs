@@ -174,7 +174,7 @@ namespace A
         {
             byte[] data = buffer;
             int i;
-            if (metadata.RH == ImGearPhotoInterpretations.WhiteIsZero)
+            if (metadata.RH == ImGearPhotoInterpretations.MIN_IS_WHITE)
             {
                 for (i = 0; i < count; i++)
                 {
@@ -227,7 +227,7 @@ namespace A
             XY converter)
         {
             int i;
-            if (metadata.RH == ImGearPhotoInterpretations.WhiteIsZero)
+            if (metadata.RH == ImGearPhotoInterpretations.MIN_IS_WHITE)
             {
                 for (i = 0; i < count; i++)
                 {
@@ -262,7 +262,7 @@ namespace A
             XY converter)
         {
             int i;
-            if (metadata.RH == ImGearPhotoInterpretations.WhiteIsZero)
+            if (metadata.RH == ImGearPhotoInterpretations.MIN_IS_WHITE)
             {
                 for (i = 0; i < count; i++)
                 {
@@ -559,7 +559,7 @@ namespace A
 
         internal static void CBB(WSB metadata, byte[] buffer, int offset, int count)
         {
-            if (metadata.RH == ImGearPhotoInterpretations.WhiteIsZero)
+            if (metadata.RH == ImGearPhotoInterpretations.MIN_IS_WHITE)
             {
                 for (int i = 0; i < count; i++)
                 {
@@ -651,16 +651,16 @@ namespace A
             }
             else if (((tiffMetadata.QH - extraCount) == 1))
             {
-                if (((tiffMetadata.RH == ImGearPhotoInterpretations.WhiteIsZero) ||
-                     (tiffMetadata.RH == ImGearPhotoInterpretations.BlackIsZero)) &&
+                if (((tiffMetadata.RH == ImGearPhotoInterpretations.MIN_IS_WHITE) ||
+                     (tiffMetadata.RH == ImGearPhotoInterpretations.MIN_IS_BLACK)) &&
                     (tiffMetadata.JE[0] > 8))
                 {
-                    colorSpace = FBB(ImGearColorSpaceIDs.Gray, tiffMetadata.ZH);
+                    colorSpace = FBB(ImGearColorSpaceIDs.Gy, tiffMetadata.ZH);
                 }
-                else if ((tiffMetadata.RH == ImGearPhotoInterpretations.BlackIsZero) ||
+                else if ((tiffMetadata.RH == ImGearPhotoInterpretations.MIN_IS_BLACK) ||
                          ((int) tiffMetadata.RH == PhotometricCFA))
                 {
-                    colorSpace = FBB(ImGearColorSpaceIDs.Gray, tiffMetadata.ZH);
+                    colorSpace = FBB(ImGearColorSpaceIDs.Gy, tiffMetadata.ZH);
                 }
                 else
                 {
@@ -673,7 +673,7 @@ namespace A
             {
                 if (tiffMetadata.JE[0] == 16)
                 {
-                    colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gray);
+                    colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
 
                     if (tiffMetadata.JE.Length == 2)
                     {
@@ -688,11 +688,11 @@ namespace A
             }
             else if (((int) tiffMetadata.RH == PhotometricLinearRaw) ||
                      (tiffMetadata.RH == ImGearPhotoInterpretations.RGB) ||
-                     (tiffMetadata.RH == ImGearPhotoInterpretations.YCbCr))
+                     (tiffMetadata.RH == ImGearPhotoInterpretations.YCBCR))
             {
                 colorSpace = FBB(ImGearColorSpaceIDs.RGB, tiffMetadata.ZH);
             }
-            else if (tiffMetadata.RH == ImGearPhotoInterpretations.CMYK)
+            else if (tiffMetadata.RH == ImGearPhotoInterpretations.SEPARATED)
             {
                 colorSpace = extraCount == 0
                     ? new ImGearColorSpace(ImGearColorSpaceIDs.CMYK)
@@ -709,7 +709,7 @@ namespace A
                 ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(3642), (int) tiffMetadata.RH);
             }
 
-            if ((tiffMetadata.RH == ImGearPhotoInterpretations.YCbCr) && (tiffMetadata.VG != ImGearTIFFCompression.JPEG) && (tiffMetadata.VG != ImGearTIFFCompression.JPEG_2))
+            if ((tiffMetadata.RH == ImGearPhotoInterpretations.YCBCR) && (tiffMetadata.VG != ImGearTIFFCompression.JPEG) && (tiffMetadata.VG != ImGearTIFFCompression.JPEG_2))
             {
                 ImGearException.ThrowError(ImGearErrorCodes.DIB_UNSUPPORTED, KBC.B(3743));
             }
@@ -748,7 +748,7 @@ namespace A
             //orientation
             if (((int) (tiffMetadata.XE) < 1) || ((int) (tiffMetadata.XE) > 8))
             {
-                tiffMetadata.XE = ImGearOrientationModes.TopLeft;
+                tiffMetadata.XE = ImGearOrientationModes.TOP_LEFT;
                 ImGearWarning.D(ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(3842));
             }
 
@@ -1013,7 +1013,7 @@ namespace A
 							csType = ImGearColorSpaceIDs.LAB;
 							break;
 						case 8:
-							csType = ImGearColorSpaceIDs.Gray;
+							csType = ImGearColorSpaceIDs.Gy;
 							numChannel = 1;
 							break;
 					}

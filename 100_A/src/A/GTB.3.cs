@@ -12,7 +12,7 @@ namespace A
 
         public static ImGearResolution JBB(ImGearMetadataTree A, ImGearResolutionUnits B)
         {
-            ImGearResolution imGearRes = new ImGearResolution(ImGearResolutionUnits.Inches);
+            ImGearResolution imGearRes = new ImGearResolution(ImGearResolutionUnits.INCHES);
             MSB rUnit = MSB.A;
             ImGearMetadataLeaf imGearLeaf = GX(A, (ImGearTIFTagIDs)296);
             ImGearMetadataLeaf imGearLeaf1 = imGearLeaf;
@@ -37,10 +37,10 @@ namespace A
             switch (rUnit)
             {
                 case MSB.A:
-                    imGearRes.Units = ImGearResolutionUnits.Inches;
+                    imGearRes.Units = ImGearResolutionUnits.INCHES;
                     break;
                 case MSB.B:
-                    imGearRes.Units = ImGearResolutionUnits.Centimeters;
+                    imGearRes.Units = ImGearResolutionUnits.CENTIMETERS;
                     break;
                 case MSB.C:
                     imGearRes.Units = ImGearResolutionUnits.AspectRatio;
@@ -119,7 +119,7 @@ namespace A
             {
                 imGearRes.YNumerator = imGearRes.XNumerator = 0;
                 imGearRes.YDenominator = imGearRes.XDenominator = 1;
-                imGearRes.Units = ImGearResolutionUnits.Inches;
+                imGearRes.Units = ImGearResolutionUnits.INCHES;
             }
 
             return imGearRes;
@@ -483,7 +483,7 @@ namespace A
             // corrupt.
             if (C.D != D.D)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileFormatCorrupted, KBC.B(4141));
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_FILE_CORRUPTED, KBC.B(4141));
             }
             long bytesReadBefore = F.PB;
             for (int b = 0; b < D.D; b++)
@@ -520,7 +520,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearWarning.D(ImGearErrorCodes.FileFormatCorrupted, KBC.B(4372));
+                            ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, KBC.B(4372));
                         }
                         C[b] = this.UBB(B.H, A, B.B[b], D, E);
                         break;
@@ -532,7 +532,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearWarning.D(ImGearErrorCodes.FileFormatCorrupted, KBC.B(4242));
+                            ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, KBC.B(4242));
                         }
                         C[b] = this.MBB(B.H, A, B.B[b], D, E);
                         break;
@@ -675,7 +675,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearWarning.D(ImGearErrorCodes.FileFormatCorrupted, KBC.B(4372));
+                            ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, KBC.B(4372));
                         }
                         entries[b].B = this.UBB(B.H, A, entries[b].A, C, D);
                         break;
@@ -687,7 +687,7 @@ namespace A
                         }
                         else
                         {
-                            ImGearWarning.D(ImGearErrorCodes.FileFormatCorrupted, KBC.B(4242));
+                            ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, KBC.B(4242));
                         }
                         entries[b].B = this.MBB(B.H, A, entries[b].A, C, D);
                         break;
@@ -728,7 +728,7 @@ namespace A
             short version = sourceTSB.R;
             if (version != 42)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileFormatCorrupted, KBC.B(4510));
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_FILE_CORRUPTED, KBC.B(4510));
             }
 
             // read TIFF Layout
@@ -792,7 +792,7 @@ namespace A
             // tagList[i] is then out of range.
             if (i == tagList.Count && C != null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.PageDoesNotExist, KBC.B(4599));
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_IMAGE_ID_NOT_FOUND, KBC.B(4599));
             }
 
             if (C == null)
@@ -837,7 +837,7 @@ namespace A
             // An undefined compression is saved uncompressed.
             if (D == ImGearCompressions.Undefined)
             {
-                D = ImGearCompressions.None;
+                D = ImGearCompressions.NONE;
             }
 
             DY position = new DY();
@@ -852,11 +852,11 @@ namespace A
                 VSB plSource = new VSB(byteOrder);
                 plSource.W(B);
             }
-            if (E == ImGearSavingModes.InsertBefore)
+            if (E == ImGearSavingModes.INSERT)
             {
                 C = layoutCount;
             }
-            if (E == ImGearSavingModes.AppendOrInsertAfter)
+            if (E == ImGearSavingModes.APPEND)
             {
                 pageCount = layoutCount;
             }
@@ -885,8 +885,8 @@ namespace A
                     C++;
                     layoutCount++;
                     pageCount++;
-                    size = this.BCB(thumbnail, B, C, pageCount, ImGearCompressions.None, opt, 0, false, ImGearSaveOptions.H);
-                    this.ECB(B, C, layoutCount, size, ImGearSavingModes.InsertBefore);
+                    size = this.BCB(thumbnail, B, C, pageCount, ImGearCompressions.NONE, opt, 0, false, ImGearSaveOptions.H);
+                    this.ECB(B, C, layoutCount, size, ImGearSavingModes.INSERT);
                 }
             }
         }
@@ -914,7 +914,7 @@ namespace A
             }
             if (image == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileFormatUnsupportedCompressionType, KBC.B(95), (int)ImGearFormats.TIF, (int)E);
+                ImGearException.ThrowError(ImGearErrorCodes.FORMAT_COMPRESSION_NOT_SUPPORTED, KBC.B(95), (int)ImGearFormats.TIFF, (int)E);
             }
             #region using decompressor
 
@@ -1025,7 +1025,7 @@ namespace A
                         ImGearMetadataTree stampClone = stamp.Clone() as ImGearMetadataTree;
 
                         // make sure the output format is TIFF
-                        HSB.MC(stampClone, ImGearFormats.TIF);
+                        HSB.MC(stampClone, ImGearFormats.TIFF);
 
                         HSB.NC(stampClone, writer.WL);
 
@@ -1045,7 +1045,7 @@ namespace A
                         {
                             // The original-values tree is stored again as one byte leaf under tag
                             // 700, replacing any tree node with that id.
-                            ImGearMetadataLeaf origLeaf = new ImGearMetadataLeaf((ImGearMetadataFormats)3000, 700, data, ImGearNativeDataTypes.Byte, false);
+                            ImGearMetadataLeaf origLeaf = new ImGearMetadataLeaf((ImGearMetadataFormats)3000, 700, data, ImGearNativeDataTypes.BYTE, false);
                             writer.WL.Children.AddOrdered(origLeaf);
                         }
                     }

@@ -8,7 +8,7 @@ using ImageGear.Formats.TIF;
 using MetadataLeaf = ImageGear.Core.ImGearMetadataLeaf;
 using ImGearTIFTagIds = ImageGear.Formats.ImGearTIFTagIDs;
 using ImGearTIFFCompression = ImageGear.Formats.TIF.ImGearTIFFCompression;
-using ImGearPhotoInterpretations = ImageGear.Formats.TIF.ImGearPhotoInterpretations;
+using ImGearPhotoInterpretations = ImageGear.Formats.ImGearPhotoInterpretations;
  
 namespace A{
 	internal partial class GTB : KY
@@ -26,8 +26,8 @@ namespace A{
 		private const ImageGear.Formats.ImGearCompressions FullColorCompressionC = (ImageGear.Formats.ImGearCompressions)9;
 		private const ImageGear.Formats.ImGearCompressions FullColorCompressionD = (ImageGear.Formats.ImGearCompressions)10;
 
-		private const ImageGear.Formats.TIF.ImGearPhotoInterpretations RgbPhotometric = (ImageGear.Formats.TIF.ImGearPhotoInterpretations)2;
-		private const ImageGear.Formats.TIF.ImGearPhotoInterpretations SeparatedPhotometric = (ImageGear.Formats.TIF.ImGearPhotoInterpretations)5;
+		private const ImageGear.Formats.ImGearPhotoInterpretations RgbPhotometric = (ImageGear.Formats.ImGearPhotoInterpretations)2;
+		private const ImageGear.Formats.ImGearPhotoInterpretations SeparatedPhotometric = (ImageGear.Formats.ImGearPhotoInterpretations)5;
 
 		private const ImageGear.Core.ImGearColorSpaceIDs BgrColorSpace = (ImageGear.Core.ImGearColorSpaceIDs)1;
 		private const ImageGear.Core.ImGearColorSpaceIDs RgbColorSpace = (ImageGear.Core.ImGearColorSpaceIDs)2;
@@ -242,7 +242,7 @@ namespace A{
 			case JpegCompression:
 				allowColor = true;
 				jpegFilter = (NVB)ImageGear.Formats.ImGearFileFormats.Filters.Get(JpegFormat);
-				jpegOptions = (NVB.LVB)((GY)jpegFilter).MO();
+				jpegOptions = (NVB.LVB)((KY)jpegFilter).MO();
 				if (jpegOptions.QB != 1)
 				{
 					allow16Bit = false;

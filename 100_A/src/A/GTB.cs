@@ -247,7 +247,7 @@ namespace A
                     case NSB.L:
                         break;
                     case NSB.B:
-                        if (byteOrder == XY.LSB)
+                        if (byteOrder == XY.A)
                         {
                             result = Convert.ToString((byte)((uint)value & 0xFF));
                         }
@@ -258,7 +258,7 @@ namespace A
                         break;
                     case NSB.C:
                     case NSB.H:
-                        if (byteOrder == XY.LSB)
+                        if (byteOrder == XY.A)
                         {
                             result = (short)value;
                         }
@@ -282,7 +282,7 @@ namespace A
                         result = (float)value;
                         break;
                     default:
-                        if (byteOrder == XY.LSB)
+                        if (byteOrder == XY.A)
                         {
                             result = (byte)((uint)value & 0xFF);
                         }
@@ -403,7 +403,7 @@ namespace A
             }
             else if (value is byte)
             {
-                if (byteOrder == XY.LSB)
+                if (byteOrder == XY.A)
                 {
                     result = (byte)value;
                 }
@@ -414,7 +414,7 @@ namespace A
             }
             else if (value is sbyte)
             {
-                if (byteOrder == XY.LSB)
+                if (byteOrder == XY.A)
                 {
                     result = (sbyte)value;
                 }
@@ -425,7 +425,7 @@ namespace A
             }
             else if (value is ushort)
             {
-                if (byteOrder == XY.LSB)
+                if (byteOrder == XY.A)
                 {
                     result = (ushort)value;
                 }
@@ -436,7 +436,7 @@ namespace A
             }
             else if (value is short)
             {
-                if (byteOrder == XY.LSB)
+                if (byteOrder == XY.A)
                 {
                     result = (short)value;
                 }
@@ -687,7 +687,7 @@ namespace A
         public override bool GO(FH stream, ref DY info)
         {
             bool result = false;
-            if (info.A != null && info.A.Child is ImGearMetadataTree && info.A.Format == ImGearMetadataFormats.TIF)
+            if (info.A != null && info.A.Child is ImGearMetadataTree && info.A.Format == ImGearMetadataFormats.TIFF)
             {
                 result = true;
             }
@@ -697,7 +697,7 @@ namespace A
                 int read = stream.WB(array, 0, 2);
                 if (read == 2)
                 {
-                    short byteOrderMark = ZY.C(array, 0, XY.LSB);
+                    short byteOrderMark = ZY.C(array, 0, XY.A);
                     if (byteOrderMark == 18761 || byteOrderMark == 19789)
                     {
                         // A file starting with a byte-order mark is still rejected when the next
@@ -734,7 +734,7 @@ namespace A
 
         private void FP()
         {
-            this.A = ImGearFormats.TIF;
+            this.A = ImGearFormats.TIFF;
             B = KBC.B(2584);
             C = KBC.B(2593);
             D = KBC.B(2642);
@@ -744,13 +744,13 @@ namespace A
         private void PP()
         {
             G.B(new ImGearControlParameter(KBC.B(2688), false));
-            G.B(new ImGearControlParameter(KBC.B(2707), ImGearFillOrder.FILLORDER_NATURAL));
-            G.B(new ImGearControlParameter(KBC.B(2726), ImGearPhotoInterpretations.WhiteIsZero));
+            G.B(new ImGearControlParameter(KBC.B(2707), ImGearFillOrder.MSB));
+            G.B(new ImGearControlParameter(KBC.B(2726), ImGearPhotoInterpretations.MIN_IS_WHITE));
             G.B(new ImGearControlParameter(KBC.B(2749), true));
             G.B(new ImGearControlParameter(KBC.B(2784), ImGearStripModes.None));
             G.B(new ImGearControlParameter(KBC.B(2803), 32768));
             G.B(new ImGearControlParameter(KBC.B(2834), 1));
-            G.B(new ImGearControlParameter(KBC.B(2855), ImGearCompressions.Uncompressed));
+            G.B(new ImGearControlParameter(KBC.B(2855), ImGearCompressions.NONE));
             G.B(new ImGearControlParameter(KBC.B(2892), 10));
             G.B(new ImGearControlParameter(KBC.B(2913), 10));
             G.B(new ImGearControlParameter(KBC.B(2934), 64));
@@ -808,7 +808,7 @@ namespace A
         {
             long position = stream.PB;
             JY reader = ZO(stream, true, MO());
-            ImGearMetadataHead metadataHead = new ImGearMetadataHead(ImGearMetadataFormats.TIF);
+            ImGearMetadataHead metadataHead = new ImGearMetadataHead(ImGearMetadataFormats.TIFF);
             metadataHead.Child = (ImGearMetadataNode)reader.N;
             stream.SB(position, EZ.A);
             return metadataHead;
@@ -863,7 +863,7 @@ namespace A
             short byteOrderMark = stream.HC();
             if (byteOrderMark == 18761)
             {
-                stream.FC = XY.LSB;
+                stream.FC = XY.A;
             }
             else
             {
@@ -871,7 +871,7 @@ namespace A
                 {
                     return null;
                 }
-                stream.FC = XY.MSB;
+                stream.FC = XY.B;
             }
             // Skips the 2-byte version field to reach the offset of the first directory.
             stream.HC();
@@ -898,12 +898,12 @@ namespace A
                     short byteOrderMark = (short)GTB.FAB(leaf.Data);
                     if (byteOrderMark == 18761)
                     {
-                        stream.FC = XY.LSB;
+                        stream.FC = XY.A;
                         return;
                     }
                     if (byteOrderMark == 19789)
                     {
-                        stream.FC = XY.MSB;
+                        stream.FC = XY.B;
                     }
                 }
             }
@@ -929,7 +929,7 @@ namespace A
             {
                 if (pageIndex == 0)
                 {
-                    if (info.A.Child is ImGearMetadataTree && info.A.Format == ImGearMetadataFormats.TIF)
+                    if (info.A.Child is ImGearMetadataTree && info.A.Format == ImGearMetadataFormats.TIFF)
                     {
                         ImGearMetadataTree tree = (ImGearMetadataTree)info.A.Child;
                         if (tree.Children.Count != 0)
@@ -1010,7 +1010,7 @@ namespace A
 
         public override ImGearSize UO(HY header)
         {
-            ImGearSize result = default(ImGearSize);
+            ImGearSize result = new ImGearSize();
             result.cX = result.cY = 0;
             if (header is WSB)
             {
@@ -1026,7 +1026,7 @@ namespace A
         /// </summary>
         public override ImGearSize VO(HY header)
         {
-            ImGearSize result = default(ImGearSize);
+            ImGearSize result = new ImGearSize();
             result.cX = result.cY = 0;
             if (header is WSB && ((WSB)header).YH)
             {

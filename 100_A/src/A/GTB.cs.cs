@@ -34,7 +34,7 @@ namespace A
 			private int[] GetStripOffsets(int defaultOffset)
 			{
 				int[] offsets = null;
-				ImGearMetadataLeaf imGearMetadataLeaf = this.EP(ImGearTIFTagIDs.TIFTAG_STRIPOFFSETS);
+				ImGearMetadataLeaf imGearMetadataLeaf = this.EP(ImGearTIFTagIDs.STRIP_OFFSETS);
 				if (imGearMetadataLeaf != null)
 				{
 					if (imGearMetadataLeaf.Data is Array)
@@ -56,12 +56,12 @@ namespace A
 				{
 					XY byteOrder = stream.FC;
 					int[] offsets = null;
-					ImGearMetadataLeaf leaf = this.EP(ImGearTIFTagIDs.TIFTAG_STRIPOFFSETS);
+					ImGearMetadataLeaf leaf = this.EP(ImGearTIFTagIDs.STRIP_OFFSETS);
 					if (leaf != null)
 					{
 						offsets = GTB.HAB(leaf.Data);
 						stream.FC = (XY)1;
-						if (this.EP(ImGearTIFTagIDs.TIFTAG_JPEGQTABLES) == null && this.EP(ImGearTIFTagIDs.TIFTAG_JPEGACTABLES) == null && this.EP(ImGearTIFTagIDs.TIFTAG_JPEGDCTABLES) == null && GTB.QAB(stream, offsets[0]))
+						if (this.EP(ImGearTIFTagIDs.JPEGQTABLES) == null && this.EP(ImGearTIFTagIDs.JPEGACTABLES) == null && this.EP(ImGearTIFTagIDs.JPEGDCTABLES) == null && GTB.QAB(stream, offsets[0]))
 						{
 							this.VG = ImGearTIFFCompression.JPEG_2;
 						}
@@ -112,7 +112,7 @@ namespace A
 
 			public void PP(ZSB settings, FH stream)
 			{
-				ImGearMetadataLeaf leaf = this.EP(ImGearTIFTagIDs.TIFTAG_COMPRESSION);
+				ImGearMetadataLeaf leaf = this.EP(ImGearTIFTagIDs.COMPRESSION);
 				if (leaf == null)
 				{
 					this.VG = (settings.U == ImGearCompressions.NONE) ? ImGearTIFFCompression.Uncompressed
@@ -134,7 +134,7 @@ namespace A
 					this.CheckNewStyleJpeg(stream);
 				}
 				int group3Options = 0;
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_GROUP3OPTIONS);
+				leaf = this.EP(ImGearTIFTagIDs.T4_OPTIONS);
 				if (leaf != null)
 				{
 					group3Options = GTB.FAB(leaf.Data);
@@ -170,12 +170,12 @@ namespace A
 				}
 				this.K = 0;
 				this.L = 0;
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_IMAGEWIDTH);
+				leaf = this.EP(ImGearTIFTagIDs.IMAGE_WIDTH);
 				if (leaf != null)
 				{
 					this.K = (int)GTB.GAB(leaf.Data);
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_IMAGELENGTH);
+				leaf = this.EP(ImGearTIFTagIDs.IMAGE_LENGTH);
 				if (leaf != null)
 				{
 					this.L = (int)GTB.GAB(leaf.Data);
@@ -187,14 +187,14 @@ namespace A
 						ImGearException.ThrowError((ImGearErrorCodes)19, "", this.K, this.L);
 					}
 				}
-				if (this.EP(ImGearTIFTagIDs.TIFTAG_TILEWIDTH) != null)
+				if (this.EP(ImGearTIFTagIDs.TILE_WIDTH) != null)
 				{
-					if (this.EP(ImGearTIFTagIDs.TIFTAG_TILELENGTH) != null)
+					if (this.EP(ImGearTIFTagIDs.TILE_LENGTH) != null)
 					{
 						this.YH = true;
-						leaf = this.EP(ImGearTIFTagIDs.TIFTAG_TILEWIDTH);
+						leaf = this.EP(ImGearTIFTagIDs.TILE_WIDTH);
 						this.AI = (int)GTB.GAB(leaf.Data);
-						leaf = this.EP(ImGearTIFTagIDs.TIFTAG_TILELENGTH);
+						leaf = this.EP(ImGearTIFTagIDs.TILE_LENGTH);
 						this.BI = (int)GTB.GAB(leaf.Data);
 						if (this.AI == 0 || this.BI == 0)
 						{
@@ -202,7 +202,7 @@ namespace A
 						}
 					}
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_SAMPLESPERPIXEL);
+				leaf = this.EP(ImGearTIFTagIDs.SAMPLES_PER_PIXEL);
 				if (leaf != null)
 				{
 					this.QH = GTB.FAB(leaf.Data);
@@ -211,7 +211,7 @@ namespace A
 				{
 					this.QH = 1;
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_BITSPERSAMPLE);
+				leaf = this.EP(ImGearTIFTagIDs.BITS_PER_SAMPLE);
 				if (leaf != null)
 				{
 					this.JE = GTB.HAB(leaf.Data);
@@ -255,7 +255,7 @@ namespace A
 				}
 				if (this.VG == ImGearTIFFCompression.Deflate || this.VG == ImGearTIFFCompression.DeflateObsolete || this.VG == ImGearTIFFCompression.LZW)
 				{
-					leaf = this.EP(ImGearTIFTagIDs.TIFTAG_PREDICTOR);
+					leaf = this.EP(ImGearTIFTagIDs.PREDICTOR);
 					if (leaf != null)
 					{
 						if (GTB.FAB(leaf.Data) == 2)
@@ -268,7 +268,7 @@ namespace A
 						}
 					}
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_PHOTOMETRIC);
+				leaf = this.EP(ImGearTIFTagIDs.PHOTOMETRIC_INTERPRETATION);
 				if (leaf != null)
 				{
 					this.RH = (ImGearPhotoInterpretations)((short)GTB.FAB(leaf.Data));
@@ -286,7 +286,7 @@ namespace A
 						}
 						else
 						{
-							this.RH = ImGearPhotoInterpretations.PALETTE;
+							this.RH = ImGearPhotoInterpretations.RGB_PALETTE;
 						}
 						break;
 					case ImGearTIFFCompression.JPEG:
@@ -296,13 +296,13 @@ namespace A
 						}
 						else
 						{
-							this.RH = ImGearPhotoInterpretations.GRAY;
+							this.RH = ImGearPhotoInterpretations.MIN_IS_BLACK;
 						}
 						break;
 					case ImGearTIFFCompression.CCITT_1D:
 					case ImGearTIFFCompression.GROUP_3:
 					case ImGearTIFFCompression.GROUP_4:
-						this.RH = ImGearPhotoInterpretations.MINISWHITE;
+						this.RH = ImGearPhotoInterpretations.MIN_IS_WHITE;
 						break;
 					}
 				}
@@ -321,9 +321,9 @@ namespace A
 				case ImGearPhotoInterpretations.CIELAB:
 					extraSamples = this.QH - 3;
 					break;
-				case ImGearPhotoInterpretations.MINISWHITE:
-				case ImGearPhotoInterpretations.GRAY:
-				case ImGearPhotoInterpretations.PALETTE:
+				case ImGearPhotoInterpretations.MIN_IS_WHITE:
+				case ImGearPhotoInterpretations.MIN_IS_BLACK:
+				case ImGearPhotoInterpretations.RGB_PALETTE:
 					extraSamples = this.QH - 1;
 					break;
 				default:
@@ -342,7 +342,7 @@ namespace A
 					{
 						this.ZH[i] = 0;
 					}
-					leaf = this.EP(ImGearTIFTagIDs.TIFTAG_EXTRASAMPLES);
+					leaf = this.EP(ImGearTIFTagIDs.EXTRA_SAMPLES);
 					if (leaf != null)
 					{
 						short[] sampleTypes = GTB.IAB(leaf.Data);
@@ -373,7 +373,7 @@ namespace A
 					}
 				}
 				this.WH = GTB.OSB.A;
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_FILLORDER);
+				leaf = this.EP(ImGearTIFTagIDs.FILL_ORDER);
 				if (leaf != null && leaf.Data != null)
 				{
 					if (leaf.Data is ushort)
@@ -397,20 +397,20 @@ namespace A
 					}
 				}
 				this.VH = GTB.LSB.B;
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_PLANARCONFIG);
+				leaf = this.EP(ImGearTIFTagIDs.PLANAR_CONFIGURATION);
 				if (this.QH > 1 && leaf != null)
 				{
 					this.VH = (GTB.LSB)((ushort)GTB.FAB(leaf.Data));
 				}
 				if (this.JE[0] <= 8)
 				{
-					if (this.RH == ImGearPhotoInterpretations.MINISWHITE || this.RH == ImGearPhotoInterpretations.GRAY)
+					if (this.RH == ImGearPhotoInterpretations.MIN_IS_WHITE || this.RH == ImGearPhotoInterpretations.MIN_IS_BLACK)
 					{
 						this.YL = EL.J(this.JE[0]);
 					}
 					else
 					{
-						leaf = this.EP(ImGearTIFTagIDs.TIFTAG_COLORMAP);
+						leaf = this.EP(ImGearTIFTagIDs.COLORMAP);
 						if (leaf != null)
 						{
 							int paletteSize = EL.C(this.JE[0]);
@@ -460,7 +460,7 @@ namespace A
 						}
 					}
 				}
-				if (this.JE[0] == 1 && this.RH == ImGearPhotoInterpretations.PALETTE)
+				if (this.JE[0] == 1 && this.RH == ImGearPhotoInterpretations.RGB_PALETTE)
 				{
 					ImGearTIFFBitonalPaletteMode paletteMode = settings.KB;
 					if (paletteMode == ImGearTIFFBitonalPaletteMode.FIX)
@@ -497,15 +497,15 @@ namespace A
 					}
 				}
 				this.KB = GTB.JBB(this.WL);
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_JPEGINTERCHANGEFORMAT);
+				leaf = this.EP(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT);
 				if (leaf != null)
 				{
 					this.UH = GTB.FAB(leaf.Data);
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_TILEOFFSETS);
+				leaf = this.EP(ImGearTIFTagIDs.TILE_OFFSETS);
 				if (leaf == null)
 				{
-					leaf = this.EP(ImGearTIFTagIDs.TIFTAG_STRIPOFFSETS);
+					leaf = this.EP(ImGearTIFTagIDs.STRIP_OFFSETS);
 				}
 				if (leaf != null)
 				{
@@ -523,7 +523,7 @@ namespace A
 						this.GH[0] = this.CI;
 					}
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_JPEGINTERCHANGEFORMATLENGTH);
+				leaf = this.EP(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT_LENGTH);
 				if (this.GH.Length == 1 && leaf != null)
 				{
 					this.TH = new int[1];
@@ -531,10 +531,10 @@ namespace A
 				}
 				else
 				{
-					leaf = this.EP(ImGearTIFTagIDs.TIFTAG_STRIPBYTECOUNTS);
+					leaf = this.EP(ImGearTIFTagIDs.STRIP_BYTE_COUNTS);
 					if (leaf == null)
 					{
-						leaf = this.EP(ImGearTIFTagIDs.TIFTAG_TILEBYTECOUNTS);
+						leaf = this.EP(ImGearTIFTagIDs.TILE_BYTE_COUNTS);
 					}
 					if (leaf != null)
 					{
@@ -547,7 +547,7 @@ namespace A
 				}
 				if (!this.YH)
 				{
-					leaf = this.EP(ImGearTIFTagIDs.TIFTAG_ROWSPERSTRIP);
+					leaf = this.EP(ImGearTIFTagIDs.ROWS_PER_STRIP);
 					if (leaf != null)
 					{
 						this.SH = GTB.FAB(leaf.Data);
@@ -567,12 +567,12 @@ namespace A
 				{
 					this.SH = this.BI;
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_ORIENTATION);
+				leaf = this.EP(ImGearTIFTagIDs.ORIENTATION);
 				if (leaf != null)
 				{
 					this.XE = (ImGearOrientationModes)(int)GTB.GAB(leaf.Data);
 				}
-				leaf = this.EP(ImGearTIFTagIDs.TIFTAG_SOFTWARE);
+				leaf = this.EP(ImGearTIFTagIDs.SOFTWARE);
 				if (leaf != null)
 				{
 					if (leaf.Data is string)
@@ -661,7 +661,7 @@ namespace A
 					else
 					{
 						int stripOffset = 0;
-						ImGearMetadataLeaf imGearMetadataLeaf = this.EP(ImGearTIFTagIDs.TIFTAG_STRIPOFFSETS);
+						ImGearMetadataLeaf imGearMetadataLeaf = this.EP(ImGearTIFTagIDs.STRIP_OFFSETS);
 						if (imGearMetadataLeaf != null)
 						{
 							if (imGearMetadataLeaf.Data is Array)
@@ -693,7 +693,7 @@ namespace A
 						switch (a.I)
 						{
 						case PZB.DYB.H:
-							this.RH = ImGearPhotoInterpretations.GRAY;
+							this.RH = ImGearPhotoInterpretations.MIN_IS_BLACK;
 							break;
 						case PZB.DYB.D:
 						case PZB.DYB.E:

@@ -147,7 +147,7 @@ namespace A
 			short zlibHeader = 0;
 			byte[] headerBytes = new byte[4];
 			FH stream = FH.CC(output, 0, output.Length, GZ.BB);
-			stream.FC = XY.BB;
+			stream.FC = XY.B;
 			IVB.HVB deflater = new IVB.HVB();
 			deflater.EC();
 			int result = IVB.Z(ref deflater, stream, IVB.UUB.A, options.XB.D, IVB.VUB.A, 16384, 5);
@@ -186,7 +186,7 @@ namespace A
 				leaf = (ImageGear.Core.ImGearMetadataLeaf)node;
 				if (leaf != null && !(leaf.Data is System.Array))
 				{
-					ZY.O(FAB(leaf.Data), buffer, offset, XY.BB);
+					ZY.O(FAB(leaf.Data), buffer, offset, XY.B);
 				}
 			}
 			node = tree.Children.LookUp(1883789701);
@@ -195,7 +195,7 @@ namespace A
 				leaf = (ImageGear.Core.ImGearMetadataLeaf)node;
 				if (leaf != null && !(leaf.Data is System.Array))
 				{
-					ZY.O(FAB(leaf.Data), buffer, offset + 4, XY.BB);
+					ZY.O(FAB(leaf.Data), buffer, offset + 4, XY.B);
 				}
 			}
 		}
@@ -210,7 +210,7 @@ namespace A
 				{
 					// The histogram is only copied when it is stored as a ushort array. Any other
 					// form produces a warning and no chunk.
-					if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.SIXTEEN_BIT_UNSIGNED && leaf.Data != null && leaf.Data is System.Array && leaf.Data is ushort[])
+					if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.SHORT && leaf.Data != null && leaf.Data is System.Array && leaf.Data is ushort[])
 					{
 						ushort[] histogram = (ushort[])leaf.Data;
 						// Each histogram entry becomes two big-endian bytes, so the chunk is twice
@@ -218,7 +218,7 @@ namespace A
 						byte[] bytes = new byte[histogram.Length * 2];
 						for (int i = 0; i < histogram.Length; i++)
 						{
-							ZY.O(histogram[i], bytes, i * 2, XY.BB);
+							ZY.O(histogram[i], bytes, i * 2, XY.B);
 						}
 						byte[] chunkType = NQ.A(KBC.B(10147));
 						CEB(writer, chunkType, bytes, bytes.Length);
@@ -285,7 +285,7 @@ namespace A
 					{
 						ulong entryCount = counts[k];
 						ushort value = (ushort)(entryCount * scale);
-						ZY.O(value, bytes, k * 2, XY.BB);
+						ZY.O(value, bytes, k * 2, XY.B);
 					}
 					byte[] chunkType = NQ.A(KBC.B(10147));
 					CEB(writer, chunkType, bytes, bytes.Length);
@@ -463,7 +463,7 @@ namespace A
 				ImageGear.Core.ImGearMetadataLeaf leaf = (ImageGear.Core.ImGearMetadataLeaf)node;
 				if (!(leaf.Data is System.Array))
 				{
-					ZY.O(FAB(leaf.Data), bytes, 0, XY.BB);
+					ZY.O(FAB(leaf.Data), bytes, 0, XY.B);
 					byte[] chunkType = NQ.A(KBC.B(10084));
 					CEB(writer, chunkType, bytes, bytes.Length);
 				}
@@ -480,7 +480,7 @@ namespace A
 				{
 					// The intent must be a single byte. Any other form produces a warning and no
 					// chunk.
-					if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.UNSIGNED_BYTE && leaf.Data != null && leaf.Data is byte intent)
+					if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.BYTE && leaf.Data != null && leaf.Data is byte intent)
 					{
 						byte[] bytes = new byte[1] { intent };
 						byte[] chunkType = NQ.A(KBC.B(10102));
@@ -504,13 +504,13 @@ namespace A
 			byte[] result = null;
 			// This produces one 16-bit big-endian sample, used for grayscale and gray-alpha
 			// images. On a type mismatch it warns and returns null.
-			if ((ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.SIXTEEN_BIT_UNSIGNED)
+			if ((ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.SHORT)
 			{
 				if (leaf.Data is ushort)
 				{
 					ushort value = (ushort)leaf.Data;
 					result = new byte[2];
-					ZY.O(value, result, 0, XY.BB);
+					ZY.O(value, result, 0, XY.B);
 				}
 				else
 				{
@@ -527,7 +527,7 @@ namespace A
 		private static byte[] QIB(ImageGear.Core.ImGearMetadataLeaf leaf)
 		{
 			byte[] result = null;
-			if ((ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.SIXTEEN_BIT_UNSIGNED)
+			if ((ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.SHORT)
 			{
 				// Exactly three ushort values are required, one each for red, green and blue. They
 				// are written big-endian into 6 bytes.
@@ -537,7 +537,7 @@ namespace A
 					result = new byte[6];
 					for (int i = 0; i < 3; i++)
 					{
-						ZY.O(values[i], result, i * 2, XY.BB);
+						ZY.O(values[i], result, i * 2, XY.B);
 					}
 				}
 				else
@@ -555,7 +555,7 @@ namespace A
 		private static byte[] RIB(ImageGear.Core.ImGearMetadataLeaf leaf)
 		{
 			byte[] result = null;
-			if ((ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.UNSIGNED_BYTE)
+			if ((ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.BYTE)
 			{
 				// For palette images, the value is a single palette index byte.
 				if (leaf.Data != null && leaf.Data is byte index)
@@ -615,7 +615,7 @@ namespace A
 			byte[] result = new byte[0];
 			if (leaf != null)
 			{
-				if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.ASCII_STRING && leaf.Data != null && leaf.Data is string)
+				if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.ASCII && leaf.Data != null && leaf.Data is string)
 				{
 					string text = (string)leaf.Data;
 					// Names longer than maxLength are truncated, with a warning, and are not
@@ -770,13 +770,13 @@ namespace A
 				return;
 			}
 			ImageGear.Core.ImGearColorSpace grayColorSpace = page.DIB.ColorSpace;
-			if (grayColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.Gray)
+			if (grayColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.Gy)
 			{
 				// The colour is passed through GEB with the channel depth, then stored as a 2-byte
 				// big-endian sample.
 				short grayValue = GEB(page.Transparency.DisplayColor.Red, page.DIB.ChannelDepths[0]);
 				byte[] grayBytes = new byte[2];
-				ZY.O(grayValue, grayBytes, 0, XY.BB);
+				ZY.O(grayValue, grayBytes, 0, XY.B);
 				int written = CEB(writer, chunkType, grayBytes, grayBytes.Length);
 			}
 			else
@@ -788,11 +788,11 @@ namespace A
 				}
 				byte[] rgbBytes = new byte[6];
 				short channelValue = GEB(page.Transparency.DisplayColor.Red, page.DIB.ChannelDepths[0]);
-				ZY.O(channelValue, rgbBytes, 0, XY.BB);
+				ZY.O(channelValue, rgbBytes, 0, XY.B);
 				channelValue = GEB(page.Transparency.DisplayColor.Green, page.DIB.ChannelDepths[1]);
-				ZY.O(channelValue, rgbBytes, 2, XY.BB);
+				ZY.O(channelValue, rgbBytes, 2, XY.B);
 				channelValue = GEB(page.Transparency.DisplayColor.Blue, page.DIB.ChannelDepths[0]);
-				ZY.O(channelValue, rgbBytes, 4, XY.BB);
+				ZY.O(channelValue, rgbBytes, 4, XY.B);
 				CEB(writer, chunkType, rgbBytes, rgbBytes.Length);
 			}
 		}
@@ -803,7 +803,7 @@ namespace A
 			string result = KBC.B(17312);
 			if (leaf != null)
 			{
-				if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.ASCII_STRING && leaf.Data != null && leaf.Data is string value)
+				if (leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes && (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType == ImageGear.Formats.ImGearNativeDataTypes.ASCII && leaf.Data != null && leaf.Data is string value)
 				{
 					result = value;
 				}
@@ -830,7 +830,7 @@ namespace A
 				{
 					// Data of the wrong type still produces a warning, but the conversion below is
 					// tried anyway.
-					if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.UNSIGNED_BYTE || !(leaf.Data is byte))
+					if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.BYTE || !(leaf.Data is byte))
 					{
 						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17717));
 					}
@@ -864,7 +864,7 @@ namespace A
 			ImageGear.Core.ImGearMetadataLeaf leaf = tree.Children.L(tagId);
 			if (leaf != null)
 			{
-				if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.UNSIGNED_BYTE || leaf.Data == null || !(leaf.Data is byte))
+				if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.BYTE || leaf.Data == null || !(leaf.Data is byte))
 				{
 					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18269));
 				}
@@ -900,7 +900,7 @@ namespace A
 			ImageGear.Core.ImGearMetadataLeaf leaf = tree.Children.L(tagId);
 			if (leaf != null)
 			{
-				if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.SIXTEEN_BIT_UNSIGNED || leaf.Data == null || !(leaf.Data is ushort))
+				if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.SHORT || leaf.Data == null || !(leaf.Data is ushort))
 				{
 					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18269));
 				}

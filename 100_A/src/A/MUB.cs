@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using ImageGear.Core;
 using ImageGear.Formats;
+using ImageGear.Formats.TIF;
 
 namespace A {
 	/// <summary>
@@ -167,7 +168,7 @@ namespace A {
 
 		private void InitializeFormatInfo()
 		{
-			A = ImGearFormats.Gif;
+			A = ImGearFormats.GIF;
 			B = "GIF";
 			C = "Graphics Interchange Format";
 			D = "Graphics Interchange Format";
@@ -193,9 +194,9 @@ namespace A {
 		public override ImGearRasterPage RO(HY imageInfo)
 		{
 			MUB.GifImageInfo info = (MUB.GifImageInfo)imageInfo;
-			ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.sidRGB);
-			ImGearResolution resolution = default(ImGearResolution);
-			resolution.Units = ImGearResolutionUnits.Inch;
+			ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.I);
+			ImGearResolution resolution = new ImGearResolution();
+			resolution.Units = ImGearResolutionUnits.INCHES;
 			resolution.XNumerator = resolution.YNumerator = 0; 	resolution.XDenominator = resolution.YDenominator = 1;
 
 			ImGearRasterPage page = new ImGearRasterPage(info.Image.Width, info.Image.Height, colorSpace, new int[] { info.BitDepth }, true);
@@ -281,7 +282,7 @@ namespace A {
 							ImGearMetadataFormats.mftGif87a,
 							64, 
 							info.Image.ColorTable, 
-							ImGearNativeDataTypes.ndtByte, 
+							ImGearNativeDataTypes.BYTE, 
 							true));
 					}
 				}
@@ -338,7 +339,7 @@ namespace A {
 		}
 		public override HY OO(FH stream, int pageIndex, bool loadMetadata, CY controlParams)
 		{ 
-			return OO(stream, pageIndex, loadMetadata, controlParams, null, new ImGearLoadOptions());
+			return OO(stream, pageIndex, loadMetadata, controlParams, default(DY), new ImGearLoadOptions());
 		}
 
 		private void CopySubBlocks(FH source, FH target)
@@ -461,9 +462,9 @@ namespace A {
 				if (!appending) {
 					info.Signature = NQ.A("GIF");
 					if (gifParams.ColorDepth == 87) {
-						info.Version = NQ.A("7");
+						info.Version = NQ.A("87a");
 					} else {
-						info.Version = NQ.A("9");
+						info.Version = NQ.A("89a");
 					}
 					info.Screen.Width = (ushort)page.DIB.Width;
 					info.Screen.Height = (ushort)page.DIB.Height;
@@ -773,25 +774,25 @@ namespace A {
 				if (loadMetadata) {
 					byte disposal = (byte)((result.Flags >> 2) & 7);
 					int index = flagsTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 3986, 
-						disposal, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						disposal, ImGearNativeDataTypes.BYTE, false));
 					bool flag = (result.Flags & 2) == 2;
 					flagsTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 3987, 
-						flag, ImGearNativeDataTypes.ndtBoolean, false));
+						flag, ImGearNativeDataTypes.BOOL, false));
 					flag = ((result.Flags & 1) == 1);
 					flagsTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 3988, 
-						flag, ImGearNativeDataTypes.ndtBoolean, false));
+						flag, ImGearNativeDataTypes.BOOL, false));
 				}
 
 				result.DelayTime = (ushort)stream.HC();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 3989, 
-						result.DelayTime, ImGearNativeDataTypes.ndtUnsignedShort, false));
+						result.DelayTime, ImGearNativeDataTypes.SHORT, false));
 				}
 
 				result.TransparentIndex = stream.UB();
 				if (loadMetadata) {
 					extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 3990, 
-						result.TransparentIndex, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						result.TransparentIndex, ImGearNativeDataTypes.BYTE, false));
 				}
 
 				if (stream.UB() != 0) {
@@ -826,55 +827,55 @@ namespace A {
 				result.GridLeft = (ushort)stream.HC();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 17, 
-						result.GridLeft, ImGearNativeDataTypes.ndtUnsignedShort, false));
+						result.GridLeft, ImGearNativeDataTypes.SHORT, false));
 				}
 
 				result.GridTop = (ushort)stream.HC();
 				if (loadMetadata) {
 					extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 18, 
-						result.GridTop, ImGearNativeDataTypes.ndtUnsignedShort, false));
+						result.GridTop, ImGearNativeDataTypes.SHORT, false));
 				}
 
 				result.GridWidth = (ushort)stream.HC();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 19, 
-						result.GridWidth, ImGearNativeDataTypes.ndtUnsignedShort, false));
+						result.GridWidth, ImGearNativeDataTypes.SHORT, false));
 				}
 
 				result.GridHeight = (ushort)stream.HC();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 20, 
-						result.GridHeight, ImGearNativeDataTypes.ndtUnsignedShort, false));
+						result.GridHeight, ImGearNativeDataTypes.SHORT, false));
 				}
 
 				result.CellWidth = stream.UB();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 21, 
-						result.CellWidth, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						result.CellWidth, ImGearNativeDataTypes.BYTE, false));
 				}
 
 				result.CellHeight = stream.UB();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 22, 
-						result.CellHeight, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						result.CellHeight, ImGearNativeDataTypes.BYTE, false));
 				}
 
 				result.ForeColorIndex = stream.UB();
 				if (loadMetadata) {
 					extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 23, 
-						result.ForeColorIndex, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						result.ForeColorIndex, ImGearNativeDataTypes.BYTE, false));
 				}
 
 				result.BackColorIndex = stream.UB();
 				if (loadMetadata) {
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 24, 
-						result.BackColorIndex, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						result.BackColorIndex, ImGearNativeDataTypes.BYTE, false));
 				}
 
 				result.Text = this.ReadSubBlocks(stream);
 				if (loadMetadata) {
 					extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 25,
-						NQ.E(result.Text.Length, result.Text, 0), ImGearNativeDataTypes.ndtString, false));
+						NQ.E(result.Text.Length, result.Text, 0), ImGearNativeDataTypes.STRING, false));
 				}
 			} catch (EndOfStreamException) {
 				ImGearWarning.D(ImGearErrorCodes.ERR_INVALID_COMMENT, "GIF Graphic Control Ext Block");
@@ -895,7 +896,7 @@ namespace A {
 			try {
 				result.Text = this.ReadSubBlocks(stream);
 				if (loadMetadata) {
-					tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 254, NQ.E(result.Text.Length, result.Text, 0), ImGearNativeDataTypes.ndtString, false));
+					tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 254, NQ.E(result.Text.Length, result.Text, 0), ImGearNativeDataTypes.STRING, false));
 				}
 			} catch (EndOfStreamException) {
 				ImGearWarning.D(ImGearErrorCodes.ERR_INVALID_COMMENT, "GIF Comment Ext Block");
@@ -941,27 +942,27 @@ namespace A {
 				if (loadMetadata) {
 					identifier = NQ.E(result.Identifier);
 					int index = extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 4081, 
-						identifier, ImGearNativeDataTypes.ndtString, false));
+						identifier, ImGearNativeDataTypes.STRING, false));
 				}
 
 				authCode = stream.PC((int)blockSize - identifierLength);
 				result.AuthCode = authCode;
 				if (loadMetadata) {
 					extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 4082, 
-						result.AuthCode, ImGearNativeDataTypes.ndtUnsignedByte, false));
+						result.AuthCode, ImGearNativeDataTypes.BYTE, false));
 				}
 
 				result.Data = this.ReadSubBlocks(stream);
 				if (loadMetadata) {
 					if (parseXmp && identifier == XmpApplicationId && result.AuthCode.Length == 3 && result.AuthCode[0] == 88 && result.AuthCode[1] == 77 && result.AuthCode[2] == 80) {
 						int idIndex = extensionTree.Children.P(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 4081, 
-							identifier, ImGearNativeDataTypes.ndtString, true));
+							identifier, ImGearNativeDataTypes.STRING, true));
 						int authIndex = extensionTree.Children.P(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 4082, 
-							result.AuthCode, ImGearNativeDataTypes.ndtUnsignedByte, true));
+							result.AuthCode, ImGearNativeDataTypes.BYTE, true));
 						int xmpIndex = extensionTree.Children.Add(this.ParseXmpBlock(result.Data));
 					} else {
 						extensionTree.Children.Add(new ImGearMetadataLeaf( ImGearMetadataFormats.mftGif87a, 4083, 
-							result.Data, ImGearNativeDataTypes.ndtByte, false));
+							result.Data, ImGearNativeDataTypes.BYTE, false));
 					}
 				}
 			} catch (EndOfStreamException) {
@@ -1188,7 +1189,7 @@ namespace A {
 		private void PrepareTransparency(ref MUB.ExtensionLists lists, ImGearRasterPage page, FX colorFormat)
 		{
 			// this only needs to happen if we have a transparency.
-			if ((null == page.Transparency) || (null == page.Transparency.DisplayColor))
+			if (null == page.Transparency)
 				return;
 
 			ImGearRGBQuad[] pal;
@@ -1390,7 +1391,7 @@ namespace A {
 			ImGearMetadataTree xmpTree = (ImGearMetadataTree)tree.Clone();
 			if( page != null && colorFormat != null )
 			{
-				HSB.MC( xmpTree, ImGearFormats.Gif );
+				HSB.MC( xmpTree, ImGearFormats.GIF );
 				HSB.RC( xmpTree, page, colorFormat );
 			}
 
@@ -1581,9 +1582,9 @@ namespace A {
 			ArrayList formats = new ArrayList();
 			for (int i = 1; i <= 8; i++)
 			{
-				formats.Add(new MX(ImGearColorSpaceIDs.sidRGB, i, 0, null)); // RGB
+				formats.Add(new MX(ImGearColorSpaceIDs.I, i, 0, null)); // RGB
 			}
-			FX colorFormat = OX.U(page, formats, options, validatePalette);
+			FX colorFormat = ACB.U(page, formats, options, validatePalette);
 			if (validatePalette && colorFormat != null && colorFormat.B.B == null) {
 				ImGearException.ThrowError(ImGearErrorCodes.ERR_PALETTE_REQUIRED, "GIF");
 			}
@@ -1622,9 +1623,9 @@ namespace A {
 				ImGearMetadataTree headerTree = new ImGearMetadataTree(ImGearMetadataFormats.mftGif87a, 16);
 				int index = tree.Children.Add(headerTree);
 				headerTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					257, NQ.E(info.Signature.Length, info.Signature, 0), ImGearNativeDataTypes.ndtString, true));
+					257, NQ.E(info.Signature.Length, info.Signature, 0), ImGearNativeDataTypes.STRING, true));
 				headerTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					258, NQ.E(info.Version.Length, info.Version, 0), ImGearNativeDataTypes.ndtString, true));
+					258, NQ.E(info.Version.Length, info.Version, 0), ImGearNativeDataTypes.STRING, true));
 			}
 
 			public void AddScreenMetadata(ImGearMetadataTree tree)
@@ -1633,36 +1634,36 @@ namespace A {
 				ImGearMetadataTree screenTree = new ImGearMetadataTree(ImGearMetadataFormats.mftGif87a, 32);
 				int index = tree.Children.Add(screenTree);
 				screenTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					513, info.Screen.Width, ImGearNativeDataTypes.ndtUnsignedShort, true));
+					513, info.Screen.Width, ImGearNativeDataTypes.SHORT, true));
 				int heightIndex = screenTree.Children.Add(new ImGearMetadataLeaf(
-					ImGearMetadataFormats.mftGif87a, 514, info.Screen.Height, ImGearNativeDataTypes.ndtUnsignedShort, true));
+					ImGearMetadataFormats.mftGif87a, 514, info.Screen.Height, ImGearNativeDataTypes.SHORT, true));
 				ImGearMetadataTree flagsTree = new ImGearMetadataTree(ImGearMetadataFormats.mftGif87a, 517);
 				screenTree.Children.Add(flagsTree);
 				bool flag = (info.Screen.Flags & 128) == 128;
 				flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 518, 
-					flag, ImGearNativeDataTypes.ndtBoolean, true));
+					flag, ImGearNativeDataTypes.BOOL, true));
 				byte value = (byte)((info.Screen.Flags >> 4) & 7);
 				int resolutionIndex = flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 519, 
-					value, ImGearNativeDataTypes.ndtUnsignedByte, true));
+					value, ImGearNativeDataTypes.BYTE, true));
 				flag = (info.Screen.Flags & 8) == 8;
 				flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 520, 
-					flag, ImGearNativeDataTypes.ndtBoolean, true));
+					flag, ImGearNativeDataTypes.BOOL, true));
 				value = (byte)(info.Screen.Flags & 7);
 				flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 521, 
-					value, ImGearNativeDataTypes.ndtUnsignedByte, true));
+					value, ImGearNativeDataTypes.BYTE, true));
 				int backgroundIndex = screenTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 515, 
-					info.Screen.BackgroundIndex, ImGearNativeDataTypes.ndtUnsignedByte, true));
+					info.Screen.BackgroundIndex, ImGearNativeDataTypes.BYTE, true));
 				screenTree.Children.Add( new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 516, 
-					info.Screen.PixelAspect, ImGearNativeDataTypes.ndtUnsignedByte, true) );
+					info.Screen.PixelAspect, ImGearNativeDataTypes.BYTE, true) );
 
 				if ((info.Screen.Flags & 128) == 128 && info.Screen.ColorTable != null) {
-					int tableIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 48, info.Screen.ColorTable, ImGearNativeDataTypes.ndtByte, true));
+					int tableIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 48, info.Screen.ColorTable, ImGearNativeDataTypes.BYTE, true));
 				}
 			}
 
@@ -1672,38 +1673,38 @@ namespace A {
 				ImGearMetadataTree imageTree = new ImGearMetadataTree(ImGearMetadataFormats.mftGif87a, 44);
 				info.WL.Children.Add(imageTree);
 				imageTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					705, info.Image.Left, ImGearNativeDataTypes.ndtUnsignedShort, true));
+					705, info.Image.Left, ImGearNativeDataTypes.SHORT, true));
 				int topIndex = imageTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					706, info.Image.Top, ImGearNativeDataTypes.ndtUnsignedShort, true));
+					706, info.Image.Top, ImGearNativeDataTypes.SHORT, true));
 				int widthIndex = imageTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					707, info.Image.Width, ImGearNativeDataTypes.ndtUnsignedShort, true));
+					707, info.Image.Width, ImGearNativeDataTypes.SHORT, true));
 				int heightIndex = imageTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.mftGif87a, 
-					708, info.Image.Height, ImGearNativeDataTypes.ndtUnsignedShort, true));
+					708, info.Image.Height, ImGearNativeDataTypes.SHORT, true));
 				ImGearMetadataTree flagsTree = new ImGearMetadataTree(ImGearMetadataFormats.mftGif87a, 709);
 				imageTree.Children.Add(flagsTree);
 				bool flag = (info.Image.Flags & 128) == 128;
 				flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 710, 
-					flag, ImGearNativeDataTypes.ndtBoolean, true));
+					flag, ImGearNativeDataTypes.BOOL, true));
 				flag = ((info.Image.Flags & 64) == 64);
 				flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 711, 
-					flag, ImGearNativeDataTypes.ndtBoolean, true));
+					flag, ImGearNativeDataTypes.BOOL, true));
 				flag = (info.Image.Flags & 32) == 32;
 				flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 712, 
-					flag, ImGearNativeDataTypes.ndtBoolean, true));
+					flag, ImGearNativeDataTypes.BOOL, true));
 				byte value = (byte)(info.Image.Flags & 7);
 				int sizeIndex = flagsTree.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.mftGif87a, 713, 
-					value, ImGearNativeDataTypes.ndtUnsignedByte, true));
+					value, ImGearNativeDataTypes.BYTE, true));
 			}
 
 			public override ImGearCompressions VL
 			{
 				get
 				{
-					return ImGearCompressions.DecodeLZW;
+					return ImGearCompressions.LZW;
 				}
 			}
 		}

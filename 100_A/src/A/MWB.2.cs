@@ -26,7 +26,7 @@ namespace A
                         short gray = ZY.C(bytes, 0, XY.A);
                         if (context.E)
                         {
-                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1951551059, gray, ImGearNativeDataTypes.USHORT, true));
+                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1951551059, gray, ImGearNativeDataTypes.SHORT, true));
                             return;
                         }
                         break;
@@ -36,7 +36,7 @@ namespace A
                         short[] rgb = BN.C(3, bytes, 0, XY.A);
                         if (context.E)
                         {
-                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1951551059, rgb, ImGearNativeDataTypes.BINARY, true));
+                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1951551059, rgb, ImGearNativeDataTypes.UNDEFINED, true));
                             return;
                         }
                         break;
@@ -45,7 +45,7 @@ namespace A
                     {
                         if (context.E)
                         {
-                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1951551059, bytes, ImGearNativeDataTypes.BINARY, true));
+                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1951551059, bytes, ImGearNativeDataTypes.UNDEFINED, true));
                             return;
                         }
                         break;
@@ -58,7 +58,7 @@ namespace A
             int gamma = ZY.G(data, 0, XY.A);
             if (context.E)
             {
-                context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1732332865, gamma, ImGearNativeDataTypes.UINT, false));
+                context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1732332865, gamma, ImGearNativeDataTypes.LONG, false));
             }
         }
 
@@ -66,10 +66,10 @@ namespace A
         {
             XY byteOrder = XY.A;
             int value = ZY.G(data, offset, byteOrder);
-            point.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789700, value, ImGearNativeDataTypes.UINT, false));
+            point.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789700, value, ImGearNativeDataTypes.LONG, false));
             offset += 4;
             value = ZY.G(data, offset, byteOrder);
-            point.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789701, value, ImGearNativeDataTypes.UINT, false));
+            point.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789701, value, ImGearNativeDataTypes.LONG, false));
             offset += 4;
         }
 
@@ -145,7 +145,7 @@ namespace A
                 if (profile != null)
                 {
                     profile = (byte[])BN.K(profile, profile.Length - 2);
-                    profileTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789695, profile, ImGearNativeDataTypes.BINARY, false));
+                    profileTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789695, profile, ImGearNativeDataTypes.UNDEFINED, false));
                 }
             }
             if (context.E)
@@ -165,7 +165,7 @@ namespace A
                         context.G.A = gray;
                         if (context.E)
                         {
-                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1649100612, gray, ImGearNativeDataTypes.USHORT, false));
+                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1649100612, gray, ImGearNativeDataTypes.SHORT, false));
                             return;
                         }
                         break;
@@ -183,7 +183,7 @@ namespace A
                             values[0] = (ushort)rgb[0];
                             values[1] = (ushort)rgb[1];
                             values[2] = (ushort)rgb[2];
-                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1649100612, values, ImGearNativeDataTypes.USHORT, false));
+                            context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1649100612, values, ImGearNativeDataTypes.SHORT, false));
                             return;
                         }
                         break;
@@ -338,7 +338,7 @@ namespace A
         private int LFB(byte[] data, int offset, ImGearMetadataTree tree, ImGearPNGTagIDs tagId)
         {
             ushort value = (ushort)ZY.C(data, offset, XY.A);
-            ImGearMetadataLeaf node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)tagId, value, ImGearNativeDataTypes.USHORT, false);
+            ImGearMetadataLeaf node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)tagId, value, ImGearNativeDataTypes.SHORT, false);
             tree.Children.Add(node);
             return offset + 2;
         }
@@ -372,7 +372,7 @@ namespace A
             int entrySize = isEightBit ? 6 : 10;
             int entryCount = (length - offset) / entrySize;
             int extraBytes = (length - offset) % entrySize;
-            ImGearMetadataLeaf node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789715, entryCount, ImGearNativeDataTypes.UINT, true);
+            ImGearMetadataLeaf node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789715, entryCount, ImGearNativeDataTypes.LONG, true);
             tree.Children.Add(node);
             int i;
             if (isEightBit)
@@ -431,7 +431,7 @@ namespace A
                 {
                     histogram[i] = (ushort)ZY.C(data, i * 2, XY.A);
                 }
-                ImGearMetadataLeaf node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1749635924, histogram, ImGearNativeDataTypes.USHORT, true);
+                ImGearMetadataLeaf node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1749635924, histogram, ImGearNativeDataTypes.SHORT, true);
                 context.I.Children.Add(node);
             }
         }
@@ -443,7 +443,7 @@ namespace A
             {
                 timeTree = new ImGearMetadataTree(ImGearMetadataFormats.PNG, 1950960965);
                 ushort year = (ushort)ZY.C(data, 0, XY.A);
-                timeTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789722, year, ImGearNativeDataTypes.USHORT, false));
+                timeTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789722, year, ImGearNativeDataTypes.SHORT, false));
                 timeTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789723, data[2], ImGearNativeDataTypes.BYTE, false));
                 timeTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789724, data[3], ImGearNativeDataTypes.BYTE, false));
                 timeTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789725, data[4], ImGearNativeDataTypes.BYTE, false));
@@ -582,12 +582,12 @@ namespace A
                     int component = MWB.UFB(data, length, ref offset, "Red", XY.A);
                     if (offset > 0)
                     {
-                        node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789732, component, ImGearNativeDataTypes.INT, false);
+                        node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789732, component, ImGearNativeDataTypes.SLONG, false);
                         paletteTree.Children.Add(node);
                         component = MWB.UFB(data, length, ref offset, "Green", XY.A);
                         if (offset > 0)
                         {
-                            node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789733, component, ImGearNativeDataTypes.INT, false);
+                            node = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789733, component, ImGearNativeDataTypes.SLONG, false);
                             paletteTree.Children.Add(node);
                             byte value = MWB.XFB(data, length, ref offset, "Blue");
                             if (offset > 0)

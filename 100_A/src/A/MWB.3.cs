@@ -21,7 +21,7 @@ namespace A {
                         tree.Children.Add(leaf);
                         Byte[] signature = BGB(data, length, ref position);
                         if (position > 0) {
-                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789746, signature, ImGearNativeDataTypes.UINT8, false);
+                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789746, signature, ImGearNativeDataTypes.BYTE, false);
                             tree.Children.Add(leaf);
                             Byte[] payload = CGB(data, length, ref position);
                             if (position > 0) {
@@ -64,7 +64,7 @@ namespace A {
                 int position = 0;
                 Byte value = XFB(data, length, ref position, KBC.B(12882));
                 if (position > 0) {
-                    ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789742, value, ImGearNativeDataTypes.UINT8, false);
+                    ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789742, value, ImGearNativeDataTypes.BYTE, false);
                     tree.Children.Add(leaf);
                     value = XFB(data, length, ref position, KBC.B(12913));
                     if (position > 0) {
@@ -72,7 +72,7 @@ namespace A {
                         tree.Children.Add(leaf);
                         UInt16 word = EGB(data, length, ref position, KBC.B(12934));
                         if (position > 0) {
-                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789744, word, ImGearNativeDataTypes.UINT16, false);
+                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789744, word, ImGearNativeDataTypes.SHORT, false);
                             tree.Children.Add(leaf);
                         }
                     }
@@ -92,14 +92,14 @@ namespace A {
             }
             value = ZY.G(data, 0, XY.B);
             if (chunk.E) {
-                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789728, value, ImGearNativeDataTypes.INT32, false));
+                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789728, value, ImGearNativeDataTypes.SLONG, false));
             }
             value = ZY.G(data, 4, XY.B);
             if (chunk.E) {
-                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789729, value, ImGearNativeDataTypes.INT32, false));
+                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789729, value, ImGearNativeDataTypes.SLONG, false));
             }
             if (chunk.E) {
-                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789730, data[8], ImGearNativeDataTypes.UINT8, false));
+                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789730, data[8], ImGearNativeDataTypes.BYTE, false));
             }
         }
 
@@ -142,35 +142,35 @@ namespace A {
                 int position = 0;
                 int signedValue = UFB(data, length, ref position, KBC.B(12955), XY.A);
                 if (position > 0) {
-                    ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789748, signedValue, ImGearNativeDataTypes.INT32, false);
+                    ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789748, signedValue, ImGearNativeDataTypes.SLONG, false);
                     tree.Children.Add(leaf);
                     signedValue = UFB(data, length, ref position, KBC.B(12982), XY.A);
                     if (position > 0) {
-                        leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789749, signedValue, ImGearNativeDataTypes.INT32, false);
+                        leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789749, signedValue, ImGearNativeDataTypes.SLONG, false);
                         tree.Children.Add(leaf);
                         uint unsignedValue = IGB(data, length, ref position, KBC.B(13007), XY.A);
                         if (position > 0) {
-                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789750, unsignedValue, ImGearNativeDataTypes.UINT32, false);
+                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789750, unsignedValue, ImGearNativeDataTypes.LONG, false);
                             tree.Children.Add(leaf);
                             unsignedValue = IGB(data, length, ref position, KBC.B(13028), XY.A);
                             if (position > 0) {
-                                leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789751, unsignedValue, ImGearNativeDataTypes.UINT32, false);
+                                leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789751, unsignedValue, ImGearNativeDataTypes.LONG, false);
                                 tree.Children.Add(leaf);
                                 Byte flag = XFB(data, length, ref position, KBC.B(13051));
                                 if (position > 0) {
-                                    leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789752, flag, ImGearNativeDataTypes.UINT8, false);
+                                    leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789752, flag, ImGearNativeDataTypes.BYTE, false);
                                     tree.Children.Add(leaf);
                                     flag = XFB(data, length, ref position, KBC.B(13072));
                                     if (position > 0) {
-                                        leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789753, flag, ImGearNativeDataTypes.UINT8, false);
+                                        leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789753, flag, ImGearNativeDataTypes.BYTE, false);
                                         tree.Children.Add(leaf);
                                         Byte[] triple = EFB(data, length, ref position, 3, KBC.B(13095));
                                         if (position > 0) {
-                                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789754, triple, ImGearNativeDataTypes.UINT8, false);
+                                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789754, triple, ImGearNativeDataTypes.BYTE, false);
                                             tree.Children.Add(leaf);
                                             triple = EFB(data, length, ref position, 3, KBC.B(13128));
                                             if (position > 0) {
-                                                leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789755, triple, ImGearNativeDataTypes.UINT8, false);
+                                                leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789755, triple, ImGearNativeDataTypes.BYTE, false);
                                                 tree.Children.Add(leaf);
                                                 String text = JGB(data, length, ref position);
                                                 if (position > 0) {
@@ -226,7 +226,7 @@ namespace A {
             }
             compressionMethod = data[position++];
             if (chunk.E) {
-                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789705, compressionMethod, ImGearNativeDataTypes.UINT8, false));
+                tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789705, compressionMethod, ImGearNativeDataTypes.BYTE, false));
             }
             status = UGB(stream, offset + keywordLength + 2, length - keywordLength - 2, ref inflated, ref inflatedLength);
             if (status == 0) {
@@ -269,7 +269,7 @@ namespace A {
                 if (compressionFlag > 1) {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_FILE_FORMAT, KBC.B(13517));
                 }
-                ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789708, compressionFlag, ImGearNativeDataTypes.UINT8, false);
+                ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789708, compressionFlag, ImGearNativeDataTypes.BYTE, false);
                 tree.Children.Add(leaf);
             } else {
                 ImGearWarning.D(ImGearErrorCodes.INVALID_FILE_FORMAT, KBC.B(13763));
@@ -285,7 +285,7 @@ namespace A {
                 if (compressionMethod != 0) {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_FILE_FORMAT, KBC.B(13969));
                 }
-                ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789709, compressionMethod, ImGearNativeDataTypes.UINT8, false);
+                ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789709, compressionMethod, ImGearNativeDataTypes.BYTE, false);
                 tree.Children.Add(leaf);
             } else {
                 ImGearWarning.D(ImGearErrorCodes.INVALID_FILE_FORMAT, KBC.B(14119));

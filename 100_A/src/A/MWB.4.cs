@@ -861,7 +861,7 @@ internal partial class MWB : KY
     {
         if (pageIndex != 0)
         {
-            ImGearException.ThrowError(ImGearErrorCodes.InvalidImageIndex);
+            ImGearException.ThrowError(ImGearErrorCodes.ERR_IMAGE_ID_NOT_FOUND);
         }
 
         if (metadata.Format != ImGearMetadataFormats.PNG)
@@ -970,7 +970,7 @@ internal partial class MWB : KY
         {
             if (codec == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.UnsupportedCompression, KBC.B(95), 14, (int)compression);
+                ImGearException.ThrowError(ImGearErrorCodes.FORMAT_COMPRESSION_NOT_SUPPORTED, KBC.B(95), 14, (int)compression);
             }
 
             MWB.EWB header;
@@ -1067,7 +1067,7 @@ internal partial class MWB : KY
                 header.C = codec.C[0];
                 break;
             default:
-                ImGearException.ThrowError(ImGearErrorCodes.UnsupportedCompression, KBC.B(15826), 0, 0);
+                ImGearException.ThrowError(ImGearErrorCodes.FORMAT_COMPRESSION_NOT_SUPPORTED, KBC.B(15826), 0, 0);
                 break;
         }
 

@@ -87,7 +87,7 @@ namespace A {
             unit = 1;
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(ImGearPNGTagIDs.SCALUnit);
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT8 && metadataLeaf.Data != null) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE && metadataLeaf.Data != null) {
                     if (metadataLeaf.Data is byte)
                     {
                         unit = (byte)metadataLeaf.Data;
@@ -220,7 +220,7 @@ namespace A {
             byte[] result = (new byte[3]);
             ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFXAuthenticationCode) : ((Enum)ImGearGIFTagIDs.ApplicationAuthenticationCode));
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT8) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE) {
                     if (metadataLeaf.Data != null && metadataLeaf.Data is byte[])
                     {
                         byte[] array = (byte[])metadataLeaf.Data;
@@ -260,7 +260,7 @@ namespace A {
             result = new byte[0];
             ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFXData) : ((Enum)ImGearGIFTagIDs.ApplicationData));
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.ARRAY8 && metadataLeaf.Data != null) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UNDEFINED && metadataLeaf.Data != null) {
                     if (metadataLeaf.Data is byte[])
                     {
                         // The leaf's own array is returned, not a copy.
@@ -365,7 +365,7 @@ namespace A {
             result = 0;
             ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFGDisposalMethod) : ((Enum)ImGearGIFTagIDs.GraphicControlDisposalMethod));
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT8 && metadataLeaf.Data != null && metadataLeaf.Data is byte) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE && metadataLeaf.Data != null && metadataLeaf.Data is byte) {
                     result = (byte)metadataLeaf.Data;
                 }
                 else {
@@ -401,17 +401,17 @@ namespace A {
             return result;
         }
         /// <summary>
-        /// Returns the delay time as 2 bytes written with XY.LittleEndian. Both bytes stay zero
+        /// Returns the delay time as 2 bytes written with XY.A. Both bytes stay zero
         /// when the leaf is missing or mistyped.
         /// </summary>
         static byte[] KKB(ImGearMetadataTree tree, bool isGif){
             byte[] result = (new byte[2]);
             ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFGDelayTime) : ((Enum)ImGearGIFTagIDs.GraphicControlDelayTime));
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT16 && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.SHORT && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
                     // The cast from ushort to short keeps all 16 bits. For example, 40000 becomes
                     // -25536 with an unchanged bit pattern, so no delay value is lost.
-                    ZY.O((short)(ushort)metadataLeaf.Data, result, 0, XY.LittleEndian);
+                    ZY.O((short)(ushort)metadataLeaf.Data, result, 0, XY.A);
                 }
                 else {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, KBC.B(27872));
@@ -479,7 +479,7 @@ namespace A {
             }
         }
         /// <summary>
-        /// Returns a 4-byte field for a signed INT32 leaf, written with XY.BigEndian. Unlike the
+        /// Returns a 4-byte field for a signed INT32 leaf, written with XY.B. Unlike the
         /// GIF delay and the QKB and RKB fields, this one is not little-endian. A missing or
         /// mistyped leaf leaves all 4 bytes zero.
         /// </summary>
@@ -487,8 +487,8 @@ namespace A {
             byte[] result = (new byte[4]);
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(tagId);
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.INT32 && metadataLeaf.Data != null && metadataLeaf.Data is int) {
-                    ZY.O((int)metadataLeaf.Data, result, 0, XY.BigEndian);
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.SLONG && metadataLeaf.Data != null && metadataLeaf.Data is int) {
+                    ZY.O((int)metadataLeaf.Data, result, 0, XY.B);
                 }
                 else {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(28414));
@@ -509,7 +509,7 @@ namespace A {
             result = 0;
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(ImGearPNGTagIDs.OFFSUnit);
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT8 && metadataLeaf.Data != null) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE && metadataLeaf.Data != null) {
                     if (metadataLeaf.Data is byte)
                     {
                         result = (byte)metadataLeaf.Data;
@@ -576,7 +576,7 @@ namespace A {
 
             ImGearMetadataTree root = (ImGearMetadataTree)head.Child;
             ImGearMetadataLeaf metadataLeaf = root.Children.L(ImGearPNGTagIDs.FRAC);
-            if (metadataLeaf == null || !(metadataLeaf.NativeType is ImGearNativeDataTypes) || (ImGearNativeDataTypes)metadataLeaf.NativeType != ImGearNativeDataTypes.ARRAY8 || metadataLeaf.Data == null || !(metadataLeaf.Data is byte[])) {
+            if (metadataLeaf == null || !(metadataLeaf.NativeType is ImGearNativeDataTypes) || (ImGearNativeDataTypes)metadataLeaf.NativeType != ImGearNativeDataTypes.UNDEFINED || metadataLeaf.Data == null || !(metadataLeaf.Data is byte[])) {
                 return;
             }
 
@@ -586,7 +586,7 @@ namespace A {
         }
         /// <summary>
         /// isShort selects whether a UINT16 or an INT32 leaf is expected. Either way the result is
-        /// 4 bytes written with XY.LittleEndian. A ushort widens to int with no sign change, so
+        /// 4 bytes written with XY.A. A ushort widens to int with no sign change, so
         /// 65535 stays 65535. A leaf of the wrong type writes zero and warns. An absent leaf leaves
         /// all 4 bytes zero.
         /// </summary>
@@ -596,21 +596,21 @@ namespace A {
             if (metadataLeaf != null) {
                 int value = 0;
                 if (isShort) {
-                    if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT16 && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
+                    if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.SHORT && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
                         value = (ushort)metadataLeaf.Data;
                     }
                     else {
                         ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(29132));
                     }
                 }
-                else if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.INT32 && metadataLeaf.Data != null && metadataLeaf.Data is int) {
+                else if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.SLONG && metadataLeaf.Data != null && metadataLeaf.Data is int) {
                     value = (int)metadataLeaf.Data;
                 }
                 else {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(29132));
                 }
 
-                ZY.O(value, result, 0, XY.LittleEndian);
+                ZY.O(value, result, 0, XY.A);
             }
             else {
                 ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(29274));
@@ -620,7 +620,7 @@ namespace A {
         }
         /// <summary>
         /// The unsigned counterpart of QKB. It expects UINT16 or UINT32 and always returns 4 bytes
-        /// written with XY.LittleEndian.
+        /// written with XY.A.
         /// </summary>
         static byte[] RKB(ImGearMetadataTree tree, Enum tagId, string fieldName, bool isShort){
             byte[] result = (new byte[4]);
@@ -628,21 +628,21 @@ namespace A {
             if (metadataLeaf != null) {
                 uint value = 0u;
                 if (isShort) {
-                    if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT16 && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
+                    if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.SHORT && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
                         value = (ushort)metadataLeaf.Data;
                     }
                     else {
                         ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(29132));
                     }
                 }
-                else if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT32 && metadataLeaf.Data != null && metadataLeaf.Data is uint) {
+                else if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.LONG && metadataLeaf.Data != null && metadataLeaf.Data is uint) {
                     value = (uint)metadataLeaf.Data;
                 }
                 else {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(29132));
                 }
 
-                ZY.O(value, result, 0, XY.LittleEndian);
+                ZY.O(value, result, 0, XY.A);
             }
             else {
                 ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(29274));
@@ -659,7 +659,7 @@ namespace A {
             result = 0;
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(tagId);
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT8 && metadataLeaf.Data != null && metadataLeaf.Data is byte) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE && metadataLeaf.Data != null && metadataLeaf.Data is byte) {
                     result = (byte)metadataLeaf.Data;
                 }
                 else {
@@ -681,7 +681,7 @@ namespace A {
             byte[] result = (new byte[3]);
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(tagId);
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UINT8 && metadataLeaf.Data != null && metadataLeaf.Data is byte[])
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE && metadataLeaf.Data != null && metadataLeaf.Data is byte[])
                 {
                     byte[] array = (byte[])metadataLeaf.Data;
                     if (array.Length < 3) {

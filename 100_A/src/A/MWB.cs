@@ -171,18 +171,18 @@ namespace A
 
 			ImGearRasterPage page = null;
 			int[] depths = null;
-			ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorSpaceINVALID);
+			ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.NONE);
 			int depth = 0;
 			int bitDepth = png.EJ.A.C;
 			bool keepAlpha = png.EJ.H;
 			int channels = 0;
-			ImGearColorSpaceIDs colorSpaceId = ImGearColorSpaceIDs.ImGearColorSpaceINVALID;
+			ImGearColorSpaceIDs colorSpaceId = ImGearColorSpaceIDs.NONE;
 			switch (png.EJ.A.D)
 			{
 				case MWB.HWB.B:
 					depths = new int[3];
 					depths[0] = depths[1] = depths[2] = bitDepth;
-					colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorSpaceRGB);
+					colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
 					break;
 				case MWB.HWB.E:
 					if (keepAlpha)
@@ -193,7 +193,7 @@ namespace A
 					else
 					{
 						channels = 3;
-						colorSpaceId = ImGearColorSpaceIDs.ImGearColorSpaceRGB;
+						colorSpaceId = ImGearColorSpaceIDs.RGB;
 					}
 					depths = new int[channels];
 					for (int j = 0; j < channels; j++)
@@ -235,7 +235,7 @@ namespace A
 					}
 					if (png.EJ.A.D == MWB.HWB.A)
 					{
-						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorSpaceGray);
+						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
 					}
 					else
 					{
@@ -251,7 +251,7 @@ namespace A
 					else
 					{
 						channels = 1;
-						colorSpaceId = ImGearColorSpaceIDs.ImGearColorSpaceGray;
+						colorSpaceId = ImGearColorSpaceIDs.Gy;
 					}
 					depths = new int[channels];
 					for (int k = 0; k < channels; k++)
@@ -319,7 +319,7 @@ namespace A
 					}
 					catch (Exception ex)
 					{
-						ImGearWarning.D(ImGearErrorCodes.ICCProfileError, ex.Message);
+						ImGearWarning.D(ImGearErrorCodes.CANT_READ_PROFILE, ex.Message);
 					}
 				}
 			}
@@ -432,14 +432,14 @@ namespace A
 		{
 			info.D.XDenominator = 1;
 			info.D.YDenominator = 1;
-			info.D.Units = ImGearResolutionUnits.None;
+			info.D.Units = ImGearResolutionUnits.NO_ABS;
 		}
 
 		void JEB(FH stream, ref MWB.JWB image, ref MWB.BWB info, ImGearRGBQuad[] palette)
 		{
 			XY savedByteOrder = stream.FC;
-			stream.FC = XY.rU;
-			stream.SB(8L, EZ.rU);
+			stream.FC = XY.B;
+			stream.SB(8L, EZ.B);
 			info.C = 0;
 			byte[] type = new byte[5];
 			long chunkStart = 0L;
@@ -463,7 +463,7 @@ namespace A
 						if (name == KBC.B(9950))
 						{
 							data = null;
-							stream.SB((long)length, EZ.rU);
+							stream.SB((long)length, EZ.B);
 							int crc = stream.JC();
 							if (info.C == 0)
 							{
@@ -632,8 +632,8 @@ namespace A
 		ImGearMetadataTree KEB(ref MWB.ZVB header, byte[] data, int length, bool createMetadata)
 		{
 			ImGearMetadataTree result = null;
-			header.A = ZY.G(data, 0, XY.rU);
-			header.B = ZY.G(data, 4, XY.rU);
+			header.A = ZY.G(data, 0, XY.B);
+			header.B = ZY.G(data, 4, XY.B);
 			header.C = data[8];
 			header.D = (MWB.HWB)data[9];
 			header.E = data[10];
@@ -648,43 +648,43 @@ namespace A
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789684,
 					header.A, 
-					ImGearNativeDataTypes.UInt32, 
+					ImGearNativeDataTypes.LONG, 
 					true));
 				result.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789685,
 					header.B,
-					ImGearNativeDataTypes.UInt32, 
+					ImGearNativeDataTypes.LONG, 
 					true));
 				result.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789686,
 					header.C,
-					ImGearNativeDataTypes.UInt8, 
+					ImGearNativeDataTypes.BYTE, 
 					true));
 				result.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789687,
 					(byte)header.D,
-					ImGearNativeDataTypes.UInt8,
+					ImGearNativeDataTypes.BYTE,
 					true));
 				result.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789688,
 					header.E,
-					ImGearNativeDataTypes.UInt8, 
+					ImGearNativeDataTypes.BYTE, 
 					true));
 				result.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789689,
 					header.F,
-					ImGearNativeDataTypes.UInt8, 
+					ImGearNativeDataTypes.BYTE, 
 					true));
 				result.Children.Add(new ImGearMetadataLeaf(
 					ImGearMetadataFormats.PNGTag, 
 					(int)1883789690,
 					header.G,
-					ImGearNativeDataTypes.UInt8, 
+					ImGearNativeDataTypes.BYTE, 
 					true));
 			}
 			return result;
@@ -763,9 +763,9 @@ namespace A
 			byte[] bytes = new byte[4];
 			if (leaf != null)
 			{
-				if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.UInt32 && leaf.Data != null && leaf.Data is uint)
+				if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.LONG && leaf.Data != null && leaf.Data is uint)
 				{
-					ZY.O((uint)leaf.Data, bytes, 0, XY.rU);
+					ZY.O((uint)leaf.Data, bytes, 0, XY.B);
 				}
 				else
 				{
@@ -784,7 +784,7 @@ namespace A
 			byte value = 0;
 			if (leaf != null)
 			{
-				if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.UInt8 && leaf.Data != null && leaf.Data is byte)
+				if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.BYTE && leaf.Data != null && leaf.Data is byte)
 				{
 					value = (byte)leaf.Data;
 				}
@@ -826,20 +826,20 @@ namespace A
 
 		ImGearMetadataTree SEB(FH stream, ref MWB.YVB physical, ref ImGearResolution resolution, byte[] data, int length)
 		{
-			physical.A = ZY.G(data, 0, XY.rU);
-			physical.B = ZY.G(data, 4, XY.rU);
+			physical.A = ZY.G(data, 0, XY.B);
+			physical.B = ZY.G(data, 4, XY.B);
 			physical.C = data[8];
 			resolution.XNumerator = physical.A;
 			resolution.XDenominator = 1;
 			resolution.YNumerator = physical.B;
 			resolution.YDenominator = 1;
-			resolution.Units = ((physical.C != 1) ? ImGearResolutionUnits.None : ImGearResolutionUnits.DotsPerMeter);
+			resolution.Units = ((physical.C != 1) ? ImGearResolutionUnits.NO_ABS : ImGearResolutionUnits.DotsPerMeter);
 			ImGearMetadataTree result = new ImGearMetadataTree(
 				ImGearMetadataFormats.PNGTag, 
 				(int)1883789683);
-			result.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNGTag, (int)1883789691, (uint)physical.A, ImGearNativeDataTypes.UInt32, false));
-			result.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNGTag, (int)1883789692, (uint)physical.B, ImGearNativeDataTypes.UInt32, false));
-			result.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNGTag, (int)1883789693, physical.C, ImGearNativeDataTypes.UInt8, false));
+			result.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNGTag, (int)1883789691, (uint)physical.A, ImGearNativeDataTypes.LONG, false));
+			result.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNGTag, (int)1883789692, (uint)physical.B, ImGearNativeDataTypes.LONG, false));
+			result.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNGTag, (int)1883789693, physical.C, ImGearNativeDataTypes.BYTE, false));
 			return result;
 		}
 

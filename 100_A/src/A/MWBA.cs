@@ -22,27 +22,27 @@ namespace A
             result[2] = ZIB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Blue);
             result[3] = ZIB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Alpha);
             UInt16 frequency = AJB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Frequency);
-            ZY.O(frequency, result, 4, XY.YK);
+            ZY.O(frequency, result, 4, XY.B);
             return result;
         }
 
         /// <summary>
         /// Builds one palette entry for any depth other than 8: five two-byte values (R, G, B, A,
-        /// frequency), 10 bytes in total, each written through ZY.O in byte order XY.YK.
+        /// frequency), 10 bytes in total, each written through ZY.O in byte order XY.B.
         /// </summary>
         private static byte[] CJB(ImGearMetadataTree tree)
         {
             byte[] result = new byte[10];
             UInt16 component = AJB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Red);
-            ZY.O(component, result, 0, XY.YK);
+            ZY.O(component, result, 0, XY.B);
             component = AJB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Green);
-            ZY.O(component, result, 2, XY.YK);
+            ZY.O(component, result, 2, XY.B);
             component = AJB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Blue);
-            ZY.O(component, result, 4, XY.YK);
+            ZY.O(component, result, 4, XY.B);
             component = AJB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Alpha);
-            ZY.O(component, result, 6, XY.YK);
+            ZY.O(component, result, 6, XY.B);
             component = AJB(tree, ImGearPNGTagIDs.PNG_TAG_SuggestedPalette_Frequency);
-            ZY.O(component, result, 8, XY.YK);
+            ZY.O(component, result, 8, XY.B);
             return result;
         }
 
@@ -54,7 +54,7 @@ namespace A
         {
             if (head != null)
             {
-                if (head.Format == ImGearMetadataFormats.FormatPNG && head.Child != null)
+                if (head.Format == ImGearMetadataFormats.PNG && head.Child != null)
                 {
                     if (head.Child is ImGearMetadataTree)
                     {
@@ -139,7 +139,7 @@ namespace A
             ImGearMetadataLeaf node = tree.Children.L(ImGearPNGTagIDs.PNG_TAG_tIME_Year_uint16);
             if (node != null)
             {
-                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.NativeType_UINT16)
+                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.SHORT)
                 {
                     if (node.Data != null)
                     {
@@ -170,7 +170,7 @@ namespace A
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(tagId);
             if (metadataLeaf != null)
             {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.NativeType_UINT8 && metadataLeaf.Data != null && metadataLeaf.Data is byte)
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE && metadataLeaf.Data != null && metadataLeaf.Data is byte)
                 {
                     result = (byte)metadataLeaf.Data;
                     if (result < minimum)
@@ -199,7 +199,7 @@ namespace A
 
         private static void GJB(DWB writer, ImGearMetadataHead head)
         {
-            if (head != null && head.Format == ImGearMetadataFormats.FormatPNG && head.Child != null)
+            if (head != null && head.Format == ImGearMetadataFormats.PNG && head.Child != null)
             {
                 if (head.Child is ImGearMetadataTree)
                 {
@@ -208,11 +208,11 @@ namespace A
                     if (metadataHead != null)
                     {
                         // The time record is 7 bytes: a 2-byte year written through ZY.O with byte
-                        // order XY.YK, then month, day, hour, minute and second, one byte each.
+                        // order XY.B, then month, day, hour, minute and second, one byte each.
                         byte[] time = new byte[7];
 
                         UInt16 yearLastChanged = EJB(metadataHead);
-                        ZY.O(yearLastChanged, time, 0, XY.YK);
+                        ZY.O(yearLastChanged, time, 0, XY.B);
 
                         byte encoded_val1_monthLastChanged = FJB(metadataHead, ImGearPNGTagIDs.PNG_TAG_tIME_Month_uint8, 1, 12);
                         time[2] = encoded_val1_monthLastChanged;
@@ -251,7 +251,7 @@ namespace A
             ImGearMetadataLeaf node2 = tree.Children.L(tagId);
             if (node2 != null)
             {
-                if (node2.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node2.NativeType == ImGearNativeDataTypes.NativeType_STRING)
+                if (node2.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node2.NativeType == ImGearNativeDataTypes.STRING)
                 {
                     if (node2.Data != null && node2.Data is String)
                     {
@@ -277,7 +277,7 @@ namespace A
             ImGearMetadataLeaf node2 = tree.Children.L(tagId);
             if (node2 != null)
             {
-                if (node2.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node2.NativeType == ImGearNativeDataTypes.NativeType_STRING)
+                if (node2.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node2.NativeType == ImGearNativeDataTypes.STRING)
                 {
                     if (node2.Data != null)
                     {
@@ -302,7 +302,7 @@ namespace A
         {
             if (head != null)
             {
-                if (head.Format == ImGearMetadataFormats.FormatPNG)
+                if (head.Format == ImGearMetadataFormats.PNG)
                 {
                     if (head.Child != null)
                     {
@@ -349,7 +349,7 @@ namespace A
             ImGearMetadataLeaf node = tree.Children.L(ImGearPNGTagIDs.PNG_TAG_CompressedText_CompMethod_uint8);
             if (node != null)
             {
-                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.NativeType_UINT8 && node.Data != null && node.Data is byte)
+                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.BYTE && node.Data != null && node.Data is byte)
                 {
                     compressionMethod = (byte)node.Data;
                     if (compressionMethod != 0)
@@ -373,7 +373,7 @@ namespace A
         {
             if (head != null)
             {
-                if (head.Format == ImGearMetadataFormats.FormatPNG)
+                if (head.Format == ImGearMetadataFormats.PNG)
                 {
                     if (head.Child != null)
                     {
@@ -439,7 +439,7 @@ namespace A
             byte result = 0;
             if (leaf != null)
             {
-                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.NativeType_UINT8)
+                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.BYTE)
                 {
                     // This is a direct cast after only the type tag is checked, unlike the other
                     // readers, which also check that Data is a byte.
@@ -471,7 +471,7 @@ namespace A
             byte result = 0;
             if (leaf != null)
             {
-                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.NativeType_UINT8)
+                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.BYTE)
                 {
                     result = (byte)leaf.Data;
                     if (result != 0)
@@ -501,7 +501,7 @@ namespace A
             string result = string.Empty;
             if (leaf != null)
             {
-                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.NativeType_STRING)
+                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.STRING)
                 {
                     result = (string)leaf.Data;
                 }
@@ -526,7 +526,7 @@ namespace A
             string result = string.Empty;
             if (leaf != null)
             {
-                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.NativeType_STRING)
+                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.STRING)
                 {
                     result = (string)leaf.Data;
                 }
@@ -547,7 +547,7 @@ namespace A
             string result = string.Empty;
             if (leaf != null)
             {
-                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.NativeType_STRING)
+                if (leaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)leaf.NativeType == ImGearNativeDataTypes.STRING)
                 {
                     result = (string)leaf.Data;
                 }
@@ -624,7 +624,7 @@ namespace A
             // Only non-PNG metadata is converted and written as one international text record
             // under a fixed keyword. PNG-format metadata returns false here and is left to the
             // tag-by-tag writers.
-            if (page.Metadata.Format != ImGearMetadataFormats.FormatPNG)
+            if (page.Metadata.Format != ImGearMetadataFormats.PNG)
             {
                 ImGearMetadataTree metadataRoot = HSB.AC(page.Metadata);
                 if (metadataRoot != null)
@@ -656,7 +656,7 @@ namespace A
         private static bool TJB(DWB writer, ImGearMetadataHead head, KWB compression)
         {
             bool result = false;
-            if (head.Format != ImGearMetadataFormats.FormatPNG)
+            if (head.Format != ImGearMetadataFormats.PNG)
             {
                 ImGearMetadataTree metadataRoot = HSB.AC(head);
                 if (metadataRoot != null)
@@ -722,12 +722,12 @@ namespace A
         {
             if (page.Metadata.Child != null)
             {
-                if (page.Metadata.Child.Format == ImGearMetadataFormats.FormatPNG && page.Metadata.Child is ImGearMetadataTree)
+                if (page.Metadata.Child.Format == ImGearMetadataFormats.PNG && page.Metadata.Child is ImGearMetadataTree)
                 {
                     ImGearMetadataTree tagSetMetadata = (ImGearMetadataTree)page.Metadata.Child;
                     foreach (ImGearMetadataNode node in tagSetMetadata.Children)
                     {
-                        if (node is ImGearMetadataTree && node.Format == ImGearMetadataFormats.FormatPNG && node.Tag == (int)ImGearPNGTagIDs.PNG_TAG_InternationalTextualData)
+                        if (node is ImGearMetadataTree && node.Format == ImGearMetadataFormats.PNG && node.Tag == (int)ImGearPNGTagIDs.PNG_TAG_InternationalTextualData)
                         {
                             ImGearMetadataTree textTag = (ImGearMetadataTree)node;
                             // HJB falls back to a default keyword with a warning, so a record is
@@ -761,14 +761,14 @@ namespace A
         {
             if (head != null)
             {
-                if (head.Child != null && head.Child.Format == ImGearMetadataFormats.FormatPNG)
+                if (head.Child != null && head.Child.Format == ImGearMetadataFormats.PNG)
                 {
                     if (head.Child is ImGearMetadataTree)
                     {
                         ImGearMetadataTree tagSetMetadata = (ImGearMetadataTree)head.Child;
                         foreach (ImGearMetadataNode node in tagSetMetadata.Children)
                         {
-                            if (node is ImGearMetadataTree && node.Format == ImGearMetadataFormats.FormatPNG && node.Tag == (int)ImGearPNGTagIDs.PNG_TAG_InternationalTextualData)
+                            if (node is ImGearMetadataTree && node.Format == ImGearMetadataFormats.PNG && node.Tag == (int)ImGearPNGTagIDs.PNG_TAG_InternationalTextualData)
                             {
                                 ImGearMetadataTree textTag = (ImGearMetadataTree)node;
                                 byte[] keyWord = HJB(textTag, ImGearPNGTagIDs.PNG_TAG_International_Keyword_string);
@@ -803,7 +803,7 @@ namespace A
             ImGearMetadataLeaf textTag = tree.Children.L(ImGearPNGTagIDs.PNG_TAG_Title_Keyword_string);
             if (textTag != null)
             {
-                if (textTag.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)textTag.NativeType == ImGearNativeDataTypes.NativeType_STRING && textTag.Data != null && textTag.Data is String)
+                if (textTag.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)textTag.NativeType == ImGearNativeDataTypes.STRING && textTag.Data != null && textTag.Data is String)
                 {
                     string title = textTag.Data as string;
                     if (title.Length > PK)
@@ -829,7 +829,7 @@ namespace A
 
         /// <summary>
         /// A missing value or the wrong type yields 0 with a warning, and the tag name is prefixed
-        /// to the warning text. The value is written through ZY.P using byte order XY.YK.
+        /// to the warning text. The value is written through ZY.P using byte order XY.B.
         /// </summary>
         private static byte[] WJB(ImGearMetadataTree tree, ImGearPNGTagIDs tagId, string tagName)
         {
@@ -839,7 +839,7 @@ namespace A
             {
                 // The type tag must be UINT32 while the stored object is an Int32. Both checks are
                 // needed, or the value falls back to 0.
-                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.NativeType_UINT32 && node.Data != null && node.Data is Int32)
+                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.LONG && node.Data != null && node.Data is Int32)
                 {
                     data = (Int32)node.Data;
                 }
@@ -852,7 +852,7 @@ namespace A
             {
                 ImGearWarning.D(ImGearErrorCodes.STR_ERROR_LOAD_IMG, tagName + KBC.B(24010));
             }
-            byte[] result = ZY.P(data, XY.YK);
+            byte[] result = ZY.P(data, XY.B);
             return result;
         }
 
@@ -865,7 +865,7 @@ namespace A
             ImGearMetadataLeaf node = tree.Children.L(tagId);
             if (node != null)
             {
-                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.NativeType_UINT8 && node.Data != null && node.Data is byte)
+                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.BYTE && node.Data != null && node.Data is byte)
                 {
                     data = (byte)node.Data;
                 }
@@ -891,7 +891,7 @@ namespace A
             ImGearMetadataLeaf node = tree.Children.L(ImGearPNGTagIDs.PNG_TAG_TransparentIndex);
             if (node != null)
             {
-                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.NativeType_STRING)
+                if (node.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)node.NativeType == ImGearNativeDataTypes.STRING)
                 {
                     if (node.Data != null && node.Data is String)
                     {

@@ -55,7 +55,7 @@ namespace A
                 stream.FC = state;
 
                 //Fix position
-                stream.SB(start + B - 2, EZ.Z);
+                stream.SB(start + B - 2, EZ.A);
             }
 
             /// <summary>
@@ -76,7 +76,7 @@ namespace A
                 stream.FC = state;
 
                 //Fix position
-                stream.SB(start + B - 2, EZ.Z);
+                stream.SB(start + B - 2, EZ.A);
 
                 return result;
             }
@@ -107,10 +107,10 @@ namespace A
 
             public override ImGearMetadataNode PC()
             {
-                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.IMG_META_JPEG, (int)this.A);
+                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, (int)this.A);
 
-                int stringIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
-                    (int)ImGearJPEGTagIDs.TAG_STRING, HB, ImGearNativeDataTypes.IMG_DATA_TYPE_ASCII, true));
+                int stringIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
+                    (int)ImGearJPEGTagIDs.TAG_STRING, HB, ImGearNativeDataTypes.ASCII, true));
 
                 if (FC.A != null)
                 {
@@ -204,9 +204,9 @@ namespace A
 
             public static ImGearMetadataTree XD()
             {
-                ImGearMetadataTree segment = new ImGearMetadataTree(ImGearMetadataFormats.IMG_META_JPEG, 0xFFE1);
-                segment.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
-                    (int)ImGearJPEGTagIDs.TAG_STRING, KBC.B(9718), ImGearNativeDataTypes.IMG_DATA_TYPE_ASCII, true));
+                ImGearMetadataTree segment = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, 0xFFE1);
+                segment.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
+                    (int)ImGearJPEGTagIDs.TAG_STRING, KBC.B(9718), ImGearNativeDataTypes.ASCII, true));
 
                 ImGearMetadataTree data = XVB.W();
 
@@ -217,7 +217,7 @@ namespace A
 
             public void YD(ImGearPage page, FX options)
             {
-                XVB.Y(FC.A, page, ImGearCompressions.IMG_COMPRESSION_DCT, options);
+                XVB.Y(FC.A, page, ImGearCompressions.JPEG, options);
             }
         }
 
@@ -264,23 +264,23 @@ namespace A
             {
                 string signature = NQ.E(12, data, 0);
 
-                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.IMG_META_JPEG, 0xFFE2);
+                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, 0xFFE2);
 
-                int signatureIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
+                int signatureIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
                     (int)ImGearJPEGTagIDs.TAG_PROFILE_STRING,
-                    signature, ImGearNativeDataTypes.IMG_DATA_TYPE_ASCII, false));
+                    signature, ImGearNativeDataTypes.ASCII, false));
 
                 byte currentPage = this.data[12];
-                int pageIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
-                   (int)ImGearJPEGTagIDs.TAG_CURRENT_PAGE, currentPage, ImGearNativeDataTypes.IMG_DATA_TYPE_UINT8, false));
+                int pageIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
+                   (int)ImGearJPEGTagIDs.TAG_CURRENT_PAGE, currentPage, ImGearNativeDataTypes.BYTE, false));
 
                 // Everything after the 14-byte header is profile data. A segment shorter than 14
                 // bytes makes this length negative and throws.
                 byte[] profile = new byte[this.data.Length - 14];
                 Array.Copy(this.data, 14, profile, 0, this.data.Length - 14);
 
-                int profileIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
-                    (int)ImGearJPEGTagIDs.TAG_PROFILE, profile, ImGearNativeDataTypes.IMG_DATA_TYPE_UINT8, false));
+                int profileIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
+                    (int)ImGearJPEGTagIDs.TAG_PROFILE, profile, ImGearNativeDataTypes.BYTE, false));
 
                 return tree;
             }
@@ -339,11 +339,11 @@ namespace A
 
                 // Rewinds to the start so C holds the whole payload, signature included. That lets
                 // QC write it back unchanged, with length = data + 2.
-                stream.SB(start, EZ.Z);
+                stream.SB(start, EZ.A);
                 this.C = stream.PC(B - 2);
 
                 //Fix position
-                stream.SB(start + B - 2, EZ.Z);
+                stream.SB(start + B - 2, EZ.A);
             }
 
             public override void RC(FH stream)
@@ -362,9 +362,9 @@ namespace A
 
             public override ImGearMetadataNode PC()
             {
-                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.IMG_META_JPEG, (int)this.A);
-                int dataIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
-                   (int)ImGearJPEGTagIDs.TAG_IFF, this.C, ImGearNativeDataTypes.IMG_DATA_TYPE_UINT8, false));
+                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, (int)this.A);
+                int dataIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
+                   (int)ImGearJPEGTagIDs.TAG_IFF, this.C, ImGearNativeDataTypes.BYTE, false));
 
                 return tree;
             }
@@ -514,10 +514,10 @@ namespace A
                 byte[] signature = stream.PC(KBC.B(6989).Length);
                 HB = NQ.E(signature.Length, signature, 0);
 
-                resourceTree = WXB.F(stream, ImGearMetadataFormats.IMG_META_JPEG, (int)ImGearJPEGTagIDs.TAG_TIFFBPS, B);
+                resourceTree = WXB.F(stream, ImGearMetadataFormats.JPEG, (int)ImGearJPEGTagIDs.TAG_TIFFBPS, B);
 
                 //Fix position
-                stream.SB(start + B - 2, EZ.Z);
+                stream.SB(start + B - 2, EZ.A);
             }
 
             public override void RC(FH stream)
@@ -531,9 +531,9 @@ namespace A
 
             public override ImGearMetadataNode PC()
             {
-                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.IMG_META_JPEG, (int)this.A);
-                int stringIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.IMG_META_JPEG,
-                    (int)ImGearJPEGTagIDs.TAG_IPTC_NAA_STRING, HB, ImGearNativeDataTypes.IMG_DATA_TYPE_ASCII, true));
+                ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, (int)this.A);
+                int stringIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
+                    (int)ImGearJPEGTagIDs.TAG_IPTC_NAA_STRING, HB, ImGearNativeDataTypes.ASCII, true));
 
                 int resourceIndex = tree.Children.Add(resourceTree.Clone());
 
@@ -549,7 +549,7 @@ namespace A
                 long dataLength = source.QB - KBC.B(6989).Length;
                 byte[] signature = NQ.A(KBC.B(6989));
 
-                source.SB(KBC.B(6989).Length, EZ.Z);
+                source.SB(KBC.B(6989).Length, EZ.A);
                 ushort chunk;
                 do
                 {

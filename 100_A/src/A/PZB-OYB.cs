@@ -95,7 +95,7 @@ namespace A
       /// Writes the scan body in order: count, each id and table byte, then X, Y and Z; the marker
       /// and length are not written here.
       /// </summary>
-      public override void RC(PZB.FH stream)
+      public override void RC(FH stream)
       {
         stream.XB(this.G);
         for (int i = 0; i < this.G; i++)

@@ -38,7 +38,7 @@ namespace A
       public override ImGearMetadataNode PC()
       {
         ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.Options, (Int32)(ushort)this.A);
-        int index = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 340, this.DB, ImGearNativeDataTypes.UInt16, true));
+        int index = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 340, this.DB, ImGearNativeDataTypes.SHORT, true));
         return tree;
       }
     }

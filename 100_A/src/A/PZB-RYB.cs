@@ -57,7 +57,7 @@ namespace A
       public override ImGearMetadataNode PC()
       {
         ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.Options, (Int32)(ushort)this.A);
-        int index = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 350, this.comment, ImGearNativeDataTypes.ASCIIZ, false));
+        int index = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 350, this.comment, ImGearNativeDataTypes.ASCII, false));
         return tree;
       }
 
@@ -68,7 +68,7 @@ namespace A
       public override void QC(FH source, FH target, ImGearMetadataHead metadata)
       {
         if (this.B > 2)
-          source.SB((long)(this.B - 2), EZ.K);
+          source.SB((long)(this.B - 2), EZ.B);
         ImGearMetadataTree root = metadata.Child as ImGearMetadataTree;
         foreach (ImGearMetadataNode node in root.Children)
         {

@@ -50,21 +50,21 @@ namespace A
         switch (resolution.Units)
         {
           case ImGearResolutionUnits.Feet:
-            resolution.ConvertUnits(ImGearResolutionUnits.Inches);
+            resolution.ConvertUnits(ImGearResolutionUnits.INCHES);
             break;
 
-          case ImGearResolutionUnits.Meters:
+          case ImGearResolutionUnits.METERS:
           case ImGearResolutionUnits.Millimeters:
-            resolution.ConvertUnits(ImGearResolutionUnits.Centimeters);
+            resolution.ConvertUnits(ImGearResolutionUnits.CENTIMETERS);
             break;
 
-          case ImGearResolutionUnits.Undefined:
+          case ImGearResolutionUnits.NO_ABS:
             break;
         }
-        this.JB = (byte)((resolution.Units == ImGearResolutionUnits.Inches) ? 1 : ((resolution.Units == ImGearResolutionUnits.Centimeters) ? 2 : 0));
+        this.JB = (byte)((resolution.Units == ImGearResolutionUnits.INCHES) ? 1 : ((resolution.Units == ImGearResolutionUnits.CENTIMETERS) ? 2 : 0));
         // With no units, only the aspect ratio is stored, scaled by 10000. For example 300/1 by
         // 150/1 gives KB 20000 and LB 10000.
-        if (resolution.Units == ImGearResolutionUnits.Undefined)
+        if (resolution.Units == ImGearResolutionUnits.NO_ABS)
         {
           // A zero numerator stores 0/0 rather than dividing.
           if ((resolution.XNumerator == 0) || (resolution.YNumerator == 0))
@@ -112,7 +112,7 @@ namespace A
         string identifier = NQ.E(data.Length, data, 0);
         if (String.Compare(identifier, KBC.B (32237)) == 0)
           result = true;
-        long position = stream.SB((long)(-KBC.B (32237).Length), EZ.K);
+        long position = stream.SB((long)(-KBC.B (32237).Length), EZ.B);
         return result;
       }
 
@@ -198,13 +198,13 @@ namespace A
       public override ImGearMetadataNode PC()
       {
         ImGearMetadataTree tree = new ImGearMetadataTree(ImGearMetadataFormats.Options, (Int32)(ushort)this.A);
-        int identifierIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 360, (string)this.HB, ImGearNativeDataTypes.ASCIIZ, true));
-        int versionIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 361, (ushort)this.IB, ImGearNativeDataTypes.UInt16, true));
-        int unitsIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 362, (byte)this.JB, ImGearNativeDataTypes.UInt8, true));
-        int xDensityIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 363, (ushort)this.KB, ImGearNativeDataTypes.UInt16, true));
-        int yDensityIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 364, (ushort)this.LB, ImGearNativeDataTypes.UInt16, true));
-        int widthIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 365, (byte)this.MB, ImGearNativeDataTypes.UInt8, true));
-        int heightIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 366, (byte)this.NB, ImGearNativeDataTypes.UInt8, true));
+        int identifierIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 360, (string)this.HB, ImGearNativeDataTypes.ASCII, true));
+        int versionIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 361, (ushort)this.IB, ImGearNativeDataTypes.SHORT, true));
+        int unitsIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 362, (byte)this.JB, ImGearNativeDataTypes.BYTE, true));
+        int xDensityIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 363, (ushort)this.KB, ImGearNativeDataTypes.SHORT, true));
+        int yDensityIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 364, (ushort)this.LB, ImGearNativeDataTypes.SHORT, true));
+        int widthIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 365, (byte)this.MB, ImGearNativeDataTypes.BYTE, true));
+        int heightIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 366, (byte)this.NB, ImGearNativeDataTypes.BYTE, true));
         return tree;
       }
 
@@ -230,7 +230,7 @@ namespace A
               break;
 
             default:
-              ImGearException.ThrowError(ImGearErrorCodes.InvalidFormat, KBC.B (32248));
+              ImGearException.ThrowError(ImGearErrorCodes.INVALID_FORMAT, KBC.B (32248));
               break;
           }
         }
@@ -240,7 +240,7 @@ namespace A
         /// </summary>
         public ImGearRasterPage RM(NVB.KVB options)
         {
-          NVB filter = (NVB)ImGearFileFormats.Filters.Get(ImGearFormats.Jfif);
+          NVB filter = (NVB)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
           HZB header = options.UI;
           int[] depths = null;
           depths = new int[3];
@@ -256,12 +256,12 @@ namespace A
 
         public void SM(ImGearRasterPage page, FH stream)
         {
-          long position = stream.SB(0L, EZ.J);
-          NVB filter = (NVB)ImGearFileFormats.Filters.Get(ImGearFormats.Jfif);
+          long position = stream.SB(0L, EZ.A);
+          NVB filter = (NVB)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
           PZB.Z ((SK)page.DIB, stream, UI);
         }
 
-        public override ImGearCompressions VL { get { return ImGearCompressions.None; } }
+        public override ImGearCompressions VL { get { return ImGearCompressions.NONE; } }
       }
     }
   }

@@ -44,11 +44,11 @@ namespace A
           return;
         // Works on a clone so the caller's tree is not changed by the merge.
         ImGearMetadataTree tree = (ImGearMetadataTree)xmpTree.Clone();
-        HSB.MC(tree, ImGearFormats.Jfif);
+        HSB.MC(tree, ImGearFormats.JPEG);
         if (exifTree != null)
         {
           HSB.NC(tree, exifTree);
-          ImGearMetadataTree subTree = exifTree.Children.M(ImGearMetadataFormats.ExifIfd);
+          ImGearMetadataTree subTree = exifTree.Children.M(ImGearMetadataFormats.EXIF_EXIF_IFD);
           if (subTree != null)
             HSB.OC(tree, subTree);
         }
@@ -68,7 +68,7 @@ namespace A
           string signature = NQ.E(stream.PC(KBC.B(32305).Length));
           if (signature.IndexOf(KBC.B(32305)) == 0)
             result = true;
-          stream.SB(position, EZ.J);
+          stream.SB(position, EZ.A);
         }
         return result;
       }
@@ -87,14 +87,14 @@ namespace A
             guid = NQ.E(stream.PC(UYB.GuidLength));
             result = true;
           }
-          stream.SB(position, EZ.J);
+          stream.SB(position, EZ.A);
         }
         return result;
       }
 
       public override void OC(FH stream)
       {
-        long position = stream.SB((long)KBC.B(32305).Length, EZ.K);
+        long position = stream.SB((long)KBC.B(32305).Length, EZ.B);
         // The payload is the segment length less its two length bytes and the signature.
         this.xmpData = stream.PC(this.B - KBC.B(32305).Length - 2);
         this.extendedXmpData = null;
@@ -135,7 +135,7 @@ namespace A
             }
           }
         }
-        int signatureIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 396, String.Copy (KBC.B (32305)), ImGearNativeDataTypes.ASCIIZ, true));
+        int signatureIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 396, String.Copy (KBC.B (32305)), ImGearNativeDataTypes.ASCII, true));
         tree.Children.Add(xmpTree);
         return tree;
       }
@@ -189,7 +189,7 @@ namespace A
       public void SD(FH stream, int length)
       {
         // Skips signature and GUID and reads the total size and the chunk offset.
-        long position = stream.SB((long)(KBC.B(32364).Length + UYB.GuidLength), EZ.K);
+        long position = stream.SB((long)(KBC.B(32364).Length + UYB.GuidLength), EZ.B);
         int totalLength = stream.JC();
         int offset = stream.JC();
         byte[] data = stream.PC(length - UYB.ExtendedHeaderLength);
@@ -210,7 +210,7 @@ namespace A
       public override void QC(FH source, FH target, ImGearMetadataHead metadata)
       {
         if (this.B > 2)
-          source.SB((long)(this.B - 2), EZ.K);
+          source.SB((long)(this.B - 2), EZ.B);
         ImGearMetadataTree xmpTree = HSB.AC(metadata);
         if (xmpTree != null)
           new UYB(xmpTree, null).SC(target);
@@ -232,13 +232,13 @@ namespace A
         ImGearMetadataTree extendedTree = new ImGearMetadataTree(tree.Format, tree.Tag, tree.Name);
         ImGearMetadataTree rdfTree = new ImGearMetadataTree(ImGearMetadataFormats.Unrecognized, 1, KBC.B(32435));
         ImGearMetadataTree descriptionTree = new ImGearMetadataTree(ImGearMetadataFormats.Unrecognized, 3);
-        ImGearMetadataLeaf aboutLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.Unrecognized, 4, KBC.B(32494), ImGearNativeDataTypes.ASCIIZ, true);
-        ImGearMetadataLeaf rdfLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.Unrecognized, 5, KBC.B(32435), ImGearNativeDataTypes.ASCIIZ, true);
+        ImGearMetadataLeaf aboutLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.Unrecognized, 4, KBC.B(32494), ImGearNativeDataTypes.ASCII, true);
+        ImGearMetadataLeaf rdfLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.Unrecognized, 5, KBC.B(32435), ImGearNativeDataTypes.ASCII, true);
         int aboutIndex = descriptionTree.Children.Add(aboutLeaf);
         int rdfIndex = descriptionTree.Children.Add(rdfLeaf);
         ImGearMetadataTree propertiesTree = new ImGearMetadataTree(ImGearMetadataFormats.Unrecognized, 6);
         ImGearMetadataTree hasExtendedTree = new ImGearMetadataTree(ImGearMetadataFormats.Unrecognized, 7, KBC.B(32509));
-        ImGearMetadataLeaf guidLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.Unrecognized, 8, KBC.B(32554), ImGearNativeDataTypes.ASCIIZ, true);
+        ImGearMetadataLeaf guidLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.Unrecognized, 8, KBC.B(32554), ImGearNativeDataTypes.ASCII, true);
         hasExtendedTree.Children.Add(guidLeaf);
         int propertyIndex = propertiesTree.Children.Add(hasExtendedTree);
         rdfTree.Children.Add(descriptionTree);

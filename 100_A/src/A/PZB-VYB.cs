@@ -59,7 +59,7 @@ namespace A
         string identifier = NQ.E(data.Length, data, 0);
         if (String.Compare(identifier, KBC.B (9718)) == 0)
           result = true;
-        long position = stream.SB((long)(-KBC.B (9718).Length), EZ.K);
+        long position = stream.SB((long)(-KBC.B (9718).Length), EZ.B);
         return result;
       }
     }

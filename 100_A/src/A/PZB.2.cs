@@ -1132,7 +1132,7 @@ namespace A
 
                 if (this.A != AYB.V)
                 {
-                    node = new ImGearMetadataLeaf(ImGearMetadataFormats.JPG, (int)(ushort)this.A, C, ImGearNativeDataTypes.BYTE, false);
+                    node = new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG, (int)(ushort)this.A, C, ImGearNativeDataTypes.BYTE, false);
                 }
                 else
                 {

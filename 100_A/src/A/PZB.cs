@@ -1120,17 +1120,17 @@ namespace A
             stream.FC = XY.B;
             PZB.HZB hzb = new PZB.HZB();
             ImGearRasterPage thumbnail = null;
-            ImGearCompressions thumbnailCompression = ImGearCompressions.Uncompressed;
+            ImGearCompressions thumbnailCompression = ImGearCompressions.NONE;
             if (options != null)
             {
                 thumbnail = KY.MP(page, options.Thumbnail);
                 if (!options.Thumbnail.Compressed)
                 {
-                    thumbnailCompression = ImGearCompressions.Uncompressed;
+                    thumbnailCompression = ImGearCompressions.NONE;
                 }
                 else
                 {
-                    thumbnailCompression = ImGearCompressions.Jpeg2000;
+                    thumbnailCompression = ImGearCompressions.JPEG_2000;
                 }
             }
             hzb.HB(page, thumbnail, thumbnailCompression, parameters);

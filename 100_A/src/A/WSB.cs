@@ -32,7 +32,7 @@ namespace A
             ImGearMetadataTree mt = null;
             // The TIF Photoshop tag takes precedence. The JPEG APP13 Photoshop block is consulted
             // only when it is absent.
-            ImGearMetadataTree tTag = A.Children.LookUp(ImGearTIFTagIDs.Photoshop) as ImGearMetadataTree;
+            ImGearMetadataTree tTag = A.Children.LookUp(ImGearTIFTagIDs.PRIVATE__PHOTOSHOP) as ImGearMetadataTree;
             ImGearMetadataTree temp;
             if (tTag == null)
             {
@@ -43,7 +43,7 @@ namespace A
             // The source tree is cloned, so the removals and additions below change only the copy,
             // never the caller's metadata.
             if (tTag == null)
-               mt = new ImGearMetadataTree(ImGearMetadataFormats.TIF, 34377);
+               mt = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 34377);
             else
                mt = (ImGearMetadataTree)tTag.Clone();
 
@@ -60,7 +60,7 @@ namespace A
             // bytes, so the length must be taken from the same array that is stored.
             element = new ImGearMetadataTree(ImGearMetadataFormats.TIF_8BIM, 1007, "Graphics");
 
-            element.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIF_8BIM, 1007, GI.Length, ImGearNativeDataTypes.UInt16, false, "data"));
+            element.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIF_8BIM, 1007, GI.Length, ImGearNativeDataTypes.SHORT, false, "data"));
             int tempInt = element.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIF_8BIM, 4, GI, ImGearNativeDataTypes.NChar, false));
 
             int tempInt2 = mt.Children.Add(element);
@@ -79,7 +79,7 @@ namespace A
             tMDT = new ImGearMetadataTree(ImGearMetadataFormats.TIF_8BIM, 1006, "Sub Divide");
             byte[] bStr = YP(HI);
 
-            tMDT.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIF_8BIM, 1006, bStr.Length, ImGearNativeDataTypes.UInt16, false, "data"));
+            tMDT.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIF_8BIM, 1006, bStr.Length, ImGearNativeDataTypes.SHORT, false, "data"));
             tempInt = tMDT.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIF_8BIM, 4, bStr, ImGearNativeDataTypes.NChar, false));
 
             tempInt2 = mt.Children.Add(tMDT);
@@ -88,10 +88,10 @@ namespace A
 
             // A TIF_STD root nests the TIF tree one level down, so the lookup path differs. Any
             // other format has no source for the press-caption data.
-            if (A.Format == ImGearMetadataFormats.TIF)
-               pMT = A.Children.M(ImGearTIFTagIDs.PhotoshopTAG);
+            if (A.Format == ImGearMetadataFormats.TIFF)
+               pMT = A.Children.M(ImGearTIFTagIDs.PRIVATE__PHOTOSHOP);
             else if (A.Format == ImGearMetadataFormats.TIF_STD)
-               pMT = A.Children.M((ImGearTIFTagIDs)ImGearMetadataFormats.TIF, ImGearTIFTagIDs.PhotoshopTAG);
+               pMT = A.Children.M((ImGearTIFTagIDs)ImGearMetadataFormats.TIFF, ImGearTIFTagIDs.PRIVATE__PHOTOSHOP);
             else
                pMT = null;
 
@@ -123,7 +123,7 @@ namespace A
             byte[] encodedPhotoshopTAG = WXB.Q(mt);
             if (encodedPhotoshopTAG.Length != 0)
             {
-               leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIF, 34377, encodedPhotoshopTAG, ImGearNativeDataTypes.UInt8, false);
+               leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, 34377, encodedPhotoshopTAG, ImGearNativeDataTypes.BYTE, false);
                if (JQ(leaf))
                   DQ(leaf);
             }
@@ -142,13 +142,13 @@ namespace A
             if (rtree == null)
                return;
 
-            if (rtree.Format == ImGearMetadataFormats.TIF || rtree.Format == ImGearMetadataFormats.TIF_STD)
+            if (rtree.Format == ImGearMetadataFormats.TIFF || rtree.Format == ImGearMetadataFormats.TIF_STD)
             {
                ImGearMetadataTree tree;
-               if (rtree.Format == ImGearMetadataFormats.TIF)
+               if (rtree.Format == ImGearMetadataFormats.TIFF)
                   tree = rtree;
                else if (rtree.Format == ImGearMetadataFormats.TIF_STD)
-                  tree = rtree.Children.M(ImGearMetadataFormats.TIF);
+                  tree = rtree.Children.M(ImGearMetadataFormats.TIFF);
                else
                   tree = null;
 
@@ -170,11 +170,11 @@ namespace A
                          // A subtree for the press-caption tag is serialized to bytes and written
                          // as a UChar leaf. It is detached from its parent first, so the tree no
                          // longer holds it as a subtree.
-                         case (int)ImGearTIFTagIDs.PhotoshopTAG:
+                         case (int)ImGearTIFTagIDs.PRIVATE__PHOTOSHOP:
                            byte[] bytes = XTB.M((ImGearMetadataTree)node);
                            if (node.Parent != null)
                               node.K();
-                           leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIF, (int)ImGearTIFTagIDs.PhotoshopTAG, bytes, ImGearNativeDataTypes.UChar, false);
+                           leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.PRIVATE__PHOTOSHOP, bytes, ImGearNativeDataTypes.BYTE, false);
                            break;
                         default:
                            leaf = null;
@@ -182,7 +182,7 @@ namespace A
                         }
                      // Tile width, length, byte counts and offsets are never copied. The encoder
                      // produces its own layout, and copying old values would contradict it.
-                     if (leaf != null && JQ(leaf) && leaf.Tag != (int)ImGearTIFTagIDs.TileWidth && leaf.Tag != (int)ImGearTIFTagIDs.TileLength && leaf.Tag != (int)ImGearTIFTagIDs.TileByteCounts && leaf.Tag != (int)ImGearTIFTagIDs.TileOffsets)
+                     if (leaf != null && JQ(leaf) && leaf.Tag != (int)ImGearTIFTagIDs.TILE_WIDTH && leaf.Tag != (int)ImGearTIFTagIDs.TILE_LENGTH && leaf.Tag != (int)ImGearTIFTagIDs.TILE_BYTE_COUNTS && leaf.Tag != (int)ImGearTIFTagIDs.TILE_OFFSETS)
                         DQ(leaf);
                   }
                }
@@ -196,7 +196,7 @@ namespace A
                {
                   ImGearMetadataTree tree;
                   tree = rtree.Children.M(ImGearJPEGTagIDs.ApplicationSegment_1,
-                     (ImGearTIFTagIDs)ImGearMetadataFormats.TIF);
+                     (ImGearTIFTagIDs)ImGearMetadataFormats.TIFF);
                   if (tree != null)
                   {
                      for (int i = 0; i < tree.Children.Count; i++)
@@ -218,7 +218,7 @@ namespace A
                if (tree2 != null)
                {
                   byte[] bytes = XTB.M(tree2);
-                  leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIF, (int)ImGearTIFTagIDs.PhotoshopTAG, bytes, ImGearNativeDataTypes.UChar, false);
+                  leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.PRIVATE__PHOTOSHOP, bytes, ImGearNativeDataTypes.BYTE, false);
                   if (JQ(leaf))
                   {
                      DQ(leaf);
@@ -231,7 +231,7 @@ namespace A
             // when FRX pages metadata exists.
             if (B.HB || (B.IB && XVB.EB(A)))
             {
-               DQ(ImGearTIFTagIDs.ExifIFD, 0, ImGearNativeDataTypes.UInt32);
+               DQ(ImGearTIFTagIDs.EXIF_IFD, 0, ImGearNativeDataTypes.LONG);
                if (B.IB)
                {
                   ImGearMetadataTree FrxTree = XVB.CB(A);
@@ -240,7 +240,7 @@ namespace A
                      ImGearMetadataTree tree3 = FrxTree.Children.M(ImGearMetadataFormats.TIF_FRX_PAGES);
                      if (tree3 != null)
                      {
-                        DQ(ImGearTIFTagIDs.GPSInfo, 0, ImGearNativeDataTypes.Int32);
+                        DQ(ImGearTIFTagIDs.GPS_IFD, 0, ImGearNativeDataTypes.SLONG);
                      }
                   }
                }
@@ -261,19 +261,19 @@ namespace A
             switch ((ImGearNativeDataTypes)A.NativeType)
             {
                case ImGearNativeDataTypes.Char:
-               case ImGearNativeDataTypes.UChar:
-               case ImGearNativeDataTypes.UInt8:
+               case ImGearNativeDataTypes.BYTE:
+               case ImGearNativeDataTypes.BYTE:
                case ImGearNativeDataTypes.NChar:
                   if ((A.Data is byte) || (A.Data is sbyte) || (A.Data is byte[]) || (A.Data is sbyte[]))
                      IsValid = true;
                   break;
-               case ImGearNativeDataTypes.Int16:
-               case ImGearNativeDataTypes.UInt16:
+               case ImGearNativeDataTypes.SSHORT:
+               case ImGearNativeDataTypes.SHORT:
                   if ((A.Data is Int16) || (A.Data is UInt16) || (A.Data is Int16[]) || (A.Data is UInt16[]))
                      IsValid = true;
                   break;
-               case ImGearNativeDataTypes.Int32:
-               case ImGearNativeDataTypes.UInt32:
+               case ImGearNativeDataTypes.SLONG:
+               case ImGearNativeDataTypes.LONG:
                   if ((A.Data is Int32) || (A.Data is UInt32) || (A.Data is Int32[]) || (A.Data is UInt32[]))
                      IsValid = true;
                   break;
@@ -282,20 +282,20 @@ namespace A
                   if ((A.Data is Int64) || (A.Data is UInt64) || (A.Data is Int64[]) || (A.Data is UInt64[]))
                      IsValid = true;
                   break;
-               case ImGearNativeDataTypes.Rational:
-               case ImGearNativeDataTypes.SigRational:
+               case ImGearNativeDataTypes.RATIONAL:
+               case ImGearNativeDataTypes.SRATIONAL:
                   if ((A.Data is ImGearRationalInt) || (A.Data is ImGearRationalInt[]))
                      IsValid = true;
                   break;
-               case ImGearNativeDataTypes.String:
+               case ImGearNativeDataTypes.STRING:
                   if ((A.Data is string))
                      IsValid = true;
                   break;
-               case ImGearNativeDataTypes.Single:
+               case ImGearNativeDataTypes.FLOAT:
                   if ((A.Data is Single))
                      IsValid = true;
                   break;
-               case ImGearNativeDataTypes.Double:
+               case ImGearNativeDataTypes.DOUBLE:
                   if ((A.Data is Double))
                      IsValid = true;
                   break;
@@ -322,20 +322,20 @@ namespace A
             ImGearTIFTagIDs tag;
 
             if (!YH)
-               tag = ImGearTIFTagIDs.StripOffsets;
+               tag = ImGearTIFTagIDs.STRIP_OFFSETS;
             else
-               tag = ImGearTIFTagIDs.TileOffsets;
+               tag = ImGearTIFTagIDs.TILE_OFFSETS;
 
             if (!YH)
             {
-               CQ(ImGearTIFTagIDs.TileOffsets);
-               CQ(ImGearTIFTagIDs.TileByteCounts);
+               CQ(ImGearTIFTagIDs.TILE_OFFSETS);
+               CQ(ImGearTIFTagIDs.TILE_BYTE_COUNTS);
             }
             else
             {
-               CQ(ImGearTIFTagIDs.StripOffsets);
-               CQ(ImGearTIFTagIDs.StripByteCounts);
-               CQ(ImGearTIFTagIDs.RowsPerStrip);
+               CQ(ImGearTIFTagIDs.STRIP_OFFSETS);
+               CQ(ImGearTIFTagIDs.STRIP_BYTE_COUNTS);
+               CQ(ImGearTIFTagIDs.ROWS_PER_STRIP);
             }
 
             ImGearMetadataLeaf leaf = EP(tag);
@@ -350,9 +350,9 @@ namespace A
             }
 
             if (!YH)
-               tag = ImGearTIFTagIDs.StripByteCounts;
+               tag = ImGearTIFTagIDs.STRIP_BYTE_COUNTS;
             else
-               tag = ImGearTIFTagIDs.TileByteCounts;
+               tag = ImGearTIFTagIDs.TILE_BYTE_COUNTS;
 
             leaf = EP(tag);
             if (leaf != null)
@@ -374,7 +374,7 @@ namespace A
          {
             uint[] offsets = A;
             if (A == null || A.Length == 0)
-               ImGearException.ThrowError(ImGearErrorCodes.InvalidParameter, KBC.B(5920));
+               ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, KBC.B(5920));
 
             if (A.Length < B)
             {
@@ -399,24 +399,24 @@ namespace A
          {
             // Each JPEG table array is padded or cut to QH entries so every component gets a table
             // entry.
-            DQ(ImGearTIFTagIDs.JPEGQTables, LQ(A.B.U, QH), ImGearNativeDataTypes.UInt32);
-            DQ(ImGearTIFTagIDs.JPEGDCTables, LQ(A.C.P, QH), ImGearNativeDataTypes.UInt32);
-            DQ(ImGearTIFTagIDs.JPEGACTables, LQ(A.C.O, QH), ImGearNativeDataTypes.UInt32);
+            DQ(ImGearTIFTagIDs.JPEGQTABLES, LQ(A.B.U, QH), ImGearNativeDataTypes.LONG);
+            DQ(ImGearTIFTagIDs.JPEGDCTABLES, LQ(A.C.P, QH), ImGearNativeDataTypes.LONG);
+            DQ(ImGearTIFTagIDs.JPEGACTABLES, LQ(A.C.O, QH), ImGearNativeDataTypes.LONG);
             short[] arr = new short[2];
             arr[0] = (short)A.A.J;
             arr[1] = (short)A.A.K;
-            DQ(ImGearTIFTagIDs.YCbCrSubSampling, arr, ImGearNativeDataTypes.Int16);
+            DQ(ImGearTIFTagIDs.YCBCR_SUBSAMPLING, arr, ImGearNativeDataTypes.SSHORT);
             // The interchange offset and length are narrowed from long to int, so values above
             // int.MaxValue are not representable here.
-            DQ(ImGearTIFTagIDs.JPEGInterchangeFormat, (int)B, ImGearNativeDataTypes.UInt32);
-            DQ(ImGearTIFTagIDs.JPEGInterchangeFormatLength, (int)C, ImGearNativeDataTypes.UInt32);
+            DQ(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT, (int)B, ImGearNativeDataTypes.LONG);
+            DQ(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT_LENGTH, (int)C, ImGearNativeDataTypes.LONG);
          }
 
          public override ImGearCompressions VL
          {
             get
             {
-               ImGearCompressions compression = ImGearCompressions.Uncompressed;
+               ImGearCompressions compression = ImGearCompressions.NONE;
 
                // Maps the TIFF compression code to the toolkit's compression enum. Group 3 splits
                // on EI into 2D or 1D modes. Thunderscan reports Packbits, and unknown codes report
@@ -424,10 +424,10 @@ namespace A
                switch (VG)
                {
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.Uncompressed:
-                     compression = ImGearCompressions.Uncompressed;
+                     compression = ImGearCompressions.NONE;
                      break;
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.CCITT_1D:
-                     compression = ImGearCompressions.CCITT1D;
+                     compression = ImGearCompressions.CCITT_HUFFMAN;
                      break;
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.GROUP_3:
 
@@ -435,17 +435,17 @@ namespace A
                      {
                         case GTB.SSB.D:  //Type1dFax2d:
                         case GTB.SSB.E: //Type2dFax2d:
-                           compression = ImGearCompressions.CCITT2D;
+                           compression = ImGearCompressions.CCITT_G3_2D;
                            break;
 
                         default:
-                           compression = ImGearCompressions.CCITT3;
+                           compression = ImGearCompressions.CCITT_G3;
                            break;
                      }
                      break;
 
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.GROUP_4:
-                     compression = ImGearCompressions.CCITT4;
+                     compression = ImGearCompressions.CCITT_G4;
                      break;
 
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.LZW:
@@ -458,7 +458,7 @@ namespace A
                      break;
 
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.Packbits:
-                     compression = ImGearCompressions.Packbits;
+                     compression = ImGearCompressions.PACKBITS;
                      break;
 
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.ABIC_BW:
@@ -479,11 +479,11 @@ namespace A
 
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.Deflate:
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.DeflateObsolete:
-                     compression = ImGearCompressions.Deflate;
+                     compression = ImGearCompressions.DEFLATE;
                      break;
 
                   case ImageGear.Formats.TIF.ImGearTIFFCompression.Thunderscan:
-                     compression = ImGearCompressions.Packbits;
+                     compression = ImGearCompressions.PACKBITS;
                      break;
 
                   default:

@@ -108,7 +108,7 @@ namespace A {
 				new XTB.DataSetInfo(2, 118, ImGearNativeDataTypes.Text, 128),
 				new XTB.DataSetInfo(2, 120, ImGearNativeDataTypes.Text, 2000),
 				new XTB.DataSetInfo(2, 122, ImGearNativeDataTypes.Text, 32),
-				new XTB.DataSetInfo(2, 125, ImGearNativeDataTypes.Undefined, 7360),
+				new XTB.DataSetInfo(2, 125, ImGearNativeDataTypes.UNDEFINED, 7360),
 				new XTB.DataSetInfo(2, 130, ImGearNativeDataTypes.Text, 2),
 				new XTB.DataSetInfo(2, 131, ImGearNativeDataTypes.Text, 1),
 				new XTB.DataSetInfo(2, 135, ImGearNativeDataTypes.Text, 3),
@@ -119,39 +119,39 @@ namespace A {
 				new XTB.DataSetInfo(2, 154, ImGearNativeDataTypes.Text, 64),
 				new XTB.DataSetInfo(2, 200, ImGearNativeDataTypes.SHORT, 1),
 				new XTB.DataSetInfo(2, 201, ImGearNativeDataTypes.SHORT, 1),
-				new XTB.DataSetInfo(2, 202, ImGearNativeDataTypes.Undefined, 0),
+				new XTB.DataSetInfo(2, 202, ImGearNativeDataTypes.UNDEFINED, 0),
 				new XTB.DataSetInfo(3, 0, ImGearNativeDataTypes.SHORT, 1),
-				new XTB.DataSetInfo(3, 10, ImGearNativeDataTypes.Undefined, 16),
+				new XTB.DataSetInfo(3, 10, ImGearNativeDataTypes.UNDEFINED, 16),
 				new XTB.DataSetInfo(3, 20, ImGearNativeDataTypes.SHORT, 1),
 				new XTB.DataSetInfo(3, 30, ImGearNativeDataTypes.SHORT, 1),
 				new XTB.DataSetInfo(3, 40, ImGearNativeDataTypes.SHORT, 1),
 				new XTB.DataSetInfo(3, 50, ImGearNativeDataTypes.SHORT, 1),
-				new XTB.DataSetInfo(3, 55, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 60, ImGearNativeDataTypes.Byte, 2),
-				new XTB.DataSetInfo(3, 64, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 65, ImGearNativeDataTypes.Byte, 4),
-				new XTB.DataSetInfo(3, 66, ImGearNativeDataTypes.Undefined, 0),
-				new XTB.DataSetInfo(3, 70, ImGearNativeDataTypes.Undefined, 0),
-				new XTB.DataSetInfo(3, 80, ImGearNativeDataTypes.Undefined, 131072),
+				new XTB.DataSetInfo(3, 55, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 60, ImGearNativeDataTypes.BYTE, 2),
+				new XTB.DataSetInfo(3, 64, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 65, ImGearNativeDataTypes.BYTE, 4),
+				new XTB.DataSetInfo(3, 66, ImGearNativeDataTypes.UNDEFINED, 0),
+				new XTB.DataSetInfo(3, 70, ImGearNativeDataTypes.UNDEFINED, 0),
+				new XTB.DataSetInfo(3, 80, ImGearNativeDataTypes.UNDEFINED, 131072),
 				new XTB.DataSetInfo(3, 84, ImGearNativeDataTypes.SHORT, 1),
-				new XTB.DataSetInfo(3, 85, ImGearNativeDataTypes.Undefined, 0),
-				new XTB.DataSetInfo(3, 86, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 90, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 100, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 102, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 110, ImGearNativeDataTypes.Undefined, 4),
-				new XTB.DataSetInfo(3, 120, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 125, ImGearNativeDataTypes.Byte, 0),
-				new XTB.DataSetInfo(3, 130, ImGearNativeDataTypes.Byte, 1),
-				new XTB.DataSetInfo(3, 135, ImGearNativeDataTypes.Byte, 0),
+				new XTB.DataSetInfo(3, 85, ImGearNativeDataTypes.UNDEFINED, 0),
+				new XTB.DataSetInfo(3, 86, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 90, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 100, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 102, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 110, ImGearNativeDataTypes.UNDEFINED, 4),
+				new XTB.DataSetInfo(3, 120, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 125, ImGearNativeDataTypes.BYTE, 0),
+				new XTB.DataSetInfo(3, 130, ImGearNativeDataTypes.BYTE, 1),
+				new XTB.DataSetInfo(3, 135, ImGearNativeDataTypes.BYTE, 0),
 				new XTB.DataSetInfo(3, 140, ImGearNativeDataTypes.SHORT, 1),
 				new XTB.DataSetInfo(3, 145, ImGearNativeDataTypes.SHORT, 1),
 				new XTB.DataSetInfo(7, 10, ImGearNativeDataTypes.SBYTE, 1),
-				new XTB.DataSetInfo(7, 20, ImGearNativeDataTypes.None, 0),
-				new XTB.DataSetInfo(7, 90, ImGearNativeDataTypes.None, 0),
-				new XTB.DataSetInfo(7, 95, ImGearNativeDataTypes.None, 0),
-				new XTB.DataSetInfo(8, 10, ImGearNativeDataTypes.Undefined, 0),
-				new XTB.DataSetInfo(9, 10, ImGearNativeDataTypes.None, 0),
+				new XTB.DataSetInfo(7, 20, ImGearNativeDataTypes.UNDEFINED_TYPE, 0),
+				new XTB.DataSetInfo(7, 90, ImGearNativeDataTypes.UNDEFINED_TYPE, 0),
+				new XTB.DataSetInfo(7, 95, ImGearNativeDataTypes.UNDEFINED_TYPE, 0),
+				new XTB.DataSetInfo(8, 10, ImGearNativeDataTypes.UNDEFINED, 0),
+				new XTB.DataSetInfo(9, 10, ImGearNativeDataTypes.UNDEFINED_TYPE, 0),
 			};
 		}
 
@@ -199,11 +199,11 @@ namespace A {
 		}
 
 		private static ImageGear.Formats.ImGearNativeDataTypes GetTypeByLength(XTB.DataSetEntry entry) {
-			ImageGear.Formats.ImGearNativeDataTypes dataType = ImageGear.Formats.ImGearNativeDataTypes.Undefined;
+			ImageGear.Formats.ImGearNativeDataTypes dataType = ImageGear.Formats.ImGearNativeDataTypes.UNDEFINED;
 
 			switch (entry.Data.Length) {
 				case 1:
-					dataType = ImageGear.Formats.ImGearNativeDataTypes.Byte;
+					dataType = ImageGear.Formats.ImGearNativeDataTypes.BYTE;
 					break;
 				case 2:
 					dataType = ImageGear.Formats.ImGearNativeDataTypes.SHORT;
@@ -220,10 +220,10 @@ namespace A {
 		}
 
 		private static ImageGear.Formats.ImGearNativeDataTypes GetTypeByValue(XTB.DataSetEntry entry, object value) {
-			ImageGear.Formats.ImGearNativeDataTypes dataType = ImageGear.Formats.ImGearNativeDataTypes.Undefined;
+			ImageGear.Formats.ImGearNativeDataTypes dataType = ImageGear.Formats.ImGearNativeDataTypes.UNDEFINED;
 
 			if (value is byte[] || value is sbyte[]) {
-				dataType = ImageGear.Formats.ImGearNativeDataTypes.Byte;
+				dataType = ImageGear.Formats.ImGearNativeDataTypes.BYTE;
 			}
 			else if (value is short[] || value is ushort[]) {
 				dataType = ImageGear.Formats.ImGearNativeDataTypes.SHORT;
@@ -232,7 +232,7 @@ namespace A {
 				dataType = ImageGear.Formats.ImGearNativeDataTypes.LONG;
 			}
 			else {
-				ImGearException.ThrowError(ImGearErrorCodes.UnknownDataType);
+				ImGearException.ThrowError(ImGearErrorCodes.WRONG_DATA_TYPE);
 			}
 			return dataType;
 		}
@@ -243,7 +243,7 @@ namespace A {
 			// Defaults used when the record and dataset pair is not in the table: dataset 999,
 			// type Undefined and the data's own length.
 			dataSet = 999;
-			dataType = ImGearNativeDataTypes.Undefined;
+			dataType = ImGearNativeDataTypes.UNDEFINED;
 			length = entry.Data.Length;
 			for (i = 0; i < XTB.DataSetInfos.Length; i++) {
 				if (XTB.DataSetInfos[i].Record == entry.Record && XTB.DataSetInfos[i].DataSet == entry.DataSet) {
@@ -296,7 +296,7 @@ namespace A {
 					int i = 0;
 					int j = 0;
 					while (j < data.Length / 2) {
-						shorts[j] = ZY.C(data, i, XY.LittleEndian);
+						shorts[j] = ZY.C(data, i, XY.A);
 						j++;
 						i += 2;
 					}
@@ -312,7 +312,7 @@ namespace A {
 					i = 0;
 					int k = 0;
 					while (k < data.Length / 4) {
-						longs[k] = ZY.G(data, i, XY.LittleEndian);
+						longs[k] = ZY.G(data, i, XY.A);
 						k++;
 						i += 4;
 					}
@@ -323,7 +323,7 @@ namespace A {
 							tail[l] = data[i];
 							l++;
 						}
-						longs[longs.Length - 1] = ZY.G(tail, 0, XY.LittleEndian);
+						longs[longs.Length - 1] = ZY.G(tail, 0, XY.A);
 					}
 					result = longs;
 					break;
@@ -354,13 +354,13 @@ namespace A {
 			int dataSet = 0;
 			int dataLength = 0;
 			int maxLength = 0;
-			ImGearNativeDataTypes dataType = ImGearNativeDataTypes.None;
+			ImGearNativeDataTypes dataType = ImGearNativeDataTypes.UNDEFINED_TYPE;
 			ImGearMetadataTree root = null;
 			XTB.TextEncoding encoding = TextEncoding.Default;
 			XY savedByteOrder = reader.FC;
 			// Multi-byte values here are read little-endian; the caller's byte order is restored
 			// in the finally block even when reading throws.
-			reader.FC = XY.LittleEndian;
+			reader.FC = XY.A;
 			XTB.DataSetEntry entry = new XTB.DataSetEntry();
 			try {
 				ImGearMetadataTree recordTree = null;
@@ -412,7 +412,7 @@ namespace A {
 						FindDataSetInfo(entry, out dataSet, out maxLength, out dataType);
 						// Table entries typed None carry no fixed type, so the type is guessed
 						// from the data length: 1 byte is Byte, 2 is SHORT, anything else LONG.
-						if (dataType == ImageGear.Formats.ImGearNativeDataTypes.None) {
+						if (dataType == ImageGear.Formats.ImGearNativeDataTypes.UNDEFINED_TYPE) {
 							dataType = GetTypeByLength(entry);
 						}
 						object value;
@@ -479,7 +479,7 @@ namespace A {
 								result[result.Length - 3] = entry.DataSet;
 								short[] lengths = new short[1];
 								lengths[0] = (short)entry.Length;
-								byte[] lengthBytes = BN.A(2, lengths, 0, XY.LittleEndian);
+								byte[] lengthBytes = BN.A(2, lengths, 0, XY.A);
 								result[result.Length - 2] = lengthBytes[0];
 								result[result.Length - 1] = lengthBytes[1];
 								result = (byte[])BN.K(result, result.Length + entry.Data.Length);
@@ -511,7 +511,7 @@ namespace A {
 			FindDataSetInfo(entry, out dataSet, out maxLength, out dataType);
 			// A table entry typed None means the type must come from the value's array type; a
 			// non-array value raises UnknownDataType.
-			if (dataType == ImGearNativeDataTypes.None) {
+			if (dataType == ImGearNativeDataTypes.UNDEFINED_TYPE) {
 				dataType = GetTypeByValue(entry, value);
 			}
 			EncodeEntry(entry, dataType, maxLength, value, encoding);
@@ -519,7 +519,7 @@ namespace A {
 
 		private static void EncodeEntry(XTB.DataSetEntry entry, ImageGear.Formats.ImGearNativeDataTypes dataType, int maxLength, object value, XTB.TextEncoding encoding) {
 			byte[] encoded = new byte[10];
-			XY byteOrder = XY.LittleEndian;
+			XY byteOrder = XY.A;
 			int i, j;
 
 			switch (dataType) {
@@ -568,7 +568,7 @@ namespace A {
 				lengths[0] = encoded.Length;
 				entry.Length = 1024;
 				entry.Data = (byte[])BN.K((Array)entry.Data, 4);
-				byte[] lengthBytes = BN.A(4, lengths, 0, XY.LittleEndian);
+				byte[] lengthBytes = BN.A(4, lengths, 0, XY.A);
 				lengthBytes.CopyTo(entry.Data, 0);
 			}
 			// The encoded value is appended after any length prefix already in entry.Data, copied
@@ -599,11 +599,11 @@ namespace A {
 			ImageGear.Core.ImGearMetadataTree result = null;
 			System.Enum[] path = null;
 			switch (head.Child.Format) {
-				case ImageGear.Formats.ImGearMetadataFormats.Tiff:
-					result = (head.Child as ImGearMetadataTree).Children.M(ImageGear.Formats.ImGearTIFTagIDs.ApplicationNotes);
+				case ImageGear.Formats.ImGearMetadataFormats.TIFF:
+					result = (head.Child as ImGearMetadataTree).Children.M(ImageGear.Formats.ImGearTIFTagIDs.XMP);
 					break;
 				case ImageGear.Formats.ImGearMetadataFormats.Photoshop:
-					path = new System.Enum[]{(ImageGear.Formats.ImGearTIFTagIDs)ImageGear.Formats.ImGearMetadataFormats.Tiff, ImageGear.Formats.ImGearTIFTagIDs.ApplicationNotes};
+					path = new System.Enum[]{(ImageGear.Formats.ImGearTIFTagIDs)ImageGear.Formats.ImGearMetadataFormats.TIFF, ImageGear.Formats.ImGearTIFTagIDs.XMP};
 					result = head.JC(path) as ImageGear.Core.ImGearMetadataTree;
 					break;
 				case ImageGear.Formats.ImGearMetadataFormats.JFIF:
@@ -623,21 +623,21 @@ namespace A {
 		/// </summary>
 		internal static void O(ImageGear.Core.ImGearMetadataHead head, ImageGear.Core.ImGearMetadataTree iptc) {
 			if (head.Child == null) {
-				ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, KBC.B(1259));
+				ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, KBC.B(1259));
 			}
 			ImageGear.Core.ImGearMetadataTree root = (ImageGear.Core.ImGearMetadataTree)(head.Child);
 			ImageGear.Core.ImGearMetadataTree resourceTree = null;
 			switch (head.Child.Format) {
-				case ImageGear.Formats.ImGearMetadataFormats.Tiff:
+				case ImageGear.Formats.ImGearMetadataFormats.TIFF:
 				case ImageGear.Formats.ImGearMetadataFormats.Photoshop:
 					ImageGear.Core.ImGearMetadataTree tiffTree = null;
-					if (head.Child.Format == ImGearMetadataFormats.Tiff) {
+					if (head.Child.Format == ImGearMetadataFormats.TIFF) {
 						tiffTree = root;
 					}
 					else {
-						tiffTree = root.Children.M(ImageGear.Formats.ImGearMetadataFormats.Tiff);
+						tiffTree = root.Children.M(ImageGear.Formats.ImGearMetadataFormats.TIFF);
 						if (tiffTree == null) {
-							tiffTree = new ImageGear.Core.ImGearMetadataTree(ImageGear.Formats.ImGearMetadataFormats.Tiff, (int)ImageGear.Formats.ImGearMetadataFormats.Tiff);
+							tiffTree = new ImageGear.Core.ImGearMetadataTree(ImageGear.Formats.ImGearMetadataFormats.TIFF, (int)ImageGear.Formats.ImGearMetadataFormats.TIFF);
 							int tiffIndex = root.Children.Add(tiffTree);
 						}
 					}
@@ -646,8 +646,8 @@ namespace A {
 					}
 					// Both the ApplicationNotes tag and the Photoshop resource copy are removed so
 					// no stale duplicate survives beside the new block.
-					tiffTree.Children.Remove((int)ImageGear.Formats.ImGearTIFTagIDs.ApplicationNotes);
-					resourceTree = tiffTree.Children.M(ImageGear.Formats.ImGearTIFTagIDs.Photoshop);
+					tiffTree.Children.Remove((int)ImageGear.Formats.ImGearTIFTagIDs.XMP);
+					resourceTree = tiffTree.Children.M(ImageGear.Formats.ImGearTIFTagIDs.PRIVATE__PHOTOSHOP);
 					if (resourceTree != null) {
 						resourceTree.Children.Remove((int)ImageGear.Formats.ImGearPHOTOSHOPTagIDs.IPTC);
 					}
@@ -655,8 +655,8 @@ namespace A {
 						break;
 					}
 					int index = tiffTree.Children.Add(iptc);
-					iptc.Format = ImageGear.Formats.ImGearMetadataFormats.Tiff;
-					iptc.Tag = (int)ImageGear.Formats.ImGearTIFTagIDs.ApplicationNotes;
+					iptc.Format = ImageGear.Formats.ImGearMetadataFormats.TIFF;
+					iptc.Tag = (int)ImageGear.Formats.ImGearTIFTagIDs.XMP;
 					break;
 				case ImageGear.Formats.ImGearMetadataFormats.JFIF:
 					ImageGear.Core.ImGearMetadataTree jpegTree = (ImageGear.Core.ImGearMetadataTree)(head.Child);

@@ -8,7 +8,7 @@ namespace A{
     /// sub-directories nested as child trees, B is the second directory (the thumbnail's). C and D,
     /// when set, are the thumbnail raster and its compression, written instead of B on save.
     /// </summary>
-    internal class XVB{
+    internal partial class XVB{
         
         public ImageGear.Core.ImGearMetadataTree A;
         
@@ -53,14 +53,14 @@ namespace A{
             // followed once that directory has been read.
             if ((exifTree != null)){
                 try{
-                    this.ReadSubIfd(stream, exifTree, 40965, ImageGear.Formats.ImGearMetadataFormats.EXIF_INTEROPERABILITY);
+                    this.ReadSubIfd(stream, exifTree, 40965, ImageGear.Formats.ImGearMetadataFormats.EXIFInterop);
                 }
                 catch(System.IO.IOException ){
                     ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.FILE_READ_ERROR, KBC.B(9574));
                 }
             }
             try{
-                ImageGear.Core.ImGearMetadataTree gpsTree = this.ReadSubIfd(stream, this.A, 34853, ImageGear.Formats.ImGearMetadataFormats.EXIF_GPS);
+                ImageGear.Core.ImGearMetadataTree gpsTree = this.ReadSubIfd(stream, this.A, 34853, ImageGear.Formats.ImGearMetadataFormats.EXIFGPS);
             }
             catch(System.IO.IOException ){
                 ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.FILE_READ_ERROR, KBC.B(9659));
@@ -142,8 +142,8 @@ namespace A{
             // A thumbnail raster takes precedence over the stored directory B. The TIFF filter
             // writes it as the next directory, relative to the same baseOffset.
             if ((this.C != null)){
-                GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIF)));
-                CY saveOptions = ((GY)tiffFilter).MO();
+                GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF)));
+                CY saveOptions = ((KY)tiffFilter).MO();
                 tiffFilter.BCB(this.C, stream, 0, 0, this.D, saveOptions, this.baseOffset, false, ImageGear.Formats.ImGearSaveOptions.H);
             }
             else 
@@ -434,16 +434,16 @@ namespace A{
         /// </summary>
         public static void Z(ImageGear.Core.ImGearMetadataTree tree, ImageGear.Core.ImGearDIB dib, ImageGear.Formats.ImGearCompressions compression, FX options){
             short colorSpace = 1;
-            int colorSpaceIndex = tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.COLOR_SPACE)), colorSpace, ImageGear.Formats.ImGearNativeDataTypes.SHORT, true));
-            int widthIndex = tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.PIXEL_X_DIMENSION)), dib.Width, ImageGear.Formats.ImGearNativeDataTypes.LONG, true));
-            tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.PIXEL_Y_DIMENSION)), dib.Height, ImageGear.Formats.ImGearNativeDataTypes.LONG, true));
+            int colorSpaceIndex = tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.ColorSpace)), colorSpace, ImageGear.Formats.ImGearNativeDataTypes.SHORT, true));
+            int widthIndex = tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.PixelXDimension)), dib.Width, ImageGear.Formats.ImGearNativeDataTypes.LONG, true));
+            tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.PixelYDimension)), dib.Height, ImageGear.Formats.ImGearNativeDataTypes.LONG, true));
             if ((compression == ImageGear.Formats.ImGearCompressions.JPEG)){
                 // Component order Y, Cb, Cr, none, as used for JPEG data.
                 byte[] components = new byte[4]{1, 2, 3, 0};
-                int componentsIndex = tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.COMPONENTS_CONFIGURATION)), components, ImageGear.Formats.ImGearNativeDataTypes.UNDEFINED, true));
+                int componentsIndex = tree.Children.P(new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.EXIF, ((int)(ImageGear.Formats.ImGearEXIFTagIDs.ComponentsConfiguration)), components, ImageGear.Formats.ImGearNativeDataTypes.UNDEFINED, true));
             }
             if ((options.B.A == null)){
-                tree.Children.Remove(System.Convert.ToInt32(ImageGear.Formats.ImGearMetadataFormats.EXIF_INTEROPERABILITY));
+                tree.Children.Remove(System.Convert.ToInt32(ImageGear.Formats.ImGearMetadataFormats.EXIFInterop));
             }
             tree.Children.Sort();
         }
@@ -494,39 +494,6 @@ namespace A{
                 }
             }
             return copy;
-        }
-        
-        /// <summary>
-        /// Finds the TIFF tree whichever container holds it: a TIFF root itself, the TIFF tree in a
-        /// JPEG segment found by PZB.T, or the TIFF_IFD child of a format-1300 root. For any other
-        /// format, or when nothing is found, it returns null.
-        /// </summary>
-        internal static ImageGear.Core.ImGearMetadataTree CB(ImageGear.Core.ImGearMetadataHead head){
-            ImageGear.Core.ImGearMetadataTree tiffTree = null;
-            if ((head.Child.Format == ImageGear.Formats.ImGearMetadataFormats.TIFF)){
-                tiffTree = (head.Child as ImageGear.Core.ImGearMetadataTree);
-            }
-            else 
-                if ((head.Child.Format == ImageGear.Formats.ImGearMetadataFormats.JPEG)){
-                    ImageGear.Core.ImGearMetadataTree segment = PZB.T((head.Child as ImageGear.Core.ImGearMetadataTree));
-                    if ((segment != null)){
-                        tiffTree = segment.Children.M(ImageGear.Formats.ImGearTIFTagIDs.TIFF_IFD);
-                    }
-                }
-                else {
-                    System.Enum[] path;
-                    if (((int)head.Child.Format == 1300)){
-                        System.Enum[] tiffPath = new System.Enum[1]{ImageGear.Formats.ImGearTIFTagIDs.TIFF_IFD};
-                        path = tiffPath;
-                    }
-                    else {
-                        path = null;
-                    }
-                    if ((path != null)){
-                        tiffTree = (head.JC(path) as ImageGear.Core.ImGearMetadataTree);
-                    }
-                }
-            return tiffTree;
         }
         
         /// <summary>
@@ -676,24 +643,24 @@ namespace A{
             /// </summary>
             public void BM(FH A, ImageGear.Core.ImGearMetadataTree B, int C){
                 new DY();
-                GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIF)));
+                GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF)));
                 reader = tiffFilter.PAB(A, B, C);
             }
 
 	        public void BM(FH A)
 	        {
-		        GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIF)));
-		        reader = tiffFilter.OAB(A, ((GY)tiffFilter).MO(), new ImageGear.Formats.ImGearLoadOptions());
+		        GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF)));
+		        reader = tiffFilter.OAB(A, ((KY)tiffFilter).MO(), new ImageGear.Formats.ImGearLoadOptions());
 	        }
 
 	        public ImageGear.Core.ImGearRasterPage RM(){
-                GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIF)));
+                GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF)));
                 return tiffFilter.RO(reader);
             }
 
 	        public void SM(ImageGear.Core.ImGearRasterPage A, FH B)
 	        {
-		        GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIF)));
+		        GTB tiffFilter = ((GTB)(ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF)));
 		        tiffFilter.QO(A, B, reader);
 	        }
 

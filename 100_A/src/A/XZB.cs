@@ -177,7 +177,7 @@ namespace A
 				{
 					if (noEol)
 					{
-						ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidParameter, KBC.B(32933));
+						ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, KBC.B(32933));
 						return;
 					}
 					// An invalid code at the very start of the first row, once the stream has
@@ -200,7 +200,7 @@ namespace A
 				{
 					if (noEol)
 					{
-						ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidParameter, KBC.B(32933));
+						ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, KBC.B(32933));
 						return;
 					}
 					// An end-of-line before any run on the first row is a leading marker, so it is
@@ -286,7 +286,7 @@ namespace A
 				// The row that failed mid-decode is stepped back so it is overwritten blank too;
 				// Math.Max keeps it at zero on the first row.
 				row = Math.Max(0, row - 1);
-				ImGearWarning.D(ImGearErrorCodes.ImGearErrorFilePrematureEOF, KBC.B(32976));
+				ImGearWarning.D(ImGearErrorCodes.IG_ERROR_UNEXPECTED_E_O_F, KBC.B(32976));
 			}
 			catch (ImGearException ex)
 			{
@@ -366,7 +366,7 @@ namespace A
 			catch (EndOfStreamException)
 			{
 				row = Math.Max(0, row - 1);
-				ImGearWarning.D(ImGearErrorCodes.ImGearErrorFilePrematureEOF, KBC.B(32976));
+				ImGearWarning.D(ImGearErrorCodes.IG_ERROR_UNEXPECTED_E_O_F, KBC.B(32976));
 			}
 			catch (ImGearException ex)
 			{
@@ -466,7 +466,7 @@ namespace A
 			catch (EndOfStreamException)
 			{
 				row = Math.Max(0, row - 1);
-				ImGearWarning.D(ImGearErrorCodes.ImGearErrorFilePrematureEOF, KBC.B(32976));
+				ImGearWarning.D(ImGearErrorCodes.IG_ERROR_UNEXPECTED_E_O_F, KBC.B(32976));
 			}
 			catch (ImGearException ex)
 			{
@@ -857,7 +857,7 @@ namespace A
 						return;
 					case 15:
 					default:
-						ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidParameter, KBC.B(32933));
+						ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, KBC.B(32933));
 						return;
 					}
 				}
@@ -928,7 +928,7 @@ namespace A
 			catch (EndOfStreamException)
 			{
 				row = Math.Max(0, row - 1);
-				ImGearWarning.D(ImGearErrorCodes.ImGearErrorFilePrematureEOF, KBC.B(32976));
+				ImGearWarning.D(ImGearErrorCodes.IG_ERROR_UNEXPECTED_E_O_F, KBC.B(32976));
 			}
 			catch (ImGearException ex)
 			{

@@ -107,7 +107,7 @@ namespace A
                   {
                      // For byte data the inline limit is 4 elements, for 2-byte data it is 2, and
                      // for 4-byte data it is 1. Past that, E is an offset relative to B.
-                     A.SB(E + B + C, EZ.BeginningOfFile);
+                     A.SB(E + B + C, EZ.A);
                      value = A.UB();
                   }
                   break;
@@ -129,7 +129,7 @@ namespace A
                   }
                   else
                   {
-                     A.SB(E + B + C * 2, EZ.BeginningOfFile);
+                     A.SB(E + B + C * 2, EZ.A);
                      value = (uint)A.HC();
                   }
                   break;
@@ -141,7 +141,7 @@ namespace A
                   }
                   else
                   {
-                     A.SB(E + B + C * 4, EZ.BeginningOfFile);
+                     A.SB(E + B + C * 4, EZ.A);
                      value = (uint)A.JC();
                   }
                   break;
@@ -149,7 +149,7 @@ namespace A
                default:
                   throw new System.Exception(KBC.B(6384));
             }
-            A.SB(offset, EZ.BeginningOfFile);
+            A.SB(offset, EZ.A);
 
             return value;
          }
@@ -179,9 +179,9 @@ namespace A
 
                // we need to offset by the array
                long offset = A.PB;
-               A.SB(E + B + C * 4, EZ.BeginningOfFile);
+               A.SB(E + B + C * 4, EZ.A);
                A.XB(D); // save one uint
-               A.SB(offset, EZ.BeginningOfFile);
+               A.SB(offset, EZ.A);
             }
             else
             {
@@ -241,7 +241,7 @@ namespace A
          public YSB()
          {
             F = 0;
-            G = ImGearMetadataFormats.TIF;
+            G = ImGearMetadataFormats.TIFF;
          }
 
          /// <summary>
@@ -250,7 +250,7 @@ namespace A
          public YSB(int A)
          {
             F = A;
-            G = ImGearMetadataFormats.TIF;
+            G = ImGearMetadataFormats.TIFF;
          }
 
          /// <summary>
@@ -318,7 +318,7 @@ namespace A
                         // any offset is read from it.
                         if (A.RB(entry.E + F + entry.J))
                         {
-                           A.SB(entry.E + F + B * 4, EZ.BeginningOfFile);
+                           A.SB(entry.E + F + B * 4, EZ.A);
                            offset = (uint)A.JC();
                         }
                      }
@@ -328,11 +328,11 @@ namespace A
                         offset = (uint)entry.E;
                      }
                      // modify, go the offset 
-                     A.SB(offset + F, EZ.BeginningOfFile);
+                     A.SB(offset + F, EZ.A);
                      M(A); // load the ifd
                   }
                   else
-                     ImGearException.ThrowError(ImGearErrorCodes.InvalidParameter, KBC.B(6817));
+                     ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, KBC.B(6817));
                }
             }
          }
@@ -383,7 +383,7 @@ namespace A
                // The press-caption tag is reinterpreted as a byte array. Its count becomes the
                // byte size before the type is changed, because the size J depends on the original
                // type.
-               if (B[i].B == (int)ImGearTIFTagIDs.PhotoshopTAG)
+               if (B[i].B == (int)ImGearTIFTagIDs.PRIVATE__PHOTOSHOP)
                {
                   // byte array
                   B[i].D = B[i].J;
@@ -478,7 +478,7 @@ namespace A
             offset = (int)A.PB;
             long t;
 
-            t = A.SB(0, EZ.EndOfFile);
+            t = A.SB(0, EZ.C);
             C = (int)(A.PB - (B.E + F));
             Emod = pos - C;
             if (Emod > 0)
@@ -489,7 +489,7 @@ namespace A
                ImGearWarning.D(ImGearErrorCodes.WarningMalformedFileContents, KBC.B(6902));
             }
 
-            t = A.SB(offset, EZ.BeginningOfFile);
+            t = A.SB(offset, EZ.A);
             return pos;
          }
 
@@ -527,7 +527,7 @@ namespace A
                return null;
 
             ImGearMetadataTree value = null;
-            long tempoffset = A.SB(C, EZ.BeginningOfFile);
+            long tempoffset = A.SB(C, EZ.A);
             //set the subIFD format to certain value
             ImGearMetadataFormats fmt = Q(B);
             // Sub IFDs are read with a base offset of 0, so their entry offsets are absolute.
@@ -538,10 +538,10 @@ namespace A
             value = desc.S(A);
             if (value != null)
             {
-               if (fmt != ImGearMetadataFormats.Unknown)
+               if (fmt != ImGearMetadataFormats.UNKNOWN)
                   value.Format = fmt;
                else
-                  value.Format = ImGearMetadataFormats.Unknown;
+                  value.Format = ImGearMetadataFormats.UNKNOWN;
             }
             return value;
          }

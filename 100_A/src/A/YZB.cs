@@ -38,7 +38,7 @@ namespace A
 		public override int TN(FH stream, CY options)
 		{
 			VVB codec = new VVB();
-			return ((GY)codec).TN(stream, options);
+			return ((KY)codec).TN(stream, options);
 		}
 
 		public override JY ZO(FH stream, bool flag, CY options)
@@ -61,7 +61,7 @@ namespace A
 
 		public override void FO(FH source, FH target, ImGearMetadataHead metadata, int pageIndex)
 		{
-			((GY)new VVB()).FO(source, target, metadata, pageIndex);
+			((KY)new VVB()).FO(source, target, metadata, pageIndex);
 		}
 
 		public override void BP(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CY options)

@@ -91,6 +91,29 @@ namespace ImageGear.Core
             set { palette = value; }
         }
 
+        /// <summary>The horizontal resolution in whole dots per inch; 0 when it is not absolute.</summary>
+        internal int I()
+        {
+            return DotsPerInch(imageResolution.XNumerator, imageResolution.XDenominator);
+        }
+
+        /// <summary>The vertical resolution in whole dots per inch; 0 when it is not absolute.</summary>
+        internal int J()
+        {
+            return DotsPerInch(imageResolution.YNumerator, imageResolution.YDenominator);
+        }
+
+        private int DotsPerInch(int numerator, int denominator)
+        {
+            if (imageResolution.Units == ImGearResolutionUnits.NO_ABS || denominator == 0)
+            {
+                return 0;
+            }
+            ImGearResolution inches = new ImGearResolution(numerator, denominator, numerator, denominator, imageResolution.Units);
+            inches.ConvertUnits(ImGearResolutionUnits.INCHES);
+            return inches.XNumerator / inches.XDenominator;
+        }
+
         public ImGearResolution ImageResolution
         {
             get { return imageResolution; }

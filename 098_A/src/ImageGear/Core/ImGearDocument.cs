@@ -7,12 +7,19 @@ namespace ImageGear.Core
     [Serializable]
     public class ImGearDocument : IDisposable
     {
-        private readonly List<ImGearPage> pages = new List<ImGearPage>();
+        private readonly List<ImGearPage> pages;
         private ImGearMetadataHead metadata = new ImGearMetadataHead();
         private bool disposed;
 
         public ImGearDocument()
+            : this(new List<ImGearPage>())
         {
+        }
+
+        /// <summary>A document whose pages are held in pages, a list of the format's own kind.</summary>
+        protected ImGearDocument(List<ImGearPage> pages)
+        {
+            this.pages = pages;
         }
 
         public List<ImGearPage> Pages

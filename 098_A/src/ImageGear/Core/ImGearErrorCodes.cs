@@ -156,6 +156,8 @@ namespace ImageGear.Core
         WAR_50 = 148,
         WRONG_DATA_TYPE = 149,
         XMP_METADATA_TREE_INCORRECT_NAME = 150,
+        /// <summary>A key that is already registered was registered again.</summary>
+        GeneralDuplicateKey = 151,
         ImErrorEvaluation = 1000,
         errBarcodeRead = 1001,
         errFileNotFound = 1002,

@@ -19,6 +19,15 @@ namespace ImageGear.Core
             this.registered = registered;
         }
 
+        public ImGearMetadataLeaf(ImGearMetadataFormats format, int tag, object data, ImGearNativeDataTypes nativeType, bool registered, string name)
+            : this(format, tag, data, nativeType, registered)
+        {
+            Name = name;
+        }
+
+        /// <summary>True when a writer leaves the leaf out of the file.</summary>
+        public bool IgnoredOnSave { get; set; }
+
         public object Data
         {
             get { return data; }

@@ -47,5 +47,14 @@ namespace ImageGear.Core
         }
 
         public abstract object Clone();
+
+        /// <summary>Takes the node out of its parent's children.</summary>
+        public void K()
+        {
+            if (parent != null)
+            {
+                parent.Children.Remove(this);
+            }
+        }
     }
 }

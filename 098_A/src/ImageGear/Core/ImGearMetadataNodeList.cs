@@ -34,6 +34,21 @@ namespace ImageGear.Core
             return nodes.Add(node);
         }
 
+        /// <summary>Puts node in place of the first child with its tag, or adds it when there is none; returns its index.</summary>
+        public int P(ImGearMetadataNode node)
+        {
+            for (int index = 0; index < nodes.Count; index++)
+            {
+                if (this[index].Tag == node.Tag)
+                {
+                    RemoveAt(index);
+                    Insert(index, node);
+                    return index;
+                }
+            }
+            return Add(node);
+        }
+
         /// <summary>Adds node before the first child with a greater tag.</summary>
         public int AddOrdered(ImGearMetadataNode node)
         {

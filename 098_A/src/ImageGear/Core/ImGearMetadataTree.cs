@@ -103,6 +103,31 @@ namespace ImageGear.Core
             SetTag(format, tag, value);
         }
 
+        /// <summary>The tree at the end of a path of child trees, each made when it is missing.</summary>
+        public ImGearMetadataTree L(A.HL[] path)
+        {
+            ImGearMetadataTree tree = this;
+            foreach (A.HL step in path)
+            {
+                ImGearMetadataTree child = null;
+                foreach (ImGearMetadataNode node in tree.Children)
+                {
+                    if (node is ImGearMetadataTree && node.Tag == step.B && (step.C == null || step.C == node.Name))
+                    {
+                        child = (ImGearMetadataTree)node;
+                        break;
+                    }
+                }
+                if (child == null)
+                {
+                    child = new ImGearMetadataTree(step.A, step.B, step.C);
+                    tree.Children.AddOrdered(child);
+                }
+                tree = child;
+            }
+            return tree;
+        }
+
         /// <summary>A deep copy: every child is cloned into the new tree.</summary>
         public override object Clone()
         {
@@ -130,6 +155,18 @@ namespace ImageGear.Core
         public ImGearMetadataHead(ImGearMetadataFormats format)
             : base(format, 0, null)
         {
+        }
+
+        /// <summary>The node at the end of a path of tags, followed down from the format's tree (Child); null when a step is missing.</summary>
+        public ImGearMetadataNode JC(params object[] path)
+        {
+            ImGearMetadataNode node = Child;
+            foreach (object tag in path)
+            {
+                ImGearMetadataTree tree = node as ImGearMetadataTree;
+                node = tree == null ? null : tree.Children.LookUp(tag);
+            }
+            return node;
         }
     }
 }

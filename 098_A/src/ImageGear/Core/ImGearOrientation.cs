@@ -17,7 +17,7 @@ namespace ImageGear.Core
 
     /// <summary>A page's orientation.</summary>
     [Serializable]
-    public class ImGearOrientation : ICloneable
+    public class ImGearOrientation : ICloneable, IImGearOrientation
     {
         private ImGearOrientationModes value = ImGearOrientationModes.TOP_LEFT;
 
@@ -71,6 +71,24 @@ namespace ImageGear.Core
                 }
             }
             return new ImGearOrientation();
+        }
+
+        /// <summary>Combine for orientations given as any IImGearOrientation.</summary>
+        public static ImGearOrientation Combine(IImGearOrientation first, IImGearOrientation second)
+        {
+            return Combine(new ImGearOrientation(first.Value), new ImGearOrientation(second.Value));
+        }
+
+        /// <summary>Combine for orientations given as modes.</summary>
+        public static ImGearOrientation Combine(ImGearOrientationModes first, ImGearOrientationModes second)
+        {
+            return Combine(new ImGearOrientation(first), new ImGearOrientation(second));
+        }
+
+        /// <summary>Combine for orientations given as modes.</summary>
+        public static ImGearOrientation L(ImGearOrientationModes first, ImGearOrientationModes second)
+        {
+            return Combine(new ImGearOrientation(first), new ImGearOrientation(second));
         }
 
         /// <summary>Combine, by the name the display modules call it.</summary>

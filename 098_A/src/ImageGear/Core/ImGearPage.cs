@@ -33,6 +33,9 @@ namespace ImageGear.Core
             set { transparency = value; }
         }
 
+        /// <summary>The annotation page XML saved with the page, or null.</summary>
+        internal object D { get; set; }
+
         object ICloneable.Clone()
         {
             return Clone();

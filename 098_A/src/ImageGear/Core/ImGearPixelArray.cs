@@ -58,5 +58,12 @@ namespace ImageGear.Core
             set { SK.R(Content, Offset + index, value); }
         }
 
+        /// <summary>Sample channel of pixel pixel.</summary>
+        public int this[int pixel, int channel]
+        {
+            get { return this[pixel * channelCount + channel]; }
+            set { this[pixel * channelCount + channel] = value; }
+        }
+
     }
 }

@@ -9,8 +9,9 @@ namespace ImageGear.Core
         int Y { get; set; }
     }
 
+    /// <summary>A point of pixel coordinates; a value, like the points of GDI+.</summary>
     [Serializable]
-    public class ImGearPoint : IImGearPoint
+    public struct ImGearPoint : IImGearPoint
     {
         private int x;
         private int y;
@@ -23,6 +24,24 @@ namespace ImageGear.Core
         {
             this.x = x;
             this.y = y;
+        }
+
+        public ImGearPoint(IImGearPoint point)
+            : this(point.X, point.Y)
+        {
+        }
+
+        /// <summary>The vector from start to end.</summary>
+        public ImGearPoint(IImGearPoint end, IImGearPoint start)
+        {
+            x = end.X - start.X;
+            y = end.Y - start.Y;
+        }
+
+        /// <summary>The length of the point seen as a vector from (0, 0).</summary>
+        public double Length
+        {
+            get { return Math.Sqrt((double)x * x + (double)y * y); }
         }
 
         public int X
@@ -47,7 +66,7 @@ namespace ImageGear.Core
 
     /// <summary>A width cX and a height cY.</summary>
     [Serializable]
-    public class ImGearSize
+    public class ImGearSize : IImGearSize
     {
         public ImGearSize()
         {
@@ -78,6 +97,23 @@ namespace ImageGear.Core
     public class ImGearDoublePoint : IImGearDoublePoint
     {
         public ImGearDoublePoint()
+        {
+        }
+
+        /// <summary>The vector from start to end.</summary>
+        public ImGearDoublePoint(IImGearDoublePoint end, IImGearDoublePoint start)
+            : this(end.X - start.X, end.Y - start.Y)
+        {
+        }
+
+        /// <summary>The length of the point seen as a vector from (0, 0).</summary>
+        public double Length
+        {
+            get { return Math.Sqrt(X * X + Y * Y); }
+        }
+
+        public ImGearDoublePoint(IImGearDoublePoint point)
+            : this(point.X, point.Y)
         {
         }
 

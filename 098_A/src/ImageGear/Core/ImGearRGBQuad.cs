@@ -29,6 +29,11 @@ namespace ImageGear.Core
         {
         }
 
+        public ImGearRGBQuad(IImGearRGBQuad quad)
+            : this(quad.Red, quad.Green, quad.Blue, quad.Reserved)
+        {
+        }
+
         public ImGearRGBQuad(int red, int green, int blue, int reserved)
         {
             this.red = (byte)red;

@@ -26,6 +26,22 @@ namespace ImageGear.Core
             this.dib = dib;
         }
 
+        /// <summary>A page of the DIB with its region, metadata, orientation and profile; nulls keep the defaults.</summary>
+        public ImGearRasterPage(ImGearDIB dib, ImGearROI roi, ImGearMetadataHead metadata, IImGearOrientation orientation, IImGearDICOMDisplaySettings displaySettings, ImGearColorProfile colorProfile)
+            : this(dib)
+        {
+            this.roi = roi;
+            if (metadata != null)
+            {
+                Metadata = metadata;
+            }
+            if (orientation != null)
+            {
+                Orientation = new ImGearOrientation(orientation.Value);
+            }
+            this.colorProfile = colorProfile;
+        }
+
         public override ImGearDIB DIB
         {
             get { return dib; }

@@ -20,6 +20,9 @@ namespace ImageGear.Core
         int Bottom { get; set; }
 
         bool IsEmpty();
+
+        /// <summary>Moves the rectangle by (dx, dy).</summary>
+        void Offset(int dx, int dy);
     }
 
     /// <summary>
@@ -38,12 +41,27 @@ namespace ImageGear.Core
         {
         }
 
+        /// <summary>The rectangle of the given size at the origin.</summary>
+        public ImGearRectangle(int width, int height)
+            : this(0, 0, width, height)
+        {
+        }
+
         public ImGearRectangle(int left, int top, int width, int height)
         {
             this.left = left;
             this.top = top;
             this.right = left + width - 1;
             this.bottom = top + height - 1;
+        }
+
+        /// <summary>The rectangle with the two points as opposite corners.</summary>
+        public ImGearRectangle(IImGearPoint first, IImGearPoint second)
+        {
+            left = Math.Min(first.X, second.X);
+            top = Math.Min(first.Y, second.Y);
+            right = Math.Max(first.X, second.X);
+            bottom = Math.Max(first.Y, second.Y);
         }
 
         public ImGearRectangle(IImGearRectangle rectangle)
@@ -119,6 +137,14 @@ namespace ImageGear.Core
             bottom = Math.Max(bottom, point.Y);
         }
 
+        public void Offset(int dx, int dy)
+        {
+            Left += dx;
+            Right += dx;
+            Top += dy;
+            Bottom += dy;
+        }
+
         public bool IsEmpty()
         {
             return right < left || bottom < top;
@@ -136,6 +162,12 @@ namespace ImageGear.Core
             top = other.Top;
             right = other.Right;
             bottom = other.Bottom;
+        }
+
+        /// <summary>True when the rectangle and other share a pixel.</summary>
+        public bool IntersectsWith(IImGearRectangle other)
+        {
+            return left <= other.Right && other.Left <= right && top <= other.Bottom && other.Top <= bottom;
         }
 
         /// <summary>Cuts this rectangle down to the part that lies inside other.</summary>

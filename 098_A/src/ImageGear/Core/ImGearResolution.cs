@@ -14,7 +14,7 @@ namespace ImageGear.Core
     /// Pixels per unit in each direction, as fractions.
     /// </summary>
     [Serializable]
-    public class ImGearResolution : ICloneable
+    public class ImGearResolution : ICloneable, IImGearResolution
     {
         private int xNumerator;
         private int xDenominator = 1;
@@ -23,6 +23,16 @@ namespace ImageGear.Core
         private ImGearResolutionUnits units = ImGearResolutionUnits.NO_ABS;
 
         public ImGearResolution()
+        {
+        }
+
+        public ImGearResolution(ImGearResolutionUnits units)
+        {
+            this.units = units;
+        }
+
+        public ImGearResolution(IImGearResolution resolution)
+            : this(resolution.XNumerator, resolution.XDenominator, resolution.YNumerator, resolution.YDenominator, resolution.Units)
         {
         }
 

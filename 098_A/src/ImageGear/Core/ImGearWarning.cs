@@ -13,6 +13,14 @@ namespace ImageGear.Core
         {
         }
 
+        /// <summary>Where a warning goes: D.</summary>
+        public static readonly Action<ImGearErrorCodes, string> AddWarning = Warn;
+
+        public static void Warn(ImGearErrorCodes code, string message)
+        {
+            D(code, message);
+        }
+
         public static void D(ImGearErrorCodes code, string message, params object[] args)
         {
             if (args != null && args.Length != 0)

@@ -44,6 +44,12 @@ namespace ImageGear.Formats
             return filter.TN(io, filter.MO());
         }
 
+        /// <summary>The page count read by the filter of format; UNKNOWN detects the filter.</summary>
+        public static int GetPageCount(Stream stream, ImGearFormats format)
+        {
+            return GetPageCount(stream, new ImGearLoadOptions { Format = format });
+        }
+
         public static ImGearPage LoadPage(Stream stream, int pageIndex)
         {
             return LoadPage(stream, pageIndex, null);
@@ -79,6 +85,28 @@ namespace ImageGear.Formats
         public static void SavePage(ImGearPage page, Stream stream, int pageIndex, ImGearSavingModes savingMode, ImGearSavingFormats savingFormat, ImGearSaveOptions saveOptions)
         {
             ImGearRasterPage raster = page as ImGearRasterPage;
+            GY pageFilter = filters.Get((ImGearFormats)((int)savingFormat >> 16)) as GY;
+            // A filter of whole pages takes any page, and reads a file it adds to from its start.
+            if (pageFilter != null)
+            {
+                FH pageIo = new StreamAdapter(stream, XY.A, false);
+                if (savingMode == ImGearSavingModes.OVERWRITE)
+                {
+                    pageIo.NB();
+                }
+                else
+                {
+                    pageIo.SB(0, EZ.A);
+                }
+                pageFilter.KO(page, pageIo, pageIndex, (ImGearCompressions)((int)savingFormat & 0xFFFF), savingMode, saveOptions ?? new ImGearSaveOptions(), pageFilter.MO());
+                pageIo.TB();
+                return;
+            }
+            // A drawing page goes to a raster format as its pixels.
+            if (raster == null && page is ImGearVectorPage)
+            {
+                raster = ((ImGearVectorPage)page).Rasterize();
+            }
             if (raster == null)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, QDB.B(48342));
@@ -108,8 +136,18 @@ namespace ImageGear.Formats
 
         private static ImGearPage Load(KY filter, FH io, int pageIndex)
         {
+            GY pageFilter = filter as GY;
+            if (pageFilter != null)
+            {
+                return pageFilter.HO(io, pageIndex, IW.ONE_FILE, filter.MO());
+            }
             HY info = filter.OO(io, pageIndex, true, filter.MO());
             ImGearRasterPage page = filter.RO(info);
+            // The palette read with the header goes to the page's DIB.
+            if (info.YL != null)
+            {
+                page.DIB.Palette = info.YL;
+            }
             page.DIB.AllocateImage();
             filter.QO(page, io, info);
             return page;

@@ -51,5 +51,6 @@ namespace ImageGear.Formats
         IG_MDF_SCI_CT,
         GRFormatsSGIMagic,
         Options,
+        ART,
     }
 }

@@ -17,6 +17,7 @@ namespace ImageGear.Formats
         FLOAT = 11,
         DOUBLE = 12,
         STRING = 13,
+        BOOL = 14,
     }
 
     /// <summary>Sizes of the native data types.</summary>

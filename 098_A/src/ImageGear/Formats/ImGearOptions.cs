@@ -25,5 +25,14 @@ namespace ImageGear.Formats
 
         /// <summary>How far the pixels may be converted to fit the format.</summary>
         public ImGearRasterConversionModes ConversionMode { get; set; }
+
+        /// <summary>The colour space the pixels are converted to before saving; NONE keeps the page's own.</summary>
+        public ImageGear.Core.ImGearColorSpaceIDs ForceColorspace { get; set; }
+
+        /// <summary>New default settings.</summary>
+        internal static ImGearSaveOptions H
+        {
+            get { return new ImGearSaveOptions(); }
+        }
     }
 }

@@ -3,6 +3,8 @@ namespace ImageGear.Formats
     /// <summary>The numbers of TIFF (and DNG) tags, as the TIFF and DNG specifications give them.</summary>
     public enum ImGearTIFTagIDs
     {
+        /// <summary>Not a TIFF tag: the tag of a TIFF tree held in another format's metadata, the number of ImGearMetadataFormats.TIFF.</summary>
+        TIFF_IFD = 2,
         NEW_SUBFILE_TYPE = 254,
         SUBFILE_TYPE = 255,
         IMAGE_WIDTH = 256,

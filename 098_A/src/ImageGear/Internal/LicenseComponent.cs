@@ -8,5 +8,7 @@ namespace ImageGear.Internal
         Processing = 2,
         Display = 3,
         Jpeg2000 = 4,
+        PDF = 6,
+        ART = 5,
     }
 }

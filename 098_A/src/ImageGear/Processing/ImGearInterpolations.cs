@@ -8,6 +8,7 @@ namespace ImageGear.Processing
         BILINEAR = 2,
         BICUBIC = 3,
         AVERAGE = 4,
+        Replicate = NEAREST_NEIGHBOR,
     }
 
     /// <summary>Whether a rotation keeps the canvas (DEST_FULL) or grows it to hold the whole turned raster.</summary>

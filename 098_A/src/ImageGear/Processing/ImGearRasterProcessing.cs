@@ -19,6 +19,24 @@ namespace ImageGear.Processing
             get { return verifier; }
         }
 
+        /// <summary>A new one-channel (gray) page holding channel channelIndex of page's pixels.</summary>
+        public static ImGearRasterPage CreateChannelCopy(ImGearRasterPage page, int channelIndex)
+        {
+            int width = page.DIB.Width;
+            int channels = page.DIB.ChannelCount;
+            ImGearRasterPage copy = new ImGearRasterPage(width, page.DIB.Height, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { page.DIB.ChannelDepths[channelIndex] }, true);
+            for (int y = 0; y < page.DIB.Height; y++)
+            {
+                ImGearArrayRef source = page.DIB.GetRaster(y);
+                ImGearArrayRef target = copy.DIB.GetRaster(y);
+                for (int x = 0; x < width; x++)
+                {
+                    target.Content.SetValue(source.Content.GetValue(source.Offset + x * channels + channelIndex), target.Offset + x);
+                }
+            }
+            return copy;
+        }
+
         /// <summary>
         /// Converts the page's pixels into colorSpace, keeping the channel depth; indexed pixels
         /// are converted through the palette.
@@ -80,6 +98,38 @@ namespace ImageGear.Processing
         public static void Encrypt(ImGearRasterPage page, string password)
         {
             Crypt(page, password, true);
+        }
+
+        /// <summary>
+        /// A GDI+ bitmap of the area outputRect: the part sourceRect of the page is drawn scaled
+        /// into destRect, with the given interpolation, over the background colour; the bitmap
+        /// carries the given resolution (dots per inch) when it is above 0.
+        /// </summary>
+        public static System.Drawing.Bitmap Export(ImGearRasterPage page, ImGearRectangle sourceRect, ImGearRectangle destRect, ImGearRectangle outputRect, ImGearInterpolationOptions interpolation, ImGearRGBQuad background, int resolutionX, int resolutionY)
+        {
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(Math.Max(1, outputRect.Width), Math.Max(1, outputRect.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            if (resolutionX > 0 && resolutionY > 0)
+            {
+                bitmap.SetResolution(resolutionX, resolutionY);
+            }
+            using (System.Drawing.Bitmap source = ImageGear.Display.ImGearPageDisplay.ToBitmap(page.DIB))
+            using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(System.Drawing.Color.FromArgb(background.Red, background.Green, background.Blue));
+                switch (interpolation == null ? ImGearInterpolations.NEAREST_NEIGHBOR : interpolation.C)
+                {
+                    case ImGearInterpolations.BILINEAR: graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Bilinear; break;
+                    case ImGearInterpolations.BICUBIC: graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic; break;
+                    case ImGearInterpolations.AVERAGE: graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear; break;
+                    default: graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor; break;
+                }
+                graphics.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.Half;
+                graphics.DrawImage(source,
+                    new System.Drawing.Rectangle(destRect.Left - outputRect.Left, destRect.Top - outputRect.Top, destRect.Width, destRect.Height),
+                    new System.Drawing.Rectangle(sourceRect.Left, sourceRect.Top, sourceRect.Width, sourceRect.Height),
+                    System.Drawing.GraphicsUnit.Pixel);
+            }
+            return bitmap;
         }
 
         /// <summary>Restores a region that Encrypt scrambled with the same password and region.</summary>

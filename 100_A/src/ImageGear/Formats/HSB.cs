@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using ImageGear.Core;
+using A;
 namespace ImageGear.Formats
 {
     /// <summary>
@@ -182,11 +183,11 @@ namespace ImageGear.Formats
             }
             catch (ImGearException exc)
             {
-                ImGearWarning.D(ImGearErrorCodes.FileCorrupt, "XMP: " + exc.Message);
+                ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, "XMP: " + exc.Message);
             }
             catch (XmlException exc)
             {
-                ImGearWarning.D(ImGearErrorCodes.FileCorrupt, "XMP: " + exc.Message);
+                ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, "XMP: " + exc.Message);
             }
             return meta;
         }
@@ -219,7 +220,7 @@ namespace ImageGear.Formats
             if (reader.EOF)
             {
                 //Below is case for test files with errors
-                ImGearException.ThrowError(ImGearErrorCodes.FileCorrupt, "Can't load XMP globals.");
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_FILE_CORRUPTED, "Can't load XMP globals.");
             }
             attributesList.AddRange(postAttributes);
 
@@ -269,7 +270,7 @@ namespace ImageGear.Formats
             if (!result)
             {
                 //Below is case for test files with errors
-                ImGearException.ThrowError(ImGearErrorCodes.FileCorrupt, "Can't load XMP globals.");
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_FILE_CORRUPTED, "Can't load XMP globals.");
             }
 
             // Go up one stream level for RDF elements
@@ -417,7 +418,7 @@ namespace ImageGear.Formats
             ImGearMetadataTree nameSpace = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.NameSpace, nameSpaceValue);
             ImGearMetadataTree items = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Alias);
             nameSpace.Children.Add(items);
-            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.DefaultValue, "", ImGearNativeDataTypes.String, false);
+            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.DefaultValue, "", ImGearNativeDataTypes.STRING, false);
             int attribIndx = nameSpace.Children.AddOrdered(data);
 
             U(nameSpace, key, nameSpaceValue);
@@ -436,10 +437,10 @@ namespace ImageGear.Formats
             ImGearMetadataTree nameSapceDecl = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.NameSpaceDecl);
             int index = itemTree.Children.AddOrdered(nameSapceDecl);
 
-            ImGearMetadataLeaf prefix = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.NameSpacePrefix, wellKnown, ImGearNativeDataTypes.String, false);
+            ImGearMetadataLeaf prefix = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.NameSpacePrefix, wellKnown, ImGearNativeDataTypes.STRING, false);
             nameSapceDecl.Children.AddOrdered(prefix);
 
-            prefix = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.NameSpaceURI, url, ImGearNativeDataTypes.String, false);
+            prefix = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.NameSpaceURI, url, ImGearNativeDataTypes.STRING, false);
             index = nameSapceDecl.Children.AddOrdered(prefix);
         }
 
@@ -448,7 +449,7 @@ namespace ImageGear.Formats
             ImGearMetadataTree li = AddProperty(itemTree, name, nsObjects);
             if (li != null)
             {
-                ImGearMetadataLeaf value = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, readValue, ImGearNativeDataTypes.String, false);
+                ImGearMetadataLeaf value = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, readValue, ImGearNativeDataTypes.STRING, false);
                 int attribIndx = li.Children.Add(value);
             }
         }
@@ -463,7 +464,7 @@ namespace ImageGear.Formats
             ImGearMetadataTree li = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Li, name);
             unorderedAltArray.Children.Add(li);
 
-            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, readValue, ImGearNativeDataTypes.String, false);
+            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, readValue, ImGearNativeDataTypes.STRING, false);
             li.Children.Add(data);
         }
         /// <summary>
@@ -613,7 +614,7 @@ namespace ImageGear.Formats
                 ImGearMetadataTree parent = rdfAltTree.Parent as ImGearMetadataTree;
                 // At least one rdf:li child must exist here, because HasListItem was checked
                 // first. Otherwise litItem would be null.
-                parent.Children.Add(litItem.Clone());
+                parent.Children.Add((ImGearMetadataNode)litItem.Clone());
                 for (int ndx = 0; ndx < rdfAltTree.Children.Count; ndx++)
                 {
                     if (rdfAltTree.Children[ndx].Name != "rdf:li")
@@ -621,7 +622,7 @@ namespace ImageGear.Formats
                         // The tag is changed on the original child before it is cloned, so the
                         // clone carries AltItem, which WriteAltItems accepts.
                         rdfAltTree.Children[ndx].Tag = (int)ImGearXMPTagIDs.AltItem;
-                        setTree.Children.Add(rdfAltTree.Children[ndx].Clone());
+                        setTree.Children.Add((ImGearMetadataNode)rdfAltTree.Children[ndx].Clone());
                     }
                 }
                 for (int ndx = 0; ndx < parent.Children.Count; ndx++)
@@ -765,11 +766,11 @@ namespace ImageGear.Formats
                         {
                             if (rdfDesc != null)
                             {
-                                ImGearMetadataLeaf v = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.AltItemLocation, rdfDesc, ImGearNativeDataTypes.String, false);
+                                ImGearMetadataLeaf v = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.AltItemLocation, rdfDesc, ImGearNativeDataTypes.STRING, false);
                                 itemTree.Children.Add(v);
                             }
 
-                            ImGearMetadataLeaf value = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, reader.Value, ImGearNativeDataTypes.String, false);
+                            ImGearMetadataLeaf value = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, reader.Value, ImGearNativeDataTypes.STRING, false);
                             int setIndex = itemTree.Children.Add(value);
                             stop = true;
                             break;
@@ -780,7 +781,7 @@ namespace ImageGear.Formats
             // it is written back as an empty element and not dropped.
             if (!stop)
             {
-                ImGearMetadataLeaf value = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, string.Empty, ImGearNativeDataTypes.String, false);
+                ImGearMetadataLeaf value = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, string.Empty, ImGearNativeDataTypes.STRING, false);
                 int setIndex = itemTree.Children.Add(value);
             }
         }
@@ -927,11 +928,11 @@ namespace ImageGear.Formats
             }
             catch (ImGearException exc)
             {
-                ImGearWarning.D(ImGearErrorCodes.FileCorrupt, "Xmp: " + exc.Message);
+                ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, "Xmp: " + exc.Message);
             }
             catch (XmlException exc)
             {
-                ImGearWarning.D(ImGearErrorCodes.FileCorrupt, "Xmp: " + exc.Message);
+                ImGearWarning.D(ImGearErrorCodes.ERR_FILE_CORRUPTED, "Xmp: " + exc.Message);
             }
             return results;
         }
@@ -1320,12 +1321,12 @@ namespace ImageGear.Formats
             ImGearMetadataLeaf itemNode = item.Children.L(xml);
             if (itemNode != null)
             {
-                if ((itemNode.NativeType is ImGearNativeDataTypes) && ((ImGearNativeDataTypes)itemNode.NativeType == ImGearNativeDataTypes.String))
+                if ((itemNode.NativeType is ImGearNativeDataTypes) && ((ImGearNativeDataTypes)itemNode.NativeType == ImGearNativeDataTypes.STRING))
                 {
                     if ((itemNode.Data is string) && ((string)itemNode.Data == "XML:com.adobe.xmp"))
                     {
                         ImGearMetadataLeaf kw = item.Children.L(keyword);
-                        if ((kw != null) && (kw.NativeType is ImGearNativeDataTypes) && ((ImGearNativeDataTypes)kw.NativeType == ImGearNativeDataTypes.Byte))
+                        if ((kw != null) && (kw.NativeType is ImGearNativeDataTypes) && ((ImGearNativeDataTypes)kw.NativeType == ImGearNativeDataTypes.BYTE))
                         {
                             if (kw.Data is byte[])
                             {
@@ -1478,7 +1479,7 @@ namespace ImageGear.Formats
                         xmp = head.JC(ImGearPDFTagIDs.XMP) as ImGearMetadataTree;
                         break;
                     }
-                case ImGearMetadataFormats.PostScript:
+                case ImGearMetadataFormats.PS:
                     {
                         xmp = head.JC(ImGearPSTagIDs.XMP) as ImGearMetadataTree;
                         break;
@@ -1543,15 +1544,15 @@ namespace ImageGear.Formats
             }
             old = new ImGearMetadataTree(ImGearMetadataFormats.PNG, (int)ImGearPNGChunkIDs.iTXt);
             int attrIndex = ((ImGearMetadataTree)head.Child).Children.Add(old);
-            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.XML, "XML:com.adobe.xmp", ImGearNativeDataTypes.String, false);
+            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.XML, "XML:com.adobe.xmp", ImGearNativeDataTypes.STRING, false);
             attrIndex = old.Children.Add(data);
-            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Keyword, (byte)1, ImGearNativeDataTypes.Byte, false);
+            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Keyword, (byte)1, ImGearNativeDataTypes.BYTE, false);
             attrIndex = old.Children.Add(data);
-            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Compresses, (byte)0, ImGearNativeDataTypes.Byte, false);
+            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Compresses, (byte)0, ImGearNativeDataTypes.BYTE, false);
             attrIndex = old.Children.Add(data);
-            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Language, string.Empty, ImGearNativeDataTypes.String, false);
+            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Language, string.Empty, ImGearNativeDataTypes.STRING, false);
             attrIndex = old.Children.Add(data);
-            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Keyword2, string.Empty, ImGearNativeDataTypes.String, false);
+            data = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int)ImGearPNGTagIDs.Keyword2, string.Empty, ImGearNativeDataTypes.STRING, false);
             attrIndex = old.Children.Add(data);
             tree.Format = ImGearMetadataFormats.PNG;
             tree.Tag = (int)ImGearPNGTagIDs.XMPPacket;
@@ -1573,11 +1574,11 @@ namespace ImageGear.Formats
             }
             old = new ImGearMetadataTree(ImGearMetadataFormats.GIF, (int)ImGearGIFChunkIDs.SimpleAppDataBlock);
             int attrIndex = ((ImGearMetadataTree)head.Child).Children.Add(old);
-            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.GIF, (int)ImGearGIFTagIDs.XML, "XML:com.adobe.xmp", ImGearNativeDataTypes.String, true);
+            ImGearMetadataLeaf data = new ImGearMetadataLeaf(ImGearMetadataFormats.GIF, (int)ImGearGIFTagIDs.XML, "XML:com.adobe.xmp", ImGearNativeDataTypes.STRING, true);
             old.Children.Add(data);
             // These are the same three key bytes that FindApplicationXmp requires, so the new
             // block will be found again on the next lookup.
-            data = new ImGearMetadataLeaf(ImGearMetadataFormats.GIF, (int)ImGearGIFTagIDs.Keyword, new byte[3] { 0x58, 0x4D, 0x50 }, ImGearNativeDataTypes.Byte, true);
+            data = new ImGearMetadataLeaf(ImGearMetadataFormats.GIF, (int)ImGearGIFTagIDs.Keyword, new byte[3] { 0x58, 0x4D, 0x50 }, ImGearNativeDataTypes.BYTE, true);
             attrIndex = old.Children.Add(data);
             tree.Format = ImGearMetadataFormats.GIF;
             tree.Tag = (int)ImGearGIFTagIDs.XMPPacket;
@@ -1597,7 +1598,7 @@ namespace ImageGear.Formats
             }
             old = new ImGearMetadataTree(format, xmpBlock);
             int attrIndex = ((ImGearMetadataTree)head.Child).Children.Add(old);
-            ImGearMetadataLeaf data = new ImGearMetadataLeaf(format, fileIDTag, HSB.H, ImGearNativeDataTypes.Byte, true);
+            ImGearMetadataLeaf data = new ImGearMetadataLeaf(format, fileIDTag, HSB.H, ImGearNativeDataTypes.BYTE, true);
             old.Children.Add(data);
             tree.Format = format;
             tree.Tag = xmpTag;
@@ -1623,7 +1624,7 @@ namespace ImageGear.Formats
         {
             // A head with no child cannot hold XMP, so this is reported as Unexpected.
             if (head.Child == null)
-                ImGearException.ThrowError(ImGearErrorCodes.Unexpected, "Processing null to save as XMP");
+                ImGearException.ThrowError(ImGearErrorCodes.UNEXPECTED_ERROR, "Processing null to save as XMP");
             ImGearMetadataTree block = (ImGearMetadataTree)head.Child;
             int fieldIndex;
             switch (head.Child.Format)
@@ -1650,12 +1651,12 @@ namespace ImageGear.Formats
                         }
                         break;
                     }
-                case ImGearMetadataFormats.PostScript:
+                case ImGearMetadataFormats.PS:
                     {
                         block.Children.Remove((int)ImGearPSTagIDs.XMP);
                         if (tree != null)
                         {
-                            tree.Format = ImGearMetadataFormats.PostScript;
+                            tree.Format = ImGearMetadataFormats.PS;
                             tree.Tag = (int)ImGearPSTagIDs.XMP;
                             block.Children.AddOrdered(tree);
                         }
@@ -1715,7 +1716,7 @@ namespace ImageGear.Formats
                             // and the packet are added to it afterwards.
                             block.Children.AddOrdered(item);
                             string XMLString = "XML:com.adobe.xmp";
-                            ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG, (int)ImGearJPEGTagIDs.XMPHeader, XMLString, ImGearNativeDataTypes.String, true);
+                            ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG, (int)ImGearJPEGTagIDs.XMPHeader, XMLString, ImGearNativeDataTypes.STRING, true);
                             item.Children.Add(leaf);
                             tree.Format = ImGearMetadataFormats.JPEG;
                             tree.Tag = (int)ImGearJPEGTagIDs.XMP;
@@ -1771,7 +1772,7 @@ namespace ImageGear.Formats
                 nameTree = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Li, nameSpace);
                 int index = xAttribs.Children.Add(nameTree);
             }
-            nameTree.Children.P(new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, name, ImGearNativeDataTypes.String, false));
+            nameTree.Children.P(new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, name, ImGearNativeDataTypes.STRING, false));
         }
 
         /// <summary>
@@ -1795,7 +1796,7 @@ namespace ImageGear.Formats
             {
                 ImGearMetadataTree altItem = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.ListItem);
                 item.Children.Add(altItem);
-                altItem.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, array.GetValue(indx).ToString(), ImGearNativeDataTypes.String, false));
+                altItem.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.Value, array.GetValue(indx).ToString(), ImGearNativeDataTypes.STRING, false));
             }
         }
         internal static void KC(ImGearMetadataTree tree, ImGearMetadataTree xAttribs, Enum tag, string key, string wK)
@@ -1854,7 +1855,7 @@ namespace ImageGear.Formats
             {
                 if (head.Child != null)
                 {
-                    ImGearFormats fmt = ImGearFormats.None;
+                    ImGearFormats fmt = ImGearFormats.UNKNOWN;
                     switch (head.Child.Format)
                     {
                         case ImGearMetadataFormats.TIFF:
@@ -1876,9 +1877,9 @@ namespace ImageGear.Formats
                                 fmt = ImGearFormats.PDF;
                                 break;
                             }
-                        case ImGearMetadataFormats.PostScript:
+                        case ImGearMetadataFormats.PS:
                             {
-                                fmt = ImGearFormats.PostScript;
+                                fmt = ImGearFormats.PS;
                                 break;
                             }
                         case ImGearMetadataFormats.Photoshop:
@@ -1894,7 +1895,7 @@ namespace ImageGear.Formats
                             break;
                     }
                     // Formats not listed above leave the tree unchanged.
-                    if (fmt != ImGearFormats.None)
+                    if (fmt != ImGearFormats.UNKNOWN)
                         MC(xAttribs, fmt);
                 }
             }
@@ -1914,29 +1915,29 @@ namespace ImageGear.Formats
             if (tags == null)
                 return;   // want for the tiff tags - empty bag
 
-            KC(tree, tags, ImGearTIFTagIDs.ImageWidth, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFImageWidth);
+            KC(tree, tags, ImGearTIFTagIDs.IMAGE_WIDTH, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFImageWidth);
 
-            KC(tree, tags, ImGearTIFTagIDs.ImageLength, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFImageLength);
+            KC(tree, tags, ImGearTIFTagIDs.IMAGE_LENGTH, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFImageLength);
 
-            LC(tree, tags, ImGearTIFTagIDs.BitsPerSample, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFBitsPerSample, ImGearXMPTagIDs.Bag);
+            LC(tree, tags, ImGearTIFTagIDs.BITS_PER_SAMPLE, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFBitsPerSample, ImGearXMPTagIDs.Bag);
 
-            KC(tree, tags, ImGearTIFTagIDs.Compression, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFCompression);
+            KC(tree, tags, ImGearTIFTagIDs.COMPRESSION, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFCompression);
 
-            KC(tree, tags, ImGearTIFTagIDs.PhotometricInterpretation, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFPhotometric);
+            KC(tree, tags, ImGearTIFTagIDs.PHOTOMETRIC_INTERPRETATION, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFPhotometric);
 
-            KC(tree, tags, ImGearTIFTagIDs.SamplesPerPixel, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFSamplesPerPixel);
+            KC(tree, tags, ImGearTIFTagIDs.SAMPLES_PER_PIXEL, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFSamplesPerPixel);
 
-            KC(tree, tags, ImGearTIFTagIDs.PlanarConfiguration, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFPlanarConfiguration);
+            KC(tree, tags, ImGearTIFTagIDs.PLANAR_CONFIGURATION, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFPlanarConfiguration);
 
-            KC(tree, tags, ImGearTIFTagIDs.XResolution, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFXResolution);
+            KC(tree, tags, ImGearTIFTagIDs.X_RESOLUTION, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFXResolution);
 
-            KC(tree, tags, ImGearTIFTagIDs.YResolution, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFYResolution);
+            KC(tree, tags, ImGearTIFTagIDs.Y_RESOLUTION, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFYResolution);
 
-            KC(tree, tags, ImGearTIFTagIDs.ResolutionUnit, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFResolutionUnit);
+            KC(tree, tags, ImGearTIFTagIDs.RESOLUTION_UNIT, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFResolutionUnit);
 
-            LC(tree, tags, ImGearTIFTagIDs.YCbCrSubSampling, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFYCbCrSubSampling, ImGearXMPTagIDs.Bag);
+            LC(tree, tags, ImGearTIFTagIDs.YCBCR_SUBSAMPLING, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFYCbCrSubSampling, ImGearXMPTagIDs.Bag);
 
-            KC(tree, tags, ImGearTIFTagIDs.YCbCrPositioning, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFYCbCrPositioning);
+            KC(tree, tags, ImGearTIFTagIDs.YCBCR_POSITIONING, ImGearTIFDTagConstants.TiffExifUrn, ImGearTIFDTagConstants.TIFFYCbCrPositioning);
         }
         /// <summary>
         /// Only a TIFF head is used as the source.

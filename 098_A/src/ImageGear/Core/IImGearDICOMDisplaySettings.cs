@@ -1,0 +1,7 @@
+namespace ImageGear.Core
+{
+    /// <summary>The display settings a DICOM page is shown with (the DICOM part implements them).</summary>
+    public interface IImGearDICOMDisplaySettings
+    {
+    }
+}

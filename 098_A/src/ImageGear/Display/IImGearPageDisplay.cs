@@ -1,0 +1,23 @@
+using System;
+using ImageGear.Core;
+
+namespace ImageGear.Display
+{
+	/// <summary>
+	/// A display of a page; InternalUseOnly hands back the display object behind it.
+	/// </summary>
+	public interface IImGearPageDisplay
+	{
+		ImGearPage Page { get; set; }
+
+		ImGearAnnotationPage ARTPage { get; set; }
+
+		ImGearOrientation Orientation { get; set; }
+
+		ImGearLayout Layout { get; }
+
+		ImGearBackground Background { get; }
+
+		object InternalUseOnly();
+	}
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace ImageGear.Display
+{
+	/// <summary>
+	/// The direction of a coordinate conversion between image and device space.
+	/// </summary>
+	public enum ImGearCoordConvModes
+	{
+		IMAGE_TO_DEVICE,
+		DEVICE_TO_IMAGE,
+		IMAGE_TO_CLIENT,
+		CLIENT_TO_IMAGE,
+		PageToDisplay,
+		DisplayToPage,
+		PageToControl
+	}
+}

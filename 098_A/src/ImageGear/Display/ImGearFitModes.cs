@@ -1,0 +1,15 @@
+using System;
+
+namespace ImageGear.Display
+{
+	/// <summary>
+	/// How the page display fits a page into its device rectangle.
+	/// </summary>
+	public enum ImGearFitModes
+	{
+		ActualSize,
+		FIT_TO_WINDOW,
+		FIT_TO_WIDTH,
+		FIT_TO_HEIGHT
+	}
+}

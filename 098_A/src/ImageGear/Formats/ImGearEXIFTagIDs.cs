@@ -1,0 +1,11 @@
+namespace ImageGear.Formats
+{
+    /// <summary>The numbers of EXIF tags, as the EXIF specification gives them.</summary>
+    public enum ImGearEXIFTagIDs
+    {
+        ComponentsConfiguration = 37121,
+        ColorSpace = 40961,
+        PixelXDimension = 40962,
+        PixelYDimension = 40963,
+    }
+}
