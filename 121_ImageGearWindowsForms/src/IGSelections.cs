@@ -456,9 +456,9 @@ namespace ImageGear.Windows.Forms
 			// Order must match the filter strings below, because FormatIndex indexes both. Legacy
 			// and Wang share *.art, so only the chosen filter tells them apart.
 			ImGearARTSaveType[] formats = new ImGearARTSaveType[] {
-				ImGearARTSaveType.Xml,
-				ImGearARTSaveType.Legacy,
-				ImGearARTSaveType.Wang };
+				ImGearARTSaveType.XML,
+				ImGearARTSaveType.LEGACY,
+				ImGearARTSaveType.WANG };
 
             using (IGLocalFileBox box = new IGLocalFileBox(new string[]{"XML Format (*.xml)|*.xml", "Legacy Format (*.art)|*.art", "WANG Format (*.art)|*.art"}, true))
             {
@@ -477,9 +477,9 @@ namespace ImageGear.Windows.Forms
         {
 			// Order must match the filter strings below; FormatIndex indexes both.
 			ImGearARTSaveType[] formats = new ImGearARTSaveType[] {
-					ImGearARTSaveType.Xml,
-					ImGearARTSaveType.Legacy,
-					ImGearARTSaveType.Wang };
+					ImGearARTSaveType.XML,
+					ImGearARTSaveType.LEGACY,
+					ImGearARTSaveType.WANG };
 
             using (IGLocalFileBox box = new IGLocalFileBox(new string[]{"XML Format (*.xml)|*.xml", "Legacy Format (*.art)|*.art", "WANG Format (*.art)|*.art"}, false))
             {

@@ -8,7 +8,6 @@ namespace AnnotationConversion
     using ImageGear;
     using ImageGear.ART;
     using ImageGear.Core;
-    using ImageGear.Formats.Vector;
     using ImageGear.ART.XML;
 
     /// <summary>

@@ -466,7 +466,7 @@ namespace AnnotationConversion
         {
             byte[] buffer = new byte[MaxSize];
 
-            BinaryPageStream st = BinaryPageStream.FromBuffer(buffer);
+            BinaryPageStream st = BinaryPageStream.FromBytes(buffer);
 
             st.Write(Value);
 

@@ -50,7 +50,7 @@ namespace AnnotationConversion
 
             // Without a display, or a page that has no orientation set, the points are treated as
             // top-left oriented and left unswapped.
-            var orientation = ImGearOrientationModes.TopLeftOriented;
+            var orientation = ImGearOrientationModes.TOP_LEFT;
             if (this.display != null)
             {
                 var artPage = this.display.ARTPage as ImGearARTPage;
@@ -63,10 +63,10 @@ namespace AnnotationConversion
             switch (orientation)
             {
                 // Need to flip X and Y extent values for these orientations.
-                case ImGearOrientationModes.LeftTopOriented:
-                case ImGearOrientationModes.RightTopOriented:
-                case ImGearOrientationModes.RightBottomOriented:
-                case ImGearOrientationModes.LeftBottomOriented:
+                case ImGearOrientationModes.LEFT_TOP:
+                case ImGearOrientationModes.RIGHT_TOP:
+                case ImGearOrientationModes.RIGHT_BOTTOM:
+                case ImGearOrientationModes.LEFT_BOTTOM:
                     return new ImGearRectangle(yMin, xMin, yMax - yMin + 1, xMax - xMin + 1);
                 default:
                     return new ImGearRectangle(xMin, yMin, xMax - xMin + 1, yMax - yMin + 1);
@@ -350,8 +350,8 @@ namespace AnnotationConversion
             {
                 if (this.display.Page != null)
                 {
-                    float width = this.display.Page.DIB.HorzResolution();
-                    float height = this.display.Page.DIB.VertResolution();
+                    float width = this.display.Page.DIB.I();
+                    float height = this.display.Page.DIB.J();
                     if ((width > 0) && (height > 0) && (width != height))
                     {
                         // Adding 0.5 before the cast rounds positive results to the nearest
@@ -371,8 +371,8 @@ namespace AnnotationConversion
             {
                 if (this.display.Page != null && this.display.Page.DIB != null)
                 {
-                    horzRes = this.display.Page.DIB.HorzResolution();
-                    vertRes = this.display.Page.DIB.VertResolution();
+                    horzRes = this.display.Page.DIB.I();
+                    vertRes = this.display.Page.DIB.J();
 
                     if (horzRes > 0 && vertRes > 0)
                     {

@@ -65,7 +65,7 @@ namespace AnnotationConversion
 			}
 			catch (Exception)
 			{
-				ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidImageFormat, StringTable.GetString(0xB10));
+				ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.INVALID_FORMAT, StringTable.GetString(0xB10));
 			}
 			return page;
 		}
@@ -129,7 +129,7 @@ namespace AnnotationConversion
 						{
 							continue;
 						}
-						string layerTitle = LayerPasswordHelper.D(layer.Password);
+						string layerTitle = LayerPasswordHelper.GetLayerTitle(layer.Password);
 						// When nothing usable comes back, the stored layer name is shown to the
 						// host instead.
 						if (string.IsNullOrEmpty(layerTitle))
@@ -144,15 +144,15 @@ namespace AnnotationConversion
 						{
 							continue;
 						}
-						if (!LayerPasswordHelper.C(layer.Password, passwordArgs.LayerPassword))
+						if (!LayerPasswordHelper.CheckPassword(layer.Password, passwordArgs.LayerPassword))
 						{
 							continue;
 						}
 						// These assignments overwrite the parsed layer object in place. The name
 						// must be replaced before the group name is built below, so the group
 						// receives the processed name rather than the stored one.
-						layer.LayerName = LayerPasswordHelper.B(layer.LayerName, passwordArgs.LayerPassword);
-						layer.Description = LayerPasswordHelper.B(layer.Description, passwordArgs.LayerPassword);
+						layer.LayerName = LayerPasswordHelper.Decrypt(layer.LayerName, passwordArgs.LayerPassword);
+						layer.Description = LayerPasswordHelper.Decrypt(layer.Description, passwordArgs.LayerPassword);
 						// From here on, the layer's Password field holds the host-supplied
 						// password, which is then handed to the mark converter for image marks.
 						layer.Password = passwordArgs.LayerPassword;
@@ -200,7 +200,7 @@ namespace AnnotationConversion
 							// The index returned by the group is what MarkSelect needs. The
 							// converter's id is not used for selection.
 							int markIndex = group.AddEntry(entry);
-							page.marks.C(entry);
+							page.marks.Add(entry);
 							// User data and dropped-attribute reports are produced before
 							// CreatingMark. A handler that ignores the mark has therefore already
 							// received its dropped-attribute events.
@@ -325,7 +325,7 @@ namespace AnnotationConversion
 		/// </summary>
 		private void CopyUserData(ImageGear.ART.NotateXpress.Xml.NotateXpressAnnotationsPage source, ImageGear.ART.ImGearARTPage target)
 		{
-			StoredItem stored = this.reader.UnknownItems.B(source);
+			StoredItem stored = this.reader.UnknownItems.FindItem(source);
 			if (stored != null)
 			{
 				foreach (System.Collections.Generic.KeyValuePair<string, string> attribute in stored.UnknownAttributes)
@@ -357,13 +357,13 @@ namespace AnnotationConversion
 			StoredItem stored;
 			// The lookup on the reader's unknown-item store takes one of two routes, chosen by
 			// this test. Both routes produce the same kind of stored entry, which may be null.
-			if (this.reader.UnknownItems.D() >= 0)
+			if (this.reader.UnknownItems.GetCurrentIndex() >= 0)
 			{
-				stored = this.reader.UnknownItems.C(source);
+				stored = this.reader.UnknownItems.FindItemFrom(source);
 			}
 			else
 			{
-				stored = this.reader.UnknownItems.B(source);
+				stored = this.reader.UnknownItems.FindItem(source);
 			}
 			if (stored != null)
 			{
@@ -391,13 +391,13 @@ namespace AnnotationConversion
 		private void CopyUserData(object source, ImageGear.ART.ImGearARTMark target)
 		{
 			StoredItem stored;
-			if (this.reader.UnknownItems.D() >= 0)
+			if (this.reader.UnknownItems.GetCurrentIndex() >= 0)
 			{
-				stored = this.reader.UnknownItems.C(source);
+				stored = this.reader.UnknownItems.FindItemFrom(source);
 			}
 			else
 			{
-				stored = this.reader.UnknownItems.B(source);
+				stored = this.reader.UnknownItems.FindItem(source);
 			}
 			if (stored != null)
 			{
@@ -427,13 +427,13 @@ namespace AnnotationConversion
 			if (LoadEvents.DroppedMark != null)
 			{
 				StoredItem stored;
-				if (this.reader.UnknownItems.D() >= 0)
+				if (this.reader.UnknownItems.GetCurrentIndex() >= 0)
 				{
-					stored = this.reader.UnknownItems.C(layer);
+					stored = this.reader.UnknownItems.FindItemFrom(layer);
 				}
 				else
 				{
-					stored = this.reader.UnknownItems.B(layer);
+					stored = this.reader.UnknownItems.FindItem(layer);
 				}
 				if (stored != null)
 				{

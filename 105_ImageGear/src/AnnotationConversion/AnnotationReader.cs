@@ -52,7 +52,7 @@ namespace AnnotationConversion
             }
             catch
             {
-                ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidFileFormat, StringTable.GetString(2832));
+                ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.INVALID_FILE_FORMAT, StringTable.GetString(2832));
             }
 
             return null;
@@ -140,7 +140,7 @@ namespace AnnotationConversion
                 // The position is restored only after a successful load. Malformed XML is reported
                 // as false, while any other exception propagates to the caller.
                 stream.Position = position;
-                var annotationsNode = doc.SelectSingleNode(StringTable.GetString(4200));
+                var annotationsNode = doc.SelectSingleNode("/" + typeof(NotateXpressAnnotations).Name);
                 if (annotationsNode != null) return true;
             }
             catch (System.Xml.XmlException)

@@ -27,10 +27,10 @@ namespace AnnotationConversion
 			{
 				using (MemoryStream memoryStream = new MemoryStream())
 				{
-					using (BinaryPageStream pageStream = BinaryPageStream.ZB(memoryStream))
+					using (BinaryPageStream pageStream = BinaryPageStream.FromStream(memoryStream))
 					{
-						ImGearFileFormats.H(icon, pageStream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)14);
-						long num = pageStream.SB(0L, StreamSeekOrigin.A);
+						ImGearFileFormats.SavePage(icon, pageStream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)14);
+						long num = pageStream.Seek(0L, StreamSeekOrigin.Begin);
 						byte[] inArray = memoryStream.ToArray();
 						text = Convert.ToBase64String(inArray);
 					}
@@ -150,7 +150,7 @@ namespace AnnotationConversion
 			// survived the CreatingMark callbacks.
 			if (pageXml.ZOrder != null)
 			{
-				imGearARTPage.marks.B(pageXml.ZOrder);
+				imGearARTPage.marks.ApplyOrder(pageXml.ZOrder);
 			}
 			imGearARTPage.Orientation = new ImGearOrientation((ImGearOrientationModes)pageXml.Orientation);
 			if (pageXml.Bounds != null)

@@ -79,7 +79,7 @@ namespace AnnotationConversion
 
                     if (line.Length > 0)
                     {
-                        content = line + StringTable.GetString(1476);
+                        content = line + Environment.NewLine;
                     }
 
                     while ((line = reader.ReadLine()) != null)
@@ -96,12 +96,12 @@ namespace AnnotationConversion
                             break;
                         }
 
-                        content = content + line + StringTable.GetString(1476);
+                        content = content + line + Environment.NewLine;
                     }
 
                     // The cut-out page is wrapped so it can be parsed as a document holding a
                     // single page.
-                    content = StringTable.GetString(1479) + content + StringTable.GetString(1841);
+                    content = XmlDeclaration + DocumentOpenTag + content + DocumentCloseTag;
                     byte[] bytes = Utf8Encoder.GetBytes(content);
                     if (bytes != null)
                     {
@@ -221,7 +221,7 @@ namespace AnnotationConversion
                             break;
                         }
 
-                        content = content + line + StringTable.GetString(1476);
+                        content = content + line + Environment.NewLine;
                     }
 
                     MemoryStream pageStream = new MemoryStream();
@@ -239,7 +239,7 @@ namespace AnnotationConversion
                         pageContent += StringTable.GetString(1870);
                         while ((line = pageReader.ReadLine()) != null)
                         {
-                            pageContent = pageContent + line + StringTable.GetString(1476);
+                            pageContent = pageContent + line + Environment.NewLine;
                             isEmpty = false;
                         }
                     }
@@ -272,10 +272,10 @@ namespace AnnotationConversion
                         splitLine = splitLine.Remove(0, head.Layer - 1);
                     }
 
-                    content = content + splitLine + StringTable.GetString(1476);
+                    content = content + splitLine + Environment.NewLine;
                     while ((line = reader.ReadLine()) != null)
                     {
-                        content = content + line + StringTable.GetString(1476);
+                        content = content + line + Environment.NewLine;
                     }
 
                     byte[] bytes = Utf8Encoder.GetBytes(content);
@@ -380,7 +380,7 @@ namespace AnnotationConversion
                 {
                     if (reader.NodeType == XmlNodeType.Element)
                     {
-                        if (reader.Name == StringTable.GetString(1916))
+                        if (reader.Name == PageElementName)
                         {
                             if (pageCount == pageIndex)
                             {
@@ -408,7 +408,7 @@ namespace AnnotationConversion
                     }
                     else if (reader.NodeType == XmlNodeType.EndElement)
                     {
-                        if (reader.Name == StringTable.GetString(1931) && location != null)
+                        if (reader.Name == DocumentElementName && location != null)
                         {
                             location.Row = lineInfo.LineNumber;
                             // On the closing document tag the column is moved back two, to cover
@@ -452,7 +452,7 @@ namespace AnnotationConversion
                 {
                     if (reader.NodeType == XmlNodeType.Element)
                     {
-                        if (reader.Name == StringTable.GetString(1916))
+                        if (reader.Name == PageElementName)
                         {
                             if (locations.Primary == null)
                             {
@@ -491,7 +491,7 @@ namespace AnnotationConversion
                             pageCount++;
                         }
                     }
-                    else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == StringTable.GetString(1931))
+                    else if (reader.NodeType == XmlNodeType.EndElement && reader.Name == DocumentElementName)
                     {
                         if (lastPage != null)
                         {

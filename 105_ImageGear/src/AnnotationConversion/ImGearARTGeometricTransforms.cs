@@ -79,7 +79,7 @@ namespace AnnotationConversion
                 // Unknown units keep only the aspect ratio: Y becomes 300 DPI and X is 300 times
                 // the X/Y ratio, stored over 1000000. For example, an X:Y ratio of 2 gives
                 // 600000000/1000000 = 600.
-                if (resolution.Units == ImGearResolutionUnits.UNKNOWN)
+                if (resolution.Units == ImGearResolutionUnits.NO_ABS)
                 {
                     resolution.XNumerator = ( int)(0.3e9 * ((double)resolution.XNumerator / (double)resolution.XDenominator)
                         / ((double)resolution.YNumerator / (double)resolution.YDenominator));

@@ -1,5 +1,4 @@
 using ImageGear.Core;
-using ImageGear.Core.Drawing;
 using ImageGear.ART;
 using ImageGear.ART.XML;
 using System;
@@ -353,7 +352,7 @@ namespace AnnotationConversion
                 return false;
             }
 
-            Page.marks.SetZOrder(this.oldZOrder);
+            Page.marks.ApplyOrder(this.oldZOrder);
             return true;
         }
 
@@ -366,7 +365,7 @@ namespace AnnotationConversion
                 return false;
             }
 
-            Page.marks.SetZOrder(this.newZOrder); // We are re-doing the mark zorder
+            Page.marks.ApplyOrder(this.newZOrder); // We are re-doing the mark zorder
             return true;
         }
     }

@@ -1,5 +1,4 @@
 using System;
-using ImageGear.Utility;
 using ImageGear.ART.NotateXpress.Xml;
 using ImageGear.ART;
 using ImageGear.Core;
@@ -88,13 +87,13 @@ namespace AnnotationConversion
             byte[] data = Convert.FromBase64String(encoded);
             // The password step runs on the decoded bytes before they are written into the stream,
             // so the stream only ever receives the bytes after this step.
-            LayerPasswordHelper.B(data, password);
+            LayerPasswordHelper.Decrypt(data, password);
             byte[] buffer = new byte[data.Length];
-            BinaryPageStream stream = BinaryPageStream.CC(buffer);
-			stream.XB(data, 0, data.Length);
+            BinaryPageStream stream = BinaryPageStream.FromBytes(buffer);
+			stream.Write(data, 0, data.Length);
             // Rewinds to the start so the page is read from the first byte that was written.
-            stream.PB = 0;
-            ImGearRasterPage page = (ImGearRasterPage)IG.Formats.ImGearFileFormats.D(stream, 0);
+            stream.Position = 0;
+            ImGearRasterPage page = (ImGearRasterPage)IG.Formats.ImGearFileFormats.LoadPage(stream, 0);
             return page;
         }
 
@@ -201,14 +200,14 @@ namespace AnnotationConversion
         {
             switch (orientation)
             {
-                case TextOrientation.Item0: return IG.Core.ImGearOrientationModes.TopLeft;
-                case TextOrientation.Item2700: return IG.Core.ImGearOrientationModes.RightTop;
-                case TextOrientation.Item1800: return IG.Core.ImGearOrientationModes.BottomRight;
-                case TextOrientation.Item900: return IG.Core.ImGearOrientationModes.LeftBottom;
+                case TextOrientation.Item0: return IG.Core.ImGearOrientationModes.TOP_LEFT;
+                case TextOrientation.Item2700: return IG.Core.ImGearOrientationModes.RIGHT_TOP;
+                case TextOrientation.Item1800: return IG.Core.ImGearOrientationModes.BOTTOM_RIGHT;
+                case TextOrientation.Item900: return IG.Core.ImGearOrientationModes.LEFT_BOTTOM;
             }
             // An unlisted orientation gives LeftTop, which differs from the TopLeft used for
             // Item0.
-            return IG.Core.ImGearOrientationModes.LeftTop;
+            return IG.Core.ImGearOrientationModes.LEFT_TOP;
         }
     }
 }

@@ -271,7 +271,7 @@ namespace AnnotationConversion
             if (this.display.InternalUseOnly() is ImGearPageDisplay)
             {
                 ImGearPageDisplay cimg = (ImGearPageDisplay)this.display.InternalUseOnly();
-                return cimg.AD(this.view, this.graphics, this.imageToClient, size);
+                return cimg.MeasureSize(this.view, this.graphics, this.imageToClient, size);
             }
 
             return new Size(0, 0);

@@ -10,7 +10,7 @@ namespace AnnotationConversion
         /// <summary>
         /// Holds the resolution being used.
         /// </summary>
-        private ImageGear.Core.ImGearResolution resolution = new ImageGear.Core.ImGearResolution(ImageGear.Core.ImGearResolutionUnits.Metric);
+        private ImageGear.Core.ImGearResolution resolution = new ImageGear.Core.ImGearResolution(ImageGear.Core.ImGearResolutionUnits.CENTIMETERS);
 
         /// <summary>
         /// The aspect and pixel fields stay zero until UpdatePixelDimensions runs, so read them
@@ -119,12 +119,12 @@ namespace AnnotationConversion
                     {
                         resolution.XNumerator = 300; resolution.YNumerator = 300;
                         resolution.XDenominator = resolution.YDenominator = 1;
-                        resolution.Units = ImageGear.Core.ImGearResolutionUnits.English;
+                        resolution.Units = ImageGear.Core.ImGearResolutionUnits.INCHES;
                     }
                 }
                  
                 // Units without an absolute measure become English at 300 dpi, keeping the aspect ratio.
-                if (resolution.Units == ImageGear.Core.ImGearResolutionUnits.NoAbsolute)
+                if (resolution.Units == ImageGear.Core.ImGearResolutionUnits.NO_ABS)
                 {
                     // The Y axis is pinned at 300 and X keeps the original X:Y ratio, both as
                     // fixed point with a denominator of 1000000. Example: X 2/1 and Y 1/1 give X
@@ -134,11 +134,11 @@ namespace AnnotationConversion
                     resolution.XNumerator = (int)((300000000 * ((double)resolution.XNumerator / (double)resolution.XDenominator) / ((double)resolution.YNumerator / (double)resolution.YDenominator)));
                     resolution.XDenominator = 1000000;
                     resolution.YNumerator = (int)300000000; resolution.YDenominator = 1000000;
-                    resolution.Units = ImageGear.Core.ImGearResolutionUnits.English;
+                    resolution.Units = ImageGear.Core.ImGearResolutionUnits.INCHES;
                 }
 
                 // Always convert to metric units.
-                resolution.ConvertUnits(ImageGear.Core.ImGearResolutionUnits.Metric);
+                resolution.ConvertUnits(ImageGear.Core.ImGearResolutionUnits.CENTIMETERS);
             }
         }
 

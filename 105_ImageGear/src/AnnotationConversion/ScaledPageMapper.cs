@@ -99,9 +99,9 @@ namespace AnnotationConversion
             ConvertView(m_pPageDisplay.Page, m_pView, ImGearCoordConvModes.DEVICE_TO_IMAGE, cPoints);
 
 			// page_to_dev_ScrollabelView
-			m_pPageDisplay.BD(
+			m_pPageDisplay.ConvertCoordinates(
                 m_pView,
-                Host,
+                Host != null ? Host.GetGraphics() : null,
                 ImGearCoordConvModes.DEVICE_TO_IMAGE,
                 cPoints);
             // Orientation can swap or mirror the corners, so the min and max are taken again to
@@ -182,9 +182,9 @@ namespace AnnotationConversion
             ConvertView(m_pPageDisplay.Page, m_pView, ImGearCoordConvModes.DEVICE_TO_IMAGE, points);
 
             // page_to_dev_ScrollabelView
-			m_pPageDisplay.BD(
+			m_pPageDisplay.ConvertCoordinates(
                 m_pView,
-                Host,
+                Host != null ? Host.GetGraphics() : null,
                 ImGearCoordConvModes.DEVICE_TO_IMAGE,
                 points);
 		}
@@ -196,9 +196,9 @@ namespace AnnotationConversion
 		public override void ToLogical(System.Array points)
 		{
 			// dev_ScrollabelView_to_page
-			m_pPageDisplay.BD(
+			m_pPageDisplay.ConvertCoordinates(
                 m_pView,
-                Host,
+                Host != null ? Host.GetGraphics() : null,
                 ImGearCoordConvModes.IMAGE_TO_DEVICE,
                 points);
 
@@ -268,9 +268,9 @@ namespace AnnotationConversion
             ConvertView(m_pPageDisplay.Page, m_pView, ImGearCoordConvModes.DEVICE_TO_IMAGE, cPoints);
 
             // page_to_dev_ScrollabelView
-            m_pPageDisplay.BD(
+            m_pPageDisplay.ConvertCoordinates(
                 m_pView,
-                Host,
+                Host != null ? Host.GetGraphics() : null,
                 ImGearCoordConvModes.DEVICE_TO_IMAGE,
                 cPoints);
 

@@ -34,6 +34,11 @@ internal class StringTable {
     /// length with 30 value bits.
     /// </summary>
     internal static string GetString(int offset) { int length;
+    // The table's resource is not part of this build: an entry is then known only by its
+    // offset, which is what is returned.
+    if (StringTable.blob.Length == 0) {
+        return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+    }
     length= 0;
     if ((StringTable.blob[offset] & 0x80) == 0) {
         length= StringTable.blob[offset];

@@ -130,17 +130,17 @@ namespace AnnotationConversion
         /// </summary>
         public virtual ImGearOrientationModes BaseOrientation
         {
-            get { return ImGearOrientationModes.TopLeft; }
+            get { return ImGearOrientationModes.TOP_LEFT; }
         }
 
         public virtual ImGearOrientationModes SourceOrientation
         {
-            get { return ImGearOrientationModes.TopLeft; }
+            get { return ImGearOrientationModes.TOP_LEFT; }
         }
 
         public virtual ImGearOrientationModes TargetOrientation
         {
-            get { return ImGearOrientationModes.TopLeft; }
+            get { return ImGearOrientationModes.TOP_LEFT; }
         }
         #endregion
     }

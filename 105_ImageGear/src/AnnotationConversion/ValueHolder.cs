@@ -1,6 +1,4 @@
-using ImageGear.Core.ImGearUtilities;
 using ImageGear.Core;
-using ImageGear.Core.Drawing;
 using ImageGear.ART;
 
 namespace AnnotationConversion

@@ -72,7 +72,7 @@ namespace AnnotationConversion
 
             // When the orientation swaps the axes, width and height trade places; for example, 800
             // by 600 becomes a size of 600 by 800.
-            if (ImGearPageDisplay.GetIsOrientationSwapped( orientation ))
+            if (ImGearPageDisplay.IsTransposed( orientation ))
             {
                 size.cX = height;
                 size.cY = width;

@@ -14,7 +14,7 @@ namespace A
 
 		public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData)
 		{
-			ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+			ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
 			// Width and height include both end points, so a drag from (10,10) to (12,15) gives a
 			// 3 by 6 rectangle. The drag direction does not matter.
 			ImGearRectangle imGearRectangle = new ImGearRectangle(Math.Min(array[0].X, array[1].X), Math.Min(array[0].Y, array[1].Y), Math.Abs(array[1].X - array[0].X) + 1, Math.Abs(array[1].Y - array[0].Y) + 1);

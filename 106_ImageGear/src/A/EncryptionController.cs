@@ -13,7 +13,7 @@ namespace A {
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             // Normalises the drag corners; inclusive size, so (2,2) to (5,3) gives width 4 and
             // height 2.
             ImGearRectangle rectangle = new ImGearRectangle(Math.Min(array[0].X, array[1].X), Math.Min(array[0].Y, array[1].Y), Math.Abs(array[1].X - array[0].X) + 1, Math.Abs(array[1].Y - array[0].Y) + 1);

@@ -7,7 +7,7 @@ namespace A {
     /// <summary>
     /// Controller for filled polygon marks; each mouse point becomes one vertex of the polygon.
     /// </summary>
-    internal class FilledPolygonController : JE {
+    internal class FilledPolygonController : ImageGear.ART.Forms.ImGearARTFormsPolyController {
         public FilledPolygonController() {
         }
 
@@ -20,7 +20,7 @@ namespace A {
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             ImGearARTFilledPolygon filledPolygon = (ImGearARTFilledPolygon)createData.Annotator.Templates.FilledPolygon.Clone();
             // The template clone may carry vertices of its own, so it is cleared first and the
             // mark holds exactly the clicked points.

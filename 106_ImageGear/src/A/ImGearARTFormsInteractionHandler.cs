@@ -5,7 +5,6 @@ using ImageGear.Windows.Forms;
 using A;
 using System.Drawing;
 using ImageGear.Core;
-using ImageGear.Formats.Vector;
 using ImageGear.Display;
 
 namespace A
@@ -20,9 +19,9 @@ namespace A
       protected ImGearPageView _PageView;
       protected Graphics _PageViewGraphics;
       protected ImGearARTPage _Page;
-      protected LF _CurrentTool;
+      protected ImageGear.ART.Forms.ImGearARTFormsLinePointCollection _CurrentTool;
       protected ImGearARTMark _HotMark;
-      protected EE _ToolContext;
+      protected MarkAreaConstrainer _ToolContext;
       protected ImageGear.ART.Forms.ImGearARTInteractionArea _Region;
       public ImageGear.ART.Forms.ImGearARTForms.DelegateHotSpotAction Event_HotSpotAction;
       public ImageGear.ART.Forms.ImGearARTForms.DelegateButtonAction Event_ButtonAction;
@@ -35,9 +34,9 @@ namespace A
          PageView = pageView;
          _Page = page;
          // The tool context must exist before the initial tool, which is built from it.
-         _ToolContext = new EE(this);
+         _ToolContext = new MarkAreaConstrainer(this);
          _Region = ImageGear.ART.Forms.ImGearARTInteractionArea.Device;
-         _CurrentTool = new LF(_ToolContext, 1);
+         _CurrentTool = new ImageGear.ART.Forms.ImGearARTFormsLinePointCollection(_ToolContext, 1);
       } 
 
       // Properties
@@ -61,6 +60,14 @@ namespace A
       public Graphics PageViewGraphics
       {
          get { return _PageViewGraphics; }
+      }
+
+      /// <summary>
+      /// Whether a click adds to the selection (Shift or Ctrl held) instead of replacing it.
+      /// </summary>
+      protected bool J
+      {
+         get { return (Control.ModifierKeys & (Keys.Shift | Keys.Control)) != Keys.None; }
       }
 
       /// <summary>
@@ -143,7 +150,10 @@ namespace A
          return markId;
       } // GetMarkId
 
-      public abstract void HandleMouseDown(int x, int y);
+      /// <summary>
+      /// Sets the view's cursor for the mouse at this point of the view.
+      /// </summary>
+      public abstract void SetCursor(int x, int y);
 
       public abstract void OnMouseMove(object sender, MouseEventArgs e);
 
@@ -152,6 +162,11 @@ namespace A
       public abstract void OnMouseUp(object sender, MouseEventArgs e);
 
       public abstract void Redraw();
+
+      /// <summary>
+      /// Detaches the handler from its view, ending whatever it was doing.
+      /// </summary>
+      public abstract void Deactivate();
 
       internal abstract void OnScroll(object sender, EventArgs e);
    }

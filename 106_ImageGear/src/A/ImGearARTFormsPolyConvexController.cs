@@ -15,7 +15,7 @@ internal class ImGearARTFormsPolyConvexController : ImGearARTFormsPolyController
 
     // overrides of ImGearARTFormsPolyController
     public override bool CanCreateMark(System.Collections.Generic.IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-        ImGearPoint[] pointsArray = ImGearARTFormsMarkController.ToArray(points);
+        ImGearPoint[] pointsArray = ImGearARTFormsMarkController.NormalizePoints(points);
         return pointsArray.Length >= 2;
     }
 
@@ -26,7 +26,7 @@ internal class ImGearARTFormsPolyConvexController : ImGearARTFormsPolyController
     }
 
     public override ImGearARTMark CreateMark(System.Collections.Generic.IEnumerable<ImGearPoint> points, ImageGear.ART.Forms.ImGearARTFormsCreateMarkData createData) {
-        ImGearPoint[] pointsArray = ImGearARTFormsMarkController.ToArray(points);
+        ImGearPoint[] pointsArray = ImGearARTFormsMarkController.NormalizePoints(points);
         // The closed test runs on image points so the auto-close distance does not change with
         // zoom, while the mark itself gets the device points.
         ImGearPoint[] imagePoints = ImGearARTFormsPolyController.ConvertPoints(createData.Annotator, pointsArray);

@@ -8,7 +8,7 @@ using ImageGear.Display;
 /// Controller for pop-up text marks: creates them from the PopupText template at a default size and
 /// keeps the anchor fixed on screen when the bounds move.
 /// </summary>
-internal class ImGearARTFormsPopupController : VD {
+internal class ImGearARTFormsPopupController : ImageGear.ART.Forms.ImGearARTFormsRectangleController {
     // Methods
     public ImGearARTFormsPopupController() {
     }
@@ -38,7 +38,7 @@ internal class ImGearARTFormsPopupController : VD {
         // Cloning keeps the shared template untouched while this mark is edited.
         ImGearARTPopupText popup = (ImGearARTPopupText)((ImGearARTMark)createData.Annotator.Templates.PopupText).Clone();
         SetDefaultBounds(popup, points, createData);
-        popup.Orientation = ImGearARTFormsRectangleController.GetMarkOrientation(createData.Annotator.Page.Orientation.Value);
+        popup.Orientation = ImGearARTFormsRectangleController.GetTransposeOrientation(createData.Annotator.Page.Orientation.Value);
         return popup;
     }
 
@@ -66,7 +66,7 @@ internal class ImGearARTFormsPopupController : VD {
     /// against.
     /// </summary>
     private ImGearARTMark SetDefaultBounds(ImGearARTMark mark, System.Collections.Generic.IEnumerable<ImGearPoint> points, ImageGear.ART.Forms.ImGearARTFormsCreateMarkData createData) {
-        ImGearPoint[] pointsArray = ImGearARTFormsMarkController.ToArray(points);
+        ImGearPoint[] pointsArray = ImGearARTFormsMarkController.NormalizePoints(points);
         if (createData != null && createData.Annotator != null
             && createData.Annotator.PageView != null && createData.Annotator.PageView.Display != null) {
             ImGearPageDisplay display = createData.Annotator.PageView.Display;
@@ -76,7 +76,7 @@ internal class ImGearARTFormsPopupController : VD {
                 ImGearPoint[] size = new ImGearPoint[2];
                 size[0] = new ImGearPoint(0, 0);
                 size[1] = new ImGearPoint(150, 100);
-                display.ConvertCoordinates(createData.Annotator.PageView, ImGearCoordConvModes.IMAGE_TO_DEVICE, size);
+                display.ConvertCoordinates(createData.Annotator.PageView, createData.Annotator.PageView.CreateGraphics(), ImGearCoordConvModes.IMAGE_TO_DEVICE, size);
                 ImGearARTPopupText popup = mark as ImGearARTPopupText;
                 if (popup != null) {
                     // Reads the first point unchecked, so at least one point is required.

@@ -11,7 +11,7 @@ namespace A
    /// Rich text marks show a filled gray rectangle while being drawn and take the page orientation
    /// when created.
    /// </summary>
-   internal class ImGearARTFormsRichTextController : VD
+   internal class ImGearARTFormsRichTextController : ImageGear.ART.Forms.ImGearARTFormsRectangleController
    {
       // Constructors
       public ImGearARTFormsRichTextController() { }
@@ -21,7 +21,7 @@ namespace A
                                         ImGearARTFormsPreviewData previewData)
       {
           // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
          DrawBoundRectangle(previewData.Graphics, allPoints);
       } // DrawPreview
 
@@ -29,7 +29,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // create the bounding rectangle
          ImGearRectangle boundRect = new ImGearRectangle(Math.Min(allPoints[0].X, allPoints[1].X),
@@ -45,7 +45,7 @@ namespace A
          currentMark.Y = boundRect.Top;
          currentMark.Height = boundRect.Height;
          // Orientation.Value requires the page orientation to be set.
-         currentMark.Orientation = J(createData.Annotator.Page.Orientation.Value);
+         currentMark.Orientation = GetTransposeOrientation(createData.Annotator.Page.Orientation.Value);
 
          // In legacy appearance mode the mark is made fully opaque, with 255 as the maximum
          // opacity, and any border from the template is removed.

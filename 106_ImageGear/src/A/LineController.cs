@@ -12,7 +12,7 @@ namespace A {
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             ImGearARTLine line = createData.Annotator.Templates.Line;
             ImGearARTLine imGearARTLine = (ImGearARTLine)line.Clone();
             imGearARTLine.StartPoint = array[0];
@@ -45,7 +45,7 @@ namespace A {
         /// CreateMark reads two points, so fewer than two must refuse creation.
         /// </summary>
         public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             return array.GetLength(0) >= 2;
         }
     }

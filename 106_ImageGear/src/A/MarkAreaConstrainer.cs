@@ -6,9 +6,9 @@ namespace A
 {
 	internal class MarkAreaConstrainer
 	{
-		private NE owner;
+		private ImGearARTFormsInteractionHandler owner;
 
-		internal MarkAreaConstrainer(NE owner)
+		internal MarkAreaConstrainer(ImGearARTFormsInteractionHandler owner)
 		{
 			this.owner = owner;
 		}
@@ -21,10 +21,10 @@ namespace A
 		{
 			IImGearPoint imGearPoint = new ImGearPoint(point);
 
-			if (this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Image)
+			if (this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Image)
 			{
-				int width = this.owner.CB.Display.Page.DIB.Width;
-				int height = this.owner.CB.Display.Page.DIB.Height;
+				int width = this.owner.PageView.Display.Page.DIB.Width;
+				int height = this.owner.PageView.Display.Page.DIB.Height;
 
 				// The bounds are inclusive, so a point with X equal to the width stays where it
 				// is.
@@ -45,14 +45,14 @@ namespace A
 					imGearPoint.Y = 0;
 				}
 			}
-			else if (this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Display)
+			else if (this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Device)
 			{
 				ImGearPoint[] pagePoint = new ImGearPoint[] { new ImGearPoint(point.X, point.Y) };
 				// Convert both view corners to page coordinates and take their min and max. If the
 				// conversion swaps the corners, for example under rotation or flip, the limits
 				// still come out in order.
-				ImGearPoint[] viewCorners = { new ImGearPoint(0, 0), new ImGearPoint(this.owner.CB.Width, this.owner.CB.Height) };
-				this.owner.U.ConvertCoordinates(this.owner.CB, this.owner.CB.Display, this.owner.DB, ImGearCoordConvModes.DisplayToPage, viewCorners);
+				ImGearPoint[] viewCorners = { new ImGearPoint(0, 0), new ImGearPoint(this.owner.PageView.Width, this.owner.PageView.Height) };
+				this.owner.Page.ConvertCoordinates(this.owner.PageView, this.owner.PageView.Display, this.owner.PageViewGraphics, ImGearCoordConvModes.DisplayToPage, viewCorners);
 
 				int num = Math.Min(viewCorners[0].X, viewCorners[1].X);
 				int num2 = Math.Max(viewCorners[0].X, viewCorners[1].X);
@@ -93,7 +93,7 @@ namespace A
 			{
 				return;
 			}
-			if (this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Image || this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Display)
+			if (this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Image || this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Device)
 			{
 				int left = bounds.Left;
 				int top = bounds.Top;
@@ -138,13 +138,13 @@ namespace A
 		/// </summary>
 		internal System.Drawing.Point ClampDisplayPoint(System.Drawing.Point point)
 		{
-			if (this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Image || this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Display)
+			if (this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Image || this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Device)
 			{
 				ImGearPoint[] points = { new ImGearPoint(point.X, point.Y) };
-				this.owner.U.ConvertCoordinates(this.owner.CB, this.owner.CB.Display, this.owner.DB, ImGearCoordConvModes.DisplayToPage, points);
+				this.owner.Page.ConvertCoordinates(this.owner.PageView, this.owner.PageView.Display, this.owner.PageViewGraphics, ImGearCoordConvModes.DisplayToPage, points);
 
 				points[0] = (ImGearPoint)this.ClampPoint(points[0]);
-				this.owner.U.ConvertCoordinates(this.owner.CB, this.owner.CB.Display, this.owner.DB, ImGearCoordConvModes.PageToDisplay, points);
+				this.owner.Page.ConvertCoordinates(this.owner.PageView, this.owner.PageView.Display, this.owner.PageViewGraphics, ImGearCoordConvModes.PageToDisplay, points);
 				return new System.Drawing.Point(points[0].X, points[0].Y);
 			}
 			return point;
@@ -152,12 +152,12 @@ namespace A
 
 		internal bool IsOutsideArea(System.Drawing.Point point)
 		{
-			if (this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Image)
+			if (this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Image)
 			{
-				int width = this.owner.CB.Display.Page.DIB.Width;
-				int height = this.owner.CB.Display.Page.DIB.Height;
+				int width = this.owner.PageView.Display.Page.DIB.Width;
+				int height = this.owner.PageView.Display.Page.DIB.Height;
 				ImGearPoint[] pagePoints = { new ImGearPoint(point.X, point.Y) };
-				this.owner.U.ConvertCoordinates(this.owner.CB, this.owner.CB.Display, this.owner.DB, ImGearCoordConvModes.DisplayToPage, pagePoints);
+				this.owner.Page.ConvertCoordinates(this.owner.PageView, this.owner.PageView.Display, this.owner.PageViewGraphics, ImGearCoordConvModes.DisplayToPage, pagePoints);
 
 				// Edges count as inside, matching the inclusive bounds in ClampPoint.
 				if (pagePoints[0].X >= 0 && pagePoints[0].Y >= 0 && pagePoints[0].X <= width)
@@ -166,10 +166,10 @@ namespace A
 				}
 				return true;
 			}
-			else if (this.owner.V == ImageGear.ART.Forms.ImGearARTInteractionArea.Display)
+			else if (this.owner.InteractionArea == ImageGear.ART.Forms.ImGearARTInteractionArea.Device)
 			{
-				int width2 = this.owner.CB.Width;
-				int height2 = this.owner.CB.Height;
+				int width2 = this.owner.PageView.Width;
+				int height2 = this.owner.PageView.Height;
 
 				if (point.X >= 0 && point.Y >= 0 && point.X <= width2)
 				{

@@ -10,13 +10,13 @@ using ImageGear.ART.Forms;
 
 namespace A
 {
-    sealed class OE : NE
+    sealed class OE : ImGearARTFormsInteractionHandler
     {
         /// <summary>
         /// Registers for after-draw painting, starts in action A with no mark type, then calls EB.
         /// AB removes the same handler.
         /// </summary>
-        private Color selectionColor = Color.White; public OE(ImGearPageView A, ImageGear.ART.ImGearARTPage B, ImageGear.ART.Forms.ImGearARTForms C) : base(A, B) { artForms = C; A.AfterDrawEvent += new EventHandler<ImageGear.Windows.Forms.ImGearAfterDrawEventArgs>(OnAfterDraw); SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN); EB(); }
+        private Color selectionColor = Color.White; public OE(ImGearPageView A, ImageGear.ART.ImGearARTPage B, ImageGear.ART.Forms.ImGearARTForms C) : base(A, B) { artForms = C; A.AfterDrawEvent += new EventHandler<ImageGear.Windows.Forms.ImGearAfterDrawEventArgs>(OnAfterDraw); SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN); CloseOpenPopups(); }
         /// <summary>
         /// isResetting is static, so the re-entry guard in BB is shared by every instance.
         /// </summary>
@@ -24,17 +24,17 @@ namespace A
         /// <summary>
         /// Before the active mark is replaced, any text-like mark that is currently active ends its
         /// edit session and reports TEXT_EDIT. The reads of ActiveMark inside the checks still
-        /// return the old mark, because E is assigned only at the end. Assigning the same mark, or
+        /// return the old mark, because _HotMark is assigned only at the end. Assigning the same mark, or
         /// null, still ends editing. Several checks can match one mark if its type derives from
         /// more than one listed class.
         /// </summary>
-        private ImageGear.ART.ImGearARTMark ActiveMark { get { return E; } set { if (E is ImageGear.ART.ImGearARTRichText) { if (richTextToolBar != null) { richTextToolBar.Hide(); } ((ImageGear.ART.ImGearARTRichText)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTText) { ((ImageGear.ART.ImGearARTText)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTTextCallout) { ((ImageGear.ART.ImGearARTTextCallout)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTTextFromFile) { ((ImageGear.ART.ImGearARTTextFromFile)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTTypedText) { ((ImageGear.ART.ImGearARTTypedText)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTTextStamp) { ((ImageGear.ART.ImGearARTTextStamp)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTNote) { ((ImageGear.ART.ImGearARTNote)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (E is ImageGear.ART.ImGearARTPopupText) { ((ImageGear.ART.ImGearARTPopupText)ActiveMark).EndEdit(this.A); if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } E = value; } }
+        private ImageGear.ART.ImGearARTMark ActiveMark { get { return _HotMark; } set { if (_HotMark is ImageGear.ART.ImGearARTRichText) { if (richTextToolBar != null) { richTextToolBar.Hide(); } ((ImageGear.ART.ImGearARTRichText)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTText) { ((ImageGear.ART.ImGearARTText)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTTextCallout) { ((ImageGear.ART.ImGearARTTextCallout)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTTextFromFile) { ((ImageGear.ART.ImGearARTTextFromFile)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTTypedText) { ((ImageGear.ART.ImGearARTTypedText)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTTextStamp) { ((ImageGear.ART.ImGearARTTextStamp)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTNote) { ((ImageGear.ART.ImGearARTNote)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } if (_HotMark is ImageGear.ART.ImGearARTPopupText) { ((ImageGear.ART.ImGearARTPopupText)ActiveMark).EndEdit(this.PageView); if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.TEXT_EDIT); } } _HotMark = value; } }
         /// <summary>
         /// Applies only to a selected encryption mark on a non-null page. It encrypts unless
         /// another already-applied encryption mark's bounds intersect this one; in that case it
         /// decrypts instead, so applied encryption areas never overlap through this path.
         /// </summary>
-        private void ApplyEncryption(ImageGear.ART.ImGearARTMark mark, ImageGear.Core.ImGearPage page) { if (mark.Type != ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION) { return; } if (!C.MarkIsSelected(mark)) { return; } if (page == null) { return; } bool overlaps = false; ImageGear.ART.ImGearARTEncryption encryption = (ImageGear.ART.ImGearARTEncryption)mark; foreach (ImageGear.ART.ImGearARTMark other in C) { if (other.Type == ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION) { ImageGear.ART.ImGearARTEncryption otherEncryption = (ImageGear.ART.ImGearARTEncryption)other; if (otherEncryption != encryption) { if (otherEncryption.Applied) { if (otherEncryption.Bounds.Intersect(encryption.Bounds)) { overlaps = true; break; } } } } } if (!overlaps) { encryption.Encrypt(page); } else { encryption.Decrypt(); } }
+        private void ApplyEncryption(ImageGear.ART.ImGearARTMark mark, ImageGear.Core.ImGearPage page) { if (mark.Type != ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION) { return; } if (!Page.MarkIsSelected(mark)) { return; } if (page == null) { return; } bool overlaps = false; ImageGear.ART.ImGearARTEncryption encryption = (ImageGear.ART.ImGearARTEncryption)mark; foreach (ImageGear.ART.ImGearARTMark other in Page) { if (other.Type == ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION) { ImageGear.ART.ImGearARTEncryption otherEncryption = (ImageGear.ART.ImGearARTEncryption)other; if (otherEncryption != encryption) { if (otherEncryption.Applied) { if (otherEncryption.Bounds.IntersectsWith(encryption.Bounds)) { overlaps = true; break; } } } } } if (!overlaps) { encryption.Encrypt(page); } else { encryption.Decrypt(); } }
         /// <summary>
         /// With no toolbar the option counts as checked.
         /// </summary>
@@ -48,20 +48,20 @@ namespace A
         /// ActiveMark is cleared after the dialog whether or not the user pressed OK; only OK
         /// reports ATTRIBUTE_CHANGE.
         /// </summary>
-        private void OnPropertiesClick(object sender, System.EventArgs e) { ImageGear.ART.Forms.ImGearARTFormsMarkController markController = ImageGear.ART.Forms.ImGearARTFormsMarkController.GetCustomController(GetControllerName(ActiveMark)); if (markController != null) { System.Windows.Forms.Form propertiesWindow = markController.GetPropertiesWindow(ActiveMark, this.A); if (propertiesWindow.ShowDialog(this.A) == System.Windows.Forms.DialogResult.OK) { if (K.NotifyModifyMark != null) { K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.ATTRIBUTE_CHANGE); } } propertiesWindow.Dispose(); ActiveMark = null; } }
+        private void OnPropertiesClick(object sender, System.EventArgs e) { ImageGear.ART.Forms.ImGearARTFormsMarkController markController = ImageGear.ART.Forms.ImGearARTFormsMarkController.GetCustomController(GetControllerName(ActiveMark)); if (markController != null) { System.Windows.Forms.Form propertiesWindow = markController.GetPropertiesWindow(ActiveMark, this.PageView); if (propertiesWindow.ShowDialog(this.PageView) == System.Windows.Forms.DialogResult.OK) { if (ToolBar.NotifyModifyMark != null) { ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.ATTRIBUTE_CHANGE); } } propertiesWindow.Dispose(); ActiveMark = null; } }
         /// <summary>
         /// Selected marks are gathered first, because the page is enumerated and cannot be changed
         /// during the loop.
         /// </summary>
-        private void OnCutClick(object sender, System.EventArgs e) { System.Collections.ArrayList marks = new System.Collections.ArrayList(); foreach (ImageGear.ART.ImGearARTMark mark in C) { if (C.MarkIsSelected(mark)) { marks.Add(mark); } } C.CutMarks(marks); ActiveMark = null; this.A.Update(); }
-        private void OnCopyClick(object sender, System.EventArgs e) { System.Collections.ArrayList marks = new System.Collections.ArrayList(); foreach (ImageGear.ART.ImGearARTMark mark in C) { if (C.MarkIsSelected(mark)) { marks.Add(mark); } } C.CopyMarks(marks); this.A.Update(); }
+        private void OnCutClick(object sender, System.EventArgs e) { System.Collections.ArrayList marks = new System.Collections.ArrayList(); foreach (ImageGear.ART.ImGearARTMark mark in Page) { if (Page.MarkIsSelected(mark)) { marks.Add(mark); } } Page.CutMarks(marks); ActiveMark = null; this.PageView.Update(); }
+        private void OnCopyClick(object sender, System.EventArgs e) { System.Collections.ArrayList marks = new System.Collections.ArrayList(); foreach (ImageGear.ART.ImGearARTMark mark in Page) { if (Page.MarkIsSelected(mark)) { marks.Add(mark); } } Page.CopyMarks(marks); this.PageView.Update(); }
         /// <summary>
         /// NotifyDeleteMark fires for each selected mark while it is still in the page, before the
         /// marks are removed together.
         /// </summary>
-        private void OnDeleteClick(object sender, System.EventArgs e) { System.Collections.ArrayList marks = new System.Collections.ArrayList(); foreach (ImageGear.ART.ImGearARTMark mark in C) { if (C.MarkIsSelected(mark)) { marks.Add(mark); if (K.NotifyDeleteMark != null) { K.NotifyDeleteMark(C, mark); } } } C.RemoveMarks(marks); ActiveMark = null; this.A.Update(); }
-        private void OnBringToFrontClick(object sender, System.EventArgs e) { C.MarkBringToFront(ActiveMark); this.A.Update(); }
-        private void OnSendToBackClick(object sender, System.EventArgs e) { C.MarkSendToBack(ActiveMark); this.A.Update(); }
+        private void OnDeleteClick(object sender, System.EventArgs e) { System.Collections.ArrayList marks = new System.Collections.ArrayList(); foreach (ImageGear.ART.ImGearARTMark mark in Page) { if (Page.MarkIsSelected(mark)) { marks.Add(mark); if (ToolBar.NotifyDeleteMark != null) { ToolBar.NotifyDeleteMark(Page, mark); } } } Page.RemoveMarks(marks); ActiveMark = null; this.PageView.Update(); }
+        private void OnBringToFrontClick(object sender, System.EventArgs e) { Page.MarkBringToFront(ActiveMark); this.PageView.Update(); }
+        private void OnSendToBackClick(object sender, System.EventArgs e) { Page.MarkSendToBack(ActiveMark); this.PageView.Update(); }
         private void SelectController(ImageGear.ART.ImGearARTMarkType markType, string userType)
         {
             if (markType == ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
@@ -84,10 +84,10 @@ namespace A
         /// </summary>
         private void SelectController(string name) { ImageGear.ART.Forms.ImGearARTFormsMarkController markController = ImageGear.ART.Forms.ImGearARTFormsMarkController.GetCustomController(name); if (markController != controller) { controller = markController; if (markController != null) { controllerData = new ImageGear.ART.Forms.ImGearARTFormsMarkControllerData(artForms, controllerCustomData); UpdatePolyMarkClosedState(); } else { controllerData = null; controllerCustomData = null; } } }
         /// <summary>
-        /// The closed-template flag follows the freehand template for YD and the polyline template
-        /// for WE. It is false when the template is null, and unchanged for other controllers.
+        /// The closed-template flag follows the freehand template for ImGearARTFormsPolyConvexController and the polyline template
+        /// for PolylineController. It is false when the template is null, and unchanged for other controllers.
         /// </summary>
-        private void UpdatePolyMarkClosedState() { if (controller is YD) { artForms.PolyMarkCurrentTemplateClosed = false; if (artForms.Templates.Freehand != null) { artForms.PolyMarkCurrentTemplateClosed = artForms.Templates.Freehand.IsClosed; } } else if (controller is WE) { artForms.PolyMarkCurrentTemplateClosed = false; if (artForms.Templates.Polyline != null) { artForms.PolyMarkCurrentTemplateClosed = artForms.Templates.Polyline.IsClosed; } } }
+        private void UpdatePolyMarkClosedState() { if (controller is ImGearARTFormsPolyConvexController) { artForms.PolyMarkCurrentTemplateClosed = false; if (artForms.Templates.Freehand != null) { artForms.PolyMarkCurrentTemplateClosed = artForms.Templates.Freehand.IsClosed; } } else if (controller is PolylineController) { artForms.PolyMarkCurrentTemplateClosed = false; if (artForms.Templates.Polyline != null) { artForms.PolyMarkCurrentTemplateClosed = artForms.Templates.Polyline.IsClosed; } } }
         private static string GetMarkTypeName(ImageGear.ART.ImGearARTMarkType markType) { string name = ""; switch (markType) { case ImageGear.ART.ImGearARTMarkType.MARK_LINE: name = VF.B(3665); break; case ImageGear.ART.ImGearARTMarkType.MARK_POLYLINE: name = VF.B(3692); break; case ImageGear.ART.ImGearARTMarkType.MARK_RECTANGLE: name = VF.B(2710); break; case ImageGear.ART.ImGearARTMarkType.MARK_FREEHAND: name = VF.B(3640); break; case ImageGear.ART.ImGearARTMarkType.MARK_FILLED_RECTANGLE: name = VF.B(3509); break; case ImageGear.ART.ImGearARTMarkType.MARK_HIGHLIGHTER: name = VF.B(3540); break; case ImageGear.ART.ImGearARTMarkType.MARKX_TYPED_TEXT_OBJECT: name = VF.B(3803); break; case ImageGear.ART.ImGearARTMarkType.MARKX_TXT_FROM_FILE: name = VF.B(3759); break; case ImageGear.ART.ImGearARTMarkType.MARKX_STAMP: name = VF.B(3784); break; case ImageGear.ART.ImGearARTMarkType.MARKX_NOTE: name = VF.B(3736); break; case ImageGear.ART.ImGearARTMarkType.MARKX_FILLED_CIRCLE: name = VF.B(3482); break; case ImageGear.ART.ImGearARTMarkType.MARKX_WATERMARK_VECTOR: name = VF.B(3455); break; case ImageGear.ART.ImGearARTMarkType.MARK_HIGHLIGHT_LINE: name = VF.B(2775); break; case ImageGear.ART.ImGearARTMarkType.MARK_LINE_POINTER: name = VF.B(2807); break; case ImageGear.ART.ImGearARTMarkType.MARK_IMAGE: name = VF.B(3598); break; case ImageGear.ART.ImGearARTMarkType.MARK_IMAGE_FROM_FILE: name = VF.B(3571); break; case ImageGear.ART.ImGearARTMarkType.MARKX_WATERMARK_BITMAP: name = VF.B(3148); break; case ImageGear.ART.ImGearARTMarkType.MARKX_POLYGON: name = VF.B(3625); break; case ImageGear.ART.ImGearARTMarkType.MARKX_CALLOUT: name = VF.B(3340); break; case ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION: name = VF.B(2890); break; case ImageGear.ART.ImGearARTMarkType.MARKX_MEASUREMENT: name = VF.B(2829); break; case ImageGear.ART.ImGearARTMarkType.MARKX_ARROW: name = VF.B(2869); break; case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT_STAMP: name = VF.B(2911); break; case ImageGear.ART.ImGearARTMarkType.MARKX_HOTSPOT: name = VF.B(3822); break; case ImageGear.ART.ImGearARTMarkType.MARKX_AUDIO_NOTE: name = VF.B(3159); break; case ImageGear.ART.ImGearARTMarkType.MARKX_RICHTEXT: name = VF.B(3841); break; case ImageGear.ART.ImGearARTMarkType.MARKX_SOUND: name = VF.B(2719); break; case ImageGear.ART.ImGearARTMarkType.MARKX_HIGHLIGHT_RECT: name = VF.B(2730); break; case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT_CALLOUT: name = VF.B(3721); break; case ImageGear.ART.ImGearARTMarkType.MARKX_LINKTOURL: name = VF.B(2818); break; case ImageGear.ART.ImGearARTMarkType.MARKX_LINKTOOBJECT: name = VF.B(2741); break; case ImageGear.ART.ImGearARTMarkType.MARKX_LINKTOFILE: name = VF.B(2760); break; case ImageGear.ART.ImGearARTMarkType.MARK_ELLIPSE: name = VF.B(3436); break; case ImageGear.ART.ImGearARTMarkType.MARK_FREEHAND_CLOSE: name = VF.B(2792); break; case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT: name = VF.B(2701); break; case ImageGear.ART.ImGearARTMarkType.MARKX_CUSTOM_BASE: name = VF.B(5132); break; case ImageGear.ART.ImGearARTMarkType.MARKX_POPUP_TEXT: name = VF.B(3858); break; } return name; }
         private void SetAction(BE newAction, ImageGear.ART.ImGearARTMarkType markType) { SetAction(newAction, markType, string.Empty); }
         private void SetAction(BE newAction, ImageGear.ART.ImGearARTMarkType markType, string userType)
@@ -99,28 +99,28 @@ namespace A
                 case BE.A:
                     {
                         // When leaving resize (F), the current controller is given the active mark
-                        // through B. This happens before the controller and ActiveMark are cleared
+                        // through EndResizeBounds. This happens before the controller and ActiveMark are cleared
                         // below.
                         if (action == BE.F)
                         {
-                            if (controller != null) { controller.B(ActiveMark); }
+                            if (controller != null) { controller.EndResizeBounds(ActiveMark); }
                             SelectController(markType, userType);
                         }
                         controller = null;
-                        // The point list is replaced with a new LF built from F and 1.
-                        D = new LF(F, 1);
+                        // The point list is replaced with a new ImageGear.ART.Forms.ImGearARTFormsLinePointCollection built from _ToolContext and 1.
+                        _CurrentTool = new ImageGear.ART.Forms.ImGearARTFormsLinePointCollection(_ToolContext, 1);
                         ActiveMark = null;
-                        if (K != null)
+                        if (ToolBar != null)
                         {
                             // A tool button still pressed is released and focus moves to the
                             // select button. Focus then returns to the view so keyboard input
                             // reaches it.
-                            if (K.Button != ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
+                            if (ToolBar.Button != ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
                             {
-                                K.Button = ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN;
-                                K.btnSelect.Focus();
+                                ToolBar.Button = ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN;
+                                ToolBar.btnSelect.Focus();
                             }
-                            this.A.Focus();
+                            this.PageView.Focus();
                         }
                     }
                     break;
@@ -144,7 +144,7 @@ namespace A
         /// last drag position does not add a zero-length segment. With two or fewer points nothing
         /// is dropped, which keeps both drag endpoints for move and rubber-band use.
         /// </summary>
-        private ImageGear.Core.ImGearPoint[] GetPagePoints() { int count = D.C; if (count > 2) { if (D[count - 1].X == D[count - 2].X && D[count - 1].Y == D[count - 2].Y) { count--; } } ImageGear.Core.ImGearPoint[] points = new ImageGear.Core.ImGearPoint[count]; for (int i = 0; i < count; i++) { points[i].X = D[i].X; points[i].Y = D[i].Y; } this.C.ConvertCoordinates(this.A, this.A.Display, ImageGear.Display.ImGearCoordConvModes.DEVICE_TO_IMAGE, points); return points; }
+        private ImageGear.Core.ImGearPoint[] GetPagePoints() { int count = _CurrentTool.Count; if (count > 2) { if (_CurrentTool[count - 1].X == _CurrentTool[count - 2].X && _CurrentTool[count - 1].Y == _CurrentTool[count - 2].Y) { count--; } } ImageGear.Core.ImGearPoint[] points = new ImageGear.Core.ImGearPoint[count]; for (int i = 0; i < count; i++) { points[i].X = _CurrentTool[i].X; points[i].Y = _CurrentTool[i].Y; } this.Page.ConvertCoordinates(this.PageView, this.PageView.Display, ImageGear.Display.ImGearCoordConvModes.DEVICE_TO_IMAGE, points); return points; }
         /// <summary>
         /// Drops every point that lies within 1 pixel on both axes of the last point kept.
         /// Comparison is against the last kept point, not the previous input point. For example,
@@ -156,7 +156,7 @@ namespace A
         /// Width and height add 1 so that both corner pixels are included; for example, x from 3 to
         /// 7 gives width 5.
         /// </summary>
-        private void DrawSelectionRectangle(System.Drawing.Graphics graphics) { if (D.C > 1) { System.Drawing.Pen pen = new System.Drawing.Pen(selectionColor); pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot; graphics.DrawRectangle(pen, Math.Min(D[0].X, D[1].X), Math.Min(D[0].Y, D[1].Y), Math.Abs(D[1].X - D[0].X) + 1, Math.Abs(D[1].Y - D[0].Y) + 1); } }
+        private void DrawSelectionRectangle(System.Drawing.Graphics graphics) { if (_CurrentTool.Count > 1) { System.Drawing.Pen pen = new System.Drawing.Pen(selectionColor); pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot; graphics.DrawRectangle(pen, Math.Min(_CurrentTool[0].X, _CurrentTool[1].X), Math.Min(_CurrentTool[0].Y, _CurrentTool[1].Y), Math.Abs(_CurrentTool[1].X - _CurrentTool[0].X) + 1, Math.Abs(_CurrentTool[1].Y - _CurrentTool[0].Y) + 1); } }
         private void OnAfterDraw(object sender, ImageGear.Windows.Forms.ImGearAfterDrawEventArgs e)
         {
             // While creating, the controller draws a preview from the filtered points; at least
@@ -164,7 +164,7 @@ namespace A
             if (controller != null && action == BE.C)
             {
                 ImageGear.ART.Forms.ImGearARTFormsPreviewData previewData = new ImageGear.ART.Forms.ImGearARTFormsPreviewData(e.graphics, artForms, controllerCustomData);
-                ImageGear.Core.ImGearPoint[] points = VB(D.H());
+                ImageGear.Core.ImGearPoint[] points = VB(_CurrentTool.GetPoints());
                 if (points != null && points.Length > 1) { controller.DrawPreview(points, previewData); }
                 controllerCustomData = previewData.CustomData;
             }
@@ -179,30 +179,30 @@ namespace A
 
         #region IImGearARTFormsMouseHandler Members
 
-        public override void W(int A, int B)
+        public override void SetCursor(int A, int B)
         {
-            if (K.Button != ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
+            if (ToolBar.Button != ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
             {
-                this.A.Cursor = Cursors.Cross;
+                this.PageView.Cursor = Cursors.Cross;
                 return;
             }
             // A negative index means no mark is under the cursor.
-            int idx = FB(A, B);
+            int idx = GetMarkId(A, B);
 
             if (idx < 0)
             {
-                this.A.Cursor = Cursors.Arrow;
+                this.PageView.Cursor = Cursors.Arrow;
                 return;
             }
 
             // When the display has an internal ART page, hovering over any mark, not only a
             // selected one, gets the controller cursor.
-            bool  isVectorTXTMarksOn = ((this.A.Display != null) && (this.A.Display.InternalARTPage is ImageGear.ART.ImGearARTPage));
+            bool  isVectorTXTMarksOn = ((this.PageView.Display != null) && (this.PageView.Display.ARTPage is ImageGear.ART.ImGearARTPage));
                 
 
-            if (C.MarkIsSelected(idx) || isVectorTXTMarksOn)
+            if (Page.MarkIsSelected(idx) || isVectorTXTMarksOn)
             {
-                ImageGear.ART.ImGearARTMark mrk = C.MarkGet(idx);
+                ImageGear.ART.ImGearARTMark mrk = Page.MarkGet(idx);
 
                 SelectController(mrk);
 
@@ -215,16 +215,16 @@ namespace A
                 if (controller != null)
                 {
                     controller.ManageCursor(mrk, new ImGearPoint(A, B), controllerData);
-                    CB.Cursor = controllerData.Cursor;
+                    PageView.Cursor = controllerData.Cursor;
                 }
             }
             else
             {
-                this.A.Cursor = Cursors.Arrow;
+                this.PageView.Cursor = Cursors.Arrow;
             }
         }
 
-        public override void X(object A, System.Windows.Forms.MouseEventArgs B)
+        public override void OnMouseDown(object A, System.Windows.Forms.MouseEventArgs B)
         {
             int idx = -1;
             switch (B.Button)
@@ -235,53 +235,53 @@ namespace A
                         // While creating one of these types, a click first tries to roll back a
                         // looping stroke and adds the point only when no rollback happened.
                         if (action == BE.C
-                            && (K.Button == ImageGear.ART.ImGearARTMarkType.MARK_FREEHAND_CLOSE
-                                || K.Button == ImageGear.ART.ImGearARTMarkType.MARK_HIGHLIGHT_LINE
-                                || K.Button == ImageGear.ART.ImGearARTMarkType.MARK_ELLIPSE
-                                || K.Button == ImageGear.ART.ImGearARTMarkType.MARKX_HIGHLIGHT_RECT
-                                || K.Button == ImageGear.ART.ImGearARTMarkType.MARKX_FILLED_CIRCLE
-                                || K.Button == ImageGear.ART.ImGearARTMarkType.MARKX_WATERMARK_VECTOR
+                            && (ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARK_FREEHAND_CLOSE
+                                || ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARK_HIGHLIGHT_LINE
+                                || ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARK_ELLIPSE
+                                || ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARKX_HIGHLIGHT_RECT
+                                || ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARKX_FILLED_CIRCLE
+                                || ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARKX_WATERMARK_VECTOR
                                 ))
                         {
                             if (TryRollbackPolyMark(B.X, B.Y) == false)
                             {
-                                D.E(new System.Drawing.Point(B.X, B.Y));
+                                _CurrentTool.Add(new System.Drawing.Point(B.X, B.Y));
                             }
                         }
                         else
                         {
-                            D.E(new System.Drawing.Point(B.X, B.Y));
+                            _CurrentTool.Add(new System.Drawing.Point(B.X, B.Y));
                         }
                     }
                     else
                     {
-                        // Any press other than a single click goes to D.F.
-                        D.F();
+                        // Any press other than a single click goes to _CurrentTool.RemoveLast.
+                        _CurrentTool.RemoveLast();
                     }
 
                     switch (action)
                     {
                         case BE.A:
                             {
-                                if (K.Button == ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
+                                if (ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN)
                                 {
-                                    idx = FB(B.X, B.Y);
-                                    EB();
+                                    idx = GetMarkId(B.X, B.Y);
+                                    CloseOpenPopups();
                                     if (idx != -1)
                                     {
-                                        ActiveMark = C.MarkGet(idx);
+                                        ActiveMark = Page.MarkGet(idx);
                                         // Without J, clicking a mark replaces the selection; with
                                         // J it adds to it.
                                         if (!J)
                                         {
-                                            C.SelectMarks(false);
+                                            Page.SelectMarks(false);
                                         }
                                         if (ActiveMark as ImageGear.ART.ImGearARTPopupText != null)
                                             (ActiveMark as ImageGear.ART.ImGearARTPopupText).IsOpen = true;
-                                        C.MarkSelect(ActiveMark, true);
+                                        Page.MarkSelect(ActiveMark, true);
                                         // The clicked mark is raised to the front on every left
                                         // click.
-                                        C.MarkBringToFront(ActiveMark);
+                                        Page.MarkBringToFront(ActiveMark);
                                         if (B.Clicks == 2)
                                         {
                                             
@@ -289,51 +289,51 @@ namespace A
                                             {
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_RICHTEXT:
                                                     {
-                                                        richTextToolBar = new ImGearARTRTFToolBar(CB, ActiveMark as ImageGear.ART.ImGearARTRichText);
+                                                        richTextToolBar = new ImGearARTRTFToolBar(PageView, ActiveMark as ImageGear.ART.ImGearARTRichText);
                                                         richTextToolBar.Show();
-                                                        (ActiveMark as ImageGear.ART.ImGearARTRichText).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTRichText).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTText).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTText).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT_CALLOUT:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTTextCallout).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTTextCallout).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_NOTE:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTNote).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTNote).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TXT_FROM_FILE:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTTextFromFile).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTTextFromFile).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_STAMP:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTTextStamp).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTTextStamp).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TYPED_TEXT_OBJECT:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTTypedText).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTTypedText).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
                                                 case ImageGear.ART.ImGearARTMarkType.MARKX_POPUP_TEXT:
                                                     {
-                                                        (ActiveMark as ImageGear.ART.ImGearARTPopupText).BeginEdit(this.A, this.A.Display);
+                                                        (ActiveMark as ImageGear.ART.ImGearARTPopupText).BeginEdit(this.PageView, this.PageView.Display);
 
                                                     }
                                                     break;
@@ -350,13 +350,13 @@ namespace A
                                         {
                                             // The cursor set by the hover handler decides the
                                             // gesture. The plain move cursor or the arrow starts a
-                                            // move and anchors D[0] at the press; any
+                                            // move and anchors _CurrentTool[0] at the press; any
                                             // controller-specific cursor starts a resize.
-                                            if (this.A.Cursor == Cursors.SizeAll || this.A.Cursor == Cursors.Arrow)
+                                            if (this.PageView.Cursor == Cursors.SizeAll || this.PageView.Cursor == Cursors.Arrow)
                                             {
-                                                this.A.Cursor = Cursors.SizeAll;
+                                                this.PageView.Cursor = Cursors.SizeAll;
                                                 SetAction(BE.D, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                                D[0] = new Point(B.X, B.Y);
+                                                _CurrentTool[0] = new Point(B.X, B.Y);
                                             }
                                             else
                                             {
@@ -366,13 +366,13 @@ namespace A
                                     }
                                     else
                                     {
-                                        // An empty-area press that F.D rejects clears the
+                                        // An empty-area press that _ToolContext.IsOutsideArea rejects clears the
                                         // selection. Rubber-band selection (B) is used only when
                                         // the display has no internal ART page.
-                                        if (!F.D(new Point(B.X, B.Y)))
+                                        if (!_ToolContext.IsOutsideArea(new Point(B.X, B.Y)))
                                         {
-                                            C.SelectMarks(false);
-                                            bool isVectorTXTMarksOn = ((this.A.Display != null) && (this.A.Display.InternalARTPage is ImageGear.ART.ImGearARTPage));
+                                            Page.SelectMarks(false);
+                                            bool isVectorTXTMarksOn = ((this.PageView.Display != null) && (this.PageView.Display.ARTPage is ImageGear.ART.ImGearARTPage));
                                             if (isVectorTXTMarksOn)
                                             {
                                                 SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
@@ -388,15 +388,15 @@ namespace A
                                         }
                                     }
 
-                                    this.A.Update();
+                                    this.PageView.Update();
                                 }
                                 else
                                 {
                                     // With a tool button active, a press starts creating that mark
                                     // type and passes the user type for custom marks.
-                                    C.SelectMarks(false);
-                                    EB();
-                                    SetAction(BE.C, K.Button, K.UserType);
+                                    Page.SelectMarks(false);
+                                    CloseOpenPopups();
+                                    SetAction(BE.C, ToolBar.Button, ToolBar.UserType);
                                 }
                             }
                             break;
@@ -406,7 +406,7 @@ namespace A
                                 // In action C, a press reaching here tries to finish the mark with
                                 // the points gathered so far, as for multi-click shapes.
                                 ImageGear.Core.ImGearPoint[] points = GetPagePoints();
-                                EB();
+                                CloseOpenPopups();
                                 if (controller != null)
                                 {
                                     ImageGear.ART.Forms.ImGearARTFormsMouseEventArgs mouseArgs = new ImGearARTFormsMouseEventArgs(null, B);
@@ -422,46 +422,46 @@ namespace A
                                         {
                                             newMark = null;
                                             SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                            this.A.Update();
+                                            this.PageView.Update();
                                         }
                                     }
                                     controllerCustomData = createData.CustomData;
                                 }
                                 if (newMark != null)
                                 {
-                                    if (K.NotifyPreCreateMark != null)
-                                        K.NotifyPreCreateMark(C, newMark);
+                                    if (ToolBar.NotifyPreCreateMark != null)
+                                        ToolBar.NotifyPreCreateMark(Page, newMark);
 
                                     ImageGear.ART.Forms.ImGearARTFormsMarkCreatingEventArgs creatingArgs = new ImageGear.ART.Forms.ImGearARTFormsMarkCreatingEventArgs(newMark);
                                     artForms.X(creatingArgs);
                                     if (creatingArgs.Cancel)
                                     {
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        this.A.Update();
+                                        this.PageView.Update();
                                     }
                                     else
                                     {
                                         try
                                         {
-                                            newMark = C.MarkGet(C.AddMark(newMark, ImageGear.ART.ImGearARTCoordinatesType.CT_PAGE));
+                                            newMark = Page.MarkGet(Page.AddMark(newMark, ImageGear.ART.ImGearARTCoordinatesType.CT_PAGE));
                                         }
                                         catch (ImageGear.ART.ImGearARTAccessDeniedException)
                                         {
                                             SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                            this.A.Update();
+                                            this.PageView.Update();
                                             // Access denied on add returns before any created
                                             // notifications.
                                             return;
                                         }
 
-                                        if (C.AccessController == null || C.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Edit))
+                                        if (Page.AccessController == null || Page.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Edit))
                                         {
-                                            C.MarkSelect(newMark, true);
+                                            Page.MarkSelect(newMark, true);
                                         }
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        this.A.Update();
-                                        if (K.NotifyCreateMark != null)
-                                            K.NotifyCreateMark(C, newMark);
+                                        this.PageView.Update();
+                                        if (ToolBar.NotifyCreateMark != null)
+                                            ToolBar.NotifyCreateMark(Page, newMark);
                                         ImageGear.ART.Forms.ImGearARTFormsMarkCreatedEventArgs createdArgs = new ImageGear.ART.Forms.ImGearARTFormsMarkCreatedEventArgs(newMark);
                                         artForms.Y(createdArgs);
                                     }
@@ -475,22 +475,22 @@ namespace A
                         switch (action)
                         {
                             case BE.A:
-                                idx = FB(B.X, B.Y);
+                                idx = GetMarkId(B.X, B.Y);
                                 if (idx != -1)
                                 {
                                     // A right click selects the mark under the cursor the same way
                                     // a left click does, but does not bring it to the front, then
                                     // shows the menu at the click.
-                                    ActiveMark = C.MarkGet(idx);
+                                    ActiveMark = Page.MarkGet(idx);
                                     if (!J)
                                     {
-                                        C.SelectMarks(false);
+                                        Page.SelectMarks(false);
                                     }
-                                    C.MarkSelect(ActiveMark, true);
+                                    Page.MarkSelect(ActiveMark, true);
                                     if (ActiveMark as ImageGear.ART.ImGearARTPopupText != null)
                                         (ActiveMark as ImageGear.ART.ImGearARTPopupText).IsOpen = true;
-                                    this.A.Update();
-                                    ContextMenu menu = new ContextMenu(); menu.MenuItems.Add(VF.B(3978), new System.EventHandler(OnCutClick)); menu.MenuItems.Add(VF.B(3985), new System.EventHandler(OnCopyClick)); menu.MenuItems.Add(VF.B(4005), new System.EventHandler(OnDeleteClick)); menu.MenuItems.Add(VF.B(3939)); menu.MenuItems.Add(VF.B(5145), new System.EventHandler(OnBringToFrontClick)); menu.MenuItems.Add(VF.B(5170), new System.EventHandler(OnSendToBackClick)); menu.MenuItems.Add(VF.B(3939)); menu.MenuItems.Add(VF.B(5191), new System.EventHandler(OnPropertiesClick)); menu.MenuItems.Add(VF.B(3939)); menu.MenuItems.Add(VF.B(5212)); menu.Show(this.A, new Point(B.X, B.Y));
+                                    this.PageView.Update();
+                                    ContextMenu menu = new ContextMenu(); menu.MenuItems.Add(VF.B(3978), new System.EventHandler(OnCutClick)); menu.MenuItems.Add(VF.B(3985), new System.EventHandler(OnCopyClick)); menu.MenuItems.Add(VF.B(4005), new System.EventHandler(OnDeleteClick)); menu.MenuItems.Add(VF.B(3939)); menu.MenuItems.Add(VF.B(5145), new System.EventHandler(OnBringToFrontClick)); menu.MenuItems.Add(VF.B(5170), new System.EventHandler(OnSendToBackClick)); menu.MenuItems.Add(VF.B(3939)); menu.MenuItems.Add(VF.B(5191), new System.EventHandler(OnPropertiesClick)); menu.MenuItems.Add(VF.B(3939)); menu.MenuItems.Add(VF.B(5212)); menu.Show(this.PageView, new Point(B.X, B.Y));
                                 }
                                 break;
                             // A right click while creating cancels the shape and returns to action
@@ -498,7 +498,7 @@ namespace A
                             case BE.C:
                                 {
                                     SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                    this.A.Update();
+                                    this.PageView.Update();
                                 }
                                 break;
                         }
@@ -509,7 +509,7 @@ namespace A
             }
         }
 
-        public override void Y(object A, System.Windows.Forms.MouseEventArgs B)
+        public override void OnMouseUp(object A, System.Windows.Forms.MouseEventArgs B)
         {
             ImageGear.Core.ImGearPoint[] arr_Pnts = null;
             switch (action)
@@ -517,7 +517,7 @@ namespace A
                 case BE.D:
                     {
                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                        this.A.Update();
+                        this.PageView.Update();
                     }
                     break;
                 case BE.E:
@@ -525,11 +525,11 @@ namespace A
                         // Every selected encryption mark is decrypted before any is re-applied. A
                         // re-applied mark then meets the other moved marks in their decrypted
                         // state, not at their pre-move positions.
-                        foreach (ImageGear.ART.ImGearARTMark Annotation in C)
+                        foreach (ImageGear.ART.ImGearARTMark Annotation in Page)
                         {
                             if (Annotation.Type == ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION)
                             {
-                                if (C.MarkIsSelected(Annotation))
+                                if (Page.MarkIsSelected(Annotation))
                                 {
                                     (Annotation as ImageGear.ART.ImGearARTEncryption).Decrypt();
                                 }
@@ -537,33 +537,33 @@ namespace A
                         }
                         // Second pass re-applies at the new positions. It must run after the
                         // decrypt pass above.
-                        foreach (ImageGear.ART.ImGearARTMark Annotation in C)
+                        foreach (ImageGear.ART.ImGearARTMark Annotation in Page)
                         {
                             if (Annotation.Type == ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION)
                             {
-                                if (C.MarkIsSelected(Annotation))
+                                if (Page.MarkIsSelected(Annotation))
                                 {
-                                    ApplyEncryption(Annotation, CB.Page);
+                                    ApplyEncryption(Annotation, PageView.Page);
                                 }
                             }
                         }
-                        if (K.NotifyModifyMark != null && ActiveMark != null)
+                        if (ToolBar.NotifyModifyMark != null && ActiveMark != null)
                         {
-                            K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.MOVE);
+                            ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.MOVE);
                         }
                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                        this.A.Update();
+                        this.PageView.Update();
                     }
                     break;
                 case BE.F:
                     {
-                        ApplyEncryption(ActiveMark, CB.Page);
-                        if (K.NotifyModifyMark != null)
+                        ApplyEncryption(ActiveMark, PageView.Page);
+                        if (ToolBar.NotifyModifyMark != null)
                         {
-                            K.NotifyModifyMark(C, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.RESIZE);
+                            ToolBar.NotifyModifyMark(Page, ActiveMark, ImageGear.ART.Forms.ImGearARTModifyReason.RESIZE);
                         }
                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                        this.A.Update();
+                        this.PageView.Update();
                     }
                     break;
                 case BE.C:
@@ -572,9 +572,9 @@ namespace A
 
                         // With an access controller present, creation needs Create rights;
                         // otherwise mouse-up returns and the action stays C.
-                        if (C.AccessController != null)
+                        if (Page.AccessController != null)
                         {
-                            if (!C.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Create))
+                            if (!Page.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Create))
                                 return;
                         }
 
@@ -593,11 +593,11 @@ namespace A
                                 if (controller.CanCreateMark(filteredPoints, createData))
                                 {
                                     
-                                        // For the YD controller, when the toolbar option is on, or
+                                        // For the freehand controller, when the toolbar option is on, or
                                         // when there is no toolbar, the mark is created by the
                                         // controller registered under the highlight-line name
                                         // instead.
-                                        if (controller is YD)
+                                        if (controller is ImGearARTFormsPolyConvexController)
                                         {
                                             if (IsToolBarOptionChecked(artForms))
                                             {
@@ -622,7 +622,7 @@ namespace A
                                 {
                                     mrk = null;
                                     SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                    this.A.Update();
+                                    this.PageView.Update();
                                 }
                             }
                             // Custom data the controller left in createData carries into the next
@@ -631,15 +631,15 @@ namespace A
                         }
                         if (mrk != null)
                         {
-                            if (K.NotifyPreCreateMark != null)
-                                K.NotifyPreCreateMark(C, mrk);
+                            if (ToolBar.NotifyPreCreateMark != null)
+                                ToolBar.NotifyPreCreateMark(Page, mrk);
 
                             ImageGear.ART.Forms.ImGearARTFormsMarkCreatingEventArgs creatingArgs = new ImageGear.ART.Forms.ImGearARTFormsMarkCreatingEventArgs(mrk);
                             artForms.X(creatingArgs);
                             if (creatingArgs.Cancel)
                             {
                                 SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                this.A.Update();
+                                this.PageView.Update();
                                 return;
                             }
 
@@ -648,85 +648,85 @@ namespace A
                                 // The mark from the creating event is the one added, so a handler
                                 // may replace it. The stored copy is read back by index, and that
                                 // copy is the one selected and reported.
-                                mrk = C.MarkGet(C.AddMark(creatingArgs.Mark, ImageGear.ART.ImGearARTCoordinatesType.CT_PAGE));
+                                mrk = Page.MarkGet(Page.AddMark(creatingArgs.Mark, ImageGear.ART.ImGearARTCoordinatesType.CT_PAGE));
                             }
                             catch (ImageGear.ART.ImGearARTAccessDeniedException)
                             {
                                 SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                this.A.Update();
+                                this.PageView.Update();
                                 // Access denied on add leaves the switch, so no created
                                 // notifications fire.
                                 break;
                             }
 
-                            if (C.AccessController == null || C.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Edit))
+                            if (Page.AccessController == null || Page.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Edit))
                             {
-                                C.MarkSelect(mrk, true);
+                                Page.MarkSelect(mrk, true);
                             }
 
-                            switch (K.Button)
+                            switch (ToolBar.Button)
                             {
                                 case ImageGear.ART.ImGearARTMarkType.MARK_ENCRYPTION:
                                     {
-                                        (mrk as ImageGear.ART.ImGearARTEncryption).Encrypt(CB.Page);
+                                        (mrk as ImageGear.ART.ImGearARTEncryption).Encrypt(PageView.Page);
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
                                     }
                                     break;
                                 case ImageGear.ART.ImGearARTMarkType.MARKX_RICHTEXT:
                                     {
-                                        C.MarkSelect(mrk, false);
+                                        Page.MarkSelect(mrk, false);
                                         // Same order as the other text marks. The rich text
                                         // toolbar is created for the new mark and shown before
                                         // editing starts.
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        richTextToolBar = new ImageGear.ART.Forms.ImGearARTRTFToolBar(CB, mrk as ImageGear.ART.ImGearARTRichText);
+                                        richTextToolBar = new ImageGear.ART.Forms.ImGearARTRTFToolBar(PageView, mrk as ImageGear.ART.ImGearARTRichText);
                                         richTextToolBar.Show();
-                                        (mrk as ImageGear.ART.ImGearARTRichText).BeginEdit(this.A, this.A.Display);
+                                        (mrk as ImageGear.ART.ImGearARTRichText).BeginEdit(this.PageView, this.PageView.Display);
                                         ActiveMark = mrk;
                                     }
                                     break;
                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT:
                                     {
-                                        C.MarkSelect(mrk, false);
+                                        Page.MarkSelect(mrk, false);
                                         // SetAction to A clears ActiveMark, which would end any
                                         // edit. It must run before BeginEdit, and ActiveMark is
                                         // assigned afterwards so the new edit session survives.
                                         // The mark is also deselected while it is being edited.
                                         // The other text cases below follow the same order.
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        (mrk as ImageGear.ART.ImGearARTText).BeginEdit(this.A, this.A.Display);
+                                        (mrk as ImageGear.ART.ImGearARTText).BeginEdit(this.PageView, this.PageView.Display);
                                         ActiveMark = mrk;
                                     }
                                     break;
                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TEXT_CALLOUT:
                                     {
-                                        C.MarkSelect(mrk, false);
+                                        Page.MarkSelect(mrk, false);
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        (mrk as ImageGear.ART.ImGearARTTextCallout).BeginEdit(this.A, this.A.Display);
+                                        (mrk as ImageGear.ART.ImGearARTTextCallout).BeginEdit(this.PageView, this.PageView.Display);
                                         ActiveMark = mrk;
                                     }
                                     break;
                                 case ImageGear.ART.ImGearARTMarkType.MARKX_NOTE:
                                     {
-                                        C.MarkSelect(mrk, false);
+                                        Page.MarkSelect(mrk, false);
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        (mrk as ImageGear.ART.ImGearARTNote).BeginEdit(this.A, this.A.Display);
+                                        (mrk as ImageGear.ART.ImGearARTNote).BeginEdit(this.PageView, this.PageView.Display);
                                         ActiveMark = mrk;
                                     }
                                     break;
                                 case ImageGear.ART.ImGearARTMarkType.MARKX_TYPED_TEXT_OBJECT:
                                     {
-                                        C.MarkSelect(mrk, false);
+                                        Page.MarkSelect(mrk, false);
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        (mrk as ImageGear.ART.ImGearARTTypedText).BeginEdit(this.A, this.A.Display);
+                                        (mrk as ImageGear.ART.ImGearARTTypedText).BeginEdit(this.PageView, this.PageView.Display);
                                         ActiveMark = mrk;
                                     }
                                     break;
                                 case ImageGear.ART.ImGearARTMarkType.MARKX_POPUP_TEXT:
                                     {
-                                        C.MarkSelect(mrk, false);
+                                        Page.MarkSelect(mrk, false);
                                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                                        (mrk as ImageGear.ART.ImGearARTPopupText).BeginEdit(this.A, this.A.Display);
+                                        (mrk as ImageGear.ART.ImGearARTPopupText).BeginEdit(this.PageView, this.PageView.Display);
                                         ActiveMark = mrk;
                                     }
                                     break;
@@ -735,9 +735,9 @@ namespace A
                                     SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
                                     break;
                             }
-                            this.A.Update();
-                            if (K.NotifyCreateMark != null)
-                                K.NotifyCreateMark(C, mrk);
+                            this.PageView.Update();
+                            if (ToolBar.NotifyCreateMark != null)
+                                ToolBar.NotifyCreateMark(Page, mrk);
 
                             ImageGear.ART.Forms.ImGearARTFormsMarkCreatedEventArgs createdArgs = new ImageGear.ART.Forms.ImGearARTFormsMarkCreatedEventArgs(mrk);
                             artForms.Y(createdArgs);
@@ -749,7 +749,7 @@ namespace A
                     {
                         arr_Pnts = GetPagePoints();
                         
-                        foreach (ImageGear.ART.ImGearARTMark mr in C)
+                        foreach (ImageGear.ART.ImGearARTMark mr in Page)
                         {
                             // Fewer than two points means no rectangle was dragged, so nothing is
                             // selected.
@@ -760,12 +760,12 @@ namespace A
                                 // in any order because min and max are used.
                                 if (mr.Bounds.Left >= Math.Min(arr_Pnts[0].X, arr_Pnts[1].X) && mr.Bounds.Top >= Math.Min(arr_Pnts[0].Y, arr_Pnts[1].Y) && mr.Bounds.Right <= Math.Max(arr_Pnts[0].X, arr_Pnts[1].X) && mr.Bounds.Bottom <= Math.Max(arr_Pnts[0].Y, arr_Pnts[1].Y))
                                 {
-                                    C.MarkSelect(mr, true);
+                                    Page.MarkSelect(mr, true);
                                 }
                             }
                         }
                         SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN);
-                        this.A.Update();
+                        this.PageView.Update();
                     }
                     break;
                 default:
@@ -773,16 +773,16 @@ namespace A
             }
         }
 
-        public override void Z(object A, System.Windows.Forms.MouseEventArgs B)
+        public override void OnMouseMove(object A, System.Windows.Forms.MouseEventArgs B)
         {
             if (B.Button == System.Windows.Forms.MouseButtons.None)
             {
-                W(B.X, B.Y);
+                SetCursor(B.X, B.Y);
             }
 
-            // The last stored point always tracks the cursor. During a move, D[0] is the previous
+            // The last stored point always tracks the cursor. During a move, _CurrentTool[0] is the previous
             // position and this entry is the current one.
-            D[D.C - 1] = new Point(B.X, B.Y);
+            _CurrentTool[_CurrentTool.Count - 1] = new Point(B.X, B.Y);
             ImageGear.Core.IImGearRectangle invalidationRectangle = null;
 
             switch (action)
@@ -803,24 +803,24 @@ namespace A
 
                         // Variable to hold the Invalidation Rect, so that during PAN or ZOOM OUT, 
                         // the old Markup rectangle gets erased
-                        ImageGear.Core.IImGearRectangle oldInvalidationRect = null;
+                        ImageGear.Core.ImGearRectangle oldInvalidationRect = null;
                         ImageGear.Core.IImGearRectangle oldBounds = null;
                         
                         if (arr_pnts.Length > 1)
                         {
                             // The step is the image-space difference between the previous and
                             // current cursor positions, not the total since the press, because
-                            // D[0] is reset after each step.
+                            // _CurrentTool[0] is reset after each step.
                             n_dX = arr_pnts[1].X - arr_pnts[0].X;
                             n_dY = arr_pnts[1].Y - arr_pnts[0].Y;
                             
-                            foreach (ImageGear.ART.ImGearARTMark mrk in C)
+                            foreach (ImageGear.ART.ImGearARTMark mrk in Page)
                             {
-                                if (C.MarkIsSelected(mrk))
+                                if (Page.MarkIsSelected(mrk))
                                 {
                                     // The union of the render bounds of all selected marks before
                                     // the move; it is used to erase the old drawing.
-                                    oldBounds = mrk.GetRenderBounds(CB.Display);
+                                    oldBounds = mrk.GetRenderBounds(PageView.Display);
 
                                     if (oldInvalidationRect != null)
                                     {
@@ -834,16 +834,16 @@ namespace A
                                 }
                             }
 
-                            // Inside the image, F.C may adjust the step in place against the
+                            // Inside the image, _ToolContext.ClampOffset may adjust the step in place against the
                             // joined old bounds.
-                            if (V == ImGearARTInteractionArea.Image)
-                                F.C(oldInvalidationRect, ref n_dX, ref n_dY);
-                            else if (V == ImGearARTInteractionArea.Outside)
+                            if (InteractionArea == ImGearARTInteractionArea.Image)
+                                _ToolContext.ClampOffset(oldInvalidationRect, ref n_dX, ref n_dY);
+                            else if (InteractionArea == ImGearARTInteractionArea.Unbound)
                             {
                                 // get the effective movement at the end of the Image area
                                 // so that it can be added to the movement made elsewhere
-                                ImageGear.Core.IImGearPoint org_INtersect = F.B(arr_pnts[1]);
-                                // Outside the image, the gap between the cursor and the point F.B
+                                ImageGear.Core.IImGearPoint org_INtersect = _ToolContext.ClampPoint(arr_pnts[1]);
+                                // Outside the image, the gap between the cursor and the point _ToolContext.B
                                 // returns is added to the step. It is added only on an axis that
                                 // already moved, so a stationary axis is not pushed.
                                 int absoluteMoveX = org_INtersect.X - arr_pnts[1].X;
@@ -864,14 +864,14 @@ namespace A
                         // any move, either movement made or due to pan / zoom out
                         if ((n_dX != 0) || (n_dY != 0))
                         {
-                            foreach (ImageGear.ART.ImGearARTMark mrk in C)
+                            foreach (ImageGear.ART.ImGearARTMark mrk in Page)
                             {
                                 // Each selected mark is moved only if the access controller, when
                                 // present, allows Move for that mark. Marks that are refused stay
                                 // put while the others move.
-                                if (C.AccessController == null || C.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Move, mrk))
+                                if (Page.AccessController == null || Page.AccessController.IsAccessAllowed(ImageGear.ART.ImGearARTAccessRights.Move, mrk))
                                 {
-                                    if (C.MarkIsSelected(mrk))
+                                    if (Page.MarkIsSelected(mrk))
                                     {
                                         mrk.Move(n_dX, n_dY);
                                     }
@@ -883,7 +883,7 @@ namespace A
 
                         // Resetting the anchor makes the next step incremental. Without it each
                         // event would re-apply the whole distance since the press.
-                        D[0] = new Point(B.X, B.Y);
+                        _CurrentTool[0] = new Point(B.X, B.Y);
                         
                     }
                     break;
@@ -895,7 +895,7 @@ namespace A
                         {
                             ImageGear.Core.ImGearPoint[] arr_pnts = GetPagePoints();
                             // arr_pnts[1] is the current cursor in image coordinates. This relies
-                            // on D holding at least two points while resizing.
+                            // on _CurrentTool holding at least two points while resizing.
                             ImageGear.Core.ImGearPoint org_MousePosition = new ImageGear.Core.ImGearPoint( arr_pnts[1]);
 
                             controller.Resize(ActiveMark, org_MousePosition, controllerData);
@@ -904,19 +904,19 @@ namespace A
                     break;
                 case BE.C:
                     {
-                        if (K.Button == ImageGear.ART.ImGearARTMarkType.MARK_FREEHAND)
+                        if (ToolBar.Button == ImageGear.ART.ImGearARTMarkType.MARK_FREEHAND)
                         {
                             // checks if the freehand loops back on itself
                             if (TryRollbackPolyMark(B.X, B.Y) == false)
                             {
                                 // this is added to have smoother freehand
-                                D.E(new System.Drawing.Point(B.X, B.Y));
+                                _CurrentTool.Add(new System.Drawing.Point(B.X, B.Y));
                             }
                         }
                     }
                     break;
             }
-            this.A.Update(invalidationRectangle);
+            this.PageView.Update(invalidationRectangle);
         }
 
         /// <summary>
@@ -930,7 +930,7 @@ namespace A
             arr_Points[0] = new ImageGear.Core.ImGearPoint(Invalidation.Left, Invalidation.Top);
             arr_Points[1] = new ImageGear.Core.ImGearPoint(Invalidation.Right, Invalidation.Bottom);
 
-            C.ConvertCoordinates(this.A, this.A.Display, ImGearCoordConvModes.IMAGE_TO_DEVICE, arr_Points);
+            Page.ConvertCoordinates(this.PageView, this.PageView.Display, ImGearCoordConvModes.IMAGE_TO_DEVICE, arr_Points);
 
             ImGearRectangle old = new ImGearRectangle(arr_Points[0], arr_Points[1]);
 
@@ -944,7 +944,7 @@ namespace A
 
             arr_Points[1].X = Invalidation.Right;
             arr_Points[1].Y = Invalidation.Bottom;
-            C.ConvertCoordinates(this.A, this.A.Display , ImGearCoordConvModes.IMAGE_TO_DEVICE , arr_Points);
+            Page.ConvertCoordinates(this.PageView, this.PageView.Display , ImGearCoordConvModes.IMAGE_TO_DEVICE , arr_Points);
 
             ImGearRectangle updatedInvalidation = new ImGearRectangle(arr_Points[0], arr_Points[1]);
 
@@ -982,13 +982,13 @@ namespace A
                 // Walks back from the newest stored point toward the first, so the most recent
                 // point the cursor returns to is tested first. Index 0 is never tested, so
                 // returning to the start point never triggers a rollback.
-                for (int i = D.C - 1; i > 0; i--)
+                for (int i = _CurrentTool.Count - 1; i > 0; i--)
                 {
                     // Distance here is the sum of the x and y gaps rather than the straight-line
                     // length, so the radius threshold forms a diamond around each earlier point.
                     // For example, the current position (10,10) against a stored point (13,12)
                     // gives a distance of 5.
-                    float dist = Math.Abs(x - D[i].X) + Math.Abs(y - D[i].Y);
+                    float dist = Math.Abs(x - _CurrentTool[i].X) + Math.Abs(y - _CurrentTool[i].Y);
 
                     if (dist <= artForms.PolyMarkPointRadiusThreshold)
                     {
@@ -1005,7 +1005,7 @@ namespace A
                         if (ratio > artForms.PolyMarkAutoRollbackThreshold)
                         {
                             retVal = true;
-                            D.G(i);
+                            _CurrentTool.Trim(i);
                             break;
                         }
                     }
@@ -1033,7 +1033,7 @@ namespace A
         }
         /// <summary>
         /// Fan (shoelace) area of the points from startIndex to the last one. Every cross product
-        /// is taken relative to D[0], not D[startIndex]. For example, with D[0] at (0,0) and points
+        /// is taken relative to _CurrentTool[0], not _CurrentTool[startIndex]. For example, with _CurrentTool[0] at (0,0) and points
         /// (10,0), (10,10), (0,10) from startIndex, the sum is 100 + 100 = 200, so the area is 100.
         /// </summary>
         private double ComputePolygonArea(int startIndex)
@@ -1041,14 +1041,14 @@ namespace A
             double output = 0;
 
             // Pairs each point with the next one. The segment from the last point back to the
-            // first is never added, because the fan anchor D[0] closes the shape implicitly.
-            for (int i = startIndex; i + 1 < D.C; i++)
+            // first is never added, because the fan anchor _CurrentTool[0] closes the shape implicitly.
+            for (int i = startIndex; i + 1 < _CurrentTool.Count; i++)
             {
-                double a = D[i].X - D[0].X;
-                double b = D[i].Y - D[0].Y;
+                double a = _CurrentTool[i].X - _CurrentTool[0].X;
+                double b = _CurrentTool[i].Y - _CurrentTool[0].Y;
 
-                double c = D[i + 1].X - D[0].X;
-                double d = D[i + 1].Y - D[0].Y;
+                double c = _CurrentTool[i + 1].X - _CurrentTool[0].X;
+                double d = _CurrentTool[i + 1].Y - _CurrentTool[0].Y;
 
                 double res = a * d - c * b;
 
@@ -1066,7 +1066,7 @@ namespace A
         {
             double retVal = 0;
 
-            for (int i = startIndex; i + 1 < D.C; i++)
+            for (int i = startIndex; i + 1 < _CurrentTool.Count; i++)
             {
                 retVal += ComputeSegmentLength(i);
             }
@@ -1076,19 +1076,27 @@ namespace A
         
         /// <summary>
         /// Euclidean length between point index and index + 1. The caller must keep index + 1 below
-        /// D.C.
+        /// _CurrentTool.Count.
         /// </summary>
         private double ComputeSegmentLength(int index)
         {
             double fX, fY;
 
-            fX = D[index].X - D[index + 1].X;
+            fX = _CurrentTool[index].X - _CurrentTool[index + 1].X;
             fX *= fX;
 
-            fY = D[index].Y - D[index + 1].Y;
+            fY = _CurrentTool[index].Y - _CurrentTool[index + 1].Y;
             fY *= fY;
 
             return Math.Sqrt(fX + fY);
+        }
+
+        /// <summary>
+        /// Redraws the view, with the marks and whatever is being drawn.
+        /// </summary>
+        public override void Redraw()
+        {
+            this.PageView.Update();
         }
 
         #region IImGearARTFormsMouseHandler Members
@@ -1097,11 +1105,11 @@ namespace A
         /// Detaches from the view. ActiveMark is set to null so any text edit in progress ends
         /// first.
         /// </summary>
-        public override void AB()
+        public override void Deactivate()
         {
             controller = null;
             ActiveMark = null;
-            this.CB.AfterDrawEvent -= new EventHandler<ImageGear.Windows.Forms.ImGearAfterDrawEventArgs>(OnAfterDraw);
+            this.PageView.AfterDrawEvent -= new EventHandler<ImageGear.Windows.Forms.ImGearAfterDrawEventArgs>(OnAfterDraw);
         }
         #endregion
 
@@ -1109,7 +1117,7 @@ namespace A
         /// Re-entrant calls are ignored while a reset is in progress; SetAction can trigger focus
         /// changes that call back here.
         /// </summary>
-        internal override void BB(object A, System.EventArgs B) { if (isResetting) { return; } isResetting = true; SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN); isResetting = false; }
+        internal override void OnScroll(object A, System.EventArgs B) { if (isResetting) { return; } isResetting = true; SetAction(BE.A, ImageGear.ART.ImGearARTMarkType.MARK_UNKNOWN); isResetting = false; }
     }
 
 }

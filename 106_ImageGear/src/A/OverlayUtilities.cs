@@ -12,7 +12,7 @@ namespace A
    /// Creates and resizes text-from-file marks; the new mark is a clone of the annotator's
    /// template, so its other settings come from that template.
    /// </summary>
-   internal class ImGearARTFormsTextFromFileController : VD
+   internal class ImGearARTFormsTextFromFileController : ImageGear.ART.Forms.ImGearARTFormsRectangleController
    {
       // Constructors
       public ImGearARTFormsTextFromFileController() { }
@@ -22,7 +22,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // create the bounding rectangle
          ImGearRectangle boundRect = new ImGearRectangle(Math.Min(allPoints[0].X, allPoints[1].X),
@@ -78,7 +78,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // create the bounding rectangle
          ImGearRectangle boundRect = new ImGearRectangle(Math.Min(allPoints[0].X, allPoints[1].X),
@@ -106,7 +106,7 @@ namespace A
             ImGearARTImageRef mark = new ImGearARTImageRef((IImGearRectangle)boundRect, openDlg.FileName);
             // The mark takes the page's orientation so the image is drawn upright relative to the
             // page; Orientation.Value requires the page orientation to be set.
-            mark.Orientation = J(createData.Annotator.Page.Orientation.Value);
+            mark.Orientation = GetTransposeOrientation(createData.Annotator.Page.Orientation.Value);
 
             return mark;
          }
@@ -144,7 +144,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // create the bounding rectangle
          ImGearRectangle boundRect = new ImGearRectangle(Math.Min(allPoints[0].X, allPoints[1].X),
@@ -159,7 +159,7 @@ namespace A
          currentMark.Y = boundRect.Top;
          currentMark.Height = boundRect.Height;
          // Orientation.Value requires the page orientation to be set.
-         currentMark.Orientation = J(createData.Annotator.Page.Orientation.Value);
+         currentMark.Orientation = GetTransposeOrientation(createData.Annotator.Page.Orientation.Value);
 
          return currentMark;
       } // CreateMark
@@ -188,7 +188,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // insert the points into a ImGearARTPolygon mark
          ImGearARTPolygon currentMark = (ImGearARTPolygon)createData.Annotator.Templates.Polygon.Clone();
@@ -207,7 +207,7 @@ namespace A
                                         ImGearARTFormsPreviewData previewData)
       {
           // convert points into ImGearPoint array
-          ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+          ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
           // The preview is drawn straight onto the page view graphics in image coordinates.
           DrawRegion(previewData.Graphics, allPoints);
       } // DrawPreview
@@ -231,7 +231,7 @@ namespace A
          {
             // Two points cannot enclose an area, so the preview is a line until a third point is
             // added.
-            Pen pen = new Pen(ImGearARTFormsMarkController.D);
+            Pen pen = new Pen(ImGearARTFormsMarkController.DefaultPreviewColor);
             graphics.DrawLine(pen, points[0].X, points[0].Y, points[1].X, points[1].Y);
             pen.Dispose();
          }
@@ -246,7 +246,7 @@ namespace A
             {
                devicePoints[i++] = new Point(q.X, q.Y);
             }
-            SolidBrush brush = new SolidBrush(ImGearARTFormsMarkController.D);
+            SolidBrush brush = new SolidBrush(ImGearARTFormsMarkController.DefaultPreviewColor);
             graphics.FillPolygon(brush, devicePoints);
             brush.Dispose();
          }
@@ -256,7 +256,7 @@ namespace A
    /// <summary>
    /// Pin-up text marks clone the annotator's pin-up template and take the drawn bounds.
    /// </summary>
-   internal class ImGearARTFormsPinUpController : VD
+   internal class ImGearARTFormsPinUpController : ImageGear.ART.Forms.ImGearARTFormsRectangleController
    {
       // Constructors
       public ImGearARTFormsPinUpController() { }
@@ -266,7 +266,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // create the bounding rectangle
          ImGearRectangle boundRect = new ImGearRectangle(Math.Min(allPoints[0].X, allPoints[1].X),
@@ -317,7 +317,7 @@ namespace A
                                                 ImGearARTFormsCreateMarkData createData)
       {
          // convert points into ImGearPoint array
-         ImGearPoint[] allPoints = ImGearARTFormsMarkController.E(points);
+         ImGearPoint[] allPoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
          // create the bounding rectangle
          ImGearRectangle boundRect = new ImGearRectangle(Math.Min(allPoints[0].X, allPoints[1].X),

@@ -12,10 +12,10 @@ namespace A {
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             // A second, derived point set is used only for the closed test; the mark itself stores
             // the raw points.
-            ImGearPoint[] array2 = ImGearARTFormsPolyController.P(createData.Annotator, array);
+            ImGearPoint[] array2 = ImGearARTFormsPolyController.ConvertPoints(createData.Annotator, array);
             ImGearARTPolyline polyline = createData.Annotator.Templates.Polyline;
             ImGearARTPolyline imGearARTPolyline = (ImGearARTPolyline)polyline.Clone();
             // Clears any vertices carried by the template so that only the clicked points remain.
@@ -23,7 +23,7 @@ namespace A {
             foreach (ImGearPoint point in array) {
                 imGearARTPolyline.AddPoint(point);
             }
-            imGearARTPolyline.IsClosed = ImGearARTFormsPolyController.O(createData.Annotator, array2);
+            imGearARTPolyline.IsClosed = ImGearARTFormsPolyController.IsPolyMarkClosed(createData.Annotator, array2);
             imGearARTPolyline.CapStyle = ImGearART.IsLegacyAppearanceModeEnabled ? ImGearARTCapStyle.Round : polyline.CapStyle;
             imGearARTPolyline.JoinStyle = ImGearART.IsLegacyAppearanceModeEnabled ? ImGearARTJoinStyle.Round : polyline.JoinStyle;
             if (ImGearART.IsLegacyAppearanceModeEnabled) {

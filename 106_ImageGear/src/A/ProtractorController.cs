@@ -32,9 +32,9 @@ namespace A {
         /// points.
         /// </summary>
         public override void DrawPreview(IEnumerable<ImGearPoint> points, ImGearARTFormsPreviewData previewData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             if (array.Length >= 2) {
-                ImGearARTFormsPolyController.Q(previewData.Graphics, previewData.Annotator, ImGearARTFormsMarkController.E(points));
+                ImGearARTFormsPolyController.Draw(previewData.Graphics, previewData.Annotator, ImGearARTFormsMarkController.NormalizePoints(points));
             }
         }
 
@@ -42,12 +42,12 @@ namespace A {
         /// All three points are required, since CreateMark indexes up to array[2].
         /// </summary>
         public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             return array.Length >= 3;
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             ImGearARTProtractor protractor = createData.Annotator.Templates.Protractor;
             ImGearARTProtractor imGearARTProtractor = (ImGearARTProtractor)protractor.Clone();
             imGearARTProtractor.StartPoint = array[0];

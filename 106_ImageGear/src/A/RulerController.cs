@@ -26,7 +26,7 @@ namespace A {
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             // Stays all zero when no page is loaded, which the fallback below then treats as
             // missing resolution.
             ImGearResolution resolution = default(ImGearResolution);
@@ -39,9 +39,9 @@ namespace A {
                 resolution.XNumerator = 300;
                 resolution.YNumerator = 300;
                 resolution.XDenominator = resolution.YDenominator = 1;
-                resolution.Units = ImGearResolutionUnits.Inches;
+                resolution.Units = ImGearResolutionUnits.INCHES;
             }
-            if (resolution.Units == ImGearResolutionUnits.Unknown) {
+            if (resolution.Units == ImGearResolutionUnits.NO_ABS) {
                 // Unitless resolution is turned into inches. The Y ratio becomes 300 per inch, and
                 // X is scaled by the X/Y ratio to keep the pixel aspect. For example, 2/1 by 1/1
                 // gives X = 600000000/1000000 = 600 per inch.
@@ -49,7 +49,7 @@ namespace A {
                 resolution.XDenominator = 1000000;
                 resolution.YNumerator = 300000000;
                 resolution.YDenominator = 1000000;
-                resolution.Units = ImGearResolutionUnits.Inches;
+                resolution.Units = ImGearResolutionUnits.INCHES;
             }
             ImGearARTRuler ruler = createData.Annotator.Templates.Ruler;
             ImGearARTRuler imGearARTRuler = null;

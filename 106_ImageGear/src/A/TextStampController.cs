@@ -9,12 +9,12 @@ namespace A {
     /// Controller for stamp marks dragged out as a rectangle and labelled with the time of
     /// creation.
     /// </summary>
-    internal class TextStampController : VD {
+    internal class TextStampController : ImageGear.ART.Forms.ImGearARTFormsRectangleController {
         public TextStampController() {
         }
 
         public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData) {
-            ImGearPoint[] array = ImGearARTFormsMarkController.E(points);
+            ImGearPoint[] array = ImGearARTFormsMarkController.NormalizePoints(points);
             // Normalises two corners dragged in any direction; the size is inclusive, so corners
             // (10,5) and (4,8) give X=4, Y=5, width 7, height 4.
             ImGearRectangle rectangle = new ImGearRectangle(Math.Min(array[0].X, array[1].X), Math.Min(array[0].Y, array[1].Y), Math.Abs(array[1].X - array[0].X) + 1, Math.Abs(array[1].Y - array[0].Y) + 1);

@@ -22,6 +22,7 @@ namespace ImageGear.Core
         YCbCr = 10,
         YUV = 11,
         ColorMask = 0xFF,
+        ImG_CS_ID = ColorMask,
         Alpha = 0x100,
         Premultiplied = 0x200,
         Ex = 0x400,

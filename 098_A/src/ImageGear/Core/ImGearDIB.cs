@@ -103,6 +103,18 @@ namespace ImageGear.Core
             return DotsPerInch(imageResolution.YNumerator, imageResolution.YDenominator);
         }
 
+        /// <summary>The horizontal resolution in whole dots per inch; 0 when it is not absolute.</summary>
+        public int HorizontalResolution
+        {
+            get { return I(); }
+        }
+
+        /// <summary>The vertical resolution in whole dots per inch; 0 when it is not absolute.</summary>
+        public int VerticalResolution
+        {
+            get { return J(); }
+        }
+
         private int DotsPerInch(int numerator, int denominator)
         {
             if (imageResolution.Units == ImGearResolutionUnits.NO_ABS || denominator == 0)

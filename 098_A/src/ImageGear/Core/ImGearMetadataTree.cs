@@ -157,6 +157,14 @@ namespace ImageGear.Core
         {
         }
 
+        private ImGearMetadataCommon common = new ImGearMetadataCommon();
+
+        /// <summary>The metadata common to all formats.</summary>
+        public ImGearMetadataCommon Common
+        {
+            get { return common; }
+        }
+
         /// <summary>The node at the end of a path of tags, followed down from the format's tree (Child); null when a step is missing.</summary>
         public ImGearMetadataNode JC(params object[] path)
         {

@@ -29,6 +29,12 @@ namespace ImageGear.Core
         {
         }
 
+        /// <summary>A grey: red, green and blue all set to value.</summary>
+        public ImGearRGBQuad(int value)
+            : this(value, value, value, 0)
+        {
+        }
+
         public ImGearRGBQuad(IImGearRGBQuad quad)
             : this(quad.Red, quad.Green, quad.Blue, quad.Reserved)
         {

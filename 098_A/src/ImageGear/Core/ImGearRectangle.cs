@@ -23,6 +23,9 @@ namespace ImageGear.Core
 
         /// <summary>Moves the rectangle by (dx, dy).</summary>
         void Offset(int dx, int dy);
+
+        /// <summary>Takes the edges of other.</summary>
+        void CopyFrom(IImGearRectangle other);
     }
 
     /// <summary>

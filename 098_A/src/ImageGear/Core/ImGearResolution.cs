@@ -8,6 +8,12 @@ namespace ImageGear.Core
         INCHES = 1,
         CENTIMETERS = 2,
         METERS = 3,
+        UNSPECIFIED = NO_ABS,
+        DPI = INCHES,
+        PPCM = CENTIMETERS,
+        PPM = METERS,
+        DP10I = 4,
+        PP10CM = 5,
     }
 
     /// <summary>

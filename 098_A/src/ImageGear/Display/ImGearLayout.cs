@@ -31,42 +31,4 @@ namespace ImageGear.Display
 
 		public bool UseImageResolution { get; set; }
 	}
-
-	/// <summary>
-	/// Horizontal and vertical alignment of the page in the device rectangle.
-	/// </summary>
-	public class ImGearAlignment
-	{
-		public ImGearAlignmentHModes Horizontal { get; set; }
-
-		public ImGearAlignmentVModes Vertical { get; set; }
-	}
-
-	/// <summary>
-	/// The width-to-height ratio applied to the page; 1 keeps it.
-	/// </summary>
-	public class ImGearAspectRatio
-	{
-		public ImGearAspectRatio()
-		{
-			Value = 1.0;
-		}
-
-		public double Value { get; set; }
-	}
-
-	/// <summary>
-	/// The colour and mode of the area around the page.
-	/// </summary>
-	public class ImGearBackground
-	{
-		public ImGearBackground()
-		{
-			Color = new ImGearRGBQuad(255, 255, 255);
-		}
-
-		public ImGearRGBQuad Color { get; set; }
-
-		public ImGearBackgroundModes Mode { get; set; }
-	}
 }

@@ -139,6 +139,12 @@ namespace ImageGear.Display
 			ImGearRectangle client = layout.DeviceRect != null && !layout.DeviceRect.IsEmpty() ? layout.DeviceRect : view.ClientRectangle;
 			int width = page.DIB.Width;
 			int height = page.DIB.Height;
+			// A page turned by a quarter is shown with its width and height swapped.
+			if (IsTransposed(orientation.Value))
+			{
+				width = page.DIB.Height;
+				height = page.DIB.Width;
+			}
 			double scale = 1.0;
 			if (layout.FitMode != ImGearFitModes.ActualSize)
 			{
@@ -173,7 +179,8 @@ namespace ImageGear.Display
 		public ImGearZoomInfo GetZoomInfo(IImGearScrollableView view)
 		{
 			ImGearRectangle rect = GetDisplayRectangle(view);
-			return new ImGearZoomInfo((double)rect.Width / page.DIB.Width, (double)rect.Height / page.DIB.Height, zoom.Horizontal.Fixed, zoom.Vertical.Fixed);
+			bool transposed = IsTransposed(orientation.Value);
+			return new ImGearZoomInfo((double)rect.Width / (transposed ? page.DIB.Height : page.DIB.Width), (double)rect.Height / (transposed ? page.DIB.Width : page.DIB.Height), zoom.Horizontal.Fixed, zoom.Vertical.Fixed);
 		}
 
 		/// <summary>
@@ -322,8 +329,9 @@ namespace ImageGear.Display
 		public void ConvertCoordinates(IImGearScrollableView view, Graphics graphics, ImGearCoordConvModes mode, Array points)
 		{
 			ImGearRectangle rect = GetDisplayRectangle(view);
-			double sx = (double)rect.Width / page.DIB.Width;
-			double sy = (double)rect.Height / page.DIB.Height;
+			bool transposed = IsTransposed(orientation.Value);
+			double sx = (double)rect.Width / (transposed ? page.DIB.Height : page.DIB.Width);
+			double sy = (double)rect.Height / (transposed ? page.DIB.Width : page.DIB.Height);
 			for (int i = 0; i < points.Length; i++)
 			{
 				IImGearPoint point = (IImGearPoint)points.GetValue(i);
@@ -331,6 +339,7 @@ namespace ImageGear.Display
 					continue;
 				if (mode == ImGearCoordConvModes.IMAGE_TO_DEVICE || mode == ImGearCoordConvModes.IMAGE_TO_CLIENT)
 				{
+					Orient(point, true);
 					point.X = rect.Left + (int)Math.Round(point.X * sx);
 					point.Y = rect.Top + (int)Math.Round(point.Y * sy);
 				}
@@ -338,10 +347,40 @@ namespace ImageGear.Display
 				{
 					point.X = (int)Math.Round((point.X - rect.Left) / sx);
 					point.Y = (int)Math.Round((point.Y - rect.Top) / sy);
+					Orient(point, false);
 				}
 				// Points that are values are changed in a boxed copy, which goes back into the array.
 				points.SetValue(point, i);
 			}
+		}
+
+		/// <summary>
+		/// Moves a point of the stored page to where the orientation shows it (forward), or back.
+		/// </summary>
+		private void Orient(IImGearPoint point, bool forward)
+		{
+			int w = page.DIB.Width - 1;
+			int h = page.DIB.Height - 1;
+			int x = point.X;
+			int y = point.Y;
+			switch (GetRotateFlipType(orientation.Value))
+			{
+			case RotateFlipType.RotateNoneFlipX: x = w - point.X; break;
+			case RotateFlipType.Rotate180FlipNone: x = w - point.X; y = h - point.Y; break;
+			case RotateFlipType.RotateNoneFlipY: y = h - point.Y; break;
+			case RotateFlipType.Rotate90FlipX: x = point.Y; y = point.X; break;
+			case RotateFlipType.Rotate90FlipNone:
+				if (forward) { x = h - point.Y; y = point.X; } else { x = point.Y; y = h - point.X; }
+				break;
+			case RotateFlipType.Rotate270FlipNone:
+				if (forward) { x = point.Y; y = w - point.X; } else { x = w - point.Y; y = point.X; }
+				break;
+			case RotateFlipType.Rotate270FlipX:
+				if (forward) { x = h - point.Y; y = w - point.X; } else { x = w - point.Y; y = h - point.X; }
+				break;
+			}
+			point.X = x;
+			point.Y = y;
 		}
 
 		/// <summary>

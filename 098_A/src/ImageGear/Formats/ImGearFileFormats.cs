@@ -77,6 +77,40 @@ namespace ImageGear.Formats
             return document;
         }
 
+        /// <summary>
+        /// The saving formats whose filter is registered, Unknown first; a page that is not raster
+        /// is offered the formats too, as it is rasterized to save.
+        /// </summary>
+        public static ImGearSavingFormats[] GetSavingFormats(ImGearPage page, ImGearRasterConversionModes conversionMode)
+        {
+            System.Collections.Generic.List<ImGearSavingFormats> formats = new System.Collections.Generic.List<ImGearSavingFormats>();
+            formats.Add(ImGearSavingFormats.Unknown);
+            foreach (ImGearSavingFormats format in Enum.GetValues(typeof(ImGearSavingFormats)))
+            {
+                if (format != ImGearSavingFormats.Unknown && filters.Contains((ImGearFormats)((int)format >> 16)) && !formats.Contains(format))
+                {
+                    formats.Add(format);
+                }
+            }
+            return formats.ToArray();
+        }
+
+        /// <summary>
+        /// The file dialog filter of a saving format, "Name (*.ext)|*.ext" with the filter's default
+        /// extension, named after its filter
+        /// and compression; Unknown gives all files.
+        /// </summary>
+        public static string GetSavingFilter(ImGearSavingFormats savingFormat)
+        {
+            IImGearFormat filter = savingFormat == ImGearSavingFormats.Unknown ? null : filters.Get((ImGearFormats)((int)savingFormat >> 16));
+            if (filter == null)
+            {
+                return "All Files (*.*)|*.*";
+            }
+            string name = savingFormat.ToString() == filter.ID.ToString() ? filter.FullName : filter.FullName + " " + (ImGearCompressions)((int)savingFormat & 0xFFFF);
+            return name + " (" + filter.DefaultExtension + ")|" + filter.DefaultExtension;
+        }
+
         public static void SavePage(ImGearPage page, Stream stream, int pageIndex, ImGearSavingModes savingMode, ImGearSavingFormats savingFormat)
         {
             SavePage(page, stream, pageIndex, savingMode, savingFormat, null);
@@ -136,6 +170,8 @@ namespace ImageGear.Formats
 
         private static ImGearPage Load(KY filter, FH io, int pageIndex)
         {
+            // A page is read from the start of the file, wherever an earlier page count left it.
+            io.SB(0, EZ.A);
             GY pageFilter = filter as GY;
             if (pageFilter != null)
             {

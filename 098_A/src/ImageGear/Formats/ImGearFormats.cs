@@ -6,6 +6,7 @@ namespace ImageGear.Formats
     public enum ImGearFormats
     {
         UNKNOWN = 0,
+        None = UNKNOWN,
         BMP = 1,
         TIFF = 2,
         CLP = 3,
@@ -47,6 +48,7 @@ namespace ImageGear.Formats
         PHASEONE = 51,
         XPS = 63,
         U3D = 66,
+        JPEG2KPDF = 67,
     }
 
     /// <summary>How the pixels of a page are compressed in a file.</summary>
@@ -93,6 +95,8 @@ namespace ImageGear.Formats
         SVG = (int)ImGearFormats.SVG << 16 | (int)ImGearCompressions.NONE,
         DICOM = (int)ImGearFormats.DICOM << 16 | (int)ImGearCompressions.NONE,
         JPEG2K = (int)ImGearFormats.JPEG2K << 16 | (int)ImGearCompressions.JPEG_2000,
+        SingleWritePDF = (int)ImGearFormats.PDF << 16 | (int)ImGearCompressions.AUTO,
+        SingleWriteJPEG2KPDF = (int)ImGearFormats.JPEG2KPDF << 16 | (int)ImGearCompressions.JPEG_2000,
     }
 
     /// <summary>What a save does with the pages already in the target stream.</summary>

@@ -18,6 +18,21 @@ namespace ImageGear.Formats
         DOUBLE = 12,
         STRING = 13,
         BOOL = 14,
+        Int64 = 16,
+        UnsignedInt64 = 17,
+        NullTerminatedString = ASCII,
+        UnsignedByte = BYTE,
+        Byte = SBYTE,
+        Char = UNDEFINED,
+        UInt16 = SHORT,
+        Int16 = SSHORT,
+        UInt32 = LONG,
+        Int32 = SLONG,
+        Rational = RATIONAL,
+        Single = FLOAT,
+        Float = DOUBLE,
+        StringSequence = STRING,
+        Boolean = BOOL,
     }
 
     /// <summary>Sizes of the native data types.</summary>

@@ -10,5 +10,8 @@ namespace ImageGear.Internal
         Jpeg2000 = 4,
         PDF = 6,
         ART = 5,
+        RecognitionFormattedOutput = 7,
+        Recognition = 8,
+        RecognitionAsian = 9,
     }
 }

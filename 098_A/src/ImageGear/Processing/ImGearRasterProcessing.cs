@@ -66,6 +66,15 @@ namespace ImageGear.Processing
         }
 
         /// <summary>
+        /// Converts the page's pixels into colorSpace; the conversion above goes without colour
+        /// profiles, so useProfiles changes nothing yet.
+        /// </summary>
+        public static void ConvertColorSpace(ImGearRasterPage page, ImGearColorSpace colorSpace, bool useProfiles)
+        {
+            ConvertColorSpace(page, colorSpace);
+        }
+
+        /// <summary>
         /// Inverts the page's colour channels in its region of interest; an indexed page has its
         /// palette inverted instead.
         /// </summary>
@@ -130,6 +139,201 @@ namespace ImageGear.Processing
                     System.Drawing.GraphicsUnit.Pixel);
             }
             return bitmap;
+        }
+
+        /// <summary>
+        /// Smallest and largest sample of each channel in the page's region of interest (the
+        /// whole page without one).
+        /// </summary>
+        public static ImGearChannelStatistics[] CalculateStatistics(ImGearRasterPage page)
+        {
+            if (!verifier.CanApplyCalculateStatistics(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearRectangle region = NCB.C(page.DIB, page.ROI == null ? null : page.ROI.BoundRectangle);
+            int channels = page.DIB.ChannelCount;
+            ImGearChannelStatistics[] statistics = new ImGearChannelStatistics[channels];
+            for (int channel = 0; channel < channels; channel++)
+            {
+                long min = long.MaxValue;
+                long max = long.MinValue;
+                for (int y = region.Top; y <= region.Bottom; y++)
+                {
+                    ImGearArrayRef raster = page.DIB.GetRaster(y);
+                    for (int x = region.Left; x <= region.Right; x++)
+                    {
+                        long value = Sample(raster, raster.Offset + x * channels + channel, page.DIB.Signed);
+                        min = Math.Min(min, value);
+                        max = Math.Max(max, value);
+                    }
+                }
+                statistics[channel] = new ImGearChannelStatistics(min, max);
+            }
+            return statistics;
+        }
+
+        /// <summary>A sample of raster; unsigned samples are read without the sign their storage type gives them.</summary>
+        internal static long Sample(ImGearArrayRef raster, int index, bool signed)
+        {
+            long value = Convert.ToInt64(raster.Content.GetValue(index));
+            if (!signed && raster.Content is short[])
+            {
+                value &= 0xFFFF;
+            }
+            else if (!signed && raster.Content is int[])
+            {
+                value &= 0xFFFFFFFF;
+            }
+            return value;
+        }
+
+        /// <summary>Gives the page's channels the bit depths channelDepths, scaling the samples to them.</summary>
+        public static void ChangeChannelDepths(ImGearRasterPage page, int[] channelDepths)
+        {
+            ChangeChannelDepths(page, channelDepths, true);
+        }
+
+        /// <summary>
+        /// Gives the page's channels the bit depths channelDepths. With scale the samples keep their
+        /// place in the range of their depth; without it they keep their values, cut to the
+        /// largest that the new depth holds.
+        /// </summary>
+        public static void ChangeChannelDepths(ImGearRasterPage page, int[] channelDepths, bool scale)
+        {
+            ImGearDIB source = page.DIB;
+            int channels = source.ChannelCount;
+            if (channelDepths == null || channelDepths.Length != channels)
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.PARAMETER_HAS_INVALID_VALUE, QDB.B(48063));
+            }
+            ImGearDIB target = ImGearDIB.M(source.Width, source.Height, (ImGearColorSpace)source.ColorSpace.Clone(), channelDepths, true);
+            ImGearDIB.N(target, source);
+            for (int y = 0; y < source.Height; y++)
+            {
+                ImGearArrayRef from = source.GetRaster(y);
+                ImGearArrayRef to = target.GetRaster(y);
+                for (int i = 0; i < source.Width * channels; i++)
+                {
+                    long oldMax = (1L << source.ChannelDepths[i % channels]) - 1;
+                    long newMax = (1L << channelDepths[i % channels]) - 1;
+                    long value = Sample(from, from.Offset + i, source.Signed);
+                    value = scale ? (value * newMax + oldMax / 2) / oldMax : Math.Min(value, newMax);
+                    SK.R(to.Content, to.Offset + i, (int)value);
+                }
+            }
+            page.ProcessingResult = target;
+        }
+
+        /// <summary>How many samples of channel channelIndex hold each value, over the whole page.</summary>
+        public static int[] TabulateHistogram(ImGearRasterPage page, int channelIndex)
+        {
+            if (!verifier.CanApplyTabulateHistogram(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            int channels = page.DIB.ChannelCount;
+            int[] histogram = new int[1 << page.DIB.ChannelDepths[channelIndex]];
+            for (int y = 0; y < page.DIB.Height; y++)
+            {
+                ImGearArrayRef raster = page.DIB.GetRaster(y);
+                for (int x = 0; x < page.DIB.Width; x++)
+                {
+                    histogram[Sample(raster, raster.Offset + x * channels + channelIndex, false)]++;
+                }
+            }
+            return histogram;
+        }
+
+        /// <summary>
+        /// Geometric despeckle of an 8-bit gray page's region of interest: each of the iterations
+        /// moves every pixel at most one step toward its neighbours.
+        /// </summary>
+        public static void GeomDespeckle(ImGearRasterPage page, int iterations)
+        {
+            if (!verifier.CanApplyGeomDespeckle(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            page.ProcessingResult = SpeckleRemoval.Apply(page.DIB, iterations, page.ROI == null ? null : page.ROI.BoundRectangle);
+        }
+
+        /// <summary>The skew of the lines on a bitonal page, in degrees, positive when they go down to the right.</summary>
+        public static double FindSkewAngle(ImGearRasterPage page)
+        {
+            if (!verifier.CanApplyFindSkewAngle(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            return SkewCorrection.FindAngle((WY)page.DIB);
+        }
+
+        /// <summary>Finds the skew of a bitonal page and turns the page back by it.</summary>
+        public static void Deskew(ImGearRasterPage page)
+        {
+            if (!verifier.CanApplyDeskew(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            WY image = (WY)page.DIB;
+            page.ProcessingResult = SkewCorrection.Rotate(image, SkewCorrection.FindAngle(image));
+        }
+
+        /// <summary>
+        /// Stretches the colour channels of the page's region of interest: each sample becomes
+        /// slope times itself plus intercept, then is raised to gamma within its range.
+        /// </summary>
+        public static void AdjustContrast(ImGearRasterPage page, double slope, double intercept, double gamma)
+        {
+            if (!verifier.CanApplyAdjustContrast(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearRectangle region = page.ROI == null ? null : page.ROI.BoundRectangle;
+            int channels = page.DIB.ColorSpace.ColorChannelCount;
+            ImGearDIB result = SJ.F(page.DIB, ImGearContrastModes.AUTO, slope, intercept, 0, channels, region, false);
+            if (gamma != 1.0)
+            {
+                result = SJ.G(result, ImGearContrastModes.AUTO, gamma, 0, channels, region, false);
+            }
+            page.ProcessingResult = result;
+        }
+
+        /// <summary>Averages every sample of the page with its neighbours in a square of kernelSize pixels a side.</summary>
+        public static void Smooth(ImGearRasterPage page, int kernelSize)
+        {
+            if (!verifier.CanApplySmooth(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            double[] kernel = new double[Math.Max(1, kernelSize)];
+            for (int i = 0; i < kernel.Length; i++)
+            {
+                kernel[i] = 1.0 / kernel.Length;
+            }
+            SeparableFilter.Apply(page.DIB, kernel);
+        }
+
+        /// <summary>Blurs the page with a gaussian of standard deviation radius pixels.</summary>
+        public static void GaussianBlur(ImGearRasterPage page, double radius)
+        {
+            if (!verifier.CanApplyGaussianBlur(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            int reach = (int)Math.Ceiling(3 * radius);
+            double[] kernel = new double[2 * reach + 1];
+            double sum = 0;
+            for (int i = -reach; i <= reach; i++)
+            {
+                kernel[i + reach] = radius > 0 ? Math.Exp(-i * i / (2 * radius * radius)) : 1.0;
+                sum += kernel[i + reach];
+            }
+            for (int i = 0; i < kernel.Length; i++)
+            {
+                kernel[i] /= sum;
+            }
+            SeparableFilter.Apply(page.DIB, kernel);
         }
 
         /// <summary>Restores a region that Encrypt scrambled with the same password and region.</summary>

@@ -83,7 +83,7 @@ namespace ImageGear.ART
 		
 		private static bool legacyFontScaling = false;
 		
-		internal static AnnotationConversion.ValueHolder CreateDefaultRecord(AnnotationConversion.QD source)
+		internal static AnnotationConversion.ValueHolder CreateDefaultRecord(AnnotationConversion.MarkData source)
 		{
 			return new AnnotationConversion.ValueHolder();
 		}
@@ -304,15 +304,15 @@ namespace ImageGear.ART
 			if (page is ImageGear.Core.ImGearRasterPage)
 			{
 				AnnotationConversion.BinaryPageStream buffer;
-				buffer = AnnotationConversion.BinaryPageStream.DC();
+				buffer = AnnotationConversion.BinaryPageStream.Create();
 				AnnotationConversion.MC writer = new AnnotationConversion.MC();
 				writer.BB(artPage, buffer, null, false);
-				buffer.SB(0L, AnnotationConversion.StreamSeekOrigin.End);
+				buffer.Seek(0L, AnnotationConversion.StreamSeekOrigin.End);
 				int length;
-				length = (int)buffer.PB;
-				buffer.SB(0L, AnnotationConversion.StreamSeekOrigin.Begin);
+				length = (int)buffer.Position;
+				buffer.Seek(0L, AnnotationConversion.StreamSeekOrigin.Begin);
 				byte[] bytes;
-				bytes = buffer.PC(length);
+				bytes = buffer.ReadBytes(length);
 				metadataFormat = ImageGear.Formats.ImGearMetadataFormats.ART;
 				data = bytes;
 				
@@ -331,7 +331,7 @@ namespace ImageGear.ART
 						tree = (ImageGear.Core.ImGearMetadataTree)node;
 						tree.Children.Remove(32932);
 						ImageGear.Core.ImGearMetadataLeaf leaf;
-						leaf = new ImageGear.Core.ImGearMetadataLeaf(metadataFormat, tag, data, ImageGear.Formats.ImGearNativeDataTypes.TYPE_MODE_UCHAR, false);
+						leaf = new ImageGear.Core.ImGearMetadataLeaf(metadataFormat, tag, data, ImageGear.Formats.ImGearNativeDataTypes.BYTE, false);
 						int index;
 						index = tree.Children.Add(leaf);
 					}
@@ -374,7 +374,7 @@ namespace ImageGear.ART
 						byte[] bytes;
 						bytes = (byte[])leaf.Data;
 						AnnotationConversion.BinaryPageStream stream;
-						stream = AnnotationConversion.BinaryPageStream.CC(bytes, 0, bytes.Length, AnnotationConversion.PCB.Read);
+						stream = AnnotationConversion.BinaryPageStream.FromBytes(bytes, 0, bytes.Length, AnnotationConversion.PCB.Read);
 						AnnotationConversion.MC reader;
 						reader = new AnnotationConversion.MC();
 						result = new ImGearARTPage();
@@ -384,7 +384,7 @@ namespace ImageGear.ART
 						{
 							rasterPage = page as ImageGear.Core.ImGearRasterPage;
 						}
-						reader.W(result, stream, (int)stream.QB, null, rasterPage);
+						reader.W(result, stream, (int)stream.Length, null, rasterPage);
 					}
 					else if (page is ImageGear.Core.ImGearVectorPage)
 					{
@@ -539,7 +539,7 @@ namespace ImageGear.ART
 		{
 			// Throws a licence error unless the licence check passes; the instance constructor
 			// runs this on every creation.
-			ImageGear.Core.ImGearLicense.C(AnnotationConversion.QW.ART, 10);
+			ImageGear.Core.ImGearLicense.C(ImageGear.Internal.LicenseComponent.ART, 10);
 			bool licensed;
 			licensed = ImageGear.Core.ImGearLicense.H();
 			if (!licensed)

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Formats;
-using ImageGear.Vector.Formats;
 using AnnotationConversion;
 
 namespace ImageGear.ART
@@ -40,7 +39,7 @@ internal ImGearARTArrow(MarkData data) : base()
     LineMark.StartHeadType = ImGearARTLineHeadType.POINTER;
 
     bool headTypeRestored = false;
-    foreach (NamedValue storedProperty in data.Properties)
+    foreach (NamedValue storedProperty in data.Values)
     {
         StyledPolylineBlock propertyWithOldLineHeadType =
             storedProperty.Value as StyledPolylineBlock;

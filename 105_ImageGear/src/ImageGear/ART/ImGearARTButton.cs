@@ -38,14 +38,14 @@ public class ImGearARTButton : ImGearARTMark {
         FillColor = FileData.FillColor;
         TextColor = FileData.TextColor;
         xmlData .Font = ArtPageConverter.XmlFontFromLogFont(FileData);
-        if (FileData.Transparency != 0) {
-            Opacity = MarkData.TransparentOpacity;
+        if (FileData.Opacity != 0) {
+            Opacity = MarkData.HighlighterOpacity;
         }
 
         foreach (NamedValue entry in FileData.Values) {
-            if (entry.Value is RtfData) {
-                RtfData rtf;
-                rtf=(RtfData)(entry.Value);
+            if (entry.Value is ByteBlockText) {
+                ByteBlockText rtf;
+                rtf=(ByteBlockText)(entry.Value);
                 Text=rtf.Text;
                 }
         }
@@ -414,10 +414,10 @@ public class ImGearARTButton : ImGearARTMark {
         data.FillColor = new ImageGear.Core.ImGearRGBQuad(FillColor);
         data.TextColor = new ImageGear.Core.ImGearRGBQuad(TextColor);
         if (Opacity < 255)
-            data.Transparency = 1;
+            data.Opacity = 1;
         ArtPageConverter.ApplyFontToLogFont(xmlData .Font,data);
-        RtfData rtf;
-        rtf=new RtfData();
+        ByteBlockText rtf;
+        rtf=new ByteBlockText();
         rtf.Text=Text;
         // The text is stored as an RTF value. The constructor that takes file data reads it back
         // from the value of that type.

@@ -83,11 +83,11 @@ namespace ImageGear.ART
             // The stream stores only whether the mark is translucent, not a level, so any non-zero
             // value maps to the fixed translucent opacity.
             if (reader.Opacity != 0)
-                Opacity = MarkData.TranslucentOpacity;
+                Opacity = MarkData.HighlighterOpacity;
 
             // walk through the objects
             ImGearRectangle curveBounds = reader.Bounds;
-            foreach (NamedValue obj in reader.Objects)
+            foreach (NamedValue obj in reader.Values)
             {
                 if (obj.Value is PointList2)
                 {
@@ -489,7 +489,7 @@ namespace ImageGear.ART
                 curveCommand.Points[i] = GetPoint(i);
                 curveCommand.Points[i].Offset(-bounds.Left, -bounds.Top);
             }
-            gw.WriteObject(ImGearARTWrapper.ART_OBJECT_CURVE, curveCommand);
+            gw.AddValue(ImGearARTWrapper.ART_OBJECT_CURVE, curveCommand);
         }
 
         internal ImGearARTCurveXML GetCurveXML()
@@ -510,7 +510,7 @@ namespace ImageGear.ART
         /// </summary>
         internal override void Draw(ViewState renderer, Graphics graphics)
         {
-            float width = renderer.Owner.TransformX(Width);
+            float width = renderer.Owner.ToPixelLength(Width);
             if ((Color != null))
             {
                 Color color = renderer.ResolveColor((int)Opacity, (int)Color.Red, (int)Color.Green, (int)Color.Blue);
@@ -523,7 +523,7 @@ namespace ImageGear.ART
                 for (int i = 0; i < m_curve.Points.Length; i++)
                 {
                     ImGearPoint p = ArtPageConverter.PointFromCoords(m_curve.Points[i].X, m_curve.Points[i].Y);
-                    points[i] = renderer.Owner.TransformImGearPoint(p);
+                    points[i] = renderer.Owner.ToScreenPoint(p);
                 }
 
                 // Any cap style other than Flat or Round keeps the pen's default caps.
@@ -548,7 +548,7 @@ namespace ImageGear.ART
         internal override void Draw(MarkVisitor drawingRect, MarkBase markCoordinates, UnitConverter imageCoordinates)
         {
             if (drawingRect != null)
-                drawingRect.DrawCurve(this, markCoordinates, imageCoordinates);
+                drawingRect.Visit(this, markCoordinates, imageCoordinates);
         }
 
         /// <summary>
@@ -559,7 +559,7 @@ namespace ImageGear.ART
             if (ImGearARTPage.Defaults == null)
                 return ImGearARTMarkHitTest.OUTSIDE;
             else
-                return ImGearARTPage.Defaults.ImGearARTMarkCurveHitTest(this, position, markCoordinates, imageCoordinates, active);
+                return ImGearARTPage.Defaults.HitTest(this, position, markCoordinates, imageCoordinates, active);
         }
 
         internal override void InitializeType(ImGearARTMarkType type)

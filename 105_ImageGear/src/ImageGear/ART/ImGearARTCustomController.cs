@@ -180,7 +180,7 @@ namespace ImageGear.ART
             // returned by the view handler's Z.
             ImGearARTDrawingState state = new ImGearARTDrawingState(
                 data,
-                data.Handler.Z(),
+                data.Handler.GetGraphics(),
                 isInteractive);
             return HitTest(mark, state, devicePoint);
         }

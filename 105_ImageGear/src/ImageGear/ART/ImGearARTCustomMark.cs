@@ -206,7 +206,7 @@ namespace ImageGear.ART
         internal override void Draw(MarkVisitor visitor, MarkBase markBase, UnitConverter converter)
         {
             if (visitor != null)
-                visitor.PreFireCustomDrawCallbacks(this, markBase, converter);
+                visitor.Visit(this, markBase, converter);
         }
 
         internal override ImGearARTMarkHitTest HitTestByRendering(ImGearPoint pt, ViewState args, bool backupHitAreaOffset)
@@ -223,7 +223,7 @@ namespace ImageGear.ART
         {
             // With no page defaults set, every point counts as outside.
             if (ImGearARTPage.Defaults != null)
-                return ImGearARTPage.Defaults.GetHitArea(this, pt, markBase, converter, backupHitAreaOffset);
+                return ImGearARTPage.Defaults.HitTest(this, pt, markBase, converter, backupHitAreaOffset);
             else
                 return ImGearARTMarkHitTest.OUTSIDE;
         }

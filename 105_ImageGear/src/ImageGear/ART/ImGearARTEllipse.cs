@@ -4,10 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using SD = System.Drawing;
 using ImageGear.Core;
-using ImageGear.Core.Exceptions;
 using ImageGear.Formats;
-using ImageGear.Threading;
-using ImageGear.Utility;
 using ImageGear.Display;
 
 using ImageGear.ART.XML;
@@ -48,37 +45,37 @@ namespace ImageGear.ART
             : base(ImGearARTMarkType.ELLIPSE)
         {
             // initalize XML data...
-            m_oEllipseXML.Bounds = ArtPageConverter.XmlRectFromRectangle(value.NB);
+            m_oEllipseXML.Bounds = ArtPageConverter.XmlRectFromRectangle(value.Bounds);
 
             // Mark types other than these two leave both fill and border unset.
-            switch ((ImGearARTMarkType)value.F)
+            switch ((ImGearARTMarkType)value.Type)
             {
                 case ImGearARTMarkType.FILLED_ELLIPSE:
                     {
                         // Goes through the public setter, so the Edit access check and a
                         // property-change notification happen during construction.
-                        FillColor = value.LB;
+                        FillColor = value.Color;
                         break;
                     }
 
                 case ImGearARTMarkType.HOLLOW_ELLIPSE:
                     {
-                        m_oEllipseXML.Border = ArtPageConverter.CreateXmlLineStyled(value.U, value.V, value.LB);
+                        m_oEllipseXML.Border = ArtPageConverter.CreateXmlLineStyled(value.Width, value.Style, value.Color);
                         break;
                     }
             }
 
             // Legacy mode stores highlighter state in S; the modern mode instead maps a non-zero S
             // to the default translucent opacity.
-            if (ImGearARTMark.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
+            if (ImGearART.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
             {
-                IsHighlighter = !(value.S == 0);
+                IsHighlighter = !(value.Opacity == 0);
             }
             else
             {
-                if (value.S != 0)
+                if (value.Opacity != 0)
                 {
-                    Opacity = MarkData.EB;
+                    Opacity = MarkData.HighlighterOpacity;
                 }
             }
         }
@@ -521,25 +518,25 @@ namespace ImageGear.ART
         /// </summary>
         internal override void SaveData(MarkData value)
         {
-            value.NB = ArtPageConverter.RectangleFromXml(m_oEllipseXML.Bounds);
+            value.Bounds = ArtPageConverter.RectangleFromXml(m_oEllipseXML.Bounds);
 
             // LB is shared: if both a border and a fill exist, the fill colour written next
             // overwrites the border colour.
             if (Border != null)
             {
-                value.LB = new ImGearRGBQuad(Border.Color);
-                value.U = Border.Width;
-                value.V = (int)Border.Style;
+                value.Color = new ImGearRGBQuad(Border.Color);
+                value.Width = Border.Width;
+                value.Style = (int)Border.Style;
             }
 
             if (FillColor != null)
             {
-                value.LB = new ImGearRGBQuad(FillColor);
+                value.Color = new ImGearRGBQuad(FillColor);
             }
 
-            if (ImGearARTMark.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
+            if (ImGearART.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
             {
-                value.S = IsHighlighter ? 1 : 0;
+                value.Opacity = IsHighlighter ? 1 : 0;
             }
             else
             {
@@ -547,7 +544,7 @@ namespace ImageGear.ART
                 // the caller's MarkData already held.
                 if (Opacity < 255)
                 {
-                    value.S = 1;
+                    value.Opacity = 1;
                 }
             }
         }
@@ -583,7 +580,7 @@ namespace ImageGear.ART
             {
                 if (Border.Color != null)
                 {
-                    borderWidth = pPainter.Owner.V(Border.Width);
+                    borderWidth = pPainter.Owner.ToPixelLength(Border.Width);
                 }
             }
 
@@ -682,7 +679,7 @@ namespace ImageGear.ART
             {
                 if (this.Border.Color != null)
                 {
-                    float fWidth = painter.Owner.V(this.Border.Width);
+                    float fWidth = painter.Owner.ToPixelLength(this.Border.Width);
                     System.Drawing.Color coBorder = 
                         painter.ResolveColor(opacity, (int)this.Border.Color.Red, (int)this.Border.Color.Green, (int)this.Border.Color.Blue);
                     Pen penBorder = new Pen(coBorder, fWidth);
@@ -698,12 +695,12 @@ namespace ImageGear.ART
         
         private Rectangle GetPaintBounds(ViewState painter)
         {
-            Rectangle r2 = painter.Owner.R(Bounds);
+            Rectangle r2 = painter.Owner.ToScreenRectangle(Bounds);
             
             // The border width is counted even when the border has no colour, so paint bounds can
             // be larger than what is drawn.
             int borderWidth = this.Border == null ? 1 : this.Border.Width;
-            borderWidth = painter.Owner.V(borderWidth);
+            borderWidth = painter.Owner.ToPixelLength(borderWidth);
             // Grows the device rectangle by one scaled border width on every side. For example, a
             // 10 by 20 rectangle at 5,5 with width 2 becomes 14 by 24 at 3,3.
             r2 = new Rectangle(r2.Left - borderWidth, r2.Top - borderWidth, r2.Width + 2 * borderWidth, r2.Height + 2 * borderWidth);
@@ -713,7 +710,7 @@ namespace ImageGear.ART
 
         private static Rectangle ToDeviceRectangle(ViewTransform pdd, System.Drawing.Point origin, ImGearRectangle rect)
         {
-            Rectangle r2 = pdd.R(rect);
+            Rectangle r2 = pdd.ToScreenRectangle(rect);
             r2.X = r2.X - origin.X;
             r2.Y = r2.Y - origin.Y;
 
@@ -725,7 +722,7 @@ namespace ImageGear.ART
             // Transform the mark to the display viewpoint
             if (pTransform != null)
             {
-                pTransform.H(this, pZoom, pOffset);
+                pTransform.Visit(this, pZoom, pOffset);
             }
         }
 
@@ -733,7 +730,7 @@ namespace ImageGear.ART
         {
             // Without page defaults the mark can never be hit.
             if (ImGearARTPage.Defaults != null)
-                return ImGearARTPage.Defaults.I(this, ppt, pzoom, pOffset, hitSelectionHandle);
+                return ImGearARTPage.Defaults.HitTest(this, ppt, pzoom, pOffset, hitSelectionHandle);
             else
                 return ImGearARTMarkHitTest.OUTSIDE;
         }

@@ -74,7 +74,7 @@ public class ImGearARTFilledRectangle : ImGearARTMark
 		{
 			// Highlighting is shown as semi-transparent fill opacity. A non-highlighted mark is
 			// fully opaque at 255.
-			BaseRectangle.Opacity = isHighlighted ? MarkData.SemitransparencyOpacity : 255;
+			BaseRectangle.Opacity = isHighlighted ? MarkData.HighlighterOpacity : 255;
 		}
 	}
 #endregion Constructors
@@ -473,7 +473,7 @@ public class ImGearARTFilledRectangle : ImGearARTMark
 			{
 				// Outside legacy mode, highlighting is stored as opacity, not as a flag.
 				// MarkData.SemitransparencyOpacity means highlighted and 255 means opaque.
-				var newOpacity = value? MarkData.SemitransparencyOpacity : 255;
+				var newOpacity = value? MarkData.HighlighterOpacity : 255;
 				
 				// The comparison is made on opacity, not on the bool. Setting true on a mark whose
 				// opacity is below 255 but different from SemitransparencyOpacity still changes it

@@ -125,7 +125,7 @@ namespace ImageGear.ART
                 if (IsHistoryEnabled)
                 {
                     // Undo is recorded only when the group belongs to a page that has history on.
-                    parentPage.History.X(this, StringTable.GetString(2169), oldValue, value);
+                    parentPage.History.RecordGroupPropertyChange(this, StringTable.GetString(2169), oldValue, value);
                 }
             }
         }
@@ -146,7 +146,7 @@ namespace ImageGear.ART
                 name = value;
                 if (IsHistoryEnabled)
                 {
-                    parentPage.History.X(this, StringTable.GetString(6630), oldValue, value);
+                    parentPage.History.RecordGroupPropertyChange(this, StringTable.GetString(6630), oldValue, value);
                 }
             }
         }
@@ -215,7 +215,7 @@ namespace ImageGear.ART
 
 				if (IsHistoryEnabled)
 				{
-					parentPage.History.X(this, StringTable.GetString(6665), oldValue, value);
+					parentPage.History.RecordGroupPropertyChange(this, StringTable.GetString(6665), oldValue, value);
 				}
 			}
 		}
@@ -245,7 +245,7 @@ namespace ImageGear.ART
                 visible = value;
                 if (IsHistoryEnabled)
                 {
-                    parentPage.History.X(this, StringTable.GetString(114), oldValue, value);
+                    parentPage.History.RecordGroupPropertyChange(this, StringTable.GetString(114), oldValue, value);
                 }
             }
         }
@@ -262,7 +262,7 @@ namespace ImageGear.ART
                 visible = value;
                 if (IsHistoryEnabled)
                 {
-                    parentPage.History.X(this, StringTable.GetString(6678), oldValue, value);
+                    parentPage.History.RecordGroupPropertyChange(this, StringTable.GetString(6678), oldValue, value);
                 }
             }
         }
@@ -291,7 +291,7 @@ namespace ImageGear.ART
 			ParentPage.RaiseMarkAdded(entry.Mark);
 			// Needs a parent page; a group with no page throws here.
 			if (ParentPage.History.IsEnabled)
-				ParentPage.History.Q(entry, Name);
+				ParentPage.History.RecordAddMark(entry, Name);
 			return results;
 		}
 
@@ -335,7 +335,7 @@ namespace ImageGear.ART
 						// can put the mark back unchanged.
 						MarkEntry removedAnnotation = new MarkEntry(removedMark, annotation.CoordinatesType, annotation.Id);
 						removedAnnotation.Selected = annotation.Selected;
-						ParentPage.History.R(removedAnnotation, Name);
+						ParentPage.History.RecordRemoveMark(removedAnnotation, Name);
 					}
 				}
 			}
@@ -491,7 +491,7 @@ namespace ImageGear.ART
             if (this.parentPage.History.IsEnabled)
             {
                 if (this.parentPage.History.IsZOrderRecorded)
-                    this.parentPage.History.Z(this.parentPage.ZOrder, zOrderToRevert);
+                    this.parentPage.History.RecordGroupRename(this.parentPage.ZOrder, zOrderToRevert);
             }
 		}
 
@@ -570,7 +570,7 @@ namespace ImageGear.ART
                     if (this.ParentPage.History.IsEnabled)
                     {
                         if (this.ParentPage.History.IsSelectionRecorded)
-                        	this.ParentPage.History.W(entry);
+                        	this.ParentPage.History.RecordSelection(entry);
                     }
                     this.ParentPage.RaiseMarkSelectionChanged(entry.Mark);
                 }

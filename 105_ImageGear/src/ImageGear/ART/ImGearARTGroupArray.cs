@@ -32,7 +32,7 @@ namespace ImageGear.ART
 				// A group already owned by a page is rejected, so one group is never listed on two
 				// pages.
 				if (group.ParentPage != null) 
-					ImGearException.ThrowError(ImGearErrorCodes.BadParam, StringTable.GetString(6855));
+					ImGearException.ThrowError(ImGearErrorCodes.BAD_PARAMETER, StringTable.GetString(6855));
 				// Duplicate names are skipped silently and -1 is returned rather than throwing.
 				if (FindGroupByName(group.RawName) == null)
 				{
@@ -194,7 +194,7 @@ namespace ImageGear.ART
 						{
 							// A group owned by another page is rejected, as in Add.
 							if (value.ParentPage != null) 
-								ImGearException.ThrowError(ImGearErrorCodes.BadParam, StringTable.GetString(6855));
+								ImGearException.ThrowError(ImGearErrorCodes.BAD_PARAMETER, StringTable.GetString(6855));
 							value.ParentPage = m_page;
 						}
 						// Null is accepted here and leaves an empty slot.

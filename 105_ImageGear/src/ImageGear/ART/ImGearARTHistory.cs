@@ -6,7 +6,6 @@ namespace ImageGear.ART
 
     using ImageGear;
     using ImageGear.Core;
-    using ImageGear.Formats.Vector;
     using AnnotationConversion;
 
     /// <summary>

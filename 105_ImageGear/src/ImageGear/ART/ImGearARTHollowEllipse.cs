@@ -61,7 +61,7 @@ namespace ImageGear.ART
             this.Shape = new ImGearARTEllipse(rect, borderColor, ImGearARTPenStyle.SOLID, borderWidth);
             // Outside legacy mode, highlighting is expressed purely as reduced opacity; in legacy
             // mode opacity stays at 255 and the separate highlighter flag carries it.
-            this.Shape.Opacity = (isHighlighted && !IsLegacyAppearanceModeEnabled) ? MarkData.DefaultHighlighterOpacity : 255;
+            this.Shape.Opacity = (isHighlighted && !IsLegacyAppearanceModeEnabled) ? MarkData.HighlighterOpacity : 255;
 			if (IsLegacyAppearanceModeEnabled)
 			{
 				this.Shape.IsHighlighter = isHighlighted;
@@ -344,7 +344,7 @@ namespace ImageGear.ART
                 {
                     // Clearing the highlight restores full opacity, so any custom opacity below
                     // 255 is lost once Highlight is set to false.
-                    int opacity = (value ? MarkData.DefaultHighlighterOpacity : 255);
+                    int opacity = (value ? MarkData.HighlighterOpacity : 255);
                     if (Shape.Opacity != opacity)
                     {
                         // The old value is derived from opacity before it changes; a mark already

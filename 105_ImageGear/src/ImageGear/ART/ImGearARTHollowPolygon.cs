@@ -116,7 +116,7 @@ namespace ImageGear.ART
 			polygon.Opacity = isHighlighted ?
 				(IsLegacyAppearanceModeEnabled
 				? 255
-				: MarkData.HIGHLIGHTER_FILL_OPACITY)
+				: MarkData.HighlighterOpacity)
 				: 255;
 
 			if (IsLegacyAppearanceModeEnabled)
@@ -401,7 +401,7 @@ namespace ImageGear.ART
 					// is replaced.
 					int newOpacity =
 						value
-							? MarkData.HIGHLIGHTER_FILL_OPACITY
+							? MarkData.HighlighterOpacity
 							: 255;
 					if (polygon.Opacity != newOpacity)
 					{

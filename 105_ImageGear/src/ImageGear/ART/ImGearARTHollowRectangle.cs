@@ -34,7 +34,7 @@ namespace ImageGear.ART
 
             // Highlighting is stored as partial opacity unless legacy appearance is on, in which
             // case opacity stays 255 and the highlighter flag is used instead.
-            Rectangle.Opacity = isHighlighted ? (IsLegacyAppearanceModeEnabled ? 255 : MarkData.EB) : 255;
+            Rectangle.Opacity = isHighlighted ? (IsLegacyAppearanceModeEnabled ? 255 : MarkData.HighlighterOpacity) : 255;
 
             // In legacy mode the highlighter flag is set regardless of isHighlighted.
             if (IsLegacyAppearanceModeEnabled)
@@ -357,7 +357,7 @@ namespace ImageGear.ART
 				{
 					// In non-legacy mode only two opacities are written: MarkData.EB when
 					// highlighted, 255 otherwise.
-					int opacity = (value ? MarkData.EB : 255);
+					int opacity = (value ? MarkData.HighlighterOpacity : 255);
 					// Compared on the stored opacity, so an opacity already below 255 but not
 					// equal to MarkData.EB is rewritten even when the mark already reads as
 					// highlighted.

@@ -40,13 +40,13 @@ namespace ImageGear.ART
 		internal ImGearARTHotSpot(MarkData newMark) : 
 			base(ImGearARTMarkType.HOTSPOT)
 		{
-			xmlClass.Bounds = ArtPageConverter.XmlRectFromRectangle(newMark.BoundingRect);
-			this.FillColor = newMark.RGBColor;
+			xmlClass.Bounds = ArtPageConverter.XmlRectFromRectangle(newMark.Bounds);
+			this.FillColor = newMark.Color;
 
 			// The stored opacity is treated as a flag: any nonzero value becomes the fixed
 			// highlighter opacity.
 			if( newMark.Opacity != 0 )
-				this.Opacity = MarkData.HIGHLIGHTER_FILL_OPACITY;
+				this.Opacity = MarkData.HighlighterOpacity;
 		}
 
 		/// <summary>
@@ -310,10 +310,10 @@ namespace ImageGear.ART
 		internal override void SaveData(MarkData legacyMark)
 		{
 			// The legacy format keeps only bounds, color and a flag for translucency.
-			legacyMark.BoundingRect = ArtPageConverter.RectangleFromXml( xmlClass.Bounds );
+			legacyMark.Bounds = ArtPageConverter.RectangleFromXml( xmlClass.Bounds );
 			
 			if( FillColor != null )
-				legacyMark.RGBColor = new ImGearRGBQuad(FillColor);
+				legacyMark.Color = new ImGearRGBQuad(FillColor);
 
 			// Any opacity below 255 is saved as flag 1, so the exact level is lost; loading turns
 			// it back into the highlighter opacity.
@@ -338,7 +338,7 @@ namespace ImageGear.ART
 		internal override void Draw(ViewState args, Graphics graphics)
 		{
 			ImGearRectangle boundingRect = new ImGearRectangle( this.Bounds );
-			System.Drawing.Rectangle rect = args.Owner.ART_Convert_ImGear_Rect_To_Draw_Rect( boundingRect );
+			System.Drawing.Rectangle rect = args.Owner.ToScreenRectangle( boundingRect );
 
 			if( FillColor != null )
 			{	

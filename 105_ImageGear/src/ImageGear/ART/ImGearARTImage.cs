@@ -7,7 +7,11 @@ using ImageGear.ART.XML;
 using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Formats;
+// CGM (vector) images need the vector part, ImageGear.Vector; without it no CGM filter is
+// registered and image marks hold raster pages only.
+#if IMAGEGEAR_VECTOR
 using ImageGear.Vector;
+#endif
 
 namespace ImageGear.ART
 {
@@ -28,7 +32,7 @@ namespace ImageGear.ART
 			if (xmlImage.Data != null)
 			{
 				b1 = BinaryPageStream.FromBytes(xmlImage.Data);
-				if (b1.Size > 0L)
+				if (b1.Length > 0L)
 				{
 					flag = true;
 				}
@@ -36,6 +40,7 @@ namespace ImageGear.ART
 			
 			if (flag)
 			{
+#if IMAGEGEAR_VECTOR
 				if (ImGearFileFormats.Filters.Contains(ImGearFormats.CGM))
 				{
 					FilterCodec filter = (FilterCodec)ImGearFileFormats.Filters.Get(ImGearFormats.CGM);
@@ -70,8 +75,9 @@ namespace ImageGear.ART
 					byName.Value = (float)xmlImage.AspectRatio;
 				}
 				else
+#endif
 				{
-					Page = ImGearFileFormats.D(b1, 0);
+					Page = ImGearFileFormats.LoadPage(b1, 0);
 				}
 			}
 			else if (xmlImage.FileName != null)
@@ -106,7 +112,7 @@ namespace ImageGear.ART
 			ImGearAlignmentHModes alignmentH = default(ImGearAlignmentHModes);
 			ImGearAlignmentVModes alignmentV = default(ImGearAlignmentVModes);
 			
-			foreach (NamedValue qb in data.Items)
+			foreach (NamedValue qb in data.Values)
 			{
 				if (qb.Value is OrientationData)
 				{
@@ -161,7 +167,7 @@ namespace ImageGear.ART
 				BinaryPageStream xZ = BinaryPageStream.FromBytes(xmlImage.Data);
 				try
 				{
-					Page = ImGearFileFormats.D(xZ, 0);
+					Page = ImGearFileFormats.LoadPage(xZ, 0);
 				}
 				finally
 				{
@@ -597,6 +603,7 @@ namespace ImageGear.ART
 			}
 		}
 
+#if IMAGEGEAR_VECTOR
 		private bool HasView(ImGearVectorData vectorData, string name)
 		{
 			for (int i = 0; i < vectorData.ViewCount; i++)
@@ -681,12 +688,14 @@ namespace ImageGear.ART
 				view.SetBkGnd(imGearVectorColor2);
 			}
 		}
+#endif
 
 		public int GetViewBkColor()
 		{
 			CheckAccess(ImGearARTAccessRights.View);
 			int result = 0;
 			
+#if IMAGEGEAR_VECTOR
 			if (Page is ImGearVectorPage)
 			{
 				ImGearVectPage imGearVectPage = Page as ImGearVectPage;
@@ -695,6 +704,7 @@ namespace ImageGear.ART
 				ImGearVectorColor bkGnd = view.GetBkGnd();
 				result = (int)((uint)((int)bkGnd.m_r << 24) + ((uint)bkGnd.m_g << 16) + ((uint)bkGnd.m_b << 8) + (uint)bkGnd.m_a);
 			}
+#endif
 			
 			return result;
 		}
@@ -739,7 +749,7 @@ namespace ImageGear.ART
 			
 			bC.Parameters[0] = (int)FitMode;
 			bC.Parameters[1] = (int)(AlignmentH + (int)AlignmentV);
-			data.Add(StringTable.GetString(565), bC);
+			data.AddValue(StringTable.GetString(565), bC);
 			
 			if (FileName != null)
 			{
@@ -747,14 +757,14 @@ namespace ImageGear.ART
 				{
 					ByteBlockText uB = new ByteBlockText();
 					uB.Text = FileName;
-					data.Add(StringTable.GetString(1374), uB);
+					data.AddValue(StringTable.GetString(1374), uB);
 					return;
 				}
 			}
 			
 			PageData dC = new PageData();
 			dC.Page = Page;
-			data.Add(StringTable.GetString(1391), dC);
+			data.AddValue(StringTable.GetString(1391), dC);
 		}
 
 		internal ImGearARTImageXML GetXmlImage()
@@ -775,14 +785,16 @@ namespace ImageGear.ART
 				{
 					if (Page is ImGearVectorPage)
 					{
+#if IMAGEGEAR_VECTOR
 						if (ImGearFileFormats.Filters.Contains(ImGearFormats.CGM))
 						{
-							ImGearFileFormats.H(Page, xZ, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.CGM_GEVLC);
+							ImGearFileFormats.SavePage(Page, xZ, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.CGM_GEVLC);
 						}
+#endif
 					}
 					else
 					{
-						ImGearFileFormats.H(Page, xZ, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIFF_LZW);
+						ImGearFileFormats.SavePage(Page, xZ, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW);
 					}
 					
 					if (Page.Transparency != null)
@@ -790,9 +802,9 @@ namespace ImageGear.ART
 						xmlImage.TransparentColor = ArtPageConverter.XmlRgbFromQuad(Page.Transparency.DisplayColor);
 					}
 					
-					xmlImage.Data = new byte[xZ.Size];
-					xZ.Offset = 0L;
-					xZ.ReadBlock(xmlImage.Data, 0, (int)xZ.Size);
+					xmlImage.Data = new byte[xZ.Length];
+					xZ.Position = 0L;
+					xZ.Read(xmlImage.Data, 0, (int)xZ.Length);
 				}
 			}
 		}
@@ -819,7 +831,7 @@ namespace ImageGear.ART
 
 		internal override void Draw(ViewState state, Graphics graphics)
 		{
-			Rectangle rectangle = state.Owner.ToDeviceRectangle(Bounds);
+			Rectangle rectangle = state.Owner.ToScreenRectangle(Bounds);
 			
 			if (Page != null)
 			{
@@ -927,7 +939,7 @@ namespace ImageGear.ART
 			{
 				if (Border.Color != null)
 				{
-					float penWidth = state.Owner.ToDeviceLength((double)Border.Width);
+					float penWidth = state.Owner.ToPixelLength(Border.Width);
 					Color color2 = state.ResolveColor(255, (int)Border.Color.Red, (int)Border.Color.Green, (int)Border.Color.Blue);
 					Pen pen = new Pen(color2, penWidth);
 					ImGearARTBorder.ApplyDashStyle(pen, Border.Style);
@@ -940,13 +952,13 @@ namespace ImageGear.ART
 		{
 			if (visitor != null)
 			{
-				visitor.VisitImage(this, markBase, converter, ref pageDisplay);
+				visitor.Visit(this, markBase, converter, ref pageDisplay);
 			}
 		}
 
 		internal override ImGearARTMarkHitTest HitTestByRendering(ImGearPoint point, ViewState state, bool flag)
 		{
-			ImGearPoint pt = state.Owner.ToImagePoint(point);
+			ImGearPoint pt = state.Owner.ToPagePoint(point);
 			if (Bounds.Contains(pt))
 			{
 				return ImGearARTMarkHitTest.ONMARK;

@@ -60,12 +60,12 @@ namespace ImageGear.ART
 				// Saved opacity acts as a flag. Zero leaves the current opacity unchanged, and any
 				// other value sets the default partial opacity.
 				if (line.Opacity != 0)
-					this.Opacity = MarkData.DefaultOpacity;
+					this.Opacity = MarkData.HighlighterOpacity;
 			}
 
 			// Each matching list entry overwrites the end points, so when several entries are
 			// present the last one wins.
-			foreach (NamedValue linelist in line.Lines)
+			foreach (NamedValue linelist in line.Values)
 			{
 				if (linelist.Value is StyledPolylineBlock)
 				{
@@ -679,7 +679,7 @@ namespace ImageGear.ART
 					arrow.Scale = this.StartHeadAngle;
 					arrow.Opacity = this.StartHeadLength;
 
-					transform.AddList(StringTable.GetString(565), arrow);
+					transform.AddValue(StringTable.GetString(565), arrow);
 					break;
 
 				case ImGearARTMarkType.LINE:
@@ -691,7 +691,7 @@ namespace ImageGear.ART
 					line.Points[0].Offset(- this.Bounds.Left,  - this.Bounds.Top);
 					line.Points[1].Offset(- this.Bounds.Left, -this.Bounds.Top);
 				
-					transform.AddList(StringTable.GetString(565), line);
+					transform.AddValue(StringTable.GetString(565), line);
 					break;
 			}
 		}
@@ -827,7 +827,7 @@ namespace ImageGear.ART
 			}
 			
 			// compute rectangle values for the line
-			int width = options.Owner.GetResolutionIndependentValue(this.Width);
+			int width = options.Owner.ToPixelLength(this.Width);
 
 			left -= 3 * width;
 			top -= 3 * width;
@@ -861,9 +861,9 @@ namespace ImageGear.ART
 				case ImGearARTLineHeadType.SQUARE:
 				case ImGearARTLineHeadType.CIRCLE:
 				case ImGearARTLineHeadType.DIAMOND:
-					int width = markRenderInfo.GetResolutionIndependentValue(startHeadLength);
+					int width = markRenderInfo.ToPixelLength(startHeadLength);
 					int radius = width;
-					Point pt = markRenderInfo.ToPoint(startPoint);
+					Point pt = markRenderInfo.ToScreenPoint(startPoint);
 
 					if (StartHeadType == ImGearARTLineHeadType.DIAMOND)
 					{
@@ -899,9 +899,9 @@ namespace ImageGear.ART
 
 			Point[] pt1 = new Point[3];
 
-			pt1[0] = markRenderInfo.ToPoint(pointsStartAngle[0]);
-			pt1[1] = markRenderInfo.ToPoint(startPoint);
-			pt1[2] = markRenderInfo.ToPoint(pointsEndAngle[0]);
+			pt1[0] = markRenderInfo.ToScreenPoint(pointsStartAngle[0]);
+			pt1[1] = markRenderInfo.ToScreenPoint(startPoint);
+			pt1[2] = markRenderInfo.ToScreenPoint(pointsEndAngle[0]);
 			
 			return pt1;
 		}
@@ -910,7 +910,7 @@ namespace ImageGear.ART
 		{
 			ImGearPoint sp = this.StartPoint;
 			ImGearPoint ep = this.EndPoint;
-			float width = (float)options.Owner.GetResolutionIndependentValue(this.Width);
+			float width = (float)options.Owner.ToPixelLength(this.Width);
 
 			Color c = options.ResolveColor(255, (int)this.Color.Red, (int)this.Color.Green, (int)this.Color.Blue);
 			Pen p2 = new Pen(c, width);
@@ -1071,7 +1071,7 @@ namespace ImageGear.ART
 					//   * 
 					//   3
 					//  endpoint
-					width = options.Owner.GetResolutionIndependentValue(length);
+					width = options.Owner.ToPixelLength(length);
 
 					// The slash is worked out in device pixels, so its length uses the
 					// device-scaled width rather than the image-space length.
@@ -1103,7 +1103,7 @@ namespace ImageGear.ART
 					break;				
 				case ImGearARTLineHeadType.SQUARE:
 				case ImGearARTLineHeadType.CIRCLE:
-					width = options.Owner.GetResolutionIndependentValue(length);
+					width = options.Owner.ToPixelLength(length);
 					Point pt = ImGearARTLine.ConvertPoint(options.Owner, markPoint, startpt);
 					r = new Rectangle();
 					r.X = pt.X - width / 2;
@@ -1119,7 +1119,7 @@ namespace ImageGear.ART
 					pt = ImGearARTLine.ConvertPoint(options.Owner, markPoint, startpt);
 					Point base3 = new Point(pt.X, pt.Y);
 					
-					width = options.Owner.GetResolutionIndependentValue(length);
+					width = options.Owner.ToPixelLength(length);
 					width = (int)System.Math.Round((double)width / System.Math.Sqrt(2));
 
 					pts = new Point[4];
@@ -1142,7 +1142,7 @@ namespace ImageGear.ART
 		/// </summary>
 		private static Point ConvertPoint(ViewTransform skel, Point pt_offset, ImGearPoint point)
 		{
-			Point result = skel.ToPoint(point);
+			Point result = skel.ToScreenPoint(point);
 			result.X = result.X - pt_offset.X;
 			result.Y = result.Y - pt_offset.Y;
 			return result;
@@ -1151,7 +1151,7 @@ namespace ImageGear.ART
 		internal override void Draw(MarkVisitor visitor, MarkBase mark, UnitConverter converter)
 		{
 			if (visitor != null)
-				visitor.OnRenderMark(this, mark, converter);
+				visitor.Visit(this, mark, converter);
 		}
 
 		// this static method calculates for any point c the two others used to draw the arrow and line heads

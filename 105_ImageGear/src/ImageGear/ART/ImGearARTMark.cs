@@ -318,7 +318,7 @@ namespace ImageGear.ART
             {
                 return false;
             }
-            return ParentGroup.ParentPage.History.AllowAddToUndoForMove();
+            return ParentGroup.ParentPage.History.SuspendRecording();
         }
 
         internal Boolean CanRedo()
@@ -327,7 +327,7 @@ namespace ImageGear.ART
             {
                 return false;
             }
-            return ParentGroup.ParentPage.History.AllowAddToRedoForMove();
+            return ParentGroup.ParentPage.History.ResumeRecording();
         }
 
         internal Boolean TryBeginGroupingHistory()
@@ -661,7 +661,7 @@ namespace ImageGear.ART
         /// <param name="state">The view state.</param>
         internal void Draw(ViewState state)
         {
-            Graphics g = state.Handler.Graphics();
+            Graphics g = state.Handler.GetGraphics();
             Draw(state, g);
         }
 
@@ -697,7 +697,7 @@ namespace ImageGear.ART
             }
             else if (markBase.IsMarkSelected)
             {
-                if (ImGearARTPage.Defaults.HitTestMarkSelectionArea(this, point, markBase, converter, mouseDownOnSelectedMark) == ImGearARTMarkHitTest.ONMARK)
+                if (ImGearARTPage.Defaults.HitTest(this, point, markBase, converter, mouseDownOnSelectedMark) == ImGearARTMarkHitTest.ONMARK)
                 {
                     return ImGearARTMarkHitTest.ONMARK;
                 }
@@ -707,13 +707,13 @@ namespace ImageGear.ART
 
         internal virtual ImGearARTMarkHitTest HitTestByRendering(ImGearPoint point, ViewState state, bool mouseDownOnSelectedMark)
         {
-            ImGearPoint p = state.Owner.Other2Bitmap(point);
+            ImGearPoint p = state.Owner.ToPagePoint(point);
             ImGearRectangle r = HitTestBounds;
             r.Right += 3;
             r.Bottom += 3;
             if (r.Contains(p))
             {
-                Rectangle rectangle = state.Owner.Bitmap2Display(r);
+                Rectangle rectangle = state.Owner.ToScreenRectangle(r);
                 if (rectangle.X < 0)
                 {
                     rectangle.X = 0;
@@ -741,15 +741,15 @@ namespace ImageGear.ART
                 Bitmap bm = new Bitmap(width, height, PixelFormat.Format24bppRgb);
                 Graphics g = Graphics.FromImage(bm);
                 g.Clear(Color.Black);
-                Point pt = state.Owner.Bitmap2Display(p);
+                Point pt = state.Owner.ToScreenPoint(p);
                 pt.X -= rectangle.Left;
                 pt.Y -= rectangle.Top;
 
                 ImGearPoint rOffset = new ImGearPoint();
-                IImGearPoint previousOffset = state.Owner.Offset;
+                IImGearPoint previousOffset = state.Owner.Origin;
                 rOffset.X = rectangle.Left;
                 rOffset.Y = rectangle.Top;
-                state.Owner.Offset = (IImGearPoint)rOffset;
+                state.Owner.Origin = (IImGearPoint)rOffset;
 
                 ViewState.FillMode previousFillMode = state.FillModeSetting;
                 state.FillModeSetting = ViewState.FillMode.White;
@@ -760,7 +760,7 @@ namespace ImageGear.ART
                 }
                 state.FillModeSetting = previousFillMode;
 
-                state.Owner.Offset = previousOffset;
+                state.Owner.Origin = previousOffset;
 
                 if (pt.X >= 0 && pt.X < width && pt.Y >= 0 && pt.Y < height)
                 {
@@ -776,7 +776,7 @@ namespace ImageGear.ART
 
         internal virtual void DrawSelection(ViewState state)
         {
-            Graphics g = state.Handler.Graphics();
+            Graphics g = state.Handler.GetGraphics();
             DrawSelection(state, g);
         }
 
@@ -790,7 +790,7 @@ namespace ImageGear.ART
                     Pen pen = new Pen(outlineColor);
                     foreach (ImGearPoint ptDisplay in hitTestPoints)
                     {
-                        Point pt = state.Owner.Bitmap2Display(ptDisplay);
+                        Point pt = state.Owner.ToScreenPoint(ptDisplay);
                         if (state.Handle != -1 && state.Bounds != null)
                         {
                             Region originalClipRegion = g.Clip;
@@ -814,7 +814,7 @@ namespace ImageGear.ART
 
                 case ImGearARTSelectionType.Rectangle:
                     ImGearRectangle renderRect = Bounds;
-                    Rectangle rectangle = state.Owner.Bitmap2Display(renderRect);
+                    Rectangle rectangle = state.Owner.ToScreenRectangle(renderRect);
                     Brush br = null;
                     if (state.FillModeSetting == ViewState.FillMode.White)
                     {

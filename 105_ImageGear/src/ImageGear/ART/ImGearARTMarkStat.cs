@@ -107,7 +107,7 @@ public abstract class ImGearARTMarkStat
 			return new ImGearARTPointMarkStat(mark);
 
 		default:
-			ImGearWarning.Log(ImGearErrorCodes.BAD_PARAMETER,
+			ImGearWarning.D(ImGearErrorCodes.BAD_PARAMETER,
 				"ImGearARTMarkStat.Create(): Mark cannot be transformed. " +
 				"mark.Type=" + mark.Type.ToString());
 			return null;

@@ -8,7 +8,7 @@ namespace ImageGear.ART
 	{
 		#region FIELDS
 
-		private ImGearResolution _resolution;
+		private ImGearResolution _resolution = new ImGearResolution();
 		private ImGearARTMeasurementUnit _unit;
 
 		// fraction
@@ -107,11 +107,11 @@ namespace ImageGear.ART
 						_resolution.XNumerator = 300;
 						_resolution.YNumerator = 300;
 						_resolution.XDenominator = _resolution.YDenominator = 1;
-						_resolution.Units = ImGearResolutionUnits.Inch;
+						_resolution.Units = ImGearResolutionUnits.INCHES;
 					}
 				}
 
-				if (_resolution.Units == ImGearResolutionUnits.CentiMeter)
+				if (_resolution.Units == ImGearResolutionUnits.CENTIMETERS)
 				{
 					// Centimetre resolutions are replaced by an inch resolution that keeps only
 					// the X/Y ratio: Y becomes 300, X becomes 300 times the original X/Y ratio.
@@ -121,12 +121,12 @@ namespace ImageGear.ART
 					_resolution.XDenominator = 1000 * 1000;
 					_resolution.YNumerator = 300 * 1000 * 1000;
 					_resolution.YDenominator = 1000 * 1000;
-					_resolution.Units = ImGearResolutionUnits.Inch;
+					_resolution.Units = ImGearResolutionUnits.INCHES;
 				}
 
 				// Everything above runs before this conversion, so it always receives a nonzero
 				// resolution in inch or other non-centimetre units.
-				_resolution.ConvertUnits(ImGearResolutionUnits.AspectRatio);
+				_resolution.ConvertUnits(ImGearResolutionUnits.NO_ABS);
 
 				ConvertMeasurementUnits();
 				RaisePropertyChanged(string.Empty); // to recalculate all
@@ -842,7 +842,7 @@ namespace ImageGear.ART
 						yVal = _HermiteEquation(x, prevP.Y, currP.Y, nextP.Y, endP.Y, tension);
 
 						iteratedPoint = new ImGearDoublePoint(_ConvertLengthX(xVal), _ConvertLengthY(yVal));
-						c = new ImGearDoublePoint(prevIteratedPoint, iteratedPoint).C;
+						c = new ImGearDoublePoint(prevIteratedPoint, iteratedPoint).Length;
 
 						len += c;
 

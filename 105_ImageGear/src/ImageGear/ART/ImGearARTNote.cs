@@ -4,9 +4,6 @@ using System.Drawing.Drawing2D;
 
 
 using ImageGear.Core;
-using ImageGear.Core.Exceptions;
-using ImageGear.Threading;
-using ImageGear.Utility;
 using ImageGear.Display;
 
 using AnnotationConversion;
@@ -42,7 +39,7 @@ namespace ImageGear.ART
             // (NOTE: The text is scaled to be twice as big so this
             // does not work out to be a big gap (e.g. 2 - will just put one
             // pixel on each side of the text.
-            if (ImGearARTMark.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
+            if (ImGearART.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
             {
                 // Legacy appearance keeps two units of padding on each side; the modern mode uses
                 // none, so a note's text sits flush against its border.
@@ -82,7 +79,7 @@ namespace ImageGear.ART
             // (NOTE: The text is scaled to be twice as big so this
             // does not work out to be a big gap (e.g. 2 - will just put one
             // pixel on each side of the text.
-            if (ImGearARTMark.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
+            if (ImGearART.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
             {
                 TextElement.Padding = new ImGearARTThickness(2, 2, 2, 2);
             }
@@ -125,7 +122,7 @@ namespace ImageGear.ART
             // (NOTE: The text is scaled to be twice as big so this
             // does not work out to be a big gap (e.g. 2 - will just put one
             // pixel on each side of the text.
-            if (ImGearARTMark.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
+            if (ImGearART.IsLegacyAppearanceModeEnabled)  // AppearanceMode  
             {
                 // Same padding rule as the other constructors, applied after the full text-mark
                 // constructor so it overrides any padding that constructor set.

@@ -108,7 +108,7 @@ namespace ImageGear.ART
                foreach (object o in appliedManagers)
                {
                   ImGearARTEncryption managerItem = (ImGearARTEncryption)o; 
-                  if (managerItem.Bounds.Intersect(encryptMark.Bounds))
+                  if (managerItem.Bounds.IntersectsWith(encryptMark.Bounds))
                   {
                      shouldApply = false;
                      break;
@@ -589,7 +589,7 @@ namespace ImageGear.ART
       /// <param name="drawHidden">Passed on to the drawing state of the marks.</param>
       /// <param name="selection">The current selection.</param>
       /// <param name="selectionIndex">The selection index, or -1 when none.</param>
-      internal override void RenderMarks(IImGearScrollableView pageView, ImGearPageDisplay pageDisplay, IDrawTarget dst, int offsetLeft, int offsetTop, int width, int height, bool drawHidden, System.Object selection, int selectionIndex)
+      internal void RenderMarks(IImGearScrollableView pageView, ImGearPageDisplay pageDisplay, IDrawTarget dst, int offsetLeft, int offsetTop, int width, int height, bool drawHidden, System.Object selection, int selectionIndex)
       {
          if (dst is DrawContext)
          {
@@ -718,7 +718,7 @@ namespace ImageGear.ART
       /// offset, while drawing goes to the new target. The update rectangle is copied and then
       /// offset so the caller's rectangle is left unchanged.
       /// </summary>
-      internal override void RenderMarksAtPoint(IImGearScrollableView pageView, ImGearPageDisplay pageDisplay, IDrawTarget dst, IDrawTarget oldDst, int offsetLeft, int offsetTop, bool drawHidden, System.Object selection, int selectionIndex, IImGearRectangle updateRect)
+      internal void RenderMarksAtPoint(IImGearScrollableView pageView, ImGearPageDisplay pageDisplay, IDrawTarget dst, IDrawTarget oldDst, int offsetLeft, int offsetTop, bool drawHidden, System.Object selection, int selectionIndex, IImGearRectangle updateRect)
       {
          if (dst is DrawContext && oldDst is DrawContext)
          {

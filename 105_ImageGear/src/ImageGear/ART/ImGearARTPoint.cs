@@ -50,8 +50,8 @@ namespace ImageGear.ART
             m_serializedMark.Width = rxpoint.Width;
             // Any nonzero Blend means full opacity; otherwise Opacity keeps the value
             // CreateXmlPointMark gave it.
-            if (rxpoint.Blend != 0)
-                m_serializedMark.Opacity = MarkData.OpacityFull;
+            if (rxpoint.Opacity != 0)
+                m_serializedMark.Opacity = MarkData.HighlighterOpacity;
         }
 
 		/// <summary>
@@ -320,7 +320,7 @@ namespace ImageGear.ART
 			// Any opacity below 255 is saved as Blend 1, and on load a nonzero Blend gives full
 			// opacity, so partial opacity does not survive the round trip.
 			if (Opacity < 255)
-				rxpoint.Blend = 1;
+				rxpoint.Opacity = 1;
 		}
 
 		internal ImGearARTPointXML GetXmlPoint()
@@ -340,8 +340,8 @@ namespace ImageGear.ART
 		internal override void Draw(ViewState view, Graphics renderingSurface)
 		{
 			ImGearPoint imageLocation = new ImGearPoint(X, Y);
-			Point windowLocation = view.Owner.ConvertToWindow(imageLocation);
-			float width = view.Owner.ConvertLengthToWindow(Width);
+			Point windowLocation = view.Owner.ToScreenPoint(imageLocation);
+			float width = view.Owner.ToPixelLength(Width);
 			if (Color != null)
 			{
 				// The stored opacity is passed to the view so the outline colour reflects it.

@@ -344,7 +344,7 @@ namespace ImageGear.ART
 
             if (index + count > NumberOfPoints)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.eiOUTOFRANGE, StringTable.GetString(2000));
+                ImGearException.ThrowError(ImGearErrorCodes.VALUE_OUT_OF_RANGE, StringTable.GetString(2000));
             }
 
             int newNumberOfPoints = NumberOfPoints - count;
@@ -779,7 +779,7 @@ namespace ImageGear.ART
             {
                 if (this.ParentGroup == null || this.ParentGroup.ParentPage == null)
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.eiOBJECT, StringTable.GetString(5640));
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_TYPE, StringTable.GetString(5640));
                 }
 
                 IImGearResolution resolution = null;
@@ -788,7 +788,7 @@ namespace ImageGear.ART
                     resolution = this.ParentGroup.ParentPage.Resolution;
                     if (resolution == null)
                     {
-                        ImGearException.ThrowError(ImGearErrorCodes.eiUNKNOWNRESOLUTION, StringTable.GetString(927));
+                        ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, StringTable.GetString(927));
                     }
                 }
 
@@ -802,7 +802,7 @@ namespace ImageGear.ART
             {
                 if (this.ParentGroup == null || this.ParentGroup.ParentPage == null)
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.eiOBJECT, StringTable.GetString(5640));
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_TYPE, StringTable.GetString(5640));
                 }
 
                 // Different X and Y scales cannot be expressed as one known unit, so the result is
@@ -819,7 +819,7 @@ namespace ImageGear.ART
                     IImGearResolution resolution = this.ParentGroup.ParentPage.Resolution;
                     if (resolution == null)
                     {
-                        ImGearException.ThrowError(ImGearErrorCodes.eiUNKNOWNRESOLUTION, StringTable.GetString(927));
+                        ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, StringTable.GetString(927));
                     }
 
                     ScaleCalibration calibration = new ScaleCalibration();
@@ -840,7 +840,7 @@ namespace ImageGear.ART
             {
                 if (this.ParentGroup == null || this.ParentGroup.ParentPage == null)
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.eiOBJECT, StringTable.GetString(5737));
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_TYPE, StringTable.GetString(5737));
                 }
 
                 ApplyMeasurementUnit(value, this.ParentGroup.ParentPage.AspectKind);
@@ -1147,7 +1147,7 @@ namespace ImageGear.ART
                 destPoints[i + 1] = PointOffset(clientData.Owner, offset, pt2);
             }
 
-            float penWidthInInch = clientData.Owner.V(Width);
+            float penWidthInInch = clientData.Owner.ToPixelLength(Width);
             // The tick width is about half the pen width plus one, and never less than 1. Example:
             // a pen width of 5 gives 3.
             int horizCapSize = (int) Math.Max(1.0f, (penWidthInInch + 1.0f) / 2.0f);
@@ -1195,14 +1195,14 @@ namespace ImageGear.ART
             // In legacy mode the tick length is used as raw device pixels. Otherwise it goes
             // through the view's size conversion V, so ticks scale with zoom.
             DrawLineHead(bitmapGraphics, rulerPen, horizCapSize, points,
-                     (legacyRulerAppearanceModeEnabled ? StartLineLength : clientData.Owner.V(StartLineLength)));
+                     (legacyRulerAppearanceModeEnabled ? StartLineLength : clientData.Owner.ToPixelLength(StartLineLength)));
 
             points[0].X = destPoints[destPoints.Length - 1].X;
             points[0].Y = destPoints[destPoints.Length - 1].Y;
             points[1].X = destPoints[destPoints.Length - 2].X;
             points[1].Y = destPoints[destPoints.Length - 2].Y;
             DrawLineHead (bitmapGraphics, rulerPen, horizCapSize, points,
-                     (legacyRulerAppearanceModeEnabled ? EndLineLength : clientData.Owner.V(EndLineLength)));
+                     (legacyRulerAppearanceModeEnabled ? EndLineLength : clientData.Owner.ToPixelLength(EndLineLength)));
 
             // The label anchor is placed 5 units below and to the right of the start or end point,
             // chosen by how the first and last points are arranged.
@@ -1257,7 +1257,7 @@ namespace ImageGear.ART
                 StringFormat format = new StringFormat(StringFormat.GenericDefault);
                 format.Alignment = StringAlignment.Near;
                 format.LineAlignment = StringAlignment.Near;
-                Font textFont = clientData.Owner.O(P_ImGearARTPolyRulerXML.Font);
+                Font textFont = clientData.Owner.ScaleFont(P_ImGearARTPolyRulerXML.Font);
                 SolidBrush brush = new SolidBrush(brushColor);
 
                 string lengthString;
@@ -1278,7 +1278,7 @@ namespace ImageGear.ART
 
                 // The offset keeps the rotated text bitmap's origin at the anchor. Width and
                 // height are swapped for the 90-degree orientations.
-                SizeF offsetSize = CalculateTransparentTextOrientationOffset(sizeArea, clientData.Owner.AB);
+                SizeF offsetSize = CalculateTransparentTextOrientationOffset(sizeArea, clientData.Owner.Orientation);
                 textPoint.X += (int)Math.Round(offsetSize.Width);
                 textPoint.Y += (int)Math.Round(offsetSize.Height);
 
@@ -1295,7 +1295,7 @@ namespace ImageGear.ART
 
                 // For rotated orientations the final image width and height are swapped, because
                 // RotateFlip turns the text bitmap.
-                if (ImGearPageDisplay.ZB(clientData.Owner.AB))
+                if (ImGearPageDisplay.ZB(clientData.Owner.Orientation))
                 {
                     finalImageW = textImageRectangle.Height;
                     finalImageH = textImageRectangle.Width;
@@ -1309,7 +1309,7 @@ namespace ImageGear.ART
                 adjGraphics.TextRenderingHint = TextRenderingHint.AntiAlias;
                 adjGraphics.DrawString(lengthString, textFont, brush, 0, 0, format);
 
-                RotateFlipType flipType = ImGearPageDisplay.AC(clientData.Owner.AB);
+                RotateFlipType flipType = ImGearPageDisplay.AC(clientData.Owner.Orientation);
 
                 //flip the text image
                 textBitmap.RotateFlip(flipType);
@@ -1348,10 +1348,10 @@ namespace ImageGear.ART
                 maxY = (P_Point.Y > maxY ? P_Point.Y : maxY);
             }
 
-            Point pt = data.Owner.T(new ImGearPoint(minX, minY));
+            Point pt = data.Owner.ToScreenPoint(new ImGearPoint(minX, minY));
             minX = pt.X;
             minY = pt.Y;
-            pt = data.Owner.T(new ImGearPoint(maxX, maxY));
+            pt = data.Owner.ToScreenPoint(new ImGearPoint(maxX, maxY));
             maxX = pt.X;
             maxY = pt.Y;
 
@@ -1371,7 +1371,7 @@ namespace ImageGear.ART
 
             // We need to make an area to draw into that is big enough for the line.
             // Height of the area = Line width * 2
-            int linelengthh = (data.Owner.V(Width) * 2);
+            int linelengthh = (data.Owner.ToPixelLength(Width) * 2);
             minX = Math.Max(0, (minX - linelengthh));
             minY = Math.Max(0, (minY - linelengthh));
             maxX += linelengthh;
@@ -1379,7 +1379,7 @@ namespace ImageGear.ART
 
             if (IsLabelVisible == true)
             {
-                Font textFont = data.Owner.O(P_ImGearARTPolyRulerXML.Font);
+                Font textFont = data.Owner.ScaleFont(P_ImGearARTPolyRulerXML.Font);
                 // int.MaxValue plus the decimal places is used as a worst-case width, so the
                 // bitmap stays large enough whatever length is shown.
                 string lengthString = int.MaxValue.ToString(CultureInfo.InvariantCulture) + ".";
@@ -1398,7 +1398,7 @@ namespace ImageGear.ART
                 RectangleF textImageRect = ImGearARTMark.InflateForDpi(new RectangleF(0, 0, sizeArea.Width, sizeArea.Height), g);
 
                 Rectangle textRect;
-                if (ImGearPageDisplay.ZB(data.Owner.AB))
+                if (ImGearPageDisplay.ZB(data.Owner.Orientation))
                 {
                     textRect = new Rectangle(0, 0, (int)textImageRect.Height, (int)textImageRect.Width);
                 }
@@ -1407,7 +1407,7 @@ namespace ImageGear.ART
                     textRect = new Rectangle(0, 0, (int)textImageRect.Width, (int)textImageRect.Height);
                 }
 
-                SizeF transOffset = CalculateTransparentTextOrientationOffset(sizeArea, data.Owner.AB);
+                SizeF transOffset = CalculateTransparentTextOrientationOffset(sizeArea, data.Owner.Orientation);
                 int adjustmentW = (int)Math.Round(transOffset.Width);
                 int adjustmentH = (int)Math.Round(transOffset.Height);
 
@@ -1438,7 +1438,7 @@ namespace ImageGear.ART
 
         private static Point PointOffset(ViewTransform transform, Point offset, ImGearPoint point)
         {
-            Point pt = transform.T(point);
+            Point pt = transform.ToScreenPoint(point);
             pt.X -= offset.X;
             pt.Y -= offset.Y;
             return pt;
@@ -1535,7 +1535,7 @@ namespace ImageGear.ART
         {
             if (visitor != null)
             {
-                visitor.H(this, mark, converter);
+                visitor.Visit(this, mark, converter);
             }
         }
 
@@ -1581,7 +1581,7 @@ namespace ImageGear.ART
             IImGearResolution resolution = this.ParentGroup.ParentPage.Resolution;
             if (resolution == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.eiUNKNOWNRESOLUTION, StringTable.GetString(927));
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, StringTable.GetString(927));
             }
 
             ScaleCalibration calibration = new ScaleCalibration();
@@ -1614,7 +1614,7 @@ namespace ImageGear.ART
         {
             if (ImGearARTPage.Defaults != null)
             {
-                return ImGearARTPage.Defaults.I(this, fedPoint, mark, converter, fSelectionForClick);
+                return ImGearARTPage.Defaults.HitTest(this, fedPoint, mark, converter, fSelectionForClick);
             }
 
             return ImGearARTMarkHitTest.OUTSIDE;
@@ -1672,7 +1672,7 @@ namespace ImageGear.ART
                 newResolution.XNumerator = 300;
                 newResolution.YNumerator = 300;
                 newResolution.XDenominator = newResolution.YDenominator = 1;
-                newResolution.Units = ImGearResolutionUnits.INCH;
+                newResolution.Units = ImGearResolutionUnits.INCHES;
             }
 
             return newResolution;

@@ -48,7 +48,7 @@ namespace ImageGear.ART
         {
             // The legacy bounds are stored first, and the point array starts with two default
             // points. This covers a mark whose data holds no point list.
-            xml.Bounds = ArtPageConverter.XmlRectFromRectangle(mark.NB);
+            xml.Bounds = ArtPageConverter.XmlRectFromRectangle(mark.Bounds);
 
             xml.Points = new ImGearARTXMLpoint[2];
             xml.Points[0] = ArtPageConverter.CreateXmlPoint();
@@ -57,13 +57,13 @@ namespace ImageGear.ART
             // The legacy record has a single color field. A filled polygon reads it as the fill,
             // and a hollow one reads it as the border color, with U as the width and V as the
             // style.
-            switch ((ImGearARTMarkType)mark.F)
+            switch ((ImGearARTMarkType)mark.Type)
             {
                 case ImGearARTMarkType.FILLED_POLYGON:
-                    FillColor = mark.LB;
+                    FillColor = mark.Color;
                     break;
                 case ImGearARTMarkType.HOLLOW_POLYGON:
-                    xml.Border = ArtPageConverter.CreateXmlLineStyled(mark.U, mark.V, mark.LB);
+                    xml.Border = ArtPageConverter.CreateXmlLineStyled(mark.Width, mark.Style, mark.Color);
                     break;
             }
 
@@ -71,14 +71,14 @@ namespace ImageGear.ART
             // sets Opacity to the shared MarkData.EB value.
             if (IsLegacyAppearanceModeEnabled)
             {
-                IsHighlighter = mark.S != 0;
+                IsHighlighter = mark.Opacity != 0;
             }
-            else if (mark.S != 0)
+            else if (mark.Opacity != 0)
             {
-                Opacity = MarkData.EB;
+                Opacity = MarkData.HighlighterOpacity;
             }
 
-            foreach (NamedValue value in mark.CB)
+            foreach (NamedValue value in mark.Values)
             {
                 object data = value.Value;
                 if (data is PointList2)
@@ -88,7 +88,7 @@ namespace ImageGear.ART
                     // they are shifted back to page coordinates here. SaveData applies the reverse
                     // shift.
                     xml.Points = new ImGearARTXMLpoint[pointList.Count];
-                    ImGearRectangle bounds = mark.NB;
+                    ImGearRectangle bounds = mark.Bounds;
                     for (int i = 0; i < pointList.Count; ++i)
                     {
                         ImGearPoint point = pointList.Points[i];
@@ -669,21 +669,21 @@ namespace ImageGear.ART
         internal override void SaveData(MarkData mark)
         {
             // Copy the bounds
-            mark.NB = ArtPageConverter.RectangleFromXml(xml.Bounds);
+            mark.Bounds = ArtPageConverter.RectangleFromXml(xml.Bounds);
 
             // Copy the Border information
             if (this.Border != null)
             {
                 // When both a border and a fill are present, the fill color written next replaces
                 // the border color in the single LB field.
-                mark.LB = new ImGearRGBQuad(this.Border.Color);
-                mark.U = this.Border.Width;
-                mark.V = (int)this.Border.Style;
+                mark.Color = new ImGearRGBQuad(this.Border.Color);
+                mark.Width = this.Border.Width;
+                mark.Style = (int)this.Border.Style;
             }
 
             // Copy the fill information
             if (FillColor != null)
-                mark.LB = new ImGearRGBQuad(FillColor);
+                mark.Color = new ImGearRGBQuad(FillColor);
 
             // Outside legacy mode, S is set only when Opacity is below 255. Opacity 255 leaves S
             // at whatever value the record already had. In legacy mode S always mirrors the
@@ -691,11 +691,11 @@ namespace ImageGear.ART
             if (!IsLegacyAppearanceModeEnabled)
             {
                 if (this.Opacity < 255)
-                    mark.S = 1;
+                    mark.Opacity = 1;
             }
             else
             {
-                mark.S = IsHighlighter
+                mark.Opacity = IsHighlighter
                              ? 1
                              : 0;
             }
@@ -711,7 +711,7 @@ namespace ImageGear.ART
                 hmemory.Points[i] = GetPoint(i);
                 (hmemory.Points[i]).Offset(-(bounds.Left), -(bounds.Top));
             }
-            mark.FB(StringTable.GetString(565), hmemory);
+            mark.AddValue(StringTable.GetString(565), hmemory);
         }
 
         internal ImGearARTPolygonXML GetXml()
@@ -831,7 +831,7 @@ namespace ImageGear.ART
                     {
                         // The border width is converted through the view transform, so the stroke
                         // scales with zoom.
-                        float width = displayParams.Owner.V(this.Border.Width);
+                        float width = displayParams.Owner.ToPixelLength(this.Border.Width);
                         Color colorBorder = displayParams.ResolveColor(255, (int)this.Border.Color.Red,
                             (int)this.Border.Color.Green, (int)this.Border.Color.Blue);
                         Pen pen = new Pen(colorBorder, width);
@@ -861,7 +861,7 @@ namespace ImageGear.ART
             Point[] points = new Point[this.SelectionPoints.Count];
             for (int i = 0; i < this.SelectionPoints.Count; ++i)
             {
-                points[i] = displayParams.Owner.T(this.SelectionPoints[i]);
+                points[i] = displayParams.Owner.ToScreenPoint(this.SelectionPoints[i]);
             }
             // The loop starts again at index 0, which only repeats the seed comparison and leaves
             // the result unchanged. An empty point list would fail at points[0].
@@ -879,7 +879,7 @@ namespace ImageGear.ART
             if (this.Border != null)
             {
                 if (this.Border.Width > 0)
-                    xWidthBorder = displayParams.Owner.V(this.Border.Width);
+                    xWidthBorder = displayParams.Owner.ToPixelLength(this.Border.Width);
             }
             // Each side is padded by three border widths, which leaves room for caps and joins
             // that stick out past the vertices. For example, with xWidthBorder 2, x values from 10
@@ -899,7 +899,7 @@ namespace ImageGear.ART
         /// </summary>
         private static Point ImageScaleToScreen(ViewTransform scaler, Point deltaPoint, ImGearPoint point)
         {
-            Point returnImGearPoint = scaler.T(point);
+            Point returnImGearPoint = scaler.ToScreenPoint(point);
 
             returnImGearPoint.X = returnImGearPoint.X - deltaPoint.X;
             returnImGearPoint.Y = returnImGearPoint.Y - deltaPoint.Y;
@@ -910,7 +910,7 @@ namespace ImageGear.ART
         internal override void Draw(MarkVisitor visitor, MarkBase markBase, UnitConverter converter)
         {
             if (visitor != null)
-                visitor.H(this, markBase, converter);
+                visitor.Visit(this, markBase, converter);
         }
 
         internal override void InitializeType(ImGearARTMarkType newType)
@@ -956,7 +956,7 @@ namespace ImageGear.ART
         {
             // Hit testing needs the page defaults. Without them every point counts as outside.
             if (ImGearARTPage.Defaults != null)
-                return ImGearARTPage.Defaults.I(this, imageLocation,
+                return ImGearARTPage.Defaults.HitTest(this, imageLocation,
                     markBase, converter, hitThreshholdInScreenSpace);
             
             return ImGearARTMarkHitTest.OUTSIDE;

@@ -100,8 +100,8 @@ namespace ImageGear.ART
             m_polyline.Points[1] = ArtPageConverter.CreateXmlPoint();
 
             // The arrowhead fill color follows the pen color.
-            Color = HeadFillColor = xml.Pen;
-            Width = xml.Size;
+            Color = HeadFillColor = xml.Color;
+            Width = xml.Width;
             Style = (ImGearARTPenStyle)(xml.Style);
 
             ImGearRectangle bounds = xml.Bounds;
@@ -111,16 +111,16 @@ namespace ImageGear.ART
             {
                 CapStyle = ImGearARTCapStyle.Round;
                 JoinStyle = ImGearARTJoinStyle.Round;
-                IsHighlighter = (xml.Highlighter != 0);                
+                IsHighlighter = (xml.Opacity != 0);                
             }
             else
             {
-                if (xml.Highlighter != 0)
+                if (xml.Opacity != 0)
                 {
-                    Opacity = MarkData.DEFAULT_HIGHLIGHTER_OPACITY;
+                    Opacity = MarkData.HighlighterOpacity;
                 }                
             }
-            foreach (NamedValue component in xml.Components)
+            foreach (NamedValue component in xml.Values)
             {
                 if (component.Value is PointList2)
                 {
@@ -1110,8 +1110,8 @@ namespace ImageGear.ART
         internal override void SaveData(MarkData ctx)
         {
             ctx.Bounds = ArtPageConverter.RectangleFromXml(m_polyline.Bounds);
-            ctx.Pen = new ImGearRGBQuad(this.Color);
-            ctx.Size = this.Width;
+            ctx.Color = new ImGearRGBQuad(this.Color);
+            ctx.Width = this.Width;
             ctx.Style = (int)this.Style;
 
             if (!IsLegacyAppearanceModeEnabled)
@@ -1120,12 +1120,12 @@ namespace ImageGear.ART
                 // opacity leaves the flag as it was.
                 if (Opacity < 255)
                 {
-                    ctx.Highlighter = 1;
+                    ctx.Opacity = 1;
                 }
             }
             else
             {
-                ctx.Highlighter = (IsHighlighter) ? 1 : 0;
+                ctx.Opacity = (IsHighlighter) ? 1 : 0;
             }
 
             // Points are saved relative to the top-left of the current bounds. The MarkData
@@ -1139,7 +1139,7 @@ namespace ImageGear.ART
                 event_points.Points[i].Offset(-bounds.Left, -bounds.Top);
             }
 
-            ctx.AddComponent(ImGearARTConstants.EVENT_COMP_POINTS, event_points);
+            ctx.AddValue(ImGearARTConstants.EVENT_COMP_POINTS, event_points);
         }
 
         internal ImGearARTPolylineXML GetXml()
@@ -1250,7 +1250,7 @@ namespace ImageGear.ART
         {
             // The pen width is converted from image units into view units, so strokes scale with
             // zoom.
-            float penSize = (ctx.Owner.GeometryTransform(Width));
+            float penSize = (ctx.Owner.ToPixelLength(Width));
             Pen penLine = null;
 
             Color colLine = System.Drawing.Color.Black;
@@ -1432,7 +1432,7 @@ namespace ImageGear.ART
 
             for (int i = 1; i < this.SelectionPoints.Count - 1; ++i)
             {
-                pts[5 + i] = ctx.Owner.Convert(this.SelectionPoints[i]);
+                pts[5 + i] = ctx.Owner.ToScreenPoint(this.SelectionPoints[i]);
             }
 
             int l = pts[0].X;
@@ -1449,7 +1449,7 @@ namespace ImageGear.ART
                 b = Math.Max(b, pts[i].Y);
             }
 
-            int pen_size = ctx.Owner.GeometryTransform(Width);
+            int pen_size = ctx.Owner.ToPixelLength(Width);
 
             // Adjust for the pen size.
             l = l - 3 * pen_size;
@@ -1468,7 +1468,7 @@ namespace ImageGear.ART
         /// </summary>
         private static Point Map(ViewTransform transform, Point offset, ImGearPoint point)
         {
-            Point pt = transform.Convert(point);
+            Point pt = transform.ToScreenPoint(point);
             pt.X -= offset.X;
             pt.Y -= offset.Y;
 
@@ -1483,7 +1483,7 @@ namespace ImageGear.ART
         {
             if (callback != null)
             {
-                callback.PolylineAction(this, motion, dcr);
+                callback.Visit(this, motion, dcr);
             }
         }
 
@@ -1491,7 +1491,7 @@ namespace ImageGear.ART
         {
             if (ImGearARTPage.Defaults != null)
             {
-                return ImGearARTPage.Defaults.InternalPolylineHitTest(this, pt, motion, dcr, isState);
+                return ImGearARTPage.Defaults.HitTest(this, pt, motion, dcr, isState);
             }
             else
             {

@@ -54,19 +54,19 @@ namespace ImageGear.ART
 
         internal override void SaveData(MarkData data)
         {
-            data.NB = ArtPageConverter.RectangleFromXml(m_xml.Bounds);
-            data.LB = new ImGearRGBQuad(TextColor);
+            data.Bounds = ArtPageConverter.RectangleFromXml(m_xml.Bounds);
+            data.Color = new ImGearRGBQuad(TextColor);
             if (Border != null)
             {
-                data.U = Border.Width;
-                data.V = (int)Border.Style;
+                data.Width = Border.Width;
+                data.Style = (int)Border.Style;
             }
             if (Opacity < 255)
-                data.S = 1;
+                data.Opacity = 1;
             ArtPageConverter.ApplyFontToLogFont(m_xml.Font, data);
-            RtfData rtfData = new RtfData();
-            rtfData.LB = Text;
-            data.FB(StringTable.GetString(754), rtfData);
+            ByteBlockText rtfData = new ByteBlockText();
+            rtfData.Text = Text;
+            data.AddValue(StringTable.GetString(754), rtfData);
         }
  
         internal ImGearARTPopupTextXML GetXml() 
@@ -106,7 +106,7 @@ namespace ImageGear.ART
 		internal override void Draw(ViewState state, Graphics graphics)
 		{
 			ImGearRectangle rect = new ImGearRectangle(Bounds);
-			state.Owner.R(rect);
+			state.Owner.ToScreenRectangle(rect);
  
             if (state.RasterPage != null)
             {
@@ -118,7 +118,7 @@ namespace ImageGear.ART
             else
                 m_pageDisplay = null; 
 
-			Point center = state.Owner.T(new ImGearPoint(Bounds.Left + AnchorX, Bounds.Top + AnchorY));
+			Point center = state.Owner.ToScreenPoint(new ImGearPoint(Bounds.Left + AnchorX, Bounds.Top + AnchorY));
 
             if (m_pageDisplay != null)
             {
@@ -182,7 +182,7 @@ namespace ImageGear.ART
 		internal override void Draw(MarkVisitor visitor, MarkBase markBase, UnitConverter converter)
 		{
 			if (visitor != null)
-                visitor.H(this, markBase, converter, ref m_pageDisplay);
+                visitor.Visit(this, markBase, converter, ref m_pageDisplay);
 		}
 
  
@@ -190,20 +190,20 @@ namespace ImageGear.ART
 		{
 			MarkVisitor visitor = ImGearARTPage.Defaults; 
 			if (visitor != null)
-				return visitor.I(this, testPoint, markBase, converter, forceSelection);
+				return visitor.HitTest(this, testPoint, markBase, converter, forceSelection);
 			return ImGearARTMarkHitTest.OUTSIDE;
 		}
 
 		internal override ImGearARTMarkHitTest HitTestByRendering(ImGearPoint testPoint, ViewState state, bool forceSelection)
 		{
-            Point center = state.Owner.T(new ImGearPoint(X + AnchorX, Y + AnchorY));
+            Point center = state.Owner.ToScreenPoint(new ImGearPoint(X + AnchorX, Y + AnchorY));
             IImGearSize arstSize = GetDisplaySize();
             ImGearRectangle arstRect = new ImGearRectangle(
                 center.X - arstSize.cX / 2,
                 center.Y - arstSize.cY / 2,
                 arstSize.cX,
                 arstSize.cY);
-            Rectangle rect = state.Owner.R(Bounds);
+            Rectangle rect = state.Owner.ToScreenRectangle(Bounds);
             
             Point pointTest = new Point(testPoint.X, testPoint.Y);
             if (arstRect.Contains(testPoint))

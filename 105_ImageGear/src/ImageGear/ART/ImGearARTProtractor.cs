@@ -25,14 +25,14 @@ namespace ImageGear.ART
 			this.StartPoint = new ImageGear.Core.ImGearPoint(this.protractorXml.Bounds.X, this.protractorXml.Bounds.Y);
 			this.HeadPoint = this.StartPoint;
 			this.EndPoint = this.StartPoint;
-			this.Width = markData.LineWidth;
-			this.Style = (ImGearARTPenStyle) markData.LineStyle;
+			this.Width = markData.Width;
+			this.Style = (ImGearARTPenStyle) markData.Style;
 			
 			// Any nonzero legacy flag counts as transparent, mirroring SaveData, which writes flag
 			// 1 when Opacity < 255.
-			if (markData.Flags != 0)
+			if (markData.Opacity != 0)
 			{
-				this.Opacity = AnnotationConversion.MarkData.TransparentOpacity;
+				this.Opacity = AnnotationConversion.MarkData.HighlighterOpacity;
 			}
 			
 			if (this.IsLegacyAppearanceModeEnabled)
@@ -41,7 +41,7 @@ namespace ImageGear.ART
 				this.JoinStyle = ImGearARTJoinStyle.Round;
 			}
 			
-			foreach (AnnotationConversion.NamedValue snapshot in markData.NamedBlocks)
+			foreach (AnnotationConversion.NamedValue snapshot in markData.Values)
 			{
 				if (snapshot.Value is AnnotationConversion.ThreePointBlock)
 				{
@@ -618,11 +618,11 @@ namespace ImageGear.ART
 		{
 			markData.Bounds = AnnotationConversion.ArtPageConverter.RectangleFromXml(this.protractorXml.Bounds);
 			markData.Color = new ImageGear.Core.ImGearRGBQuad(this.Color);
-			markData.LineWidth = this.Width;
-			markData.LineStyle = (int) this.Style;
+			markData.Width = this.Width;
+			markData.Style = (int) this.Style;
 			if (this.Opacity < 0xFF)
 			{
-				markData.Flags = 0x001;
+				markData.Opacity = 0x001;
 			}
 			// Points are written relative to the stored Bounds, the inverse of the legacy
 			// constructor. Bounds is taken from protractorXml, so Refresh must have updated it
@@ -640,7 +640,7 @@ namespace ImageGear.ART
 			oGEarARTProtractorData.Height = this.AspectDenominatorY;
 			oGEarARTProtractorData.OffsetX = this.ArcRadius;
 			oGEarARTProtractorData.Extra = this.Precision;
-			markData.AddNamedBlock(AnnotationConversion.StringTable.GetString(565), oGEarARTProtractorData);
+			markData.AddValue(AnnotationConversion.StringTable.GetString(565), oGEarARTProtractorData);
 			AnnotationConversion.ArtPageConverter.ApplyFontToLogFont(this.protractorXml.Font, markData);
 		}
 		
@@ -706,7 +706,7 @@ namespace ImageGear.ART
 			System.Drawing.Point startPoint = ToLocalPoint(state.Owner, origin, tempStartPoint);
 			System.Drawing.Point headPoint = ToLocalPoint(state.Owner, origin, tempHeadPoint);
 			System.Drawing.Point endPoint = ToLocalPoint(state.Owner, origin, tempEndPoint);
-			float tempWidth = state.Owner.ScaleToDevice(this.Width);
+			float tempWidth = state.Owner.ToPixelLength(this.Width);
 			System.Drawing.Color tempColor = state.ResolveColor(0xFF, this.Color.Red, this.Color.Green, this.Color.Blue);
 			System.Drawing.Pen tempPen = new System.Drawing.Pen(tempColor, tempWidth);
 			ImGearARTBorder.ApplyDashStyle(tempPen, this.Style);
@@ -760,7 +760,7 @@ namespace ImageGear.ART
 				System.Drawing.StringFormat stringFormat = System.Drawing.StringFormat.GenericDefault;
 				stringFormat.Alignment = System.Drawing.StringAlignment.Near;
 				stringFormat.LineAlignment = System.Drawing.StringAlignment.Near;
-				System.Drawing.Font scaledFont = state.Owner.CreateScaledFont(this.protractorXml.Font);
+				System.Drawing.Font scaledFont = state.Owner.ScaleFont(this.protractorXml.Font);
 				System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(tempColor);
 				System.String strPrecision = AnnotationConversion.StringTable.GetString(582);
 				// Min caps the label at 10 decimal places. A negative Precision makes the loop run
@@ -823,7 +823,7 @@ namespace ImageGear.ART
 					// In legacy appearance mode, the diameter is ArcRadius scaled by the larger
 					// graphics DPI over the source DPI and is not clamped by the side lengths.
 					// Otherwise it is twice the clamped radius, scaled to the device.
-					int arcDiam = this.IsLegacyAppearanceModeEnabled ? (int) (this.ArcRadius * System.Math.Max(graphics.DpiX, graphics.DpiY) / AnnotationConversion.UnitConverter.SourceDpi): state.Owner.ScaleToDevice(2 * (int) System.Math.Round(arcSide));
+					int arcDiam = this.IsLegacyAppearanceModeEnabled ? (int) (this.ArcRadius * System.Math.Max(graphics.DpiX, graphics.DpiY) / AnnotationConversion.UnitConverter.SourceDpi): state.Owner.ToPixelLength(2 * (int) System.Math.Round(arcSide));
 					graphics.DrawArc(tempPen, (float) (transTemp.X - arcDiam / 2), (float) (transTemp.Y - arcDiam / 2), (float) arcDiam, (float) arcDiam, (float) arcAngles.Key, (float) arcAngles.Value);
 				}
 			}
@@ -855,14 +855,14 @@ namespace ImageGear.ART
 			}
 			// The margin covers the pen width and the arc. It is doubled as slack and scaled to
 			// the device. Left and top are clamped at 0, so the bitmap origin never goes negative.
-			int offSet = state.Owner.ScaleToDevice(this.Width + this.ArcRadius) * 2;
+			int offSet = state.Owner.ToPixelLength(this.Width + this.ArcRadius) * 2;
 			left = System.Math.Max(0, left - offSet);
 			top = System.Math.Max(0, top - offSet);
 			right += offSet;
 			bottom += offSet;
 			if (this.IsLabelVisible)
 			{
-				System.Drawing.Font scaledFont = state.Owner.CreateScaledFont(this.protractorXml.Font);
+				System.Drawing.Font scaledFont = state.Owner.ScaleFont(this.protractorXml.Font);
 				System.String strPrecision = AnnotationConversion.StringTable.GetString(599);
 				// The same decimal count as the drawn label, clamped to 0..10. GetString(599) is
 				// measured as a sample, so the reserved label area follows Precision.
@@ -901,7 +901,7 @@ namespace ImageGear.ART
 		
 		private static System.Drawing.Point ToLocalPoint(AnnotationConversion.ViewTransform transform, System.Drawing.Point origin, ImageGear.Core.ImGearPoint point)
 		{
-			System.Drawing.Point result = transform.ToDevicePoint(point);
+			System.Drawing.Point result = transform.ToScreenPoint(point);
 			result.X = result.X - origin.X;
 			result.Y = result.Y - origin.Y;
 			return result;
@@ -943,7 +943,7 @@ namespace ImageGear.ART
 		{
 			if (visitor != null)
 			{
-				visitor.VisitProtractor(this, target, converter);
+				visitor.Visit(this, target, converter);
 			}
 		}
 		
@@ -989,9 +989,9 @@ namespace ImageGear.ART
 			ImageGear.Core.ImGearPoint tempStartPoint = this.StartPoint;
 			ImageGear.Core.ImGearPoint tempHeadPoint = this.HeadPoint;
 			ImageGear.Core.ImGearPoint tempEndPoint = this.EndPoint;
-			double[] tempStart = toVector(transform.ToDevicePoint(tempStartPoint));
-			double[] tempHead = toVector(transform.ToDevicePoint(tempHeadPoint));
-			double[] tempEnd = toVector(transform.ToDevicePoint(tempEndPoint));
+			double[] tempStart = toVector(transform.ToScreenPoint(tempStartPoint));
+			double[] tempHead = toVector(transform.ToScreenPoint(tempHeadPoint));
+			double[] tempEnd = toVector(transform.ToScreenPoint(tempEndPoint));
 			double[] tempVector1 = subtract(tempStart, tempHead);
 			double[] tempVector2 = subtract(tempEnd, tempHead);
 			double[] vectorX = new double[]{1, 0};

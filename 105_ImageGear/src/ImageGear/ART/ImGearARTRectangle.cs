@@ -37,28 +37,28 @@ namespace ImageGear.ART
         internal ImGearARTRectangle(MarkData data)
             : base(ImGearARTMarkType.RECTANGLE)
         {
-            markXml.Bounds = ArtPageConverter.XmlRectFromRectangle(data.NB);
+            markXml.Bounds = ArtPageConverter.XmlRectFromRectangle(data.Bounds);
 
             // Any other stored kind leaves both fill and border unset. Only the bounds and the
             // opacity or highlighter flag are then applied.
-            switch ((ImGearARTMarkType)data.F)
+            switch ((ImGearARTMarkType)data.Type)
             {
                 case ImGearARTMarkType.FILLED_RECTANGLE:
-                    FillColor = data.LB;
+                    FillColor = data.Color;
                     break;
 
                 case ImGearARTMarkType.HOLLOW_RECTANGLE:
                     // Only the hollow kind produces a border. Its width, style and colour come
                     // from the stored data.
-                    markXml.Border = ArtPageConverter.CreateXmlLineStyled(data.U, data.V, data.LB);
+                    markXml.Border = ArtPageConverter.CreateXmlLineStyled(data.Width, data.Style, data.Color);
                     break;
 
                 case ImGearARTMarkType.REDACTION:
-                    FillColor = data.LB;
+                    FillColor = data.Color;
                     break;
 
                 case ImGearARTMarkType.HIGHLIGHTER:
-                    FillColor = data.LB;
+                    FillColor = data.Color;
                     break;
             }
 
@@ -66,13 +66,13 @@ namespace ImageGear.ART
             // reduced opacity, set to the shared default value.
             if (IsLegacyAppearanceModeEnabled)
             {
-                IsHighlighter = (data.S != 0);
+                IsHighlighter = (data.Opacity != 0);
             }
             else
             {
-                if (data.S != 0)
+                if (data.Opacity != 0)
                 {
-                    Opacity = MarkData.EB;
+                    Opacity = MarkData.HighlighterOpacity;
                 }
             }
         }
@@ -447,21 +447,21 @@ namespace ImageGear.ART
 
         internal override void SaveData(MarkData data)
         {
-            data.NB = ArtPageConverter.RectangleFromXml(markXml.Bounds);
+            data.Bounds = ArtPageConverter.RectangleFromXml(markXml.Bounds);
             // Border is re-read on each access, so each line here builds another wrapper over the
             // same record.
             if (Border != null)
             {
-                data.LB = new ImGearRGBQuad(Border.Color);
-                data.U = Border.Width;
-                data.V = (int)Border.Style;
+                data.Color = new ImGearRGBQuad(Border.Color);
+                data.Width = Border.Width;
+                data.Style = (int)Border.Style;
             }
 
             // When a fill exists, its colour overwrites the border colour written just above,
             // because the older format keeps only one colour.
             if (FillColor != null)
             {
-                data.LB = new ImGearRGBQuad(FillColor);
+                data.Color = new ImGearRGBQuad(FillColor);
             }
 
             if (IsLegacyAppearanceModeEnabled == false)
@@ -470,12 +470,12 @@ namespace ImageGear.ART
                 // was passed in.
                 if (Opacity < 255)
                 {
-                    data.S = 1;
+                    data.Opacity = 1;
                 }
             }
             else
             {
-                data.S = (IsHighlighter) ? 1 : 0;
+                data.Opacity = (IsHighlighter) ? 1 : 0;
             }
         }
 
@@ -501,7 +501,7 @@ namespace ImageGear.ART
             {
                 if (Border.Color != null)
                 {
-                    earserSize = state.Owner.V(Border.Width);
+                    earserSize = state.Owner.ToPixelLength(Border.Width);
                 }   
             }
             
@@ -603,7 +603,7 @@ namespace ImageGear.ART
                 {
                     // The border width is converted to display units, so the stroke scales with
                     // the view.
-                    float Width = state.Owner.V(Border.Width);
+                    float Width = state.Owner.ToPixelLength(Border.Width);
                     Color borderColor = state.ResolveColor(
                         opacity,
                         Border.Color.Red,
@@ -619,17 +619,17 @@ namespace ImageGear.ART
 
         private Rectangle GetPaddedBounds(ViewState state)
         {
-            var rectangle = state.Owner.R(Bounds);
+            var rectangle = state.Owner.ToScreenRectangle(Bounds);
             // Padding is the border width, or 1 with no border, on every side. For example, a
             // 10×10 rectangle with a 2-unit border becomes 14×14 once converted.
             int tempWidth = (Border == null ? 1 : Border.Width);
-            tempWidth = state.Owner.V(tempWidth);
+            tempWidth = state.Owner.ToPixelLength(tempWidth);
             return new Rectangle(rectangle.Left - tempWidth, rectangle.Top - tempWidth, rectangle.Width + 2 * tempWidth, rectangle.Height + 2 * tempWidth);
         }
 
         private static Rectangle ToDisplayRectangle(ViewTransform transform, Point offset, ImGearRectangle rectangle)
         {
-            var rect = transform.R(rectangle);
+            var rect = transform.ToScreenRectangle(rectangle);
             rect.X = rect.X - offset.X;
             rect.Y = rect.Y - offset.Y;
             return rect;
@@ -639,7 +639,7 @@ namespace ImageGear.ART
         {
             if (visitor != null)
             {
-                visitor.H(this, mark, converter);
+                visitor.Visit(this, mark, converter);
             }
         }
 

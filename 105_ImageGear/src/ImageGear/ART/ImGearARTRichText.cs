@@ -62,18 +62,18 @@ namespace ImageGear.ART
         internal ImGearARTRichText(MarkData oldMark)
             : base(ImGearARTMarkType.RICH_TEXT)
         {
-            mRtControl.RtfXml.Bounds = ArtPageConverter.XmlRectFromRectangle(oldMark.MarkBounds);
+            mRtControl.RtfXml.Bounds = ArtPageConverter.XmlRectFromRectangle(oldMark.Bounds);
 
             // If several RTF children are present, each accepted one overwrites the last, so the
             // last valid one wins. Invalid ones are skipped.
-            foreach (NamedValue childData in oldMark.ChildData)
+            foreach (NamedValue childData in oldMark.Values)
             {
-                if (childData.Value is RtfData)
+                if (childData.Value is ByteBlockText)
                 {
-                    RtfData rtData = (RtfData)childData.Value;
+                    ByteBlockText rtData = (ByteBlockText)childData.Value;
                     try
                     {
-                        mRtControl.Rtf = rtData.Rtf;
+                        mRtControl.Text = rtData.Text;
                     }
                     catch (ArgumentException)
                     {
@@ -524,12 +524,12 @@ namespace ImageGear.ART
         {
             // Old-format saving keeps only the bounds and the RTF. Fill, border, opacity and
             // orientation are not written.
-            markData.MarkBounds = ArtPageConverter.RectangleFromXml(mRtControl.RtfXml.Bounds);
+            markData.Bounds = ArtPageConverter.RectangleFromXml(mRtControl.RtfXml.Bounds);
 
-            RtfData rt = new RtfData();
-            rt.Rtf = mRtControl.Rtf;
+            ByteBlockText rt = new ByteBlockText();
+            rt.Text = mRtControl.Text;
 
-            markData.AddChildData("RICH_TEXT", rt);
+            markData.AddValue("RICH_TEXT", rt);
         }
 
         internal ImGearARTRichTextXML GetXmlData()
@@ -599,7 +599,7 @@ namespace ImageGear.ART
             if (ImGearART.DisablePPM)
             {
                 // Apply zoom factor
-                float zoom = d.Handler.GetDeviceResolution().DpiX / IdentityCoordinateConverter.DefaultDpi;
+                float zoom = d.Handler.GetGraphics().DpiX / IdentityCoordinateConverter.DefaultDpi;
                 memRect.Width = d.Owner.ToPixelLength((int)(memRect.Width / zoom));
                 memRect.Height = d.Owner.ToPixelLength((int)(memRect.Height / zoom));
             }
@@ -1015,7 +1015,7 @@ namespace ImageGear.ART
             {
                 // The control throws ArgumentException for RTF it cannot parse. This is reported
                 // as an invalid parameter.
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidParam, "Invalid RTF: " + rtfString + ". Must be using ASCII encoding.");
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAM, "Invalid RTF: " + rtfString + ". Must be using ASCII encoding.");
             }
         }
     }

@@ -52,7 +52,7 @@ namespace ImageGear.ART
       // A zero flag means the ruler was saved fully opaque, so the default opacity stays in place.
       if (header.Opacity != 0)
       {
-        this.Opacity = MarkData.LatestOpacity;
+        this.Opacity = MarkData.HighlighterOpacity;
       }
 
       // In legacy mode, rulers get round caps by default. Other modes keep whatever cap style the
@@ -62,7 +62,7 @@ namespace ImageGear.ART
         this.CapStyle = ImGearARTCapStyle.Round;
       }
 
-      foreach (NamedValue element in header.Elements)
+      foreach (NamedValue element in header.Values)
       {
         if (element.Value is TwoPointBlock)
         {
@@ -90,9 +90,9 @@ namespace ImageGear.ART
           this.EndLineLength = parametersHeader.OffsetY;
           this.Precision = parametersHeader.Extra;
         }
-        else if (element.Value is RtfData)
+        else if (element.Value is ByteBlockText)
         {
-          RtfData rulerHeader = element.Value as RtfData;
+          ByteBlockText rulerHeader = element.Value as ByteBlockText;
           this.Label = rulerHeader.Text;
         }
       }
@@ -1125,14 +1125,14 @@ namespace ImageGear.ART
       parameters.OffsetX = this.StartLineLength;
       parameters.OffsetY = this.EndLineLength;
       parameters.Extra = this.Precision;
-      header.AddElement(StringTable.GetString(565), parameters);
+      header.AddValue(StringTable.GetString(565), parameters);
 
       ArtPageConverter.ApplyFontToLogFont(_rulerXML.Font, header);
 
       // store label
-      RtfData rulerHeader = new RtfData();
+      ByteBlockText rulerHeader = new ByteBlockText();
       rulerHeader.Text = this.Label;
-      header.AddElement(StringTable.GetString(754), rulerHeader);
+      header.AddValue(StringTable.GetString(754), rulerHeader);
     }
 
     internal ImGearARTRulerXML GetXml()
@@ -1213,7 +1213,7 @@ namespace ImageGear.ART
 
       // The pen width follows the zoom, so a width-2 ruler at 200% is drawn with a pen about 4
       // pixels wide.
-      float penWidth = state.Owner.ZoomX(this.Width);
+      float penWidth = state.Owner.ToPixelLength(this.Width);
       // dx is half the pen width rounded up, and at least 1. For example, a zoomed width of 5
       // gives 3 and a width of 0.5 gives 1. It is passed to GetArrowPoints as the offset for the
       // line ends.
@@ -1262,7 +1262,7 @@ namespace ImageGear.ART
       graphics.DrawLines(p, drawLine);
       // In legacy mode, tick lengths are in screen pixels and do not grow with zoom. Otherwise
       // they scale like the image.
-      int fineLineLength = _isLegacyAppearanceModeEnabled ? this.StartLineLength : state.Owner.ZoomX(this.StartLineLength);
+      int fineLineLength = _isLegacyAppearanceModeEnabled ? this.StartLineLength : state.Owner.ToPixelLength(this.StartLineLength);
       // Half the length goes to each side of the line, at plus and minus a right angle. A length
       // of 0 collapses the tick to a point, and an odd length loses one pixel to integer division;
       // for example, 7 gives 3 + 3.
@@ -1274,7 +1274,7 @@ namespace ImageGear.ART
       drawLine[0].X = rp1[0].X;
       drawLine[0].Y = rp1[0].Y;
       graphics.DrawLines(p, drawLine);
-      fineLineLength = _isLegacyAppearanceModeEnabled ? this.EndLineLength : state.Owner.ZoomX(this.EndLineLength);
+      fineLineLength = _isLegacyAppearanceModeEnabled ? this.EndLineLength : state.Owner.ToPixelLength(this.EndLineLength);
       halfLength = fineLineLength / 2;
       rp1 = ImGearARTLine.GetArrowPoints(p41, Math.PI / 2.0, 1, halfLength);
       drawLine[1].X = rp1[0].X;
@@ -1313,7 +1313,7 @@ namespace ImageGear.ART
         un1.Alignment = System.Drawing.StringAlignment.Near;
         un1.LineAlignment = System.Drawing.StringAlignment.Near;
 
-        Font font = state.Owner.ZoomFont(_rulerXML.Font);
+        Font font = state.Owner.ScaleFont(_rulerXML.Font);
         SolidBrush brush = new SolidBrush(color);
 
         string formatString = StringTable.GetString(582);
@@ -1338,7 +1338,7 @@ namespace ImageGear.ART
 
         // This shift keeps the text on the same side of the anchor after it is rotated for the
         // page orientation.
-        System.Drawing.SizeF offset = OffsetPositionForOrientation(bsize, state.Owner.PageOrientation);
+        System.Drawing.SizeF offset = OffsetPositionForOrientation(bsize, state.Owner.Orientation);
         textPos.X += (int)Math.Round(offset.Width);
         textPos.Y +=(int)Math.Round(offset.Height);
 
@@ -1355,7 +1355,7 @@ namespace ImageGear.ART
         float tmpW;
         float tmpH;
 
-        if (ImGearPageDisplay.DimensionsSwapped(state.Owner.PageOrientation))
+        if (ImGearPageDisplay.DimensionsSwapped(state.Owner.Orientation))
         {
           tmpW = leftTopCorner.Height;
           tmpH = leftTopCorner.Width;
@@ -1369,7 +1369,7 @@ namespace ImageGear.ART
         gArrow.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAlias;
         gArrow.DrawString(text, font, brush, 0f, 0f, un1);
 
-        RotateFlipType rot = ImGearPageDisplay.RotateFromOrient(state.Owner.PageOrientation);
+        RotateFlipType rot = ImGearPageDisplay.RotateFromOrient(state.Owner.Orientation);
 
         bmp.RotateFlip(rot);
 
@@ -1427,7 +1427,7 @@ namespace ImageGear.ART
       // Despite its name, this margin is twice the zoomed width, which leaves room for the caps
       // and joins around the tick ends. The left and top edges are clamped at 0; the right and
       // bottom are not.
-      int halfWidth = state.Owner.ZoomX(this.Width) * 2;
+      int halfWidth = state.Owner.ToPixelLength(this.Width) * 2;
 
       rectLeft = Math.Max(0, rectLeft - halfWidth);
       rectTop = Math.Max(0, rectTop - halfWidth);
@@ -1436,7 +1436,7 @@ namespace ImageGear.ART
 
       if (this.IsLabelVisible)
       {
-        Font font = state.Owner.ZoomFont(_rulerXML.Font);
+        Font font = state.Owner.ScaleFont(_rulerXML.Font);
 
         // Int32.MaxValue stands for the widest whole-number part the length could print. The space
         // reserved for the label therefore does not depend on the current length and does not
@@ -1463,7 +1463,7 @@ namespace ImageGear.ART
         float width;
         float height;
 
-        if (ImGearPageDisplay.DimensionsSwapped(state.Owner.PageOrientation))
+        if (ImGearPageDisplay.DimensionsSwapped(state.Owner.Orientation))
         {
           width = leftTopCorner.Height;
           height = leftTopCorner.Width;
@@ -1476,7 +1476,7 @@ namespace ImageGear.ART
 
         System.Drawing.Rectangle textRect = new System.Drawing.Rectangle(0, 0, (int)width, (int)height);
 
-        System.Drawing.SizeF offset = OffsetPositionForOrientation(bsize, state.Owner.PageOrientation);
+        System.Drawing.SizeF offset = OffsetPositionForOrientation(bsize, state.Owner.Orientation);
         int changeW = (int)Math.Round(offset.Width);
         int changeH = (int)Math.Round(offset.Height);
 
@@ -1501,7 +1501,7 @@ namespace ImageGear.ART
     /// </summary>
     private static System.Drawing.Point GetPoint(ViewTransform provider, System.Drawing.Point maxPt, ImGearPoint absolutePt)
     {
-      System.Drawing.Point pt = provider.ConvertImagePosition(absolutePt);
+      System.Drawing.Point pt = provider.ToScreenPoint(absolutePt);
 
       pt.X -= maxPt.X;
       pt.Y = pt.Y - maxPt.Y;

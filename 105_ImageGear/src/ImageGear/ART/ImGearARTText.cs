@@ -42,26 +42,26 @@ namespace ImageGear.ART
 
 		internal ImGearARTText(MarkData obj) : base(ImGearARTMarkType.TEXT)
 		{
-			m_text.Bounds = ArtPageConverter.XmlRectFromRectangle(obj.m_rect);				
+			m_text.Bounds = ArtPageConverter.XmlRectFromRectangle(obj.Bounds);				
 			switch ((ImGearARTMarkType)obj.Type)
 			{
 			case ImGearARTMarkType.CALLOUT:
 				//Transparent Callouts are actually Text objects
-				TextColor = obj.m_textColor;
+				TextColor = obj.TextColor;
 				break;
 			case ImGearARTMarkType.TYPED_TEXT:
-				TextColor = obj.m_textColor;
+				TextColor = obj.TextColor;
 				break;
 			case ImGearARTMarkType.TEXT_FROM_FILE:
-				TextColor = obj.m_textColor;
+				TextColor = obj.TextColor;
 				break;
 			case ImGearARTMarkType.TEXT_STAMP:
-				TextColor = obj.m_textColor;
+				TextColor = obj.TextColor;
 				break;
 			case ImGearARTMarkType.ATTACH_A_NOTE:
-				FillColor = obj.m_textColor;
-				TextColor = obj.m_penColor;
-				m_text.Border = ArtPageConverter.CreateXmlLineStyled(obj.m_penWidth, obj.m_penStyle, new ImGearRGBQuad(0,0,0));
+				FillColor = obj.TextColor;
+				TextColor = obj.Color;
+				m_text.Border = ArtPageConverter.CreateXmlLineStyled(obj.Width, obj.Style, new ImGearRGBQuad(0,0,0));
 				BorderShading = true;
 				if (m_text.Border.Width == 0)
 					m_text.Border.Width = 1;
@@ -69,25 +69,25 @@ namespace ImageGear.ART
 				m_text.Bounds.Height -= m_text.Border.Width;
 				break;
 			case ImGearARTMarkType.PIN_UP_TEXT:
-				TextColor = obj.m_textColor;
-				m_text.Pin = ArtPageConverter.CreateXmlPinAligned(0, obj.m_penColor);
+				TextColor = obj.TextColor;
+				m_text.Pin = ArtPageConverter.CreateXmlPinAligned(0, obj.Color);
 				break;
 			}
 			m_text.Font = ArtPageConverter.XmlFontFromLogFont(obj);
-			if (obj.m_opaqueType != 0)
-				Opacity = MarkData.EB;
-			foreach (NamedValue astruct in obj.m_vpAXObjects)
+			if (obj.Opacity != 0)
+				Opacity = MarkData.HighlighterOpacity;
+			foreach (NamedValue astruct in obj.Values)
 			{
-				if (astruct.Value is RtfData)						
+				if (astruct.Value is ByteBlockText)						
 				{
-					RtfData sobj = (RtfData)astruct.Value;
-					Text = sobj.m_text;
+					ByteBlockText sobj = (ByteBlockText)astruct.Value;
+					Text = sobj.Text;
 				}
 				if (astruct.Value is PointList2)						
 				{
 					PointList2 cobj = (PointList2)astruct.Value;
 					if (cobj != null)
-						m_text.Callout = ArtPageConverter.CreateXmlCalloutWithLine(0, cobj.Points[0].X, cobj.Points[0].Y, new ImGearARTBorder(obj.m_textColor, obj.m_penWidth, (ImGearARTPenStyle)obj.m_penStyle));										
+						m_text.Callout = ArtPageConverter.CreateXmlCalloutWithLine(0, cobj.Points[0].X, cobj.Points[0].Y, new ImGearARTBorder(obj.TextColor, obj.Width, (ImGearARTPenStyle)obj.Style));										
 				}
 			}
 			if (TextType == ImGearARTTextType.FILE_NAME)
@@ -966,41 +966,41 @@ namespace ImageGear.ART
 		/// <param name="src">The source ART mark struct.</param>
 		internal override void SaveData(MarkData src)
 		{
-			src.m_rect = ArtPageConverter.RectangleFromXml(m_text.Bounds);
-			src.m_textColor = new ImGearRGBQuad(TextColor);
+			src.Bounds = ArtPageConverter.RectangleFromXml(m_text.Bounds);
+			src.TextColor = new ImGearRGBQuad(TextColor);
 			if (Border != null)
 			{
-				src.m_penWidth = Border.Width;
-				src.m_penStyle = (int)Border.Style;
+				src.Width = Border.Width;
+				src.Style = (int)Border.Style;
 			}
 			if (Pin != null && Pin.Color != null)
 			{                
-				src.m_penColor = new ImGearRGBQuad(Pin.Color);
+				src.Color = new ImGearRGBQuad(Pin.Color);
 			}
 			else //Cannot show pin because no pin color for attach pin
 			{
 				if (FillColor != null)
 				{
-					src.m_textColor = new ImGearRGBQuad(FillColor);
-					src.m_penColor = new ImGearRGBQuad(TextColor);
+					src.TextColor = new ImGearRGBQuad(FillColor);
+					src.Color = new ImGearRGBQuad(TextColor);
 				}
 			}
 			if (Opacity < 255)
-				src.m_opaqueType = 1;
+				src.Opacity = 1;
 			ArtPageConverter.ApplyFontToLogFont(m_text.Font, src);			
-			RtfData markLabelInfo = new RtfData();
-			markLabelInfo.m_text = Text;
-			src.AddToObjectsListByType(StringTable.GetString(754), markLabelInfo);
+			ByteBlockText markLabelInfo = new ByteBlockText();
+			markLabelInfo.Text = Text;
+			src.AddValue(StringTable.GetString(754), markLabelInfo);
 			if (m_text.Callout != null)
 			{
 				if (Callout.Line != null)
 				{
-					src.m_penWidth = Callout.Line.Width;
+					src.Width = Callout.Line.Width;
 				}
 				PointList2 markCalloutInfo = new PointList2(1);
 				markCalloutInfo.Points[0].X = m_text.Callout.X;
 				markCalloutInfo.Points[0].Y = m_text.Callout.Y;
-				src.AddToObjectsListByType(StringTable.GetString(565), markCalloutInfo);
+				src.AddValue(StringTable.GetString(565), markCalloutInfo);
 			}
 		}
 
@@ -1376,14 +1376,14 @@ namespace ImageGear.ART
 		internal override void Draw(MarkVisitor evnt, MarkBase dt, UnitConverter pi)
 		{
 			if (evnt != null)
-				evnt.OnDrawText(this, dt, pi);
+				evnt.Visit(this, dt, pi);
 		}
 
 		internal override ImGearARTMarkHitTest HitTestPoint(ImGearDoublePoint pt, MarkBase dt, UnitConverter pi, bool bIgnoreLockFlag)
 		{
 			MarkVisitor theEventInfo = ImGearARTPage.Defaults;
 			if (theEventInfo != null)
-				return theEventInfo.DoMouseHitTestText(this, pt, dt, pi, bIgnoreLockFlag);
+				return theEventInfo.HitTest(this, pt, dt, pi, bIgnoreLockFlag);
 			return ImGearARTMarkHitTest.OUTSIDE;
 		}
 

@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Formats;
-using ImageGear.Vector.Formats;
 using AnnotationConversion;
 
 namespace ImageGear.ART

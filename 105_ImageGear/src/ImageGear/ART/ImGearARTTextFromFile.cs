@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 
 using ImageGear.Core;
 using ImageGear.Display;
-using ImageGear.Formats.Vector;
 
 namespace ImageGear.ART
 {

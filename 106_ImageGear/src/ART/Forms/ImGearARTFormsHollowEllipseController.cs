@@ -8,7 +8,7 @@ using ImageGear.ART.Forms;
 
 namespace ART.Forms
 {
-    internal class ImGearARTFormsHollowEllipseController : EllipseMarkController
+    internal class ImGearARTFormsHollowEllipseController : ImageGear.ART.Forms.ImGearARTFormsRectangleController
     {
       /// <summary>
       /// Two opposite corner points define the bounds, so the order in which the corners were drawn
@@ -17,7 +17,7 @@ namespace ART.Forms
       /// </summary>
       public override ImGearARTMark CreateMark(System.Collections.Generic.IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData)
       {
-        ImGearPoint[] ellipsePoints = ImGearARTFormsMarkController.AsArray(points);
+        ImGearPoint[] ellipsePoints = ImGearARTFormsMarkController.NormalizePoints(points);
 
         ImGearRectangle bounds = new ImGearRectangle(Math.Min(ellipsePoints[0].X, ellipsePoints[1].X), Math.Min(ellipsePoints[0].Y, ellipsePoints[1].Y),
           Math.Abs(ellipsePoints[1].X - ellipsePoints[0].X) + 1, Math.Abs(ellipsePoints[1].Y - ellipsePoints[0].Y) + 1);
@@ -43,7 +43,7 @@ namespace ART.Forms
 
       public override void DrawPreview(IEnumerable<ImGearPoint> points, ImGearARTFormsPreviewData previewData)
       {
-        DrawEllipseFeedback(previewData.Graphics, ImGearARTFormsMarkController.AsArray(points));
+        DrawEllipseFeedback(previewData.Graphics, ImGearARTFormsMarkController.NormalizePoints(points));
       }
 
       public override void UpdateBounds(ImGearARTMark mark, IImGearRectangle newBounds)
@@ -58,7 +58,7 @@ namespace ART.Forms
 
       internal static void DrawEllipseFeedback(Graphics dc, ImGearPoint[] points)
       {
-        Pen pen = new Pen(ImGearARTFormsMarkController.m_previewColor);
+        Pen pen = new Pen(ImGearARTFormsMarkController.DefaultPreviewColor);
 
         // Uses the same min and abs+1 bounds as CreateMark, so the preview matches the ellipse
         // that will be created.

@@ -45,9 +45,9 @@ namespace ART.Forms
       {
         // The preview is drawn as an open polyline through every point collected so far. The pen
         // is not disposed here.
-        Pen pen = new Pen(ImGearARTFormsMarkController.m_previewColor);
+        Pen pen = new Pen(ImGearARTFormsMarkController.DefaultPreviewColor);
 
-        ImGearPoint[] cPoints = ImGearARTFormsMarkController.AsArray(points);
+        ImGearPoint[] cPoints = ImGearARTFormsMarkController.NormalizePoints(points);
         Point[] ColorPoints = new Point[cPoints.Length];
         int Counter = 0;
         foreach (ImGearPoint p in cPoints)
@@ -74,7 +74,7 @@ namespace ART.Forms
       /// <seealso cref="ImageGear.ART.ImGearARTMark"/>
       public override ImGearARTMark CreateMark(System.Collections.Generic.IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData)
       {
-        ImGearPoint[] polyPoints = ImGearARTFormsMarkController.AsArray(points);
+        ImGearPoint[] polyPoints = ImGearARTFormsMarkController.NormalizePoints(points);
         ImGearResolution newResolution = new ImGearResolution();
 
         if (createData.Annotator.PageView.Page != null)
@@ -95,12 +95,12 @@ namespace ART.Forms
             newResolution.XNumerator = 300;
             newResolution.YNumerator = 300;
             newResolution.XDenominator = newResolution.YDenominator = 1;
-            newResolution.Units = ImGearResolutionUnits.DotsPerInch;
+            newResolution.Units = ImGearResolutionUnits.INCHES;
           }
         }
         // Contrary to design, image resolution sometimes has the aspect units confused
         // so fix it here
-        if (newResolution.Units == ImGearResolutionUnits.DotsPerCentimeter)
+        if (newResolution.Units == ImGearResolutionUnits.CENTIMETERS)
         {
           // The resolution is recast as inches, with Y fixed at 300 and X scaled by the X/Y ratio,
           // keeping six decimal places. Example: X 100/1 and Y 50/1 give X = 600000000/1000000 =
@@ -109,7 +109,7 @@ namespace ART.Forms
           newResolution.XDenominator = 1000000;
           newResolution.YNumerator = 300000000;
           newResolution.YDenominator = 1000000;
-          newResolution.Units = ImGearResolutionUnits.DotsPerInch;
+          newResolution.Units = ImGearResolutionUnits.INCHES;
         }
         ImGearARTPolyRuler polyrulerTemplate = createData.Annotator.Templates.PolyRuler;
         ImGearARTPolyRuler newMark = null;

@@ -7,7 +7,7 @@ using ImageGear.ART.Forms;
 
 namespace ART.Forms
 {
-    internal class ImGearARTFormsTypedTextController : TextMarkController
+    internal class ImGearARTFormsTypedTextController : ImageGear.ART.Forms.ImGearARTFormsRectangleController
     {
       /// <summary>
       /// Uses the same two-point inclusive bounds as the ellipse: the top-left comes from the
@@ -15,7 +15,7 @@ namespace ART.Forms
       /// </summary>
       public override ImGearARTMark CreateMark(IEnumerable<ImGearPoint> points, ImGearARTFormsCreateMarkData createData)
       {
-        ImGearPoint[] aPoints = ImGearARTFormsMarkController.AsArray(points);
+        ImGearPoint[] aPoints = ImGearARTFormsMarkController.NormalizePoints(points);
         ImGearRectangle bounds = new ImGearRectangle(Math.Min(aPoints[0].X, aPoints[1].X), Math.Min(aPoints[0].Y, aPoints[1].Y),
           Math.Abs(aPoints[1].X - aPoints[0].X) + 1, Math.Abs(aPoints[1].Y - aPoints[0].Y) + 1);
 

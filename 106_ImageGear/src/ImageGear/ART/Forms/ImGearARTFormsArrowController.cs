@@ -5,7 +5,7 @@ namespace ImageGear.ART.Forms
   /// <summary>
   /// Arrow controller. The first tracked point is the tail and the second is the head.
   /// </summary>
-  class ImGearARTFormsArrowController : ImGearARTFormsLineController
+  class ImGearARTFormsArrowController : A.LineController
   {
     public ImGearARTFormsArrowController() { }
 
@@ -16,7 +16,7 @@ namespace ImageGear.ART.Forms
     /// <returns>An arrow mark.</returns>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       ImageGear.ART.ImGearARTArrow arrow =
         (ImageGear.ART.ImGearARTArrow)createData.Annotator.Templates.Arrow.Clone();
         arrow.StartPoint = imgPts[0];

@@ -13,7 +13,7 @@ namespace ImageGear.ART.Forms
     ///<inheritdoc/>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       ImageGear.ART.ImGearARTCurve curve =
         (ImageGear.ART.ImGearARTCurve)createData.Annotator.Templates.Curve.Clone();
       // Clears the points inherited from the template so the curve holds only the tracked points.
@@ -28,7 +28,7 @@ namespace ImageGear.ART.Forms
     ///<inheritdoc/>
     public override void DrawPreview(IEnumerable<ImageGear.Core.ImGearPoint> points, ImGearARTFormsPreviewData previewData)
     {
-      Draw(previewData.Graphics, ImGearARTFormsMarkController.ConvertPointsCoord(points));
+      Draw(previewData.Graphics, ImGearARTFormsMarkController.NormalizePoints(points));
     }
 
     ///<inheritdoc/>
@@ -42,7 +42,7 @@ namespace ImageGear.ART.Forms
     #region Static Methods
     static private void Draw(Graphics graphics, ImageGear.Core.ImGearPoint[] segmentPts)
     {
-      Pen p = new Pen(m_previewColor);
+      Pen p = new Pen(DefaultPreviewColor);
       Point[] pts = new Point[segmentPts.Length];
       int i = 0;
       foreach (ImageGear.Core.ImGearPoint ptCur in segmentPts)

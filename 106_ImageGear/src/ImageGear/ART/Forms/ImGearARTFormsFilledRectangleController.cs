@@ -18,7 +18,7 @@ namespace ImageGear.ART.Forms
     /// <returns>An cloned mark.</returns>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
 
       // The fill color must be red.
       ImageGear.Core.ImGearRGBQuad fillColorTemplate = new ImageGear.Core.ImGearRGBQuad(255, 0, 0);

@@ -14,7 +14,7 @@ namespace ImageGear.ART.Forms
     ///<inheritdoc/>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       // The new hollow polygon is retrieved.
       // The polygon template is cloned to a new polygon.
       ImageGear.ART.ImGearARTHollowPolygon polygon =
@@ -42,7 +42,7 @@ namespace ImageGear.ART.Forms
     public override void DrawPreview(IEnumerable<ImageGear.Core.ImGearPoint> points, ImGearARTFormsPreviewData previewData)
     {
       Draw(previewData.Graphics,
-            ConvertPointsCoord(points));
+            NormalizePoints(points));
     }
 
     public override void Resize(ImageGear.ART.ImGearARTMark mark, ImageGear.Core.ImGearPoint point, ImGearARTFormsMarkControllerData markControllerData)
@@ -59,7 +59,7 @@ namespace ImageGear.ART.Forms
     /// </summary>
     static internal void Draw(Graphics graphics, ImageGear.Core.ImGearPoint[] lSegmentPts)
     {
-      Pen p = new Pen(m_previewColor);
+      Pen p = new Pen(DefaultPreviewColor);
       Point[] pts = new Point[lSegmentPts.Length];
       int i = 0;
       foreach (ImageGear.Core.ImGearPoint ptCur in lSegmentPts)

@@ -18,8 +18,8 @@ namespace ImageGear.ART.Forms
     /// <param name="previewData">The preview data.</param>
     public override void DrawPreview(IEnumerable<ImageGear.Core.ImGearPoint> points, ImGearARTFormsPreviewData previewData)
     {
-      // The raw points are passed here, and DrawRectangle does its own coordinate handling.
-      ImGearARTFormsRectangleController.DrawRectangle(previewData.Graphics, points);
+      // The raw points are passed here, and DrawRectanglePreview does its own coordinate handling.
+      ImGearARTFormsRectangleController.DrawRectanglePreview(previewData.Graphics, points);
     }
 
     #region Public Methods
@@ -29,7 +29,7 @@ namespace ImageGear.ART.Forms
     /// <returns>An cloned mark.</returns>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       // The rectangle is normalized and inclusive whichever way the drag went. Dragging from (8,2)
       // to (5,6) gives X=5, Y=2, W=4, H=5.
       ImageGear.Core.ImGearRectangle markRect = new ImageGear.Core.ImGearRectangle(Math.Min(imgPts[0].X, imgPts[1].X),

@@ -17,7 +17,7 @@ namespace ImageGear.ART.Forms
 
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       // The rectangle is inclusive of both ends, so dragging from (3,3) to (3,3) gives a 1×1 area.
       ImageGear.Core.ImGearRectangle markRect = new ImageGear.Core.ImGearRectangle(Math.Min(imgPts[0].X, imgPts[1].X),
         Math.Min(imgPts[0].Y, imgPts[1].Y),

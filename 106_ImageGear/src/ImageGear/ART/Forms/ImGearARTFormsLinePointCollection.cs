@@ -8,11 +8,11 @@ namespace ImageGear.ART.Forms
   /// </summary>
   internal class ImGearARTFormsLinePointCollection
   {
-    private ImGearARTFormsMarkTracker m_markController;
+    private A.MarkAreaConstrainer m_markController;
     private Point[] m_markPts;
 
     #region Constructors
-    internal ImGearARTFormsLinePointCollection(ImGearARTFormsMarkTracker markController, int pointCount)
+    internal ImGearARTFormsLinePointCollection(A.MarkAreaConstrainer markController, int pointCount)
     {
       m_markController = markController;
       m_markPts = new Point[pointCount];
@@ -34,7 +34,7 @@ namespace ImageGear.ART.Forms
       {
         // Stored values are converted on the way in, so reading back gives converted coordinates
         // rather than the value passed.
-        m_markPts[index] = m_markController.ConvertPointCoord(value);
+        m_markPts[index] = m_markController.ClampDisplayPoint(value);
       }
       get
       {
@@ -56,7 +56,7 @@ namespace ImageGear.ART.Forms
         tmpPoints[i] = m_markPts[i];
       }
 
-      point = m_markController.ConvertPointCoord(point);
+      point = m_markController.ClampDisplayPoint(point);
 
       // Add point
       tmpPoints[m_markPts.Length] = point;

@@ -8,7 +8,6 @@ using ImageGear.Core;
 using ImageGear.ART;
 using ImageGear.Display;
 using ImageGear.Windows.Forms;
-using ImageGear.Formats.Vector;
 using System.Windows.Forms;
 
 namespace ImageGear.ART.Forms
@@ -25,6 +24,33 @@ namespace ImageGear.ART.Forms
         /// covered.
         /// </summary>
         private static Dictionary<String, ImGearARTFormsMarkController> s_customControllers = new Dictionary<String, ImGearARTFormsMarkController>();
+
+        /// <summary>
+        /// The built-in controllers, under the names the edit mode looks a mark type up by.
+        /// </summary>
+        static ImGearARTFormsMarkController()
+        {
+            s_customControllers.Add(A.VF.B(3665), new A.LineController());
+            s_customControllers.Add(A.VF.B(3692), new A.PolylineController());
+            s_customControllers.Add(A.VF.B(2710), new A.RectangleMarkController());
+            s_customControllers.Add(A.VF.B(3640), new A.ImGearARTFormsPolyConvexController());
+            s_customControllers.Add(A.VF.B(3509), new ImGearARTFormsFilledRectangleController());
+            s_customControllers.Add(A.VF.B(3803), new global::ART.Forms.ImGearARTFormsTypedTextController());
+            s_customControllers.Add(A.VF.B(3759), new A.ImGearARTFormsTextFromFileController());
+            s_customControllers.Add(A.VF.B(3736), new ImGearARTFormsNoteController());
+            s_customControllers.Add(A.VF.B(3598), new A.ImGearARTFormsImageController());
+            s_customControllers.Add(A.VF.B(3571), new A.ImGearARTFormsImageRefController());
+            s_customControllers.Add(A.VF.B(3625), new A.ImGearARTFormsPolygonController());
+            s_customControllers.Add(A.VF.B(2890), new A.EncryptionController());
+            s_customControllers.Add(A.VF.B(2829), new A.RulerController());
+            s_customControllers.Add(A.VF.B(2869), new ImGearARTFormsArrowController());
+            s_customControllers.Add(A.VF.B(2911), new A.TextStampController());
+            s_customControllers.Add(A.VF.B(3822), new ImGearARTFormsHotSpotController());
+            s_customControllers.Add(A.VF.B(3159), new A.ImGearARTFormsAudioController());
+            s_customControllers.Add(A.VF.B(3841), new A.ImGearARTFormsRichTextController());
+            s_customControllers.Add(A.VF.B(2701), new ImGearARTFormsTextController());
+            s_customControllers.Add(A.VF.B(3858), new A.ImGearARTFormsPopupController());
+        }
 
       
         protected ImGearARTFormsMarkController()
@@ -151,7 +177,7 @@ namespace ImageGear.ART.Forms
                 markControllerData.Annotator.Page.Orientation,
                 markControllerData.Annotator.PageView.Display.Orientation);
 
-            IImGearOrientation pageOrien = new ImGearOrientation(ImGearOrientationModes.Normal);
+            IImGearOrientation pageOrien = new ImGearOrientation(ImGearOrientationModes.TOP_LEFT);
 
             if (markControllerData.Annotator.PageView.Page != null)
             {
@@ -188,7 +214,7 @@ namespace ImageGear.ART.Forms
                 markControllerData.Annotator.PageView.CreateGraphics(),
                 ImGearCoordConvModes.PageToControl, translatedPoints);
 
-            var comparer = new PointComparer();
+            var comparer = new A.ImGearARTFormsPointComparer();
             Array.Sort(translatedPoints, comparer);
 
             // The hit test is inclusive on both ends, so a click exactly on the tolerance border

@@ -6,7 +6,7 @@ namespace ImageGear.ART.Forms
   /// <summary>
   /// Note controller. It builds a note rectangle from the two corner points of a drag.
   /// </summary>
-  class ImGearARTFormsNoteController : ImGearARTFormsTextRectangleController
+  class ImGearARTFormsNoteController : ImGearARTFormsRectangleController
   {
     public ImGearARTFormsNoteController() { }
 
@@ -17,7 +17,7 @@ namespace ImageGear.ART.Forms
     /// <returns>An cloned mark.</returns>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       // The rectangle is inclusive of both points, so the +1 matters. Dragging from (10,20) to
       // (4,25) gives X=4, Y=20, W=7, H=6.
       ImageGear.Core.ImGearRectangle markRect = new ImageGear.Core.ImGearRectangle(Math.Min(imgPts[0].X, imgPts[1].X),

@@ -42,7 +42,7 @@ namespace ImageGear.ART.Forms
     /// <returns>An cloned mark.</returns>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       ImageGear.ART.ImGearARTPoint artPoint = (ImageGear.ART.ImGearARTPoint)createData.Annotator.Templates.Point.Clone();
       // Only the first tracked point is used. Any further points are ignored.
       artPoint.X = imgPts[0].X;

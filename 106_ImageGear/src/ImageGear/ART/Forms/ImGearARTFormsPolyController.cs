@@ -33,12 +33,12 @@ namespace ImageGear.ART.Forms
 
         public override void DrawPreview(IEnumerable<ImGearCore.ImGearPoint> points, ImGearARTFormsPreviewData previewData)
         {
-	        Draw(previewData.Graphics, previewData.Annotator, ImGearARTFormsMarkController.ToArray(points));
+	        Draw(previewData.Graphics, previewData.Annotator, ImGearARTFormsMarkController.NormalizePoints(points));
         }
 
 		public override bool CanCreateMark(IEnumerable<ImGearCore.ImGearPoint> points, ImGearARTFormsCreateMarkData createData)
 		{
-            ImGearCore.ImGearPoint[] points_array = ImGearARTFormsMarkController.ToArray(points);
+            ImGearCore.ImGearPoint[] points_array = ImGearARTFormsMarkController.NormalizePoints(points);
 			// A poly mark is finished only by a double click once there are at least two points.
 			return points_array.Length >= 2 && createData.MouseArgs.EventData.Clicks > 1;
 		}
@@ -57,7 +57,7 @@ namespace ImageGear.ART.Forms
 	        
             if (annotator.IsPolylineAutoCloseEnabled)
 	        {
-	            ImGearCore.ImGearPoint[] points_array = ImGearARTFormsMarkController.ToArray(points);
+	            ImGearCore.ImGearPoint[] points_array = ImGearARTFormsMarkController.NormalizePoints(points);
 	            // Cast to double before subtracting so squaring large differences cannot overflow
 	            // int.
 	            double distance_x = (double)points_array[points_array.Length - 1].X - points_array[0].X;
@@ -92,7 +92,7 @@ namespace ImageGear.ART.Forms
 
 	    internal static void Draw(Graphics graphics, ImGearARTForms annotator, ImGearCore.ImGearPoint[] points)
 	    {
-	        Pen draw_pen = new Pen(ImGearARTFormsMarkController.DrawingColor);
+	        Pen draw_pen = new Pen(ImGearARTFormsMarkController.DefaultPreviewColor);
 
             System.Drawing.Point[] points_array = new System.Drawing.Point[points.Length];
 

@@ -177,7 +177,7 @@ namespace ImageGear.ART.Forms
                 markControllerData.Annotator.PageView.CreateGraphics(),
                 ImGearCoordConvModes.PageToControl, translatedPoints);
 
-            var comparer = new PointComparer();
+            var comparer = new A.ImGearARTFormsPointComparer();
             Array.Sort(translatedPoints, comparer);
 
             // The corner tests come first and the edge tests last. Inside the overlapping zones
@@ -195,28 +195,28 @@ namespace ImageGear.ART.Forms
                     // Orientations not listed leave ResizeType unchanged.
                     switch (orien)
                     {
-                        case ImGearOrientationModes.Normal:
+                        case ImGearOrientationModes.TOP_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Normal_Flip:
+                        case ImGearOrientationModes.BOTTOM_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Rotate180:
+                        case ImGearOrientationModes.BOTTOM_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Rotate180_Flip:
+                        case ImGearOrientationModes.TOP_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Rotate270:
+                        case ImGearOrientationModes.LEFT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Rotate90_Flip:
+                        case ImGearOrientationModes.LEFT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Rotate90:
+                        case ImGearOrientationModes.RIGHT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Rotate270_Flip:
+                        case ImGearOrientationModes.RIGHT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
                     }
@@ -236,28 +236,28 @@ namespace ImageGear.ART.Forms
 
                     switch (orien)
                     {
-                        case ImGearOrientationModes.Normal:
+                        case ImGearOrientationModes.TOP_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Normal_Flip:
+                        case ImGearOrientationModes.BOTTOM_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Rotate180:
+                        case ImGearOrientationModes.BOTTOM_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Rotate180_Flip:
+                        case ImGearOrientationModes.TOP_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Rotate270:
+                        case ImGearOrientationModes.LEFT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Rotate90_Flip:
+                        case ImGearOrientationModes.LEFT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Rotate90:
+                        case ImGearOrientationModes.RIGHT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Rotate270_Flip:
+                        case ImGearOrientationModes.RIGHT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
                     }
@@ -278,28 +278,28 @@ namespace ImageGear.ART.Forms
 
                     switch (orien)
                     {
-                        case ImGearOrientationModes.Normal:
+                        case ImGearOrientationModes.TOP_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Normal_Flip:
+                        case ImGearOrientationModes.BOTTOM_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Rotate180:
+                        case ImGearOrientationModes.BOTTOM_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Rotate180_Flip:
+                        case ImGearOrientationModes.TOP_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Rotate270:
+                        case ImGearOrientationModes.LEFT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Rotate90_Flip:
+                        case ImGearOrientationModes.LEFT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Rotate90:
+                        case ImGearOrientationModes.RIGHT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Rotate270_Flip:
+                        case ImGearOrientationModes.RIGHT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
                     }
@@ -317,28 +317,28 @@ namespace ImageGear.ART.Forms
 
                     switch (orien)
                     {
-                        case ImGearOrientationModes.Normal:
+                        case ImGearOrientationModes.TOP_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Normal_Flip:
+                        case ImGearOrientationModes.BOTTOM_LEFT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Rotate180:
+                        case ImGearOrientationModes.BOTTOM_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Rotate180_Flip:
+                        case ImGearOrientationModes.TOP_RIGHT:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
-                        case ImGearOrientationModes.Rotate270:
+                        case ImGearOrientationModes.LEFT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthWest;
                             break;
-                        case ImGearOrientationModes.Rotate90_Flip:
+                        case ImGearOrientationModes.LEFT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthEast;
                             break;
-                        case ImGearOrientationModes.Rotate90:
+                        case ImGearOrientationModes.RIGHT_TOP:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.NorthWest;
                             break;
-                        case ImGearOrientationModes.Rotate270_Flip:
+                        case ImGearOrientationModes.RIGHT_BOTTOM:
                             markControllerData.ResizeType = ImGearARTFormsResizeType.SouthEast;
                             break;
                     }
@@ -356,28 +356,28 @@ namespace ImageGear.ART.Forms
 
                 switch (orien)
                 {
-                    case ImGearOrientationModes.Normal:
+                    case ImGearOrientationModes.TOP_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Normal_Flip:
+                    case ImGearOrientationModes.BOTTOM_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Rotate180:
+                    case ImGearOrientationModes.BOTTOM_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Rotate180_Flip:
+                    case ImGearOrientationModes.TOP_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Rotate270:
+                    case ImGearOrientationModes.LEFT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Rotate90_Flip:
+                    case ImGearOrientationModes.LEFT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Rotate90:
+                    case ImGearOrientationModes.RIGHT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Rotate270_Flip:
+                    case ImGearOrientationModes.RIGHT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
                 }
@@ -390,28 +390,28 @@ namespace ImageGear.ART.Forms
                 ImGearOrientationModes orien = ImGearARTFormsMarkController.GetCumulativeOrientation(markControllerData);
                 switch (orien)
                 {
-                    case ImGearOrientationModes.Normal:
+                    case ImGearOrientationModes.TOP_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Normal_Flip:
+                    case ImGearOrientationModes.BOTTOM_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Rotate180:
+                    case ImGearOrientationModes.BOTTOM_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Rotate180_Flip:
+                    case ImGearOrientationModes.TOP_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Rotate270:
+                    case ImGearOrientationModes.LEFT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Rotate90_Flip:
+                    case ImGearOrientationModes.LEFT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Rotate90:
+                    case ImGearOrientationModes.RIGHT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Rotate270_Flip:
+                    case ImGearOrientationModes.RIGHT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
                 }
@@ -425,28 +425,28 @@ namespace ImageGear.ART.Forms
                 ImGearOrientationModes orien = ImGearARTFormsMarkController.GetCumulativeOrientation(markControllerData);
                 switch (orien)
                 {
-                    case ImGearOrientationModes.Normal:
+                    case ImGearOrientationModes.TOP_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Normal_Flip:
+                    case ImGearOrientationModes.BOTTOM_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Rotate180:
+                    case ImGearOrientationModes.BOTTOM_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Rotate180_Flip:
+                    case ImGearOrientationModes.TOP_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Rotate270:
+                    case ImGearOrientationModes.LEFT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Rotate90_Flip:
+                    case ImGearOrientationModes.LEFT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Rotate90:
+                    case ImGearOrientationModes.RIGHT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Rotate270_Flip:
+                    case ImGearOrientationModes.RIGHT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
                 }
@@ -460,28 +460,28 @@ namespace ImageGear.ART.Forms
                 ImGearOrientationModes orien = ImGearARTFormsMarkController.GetCumulativeOrientation(markControllerData);
                 switch (orien)
                 {
-                    case ImGearOrientationModes.Normal:
+                    case ImGearOrientationModes.TOP_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Normal_Flip:
+                    case ImGearOrientationModes.BOTTOM_LEFT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Rotate180:
+                    case ImGearOrientationModes.BOTTOM_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
-                    case ImGearOrientationModes.Rotate180_Flip:
+                    case ImGearOrientationModes.TOP_RIGHT:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Rotate270:
+                    case ImGearOrientationModes.LEFT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.East;
                         break;
-                    case ImGearOrientationModes.Rotate90_Flip:
+                    case ImGearOrientationModes.LEFT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.West;
                         break;
-                    case ImGearOrientationModes.Rotate90:
+                    case ImGearOrientationModes.RIGHT_TOP:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.South;
                         break;
-                    case ImGearOrientationModes.Rotate270_Flip:
+                    case ImGearOrientationModes.RIGHT_BOTTOM:
                         markControllerData.ResizeType = ImGearARTFormsResizeType.North;
                         break;
                 }
@@ -497,33 +497,33 @@ namespace ImageGear.ART.Forms
         /// </summary>
         internal static ImGearOrientationModes GetTransposeOrientation(ImGearOrientationModes orien)
         {
-            ImGearOrientationModes transOrien = ImGearOrientationModes.Normal;
+            ImGearOrientationModes transOrien = ImGearOrientationModes.TOP_LEFT;
 
            switch (orien)
             {
-              case ImGearOrientationModes.Normal:
-                  transOrien = ImGearOrientationModes.Normal;
+              case ImGearOrientationModes.TOP_LEFT:
+                  transOrien = ImGearOrientationModes.TOP_LEFT;
                   break;
-              case ImGearOrientationModes.Rotate270_Flip:
-                  transOrien = ImGearOrientationModes.Rotate270_Flip;
+              case ImGearOrientationModes.RIGHT_BOTTOM:
+                  transOrien = ImGearOrientationModes.RIGHT_BOTTOM;
                   break;
-              case ImGearOrientationModes.Rotate180_Flip:
-                  transOrien = ImGearOrientationModes.Normal_Flip;
+              case ImGearOrientationModes.TOP_RIGHT:
+                  transOrien = ImGearOrientationModes.BOTTOM_LEFT;
                   break;
-              case ImGearOrientationModes.Rotate90:
-                  transOrien = ImGearOrientationModes.Rotate90;
+              case ImGearOrientationModes.RIGHT_TOP:
+                  transOrien = ImGearOrientationModes.RIGHT_TOP;
                   break;
-              case ImGearOrientationModes.Normal_Flip:
-                  transOrien = ImGearOrientationModes.Rotate180_Flip;
+              case ImGearOrientationModes.BOTTOM_LEFT:
+                  transOrien = ImGearOrientationModes.TOP_RIGHT;
                   break;
-              case ImGearOrientationModes.Rotate90_Flip:
-                  transOrien = ImGearOrientationModes.Rotate90_Flip;
+              case ImGearOrientationModes.LEFT_TOP:
+                  transOrien = ImGearOrientationModes.LEFT_TOP;
                   break;
-              case ImGearOrientationModes.Rotate180:
-                  transOrien = ImGearOrientationModes.Rotate180;
+              case ImGearOrientationModes.BOTTOM_RIGHT:
+                  transOrien = ImGearOrientationModes.BOTTOM_RIGHT;
                   break;
-              case ImGearOrientationModes.Rotate270:
-                  transOrien = ImGearOrientationModes.Rotate270;
+              case ImGearOrientationModes.LEFT_BOTTOM:
+                  transOrien = ImGearOrientationModes.LEFT_BOTTOM;
                   break;
            }
            return transOrien;

@@ -11,7 +11,7 @@ namespace ImageGear.ART.Forms
   /// <summary>
   /// Handles the mouse interaction with marks while the page is in run mode.
   /// </summary>
-  internal sealed class ImGearARTFormsRunModeHandler : ImGearARTFormsInteractionHandler
+  internal sealed class ImGearARTFormsRunModeHandler : A.ImGearARTFormsInteractionHandler
   {
     private ImGearART3DToolBar m_toolBar;
 
@@ -71,7 +71,7 @@ namespace ImageGear.ART.Forms
       switch (mark.Type)
       {
         case ImGearARTMarkType.Audio:
-          AudioPlayer.Play(((ImGearARTAudio)mark).FileName);
+          A.NativeSound.Play(((ImGearARTAudio)mark).FileName);
           break;
         case ImGearARTMarkType.HotSpot:
           if (m_hotSpotHandler != null)

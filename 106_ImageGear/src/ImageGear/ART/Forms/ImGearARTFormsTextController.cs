@@ -8,7 +8,7 @@ namespace ImageGear.ART.Forms
   /// <summary>
   /// Text controller. It adds a draggable callout point on top of the rectangle behaviour.
   /// </summary>
-  class ImGearARTFormsTextController : ImGearARTFormsTextRectangleController
+  class ImGearARTFormsTextController : ImGearARTFormsRectangleController
   {
     public ImGearARTFormsTextController() { }
 
@@ -19,7 +19,7 @@ namespace ImageGear.ART.Forms
     /// <param name="previewData">The preview data.</param>
     public override void DrawPreview(IEnumerable<ImageGear.Core.ImGearPoint> points, ImGearARTFormsPreviewData previewData)
     {
-      Draw(previewData.Graphics, ConvertPointsCoord(points));
+      DrawRectanglePreview(previewData.Graphics, NormalizePoints(points));
     }
 
     public override void Resize(ImageGear.ART.ImGearARTMark mark, ImageGear.Core.ImGearPoint point, ImGearARTFormsMarkControllerData markControllerData)
@@ -80,7 +80,7 @@ namespace ImageGear.ART.Forms
     /// <returns>An cloned mark.</returns>
     public override ImageGear.ART.ImGearARTMark CreateMark(IEnumerable<ImageGear.Core.ImGearPoint>  points, ImGearARTFormsCreateMarkData createData)
     {
-      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.ConvertPointsCoord(points);
+      ImageGear.Core.ImGearPoint[] imgPts = ImGearARTFormsMarkController.NormalizePoints(points);
       ImageGear.Core.ImGearRectangle markRect = new ImageGear.Core.ImGearRectangle(Math.Min(imgPts[0].X, imgPts[1].X),
         Math.Min(imgPts[0].Y, imgPts[1].Y),
         Math.Abs(imgPts[1].X - imgPts[0].X) + 1,
@@ -92,7 +92,7 @@ namespace ImageGear.ART.Forms
       markText.Height = markRect.Height;
 
       // Get orientation
-      markText.Orientation = ImGearARTFormsRectangleController.GetOrientationForText(createData.Annotator.Page.Orientation.Value);
+      markText.Orientation = ImGearARTFormsRectangleController.GetTransposeOrientation(createData.Annotator.Page.Orientation.Value);
       return markText;
     }
 

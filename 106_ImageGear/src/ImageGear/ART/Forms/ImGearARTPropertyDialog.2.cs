@@ -9,14 +9,14 @@ namespace ImageGear.ART.Forms
   public partial class ImGearARTPropertyDialog : Form
   {
     /// <summary>
-    /// Builds the dialog for objMarkup in three steps. It fills every option list, removes all
-    /// optional tabs, then adds back and presets only the tabs that fit objMarkup.Type. The lists
+    /// Builds the dialog for currentMark in three steps. It fills every option list, removes all
+    /// optional tabs, then adds back and presets only the tabs that fit currentMark.Type. The lists
     /// are filled first because the switch sets SelectedIndex on them, and a ComboBox with no items
     /// throws ArgumentOutOfRangeException for any index but -1.
     /// </summary>
     private void InitializeForm_Controls()
     {
-      foreach (ImGearARTMeasurementUnit muValue in smMeasureUnits) combMeasureUnits.Add(muValue.Abbreviation, muValue);
+      foreach (ImGearARTMeasurementUnit muValue in measurementUnitArray) dictionaryUnits.Add(muValue.Abbreviation, muValue);
       // The full 0..255 range is for opacity values copied straight from the annotation; a value
       // outside it makes the Value assignment throw. Cases that keep a Highlight flag instead
       // lower Maximum to 1.
@@ -100,7 +100,7 @@ namespace ImageGear.ART.Forms
       // The items are the unit objects, and the combo shows each one by its ToString text. The
       // ruler cases look a unit up with FindStringExact(enumeration.ToString()), which matches
       // only while that text and the item's display text agree.
-      comboRulerMeasureUnit.Items.AddRange(smMeasureUnits);
+      comboRulerMeasureUnit.Items.AddRange(measurementUnitArray);
 
       // Every optional tab is removed here, and each case adds back only its own. The order of the
       // Add calls inside a case is the order the tabs appear in.
@@ -116,17 +116,17 @@ namespace ImageGear.ART.Forms
       pageGeneral.Controls.Remove(pageRegion);
       pageGeneral.Controls.Remove(pageDataMonitor);
       // Applies to every annotation type, including those with no case below.
-      cbxViewOnScreen.Checked = objMarkup.Visible;
+      cbxViewOnScreen.Checked = currentMark.Visible;
 
-      // Each case casts objMarkup to the class that belongs to its Type, so a Type that disagrees
+      // Each case casts currentMark to the class that belongs to its Type, so a Type that disagrees
       // with the runtime class throws InvalidCastException. Colours read without a null test must
       // be set, and Color.FromArgb throws ArgumentException for any component outside 0..255.
       // Panel colours always get alpha 255; transparency is shown only through numFillOpacity.
-      switch (objMarkup.Type)
+      switch (currentMark.Type)
       {
         case ImGearARTMarkType.Audio:
           {
-            ImGearARTAudio objAudio = (ImGearARTAudio)objMarkup;
+            ImGearARTAudio objAudio = (ImGearARTAudio)currentMark;
             this.Text = Language.Str(6109);
 
             // The image tab's file name field and button are reused for the audio file. The button
@@ -141,7 +141,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Button:
           {
-            ImGearARTButton objButton = (ImGearARTButton)objMarkup;
+            ImGearARTButton objButton = (ImGearARTButton)currentMark;
             this.Text = Language.Str(6151);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -164,7 +164,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Image:
           {
-            ImGearARTImage objMarkupImage = (ImGearARTImage)objMarkup;
+            ImGearARTImage objMarkupImage = (ImGearARTImage)currentMark;
             this.Text = Language.Str(6228);
             // Within this method only image and text types get the thumbnail and viewing mode
             // controls.
@@ -232,7 +232,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.ImageEmbedded:
           {
-            ImGearARTImageEmb objImageEmb = (ImGearARTImageEmb)objMarkup;
+            ImGearARTImageEmb objImageEmb = (ImGearARTImageEmb)currentMark;
             this.Text = Language.Str(6347);
             InitializeForm_Controls_ForThumbnail();
             InitializeForm_Controls_ForViewingMode();
@@ -242,7 +242,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.ImageReference:
           {
-            ImGearARTImageRef objImageRef = (ImGearARTImageRef)objMarkup;
+            ImGearARTImageRef objImageRef = (ImGearARTImageRef)currentMark;
             this.Text = Language.Str(6398);
             InitializeForm_Controls_ForThumbnail();
             InitializeForm_Controls_ForViewingMode();
@@ -254,7 +254,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Encryption:
           {
-            ImGearARTEncryption objEncryption = (ImGearARTEncryption)objMarkup;
+            ImGearARTEncryption objEncryption = (ImGearARTEncryption)currentMark;
             this.Text = Language.Str(6451);
             pageGeneral.Controls.Add(pageEncryption);
             textPassword.Text = objEncryption.Password;
@@ -264,7 +264,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.HotSpot:
           {
-            ImGearARTHotSpot objHotSpot = (ImGearARTHotSpot)objMarkup;
+            ImGearARTHotSpot objHotSpot = (ImGearARTHotSpot)currentMark;
             this.Text = Language.Str(6494);
             pageGeneral.Controls.Add(pageAppearance);
             labelColor1.Text = Language.Str(6531);
@@ -280,7 +280,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Rectangle:
           {
-            ImGearARTRectangle objMarkupRectangle = (ImGearARTRectangle)objMarkup;
+            ImGearARTRectangle objMarkupRectangle = (ImGearARTRectangle)currentMark;
             this.Text = Language.Str(6542);
             pageGeneral.Controls.Add(pageLine);
 
@@ -344,7 +344,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.FilledRectangle:
           {
-            ImGearARTFilledRectangle objMarkupFilledRectangle = (ImGearARTFilledRectangle)objMarkup;
+            ImGearARTFilledRectangle objMarkupFilledRectangle = (ImGearARTFilledRectangle)currentMark;
             this.Text = Language.Str(6583);
             pageGeneral.Controls.Add(pageAppearance);
 
@@ -366,7 +366,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.HollowRectangle:
           {
-            ImGearARTHollowRectangle objMarkupHollowRectangle = (ImGearARTHollowRectangle)objMarkup;
+            ImGearARTHollowRectangle objMarkupHollowRectangle = (ImGearARTHollowRectangle)currentMark;
             this.Text = Language.Str(6638);
             pageGeneral.Controls.Add(pageLine);
 
@@ -391,7 +391,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Highlighter:
           {
-            ImGearARTHighlighter objMarkupHighlighter = (ImGearARTHighlighter)objMarkup;
+            ImGearARTHighlighter objMarkupHighlighter = (ImGearARTHighlighter)currentMark;
             this.Text = Language.Str(6704);
             pageGeneral.Controls.Add(pageAppearance);
 
@@ -411,7 +411,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Redaction:
           {
-            ImGearARTRedaction objMarkupRedaction = (ImGearARTRedaction)objMarkup;
+            ImGearARTRedaction objMarkupRedaction = (ImGearARTRedaction)currentMark;
             this.Text = Language.Str(6749);
             pageGeneral.Controls.Add(pageAppearance);
 
@@ -430,7 +430,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Ellipse:
           {
-            ImGearARTEllipse objMarkupEllipse = (ImGearARTEllipse)objMarkup;
+            ImGearARTEllipse objMarkupEllipse = (ImGearARTEllipse)currentMark;
             this.Text = Language.Str(6790);
             pageGeneral.Controls.Add(pageLine);
             labelBorderStyle.Text = Language.Str(6272);
@@ -491,7 +491,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.FilledEllipse:
           {
-            ImGearARTFilledEllipse objMarkupFilledEllipse = (ImGearARTFilledEllipse)objMarkup;
+            ImGearARTFilledEllipse objMarkupFilledEllipse = (ImGearARTFilledEllipse)currentMark;
             this.Text = Language.Str(6827);
             pageGeneral.Controls.Add(pageAppearance);
 
@@ -510,7 +510,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.HollowEllipse:
           {
-            ImGearARTHollowEllipse objMarkupHollowEllipse = (ImGearARTHollowEllipse)objMarkup;
+            ImGearARTHollowEllipse objMarkupHollowEllipse = (ImGearARTHollowEllipse)currentMark;
             this.Text = Language.Str(6878);
             pageGeneral.Controls.Add(pageLine);
 
@@ -534,7 +534,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Line:
           {
-            ImGearARTLine objMarkupLine = (ImGearARTLine)objMarkup;
+            ImGearARTLine objMarkupLine = (ImGearARTLine)currentMark;
             this.Text = Language.Str(6929);
             pageGeneral.Controls.Add(pageLine);
 
@@ -597,7 +597,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Arrow:
           {
-            ImGearARTArrow objMarkupArrow = (ImGearARTArrow)objMarkup;
+            ImGearARTArrow objMarkupArrow = (ImGearARTArrow)currentMark;
             this.Text = Language.Str(7002);
             pageGeneral.Controls.Add(pageLine);
 
@@ -640,7 +640,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Polyline:
           {
-            ImGearARTPolyline objMarkupPolyline = (ImGearARTPolyline)objMarkup;
+            ImGearARTPolyline objMarkupPolyline = (ImGearARTPolyline)currentMark;
             this.Text = Language.Str(7035);
             pageGeneral.Controls.Add(pageLine);
 
@@ -707,7 +707,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Freeline:
           {
-            ImGearARTFreeLine objMarkupFreeline = (ImGearARTFreeLine)objMarkup;
+            ImGearARTFreeLine objMarkupFreeline = (ImGearARTFreeLine)currentMark;
             this.Text = Language.Str(7074);
             pageGeneral.Controls.Add(pageLine);
 
@@ -732,7 +732,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Polygon:
           {
-            ImGearARTPolygon objMarkupPolygon = (ImGearARTPolygon)objMarkup;
+            ImGearARTPolygon objMarkupPolygon = (ImGearARTPolygon)currentMark;
             this.Text = Language.Str(7123);
             pageGeneral.Controls.Add(pageLine);
             labelBorderStyle.Text = Language.Str(6272);
@@ -797,7 +797,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.FilledPolygon:
           {
-            ImGearARTFilledPolygon objMarkupFilledPolygon = (ImGearARTFilledPolygon)objMarkup;
+            ImGearARTFilledPolygon objMarkupFilledPolygon = (ImGearARTFilledPolygon)currentMark;
             this.Text = Language.Str(7160);
             pageGeneral.Controls.Add(pageAppearance);
 
@@ -816,7 +816,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.HollowPolygon:
           {
-            ImGearARTHollowPolygon objMarkupHollowPolygon = (ImGearARTHollowPolygon)objMarkup;
+            ImGearARTHollowPolygon objMarkupHollowPolygon = (ImGearARTHollowPolygon)currentMark;
             this.Text = Language.Str(7211);
             pageGeneral.Controls.Add(pageLine);
 
@@ -840,7 +840,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.RichText:
           {
-            ImGearARTRichText objMarkupRichText = (ImGearARTRichText)objMarkup;
+            ImGearARTRichText objMarkupRichText = (ImGearARTRichText)currentMark;
             this.Text = Language.Str(7262);
             pageGeneral.Controls.Add(pageContent);
 
@@ -905,7 +905,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Text:
           {
-            ImGearARTText objMarkupText = (ImGearARTText)objMarkup;
+            ImGearARTText objMarkupText = (ImGearARTText)currentMark;
             this.Text = Language.Str(7310);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -1071,7 +1071,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.TextCallout:
           {
-            ImGearARTTextCallout objMarkupTextCallout = (ImGearARTTextCallout)objMarkup;
+            ImGearARTTextCallout objMarkupTextCallout = (ImGearARTTextCallout)currentMark;
             this.Text = Language.Str(7402);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -1127,7 +1127,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Note:
           {
-            ImGearARTNote objNote = (ImGearARTNote)objMarkup;
+            ImGearARTNote objNote = (ImGearARTNote)currentMark;
             this.Text = Language.Str(7449);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -1148,7 +1148,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.TextFromFile:
           {
-            ImGearARTTextFromFile objMarkupTextFromFile = (ImGearARTTextFromFile)objMarkup;
+            ImGearARTTextFromFile objMarkupTextFromFile = (ImGearARTTextFromFile)currentMark;
             this.Text = Language.Str(7498);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageAppearance);
@@ -1171,7 +1171,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.TextStamp:
           {
-            ImGearARTTextStamp objTextStamp = (ImGearARTTextStamp)objMarkup;
+            ImGearARTTextStamp objTextStamp = (ImGearARTTextStamp)currentMark;
             this.Text = Language.Str(7549);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -1192,7 +1192,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.TypedText:
           {
-            ImGearARTTypedText objTypedText = (ImGearARTTypedText)objMarkup;
+            ImGearARTTypedText objTypedText = (ImGearARTTypedText)currentMark;
             this.Text = Language.Str(7592);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -1213,7 +1213,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.PinUpText:
           {
-            ImGearARTPinUpText objMarkupPinUpText = (ImGearARTPinUpText)objMarkup;
+            ImGearARTPinUpText objMarkupPinUpText = (ImGearARTPinUpText)currentMark;
             this.Text = Language.Str(7635);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);
@@ -1236,7 +1236,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Ruler:
           {
-            ImGearARTRuler objMarkupRuler = (ImGearARTRuler)objMarkup;
+            ImGearARTRuler objMarkupRuler = (ImGearARTRuler)currentMark;
             this.Text = Language.Str(7680);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageLine);
@@ -1280,7 +1280,7 @@ namespace ImageGear.ART.Forms
             // to Inch. Any other exception propagates out of the dialog setup.
             try
             {
-              enumeration = GetMeasureUnits(sLabel);
+              enumeration = GetMeasurementUnitFromLabel(sLabel);
             }
             catch (KeyNotFoundException)
             {
@@ -1298,7 +1298,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.PolyRuler:
           {
-            ImGearARTPolyRuler objMarkupPolyRuler = (ImGearARTPolyRuler)objMarkup;
+            ImGearARTPolyRuler objMarkupPolyRuler = (ImGearARTPolyRuler)currentMark;
             this.Text = Language.Str(7786);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageLine);
@@ -1338,7 +1338,7 @@ namespace ImageGear.ART.Forms
             ImGearARTMeasurementUnit enumeration;
             try
             {
-              enumeration = GetMeasureUnits(sLabel);
+              enumeration = GetMeasurementUnitFromLabel(sLabel);
             }
             catch (KeyNotFoundException)
             {
@@ -1354,7 +1354,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Protractor:
           {
-            ImGearARTProtractor objProtractor = (ImGearARTProtractor)objMarkup;
+            ImGearARTProtractor objProtractor = (ImGearARTProtractor)currentMark;
             this.Text = Language.Str(7837);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageLine);
@@ -1397,7 +1397,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Point:
           {
-            ImGearARTPoint objPoint = (ImGearARTPoint)objMarkup;
+            ImGearARTPoint objPoint = (ImGearARTPoint)currentMark;
             this.Text = Language.Str(7901);
             pageGeneral.Controls.Add(pageLine);
 
@@ -1419,7 +1419,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.Curve:
           {
-            ImGearARTCurve objMarkupCurve = (ImGearARTCurve)objMarkup;
+            ImGearARTCurve objMarkupCurve = (ImGearARTCurve)currentMark;
             this.Text = Language.Str(7934);
             pageGeneral.Controls.Add(pageLine);
 
@@ -1458,7 +1458,7 @@ namespace ImageGear.ART.Forms
 
         case ImGearARTMarkType.PopupText:
           {
-            ImGearARTPopupText objPopupText = (ImGearARTPopupText)objMarkup;
+            ImGearARTPopupText objPopupText = (ImGearARTPopupText)currentMark;
             this.Text = Language.Str(7982);
             pageGeneral.Controls.Add(pageText);
             pageGeneral.Controls.Add(pageContent);

@@ -11,9 +11,9 @@ namespace ImageGear.ART.Forms
 		{
 			if( disposing )
 			{
-				if (A != null) 
+				if (components != null) 
 				{
-					A.Dispose();
+					components.Dispose();
 				}
 			}
 			// Base form must always run to free its window handle.

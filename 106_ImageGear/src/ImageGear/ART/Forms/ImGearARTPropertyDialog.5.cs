@@ -18,11 +18,11 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void fillRuleCombo_SelectedIndexChanged(object sender, EventArgs e)
         {
-            ImGearARTPolygon polygon = AE as ImGearARTPolygon;
+            ImGearARTPolygon polygon = currentMark as ImGearARTPolygon;
 
             if(polygon != null)
             {
-                int st = NE.SelectedIndex;
+                int st = comboFillRule.SelectedIndex;
                 // SelectedIndex is -1 when the combo box has no selection, and that value must not
                 // be cast into the fill rule enum.
                 if(st == -1)
@@ -30,22 +30,22 @@ namespace ImageGear.ART.Forms
 
                 // The combo box order must match the numeric values of ImGearARTFillRule, since
                 // the index is cast straight to the enum. Skipping an unchanged value avoids a
-                // needless refresh through QG.
+                // needless refresh through UpdateAndRender.
                 if((int)polygon.FillRule != st)
                 {
                     polygon.FillRule = (ImGearARTFillRule)st;
-                    QG();
+                    UpdateAndRender();
                 }
             }            
         }
         private void comboBoxAlignment_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            // The alignment is written only when the text annotation has a pin; QG still runs
+            // The alignment is written only when the text annotation has a pin; UpdateAndRender still runs
             // either way. The cast to ImGearARTText assumes this handler is wired only while a
             // text annotation is being edited.
-            if(((ImGearARTText)AE).Pin != null)
-                ((ImGearARTText)AE).Pin.Alignment = (ImGearARTPinAlignment)LD.SelectedIndex;
-            QG();
+            if(((ImGearARTText)currentMark).Pin != null)
+                ((ImGearARTText)currentMark).Pin.Alignment = (ImGearARTPinAlignment)LD.SelectedIndex;
+            UpdateAndRender();
         }
 
         private void backgndColorButton_Click(object sender, System.EventArgs e)
@@ -53,58 +53,58 @@ namespace ImageGear.ART.Forms
             // The colour dialog is shared by all colour buttons, so it is seeded from the swatch
             // each button owns before it is shown. A cancelled dialog leaves both the swatch and
             // the annotation unchanged.
-            C.Color = F.BackColor;
-            if(C.ShowDialog() == DialogResult.OK) 
+            AnnotationColorDialog.Color = F.BackColor;
+            if(AnnotationColorDialog.ShowDialog() == DialogResult.OK) 
             {
-                F.BackColor = C.Color;
+                F.BackColor = AnnotationColorDialog.Color;
                 // The swatch is updated before the annotation so the dialog shows the chosen
                 // colour even if the annotation type has no matching colour slot.
-                global::A.AE.A(AE, C.Color);
-                QG();
+                global::A.AE.A(currentMark, AnnotationColorDialog.Color);
+                UpdateAndRender();
             }
         }
 
         private void fontColorButton_Click(object sender, System.EventArgs e)
         {
-            C.Color = I.BackColor;
-            if(C.ShowDialog() == DialogResult.OK) 
+            AnnotationColorDialog.Color = I.BackColor;
+            if(AnnotationColorDialog.ShowDialog() == DialogResult.OK) 
             {
-                I.BackColor = C.Color;
-                global::A.AE.B(AE, C.Color);
-                QG();
+                I.BackColor = AnnotationColorDialog.Color;
+                global::A.AE.B(currentMark, AnnotationColorDialog.Color);
+                UpdateAndRender();
             }
         }
 
         private void penColorButton_Click(object sender, System.EventArgs e)
         {
-            C.Color = K.BackColor;
-            if(C.ShowDialog() == DialogResult.OK) 
+            AnnotationColorDialog.Color = K.BackColor;
+            if(AnnotationColorDialog.ShowDialog() == DialogResult.OK) 
             {
-                K.BackColor = C.Color;
-                global::A.AE.C(AE, C.Color);
-                QG();
+                K.BackColor = AnnotationColorDialog.Color;
+                global::A.AE.C(currentMark, AnnotationColorDialog.Color);
+                UpdateAndRender();
             }
         }
 
         private void fourthColorButton_Click(object sender, System.EventArgs e)
         {
-            C.Color = BC.BackColor;
-            if(C.ShowDialog() == DialogResult.OK) 
+            AnnotationColorDialog.Color = BC.BackColor;
+            if(AnnotationColorDialog.ShowDialog() == DialogResult.OK) 
             {
-                BC.BackColor = C.Color;
-                global::A.AE.D(AE, C.Color);
-                QG();
+                BC.BackColor = AnnotationColorDialog.Color;
+                global::A.AE.D(currentMark, AnnotationColorDialog.Color);
+                UpdateAndRender();
             }
         }
 
         private void fifthColorButton_Click(object sender, System.EventArgs e)
         {
-            C.Color = HD.BackColor;
-            if(C.ShowDialog() == DialogResult.OK) 
+            AnnotationColorDialog.Color = HD.BackColor;
+            if(AnnotationColorDialog.ShowDialog() == DialogResult.OK) 
             {
-                HD.BackColor = C.Color;
-                global::A.AE.E(AE, C.Color);
-                QG();
+                HD.BackColor = AnnotationColorDialog.Color;
+                global::A.AE.E(currentMark, AnnotationColorDialog.Color);
+                UpdateAndRender();
             }
         }
 
@@ -112,80 +112,80 @@ namespace ImageGear.ART.Forms
         {
             // The track bar value is passed on unchanged as the transparency; its range is set
             // where the track bar is configured.
-            global::A.AE.F(AE, L.Value);
-            QG();
+            global::A.AE.F(currentMark, L.Value);
+            UpdateAndRender();
         }
         /// <summary>
         /// The combo box order must match ImGearARTPenStyle, because the selected index is cast
         /// directly. Types whose stroke lives in a Border object are guarded against a null Border;
         /// types with a Style of their own are set directly. Types not listed here keep their
-        /// style, but QG still runs.
+        /// style, but UpdateAndRender still runs.
         /// </summary>
         private void penStyleComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Rectangles */
                 case ImGearARTMarkType.ART_ANNOTATION_RECTANGLE:
-                    if(((ImGearARTRectangle)AE).Border != null)
-                    ((ImGearARTRectangle)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    if(((ImGearARTRectangle)currentMark).Border != null)
+                    ((ImGearARTRectangle)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    ((ImGearARTLine)currentMark).Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    ((ImGearARTPolyline)currentMark).Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Ellipses */
                 case ImGearARTMarkType.ART_ANNOTATION_ELLIPSE:
-                    if(((ImGearARTEllipse)AE).Border != null)
-                        ((ImGearARTEllipse)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    if(((ImGearARTEllipse)currentMark).Border != null)
+                        ((ImGearARTEllipse)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Polygons */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYGON:
-                    if(((ImGearARTPolygon)AE).Border != null)
-                        ((ImGearARTPolygon)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    if(((ImGearARTPolygon)currentMark).Border != null)
+                        ((ImGearARTPolygon)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* TextOut */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
-                    if(((ImGearARTText)AE).Border != null)
-                        ((ImGearARTText)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    if(((ImGearARTText)currentMark).Border != null)
+                        ((ImGearARTText)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Rulers */
                 case ImGearARTMarkType.ART_ANNOTATION_RULER:
-                    ((ImGearARTRuler)AE).Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    ((ImGearARTRuler)currentMark).Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* PolyRulers */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYRULER:
-                    ((ImGearARTPolyRuler)AE).Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    ((ImGearARTPolyRuler)currentMark).Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Protractors */
                 case ImGearARTMarkType.ART_ANNOTATION_PROTRACTOR:
-                    ((ImGearARTProtractor)AE).Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    ((ImGearARTProtractor)currentMark).Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* RichText */
                 case ImGearARTMarkType.ART_ANNOTATION_RICHTEXT:
-                    if(((ImGearARTRichText)AE).Border != null)
-                        ((ImGearARTRichText)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    if(((ImGearARTRichText)currentMark).Border != null)
+                        ((ImGearARTRichText)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Curve */
                 case ImGearARTMarkType.ART_ANNOTATION_CURVE:
-                    ((ImGearARTCurve)AE).Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    ((ImGearARTCurve)currentMark).Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
                 /* Image annot */
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGE:
-                    if(((ImGearARTImage)AE).Border != null)
-                        ((ImGearARTImage)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+                    if(((ImGearARTImage)currentMark).Border != null)
+                        ((ImGearARTImage)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
                     break;
 				/* PopupText */
 				case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
-					if(((ImGearARTPopupText)AE).Border != null)
-						((ImGearARTPopupText)AE).Border.Style = (ImGearARTPenStyle)P.SelectedIndex;
+					if(((ImGearARTPopupText)currentMark).Border != null)
+						((ImGearARTPopupText)currentMark).Border.Style = (ImGearARTPenStyle)comboBorderStyle.SelectedIndex;
 					break;
             }
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
@@ -195,125 +195,125 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void penWidthNumUpDown_ValueChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Rectangles */
                 case ImGearARTMarkType.ART_ANNOTATION_RECTANGLE:
-                    ((ImGearARTRectangle)AE).Border.Width = (int)S.Value;
+                    ((ImGearARTRectangle)currentMark).Border.Width = (int)numBorderWidth.Value;
                     break;
                 /* Rectangles - hollow*/
                 case ImGearARTMarkType.ART_ANNOTATION_HOLLOWRECTANGLE:
-                    ((ImGearARTHollowRectangle)AE).BorderWidth = (int)S.Value;
+                    ((ImGearARTHollowRectangle)currentMark).BorderWidth = (int)numBorderWidth.Value;
                     break;
                 /* Ellipses */
                 case ImGearARTMarkType.ART_ANNOTATION_ELLIPSE:
-                    ((ImGearARTEllipse)AE).Border.Width = (int)S.Value;
+                    ((ImGearARTEllipse)currentMark).Border.Width = (int)numBorderWidth.Value;
                     break;
                 /* Ellipses - hollow */
                 case ImGearARTMarkType.ART_ANNOTATION_HOLLOWELLIPSE:
-                    ((ImGearARTHollowEllipse)AE).BorderWidth = (int)S.Value;
+                    ((ImGearARTHollowEllipse)currentMark).BorderWidth = (int)numBorderWidth.Value;
                     break;
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).Width = (int)S.Value;
+                    ((ImGearARTLine)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Arrows */
                 case ImGearARTMarkType.ART_ANNOTATION_ARROW:
-                    ((ImGearARTArrow)AE).Width = (int)S.Value;
+                    ((ImGearARTArrow)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).Width = (int)S.Value;
+                    ((ImGearARTPolyline)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Free lines */
                 case ImGearARTMarkType.ART_ANNOTATION_FREELINE:
-                    ((ImGearARTFreeLine)AE).Width = (int)S.Value;
+                    ((ImGearARTFreeLine)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Polygons */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYGON:
-                    ((ImGearARTPolygon)AE).Border.Width = (int)S.Value;
+                    ((ImGearARTPolygon)currentMark).Border.Width = (int)numBorderWidth.Value;
                     break;
                 /* Polygons - hollow */
                 case ImGearARTMarkType.ART_ANNOTATION_HOLLOWPOLYGON:
-                    ((ImGearARTHollowPolygon)AE).BorderWidth = (int)S.Value;
+                    ((ImGearARTHollowPolygon)currentMark).BorderWidth = (int)numBorderWidth.Value;
                     break;
                 /* TextOut */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
-                    ((ImGearARTText)AE).Border.Width = (int)S.Value;
+                    ((ImGearARTText)currentMark).Border.Width = (int)numBorderWidth.Value;
                     break;
                 /* Rulers */
                 case ImGearARTMarkType.ART_ANNOTATION_RULER:
-                    ((ImGearARTRuler)AE).Width = (int)S.Value;
+                    ((ImGearARTRuler)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* PolyRulers */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYRULER:
-                    ((ImGearARTPolyRuler)AE).Width = (int)S.Value;
+                    ((ImGearARTPolyRuler)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Protractors */
                 case ImGearARTMarkType.ART_ANNOTATION_PROTRACTOR:
-                    ((ImGearARTProtractor)AE).Width = (int)S.Value;
+                    ((ImGearARTProtractor)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* RichText */
                 case ImGearARTMarkType.ART_ANNOTATION_RICHTEXT:
-                    ((ImGearARTRichText)AE).Border.Width = (int)S.Value;
+                    ((ImGearARTRichText)currentMark).Border.Width = (int)numBorderWidth.Value;
                     break;
                 /* Point */
                 case ImGearARTMarkType.ART_ANNOTATION_POINT:
-                    ((ImGearARTPoint)AE).Width = (int)S.Value;
+                    ((ImGearARTPoint)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Curve */
                 case ImGearARTMarkType.ART_ANNOTATION_CURVE:
-                    ((ImGearARTCurve)AE).Width = (int)S.Value;
+                    ((ImGearARTCurve)currentMark).Width = (int)numBorderWidth.Value;
                     break;
                 /* Image annot */
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGE:
-                    ((ImGearARTImage)AE).Width = (int)S.Value;
+                    ((ImGearARTImage)currentMark).Width = (int)numBorderWidth.Value;
                     break;
 				/* PopupText */
 				case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
-					((ImGearARTPopupText)AE).Border.Width = (int)S.Value;
+					((ImGearARTPopupText)currentMark).Border.Width = (int)numBorderWidth.Value;
 					break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
         /// With word wrap on, horizontal scrolling has no use, so only the vertical bar is shown.
-        /// With it off, long lines need both bars. The annotation itself is not touched, so QG is
+        /// With it off, long lines need both bars. The annotation itself is not touched, so UpdateAndRender is
         /// not called.
         /// </summary>
         private void wordWrapCheckBox_CheckedChanged(object sender, System.EventArgs e)
         {
-            U.WordWrap = V.Checked;
+            textText.WordWrap = V.Checked;
             if(V.Checked)
             {
-                U.ScrollBars = ScrollBars.Vertical;
+                textText.ScrollBars = ScrollBars.Vertical;
                 return;
             }
-            U.ScrollBars = ScrollBars.Both;
+            textText.ScrollBars = ScrollBars.Both;
         }
 
         /// <summary>
         /// Copies the edit box into the text property of the current annotation on every keystroke.
         /// Rich text receives the box content as RTF markup. TextIn is deliberately left unchanged
-        /// here, but QG still runs.
+        /// here, but UpdateAndRender still runs.
         /// </summary>
         private void annotTextBox_TextChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* TypedText */
                 case ImGearARTMarkType.ART_ANNOTATION_TYPEDTEXT:
-                    ((ImGearARTTypedText)AE).Text = U.Text;
+                    ((ImGearARTTypedText)currentMark).Text = textText.Text;
                     break;
                 /* Button */
                 case ImGearARTMarkType.ART_ANNOTATION_BUTTON:
-                    ((ImGearARTButton)AE).Text = U.Text;
+                    ((ImGearARTButton)currentMark).Text = textText.Text;
                     break;
                 /* RichText */
                 case ImGearARTMarkType.ART_ANNOTATION_RICHTEXT:
-                    ((ImGearARTRichText)AE).Rtf = U.Text;
+                    ((ImGearARTRichText)currentMark).Rtf = textText.Text;
                     break;
                 /* TextIn */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTIN:
@@ -321,35 +321,35 @@ namespace ImageGear.ART.Forms
                     break;
                 /* TextOut */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
-                    ((ImGearARTText)AE).Text = U.Text;
+                    ((ImGearARTText)currentMark).Text = textText.Text;
                     break;
                 /* TextFromFile */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTFROMFILE:
-                    ((ImGearARTTextFromFile)AE).Text = U.Text;
+                    ((ImGearARTTextFromFile)currentMark).Text = textText.Text;
                     break;
                 /* TextStamp */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTSTAMP:
-                    ((ImGearARTTextStamp)AE).Text = U.Text;
+                    ((ImGearARTTextStamp)currentMark).Text = textText.Text;
                     break;
                 /* TextCallout */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTCALLOUT:
-                    ((ImGearARTTextCallout)AE).Text = U.Text;
+                    ((ImGearARTTextCallout)currentMark).Text = textText.Text;
                     break;
                 /* Note */
                 case ImGearARTMarkType.ART_ANNOTATION_NOTE:
-                    ((ImGearARTNote)AE).Text = U.Text;
+                    ((ImGearARTNote)currentMark).Text = textText.Text;
                     break;
                 /* PinUpText */
                 case ImGearARTMarkType.ART_ANNOTATION_PINUPTEXT:
-                    ((ImGearARTPinUpText)AE).Text = U.Text;
+                    ((ImGearARTPinUpText)currentMark).Text = textText.Text;
                     break;
                 /* PopupText */
                 case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
-                    ((ImGearARTPopupText)AE).Text = U.Text;
+                    ((ImGearARTPopupText)currentMark).Text = textText.Text;
                     break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
@@ -358,23 +358,23 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void headTypeComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).StartHeadType = (ImGearARTLineHeadType)(Y.SelectedIndex);
+                    ((ImGearARTLine)currentMark).StartHeadType = (ImGearARTLineHeadType)(comboStartHeadType.SelectedIndex);
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).StartHeadType = (ImGearARTLineHeadType)(Y.SelectedIndex);
+                    ((ImGearARTPolyline)currentMark).StartHeadType = (ImGearARTLineHeadType)(comboStartHeadType.SelectedIndex);
                     break;
                 /* Arrows */
                 case ImGearARTMarkType.ART_ANNOTATION_ARROW:
-                    ((ImGearARTArrow)AE).HeadType = (ImGearARTLineHeadType)(Y.SelectedIndex);
+                    ((ImGearARTArrow)currentMark).HeadType = (ImGearARTLineHeadType)(comboStartHeadType.SelectedIndex);
                     break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
@@ -383,26 +383,26 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void headLengthNumericUpDown_ValueChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).StartHeadLength = (int)AB.Value;
+                    ((ImGearARTLine)currentMark).StartHeadLength = (int)numStartHeadLength.Value;
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).StartHeadLength = (int)AB.Value;
+                    ((ImGearARTPolyline)currentMark).StartHeadLength = (int)numStartHeadLength.Value;
                     break;
                 /* Arrows */
                 case ImGearARTMarkType.ART_ANNOTATION_ARROW:
-                    ((ImGearARTArrow)AE).HeadLength = (int)AB.Value;
+                    ((ImGearARTArrow)currentMark).HeadLength = (int)numStartHeadLength.Value;
                     break;
                 /* Curve */
                 case ImGearARTMarkType.ART_ANNOTATION_CURVE:
-                    ((ImGearARTCurve)AE).Tension = (float)AB.Value / 100;
+                    ((ImGearARTCurve)currentMark).Tension = (float)numStartHeadLength.Value / 100;
                     break;
             }
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
@@ -411,77 +411,77 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void headAngleNumericUpDown_ValueChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).StartHeadAngle = (int)CB.Value;
+                    ((ImGearARTLine)currentMark).StartHeadAngle = (int)numStartHeadAngle.Value;
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).StartHeadAngle = (int)CB.Value;
+                    ((ImGearARTPolyline)currentMark).StartHeadAngle = (int)numStartHeadAngle.Value;
                     break;
                 /* Arrows */
                 case ImGearARTMarkType.ART_ANNOTATION_ARROW:
-                    ((ImGearARTArrow)AE).HeadAngle = (int)CB.Value;
+                    ((ImGearARTArrow)currentMark).HeadAngle = (int)numStartHeadAngle.Value;
                     break;
             }
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
         /// Only lines and polylines have an end head, so every other type is ignored here apart
-        /// from the refresh through QG.
+        /// from the refresh through UpdateAndRender.
         /// </summary>
         private void endHeadTypeComboBox_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).EndHeadType = (ImGearARTLineHeadType)(Z.SelectedIndex);
+                    ((ImGearARTLine)currentMark).EndHeadType = (ImGearARTLineHeadType)(comboEndHeadType.SelectedIndex);
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).EndHeadType = (ImGearARTLineHeadType)(Z.SelectedIndex);
+                    ((ImGearARTPolyline)currentMark).EndHeadType = (ImGearARTLineHeadType)(comboEndHeadType.SelectedIndex);
                     break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         private void endHeadLengthNumericUpDown_ValueChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).EndHeadLength = (int)BB.Value;
+                    ((ImGearARTLine)currentMark).EndHeadLength = (int)numEndHeadLength.Value;
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).EndHeadLength = (int)BB.Value;
+                    ((ImGearARTPolyline)currentMark).EndHeadLength = (int)numEndHeadLength.Value;
                     break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         private void endHeadAngleNumericUpDown_ValueChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Lines */
                 case ImGearARTMarkType.ART_ANNOTATION_LINE:
-                    ((ImGearARTLine)AE).EndHeadAngle = (int)HB.Value;
+                    ((ImGearARTLine)currentMark).EndHeadAngle = (int)numEndHeadAngle.Value;
                     break;
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).EndHeadAngle = (int)HB.Value;
+                    ((ImGearARTPolyline)currentMark).EndHeadAngle = (int)numEndHeadAngle.Value;
                     break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
@@ -489,71 +489,71 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void isClosedCheckBox_CheckedChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 /* Poly-lines */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYLINE:
-                    ((ImGearARTPolyline)AE).IsClosed = IB.Checked;
+                    ((ImGearARTPolyline)currentMark).IsClosed = checkClosed.Checked;
                     break;
                 /* Free lines */
                 case ImGearARTMarkType.ART_ANNOTATION_FREELINE:
-                    ((ImGearARTFreeLine)AE).IsClosed = IB.Checked;
+                    ((ImGearARTFreeLine)currentMark).IsClosed = checkClosed.Checked;
                     break;
             }
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
-        /// For image references and image annotations, EG runs after the file name changes. For the
+        /// For image references and image annotations, UpdateAndRender runs after the file name changes. For the
         /// text types, this box writes into Text rather than into a file name, so whatever the box
         /// holds becomes the annotation text.
         /// </summary>
         private void fileNameTextBox_TextChanged(object sender, System.EventArgs e)
         {
-            ImGearARTMarkType type = AE.Type;
+            ImGearARTMarkType type = currentMark.Type;
             switch(type)
             {
                     /* Image refernce */
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGEREF:
-                    ((ImGearARTImageRef)AE).FileName = JB.Text;
-                    EG();
+                    ((ImGearARTImageRef)currentMark).FileName = textFileName.Text;
+                    UpdateAndRender();
                     break;
                     /* Audio */
                 case ImGearARTMarkType.ART_ANNOTATION_AUDIO:
-                    ((ImGearARTAudio)AE).FileName = JB.Text;
+                    ((ImGearARTAudio)currentMark).FileName = textFileName.Text;
                     break;
                     /* Image annot */
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGE:
                         // An empty box clears the file name to null instead of storing an empty
                         // string, and it disables OC because there is no image to act on.
-                        if (JB.Text == "")
+                        if (textFileName.Text == "")
                         {
-                            ((ImGearARTImage)AE).FileName = null;
+                            ((ImGearARTImage)currentMark).FileName = null;
                             OC.Enabled = false;
-                            EG();
+                            UpdateAndRender();
                         }
                         else
                         {
-                            ((ImGearARTImage)AE).FileName = JB.Text;
+                            ((ImGearARTImage)currentMark).FileName = textFileName.Text;
                             OC.Enabled = true;
-                            EG();
+                            UpdateAndRender();
                         }
                         break;
                     /* Text from file */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTFROMFILE:
-                    ((ImGearARTTextFromFile)AE).Text = JB.Text;
+                    ((ImGearARTTextFromFile)currentMark).Text = textFileName.Text;
                     break;
                     /* Text file */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
-                    ((ImGearARTText)AE).Text = JB.Text;
+                    ((ImGearARTText)currentMark).Text = textFileName.Text;
                     break;
 				/* PopupText File */
 				case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
-					((ImGearARTPopupText)AE).Text = JB.Text;
+					((ImGearARTPopupText)currentMark).Text = textFileName.Text;
 					break;
             }
 
-            QG();
+            UpdateAndRender();
         }
 
         /// <summary>
@@ -563,15 +563,15 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void browseFileButton_Click(object sender, System.EventArgs e)
         {
-            ImGearARTMarkType type = AE.Type;
+            ImGearARTMarkType type = currentMark.Type;
 
             switch(type)
             {
                 case ImGearARTMarkType.ART_ANNOTATION_AUDIO: /* Audio */
-                    global::A.TE.A(JB.Text);
+                    global::A.NativeSound.Play(textFileName.Text);
                     break;
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGE: /* Image */
-                    JB.Text = "";
+                    textFileName.Text = "";
                     break;
             }
         }
@@ -582,27 +582,27 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void browseFileButton_Click_1(object sender, System.EventArgs e)
         {
-            ImGearARTMarkType type = AE.Type;
+            ImGearARTMarkType type = currentMark.Type;
             /* --- Determine how to show user dialog --- */
             switch(type)
             {
                     /* Image refernce and Image annot */
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGEREF:
                 case ImGearARTMarkType.ART_ANNOTATION_IMAGE:
-                    MB.Filter = global::A.VF.B(5086);
-                    MB.DefaultExt = global::A.VF.B(5125);
+                    OpenFileDialog.Filter = global::A.VF.B(5086);
+                    OpenFileDialog.DefaultExt = global::A.VF.B(5125);
                     break;
                     /* Audio */
                 case ImGearARTMarkType.ART_ANNOTATION_AUDIO:
-                    MB.Filter = global::A.VF.B(11645);
-                    MB.DefaultExt = global::A.VF.B(11734);
+                    OpenFileDialog.Filter = global::A.VF.B(11645);
+                    OpenFileDialog.DefaultExt = global::A.VF.B(11734);
                     break;
                     /* TextFile and TextFromFile*/
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTFROMFILE:
 				case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
-                    MB.Filter = global::A.VF.B(11745);
-                    MB.DefaultExt = global::A.VF.B(4950);
+                    OpenFileDialog.Filter = global::A.VF.B(11745);
+                    OpenFileDialog.DefaultExt = global::A.VF.B(4950);
                     break;
             }
             /* --- Use dialog --- */
@@ -610,14 +610,14 @@ namespace ImageGear.ART.Forms
                 // The dialog is reused, so the first filter is selected again each time.
                 // RestoreDirectory puts back the process working directory after the dialog
                 // closes.
-                MB.FilterIndex = 1;
-                MB.RestoreDirectory = true;
+                OpenFileDialog.FilterIndex = 1;
+                OpenFileDialog.RestoreDirectory = true;
                 
-                if(DialogResult.OK == MB.ShowDialog() )
+                if(DialogResult.OK == OpenFileDialog.ShowDialog() )
                 {
                     // Setting the text raises fileNameTextBox_TextChanged, and that handler is
                     // what stores the chosen path on the annotation.
-                    JB.Text = MB.FileName;
+                    textFileName.Text = OpenFileDialog.FileName;
                 }
             }
         }
@@ -625,11 +625,11 @@ namespace ImageGear.ART.Forms
         /// <summary>
         /// Seeds the font dialog from the annotation, then writes the choice back only on OK. Rich
         /// text is skipped in both passes because its font lives in its RTF, so the dialog opens
-        /// with whatever font it last held. QG runs only when the dialog returns OK.
+        /// with whatever font it last held. UpdateAndRender runs only when the dialog returns OK.
         /// </summary>
         private void doChangeFont(object sender, System.EventArgs e)
         {
-            ImGearARTMarkType type = AE.Type;
+            ImGearARTMarkType type = currentMark.Type;
 
             /* --- Set Font Dialog to current Annotation Font settings --- */
             switch(type)
@@ -637,38 +637,38 @@ namespace ImageGear.ART.Forms
                     /* TypedText */
                 case ImGearARTMarkType.ART_ANNOTATION_TYPEDTEXT:
                 {
-                    ImGearARTTypedText annotTypedText = (ImGearARTTypedText)AE;
+                    ImGearARTTypedText annotTypedText = (ImGearARTTypedText)currentMark;
                         // The ART font style value is cast straight to FontStyle, so both enums
                         // are assumed to share bit values.
-                        PB.Font = new Font(annotTypedText.FontName,annotTypedText.FontSize,(FontStyle)annotTypedText.FontStyleART);
+                        FontDialog.Font = new Font(annotTypedText.FontName,annotTypedText.FontSize,(FontStyle)annotTypedText.FontStyleART);
                     break;
                 }
                     /* TextFromFile */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTFROMFILE:
                 {
-                    ImGearARTTextFromFile annotTextFromFile = (ImGearARTTextFromFile)AE;
-                    PB.Font = new Font(annotTextFromFile.FontName,annotTextFromFile.FontSize,(FontStyle)annotTextFromFile.FontStyleART);
+                    ImGearARTTextFromFile annotTextFromFile = (ImGearARTTextFromFile)currentMark;
+                    FontDialog.Font = new Font(annotTextFromFile.FontName,annotTextFromFile.FontSize,(FontStyle)annotTextFromFile.FontStyleART);
                     break;
                 }
                     /* TextStamp */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTSTAMP:
                 {
-                    ImGearARTTextStamp annotTextStamp = (ImGearARTTextStamp)AE;
-                    PB.Font = new Font(annotTextStamp.FontName,annotTextStamp.FontSize,(FontStyle)annotTextStamp.FontStyleART);
+                    ImGearARTTextStamp annotTextStamp = (ImGearARTTextStamp)currentMark;
+                    FontDialog.Font = new Font(annotTextStamp.FontName,annotTextStamp.FontSize,(FontStyle)annotTextStamp.FontStyleART);
                     break;
                 }
                     /* Note */
                 case ImGearARTMarkType.ART_ANNOTATION_NOTE:
                 {
-                    ImGearARTNote annotNote = (ImGearARTNote)AE;
-                    PB.Font = new Font(annotNote.FontName,annotNote.FontSize,(FontStyle)annotNote.FontStyleART);
+                    ImGearARTNote annotNote = (ImGearARTNote)currentMark;
+                    FontDialog.Font = new Font(annotNote.FontName,annotNote.FontSize,(FontStyle)annotNote.FontStyleART);
                     break;
                 }
                     /* Button */
                 case ImGearARTMarkType.ART_ANNOTATION_BUTTON:
                 {
-                    ImGearARTButton annotButton = (ImGearARTButton)AE;
-                    PB.Font = new Font(annotButton.FontName,annotButton.FontSize,(FontStyle)annotButton.FontStyleART);
+                    ImGearARTButton annotButton = (ImGearARTButton)currentMark;
+                    FontDialog.Font = new Font(annotButton.FontName,annotButton.FontSize,(FontStyle)annotButton.FontStyleART);
                     break;
                 }
                     /* RichText */
@@ -677,103 +677,103 @@ namespace ImageGear.ART.Forms
                     /* TextCallout */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTCALLOUT:
                 {
-                    ImGearARTTextCallout annotTextCallout = (ImGearARTTextCallout)AE;
-                    PB.Font = new Font(annotTextCallout.FontName,annotTextCallout.FontSize,(FontStyle)annotTextCallout.FontStyleART);
+                    ImGearARTTextCallout annotTextCallout = (ImGearARTTextCallout)currentMark;
+                    FontDialog.Font = new Font(annotTextCallout.FontName,annotTextCallout.FontSize,(FontStyle)annotTextCallout.FontStyleART);
                     break;
                 }
                     /* TextOut */
                 case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
                 {
-                    ImGearARTText annotText = (ImGearARTText)AE;
-                    PB.Font = new Font(annotText.FontName,annotText.FontSize,(FontStyle)annotText.FontStyleART);
+                    ImGearARTText annotText = (ImGearARTText)currentMark;
+                    FontDialog.Font = new Font(annotText.FontName,annotText.FontSize,(FontStyle)annotText.FontStyleART);
                     break;
                 }
                     /* PinUpText */
                 case ImGearARTMarkType.ART_ANNOTATION_PINUPTEXT:
                 {
-                    ImGearARTPinUpText annotPinUpText = (ImGearARTPinUpText)AE;
-                    PB.Font = new Font(annotPinUpText.FontName,annotPinUpText.FontSize,(FontStyle)annotPinUpText.FontStyleART);
+                    ImGearARTPinUpText annotPinUpText = (ImGearARTPinUpText)currentMark;
+                    FontDialog.Font = new Font(annotPinUpText.FontName,annotPinUpText.FontSize,(FontStyle)annotPinUpText.FontStyleART);
                     break;
                 }
                     /* Ruler */
                 case ImGearARTMarkType.ART_ANNOTATION_RULER:
                 {
-                    ImGearARTRuler annotRuler = (ImGearARTRuler)AE;
-                    PB.Font = new Font(annotRuler.FontName,annotRuler.FontSize,(FontStyle)annotRuler.FontStyleART);
+                    ImGearARTRuler annotRuler = (ImGearARTRuler)currentMark;
+                    FontDialog.Font = new Font(annotRuler.FontName,annotRuler.FontSize,(FontStyle)annotRuler.FontStyleART);
                     break;
                 }
                     /* PolyRuler */
                 case ImGearARTMarkType.ART_ANNOTATION_POLYRULER:
                 {
-                    ImGearARTPolyRuler annotPolyRuler = (ImGearARTPolyRuler)AE;
-                    PB.Font = new Font(annotPolyRuler.FontName,annotPolyRuler.FontSize,(FontStyle)annotPolyRuler.FontStyleART);
+                    ImGearARTPolyRuler annotPolyRuler = (ImGearARTPolyRuler)currentMark;
+                    FontDialog.Font = new Font(annotPolyRuler.FontName,annotPolyRuler.FontSize,(FontStyle)annotPolyRuler.FontStyleART);
                     break;
                 }
                     /* Protractor */
                 case ImGearARTMarkType.ART_ANNOTATION_PROTRACTOR:
                 {
-                    ImGearARTProtractor annotProtractor = (ImGearARTProtractor)AE;
-                    PB.Font = new Font(annotProtractor.FontName,annotProtractor.FontSize,(FontStyle)annotProtractor.FontStyleART);
+                    ImGearARTProtractor annotProtractor = (ImGearARTProtractor)currentMark;
+                    FontDialog.Font = new Font(annotProtractor.FontName,annotProtractor.FontSize,(FontStyle)annotProtractor.FontStyleART);
                     break;
                 }
 				/* PopupText */
 				case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
 					{
-					ImGearARTPopupText annotPopupText = (ImGearARTPopupText)AE;
-					PB.Font = new Font(annotPopupText.FontName,annotPopupText.FontSize,(FontStyle)annotPopupText.FontStyleART);
+					ImGearARTPopupText annotPopupText = (ImGearARTPopupText)currentMark;
+					FontDialog.Font = new Font(annotPopupText.FontName,annotPopupText.FontSize,(FontStyle)annotPopupText.FontStyleART);
 					break;
 					}
 			}
             /* --- show Font Dialog --- */
-            if(DialogResult.OK == PB.ShowDialog() )
+            if(DialogResult.OK == FontDialog.ShowDialog() )
             {
                 /* --- Save new annotation's Font settings --- */
-				switch(AE.Type)
+				switch(currentMark.Type)
                 {
                     /* TypedText */
                     case ImGearARTMarkType.ART_ANNOTATION_TYPEDTEXT:
                     {
-                        ImGearARTTypedText annotTypedText = (ImGearARTTypedText)AE;
-                        annotTypedText.FontName = PB.Font.FontFamily.Name;
+                        ImGearARTTypedText annotTypedText = (ImGearARTTypedText)currentMark;
+                        annotTypedText.FontName = FontDialog.Font.FontFamily.Name;
                         // The font size is truncated to int, so 10.5 points is stored as 10.
-                        annotTypedText.FontSize = (int)PB.Font.Size;
-                        annotTypedText.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        annotTypedText.FontSize = (int)FontDialog.Font.Size;
+                        annotTypedText.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* TextFromFile */
                     case ImGearARTMarkType.ART_ANNOTATION_TEXTFROMFILE:
                     {
-                        ImGearARTTextFromFile annotTextFromFile = (ImGearARTTextFromFile)AE;
-                        annotTextFromFile.FontName = PB.Font.FontFamily.Name;
-                        annotTextFromFile.FontSize = (int)PB.Font.Size;
-                        annotTextFromFile.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTTextFromFile annotTextFromFile = (ImGearARTTextFromFile)currentMark;
+                        annotTextFromFile.FontName = FontDialog.Font.FontFamily.Name;
+                        annotTextFromFile.FontSize = (int)FontDialog.Font.Size;
+                        annotTextFromFile.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* TextStamp */
                     case ImGearARTMarkType.ART_ANNOTATION_TEXTSTAMP:
                     {
-                            ImGearARTTextStamp    annotTextStamp = (ImGearARTTextStamp)AE;
-                        annotTextStamp.FontName = PB.Font.FontFamily.Name;
-                        annotTextStamp.FontSize = (int)PB.Font.Size;
-                        annotTextStamp.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                            ImGearARTTextStamp    annotTextStamp = (ImGearARTTextStamp)currentMark;
+                        annotTextStamp.FontName = FontDialog.Font.FontFamily.Name;
+                        annotTextStamp.FontSize = (int)FontDialog.Font.Size;
+                        annotTextStamp.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* Note */
                     case ImGearARTMarkType.ART_ANNOTATION_NOTE:
                     {
-                        ImGearARTNote annotNote = (ImGearARTNote)AE;
-                        annotNote.FontName = PB.Font.FontFamily.Name;
-                        annotNote.FontSize = (int)PB.Font.Size;
-                        annotNote.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTNote annotNote = (ImGearARTNote)currentMark;
+                        annotNote.FontName = FontDialog.Font.FontFamily.Name;
+                        annotNote.FontSize = (int)FontDialog.Font.Size;
+                        annotNote.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* Button */
                     case ImGearARTMarkType.ART_ANNOTATION_BUTTON:
                     {
-                        ImGearARTButton annotButton = (ImGearARTButton)AE;
-                        annotButton.FontName = PB.Font.FontFamily.Name;
-                        annotButton.FontSize = (int)PB.Font.Size;
-                        annotButton.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTButton annotButton = (ImGearARTButton)currentMark;
+                        annotButton.FontName = FontDialog.Font.FontFamily.Name;
+                        annotButton.FontSize = (int)FontDialog.Font.Size;
+                        annotButton.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* RichText */
@@ -782,85 +782,85 @@ namespace ImageGear.ART.Forms
                     /* TextCallout */
                     case ImGearARTMarkType.ART_ANNOTATION_TEXTCALLOUT:
                     {
-                        ImGearARTTextCallout annotTextCallout = (ImGearARTTextCallout)AE;
-                        annotTextCallout.FontName = PB.Font.FontFamily.Name;
-                        annotTextCallout.FontSize = (int)PB.Font.Size;
-                        annotTextCallout.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTTextCallout annotTextCallout = (ImGearARTTextCallout)currentMark;
+                        annotTextCallout.FontName = FontDialog.Font.FontFamily.Name;
+                        annotTextCallout.FontSize = (int)FontDialog.Font.Size;
+                        annotTextCallout.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* TextOut */
                     case ImGearARTMarkType.ART_ANNOTATION_TEXTOUT:
                     {
-                            ImGearARTText annotText = (ImGearARTText)AE;
-                        annotText.FontName = PB.Font.FontFamily.Name;
-                        annotText.FontSize = (int)PB.Font.Size;
-                        annotText.FontStyleART = (ImGearARTFontStyles)(PB.Font.Style);
+                            ImGearARTText annotText = (ImGearARTText)currentMark;
+                        annotText.FontName = FontDialog.Font.FontFamily.Name;
+                        annotText.FontSize = (int)FontDialog.Font.Size;
+                        annotText.FontStyleART = (ImGearARTFontStyles)(FontDialog.Font.Style);
                         break;
                     }
                     /* PinUpText */
                     case ImGearARTMarkType.ART_ANNOTATION_PINUPTEXT:
                     {
-                        ImGearARTPinUpText annotPinUpText = (ImGearARTPinUpText)AE;
-                        annotPinUpText.FontName = PB.Font.FontFamily.Name;
-                        annotPinUpText.FontSize = (int)PB.Font.Size;
-                        annotPinUpText.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTPinUpText annotPinUpText = (ImGearARTPinUpText)currentMark;
+                        annotPinUpText.FontName = FontDialog.Font.FontFamily.Name;
+                        annotPinUpText.FontSize = (int)FontDialog.Font.Size;
+                        annotPinUpText.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* Ruler */
                     case ImGearARTMarkType.ART_ANNOTATION_RULER:
                     {
-                        ImGearARTRuler annotRuler = (ImGearARTRuler)AE;
-                        annotRuler.FontName = PB.Font.FontFamily.Name;
-                        annotRuler.FontSize = (int)PB.Font.Size;
-                        annotRuler.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTRuler annotRuler = (ImGearARTRuler)currentMark;
+                        annotRuler.FontName = FontDialog.Font.FontFamily.Name;
+                        annotRuler.FontSize = (int)FontDialog.Font.Size;
+                        annotRuler.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* PolyRuler */
                     case ImGearARTMarkType.ART_ANNOTATION_POLYRULER:
                     {
-                        ImGearARTPolyRuler annotPolyRuler = (ImGearARTPolyRuler)AE;
-                        annotPolyRuler.FontName = PB.Font.FontFamily.Name;
-                        annotPolyRuler.FontSize = (int)PB.Font.Size;
-                        annotPolyRuler.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTPolyRuler annotPolyRuler = (ImGearARTPolyRuler)currentMark;
+                        annotPolyRuler.FontName = FontDialog.Font.FontFamily.Name;
+                        annotPolyRuler.FontSize = (int)FontDialog.Font.Size;
+                        annotPolyRuler.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
                     /* Protractor */
                     case ImGearARTMarkType.ART_ANNOTATION_PROTRACTOR:
                     {
-                        ImGearARTProtractor annotProtractor = (ImGearARTProtractor)AE;
-                        annotProtractor.FontName = PB.Font.FontFamily.Name;
-                        annotProtractor.FontSize = (int)PB.Font.Size;
-                        annotProtractor.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+                        ImGearARTProtractor annotProtractor = (ImGearARTProtractor)currentMark;
+                        annotProtractor.FontName = FontDialog.Font.FontFamily.Name;
+                        annotProtractor.FontSize = (int)FontDialog.Font.Size;
+                        annotProtractor.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
                         break;
                     }
 					/* PopupText */
 					case ImGearARTMarkType.ART_ANNOTATION_POPUPTEXT:
 					{
-						ImGearARTPopupText annotPopupText = (ImGearARTPopupText)AE;
-						annotPopupText.FontName = PB.Font.FontFamily.Name;
-						annotPopupText.FontSize = (int)PB.Font.Size;
-						annotPopupText.FontStyleART = (ImGearARTFontStyles)PB.Font.Style;
+						ImGearARTPopupText annotPopupText = (ImGearARTPopupText)currentMark;
+						annotPopupText.FontName = FontDialog.Font.FontFamily.Name;
+						annotPopupText.FontSize = (int)FontDialog.Font.Size;
+						annotPopupText.FontStyleART = (ImGearARTFontStyles)FontDialog.Font.Style;
 						break;
 					}
                 }
-                QG();
+                UpdateAndRender();
             }
         }
 
         /// <summary>
-        /// The password is assigned on each keystroke, but only to encryption annotations. QG runs
+        /// The password is assigned on each keystroke, but only to encryption annotations. UpdateAndRender runs
         /// for every type.
         /// </summary>
         private void passwordTextbox_TextChanged(object sender, System.EventArgs e)
         {
-            switch(AE.Type)
+            switch(currentMark.Type)
             {
                 case ImGearARTMarkType.ART_ANNOTATION_ENCRYPTION:
-                    ImGearARTEncryption enc = (ImGearARTEncryption)AE;
-                    enc.Password = SB.Text;
+                    ImGearARTEncryption enc = (ImGearARTEncryption)currentMark;
+                    enc.Password = textPassword.Text;
                     break;
             }
-            QG();
+            UpdateAndRender();
         }
         #endregion
     }

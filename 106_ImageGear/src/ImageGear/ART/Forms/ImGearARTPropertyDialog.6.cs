@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Formats;
-using ImageGear.Formats.Vector;
 using ImageGear.Windows.Forms;
 using ImageGear.ART;
 
@@ -35,10 +34,10 @@ namespace ImageGear.ART.Forms
 			ImGearARTImage pTempMarkImage;
 			ImGearARTPopupText pTempMarkPopupText;
 
-			switch (m_Mark.Type)        
+			switch (currentMark.Type)        
 			{						//set border color based on type
 				case ImGearARTMarkType.RichText:
-					pTempMarkRichText = m_Mark as ImGearARTRichText;
+					pTempMarkRichText = currentMark as ImGearARTRichText;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						// Only the colour is cleared, the border itself stays; a mark with no
@@ -55,7 +54,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;		
 				case ImGearARTMarkType.Text: 
-					pTempMarkText = m_Mark as ImGearARTText;
+					pTempMarkText = currentMark as ImGearARTText;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						if (pTempMarkText.Border != null)
@@ -68,7 +67,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;				
 				case ImGearARTMarkType.Rectangle:
-					pTempMarkRectangle = m_Mark as ImGearARTRectangle;
+					pTempMarkRectangle = currentMark as ImGearARTRectangle;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						if (pTempMarkRectangle.Border != null)
@@ -81,7 +80,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Ellipse:
-					pTempMarkEllipse = m_Mark as ImGearARTEllipse;
+					pTempMarkEllipse = currentMark as ImGearARTEllipse;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						if (pTempMarkEllipse.Border != null)
@@ -94,7 +93,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Polygon:
-					pTempMarkPolygon = m_Mark as ImGearARTPolygon;
+					pTempMarkPolygon = currentMark as ImGearARTPolygon;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						if (pTempMarkPolygon.Border != null)
@@ -107,7 +106,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Image:
-					pTempMarkImage = m_Mark as ImGearARTImage;
+					pTempMarkImage = currentMark as ImGearARTImage;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						if (pTempMarkImage.Border != null)
@@ -120,7 +119,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.PopupText:
-					pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					if (ckbBGNone.Checked)		//if checked remove the border color
 					{
 						if (pTempMarkPopupText.Border != null)
@@ -136,7 +135,7 @@ namespace ImageGear.ART.Forms
 			}
 			
 			// Every change ends by redrawing the preview so it shows the mark's new state.
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -153,10 +152,10 @@ namespace ImageGear.ART.Forms
 				this.Label16.Enabled = true;
 				pbxColor2.Enabled = true;
 			}
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.RichText:
-					ImGearARTRichText pTempMarkRichText = m_Mark as ImGearARTRichText;
+					ImGearARTRichText pTempMarkRichText = currentMark as ImGearARTRichText;
 					// A checked box means no fill, stored as a null colour.
 					if (ckbBGColor.Checked)		//if checked remove the fill color
 						pTempMarkRichText.FillColor = null;
@@ -170,7 +169,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Text: // Text
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;
 					if (ckbBGColor.Checked)	  //if checked remove the fill color
 						pTempMarkText.FillColor = null;
 					else	//otherwise yellow
@@ -180,7 +179,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Rectangle: 
-					ImGearARTRectangle pTempMarkRectangle = m_Mark as ImGearARTRectangle;
+					ImGearARTRectangle pTempMarkRectangle = currentMark as ImGearARTRectangle;
 					if (ckbBGColor.Checked)		//if checked remove the fill color
 						pTempMarkRectangle.FillColor = null;
 					else	//otherwise red
@@ -190,7 +189,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Ellipse: 
-					ImGearARTEllipse pTempMarkEllipse = m_Mark as ImGearARTEllipse;
+					ImGearARTEllipse pTempMarkEllipse = currentMark as ImGearARTEllipse;
 					if (ckbBGColor.Checked)	//if checked remove the fill color
 						pTempMarkEllipse.FillColor = null;
 					else	//otherwise yellow
@@ -200,7 +199,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Polygon:
-					ImGearARTPolygon pTempMarkPolygon = m_Mark as ImGearARTPolygon;
+					ImGearARTPolygon pTempMarkPolygon = currentMark as ImGearARTPolygon;
 					if (ckbBGColor.Checked)	//if checked remove the fill color
 						pTempMarkPolygon.FillColor = null;
 					else
@@ -210,7 +209,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.PopupText:
-					ImGearARTPopupText pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					ImGearARTPopupText pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					if (ckbBGColor.Checked)	//if checked remove the fill color
 						pTempMarkPopupText.FillColor = null;
 					else	//otherwise yellow
@@ -220,7 +219,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -237,10 +236,10 @@ namespace ImageGear.ART.Forms
 				this.Label25.Enabled = true;
 				pbxColor6.Enabled = true;
 			}
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text:	 // Text
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;
 					// A checked box means transparent text, stored as a null text colour.
 					if (ckbTransparentText.Checked)		//if checked remove the text color
 						pTempMarkText.TextColor = null;
@@ -251,7 +250,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.PopupText:
-					ImGearARTPopupText pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					ImGearARTPopupText pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					if (ckbTransparentText.Checked)		//if checked remove the text color
 						pTempMarkPopupText.TextColor = null;
 					else			//otherwise black
@@ -262,7 +261,7 @@ namespace ImageGear.ART.Forms
 					break;
 			}
 
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -276,10 +275,10 @@ namespace ImageGear.ART.Forms
 			ImGearARTImage pTempMarkImage;
 			ImGearARTPopupText pTempMarkPopupText;
 
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.RichText:
-					pTempMarkRichText = m_Mark as ImGearARTRichText;
+					pTempMarkRichText = currentMark as ImGearARTRichText;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkRichText.Border = null;
@@ -290,7 +289,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Text:
-					pTempMarkText = m_Mark as ImGearARTText;
+					pTempMarkText = currentMark as ImGearARTText;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkText.Border = null;
@@ -305,7 +304,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Rectangle: 
-					pTempMarkRectangle = m_Mark as ImGearARTRectangle;
+					pTempMarkRectangle = currentMark as ImGearARTRectangle;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkRectangle.Border = null;
@@ -316,7 +315,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Ellipse: 
-					pTempMarkEllipse = m_Mark as ImGearARTEllipse;
+					pTempMarkEllipse = currentMark as ImGearARTEllipse;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkEllipse.Border = null;
@@ -327,7 +326,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Polygon: 
-					pTempMarkPolygon = m_Mark as ImGearARTPolygon;
+					pTempMarkPolygon = currentMark as ImGearARTPolygon;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkPolygon.Border = null;
@@ -339,7 +338,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Image:
-					pTempMarkImage = m_Mark as ImGearARTImage;
+					pTempMarkImage = currentMark as ImGearARTImage;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkImage.Border = null;
@@ -351,7 +350,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.PopupText:
-					pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					if (ckbNoBorder.Checked)	//if NoBorder checked set border to null
 					{
 						pTempMarkPopupText.Border = null;
@@ -391,23 +390,23 @@ namespace ImageGear.ART.Forms
 				this.ckbBorderShading.Enabled = true;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 		private void ckbShading_CheckedChanged(object sender, System.EventArgs e)
 		{
 			//---------------------------
 			// Check the type of the mark
 			//---------------------------
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text:
-					ImGearARTText txt = m_Mark as ImGearARTText;
+					ImGearARTText txt = currentMark as ImGearARTText;
 					// Set the border as Shading
 					txt.BorderShading = ckbBorderShading.Checked;
 					break;
 			}
 			// Redraw
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void ckbTransparentBG_CheckedChanged(object sender, System.EventArgs e)
@@ -424,10 +423,10 @@ namespace ImageGear.ART.Forms
 				pbxColor5.Enabled = true;
 			}
 			ImGearARTText pTempMarkText;
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text:
-					pTempMarkText = m_Mark as ImGearARTText;
+					pTempMarkText = currentMark as ImGearARTText;
 					if (ckbTransparentBG.Checked)		//if checked remove the pin color
 					{
 						if (pTempMarkText.Pin != null)
@@ -443,16 +442,16 @@ namespace ImageGear.ART.Forms
 					break;
 			}
 
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void ckbNoPin_CheckedChanged(object sender, System.EventArgs e)
 		{
 			ImGearARTText pTempMarkText;
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text: 
-					pTempMarkText = m_Mark as ImGearARTText;	
+					pTempMarkText = currentMark as ImGearARTText;	
 					if (ckbNoPin.Checked)	//if NoPin checked remove the pin
 					{
 						pTempMarkText.Pin = null;
@@ -481,128 +480,128 @@ namespace ImageGear.ART.Forms
 				this.ckbTransparentBG.Checked = false;
 				this.ckbTransparentBG.Enabled = true;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void cmbAlignmentH_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text:
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;
 					// Combo index 0, 1, 2 is shifted left by four to give the enum values 0, 16,
 					// 32, so only three entries in this order fit; InitAlignmentTab reverses this
 					// with a right shift.
 					pTempMarkText.AlignmentH = (ImGearAlignmentHModes)(cmbAlignmentH.SelectedIndex<<4);
 					break;
 				case ImGearARTMarkType.Image:
-					ImGearARTImage pTempMarkImage = m_Mark as ImGearARTImage;
+					ImGearARTImage pTempMarkImage = currentMark as ImGearARTImage;
 					pTempMarkImage.AlignmentH = (ImGearAlignmentHModes)(cmbAlignmentH.SelectedIndex<<4);
 					break;
 				case ImGearARTMarkType.ImageEmb:
-					ImGearARTImageEmb pTempMarkImageEmb = m_Mark as ImGearARTImageEmb;
+					ImGearARTImageEmb pTempMarkImageEmb = currentMark as ImGearARTImageEmb;
 					pTempMarkImageEmb.AlignmentH = (ImGearAlignmentHModes)(cmbAlignmentH.SelectedIndex<<4);
 					break;
 				case ImGearARTMarkType.ImageRef:
-					ImGearARTImageRef pTempMarkImageRef = m_Mark as ImGearARTImageRef;
+					ImGearARTImageRef pTempMarkImageRef = currentMark as ImGearARTImageRef;
 					pTempMarkImageRef.AlignmentH = (ImGearAlignmentHModes)(cmbAlignmentH.SelectedIndex<<4);
 					break;
 				case ImGearARTMarkType.PopupText:
-					ImGearARTPopupText pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					ImGearARTPopupText pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					pTempMarkPopupText.AlignmentH = (ImGearAlignmentHModes)(cmbAlignmentH.SelectedIndex<<4);
 					break;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 		//set alignmentV for marks
 		private void cmbAlignmentV_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text:
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;
 					// The vertical alignment enum value is used as the combo index directly, so
 					// the combo entries must keep the enum order.
 					pTempMarkText.AlignmentV = (ImGearAlignmentVModes)(cmbAlignmentV.SelectedIndex);
 					break;
 				case ImGearARTMarkType.Image:
-					ImGearARTImage pTempMarkImage = m_Mark as ImGearARTImage;	
+					ImGearARTImage pTempMarkImage = currentMark as ImGearARTImage;	
 					pTempMarkImage.AlignmentV = (ImGearAlignmentVModes)(cmbAlignmentV.SelectedIndex);			
 					break;
 				case ImGearARTMarkType.ImageEmb:
-					ImGearARTImageEmb pTempMarkImageEmb = m_Mark as ImGearARTImageEmb;	
+					ImGearARTImageEmb pTempMarkImageEmb = currentMark as ImGearARTImageEmb;	
 					pTempMarkImageEmb.AlignmentV = (ImGearAlignmentVModes)(cmbAlignmentV.SelectedIndex);			
 					break;
 				case ImGearARTMarkType.ImageRef:
-					ImGearARTImageRef pTempMarkImageRef = m_Mark as ImGearARTImageRef;	
+					ImGearARTImageRef pTempMarkImageRef = currentMark as ImGearARTImageRef;	
 					pTempMarkImageRef.AlignmentV = (ImGearAlignmentVModes)(cmbAlignmentV.SelectedIndex);			
 					break;
 				
 				case ImGearARTMarkType.PopupText:
-					ImGearARTPopupText pTempMarkPopupText = m_Mark as ImGearARTPopupText;	
+					ImGearARTPopupText pTempMarkPopupText = currentMark as ImGearARTPopupText;	
 					pTempMarkPopupText.AlignmentV = (ImGearAlignmentVModes)(cmbAlignmentV.SelectedIndex);			
 					break;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
 		private void cmbOrientation_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Image:
-					ImGearARTImage pTempMarkImage = m_Mark as ImGearARTImage;	
+					ImGearARTImage pTempMarkImage = currentMark as ImGearARTImage;	
 					// The orientation enum is one higher than the combo index, so entry 0 stores
 					// value 1; InitAlignmentTab subtracts one when reading it back.
 					pTempMarkImage.Orientation = (ImGearOrientationModes)(cmbOrientation.SelectedIndex + 1);
 					break;	
 				case ImGearARTMarkType.ImageEmb:
-					ImGearARTImageEmb pTempMarkImageEmb = m_Mark as ImGearARTImageEmb;	
+					ImGearARTImageEmb pTempMarkImageEmb = currentMark as ImGearARTImageEmb;	
 					pTempMarkImageEmb.Orientation = (ImGearOrientationModes)(cmbOrientation.SelectedIndex + 1);
 					break;
 				case ImGearARTMarkType.ImageRef:
-					ImGearARTImageRef pTempMarkImageRef = m_Mark as ImGearARTImageRef;	
+					ImGearARTImageRef pTempMarkImageRef = currentMark as ImGearARTImageRef;	
 					pTempMarkImageRef.Orientation = (ImGearOrientationModes)(cmbOrientation.SelectedIndex + 1);
 					break;
 				case ImGearARTMarkType.Text:
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;	
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;	
 					pTempMarkText.Orientation = (ImGearOrientationModes)(cmbOrientation.SelectedIndex + 1);
 					break;
 				case ImGearARTMarkType.PopupText:
-					ImGearARTPopupText pTempMarkPopupText = m_Mark as ImGearARTPopupText;	
+					ImGearARTPopupText pTempMarkPopupText = currentMark as ImGearARTPopupText;	
 					pTempMarkPopupText.Orientation = (ImGearOrientationModes)(cmbOrientation.SelectedIndex + 1);
 					break;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
 		private void cmbFitMode_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Image:
-					ImGearARTImage pTempMarkImage = m_Mark as ImGearARTImage;	
+					ImGearARTImage pTempMarkImage = currentMark as ImGearARTImage;	
 					// The fit mode enum value is the combo index unchanged, so the combo entries
 					// must keep the enum order.
 					pTempMarkImage.FitMode = (ImGearFitModes)(cmbFitMode.SelectedIndex);
 					break;	
 				case ImGearARTMarkType.ImageEmb:
-					ImGearARTImageEmb pTempMarkImageEmb = m_Mark as ImGearARTImageEmb;	
+					ImGearARTImageEmb pTempMarkImageEmb = currentMark as ImGearARTImageEmb;	
 					pTempMarkImageEmb.FitMode = (ImGearFitModes)(cmbFitMode.SelectedIndex);	
 					break;
 				case ImGearARTMarkType.ImageRef:
-					ImGearARTImageRef pTempMarkImageRef = m_Mark as ImGearARTImageRef;	
+					ImGearARTImageRef pTempMarkImageRef = currentMark as ImGearARTImageRef;	
 					pTempMarkImageRef.FitMode = (ImGearFitModes)(cmbFitMode.SelectedIndex);	
 					break;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -618,33 +617,33 @@ namespace ImageGear.ART.Forms
 				MessageBox.Show("Specify AspectRatio.", "Custom", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
 			}
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Image:
-					ImGearARTImage pTempMarkImage = m_Mark as ImGearARTImage;	
+					ImGearARTImage pTempMarkImage = currentMark as ImGearARTImage;	
 					pTempMarkImage.AspectRatio = aspectRatio;
 					break;	
 				case ImGearARTMarkType.ImageEmb:
-					ImGearARTImageEmb pTempMarkImageEmb = m_Mark as ImGearARTImageEmb;	
+					ImGearARTImageEmb pTempMarkImageEmb = currentMark as ImGearARTImageEmb;	
 					pTempMarkImageEmb.AspectRatio = aspectRatio;
 					break;
 				case ImGearARTMarkType.ImageRef:
-					ImGearARTImageRef pTempMarkImageRef = m_Mark as ImGearARTImageRef;	
+					ImGearARTImageRef pTempMarkImageRef = currentMark as ImGearARTImageRef;	
 					pTempMarkImageRef.AspectRatio = aspectRatio;
 					break;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void cmbTextType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			ImGearARTText pTempMarkText;
 			ImGearARTPopupText pTempMarkPopupText;
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Text: 
-					pTempMarkText = m_Mark as ImGearARTText;
+					pTempMarkText = currentMark as ImGearARTText;
 					pTempMarkText.TextType = (ImGearARTTextType)cmbTextType.SelectedIndex;
 					// Plain text keeps the bounds and pins group usable and hides the edit pane;
 					// any other text type shows the edit pane filled with the mark's text and
@@ -666,7 +665,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.PopupText:
-					pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					pTempMarkPopupText.TextType = (ImGearARTTextType)cmbTextType.SelectedIndex;
 					if(pTempMarkPopupText.TextType == ImGearARTTextType.Text)
 					{
@@ -684,7 +683,7 @@ namespace ImageGear.ART.Forms
 					break;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -711,10 +710,10 @@ namespace ImageGear.ART.Forms
 			ImGearARTImageRef pTempMarkImageRef;
 			ImGearARTText pTempMarkText;
 			ImGearARTPopupText pTempMarkPopupText;
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Image:
-					pTempMarkImage = m_Mark as ImGearARTImage;
+					pTempMarkImage = currentMark as ImGearARTImage;
 					// The right shift undoes the left shift used when the horizontal alignment is
 					// stored, so a stored value of 32 selects entry 2.
 					cmbAlignmentH.SelectedIndex = (int)pTempMarkImage.AlignmentH >> 4;
@@ -726,7 +725,7 @@ namespace ImageGear.ART.Forms
 					txtAspectRatio.Text = pTempMarkImage.AspectRatio.ToString();
 					break;
 				case ImGearARTMarkType.ImageEmb:
-					pTempMarkImageEmb = m_Mark as ImGearARTImageEmb;
+					pTempMarkImageEmb = currentMark as ImGearARTImageEmb;
 					cmbAlignmentH.SelectedIndex = (int)pTempMarkImageEmb.AlignmentH >> 4;
 					cmbAlignmentV.SelectedIndex = (int)pTempMarkImageEmb.AlignmentV;
 					cmbOrientation.SelectedIndex = (int)pTempMarkImageEmb.Orientation - 1;
@@ -734,7 +733,7 @@ namespace ImageGear.ART.Forms
 					txtAspectRatio.Text = pTempMarkImageEmb.AspectRatio.ToString();
 					break;
 				case ImGearARTMarkType.ImageRef:
-					pTempMarkImageRef = m_Mark as ImGearARTImageRef;
+					pTempMarkImageRef = currentMark as ImGearARTImageRef;
 					cmbAlignmentH.SelectedIndex = (int)pTempMarkImageRef.AlignmentH >> 4;
 					cmbAlignmentV.SelectedIndex = (int)pTempMarkImageRef.AlignmentV;
 					cmbOrientation.SelectedIndex = (int)pTempMarkImageRef.Orientation - 1;
@@ -742,7 +741,7 @@ namespace ImageGear.ART.Forms
 					txtAspectRatio.Text = pTempMarkImageRef.AspectRatio.ToString();
 					break;
 				case ImGearARTMarkType.Text:
-					pTempMarkText = m_Mark as ImGearARTText;
+					pTempMarkText = currentMark as ImGearARTText;
 					cmbAlignmentH.SelectedIndex = (int)pTempMarkText.AlignmentH >> 4;
 					cmbAlignmentV.SelectedIndex = (int)pTempMarkText.AlignmentV;
 					cmbOrientation.SelectedIndex = (int)pTempMarkText.Orientation - 1;
@@ -755,7 +754,7 @@ namespace ImageGear.ART.Forms
 					TabAlignment.Text = "";
 					break;
 				case ImGearARTMarkType.PopupText:
-					pTempMarkPopupText = m_Mark as ImGearARTPopupText;
+					pTempMarkPopupText = currentMark as ImGearARTPopupText;
 					cmbAlignmentH.SelectedIndex = (int)pTempMarkPopupText.AlignmentH >> 4;
 					cmbAlignmentV.SelectedIndex = (int)pTempMarkPopupText.AlignmentV;
 					cmbOrientation.SelectedIndex = (int)pTempMarkPopupText.Orientation - 1;
@@ -770,94 +769,94 @@ namespace ImageGear.ART.Forms
 
 		private void spinnPrecision_ValueChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Ruler:
-					((ImGearARTRuler)m_Mark).Precision = (int)spinnPrecision.Value;
+					((ImGearARTRuler)currentMark).Precision = (int)spinnPrecision.Value;
 					break;
 				case ImGearARTMarkType.PolyRuler:
-					((ImGearARTPolyRuler)m_Mark).Precision = (int)spinnPrecision.Value;
+					((ImGearARTPolyRuler)currentMark).Precision = (int)spinnPrecision.Value;
 					break;
 				case ImGearARTMarkType.Protractor:
-					((ImGearARTProtractor)m_Mark).Precision = (int)spinnPrecision.Value;
+					((ImGearARTProtractor)currentMark).Precision = (int)spinnPrecision.Value;
 					break;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void spinnStartLineLength_ValueChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Ruler:
-					((ImGearARTRuler)m_Mark).StartLineLength = (int)spinnStartLineLength.Value;
+					((ImGearARTRuler)currentMark).StartLineLength = (int)spinnStartLineLength.Value;
 					break;
 				case ImGearARTMarkType.PolyRuler:
-					((ImGearARTPolyRuler)m_Mark).StartLineLength = (int)spinnStartLineLength.Value;
+					((ImGearARTPolyRuler)currentMark).StartLineLength = (int)spinnStartLineLength.Value;
 					break;
 				case ImGearARTMarkType.Protractor:
-					((ImGearARTProtractor)m_Mark).ArcRadius = (int)spinnStartLineLength.Value;
+					((ImGearARTProtractor)currentMark).ArcRadius = (int)spinnStartLineLength.Value;
 					break;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void spinnEndLineLength_ValueChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
 				case ImGearARTMarkType.Ruler:
-					((ImGearARTRuler)m_Mark).EndLineLength = (int)spinnEndLineLength.Value;
+					((ImGearARTRuler)currentMark).EndLineLength = (int)spinnEndLineLength.Value;
 					break;
 				case ImGearARTMarkType.PolyRuler:
-					((ImGearARTPolyRuler)m_Mark).EndLineLength = (int)spinnEndLineLength.Value;
+					((ImGearARTPolyRuler)currentMark).EndLineLength = (int)spinnEndLineLength.Value;
 					break;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 		}
 
 		private void ckbVisible_CheckedChanged(object sender, System.EventArgs e)
 		{
 			// Visibility applies to every mark type, so no type check is needed.
-			m_Mark.Visible = ckbVisible.Checked;
-			displayAxVectorControl();
+			currentMark.Visible = cbxViewOnScreen.Checked;
+			UpdateAndRender();
 		}
 
 		private void cmbCalloutType_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
                 case ImGearARTMarkType.TextCallout:
-                    if (((ImGearARTTextCallout)m_Mark).Callout != null)
+                    if (((ImGearARTTextCallout)currentMark).Callout != null)
 					{
-                        if (((ImGearARTTextCallout)m_Mark).Callout.Line != null)
-                            ((ImGearARTTextCallout)m_Mark).Callout.Line.Style = (ImGearARTPenStyle)cmbCalloutLines.SelectedIndex;
+                        if (((ImGearARTTextCallout)currentMark).Callout.Line != null)
+                            ((ImGearARTTextCallout)currentMark).Callout.Line.Style = (ImGearARTPenStyle)cmbCalloutLines.SelectedIndex;
 					}
 					break;
 				case ImGearARTMarkType.Text: 
-					if (((ImGearARTText)m_Mark).Callout!=null)
+					if (((ImGearARTText)currentMark).Callout!=null)
 					{
-						if (((ImGearARTText)m_Mark).Callout.Line!=null)
-							((ImGearARTText)m_Mark).Callout.Line.Style = (ImGearARTPenStyle)cmbCalloutLines.SelectedIndex;
+						if (((ImGearARTText)currentMark).Callout.Line!=null)
+							((ImGearARTText)currentMark).Callout.Line.Style = (ImGearARTPenStyle)cmbCalloutLines.SelectedIndex;
 					}
 					break;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
 		private void spinnCalloutLineWidth_ValueChanged(object sender, System.EventArgs e)
 		{
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
                 case ImGearARTMarkType.TextCallout:
-                    ((ImGearARTTextCallout)m_Mark).Callout.Line.Width = (int)spinnCalloutLineWidth.Value;
+                    ((ImGearARTTextCallout)currentMark).Callout.Line.Width = (int)spinnCalloutLineWidth.Value;
                     break;
 				case ImGearARTMarkType.Text: 
-					((ImGearARTText)m_Mark).Callout.Line.Width=(int)spinnCalloutLineWidth.Value;
+					((ImGearARTText)currentMark).Callout.Line.Width=(int)spinnCalloutLineWidth.Value;
 					break;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -866,11 +865,11 @@ namespace ImageGear.ART.Forms
 			// Setting this checkbox first runs ckbCalloutLine_CheckedChanged if it changes, which
 			// drops the line of the current callout before it is replaced or removed below.
 			ckbCalloutLine.Checked=true;
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
                 case ImGearARTMarkType.TextCallout:
                     {
-                        ImGearARTTextCallout pTempMarkTextCallout = m_Mark as ImGearARTTextCallout;
+                        ImGearARTTextCallout pTempMarkTextCallout = currentMark as ImGearARTTextCallout;
                         if (ckbNoCallout.Checked)
                             pTempMarkTextCallout.Callout = null;
 						else
@@ -878,7 +877,7 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Text: 
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;
 					if (ckbNoCallout.Checked)
 						pTempMarkText.Callout=null;
 					else
@@ -897,7 +896,7 @@ namespace ImageGear.ART.Forms
 				this.cmbCalloutType.Enabled = true;
 				this.ckbCalloutLine.Enabled = true;
 			}
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		}
 
@@ -906,11 +905,11 @@ namespace ImageGear.ART.Forms
 			// Forcing the colour option on means a newly created line starts without a colour,
 			// matching the null colour passed below.
 			ckbNoCalloutLineColor.Checked=true;
-			switch (m_Mark.Type)
+			switch (currentMark.Type)
 			{
                 case ImGearARTMarkType.TextCallout:
                     {
-                        ImGearARTTextCallout pTempMarkTextCallout = m_Mark as ImGearARTTextCallout;
+                        ImGearARTTextCallout pTempMarkTextCallout = currentMark as ImGearARTTextCallout;
                         // A checked box means no line, so the line is removed; nothing happens
                         // when the mark has no callout.
                         if (ckbCalloutLine.Checked)
@@ -926,15 +925,15 @@ namespace ImageGear.ART.Forms
 					}
 					break;
 				case ImGearARTMarkType.Text: 
-					ImGearARTText pTempMarkText = m_Mark as ImGearARTText;
+					ImGearARTText pTempMarkText = currentMark as ImGearARTText;
 					if (ckbCalloutLine.Checked)
 					{
-						if (((ImGearARTText)m_Mark).Callout!=null)
-							((ImGearARTText)m_Mark).Callout.Line=null;
+						if (((ImGearARTText)currentMark).Callout!=null)
+							((ImGearARTText)currentMark).Callout.Line=null;
 					}
 					else
 					{
-						if (((ImGearARTText)m_Mark).Callout!=null)
+						if (((ImGearARTText)currentMark).Callout!=null)
 							pTempMarkText.Callout.Line = new ImGearARTBorder(null, (int)spinnCalloutLineWidth.Value, (ImGearARTPenStyle)cmbCalloutLines.SelectedIndex);
 					}
 					break;
@@ -958,7 +957,7 @@ namespace ImageGear.ART.Forms
 				this.ckbNoCalloutLineColor.Enabled = true;
 			}
 			
-			displayAxVectorControl();
+			UpdateAndRender();
 			
 		} 
 	}

@@ -21,15 +21,15 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void cbCalloutStyle_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-          switch (AE.Type)
+          switch (currentMark.Type)
           {
             case ImGearARTMarkType.TextCallout:
-              if (((ImGearARTTextCallout)AE).Callout != null)
-                ((ImGearARTTextCallout)AE).Callout.Type = (ImGearARTCalloutType)FD.SelectedIndex;
+              if (((ImGearARTTextCallout)currentMark).Callout != null)
+                ((ImGearARTTextCallout)currentMark).Callout.Type = (ImGearARTCalloutType)FD.SelectedIndex;
               break;
             case ImGearARTMarkType.Text:
-              if (((ImGearARTText)AE).Callout != null)
-                ((ImGearARTText)AE).Callout.Type = (ImGearARTCalloutType)FD.SelectedIndex;
+              if (((ImGearARTText)currentMark).Callout != null)
+                ((ImGearARTText)currentMark).Callout.Type = (ImGearARTCalloutType)FD.SelectedIndex;
               break;
           } // switch
 
@@ -42,10 +42,10 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void cbNoCalloutLine_CheckedChanged(object sender, System.EventArgs e)
         {
-          switch (AE.Type)
+          switch (currentMark.Type)
           {
             case ImGearARTMarkType.TextCallout:
-              ImGearARTTextCallout marktc = (ImGearARTTextCallout)AE;
+              ImGearARTTextCallout marktc = (ImGearARTTextCallout)currentMark;
               if (ID.Checked == true)
               {
                 if ((marktc.Callout != null) && (marktc.Callout.Line != null))
@@ -67,7 +67,7 @@ namespace ImageGear.ART.Forms
               }
               break;
             case ImGearARTMarkType.Text:
-              ImGearARTText markt = (ImGearARTText)AE;
+              ImGearARTText markt = (ImGearARTText)currentMark;
               if (ID.Checked == true)
               {
                 if ((markt.Callout != null) && (markt.Callout.Line != null))
@@ -106,10 +106,10 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void set_statistics()
         {
-          ImGearARTMarkStatistics stat = AE.Statistics;
-          // Assumes R.Page and its DIB are non-null; every handler that calls this relies on that
+          ImGearARTMarkStatistics stat = currentMark.Statistics;
+          // Assumes ImGearPageView.Page and its DIB are non-null; every handler that calls this relies on that
           // assumption.
-          stat.Resolution = R.Page.DIB.ImageResolution;
+          stat.Resolution = ImGearPageView.Page.DIB.ImageResolution;
           TD.Text = stat.BoundsArea.ToString();
           UD.Text = stat.BoundsPerimeter.ToString();
           VD.Text = stat.Area.ToString();
@@ -123,7 +123,7 @@ namespace ImageGear.ART.Forms
         private void UpdateAndRender()
         {
           set_statistics();
-          R.Update();
+          ImGearPageView.Update();
         }
         /// <summary>
         /// Switches a ruler or poly ruler to a new unit by rewriting its aspect ratio and label. If
@@ -132,11 +132,11 @@ namespace ImageGear.ART.Forms
         private void cbUnit_SelectedIndexChanged(object sender, System.EventArgs e)
         {
 
-          if (ZD.SelectedItem != null)
+          if (comboRulerMeasureUnit.SelectedItem != null)
           {
-            if (R.Page != null)
+            if (ImGearPageView.Page != null)
             {
-              if (R.Page.DIB != null)
+              if (ImGearPageView.Page.DIB != null)
               {
                 // A 1/1 ratio is the fallback when neither branch below sets a value.
                 int numX = 1;
@@ -144,16 +144,16 @@ namespace ImageGear.ART.Forms
                 int numY = 1;
                 int denY = 1;
 
-                ImGearARTMeasurementUnit Maxunits = (ImGearARTMeasurementUnit)ZD.SelectedItem;
+                ImGearARTMeasurementUnit Maxunits = (ImGearARTMeasurementUnit)comboRulerMeasureUnit.SelectedItem;
                 bool realAspect = false;
 
-                if ((R.Display != null))
+                if ((ImGearPageView.Display != null))
                 {
-                  if (R.Display.ARTPage is ImGearARTPage)
+                  if (ImGearPageView.Display.ARTPage is ImGearARTPage)
                   {
                     // In real-aspect mode the unit's own ratio is used for both axes, and the
                     // image resolution is ignored.
-                    if(((ImGearARTPage)R.Display.ARTPage).AspectKind == ImGearARTAspectKind.Real )
+                    if(((ImGearARTPage)ImGearPageView.Display.ARTPage).AspectKind == ImGearARTAspectKind.Real )
                     {
                       // we are in real aspect mode; do not mess with aspect settings
                       numX = Maxunits.AspectNumerator;
@@ -169,21 +169,21 @@ namespace ImageGear.ART.Forms
                 // unit.
                 if (!realAspect)
                 {
-                  ImGearARTCallbacks ARTCallbacks = new ImGearARTCallbacks();
-                  ARTCallbacks.Resolution = R.Page.DIB.ImageResolution;
-                  ARTCallbacks.MaxStatisticsUnits = Maxunits;
-                  ARTCallbacks.SetResolution();
-                  numX = ARTCallbacks.numX;
-                  denX = ARTCallbacks.denX;
-                  numY = ARTCallbacks.numY;
-                  denY = ARTCallbacks.denY;
+                  AnnotationConversion.ScaleCalibration ARTCallbacks = new AnnotationConversion.ScaleCalibration();
+                  ARTCallbacks.Resolution = ImGearPageView.Page.DIB.ImageResolution;
+                  ARTCallbacks.MeasurementUnit = Maxunits;
+                  ARTCallbacks.UpdatePixelDimensions();
+                  numX = ARTCallbacks.XAspect;
+                  denX = ARTCallbacks.XPixels;
+                  numY = ARTCallbacks.YAspect;
+                  denY = ARTCallbacks.YPixels;
                 }
 
-                switch (AE.Type)
+                switch (currentMark.Type)
                 {
                   case ImGearARTMarkType.Ruler: // ruler mark
             
-                    ImGearARTRuler unitruler = (ImGearARTRuler)AE;
+                    ImGearARTRuler unitruler = (ImGearARTRuler)currentMark;
                     string currentLabel = unitruler.Label;
                     // The "/Inch" suffix is removed so that, for example, a label "mm/Inch" can be
                     // looked up as "mm".
@@ -207,7 +207,7 @@ namespace ImageGear.ART.Forms
                     break;
                   case ImGearARTMarkType.PolyRuler: // poly ruler mark
 
-                    ImGearARTPolyRuler unitpolyruler = (ImGearARTPolyRuler)AE;
+                    ImGearARTPolyRuler unitpolyruler = (ImGearARTPolyRuler)currentMark;
                     string pCurrentLabel = unitpolyruler.Label;
                     pCurrentLabel = pCurrentLabel.Replace("/Inch", "");
 
@@ -234,24 +234,24 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void cbUnit2_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-          if (CE.SelectedItem != null)
+          if (MeasurementsComboBox.SelectedItem != null)
           {
-            if (CE.SelectedItem is ImGearARTMeasurementUnit)
+            if (MeasurementsComboBox.SelectedItem is ImGearARTMeasurementUnit)
             {
-              AE.Statistics.Unit = (ImGearARTMeasurementUnit)CE.SelectedItem;
+              currentMark.Statistics.Unit = (ImGearARTMeasurementUnit)MeasurementsComboBox.SelectedItem;
               set_statistics();
             }
           }
         }
         private void cbAutoSize_CheckedChanged(object sender, System.EventArgs e)
         {
-          switch(AE.Type)
+          switch(currentMark.Type)
           {
             case ImGearARTMarkType.Text:
-            ((ImGearARTText)AE).AutoSize = EE.Checked;
+            ((ImGearARTText)currentMark).AutoSize = checkAutosize.Checked;
               break;
             case ImGearARTMarkType.PopupText:
-            ((ImGearARTPopupText)AE).AutoSize = EE.Checked;
+            ((ImGearARTPopupText)currentMark).AutoSize = checkAutosize.Checked;
               break;
           }
           UpdateAndRender();
@@ -264,13 +264,13 @@ namespace ImageGear.ART.Forms
         {
           if (GE != null)
           {
-            switch (AE.Type)
+            switch (currentMark.Type)
             {
               case ImGearARTMarkType.Text:
-                ((ImGearARTText)AE).Padding = new ImGearARTThickness((int)GE.Value);
+                ((ImGearARTText)currentMark).Padding = new ImGearARTThickness((int)GE.Value);
                 break;
               case ImGearARTMarkType.PopupText:
-                ((ImGearARTPopupText)AE).Padding = new ImGearARTThickness((int)GE.Value);
+                ((ImGearARTPopupText)currentMark).Padding = new ImGearARTThickness((int)GE.Value);
                 break;
             }
             UpdateAndRender();
@@ -278,16 +278,16 @@ namespace ImageGear.ART.Forms
         }
         private void cbShowLabel_CheckedChanged(object sender, System.EventArgs e)
         {
-          switch (AE.Type)
+          switch (currentMark.Type)
           {
             case ImGearARTMarkType.Protractor:
-              ((ImGearARTProtractor)AE).IsLabelVisible = HE.Checked;
+              ((ImGearARTProtractor)currentMark).IsLabelVisible = checkLabelVisible.Checked;
               break;
             case ImGearARTMarkType.Ruler:
-              ((ImGearARTRuler)AE).IsLabelVisible = HE.Checked;
+              ((ImGearARTRuler)currentMark).IsLabelVisible = checkLabelVisible.Checked;
               break;
             case ImGearARTMarkType.PolyRuler:
-              ((ImGearARTPolyRuler)AE).IsLabelVisible = HE.Checked;
+              ((ImGearARTPolyRuler)currentMark).IsLabelVisible = checkLabelVisible.Checked;
               break;
           }
           UpdateAndRender();
@@ -298,26 +298,26 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void cbCapStyle_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-          switch (AE.Type)
+          switch (currentMark.Type)
           {
             case ImGearARTMarkType.Line:
-              ((ImGearARTLine)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              ((ImGearARTLine)currentMark).CapStyle = (ImGearARTCapStyle)comboCapStyle.SelectedIndex;
               break;
             case ImGearARTMarkType.Polyline:
-              ((ImGearARTPolyline)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              ((ImGearARTPolyline)currentMark).CapStyle = (ImGearARTCapStyle)comboCapStyle.SelectedIndex;
               break;
             case ImGearARTMarkType.Ruler:
-              ((ImGearARTRuler)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              ((ImGearARTRuler)currentMark).CapStyle = (ImGearARTCapStyle)comboCapStyle.SelectedIndex;
               break;
 
             case ImGearARTMarkType.PolyRuler:
-              ((ImGearARTPolyRuler)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              ((ImGearARTPolyRuler)currentMark).CapStyle = (ImGearARTCapStyle)comboCapStyle.SelectedIndex;
               break;
             case ImGearARTMarkType.Protractor:
-              ((ImGearARTProtractor)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              ((ImGearARTProtractor)currentMark).CapStyle = (ImGearARTCapStyle)comboCapStyle.SelectedIndex;
               break;
             case ImGearARTMarkType.Curve:
-              ((ImGearARTCurve)AE).CapStyle = (ImGearARTCapStyle)LE.SelectedIndex;
+              ((ImGearARTCurve)currentMark).CapStyle = (ImGearARTCapStyle)comboCapStyle.SelectedIndex;
               break;
           }
           UpdateAndRender();
@@ -328,37 +328,37 @@ namespace ImageGear.ART.Forms
         /// </summary>
         private void cbJoinStyle_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-          switch (AE.Type)
+          switch (currentMark.Type)
           {
             case ImGearARTMarkType.Polyline:
-              ((ImGearARTPolyline)AE).JoinStyle = (ImGearARTJoinStyle)KE.SelectedIndex;
+              ((ImGearARTPolyline)currentMark).JoinStyle = (ImGearARTJoinStyle)comboJoinStyle.SelectedIndex;
               break;
             case ImGearARTMarkType.PolyRuler:
-              ((ImGearARTPolyRuler)AE).JoinStyle = (ImGearARTJoinStyle)KE.SelectedIndex;
+              ((ImGearARTPolyRuler)currentMark).JoinStyle = (ImGearARTJoinStyle)comboJoinStyle.SelectedIndex;
               break;
             case ImGearARTMarkType.Protractor:
-              ((ImGearARTProtractor)AE).JoinStyle = (ImGearARTJoinStyle)KE.SelectedIndex;
+              ((ImGearARTProtractor)currentMark).JoinStyle = (ImGearARTJoinStyle)comboJoinStyle.SelectedIndex;
               break;
           }
           UpdateAndRender();
         }
 
         /// <summary>
-        /// Finds a unit from a label. An exact key match in PE is tried first, then the first unit
+        /// Finds a unit from a label. An exact key match in dictionaryUnits is tried first, then the first unit
         /// whose name appears anywhere in the label, ignoring case. Because of this, the order in
-        /// which PE is enumerated decides which unit wins when names overlap.
+        /// which dictionaryUnits is enumerated decides which unit wins when names overlap.
         /// </summary>
         private ImGearARTMeasurementUnit GetMeasurementUnitFromLabel(string LabelText)
         {
           ImGearARTMeasurementUnit currentMU;
-          if (PE.ContainsKey(LabelText))
-            currentMU = (ImGearARTMeasurementUnit)PE[LabelText];
+          if (dictionaryUnits.ContainsKey(LabelText))
+            currentMU = (ImGearARTMeasurementUnit)dictionaryUnits[LabelText];
           else
           { // some unit abbreviations overlap, so
             // loop through the unit map
             // returning the first Measurement Unit whose name
             // is contained in the label
-            foreach (ImGearARTMeasurementUnit CurrMeasurementUnit in PE.Values)
+            foreach (ImGearARTMeasurementUnit CurrMeasurementUnit in dictionaryUnits.Values)
             {
               if (LabelText.IndexOf(CurrMeasurementUnit.Name, StringComparison.OrdinalIgnoreCase) >= 0)
               {
@@ -373,7 +373,7 @@ namespace ImageGear.ART.Forms
 
             // Reached only when every lookup above has failed, so indexing the map with a key it
             // lacks throws here.
-            currentMU = (ImGearARTMeasurementUnit)PE[LabelText];
+            currentMU = (ImGearARTMeasurementUnit)dictionaryUnits[LabelText];
           }
 
           return currentMU;
@@ -381,22 +381,22 @@ namespace ImageGear.ART.Forms
         }
         private void cbHighlighter_CheckedChanged(object sender, System.EventArgs e)
         {
-          switch (AE.Type)
+          switch (currentMark.Type)
           {
             case ImGearARTMarkType.Line:
-              ((ImGearARTLine)AE).IsHighlighter = ME.Checked;
+              ((ImGearARTLine)currentMark).IsHighlighter = checkHighlighter.Checked;
               break;
             case ImGearARTMarkType.Polyline:
-              ((ImGearARTPolyline)AE).IsHighlighter = ME.Checked;
+              ((ImGearARTPolyline)currentMark).IsHighlighter = checkHighlighter.Checked;
               break;
             case ImGearARTMarkType.Polygon:
-              ((ImGearARTPolygon)AE).IsHighlighter = ME.Checked;
+              ((ImGearARTPolygon)currentMark).IsHighlighter = checkHighlighter.Checked;
               break;
             case ImGearARTMarkType.Rectangle:
-              ((ImGearARTRectangle)AE).IsHighlighter = ME.Checked;
+              ((ImGearARTRectangle)currentMark).IsHighlighter = checkHighlighter.Checked;
               break;
             case ImGearARTMarkType.Ellipse:
-              ((ImGearARTEllipse)AE).IsHighlighter = ME.Checked;
+              ((ImGearARTEllipse)currentMark).IsHighlighter = checkHighlighter.Checked;
               break;
           }
           UpdateAndRender();

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Collections.Generic;
-using ImageGear.Formats.Vector;
 using ImageGear.Core;
 using ImageGear.ART;
 
@@ -177,7 +176,7 @@ namespace ImageGear.ART.Forms
             // only assigns the field and does not add the view to the form's controls.
             ImGearPageView = pageView;
             currentMark = mark;
-            InitializePropertyEnums();
+            InitializeForm_Controls();
             // Must follow InitializeComponent, which runs first in the constructor, because
             // MeasurementsComboBox is referenced here and must already exist. Each call adds all
             // thirteen units again, so this belongs only in construction.

@@ -1,0 +1,12 @@
+using System;
+using ImageGear.Core;
+
+namespace ImageGear.ART
+{
+	/// <summary>
+	/// The members of a polyline mark that are shared by its mark classes.
+	/// </summary>
+	public interface IImGearARTPolyline
+	{
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace ImageGear.ART
+{
+	public enum ImGearARTAspectKind
+	{
+		Absolute = 0,
+		Other = 1,
+		Real = 2,
+		Relative = 3,
+		SourceDPI = 4
+	}
+}

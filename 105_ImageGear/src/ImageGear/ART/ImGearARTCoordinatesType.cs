@@ -1,0 +1,10 @@
+using System;
+
+namespace ImageGear.ART
+{
+	public enum ImGearARTCoordinatesType
+	{
+		CT_PAGE = 0,
+		IMAGE_COORD = 1
+	}
+}

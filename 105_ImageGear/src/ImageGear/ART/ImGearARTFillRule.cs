@@ -1,0 +1,10 @@
+using System;
+
+namespace ImageGear.ART
+{
+	public enum ImGearARTFillRule
+	{
+		EvenOdd,
+		NonZero
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace ImageGear.ART
+{
+	[Flags]
+	public enum ImGearARTFontStyles
+	{
+		Regular = 0,
+		REGULAR = Regular,
+		Bold = 1,
+		Italic = 2,
+		Underline = 4,
+		Strikeout = 8
+	}
+}

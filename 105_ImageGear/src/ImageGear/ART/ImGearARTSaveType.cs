@@ -1,0 +1,11 @@
+using System;
+
+namespace ImageGear.ART
+{
+	public enum ImGearARTSaveType
+	{
+		LEGACY = 0,
+		WANG = 1,
+		XML = 2
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace ImageGear.ART.NotateXpress.Xml
+{
+	public enum FontScaling
+	{
+		Normal,
+		ResolutionY,
+		ScaleToImage
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace ImageGear.ART.NotateXpress.Xml
+{
+	public enum InteractMode
+	{
+		Edit,
+		Interactive
+	}
+}

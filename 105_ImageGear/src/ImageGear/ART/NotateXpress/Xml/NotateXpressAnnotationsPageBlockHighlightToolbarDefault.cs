@@ -1,0 +1,8 @@
+namespace ImageGear.ART.NotateXpress.Xml
+{
+    using System.Xml.Serialization;
+
+    public class NotateXpressAnnotationsPageBlockHighlightToolbarDefault
+    {
+    }
+}

@@ -1,0 +1,46 @@
+using System.ComponentModel;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace ImageGear.ART.XML  {
+/// <summary>
+/// Ruler mark: its two points, label and the lengths of its end lines.
+/// </summary>
+[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://tempuri.org/ARTXMLStorage.xsd")]
+public class ImGearARTRulerXML {
+
+    public ImGearARTMarkXML Mark;
+
+    public ImGearARTXMLrect Bounds;
+
+    public ImGearARTXMLline Line;
+
+    public ImGearARTXMLfont Font;
+
+    [System.Xml.Serialization.XmlElementAttribute("Points")]
+    public ImGearARTXMLpoint[] Points;
+
+    public int CapStyle;
+
+    public bool IsLabelVisible;
+
+    public int Precision;
+
+    public int AspectNumeratorX = 1;
+
+    public int AspectDenominatorX = 1;
+
+    public int AspectNumeratorY = 1;
+
+    public int AspectDenominatorY = 1;
+
+    [System.ComponentModel.DefaultValueAttribute(255)]
+    public int Opacity = 255;
+
+    public string Label;
+
+    public int StartLineLength;
+
+    public int EndLineLength;
+}
+}

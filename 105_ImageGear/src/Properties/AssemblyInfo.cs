@@ -1,0 +1,8 @@
+using System.Runtime.CompilerServices;
+
+// The WinForms annotation part draws, selects and edits marks through the page's internal mark
+// entries and drawing state.
+[assembly: InternalsVisibleTo("ImageGear.ART.Forms")]
+
+// The part's tests add marks the way AddMark does after its licence check.
+[assembly: InternalsVisibleTo("ImageGear.ART.Tests")]
