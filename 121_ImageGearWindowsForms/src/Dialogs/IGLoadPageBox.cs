@@ -20,7 +20,8 @@ namespace ImageGear.Windows.Forms
 			AddRow("File or URL", path);
 			AddRow("Page", pageNumber);
 			AddRow("Format", format);
-			format.Items.AddRange(formats);
+			foreach (IGLoadingFormat loadingFormat in formats)
+				format.Items.Add(loadingFormat.Filter.Split('|')[0]);
 			format.SelectedIndex = 0;
 		}
 
@@ -53,7 +54,7 @@ namespace ImageGear.Windows.Forms
 
 		protected override bool Accept()
 		{
-			return path.Text.Length > 0;
+			return path.Text.Length > 0 && format.SelectedIndex >= 0;
 		}
 	} // class IGLoadPageBox
 } // namespace ImageGear.Windows.Forms

@@ -31,7 +31,8 @@ namespace ImageGear.Windows.Forms
 			AddRow("Saving mode", savingMode);
 			IGControlHelper.FillWithEnumValues(savingMode, typeof(ImGearSavingModes));
 			AddRow("Format", format);
-			format.Items.AddRange(formats);
+			foreach (IGSavingFormat savingFormat in formats)
+				format.Items.Add(savingFormat.Filter.Split('|')[0]);
 			if (formats.Length > 0)
 				format.SelectedIndex = 0;
 		}

@@ -158,6 +158,9 @@ namespace ImageGear.Core
         XMP_METADATA_TREE_INCORRECT_NAME = 150,
         /// <summary>A key that is already registered was registered again.</summary>
         GeneralDuplicateKey = 151,
+        InvalidParam = 152,
+        BadArgument = 153,
+        NullArgument = 154,
         ImErrorEvaluation = 1000,
         errBarcodeRead = 1001,
         errFileNotFound = 1002,

@@ -9,6 +9,10 @@ namespace ImageGear.Core
     {
         private ImGearMetadataNodeList children;
 
+        /// <summary>The typed view (ImageGear.Formats.XMP) last made over this tree, kept so that repeated gets give the same object.</summary>
+        [NonSerialized]
+        internal object T;
+
         public ImGearMetadataTree()
             : this(ImGearMetadataFormats.UNKNOWN, 0, null)
         {
@@ -133,6 +137,7 @@ namespace ImageGear.Core
         {
             ImGearMetadataTree tree = (ImGearMetadataTree)MemberwiseClone();
             tree.Parent = null;
+            tree.T = null;
             tree.children = new ImGearMetadataNodeList(tree);
             foreach (ImGearMetadataNode child in children)
             {

@@ -25,6 +25,14 @@ namespace ImageGear.Display
 
 		private ImGearZoomInfo zoom = new ImGearZoomInfo();
 
+		// The page as last shown by DrawEx, kept until the page, its orientation or an update
+		// changes it.
+		private Bitmap shown;
+
+		private ImGearDIB shownDib;
+
+		private ImGearOrientationModes shownOrientation;
+
 		/// <summary>
 		/// Asks the views of this display to show, enable or set their scroll bars.
 		/// </summary>
@@ -254,6 +262,11 @@ namespace ImageGear.Display
 		/// </summary>
 		public void HandleUpdate(IImGearScrollableView view)
 		{
+			if (shown != null)
+			{
+				shown.Dispose();
+				shown = null;
+			}
 			if (view == null || page == null || page.DIB == null)
 				return;
 			ImGearRectangle client = view.ClientRectangle;
@@ -410,7 +423,8 @@ namespace ImageGear.Display
 
 		/// <summary>
 		/// Draws the page into the graphics of the view, first filling the client area with the
-		/// background colour when asked to.
+		/// background colour when asked to. The page's bitmap is kept for the next draw until the
+		/// view is updated (HandleUpdate).
 		/// </summary>
 		public void DrawEx(IImGearScrollableView view, Graphics graphics, bool drawBackground)
 		{
@@ -422,7 +436,19 @@ namespace ImageGear.Display
 					graphics.FillRectangle(brush, client.Left, client.Top, client.Width, client.Height);
 				}
 			}
-			Draw(view, graphics);
+			if (page == null || page.DIB == null)
+				return;
+			if (shown == null || shownDib != page.DIB || shownOrientation != orientation.Value)
+			{
+				if (shown != null)
+					shown.Dispose();
+				shown = ToBitmap(page.DIB);
+				shown.RotateFlip(GetRotateFlipType(orientation.Value));
+				shownDib = page.DIB;
+				shownOrientation = orientation.Value;
+			}
+			ImGearRectangle rect = GetDisplayRectangle(view);
+			graphics.DrawImage(shown, new Rectangle(rect.Left, rect.Top, rect.Width, rect.Height));
 		}
 
 		/// <summary>

@@ -19,5 +19,22 @@ namespace ImageGear.Formats
         ListItem = 14,
         AltItem = 15,
         AltItemLocation = 16,
+
+        // The names the typed metadata model (ImageGear.Formats.XMP) gives the same nodes: a
+        // schema is a namespace node, its description the alias node that holds the properties.
+        SCHEMA = NameSpace,
+        NAMESPACE = NameSpaceDecl,
+        NAMESPACE_PREFIX = NameSpacePrefix,
+        NAMESPACE_URI = NameSpaceURI,
+        DESCRIPTION = Alias,
+        PROPERTY = Li,
+        LI = Li,
+        VALUE = Value,
+        ALT = Alt,
+        BAG = Bag,
+        SEQ = Seq,
+        STRUCTURE = Struct,
+        LANG = 17,
+        XMPDateTimeArray = Seq,
     }
 }

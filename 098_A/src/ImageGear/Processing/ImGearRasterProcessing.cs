@@ -336,6 +336,114 @@ namespace ImageGear.Processing
             SeparableFilter.Apply(page.DIB, kernel);
         }
 
+        /// <summary>True for a page of grey pixels: a rising grey palette, or equal colour channels in every pixel.</summary>
+        public static bool ImageIsGray(ImGearRasterPage page)
+        {
+            return page.DIB is SK ? SJ.C(page.DIB) : EL.E(page.DIB.Palette);
+        }
+
+        /// <summary>Copies the samples of the channel source into the channel target, over the area both pages cover.</summary>
+        public static void UpdateChannelFrom(ImGearChannelRef target, ImGearChannelRef source)
+        {
+            ImGearDIB to = target.Page.DIB;
+            ImGearDIB from = source.Page.DIB;
+            for (int y = 0; y < Math.Min(to.Height, from.Height); y++)
+            {
+                ImGearArrayRef targetRow = to.GetRaster(y);
+                ImGearArrayRef sourceRow = from.GetRaster(y);
+                for (int x = 0; x < Math.Min(to.Width, from.Width); x++)
+                {
+                    long value = Sample(sourceRow, sourceRow.Offset + x * from.ChannelCount + source.ChannelIndex, from.Signed);
+                    SK.R(targetRow.Content, targetRow.Offset + x * to.ChannelCount + target.ChannelIndex, (int)value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Lays the page alpha, whose last channel is its opacity, over page with its top left
+        /// corner at (x, y): each colour sample becomes the mix of both by that opacity.
+        /// </summary>
+        public static void BlendWithAlpha(ImGearRasterPage page, int x, int y, ImGearRasterPage alpha)
+        {
+            if (!verifier.CanApplyBlendWithAlpha(page, alpha))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearDIB target = page.DIB;
+            ImGearDIB layer = alpha.DIB;
+            int colors = target.ColorSpace.ColorChannelCount;
+            int opacityChannel = layer.ChannelCount - 1;
+            double opaque = (1L << layer.ChannelDepths[opacityChannel]) - 1;
+            for (int row = Math.Max(0, -y); row < layer.Height && row + y < target.Height; row++)
+            {
+                ImGearArrayRef targetRow = target.GetRaster(row + y);
+                ImGearArrayRef layerRow = layer.GetRaster(row);
+                for (int column = Math.Max(0, -x); column < layer.Width && column + x < target.Width; column++)
+                {
+                    int layerIndex = layerRow.Offset + column * layer.ChannelCount;
+                    int targetIndex = targetRow.Offset + (column + x) * target.ChannelCount;
+                    double opacity = Sample(layerRow, layerIndex + opacityChannel, false) / opaque;
+                    for (int c = 0; c < colors; c++)
+                    {
+                        double mixed = Sample(targetRow, targetIndex + c, target.Signed) * (1 - opacity) + Sample(layerRow, layerIndex + c, layer.Signed) * opacity;
+                        SK.R(targetRow.Content, targetIndex + c, (int)Math.Round(mixed));
+                    }
+                }
+            }
+        }
+
+        /// <summary>Adds to a gray page's region of interest a gradient of xSlope and ySlope per pixel, level at its centre.</summary>
+        public static void AddTilt(ImGearRasterPage page, double xSlope, double ySlope)
+        {
+            if (!verifier.CanApplyAddTilt(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            page.ProcessingResult = MCB.A(page.DIB, xSlope, ySlope, page.ROI == null ? null : page.ROI.BoundRectangle);
+        }
+
+        /// <summary>The plane that fits a gray page's region of interest best: its slopes and its level at the centre.</summary>
+        public static void FindTilt(ImGearRasterPage page, out double xSlope, out double ySlope, out double offset)
+        {
+            if (!verifier.CanApplyFindTilt(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            MCB.C(page.DIB, out xSlope, out ySlope, out offset, page.ROI == null ? null : page.ROI.BoundRectangle);
+        }
+
+        /// <summary>Takes the best fitting plane out of a gray page's region of interest; its level too with subtractOffset.</summary>
+        public static void RemoveTilt(ImGearRasterPage page, bool subtractOffset)
+        {
+            if (!verifier.CanApplyRemoveTilt(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            page.ProcessingResult = MCB.B(page.DIB, subtractOffset, page.ROI == null ? null : page.ROI.BoundRectangle);
+        }
+
+        /// <summary>Stretches the colour channels of the page's region of interest so that their samples fill the whole range.</summary>
+        public static void StretchContrast(ImGearRasterPage page)
+        {
+            if (!verifier.CanApplyStretchContrast(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearRectangle region = page.ROI == null ? null : page.ROI.BoundRectangle;
+            page.ProcessingResult = SJ.H(page.DIB, ImGearContrastModes.AUTO, 0, page.DIB.ColorSpace.ColorChannelCount, region, false);
+        }
+
+        /// <summary>Equalizes the histogram of the colour channels in the page's region of interest.</summary>
+        public static void EqualizeContrast(ImGearRasterPage page)
+        {
+            if (!verifier.CanApplyEqualizeContrast(page))
+            {
+                ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
+            }
+            ImGearRectangle region = page.ROI == null ? null : page.ROI.BoundRectangle;
+            page.ProcessingResult = SJ.I(page.DIB, ImGearContrastModes.AUTO, 0, page.DIB.ColorSpace.ColorChannelCount, region);
+        }
+
         /// <summary>Restores a region that Encrypt scrambled with the same password and region.</summary>
         public static void Decrypt(ImGearRasterPage page, string password)
         {
