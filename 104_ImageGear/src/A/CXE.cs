@@ -246,7 +246,7 @@ namespace A
 				int hasPalette = 0;
 				// An 8-bit image is indexed only if the recognizer reports a palette. Otherwise it
 				// is treated as grayscale.
-				int errorCode = CYE.I(recPage.VB.B, recPage.YB, KXE.D, out hasPalette);
+				int errorCode = CYE.I(recPage.Handle.Value, recPage.YB, KXE.D, out hasPalette);
 				BXE.B(errorCode);
 				if (hasPalette != 0)
 				{
@@ -282,7 +282,7 @@ namespace A
 			rasterPage.DIB.ImageResolution.YDenominator = 1;
 			rasterPage.DIB.Palette = CXE.GetPalette(recPage);
 			ushort rowSize;
-			int errorCode2 = CYE.QE(recPage.VB.B, recPage.YB, KXE.D, IntPtr.Zero, ImageGear.Recognition.ImGearRecOrientationMode.NO, out rowSize);
+			int errorCode2 = CYE.QE(recPage.Handle.Value, recPage.YB, KXE.D, IntPtr.Zero, ImageGear.Recognition.ImGearRecOrientationMode.NO, out rowSize);
 			BXE.B(errorCode2);
 			IntPtr rowBuffer = IntPtr.Zero;
 			try
@@ -300,7 +300,7 @@ namespace A
 				ImageGear.Core.ImGearPixelArray pixelArray = new ImageGear.Core.ImGearPixelArray(rasterPage.DIB.Width, rasterPage.DIB.ChannelCount, rasterPage.DIB.BitsPerChannel);
 				for (int row = 0; row < height; row++)
 				{
-					errorCode2 = CYE.RE(recPage.VB.B, rowBuffer);
+					errorCode2 = CYE.RE(recPage.Handle.Value, rowBuffer);
 					BXE.B(errorCode2);
 					System.Runtime.InteropServices.Marshal.Copy(rowBuffer, rowBytes, 0, (int)rowSize);
 					if (bitsPerPixel != 1)
@@ -336,7 +336,7 @@ namespace A
 			{
 				// This runs even when reading fails, so the recognizer's row-reading state is
 				// always closed.
-				CYE.SE(recPage.VB.B);
+				CYE.SE(recPage.Handle.Value);
 				if (rowBuffer != IntPtr.Zero)
 				{
 					System.Runtime.InteropServices.Marshal.FreeCoTaskMem(rowBuffer);
@@ -408,7 +408,7 @@ namespace A
 			case 8:
 			{
 				int hasPalette = 0;
-				int errorCode = CYE.I(recPage.VB.B, recPage.YB, KXE.D, out hasPalette);
+				int errorCode = CYE.I(recPage.Handle.Value, recPage.YB, KXE.D, out hasPalette);
 				BXE.B(errorCode);
 				if (hasPalette == 0)
 				{

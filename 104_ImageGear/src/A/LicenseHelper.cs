@@ -1,3 +1,4 @@
+using ImageGear.Internal;
 using ImageGear.Core;
 using ImageGear.Recognition;
 namespace A {
@@ -25,467 +26,468 @@ namespace A {
 
         /// <summary>
         /// Maps a recognition language to the licence group it needs. Languages without a case, and
-        /// any value added to the enum later, fall to TAF.A, which neither check below tests, so
-        /// they need no OCR licence at all.
+        /// any value added to the enum later, fall to OcrRequirement.None, which neither check
+        /// below tests, so they need no OCR licence at all.
         /// </summary>
-        internal static TAF GetLanguageFeatures(ImGearRecLanguage language) {
-            TAF features = TAF.A;
+        internal static OcrRequirement GetLanguageFeatures(ImGearRecLanguage language) {
+            OcrRequirement features = OcrRequirement.None;
             switch (language) {
-            // Every listed language maps to TAF.B except CHS, CHT, JPN and KRN, which map to
-            // TAF.C; a new language must be added here or it goes unchecked.
+            // Every listed language maps to OcrRequirement.Western except CHS, CHT, JPN and KRN,
+            // which map to OcrRequirement.Asian; a new language must be added here or it goes
+            // unchecked.
             case ImGearRecLanguage.AFR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ALB:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.AYM:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BAS:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BEL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BEM:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BLA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BRA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BRE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BUG:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.BUL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CAT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CHA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CHE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CHS:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecLanguage.CHT:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecLanguage.CHU:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.COR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CRO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CRW:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.CZH:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.DAN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.DUT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ENG:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ESK:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ESP:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.EST:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.FAR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.FIJ:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.FIN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.FRE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.FRI:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.FRU:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GAL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GAN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GER:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GLI:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GLS:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GRE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.GUA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.HAN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.HAW:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.HUN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ICE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.IDO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.IND:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.INT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ITA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.JPN:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecLanguage.KAB:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.KAS:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.KAW:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.KIK:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.KON:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.KPE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.KRN:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecLanguage.KUR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.LAT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.LIT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.LTN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.LUB:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.LUX:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MAC:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MAL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MAO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MAY:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MIA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MIN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MLG:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MLN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MLY:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MOH:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.MOL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.NAH:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.NOR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.NYA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.OCC:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.OJI:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.PAP:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.PID:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.POL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.POR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.PRO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.QUE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.RHA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ROM:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ROY:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.RUA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.RUN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.RUS:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SAM:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SAR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SHO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SIO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SLK:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SLN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SMI:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SML:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SMN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SMS:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SOM:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SOT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SPA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SRB:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SRL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SUN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SWA:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SWE:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.SWZ:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.TAG:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.TAH:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.TIN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.TON:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.TUN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.TUR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.UKR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.VIS:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.WEL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.WEN:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.WOL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.XHO:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ZAP:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecLanguage.ZUL:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             }
 
             return features;
         }
         /// <summary>
-        /// Maps an engine module to its licence group. Modules outside the switch get TAF.A and so
-        /// pass every licence check unchallenged.
+        /// Maps an engine module to its licence group. Modules outside the switch get
+        /// OcrRequirement.None and so pass every licence check unchallenged.
         /// </summary>
-        internal static TAF GetModuleFeatures(ImGearRecModule module) {
-            TAF features = TAF.A;
+        internal static OcrRequirement GetModuleFeatures(ImGearRecModule module) {
+            OcrRequirement features = OcrRequirement.None;
             switch (module) {
             case ImGearRecModule.IMF:
             case ImGearRecModule.IMG:
             case ImGearRecModule.DCM:
             case ImGearRecModule.API:
-                features = TAF.A;
+                features = OcrRequirement.None;
                 break;
             case ImGearRecModule.DOT:
             case ImGearRecModule.MOR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
-            // ASN is the only module that needs the TAF.C licence; DOT, MOR, PLUS3W, FRX, PLUS2W
-            // and MTX need TAF.B.
+            // ASN is the only module that needs the OcrRequirement.Asian licence; DOT, MOR, PLUS3W,
+            // FRX, PLUS2W and MTX need OcrRequirement.Western.
             case ImGearRecModule.ASN:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecModule.PLUS3W:
             case ImGearRecModule.FRX:
             case ImGearRecModule.PLUS2W:
             case ImGearRecModule.MTX:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecModule.MGR:
             case ImGearRecModule.RSD:
             case ImGearRecModule.SPL:
             case ImGearRecModule.TXT:
             case ImGearRecModule.CHR:
-                features = TAF.A;
+                features = OcrRequirement.None;
                 break;
             }
             return features;
         }
         /// <summary>
-        /// Unlike the module mapping, the default here is TAF.B, so any recognition module without
-        /// a case still needs the TAF.B licence.
+        /// Unlike the module mapping, the default here is OcrRequirement.Western, so any
+        /// recognition module without a case still needs the OcrRequirement.Western licence.
         /// </summary>
-        internal static TAF GetRecognitionModuleFeatures(ImGearRecRecognitionModule module) {
-            TAF features = TAF.B;
+        internal static OcrRequirement GetRecognitionModuleFeatures(ImGearRecRecognitionModule module) {
+            OcrRequirement features = OcrRequirement.Western;
             switch (module) {
             case ImGearRecRecognitionModule.OMNIFONT_MTX:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             case ImGearRecRecognitionModule.ASIAN:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecRecognitionModule.OMNIFONT_PLUS3W:
             case ImGearRecRecognitionModule.OMNIFONT_FRX:
             case ImGearRecRecognitionModule.OMNIFONT_PLUS2W:
             case ImGearRecRecognitionModule.DOT:
             case ImGearRecRecognitionModule.OMNIFONT_MOR:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             }
             return features;
         }
         /// <summary>
-        /// The default is TAF.B, so a fill method without a case is treated as needing the TAF.B
-        /// licence; only NO_OCR needs none.
+        /// The default is OcrRequirement.Western, so a fill method without a case is treated as
+        /// needing the OcrRequirement.Western licence; only NO_OCR needs none.
         /// </summary>
-        internal static TAF GetFillingMethodFeatures(ImGearRecFillingMethod method) {
-            TAF features = TAF.B;
+        internal static OcrRequirement GetFillingMethodFeatures(ImGearRecFillingMethod method) {
+            OcrRequirement features = OcrRequirement.Western;
             switch (method) {
             case ImGearRecFillingMethod.NO_OCR:
-                features = TAF.A;
+                features = OcrRequirement.None;
                 break;
             case ImGearRecFillingMethod.ASIAN:
-                features = TAF.C;
+                features = OcrRequirement.Asian;
                 break;
             case ImGearRecFillingMethod.OCRB:
             case ImGearRecFillingMethod.OCRA:
             case ImGearRecFillingMethod.DRAFTDOT24:
             case ImGearRecFillingMethod.DRAFTDOT9:
             case ImGearRecFillingMethod.OMNIFONT:
-                features = TAF.B;
+                features = OcrRequirement.Western;
                 break;
             }
             return features;
@@ -495,7 +497,7 @@ namespace A {
         /// </summary>
         /// <param name="feature">License identifier.</param>
         /// <returns>Is feature licensed for using.</returns>
-        private static bool IsFeatureLicensed(VN feature) {
+        private static bool IsFeatureLicensed(LicenseComponent feature) {
             bool licensed = false;
 
             // The licence call and the read of its result run as one locked step, because the
@@ -509,19 +511,19 @@ namespace A {
             return licensed;
         }
         /// <summary>
-        /// Returns true when features holds neither the B nor the C flag, so TAF.A alone always
-        /// passes. C is only queried once B has passed.
+        /// Returns true when features holds neither the B nor the C flag, so OcrRequirement.None
+        /// alone always passes. C is only queried once B has passed.
         /// </summary>
-        internal static bool AreFeaturesLicensed(TAF features) {
-            if ((features & TAF.B) != 0) {
-                if (!IsFeatureLicensed(VN.B))
+        internal static bool AreFeaturesLicensed(OcrRequirement features) {
+            if ((features & OcrRequirement.Western) != 0) {
+                if (!IsFeatureLicensed(LicenseComponent.Recognition))
                     return false;
             }
 
             // A value holding both flags needs both licences; the first missing one ends the check
             // with false.
-            if ((features & TAF.C) != 0) {
-                if (!IsFeatureLicensed(VN.C))
+            if ((features & OcrRequirement.Asian) != 0) {
+                if (!IsFeatureLicensed(LicenseComponent.RecognitionAsian))
                     return false;
             }
 
@@ -531,24 +533,24 @@ namespace A {
         /// Throws a licensing error whose message is the feature name followed by a fixed suffix;
         /// it returns normally when the feature is licensed.
         /// </summary>
-        private static void CheckFeatureLicensed(VN feature, string featureName) {
+        private static void CheckFeatureLicensed(LicenseComponent feature, string featureName) {
             if (!IsFeatureLicensed(feature)) {
                 ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_LICENSING, featureName + ABF.B(4803));
             }
         }
         /// <summary>
         /// Throws on the first missing licence in B, then C order, so when both are missing only
-        /// the B error is reported. TAF.A alone never throws.
+        /// the B error is reported. OcrRequirement.None alone never throws.
         /// </summary>
-        internal static void CheckFeaturesLicensed(TAF features) {
-            if ((features & TAF.B) != 0) {
+        internal static void CheckFeaturesLicensed(OcrRequirement features) {
+            if ((features & OcrRequirement.Western) != 0) {
                 // Western
-                CheckFeatureLicensed(VN.B, ABF.B(4838));
+                CheckFeatureLicensed(LicenseComponent.Recognition, ABF.B(4838));
             }
 
-            if ((features & TAF.C) != 0) {
+            if ((features & OcrRequirement.Asian) != 0) {
                 // Eastern
-                CheckFeatureLicensed(VN.C, ABF.B(4877));
+                CheckFeatureLicensed(LicenseComponent.RecognitionAsian, ABF.B(4877));
             }
         }
         /// <summary>
@@ -556,8 +558,8 @@ namespace A {
         /// neither is licensed; one group is enough.
         /// </summary>
         internal static void CheckAnyOcrLicensed() {
-            bool westernLicensed = IsFeatureLicensed(VN.B);
-            bool asianLicensed = IsFeatureLicensed(VN.C);
+            bool westernLicensed = IsFeatureLicensed(LicenseComponent.Recognition);
+            bool asianLicensed = IsFeatureLicensed(LicenseComponent.RecognitionAsian);
 
             if (!westernLicensed && !asianLicensed) {
                 ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_LICENSING, ABF.B(4912));
@@ -565,16 +567,16 @@ namespace A {
         }
         /// <summary>
         /// Features outside the three handled here report false rather than throwing.
-        /// FormattedOutput is the only caller of VN.A.
+        /// FormattedOutput is the only caller of LicenseComponent.RecognitionFormattedOutput.
         /// </summary>
         internal static bool IsLicenseFeatureEnabled(ImGearRecLicenseFeature feature) {
             switch (feature) {
             case ImGearRecLicenseFeature.Ocr:
-                return IsFeatureLicensed(VN.B);
+                return IsFeatureLicensed(LicenseComponent.Recognition);
             case ImGearRecLicenseFeature.FormattedOutput:
-                return IsFeatureLicensed(VN.A);
+                return IsFeatureLicensed(LicenseComponent.RecognitionFormattedOutput);
             case ImGearRecLicenseFeature.AsianOcr:
-                return IsFeatureLicensed(VN.C);
+                return IsFeatureLicensed(LicenseComponent.RecognitionAsian);
             default:
                 return false;
             }

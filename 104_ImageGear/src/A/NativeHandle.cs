@@ -16,7 +16,7 @@ namespace A {
             get {
                 // After Free the handle is -1, so any later read throws InvalidHandle.
                 if (this.m_handle == -1) {
-                    ImGearException.ThrowError(ImGearErrorCodes.InvalidHandle, "Empty not allowed");
+                    ImGearException.ThrowError(ImGearErrorCodes.OBJECT_DISPOSED, "Empty not allowed");
                 }
                 return this.m_handle;
             }
@@ -26,23 +26,23 @@ namespace A {
             // Zero means never allocated, so nothing is released, yet the handle is still marked
             // freed.
             if (this.m_handle > 0) {
-                UZE.A("RAF.Free: " + this.m_handle);
-                int num = QAF.FF(this.m_handle);
-                UZE.B(num);
+                RecUtils.Log("RAF.Free: " + this.m_handle);
+                int num = NativeMethods.kRecDeleteSettingsCollection(this.m_handle);
+                RecUtils.CheckError(num);
             }
             this.m_handle = -1;
         }
 
         internal static NativeHandle Malloc() {
             NativeHandle result = null;
-            UZE.A("RAF.Malloc");
-            int num = QAF.EF(-1);
+            RecUtils.Log("RAF.Malloc");
+            int num = NativeMethods.kRecCreateSettingsCollection(-1);
             if (num > 0) {
                 result = new NativeHandle(num);
             } else {
                 ImGearWarning.D(ImGearErrorCodes.WAR_50, "not_enough_mem");
                 result = new NativeHandle();
-                UZE.A("RAF.Malloc-NoMem");
+                RecUtils.Log("RAF.Malloc-NoMem");
             }
             return result;
         }

@@ -10,7 +10,7 @@ namespace A
     /// kernelapi.dll. Every entry is StdCall with PreserveSig set, so each call hands back the raw
     /// int status and never throws on a failure code. Callers have to check that value themselves.
     /// </summary>
-    internal class NativeMethods
+    internal partial class NativeMethods
     {
         /// <summary>
         /// CharSet.None marshals the same as CharSet.Ansi. Both strings go out as null-terminated
@@ -84,7 +84,7 @@ namespace A
         /// to be read as true.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecIsImgPalette", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecIsImgPalette(int settingsId, IntPtr image, YZE imageIndex, out int hasPalette);
+        public static extern int kRecIsImgPalette(int settingsId, IntPtr image, ImageIndex imageIndex, out int hasPalette);
 
         /// <summary>
         /// Takes a raw pointer to palette memory the caller owns. The memory must stay valid for
@@ -107,7 +107,7 @@ namespace A
         /// large as the palette written; no length is passed.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecGetImgPalette", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecGetImgPalette(int settingsId, IntPtr image, YZE imageIndex, [In, Out] byte[] palette);
+        public static extern int kRecGetImgPalette(int settingsId, IntPtr image, ImageIndex imageIndex, [In, Out] byte[] palette);
 
         /// <summary>
         /// The image info is passed by reference as a pointer to the EAF struct, so EAF's managed
@@ -136,7 +136,7 @@ namespace A
         /// or 1. Format is a plain int here rather than an enum.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecSaveImgF", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecSaveImgF(int settingsId, string fileName, int format, IntPtr image, YZE imageIndex, bool append);
+        public static extern int kRecSaveImgF(int settingsId, string fileName, int format, IntPtr image, ImageIndex imageIndex, bool append);
 
         /// <summary>
         /// Begins a streamed write described by the EAF passed by reference. kRecWriteImg and
@@ -432,18 +432,18 @@ namespace A
         public static extern int kRecGetZoneCount(IntPtr image, out int count);
 
         /// <summary>
-        /// The HAF zone is passed by reference and filled for the given index. Its managed layout
-        /// must match the native struct.
+        /// The NativeZone zone is passed by reference and filled for the given index. Its managed
+        /// layout must match the native struct.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecGetZoneInfo", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecGetZoneInfo(IntPtr image, YZE imageIndex, ref HAF zone, int index);
+        public static extern int kRecGetZoneInfo(IntPtr image, ImageIndex imageIndex, ref NativeZone zone, int index);
 
         /// <summary>
-        /// Same HAF-by-reference marshalling as kRecGetZoneInfo. The zone's contents are copied to
-        /// native memory for the call.
+        /// Same NativeZone-by-reference marshalling as kRecGetZoneInfo. The zone's contents are
+        /// copied to native memory for the call.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecInsertZone", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecInsertZone(IntPtr image, YZE imageIndex, ref HAF zone, int index);
+        public static extern int kRecInsertZone(IntPtr image, ImageIndex imageIndex, ref NativeZone zone, int index);
 
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecDeleteAllZones", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
         public static extern int kRecDeleteAllZones(IntPtr image);
@@ -461,10 +461,10 @@ namespace A
         public static extern int kRecLocateZones(int settingsId, IntPtr image);
 
         /// <summary>
-        /// Fills the caller's HAF in place through the ref pointer.
+        /// Fills the caller's NativeZone in place through the ref pointer.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecInitZone", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecInitZone(ref HAF zone);
+        public static extern int kRecInitZone(ref NativeZone zone);
 
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecCopyOCRZones", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
         public static extern int kRecCopyOCRZones(IntPtr image);
@@ -553,28 +553,28 @@ namespace A
         public static extern int kRecGetImgSlope(int settingsId, out int slope);
 
         /// <summary>
-        /// The KAF struct is passed by reference and filled in place, so its layout must match the
-        /// native struct.
+        /// The NativeStatistics struct is passed by reference and filled in place, so its layout
+        /// must match the native struct.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecGetStatistics", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecGetStatistics(int settingsId, ref KAF statistics);
+        public static extern int kRecGetStatistics(int settingsId, ref NativeStatistics statistics);
 
         /// <summary>
         /// Fills the caller's EAF in place. The same layout rule applies as for the load and write
         /// calls.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecGetImgInfo", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecGetImgInfo(int settingsId, IntPtr image, YZE imageIndex, ref EAF imageInfo);
+        public static extern int kRecGetImgInfo(int settingsId, IntPtr image, ImageIndex imageIndex, ref EAF imageInfo);
 
         /// <summary>
-        /// The area goes in as a pointer to the caller's GAF.
+        /// The area goes in as a pointer to the caller's NativeRect.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecClearImgArea", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecClearImgArea(int settingsId, IntPtr image, ref GAF area);
+        public static extern int kRecClearImgArea(int settingsId, IntPtr image, ref NativeRect area);
 
         /// <summary>
-        /// Overload on the same export. An IntPtr area allows IntPtr.Zero, which a ref GAF cannot
-        /// express.
+        /// Overload on the same export. An IntPtr area allows IntPtr.Zero, which a ref NativeRect
+        /// cannot express.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecClearImgArea", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
         public static extern int kRecClearImgArea(int settingsId, IntPtr image, IntPtr area);
@@ -602,11 +602,11 @@ namespace A
         public static extern int kRecDetectImgSkew(int settingsId, IntPtr image, out int slope, out ImGearRecOrientationMode orientation);
 
         /// <summary>
-        /// Same pairing as kRecClearImgArea: a ref GAF here and an IntPtr overload below so a null
-        /// pointer can be passed.
+        /// Same pairing as kRecClearImgArea: a ref NativeRect here and an IntPtr overload below so
+        /// a null pointer can be passed.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecInvertImgArea", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecInvertImgArea(int settingsId, IntPtr image, ref GAF area);
+        public static extern int kRecInvertImgArea(int settingsId, IntPtr image, ref NativeRect area);
 
         /// <summary>
         /// IntPtr form of the area argument; IntPtr.Zero is permitted by the signature.
@@ -636,20 +636,21 @@ namespace A
         /// single ref struct does not ensure.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecTransformCoordinates", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecTransformCoordinates(IntPtr image, YZE targetIndex, YZE sourceIndex, int count, ref DAF coordinates);
+        public static extern int kRecTransformCoordinates(IntPtr image, ImageIndex targetIndex, ImageIndex sourceIndex, int count, ref DAF coordinates);
 
         /// <summary>
-        /// GAF variant of the same export, with the same rule about count and contiguous memory.
+        /// NativeRect variant of the same export, with the same rule about count and contiguous
+        /// memory.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecTransformCoordinates", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecTransformCoordinates(IntPtr image, YZE targetIndex, YZE sourceIndex, int count, ref GAF coordinates);
+        public static extern int kRecTransformCoordinates(IntPtr image, ImageIndex targetIndex, ImageIndex sourceIndex, int count, ref NativeRect coordinates);
 
         /// <summary>
         /// The area is a raw pointer, so IntPtr.Zero is accepted by the signature. The line length
         /// comes back as a 16-bit ushort, so a line longer than 65535 cannot be reported here.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecStartReadImg", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecStartReadImg(int settingsId, IntPtr image, YZE imageIndex, IntPtr area, ImGearRecOrientationMode orientation, out ushort lineLength);
+        public static extern int kRecStartReadImg(int settingsId, IntPtr image, ImageIndex imageIndex, IntPtr area, ImGearRecOrientationMode orientation, out ushort lineLength);
 
         /// <summary>
         /// The buffer must hold at least the line length returned by kRecStartReadImg; no size is
@@ -685,14 +686,14 @@ namespace A
         /// not freed by the runtime.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecGetLetters", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecGetLetters(IntPtr image, YZE imageIndex, out IntPtr letters, out int count);
+        public static extern int kRecGetLetters(IntPtr image, ImageIndex imageIndex, out IntPtr letters, out int count);
 
         /// <summary>
         /// Letters is a raw pointer with an explicit count. The memory must hold count letter
         /// records for the whole call.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecSetLetters", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecSetLetters(ZZE mode, IntPtr image, YZE imageIndex, IntPtr letters, int count);
+        public static extern int kRecSetLetters(ZZE mode, IntPtr image, ImageIndex imageIndex, IntPtr letters, int count);
 
         /// <summary>
         /// Choices and suggestions in this call and the next come back as native pointers with a
@@ -715,13 +716,13 @@ namespace A
         public static extern int kRecFree(IntPtr memory);
 
         /// <summary>
-        /// The OAF delegate is converted to a native function pointer. The marshaller keeps the
-        /// delegate alive only for the duration of this call, so if the engine stores the pointer,
-        /// the caller must hold a reference to the delegate for as long as callbacks can arrive.
-        /// Otherwise the garbage collector may reclaim it.
+        /// The ProgressCallback delegate is converted to a native function pointer. The marshaller
+        /// keeps the delegate alive only for the duration of this call, so if the engine stores the
+        /// pointer, the caller must hold a reference to the delegate for as long as callbacks can
+        /// arrive. Otherwise the garbage collector may reclaim it.
         /// </summary>
         [DllImport("kernelapi.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "kRecSetCBProgMon", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
-        public static extern int kRecSetCBProgMon(int settingsId, OAF callback, IntPtr context);
+        public static extern int kRecSetCBProgMon(int settingsId, ProgressCallback callback, IntPtr context);
 
         [DllImport("RecAPIPlus.dll", CallingConvention = CallingConvention.StdCall, CharSet = CharSet.None, EntryPoint = "RecLoadSettings", ExactSpelling = false, PreserveSig = true, SetLastError = false)]
         public static extern int RecLoadSettings(int settingsId, string fileName);

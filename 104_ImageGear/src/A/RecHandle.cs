@@ -31,7 +31,7 @@ namespace A
                 // error instead of passing a stale handle to the engine.
                 if (handle == -1)
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.OBJECT_DISPOSED, DYE.B(603));
+                    ImGearException.ThrowError(ImGearErrorCodes.OBJECT_DISPOSED, ABF.B(603));
                 }
 
                 return handle;
@@ -45,8 +45,8 @@ namespace A
             // freed (-1) skips the native call, so a second Free does nothing natively.
             if (handle > 0)
             {
-                RecUtils.Log(DYE.B(718) + handle);
-                int error = ZXE.FF(handle);
+                RecUtils.Log(ABF.B(718) + handle);
+                int error = NativeMethods.kRecDeleteSettingsCollection(handle);
                 RecUtils.CheckError(error);
             }
 
@@ -60,8 +60,8 @@ namespace A
         {
             RecHandle result = null;
 
-            RecUtils.Log(DYE.B(787));
-            int newHandle = ZXE.EF(-1);
+            RecUtils.Log(ABF.B(787));
+            int newHandle = NativeMethods.kRecCreateSettingsCollection(-1);
             // A result of zero or below means the engine created no structure.
             if (newHandle > 0)
             {
@@ -71,9 +71,9 @@ namespace A
             {
                 // Failure is reported as a warning, not an exception. The caller still gets a
                 // wrapper, with handle 0, which Handle returns as is and Free ignores.
-                ImGearWarning.D(ImGearErrorCodes.CANNOT_SET_PROPERTIES, DYE.B(858));
+                ImGearWarning.D(ImGearErrorCodes.CANNOT_SET_PROPERTIES, ABF.B(858));
                 result = new RecHandle();
-                RecUtils.Log(DYE.B(1080));
+                RecUtils.Log(ABF.B(1080));
             }
 
             return result;

@@ -33,24 +33,24 @@ namespace A
             // The first call passes no buffer and only asks for the text length. The second call
             // fills a buffer of that capacity. A failure of the length query is passed back
             // through CheckError recursively.
-            error = ZXE.F( errorCode, 0, "", System.IntPtr.Zero, out length );
+            error = NativeMethods.kRecGetErrorUIText( errorCode, 0, "", System.IntPtr.Zero, out length );
             CheckError( error );
             System.Text.StringBuilder text = new System.Text.StringBuilder( length );
-            error = ZXE.F( errorCode, 0, "", text, out length );
+            error = NativeMethods.kRecGetErrorUIText( errorCode, 0, "", text, out length );
 
             // Only texts longer than two characters are trimmed, so a message made up of just the
             // two-character ending is kept.
             if( text.Length > 2 )
             {
                 // remove crlf characters
-                if( text.ToString().EndsWith( DYE.B(1222) ) )
+                if( text.ToString().EndsWith( ABF.B(1222) ) )
                 {
                     text.Length -= 2;
                 }
             }
 
             ImGearRecErrorCodes Code = (ImGearRecErrorCodes)errorCode;
-            string message = string.Format( DYE.B(1227), Code.ToString(), errorCode, text );
+            string message = string.Format( ABF.B(1227), Code.ToString(), errorCode, text );
 
             // In some cases the warning is returned but the output is not finished.
             //  Return a warning in these cases
@@ -82,25 +82,25 @@ namespace A
         }
         
         // Converts from an ImageGear rectangle to an OmniPage rectangle
-        internal static void ToNativeRectangle(IImGearRectangle rectangle, ref PXE native)
+        internal static void ToNativeRectangle(IImGearRectangle rectangle, ref NativeRect native)
         {
             // Edges are copied one to one with no width or height conversion. For example, Left 10
             // and Right 110 stay 10 and 110, so both sides must use the same edge convention.
-            native.A = rectangle.Left;
-            native.B = rectangle.Top;
-            native.C = rectangle.Right;
-            native.D = rectangle.Bottom;
+            native.Left = rectangle.Left;
+            native.Top = rectangle.Top;
+            native.Right = rectangle.Right;
+            native.Bottom = rectangle.Bottom;
         }
 
         // Convert from an OmniPage rectangle to an ImageGear rectangle
-        internal static void FromNativeRectangle(ref PXE native, IImGearRectangle rectangle)
+        internal static void FromNativeRectangle(ref NativeRect native, IImGearRectangle rectangle)
         {
             // This is the exact inverse of ToNativeRectangle. The field-to-edge mapping in both
             // methods must be kept in step.
-            rectangle.Left = native.A;
-            rectangle.Top = native.B;
-            rectangle.Right = native.C;
-            rectangle.Bottom = native.D;
+            rectangle.Left = native.Left;
+            rectangle.Top = native.Top;
+            rectangle.Right = native.Right;
+            rectangle.Bottom = native.Bottom;
         }
         
     }

@@ -284,8 +284,8 @@ private static ImGearRasterPage ConvertToRasterPage(ImGearRecPage recPage)
       bitsPerChannel = new int[] {bitsPerPixel};
       // An 8-bit image may be paletted or grayscale, and the library is asked which; the palette
       // itself is read later by GetPalette.
-      status=QAF.I(recPage.VB.B,recPage.EC,YZE.D,out hasPalette);
-      UZE.B(status);
+      status=NativeMethods.kRecIsImgPalette(recPage.Handle.Value,recPage.EC,ImageIndex.Original,out hasPalette);
+      RecUtils.CheckError(status);
       if (hasPalette==0)
         colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Grayscale);
       else
@@ -327,8 +327,8 @@ private static ImGearRasterPage ConvertToRasterPage(ImGearRecPage recPage)
 
   // Get the size in bytes of the row
 
-  status= QAF.QE(recPage.VB.B,recPage.EC,YZE.D,System.IntPtr.Zero,ImGearRecOrientationMode.NO,out rowSize);
-  UZE.B(status);
+  status= NativeMethods.kRecStartReadImg(recPage.Handle.Value,recPage.EC,ImageIndex.Original,System.IntPtr.Zero,ImGearRecOrientationMode.NO,out rowSize);
+  RecUtils.CheckError(status);
 
   // Allocate an unmanaged buffer to hold the row, and a managed copy of it
   rowBuffer = IntPtr.Zero;
@@ -350,8 +350,8 @@ private static ImGearRasterPage ConvertToRasterPage(ImGearRecPage recPage)
     // Get each row
     for (row=0;row<height;row++)
     {
-      status=QAF.RE(recPage.VB.B,rowBuffer);
-      UZE.B(status);
+      status=NativeMethods.kRecReadImg(recPage.Handle.Value,rowBuffer);
+      RecUtils.CheckError(status);
 
       Marshal.Copy(rowBuffer,rowData,0,(int)rowSize);
 
@@ -381,7 +381,7 @@ private static ImGearRasterPage ConvertToRasterPage(ImGearRecPage recPage)
   }
   finally
   {
-    status = QAF.SE(recPage.VB.B);
+    status = NativeMethods.kRecStopReadImg(recPage.Handle.Value);
     if (rowBuffer!=IntPtr.Zero)
       Marshal.FreeCoTaskMem(rowBuffer);
   }
@@ -468,8 +468,8 @@ private static ImGearRGBQuad[] GetPalette(ImGearRecPage recPage)
         break;
     case 8:
         hasPalette=0;
-        status=QAF.I(recPage.VB.B,recPage.EC,YZE.D,out hasPalette);
-        UZE.B(status);
+        status=NativeMethods.kRecIsImgPalette(recPage.Handle.Value,recPage.EC,ImageIndex.Original,out hasPalette);
+        RecUtils.CheckError(status);
         if (hasPalette==0)
           return null;
         palette=recPage.Image.LC();

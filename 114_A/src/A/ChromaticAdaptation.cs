@@ -144,7 +144,7 @@ namespace A
 			{
 				this.ApplyTable(image, ChromaticAdaptation.DecodeTable16());
 			}
-			ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.CS_RGB), transform.GetValues());
+			ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), transform.GetValues());
 			if (image.DIB.BitDepth == 24)
 			{
 				this.ApplyTable(image, ChromaticAdaptation.EncodeTable8());

@@ -16,9 +16,9 @@ namespace A
 			ImGearColorSpace colorSpace = image.DIB.ColorSpace;
 			int[] channelDepths = image.DIB.ChannelDepths;
 
-			if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.CS_RGB)
+			if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.RGB)
 			{
-				ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.CS_RGB));
+				ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.RGB));
 			}
 			if (channelDepths[0] != 8)
 			{
@@ -152,7 +152,7 @@ namespace A
 				}
 			}
 
-			if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.CS_RGB)
+			if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.RGB)
 			{
 				ImGearRasterProcessing.ConvertColorSpace(image, colorSpace);
 			}

@@ -21,8 +21,8 @@ namespace A
             ImGearColorSpaceIDs originalColorSpace = image.DIB.ColorSpace.Value;
             // The HSL copy supplies hue, lightness and saturation. The page itself becomes a
             // single intensity channel, and every value in it is overwritten below.
-            ImGearRasterProcessing.ConvertColorSpace(imageHSL, new ImGearColorSpace(ImGearColorSpaceIDs.CS_HSL));
-            ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.CS_I), false);
+            ImGearRasterProcessing.ConvertColorSpace(imageHSL, new ImGearColorSpace(ImGearColorSpaceIDs.HLS));
+            ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.I), false);
             int width = image.DIB.Width;
             for (int i = 0; i < image.DIB.Height; i++)
             {

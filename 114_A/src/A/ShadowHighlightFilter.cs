@@ -40,7 +40,7 @@ namespace A
 		{
 			double scale = 255f / threshold;
 			ImGearRasterPage mask = (ImGearRasterPage)image.Clone();
-			ImGearRasterProcessing.ConvertColorSpace(mask, new ImGearColorSpace(ImGearColorSpaceIDs.CS_I));
+			ImGearRasterProcessing.ConvertColorSpace(mask, new ImGearColorSpace(ImGearColorSpaceIDs.I));
 			byte[] pixels = (byte[])mask.DIB.GetRaster(0).Content;
 			int length = pixels.Length;
 			for (int i = 0; i < length; i++)
@@ -54,7 +54,7 @@ namespace A
 					pixels[i] = byte.MaxValue;
 				}
 			}
-			ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.CS_ARGB));
+			ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.RGBA));
 			ImGearRasterProcessing.Smooth(mask, 4);
 			ImGearRasterProcessing.UpdateChannelFrom(new ImGearChannelRef(image, 3), new ImGearChannelRef(mask, 0));
 		}
@@ -62,7 +62,7 @@ namespace A
 		private void ApplyMask(ImGearRasterPage image, byte[] table, double blurRadius)
 		{
 			ImGearRasterPage mask = (ImGearRasterPage)image.Clone();
-			ImGearRasterProcessing.ConvertColorSpace(mask, new ImGearColorSpace(ImGearColorSpaceIDs.CS_I));
+			ImGearRasterProcessing.ConvertColorSpace(mask, new ImGearColorSpace(ImGearColorSpaceIDs.I));
 			byte[] pixels = (byte[])mask.DIB.GetRaster(0).Content;
 			int length = pixels.Length;
 			for (int i = 0; i < length; i++)
@@ -71,7 +71,7 @@ namespace A
 			}
 			// The layer gains an alpha channel. The blurred mask goes into channel 3 so the
 			// layer's edges blend softly.
-			ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.CS_ARGB));
+			ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.RGBA));
 			ImGearRasterProcessing.GaussianBlur(mask, blurRadius);
 			ImGearRasterProcessing.UpdateChannelFrom(new ImGearChannelRef(image, 3), new ImGearChannelRef(mask, 0));
 		}

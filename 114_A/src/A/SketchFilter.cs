@@ -17,9 +17,9 @@ namespace A
 
             // Work is done in 8-bit RGB so that the three-bytes-per-pixel indexing holds. Both the
             // colour space and the depth are restored at the end.
-            if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.CS_RGB)
+            if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.RGB)
             {
-                ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.CS_RGB));
+                ImGearRasterProcessing.ConvertColorSpace(image, new ImGearColorSpace(ImGearColorSpaceIDs.RGB));
             }
             if (channelDepths[0] != 8)
             {
@@ -209,7 +209,7 @@ namespace A
 				}
 			}
 
-			if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.CS_RGB)
+			if (((ImGearColorSpaceIDs)colorSpace.Value) != ImGearColorSpaceIDs.RGB)
 			{
 				ImGearRasterProcessing.ConvertColorSpace(image, colorSpace);
 			}

@@ -97,6 +97,16 @@ namespace ImageGear.Core
             SetTag(format, tag, value);
         }
 
+        public uint[] GetTagAsUInt32Array(object tag)
+        {
+            return GetTag(tag) as uint[];
+        }
+
+        public void SetTagAsUInt32Array(ImGearMetadataFormats format, object tag, uint[] value)
+        {
+            SetTag(format, tag, value);
+        }
+
         public string[] GetTagAsStringArray(object tag)
         {
             return GetTag(tag) as string[];
@@ -106,6 +116,28 @@ namespace ImageGear.Core
         {
             SetTag(format, tag, value);
         }
+
+        // The typed forms the EXIF GPS and Interop views (ImageGear.Formats.EXIF) read and write
+        // their tags in; a tag that is missing, or holds another type, reads as null.
+        internal string GetString(object tag) { return GetTag(tag) as string; }
+
+        internal void SetString(ImGearMetadataFormats format, object tag, string value) { SetTag(format, tag, value); }
+
+        internal byte[] GetUByteArray(object tag) { return GetTag(tag) as byte[]; }
+
+        internal void SetUByteArray(ImGearMetadataFormats format, object tag, byte[] value) { SetTag(format, tag, value); }
+
+        internal ushort? GetUShort(object tag) { return GetTag(tag) as ushort?; }
+
+        internal void SetUShort(ImGearMetadataFormats format, object tag, ushort? value) { SetTag(format, tag, value); }
+
+        internal ImGearRationalUInt? GetULong(object tag) { return GetTag(tag) as ImGearRationalUInt?; }
+
+        internal void SetULong(ImGearMetadataFormats format, object tag, ImGearRationalUInt? value) { SetTag(format, tag, value); }
+
+        internal ImGearRationalUInt[] GetULongArray(object tag) { return GetTag(tag) as ImGearRationalUInt[]; }
+
+        internal void SetULongArray(ImGearMetadataFormats format, object tag, ImGearRationalUInt[] value) { SetTag(format, tag, value); }
 
         /// <summary>The tree at the end of a path of child trees, each made when it is missing.</summary>
         public ImGearMetadataTree L(A.HL[] path)

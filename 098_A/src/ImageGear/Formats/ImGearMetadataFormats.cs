@@ -52,5 +52,9 @@ namespace ImageGear.Formats
         GRFormatsSGIMagic,
         Options,
         ART,
+        // The formats of the IPTC record trees and of the Pre-ObjectData Descriptor datasets
+        // (ImageGear.Formats.IPTC).
+        IPTCRecord,
+        IPTCPrenObjectDescritorData,
     }
 }

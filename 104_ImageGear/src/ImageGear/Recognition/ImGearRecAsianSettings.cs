@@ -11,10 +11,10 @@ namespace ImageGear.Recognition
         /// Every property here looks the setting up by name on each access; nothing is cached in
         /// this object.
         /// </summary>
-        internal ImGearRecAsianSettings(RafInterface rafInterface)
+        internal ImGearRecAsianSettings(A.NativeHandle rafInterface)
             : base()
         {
-            this.rafInterface = rafInterface;
+            this.Handle = rafInterface;
         }
 
         #region Public methods and properties
@@ -32,15 +32,15 @@ namespace ImageGear.Recognition
                 int result = 0;
                 // FindSetting is called with a null handle, so the lookup by name is global; only
                 // the value read or write below uses this instance's handle.
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_DESK_IGNORE", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_DESK_IGNORE", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.GetSettingValue(rafInterface.m_rafHandle, pBool, out result);
+                    ret = A.NativeMethods.kRecSettingGetInt(Handle.Value, pBool, out result);
                 }
 
                 // One check serves both calls: ret holds either the lookup failure or the read
                 // failure.
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
 
                 // The stored value is inverted on read, so native 0 is returned as true and any
                 // non-zero value as false.
@@ -52,15 +52,15 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
                 
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_DESK_IGNORE", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_DESK_IGNORE", out pBool, out boolSize);
                 if (ret == 0)
                 {
                     // The inverse of the getter: true is stored as 0 and false as 1. The two must
                     // change together.
-                    ret = NativeMethods.SetSettingValue(rafInterface.m_rafHandle, pBool, Convert.ToInt32(!value));
+                    ret = A.NativeMethods.kRecSettingSetInt(Handle.Value, pBool, Convert.ToInt32(!value));
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
             }
         }
 
@@ -75,13 +75,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
                 int result = 0;
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_ROT_IGNORE", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_ROT_IGNORE", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.GetSettingValue(rafInterface.m_rafHandle, pBool, out result);
+                    ret = A.NativeMethods.kRecSettingGetInt(Handle.Value, pBool, out result);
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
 
                 // Same inverted mapping as IgnoreAsianTextForDeskew: native 0 reads as true.
                 return (!Convert.ToBoolean(result));
@@ -92,13 +92,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
 
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_ROT_IGNORE", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_ROT_IGNORE", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.SetSettingValue(rafInterface.m_rafHandle, pBool, Convert.ToInt32(!value));
+                    ret = A.NativeMethods.kRecSettingSetInt(Handle.Value, pBool, Convert.ToInt32(!value));
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
             }
         }
 
@@ -113,13 +113,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
                 int result = 0;
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_ALLOW_LATIN_FULL_WIDTH", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_ALLOW_LATIN_FULL_WIDTH", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.GetSettingValue(rafInterface.m_rafHandle, pBool, out result);
+                    ret = A.NativeMethods.kRecSettingGetInt(Handle.Value, pBool, out result);
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
 
                 // Also inverted: native 0 means that full-width Latin characters are allowed.
                 return (!Convert.ToBoolean( result ) );
@@ -130,13 +130,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
 
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_ALLOW_LATIN_FULL_WIDTH", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_ALLOW_LATIN_FULL_WIDTH", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.SetSettingValue(rafInterface.m_rafHandle, pBool, Convert.ToInt32(!value));
+                    ret = A.NativeMethods.kRecSettingSetInt(Handle.Value, pBool, Convert.ToInt32(!value));
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
             }
         }
 
@@ -150,13 +150,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
                 int result = 0;
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_ALLOW_VERTICAL_PUNCTUATION", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_ALLOW_VERTICAL_PUNCTUATION", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.GetSettingValue(rafInterface.m_rafHandle, pBool, out result);
+                    ret = A.NativeMethods.kRecSettingGetInt(Handle.Value, pBool, out result);
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
 
                 // Inverted like the properties above, so native 0 means vertical punctuation is
                 // allowed.
@@ -168,13 +168,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
 
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_ALLOW_VERTICAL_PUNCTUATION", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_ALLOW_VERTICAL_PUNCTUATION", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.SetSettingValue(rafInterface.m_rafHandle, pBool, Convert.ToInt32(!value));
+                    ret = A.NativeMethods.kRecSettingSetInt(Handle.Value, pBool, Convert.ToInt32(!value));
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
             }
         }
 
@@ -190,13 +190,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
                 int result = 0;
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_USE_FULLCHARSET", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_USE_FULLCHARSET", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.GetSettingValue(rafInterface.m_rafHandle, pBool, out result);
+                    ret = A.NativeMethods.kRecSettingGetInt(Handle.Value, pBool, out result);
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
 
                 // Unlike the other properties in this class, this one is not inverted: non-zero
                 // reads as true, and true is written as 1.
@@ -208,13 +208,13 @@ namespace ImageGear.Recognition
                 IntPtr pBool = IntPtr.Zero;
                 int boolSize = 0;
 
-                int ret = NativeMethods.FindSetting(IntPtr.Zero, "REC_MOD_ASN_USE_FULLCHARSET", out pBool, out boolSize);
+                int ret = A.NativeMethods.kRecSettingGetHandle(IntPtr.Zero, "REC_MOD_ASN_USE_FULLCHARSET", out pBool, out boolSize);
                 if (ret == 0)
                 {
-                    ret = NativeMethods.SetSettingValue(rafInterface.m_rafHandle, pBool, Convert.ToInt32( value ) );
+                    ret = A.NativeMethods.kRecSettingSetInt(Handle.Value, pBool, Convert.ToInt32( value ) );
                 }
 
-                RecDiagnostics.CheckError(ret);
+                A.RecUtils.CheckError(ret);
             }
         }
         #endregion

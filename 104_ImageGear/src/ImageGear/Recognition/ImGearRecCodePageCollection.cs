@@ -22,13 +22,13 @@ namespace ImageGear.Recognition
             var stringBuilder1 = new StringBuilder(256);
             var stringBuilder2 = new StringBuilder(256);
             int num1;
-            for (int num2 = A.QAF.MB(stringBuilder1, stringBuilder1.Capacity); num2 == 0; num2 = A.QAF.NB(stringBuilder1, stringBuilder1.Capacity))
+            for (int num2 = A.NativeMethods.kRecGetFirstCodePage(stringBuilder1, stringBuilder1.Capacity); num2 == 0; num2 = A.NativeMethods.kRecGetNextCodePage(stringBuilder1, stringBuilder1.Capacity))
             {
                 string str1 = stringBuilder1.ToString();
                 // Each name is looked up for its description and type, and a failed lookup throws
                 // partway, leaving a partial list.
-                num1 = A.QAF.OB(str1, stringBuilder2, stringBuilder2.Capacity, out var recOutputCodePageType);
-                A.UZE.B(num1);
+                num1 = A.NativeMethods.kRecGetCodePageInfo(str1, stringBuilder2, stringBuilder2.Capacity, out var recOutputCodePageType);
+                A.RecUtils.CheckError(num1);
                 string str2 = stringBuilder2.ToString();
                 var recCodePage = new ImGearRecCodePage(str1, str2, recOutputCodePageType);
                 this.codePages.Add(recCodePage);

@@ -14,35 +14,35 @@ namespace ImageGear.Recognition
         private bool deleteFileOnRelease;
         private string dataFile;
 
-        internal ImGearRecDocument(A.RAF settings, IntPtr handle, string dataFilePath, bool deleteOnRelease)
+        internal ImGearRecDocument(A.NativeHandle settings, IntPtr handle, string dataFilePath, bool deleteOnRelease)
         {
             this.R = IntPtr.Zero;
             this.R = handle;
             this.dataFile = dataFilePath;
             this.deleteFileOnRelease = deleteOnRelease;
-            this.VB = settings;
+            this.Handle = settings;
         }
 
         [Obsolete("Use ImGearRecOutputManager.OpenDocument instead")]
         public static ImGearRecDocument Open(string dataFilePath)
         {
-            if (!A.UAF.O(ImGearRecLicenseFeature.FormattedOutput))
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidLicense, A.ABF.B(5103), 0);
+            if (!A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.FormattedOutput))
+                ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_LICENSE, A.ABF.B(5103), 0);
             if (dataFilePath == null)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5196), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5196), 0);
             var document = new IntPtr();
             // The static path uses the shared ImGearRecOutputManager.N handle and a new default
             // settings object, not a manager's settings.
-            int num = A.QAF.U(ImGearRecOutputManager.N, dataFilePath, out document);
-            A.UZE.B(num);
-            return new ImGearRecDocument(new A.RAF(), document, dataFilePath, false);
+            int num = A.NativeMethods.RecOpenDoc(ImGearRecOutputManager.N, dataFilePath, out document);
+            A.RecUtils.CheckError(num);
+            return new ImGearRecDocument(new A.NativeHandle(), document, dataFilePath, false);
         }
 
         [Obsolete("Use ImGearRecOutputManager.CreateDocument instead")]
         public static ImGearRecDocument Create(string dataFilePath)
         {
-            if (!A.UAF.O(ImGearRecLicenseFeature.FormattedOutput))
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidLicense, A.ABF.B(5103), 0);
+            if (!A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.FormattedOutput))
+                ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_LICENSE, A.ABF.B(5103), 0);
             string dataFilePath1;
             bool createTempfile;
             if (dataFilePath == null || dataFilePath == "")
@@ -56,15 +56,15 @@ namespace ImageGear.Recognition
                 createTempfile = false;
             }
             var document = new IntPtr();
-            int num = A.QAF.T(ImGearRecOutputManager.N, dataFilePath1, out document, 0);
-            A.UZE.B(num);
-            return new ImGearRecDocument(new A.RAF(), document, dataFilePath1, createTempfile);
+            int num = A.NativeMethods.RecCreateDoc(ImGearRecOutputManager.N, dataFilePath1, out document, 0);
+            A.RecUtils.CheckError(num);
+            return new ImGearRecDocument(new A.NativeHandle(), document, dataFilePath1, createTempfile);
         }
 
         public void Save(string dataFilePath)
         {
-            int num = A.QAF.V(this.VB.B, this.R, dataFilePath);
-            A.UZE.B(num);
+            int num = A.NativeMethods.RecSaveDoc(this.Handle.Value, this.R, dataFilePath);
+            A.RecUtils.CheckError(num);
         }
 
         /// <summary>
@@ -85,8 +85,8 @@ namespace ImageGear.Recognition
                 return;
             // The handle is cleared only after the native close and file delete succeed, so a
             // throw leaves R set and Release can run again.
-            int num = A.QAF.CB(this.VB.B, this.R);
-            A.UZE.B(num);
+            int num = A.NativeMethods.RecCloseDoc(this.Handle.Value, this.R);
+            A.RecUtils.CheckError(num);
             if (true == this.deleteFileOnRelease)
                 File.Delete(this.dataFile);
             this.R = IntPtr.Zero;
@@ -99,18 +99,18 @@ namespace ImageGear.Recognition
         public void InsertPage(ImGearRecPage page, int index)
         {
             if (page == null)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5702), 0);
-            int num = A.QAF.X(this.VB.B, this.R, page.EC, index);
-            A.UZE.B(num);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5702), 0);
+            int num = A.NativeMethods.RecInsertPage(this.Handle.Value, this.R, page.EC, index);
+            A.RecUtils.CheckError(num);
             page.EC = IntPtr.Zero;
         }
 
         public void UpdatePage(ImGearRecPage page, int index)
         {
             if (page == null)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5702), 0);
-            int num = A.QAF.Y(this.VB.B, this.R, index, page.EC);
-            A.UZE.B(num);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5702), 0);
+            int num = A.NativeMethods.RecUpdatePage(this.Handle.Value, this.R, index, page.EC);
+            A.RecUtils.CheckError(num);
             // Same ownership transfer as InsertPage: the page handle now belongs to the document.
             page.EC = IntPtr.Zero;
         }
@@ -120,22 +120,22 @@ namespace ImageGear.Recognition
             get
             {
                 int pageCount = 0;
-                int num = A.QAF.W(this.VB.B, this.R, out pageCount);
-                A.UZE.B(num);
+                int num = A.NativeMethods.RecGetPageCount(this.Handle.Value, this.R, out pageCount);
+                A.RecUtils.CheckError(num);
                 return pageCount;
             }
         }
 
         public void DeletePage(int index)
         {
-            int num = A.QAF.Z(this.VB.B, this.R, index);
-            A.UZE.B(num);
+            int num = A.NativeMethods.RecDeletePage(this.Handle.Value, this.R, index);
+            A.RecUtils.CheckError(num);
         }
 
         public void MovePage(int sourceIndex, int destinationIndex)
         {
-            int num = A.QAF.AB(this.VB.B, this.R, sourceIndex, destinationIndex);
-            A.UZE.B(num);
+            int num = A.NativeMethods.RecMovePage(this.Handle.Value, this.R, sourceIndex, destinationIndex);
+            A.RecUtils.CheckError(num);
         }
     }
 }

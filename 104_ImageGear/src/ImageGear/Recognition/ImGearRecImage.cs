@@ -16,9 +16,9 @@ namespace ImageGear.Recognition
         /// Page setter must run before any method that reads the current image, since they all go
         /// through that page.
         /// </summary>
-        internal ImGearRecImage(A.RAF recognitionContext)
+        internal ImGearRecImage(A.NativeHandle recognitionContext)
         {
-            this.RAF = recognitionContext;
+            this.Handle = recognitionContext;
         }
 
         internal ImGearRecPage Page
@@ -50,8 +50,8 @@ namespace ImageGear.Recognition
         {
             A.EAF currentImage = new A.EAF();
 
-            int retval = A.QAF.DE(this.RAF.GetHandle(), this.customPage.CurrentImage, CmnA.YZE.CFG_CURRENT, ref currentImage);
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            int retval = A.NativeMethods.kRecGetImgInfo(this.Handle.Value, this.customPage.EC, ImageIndex.Current, ref currentImage);
+            A.RecUtils.CheckError(retval);
 
             // The engine reports sizes as unsigned values; the casts assume they fit into an int.
             this.imageWidth = (int)currentImage.imageDimensions.x;
@@ -159,11 +159,11 @@ namespace ImageGear.Recognition
         {
             // The rectangle is converted into the engine's own rectangle layout before the call;
             // the image size does not change here, so the cached properties are not refreshed.
-            A.GAF ffRect = new A.GAF();
-            CmnA.UZE.UtilImGearRectangleToFfRect(rect, ref ffRect);
-            int retval = A.QAF.EE(this.RAF.GetHandle(), this.customPage.CurrentImage, ref ffRect);
+            NativeRect ffRect = new NativeRect();
+            A.RecUtils.ToNativeRectangle(rect, ref ffRect);
+            int retval = A.NativeMethods.kRecClearImgArea(this.Handle.Value, this.customPage.EC, ref ffRect);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
         }
 
         /// <summary>
@@ -179,11 +179,11 @@ namespace ImageGear.Recognition
             // Zones are moved into the engine's image coordinates before the image is rotated and
             // brought back afterwards, so they follow the rotated image; the refresh at the end
             // picks up any change in size.
-            this.customPage.Zones.AlignZonesToIR();
-            int retval = A.QAF.FE(this.RAF.GetHandle(), this.customPage.CurrentImage, slope);
+            this.customPage.Zones.WriteZones();
+            int retval = A.NativeMethods.kRecDeskewImg(this.Handle.Value, this.customPage.EC, slope);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
-            this.customPage.Zones.AlignZonesToOR();
+            A.RecUtils.CheckError(retval);
+            this.customPage.Zones.ReadZones();
             this.UpdateImageProperties();
         }
 
@@ -197,11 +197,11 @@ namespace ImageGear.Recognition
         {
             // Same bracketing as in Deskew: zones are aligned to the image before the transform
             // and realigned after it, then the cached size is reread.
-            this.customPage.Zones.AlignZonesToIR();
-            int retval = A.QAF.GE(this.RAF.GetHandle(), this.customPage.CurrentImage);
+            this.customPage.Zones.WriteZones();
+            int retval = A.NativeMethods.kRec3DDeskewImg(this.Handle.Value, this.customPage.EC);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
-            this.customPage.Zones.AlignZonesToOR();
+            A.RecUtils.CheckError(retval);
+            this.customPage.Zones.ReadZones();
             this.UpdateImageProperties();
         }
 
@@ -213,9 +213,9 @@ namespace ImageGear.Recognition
             // The engine returns the result as an int flag, and any nonzero value counts as blank.
             int isBlank = 0;
 
-            int retval = A.QAF.HE(this.RAF.GetHandle(), this.customPage.CurrentImage, out isBlank);
+            int retval = A.NativeMethods.kRecDetectBlankPage(this.Handle.Value, this.customPage.EC, out isBlank);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
             return (isBlank != 0);
         }
 
@@ -224,9 +224,9 @@ namespace ImageGear.Recognition
         /// </summary>
         public void Despeckle()
         {
-            int retval = A.QAF.IE(this.RAF.GetHandle(), this.customPage.CurrentImage);
+            int retval = A.NativeMethods.kRecDespeckleImg(this.Handle.Value, this.customPage.EC);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
         }
 
         /// <summary>
@@ -240,9 +240,9 @@ namespace ImageGear.Recognition
         {
             // The slope uses the same hundredths-of-a-degree unit that Deskew takes, so a value of
             // 250 means 2.5 degrees and can be passed straight back.
-            int retval = A.QAF.JE(this.RAF.GetHandle(), this.customPage.CurrentImage, out slope, out orientation);
+            int retval = A.NativeMethods.kRecDetectImgSkew(this.Handle.Value, this.customPage.EC, out slope, out orientation);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
         }
 
         /// <summary>
@@ -254,9 +254,9 @@ namespace ImageGear.Recognition
             byte[] bPalette = new byte[3 * 256];
             ImGearRGBQuad[] palette = new ImGearRGBQuad[256];
 
-            int retval = A.QAF.K(this.RAF.GetHandle(), this.customPage.CurrentImage, CmnA.YZE.CFG_CURRENT, bPalette);
+            int retval = A.NativeMethods.kRecGetImgPalette(this.Handle.Value, this.customPage.EC, ImageIndex.Current, bPalette);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
 
             for (int i = 0; i < bPalette.Length; i += 3)
             {
@@ -292,27 +292,27 @@ namespace ImageGear.Recognition
                 case 1:
                     bitsPerChannel = new int[1];
                     bitsPerChannel[0] = this.BitsPerPixel;
-                    imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.PALETTE);
+                    imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.I);
                     break;
                 case 4:
                     bitsPerChannel = new int[1];
                     bitsPerChannel[0] = this.BitsPerPixel;
-                    imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRAY_SCALE);
+                    imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
                     break;
                 case 8:
                     bitsPerChannel = new int[1];
                     bitsPerChannel[0] = this.BitsPerPixel;
 
-                    retval = A.QAF.I(this.RAF.GetHandle(), this.customPage.CurrentImage, CmnA.YZE.CFG_CURRENT, out paletteExists);
-                    CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+                    retval = A.NativeMethods.kRecIsImgPalette(this.Handle.Value, this.customPage.EC, ImageIndex.Current, out paletteExists);
+                    A.RecUtils.CheckError(retval);
 
                     if (paletteExists != 0)
                     {
-                        imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.PALETTE);
+                        imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.I);
                     }
                     else
                     {
-                        imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRAY_SCALE);
+                        imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
                     }
                     break;
                 case 24:
@@ -337,7 +337,7 @@ namespace ImageGear.Recognition
 
             // A bitonal page gets a two-entry black-then-white palette, which the bit inversion of
             // each 1-bit row below matches.
-            if (page.DIB is CmnA.GP) // it is a bitonal page
+            if (page.DIB is CmnA.WY) // it is a bitonal page
             {
                 retvalDIB = page.DIB;
                 retvalDIB.Palette = new ImGearRGBQuad[] { new ImGearRGBQuad(0), new ImGearRGBQuad(255) };
@@ -351,14 +351,14 @@ namespace ImageGear.Recognition
 
             // This call starts the row transfer without a buffer and returns only the size of one
             // row; the rows are read in the loop below, and the finally block ends the transfer.
-            retval = A.QAF.QE(this.RAF.GetHandle(),
-                                this.customPage.CurrentImage,
-                                CmnA.YZE.CFG_CURRENT,
+            retval = A.NativeMethods.kRecStartReadImg(this.Handle.Value,
+                                this.customPage.EC,
+                                ImageIndex.Current,
                                 IntPtr.Zero,
                                 ImGearRecOrientationMode.NO,
                                 out imageBufferSize);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
 
             IntPtr unmanagedMemoryToImage = IntPtr.Zero;
             try
@@ -385,8 +385,8 @@ namespace ImageGear.Recognition
                 {
                     // Each call fills the unmanaged buffer with the next row, so rows arrive
                     // strictly from top to bottom.
-                    retval = A.QAF.RE(this.RAF.GetHandle(), unmanagedMemoryToImage);
-                    CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+                    retval = A.NativeMethods.kRecReadImg(this.Handle.Value, unmanagedMemoryToImage);
+                    A.RecUtils.CheckError(retval);
 
                     Marshal.Copy(unmanagedMemoryToImage, imageBuffer, 0, (int)imageBufferSize);
 
@@ -399,15 +399,15 @@ namespace ImageGear.Recognition
                                 // pixel values match the black-then-white palette set above.
                                 imageBuffer[z] = (byte)~imageBuffer[z];
                             }
-                            CmnA.BT.Z(imageBuffer, 0, expandedImageRow, 0, this.Width);
+                            CmnA.WN.Z(imageBuffer, 0, expandedImageRow, 0, this.Width);
                             break;
                         case 4:
-                            CmnA.BT.EB(imageBuffer, 0, expandedImageRow, 0, this.Width);
+                            CmnA.WN.EB(imageBuffer, 0, expandedImageRow, 0, this.Width);
                             break;
                         case 24:
                             // The 24-bit row is reordered in place, which is why it can be read
                             // straight from imageBuffer afterwards.
-                            CmnA.BT.X(imageBuffer, 0, this.Width);
+                            CmnA.WN.X(imageBuffer, 0, this.Width);
                             break;
                         default:
                             break;
@@ -431,7 +431,7 @@ namespace ImageGear.Recognition
             {
                 // The transfer is ended even when a row fails. The return code is not checked
                 // here, so an error from the loop is the one that reaches the caller.
-                retval = A.QAF.SE(this.RAF.GetHandle());
+                retval = A.NativeMethods.kRecStopReadImg(this.Handle.Value);
                 if (unmanagedMemoryToImage != IntPtr.Zero)
                 {
                     Marshal.FreeCoTaskMem(unmanagedMemoryToImage);
@@ -449,11 +449,11 @@ namespace ImageGear.Recognition
         /// <param name="rect">The image area to invert.</param>
         public void Invert(ImGearRectangle rect)
         {
-            A.GAF ffRect = new A.GAF();
-            CmnA.UZE.UtilImGearRectangleToFfRect(rect, ref ffRect);
-            int retval = A.QAF.KE(this.RAF.GetHandle(), this.customPage.CurrentImage, ref ffRect);
+            NativeRect ffRect = new NativeRect();
+            A.RecUtils.ToNativeRectangle(rect, ref ffRect);
+            int retval = A.NativeMethods.kRecInvertImgArea(this.Handle.Value, this.customPage.EC, ref ffRect);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
         }
 
         /// <summary>
@@ -462,9 +462,9 @@ namespace ImageGear.Recognition
         public void Invert()
         {
             // Passing IntPtr.Zero in place of a rectangle makes the engine invert the whole image.
-            int retval = A.QAF.KE(this.RAF.GetHandle(), this.customPage.CurrentImage, IntPtr.Zero);
+            int retval = A.NativeMethods.kRecInvertImgArea(this.Handle.Value, this.customPage.EC, IntPtr.Zero);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
         }
 
         /// <summary>
@@ -473,11 +473,11 @@ namespace ImageGear.Recognition
         /// <param name="orientation">The amount of the rotation.</param>
         public void Orient(ImGearRecOrientationMode orientation)
         {
-            this.customPage.Zones.AlignZonesToIR();
-            int retval = A.QAF.LE(this.RAF.GetHandle(), this.customPage.CurrentImage, orientation);
+            this.customPage.Zones.WriteZones();
+            int retval = A.NativeMethods.kRecRotateImg(this.Handle.Value, this.customPage.EC, orientation);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
-            this.customPage.Zones.AlignZonesToOR();
+            A.RecUtils.CheckError(retval);
+            this.customPage.Zones.ReadZones();
             this.UpdateImageProperties();
         }
 
@@ -486,11 +486,11 @@ namespace ImageGear.Recognition
         /// </summary>
         public void Preprocess()
         {
-            this.customPage.Zones.AlignZonesToIR();
-            int retval = A.QAF.ME(this.RAF.GetHandle(), this.customPage.CurrentImage);
+            this.customPage.Zones.WriteZones();
+            int retval = A.NativeMethods.kRecPreprocessImg(this.Handle.Value, this.customPage.EC);
 
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
-            this.customPage.Zones.AlignZonesToOR();
+            A.RecUtils.CheckError(retval);
+            this.customPage.Zones.ReadZones();
             this.UpdateImageProperties();
         }
 
@@ -508,22 +508,22 @@ namespace ImageGear.Recognition
 
             // The return code of the reduction is overwritten by the next call without being
             // checked.
-            int retval = A.QAF.OE(this.RAF.GetHandle(), this.customPage.CurrentImage, reductionMode, brightness, threshold, resolutionEnhancementMode, out newImage);
+            int retval = A.NativeMethods.kRecConvertImg2BW(this.Handle.Value, this.customPage.EC, reductionMode, brightness, threshold, resolutionEnhancementMode, out newImage);
 
             A.EAF currentImage = new A.EAF();
-            retval = A.QAF.DE(this.RAF.GetHandle(), this.customPage.CurrentImage, CmnA.YZE.CFG_CURRENT, ref currentImage);
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            retval = A.NativeMethods.kRecGetImgInfo(this.Handle.Value, this.customPage.EC, ImageIndex.Current, ref currentImage);
+            A.RecUtils.CheckError(retval);
 
             A.EAF newImageProperties = new A.EAF();
-            retval = A.QAF.DE(this.RAF.GetHandle(), newImage, CmnA.YZE.CFG_CURRENT, ref newImageProperties);
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            retval = A.NativeMethods.kRecGetImgInfo(this.Handle.Value, newImage, ImageIndex.Current, ref newImageProperties);
+            A.RecUtils.CheckError(retval);
 
             // The old image handle is released before the new one takes its place; if the release
             // fails, the page still points to the old handle.
-            retval = A.QAF.N(this.customPage.CurrentImage);
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            retval = A.NativeMethods.kRecFreeImg(this.customPage.EC);
+            A.RecUtils.CheckError(retval);
 
-            this.customPage.CurrentImage = newImage;
+            this.customPage.EC = newImage;
 
             if ((currentImage.imageDimensions.x != newImageProperties.imageDimensions.x) || (currentImage.imageDimensions.y != newImageProperties.imageDimensions.y))
             {
@@ -554,7 +554,7 @@ namespace ImageGear.Recognition
             }
             // This call brings the zones into the engine's coordinates only, with no
             // AlignZonesToOR afterwards as the other transforms have.
-            this.customPage.Zones.AlignZonesToIR();
+            this.customPage.Zones.WriteZones();
             this.UpdateImageProperties();
         }
 
@@ -576,23 +576,23 @@ namespace ImageGear.Recognition
             ffPoint.x = (uint)point.X;
             ffPoint.y = (uint)point.Y;
 
-            CmnA.YZE sourceImage;
-            CmnA.YZE destImage;
+            ImageIndex sourceImage;
+            ImageIndex destImage;
             if (fromCurrentToOriginal)
             {
-                sourceImage = CmnA.YZE.CFG_CURRENT;
-                destImage = CmnA.YZE.CFG_ORIGINAL;
+                sourceImage = ImageIndex.Current;
+                destImage = ImageIndex.Original;
             }
             else
             {
-                sourceImage = CmnA.YZE.CFG_ORIGINAL;
-                destImage = CmnA.YZE.CFG_CURRENT;
+                sourceImage = ImageIndex.Original;
+                destImage = ImageIndex.Current;
             }
 
             // The engine takes the destination before the source; the 1 marks a single point and
             // the 2 in TransformRectangle marks a pair of corners.
-            int retval = A.QAF.PE(this.customPage.CurrentImage, destImage, sourceImage, 1, ref ffPoint);
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            int retval = A.NativeMethods.kRecTransformCoordinates(this.customPage.EC, destImage, sourceImage, 1, ref ffPoint);
+            A.RecUtils.CheckError(retval);
 
             point.X = (int)ffPoint.x;
             point.Y = (int)ffPoint.y;
@@ -609,42 +609,42 @@ namespace ImageGear.Recognition
         /// and will be transformed to the current image coordinate system.</param>
         public void TransformRectangle(ref ImGearRectangle rect, bool fromCurrentToOriginal)
         {
-            A.GAF ffRect = new A.GAF();
-            CmnA.UZE.UtilImGearRectangleToFfRect(rect, ref ffRect);
+            NativeRect ffRect = new NativeRect();
+            A.RecUtils.ToNativeRectangle(rect, ref ffRect);
 
-            CmnA.YZE sourceImage;
-            CmnA.YZE destImage;
+            ImageIndex sourceImage;
+            ImageIndex destImage;
             if (fromCurrentToOriginal)
             {
-                sourceImage = CmnA.YZE.CFG_CURRENT;
-                destImage = CmnA.YZE.CFG_ORIGINAL;
+                sourceImage = ImageIndex.Current;
+                destImage = ImageIndex.Original;
             }
             else
             {
-                sourceImage = CmnA.YZE.CFG_ORIGINAL;
-                destImage = CmnA.YZE.CFG_CURRENT;
+                sourceImage = ImageIndex.Original;
+                destImage = ImageIndex.Current;
             }
 
-            int retval = A.QAF.PE(this.customPage.CurrentImage, destImage, sourceImage, 2, ref ffRect);
-            CmnA.UZE.ThrowImGearRecExceptionIfError(retval);
+            int retval = A.NativeMethods.kRecTransformCoordinates(this.customPage.EC, destImage, sourceImage, 2, ref ffRect);
+            A.RecUtils.CheckError(retval);
 
             // It is possible that yStart is greater than yEnd, and xStart is greater than xEnd
-            if (ffRect.left > ffRect.right)
+            if (ffRect.Left > ffRect.Right)
             {
-                int temp = ffRect.left;
-                ffRect.left = ffRect.right;
-                ffRect.right = temp;
+                int temp = ffRect.Left;
+                ffRect.Left = ffRect.Right;
+                ffRect.Right = temp;
             }
 
-            if (ffRect.top > ffRect.bottom)
+            if (ffRect.Top > ffRect.Bottom)
             {
-                int temp = ffRect.top;
-                ffRect.top = ffRect.bottom;
-                ffRect.bottom = temp;
+                int temp = ffRect.Top;
+                ffRect.Top = ffRect.Bottom;
+                ffRect.Bottom = temp;
             }
 
             IImGearRectangle rectangle = new ImGearRectangle();
-            CmnA.UZE.UtilFfRectToImGearRectangle(ref ffRect, rectangle);
+            A.RecUtils.FromNativeRectangle(ref ffRect, rectangle);
             rect.CopyFrom(rectangle);
         }
         #endregion Updated Core Methods

@@ -5,10 +5,10 @@ namespace ImageGear.Recognition
     /// </summary>
     public sealed class ImGearRecMORSettings : ImGearRecSettingsCollectionObjectBase
     {
-        internal ImGearRecMORSettings(RafInterface rafInterface)
+        internal ImGearRecMORSettings(A.NativeHandle rafInterface)
             : base()
         {
-            this.rafInterface = rafInterface;
+            this.Handle = rafInterface;
         }
 
         #region Public methods and properties
@@ -22,8 +22,8 @@ namespace ImageGear.Recognition
             {
                 int isFaxed = 0;
                 // The native call reports any non-zero value as true; 0 alone means false.
-                int ret = NativeMethods.GetFaxed( rafInterface.m_rafHandle, out isFaxed );
-                RecDiagnostics.CheckError( ret );
+                int ret = A.NativeMethods.kRecGetMorFaxed( Handle.Value, out isFaxed );
+                A.RecUtils.CheckError( ret );
 
                 return ( ( isFaxed == 0 ) ? ( false ) : ( true ) );
             }
@@ -32,8 +32,8 @@ namespace ImageGear.Recognition
             {
                 // True is written as -1 (all bits set) and false as 0, the same convention
                 // DespeckleMode uses.
-                int ret = NativeMethods.SetFaxed( rafInterface.m_rafHandle, ( value == true ) ? ( -1 ) : ( 0 ) );
-                RecDiagnostics.CheckError( ret );
+                int ret = A.NativeMethods.kRecSetMorFaxed( Handle.Value, ( value == true ) ? ( -1 ) : ( 0 ) );
+                A.RecUtils.CheckError( ret );
             }
         }
         #endregion

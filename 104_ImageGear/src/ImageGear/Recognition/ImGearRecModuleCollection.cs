@@ -15,7 +15,7 @@ namespace ImageGear.Recognition
     public sealed class ImGearRecModuleCollection : ImGearRecSettingsCollectionObjectBase
     {
         /// <summary>
-        /// Both settings objects share the collection's RafInterface, so their native get and set
+        /// Both settings objects share the collection's settings handle, so their native get and set
         /// calls act on the same engine handle.
         /// </summary>
         private ImGearRecMORSettings m_morSettings;
@@ -31,10 +31,10 @@ namespace ImageGear.Recognition
         /// <summary>
         /// Initializes a new instance of the ImGearRecModuleCollection class.
         /// </summary>
-        internal ImGearRecModuleCollection(RafInterface rafInterface)
+        internal ImGearRecModuleCollection(A.NativeHandle rafInterface)
             : base()
         {
-            this.rafInterface = rafInterface;
+            this.Handle = rafInterface;
             this.m_morSettings = new ImGearRecMORSettings(rafInterface);
             this.m_asianSettings = new ImGearRecAsianSettings(rafInterface);
         }
@@ -49,8 +49,8 @@ namespace ImageGear.Recognition
             int moduleCount;
             // The native side returns a pointer to moduleCount consecutive status records, which
             // the loop below walks.
-            int ret = NativeMethods.AcquireModuleStatusInfo(out pModules, out moduleCount);
-            RecDiagnostics.CheckError(ret);
+            int ret = A.NativeMethods.kRecGetModulesInfo(out pModules, out moduleCount);
+            A.RecUtils.CheckError(ret);
 
             IntPtr moduleInfo = pModules;
             // A single status object is reused for every record; each PtrToStructure call
@@ -96,7 +96,7 @@ namespace ImageGear.Recognition
                     // verify library loading status
                     if (info.ID.ToString() == "_IMG_ERROR_")
                     {
-                        RecDiagnostics.Trace("DXAPIVerify: " + info.ID.ToString() + " has " +
+                        A.RecUtils.Log("DXAPIVerify: " + info.ID.ToString() + " has " +
                                         "version " + info.Version.ToString() +
                                         " and init error " +
                                         info.InitError.ToString());

@@ -32,14 +32,14 @@ namespace ImageGear.Recognition
                 return;
             var stringBuilder = new StringBuilder(256);
             int num1;
-            for (int num2 = A.QAF.RB(stringBuilder, stringBuilder.Capacity); num2 == 0; num2 = A.QAF.SB(stringBuilder, stringBuilder.Capacity))
+            for (int num2 = A.NativeMethods.RecGetFirstOutputFormat(stringBuilder, stringBuilder.Capacity); num2 == 0; num2 = A.NativeMethods.RecGetNextOutputFormat(stringBuilder, stringBuilder.Capacity))
             {
                 string name = stringBuilder.ToString();
                 if (!ImGearRecOutputFormatCollection.B(name))
                 {
                     var fafC = new A.FAF();
-                    num1 = A.QAF.TB(name, out fafC);
-                    A.UZE.B(num1);
+                    num1 = A.NativeMethods.RecGetOutputFormatInfo(name, out fafC);
+                    A.RecUtils.CheckError(num1);
                     var recOutputFormat = new ImGearRecOutputFormat(name, fafC.C);
                     this.formats.Add(recOutputFormat);
                 }

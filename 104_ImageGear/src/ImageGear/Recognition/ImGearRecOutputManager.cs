@@ -7,7 +7,7 @@ namespace ImageGear.Recognition
 {
     /// <summary>
     /// Exposes output settings, document creation and plain-text export for one recognition
-    /// settings handle; every native call checks its return code through A.UZE.B.
+    /// settings handle; every native call checks its return code through A.RecUtils.CheckError.
     /// </summary>
     public sealed class ImGearRecOutputManager : ImGearRecSettingsCollectionObjectBase
     {
@@ -20,15 +20,15 @@ namespace ImageGear.Recognition
         /// The code page is overridden only when the AsianOcr feature is licensed and the Ocr
         /// feature is not; otherwise the engine's current code page is kept.
         /// </summary>
-        internal ImGearRecOutputManager(A.RAF settings, ImGearRecognition recognition)
+        internal ImGearRecOutputManager(A.NativeHandle settings, ImGearRecognition recognition)
         {
-            this.VB = settings;
+            this.Handle = settings;
             this.recognition = recognition;
             this.codePages = new ImGearRecCodePageCollection();
             this.formats = new ImGearRecOutputFormatCollection();
-            if (!A.UAF.O(ImGearRecLicenseFeature.AsianOcr))
+            if (!A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.AsianOcr))
                 return;
-            if (!A.UAF.O(ImGearRecLicenseFeature.Ocr))
+            if (!A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.Ocr))
                 this.CodePage = A.ABF.B(5336);
         }
 
@@ -36,20 +36,20 @@ namespace ImageGear.Recognition
         {
             // Both the license check and the null check come before any native call, so no handle
             // is created on an unlicensed or null path.
-            if (!A.UAF.O(ImGearRecLicenseFeature.FormattedOutput))
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidLicense, A.ABF.B(5103), 0);
+            if (!A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.FormattedOutput))
+                ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_LICENSE, A.ABF.B(5103), 0);
             if (dataFilePath == null)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5196), 0);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5196), 0);
             var document = new IntPtr();
-            int num = A.QAF.U(this.VB.B, dataFilePath, out document);
-            A.UZE.B(num);
-            return new ImGearRecDocument(this.VB, document, dataFilePath, false);
+            int num = A.NativeMethods.RecOpenDoc(this.Handle.Value, dataFilePath, out document);
+            A.RecUtils.CheckError(num);
+            return new ImGearRecDocument(this.Handle, document, dataFilePath, false);
         }
 
         public ImGearRecDocument CreateDocument(string dataFilePath)
         {
-            if (!A.UAF.O(ImGearRecLicenseFeature.FormattedOutput))
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidLicense, A.ABF.B(5103), 0);
+            if (!A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.FormattedOutput))
+                ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_LICENSE, A.ABF.B(5103), 0);
             string dataFilePath1;
             bool createTempfile;
             // A null or empty path gets a fresh temp file, and the document is flagged to delete
@@ -65,9 +65,9 @@ namespace ImageGear.Recognition
                 createTempfile = false;
             }
             var document = new IntPtr();
-            int num = A.QAF.T(this.VB.B, dataFilePath1, out document, 0);
-            A.UZE.B(num);
-            return new ImGearRecDocument(this.VB, document, dataFilePath1, createTempfile);
+            int num = A.NativeMethods.RecCreateDoc(this.Handle.Value, dataFilePath1, out document, 0);
+            A.RecUtils.CheckError(num);
+            return new ImGearRecDocument(this.Handle, document, dataFilePath1, createTempfile);
         }
 
         public void WriteDocument(ImGearRecDocument document, string path)
@@ -80,18 +80,18 @@ namespace ImageGear.Recognition
             {
                 // BC(true) is always matched by BC(false) in the finally block, even when the
                 // native write throws.
-                this.recognition.BC(true);
+                this.recognition.SetCallback(true);
                 // Locking the document keeps two writers from using the same native handle at
                 // once.
                 lock (document)
                 {
-                    int num = A.QAF.BB(this.VB.B, document.R, path);
-                    A.UZE.B(num);
+                    int num = A.NativeMethods.RecConvert2Doc(this.Handle.Value, document.R, path);
+                    A.RecUtils.CheckError(num);
                 }
             }
             finally
             {
-                this.recognition.BC(false);
+                this.recognition.SetCallback(false);
             }
         }
 
@@ -103,16 +103,16 @@ namespace ImageGear.Recognition
         {
             uint num1 = 1;
             byte num2 = value;
-            int num3 = A.QAF.UB(this.VB.B, ref num2, ref num1, out var characters);
-            A.UZE.B(num3);
+            int num3 = A.NativeMethods.kRecConvertCodePage2Unicode(this.Handle.Value, ref num2, ref num1, out var characters);
+            A.RecUtils.CheckError(num3);
             return characters;
         }
 
         public byte ConvertUnicodeToCodePage(char value)
         {
             uint num1 = 1;
-            int num2 = A.QAF.VB(this.VB.B, value, out var chars, ref num1);
-            A.UZE.B(num2);
+            int num2 = A.NativeMethods.kRecConvertUnicode2CodePage(this.Handle.Value, value, out var chars, ref num1);
+            A.RecUtils.CheckError(num2);
             return chars;
         }
 
@@ -125,8 +125,8 @@ namespace ImageGear.Recognition
             get
             {
                 var stringBuilder = new StringBuilder(256);
-                int num = A.QAF.QB(this.VB.B, stringBuilder, stringBuilder.Capacity);
-                A.UZE.B(num);
+                int num = A.NativeMethods.RecGetOutputFormat(this.Handle.Value, stringBuilder, stringBuilder.Capacity);
+                A.RecUtils.CheckError(num);
                 return stringBuilder.ToString();
             }
             set
@@ -135,12 +135,12 @@ namespace ImageGear.Recognition
                 // set the Formats list leaves out.
                 if (ImGearRecOutputFormatCollection.B(value))
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5285), 0);
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5285), 0);
                 }
                 else
                 {
-                    int num = A.QAF.PB(this.VB.B, value);
-                    A.UZE.B(num);
+                    int num = A.NativeMethods.RecSetOutputFormat(this.Handle.Value, value);
+                    A.RecUtils.CheckError(num);
                 }
             }
         }
@@ -150,14 +150,14 @@ namespace ImageGear.Recognition
             get
             {
                 var stringBuilder = new StringBuilder(256);
-                int num = A.QAF.DB(this.VB.B, stringBuilder, stringBuilder.Capacity);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecGetCodePage(this.Handle.Value, stringBuilder, stringBuilder.Capacity);
+                A.RecUtils.CheckError(num);
                 return stringBuilder.ToString();
             }
             set
             {
-                int num = A.QAF.EB(this.VB.B, value);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecSetCodePage(this.Handle.Value, value);
+                A.RecUtils.CheckError(num);
             }
         }
 
@@ -166,14 +166,14 @@ namespace ImageGear.Recognition
             get
             {
                 ImGearRecOutputLevel imalevel = ImGearRecOutputLevel.AUTO;
-                int num = A.QAF.GB(this.VB.B, out imalevel);
-                A.UZE.B(num);
+                int num = A.NativeMethods.RecGetOutputLevel(this.Handle.Value, out imalevel);
+                A.RecUtils.CheckError(num);
                 return imalevel;
             }
             set
             {
-                int num = A.QAF.FB(this.VB.B, value);
-                A.UZE.B(num);
+                int num = A.NativeMethods.RecSetOutputLevel(this.Handle.Value, value);
+                A.RecUtils.CheckError(num);
             }
         }
 
@@ -181,14 +181,14 @@ namespace ImageGear.Recognition
         {
             get
             {
-                int num = A.QAF.IB(this.VB.B, out var missingSymbol);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecGetMissingSymbol(this.Handle.Value, out var missingSymbol);
+                A.RecUtils.CheckError(num);
                 return missingSymbol;
             }
             set
             {
-                int num = A.QAF.HB(this.VB.B, value);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecSetMissingSymbol(this.Handle.Value, value);
+                A.RecUtils.CheckError(num);
             }
         }
 
@@ -196,14 +196,14 @@ namespace ImageGear.Recognition
         {
             get
             {
-                int num = A.QAF.KB(this.VB.B, out var rejectionSymbol);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecGetRejectionSymbol(this.Handle.Value, out var rejectionSymbol);
+                A.RecUtils.CheckError(num);
                 return rejectionSymbol;
             }
             set
             {
-                int num = A.QAF.JB(this.VB.B, value);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecSetRejectionSymbol(this.Handle.Value, value);
+                A.RecUtils.CheckError(num);
             }
         }
 
@@ -215,8 +215,8 @@ namespace ImageGear.Recognition
             get
             {
                 var stringBuilder = new StringBuilder(256);
-                int num = A.QAF.LB(this.VB.B, stringBuilder, stringBuilder.Capacity);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecCheckCodePage(this.Handle.Value, stringBuilder, stringBuilder.Capacity);
+                A.RecUtils.CheckError(num);
                 return stringBuilder.ToString();
             }
         }
@@ -237,8 +237,8 @@ namespace ImageGear.Recognition
         {
             ImGearLicense.E(true);
             var numArray = new IntPtr[1] { page.EC };
-            int num = A.QAF.DG(this.VB.B, numArray, numArray.Length, file);
-            A.UZE.B(num);
+            int num = A.NativeMethods.kRecConvert2DTXT(this.Handle.Value, numArray, numArray.Length, file);
+            A.RecUtils.CheckError(num);
         }
 
         public void WriteDirectText(ImGearRecPage[] pages, string file)
@@ -249,8 +249,8 @@ namespace ImageGear.Recognition
             var numArray = new IntPtr[pages.Length];
             for (int index = 0; index < pages.Length; ++index)
                 numArray[index] = pages[index].EC;
-            int num = A.QAF.DG(this.VB.B, numArray, numArray.Length, file);
-            A.UZE.B(num);
+            int num = A.NativeMethods.kRecConvert2DTXT(this.Handle.Value, numArray, numArray.Length, file);
+            A.RecUtils.CheckError(num);
         }
 
         public void WriteDirectText(ImGearRecPage page, Stream toStream)
@@ -262,8 +262,8 @@ namespace ImageGear.Recognition
             string str = Path.GetTempPath() + Path.GetRandomFileName();
             try
             {
-                int num1 = A.QAF.DG(this.VB.B, numArray, numArray.Length, str);
-                A.UZE.B(num1);
+                int num1 = A.NativeMethods.kRecConvert2DTXT(this.Handle.Value, numArray, numArray.Length, str);
+                A.RecUtils.CheckError(num1);
                 int length = 4096;
                 var buffer = new byte[length];
                 using (FileStream fileStream = File.OpenRead(str))
@@ -293,8 +293,8 @@ namespace ImageGear.Recognition
             string str = Path.GetTempPath() + Path.GetRandomFileName();
             try
             {
-                int num1 = A.QAF.DG(this.VB.B, numArray, numArray.Length, str);
-                A.UZE.B(num1);
+                int num1 = A.NativeMethods.kRecConvert2DTXT(this.Handle.Value, numArray, numArray.Length, str);
+                A.RecUtils.CheckError(num1);
                 int length = 4096;
                 var buffer = new byte[length];
                 using (FileStream fileStream = File.OpenRead(str))
@@ -318,14 +318,14 @@ namespace ImageGear.Recognition
         {
             get
             {
-                int num = A.QAF.EG(this.VB.B, out var format);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecGetDTXTFormat(this.Handle.Value, out var format);
+                A.RecUtils.CheckError(num);
                 return format;
             }
             set
             {
-                int num = A.QAF.FG(this.VB.B, value);
-                A.UZE.B(num);
+                int num = A.NativeMethods.kRecSetDTXTFormat(this.Handle.Value, value);
+                A.RecUtils.CheckError(num);
             }
         }
     }

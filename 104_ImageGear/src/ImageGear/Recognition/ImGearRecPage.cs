@@ -9,7 +9,7 @@ namespace ImageGear.Recognition
     /// <summary>
     /// Wraps a native page handle; the image and zone helpers point back to this page.
     /// </summary>
-    public sealed class ImGearRecPage : ImGearRecSettingsCollectionObjectBase, IDisposable
+    public sealed partial class ImGearRecPage : ImGearRecSettingsCollectionObjectBase, IDisposable
     {
         private readonly ImGearRecognition parent;
         private bool disposed;
@@ -20,18 +20,18 @@ namespace ImageGear.Recognition
         private ImGearRecZoneCollection zones;
         private ImGearRecImage image;
 
-        internal ImGearRecPage(A.RAF settings, ImGearRecognition recognition, IntPtr pageHandle)
+        internal ImGearRecPage(A.NativeHandle settings, ImGearRecognition recognition, IntPtr pageHandle)
         {
-            this.VB = settings;
+            this.Handle = settings;
             this.parent = recognition;
             this.handle = pageHandle;
             this.statistics = new ImGearRecStatistics(settings);
             this.zones = new ImGearRecZoneCollection(settings, recognition);
             this.image = new ImGearRecImage(settings);
-            this.image.JC = this;
-            this.zones.JC = this;
+            this.image.Page = this;
+            this.zones.Page = this;
             // The image is initialised only after its back-reference to this page is set.
-            this.image.KC();
+            this.image.UpdateImageProperties();
         }
 
         ~ImGearRecPage() => this.Dispose(false);
@@ -48,14 +48,14 @@ namespace ImageGear.Recognition
         /// </summary>
         private void Dispose(bool disposing)
         {
-            A.UZE.A(string.Format(A.ABF.B(5745), (object)disposing.ToString()));
+            A.RecUtils.Log(string.Format(A.ABF.B(5745), (object)disposing.ToString()));
             if (!this.disposed)
             {
                 if (this.ownsHandle && this.handle != IntPtr.Zero)
                 {
-                    A.UZE.A(A.ABF.B(5844));
-                    int errorCode = A.QAF.N(this.handle);
-                    A.UZE.B(errorCode);
+                    A.RecUtils.Log(A.ABF.B(5844));
+                    int errorCode = A.NativeMethods.kRecFreeImg(this.handle);
+                    A.RecUtils.CheckError(errorCode);
                     this.handle = IntPtr.Zero;
                     this.ownsHandle = false;
                 }
@@ -79,13 +79,13 @@ namespace ImageGear.Recognition
             int num = 0;
             int count;
             var keyValuePairList = new List<KeyValuePair<uint, string>>();
-            num = A.QAF.XE(this.handle, out var source, out count);
-            A.UZE.B(num);
+            num = A.NativeMethods.kRecGetChoiceStr(this.handle, out var source, out count);
+            A.RecUtils.CheckError(num);
             var destination = new char[count];
             Marshal.Copy(source, destination, 0, count);
             // The native buffer is freed right after copying, so only the managed copy is read.
-            num = A.QAF.AF(source);
-            A.UZE.B(num);
+            num = A.NativeMethods.kRecFree(source);
+            A.RecUtils.CheckError(num);
             bool flag = false;
             string str = "";
             uint key = 0;
@@ -115,12 +115,12 @@ namespace ImageGear.Recognition
             int num = 0;
             int count;
             var keyValuePairList = new List<KeyValuePair<uint, string>>();
-            num = A.QAF.YE(this.handle, out var source, out count);
-            A.UZE.B(num);
+            num = A.NativeMethods.kRecGetSuggestionStr(this.handle, out var source, out count);
+            A.RecUtils.CheckError(num);
             var destination = new char[count];
             Marshal.Copy(source, destination, 0, count);
-            num = A.QAF.AF(source);
-            A.UZE.B(num);
+            num = A.NativeMethods.kRecFree(source);
+            A.RecUtils.CheckError(num);
             bool flag = false;
             string str = "";
             uint key = 0;
@@ -153,12 +153,12 @@ namespace ImageGear.Recognition
             int num = 0;
             int count;
             var colorList = new List<Color>();
-            num = A.QAF.ZE(this.handle, out var source, out count);
-            A.UZE.B(num);
+            num = A.NativeMethods.kRecGetLetterPalette(this.handle, out var source, out count);
+            A.RecUtils.CheckError(num);
             var destination = new int[count];
             Marshal.Copy(source, destination, 0, count);
-            num = A.QAF.AF(source);
-            A.UZE.B(num);
+            num = A.NativeMethods.kRecFree(source);
+            A.RecUtils.CheckError(num);
             for (uint index = 0; (long)index < count; ++index)
             {
                 int num1 = (int)(byte)(destination[(int)index] & (int)byte.MaxValue);
@@ -182,8 +182,8 @@ namespace ImageGear.Recognition
 
         public void DeleteRecognitionData()
         {
-            int num = A.QAF.UE(this.handle);
-            A.UZE.B(num);
+            int num = A.NativeMethods.kRecFreeRecognitionData(this.handle);
+            A.RecUtils.CheckError(num);
         }
 
         public ImGearRecFillingMethod DetectFillingMethod()
@@ -191,13 +191,13 @@ namespace ImageGear.Recognition
             ImGearRecFillingMethod recFillingMethod;
             try
             {
-                this.parent.BC(true);
-                int num = A.QAF.TE(this.VB.B, this.handle, out recFillingMethod);
-                A.UZE.B(num);
+                this.parent.SetCallback(true);
+                int num = A.NativeMethods.kRecDetectFillingMethod(this.Handle.Value, this.handle, out recFillingMethod);
+                A.RecUtils.CheckError(num);
             }
             finally
             {
-                this.parent.BC(false);
+                this.parent.SetCallback(false);
             }
             return recFillingMethod;
         }
@@ -206,8 +206,8 @@ namespace ImageGear.Recognition
         {
             // The colour and string tables are read before the loop, so every letter is built from
             // the same lists.
-            int num1 = A.QAF.VE(this.handle, A.YZE.D, out var source, out var count);
-            A.UZE.B(num1);
+            int num1 = A.NativeMethods.kRecGetLetters(this.handle, ImageIndex.Original, out var source, out var count);
+            A.RecUtils.CheckError(num1);
             var recLetterArray = new ImGearRecLetter[count];
             var structure = new A.MAF();
             IntPtr num2 = source;
@@ -222,8 +222,8 @@ namespace ImageGear.Recognition
                 num2 += Marshal.SizeOf((object)structure);
                 recLetterArray[index] = new ImGearRecLetter(structure, keyValuePairList1, keyValuePairList2, colorList);
             }
-            num1 = A.QAF.AF(source);
-            A.UZE.B(num1);
+            num1 = A.NativeMethods.kRecFree(source);
+            A.RecUtils.CheckError(num1);
             return recLetterArray;
         }
 
@@ -233,9 +233,9 @@ namespace ImageGear.Recognition
         public void SetLetters(ImGearRecLetter[] letters)
         {
             if (letters == null)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5905));
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5905));
             if (letters.Length == 0)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, A.ABF.B(5950));
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5950));
             var structure = new A.MAF();
             IntPtr num1 = Marshal.AllocCoTaskMem(Marshal.SizeOf((object)structure) * letters.Length);
             var ptr = num1;
@@ -243,13 +243,13 @@ namespace ImageGear.Recognition
             {
                 for (int index = 0; index < letters.Length; ++index)
                 {
-                    letters[index].CB(structure);
+                    letters[index].Export(structure);
                     Marshal.StructureToPtr((object)structure, ptr, false);
                     ptr += Marshal.SizeOf((object)structure);
                 }
                 int letterCount = letters.Length;
-                int num2 = A.QAF.WE(A.ZZE.A, this.handle, A.YZE.D, num1, letterCount);
-                A.UZE.B(num2);
+                int num2 = A.NativeMethods.kRecSetLetters(A.ZZE.A, this.handle, ImageIndex.Original, num1, letterCount);
+                A.RecUtils.CheckError(num2);
             }
             finally
             {
@@ -262,54 +262,39 @@ namespace ImageGear.Recognition
         public void Recognize()
         {
             // Language settings and zones are pushed to the engine before recognition.
-            A.TAF languageSettings = this.Parent.Recognition.LanguageEnabled.NC();
-            A.UAF.M(languageSettings);
-            this.Zones.SC();
-            A.UZE.A(A.ABF.B(5997));
+            A.OcrRequirement languageSettings = this.Parent.Recognition.LanguageEnabled.GetModules();
+            A.LicenseHelper.CheckFeaturesLicensed(languageSettings);
+            this.Zones.WriteZones();
+            A.RecUtils.Log(A.ABF.B(5997));
             try
             {
-                this.parent.BC(true);
-                int num = A.QAF.S(this.VB.B, this.handle, IntPtr.Zero);
-                A.UZE.B(num);
+                this.parent.SetCallback(true);
+                int num = A.NativeMethods.kRecRecognize(this.Handle.Value, this.handle, IntPtr.Zero);
+                A.RecUtils.CheckError(num);
                 if (ImGearLicense.G)
                 {
                     // A second recognition pass runs at most once in this page's lifetime, only
                     // under ImGearLicense.G and when A.WAF.M reports it is needed.
                     if (!this.recognizedAgain)
                     {
-                        var wafP = new A.WAF(this, true);
-                        if (wafP.M())
+                        var wafP = new A.TextWatermark(this, true);
+                        if (wafP.Apply())
                         {
                             this.recognizedAgain = true;
-                            num = A.QAF.S(this.VB.B, this.handle, IntPtr.Zero);
-                            A.UZE.B(num);
+                            num = A.NativeMethods.kRecRecognize(this.Handle.Value, this.handle, IntPtr.Zero);
+                            A.RecUtils.CheckError(num);
                         }
                     }
                 }
-                this.Zones.PC();
+                this.Zones.ReadZones();
             }
             finally
             {
-                this.parent.BC(false);
+                this.parent.SetCallback(false);
             }
-            A.UZE.A(A.ABF.B(6042));
+            A.RecUtils.Log(A.ABF.B(6042));
             // Statistics are refreshed only after a successful run, since a throw skips this line.
             this.statistics.IC();
-        }
-
-        public void CreatePDFPage(
-          ImageGear.Formats.PDF.ImGearPDFDocument outputDocument,
-          ImGearRecPDFOutputOptions options)
-        {
-            A.SAF.BC(this, outputDocument, null, options);
-        }
-
-        public void PopulatePDFPage(
-          ImageGear.Formats.PDF.ImGearPDFDocument outputDocument,
-          ImageGear.Formats.PDF.ImGearPDFPage outputPage,
-          ImGearRecPDFOutputOptions options)
-        {
-            A.SAF.BC(this, outputDocument, outputPage, options);
         }
     }
 }

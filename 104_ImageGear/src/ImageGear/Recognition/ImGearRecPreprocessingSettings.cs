@@ -7,10 +7,10 @@ namespace ImageGear.Recognition
     /// </summary>
     public sealed class ImGearRecPreprocessingSettings : ImGearRecSettingsCollectionObjectBase
     {
-        internal ImGearRecPreprocessingSettings( RafInterface rafInterface )
+        internal ImGearRecPreprocessingSettings( A.NativeHandle rafInterface )
             : base()
         {
-            this.rafInterface = rafInterface;
+            this.Handle = rafInterface;
         }
 
         #region Public methods and properties
@@ -27,20 +27,20 @@ namespace ImageGear.Recognition
                 // call writes the real mode over it.
                 ImGearRecDeskewMode mode = ImGearRecDeskewMode.NO;
 
-                int ret = NativeMethods.GetDeskewMode(
-                    this.rafInterface.m_rafHandle, out mode );
+                int ret = A.NativeMethods.kRecGetImgDeskew(
+                    this.Handle.Value, out mode );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( mode );
             }
 
             set
             {
-                int ret = NativeMethods.SetDeskewMode(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgDeskew(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -54,10 +54,10 @@ namespace ImageGear.Recognition
             {
                 int dOnOff = 0;
 
-                int ret = NativeMethods.GetDespeckleMode(
-                    this.rafInterface.m_rafHandle, out dOnOff );
+                int ret = A.NativeMethods.kRecGetImgDespeckleMode(
+                    this.Handle.Value, out dOnOff );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 // Any non-zero value from the engine reads as true.
                 return ( ( dOnOff == 0 ) ? ( false ) : ( true ) );
@@ -66,10 +66,10 @@ namespace ImageGear.Recognition
             set
             {
                 // True is written as -1 and false as 0, the same convention as MOR IsFaxed.
-                int ret = NativeMethods.SetDespeckleMode(
-                    this.rafInterface.m_rafHandle, ( value == true ) ? ( -1 ) : ( 0 ) );
+                int ret = A.NativeMethods.kRecSetImgDespeckleMode(
+                    this.Handle.Value, ( value == true ) ? ( -1 ) : ( 0 ) );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -83,20 +83,20 @@ namespace ImageGear.Recognition
             {
                 ImGearRecInvertMode mode = ImGearRecInvertMode.NO;
 
-                int ret = NativeMethods.GetInversionMode(
-                    this.rafInterface.m_rafHandle, out mode );
+                int ret = A.NativeMethods.kRecGetImgInvert(
+                    this.Handle.Value, out mode );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( mode );
             }
 
             set
             {
-                int ret = NativeMethods.SetInversionMode(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgInvert(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -110,10 +110,10 @@ namespace ImageGear.Recognition
             {
                 ImGearRecOrientationMode mode = ImGearRecOrientationMode.NO;
 
-                int ret = NativeMethods.GetOrientationMode(
-                    this.rafInterface.m_rafHandle, out mode );
+                int ret = A.NativeMethods.kRecGetImgRotation(
+                    this.Handle.Value, out mode );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( mode );
             }
@@ -130,16 +130,16 @@ namespace ImageGear.Recognition
                     case ImGearRecOrientationMode.LEFT_FLIPPED:
                         // If ThrowWarning does not throw, the set does nothing and no error is
                         // raised.
-                        ImGearWarning.ThrowWarning(
+                        ImGearWarning.D(
                             ImGearErrorCodes.NOT_SUPPORTED,
-                            StringTable.Get(4379) );
+                            A.ABF.B(4379) );
                         break;
                     default:
                         {
-                            int ret = NativeMethods.SetOrientationMode(
-                            this.rafInterface.m_rafHandle, value );
+                            int ret = A.NativeMethods.kRecSetImgRotation(
+                            this.Handle.Value, value );
 
-                            RecDiagnostics.CheckError( ret );
+                            A.RecUtils.CheckError( ret );
                         }
                         break;
                 }
@@ -156,20 +156,20 @@ namespace ImageGear.Recognition
             {
                 ImGearRecReductionMode mode = ImGearRecReductionMode.NO;
 
-                int ret = NativeMethods.GetPrimaryReductionMode(
-                    this.rafInterface.m_rafHandle, out mode );
+                int ret = A.NativeMethods.kRecGetImgConvMode(
+                    this.Handle.Value, out mode );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( mode );
             }
 
             set
             {
-                int ret = NativeMethods.SetPrimaryReductionMode(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgConvMode(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -183,10 +183,10 @@ namespace ImageGear.Recognition
             {
                 ImGearRecReductionMode mode = ImGearRecReductionMode.NO;
 
-                int ret = NativeMethods.GetSecondaryReductionMode(
-                    this.rafInterface.m_rafHandle, out mode );
+                int ret = A.NativeMethods.kRecGetImgBinarizationMode(
+                    this.Handle.Value, out mode );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( mode );
             }
@@ -199,16 +199,16 @@ namespace ImageGear.Recognition
                 {
                     case ImGearRecReductionMode.NO:
                     case ImGearRecReductionMode.GRAY:
-                        ImGearWarning.ThrowWarning(
+                        ImGearWarning.D(
                             ImGearErrorCodes.NOT_SUPPORTED,
-                            StringTable.Get(4635) );
+                            A.ABF.B(4635) );
                         break;
                     default:
                         {
-                            int ret = NativeMethods.SetSecondaryReductionMode(
-                            this.rafInterface.m_rafHandle, value );
+                            int ret = A.NativeMethods.kRecSetImgBinarizationMode(
+                            this.Handle.Value, value );
 
-                            RecDiagnostics.CheckError( ret );
+                            A.RecUtils.CheckError( ret );
                         }
                         break;
                 }
@@ -226,10 +226,10 @@ namespace ImageGear.Recognition
             {
                 int brightness = 0;
 
-                int ret = NativeMethods.GetReductionBrightness(
-                    this.rafInterface.m_rafHandle, out brightness );
+                int ret = A.NativeMethods.kRecGetImgBrightness(
+                    this.Handle.Value, out brightness );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( brightness );
             }
@@ -238,10 +238,10 @@ namespace ImageGear.Recognition
             {
                 // The value is passed to the engine without a range check; only the native error
                 // code reports a bad value.
-                int ret = NativeMethods.SetReductionBrightness(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgBrightness(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -256,10 +256,10 @@ namespace ImageGear.Recognition
             {
                 int threshold = 0;
 
-                int ret = NativeMethods.GetReductionThreshold(
-                    this.rafInterface.m_rafHandle, out threshold );
+                int ret = A.NativeMethods.kRecGetImgThreshold(
+                    this.Handle.Value, out threshold );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( threshold );
             }
@@ -268,10 +268,10 @@ namespace ImageGear.Recognition
             {
                 // The value is passed to the engine without a range check; any range limit is
                 // enforced only by the engine's error code.
-                int ret = NativeMethods.SetReductionThreshold(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgThreshold(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -285,20 +285,20 @@ namespace ImageGear.Recognition
             {
                 ImGearRecResEnhancementMode mode = ImGearRecResEnhancementMode.NO;
 
-                int ret = NativeMethods.GetResEnhancementMode(
-                    this.rafInterface.m_rafHandle, out mode );
+                int ret = A.NativeMethods.kRecGetImgResolEnhancement(
+                    this.Handle.Value, out mode );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( mode );
             }
 
             set
             {
-                int ret = NativeMethods.SetResEnhancementMode(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgResolEnhancement(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
 
@@ -312,10 +312,10 @@ namespace ImageGear.Recognition
             {
                 int skewAmount = 0;
 
-                int ret = NativeMethods.GetSkewAmount(
-                    this.rafInterface.m_rafHandle, out skewAmount );
+                int ret = A.NativeMethods.kRecGetImgSlope(
+                    this.Handle.Value, out skewAmount );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 return ( skewAmount );
             }
@@ -324,10 +324,10 @@ namespace ImageGear.Recognition
             {
                 // Like the other integer settings, this value is passed straight through, and only
                 // the native error code can reject it.
-                int ret = NativeMethods.SetSkewAmount(
-                    this.rafInterface.m_rafHandle, value );
+                int ret = A.NativeMethods.kRecSetImgSlope(
+                    this.Handle.Value, value );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
         }
         #endregion

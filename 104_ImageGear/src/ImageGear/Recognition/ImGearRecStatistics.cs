@@ -13,22 +13,22 @@ namespace ImageGear.Recognition
         private int rejectedCharCount;
         private int wordCount;
 
-        internal ImGearRecStatistics(A.RAF settings) => this.VB = settings;
+        internal ImGearRecStatistics(A.NativeHandle settings) => this.Handle = settings;
 
         internal void IC()
         {
             // Copies fields by name from the native record; the field letters do not follow the
             // order of the properties.
-            var imgeaRecStatistics = new A.KAF();
-            int num = A.QAF.CE(this.VB.B, ref imgeaRecStatistics);
-            A.UZE.B(num);
-            this.charCount = imgeaRecStatistics.A;
-            this.decompTime = imgeaRecStatistics.I;
-            this.preProcTime = imgeaRecStatistics.H;
-            this.readTime = imgeaRecStatistics.F;
-            this.recognitionTime = imgeaRecStatistics.E;
-            this.rejectedCharCount = imgeaRecStatistics.C;
-            this.wordCount = imgeaRecStatistics.B;
+            var imgeaRecStatistics = new NativeStatistics();
+            int num = A.NativeMethods.kRecGetStatistics(this.Handle.Value, ref imgeaRecStatistics);
+            A.RecUtils.CheckError(num);
+            this.charCount = imgeaRecStatistics.Value0;
+            this.decompTime = imgeaRecStatistics.Value8;
+            this.preProcTime = imgeaRecStatistics.Value7;
+            this.readTime = imgeaRecStatistics.Value5;
+            this.recognitionTime = imgeaRecStatistics.Value4;
+            this.rejectedCharCount = imgeaRecStatistics.Value2;
+            this.wordCount = imgeaRecStatistics.Value1;
         }
 
         public int CharCount => this.charCount;

@@ -23,9 +23,9 @@ namespace ImageGear.Recognition
         /// </summary>
         private bool loaded = false;
         private bool ready = false;
-        internal ImGearRecUserDictionary(A.RAF recognitionContext)
+        internal ImGearRecUserDictionary(A.NativeHandle recognitionContext)
         {
-            this.RAF = recognitionContext;
+            this.Handle = recognitionContext;
         }
 
         /// <summary>
@@ -41,8 +41,8 @@ namespace ImageGear.Recognition
 
             if (!this.ready)
             {
-                int retval = A.QAF.RF(this.RAF.GetHandle());
-                A.UZE.ThrowImGearRecExceptionIfError(retval);
+                int retval = A.NativeMethods.kRecOpenMaintenanceUD(this.Handle.Value);
+                A.RecUtils.CheckError(retval);
                 this.ready = true;
             }
         }
@@ -56,8 +56,8 @@ namespace ImageGear.Recognition
             get
             {
                 int modified;
-                int retval = A.QAF.AG(this.RAF.GetHandle(), out modified);
-                A.UZE.ThrowImGearRecExceptionIfError(retval);
+                int retval = A.NativeMethods.kRecGetUDState(this.Handle.Value, out modified);
+                A.RecUtils.CheckError(retval);
                 return (modified != 0);
             }
 
@@ -73,8 +73,8 @@ namespace ImageGear.Recognition
             {
                 if (this.ready)
                 {
-                    int retval1 = A.QAF.SF(this.RAF.GetHandle());
-                    A.UZE.ThrowImGearRecExceptionIfError(retval1);
+                    int retval1 = A.NativeMethods.kRecCloseMaintenanceUD(this.Handle.Value);
+                    A.RecUtils.CheckError(retval1);
                     this.ready = false;
                 }
                 this.loaded = false;
@@ -100,13 +100,13 @@ namespace ImageGear.Recognition
             int retval;
             if (defaultSectionName == null)
             {
-                retval = A.QAF.QF(this.RAF.GetHandle(), path, IntPtr.Zero);
+                retval = A.NativeMethods.kRecSetUserDictionary(this.Handle.Value, path, IntPtr.Zero);
             }
             else
             {
-                retval = A.QAF.QF(this.RAF.GetHandle(), path, defaultSectionName);
+                retval = A.NativeMethods.kRecSetUserDictionary(this.Handle.Value, path, defaultSectionName);
             }
-            A.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
             this.loaded = true;
         }
         ///<summary>
@@ -125,8 +125,8 @@ namespace ImageGear.Recognition
         {
             this.Close();
             // A null path makes the engine create an empty dictionary instead of opening a file.
-            int retval = A.QAF.QF(this.RAF.GetHandle(), null, defaultSectionName);
-            A.UZE.ThrowImGearRecExceptionIfError(retval);
+            int retval = A.NativeMethods.kRecSetUserDictionary(this.Handle.Value, null, defaultSectionName);
+            A.RecUtils.CheckError(retval);
             this.loaded = true;
         }
         /// <summary>
@@ -136,8 +136,8 @@ namespace ImageGear.Recognition
         public void Save(string path)
         {
             this.CheckState();
-            int retval = A.QAF.TF(this.RAF.GetHandle(), path, A.AAF.C);
-            A.UZE.ThrowImGearRecExceptionIfError(retval);
+            int retval = A.NativeMethods.kRecSaveUD(this.Handle.Value, path, A.AAF.C);
+            A.RecUtils.CheckError(retval);
         }
         /// <summary>
         /// Adds the specified line of text to the section <paramref name="item"/>. The section should be opened prior to
@@ -147,10 +147,10 @@ namespace ImageGear.Recognition
         public void AddItem(ImGearRecUDItem item)
         {
             this.CheckState();
-            int retval = A.QAF.UF(this.RAF.GetHandle(), item.SectionName,
+            int retval = A.NativeMethods.kRecAddItemUD(this.Handle.Value, item.SectionName,
                                   item.ItemText,
                                   item.IsRegExp ? 1 : 0);
-            A.UZE.ThrowImGearRecExceptionIfError(retval);
+            A.RecUtils.CheckError(retval);
         }
         /// <summary>
         /// Deletes the specified line of text from the section <paramref name="item"/>. The section should be opened prior to
@@ -160,8 +160,8 @@ namespace ImageGear.Recognition
         public void DeleteItem(ImGearRecUDItem item)
         {
             this.CheckState();
-            int retval = A.QAF.VF(this.RAF.GetHandle(), item.SectionName, item.ItemText, item.IsRegExp ? 1 : 0);
-            A.UZE.ThrowImGearRecExceptionIfError(retval);
+            int retval = A.NativeMethods.kRecDeleteItemUD(this.Handle.Value, item.SectionName, item.ItemText, item.IsRegExp ? 1 : 0);
+            A.RecUtils.CheckError(retval);
         }
         /// <summary>
         /// Retrieves text items from the specified section. The section should be opened prior to calling this method.
@@ -178,11 +178,11 @@ namespace ImageGear.Recognition
             int retval;
             // The first call starts the enumeration of the section and each following call moves
             // to the next item; any result other than the end code that is still an error throws.
-            for (retval = A.QAF.WF(this.RAF.GetHandle(), sectionName, lineBuffer, lineBuffer.Capacity, out isRegExp);
+            for (retval = A.NativeMethods.kRecGetFirstItemUD(this.Handle.Value, sectionName, lineBuffer, lineBuffer.Capacity, out isRegExp);
                     retval != ContainerEnd;
-                    retval = A.QAF.XF(this.RAF.GetHandle(), lineBuffer, lineBuffer.Capacity, out isRegExp))
+                    retval = A.NativeMethods.kRecGetNextItemUD(this.Handle.Value, lineBuffer, lineBuffer.Capacity, out isRegExp))
             {
-                A.UZE.ThrowImGearRecExceptionIfError(retval);
+                A.RecUtils.CheckError(retval);
                 ImGearRecUDItem item = new ImGearRecUDItem(sectionName, lineBuffer.ToString(), ((isRegExp != 0) ? true : false));
                 itemsList.Add(item);
             }
@@ -200,11 +200,11 @@ namespace ImageGear.Recognition
             ArrayList section = new ArrayList();
             StringBuilder sectionName = new StringBuilder(256);
             int retval;
-            for (retval = A.QAF.YF(this.RAF.GetHandle(), sectionName, sectionName.Capacity);
+            for (retval = A.NativeMethods.kRecGetFirstSectionUD(this.Handle.Value, sectionName, sectionName.Capacity);
                     retval != ContainerEnd;
-                    retval = A.QAF.ZF(this.RAF.GetHandle(), sectionName, sectionName.Capacity))
+                    retval = A.NativeMethods.kRecGetNextSectionUD(this.Handle.Value, sectionName, sectionName.Capacity))
             {
-                A.UZE.ThrowImGearRecExceptionIfError(retval);
+                A.RecUtils.CheckError(retval);
                 section.Add(sectionName.ToString());
             }
 

@@ -26,7 +26,7 @@ namespace ImageGear.Recognition
         /// Keeps the delegate that was passed to native code reachable, so the garbage collector
         /// cannot collect it while the engine can still call it.
         /// </summary>
-        private ImGearRecCallback m_callback;
+        private ImageGear.Recognition.ProgressCallback m_callback;
         private ImGearRecModuleCollection m_modules;
         private ImGearRecOutputManager m_outputManager;
         private ImGearRecPreprocessingSettings m_preprocessing;
@@ -43,7 +43,7 @@ namespace ImageGear.Recognition
         /// </summary>
         public ImGearRecognition()
         {
-            // An empty path and shared mode: all instances use the one engine-wide RafInterface.
+            // An empty path and shared mode: all instances use the one engine-wide settings handle.
             Initialize( "", false );
         }
 
@@ -96,12 +96,12 @@ namespace ImageGear.Recognition
         private static object s_lockObject = new object();
 
         private static NativeLibraryHelper s_cleanupHelper = new NativeLibraryHelper(
-            StringTable.Get(4292),
-            StringTable.Get(4319));
+            A.ABF.B(4292),
+            A.ABF.B(4319));
 
         private static NativeLibraryHelper s_nativeCleanupHelper = new NativeLibraryHelper(
-            StringTable.Get(4350),
-            StringTable.Get(4319));
+            A.ABF.B(4350),
+            A.ABF.B(4319));
 
         #endregion
 
@@ -109,7 +109,11 @@ namespace ImageGear.Recognition
 
         private void Initialize( string resourcePath, bool createUnique )
         {
-            RecDiagnostics.Trace( StringTable.Get(3079) );
+            // Only an instance that is counted may be cleaned up by the finalizer: one whose
+            // construction stops before (a licence check refusing) must not quit the engine
+            // under the live instances.
+            GC.SuppressFinalize( this );
+            A.RecUtils.Log( A.ABF.B(3079) );
 
             int ret = 0;
 
@@ -128,7 +132,7 @@ namespace ImageGear.Recognition
                 if ( s_instanceCount == 0 )
                 {
                     // first time
-                    RecDiagnostics.Trace( StringTable.Get(3142) );
+                    A.RecUtils.Log( A.ABF.B(3142) );
 
                     s_cleanupHelper.Initialize( resourcePath );
 
@@ -144,13 +148,13 @@ namespace ImageGear.Recognition
 
                     Assembly assembly = Assembly.GetExecutingAssembly();
                     string newTempFileName =
-                        Path.ChangeExtension( tempFileName, StringTable.Get(3227) );
+                        Path.ChangeExtension( tempFileName, A.ABF.B(3227) );
                     File.Move(
                         tempFileName,
                         newTempFileName );
 
                     using ( Stream tableResourceStream = assembly.GetManifestResourceStream(
-                        StringTable.Get(3236) ) )
+                        A.ABF.B(3236) ) )
                     {
                         // If the resource is absent, no license is set and no engine is started,
                         // yet the count is still increased below. The renamed temp file is then
@@ -173,25 +177,25 @@ namespace ImageGear.Recognition
                                 }
                             }
 
-                            RecDiagnostics.Trace(
-                                StringTable.Get(3374) +
+                            A.RecUtils.Log(
+                                A.ABF.B(3374) +
                                 newTempFileName );
 
-                            ret = NativeMethods.SetLicense( newTempFileName, StringTable.Get(3417) );
-                            RecDiagnostics.CheckError( ret );
+                            ret = A.NativeMethods.kRecSetLicense( newTempFileName, A.ABF.B(3417) );
+                            A.RecUtils.CheckError( ret );
 
                             if ( useOmroLib )
                             {
                                 // The formatted engine is started only when FormattedOutput is
                                 // licensed, and Cleanup must then call QuitFormattedEngine to
                                 // match.
-                                ret = NativeMethods.InitFormattedEngine( StringTable.Get(3442), StringTable.Get(3475) );
+                                ret = A.NativeMethods.RecInitPlus( A.ABF.B(3442), A.ABF.B(3475) );
                             }
                             else
                             {
-                                ret = NativeMethods.InitEngine(
-                                    StringTable.Get(3442),
-                                    StringTable.Get(3475) );
+                                ret = A.NativeMethods.kRecInit(
+                                    A.ABF.B(3442),
+                                    A.ABF.B(3475) );
                             }
 
                             // The file is deleted only after SetLicense and the engine start have
@@ -203,39 +207,40 @@ namespace ImageGear.Recognition
 
                     // Checks the engine start result. It runs after the file has been deleted, so
                     // a start failure still removes the temp file.
-                    RecDiagnostics.CheckError( ret );
+                    A.RecUtils.CheckError( ret );
                 }
                 else
                 {
-                    RecDiagnostics.Trace( string.Format(
-                        StringTable.Get(3494), 
+                    A.RecUtils.Log( string.Format(
+                        A.ABF.B(3494), 
                         ( s_instanceCount + 1 ) ) );
                 }
 
                 // Increased even when the first start failed, so the count tracks constructors
                 // that got this far, not engines that are running.
                 s_instanceCount++;
+                GC.ReRegisterForFinalize( this );
             }
 
-            // When createUnique is false, rafInterface keeps whatever the base class set up; that
+            // When createUnique is false, Handle keeps whatever the base class set up; that
             // object is shared by the other non-unique instances.
             if ( createUnique )
             {
                 // createUnique our own instance
-                this.rafInterface = RafInterface.CreateUniqueInstance();
+                this.Handle = A.NativeHandle.Malloc();
             }
 
-            RecDiagnostics.Trace(
-                StringTable.Get(3624) +
-                this.rafInterface.m_rafHandle );
+            A.RecUtils.Log(
+                A.ABF.B(3624) +
+                this.Handle.Value );
 
             // instantiate various contained objects
-            this.m_modules = new ImGearRecModuleCollection( this.rafInterface );
-            // Every child object receives the same RafInterface, so settings changed through any
+            this.m_modules = new ImGearRecModuleCollection( this.Handle );
+            // Every child object receives the same settings handle, so settings changed through any
             // of them apply to this instance's engine handle.
-            this.m_outputManager = new ImGearRecOutputManager( this.rafInterface, this );
-            this.m_preprocessing = new ImGearRecPreprocessingSettings( this.rafInterface );
-            this.m_recognition = new ImGearRecRecognitionSettings( this.rafInterface );
+            this.m_outputManager = new ImGearRecOutputManager( this.Handle, this );
+            this.m_preprocessing = new ImGearRecPreprocessingSettings( this.Handle );
+            this.m_recognition = new ImGearRecRecognitionSettings( this.Handle );
 
             // Initialize the collection
             this.m_modules.FillWithModuleInfo();
@@ -243,8 +248,8 @@ namespace ImageGear.Recognition
             // by default set to ignore Asian chars for deskew
             this.m_modules.Asian.IgnoreAsianTextForDeskew = true;
 
-            RecDiagnostics.Trace(
-                StringTable.Get(3687) );
+            A.RecUtils.Log(
+                A.ABF.B(3687) );
         }
 
         /// <summary>
@@ -275,9 +280,9 @@ namespace ImageGear.Recognition
         /// </summary>
         private void Cleanup( bool disposing )
         {
-            RecDiagnostics.Trace(
+            A.RecUtils.Log(
                 string.Format(
-                    StringTable.Get(3734),
+                    A.ABF.B(3734),
                     disposing.ToString() ) );
 
             bool useOmroLib = IsFeatureLicensed( ImGearRecLicenseFeature.FormattedOutput );
@@ -286,12 +291,12 @@ namespace ImageGear.Recognition
             lock ( s_lockObject )
             {
                 // Only the last instance shuts the engine down. Instances created earlier only
-                // release their own RafInterface, in the branch below.
+                // release their own settings handle, in the branch below.
                 if ( s_instanceCount == 1 )
                 {
                     // last one
-                    RecDiagnostics.Trace(
-                        StringTable.Get(3841) );
+                    A.RecUtils.Log(
+                        A.ABF.B(3841) );
 
                     // need to be uninitialized
                     SetCallback( false );
@@ -300,11 +305,11 @@ namespace ImageGear.Recognition
                     int ret;
                     if( useOmroLib )
                     {
-                        ret = NativeMethods.QuitFormattedEngine();
+                        ret = A.NativeMethods.RecQuitPlus();
                     }
                     else
                     {
-                        ret = NativeMethods.QuitEngine();
+                        ret = A.NativeMethods.kRecQuit();
                     }
 
                     // A non-zero quit result throws while the lock is held, so the decrement below
@@ -313,14 +318,14 @@ namespace ImageGear.Recognition
                     {
                         ImGearException.ThrowError(
                             ImGearErrorCodes.MISSING_LICENSE_FEATURE,
-                            StringTable.Get(3944) );
+                            A.ABF.B(3944) );
                     }
                 }
                 else if ( s_instanceCount > 1 )
                 {
-                    if ( this.rafInterface != null )
+                    if ( this.Handle != null )
                     {
-                        this.rafInterface.Cleanup();
+                        this.Handle.Free();
                     }
                 }
 
@@ -331,8 +336,8 @@ namespace ImageGear.Recognition
                     s_instanceCount--;
                 }
 
-                RecDiagnostics.Trace(
-                    StringTable.Get(3985) +
+                A.RecUtils.Log(
+                    A.ABF.B(3985) +
                     s_instanceCount );
             }
         }
@@ -344,25 +349,25 @@ namespace ImageGear.Recognition
             out IntPtr rafImageHandle )
         {
             // get param struct and fill it
-            IGBitmap bitmap;
+            A.EAF bitmap;
             // Header for a 1-bit image. m_rowBytes of 0 lets the engine work out the row stride;
             // m_imageOrigin -1 marks the same origin the 4- and 8-bit paths use.
-            bitmap = new IGBitmap();
+            bitmap = new A.EAF();
             {
-                bitmap.m_size.m_width = (uint)rasterPage.DIB.Width;
-                bitmap.m_size.m_height = (uint)rasterPage.DIB.Height;
-                bitmap.m_resolution.m_x = (uint)rasterPage.DIB.HorizontalResolution;
-                bitmap.m_resolution.m_y = (uint)rasterPage.DIB.VerticalResolution;
-                bitmap.m_rowBytes = 0;
-                bitmap.m_bitsPerPixel = 1;
-                bitmap.m_imageOrigin = -1;
+                bitmap.imageDimensions.x = (uint)rasterPage.DIB.Width;
+                bitmap.imageDimensions.y = (uint)rasterPage.DIB.Height;
+                bitmap.imageResolution.x = (uint)rasterPage.DIB.HorizontalResolution;
+                bitmap.imageResolution.y = (uint)rasterPage.DIB.VerticalResolution;
+                bitmap.bytesPerLine = 0;
+                bitmap.bitsPerPixel = 1;
+                bitmap.imageOrigin = -1;
             }
 
             // call native function to create RAF bitmap
-            int ret = NativeMethods.BeginImage(
-                this.rafInterface.m_rafHandle,
+            int ret = A.NativeMethods.kRecStartWriteImg(
+                this.Handle.Value,
                 ref bitmap);
-            RecDiagnostics.CheckError( ret );
+            A.RecUtils.CheckError( ret );
 
             // now copy the ImGear bitmap into the app region
             int rowBytes = ( rasterPage.DIB.Width + 7 ) / 8;
@@ -399,7 +404,7 @@ namespace ImageGear.Recognition
                 {
                     // Expects each raster row to hold an int[]; a different Content type throws an
                     // InvalidCastException here.
-                    RasterBuffer.CopyToBytes( (int[])rasterPage.DIB.GetRaster( i ).Content, bits, 0, rowBytes );
+                    A.WN.S( (int[])rasterPage.DIB.GetRaster( i ).Content, bits, 0, rowBytes );
 
                     // Otherwise every bit is flipped, so the pixel values the engine receives
                     // match those of a palette whose entry 0 is white.
@@ -408,18 +413,18 @@ namespace ImageGear.Recognition
 
                     Marshal.Copy( bits, 0, pBits, bits.Length );
 
-                    ret = NativeMethods.WriteImageRow(
-                        this.rafInterface.m_rafHandle,
+                    ret = A.NativeMethods.kRecWriteImg(
+                        this.Handle.Value,
                         pBits );
-                    RecDiagnostics.CheckError( ret );
+                    A.RecUtils.CheckError( ret );
                 }
 
                 // get the handle exposed via structure member
-                ret = NativeMethods.EndImage(
-                    this.rafInterface.m_rafHandle,
+                ret = A.NativeMethods.kRecStopWriteImg(
+                    this.Handle.Value,
                     out rafImageHandle );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
             finally
             {
@@ -435,16 +440,12 @@ namespace ImageGear.Recognition
             ImGearRectangle imageExtent = rasterPage.DIB.Bounds;
             // Converted to a GDI+ Bitmap only to give the engine a pixel buffer in a known format.
             // Source, destination and clip are all the full image extent.
-            Bitmap bitmap = ImGearBitmapInterop.ConvertToBitmap(
-                rasterPage.DIB,
-                null,	// no Palette
-                rasterPage.ColorProfile,
-                rasterPage.DestinationColorProfile,
+            Bitmap bitmap = ImGearRasterProcessing.Export(
+                rasterPage,
                 imageExtent,
                 imageExtent,
                 imageExtent,
                 ImGearInterpolationOptions.GetDefault( ImGearInterpolations.NEAREST_NEIGHBOR ),
-                ImGearDitheringAlgorithms.None,
                 new ImGearRGBQuad( 0, 0, 0 ),
                 42,
                 42 );
@@ -459,7 +460,7 @@ namespace ImageGear.Recognition
             try
             {
                 // get param struct and fill it
-                IGBitmap igBitmap = new IGBitmap();
+                A.EAF igBitmap = new A.EAF();
 
                 int depth = 0;
                 switch ( bitmapData.PixelFormat )
@@ -468,71 +469,71 @@ namespace ImageGear.Recognition
                         depth = 24;
                         // 24-bit RGB gets origin 0 while the indexed formats get -1, matching the
                         // row order each format uses in this path.
-                        igBitmap.m_imageOrigin = 0;
+                        igBitmap.imageOrigin = 0;
                         break;
                     case PixelFormat.Format1bppIndexed:
                         depth = 1;
-                        igBitmap.m_imageOrigin = -1;
+                        igBitmap.imageOrigin = -1;
                         break;
                     case PixelFormat.Format8bppIndexed:
                         depth = 8;
-                        igBitmap.m_imageOrigin = -1;
+                        igBitmap.imageOrigin = -1;
                         break;
                     case PixelFormat.Format4bppIndexed:
                         depth = 4;
-                        igBitmap.m_imageOrigin = -1;
+                        igBitmap.imageOrigin = -1;
                         break;
                     default:
                         // Any other format, 32bpp among them, throws here, and the finally block
                         // still unlocks and disposes the bitmap.
                         ImGearException.ThrowError(
                             ImGearErrorCodes.UNSUPPORTED_PIXEL_FORMAT,
-                            StringTable.Get(4044) +
+                            A.ABF.B(4044) +
                             bitmapData.PixelFormat );
                         break;
                 }
 
-                igBitmap.m_size.m_width = (uint)bitmapData.Width;
-                igBitmap.m_size.m_height = (uint)bitmapData.Height;
-                igBitmap.m_resolution.m_x = (uint)rasterPage.DIB.HorizontalResolution;
-                igBitmap.m_resolution.m_y = (uint)rasterPage.DIB.VerticalResolution;
+                igBitmap.imageDimensions.x = (uint)bitmapData.Width;
+                igBitmap.imageDimensions.y = (uint)bitmapData.Height;
+                igBitmap.imageResolution.x = (uint)rasterPage.DIB.HorizontalResolution;
+                igBitmap.imageResolution.y = (uint)rasterPage.DIB.VerticalResolution;
                 // The GDI+ Stride is passed through unchanged, so the engine reads any row padding
                 // exactly as GDI+ lays it out.
-                igBitmap.m_rowBytes = (uint)bitmapData.Stride;
-                igBitmap.m_bitsPerPixel = (ushort)depth;
+                igBitmap.bytesPerLine = (uint)bitmapData.Stride;
+                igBitmap.bitsPerPixel = (ushort)depth;
 
                 // Auto binarization is set before the load, since the load call does the
                 // conversion.
-                int ret = NativeMethods.SetImageConversion(
-                    this.rafInterface.m_rafHandle,
+                int ret = A.NativeMethods.SetImageConversion(
+                    this.Handle.Value,
                     ImgConversionMode.Default,
                     ImgBinarizeMode.Auto,
                     ImgScaleMode.None );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
-                ret = NativeMethods.LoadImageFromMemory(
-                    this.rafInterface.m_rafHandle,
+                ret = A.NativeMethods.kRecLoadImgM(
+                    this.Handle.Value,
                     bitmapData.Scan0,
                     ref igBitmap,
                     out rafImageHandle );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
 
                 // Only 8-bit images get a palette. For 1- and 4-bit images the engine's own
                 // handling of indexed data is left as it is.
                 if ( depth == 8 )
                 {
                     if ( rasterPage.DIB.ColorSpace.Color ==
-                        ImGearColorSpaceIDs.GRAYSCALE )
+                        ImGearColorSpaceIDs.Gy )
                     {
                         // A grayscale image is given a null palette, so the engine reads the index
                         // values directly as gray levels.
-                        ret = NativeMethods.SetImagePalette(
+                        ret = A.NativeMethods.kRecSetImgPalette(
                             rafImageHandle,
                             IntPtr.Zero );
 
-                        RecDiagnostics.CheckError( ret );
+                        A.RecUtils.CheckError( ret );
                     }
                     else
                     {
@@ -548,11 +549,11 @@ namespace ImageGear.Recognition
                         }
 
                         // apply the palette to the image
-                        ret = NativeMethods.SetImagePalette(
+                        ret = A.NativeMethods.kRecSetImgPalette(
                             rafImageHandle,
                             extPalette );
 
-                        RecDiagnostics.CheckError( ret );
+                        A.RecUtils.CheckError( ret );
                     }
                 }
             }
@@ -573,14 +574,14 @@ namespace ImageGear.Recognition
             {
                 // The delegate is stored in a field before being handed to native code; if it were
                 // only a local it could be collected while still registered.
-                this.m_callback = new ImGearRecCallback( ProgressCallback );
+                this.m_callback = new ImageGear.Recognition.ProgressCallback( ProgressCallback );
 
-                int ret = NativeMethods.SetProgressCallback(
-                    this.rafInterface.m_rafHandle,
+                int ret = A.NativeMethods.kRecSetCBProgMon(
+                    this.Handle.Value,
                     this.m_callback,
                     IntPtr.Zero );
 
-                RecDiagnostics.CheckError( ret );
+                A.RecUtils.CheckError( ret );
             }
             else
             {
@@ -588,8 +589,8 @@ namespace ImageGear.Recognition
                 // harmless.
                 if ( this.m_callback != null )
                 {
-                    int ret = NativeMethods.SetProgressCallback(
-                        this.rafInterface.m_rafHandle,
+                    int ret = A.NativeMethods.kRecSetCBProgMon(
+                        this.Handle.Value,
                         null,
                         IntPtr.Zero );
 
@@ -597,7 +598,7 @@ namespace ImageGear.Recognition
                     // delegate stays alive for as long as it is registered.
                     this.m_callback = null;
 
-                    RecDiagnostics.CheckError( ret );
+                    A.RecUtils.CheckError( ret );
                 }
             }
         }
@@ -605,7 +606,7 @@ namespace ImageGear.Recognition
         // the callback we send to the native object -
         // it contacts events we provide
         private int ProgressCallback(
-            ref ImGearRecCallbackData callbackData,
+            ref ProgressMonitor callbackData,
             IntPtr pUserData )
         {
             ImGearRecProcess eventType = ImGearRecProcess.UNKNOWN;
@@ -614,7 +615,7 @@ namespace ImageGear.Recognition
             {
                 // If the cast fails, UNKNOWN is kept, so the progress report still reaches
                 // listeners.
-                eventType = (ImGearRecProcess)callbackData.m_process;
+                eventType = (ImGearRecProcess)callbackData.Stage;
             }
             catch
             {
@@ -622,7 +623,7 @@ namespace ImageGear.Recognition
             }
 
             ImGearRecProgressEventArgs progressArgs = new ImGearRecProgressEventArgs(
-                eventType, callbackData.m_percentDone );
+                eventType, callbackData.Percent );
 
             // Copies can race with add or remove calls on another thread; the field is read
             // directly without a local copy.
@@ -672,18 +673,18 @@ namespace ImageGear.Recognition
             {
                 ImGearException.ThrowError(
                     ImGearErrorCodes.RECOGNITION_BITMAP_TOO_SMALL,
-                    StringTable.Get(4097),
+                    A.ABF.B(4097),
                     page.DIB.Width,
                     page.DIB.Height );
             }
 
-            RecDiagnostics.Trace(
-                StringTable.Get(4170) );
+            A.RecUtils.Log(
+                A.ABF.B(4170) );
 
             IntPtr rafImageHandle;
             // 1-bit images are copied row by row through the engine's image-building calls; every
             // other bit depth goes through the GDI+ conversion path.
-            if ( page.DIB is ImGearBitmap1 )
+            if ( page.DIB is A.WY )
             {
                 ImportImGearBitmapToRafImage( page, out rafImageHandle );
             }
@@ -692,12 +693,12 @@ namespace ImageGear.Recognition
                 ImportImGearBitmapToRafImage2( page, out rafImageHandle );
             }
 
-            RecDiagnostics.Trace(
-                StringTable.Get(4249) );
+            A.RecUtils.Log(
+                A.ABF.B(4249) );
 
-            // The returned page holds the native image handle on this instance's RafInterface.
+            // The returned page holds the native image handle on this instance's settings handle.
             ImGearRecPage recPage = new ImGearRecPage(
-                this.rafInterface, this, rafImageHandle );
+                this.Handle, this, rafImageHandle );
 
             return ( recPage );
         }
@@ -714,7 +715,7 @@ namespace ImageGear.Recognition
         /// </remarks>
         public bool IsFeatureLicensed( ImGearRecLicenseFeature feature )
         {
-            return ImGearRecResourceManager.IsFeatureLicensed( feature );
+            return A.LicenseHelper.IsLicenseFeatureEnabled( feature );
         }
 
         /// <summary>
@@ -725,8 +726,8 @@ namespace ImageGear.Recognition
         /// </param>
         public void LoadSettings( string path )
         {
-            int ret = NativeMethods.LoadSettings( this.rafInterface.m_rafHandle, path );
-            RecDiagnostics.CheckError( ret );
+            int ret = A.NativeMethods.kRecLoadSettings( this.Handle.Value, path );
+            A.RecUtils.CheckError( ret );
         }
 
         /// <summary>
@@ -737,8 +738,8 @@ namespace ImageGear.Recognition
         /// </param>
         public void SaveSettings( string path )
         {
-            int ret = NativeMethods.SaveSettings( this.rafInterface.m_rafHandle, path );
-            RecDiagnostics.CheckError( ret );
+            int ret = A.NativeMethods.kRecSaveSettings( this.Handle.Value, path );
+            A.RecUtils.CheckError( ret );
         }
 
         /// <summary>
@@ -746,11 +747,11 @@ namespace ImageGear.Recognition
         /// </summary>
         public void ResetToDefaultSettings()
         {
-            int ret = NativeMethods.ResetSettings( this.rafInterface.m_rafHandle );
+            int ret = A.NativeMethods.kRecSetDefaults( this.Handle.Value );
             // The native reset would clear the deskew preference; it is set again to keep the
             // default the constructor applied. The reset result is checked only after this write.
             this.m_modules.Asian.IgnoreAsianTextForDeskew = true;
-            RecDiagnostics.CheckError( ret );
+            A.RecUtils.CheckError( ret );
         }
 
         /// <summary>

@@ -27,12 +27,12 @@ namespace ImageGear.Recognition
 		/// <summary>Constructor.</summary>
         /// <param name="hRecognition">ImGearRecognition module handle.</param>
 		internal ImGearRecRecognitionSettings(
-            RecognitionHandle hRecognition
+            A.NativeHandle hRecognition
             )
         {
 			// The handle is stored before the language and dictionary objects are built, since
 			// each of them is given the same module handle.
-			m_hHandle              = hRecognition;
+			Handle              = hRecognition;
             m_cLanguageEnabled     = new ImGearRecRecognitionLanguageEnabled(hRecognition);
             m_oUserDictionary      = new ImGearRecUserDictionary(hRecognition);
             m_lSpellingLanguages   = new List<ImGearRecLanguage>();
@@ -40,8 +40,8 @@ namespace ImageGear.Recognition
             // With only the Asian OCR feature licensed, every language is switched off and only
             // JPN is switched back on, so the enabled set matches the licence. With both features
             // licensed, the engine's own language flags are kept.
-            if (LicenseInfo.CheckFeature(ImGearRecLicenseFeature.AsianOcr) &&
-                !LicenseInfo.CheckFeature(ImGearRecLicenseFeature.Ocr))
+            if (A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.AsianOcr) &&
+                !A.LicenseHelper.IsLicenseFeatureEnabled(ImGearRecLicenseFeature.Ocr))
             {
                 m_cLanguageEnabled.DisableAll();
                 m_cLanguageEnabled[ImGearRecLanguage.JPN] = true;
@@ -51,7 +51,7 @@ namespace ImageGear.Recognition
 			// and each later call gives the next one. Any return value other than zero ends the
 			// loop.
 			ImGearRecLanguage eSpellingLanguage;
-			int nRetVal = UnsafeNativeMethods.RecGetFirstSpellingLanguage(out eSpellingLanguage);
+			int nRetVal = A.NativeMethods.kRecGetFirstSpellLanguage(out eSpellingLanguage);
 			while (nRetVal == 0)
 			{
 				// Only values from NO through USA are kept, the same range that the
@@ -61,7 +61,7 @@ namespace ImageGear.Recognition
 				{
 					m_lSpellingLanguages.Add(eSpellingLanguage);
 				}
-				nRetVal = UnsafeNativeMethods.RecGetNextSpellingLanguage(out eSpellingLanguage);
+				nRetVal = A.NativeMethods.kRecGetNextSpellLanguage(out eSpellingLanguage);
 			}
         }
         #endregion
@@ -74,7 +74,7 @@ namespace ImageGear.Recognition
 				int nCorrection = 0;
 				// The engine reports the flag as an int, and any value other than zero counts as
 				// enabled.
-				UnsafeNativeMethods.RecGetCorrection(m_hHandle.Handle, out nCorrection).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetSpellCorrection(Handle.Value, out nCorrection));
                 return (0 != nCorrection);
            }
             
@@ -82,7 +82,7 @@ namespace ImageGear.Recognition
             {
 				// The flag is written as -1 for true and 0 for false. The other boolean settings
 				// in this class use the same encoding.
-				UnsafeNativeMethods.RecSetCorrection(m_hHandle.Handle, value ? -1 : 0).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetSpellCorrection(Handle.Value, value ? -1 : 0));
             }
         }
 
@@ -92,13 +92,13 @@ namespace ImageGear.Recognition
             get
             {
 				ImGearRecDecompositionMethod nDecompositionMethod = ImGearRecDecompositionMethod.AUTO;
-				UnsafeNativeMethods.RecGetDecompositionMethod(m_hHandle.Handle, out nDecompositionMethod).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetDecompMethod(Handle.Value, out nDecompositionMethod));
 				return nDecompositionMethod;
 			}
             
             set
             {
-				UnsafeNativeMethods.RecSetDecompositionMethod(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetDecompMethod(Handle.Value, value));
             }
         }
 
@@ -108,13 +108,13 @@ namespace ImageGear.Recognition
             get
             {
 				int nDecompDetectNongriddedTables = 0;
-				UnsafeNativeMethods.RecGetDecompDetectNongriddedTables(m_hHandle.Handle, out nDecompDetectNongriddedTables).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetNongriddedTableDetect(Handle.Value, out nDecompDetectNongriddedTables));
 				return (0 != nDecompDetectNongriddedTables);
             }
 
             set
             {
-				UnsafeNativeMethods.RecSetDecompDetectNongriddedTables(m_hHandle.Handle, (value) ? -1 : 0).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetNongriddedTableDetect(Handle.Value, (value) ? -1 : 0));
             }
         }
 
@@ -124,13 +124,13 @@ namespace ImageGear.Recognition
 			get
 			{
 				int nDecompSingleColumnMode = 0;
-				UnsafeNativeMethods.RecGetDecompSingleColumnMode(m_hHandle.Handle, out nDecompSingleColumnMode).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetForceSingleColumn(Handle.Value, out nDecompSingleColumnMode));
 				return (0 != nDecompSingleColumnMode);
 			}
 
 			set
 			{
-				UnsafeNativeMethods.RecSetDecompSingleColumnMode(m_hHandle.Handle, (value) ? -1 : 0).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetForceSingleColumn(Handle.Value, (value) ? -1 : 0));
 			}
 		}
 
@@ -142,13 +142,13 @@ namespace ImageGear.Recognition
 				// No default value is needed here, because the native call must assign the out
 				// parameter and Check() throws when the call fails.
 				ImGearRecFillingMethod nDefaultFillingMethod;
-				UnsafeNativeMethods.RecGetDefaultFillingMethod(m_hHandle.Handle, out nDefaultFillingMethod).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetDefaultFillingMethod(Handle.Value, out nDefaultFillingMethod));
 				return nDefaultFillingMethod;
 			}
 
 			set
 			{
-				UnsafeNativeMethods.RecSetDefaultFillingMethod(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetDefaultFillingMethod(Handle.Value, value));
 			}
         }
 
@@ -158,13 +158,13 @@ namespace ImageGear.Recognition
 			get
 			{
 				ImGearRecFilter nDefaultFilter;
-				UnsafeNativeMethods.RecGetDefaultFilter(m_hHandle.Handle, out nDefaultFilter).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetDefaultFilter(Handle.Value, out nDefaultFilter));
 				return nDefaultFilter;
 			}
 
 			set
 			{
-				UnsafeNativeMethods.RecSetDefaultFilter(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetDefaultFilter(Handle.Value, value));
 			}
         }
 
@@ -176,13 +176,13 @@ namespace ImageGear.Recognition
                 // The buffer holds 256 characters and its capacity is passed as the limit, so the
                 // engine cannot write past it.
                 StringBuilder cFilterPlus = new StringBuilder(256);
-				UnsafeNativeMethods.RecGetFilterPlus(m_hHandle.Handle, cFilterPlus, cFilterPlus.Capacity).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetFilterPlus(Handle.Value, cFilterPlus, cFilterPlus.Capacity));
 				return cFilterPlus.ToString();
             }
             
             set
             {
-				UnsafeNativeMethods.RecSetFilterPlus(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetFilterPlus(Handle.Value, value));
             }
         }
 
@@ -192,13 +192,13 @@ namespace ImageGear.Recognition
             get
             {
                 StringBuilder cLanguagesPlus = new StringBuilder(256);
-				UnsafeNativeMethods.RecGetLanguagesPlus(m_hHandle.Handle, cLanguagesPlus, cLanguagesPlus.Capacity).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetLanguagesPlus(Handle.Value, cLanguagesPlus, cLanguagesPlus.Capacity));
 				return cLanguagesPlus.ToString();
             }
             
             set
             {
-				UnsafeNativeMethods.RecSetLanguagesPlus(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetLanguagesPlus(Handle.Value, value));
             }
         }
 
@@ -216,13 +216,13 @@ namespace ImageGear.Recognition
             get
             {
 				int nSpelling = 0;
-				UnsafeNativeMethods.RecGetSpelling(m_hHandle.Handle, out nSpelling).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetSpell(Handle.Value, out nSpelling));
                 return (0 != nSpelling);
            }
             
             set
             {
-				UnsafeNativeMethods.RecSetSpelling(m_hHandle.Handle, value ? -1 : 0).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetSpell(Handle.Value, value ? -1 : 0));
             }
         }
 
@@ -232,7 +232,7 @@ namespace ImageGear.Recognition
             get
             {
 				ImGearRecLanguage nSpellingLanguage; 
-				UnsafeNativeMethods.RecGetSpellingLanguage(m_hHandle.Handle, out nSpellingLanguage).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetSpellLanguage(Handle.Value, out nSpellingLanguage));
 
 				// A value outside the NO..USA range is reported as NO, so callers always get a
 				// value that the setter would accept.
@@ -250,7 +250,7 @@ namespace ImageGear.Recognition
 				}
 				else
 				{
-					UnsafeNativeMethods.RecSetSpellingLanguage(m_hHandle.Handle, value).Check();
+					A.RecUtils.CheckError(A.NativeMethods.kRecSetSpellLanguage(Handle.Value, value));
 				}
             }
         }
@@ -273,12 +273,12 @@ namespace ImageGear.Recognition
 			get
 			{
 				ImGearRecTradeoff nTradeoff;
-				UnsafeNativeMethods.RecGetTradeoff(m_hHandle.Handle, out nTradeoff).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetRMTradeoff(Handle.Value, out nTradeoff));
 				return nTradeoff;
 			}
 			set
 			{
-				UnsafeNativeMethods.RecSetTradeoff(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetRMTradeoff(Handle.Value, value));
 			}
 		}
 
@@ -290,13 +290,13 @@ namespace ImageGear.Recognition
 			get
 			{
 				StringBuilder cTrainingFilename = new StringBuilder(256);
-				UnsafeNativeMethods.RecGetTrainingFilename(m_hHandle.Handle, cTrainingFilename, cTrainingFilename.Capacity).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetTrainingFileName(Handle.Value, cTrainingFilename, cTrainingFilename.Capacity));
 				return cTrainingFilename.ToString();
 			}
 
 			set
 			{
-				UnsafeNativeMethods.RecSetTrainingFilename(m_hHandle.Handle, value).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetTrainingFileName(Handle.Value, value));
 			}
 		}
 
@@ -318,13 +318,13 @@ namespace ImageGear.Recognition
 				int nLength = 0;
 				// The buffer holds 64 characters. The count passed here is 1, the same count that
 				// the setter passes.
-				UnsafeNativeMethods.RecGetVerticalDictionary(m_hHandle.Handle, cVerticalDictionary, 1, out nLength).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecGetVerticalDictionaries(Handle.Value, cVerticalDictionary, 1, out nLength));
                 return cVerticalDictionary.ToString();
             }
             
             set
             {
-				UnsafeNativeMethods.RecSetVerticalDictionary(m_hHandle.Handle, value, 1).Check();
+				A.RecUtils.CheckError(A.NativeMethods.kRecSetVerticalDictionaries(Handle.Value, value, 1));
             }
         }
         #endregion
@@ -338,12 +338,12 @@ namespace ImageGear.Recognition
         /// <summary>Constructor.</summary>
         /// <param name="hRecognition">ImGearRecRecognition module handle.</param>
         internal ImGearRecRecognitionLanguageEnabled(
-            RecognitionHandle hRecognition
+            A.NativeHandle hRecognition
             )
         {
             // This class keeps no flags of its own. Every read and write goes to the engine
             // through this handle.
-            m_hHandle = hRecognition;
+            Handle = hRecognition;
         }
         #endregion
 
@@ -352,16 +352,16 @@ namespace ImageGear.Recognition
         /// Combines the recognition modules that the licence requires for each enabled language.
         /// Each array index is treated as an ImGearRecLanguage value.
         /// </summary>
-        internal RecognitionModule GetModules()
+        internal A.OcrRequirement GetModules()
         {
-            RecognitionModule eModules = RecognitionModule.Nothing;
+            A.OcrRequirement eModules = A.OcrRequirement.None;
                    
             int[] aLanguages;
             int nRetVal = GetAll(out aLanguages);
-            nRetVal.Check();
+            A.RecUtils.CheckError(nRetVal);
             for (int i = 0; i < aLanguages.Length; i++)
                 if (aLanguages[i] != 0)
-                    eModules |= LicenseInfo.GetRecModule((ImGearRecLanguage)i);
+                    eModules |= A.LicenseHelper.GetLanguageFeatures((ImGearRecLanguage)i);
             return eModules;
         }
 
@@ -370,7 +370,7 @@ namespace ImageGear.Recognition
             // The array has one slot per ImGearRecLanguage value, and the engine fills it with the
             // enabled flags.
             aLanguages = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];            
-			return UnsafeNativeMethods.RecGetAllLanguagesEnabled(ImGearRecOutputManager.Handle, aLanguages);
+			return A.NativeMethods.kRecGetLanguages(Handle.Value, aLanguages);
         }
         #endregion
 
@@ -388,8 +388,8 @@ namespace ImageGear.Recognition
 
 				int[] aLanguages = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];
 				
-				int nRetVal = UnsafeNativeMethods.RecGetAllLanguagesEnabled(m_hHandle.Handle, aLanguages);
-				nRetVal.Check();
+				int nRetVal = A.NativeMethods.kRecGetLanguages(Handle.Value, aLanguages);
+				A.RecUtils.CheckError(nRetVal);
 				return 0 != aLanguages[(int)index];
 			}
 
@@ -404,11 +404,11 @@ namespace ImageGear.Recognition
 				// as they were.
 				int[] aLanguages = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];
 
-				int nRetVal = UnsafeNativeMethods.RecGetAllLanguagesEnabled(m_hHandle.Handle, aLanguages);
-				nRetVal.Check();
+				int nRetVal = A.NativeMethods.kRecGetLanguages(Handle.Value, aLanguages);
+				A.RecUtils.CheckError(nRetVal);
 				aLanguages[(int)index] = value ? 1 : 0;
-				nRetVal = UnsafeNativeMethods.RecSetAllLanguagesEnabled(m_hHandle.Handle, aLanguages);
-				nRetVal.Check();
+				nRetVal = A.NativeMethods.kRecSetLanguages(Handle.Value, aLanguages);
+				A.RecUtils.CheckError(nRetVal);
 			}
 		}
 
@@ -418,8 +418,8 @@ namespace ImageGear.Recognition
 			// A freshly allocated int array is all zeros, so writing it back clears every language
 			// flag.
 			int[] aLanguages = new int[Enum.GetValues(typeof(ImGearRecLanguage)).Length];
-			int nRetVal = UnsafeNativeMethods.RecSetAllLanguagesEnabled(m_hHandle.Handle, aLanguages);
-			nRetVal.Check();
+			int nRetVal = A.NativeMethods.kRecSetLanguages(Handle.Value, aLanguages);
+			A.RecUtils.CheckError(nRetVal);
         }
         #endregion
 
@@ -449,11 +449,11 @@ namespace ImageGear.Recognition
         /// <param name="hRecognition">ImGearRecognition module handle.</param>
         /// <param name="oRecognition">Owning recognition object.</param>
         internal ImGearRecZoneCollection(
-            RecognitionHandle hRecognition,
+            A.NativeHandle hRecognition,
             ImGearRecognition oRecognition
             )
         {
-            m_hHandle = hRecognition;
+            Handle = hRecognition;
             m_oRecognition = oRecognition;
         }
         #endregion
@@ -480,13 +480,13 @@ namespace ImageGear.Recognition
         {
             m_aZones.Clear();
             int nCount;
-            UnsafeNativeMethods.RecGetZoneCount(m_oPage.Handle, out nCount).Check();
+            A.RecUtils.CheckError(A.NativeMethods.kRecGetZoneCount(m_oPage.EC, out nCount));
             // If the page holds no zones, the OCR zones are copied first and the count is read
             // again. An empty page can therefore still yield zones.
             if (nCount == 0)
             {
-                UnsafeNativeMethods.RecCopyOcrZones(m_oPage.Handle).Check();
-                UnsafeNativeMethods.RecGetZoneCount(m_oPage.Handle, out nCount).Check();
+                A.RecUtils.CheckError(A.NativeMethods.kRecCopyOCRZones(m_oPage.EC));
+                A.RecUtils.CheckError(A.NativeMethods.kRecGetZoneCount(m_oPage.EC, out nCount));
             }
 
             // One native struct is reused for every index. Each call to RecGetZoneInfo overwrites
@@ -494,9 +494,9 @@ namespace ImageGear.Recognition
             NativeZone oNativeZone = new NativeZone();
             for (int i = 0; i < nCount; i++)
             {
-                UnsafeNativeMethods.RecGetZoneInfo(m_oPage.Handle, ImageIndex.Original, ref oNativeZone, i).Check();
+                A.RecUtils.CheckError(A.NativeMethods.kRecGetZoneInfo(m_oPage.EC, ImageIndex.Original, ref oNativeZone, i));
                 ImGearRecZone oZone = new ImGearRecZone();
-                NativeHelper.FromNativeRect(ref oNativeZone.Rect, oZone.Rect);
+                A.RecUtils.FromNativeRectangle(ref oNativeZone.Rect, oZone.Rect);
                 oZone.Type = oNativeZone.Type;
                 oZone.Checking = (ImGearRecZoneCheckingFlags)oNativeZone.Checking;
                 oZone.FillingMethod = Enum.IsDefined(typeof(ImGearRecFillingMethod), oNativeZone.FillingMethod) ? oNativeZone.FillingMethod : eDefaultFillingMethod;
@@ -544,7 +544,7 @@ namespace ImageGear.Recognition
         /// </summary>
         internal void WriteZones()
         {
-            UnsafeNativeMethods.RecDeleteAllZones(m_oPage.Handle).Check();
+            A.RecUtils.CheckError(A.NativeMethods.kRecDeleteAllZones(m_oPage.EC));
             NativeZone oNativeZone = new NativeZone();
             // A single callback instance is shared by every zone that has CheckWord handlers. It
             // is created only when at least one zone needs it.
@@ -553,7 +553,7 @@ namespace ImageGear.Recognition
             {
                 ImGearRecZone oZone = (ImGearRecZone)m_aZones[i];
                 CompleteZoneRect(oZone);
-                NativeHelper.ToNativeRect(oZone.Rect, ref oNativeZone.Rect);
+                A.RecUtils.ToNativeRectangle(oZone.Rect, ref oNativeZone.Rect);
                 oNativeZone.Type = oZone.Type;
                 oNativeZone.Checking = (uint)oZone.Checking;
                 oNativeZone.FillingMethod = oZone.FillingMethod;
@@ -570,7 +570,7 @@ namespace ImageGear.Recognition
                         m_hCheckWordCallback = new CheckWordCallback(OnCheckWord);
                     oNativeZone.CheckWord = m_hCheckWordCallback;
                 }
-                UnsafeNativeMethods.RecInsertZone(m_oPage.Handle, ImageIndex.Original, ref oNativeZone, i).Check();
+                A.RecUtils.CheckError(A.NativeMethods.kRecInsertZone(m_oPage.EC, ImageIndex.Original, ref oNativeZone, i));
             }
         }
 
@@ -578,13 +578,13 @@ namespace ImageGear.Recognition
         /// Combines the licensed modules required by each zone's recognition module and filling
         /// method.
         /// </summary>
-        internal RecognitionModule GetModules()
+        internal A.OcrRequirement GetModules()
         {
-            RecognitionModule eModules = RecognitionModule.Nothing;
+            A.OcrRequirement eModules = A.OcrRequirement.None;
             foreach (ImGearRecZone oZone in m_aZones)
             {
-                eModules |= LicenseInfo.GetRecModule(oZone.RecognitionModule);
-                eModules |= LicenseInfo.GetRecModule(oZone.FillingMethod);
+                eModules |= A.LicenseHelper.GetRecognitionModuleFeatures(oZone.RecognitionModule);
+                eModules |= A.LicenseHelper.GetFillingMethodFeatures(oZone.FillingMethod);
             }
             return eModules;
         }
@@ -650,12 +650,12 @@ namespace ImageGear.Recognition
             // throws.
             try
             {
-                m_oRecognition.SetProcessing(true);
-                UnsafeNativeMethods.RecDetectFillingMethod(m_hHandle.Handle, m_oPage.Handle, IntPtr.Zero).Check();
+                m_oRecognition.SetCallback(true);
+                A.RecUtils.CheckError(A.NativeMethods.kRecDetectFillingMethod(Handle.Value, m_oPage.EC, IntPtr.Zero));
             }
             finally
             {
-                m_oRecognition.SetProcessing(false);
+                m_oRecognition.SetCallback(false);
             }
             ReadZones();
         }
@@ -663,30 +663,30 @@ namespace ImageGear.Recognition
         /// <summary>Locate the zones of the whole page.</summary>
         public void Locate()
         {
-            NativeHelper.Trace(StringResources.Get(6308));
+            A.RecUtils.Log(A.ABF.B(6308));
             try
             {
-                m_oRecognition.SetProcessing(true);
+                m_oRecognition.SetCallback(true);
                 // Existing zones are deleted first, so that only the newly located zones remain on
                 // the page.
-                UnsafeNativeMethods.RecDeleteAllZones(m_oPage.Handle).Check();
-                UnsafeNativeMethods.RecLocateZones(m_hHandle.Handle, m_oPage.Handle).Check();
+                A.RecUtils.CheckError(A.NativeMethods.kRecDeleteAllZones(m_oPage.EC));
+                A.RecUtils.CheckError(A.NativeMethods.kRecLocateZones(Handle.Value, m_oPage.EC));
                 // The located zones are copied before ReadZones runs, and ReadZones then rebuilds
                 // the managed list from the page.
-                UnsafeNativeMethods.RecCopyOcrZones(m_oPage.Handle).Check();
+                A.RecUtils.CheckError(A.NativeMethods.kRecCopyOCRZones(m_oPage.EC));
             }
             finally
             {
-                m_oRecognition.SetProcessing(false);
+                m_oRecognition.SetCallback(false);
             }
-            NativeHelper.Trace(StringResources.Get(6337));
+            A.RecUtils.Log(A.ABF.B(6337));
             ReadZones();
         }
 
         /// <summary>Locate the zones inside the specified area of the page.</summary>
         public void Locate(ImGearRectangle rect)
         {
-            UnsafeNativeMethods.RecDeleteAllZones(m_oPage.Handle).Check();
+            A.RecUtils.CheckError(A.NativeMethods.kRecDeleteAllZones(m_oPage.EC));
             // The requested area is clipped to the image bounds, so the single AUTO zone stays on
             // the page.
             ImGearRectangle oPageRect = new ImGearRectangle(m_oPage.Image.Width, m_oPage.Image.Height);
@@ -694,19 +694,19 @@ namespace ImageGear.Recognition
             NativeZone oNativeZone = new NativeZone();
             // The struct is initialised by the engine first, so fields that are not set here keep
             // the engine defaults.
-            UnsafeNativeMethods.RecInitZone(ref oNativeZone);
+            A.NativeMethods.kRecInitZone(ref oNativeZone);
             oNativeZone.Type = ImGearRecZoneType.AUTO;
-            NativeHelper.ToNativeRect(oPageRect, ref oNativeZone.Rect);
-            UnsafeNativeMethods.RecInsertZone(m_oPage.Handle, ImageIndex.Original, ref oNativeZone, 0).Check();
-            UnsafeNativeMethods.RecLocateZones(m_hHandle.Handle, m_oPage.Handle).Check();
-            UnsafeNativeMethods.RecCopyOcrZones(m_oPage.Handle).Check();
+            A.RecUtils.ToNativeRectangle(oPageRect, ref oNativeZone.Rect);
+            A.RecUtils.CheckError(A.NativeMethods.kRecInsertZone(m_oPage.EC, ImageIndex.Original, ref oNativeZone, 0));
+            A.RecUtils.CheckError(A.NativeMethods.kRecLocateZones(Handle.Value, m_oPage.EC));
+            A.RecUtils.CheckError(A.NativeMethods.kRecCopyOCRZones(m_oPage.EC));
             ReadZones();
         }
 
         /// <summary>Load the zones from a file.</summary>
         public void LoadFromFile(string path)
         {
-            UnsafeNativeMethods.RecLoadZones(m_oPage.Handle, path).Check();
+            A.RecUtils.CheckError(A.NativeMethods.kRecLoadZones(m_oPage.EC, path));
             // After loading, any filling method that is not a defined enum value becomes NO_OCR.
             ReadZones(ImGearRecFillingMethod.NO_OCR);
         }
@@ -717,7 +717,7 @@ namespace ImageGear.Recognition
             // The managed list is written to the page first, because the native call saves what
             // the page holds.
             WriteZones();
-            UnsafeNativeMethods.RecSaveZones(m_oPage.Handle, path).Check();
+            A.RecUtils.CheckError(A.NativeMethods.kRecSaveZones(m_oPage.EC, path));
         }
         #endregion
     }

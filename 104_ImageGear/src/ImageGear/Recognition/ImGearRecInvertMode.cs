@@ -1,0 +1,10 @@
+namespace ImageGear.Recognition
+{
+    /// <summary>
+    /// Inversion of a page image.
+    /// </summary>
+    public enum ImGearRecInvertMode
+    {
+        NO = 0
+    }
+}

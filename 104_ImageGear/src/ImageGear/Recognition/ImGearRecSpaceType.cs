@@ -1,0 +1,9 @@
+namespace ImageGear.Recognition
+{
+    /// <summary>
+    /// The kind of a space letter.
+    /// </summary>
+    public enum ImGearRecSpaceType
+    {
+    }
+}
