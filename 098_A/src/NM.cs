@@ -16,5 +16,17 @@ namespace A
             RM.QM format = new RM.QM(WN.J(SK.Q(OP.M(sourceDepths), 0)), OP.M(sourceDepths));
             return new RM(PixelConverter.Create(format, source, palette, target), sourceDepths.Length, targetDepths.Length);
         }
+
+        /// <summary>The converter from a page's pixels into target, eight bits a channel (RGB or RGBA).</summary>
+        public static RM D(ImGearRasterPage page, ImGearColorSpace target)
+        {
+            int[] depths = new int[target.Value == ImGearColorSpaceIDs.RGBA ? 4 : 3];
+            for (int i = 0; i < depths.Length; i++)
+            {
+                depths[i] = 8;
+            }
+            ImGearDIB dib = page.DIB;
+            return D(dib.ColorSpace, dib.Palette, dib.ChannelDepths, target, depths, default(LM), default(RM.PM));
+        }
     }
 }

@@ -48,5 +48,29 @@ namespace A
             }
             return channelDepths[0];
         }
+
+        /// <summary>The largest unsigned value of the given depth, for example 255 for 8.</summary>
+        public static uint H(int depth)
+        {
+            return depth >= 32 ? uint.MaxValue : (1u << depth) - 1u;
+        }
+
+        /// <summary>The smallest unsigned value of the given depth: 0.</summary>
+        public static uint I(int depth)
+        {
+            return 0u;
+        }
+
+        /// <summary>The smallest signed value of the given depth, for example -128 for 8.</summary>
+        public static int J(int depth)
+        {
+            return depth >= 32 ? int.MinValue : -(1 << (depth - 1));
+        }
+
+        /// <summary>The largest signed value of the given depth, for example 127 for 8.</summary>
+        public static int K(int depth)
+        {
+            return depth >= 32 ? int.MaxValue : (1 << (depth - 1)) - 1;
+        }
     }
 }

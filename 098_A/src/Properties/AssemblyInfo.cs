@@ -11,6 +11,11 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.JPEG2K")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.PDF")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]
+[assembly: InternalsVisibleTo("ImageGear.Vector")]
 
 // The annotation part draws and burns its marks with the core's internal page, DIB and display members.
 [assembly: InternalsVisibleTo("ImageGear.ART")]
+
+// The WPF part converts pages with the core's internal pixel-type entries.
+[assembly: InternalsVisibleTo("ImageGear.WPF")]

@@ -2905,7 +2905,7 @@ namespace ImageGear.Formats.IPTC
 		/// </summary>
 		private ImGearMetadataTree GetSubTree(int index)
 		{
-			return base.TreeBase.Children.GetValue(index);
+			return base.Node.Children.LookUpTree(index);
 		}
 		/// <summary>
 		/// Creates an empty record only when none exists under that number, so a record that is
@@ -2918,7 +2918,7 @@ namespace ImageGear.Formats.IPTC
 			// Adds the record only when the lookup found nothing, so calling this twice never
 			// gives two records with the same number.
 			if (child == null)
-				base.TreeBase.Children.Add(new ImGearMetadataTree(ImGearMetadataFormats.IPTCRecord, index));
+				base.Node.Children.Add(new ImGearMetadataTree(ImGearMetadataFormats.IPTCRecord, index));
 		}
 		#endregion
 		#region ImGearIPTCMetadata.Conversion methods **********************************************
@@ -2986,7 +2986,7 @@ namespace ImageGear.Formats.IPTC
 		{
 			// Parse returns an object, and null means the text could not be parsed. That includes
 			// a missing dataset, which is passed in as null.
-			object retVal = ImGearIPTCObjectTypeReference.Parse(otr);
+			object retVal = ImGearIPTCObjectTypeReference.FromString(otr);
 			if (retVal == null)
 				return null;
 			return (ImGearIPTCObjectTypeReference)retVal;
@@ -3404,7 +3404,7 @@ namespace ImageGear.Formats.IPTC
 			// the input. Parse's result is cast without a null check.
 			ImGearIPTCObjectAttributeReference[] retVal = new ImGearIPTCObjectAttributeReference[sa.Length];
 			for (i=0; i<sa.Length; i++)
-				retVal[i] = (ImGearIPTCObjectAttributeReference)ImGearIPTCObjectAttributeReference.Parse(sa[i]);
+				retVal[i] = (ImGearIPTCObjectAttributeReference)ImGearIPTCObjectAttributeReference.FromString(sa[i]);
 			return retVal;
 		}
 		#endregion
@@ -3432,7 +3432,7 @@ namespace ImageGear.Formats.IPTC
 				return null;
 			ImGearIPTCSubjectReference[] retVal = new ImGearIPTCSubjectReference[sa.Length];
 			for (i=0; i<sa.Length; i++)
-				retVal[i] = (ImGearIPTCSubjectReference)ImGearIPTCSubjectReference.Parse(sa[i]);
+				retVal[i] = (ImGearIPTCSubjectReference)ImGearIPTCSubjectReference.FromString(sa[i]);
 			return retVal;
 		}
 		#endregion
@@ -3462,8 +3462,10 @@ namespace ImageGear.Formats.IPTC
 		}
 		#endregion
 		#region ImGearIPTCMetadata.PTHGetValue16 **************************************************
-		internal ushort? PTHGetValue16(ushort[] usa16)
+		internal ushort? PTHGetValue16(object data)
 		{
+			// The data of a 16-bit dataset is its ushort array; anything else reads as no value.
+			ushort[] usa16 = data as ushort[];
 			if (usa16 == null || usa16.Length <= 0)
 				return null;
 			return usa16[0];
@@ -3492,7 +3494,7 @@ namespace ImageGear.Formats.IPTC
 			// means 00 00 01 00 reads as 256.
 			if (ba == null || ba.Length != 4)
 				return null;
-			return ImGearUtils.ByteArrayToUInt32(ba, 0, ByteOrder.BigEndian);
+			return ImGearUtils.ByteArrayToUInt32(ba, 0, ImGearByteOrder.BigEndian);
 		}
 		#endregion
 		#region ImGearIPTCMetadata.PTHConvertValueToU8Array ***************************************
@@ -3561,7 +3563,7 @@ namespace ImageGear.Formats.IPTC
 				// Always 4 bytes, big-endian, so 256 becomes 00 00 01 00. This matches
 				// PTHConvertByteArrayToU32's exact-length rule.
 				byte[] retVal = new byte[4];
-				ImGearUtils.UInt32ToByteArray(val.Value, retVal, 0, ByteOrder.BigEndian);
+				ImGearUtils.UInt32ToByteArray(val.Value, retVal, 0, ImGearByteOrder.BigEndian);
 				return retVal;
 			}
 			return null;

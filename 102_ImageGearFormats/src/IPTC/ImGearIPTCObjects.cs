@@ -137,7 +137,7 @@ namespace ImageGear.Formats.IPTC
             // A text-only component presets the colour. Every character in the colours string
             // except 'Z' is overwritten by the switch below. With 'Z' the preset stays, or the
             // colour keeps its default value.
-            if (ObjData.Component == ImGearIPTCImageComponentMode.TextOnly) { ObjData.Colour = ImGearIPTCImageColourMode.TextOnly; }
+            if (ObjData.Component == ImGearIPTCImageComponentMode.NoObjectData) { ObjData.Colour = ImGearIPTCImageColourMode.TextOnly; }
 
             switch (StrBuffer.Substring(1, 1)) //IPTC Colour
             {
@@ -338,6 +338,9 @@ namespace ImageGear.Formats.IPTC
         public int DeviceIdentifier;
         public string DateIdentifier;
         public int NumericIdentifier;
+
+        /// <summary>The six-digit form the device identifier is written in.</summary>
+        internal const string DeviceIdentifierFormat = "000000";
 
         internal static Object FromString(string StrBuffer)
         {

@@ -418,4 +418,26 @@ namespace ImageGear.Formats.IPTC
 		/// <summary>Known.</summary>
 		Known						= 1,
 	}
+
+	/// <summary>
+	/// IPTC Identifies the type of the supplementary image.
+	/// </summary>
+	public enum ImGearIPTCSupplementType : int
+	{
+		/// <summary>Main image.</summary>
+		MainImage					= 0,
+		/// <summary>Reduced resolution image.</summary>
+		ReducedResolutionImage		= 1,
+		/// <summary>Logo.</summary>
+		Logo						= 2,
+		/// <summary>Rasterized caption.</summary>
+		RasterizedCaption			= 3,
+	}
+
+	/// <summary>
+	/// IPTC The eight-digit Subject Reference Number: subject, subject matter and subject detail.
+	/// </summary>
+	public enum ImGearIPTCSubjectReferenceNumber : int
+	{
+	}
 }

@@ -305,8 +305,7 @@ namespace ImageGear.Formats.XMP
 			for( int i=0; i<value.Length; ++i )
 			{
 				T cur = new T();
-				// The base SetStringValue ignores its input. A T that does not override it keeps
-				// its default state, so the string is effectively dropped.
+				// The base SetStringValue hands the text to the value type's ParseElement.
 				cur.SetStringValue( value[i] );
 				this.items.Add( cur );
 			}

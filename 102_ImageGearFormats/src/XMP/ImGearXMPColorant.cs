@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using ImageGear.Core;
 using ImageGear.Formats;
-using ImageGear.Formats.ExportFormatBase;
-using ImageGear.Formats.ImportFormatBase;
 using MUD = A.MUD;
 
 namespace ImageGear.Formats.XMP
@@ -99,7 +97,7 @@ namespace ImageGear.Formats.XMP
         /// Constructs a colorant from the given XMP serialized properties.
         /// </summary>
         /// <param name="elements">XMP serialized properties.</param>
-        internal ImGearXMPColorant(XMPSerializedProperty[] elements)
+        internal ImGearXMPColorant(ImGearXMPKeyValue[] elements)
             : base(elements)
         {}
 
@@ -303,20 +301,20 @@ namespace ImageGear.Formats.XMP
         /// Parses a structure from a string representation.
         /// </summary>
         /// <param name="str">String representation of the XMP structure.</param>
-        internal override void Parse(string str)
+        internal void Parse(string str)
         {}
 
         /// <summary>
         /// Parses structure from XMP serialized properties.
         /// </summary>
         /// <param name="serializedProperites">XMP serialized properties.</param>
-        internal override void Parse(XMPSerializedProperty[] serializedProperites)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] serializedProperites)
         {
             // Properties may come in any order. Entries without an element name are skipped,
             // unknown names are ignored, and a repeated name keeps the last value.
             for (int i = 0; i < serializedProperites.Length; ++i)
             {
-                string element = serializedProperites[i].element;
+                string element = serializedProperites[i].Key;
                 if (null == element)
                 {
                     continue;
@@ -327,67 +325,67 @@ namespace ImageGear.Formats.XMP
                     // A value that fails to parse stores null, which clears the field rather than
                     // keeping an earlier value.
                     swatchName =
-                        ImGearXMPString.Parse(serializedProperites[i].value);
+                        ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(4945))
                 {
                     mode =
-                        ImGearXMPString.Parse(serializedProperites[i].value);
+                        ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(2402))
                 {
                     type =
-                        ImGearXMPString.Parse(serializedProperites[i].value);
+                        ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(4954))
                 {
                     cyan =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(4963))
                 {
                     magenta =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(4978))
                 {
                     yellow =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(4991))
                 {
                     black =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5002))
                 {
                     red =
-                        ImGearXMPInteger.Parse(serializedProperites[i].value);
+                        ImGearXMPInteger.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5009))
                 {
                     green =
-                        ImGearXMPInteger.Parse(serializedProperites[i].value);
+                        ImGearXMPInteger.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5020))
                 {
                     blue =
-                        ImGearXMPInteger.Parse(serializedProperites[i].value);
+                        ImGearXMPInteger.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(2662))
                 {
                     cieL =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(393))
                 {
                     cieA =
-                        ImGearXMPInteger.Parse(serializedProperites[i].value);
+                        ImGearXMPInteger.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(2656))
                 {
                     cieB =
-                        ImGearXMPInteger.Parse(serializedProperites[i].value);
+                        ImGearXMPInteger.Parse(serializedProperites[i].Value);
                 }
             }
         }
@@ -396,77 +394,77 @@ namespace ImageGear.Formats.XMP
         /// Converts this structure to the array of XMP serialized properties.
         /// </summary>
         /// <returns>An array of XMP serialized properties.</returns>
-        internal override XMPSerializedProperty[] GetElements()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Only the fields that are set are written, in a fixed order, using the same names
             // Parse matches.
-            List<XMPSerializedProperty> elements = new List<XMPSerializedProperty>();
+            List<ImGearXMPKeyValue> elements = new List<ImGearXMPKeyValue>();
 
             if (null != swatchName)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(4924),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(4924),
                     swatchName.Value.ToString()));
             }
             if (null != mode)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(4945),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(4945),
                     mode.Value.ToString()));
             }
             if (null != type)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(2402),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(2402),
                     type.Value.ToString()));
             }
             if (null != cyan)
             {
                 // Reals are written with the current culture's default double formatting, which
                 // Parse reads back with double.Parse under the same culture.
-                elements.Add(new XMPSerializedProperty(MUD.B(4954),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(4954),
                     cyan.Value.ToString()));
             }
             if (null != magenta)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(4963),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(4963),
                     magenta.Value.ToString()));
             }
             if (null != yellow)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(4978),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(4978),
                     yellow.Value.ToString()));
             }
             if (null != black)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(4991),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(4991),
                     black.Value.ToString()));
             }
             if (null != red)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5002),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5002),
                     red.Value.ToString()));
             }
             if (null != green)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5009),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5009),
                     green.Value.ToString()));
             }
             if (null != blue)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5020),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5020),
                     blue.Value.ToString()));
             }
             if (null != cieL)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(2662),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(2662),
                     cieL.Value.ToString()));
             }
             if (null != cieA)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(393),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(393),
                     cieA.Value.ToString()));
             }
             if (null != cieB)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(2656),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(2656),
                     cieB.Value.ToString()));
             }
 

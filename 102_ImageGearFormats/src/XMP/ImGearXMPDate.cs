@@ -1,8 +1,6 @@
 using System;
 using ImageGear.Core;
 using ImageGear.Formats;
-using ImageGear.Formats.ExportFormatBase;
-using ImageGear.Formats.ImportFormatBase;
 using MUD = A.MUD;
 
 namespace ImageGear.Formats.XMP

@@ -45,7 +45,7 @@ namespace ImageGear.Formats.XMP
         /// Constructs a dimensions from the given XMP serialized properties.
         /// </summary>
         /// <param name="elements">XMP serialized properties.</param>
-        internal ImGearXMPDimensions(XMPSerializedProperty[] elements)
+        internal ImGearXMPDimensions(ImGearXMPKeyValue[] elements)
             : base(elements)
         {}
 
@@ -98,20 +98,20 @@ namespace ImageGear.Formats.XMP
         /// Parses a structure from a string representation.
         /// </summary>
         /// <param name="str">String representation of the XMP structure.</param>
-        internal override void Parse(string str)
+        internal void Parse(string str)
         {}
 
         /// <summary>
         /// Parses structure from XMP serialized properties.
         /// </summary>
         /// <param name="serializedProperites">XMP serialized properties.</param>
-        internal override void Parse(XMPSerializedProperty[] serializedProperites)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] serializedProperites)
         {
             // Entries may come in any order. Entries without a name are skipped, and a repeated
             // name keeps the last value.
             for (int i = 0; i < serializedProperites.Length; ++i)
             {
-                string element = serializedProperites[i].element;
+                string element = serializedProperites[i].Key;
                 if (null == element)
                 {
                     continue;
@@ -121,17 +121,17 @@ namespace ImageGear.Formats.XMP
                 {
                     // Text that is not a number stores null and clears any earlier width.
                     width =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5032))
                 {
                     height =
-                        ImGearXMPReal.Parse(serializedProperites[i].value);
+                        ImGearXMPReal.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5035))
                 {
                     unit =
-                        ImGearXMPString.Parse(serializedProperites[i].value);
+                        ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
             }
         }
@@ -140,24 +140,24 @@ namespace ImageGear.Formats.XMP
         /// Converts this structure to the array of XMP serialized properties.
         /// </summary>
         /// <returns>An array of XMP serialized properties.</returns>
-        internal override XMPSerializedProperty[] GetElements()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Only set fields are written, using the same element names Parse matches.
-            List<XMPSerializedProperty> elements = new List<XMPSerializedProperty>();
+            List<ImGearXMPKeyValue> elements = new List<ImGearXMPKeyValue>();
 
             if (null != width)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5029),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5029),
                     width.Value.ToString()));
             }
             if (null != height)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5032),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5032),
                     height.Value.ToString()));
             }
             if (null != unit)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5035),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5035),
                     unit.Value.ToString()));
             }
 

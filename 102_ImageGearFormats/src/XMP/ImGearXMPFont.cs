@@ -71,7 +71,7 @@ namespace ImageGear.Formats.XMP
         /// Constructs a font from the given XMP serialized properties.
         /// </summary>
         /// <param name="elements">XMP serialized properties.</param>
-        internal ImGearXMPFont(XMPSerializedProperty[] elements)
+        internal ImGearXMPFont(ImGearXMPKeyValue[] elements)
             : base(elements)
         {}
 
@@ -201,20 +201,20 @@ namespace ImageGear.Formats.XMP
         /// Parses a structure from a string representation.
         /// </summary>
         /// <param name="str">String representation of the XMP structure.</param>
-        internal override void Parse(string str)
+        internal void Parse(string str)
         {}
 
         /// <summary>
         /// Parses structure from XMP serialized properties.
         /// </summary>
         /// <param name="serializedProperites">XMP serialized properties.</param>
-        internal override void Parse(XMPSerializedProperty[] serializedProperites)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] serializedProperites)
         {
             // Entries may come in any order. Nameless and unknown entries are ignored, and later
             // duplicates overwrite earlier ones.
             for (int i = 0; i < serializedProperites.Length; ++i)
             {
-                string element = serializedProperites[i].element;
+                string element = serializedProperites[i].Key;
                 if (null == element)
                 {
                     continue;
@@ -223,46 +223,46 @@ namespace ImageGear.Formats.XMP
                 if (element == MUD.B(5044))
                 {
                     fontName
-                        = ImGearXMPString.Parse(serializedProperites[i].value);
+                        = ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5061))
                 {
                     fontFamily
-                        = ImGearXMPString.Parse(serializedProperites[i].value);
+                        = ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5082))
                 {
                     fontFace
-                        = ImGearXMPString.Parse(serializedProperites[i].value);
+                        = ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5099))
                 {
                     fontType
-                        = ImGearXMPString.Parse(serializedProperites[i].value);
+                        = ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5116))
                 {
                     versionString
-                        = ImGearXMPString.Parse(serializedProperites[i].value);
+                        = ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5143))
                 {
                     // The boolean parser accepts only "True" or "False", ignoring case. Anything
                     // else stores null.
                     composite
-                        = ImGearXMPBoolean.Parse(serializedProperites[i].value);
+                        = ImGearXMPBoolean.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5162))
                 {
                     fontFileName
-                        = ImGearXMPString.Parse(serializedProperites[i].value);
+                        = ImGearXMPString.Parse(serializedProperites[i].Value);
                 }
                 else if (element == MUD.B(5187))
                 {
                     // The child file list arrives as one string value and is parsed as a sequence
                     // of strings.
                     childFontFiles
-                        = ImGearXMPSeq<ImGearXMPString>.Parse(serializedProperites[i].value);
+                        = ImGearXMPSeq<ImGearXMPString>.ConvertProperty(serializedProperites[i].Value);
                 }
             }
         }
@@ -271,53 +271,53 @@ namespace ImageGear.Formats.XMP
         /// Converts this structure to the array of XMP serialized properties.
         /// </summary>
         /// <returns>An array of XMP serialized properties.</returns>
-        internal override XMPSerializedProperty[] GetElements()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Only set fields are written, in a fixed order, using the element names Parse
             // matches.
-            List<XMPSerializedProperty> elements = new List<XMPSerializedProperty>();
+            List<ImGearXMPKeyValue> elements = new List<ImGearXMPKeyValue>();
 
             if (null != fontName)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5044),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5044),
                     fontName.Value.ToString()));
             }
             if (null != fontFamily)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5061),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5061),
                     fontFamily.Value.ToString()));
             }
             if (null != fontFace)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5082),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5082),
                     fontFace.Value.ToString()));
             }
             if (null != fontType)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5099),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5099),
                     fontType.Value.ToString()));
             }
             if (null != versionString)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5116),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5116),
                     versionString.Value.ToString()));
             }
             if (null != composite)
             {
                 // bool.ToString writes "True" or "False", which the boolean parser accepts back.
-                elements.Add(new XMPSerializedProperty(MUD.B(5143),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5143),
                     composite.Value.ToString()));
             }
             if (null != fontFileName)
             {
-                elements.Add(new XMPSerializedProperty(MUD.B(5162),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5162),
                     fontFileName.Value.ToString()));
             }
             if (null != childFontFiles)
             {
                 // The whole sequence is written through its own ToString rather than through a
                 // single Value.
-                elements.Add(new XMPSerializedProperty(MUD.B(5187),
+                elements.Add(new ImGearXMPKeyValue(MUD.B(5187),
                     childFontFiles.ToString()));
             }
 

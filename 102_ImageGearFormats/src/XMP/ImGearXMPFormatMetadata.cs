@@ -71,7 +71,7 @@ namespace ImageGear.Formats.XMP
 		{
 			// A prefix declared in the tree wins; the schema's default is used only when none is
 			// declared and the URI is this schema's own.
-			string prefix = MTB.QB(I, namespaceUri);
+			string prefix = HSB.QB(I, namespaceUri);
 			if (prefix == null)
 			{
 				if (namespaceUri == SchemaNamespace)
@@ -108,13 +108,13 @@ namespace ImageGear.Formats.XMP
 			string qualifiedName = string.Format(MUD.B(1), prefix, name);
 			// The path call creates the description node when it is missing, so even removing a
 			// value can add an empty description node.
-			ImGearMetadataTree descriptionNode = I.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
+			ImGearMetadataTree descriptionNode = I.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
 			if (value == null)
 			{
 				descriptionNode.Children.Remove(qualifiedName);
 				return;
 			}
-			ImGearMetadataTree propertyNode = descriptionNode.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName) });
+			ImGearMetadataTree propertyNode = descriptionNode.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName) });
 			ImGearMetadataLeaf valueLeaf = propertyNode.Children.L(ImGearXMPTagIDs.VALUE);
 			// An existing value leaf is updated in place so the other children of the property
 			// node keep their place.
@@ -157,13 +157,13 @@ namespace ImageGear.Formats.XMP
 		internal void SetArrayValues(string prefix, ImGearXMPTagIDs arrayType, string name, string[] values)
 		{
 			string qualifiedName = string.Format(MUD.B(1), prefix, name);
-			ImGearMetadataTree descriptionNode = I.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
+			ImGearMetadataTree descriptionNode = I.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
 			if (values == null)
 			{
 				descriptionNode.Children.Remove(qualifiedName);
 				return;
 			}
-			ImGearMetadataTree propertyNode = descriptionNode.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName) });
+			ImGearMetadataTree propertyNode = descriptionNode.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName) });
 			// Only an array of the same kind is replaced; an array of another kind under the same
 			// property stays.
 			propertyNode.Children.Remove((int)arrayType);
@@ -180,7 +180,7 @@ namespace ImageGear.Formats.XMP
 			}
 		}
 
-		internal GUD[] GetLangAltValues(string prefix, string name)
+		internal LI[] GetLangAltValues(string prefix, string name)
 		{
 			ImGearMetadataTree propertyNode = FindPropertyNode(prefix, name);
 			if (propertyNode == null)
@@ -192,36 +192,36 @@ namespace ImageGear.Formats.XMP
 			{
 				return null;
 			}
-			// GUD is accessed as a value type here: each element starts out default, and missing
+			// LI is a value type here: each element starts out default, and missing
 			// value or language leaves leave those fields null.
-			GUD[] values = new GUD[altNode.Children.Count];
+			LI[] values = new LI[altNode.Children.Count];
 			for (int index = 0; index < altNode.Children.Count; index++)
 			{
 				ImGearMetadataTree itemNode = altNode.Children[index] as ImGearMetadataTree;
 				ImGearMetadataLeaf valueLeaf = itemNode.Children.L(ImGearXMPTagIDs.VALUE);
 				if (valueLeaf != null)
 				{
-					values[index].A = string.Copy(valueLeaf.Data as string);
+					values[index].text = string.Copy(valueLeaf.Data as string);
 				}
 				ImGearMetadataLeaf languageLeaf = itemNode.Children.L(ImGearXMPTagIDs.LANG);
 				if (languageLeaf != null)
 				{
-					values[index].B = string.Copy(languageLeaf.Data as string);
+					values[index].lang = string.Copy(languageLeaf.Data as string);
 				}
 			}
 			return values;
 		}
 
-		internal void SetLangAltValues(string prefix, string name, GUD[] values)
+		internal void SetLangAltValues(string prefix, string name, LI[] values)
 		{
 			string qualifiedName = string.Format(MUD.B(1), prefix, name);
-			ImGearMetadataTree descriptionNode = I.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
+			ImGearMetadataTree descriptionNode = I.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
 			if (values == null)
 			{
 				descriptionNode.Children.Remove(qualifiedName);
 				return;
 			}
-			ImGearMetadataTree propertyNode = descriptionNode.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName) });
+			ImGearMetadataTree propertyNode = descriptionNode.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName) });
 			propertyNode.Children.Remove((int)ImGearXMPTagIDs.ALT);
 			ImGearMetadataTree altNode = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.ALT);
 			propertyNode.Children.Add(altNode);
@@ -231,11 +231,25 @@ namespace ImageGear.Formats.XMP
 				altNode.Children.Add(itemNode);
 				// The language leaf is written before the value leaf in each item. A null text or
 				// language throws partway through the write.
-				ImGearMetadataLeaf languageLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.LANG, string.Copy(values[index].B), ImGearNativeDataTypes.STRING, false);
+				ImGearMetadataLeaf languageLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.LANG, string.Copy(values[index].lang), ImGearNativeDataTypes.STRING, false);
 				itemNode.Children.Add(languageLeaf);
-				ImGearMetadataLeaf valueLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.VALUE, string.Copy(values[index].A), ImGearNativeDataTypes.STRING, false);
+				ImGearMetadataLeaf valueLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.VALUE, string.Copy(values[index].text), ImGearNativeDataTypes.STRING, false);
 				itemNode.Children.Add(valueLeaf);
 			}
+		}
+
+		/// <summary>
+		/// Gets the prefix for a namespace: the one declared in the tree, else the schema's own
+		/// prefix when the namespace or prefix given is the schema's; null otherwise.
+		/// </summary>
+		internal string GetNamespacePrefixValue(string namespaceUri)
+		{
+			string prefix = GetPrefix(namespaceUri);
+			if (prefix == null && namespaceUri == SchemaPrefix)
+			{
+				prefix = SchemaPrefix;
+			}
+			return prefix;
 		}
 
 		internal string GetPropertyValue(string namespaceUri, string name)
@@ -262,13 +276,13 @@ namespace ImageGear.Formats.XMP
 			SetArrayValues(prefix, arrayType, name, values);
 		}
 
-		internal GUD[] GetPropertyLangAlt(string namespaceUri, string name)
+		internal LI[] GetPropertyLangAlt(string namespaceUri, string name)
 		{
 			string prefix = GetPrefix(namespaceUri);
 			return GetLangAltValues(prefix, name);
 		}
 
-		internal void SetPropertyLangAlt(string namespaceUri, string name, GUD[] values)
+		internal void SetPropertyLangAlt(string namespaceUri, string name, LI[] values)
 		{
 			string prefix = GetPrefix(namespaceUri);
 			SetLangAltValues(prefix, name, values);
@@ -281,7 +295,7 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPInteger GetInteger(string name)
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPInteger.UD(text);
+			return ImGearXMPInteger.Parse(text);
 		}
 
 		internal void SetInteger(string name, ImGearXMPInteger value)
@@ -295,7 +309,7 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPEnum<T> GetEnum<T>(string name) where T : struct, IComparable, IFormattable, IConvertible
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPEnum<T>.UD(text);
+			return ImGearXMPEnum<T>.Parse(text);
 		}
 
 		internal void SetEnum<T>(string name, ImGearXMPEnum<T> value) where T : struct, IComparable, IFormattable, IConvertible
@@ -308,7 +322,7 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPBoolean GetBoolean(string name)
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPBoolean.UD(text);
+			return ImGearXMPBoolean.Parse(text);
 		}
 
 		internal void SetBoolean(string name, ImGearXMPBoolean value)
@@ -320,7 +334,7 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPReal GetReal(string name)
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPReal.B(text);
+			return ImGearXMPReal.Parse(text);
 		}
 
 		internal void SetReal(string name, ImGearXMPReal value)
@@ -332,7 +346,7 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPDate GetDate(string name)
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPDate.UD(text);
+			return ImGearXMPDate.Parse(text);
 		}
 
 		internal void SetDate(string name, ImGearXMPDate value)
@@ -344,7 +358,7 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPRational GetRational(string name)
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPRational.UD(text);
+			return ImGearXMPRational.ConvertProperty(text);
 		}
 
 		internal void SetRational(string name, ImGearXMPRational value)
@@ -356,12 +370,29 @@ namespace ImageGear.Formats.XMP
 		internal ImGearXMPString GetString(string name)
 		{
 			string text = GetPropertyValue(SchemaNamespace, name);
-			return ImGearXMPString.UD(text);
+			return ImGearXMPString.Parse(text);
 		}
 
 		internal void SetString(string name, ImGearXMPString value)
 		{
 			string text = value == null ? null : value.Value.ToString();
+			SetPropertyValue(SchemaNamespace, name, text);
+		}
+
+		/// <summary>
+		/// Gets a text property as an XMP value; null when it is not in the tree.
+		/// </summary>
+		internal ImGearXMPValue IB(string name)
+		{
+			return GetString(name);
+		}
+
+		/// <summary>
+		/// Sets a property to the text of an XMP value; null removes the property.
+		/// </summary>
+		internal void JB(string name, ImGearXMPValue value)
+		{
+			string text = value == null ? null : value.ToString();
 			SetPropertyValue(SchemaNamespace, name, text);
 		}
 
@@ -377,7 +408,7 @@ namespace ImageGear.Formats.XMP
 				fieldPrefix = MUD.B(107);
 			}
 			// Returns null when the property or its structure node is missing.
-			HUD[] fields = GetStructureFields(prefix, name, fieldPrefix);
+			ImGearXMPKeyValue[] fields = GetStructureFields(prefix, name, fieldPrefix);
 			if (fields != null)
 			{
 				return new ImGearXMPDimensions(fields);
@@ -387,7 +418,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetDimensions(string name, ImGearXMPDimensions value)
 		{
-			HUD[] fields = value == null ? null : value.TD();
+			ImGearXMPKeyValue[] fields = value == null ? null : value.GetKeyValues();
 			string prefix = GetPrefix(SchemaNamespace);
 			string dimensionsNamespace = MUD.B(16);
 			string fieldPrefix = GetPrefix(dimensionsNamespace);
@@ -415,7 +446,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetStringBag(string name, ImGearXMPBag<ImGearXMPString> value)
 		{
-			string[] values = value == null ? null : value.C();
+			string[] values = value == null ? null : value.ToArray();
 			SetPropertyArray(SchemaNamespace, name, ImGearXMPTagIDs.BAG, values);
 		}
 
@@ -447,7 +478,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetStringSeq(string name, ImGearXMPSeq<ImGearXMPString> value)
 		{
-			string[] values = value == null ? null : value.C();
+			string[] values = value == null ? null : value.ToArray();
 			SetPropertyArray(SchemaNamespace, name, ImGearXMPTagIDs.SEQ, values);
 		}
 
@@ -463,7 +494,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetIntegerSeq(string name, ImGearXMPSeq<ImGearXMPInteger> value)
 		{
-			string[] values = value == null ? null : value.C();
+			string[] values = value == null ? null : value.ToArray();
 			SetPropertyArray(SchemaNamespace, name, ImGearXMPTagIDs.SEQ, values);
 		}
 
@@ -479,7 +510,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetRationalSeq(string name, ImGearXMPSeq<ImGearXMPRational> value)
 		{
-			string[] values = value == null ? null : value.C();
+			string[] values = value == null ? null : value.ToArray();
 			SetPropertyArray(SchemaNamespace, name, ImGearXMPTagIDs.SEQ, values);
 		}
 
@@ -495,13 +526,13 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetStringAlt(string name, ImGearXMPAlt<ImGearXMPString> value)
 		{
-			string[] values = value == null ? null : value.C();
+			string[] values = value == null ? null : value.ToArray();
 			SetPropertyArray(SchemaNamespace, name, ImGearXMPTagIDs.ALT, values);
 		}
 
 		internal ImGearXMPLangAlt GetLangAlt(string name)
 		{
-			GUD[] values = GetPropertyLangAlt(SchemaNamespace, name);
+			LI[] values = GetPropertyLangAlt(SchemaNamespace, name);
 			if (values != null)
 			{
 				return new ImGearXMPLangAlt(values);
@@ -511,7 +542,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetLangAlt(string name, ImGearXMPLangAlt value)
 		{
-			GUD[] values = value == null ? null : value.B();
+			LI[] values = value == null ? null : value.GetLIs();
 			SetPropertyLangAlt(SchemaNamespace, name, values);
 		}
 
@@ -557,7 +588,7 @@ namespace ImageGear.Formats.XMP
 						ImGearMetadataTree itemNode = arrayNode.Children[index] as ImGearMetadataTree;
 						// The prefix is taken from the item's own namespace declarations, so items
 						// in one array may use different prefixes.
-						string fieldPrefix = MTB.QB(itemNode, fieldNamespace);
+						string fieldPrefix = HSB.QB(itemNode, fieldNamespace);
 						ImGearMetadataTree structureNode = itemNode.Children.M(ImGearXMPTagIDs.STRUCTURE);
 						if (structureNode != null)
 						{
@@ -575,8 +606,8 @@ namespace ImageGear.Formats.XMP
 		internal T ReadStructure<T>(ImGearMetadataTree structureNode, string fieldPrefix) where T : ImGearXMPStructure, new()
 		{
 			T structure = new T();
-			HUD[] fields = ReadStructureFields(structureNode, fieldPrefix);
-			structure.SD(fields);
+			ImGearXMPKeyValue[] fields = ReadStructureFields(structureNode, fieldPrefix);
+			structure.SetKeyValues(fields);
 			return structure;
 		}
 
@@ -615,7 +646,7 @@ namespace ImageGear.Formats.XMP
 					ImGearMetadataTree itemNode = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.LI);
 					arrayNode.Children.Add(itemNode);
 					T item = array[index];
-					HUD[] fields = item.TD();
+					ImGearXMPKeyValue[] fields = item.GetKeyValues();
 					WriteStructureFields(itemNode, fieldPrefix, fieldNamespace, fields);
 				}
 			}
@@ -638,9 +669,9 @@ namespace ImageGear.Formats.XMP
 
 		internal ImGearMetadataTree GetOrCreatePropertyNode(string qualifiedName)
 		{
-			OT[] path = new OT[2];
-			path[0] = new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION);
-			path[1] = new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName);
+			HL[] path = new HL[2];
+			path[0] = new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION);
+			path[1] = new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.PROPERTY, qualifiedName);
 			return I.L(path);
 		}
 
@@ -653,7 +684,7 @@ namespace ImageGear.Formats.XMP
 			}
 		}
 
-		internal HUD[] GetStructureFields(string prefix, string name, string fieldPrefix)
+		internal ImGearXMPKeyValue[] GetStructureFields(string prefix, string name, string fieldPrefix)
 		{
 			ImGearMetadataTree propertyNode = FindPropertyNode(prefix, name);
 			if (propertyNode == null)
@@ -668,11 +699,11 @@ namespace ImageGear.Formats.XMP
 			return ReadStructureFields(structureNode, fieldPrefix);
 		}
 
-		internal HUD[] ReadStructureFields(ImGearMetadataTree structureNode, string fieldPrefix)
+		internal ImGearXMPKeyValue[] ReadStructureFields(ImGearMetadataTree structureNode, string fieldPrefix)
 		{
 			// The result has one slot per child; children that are not trees, use another prefix
 			// or have no value stay null, so callers must accept null entries.
-			HUD[] fields = new HUD[structureNode.Children.Count];
+			ImGearXMPKeyValue[] fields = new ImGearXMPKeyValue[structureNode.Children.Count];
 			for (int index = 0; index < structureNode.Children.Count; index++)
 			{
 				ImGearMetadataTree fieldNode = structureNode.Children[index] as ImGearMetadataTree;
@@ -684,40 +715,40 @@ namespace ImageGear.Formats.XMP
 					ImGearMetadataLeaf valueLeaf = fieldNode.Children.L(ImGearXMPTagIDs.VALUE);
 					if (valueLeaf != null)
 					{
-						fields[index] = new HUD(fieldName, valueLeaf.Data as string);
+						fields[index] = new ImGearXMPKeyValue(fieldName, valueLeaf.Data as string);
 					}
 				}
 			}
 			return fields;
 		}
 
-		internal void SetStructureFields(string prefix, string name, string fieldPrefix, string fieldNamespace, HUD[] fields)
+		internal void SetStructureFields(string prefix, string name, string fieldPrefix, string fieldNamespace, ImGearXMPKeyValue[] fields)
 		{
 			string qualifiedName = string.Format(MUD.B(1), prefix, name);
-			ImGearMetadataTree descriptionNode = I.L(new OT[] { new OT(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
+			ImGearMetadataTree descriptionNode = I.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
 			descriptionNode.Children.Remove(qualifiedName);
 			ImGearMetadataTree propertyNode = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.PROPERTY, qualifiedName);
 			descriptionNode.Children.AddOrdered(propertyNode);
 			WriteStructureFields(propertyNode, fieldPrefix, fieldNamespace, fields);
 		}
 
-		internal void WriteStructureFields(ImGearMetadataTree parentNode, string fieldPrefix, string fieldNamespace, HUD[] fields)
+		internal void WriteStructureFields(ImGearMetadataTree parentNode, string fieldPrefix, string fieldNamespace, ImGearXMPKeyValue[] fields)
 		{
 			// Declares the field namespace on the parent before the structure node is added; a
 			// null field list still writes an empty structure.
-			MTB.U(parentNode, fieldPrefix, fieldNamespace);
+			HSB.U(parentNode, fieldPrefix, fieldNamespace);
 			ImGearMetadataTree structureNode = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.STRUCTURE);
 			parentNode.Children.Add(structureNode);
 			if (fields != null)
 			{
 				for (int index = 0; index < fields.Length; index++)
 				{
-					string fieldName = string.Format(MUD.B(1), fieldPrefix, fields[index].A);
+					string fieldName = string.Format(MUD.B(1), fieldPrefix, fields[index].Key);
 					ImGearMetadataTree fieldNode = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.PROPERTY, fieldName);
 					structureNode.Children.Add(fieldNode);
 					// A null field value makes string.Copy throw partway through, leaving the
 					// structure partly written.
-					ImGearMetadataLeaf valueLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.VALUE, string.Copy(fields[index].B), ImGearNativeDataTypes.STRING, false);
+					ImGearMetadataLeaf valueLeaf = new ImGearMetadataLeaf(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.VALUE, string.Copy(fields[index].Value), ImGearNativeDataTypes.STRING, false);
 					fieldNode.Children.Add(valueLeaf);
 				}
 			}

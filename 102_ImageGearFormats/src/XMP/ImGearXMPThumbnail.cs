@@ -1,6 +1,4 @@
 using ImageGear.Core;
-using ImageGear.Formats.ExportFormatBase;
-using ImageGear.Formats.ImportFormatBase;
 
 namespace ImageGear.Formats.XMP
 {

@@ -31,19 +31,19 @@ namespace A
             // UNKNOWN must stay last. The table is searched in order, so the first matching name
             // or interpretation wins.
             Entries = new PhotoInterpretationEntry[13];
-            Entries[0] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.MONOCHROME1, JFC.B(209303));
-            Entries[1] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.MONOCHROME2, JFC.B(209326));
-            Entries[2] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.PALETTE_COLOR, JFC.B(209349));
-            Entries[3] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.RGB, JFC.B(209376));
-            Entries[4] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.HSV, JFC.B(209383));
-            Entries[5] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.ARGB, JFC.B(209390));
-            Entries[6] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.CMYK, JFC.B(209399));
-            Entries[7] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_FULL, JFC.B(209408));
-            Entries[8] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_FULL_422, JFC.B(209425));
-            Entries[9] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_PARTIAL_422, JFC.B(209450));
-            Entries[10] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_ICT, JFC.B(209481));
-            Entries[11] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_RCT, JFC.B(209496));
-            Entries[12] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.UNKNOWN, JFC.B(12782));
+            Entries[0] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.MONOCHROME1, StringTable.Get(209303));
+            Entries[1] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.MONOCHROME2, StringTable.Get(209326));
+            Entries[2] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.PALETTE_COLOR, StringTable.Get(209349));
+            Entries[3] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.RGB, StringTable.Get(209376));
+            Entries[4] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.HSV, StringTable.Get(209383));
+            Entries[5] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.ARGB, StringTable.Get(209390));
+            Entries[6] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.CMYK, StringTable.Get(209399));
+            Entries[7] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_FULL, StringTable.Get(209408));
+            Entries[8] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_FULL_422, StringTable.Get(209425));
+            Entries[9] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_PARTIAL_422, StringTable.Get(209450));
+            Entries[10] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_ICT, StringTable.Get(209481));
+            Entries[11] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.YBR_RCT, StringTable.Get(209496));
+            Entries[12] = new PhotoInterpretationEntry(ImGearDICOMPhotoInterpretations.UNKNOWN, StringTable.Get(12782));
         }
         #region Attributes //----------------------------------------------
 
@@ -85,7 +85,7 @@ namespace A
                 }
             }
             // Any interpretation missing from the table gets this fallback name.
-            return JFC.B(209298);
+            return StringTable.Get(209298);
         }
     }
 }

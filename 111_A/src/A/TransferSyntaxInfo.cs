@@ -9,7 +9,7 @@ namespace A
         public ImageGear.Formats.DICOM.ImGearDICOMTransferSyntaxes TransferSyntax;
 
         /// Transfer Syntax byte order.
-        public RL ByteOrder;
+        public XY ByteOrder;
 
         /// True if Explicit Value Representation.
         public bool IsExplicitVR;
@@ -20,7 +20,7 @@ namespace A
         /// <summary>
         /// Constructor.
         /// </summary>
-        public TransferSyntaxInfo(ImageGear.Formats.DICOM.ImGearDICOMTransferSyntaxes transferSyntax, RL byteOrder, bool isExplicitVR, ImageGear.Formats.ImGearCompressions compression)
+        public TransferSyntaxInfo(ImageGear.Formats.DICOM.ImGearDICOMTransferSyntaxes transferSyntax, XY byteOrder, bool isExplicitVR, ImageGear.Formats.ImGearCompressions compression)
         {
             // No validation; the table rows are the only source of these values, so a wrong byte
             // order or explicit flag there changes how every element of that syntax is read.

@@ -12,48 +12,48 @@ namespace A
         /// Transfer Syntaxes Info.
         public static TransferSyntaxInfo[] Items = new TransferSyntaxInfo[]
         {
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.DEFAULT, RL.Little, false, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE, RL.Little, false, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.EXPLICIT_VR_LE, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.EXPLICIT_VR_BE, RL.Big, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.RLE, RL.Little, true, ImGearCompressions.RLE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSY, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_3_5, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_NONH_PR_6_8, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_NONH_PR_7_9, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_NONH_PR_10_12, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_NONH_PR_11_13, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_PR_14, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_PR_15, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_HIER_PR_16_18, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_HIER_PR_17_19, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_HIER_PR_20_22, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_HIER_PR_21_23, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_HIER_PR_24_26, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_HIER_PR_25_27, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_HIER_PR_28, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_HIER_PR_29, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_FIRSTORDER_PR_14, RL.Little, true, ImGearCompressions.JPEG_NEW),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSLESS, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSY, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY, RL.Little, true, ImGearCompressions.JPEG_2000),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2K, RL.Little, true, ImGearCompressions.JPEG_2000),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2000_PART_2_MULTI_COMPONENT_IMAGE_COMPRESSION_Lossless_Only, RL.Little, true, ImGearCompressions.JPEG_2000),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2000_PART_2_MULTI_COMPONENT_IMAGE_COMPRESSION, RL.Little, true, ImGearCompressions.JPEG_2000),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPIP_REFERENCED, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPIP_REFERENCED_DEFLATE, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG2_MAIN_PROFILE, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG2_MAIN_PROFILE_HIGH_LEVEL, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG4_AVC_H264_HIGH_PROFILE_LEVEL_4_1, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG4_AVC_H264_BD_COMPATIBLE_HIGH_PROFILE_LEVEL_4_1, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.RFC_2557_MIME_ENCAPSULATION, RL.Little, true, ImGearCompressions.NONE),
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.XML, RL.Little, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.DEFAULT, XY.A, false, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE, XY.A, false, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.EXPLICIT_VR_LE, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.EXPLICIT_VR_BE, XY.B, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.RLE, XY.A, true, ImGearCompressions.RLE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSY, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_3_5, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_NONH_PR_6_8, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_NONH_PR_7_9, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_NONH_PR_10_12, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_NONH_PR_11_13, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_PR_14, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_PR_15, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_HIER_PR_16_18, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_HIER_PR_17_19, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_HIER_PR_20_22, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_SPECTRAL_HIER_PR_21_23, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_HIER_PR_24_26, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_FULL_PROG_HIER_PR_25_27, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_HIER_PR_28, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_HIER_PR_29, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_FIRSTORDER_PR_14, XY.A, true, ImGearCompressions.JPEG),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSLESS, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSY, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY, XY.A, true, ImGearCompressions.JPEG_2000),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2K, XY.A, true, ImGearCompressions.JPEG_2000),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2000_PART_2_MULTI_COMPONENT_IMAGE_COMPRESSION_Lossless_Only, XY.A, true, ImGearCompressions.JPEG_2000),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPEG_2000_PART_2_MULTI_COMPONENT_IMAGE_COMPRESSION, XY.A, true, ImGearCompressions.JPEG_2000),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPIP_REFERENCED, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.JPIP_REFERENCED_DEFLATE, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG2_MAIN_PROFILE, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG2_MAIN_PROFILE_HIGH_LEVEL, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG4_AVC_H264_HIGH_PROFILE_LEVEL_4_1, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.MPEG4_AVC_H264_BD_COMPATIBLE_HIGH_PROFILE_LEVEL_4_1, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.RFC_2557_MIME_ENCAPSULATION, XY.A, true, ImGearCompressions.NONE),
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.XML, XY.A, true, ImGearCompressions.NONE),
 
             // Unknown
-            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.UNKNOWN, RL.Little, false, ImGearCompressions.NONE)
+            new TransferSyntaxInfo(ImGearDICOMTransferSyntaxes.UNKNOWN, XY.A, false, ImGearCompressions.NONE)
         };
 
         /// <summary>
@@ -88,12 +88,12 @@ namespace A
         /// </summary>
         public static TransferSyntaxInfo Find(string uid)
         {
-            // The UID is resolved to an SEC through REC.B, and its A member is then looked up by
-            // enum, so any UID that does not map to a listed syntax ends at the same UNKNOWN
-            // fallback as the enum overload.
-            SEC syntax = REC.B(uid);
+            // The UID is resolved to a TransferSyntaxEntry through TransferSyntaxTools.UidToId, and
+            // its Syntax member is then looked up by enum, so any UID that does not map to a listed
+            // syntax ends at the same UNKNOWN fallback as the enum overload.
+            TransferSyntaxEntry syntax = TransferSyntaxTools.UidToId(uid);
             // Delegates to the enum overload so both lookups share one fallback rule.
-            return TransferSyntaxInfos.Find(syntax.A);
+            return TransferSyntaxInfos.Find(syntax.Syntax);
         }
     }
 }

@@ -11,6 +11,9 @@ namespace ImageGear.Core
     {
         private readonly byte[] profileData;
 
+        /// <summary>The profile's name, as a PNG iCCP chunk gives it.</summary>
+        internal string C;
+
         public ImGearColorProfile(byte[] profileData)
         {
             this.profileData = profileData;

@@ -138,6 +138,9 @@ namespace ImageGear.Core
             set { signed = value; }
         }
 
+        /// <summary>The alpha, mask and other channels that follow the colour channels, or null.</summary>
+        public ImGearExtraChannelInfo[] ExtraChannelInfo { get; set; }
+
         public bool IsEmpty()
         {
             return width == 0 || height == 0;

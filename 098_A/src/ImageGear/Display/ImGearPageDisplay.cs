@@ -47,6 +47,12 @@ namespace ImageGear.Display
 			this.page = page;
 		}
 
+		public ImGearPageDisplay(ImGearPage page, ImGearAnnotationPage artPage)
+			: this(page)
+		{
+			this.artPage = artPage;
+		}
+
 		public ImGearPageDisplay(ImGearPage page, bool internalUse)
 			: this(page)
 		{
@@ -87,6 +93,10 @@ namespace ImageGear.Display
 		{
 			get { return background; }
 		}
+
+		public IImGearAntiAlias AntiAliasing { get; } = new ImGearAntiAlias();
+
+		public IImGearColorAntiAlias ColorAntiAliasing { get; } = new ImGearColorAntiAlias();
 
 		public ImGearOrientation Orientation
 		{

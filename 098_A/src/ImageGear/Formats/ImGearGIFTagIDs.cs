@@ -28,5 +28,9 @@ namespace ImageGear.Formats
         gifAppData = 4083,
         XMPPacket = 4084,
         gifTreeExtensionBlock = 4095,
+        // The graphic control's packed fields and disposal method, and the application data blocks.
+        GraphicControlPackedFields = 3991,
+        GraphicControlDisposalMethod = 3992,
+        ApplicationDataBlocks = 4085,
     }
 }

@@ -145,12 +145,12 @@ namespace ImageGear.Formats.XMP.AdobePDF
 			{
 				// Reuses a wrapper cached on the node only when it has the right type, so every
 				// call on the same node returns the same instance once one exists.
-				if (metadataNode.B == null || !(metadataNode.B is ImGearAdobePDFXMPMetadata))
+				if (metadataNode.T == null || !(metadataNode.T is ImGearAdobePDFXMPMetadata))
 				{
-					metadataNode.B = new ImGearAdobePDFXMPMetadata(metadataNode);
+					metadataNode.T = new ImGearAdobePDFXMPMetadata(metadataNode);
 				}
 
-				return (metadataNode.B as ImGearAdobePDFXMPMetadata);
+				return (metadataNode.T as ImGearAdobePDFXMPMetadata);
 			}
 
 			return null;
@@ -175,7 +175,7 @@ namespace ImageGear.Formats.XMP.AdobePDF
 			// touched, so a bad argument leaves the existing entry in place.
 			if (metadataValue != null && metadataValue.I.Name != schema)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.InvalidParameterValue, MUD.B(118));
+				ImGearException.ThrowError(ImGearErrorCodes.PARAMETER_HAS_INVALID_VALUE, MUD.B(118));
 			}
 
 			// Remove comes before Add so the tree never holds two nodes for this schema; passing

@@ -39,14 +39,24 @@ namespace ImageGear.Formats.XMP.DublinCore
 
 
       #region /// Internal Members ///
-      internal override string MetadataName
+      internal string MetadataName
       {
          get { return DublinCoreName; }
       }
 
-      internal override string MetadataNameSpacePrefix
+      internal string MetadataNameSpacePrefix
       {
          get { return DublinCoreNameSpacePrefix; }
+      }
+
+      internal override string SchemaNamespace
+      {
+         get { return MetadataNameSpacePrefix; }
+      }
+
+      internal override string SchemaPrefix
+      {
+         get { return MetadataName; }
       }
 
       /// <summary>
@@ -55,7 +65,7 @@ namespace ImageGear.Formats.XMP.DublinCore
       internal new static ImGearDublinCoreXMPMetadata Parse(ImGearMetadataTree metadataTree)
       {
          // Returns null when the tree has no child named "dc".
-         ImGearMetadataTree treeNode = metadataTree.Children.Find(DublinCoreName);
+         ImGearMetadataTree treeNode = metadataTree.Children.LookUpTree(DublinCoreName);
          if (treeNode != null)
          {
             // The wrapper is cached in treeNode.T so repeated calls return the same object; a
@@ -72,13 +82,13 @@ namespace ImageGear.Formats.XMP.DublinCore
       {
          // A metadata object whose node is not named "dc" throws InvalidParam before the tree is
          // changed.
-         if (metadata != null && metadata.metadataNode.Name != DublinCoreName)
+         if (metadata != null && metadata.Node.Name != DublinCoreName)
             ImGearException.ThrowError(ImGearErrorCodes.InvalidParam, "metadata");
 
          // Removing before adding keeps at most one "dc" child; null only removes the group.
          metadataTree.Children.Remove(DublinCoreName);
          if (metadata != null)
-            metadataTree.Children.Add(metadata.metadataNode);
+            metadataTree.Children.Add(metadata.Node);
       }
 
       /// <summary>
@@ -88,7 +98,7 @@ namespace ImageGear.Formats.XMP.DublinCore
       {
          // Dates are read under the date-time array tag so each element becomes an ImGearXMPDate
          // rather than a string. Returns null when the property is absent.
-         string[] str = GetArray(MetadataName, ImGearXMPTagIDs.XMPDateTimeArray, variableName);
+         string[] str = GetArrayValues(MetadataName, ImGearXMPTagIDs.XMPDateTimeArray, variableName);
          if (str != null)
             return new ImGearXMPSeq<ImGearXMPDate>(str);
          return null;
@@ -100,8 +110,8 @@ namespace ImageGear.Formats.XMP.DublinCore
       internal void SetDateTimeSequence(string variableName, ImGearXMPSeq<ImGearXMPDate> dateTimeSeq)
       {
          // A null sequence passes a null array to SetBagOrArray.
-         string[] str = dateTimeSeq == null ? null : dateTimeSeq.GetXMPStrings();
-         SetBagOrArray(MetadataName, variableName, ImGearXMPTagIDs.XMPDateTimeArray, str);
+         string[] str = dateTimeSeq == null ? null : dateTimeSeq.ToArray();
+         SetArrayValues(MetadataName, ImGearXMPTagIDs.XMPDateTimeArray, variableName, str);
       }
       #endregion
 
@@ -114,8 +124,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPBag<ImGearXMPString> Contributor
       {
-         get { return StringBagGet("Contributor"); }
-         set { StringBagSet("Contributor", value); }
+         get { return GetStringBag("Contributor"); }
+         set { SetStringBag("Contributor", value); }
       }
 
       /// <summary>
@@ -125,8 +135,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPString Coverage
       {
-         get { return StringGet("Coverage"); }
-         set { StringSet("Coverage", value); }
+         get { return GetString("Coverage"); }
+         set { SetString("Coverage", value); }
       }
 
       /// <summary>
@@ -138,8 +148,8 @@ namespace ImageGear.Formats.XMP.DublinCore
       {
          // Creator is an ordered sequence because order expresses precedence; bag properties such
          // as Contributor carry no order.
-         get { return StringSeqGet("Creator"); }
-         set { StringSeqSet("Creator", value); }
+         get { return GetStringSeq("Creator"); }
+         set { SetStringSeq("Creator", value); }
       }
 
       /// <summary>
@@ -166,8 +176,8 @@ namespace ImageGear.Formats.XMP.DublinCore
       public ImGearXMPLangAlt Description
       {
          // LangAlt holds alternative values of the same text, one per language.
-         get { return LangAltGet("Description"); }
-         set { LangAltSet("Description", value); }
+         get { return GetLangAlt("Description"); }
+         set { SetLangAlt("Description", value); }
       }
 
       /// <summary>
@@ -177,8 +187,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPString Format
       {
-         get { return StringGet("Format"); }
-         set { StringSet("Format", value); }
+         get { return GetString("Format"); }
+         set { SetString("Format", value); }
       }
 
       /// <summary>
@@ -188,8 +198,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPString Identifier
       {
-         get { return StringGet("Identifier"); }
-         set { StringSet("Identifier", value); }
+         get { return GetString("Identifier"); }
+         set { SetString("Identifier", value); }
       }
 
       /// <summary>
@@ -202,8 +212,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPBag<ImGearXMPString> Language
       {
-         get { return StringBagGet("Language"); }
-         set { StringBagSet("Language", value); }
+         get { return GetStringBag("Language"); }
+         set { SetStringBag("Language", value); }
       }
 
       /// <summary>
@@ -213,8 +223,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPBag<ImGearXMPString> Publisher
       {
-         get { return StringBagGet("Publisher"); }
-         set { StringBagSet("Publisher", value); }
+         get { return GetStringBag("Publisher"); }
+         set { SetStringBag("Publisher", value); }
       }
 
       /// <summary>
@@ -224,8 +234,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPBag<ImGearXMPString> Relation
       {
-         get { return StringBagGet("Relation"); }
-         set { StringBagSet("Relation", value); }
+         get { return GetStringBag("Relation"); }
+         set { SetStringBag("Relation", value); }
       }
 
       /// <summary>
@@ -238,8 +248,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
 		public ImGearXMPLangAlt Rights
       {
-         get { return LangAltGet("Rights"); }
-         set { LangAltSet("Rights", value); }
+         get { return GetLangAlt("Rights"); }
+         set { SetLangAlt("Rights", value); }
       }
 
       /// <summary>
@@ -249,8 +259,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPString Source
       {
-         get { return StringGet("Source"); }
-         set { StringSet("Source", value); }
+         get { return GetString("Source"); }
+         set { SetString("Source", value); }
       }
 
       /// <summary>
@@ -261,8 +271,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 
       public ImGearXMPBag<ImGearXMPString> Subject
       {
-         get { return StringBagGet("Subject"); }
-         set { StringBagSet("Subject", value); }
+         get { return GetStringBag("Subject"); }
+         set { SetStringBag("Subject", value); }
       }
 
       /// <summary>
@@ -275,8 +285,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPLangAlt Title
       {
-         get { return LangAltGet("Title"); }
-         set { LangAltSet("Title", value); }
+         get { return GetLangAlt("Title"); }
+         set { SetLangAlt("Title", value); }
       }
 
       /// <summary>
@@ -286,8 +296,8 @@ namespace ImageGear.Formats.XMP.DublinCore
 		/// </summary>
       public ImGearXMPBag<ImGearXMPString> Type
       {
-         get { return StringBagGet("Type"); }
-         set { StringBagSet("Type", value); }
+         get { return GetStringBag("Type"); }
+         set { SetStringBag("Type", value); }
       }
       #endregion
    }

@@ -1,6 +1,5 @@
 using ImageGear.Core;
 using ImageGear.Formats.TIF;
-using ImageGear.Formats.XMP.IPTC;
 using ImageGear.Formats.XMP.DynamicMedia;
 using System;
 using System.Collections.Generic;
@@ -61,7 +60,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         /// <summary>
         /// Gets the name of the root node.
         /// </summary>
-        internal override string RootNodeName
+        internal override string SchemaNamespace
         {
             get
             {
@@ -72,7 +71,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         /// <summary>
         /// Gets the prefered prefix.
         /// </summary>
-        internal override string PreferedPrefix
+        internal override string SchemaPrefix
         {
             get
             {
@@ -85,17 +84,17 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             // parentMetadataTree must not be null. The block is located among the parent's
             // children by the root name alone.
-            ImGearMetadataTree metadataTree = parentMetadataTree.Children.FindTree(_root);
+            ImGearMetadataTree metadataTree = parentMetadataTree.Children.LookUpTree(_root);
             if (metadataTree != null)
             {
                 // A tree may already carry a context of another type. It is replaced with a
                 // wrapper of this class, so the cast below never yields null and later calls reuse
                 // the same wrapper.
-                if (metadataTree.Context == null || !(metadataTree.Context is ImGearDynamicMediaXMPMetadata))
+                if (metadataTree.T == null || !(metadataTree.T is ImGearDynamicMediaXMPMetadata))
                 {
-                    metadataTree.Context = new ImGearDynamicMediaXMPMetadata(metadataTree);
+                    metadataTree.T = new ImGearDynamicMediaXMPMetadata(metadataTree);
                 }
-                return metadataTree.Context as ImGearDynamicMediaXMPMetadata;
+                return metadataTree.T as ImGearDynamicMediaXMPMetadata;
             }
             // Null means the parent holds no block with this root name.
             return null;
@@ -105,16 +104,16 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             // Checked before anything is removed, so a tree with the wrong root name throws and
             // leaves the parent's existing block in place.
-            if (metadata != null && metadata.MetadataTree.Name != _root)
+            if (metadata != null && metadata.Node.Name != _root)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, ImGearXMPErrors.InvalidRootName);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, ImGearXMPErrors.InvalidRootName);
             }
             // The existing block is removed first, so the added tree replaces it instead of
             // sitting beside it. With metadata null the call only removes the block.
             parentMetadataTree.Children.Remove(_root);
             if (metadata != null)
             {
-                parentMetadataTree.Children.Add(metadata.MetadataTree);
+                parentMetadataTree.Children.Add(metadata.Node);
             }
         }
 
@@ -125,14 +124,14 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         /// </summary>
         internal ImGearXMPProjectLink GetProjectRefAttribute(string attrName)
         {
-            string attr = GetNsPrefix(_root);
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            ImGearKeyValuePair[] array = GetNode(attr, attrName, text);
+            ImGearXMPKeyValue[] array = GetStructureFields(attr, attrName, text);
             if (array != null)
             {
                 return new ImGearXMPProjectLink(array);
@@ -143,17 +142,17 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         internal void SetProjectRefAttribute(string attrName, ImGearXMPProjectLink value)
         {
             // A null value becomes a null array for SetNode, and no structure tree is built.
-            ImGearKeyValuePair[] value2 = (value == null) ? null : value.MetadataTree();
-            string attr = GetNsPrefix(_root);
+            ImGearXMPKeyValue[] value2 = (value == null) ? null : value.GetKeyValues();
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
             // _root is passed as the namespace that the prefix in text belongs to, so prefix and
             // namespace stay paired when the node is written.
-            SetNode(attr, attrName, text, _root, value2);
+            SetStructureFields(attr, attrName, text, _root, value2);
         }
 
         /// <summary>
@@ -162,14 +161,14 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         /// </summary>
         internal ImGearXMPTime GetTimeAttibute(string attrName)
         {
-            string attr = GetNsPrefix(_root);
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            ImGearKeyValuePair[] array = GetNode(attr, attrName, text);
+            ImGearXMPKeyValue[] array = GetStructureFields(attr, attrName, text);
             if (array != null)
             {
                 return new ImGearXMPTime(array);
@@ -179,27 +178,27 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 
         internal void SetTimeAttribute(string attrName, ImGearXMPTime value)
         {
-            ImGearKeyValuePair[] value2 = (value == null) ? null : value.MetadataTree();
-            string attr = GetNsPrefix(_root);
+            ImGearXMPKeyValue[] value2 = (value == null) ? null : value.GetKeyValues();
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            SetNode(attr, attrName, text, _root, value2);
+            SetStructureFields(attr, attrName, text, _root, value2);
         }
 
         internal ImGearXMPTimeScaleStretch GetTimeScaleAttibute(string attrName)
         {
-            string attr = GetNsPrefix(_root);
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            ImGearKeyValuePair[] array = GetNode(attr, attrName, text);
+            ImGearXMPKeyValue[] array = GetStructureFields(attr, attrName, text);
             if (array != null)
             {
                 return new ImGearXMPTimeScaleStretch(array);
@@ -209,27 +208,27 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 
         internal void SetTimeScaleAttribute(string attrName, ImGearXMPTimeScaleStretch value)
         {
-            ImGearKeyValuePair[] value2 = (value == null) ? null : value.MetadataTree();
-            string attr = GetNsPrefix(_root);
+            ImGearXMPKeyValue[] value2 = (value == null) ? null : value.GetKeyValues();
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            SetNode(attr, attrName, text, _root, value2);
+            SetStructureFields(attr, attrName, text, _root, value2);
         }
 
         internal ImGearXMPBeatSpliceStretch GetBeatSpliceAttibute(string attrName)
         {
-            string attr = GetNsPrefix(_root);
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            ImGearKeyValuePair[] array = GetNode(attr, attrName, text);
+            ImGearXMPKeyValue[] array = GetStructureFields(attr, attrName, text);
             if (array != null)
             {
                 return new ImGearXMPBeatSpliceStretch(array);
@@ -239,15 +238,15 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 
         internal void SetBeatSpliceAttribute(string attrName, ImGearXMPBeatSpliceStretch value)
         {
-            ImGearKeyValuePair[] value2 = (value == null) ? null : value.MetadataTree();
-            string attr = GetNsPrefix(_root);
+            ImGearXMPKeyValue[] value2 = (value == null) ? null : value.GetKeyValues();
+            string attr = GetNamespacePrefixValue(_root);
             string arg = _root;
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = _preferedPrefix;
             }
-            SetNode(attr, attrName, text, _root, value2);
+            SetStructureFields(attr, attrName, text, _root, value2);
         }
 
         /// <summary>
@@ -258,7 +257,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         /// </summary>
         internal ImGearXMPColorant GetColorantAttibute(string attrName)
         {
-            string attr = GetNsPrefix(_root);
+            string attr = GetNamespacePrefixValue(_root);
             string arg = ImGearEncoding.ASCII.Decode(new byte[]
 			{
 				49,
@@ -266,7 +265,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 			});
             // The fallback below only applies when the document has no prefix for the namespace
             // decoded just above. The two byte arrays belong together and must change together.
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = ImGearEncoding.ASCII.Decode(new byte[]
@@ -275,7 +274,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 					5
 				});
             }
-            ImGearKeyValuePair[] array = GetNode(attr, attrName, text);
+            ImGearXMPKeyValue[] array = GetStructureFields(attr, attrName, text);
             if (array != null)
             {
                 return new ImGearXMPColorant(array);
@@ -286,14 +285,14 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         internal void SetColorantAttribute(string attrName, ImGearXMPColorant value)
         {
             // A null value becomes a null array for SetNode, and no structure tree is built.
-            ImGearKeyValuePair[] value2 = (value == null) ? null : value.MetadataTree();
-            string attr = GetNsPrefix(_root);
+            ImGearXMPKeyValue[] value2 = (value == null) ? null : value.GetKeyValues();
+            string attr = GetNamespacePrefixValue(_root);
             string arg = ImGearEncoding.ASCII.Decode(new byte[]
 			{
 				49,
 				3
 			});
-            string text = GetNsPrefix(arg);
+            string text = GetNamespacePrefixValue(arg);
             if (text == null)
             {
                 text = ImGearEncoding.ASCII.Decode(new byte[]
@@ -305,7 +304,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             // The namespace given to SetNode here is the colorant namespace, not _root, which
             // matches the prefix chosen above. Changing one without the other would tie the field
             // prefix to the wrong namespace.
-            SetNode(attr, attrName, text, ImGearEncoding.ASCII.Decode(new byte[]
+            SetStructureFields(attr, attrName, text, ImGearEncoding.ASCII.Decode(new byte[]
 			{
 				49,
 				3
@@ -360,7 +359,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					159,
 					208,
@@ -380,7 +379,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					159,
 					208,
@@ -407,7 +406,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					151,
 					204,
@@ -425,7 +424,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					151,
 					204,
@@ -450,7 +449,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					159,
 					236,
@@ -475,7 +474,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					159,
 					236,
@@ -507,7 +506,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					169,
 					238,
@@ -537,7 +536,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					169,
 					238,
@@ -574,7 +573,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -598,7 +597,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -631,7 +630,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             {
                 // Dimensions and rationals go through base helpers with their own value types;
                 // only the property name is supplied here.
-                return GetDimensionsAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetDimensions(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -653,7 +652,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetDimensionsAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetDimensions(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -682,7 +681,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetRational(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -712,7 +711,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetRational(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -749,7 +748,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -773,7 +772,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -804,7 +803,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -832,7 +831,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -867,7 +866,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -901,7 +900,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1027,7 +1026,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetBooleanSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetBoolean(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1066,7 +1065,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetBooleanSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetBoolean(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1112,7 +1111,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1138,7 +1137,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1171,7 +1170,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1199,7 +1198,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -1234,7 +1233,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					35,
 					49,
@@ -1248,7 +1247,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					35,
 					49,
@@ -1271,7 +1270,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             {
                 // Integer, real and boolean properties differ only in the base helper used; the
                 // name bytes must match between getter and setter.
-                return GetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetInteger(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1293,7 +1292,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetInteger(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1322,7 +1321,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1352,7 +1351,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1389,7 +1388,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1417,7 +1416,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1452,7 +1451,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1484,7 +1483,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -1523,7 +1522,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					99,
 					40,
@@ -1549,7 +1548,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					99,
 					40,
@@ -1582,7 +1581,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetRational(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					95,
 					45,
@@ -1600,7 +1599,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetRational(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					95,
 					45,
@@ -1625,7 +1624,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					92,
 					57,
@@ -1640,7 +1639,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					92,
 					57,
@@ -1662,7 +1661,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					64,
 					57,
@@ -1683,7 +1682,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					64,
 					57,
@@ -1746,7 +1745,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					46,
 					47,
@@ -1757,7 +1756,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					46,
 					47,
@@ -1775,7 +1774,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					40,
 					57,
@@ -1788,7 +1787,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					40,
 					57,
@@ -1808,7 +1807,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					40,
 					57,
@@ -1823,7 +1822,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					40,
 					57,
@@ -1845,7 +1844,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					40,
 					57,
@@ -1862,7 +1861,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					40,
 					57,
@@ -1886,7 +1885,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					104,
 					37,
@@ -1901,7 +1900,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					104,
 					37,
@@ -1925,7 +1924,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             {
                 // The sequence getter needs only the name and namespace, while the setter also
                 // takes a prefix. The same name bytes must appear in both accessors.
-                return GetSequenceSimpleValuesAttribute<ImGearXMPMarker>(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetStructureSeq<ImGearXMPMarker>(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					119,
 					44,
@@ -1941,7 +1940,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             {
                 // This setter passes _preferedPrefix as is, rather than a prefix looked up in the
                 // document as the structure setters do.
-                SetSequenceSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetStructureSeq(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					119,
 					44,
@@ -1962,7 +1961,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetBagSimpleValuesAttribute<ImGearXMPMedia>(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetStructureBag<ImGearXMPMedia>(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					132,
 					61,
@@ -1984,7 +1983,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             {
                 // Like Markers, this uses the fixed preferred prefix together with the _root
                 // namespace.
-                SetBagSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetStructureBag(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					132,
 					61,
@@ -2011,7 +2010,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -2031,7 +2030,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					39,
 					56,
@@ -2058,7 +2057,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -2079,7 +2078,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					73,
 					34,
@@ -2107,7 +2106,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					107,
 					57,
@@ -2128,7 +2127,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					107,
 					57,
@@ -2156,7 +2155,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					69,
 					42,
@@ -2169,7 +2168,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					69,
 					42,
@@ -2189,7 +2188,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					69,
 					42,
@@ -2206,7 +2205,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					69,
 					42,
@@ -2230,7 +2229,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetInteger(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					93,
 					62,
@@ -2249,7 +2248,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetInteger(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					93,
 					62,
@@ -2275,7 +2274,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					111,
 					35,
@@ -2287,7 +2286,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					111,
 					35,
@@ -2306,7 +2305,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					58,
 					42,
@@ -2321,7 +2320,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					58,
 					42,
@@ -2343,7 +2342,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					105,
 					57,
@@ -2357,7 +2356,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetDate(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					105,
 					57,
@@ -2378,7 +2377,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					67,
 					46,
@@ -2392,7 +2391,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					67,
 					46,
@@ -2413,7 +2412,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					47,
 					55,
@@ -2427,7 +2426,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					47,
 					55,
@@ -2448,7 +2447,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetRealSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetReal(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					92,
 					40,
@@ -2460,7 +2459,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetRealSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetReal(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					92,
 					40,
@@ -2479,7 +2478,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					45,
 					40,
@@ -2495,7 +2494,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					45,
 					40,
@@ -2635,7 +2634,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetBooleanSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetBoolean(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					50,
 					42,
@@ -2645,7 +2644,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetBooleanSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetBoolean(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					50,
 					42,
@@ -2662,7 +2661,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetRealSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetReal(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					95,
 					42,
@@ -2682,7 +2681,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetRealSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetReal(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					95,
 					42,
@@ -2709,7 +2708,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					108,
 					54,
@@ -2718,7 +2717,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					108,
 					54,
@@ -2734,7 +2733,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					142,
 					59,
@@ -2749,7 +2748,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					142,
 					59,
@@ -2861,7 +2860,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         {
             get
             {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					131,
 					40,
@@ -2876,7 +2875,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
             set
             {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
+                SetString(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					131,
 					40,
@@ -2889,2011 +2888,6 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 					37
 				}), value);
             }
-        }
-    }
-}
-namespace ImageGear.Formats.XMP.TIFF
-{
-    /// <summary>
-    /// This class holds the functionality for retrieving and modifying XMP TIFF metadata.
-    /// </summary>
-    public class ImGearTIFFXMPMetadata : ImGearXMPFormatMetadata
-    {
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ImGearTIFFXMPMetadata"/> class.
-        /// </summary>
-        /// <param name="metadataTree">Parent metadata object.</param>
-        internal ImGearTIFFXMPMetadata(ImGearMetadataTree metadataTree) : base(metadataTree) { }
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ImGearTIFFXMPMetadata"/> class.
-        /// </summary>
-        public ImGearTIFFXMPMetadata() { }
-
-        /// <summary>
-        /// Used both as the child node name and as the namespace. SetToMetadataTree removes
-        /// whatever child carries this name, so it must not collide with another block's root name.
-        /// </summary>
-        private static string _root = ImGearEncoding.ASCII.Decode(new byte[]
-		{
-			36,
-			47,
-			35,
-			48,
-			33,
-			60,
-			101,
-			59,
-			45,
-			51,
-			38,
-			47,
-			39,
-			59,
-			46,
-			42,
-			39,
-			55
-		});
-
-        /// <summary>
-        /// Returned through PreferedPrefix for use by the base class.
-        /// </summary>
-        private static string _preferedPrefix = ImGearEncoding.ASCII.Decode(new byte[]
-		{
-			106,
-			10
-		});
-
-        /// <summary>
-        /// Gets the name of the root node.
-        /// </summary>
-        internal override string RootNodeName
-        {
-            get
-            {
-                return _root;
-            }
-        }
-
-        /// <summary>
-        /// Gets the prefered prefix.
-        /// </summary>
-        internal override string PreferedPrefix
-        {
-            get
-            {
-                return _preferedPrefix;
-            }
-        }
-
-
-        internal static ImGearTIFFXMPMetadata GetFromMetadataTree(ImGearMetadataTree parentMetadataTree)
-        {
-            // parentMetadataTree must not be null. The block is located among the parent's
-            // children by the root name alone.
-            ImGearMetadataTree metadataTree = parentMetadataTree.Children.FindTree(_root);
-            if (metadataTree != null)
-            {
-                // A context of another type is replaced with a wrapper of this class, so the cast
-                // below never yields null and repeated calls reuse the same wrapper.
-                if (metadataTree.Context == null || !(metadataTree.Context is ImGearTIFFXMPMetadata))
-                {
-                    metadataTree.Context = new ImGearTIFFXMPMetadata(metadataTree);
-                }
-                return metadataTree.Context as ImGearTIFFXMPMetadata;
-            }
-            // Null means the parent holds no block with this root name.
-            return null;
-        }
-
-        internal static void SetToMetadataTree(ImGearMetadataTree parentMetadataTree, ImGearTIFFXMPMetadata metadata)
-        {
-            // Checked before removal, so a tree with the wrong root name throws and the parent's
-            // existing block survives.
-            if (metadata != null && metadata.MetadataTree.Name != _root)
-            {
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidArgument, ImGearXMPErrors.InvalidRootName);
-            }
-            // Removal comes first so the added tree replaces the old block. Passing null for
-            // metadata only removes it.
-            parentMetadataTree.Children.Remove(_root);
-            if (metadata != null)
-            {
-                parentMetadataTree.Children.Add(metadata.MetadataTree);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:ImageWidth" property.
-        /// </summary>
-        public ImGearXMPInteger ImageWidth
-        {
-            get
-            {
-                return GetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					36,
-					51,
-					39,
-					38,
-					46
-				}));
-            }
-            set
-            {
-                SetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					36,
-					51,
-					39,
-					38,
-					46
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:ImageLength" property.
-        /// </summary>
-        public ImGearXMPInteger ImageLength
-        {
-            get
-            {
-                return GetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					41,
-					44,
-					49,
-					59,
-					40,
-					38
-				}));
-            }
-            set
-            {
-                SetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					41,
-					44,
-					49,
-					59,
-					40,
-					38
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:BitsPerSample" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPInteger> BitsPerSample
-        {
-            get
-            {
-                // The whole integer sequence is read at once; the matching setter replaces it as a
-                // unit.
-                return GetSequenceIntegerSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					57,
-					38,
-					37,
-					55,
-					46,
-					34,
-					62,
-					44
-				}));
-            }
-            set
-            {
-                SetSequenceIntegerSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					57,
-					38,
-					37,
-					55,
-					46,
-					34,
-					62,
-					44
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Compression" property.
-        /// </summary>
-        public ImGearXMPEnum<ImGearTIFFCompression> Compression
-        {
-            get
-            {
-                // Exposed through the enum wrapper typed by the TIFF enum rather than as a raw
-                // integer.
-                return GetEnumAttribute<ImGearTIFFCompression>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					34,
-					51,
-					44,
-					55,
-					37,
-					40,
-					38
-				}));
-            }
-            set
-            {
-                SetEnumAttribute<ImGearTIFFCompression>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					34,
-					51,
-					44,
-					55,
-					37,
-					40,
-					38
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:PhotometricInterpretation" property.
-        /// </summary>
-        public ImGearXMPEnum<ImGearTIFFPhotoInterpretation> PhotometricInterpretation
-        {
-            get
-            {
-                return GetEnumAttribute<ImGearTIFFPhotoInterpretation>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					91,
-					42,
-					55,
-					44,
-					61,
-					40,
-					36,
-					33,
-					59,
-					60,
-					55,
-					42,
-					33,
-					48,
-					37
-				}));
-            }
-            set
-            {
-                SetEnumAttribute<ImGearTIFFPhotoInterpretation>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					91,
-					42,
-					55,
-					44,
-					61,
-					40,
-					36,
-					33,
-					59,
-					60,
-					55,
-					42,
-					33,
-					48,
-					37
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Orientation" property.
-        /// </summary>
-        public ImGearXMPEnum<ImGearTIFFOrientation> Orientation
-        {
-            get
-            {
-                return GetEnumAttribute<ImGearTIFFOrientation>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					43,
-					41,
-					44,
-					51,
-					38,
-					42,
-					59,
-					37,
-					40
-				}));
-            }
-            set
-            {
-                SetEnumAttribute<ImGearTIFFOrientation>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					43,
-					41,
-					44,
-					51,
-					38,
-					42,
-					59,
-					37,
-					40
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:SamplesPerPixel" property.
-        /// </summary>
-        public ImGearXMPInteger SamplesPerPixel
-        {
-            get
-            {
-                return GetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					56,
-					33,
-					46,
-					34,
-					48,
-					44,
-					116,
-					39,
-					38,
-					39,
-					48,
-					40
-				}));
-            }
-            set
-            {
-                SetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					56,
-					33,
-					46,
-					34,
-					48,
-					44,
-					116,
-					39,
-					38,
-					39,
-					48,
-					40
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:PlanarConfiguration" property.
-        /// </summary>
-        public ImGearXMPEnum<ImGearTIFFPlanarConfig> PlanarConfiguration
-        {
-            get
-            {
-                return GetEnumAttribute<ImGearTIFFPlanarConfig>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					91,
-					33,
-					48,
-					39,
-					36,
-					49,
-					42,
-					37,
-					41,
-					34,
-					43,
-					48,
-					33,
-					43,
-					48,
-					44,
-					33,
-					49
-				}));
-            }
-            set
-            {
-                SetEnumAttribute<ImGearTIFFPlanarConfig>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					91,
-					33,
-					48,
-					39,
-					36,
-					49,
-					42,
-					37,
-					41,
-					34,
-					43,
-					48,
-					33,
-					43,
-					48,
-					44,
-					33,
-					49
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:YCbCrSubSampling" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPInteger> YCbCrSubSampling
-        {
-            get
-            {
-                return GetSequenceIntegerSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					69,
-					46,
-					130,
-					36,
-					39,
-					38,
-					36,
-					57,
-					61,
-					36,
-					34,
-					57,
-					42,
-					33,
-					48,
-					45,
-					38,
-					39,
-					36
-				}));
-            }
-            set
-            {
-                SetSequenceIntegerSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					69,
-					46,
-					130,
-					36,
-					39,
-					38,
-					36,
-					57,
-					61,
-					36,
-					34,
-					57,
-					42,
-					33,
-					48,
-					45,
-					38,
-					39,
-					36
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:YCbCrPositioning" property.
-        /// </summary>
-        public ImGearXMPInteger YCbCrPositioning
-        {
-            get
-            {
-                return GetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					69,
-					46,
-					130,
-					36,
-					39,
-					38,
-					36,
-					57,
-					61,
-					36,
-					34,
-					57,
-					42,
-					33,
-					48,
-					37
-				}));
-            }
-            set
-            {
-                SetIntegerSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					69,
-					46,
-					130,
-					36,
-					39,
-					38,
-					36,
-					57,
-					61,
-					36,
-					34,
-					57,
-					42,
-					33,
-					48,
-					37
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:XResolution" property.
-        /// </summary>
-        public ImGearXMPRational XResolution
-        {
-            get
-            {
-                return GetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					122,
-					39,
-					57,
-					39,
-					63,
-					55,
-					46,
-					34,
-					62,
-					44
-				}));
-            }
-            set
-            {
-                SetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					122,
-					39,
-					57,
-					39,
-					63,
-					55,
-					46,
-					34,
-					62,
-					44
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:YResolution" property.
-        /// </summary>
-        public ImGearXMPRational YResolution
-        {
-            get
-            {
-                return GetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					123,
-					39,
-					57,
-					39,
-					63,
-					55,
-					46,
-					34,
-					62,
-					44
-				}));
-            }
-            set
-            {
-                SetRationalAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					123,
-					39,
-					57,
-					39,
-					63,
-					55,
-					46,
-					34,
-					62,
-					44
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:ResolutionUnit" property.
-        /// </summary>
-        public ImGearXMPEnum<ImGearTIFFResolutionUnit> ResolutionUnit
-        {
-            get
-            {
-                return GetEnumAttribute<ImGearTIFFResolutionUnit>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					48,
-					33,
-					33,
-					57,
-					36,
-					42,
-					38,
-					39,
-					63,
-					33,
-					48,
-					36
-				}));
-            }
-            set
-            {
-                SetEnumAttribute<ImGearTIFFResolutionUnit>(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					48,
-					33,
-					33,
-					57,
-					36,
-					42,
-					38,
-					39,
-					63,
-					33,
-					48,
-					36
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:TransferFunction" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPInteger> TransferFunction
-        {
-            get
-            {
-                return GetSequenceIntegerSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					33,
-					57,
-					33,
-					37,
-					47,
-					60,
-					55,
-					48,
-					57,
-					52,
-					42,
-					55
-				}));
-            }
-            set
-            {
-                SetSequenceIntegerSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					33,
-					57,
-					33,
-					37,
-					47,
-					60,
-					55,
-					48,
-					57,
-					52,
-					42,
-					55
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:WhitePoint" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPRational> WhitePoint
-        {
-            get
-            {
-                // A sequence of rationals, read and written as a whole by the rational sequence
-                // helpers.
-                return GetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					107,
-					37,
-					57,
-					33,
-					43,
-					52,
-					46
-				}));
-            }
-            set
-            {
-                SetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					107,
-					37,
-					57,
-					33,
-					43,
-					52,
-					46
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:PrimaryCromaticities" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPRational> PrimaryCromaticities
-        {
-            get
-            {
-                return GetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					75,
-					44,
-					51,
-					51,
-					38,
-					47,
-					45,
-					44,
-					41,
-					35,
-					59,
-					48,
-					41,
-					59
-				}));
-            }
-            set
-            {
-                SetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					75,
-					44,
-					51,
-					51,
-					38,
-					47,
-					45,
-					44,
-					41,
-					35,
-					59,
-					48,
-					41,
-					59
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:YCbCrCoefficients" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPRational> YCbCrCoefficients
-        {
-            get
-            {
-                return GetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					69,
-					46,
-					130,
-					39,
-					58,
-					48,
-					51,
-					51,
-					51,
-					42,
-					57,
-					40,
-					39
-				}));
-            }
-            set
-            {
-                SetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					69,
-					46,
-					130,
-					39,
-					58,
-					48,
-					51,
-					51,
-					51,
-					42,
-					57,
-					40,
-					39
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:ReferenceBlackWhite" property.
-        /// </summary>
-        public ImGearXMPSeq<ImGearXMPRational> ReferenceBlackWhite
-        {
-            get
-            {
-                return GetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					57,
-					36,
-					37,
-					48,
-					44,
-					34,
-					130,
-					47,
-					42,
-					48,
-					117,
-					38,
-					49,
-					34,
-					39
-				}));
-            }
-            set
-            {
-                SetSequenceRationalSimpleValuesAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					57,
-					36,
-					37,
-					48,
-					44,
-					34,
-					130,
-					47,
-					42,
-					48,
-					117,
-					38,
-					49,
-					34,
-					39
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:DateTime" property.
-        /// </summary>
-        public ImGearXMPDate DateTime
-        {
-            get
-            {
-                return GetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					92,
-					57,
-					42,
-					105,
-					41,
-					36,
-					36,
-					36
-				}));
-            }
-            set
-            {
-                SetDateAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					92,
-					57,
-					42,
-					105,
-					41,
-					36,
-					36,
-					36
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:ImageDescription" property.
-        /// </summary>
-        public ImGearXMPLangAlt ImageDescription
-        {
-            get
-            {
-                // A language alternative holds several localized strings under one name and is
-                // handled by the LangAlt helpers, not the simple string ones.
-                return GetLangAltAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					19,
-					238,
-					187,
-					254,
-					184,
-					243,
-					180,
-					238,
-					182,
-					231,
-					191,
-					248,
-					185,
-					253,
-					172,
-					237,
-					161,
-					250
-				}));
-            }
-            set
-            {
-                SetLangAltAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					19,
-					238,
-					187,
-					254,
-					184,
-					243,
-					180,
-					238,
-					182,
-					231,
-					191,
-					248,
-					185,
-					253,
-					172,
-					237,
-					161,
-					250
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Make" property.
-        /// </summary>
-        public ImGearXMPString Make
-        {
-            get
-            {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					91,
-					44,
-					41,
-					37
-				}));
-            }
-            set
-            {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					91,
-					44,
-					41,
-					37
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Model" property.
-        /// </summary>
-        public ImGearXMPString Model
-        {
-            get
-            {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					66,
-					39,
-					42,
-					52
-				}));
-            }
-            set
-            {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					66,
-					39,
-					42,
-					52
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Software" property.
-        /// </summary>
-        public ImGearXMPString Software
-        {
-            get
-            {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					55,
-					33,
-					38,
-					38,
-					53,
-					36,
-					43,
-					44
-				}));
-            }
-            set
-            {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					55,
-					33,
-					38,
-					38,
-					53,
-					36,
-					43,
-					44
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Artist" property.
-        /// </summary>
-        public ImGearXMPString Artist
-        {
-            get
-            {
-                return GetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					34,
-					40,
-					34,
-					49,
-					37
-				}));
-            }
-            set
-            {
-                SetSimpleAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					34,
-					40,
-					34,
-					49,
-					37
-				}), value);
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "tiff:Copyright" property.
-        /// </summary>
-        public ImGearXMPLangAlt Copyright
-        {
-            get
-            {
-                return GetLangAltAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					19,
-					240,
-					169,
-					223,
-					171,
-					245,
-					167,
-					245,
-					166,
-					240
-				}));
-            }
-            set
-            {
-                SetLangAltAttribute(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					49,
-					33,
-					46,
-					36,
-					120,
-					19,
-					240,
-					169,
-					223,
-					171,
-					245,
-					167,
-					245,
-					166,
-					240
-				}), value);
-            }
-        }
-    }
-}
-namespace ImageGear.Formats.XMP.IPTC
-{
-    /// <summary>
-    /// This class represents the "Iptc4xmpCore:CreatorContactInfo" structure.
-    /// </summary>
-    public class ImGearXMPContactInfo : ImGearXMPStructure
-    {
-        internal const string _uri = "http://iptc.org/std/Iptc4xmpCore/1.0/xmlns/";
-
-        internal const string _preferredPrefix = "Iptc4xmpCore";
-
-        /// <summary>
-        /// Static, so it is shared by every instance. It stays null until the first entry with a
-        /// non-null key is processed.
-        /// </summary>
-        private static Dictionary<string, int> _propertyIndices;
-
-        private ImGearXMPString _ciAdrCity;
-
-        private ImGearXMPString _ciAdrCtry;
-
-        private ImGearXMPString _ciAdrExtadr;
-
-        private ImGearXMPString _ciAdrPcode;
-
-        private ImGearXMPString _ciAdrRegion;
-
-        private ImGearXMPString _ciEmailWork;
-
-        private ImGearXMPString _ciTelWork;
-
-        private ImGearXMPString _ciURLWork;
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ImGearXMPContactInfo"/> class.
-        /// </summary>
-        public ImGearXMPContactInfo() { }
-
-        /// <summary>
-        /// The key/value children are handed to the base structure.
-        /// </summary>
-        internal ImGearXMPContactInfo(ImGearKeyValuePair[] children) : base(children) { }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiAdrCity" property.
-        /// </summary>
-        public ImGearXMPString CiAdrCity
-        {
-            get
-            {
-                return _ciAdrCity;
-            }
-            set
-            {
-                _ciAdrCity = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiAdrCtry" property.
-        /// </summary>
-        public ImGearXMPString CiAdrCtry
-        {
-            get
-            {
-                return _ciAdrCtry;
-            }
-            set
-            {
-                _ciAdrCtry = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiAdrExtadr" property.
-        /// </summary>
-        public ImGearXMPString CiAdrExtadr
-        {
-            get
-            {
-                return _ciAdrExtadr;
-            }
-            set
-            {
-                _ciAdrExtadr = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiAdrPcode" property.
-        /// </summary>
-        public ImGearXMPString CiAdrPcode
-        {
-            get
-            {
-                return _ciAdrPcode;
-            }
-            set
-            {
-                _ciAdrPcode = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiAdrRegion" property.
-        /// </summary>
-        public ImGearXMPString CiAdrRegion
-        {
-            get
-            {
-                return _ciAdrRegion;
-            }
-            set
-            {
-                _ciAdrRegion = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiEmailWork" property.
-        /// </summary>
-        public ImGearXMPString CiEmailWork
-        {
-            get
-            {
-                return _ciEmailWork;
-            }
-            set
-            {
-                _ciEmailWork = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiTelWork" property.
-        /// </summary>
-        public ImGearXMPString CiTelWork
-        {
-            get
-            {
-                return _ciTelWork;
-            }
-            set
-            {
-                _ciTelWork = value;
-            }
-        }
-
-        /// <summary>
-        /// Gets or sets the "Iptc4xmpCore:CiURLWork" property.
-        /// </summary>
-        public ImGearXMPString CiURLWork
-        {
-            get
-            {
-                return _ciURLWork;
-            }
-            set
-            {
-                _ciURLWork = value;
-            }
-        }
-
-        /// <summary>
-        /// A plain string value carries no fields for this structure, so nothing is set.
-        /// </summary>
-        internal override void PopulateProperties(string value) { }
-
-        /// <summary>
-        /// A null list throws in the foreach. Entries with a null key are skipped and unknown keys
-        /// are ignored. When a key appears twice, the later entry wins. Fields with no matching
-        /// entry keep their earlier values, so this does not reset the structure.
-        /// </summary>
-        internal override void PopulateProperties(ImGearKeyValuePair[] list)
-        {
-            foreach (ImGearKeyValuePair keyValuePair in list)
-            {
-                string text = keyValuePair.Key;
-                if (text != null)
-                {
-                    // The map is filled in a local and stored only once complete, so this field
-                    // never holds a half-built map. The numbers 0 to 7 are the switch cases below
-                    // and must stay in step with them.
-                    if (_propertyIndices == null)
-                    {
-                        // Capacity 8 matches the eight keys added.
-                        Dictionary<string, int> indices = new Dictionary<string, int>(8);
-                        // These key bytes must equal the ones MetadataTree writes for the same
-                        // field, or a written structure will not read back.
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							40,
-							34,
-							57,
-							36,
-							34,
-							60,
-							106
-						}), 0);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							40,
-							34,
-							57,
-							36,
-							34,
-							60,
-							118
-						}), 1);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							40,
-							34,
-							57,
-							36,
-							34,
-							60,
-							111,
-							116
-						}), 2);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							40,
-							34,
-							57,
-							36,
-							34,
-							60,
-							111,
-							119
-						}), 3);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							40,
-							34,
-							57,
-							36,
-							34,
-							60,
-							119,
-							34,
-							51,
-							42,
-							55
-						}), 4);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							37,
-							33,
-							60,
-							119,
-							34,
-							51,
-							42,
-							55
-						}), 5);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							37,
-							37,
-							59,
-							118,
-							55
-						}), 6);
-                        indices.Add(ImGearEncoding.ASCII.Decode(new byte[]
-						{
-							121,
-							44,
-							36,
-							42,
-							48,
-							35,
-							63,
-							63,
-							119,
-							34,
-							51,
-							42,
-							55
-						}), 7);
-                        _propertyIndices = indices;
-                    }
-                    int num;
-                    // Lookup uses the default string comparer, so keys must match exactly,
-                    // including case.
-                    if (_propertyIndices.TryGetValue(text, out num))
-                    {
-                        switch (num)
-                        {
-                        case 0:
-                            _ciAdrCity = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 1:
-                            _ciAdrCtry = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 2:
-                            _ciAdrExtadr = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 3:
-                            _ciAdrPcode = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 4:
-                            _ciAdrRegion = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 5:
-                            _ciEmailWork = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 6:
-                            _ciTelWork = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        case 7:
-                            _ciURLWork = ImGearXMPString.GetFromKeyValue(keyValuePair.Value);
-                            break;
-                        }
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        /// Emits one pair per non-null field in declaration order, with each value written as text
-        /// through ToString. The keys must match those in PopulateProperties.
-        /// </summary>
-        internal override ImGearKeyValuePair[] MetadataTree()
-        {
-            List<ImGearKeyValuePair> list = new List<ImGearKeyValuePair>();
-            if (_ciAdrCity != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					40,
-					34,
-					57,
-					36,
-					34,
-					60,
-					106
-				}), _ciAdrCity.Value.ToString()));
-            }
-            if (_ciAdrCtry != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					40,
-					34,
-					57,
-					36,
-					34,
-					60,
-					118
-				}), _ciAdrCtry.Value.ToString()));
-            }
-            if (_ciAdrExtadr != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					40,
-					34,
-					57,
-					36,
-					34,
-					60,
-					111,
-					116
-				}), _ciAdrExtadr.Value.ToString()));
-            }
-            if (_ciAdrPcode != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					40,
-					34,
-					57,
-					36,
-					34,
-					60,
-					111,
-					119
-				}), _ciAdrPcode.Value.ToString()));
-            }
-            if (_ciAdrRegion != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					40,
-					34,
-					57,
-					36,
-					34,
-					60,
-					119,
-					34,
-					51,
-					42,
-					55
-				}), _ciAdrRegion.Value.ToString()));
-            }
-            if (_ciEmailWork != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					33,
-					60,
-					119,
-					34,
-					51,
-					42,
-					55
-				}), _ciEmailWork.Value.ToString()));
-            }
-            if (_ciTelWork != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					37,
-					37,
-					59,
-					118,
-					55
-				}), _ciTelWork.Value.ToString()));
-            }
-            if (_ciURLWork != null)
-            {
-                list.Add(new ImGearKeyValuePair(ImGearEncoding.ASCII.Decode(new byte[]
-				{
-					121,
-					44,
-					36,
-					42,
-					48,
-					35,
-					63,
-					63,
-					119,
-					34,
-					51,
-					42,
-					55
-				}), _ciURLWork.Value.ToString()));
-            }
-            // An all-null structure yields null instead of an empty array, which matches how the
-            // Set*Attribute helpers pass null for a null value.
-            if (list.Count > 0)
-            {
-                return list.ToArray();
-            }
-            return null;
         }
     }
 }

@@ -7,7 +7,7 @@ using A;
 namespace ImageGear.Formats.XMP.DynamicMedia
 {
     /// <summary>
-    /// Structures in this file convert to and from name/value pairs; SD reads pairs and TD writes
+    /// Structures in this file convert to and from name/value pairs; SetKeyValues reads pairs and GetKeyValues writes
     /// them, using the same key names so a round trip keeps each field.
     /// </summary>
     public class ImGearXMPProjectLink : ImGearXMPStructure
@@ -21,7 +21,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPProjectLink()
         { }
 
-        internal ImGearXMPProjectLink(HUD[] pairs)
+        internal ImGearXMPProjectLink(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -37,27 +37,27 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { path = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement Project Link as string */ }
 
         /// <summary>
         /// Unknown keys are skipped. For a duplicate key the last pair wins, since each match
         /// overwrites the field.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {
                     case "type":
                         {
-                            type = new ImGearXMPString(pairs[i].B);
+                            type = new ImGearXMPString(pairs[i].Value);
                             break;
                         }
                     case "path":
                         {
-                            path = new ImGearXMPString(pairs[i].B);
+                            path = new ImGearXMPString(pairs[i].Value);
                             break;
                         }
                     default:
@@ -66,12 +66,12 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
         }
 
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
-            if (type != null) { list.Add(new HUD("type", type.Value)); }
-            if (path != null) { list.Add(new HUD("path", path.Value)); }
+            if (type != null) { list.Add(new ImGearXMPKeyValue("type", type.Value)); }
+            if (path != null) { list.Add(new ImGearXMPKeyValue("path", path.Value)); }
 
             // Null rather than an empty array when no field is set, so callers must check for
             // null.
@@ -90,7 +90,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPTime()
         { }
 
-        internal ImGearXMPTime(HUD[] pairs)
+        internal ImGearXMPTime(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -106,7 +106,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { timeScale = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement Time as string */ }
 
         internal static ImGearXMPTime UD(String text)
@@ -118,22 +118,22 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         /// A "value" that isn't a whole number makes Int32.Parse throw, for example "abc", or
         /// "3000000000", which is above Int32.MaxValue.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {
                     case "value":
                         {
-                            this.timeValue = new ImGearXMPInteger(Int32.Parse(pairs[i].B));
+                            this.timeValue = new ImGearXMPInteger(Int32.Parse(pairs[i].Value));
                             break;
                         }
                     case "scale":
                         {
                             // Scale is parsed from its text form through
                             // ImGearRationalInt.FromString.
-                            this.timeScale = new ImGearXMPRational(ImGearRationalInt.FromString(pairs[i].B));
+                            this.timeScale = new ImGearXMPRational(ImGearRationalInt.FromString(pairs[i].Value));
                             break;
                         }
                     default:
@@ -142,14 +142,14 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
         }
 
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
-            // Written back as text so that SD can parse it again; for example a value of 100
+            // Written back as text so that SetKeyValues can parse it again; for example a value of 100
             // becomes "100".
-            if (timeValue != null) { list.Add(new HUD("value", timeValue.Value.ToString())); }
-            if (timeScale != null) { list.Add(new HUD("scale", timeScale.Value.ToString())); }
+            if (timeValue != null) { list.Add(new ImGearXMPKeyValue("value", timeValue.Value.ToString())); }
+            if (timeScale != null) { list.Add(new ImGearXMPKeyValue("scale", timeScale.Value.ToString())); }
 
             return (list.Count > 0) ? list.ToArray() : null;
         }
@@ -167,7 +167,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPTimecode()
         { }
 
-        internal ImGearXMPTimecode(HUD[] pairs)
+        internal ImGearXMPTimecode(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -183,26 +183,26 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { timeFormat = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement Timecode as string */ }
 
         /// <summary>
         /// Both fields are kept as plain strings, so no pair here can fail to parse.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {
                     case "timeValue":
                         {
-                            this.timeValue = new ImGearXMPString(pairs[i].B);
+                            this.timeValue = new ImGearXMPString(pairs[i].Value);
                             break;
                         }
                     case "timeFormat":
                         {
-                            this.timeFormat = new ImGearXMPString(pairs[i].B);
+                            this.timeFormat = new ImGearXMPString(pairs[i].Value);
                             break;
                         }
                     default:
@@ -211,12 +211,12 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             }
         }
 
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
-            if (timeValue != null) { list.Add(new HUD("timeValue", timeValue.Value)); }
-            if (timeFormat != null) { list.Add(new HUD("timeFormat", timeFormat.Value)); }
+            if (timeValue != null) { list.Add(new ImGearXMPKeyValue("timeValue", timeValue.Value)); }
+            if (timeFormat != null) { list.Add(new ImGearXMPKeyValue("timeFormat", timeFormat.Value)); }
 
             return (list.Count > 0) ? list.ToArray() : null;
         }
@@ -238,7 +238,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPMarker()
         { }
 
-        internal ImGearXMPMarker(HUD[] pairs)
+        internal ImGearXMPMarker(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -284,52 +284,52 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { type = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement Marker as string */ }
 
         /// <summary>
         /// Time fields go through ImGearXMPTime.UD, which returns null for every input, so
         /// startTime and duration stay null after reading.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {                    
                     case "startTime":
-                        startTime = ImGearXMPTime.UD(pairs[i].B); break;
+                        startTime = ImGearXMPTime.UD(pairs[i].Value); break;
                     case "duration":
-                        duration = ImGearXMPTime.UD(pairs[i].B); break;
+                        duration = ImGearXMPTime.UD(pairs[i].Value); break;
                     case "comment":
-                        comment = ImGearXMPString.UD(pairs[i].B); break;
+                        comment = ImGearXMPString.Parse(pairs[i].Value); break;
                     case "name":
-                        name = ImGearXMPString.UD(pairs[i].B); break;
+                        name = ImGearXMPString.Parse(pairs[i].Value); break;
                     case "location":
-                        location = ImGearXMPString.UD(pairs[i].B); break;
+                        location = ImGearXMPString.Parse(pairs[i].Value); break;
                     case "target":
-                        target = ImGearXMPString.UD(pairs[i].B); break;                                            
+                        target = ImGearXMPString.Parse(pairs[i].Value); break;                                            
                     case "type":
-                        type = ImGearXMPString.UD(pairs[i].B); break;
+                        type = ImGearXMPString.Parse(pairs[i].Value); break;
                     default:
                         break;
                 }
             }
         }
 
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             // Each line writes only a field that is set; the key names here must match the case
             // labels in SD.
-            if (startTime != null) { list.Add(new HUD("startTime", startTime.Value.ToString())); }
-            if (duration != null) { list.Add(new HUD("duration", duration.Value.ToString())); }
-            if (comment != null) { list.Add(new HUD("comment", comment.Value.ToString())); }
-            if (name != null) { list.Add(new HUD("name", name.Value.ToString())); }
-            if (location != null) { list.Add(new HUD("location", location.Value.ToString())); }
-            if (target != null) { list.Add(new HUD("target", target.Value.ToString())); }
-            if (type != null) { list.Add(new HUD("type", type.Value.ToString())); }
+            if (startTime != null) { list.Add(new ImGearXMPKeyValue("startTime", startTime.Value.ToString())); }
+            if (duration != null) { list.Add(new ImGearXMPKeyValue("duration", duration.Value.ToString())); }
+            if (comment != null) { list.Add(new ImGearXMPKeyValue("comment", comment.Value.ToString())); }
+            if (name != null) { list.Add(new ImGearXMPKeyValue("name", name.Value.ToString())); }
+            if (location != null) { list.Add(new ImGearXMPKeyValue("location", location.Value.ToString())); }
+            if (target != null) { list.Add(new ImGearXMPKeyValue("target", target.Value.ToString())); }
+            if (type != null) { list.Add(new ImGearXMPKeyValue("type", type.Value.ToString())); }
 
             return (list.Count > 0) ? list.ToArray() : null;
         }
@@ -350,7 +350,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPMedia()
         { }
 
-        internal ImGearXMPMedia(HUD[] pairs)
+        internal ImGearXMPMedia(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -391,48 +391,48 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { webStatement = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement Media as string */ }
 
         /// <summary>
         /// The managed flag uses the key "ManagedFromFileRef", not "managed"; TD writes the same
         /// key so that reading and writing stay paired.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {
                     case "path":
-                        path = ImGearXMPString.UD(pairs[i].B); break;
+                        path = ImGearXMPString.Parse(pairs[i].Value); break;
                     case "track":
-                        track = ImGearXMPString.UD(pairs[i].B); break;
+                        track = ImGearXMPString.Parse(pairs[i].Value); break;
                     case "startTime":
-                        startTime = ImGearXMPTime.UD(pairs[i].B); break;
+                        startTime = ImGearXMPTime.UD(pairs[i].Value); break;
                     case "duration":
-                        duration = ImGearXMPTime.UD(pairs[i].B); break;
+                        duration = ImGearXMPTime.UD(pairs[i].Value); break;
                     case "ManagedFromFileRef":
-                        managed = ImGearXMPBoolean.UD(pairs[i].B); break;
+                        managed = ImGearXMPBoolean.Parse(pairs[i].Value); break;
                     case "webStatement":
-                        webStatement = ImGearXMPString.UD(pairs[i].B); break;
+                        webStatement = ImGearXMPString.Parse(pairs[i].Value); break;
                     default:
                         break;
                 }
             }
         }
         
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
-            if (path != null) { list.Add(new HUD("path", path.Value.ToString())); }
-            if (track != null) { list.Add(new HUD("track", track.Value.ToString())); }
-            if (startTime != null) { list.Add(new HUD("startTime", startTime.Value.ToString())); }
-            if (duration != null) { list.Add(new HUD("duration", duration.Value.ToString())); }
+            if (path != null) { list.Add(new ImGearXMPKeyValue("path", path.Value.ToString())); }
+            if (track != null) { list.Add(new ImGearXMPKeyValue("track", track.Value.ToString())); }
+            if (startTime != null) { list.Add(new ImGearXMPKeyValue("startTime", startTime.Value.ToString())); }
+            if (duration != null) { list.Add(new ImGearXMPKeyValue("duration", duration.Value.ToString())); }
             // This must keep the same key that SD reads, or the flag is lost on a round trip.
-            if (managed != null) { list.Add(new HUD("ManagedFromFileRef", managed.Value.ToString())); }
-            if (webStatement != null) { list.Add(new HUD("webStatement", webStatement.Value.ToString())); }
+            if (managed != null) { list.Add(new ImGearXMPKeyValue("ManagedFromFileRef", managed.Value.ToString())); }
+            if (webStatement != null) { list.Add(new ImGearXMPKeyValue("webStatement", webStatement.Value.ToString())); }
             
             return (list.Count > 0) ? list.ToArray() : null;
         }
@@ -450,7 +450,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPTimeScaleStretch()
         { }
 
-        internal ImGearXMPTimeScaleStretch(HUD[] pairs)
+        internal ImGearXMPTimeScaleStretch(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -473,38 +473,38 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { frameOverlappingPercentage = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement TimeScaleStretch as string */ }
 
         /// <summary>
         /// Real values are parsed through ImGearXMPReal.B; a key that appears twice keeps the later
         /// value.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {
                     case "quality":
-                        quality = ImGearXMPString.UD(pairs[i].B); break;
+                        quality = ImGearXMPString.Parse(pairs[i].Value); break;
                     case "frameSize":
-                        frameSize = ImGearXMPReal.B(pairs[i].B); break;
+                        frameSize = ImGearXMPReal.Parse(pairs[i].Value); break;
                     case "frameOverlappingPercentage":
-                        frameOverlappingPercentage = ImGearXMPReal.B(pairs[i].B); break;
+                        frameOverlappingPercentage = ImGearXMPReal.Parse(pairs[i].Value); break;
                     default:
                         break;
                 }
             }
         }
 
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
-            if (quality != null) { list.Add(new HUD("quality", quality.Value.ToString())); }
-            if (frameSize != null) { list.Add(new HUD("frameSize", frameSize.Value.ToString())); }
-            if (frameOverlappingPercentage != null) { list.Add(new HUD("frameOverlappingPercentage", frameOverlappingPercentage.Value.ToString())); }
+            if (quality != null) { list.Add(new ImGearXMPKeyValue("quality", quality.Value.ToString())); }
+            if (frameSize != null) { list.Add(new ImGearXMPKeyValue("frameSize", frameSize.Value.ToString())); }
+            if (frameOverlappingPercentage != null) { list.Add(new ImGearXMPKeyValue("frameOverlappingPercentage", frameOverlappingPercentage.Value.ToString())); }
 
             return (list.Count > 0) ? list.ToArray() : null;
         }
@@ -522,7 +522,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
         public ImGearXMPBeatSpliceStretch()
         { }
 
-        internal ImGearXMPBeatSpliceStretch(HUD[] pairs)
+        internal ImGearXMPBeatSpliceStretch(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -545,39 +545,39 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             set { riseInTimeDuration = value; }
         }
 
-        internal override void SD(String text)
+        internal override void ParseElement(String text)
         { /* there is no need to implement BeatSpliceStretch as string */ }
 
         /// <summary>
         /// As in the other structures, riseInTimeDuration comes from ImGearXMPTime.UD and so stays
         /// null after reading.
         /// </summary>
-        internal override void SD(HUD[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].A)
+                switch (pairs[i].Key)
                 {
                     case "useFileBeatsMarker":
-                        useFileBeatsMarker = ImGearXMPBoolean.UD(pairs[i].B); break;
+                        useFileBeatsMarker = ImGearXMPBoolean.Parse(pairs[i].Value); break;
                     case "riseInDecibel":
-                        riseInDecibel = ImGearXMPReal.B(pairs[i].B); break;
+                        riseInDecibel = ImGearXMPReal.Parse(pairs[i].Value); break;
                     case "riseInTimeDuration":
-                        riseInTimeDuration = ImGearXMPTime.UD(pairs[i].B); break;
+                        riseInTimeDuration = ImGearXMPTime.UD(pairs[i].Value); break;
                     default:
                         break;
                 }
             }
         }
 
-        internal override HUD[] TD()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
-            List<HUD> list = new List<HUD>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             // Boolean and real values are written using their ToString text.
-            if (useFileBeatsMarker != null) { list.Add(new HUD("useFileBeatsMarker", useFileBeatsMarker.Value.ToString())); }
-            if (riseInDecibel != null) { list.Add(new HUD("riseInDecibel", riseInDecibel.Value.ToString())); }
-            if (riseInTimeDuration != null) { list.Add(new HUD("riseInTimeDuration", riseInTimeDuration.Value.ToString())); }
+            if (useFileBeatsMarker != null) { list.Add(new ImGearXMPKeyValue("useFileBeatsMarker", useFileBeatsMarker.Value.ToString())); }
+            if (riseInDecibel != null) { list.Add(new ImGearXMPKeyValue("riseInDecibel", riseInDecibel.Value.ToString())); }
+            if (riseInTimeDuration != null) { list.Add(new ImGearXMPKeyValue("riseInTimeDuration", riseInTimeDuration.Value.ToString())); }
 
             return (list.Count > 0) ? list.ToArray() : null;
         }

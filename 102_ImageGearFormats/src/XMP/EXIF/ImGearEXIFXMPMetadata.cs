@@ -35,24 +35,24 @@ namespace ImageGear.Formats.XMP.EXIF
         /// namespace.
         /// </summary>
         static private string ROOT_NODE_NAME = "exif";
-        internal override string RootNamespaceURI { get { return METADATA_NAME; } }
-        internal override string RootNodeName { get { return ROOT_NODE_NAME; } } 
+        internal override string SchemaNamespace { get { return METADATA_NAME; } }
+        internal override string SchemaPrefix { get { return ROOT_NODE_NAME; } } 
         /// <summary>
         /// Returns the Exif wrapper for the parent's Exif child node, or null if the parent has no
         /// such child. It never creates the child node itself.
         /// </summary>
         internal static ImGearEXIFXMPMetadata GetExifMetadata(ImGearMetadataTree parent)
         {
-            ImGearMetadataTree child = parent.Children.Find(METADATA_NAME);
+            ImGearMetadataTree child = parent.Children.LookUpTree(METADATA_NAME);
             if ( child != null )
             {
                 // Any payload that is missing or of another type is replaced by a new wrapper and
                 // stored on the node. Later calls then return that same instance.
-                if ( child.Data == null || !( child.Data is ImGearEXIFXMPMetadata ) )
+                if ( child.T == null || !( child.T is ImGearEXIFXMPMetadata ) )
                 {
-                    child.Data = new ImGearEXIFXMPMetadata(child);
+                    child.T = new ImGearEXIFXMPMetadata(child);
                 }
-                return child.Data as ImGearEXIFXMPMetadata;
+                return child.T as ImGearEXIFXMPMetadata;
             } 
             else
             {
@@ -68,7 +68,7 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             // The check runs before anything is removed, so a node with the wrong name throws and
             // leaves the parent tree unchanged.
-            if (metadata != null && metadata.ParentNode.Name != METADATA_NAME)
+            if (metadata != null && metadata.Node.Name != METADATA_NAME)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.XMP_METADATA_TREE_INCORRECT_NAME, "Incorrect metadata tree name.");
             }
@@ -77,7 +77,7 @@ namespace ImageGear.Formats.XMP.EXIF
             parent.Children.Remove(METADATA_NAME);
             if (metadata != null)
             {
-                parent.Children.Add(metadata.ParentNode);
+                parent.Children.Add(metadata.Node);
             }
         }
         #region attribute processing
@@ -90,12 +90,12 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             // The prefix is taken as the registry returns it and may be null here. Only the
             // resource prefix below falls back to the root node name.
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if ( resPrefix == null )
                 resPrefix = ROOT_NODE_NAME;
-            TagKeyValue[] buffer = GetMetadataRoot(prefix, namespaceURI, resPrefix);
+            ImGearXMPKeyValue[] buffer = GetStructureFields(prefix, namespaceURI, resPrefix);
             if ( buffer != null )
                 return new ImGearXMPFlash(buffer);
             return null;
@@ -107,15 +107,15 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal void SetFlash( string namespaceURI, ImGearXMPFlash flash )
         {
-            TagKeyValue[] buffer = flash == null ? null : flash.GetTagKeyValue();
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            ImGearXMPKeyValue[] buffer = flash == null ? null : flash.GetKeyValues();
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if ( resPrefix == null )
                 resPrefix = ROOT_NODE_NAME;
             // The Exif URI is passed so the written structure lands in this namespace, whatever
             // the tag-name argument is.
-            SetMetadataRoot(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
+            SetStructureFields(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
         }
 
         /// <summary>
@@ -124,12 +124,12 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal ImGearXMPCFAPattern GetCFAPattern( string namespaceURI )
         {
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if ( resPrefix == null )
                 resPrefix = ROOT_NODE_NAME;
-            TagKeyValue[] buffer = GetMetadataRoot(prefix, namespaceURI, resPrefix);
+            ImGearXMPKeyValue[] buffer = GetStructureFields(prefix, namespaceURI, resPrefix);
             if ( buffer != null )
                 return new ImGearXMPCFAPattern(buffer);
             return null;
@@ -140,13 +140,13 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal void SetCFAPattern( string namespaceURI, ImGearXMPCFAPattern pattern )
         {
-            TagKeyValue[] buffer = pattern == null ? null : pattern.GetTagKeyValue();
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            ImGearXMPKeyValue[] buffer = pattern == null ? null : pattern.GetKeyValues();
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if ( resPrefix == null )
                 resPrefix = ROOT_NODE_NAME;
-            SetMetadataRoot(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
+            SetStructureFields(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
         }
 
         /// <summary>
@@ -155,13 +155,13 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal ImGearXMPDeviceSettings GetDeviceSettingDescription(string namespaceURI)
         {
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if (resPrefix == null)
                 resPrefix = ROOT_NODE_NAME;
 
-            TagKeyValue[] buffer = this.GetMetadataRoot(prefix, namespaceURI, resPrefix);
+            ImGearXMPKeyValue[] buffer = this.GetStructureFields(prefix, namespaceURI, resPrefix);
             if (buffer != null)
                 return new ImGearXMPDeviceSettings(buffer);
             else
@@ -173,13 +173,13 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal void SetDeviceSettingDescription(string namespaceURI, ImGearXMPDeviceSettings seglist)
         {
-            TagKeyValue[] buffer = seglist == null ? null : seglist.GetTagKeyValue();
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            ImGearXMPKeyValue[] buffer = seglist == null ? null : seglist.GetKeyValues();
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if (resPrefix == null)
                 resPrefix = ROOT_NODE_NAME;
-            SetMetadataRoot(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
+            SetStructureFields(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
         }
 
         /// <summary>
@@ -188,13 +188,13 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal ImGearXMPOECFSFR GetOECFSFR(string namespaceURI)
         {
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if (resPrefix == null)
                 resPrefix = ROOT_NODE_NAME;
 
-            TagKeyValue[] buffer = this.GetMetadataRoot(prefix, namespaceURI, resPrefix);
+            ImGearXMPKeyValue[] buffer = this.GetStructureFields(prefix, namespaceURI, resPrefix);
             if (buffer != null)
                 return new ImGearXMPOECFSFR(buffer);
             else
@@ -207,13 +207,13 @@ namespace ImageGear.Formats.XMP.EXIF
         /// </summary>
         internal void SetOECFSFR(string namespaceURI, ImGearXMPOECFSFR segment)
         {
-            TagKeyValue[] buffer = segment == null ? null : segment.GetTagKeyValue();
-            string prefix = GetPrefixByNamespace(METADATA_NAME);
+            ImGearXMPKeyValue[] buffer = segment == null ? null : segment.GetKeyValues();
+            string prefix = GetNamespacePrefixValue(METADATA_NAME);
             string exifNamespace = METADATA_NAME;
-            string resPrefix = GetPrefixByNamespace(exifNamespace);
+            string resPrefix = GetNamespacePrefixValue(exifNamespace);
             if (resPrefix == null)
                 resPrefix = ROOT_NODE_NAME;
-            SetMetadataRoot(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
+            SetStructureFields(prefix, namespaceURI, resPrefix, METADATA_NAME, buffer);
         }
 
 #endregion
@@ -230,11 +230,11 @@ namespace ImageGear.Formats.XMP.EXIF
             {
                 // The string is the XMP tag's local name in the Exif namespace. It must match the
                 // tag name exactly or the value is not found.
-                return GetValue("ExifVersion");
+                return GetString("ExifVersion");
             }
             set
             {
-                SetValue("ExifVersion", value);
+                SetString("ExifVersion", value);
             }
         }
         #endregion
@@ -247,11 +247,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("FlashpixVersion");
+                return GetString("FlashpixVersion");
             }
             set
             {
-                SetValue("FlashpixVersion", value);
+                SetString("FlashpixVersion", value);
             }
         }
         #endregion
@@ -266,11 +266,11 @@ namespace ImageGear.Formats.XMP.EXIF
             {
                 // Enum-typed tags are read through the generic accessor, which ties the stored
                 // value to the ImGearEXIFColorSpace type.
-                return GetValue<ImGearEXIFColorSpace>("ColorSpace");
+                return GetEnum<ImGearEXIFColorSpace>("ColorSpace");
             }
             set
             {
-                SetValue<ImGearEXIFColorSpace>("ColorSpace", value);
+                SetEnum<ImGearEXIFColorSpace>("ColorSpace", value);
             }
         }
         #endregion
@@ -285,11 +285,11 @@ namespace ImageGear.Formats.XMP.EXIF
             {
                 // Stored as an ordered XMP sequence of integers rather than a single value, so
                 // element order is kept.
-                return GetSeq("ComponentsConfiguration");
+                return GetIntegerSeq("ComponentsConfiguration");
             }
             set
             {
-                SetSeq("ComponentsConfiguration", value);
+                SetIntegerSeq("ComponentsConfiguration", value);
             }
         }
         #endregion
@@ -372,11 +372,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("RelatedSoundFile");
+                return GetString("RelatedSoundFile");
             }
             set
             {
-                SetValue("RelatedSoundFile", value);
+                SetString("RelatedSoundFile", value);
             }
         }
         #endregion
@@ -457,11 +457,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFExposureProgram>("ExposureProgram");
+                return GetEnum<ImGearEXIFExposureProgram>("ExposureProgram");
             }
             set
             {
-                SetValue<ImGearEXIFExposureProgram>("ExposureProgram", value);
+                SetEnum<ImGearEXIFExposureProgram>("ExposureProgram", value);
             }
         }
         #endregion
@@ -474,11 +474,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("SpectralSensitivity");
+                return GetString("SpectralSensitivity");
             }
             set
             {
-                SetValue("SpectralSensitivity", value);
+                SetString("SpectralSensitivity", value);
             }
         }
         #endregion
@@ -491,11 +491,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetSeq("ISOSpeedRatings");
+                return GetIntegerSeq("ISOSpeedRatings");
             }
             set
             {
-                SetSeq("ISOSpeedRatings", value);
+                SetIntegerSeq("ISOSpeedRatings", value);
             }
         }
         #endregion
@@ -629,11 +629,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFMeteringMode>("MeteringMode");
+                return GetEnum<ImGearEXIFMeteringMode>("MeteringMode");
             }
             set
             {
-                SetValue<ImGearEXIFMeteringMode>("MeteringMode", value);
+                SetEnum<ImGearEXIFMeteringMode>("MeteringMode", value);
             }
         }
         #endregion
@@ -646,11 +646,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFLightSource>("LightSource");
+                return GetEnum<ImGearEXIFLightSource>("LightSource");
             }
             set
             {
-                SetValue<ImGearEXIFLightSource>("LightSource", value);
+                SetEnum<ImGearEXIFLightSource>("LightSource", value);
             }
         }
         #endregion
@@ -698,11 +698,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetSeq("SubjectArea");
+                return GetIntegerSeq("SubjectArea");
             }
             set
             {
-                SetSeq("SubjectArea", value);
+                SetIntegerSeq("SubjectArea", value);
             }
         }
         #endregion
@@ -784,11 +784,11 @@ namespace ImageGear.Formats.XMP.EXIF
             get
             {
                 // This tag reuses the TIFF resolution-unit enum rather than an Exif one.
-                return GetValue<ImGearTIFFResolutionUnit>("FocalPlaneResolutionUnit");
+                return GetEnum<ImGearTIFFResolutionUnit>("FocalPlaneResolutionUnit");
             }
             set
             {
-                SetValue<ImGearTIFFResolutionUnit>("FocalPlaneResolutionUnit", value);
+                SetEnum<ImGearTIFFResolutionUnit>("FocalPlaneResolutionUnit", value);
             }
         }
         #endregion
@@ -801,11 +801,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetSeq("SubjectLocation");
+                return GetIntegerSeq("SubjectLocation");
             }
             set
             {
-                SetSeq("SubjectLocation", value);
+                SetIntegerSeq("SubjectLocation", value);
             }
         }
         #endregion
@@ -835,11 +835,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFSensingMethod>("SensingMethod");
+                return GetEnum<ImGearEXIFSensingMethod>("SensingMethod");
             }
             set
             {
-                SetValue<ImGearEXIFSensingMethod>("SensingMethod", value);
+                SetEnum<ImGearEXIFSensingMethod>("SensingMethod", value);
             }
         }
         #endregion
@@ -852,11 +852,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return	GetValue<ImGearEXIFFileSource>("FileSource");
+                return	GetEnum<ImGearEXIFFileSource>("FileSource");
             }
             set
             {
-                SetValue<ImGearEXIFFileSource>("FileSource", value);
+                SetEnum<ImGearEXIFFileSource>("FileSource", value);
             }
         }
         #endregion
@@ -869,11 +869,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFSceneType>("SceneType");
+                return GetEnum<ImGearEXIFSceneType>("SceneType");
             }
             set
             {
-                SetValue<ImGearEXIFSceneType>("SceneType", value);
+                SetEnum<ImGearEXIFSceneType>("SceneType", value);
             }
         }
         #endregion
@@ -904,11 +904,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFCustomRendered>("CustomRendered");
+                return GetEnum<ImGearEXIFCustomRendered>("CustomRendered");
             }
             set
             {
-                SetValue<ImGearEXIFCustomRendered>("CustomRendered", value);
+                SetEnum<ImGearEXIFCustomRendered>("CustomRendered", value);
             }
         }
         #endregion
@@ -921,11 +921,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFExposureMode>("ExposureMode");
+                return GetEnum<ImGearEXIFExposureMode>("ExposureMode");
             }
             set
             {
-                SetValue<ImGearEXIFExposureMode>("ExposureMode", value);
+                SetEnum<ImGearEXIFExposureMode>("ExposureMode", value);
             }
         }
         #endregion
@@ -938,11 +938,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFWhiteBalanceMode>("WhiteBalance");
+                return GetEnum<ImGearEXIFWhiteBalanceMode>("WhiteBalance");
             }
             set
             {
-                SetValue<ImGearEXIFWhiteBalanceMode>("WhiteBalance", value);
+                SetEnum<ImGearEXIFWhiteBalanceMode>("WhiteBalance", value);
             }
         }
         #endregion
@@ -989,11 +989,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFSceneCaptureType>("SceneCaptureType");
+                return GetEnum<ImGearEXIFSceneCaptureType>("SceneCaptureType");
             }
             set
             {
-                SetValue<ImGearEXIFSceneCaptureType>("SceneCaptureType", value);
+                SetEnum<ImGearEXIFSceneCaptureType>("SceneCaptureType", value);
             }
         }
         #endregion
@@ -1006,11 +1006,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFGainControl>("GainControl");
+                return GetEnum<ImGearEXIFGainControl>("GainControl");
             }
             set
             {
-                SetValue<ImGearEXIFGainControl>("GainControl", value);
+                SetEnum<ImGearEXIFGainControl>("GainControl", value);
             }
         }
         #endregion
@@ -1023,11 +1023,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFContrastMode>("Contrast");
+                return GetEnum<ImGearEXIFContrastMode>("Contrast");
             }
             set
             {
-                SetValue<ImGearEXIFContrastMode>("Contrast", value);
+                SetEnum<ImGearEXIFContrastMode>("Contrast", value);
             }
         }
         #endregion
@@ -1040,11 +1040,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFSaturationMode>("Saturation");
+                return GetEnum<ImGearEXIFSaturationMode>("Saturation");
             }
             set
             {
-                SetValue<ImGearEXIFSaturationMode>("Saturation", value);
+                SetEnum<ImGearEXIFSaturationMode>("Saturation", value);
             }
         }
         #endregion
@@ -1057,11 +1057,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFSharpnessMode>("Sharpness");
+                return GetEnum<ImGearEXIFSharpnessMode>("Sharpness");
             }
             set
             {
-                SetValue<ImGearEXIFSharpnessMode>("Sharpness", value);
+                SetEnum<ImGearEXIFSharpnessMode>("Sharpness", value);
             }
         }
         #endregion
@@ -1092,11 +1092,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFSubjectDistanceRange>("SubjectDistanceRange");
+                return GetEnum<ImGearEXIFSubjectDistanceRange>("SubjectDistanceRange");
             }
             set
             {
-                SetValue<ImGearEXIFSubjectDistanceRange>("SubjectDistanceRange", value);
+                SetEnum<ImGearEXIFSubjectDistanceRange>("SubjectDistanceRange", value);
             }
         }
         #endregion
@@ -1109,11 +1109,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("ImageUniqueID");
+                return GetString("ImageUniqueID");
             }
             set
             {
-                SetValue("ImageUniqueID", value);
+                SetString("ImageUniqueID", value);
             }
         }
         #endregion
@@ -1126,11 +1126,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSVersionID");
+                return GetString("GPSVersionID");
             }
             set
             {
-                SetValue("GPSVersionID", value);
+                SetString("GPSVersionID", value);
             }
         }
         #endregion
@@ -1145,11 +1145,11 @@ namespace ImageGear.Formats.XMP.EXIF
             {
                 // Latitude is exposed as a string, so callers read and write the coordinate text
                 // as stored, with no numeric conversion here.
-                return GetValue("GPSLatitude");
+                return GetString("GPSLatitude");
             }
             set
             {
-                SetValue("GPSLatitude", value);
+                SetString("GPSLatitude", value);
             }
 
         }
@@ -1165,11 +1165,11 @@ namespace ImageGear.Formats.XMP.EXIF
             {
                 // Longitude is exposed as a string, with no numeric conversion, the same as
                 // GPSLatitude.
-                return GetValue("GPSLongitude");
+                return GetString("GPSLongitude");
             }
             set
             {
-                SetValue("GPSLongitude", value);
+                SetString("GPSLongitude", value);
             }
         }
         #endregion
@@ -1182,11 +1182,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFGPSAltitudeReference>("GPSAltitudeRef");
+                return GetEnum<ImGearEXIFGPSAltitudeReference>("GPSAltitudeRef");
             }
             set
             {
-                SetValue<ImGearEXIFGPSAltitudeReference>("GPSAltitudeRef", value);
+                SetEnum<ImGearEXIFGPSAltitudeReference>("GPSAltitudeRef", value);
             }
         }
         #endregion
@@ -1234,11 +1234,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSSatellites");
+                return GetString("GPSSatellites");
             }
             set
             {
-                SetValue("GPSSatellites", value);
+                SetString("GPSSatellites", value);
             }
         }
         #endregion
@@ -1251,11 +1251,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSStatus");
+                return GetString("GPSStatus");
             }
             set
             {
-                SetValue("GPSStatus", value);
+                SetString("GPSStatus", value);
             }
         }
         #endregion
@@ -1268,11 +1268,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSMeasureMode");
+                return GetString("GPSMeasureMode");
             }
             set
             {
-                SetValue("GPSMeasureMode", value);
+                SetString("GPSMeasureMode", value);
             }
         }
         #endregion
@@ -1302,11 +1302,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSSpeedRef");
+                return GetString("GPSSpeedRef");
             }
             set
             {
-                SetValue("GPSSpeedRef", value);
+                SetString("GPSSpeedRef", value);
             }
         }
         #endregion
@@ -1336,11 +1336,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSTrackRef");
+                return GetString("GPSTrackRef");
             }
             set
             {
-                SetValue("GPSTrackRef", value);
+                SetString("GPSTrackRef", value);
             }
         }
         #endregion
@@ -1370,11 +1370,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFGPSDirectionReference>("GPSImgDirectionRef");
+                return GetEnum<ImGearEXIFGPSDirectionReference>("GPSImgDirectionRef");
             }
             set
             {
-                SetValue<ImGearEXIFGPSDirectionReference>("GPSImgDirectionRef", value);
+                SetEnum<ImGearEXIFGPSDirectionReference>("GPSImgDirectionRef", value);
             }
         }
         #endregion
@@ -1404,11 +1404,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSMapDatum");
+                return GetString("GPSMapDatum");
             }
             set
             {
-                SetValue("GPSMapDatum", value);
+                SetString("GPSMapDatum", value);
             }
         }
         #endregion
@@ -1422,11 +1422,11 @@ namespace ImageGear.Formats.XMP.EXIF
             get
             {
                 // Destination latitude is exposed as a string, the same as GPSLatitude.
-                return GetValue("GPSDestLatitude");
+                return GetString("GPSDestLatitude");
             }
             set
             {
-                SetValue("GPSDestLatitude", value);
+                SetString("GPSDestLatitude", value);
             }
         }
         #endregion
@@ -1440,11 +1440,11 @@ namespace ImageGear.Formats.XMP.EXIF
             get
             {
                 // Destination longitude is exposed as a string, the same as GPSLongitude.
-                return GetValue("GPSDestLongitude");
+                return GetString("GPSDestLongitude");
             }
             set
             {
-                SetValue("GPSDestLongitude", value);
+                SetString("GPSDestLongitude", value);
             }
         }
         #endregion
@@ -1457,11 +1457,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSDestBearingRef");
+                return GetString("GPSDestBearingRef");
             }
             set
             {
-                SetValue("GPSDestBearingRef", value);
+                SetString("GPSDestBearingRef", value);
             }
         }
         #endregion
@@ -1491,11 +1491,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSDestDistanceRef");
+                return GetString("GPSDestDistanceRef");
             }
             set
             {
-                SetValue("GPSDestDistanceRef", value);
+                SetString("GPSDestDistanceRef", value);
             }
         }
         #endregion
@@ -1525,11 +1525,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSProcessingMethod");
+                return GetString("GPSProcessingMethod");
             }
             set
             {
-                SetValue("GPSProcessingMethod", value);
+                SetString("GPSProcessingMethod", value);
             }
         }
         #endregion
@@ -1542,11 +1542,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue("GPSAreaInformation");
+                return GetString("GPSAreaInformation");
             }
             set
             {
-                SetValue("GPSAreaInformation", value);
+                SetString("GPSAreaInformation", value);
             }
         }
         #endregion
@@ -1559,11 +1559,11 @@ namespace ImageGear.Formats.XMP.EXIF
         {
             get
             {
-                return GetValue<ImGearEXIFGPSDifferential>("GPSDifferential");
+                return GetEnum<ImGearEXIFGPSDifferential>("GPSDifferential");
             }
             set
             {
-                SetValue<ImGearEXIFGPSDifferential>("GPSDifferential", value);
+                SetEnum<ImGearEXIFGPSDifferential>("GPSDifferential", value);
             }
         }
         #endregion

@@ -26,7 +26,7 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Read from XML node
         //
-        internal ImGearXMPOECFSFR(ImGearTagValuePair[] pairs)
+        internal ImGearXMPOECFSFR(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -96,7 +96,7 @@ namespace ImageGear.Formats.XMP.EXIF
         /// <summary>
         /// This overload writes nothing for this type.
         /// </summary>
-        internal override void WriteValue(string schema)
+        internal override void ParseElement(string schema)
         {
         }
 
@@ -104,14 +104,14 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Load
         //
-        internal override void WriteValue(ImGearTagValuePair[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             // Fills fields from stored pairs. Unknown tags are ignored. When a tag repeats, the
             // later value overwrites the earlier one. Fields whose tag is absent keep their
             // current value. A null array throws on Length.
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].Tag)
+                switch (pairs[i].Key)
                 {
                     case "Columns":
                         m_columns = ImGearXMPInteger.Parse(pairs[i].Value);
@@ -120,10 +120,10 @@ namespace ImageGear.Formats.XMP.EXIF
                         m_rows = ImGearXMPInteger.Parse(pairs[i].Value);
                         break;
                     case "Names":
-                        m_names = ImGearXMPSeq<ImGearXMPString>.Parse(pairs[i].Value);
+                        m_names = ImGearXMPSeq<ImGearXMPString>.ConvertProperty(pairs[i].Value);
                         break;
                     case "Values":
-                        m_values = ImGearXMPSeq<ImGearXMPRational>.Parse(pairs[i].Value);
+                        m_values = ImGearXMPSeq<ImGearXMPRational>.ConvertProperty(pairs[i].Value);
                         break;
                 }
             }
@@ -132,22 +132,22 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Convert to TagValuePair[]
         //
-        internal override ImGearTagValuePair[] ToTagValuePairs()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Only fields that are set are emitted, in the fixed order Columns, Rows, Names,
             // Values. An object with nothing set returns null, not an empty array.
-            List<ImGearTagValuePair> list = new List<ImGearTagValuePair>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             // The tag strings here must match the cases in WriteValue, or values will not survive
             // a write followed by a read.
             if (m_columns != null)
-                list.Add(new ImGearTagValuePair("Columns", m_columns.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Columns", m_columns.Value.ToString()));
             if (m_rows != null)
-                list.Add(new ImGearTagValuePair("Rows", m_rows.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Rows", m_rows.Value.ToString()));
             if (m_names != null)
-                list.Add(new ImGearTagValuePair("Names", m_names.ToString()));
+                list.Add(new ImGearXMPKeyValue("Names", m_names.ToString()));
             if (m_values != null)
-                list.Add(new ImGearTagValuePair("Values", m_values.ToString()));
+                list.Add(new ImGearXMPKeyValue("Values", m_values.ToString()));
 
             if (list.Count > 0)
                 return list.ToArray();
@@ -173,7 +173,7 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Read from XML node
         //
-        internal ImGearXMPFlash(ImGearTagValuePair[] pairs)
+        internal ImGearXMPFlash(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -261,7 +261,7 @@ namespace ImageGear.Formats.XMP.EXIF
         /// <summary>
         /// This overload writes nothing for this type.
         /// </summary>
-        internal override void WriteValue(string schema)
+        internal override void ParseElement(string schema)
         {
         }
 
@@ -269,13 +269,13 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Load
         //
-        internal override void WriteValue(ImGearTagValuePair[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             // Same rules as the other structures: unknown tags are skipped, the last duplicate
             // wins, and absent tags leave the field untouched.
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].Tag)
+                switch (pairs[i].Key)
                 {
                     case "Fired":
                         m_fired = ImGearXMPBoolean.Parse(pairs[i].Value);
@@ -299,23 +299,23 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Convert to TagValuePair[]
         //
-        internal override ImGearTagValuePair[] ToTagValuePairs()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Emits only fields that are set, in the order Fired, Return, Mode, Function,
             // RedEyeMode, and returns null when none are set. The enum fields are written through
             // Value.ToString(), so Parse must accept that text when the structure is read back.
-            List<ImGearTagValuePair> list = new List<ImGearTagValuePair>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             if (m_fired != null)
-                list.Add(new ImGearTagValuePair("Fired", m_fired.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Fired", m_fired.Value.ToString()));
             if (m_return != null)
-                list.Add(new ImGearTagValuePair("Return", m_return.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Return", m_return.Value.ToString()));
             if (m_mode != null)
-                list.Add(new ImGearTagValuePair("Mode", m_mode.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Mode", m_mode.Value.ToString()));
             if (m_function != null)
-                list.Add(new ImGearTagValuePair("Function", m_function.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Function", m_function.Value.ToString()));
             if (m_redEyeMode != null)
-                list.Add(new ImGearTagValuePair("RedEyeMode", m_redEyeMode.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("RedEyeMode", m_redEyeMode.Value.ToString()));
 
             if (list.Count > 0)
                 return list.ToArray();
@@ -341,7 +341,7 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Read from XML node
         //
-        internal ImGearXMPCFAPattern(ImGearTagValuePair[] pairs)
+        internal ImGearXMPCFAPattern(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -394,20 +394,20 @@ namespace ImageGear.Formats.XMP.EXIF
         /// <summary>
         /// This overload writes nothing for this type.
         /// </summary>
-        internal override void WriteValue(string schema)
+        internal override void ParseElement(string schema)
         {
         }
 
         //----------------------------------------------------------------------
         // Load
         //
-        internal override void WriteValue(ImGearTagValuePair[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             // Unknown tags are skipped, the last duplicate wins, and absent tags leave their field
             // unchanged.
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].Tag)
+                switch (pairs[i].Key)
                 {
                     case "Columns":
                         m_columns = ImGearXMPInteger.Parse(pairs[i].Value);
@@ -416,7 +416,7 @@ namespace ImageGear.Formats.XMP.EXIF
                         m_rows = ImGearXMPInteger.Parse(pairs[i].Value);
                         break;
                     case "Values":
-                        m_values = ImGearXMPSeq<ImGearXMPInteger>.Parse(pairs[i].Value);
+                        m_values = ImGearXMPSeq<ImGearXMPInteger>.ConvertProperty(pairs[i].Value);
                         break;
                 }
             }
@@ -425,18 +425,18 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Convert to TagValuePair[]
         //
-        internal override ImGearTagValuePair[] ToTagValuePairs()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Emits only fields that are set, in the order Columns, Rows, Values, and returns null
             // when none are set.
-            List<ImGearTagValuePair> list = new List<ImGearTagValuePair>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             if (m_columns != null)
-                list.Add(new ImGearTagValuePair("Columns", m_columns.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Columns", m_columns.Value.ToString()));
             if (m_rows != null)
-                list.Add(new ImGearTagValuePair("Rows", m_rows.ToString()));
+                list.Add(new ImGearXMPKeyValue("Rows", m_rows.ToString()));
             if (m_values != null)
-                list.Add(new ImGearTagValuePair("Values", m_values.ToString()));
+                list.Add(new ImGearXMPKeyValue("Values", m_values.ToString()));
 
             if (list.Count > 0)
                 return list.ToArray();
@@ -462,7 +462,7 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Read from XML node
         //
-        internal ImGearXMPDeviceSettings(ImGearTagValuePair[] pairs)
+        internal ImGearXMPDeviceSettings(ImGearXMPKeyValue[] pairs)
             : base(pairs)
         { }
 
@@ -516,20 +516,20 @@ namespace ImageGear.Formats.XMP.EXIF
         /// <summary>
         /// This overload writes nothing for this type.
         /// </summary>
-        internal override void WriteValue(string schema)
+        internal override void ParseElement(string schema)
         {
         }
 
         //----------------------------------------------------------------------
         // Load
         //
-        internal override void WriteValue(ImGearTagValuePair[] pairs)
+        internal override void SetKeyValues(ImGearXMPKeyValue[] pairs)
         {
             // Unknown tags are skipped, the last duplicate wins, and absent tags leave their field
             // unchanged.
             for (int i = 0; i < pairs.Length; i++)
             {
-                switch (pairs[i].Tag)
+                switch (pairs[i].Key)
                 {
                     case "Columns":
                         m_columns = ImGearXMPInteger.Parse(pairs[i].Value);
@@ -538,7 +538,7 @@ namespace ImageGear.Formats.XMP.EXIF
                         m_rows = ImGearXMPInteger.Parse(pairs[i].Value);
                         break;
                     case "Settings":
-                        m_settings = ImGearXMPSeq<ImGearXMPString>.Parse(pairs[i].Value);
+                        m_settings = ImGearXMPSeq<ImGearXMPString>.ConvertProperty(pairs[i].Value);
                         break;
                 }
             }
@@ -547,18 +547,18 @@ namespace ImageGear.Formats.XMP.EXIF
         //----------------------------------------------------------------------
         // Convert to TagValuePair[]
         //
-        internal override ImGearTagValuePair[] ToTagValuePairs()
+        internal override ImGearXMPKeyValue[] GetKeyValues()
         {
             // Emits only fields that are set, in the order Columns, Rows, Settings, and returns
             // null when none are set.
-            List<ImGearTagValuePair> list = new List<ImGearTagValuePair>();
+            List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             if (m_columns != null)
-                list.Add(new ImGearTagValuePair("Columns", m_columns.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Columns", m_columns.Value.ToString()));
             if (m_rows != null)
-                list.Add(new ImGearTagValuePair("Rows", m_rows.Value.ToString()));
+                list.Add(new ImGearXMPKeyValue("Rows", m_rows.Value.ToString()));
             if (m_settings != null)
-                list.Add(new ImGearTagValuePair("Settings", m_settings.ToString()));
+                list.Add(new ImGearXMPKeyValue("Settings", m_settings.ToString()));
 
             if (list.Count > 0)
                 return list.ToArray();
@@ -678,7 +678,7 @@ namespace ImageGear.Formats.XMP.EXIF
         /// <summary>
         /// This override writes nothing for this type.
         /// </summary>
-        internal override void WriteValue(string schema)
+        internal override void ParseElement(string schema)
         { }
     }
 }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using ImageGear.Core;
-using ImageGear.Formats.XMP.RightsManagement;
 
 namespace ImageGear.Formats.XMP.EXIFAux
 {
@@ -17,28 +16,38 @@ namespace ImageGear.Formats.XMP.EXIFAux
 
         private static string MetadataName = "EXIFAuxMetadata";
         private static string MetadataNamespace = "http://ns.adobe.com/exif/1.0/aux/";
-        internal override string G
+        internal string G
         {
             get { return MetadataName; }
         }
-        internal override string H
+        internal string H
         {
             get { return MetadataNamespace; }
         }
+
+        internal override string SchemaNamespace
+        {
+            get { return H; }
+        }
+
+        internal override string SchemaPrefix
+        {
+            get { return G; }
+        }
         /// <summary>
         /// Returns null when the parent has no child under this name; otherwise reuses the wrapper
-        /// cached on child.B, so repeated gets return the same instance.
+        /// cached on child.T, so repeated gets return the same instance.
         /// </summary>
         internal static ImGearEXIFAuxXMPMetadata OC(ImGearMetadataTree parent)
         {
             ImGearMetadataTree child = parent.Children.M(ImGearEXIFAuxXMPMetadata.MetadataName);
             if (child != null)
             {
-                if( (child.B == null) || !(child.B is ImGearEXIFAuxXMPMetadata) )
+                if( (child.T == null) || !(child.T is ImGearEXIFAuxXMPMetadata) )
                 {
-                    child.B = new ImGearEXIFAuxXMPMetadata(child);
+                    child.T = new ImGearEXIFAuxXMPMetadata(child);
                 }
-                return (ImGearEXIFAuxXMPMetadata)child.B;
+                return (ImGearEXIFAuxXMPMetadata)child.T;
             }
             return null;
         }

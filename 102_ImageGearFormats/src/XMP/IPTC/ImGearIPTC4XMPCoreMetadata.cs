@@ -35,11 +35,11 @@ namespace ImageGear.Formats.XMP.IPTC
         //----------------------------------------------------------------------
         // Internal overrides
         //
-        internal override String SchemaName
+        internal override String SchemaNamespace
         {
             get { return m_strSchemaName; }
         }
-        internal override String PrefixName
+        internal override String SchemaPrefix
         {
             get { return m_strPrefixName; }
         }
@@ -55,18 +55,18 @@ namespace ImageGear.Formats.XMP.IPTC
             //------------------------------------------------------------------
             // Find our node on the Container node
             //
-            node = node.Children.Find(m_strSchemaName);
+            node = node.Children.LookUpTree(m_strSchemaName);
             if (node != null)
             {
                 //--------------------------------------------------------------
                 // If needed, create an instance of the wrapper object and make
                 // sure both point to each other.
                 //
-                if (node.Value == null || !(node.Value is ImGearIPTC4XMPCoreMetadata))
+                if (node.T == null || !(node.T is ImGearIPTC4XMPCoreMetadata))
                 {
-                    node.Value = new ImGearIPTC4XMPCoreMetadata(node);
+                    node.T = new ImGearIPTC4XMPCoreMetadata(node);
                 }
-                return node.Value as ImGearIPTC4XMPCoreMetadata;
+                return node.T as ImGearIPTC4XMPCoreMetadata;
             }
             return null;
         }
@@ -82,7 +82,7 @@ namespace ImageGear.Formats.XMP.IPTC
             //
             if (metadata != null && metadata.Node.Name != m_strSchemaName)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.WrongType, "ImGearExif");
+                ImGearException.ThrowError(ImGearErrorCodes.WRONG_DATA_TYPE, "ImGearExif");
             }
             //------------------------------------------------------------------
             // Remove the metadata from the Container if it already exists.
@@ -106,14 +106,14 @@ namespace ImageGear.Formats.XMP.IPTC
             // Field names inside the structure take whatever prefix is already bound to the IPTC
             // core URI. When none is bound they fall back to "Iptc4xmpCore". The setter resolves
             // the prefix the same way, so reads and writes use the same field names.
-            string schema = GetPrefixByURI(SchemaName);
+            string schema = GetNamespacePrefixValue(SchemaNamespace);
             string schemaE = "http://iptc.org/std/Iptc4xmpCore/1.0/xmlns/";
-            string prefixE = GetPrefixByURI(schemaE);
+            string prefixE = GetNamespacePrefixValue(schemaE);
 
             if (prefixE == null)
                 prefixE = "Iptc4xmpCore";
 
-            ImGearTagValuePair[] pairs = ReadStructure(schema, tag, prefixE);
+            ImGearXMPKeyValue[] pairs = GetStructureFields(schema, tag, prefixE);
 
             // When no fields are stored, the result is null rather than an empty contact object.
             if (pairs != null)
@@ -124,19 +124,19 @@ namespace ImageGear.Formats.XMP.IPTC
 
         internal void InternalCreatorContactInfo(string tag, ImGearXMPContactInfo info)
         {
-            // A null info becomes null pairs, which are passed on to WriteStructure unchanged.
-            ImGearTagValuePair[] pairs = (info == null) ? null : info.ToTagValuePairs();
+            // A null info becomes null pairs, which are passed on to SetStructureFields unchanged.
+            ImGearXMPKeyValue[] pairs = (info == null) ? null : info.GetKeyValues();
 
-            string schema = GetPrefixByURI(SchemaName);
+            string schema = GetNamespacePrefixValue(SchemaNamespace);
             string schemaE = "http://iptc.org/std/Iptc4xmpCore/1.0/xmlns/";
-            string prefixE = GetPrefixByURI(schemaE);
+            string prefixE = GetNamespacePrefixValue(schemaE);
 
             if (prefixE == null)
                 prefixE = "Iptc4xmpCore";
 
             // The namespace URI goes along with the prefix, so the written fields can be bound to
             // the IPTC core namespace.
-            WriteStructure(schema, tag, prefixE, "http://iptc.org/std/Iptc4xmpCore/1.0/xmlns/", pairs);
+            SetStructureFields(schema, tag, prefixE, "http://iptc.org/std/Iptc4xmpCore/1.0/xmlns/", pairs);
         }
 
         //======================================================================
@@ -144,8 +144,8 @@ namespace ImageGear.Formats.XMP.IPTC
         //
         public ImGearXMPString City
         {
-            get { return this.ReadString("City"); }
-            set { this.WriteString("City", value); }
+            get { return this.GetString("City"); }
+            set { this.SetString("City", value); }
         }
 
         /// <summary>
@@ -155,26 +155,26 @@ namespace ImageGear.Formats.XMP.IPTC
         /// </summary>
         public ImGearXMPLangAlt CopyrightNotice
         {
-            get { return this.ReadLangAlt("Rights"); }
-            set { this.WriteLangAlt("Rights", value); }
+            get { return this.GetLangAlt("Rights"); }
+            set { this.SetLangAlt("Rights", value); }
         }
 
         public ImGearXMPString Country
         {
-            get { return this.ReadString("Country"); }
-            set { this.WriteString("Country", value); }
+            get { return this.GetString("Country"); }
+            set { this.SetString("Country", value); }
         }
 
         public ImGearXMPString CountryCode
         {
-            get { return this.ReadString("CountryCode"); }
-            set { this.WriteString("CountryCode", value); }
+            get { return this.GetString("CountryCode"); }
+            set { this.SetString("CountryCode", value); }
         }
 
         public ImGearXMPSeq<ImGearXMPString> Creator
         {
-            get { return this.ReadStringSeq("CreatorContactInfoCiAdrRegion"); }
-            set { this.WriteStringSeq("CreatorContactInfoCiAdrRegion", value); }
+            get { return this.GetStringSeq("CreatorContactInfoCiAdrRegion"); }
+            set { this.SetStringSeq("CreatorContactInfoCiAdrRegion", value); }
         }
 
         public ImGearXMPContactInfo CreatorContactInfo
@@ -185,51 +185,51 @@ namespace ImageGear.Formats.XMP.IPTC
 
         public ImGearXMPString JobTitle
         {
-            get { return this.ReadString("AuthorsPosition"); }
-            set { this.WriteString("AuthorsPosition", value); }
+            get { return this.GetString("AuthorsPosition"); }
+            set { this.SetString("AuthorsPosition", value); }
         }
 
         public ImGearXMPDate DateCreated
         {
-            get { return this.ReadDate("DateCreated"); }
-            set { this.WriteDate("DateCreated", value); }
+            get { return this.GetDate("DateCreated"); }
+            set { this.SetDate("DateCreated", value); }
         }
         public ImGearXMPLangAlt Description
         {
             // These tag strings are passed through unchanged, including their lower-case spelling,
             // so keep them exactly as written.
-            get { return this.ReadLangAlt("description"); }
-            set { this.WriteLangAlt("description", value); }
+            get { return this.GetLangAlt("description"); }
+            set { this.SetLangAlt("description", value); }
         }
 
         public ImGearXMPString DescriptionWriter
         {
-            get { return this.ReadString("captionWriter"); }
-            set { this.WriteString("captionWriter", value); }
+            get { return this.GetString("captionWriter"); }
+            set { this.SetString("captionWriter", value); }
         }
 
         public ImGearXMPString HeadLine
         {
-            get { return this.ReadString("Headline"); }
-            set { this.WriteString("Headline", value); }
+            get { return this.GetString("Headline"); }
+            set { this.SetString("Headline", value); }
         }
 
         public ImGearXMPString Instructions
         {
-            get { return this.ReadString("Instructions"); }
-            set { this.WriteString("Instructions", value); }
+            get { return this.GetString("Instructions"); }
+            set { this.SetString("Instructions", value); }
         }
 
         public ImGearXMPString IntellectualGenre
         {
-            get { return this.ReadString("IntellectualGenre"); }
-            set { this.WriteString("IntellectualGenre", value); }
+            get { return this.GetString("IntellectualGenre"); }
+            set { this.SetString("IntellectualGenre", value); }
         }
 
         public ImGearXMPString JobID
         {
-            get { return this.ReadString("TransmissionReference"); }
-            set { this.WriteString("TransmissionReference", value); }
+            get { return this.GetString("TransmissionReference"); }
+            set { this.SetString("TransmissionReference", value); }
         }
 
         /// <summary>
@@ -238,56 +238,56 @@ namespace ImageGear.Formats.XMP.IPTC
         /// </summary>
         public ImGearXMPBag<ImGearXMPString> Keywords
         {
-            get { return this.ReadStringBag("subject"); }
-            set { this.WriteStringBag("subject", value); }
+            get { return this.GetStringBag("subject"); }
+            set { this.SetStringBag("subject", value); }
         }
 
         public ImGearXMPString Location
         {
-            get { return this.ReadString("Location"); }
-            set { this.WriteString("Location", value); }
+            get { return this.GetString("Location"); }
+            set { this.SetString("Location", value); }
         }
 
         public ImGearXMPString Provider
         {
-            get { return this.ReadString("Credit"); }
-            set { this.WriteString("Credit", value); }
+            get { return this.GetString("Credit"); }
+            set { this.SetString("Credit", value); }
         }
 
         public ImGearXMPString ProvinceState
         {
-            get { return this.ReadString("Province"); }
-            set { this.WriteString("Province", value); }
+            get { return this.GetString("Province"); }
+            set { this.SetString("Province", value); }
         }
 
         public ImGearXMPLangAlt RightsUsageTerms
         {
-            get { return this.ReadLangAlt("UsageTerms"); }
-            set { this.WriteLangAlt("UsageTerms", value); }
+            get { return this.GetLangAlt("UsageTerms"); }
+            set { this.SetLangAlt("UsageTerms", value); }
         }
 
         public ImGearXMPBag<ImGearXMPString> Scene2
         {
-            get { return this.ReadStringBag("scene"); }
-            set { this.WriteStringBag("scene", value); }
+            get { return this.GetStringBag("scene"); }
+            set { this.SetStringBag("scene", value); }
         }
 
         public ImGearXMPString Source
         {
-            get { return this.ReadString("Source"); }
-            set { this.WriteString("Source", value); }
+            get { return this.GetString("Source"); }
+            set { this.SetString("Source", value); }
         }
 
         public ImGearXMPBag<ImGearXMPString> SubjectCode
         {
-            get { return this.ReadStringBag("SubjectReference"); }
-            set { this.WriteStringBag("SubjectReference", value); }
+            get { return this.GetStringBag("SubjectReference"); }
+            set { this.SetStringBag("SubjectReference", value); }
         }
 
         public ImGearXMPLangAlt Title
         {
-            get { return this.ReadLangAlt("title"); }
-            set { this.WriteLangAlt("title", value); }
+            get { return this.GetLangAlt("title"); }
+            set { this.SetLangAlt("title", value); }
         }
     }
 }

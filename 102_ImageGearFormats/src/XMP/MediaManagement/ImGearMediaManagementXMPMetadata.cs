@@ -42,15 +42,25 @@ namespace ImageGear.Formats.XMP.MediaManagement
       /// Returns a string that the <see cref="ImGearXMPFormatMetadata"/> should use as it's name when writing XMP
       /// information.
       /// </summary>
-      internal override string MetadataName
+      internal string MetadataName
       {
          get { return "xmpMM"; }
+      }
+
+      internal override string SchemaNamespace
+      {
+         get { return xmlNS; }
+      }
+
+      internal override string SchemaPrefix
+      {
+         get { return MetadataNameSpacePrefix; }
       }
 
       /// <summary>
       /// Returns the XML namespace prefix. For example "dc" for DublinCore, "xmpMM" for the Media Management tags, etc.
       /// </summary>
-      internal override string MetadataNameSpacePrefix
+      internal string MetadataNameSpacePrefix
       {
          get { return "xmpMM"; }
       }
@@ -62,7 +72,7 @@ namespace ImageGear.Formats.XMP.MediaManagement
       {
          // The group is treated as absent, and null is returned, when the tree has no child named
          // xmpMM.
-         ImGearMetadataTree treeNode = metadataTree.Children.Find(xmlAbbr);
+         ImGearMetadataTree treeNode = metadataTree.Children.LookUpTree(xmlAbbr);
          if (treeNode != null)
          {
             // The wrapper is cached in treeNode.T so repeated Parse calls return the same object;
@@ -78,14 +88,14 @@ namespace ImageGear.Formats.XMP.MediaManagement
       {
          // Only a metadata object whose node is named xmpMM may be attached; any other name throws
          // InvalidParam before the tree is changed.
-         if (metadata != null && metadata.metadataNode.Name != xmlAbbr)
+         if (metadata != null && metadata.Node.Name != xmlAbbr)
             ImGearException.ThrowError(ImGearErrorCodes.InvalidParam, "metadata");
 
          // Removing before adding keeps at most one xmpMM child; passing null only removes the
          // group.
          metadataTree.Children.Remove(xmlAbbr);
          if (metadata != null)
-            metadataTree.Children.Add(metadata.metadataNode);
+            metadataTree.Children.Add(metadata.Node);
       }
 
       /// <summary>
@@ -105,7 +115,7 @@ namespace ImageGear.Formats.XMP.MediaManagement
 
          // Null key-values means the property is not in the tree, and the getter then returns
          // null.
-         ImGearXMPKeyValue[] keyValues = GetSimpleOrStructureArrayElementKeyValues(baseName, variableName, prefix);
+         ImGearXMPKeyValue[] keyValues = GetStructureFields(baseName, variableName, prefix);
          if (keyValues != null)
             return new ImGearXMPResourceReference(keyValues);
 
@@ -128,7 +138,7 @@ namespace ImageGear.Formats.XMP.MediaManagement
          if (prefix == null)
             prefix = ImGearXMPResourceReference.StructResourceReferencePrefix;
 
-         SetSimpleOrStructureArrayElementKeyValues(baseName, variableName, prefix, strType, keyValues);
+         SetStructureFields(baseName, variableName, prefix, strType, keyValues);
       }
       
       /// <summary>
@@ -144,7 +154,7 @@ namespace ImageGear.Formats.XMP.MediaManagement
          if (prefix == null)
             prefix = ImGearXMPResourceEvent.StructResourceEventPrefix;
 
-         ImGearXMPKeyValue[] keyValues = GetSimpleOrStructureArrayElementKeyValues(baseName, variableName, prefix);
+         ImGearXMPKeyValue[] keyValues = GetStructureFields(baseName, variableName, prefix);
          if (keyValues != null)
             return new ImGearXMPResourceEvent(keyValues);
          return null;
@@ -163,7 +173,7 @@ namespace ImageGear.Formats.XMP.MediaManagement
          if (prefix == null)
             prefix = ImGearXMPResourceEvent.StructResourceEventPrefix;
 
-         SetSimpleOrStructureArrayElementKeyValues(baseName, variableName, prefix, strType, keyValues);
+         SetStructureFields(baseName, variableName, prefix, strType, keyValues);
 
       }
       #endregion
@@ -190,8 +200,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString DocumentID
       {
-         get { return StringGet("DocumentID"); }
-         set { StringSet("DocumentID", value); }
+         get { return GetString("DocumentID"); }
+         set { SetString("DocumentID", value); }
       }
 
       /// <summary>
@@ -203,8 +213,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
       {
          // The getter needs only the type URI; the setter also passes the prefix used to write
          // each element's fields.
-         get { return StructureSeqGet<ImGearXMPResourceEvent>("History", ImGearXMPResourceEvent.StructResourceEventType); }
-         set { StructureSeqSet<ImGearXMPResourceEvent>("History", ImGearXMPResourceEvent.StructResourceEventPrefix, ImGearXMPResourceEvent.StructResourceEventType, value); }
+         get { return GetStructureSeq<ImGearXMPResourceEvent>("History", ImGearXMPResourceEvent.StructResourceEventType); }
+         set { SetStructureSeq<ImGearXMPResourceEvent>("History", ImGearXMPResourceEvent.StructResourceEventPrefix, ImGearXMPResourceEvent.StructResourceEventType, value); }
       }
 
       /// <summary>
@@ -214,8 +224,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString InstanceID
       {
-         get { return StringGet("InstanceID"); }
-         set { StringSet("InstanceID", value); }
+         get { return GetString("InstanceID"); }
+         set { SetString("InstanceID", value); }
       }
 
       /// <summary>
@@ -236,8 +246,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString Manager
       {
-         get { return StringGet("Manager"); }
-         set { StringSet("Manager", value); }
+         get { return GetString("Manager"); }
+         set { SetString("Manager", value); }
       }
 
       /// <summary>
@@ -247,8 +257,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
       /// </summary>
       public ImGearXMPString ManageTo
       {
-         get { return StringGet("ManageTo"); }
-         set { StringSet("ManageTo", value); }
+         get { return GetString("ManageTo"); }
+         set { SetString("ManageTo", value); }
       }
 
       /// <summary>
@@ -258,8 +268,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString ManageUI
       {
-         get { return StringGet("ManageUI"); }
-         set { StringSet("ManageUI", value); }
+         get { return GetString("ManageUI"); }
+         set { SetString("ManageUI", value); }
       }
 
       /// <summary>
@@ -269,8 +279,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString ManagerVariant
       {
-         get { return StringGet("ManagerVariant"); }
-         set { StringSet("ManagerVariant", value); }
+         get { return GetString("ManagerVariant"); }
+         set { SetString("ManagerVariant", value); }
       }
 
       /// <summary>
@@ -280,8 +290,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString RenditionClass
       {
-         get { return StringGet("RenditionClass"); }
-         set { StringSet("RenditionClass", value); }
+         get { return GetString("RenditionClass"); }
+         set { SetString("RenditionClass", value); }
       }
       /// <summary>
 		/// Summary:
@@ -290,8 +300,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString RenditionParams
       {
-         get { return StringGet("RenditionParams"); }
-         set { StringSet("RenditionParams", value); }
+         get { return GetString("RenditionParams"); }
+         set { SetString("RenditionParams", value); }
       }
       /// <summary>
 		/// Summary:
@@ -300,8 +310,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString VersionID
       {
-         get { return StringGet("VersionID"); }
-         set { StringSet("VersionID", value); }
+         get { return GetString("VersionID"); }
+         set { SetString("VersionID", value); }
       }
 
       /// <summary>
@@ -311,8 +321,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPSeq<ImGearXMPVersion> Version
       {
-         get { return StructureSeqGet<ImGearXMPVersion>("version", "ResourceVersion"); }
-         set { StructureSeqSet<ImGearXMPVersion>("version", "Version", "ResourceVersion", value); }
+         get { return GetStructureSeq<ImGearXMPVersion>("version", "ResourceVersion"); }
+         set { SetStructureSeq<ImGearXMPVersion>("version", "Version", "ResourceVersion", value); }
       }
 
       /// <summary>
@@ -322,8 +332,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
 		/// </summary>
       public ImGearXMPString LastURL
       {
-         get { return StringGet("LastURL"); }
-         set { StringSet("LastURL", value); }
+         get { return GetString("LastURL"); }
+         set { SetString("LastURL", value); }
       }
       /// <summary>
 		/// Summary:
@@ -344,8 +354,8 @@ namespace ImageGear.Formats.XMP.MediaManagement
       public ImGearXMPInteger SaveID
       {
          // SaveID is stored through the integer helpers, not the string ones.
-         get { return IntegerGet("SaveID"); }
-         set { IntegerSet("SaveID", value); }
+         get { return GetInteger("SaveID"); }
+         set { SetInteger("SaveID", value); }
       }
       #endregion
    }

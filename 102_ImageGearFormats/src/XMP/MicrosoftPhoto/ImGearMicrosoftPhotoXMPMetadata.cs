@@ -39,14 +39,24 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
       private static string MicrosoftPhoto = "MicrosoftPhoto";
       private static string MicrosoftPhoto_Abbreviation = "MicrosoftPhoto";
 
-      internal override string MetadataName
+      internal string MetadataName
       {
         get { return MicrosoftPhoto; }
       }
 
-      internal override string MetadataNameSpacePrefix
+      internal string MetadataNameSpacePrefix
       {
         get { return MicrosoftPhoto_Abbreviation; }
+      }
+
+      internal override string SchemaNamespace
+      {
+         get { return MetadataNameSpacePrefix; }
+      }
+
+      internal override string SchemaPrefix
+      {
+         get { return MetadataName; }
       }
       
       // Microsoft Photo tags
@@ -60,8 +70,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
       {
          // The getter and setter must pass the same tag name; otherwise the setter would write a
          // value the getter never reads back.
-         get { return StringGet( "CameraSerialNumber" ); }
-         set { StringSet( "CameraSerialNumber", value ); }
+         get { return GetString( "CameraSerialNumber" ); }
+         set { SetString( "CameraSerialNumber", value ); }
       }
 
       /// <summary>
@@ -71,8 +81,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
 		/// </summary>
       public ImGearXMPDate DateAcquired
       {
-         get { return DateGet( "DateAcquired" ); }
-         set { DateSet( "DateAcquired", value ); }
+         get { return GetDate( "DateAcquired" ); }
+         set { SetDate( "DateAcquired", value ); }
       }
 
       /// <summary>
@@ -82,8 +92,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
 		/// </summary>
       public ImGearXMPString FlashManufacturer
       {
-         get { return StringGet( "FlashManufacturer" ); }
-         set { StringSet( "FlashManufacturer", value ); }
+         get { return GetString( "FlashManufacturer" ); }
+         set { SetString( "FlashManufacturer", value ); }
       }
 
       /// <summary>
@@ -93,8 +103,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
 		/// </summary>
       public ImGearXMPString FlashModel
       {
-         get { return StringGet( "FlashModel" ); }
-         set { StringSet( "FlashModel", value ); }
+         get { return GetString( "FlashModel" ); }
+         set { SetString( "FlashModel", value ); }
       }
 
 
@@ -106,8 +116,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
       public ImGearXMPBag<ImGearXMPString> LastKeywordIPTC
       {
          // Keywords are kept as an unordered bag, so element order carries no meaning here.
-         get { return StringBagGet( "LastKeywordIPTC" ); }
-         set { StringBagSet( "LastKeywordIPTC", value ); }
+         get { return GetStringBag( "LastKeywordIPTC" ); }
+         set { SetStringBag( "LastKeywordIPTC", value ); }
       }
 
       /// <summary>
@@ -117,8 +127,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
 		/// </summary>
       public ImGearXMPBag<ImGearXMPString> LastKeywordXMP
       {
-         get { return StringBagGet( "LastKeywordXMP" ); }
-         set { StringBagSet( "LastKeywordXMP", value ); }
+         get { return GetStringBag( "LastKeywordXMP" ); }
+         set { SetStringBag( "LastKeywordXMP", value ); }
       }
 
       /// <summary>
@@ -128,8 +138,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
 		/// </summary>
       public ImGearXMPString LensManufacturer
       {
-         get { return StringGet( "LensManufacturer" ); }
-         set { StringSet( "LensManufacturer", value ); }
+         get { return GetString( "LensManufacturer" ); }
+         set { SetString( "LensManufacturer", value ); }
       }
 
       /// <summary>
@@ -139,8 +149,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
 		/// </summary>
       public ImGearXMPString LensModel
       {
-         get { return StringGet( "LensModel" ); }
-         set { StringSet( "LensModel", value ); }
+         get { return GetString( "LensModel" ); }
+         set { SetString( "LensModel", value ); }
       }
 
       /// <summary>
@@ -152,8 +162,8 @@ namespace ImageGear.Formats.XMP.MicrosoftPhoto
       {
          // Rating goes through the integer helpers rather than the string ones; no range is
          // applied in this class.
-         get { return IntegerGet( "Rating" ); }
-         set { IntegerSet( "Rating", value ); }
+         get { return GetInteger( "Rating" ); }
+         set { SetInteger( "Rating", value ); }
       }
 
 	}

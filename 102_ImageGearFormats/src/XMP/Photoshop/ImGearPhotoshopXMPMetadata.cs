@@ -29,7 +29,7 @@ namespace ImageGear.Formats.XMP.Photoshop
     private static string PHOTOSHOP_NODE_NAME = "Photoshop";
 
     /// <summary>Gets the Photoshop XML namespace.</summary>
-    internal override string XMLNamespace
+    internal override string SchemaNamespace
     {
       get
       {
@@ -38,7 +38,7 @@ namespace ImageGear.Formats.XMP.Photoshop
     }
 
     /// <summary>Gets the Photoshop XML block name.</summary>
-    internal override string XMLBlockName
+    internal override string SchemaPrefix
     {
       get
       {
@@ -51,17 +51,17 @@ namespace ImageGear.Formats.XMP.Photoshop
     /// </summary>
     internal static ImGearPhotoshopXMPMetadata FindInTree(ImGearMetadataTree head)
     {
-      ImGearMetadataTree treeNode = head.Children.Find(PHOTOSHOP_XML_NAMESPACE);
+      ImGearMetadataTree treeNode = head.Children.LookUpTree(PHOTOSHOP_XML_NAMESPACE);
 
       // We've found the field, now we build something to use it...
       if (treeNode != null)
       {
         // A cached instance of another type is replaced so the cast below never returns null for a
         // found node.
-        if (treeNode.Instance == null || !(treeNode.Instance is ImGearPhotoshopXMPMetadata))
-          treeNode.Instance = new ImGearPhotoshopXMPMetadata(treeNode);
+        if (treeNode.T == null || !(treeNode.T is ImGearPhotoshopXMPMetadata))
+          treeNode.T = new ImGearPhotoshopXMPMetadata(treeNode);
 
-        return treeNode.Instance as ImGearPhotoshopXMPMetadata;
+        return treeNode.T as ImGearPhotoshopXMPMetadata;
       }
 
       return null;
@@ -90,11 +90,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("AuthorsPosition");
+        return this.GetString("AuthorsPosition");
       }
       set
       {
-        this.SetStringNode("AuthorsPosition", value);
+        this.SetString("AuthorsPosition", value);
       }
     }
     
@@ -105,11 +105,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("CaptionWriter");
+        return this.GetString("CaptionWriter");
       }
       set
       {
-        this.SetStringNode("CaptionWriter", value);
+        this.SetString("CaptionWriter", value);
       }
     }
     
@@ -120,11 +120,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("Category");
+        return this.GetString("Category");
       }
       set
       {
-        this.SetStringNode("Category", value);
+        this.SetString("Category", value);
       }
     }
     
@@ -135,11 +135,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("City");
+        return this.GetString("City");
       }
       set
       {
-        this.SetStringNode("City", value);
+        this.SetString("City", value);
       }
     }
 
@@ -150,11 +150,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("Country");
+        return this.GetString("Country");
       }
       set
       {
-        this.SetStringNode("Country", value);
+        this.SetString("Country", value);
       }
     }
 
@@ -165,11 +165,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("Credit");
+        return this.GetString("Credit");
       }
       set
       {
-        this.SetStringNode("Credit", value);
+        this.SetString("Credit", value);
       }
     }
 
@@ -180,11 +180,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetDateNode("DateCreated");
+        return this.GetDate("DateCreated");
       }
       set
       {
-        this.SetDateNode("DateCreated", value);
+        this.SetDate("DateCreated", value);
       }
     }
 
@@ -195,11 +195,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("Headline");
+        return this.GetString("Headline");
       }
       set
       {
-        this.SetStringNode("Headline", value);
+        this.SetString("Headline", value);
       }
     }
 
@@ -210,11 +210,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("Instructions");
+        return this.GetString("Instructions");
       }
       set
       {
-        this.SetStringNode("Instructions", value);
+        this.SetString("Instructions", value);
       }
     }
 
@@ -225,11 +225,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("Source");
+        return this.GetString("Source");
       }
       set
       {
-        this.SetStringNode("Source", value);
+        this.SetString("Source", value);
       }
     }
 
@@ -240,11 +240,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("State");
+        return this.GetString("State");
       }
       set
       {
-        this.SetStringNode("State", value);
+        this.SetString("State", value);
       }
     }
 
@@ -275,11 +275,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetStringNode("TransmissionReference");
+        return this.GetString("TransmissionReference");
       }
       set
       {
-        this.SetStringNode("TransmissionReference", value);
+        this.SetString("TransmissionReference", value);
       }
     }
 
@@ -290,11 +290,11 @@ namespace ImageGear.Formats.XMP.Photoshop
     {
       get
       {
-        return this.GetIntNode("Urgency");
+        return this.GetInteger("Urgency");
       }
       set
       {
-        this.SetIntNode("Urgency", value);
+        this.SetInteger("Urgency", value);
       }
     }
   }

@@ -4,6 +4,7 @@ using System.IO;
 
 using ImageGear.Core;
 using ImageGear.Formats;
+using A;
 
 namespace ImageGear.Formats.DICOM
 {
@@ -11,8 +12,8 @@ namespace ImageGear.Formats.DICOM
     {
         private readonly List<ImGearPage> m_pages;
         private readonly ImGearMprViewType m_orientation;
-        private CDC m_header;
-        private readonly BDC m_impl = new BDC();
+        private MprVolumeInfo m_header;
+        private readonly MprVolumeTransform m_impl = new MprVolumeTransform();
 
         public ImGearMprProcessor(ImGearDocumentPageArray pages, ImGearMprViewType orientation)
         {
@@ -94,7 +95,7 @@ namespace ImageGear.Formats.DICOM
                 paradigm.DIB.ChannelDepths,
                 true);
 
-            BDC plane = m_impl.S();
+            MprVolumeTransform plane = m_impl.CreateInverse();
             // When no LUT update is wanted this starts true, which skips the per-pixel scan.
             // Otherwise it turns true at the first non-zero channel.
             bool histo = !updateLUT;
@@ -106,7 +107,7 @@ namespace ImageGear.Formats.DICOM
                     double destX;
                     double destY;
                     double destZ;
-                    plane.R(x, y, 0, out destX, out destY, out destZ);
+                    plane.TransformPoint(x, y, 0, out destX, out destY, out destZ);
                     // Sample positions are rounded to the nearest pixel, so no interpolation
                     // happens.
                     destX = Math.Round(destX);
@@ -165,21 +166,21 @@ namespace ImageGear.Formats.DICOM
             {
                 // Any unknown view type is handled the same way as Axial.
                 case ImGearMprViewType.Axial:
-                    m_impl.C(m_header);
+                    m_impl.OrientToView(m_header);
                     break;
                 case ImGearMprViewType.Coronal:
-                    m_impl.D(m_header);
+                    m_impl.OrientFrontUp(m_header);
                     break;
                 case ImGearMprViewType.Sagittal:
-                    m_impl.E(m_header);
+                    m_impl.OrientSideways(m_header);
                     break;
                 default:
-                    m_impl.C(m_header);
+                    m_impl.OrientToView(m_header);
                     break;
             }
 
             double resultingPageSizeX, resultingPageSizeY, resultingPageSizeZ;
-            m_impl.J(m_header, out resultingPageSizeX, out resultingPageSizeY, out resultingPageSizeZ);
+            m_impl.GetExtents(m_header, out resultingPageSizeX, out resultingPageSizeY, out resultingPageSizeZ);
             int width = (int)Math.Round(resultingPageSizeX);
             int height = (int)Math.Round(resultingPageSizeY);
 
@@ -187,9 +188,9 @@ namespace ImageGear.Formats.DICOM
             //out of bounds...
             GetPlaneValidatePts(ref x1, ref y1, ref x2, ref y2, width, height);
 
-            m_impl.Q(x1, y1, x2, y2, m_header);
+            m_impl.AlignToLine(x1, y1, x2, y2, m_header);
 
-            double[] pageDims = m_impl.K(m_header);
+            double[] pageDims = m_impl.GetBounds(m_header);
 
             // The width is the drawn line's length, capped by the page dimension. For example,
             // (0,0)-(30,40) gives 50.
@@ -438,7 +439,7 @@ namespace ImageGear.Formats.DICOM
         {
             // Rebuilt from the first page, whose size all pages share after validation. Every axis
             // gets a resolution of 1.0 and the stack is treated as not reversed.
-            m_header = new CDC();
+            m_header = new MprVolumeInfo();
 
             m_header.StackIsReversed = false;
             m_header.Orientation = m_orientation;

@@ -79,20 +79,20 @@ namespace ImageGear.Formats.DICOM
             {
                 if (isSigned)
                 {
-                    min = global::A.LN.J(inputDepth);
-                    max = global::A.LN.K(inputDepth);
+                    min = global::A.OP.J(inputDepth);
+                    max = global::A.OP.K(inputDepth);
                 }
                 else
                 {
-                    min = global::A.LN.I(inputDepth);
-                    max = global::A.LN.H(inputDepth);
+                    min = global::A.OP.I(inputDepth);
+                    max = global::A.OP.H(inputDepth);
                 }
                 return CreateFromMinMax64(min, max);
             }
             // For signed channels the bound goes through uint before int, so its bit pattern is
             // kept when it is narrowed to int.
-            int intMin = (int)(isSigned ? (uint)global::A.LN.J(inputDepth) : global::A.LN.I(inputDepth));
-            int intMax = (int)(isSigned ? (uint)global::A.LN.K(inputDepth) : global::A.LN.H(inputDepth));
+            int intMin = (int)(isSigned ? (uint)global::A.OP.J(inputDepth) : global::A.OP.I(inputDepth));
+            int intMax = (int)(isSigned ? (uint)global::A.OP.K(inputDepth) : global::A.OP.H(inputDepth));
             return CreateFromMinMax(intMin, intMax);
         }
 
@@ -179,7 +179,7 @@ namespace ImageGear.Formats.DICOM
                 // range.
                 if (this.center < -2147483648L || this.center > 2147483647L)
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.JFC.B(247326));
+                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.StringTable.Get(247326));
                 }
                 return (int)this.center;
             }
@@ -227,7 +227,7 @@ namespace ImageGear.Formats.DICOM
                 // Same int range guard as Center, applied to the width.
                 if (width < -2147483648L || width > 2147483647L)
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.JFC.B(247411));
+                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.StringTable.Get(247411));
                 }
                 return (int)width;
             }
@@ -275,7 +275,7 @@ namespace ImageGear.Formats.DICOM
                 // without a check.
                 if (this.center < -2147483648L)
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.JFC.B(247494));
+                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.StringTable.Get(247494));
                 }
                 // With an even width the lower half is exactly width/2. With an odd width it takes
                 // the larger half.
@@ -305,7 +305,7 @@ namespace ImageGear.Formats.DICOM
             {
                 if (this.center > 2147483647L)
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.JFC.B(247573));
+                    ImGearException.ThrowError((ImGearErrorCodes)9, global::A.StringTable.Get(247573));
                 }
                 // An even width ends one below center + width/2. For center 128 and width 256 that
                 // gives Max = 255 and Min = 0, so the window from CreateFromMinMax(0, 255) reads
@@ -368,7 +368,7 @@ namespace ImageGear.Formats.DICOM
         internal ImGearLinearTransform ToLinearTransform(int outputDepth)
         {
             long outputMin = 0L;
-            long outputMax = global::A.LN.H(outputDepth);
+            long outputMax = global::A.OP.H(outputDepth);
             ImGearLinearTransform result = default(ImGearLinearTransform);
             result.Slope = (double)(outputMax - outputMin + 1) / (double)(Max64 - Min64 + 1);
             // The intercept is -Min64 * Slope - 0.5, which shifts the window's lower bound to the

@@ -1,0 +1,11 @@
+namespace ImageGear.Core
+{
+    /// <summary>
+    /// Describes one extra channel of an image (alpha, mask or spot colour), after its colour
+    /// channels.
+    /// </summary>
+    public abstract class ImGearExtraChannelInfo
+    {
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,54 @@
+using System;
+
+namespace ImageGear.Core
+{
+    /// <summary>
+    /// A look-up table: it maps each input value of InputDepth bits to an output value of
+    /// OutputDepth bits. Signed inputs index the table in two's complement, so -1 is the last entry.
+    /// </summary>
+    [Serializable]
+    public abstract class ImGearLUT
+    {
+        private readonly int inputDepth;
+        private readonly bool inputIsSigned;
+        private readonly int outputDepth;
+        private readonly bool outputIsSigned;
+
+        protected ImGearLUT(int inputDepth, bool inputIsSigned, int outputDepth, bool outputIsSigned)
+        {
+            this.inputDepth = inputDepth;
+            this.inputIsSigned = inputIsSigned;
+            this.outputDepth = outputDepth;
+            this.outputIsSigned = outputIsSigned;
+        }
+
+        public int InputDepth
+        {
+            get { return inputDepth; }
+        }
+
+        public bool InputIsSigned
+        {
+            get { return inputIsSigned; }
+        }
+
+        public int OutputDepth
+        {
+            get { return outputDepth; }
+        }
+
+        public bool OutputIsSigned
+        {
+            get { return outputIsSigned; }
+        }
+
+        /// <summary>The output values, one an input value.</summary>
+        public abstract Array Table { get; }
+
+        /// <summary>The output value of an input value.</summary>
+        public abstract int this[int input] { get; set; }
+
+        /// <summary>A deep copy of the table.</summary>
+        public abstract ImGearLUT Clone();
+    }
+}

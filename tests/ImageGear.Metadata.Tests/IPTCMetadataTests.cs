@@ -1,0 +1,39 @@
+using ImageGear.Core;
+using ImageGear.Formats.IPTC;
+using Xunit;
+
+namespace ImageGear.Metadata.Tests
+{
+    /// <summary>
+    /// IPTC datasets written through the IPTC view into the records of its metadata tree, and
+    /// read back by a new view over a copy of that tree.
+    /// </summary>
+    public class IPTCMetadataTests
+    {
+        [Fact]
+        public void DatasetsAreReadBackFromTheirRecords()
+        {
+            ImGearIPTCMetadata written = new ImGearIPTCMetadata();
+            written.ModelVersion = 4;
+            written.ObjectName = "Chest X-ray";
+            written.Keywords = new[] { "thorax", "PA" };
+            written.MaxSubfileSize = 1048576;
+
+            ImGearIPTCMetadata read = new ImGearIPTCMetadata((ImGearMetadataTree)written.Node.Clone());
+            Assert.Equal((ushort)4, read.ModelVersion);
+            Assert.Equal("Chest X-ray", read.ObjectName);
+            Assert.Equal(new[] { "thorax", "PA" }, read.Keywords);
+            Assert.Equal(1048576UL, read.MaxSubfileSize);
+        }
+
+        [Fact]
+        public void ClearingADatasetAddsNoRecord()
+        {
+            ImGearIPTCMetadata iptc = new ImGearIPTCMetadata();
+            iptc.ObjectName = null;
+
+            Assert.Equal(0, iptc.Node.Children.Count);
+            Assert.Null(iptc.ObjectName);
+        }
+    }
+}
