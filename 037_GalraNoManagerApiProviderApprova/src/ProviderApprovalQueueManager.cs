@@ -740,7 +740,7 @@ namespace GalraNo.Manager.Api.ProviderApprovalQueue
         {
             IList<GalraNo.Contract.Api.ProviderApprovalQueue.QueueItemListing> listItems = new List<GalraNo.Contract.Api.ProviderApprovalQueue.QueueItemListing>();
             GalraNo.Contract.Api.ProviderApprovalQueue.QueueItemListing item = null;
-            var queueItemlisting = GetQueueItemSummary(providerId, QueueItemType.None);
+            var queueItemlisting = GetQueueItemSummary(providerId, QueueItemType.All);
             if (queueItemlisting != null)
             {
                 listItems = queueItemlisting.AbnormalQueueListings.Concat(queueItemlisting.RejectedQueueListings).Concat(queueItemlisting.PendingQueueListings).ToList();

@@ -710,7 +710,7 @@ namespace GalraNo.Engine.Api.Ecl
                 tempFileWriter.Write(ePage.FileBytes);
             }
 
-            using (var svc = new ECLPatientDataAccess())
+            using (var svc = new ECLPatientDataAccess { Session = _session })
             {
                 AnnotationPreferences annotationPrefs = svc.GetAnnotationPreferences();
                 string serverDateTime = svc.GetServerDateTime();
@@ -764,7 +764,7 @@ namespace GalraNo.Engine.Api.Ecl
                 tempFileWriter.Write(ePage.FileBytes);
             }
 
-            using (var svc = new ECLPatientDataAccess())
+            using (var svc = new ECLPatientDataAccess { Session = _session })
             {
                 AnnotationPreferences annotationPrefs = svc.GetAnnotationPreferences();
                 string serverDateTime = svc.GetServerDateTime();
@@ -889,7 +889,7 @@ namespace GalraNo.Engine.Api.Ecl
                 }
 
                 string serverDateTime;
-                using (var eSvc = new ECLPatientDataAccess())
+                using (var eSvc = new ECLPatientDataAccess { Session = _session })
                 {
                     serverDateTime = eSvc.GetServerDateTime();
                 }
@@ -910,7 +910,8 @@ namespace GalraNo.Engine.Api.Ecl
                 TextField signatureField = CreateSignatureField(signOffString);
                 textControl.ApplicationFields.Add((ApplicationField)signatureField);
 
-                // Save doc...
+                // Save doc... The file is written over, so the retrieved stream on it is closed first.
+                ngFile.FileByteStream.Dispose();
                 this.SaveDocument(streamType, textControl, ngFile.FileName, saveAsRtf, archive, documentId, ngFile.BinaryType == FileFormat.HED);
                 Logger.Trace("CreateEmrDocumentSignatureAnnotation: Successfully saved annotation ('" + signOffString + "')");
             }
@@ -1413,7 +1414,7 @@ namespace GalraNo.Engine.Api.Ecl
                 // Reads the file before Save overwrites it, so the archive holds the unsigned
                 // version.
                 byte[] fileRtf = File.ReadAllBytes(filePath);
-                using (var svc = new ProviderApprovalQueueDataAccess())
+                using (var svc = new ProviderApprovalQueueDataAccess { Session = _session })
                 {
                     svc.ArchivePreviousDocument(documentId, fileRtf);
                 }

@@ -182,8 +182,10 @@ CREATE TABLE document (
     doc_number varchar(255) NULL,
     doc_type_id uniqueidentifier NULL,
     document_id uniqueidentifier NULL,
+    enterprise_id varchar(255) NULL,
     modify_timestamp datetime NULL,
-    modify_timestamp_tz int NULL
+    modify_timestamp_tz int NULL,
+    practice_id varchar(255) NULL
 );
 
 CREATE TABLE dur_audit (
@@ -1379,7 +1381,14 @@ CREATE TABLE signoff_map (
 );
 
 CREATE TABLE signoff_queue (
-    item_key varchar(255) NULL
+    create_timestamp datetime NULL,
+    created_by int NULL,
+    item_key varchar(255) NULL,
+    item_notes text NULL,
+    item_type varchar(255) NULL,
+    modified_by int NULL,
+    modify_timestamp datetime NULL,
+    user_id int NULL
 );
 
 CREATE TABLE sysobjects (

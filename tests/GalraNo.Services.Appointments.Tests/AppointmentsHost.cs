@@ -32,6 +32,15 @@ namespace GalraNo.Services.Appointments.Tests
         public static readonly Guid R2 = Guid.NewGuid();
         public static readonly Guid DocumentId = Guid.NewGuid();
         public static readonly Guid TaskId = Guid.NewGuid();
+        // A second provider's queue, with a letter and a note, and a third provider to reassign to.
+        public static readonly Guid QueueProviderId = Guid.NewGuid();
+        public static readonly Guid OtherProviderId = Guid.NewGuid();
+        public static readonly Guid LetterId = Guid.NewGuid();
+        public static readonly Guid NoteId = Guid.NewGuid();
+        public static readonly Guid ScanId = Guid.NewGuid();
+        // A signing provider's queue with an RTF operation report filed in the EHR document folder.
+        public static readonly Guid SignerId = Guid.NewGuid();
+        public static readonly Guid ReportId = Guid.NewGuid();
         public static readonly string Today = DateTime.Today.ToString("yyyyMMdd");
 
         public AppointmentsHost()
@@ -68,6 +77,27 @@ namespace GalraNo.Services.Appointments.Tests
             Insert("user_todo_list (task_id, user_id, task_completed, task_deleted)", TaskId, 1, "N", "N");
             Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp)",
                 DocumentId, "Referral letter", PersonId, "00001", "0001", ProviderId, "P", "FILEMON", DateTime.Now);
+
+            Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", QueueProviderId, "Dr. Cole", "Cole", "Amy", "DO", "N");
+            Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", OtherProviderId, "Dr. Diaz", "Diaz", "Luis", "MD", "N");
+            Insert("provider_practice_mstr (provider_id, enterprise_id, practice_id, attending_ind, delete_ind, enable_paq_ind)", OtherProviderId, "00001", "0001", "Y", "N", "Y");
+            foreach (var pos in new[] { PermPos.ProviderApprovalQueue, PermPos.PaqAcceptHealthRecordDocs, PermPos.PaqRejectHealthRecordDocs, PermPos.PaqReassignHealthRecordDocs })
+            {
+                Grant(PermissionType.OrganisationalGroup, PermissionTokenType.NA, (long)pos);
+            }
+            Grant(PermissionType.Feature, PermissionTokenType.SiteUse, 662);
+            var encounterId = Guid.NewGuid();
+            Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, clinical_ind, enc_timestamp, location_id, rendering_provider_id)", encounterId, PersonId, "00001", "0001", "Y", DateTime.Today, LocationId, QueueProviderId);
+            Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id)",
+                LetterId, "Discharge letter", PersonId, "00001", "0001", QueueProviderId, "P", "FILEMON", DateTime.Now, encounterId);
+            Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id)",
+                NoteId, "Consult note", PersonId, "00001", "0001", QueueProviderId, "P", "FILEMON", DateTime.Now, encounterId);
+            // Filed by ROSETTA, whose documents the user may not view.
+            Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id)",
+                ScanId, "Outside scan", PersonId, "00001", "0001", QueueProviderId, "P", "ROSETTA", DateTime.Now, encounterId);
+            Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", SignerId, "Dr. Hart", "Hart", "Eve", "MD", "N");
+            Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id, file_format)",
+                ReportId, "Operation report", PersonId, "00001", "0001", SignerId, "P", "FILEMON", DateTime.Now, encounterId, "RTF");
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;

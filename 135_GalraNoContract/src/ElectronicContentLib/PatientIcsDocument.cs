@@ -34,6 +34,7 @@ namespace GalraNo.Contract.ElectronicContentLib
         public DateTime IcsDateOfService { get; set; }
 
         [DataMember]
+        [Column("document_id")]
         public Guid IcsPatientDocumentId { get; set; }
 
         [DataMember]
@@ -45,10 +46,11 @@ namespace GalraNo.Contract.ElectronicContentLib
         public DateTime ModifyTimestamp { get; set; }
 
         [DataMember]
+        [Column("page_count")]
         public int PageCount { get; set; }
 
         [DataMember]
-        [Column("page_id")]
+        [Column("page_one_id")]
         public Guid PageOneId { get; set; }
 
         [DataMember]

@@ -7,7 +7,7 @@ using ImageGear.Formats;
 
 namespace ImageGear.Formats.CameraRaw
 {
-	internal class RawSony : CameraRawCodec
+	internal class RawSony : global::A.ANB
 	{
 		public RawSony()
 		{
