@@ -9,7 +9,7 @@ namespace A
     /// Converts one row of packed 1, 2 or 4 bit pixels into one byte per pixel, keeping the most
     /// significant bits as the leftmost pixel.
     /// </summary>
-    internal class LEF : HEF
+    internal class LEF : PixelConverter
     {
         private uint bitsPerPixel;
         private ImGearPixelArray inputRow;
@@ -28,18 +28,19 @@ namespace A
         /// Fresh row buffers are built on every call, so an instance holds no state between rows. A
         /// bit depth other than 1, 2 or 4 leaves the output row zeroed.
         /// </summary>
-        public override void J(ImGearPixelArray source, ImGearPixelArray destination, uint width)
+        public override void ConvertPixels(ImGearPixelArray source, ImGearPixelArray destination, uint width)
         {
             this.Allocate(width);
             source.A.CopyTo(this.inputRow.A, 0);
             this.Unpack(width);
-            this.outputRow.A.CopyTo(destination.A, 0);
+            Array.Copy(this.outputRow.A, destination.A, (int)width);
         }
 
         private void Allocate(uint width)
         {
             this.inputRow = new ImGearPixelArray((int)width, 1, 8);
-            this.outputRow = new ImGearPixelArray((int)width, 1, 8);
+            // Room for the whole last byte, which is always unpacked; only width pixels are handed on.
+            this.outputRow = new ImGearPixelArray((int)((width + 7) & ~7u), 1, 8);
         }
 
         private void Unpack(uint width)
@@ -47,7 +48,7 @@ namespace A
             if (this.bitsPerPixel == 1)
             {
                 // The whole last byte is always unpacked, so a width of 10 at 1 bit reads 2 bytes
-                // and writes 16 output slots.
+                // and writes 16 slots of the output row.
                 uint byteCount = (uint)Math.Ceiling((double)(((float)width) / 8f));
                 for (int i = 0; i < byteCount; i++)
                 {

@@ -9,7 +9,7 @@ namespace A
     /// Packs one byte-per-pixel row into 1, 2 or 4 bits per pixel, with the first pixel in the high
     /// bits.
     /// </summary>
-    internal class MEF : HEF
+    internal class MEF : PixelConverter
     {
         private uint bitsPerPixel;
         private ImGearPixelArray inputRow;
@@ -24,7 +24,7 @@ namespace A
         {
         }
 
-        public override void J(ImGearPixelArray source, ImGearPixelArray destination, uint width)
+        public override void ConvertPixels(ImGearPixelArray source, ImGearPixelArray destination, uint width)
         {
             this.Allocate(width);
             source.A.CopyTo(this.inputRow.A, 0);
@@ -34,9 +34,9 @@ namespace A
 
         private void Allocate(uint width)
         {
-            // The output row is sized by HEF.M from the bit depth and width. The input row keeps
+            // The output row is sized by PixelConverter.CalculateStride from the bit depth and width. The input row keeps
             // one byte per pixel.
-            uint packedWidth = HEF.M(this.bitsPerPixel, width);
+            uint packedWidth = PixelConverter.CalculateStride(this.bitsPerPixel, width);
             this.inputRow = new ImGearPixelArray((int)width, 1, 8);
             this.outputRow = new ImGearPixelArray((int)packedWidth, 1, 8);
         }
@@ -58,17 +58,11 @@ namespace A
                     {
                         current = (byte)(current | mask);
                     }
-                    // The last pixel flushes a partial byte. Forcing mask to 1 makes the write
-                    // branch below run, and moving i forward makes i >> 3 point at the byte being
-                    // finished.
+                    // The last pixel flushes a partial byte, whose bits already stand from the
+                    // left. Forcing mask to 1 makes the write branch below run, and moving i
+                    // forward makes i >> 3 point at the byte being finished.
                     if (i == (width - 1))
                     {
-                        int shift = 7 - bitIndex;
-                        if (shift > 0)
-                        {
-                            shift--;
-                        }
-                        current = (byte)(current << shift);
                         i += 7 - bitIndex;
                         mask = 1;
                     }

@@ -26,9 +26,9 @@ namespace A
         /// The red/blue check must come before the sub-byte check. Sub-byte formats get LEF, built
         /// from the format's bits per pixel instead of from the layout.
         /// </summary>
-        public static PixelConverter FromPixelFormat(PixelFormat format, EEF formatMap)
+        public static PixelConverter FromPixelFormat(PixelFormat format, PixelFormatMap formatMap)
         {
-            AEF layout = formatMap.E(format);
+            AEF layout = formatMap.ToImageType(format);
             if (ConversionKind.SwapRedBlue == GetConversionKind(format))
             {
                 return new SwapRedBluePixelConverter((uint) layout.B, (uint) layout.C);
@@ -45,10 +45,10 @@ namespace A
         /// plain copy happens only when source and target channel counts match; otherwise channels
         /// are copied using the source's bits per channel.
         /// </summary>
-        public static PixelConverter FromLayout(AEF layout, EEF formatMap)
+        public static PixelConverter FromLayout(AEF layout, PixelFormatMap formatMap)
         {
-            AEF targetLayout = formatMap.D(layout);
-            switch (GetConversionKind(formatMap.E(layout)))
+            AEF targetLayout = formatMap.GetSupportedType(layout);
+            switch (GetConversionKind(formatMap.ToPixelFormat(layout)))
             {
                 case ConversionKind.SwapRedBlue:
                     return new SwapRedBluePixelConverter((uint) targetLayout.B, (uint) targetLayout.C);

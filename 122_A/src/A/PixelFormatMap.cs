@@ -100,7 +100,7 @@ namespace A
                 }
             }
 
-            ImGearException.ThrowError(ImGearErrorCodes.ParameterOutOfRange,
+            ImGearException.ThrowError(ImGearErrorCodes.ERR_VALUE_OUT_OF_RANGE,
                                        string.Format(YEF.B(1605)));
 
             return PixelFormats.Default;
@@ -128,7 +128,7 @@ namespace A
                     // here.
                     if (ImGearColorSpaceIDs.WholePixelFlag == result.A)
                     {
-                        ImGearException.ThrowError(ImGearErrorCodes.ParameterOutOfRange,
+                        ImGearException.ThrowError(ImGearErrorCodes.ERR_VALUE_OUT_OF_RANGE,
                                                    string.Format(YEF.B(1710)));
                     }
 
@@ -152,7 +152,7 @@ namespace A
             // raised.
             if (this.FindPixelFormat(result) == PixelFormats.Default)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.ParameterOutOfRange,
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_VALUE_OUT_OF_RANGE,
                                            string.Format(YEF.B(1781)));
             }
 
@@ -168,7 +168,7 @@ namespace A
             AEF type = this.FindImageType(format);
             if (AEF.D(type, null))
             {
-                ImGearException.ThrowError(ImGearErrorCodes.ParameterOutOfRange,
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_VALUE_OUT_OF_RANGE,
                                            string.Format(YEF.B(1874)));
             }
 
@@ -180,7 +180,7 @@ namespace A
             PixelFormat format = this.FindPixelFormat(type);
             if (PixelFormats.Default == format)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.ParameterOutOfRange,
+                ImGearException.ThrowError(ImGearErrorCodes.ERR_VALUE_OUT_OF_RANGE,
                                            string.Format(YEF.B(1874)));
             }
 
@@ -203,7 +203,7 @@ namespace A
                 AEF type = this.entries[index].Type;
 
                 // Multiplies the two counts of the type; Rgb8 gives 3 x 8 = 24.
-                list.Add(new YBB(type.A, type.C * type.B, 0, null));
+                list.Add(new MX(type.A, type.C * type.B, 0, null));
             }
 
             return list;

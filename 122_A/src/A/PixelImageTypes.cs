@@ -12,27 +12,27 @@ namespace A
         /// Each value pairs a color space with two counts. The field names read the first count as
         /// channels and the second as bits per channel, e.g. Rgb8 is 3 x 8.
         /// </summary>
-        internal static AEF Binary1 = new AEF(ImGearColorSpaceIDs.Binary, 1, 1);
+        internal static AEF Binary1 = new AEF(ImGearColorSpaceIDs.I, 1, 1);
 
-        internal static AEF Binary2 = new AEF(ImGearColorSpaceIDs.Binary, 1, 2);
+        internal static AEF Binary2 = new AEF(ImGearColorSpaceIDs.I, 1, 2);
 
-        internal static AEF Binary4 = new AEF(ImGearColorSpaceIDs.Binary, 1, 4);
+        internal static AEF Binary4 = new AEF(ImGearColorSpaceIDs.I, 1, 4);
 
-        internal static AEF Binary8 = new AEF(ImGearColorSpaceIDs.Binary, 1, 8);
+        internal static AEF Binary8 = new AEF(ImGearColorSpaceIDs.I, 1, 8);
 
         /// <summary>
         /// The Gray values match the Binary ones except for the color space. Both 1-bit values are
         /// listed against BlackWhite in PixelFormatMap.
         /// </summary>
-        internal static AEF Gray1 = new AEF(ImGearColorSpaceIDs.GrayScale, 1, 1);
+        internal static AEF Gray1 = new AEF(ImGearColorSpaceIDs.Gy, 1, 1);
 
-        internal static AEF Gray2 = new AEF(ImGearColorSpaceIDs.GrayScale, 1, 2);
+        internal static AEF Gray2 = new AEF(ImGearColorSpaceIDs.Gy, 1, 2);
 
-        internal static AEF Gray4 = new AEF(ImGearColorSpaceIDs.GrayScale, 1, 4);
+        internal static AEF Gray4 = new AEF(ImGearColorSpaceIDs.Gy, 1, 4);
 
-        internal static AEF Gray8 = new AEF(ImGearColorSpaceIDs.GrayScale, 1, 8);
+        internal static AEF Gray8 = new AEF(ImGearColorSpaceIDs.Gy, 1, 8);
 
-        internal static AEF Gray16 = new AEF(ImGearColorSpaceIDs.GrayScale, 1, 16);
+        internal static AEF Gray16 = new AEF(ImGearColorSpaceIDs.Gy, 1, 16);
 
         internal static AEF Rgb8 = new AEF(ImGearColorSpaceIDs.RGB, 3, 8);
 
@@ -42,13 +42,13 @@ namespace A
         /// Bgra and Pbgra carry 4 channels, unlike Rgb's 3. The 64-bit display formats Rgba64 and
         /// Prgba64 map onto the 16-bit variants.
         /// </summary>
-        internal static AEF Bgra8 = new AEF(ImGearColorSpaceIDs.BGR, 4, 8);
+        internal static AEF Bgra8 = new AEF(ImGearColorSpaceIDs.RGBA, 4, 8);
 
-        internal static AEF Bgra16 = new AEF(ImGearColorSpaceIDs.BGR, 4, 16);
+        internal static AEF Bgra16 = new AEF(ImGearColorSpaceIDs.RGBA, 4, 16);
 
-        internal static AEF Pbgra8 = new AEF(ImGearColorSpaceIDs.PBGR, 4, 8);
+        internal static AEF Pbgra8 = new AEF(ImGearColorSpaceIDs.RGBPA, 4, 8);
 
-        internal static AEF Pbgra16 = new AEF(ImGearColorSpaceIDs.PBGR, 4, 16);
+        internal static AEF Pbgra16 = new AEF(ImGearColorSpaceIDs.RGBPA, 4, 16);
 
         internal static AEF Cmyk8 = new AEF(ImGearColorSpaceIDs.CMYK, 4, 8);
 

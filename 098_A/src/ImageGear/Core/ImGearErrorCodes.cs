@@ -161,6 +161,11 @@ namespace ImageGear.Core
         InvalidParam = 152,
         BadArgument = 153,
         NullArgument = 154,
+        /// <summary>The names the vector filters and pages raise these codes by.</summary>
+        NotSupported = IG_ERROR_OPERATION_NOT_SUPPORTED,
+        FileReadError = FILE_READ_ERROR,
+        fNoLicenseException = PRODUCT_NOT_LICENSED,
+        ImGearStandardErrorMemoryAlloc = 155,
         ImErrorEvaluation = 1000,
         errBarcodeRead = 1001,
         errFileNotFound = 1002,

@@ -6,6 +6,30 @@ namespace ImageGear.Core
     [Serializable]
     public abstract class ImGearVectorPage : ImGearPage
     {
+        /// <summary>The page's DIB: the size and colour format that rasterizing starts from.</summary>
+        internal ImGearDIB YB;
+
+        public override ImGearDIB DIB
+        {
+            get { return YB; }
+        }
+
+        /// <summary>
+        /// The page's own handling of cropping (KB), drawing (LB), extracting pixels (NB), rotating (MB)
+        /// and resizing (PB, QB), whether it saves (HB) and displays (IB), its bits per pixel (TB) and
+        /// the kind of filter it comes from (UB). A vector page that does not handle one refuses it.
+        /// </summary>
+        internal virtual void KB(A.OY cropArea) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
+        internal virtual void LB(A.LY drawParams) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
+        internal virtual ImGearRasterPage NB(int bitDepth, double resFactorX, double resFactorY) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); return null; }
+        internal virtual void MB(A.QY rotation) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
+        internal virtual void PB(int width, int height) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
+        internal virtual void QB(int width, int height, int offsetLeft, int offsetTop) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
+        internal virtual bool HB() { return false; }
+        internal virtual bool IB() { return false; }
+        internal virtual int TB { get { return YB == null ? 0 : YB.BitDepth; } }
+        internal virtual A.SY UB { get { return A.SY.VVT; } }
+
         /// <summary>The drawing the page holds, for the filters that save it as it is; null when it holds none they know.</summary>
         public virtual object WB
         {

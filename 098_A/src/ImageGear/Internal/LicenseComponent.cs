@@ -13,5 +13,9 @@ namespace ImageGear.Internal
         RecognitionFormattedOutput = 7,
         Recognition = 8,
         RecognitionAsian = 9,
+        /// <summary>The vector formats: DWF (Design), DWG and DXF (BL), DGN (IntegrationModule).</summary>
+        Design = 10,
+        BL = 11,
+        IntegrationModule = 12,
     }
 }

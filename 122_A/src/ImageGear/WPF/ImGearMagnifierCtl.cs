@@ -126,7 +126,7 @@ namespace ImageGear.WPF
                 new FrameworkPropertyMetadata(100, new PropertyChangedCallback(OnSizeChanged)));
 
         private Point m_point = new Point(-1, -1);
-        private ImGearMagnifierPopup m_popupForm;
+        private global::A.MagnifierPopup m_popupForm;
         private Rect m_popupPos;
 
         // Needed to get a ImageGear Bitmap to a WPF BitmapSource
@@ -520,7 +520,7 @@ namespace ImageGear.WPF
             {
                 if (SourceView.Page != null)
                 {
-                    this.m_popupForm = new ImGearMagnifierPopup(this);
+                    this.m_popupForm = new global::A.MagnifierPopup(this);
                     this.m_previousCursor = this.SourceView.Cursor;
 
                     if (IsPopUp || DestinationView != null)

@@ -232,7 +232,7 @@ namespace ImageGear.WPF
             // Top-left alignment with detached scroll bars keeps view coordinates and scroll
             // positions on the same origin.
             to2.Display.Layout.Alignment.Horizontal = ImGearAlignmentHModes.Left;
-            to2.Display.Layout.Alignment.Vertical = ImGearAlignmentVModes.Top;
+            to2.Display.Layout.Alignment.Vertical = ImGearAlignmentVModes.TOP;
 
             ImGearScrollInfo scrollInfo = to2.Display.GetScrollInfo(to2);
             scrollInfo.Horizontal.Mode = ImGearScrollBarModes.Detached;
@@ -288,7 +288,7 @@ namespace ImageGear.WPF
             xypoint[0].X = x;
             xypoint[0].Y = y;
             System.Drawing.Graphics graphicsObj = this.DestinationView.CreateGraphics();
-            this.DestinationView.Display.ConvertCoordinates(this.DestinationView, graphicsObj, ImGearCoordConvModes.FromView, xypoint);
+            this.DestinationView.Display.ConvertCoordinates(this.DestinationView, graphicsObj, ImGearCoordConvModes.DEVICE_TO_IMAGE, xypoint);
             graphicsObj.Dispose();
 
             // 2
@@ -302,7 +302,7 @@ namespace ImageGear.WPF
             rect[1].X = panTo.Right;
             rect[1].Y = panTo.Bottom;
             graphicsObj = this.SourceView.CreateGraphics();
-            this.SourceView.Display.ConvertCoordinates(this.SourceView, graphicsObj, ImGearCoordConvModes.FromView, rect);
+            this.SourceView.Display.ConvertCoordinates(this.SourceView, graphicsObj, ImGearCoordConvModes.DEVICE_TO_IMAGE, rect);
             graphicsObj.Dispose();
             // Image-space size of the visible part of the source view, used to center the point
             // clicked.
@@ -329,7 +329,7 @@ namespace ImageGear.WPF
             ImGearScrollInfo scrollInfo = this.SourceView.Display.GetScrollInfo(this.SourceView);
             // ToView gives coordinates relative to the current scroll position, so the Pos values
             // are added to get an absolute scroll target.
-            this.SourceView.Display.ConvertCoordinates(this.SourceView, graphicsObj, ImGearCoordConvModes.ToView, orig);
+            this.SourceView.Display.ConvertCoordinates(this.SourceView, graphicsObj, ImGearCoordConvModes.IMAGE_TO_DEVICE, orig);
             orig[0].X = orig[0].X + scrollInfo.Horizontal.Pos;
             orig[0].Y = orig[0].Y + scrollInfo.Vertical.Pos;
             graphicsObj.Dispose();
@@ -390,7 +390,7 @@ namespace ImageGear.WPF
                             // An empty destination view shows the source page at best fit, so the
                             // whole image is visible as the overview.
                             this.DestinationView.Page = this.SourceView.Page;
-                            this.DestinationView.Display.Layout.FitMode = ImGearFitModes.BestFit;
+                            this.DestinationView.Display.Layout.FitMode = ImGearFitModes.FIT_TO_WINDOW;
                         }
 
                         //
@@ -407,7 +407,7 @@ namespace ImageGear.WPF
                         // to image coords
                         //
                         System.Drawing.Graphics graphicsObj = this.SourceView.CreateGraphics();
-                        this.SourceView.Display.ConvertCoordinates(this.SourceView, graphicsObj, ImGearCoordConvModes.FromView, srcPoints);
+                        this.SourceView.Display.ConvertCoordinates(this.SourceView, graphicsObj, ImGearCoordConvModes.DEVICE_TO_IMAGE, srcPoints);
                         graphicsObj.Dispose();
 
                         //
@@ -415,7 +415,7 @@ namespace ImageGear.WPF
                         // the DestinationView window coordinate system.
                         //
                         System.Drawing.Graphics graphicsObj1 = this.DestinationView.CreateGraphics();
-                        this.DestinationView.Display.ConvertCoordinates(this.DestinationView, graphicsObj1, ImGearCoordConvModes.ToView, srcPoints);
+                        this.DestinationView.Display.ConvertCoordinates(this.DestinationView, graphicsObj1, ImGearCoordConvModes.IMAGE_TO_DEVICE, srcPoints);
                         graphicsObj1.Dispose();
                         System.Drawing.Point panup = new System.Drawing.Point(srcPoints[0].X, srcPoints[0].Y);
                         System.Drawing.Point pandown = new System.Drawing.Point(srcPoints[1].X, srcPoints[1].Y);

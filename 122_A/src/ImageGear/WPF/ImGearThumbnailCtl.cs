@@ -37,7 +37,7 @@ namespace ImageGear.WPF
 
 		private ObservableCollection<ImGearThumbnailItem> _thumbnails;
 
-		private readonly RHF _dragDropHelper = new RHF();
+		private readonly XDF _dragDropHelper = new XDF();
 
 		internal ImGearBitmapSourceConverter E = new ImGearBitmapSourceConverter();
 
@@ -323,7 +323,7 @@ namespace ImageGear.WPF
 				while (enumerator.MoveNext())
 				{
 					ImGearThumbnailItem current = enumerator.Current;
-					current.K();
+					current.updateColorCache();
 				}
 			}
 		}
@@ -357,7 +357,7 @@ namespace ImageGear.WPF
 				SetValue(ImGearThumbnailCtl.DragDropOptionsProperty, value);
 				// Repeats what OnDragOptionsChanged does, so AllowDrop is right whether the value
 				// comes through this setter or through a binding, style or direct SetValue.
-				base.AllowDrop = ((DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Both || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Import) ? true : false);
+				base.AllowDrop = ((DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Both || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Drop) ? true : false);
 			}
 		}
 
@@ -477,7 +477,7 @@ namespace ImageGear.WPF
 			ImGearThumbnailCtl imGearThumbnailCtl = (ImGearThumbnailCtl)d;
 			// Drops are accepted only for Import or Both; Export-only still lets items be dragged
 			// out.
-			imGearThumbnailCtl.AllowDrop = (imGearThumbnailCtl.DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Both || imGearThumbnailCtl.DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Import);
+			imGearThumbnailCtl.AllowDrop = (imGearThumbnailCtl.DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Both || imGearThumbnailCtl.DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Drop);
 		}
 
 		[Description]
@@ -554,7 +554,7 @@ namespace ImageGear.WPF
 				while (enumerator.MoveNext())
 				{
 					ImGearThumbnailItem current = enumerator.Current;
-					current.J();
+					current.loadNewPage();
 				}
 			}
 		}
@@ -810,7 +810,7 @@ namespace ImageGear.WPF
 				{
 					e.Handled = true;
 				}
-				if (DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Both || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Export)
+				if (DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Both || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Drag)
 				{
 					_dragDropHelper.D();
 				}
@@ -824,7 +824,7 @@ namespace ImageGear.WPF
 
 		private void ImGearThumbnailCtl_PreviewDragOver(object sender, DragEventArgs e)
 		{
-			if (DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.None || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Export)
+			if (DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.None || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Drag)
 			{
 				e.Effects = DragDropEffects.None;
 				return;
@@ -858,7 +858,7 @@ namespace ImageGear.WPF
 
 		private void ImGearThumbnailCtl_PreviewDrop(object sender, DragEventArgs e)
 		{
-			if (DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.None || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Export)
+			if (DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.None || DragDropOptions == ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Drag)
 			{
 				return;
 			}
@@ -955,7 +955,7 @@ namespace ImageGear.WPF
 
 		private void ImGearThumbnailCtl_MouseMove(object sender, MouseEventArgs e)
 		{
-			if (DragDropOptions != ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.None && DragDropOptions != ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Import)
+			if (DragDropOptions != ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.None && DragDropOptions != ImageGear.Windows.Forms.Thumbnails.ImGearDragDropOptions.Drop)
 			{
 				_dragDropHelper.F(this, _thumbnails, e);
 			}
@@ -1313,11 +1313,11 @@ namespace ImageGear.WPF
 			view.SortDescriptions.Clear();
 			// With None the descriptions stay cleared and items show in insertion order.
 			// SortComparer triggers a resort but is not used here.
-			if (sortOption == ImageGear.Windows.Forms.Thumbnails.ImGearSortOptions.Ascending)
+			if (sortOption == ImageGear.Windows.Forms.Thumbnails.ImGearSortOptions.TitleAscending)
 			{
 				view.SortDescriptions.Add(new SortDescription(A.VHF.B(4237), ListSortDirection.Ascending));
 			}
-			else if (sortOption == ImageGear.Windows.Forms.Thumbnails.ImGearSortOptions.Descending)
+			else if (sortOption == ImageGear.Windows.Forms.Thumbnails.ImGearSortOptions.TitleDescending)
 			{
 				view.SortDescriptions.Add(new SortDescription(A.VHF.B(4237), ListSortDirection.Descending));
 			}

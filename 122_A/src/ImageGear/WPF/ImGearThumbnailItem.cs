@@ -9,7 +9,7 @@ using ImageGear.ART;
 using ImageGear.Windows.Forms;
 using ImageGear.Formats;
 using ImageGear.Display;
-using ImageGear.WPF.Imaging;
+using ImageGear.WPF.BitmapSourceConversion;
 using ImageGear.Processing;
 
 namespace ImageGear.WPF
@@ -130,11 +130,11 @@ new FrameworkPropertyMetadata(""));
 
                 {
                
-                    ImGearInterpolations intrp = ImGearInterpolations.ImGearInterpolationBilinear;
+                    ImGearInterpolations intrp = ImGearInterpolations.BILINEAR;
                     // 1-bit images use binary interpolation so they stay black and white instead
                     // of turning grey.
                     if (pg.DIB.BitDepth == 1)
-                        intrp = ImGearInterpolations.ImGearInterpolationBinary;
+                        intrp = ImGearInterpolations.NEAREST_NEIGHBOR;
 
 
                     // The annotation page is loaded once and kept, so a later Reload reuses it
@@ -144,15 +144,15 @@ new FrameworkPropertyMetadata(""));
 
                     if (this.m_artPage == null)
                     {
-                        m_image = m_parent.m_converter.ThumbnailFromImGearPage(pg, nMaxWidth, nMaxHeight, Colors.Transparent, dpiX, dpiY, ImGearInterpolationOptions.GetDefault(intrp));
+                        m_image = m_parent.E.ThumbnailFromImGearPage(pg, nMaxWidth, nMaxHeight, Colors.Transparent, dpiX, dpiY, ImGearInterpolationOptions.GetDefault(intrp));
                     }
                     else
                     {
                         //prepare source for New Thumbnails
                         ImGearPageDisplay pd = new ImGearPageDisplay(pg, this.m_artPage);
-                        ImGearRasterPage pg1 = ImGearART.BurnIn(pg, this.m_artPage, ImGearARTBurnInOptions.DrawShapes, null);
+                        ImGearPage pg1 = ImGearART.BurnIn(pg, this.m_artPage, ImGearARTBurnInOptions.VISIBLE, null);
 
-                        m_image = m_parent.m_converter.ThumbnailFromImGearPage(pg1, nMaxWidth, nMaxHeight, Colors.Transparent, dpiX, dpiY, 
+                        m_image = m_parent.E.ThumbnailFromImGearPage(pg1, nMaxWidth, nMaxHeight, Colors.Transparent, dpiX, dpiY, 
                             ImGearInterpolationOptions.GetDefault(intrp));
                     }
                 }

@@ -19,7 +19,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		#region Private Fields
 
         // Format resolver.
-        internal XGF A;
+        internal PixelFormatMap A;
 
 		#endregion
 		#region Constructors
@@ -30,7 +30,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		public ImGearBitmapSourceConverter()
 		{
             // Init internal class.
-            this.A = new XGF();
+            this.A = new PixelFormatMap();
 		}
 
 		#endregion
@@ -41,7 +41,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		/// </summary>
 		/// <param name="pixelFormat">The ImGear pixel format.</param>
 		/// <returns></returns>
-		private static int[] InitChannelBitDepths(TGF pixelFormat)
+		private static int[] InitChannelBitDepths(AEF pixelFormat)
 		{
 			int[] channelBitDepths = new int[pixelFormat.B];
 			for (int index = 0; index < pixelFormat.B; ++index)
@@ -62,7 +62,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		{
 
             // Get bitmap source format
-			TGF pixelFormat = this.A.E(bitmapSource.Format);
+			AEF pixelFormat = this.A.ToImageType(bitmapSource.Format);
             
             ImageGear.Core.ImGearColorSpace colorSpace = new ImageGear.Core.ImGearColorSpace(pixelFormat.A);
 
@@ -144,7 +144,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		internal void F(BitmapSource bitmapSource, ImageGear.Core.ImGearPage page)
 		{
 			// Get bitmap pixel format settings
-			CHF bps = CHF.K(bitmapSource.Format, this.A);
+			PixelConverter bps = PixelConverter.FromPixelFormat(bitmapSource.Format, this.A);
 			// Create row
 			int stride = (bitmapSource.PixelWidth * bitmapSource.Format.BitsPerPixel + 31) & ~31;
 			// The width in bits is rounded up to a multiple of 32 and then shifted down to bytes,
@@ -174,7 +174,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 				bitmapSource.CopyPixels(new Int32Rect(0, i, page.DIB.Width, 1), srcRow.A, stride, 0);
 
 				// Convert the src bitmap row according converting parameters to a row of the page
-				bps.J(srcRow, dstRow, (uint)bitmapSource.PixelWidth);
+				bps.ConvertPixels(srcRow, dstRow, (uint)bitmapSource.PixelWidth);
 
 				// Update a row of the image 
 				page.DIB.UpdateRowFrom(0, i, dstRow);
@@ -195,7 +195,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 			}
 
 			// Create resolutions object
-            ImageGear.Core.ImGearResolution res = new ImageGear.Core.ImGearResolution(xL, 1, yL, 1, ImageGear.Core.ImGearResolutionUnits.Inches);
+            ImageGear.Core.ImGearResolution res = new ImageGear.Core.ImGearResolution(xL, 1, yL, 1, ImageGear.Core.ImGearResolutionUnits.INCHES);
 
             // Set resolutions to image gear page
             page.DIB.ImageResolution = res;
@@ -234,7 +234,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		{
             ImageGear.Core.ImGearExtraChannelInfo[] channels = new ImageGear.Core.ImGearExtraChannelInfo[imageChannelCount];
 
-			ImageGear.Core.ImGearColorSpace channel1colorspace = new ImageGear.Core.ImGearColorSpace(ImageGear.Core.ImGearColorSpaceIDs.GrayScale);
+			ImageGear.Core.ImGearColorSpace channel1colorspace = new ImageGear.Core.ImGearColorSpace(ImageGear.Core.ImGearColorSpaceIDs.Gy);
             ImageGear.Core.ImGearPixel channel1Pixel = new ImageGear.Core.ImGearPixel(3, 16);
 
 			for (int index = 0; index < imageChannelCount; index++)
@@ -273,13 +273,13 @@ namespace ImageGear.WPF.BitmapSourceConversion
             PixelFormat pixelFormat = bitmapSource.Format;
 
 			// If Bitmap is available just copy it this for most common pixel formats.
-            if (this.A.C(pixelFormat))
+            if (this.A.IsSupported(pixelFormat))
 			{
 				bitmap = bitmapSource;
 			}
 			else // Must change the bitmap source according to common pixel format.
 			{
-                PixelFormat changedBitmapFormat = this.A.D(pixelFormat);
+                PixelFormat changedBitmapFormat = this.A.GetSupportedFormat(pixelFormat);
 
 				// Allocate a new BitmapSource according to the selected BitmapSource.
 				FormatConvertedBitmap newBitmap = new FormatConvertedBitmap();
@@ -314,15 +314,15 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		{
 
             // get bitmap format
-            TGF pixelFormatResolver = GetPixelFormatResolver(page);
+            AEF pixelFormatResolver = GetPixelFormatResolver(page);
 
             PixelFormat bitmapFormat = PixelFormats.Default;
             BitmapSource convertedBitmapSource = null;
 
             // An exactly matching resolver has been found.
-            if (this.A.D(pixelFormatResolver) != null)
+            if (this.A.GetSupportedType(pixelFormatResolver) != null)
             {
-                bitmapFormat = this.A.E(this.A.D(pixelFormatResolver));
+                bitmapFormat = this.A.ToPixelFormat(this.A.GetSupportedType(pixelFormatResolver));
             }
 
 
@@ -331,17 +331,17 @@ namespace ImageGear.WPF.BitmapSourceConversion
             {
                 // Calculate the size of the image and create a buffer
                 // Get format converter
-                CHF f = CHF.L(pixelFormatResolver, this.A);
+                PixelConverter f = PixelConverter.FromLayout(pixelFormatResolver, this.A);
 
                 // Lower case of the bpp since we decouple the channel-bpp into masked bpp.
                 int bpp = bitmapFormat.BitsPerPixel;
 
-                uint lineStride = CHF.M((uint)bpp, (uint)page.DIB.Width);
+                uint lineStride = PixelConverter.CalculateStride((uint)bpp, (uint)page.DIB.Width);
 
                 // Create memory stream with the line stride size
                 MemoryStream bitmapDataMemoryStream = new MemoryStream((int)((ulong)lineStride * (ulong)page.DIB.Height));
 
-                UU writer = UU.AC((System.IO.Stream)bitmapDataMemoryStream);
+                BinaryWriter writer = new BinaryWriter((System.IO.Stream)bitmapDataMemoryStream);
 
                 // Alloc conversion parameters inputPixel, channel by channel from input pixel array, 
                 // and outputPixel channel by channel for output pixel array.
@@ -371,7 +371,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
                     // Get the row of raw page
                     ImageGear.Core.ImGearPixelArray dstRow = page.DIB.GetRowCopy(0, row, page.DIB.Width);
                     // Convert the raw page to the destination row
-                    f.J(dstRow, srcRow, (uint)page.DIB.Width);
+                    f.ConvertPixels(dstRow, srcRow, (uint)page.DIB.Width);
 
                     {
                         Array srcDataArray = srcRow.A;
@@ -396,15 +396,15 @@ namespace ImageGear.WPF.BitmapSourceConversion
                             switch (type)
                             {
                                 case TypeCode.Byte:
-                                    writer.XB((byte)srcDataArray.GetValue(i));
+                                    writer.Write((byte)srcDataArray.GetValue(i));
                                     bytesToWrite -= 1;
                                     break;
                                 case TypeCode.UInt16:
-                                    writer.XB((short)(System.UInt16)srcDataArray.GetValue(i));
+                                    writer.Write((short)(System.UInt16)srcDataArray.GetValue(i));
                                     bytesToWrite -= 2;
                                     break;
                                 default:
-                                    writer.XB((int)srcDataArray.GetValue(i));
+                                    writer.Write((int)srcDataArray.GetValue(i));
                                     bytesToWrite -= 4;
                                     break;
                             }
@@ -418,7 +418,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
                             // with that stride.
                             for (int left = 0; left < bytesToWrite; ++left)
                             {
-                                writer.XB((byte)0);
+                                writer.Write((byte)0);
                             }
                         }
                     }
@@ -432,7 +432,7 @@ namespace ImageGear.WPF.BitmapSourceConversion
                 // The cast assumes the page resolution is the concrete ImGearResolution type. Any
                 // other implementation throws InvalidCastException here.
                 ImageGear.Core.ImGearResolution res = (ImageGear.Core.ImGearResolution)resIM;
-                res.ConvertUnits(ImageGear.Core.ImGearResolutionUnits.Inches);
+                res.ConvertUnits(ImageGear.Core.ImGearResolutionUnits.INCHES);
 
                 // A zero denominator is not treated as a fraction. The numerator alone is used as
                 // the DPI, which avoids dividing by zero.
@@ -478,43 +478,43 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		/// </summary>
 		/// <param name="page"></param>
         /// <returns></returns>
-        private static TGF GetPixelFormatResolver(ImageGear.Core.ImGearPage page)
+        private static AEF GetPixelFormatResolver(ImageGear.Core.ImGearPage page)
 		{
 			// Low-depth Black0 and White0 pages map to fixed resolvers of 1, 2 or 4 bits. Every
 			// other combination falls through to a resolver built from the colour space, channel
 			// count and bits per channel.
-			if (page.DIB.ColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.Black0 )
+			if (page.DIB.ColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.Gy )
 			{
                 if (page.DIB.BitDepth == 1)
                 {
-                    return UGF.E;
+                    return PixelImageTypes.Gray1;
                 }
                 if (page.DIB.BitDepth == 2)
                 {
-                    return UGF.F;
+                    return PixelImageTypes.Gray2;
                 }
                 if (page.DIB.BitDepth == 4)
                 {
-                    return UGF.G;
+                    return PixelImageTypes.Gray4;
                 }
 			}
-			else if (page.DIB.ColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.White0 ) 
+			else if (page.DIB.ColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.I ) 
 			{
                 if (page.DIB.BitDepth == 1)
                 {
-                    return UGF.A;
+                    return PixelImageTypes.Binary1;
                 }
                 if (page.DIB.BitDepth == 2)
                 {
-                    return UGF.B;
+                    return PixelImageTypes.Binary2;
                 }
                 if (page.DIB.BitDepth == 4)
                 {
-                    return UGF.C;
+                    return PixelImageTypes.Binary4;
                 }
 			}
 
-			return new TGF(page.DIB.ColorSpace.Value, page.DIB.ChannelCount, page.DIB.BitsPerChannel);
+			return new AEF(page.DIB.ColorSpace.Value, page.DIB.ChannelCount, page.DIB.BitsPerChannel);
 		}
  
 		/// <summary>

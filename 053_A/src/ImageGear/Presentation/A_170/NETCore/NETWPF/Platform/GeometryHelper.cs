@@ -157,7 +157,7 @@ namespace ImageGear.Presentation.A_170.NETCore.NETWPF.Platform
             {
                 // A start not on any edge is reported as an error instead of returning a path with
                 // default points.
-                ImGearException.ThrowError((ImGearErrorCodes)35, KRE.B(549));
+                ImGearException.ThrowError((ImGearErrorCodes)35, global::A.KRE.B(549));
             }
             return path;
         }
