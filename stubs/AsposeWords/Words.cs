@@ -1,9 +1,9 @@
 // Stand-in for Aspose.Words (a paid library that can't be had here): the members the mobile note
-// engine (070) calls. A document is read as text whose Word fields are written as field codes in
+// engine (070) and the image processor (004) call. A document is read as text whose Word fields are written as field codes in
 // braces, "{ MERGEFIELD Note }" or "{ DATE }", each field holding its code, a separator, its
 // result runs and its end, as a Word document does; MailMerge fills the merge fields and Save
 // writes the text back with the results in place of the fields. The licence is the maker's: no
-// licence file is accepted, so SetLicense refuses.
+// licence file is accepted, so SetLicense refuses. The stand-in writes text, not PDF.
 namespace Aspose.Words
 {
     using System;
@@ -36,7 +36,8 @@ namespace Aspose.Words
     public enum SaveFormat
     {
         Doc,
-        Text
+        Text,
+        Pdf
     }
 
     public enum NodeType
@@ -80,6 +81,12 @@ namespace Aspose.Words
             var nodes = new List<Node>();
             Collect(this, nodeType, isDeep, nodes);
             return new NodeCollection(nodes);
+        }
+
+        public void Remove()
+        {
+            ParentNode.Children.Remove(this);
+            ParentNode = null;
         }
 
         internal void Append(Node node)
@@ -217,6 +224,14 @@ namespace Aspose.Words
 
         public MailMerge MailMerge { get; private set; }
 
+        /// <summary>The stand-in lays the whole text out as one section on one page.</summary>
+        public List<Section> Sections { get; } = new List<Section> { new Section() };
+
+        public int PageCount
+        {
+            get { return 1; }
+        }
+
         public override NodeType NodeType
         {
             get { return NodeType.Document; }
@@ -227,6 +242,10 @@ namespace Aspose.Words
         /// </summary>
         public void Save(Stream stream, SaveFormat saveFormat)
         {
+            if (saveFormat == SaveFormat.Pdf)
+            {
+                throw new NotSupportedException("The stand-in writes text only, not PDF.");
+            }
             var text = new StringBuilder();
             foreach (Node paragraph in Children)
             {
@@ -254,6 +273,30 @@ namespace Aspose.Words
     }
 }
 
+namespace Aspose.Words
+{
+    public class Section
+    {
+        public PageSetup PageSetup { get; } = new PageSetup();
+    }
+
+    /// <summary>A section's page, in points: US Letter with one-inch margins.</summary>
+    public class PageSetup
+    {
+        public double TopMargin { get; set; } = 72;
+
+        public double BottomMargin { get; set; } = 72;
+
+        public double LeftMargin { get; set; } = 72;
+
+        public double RightMargin { get; set; } = 72;
+
+        public double PageWidth { get; set; } = 612;
+
+        public double PageHeight { get; set; } = 792;
+    }
+}
+
 namespace Aspose.Words.Fields
 {
     public enum FieldType
@@ -261,7 +304,8 @@ namespace Aspose.Words.Fields
         FieldNone,
         FieldMergeField,
         FieldDate,
-        FieldTime
+        FieldTime,
+        FieldRef
     }
 
     public class FieldStart : Node
@@ -279,6 +323,9 @@ namespace Aspose.Words.Fields
                     break;
                 case "TIME":
                     FieldType = FieldType.FieldTime;
+                    break;
+                case "REF":
+                    FieldType = FieldType.FieldRef;
                     break;
             }
         }

@@ -2,6 +2,7 @@
 // members the ECL engine (078) calls to add a signature field at the end of an EHR document. It
 // reads RTF and plain text, finds the document's fields ({\field{\*\fldinst TYPE PARAMS}...}),
 // appends text and fields at the end, and writes RTF or plain text. Word formats are not read.
+// For the image processor (004) it lays the text out on pages and draws a page as an image.
 namespace TXTextControl
 {
     using System;
@@ -17,7 +18,8 @@ namespace TXTextControl
         RichTextFormat,
         MSWord,
         WordprocessingML,
-        PlainText
+        PlainText,
+        InternalUnicodeFormat
     }
 
     public enum ApplicationFieldFormat
@@ -152,6 +154,12 @@ namespace TXTextControl
 
         public Selection Selection { get; private set; }
 
+        /// <summary>The page margins, in hundredths of an inch.</summary>
+        public PageMargins PageMargins { get; } = new PageMargins();
+
+        /// <summary>The page size, in hundredths of an inch: US Letter unless set.</summary>
+        public PageSize PageSize { get; } = new PageSize();
+
         internal int TextLength
         {
             get
@@ -170,7 +178,42 @@ namespace TXTextControl
         {
         }
 
+        public void Load(Stream stream, StreamType streamType)
+        {
+            LoadText(new StreamReader(stream, Encoding.Default).ReadToEnd(), streamType, new LoadSettings());
+        }
+
         public void Load(string path, StreamType streamType, LoadSettings settings)
+        {
+            LoadText(streamType == StreamType.RichTextFormat || streamType == StreamType.PlainText ? File.ReadAllText(path, Encoding.Default) : null, streamType, settings);
+        }
+
+        /// <summary>
+        /// The text laid out on pages of PageSize within PageMargins, at 10 lines an inch and
+        /// 20 characters an inch; a line too long for the page goes on in the next.
+        /// </summary>
+        public PageCollection GetPages()
+        {
+            string text = _plain ?? Regex.Replace(Regex.Replace(Regex.Replace(_rtf ?? string.Empty, @"\{\\(fonttbl|colortbl|stylesheet|\*)([^{}]|\{[^{}]*\})*\}", string.Empty), @"\\par(?![a-z]) ?", "\n"), @"\\[a-z]+-?\d* ?|[{}]|\r", string.Empty);
+            int perLine = Math.Max(1, (PageSize.Width - PageMargins.Left - PageMargins.Right) * 20 / 100);
+            int perPage = Math.Max(1, (PageSize.Height - PageMargins.Top - PageMargins.Bottom) / 10);
+            var lines = new List<string>();
+            foreach (string line in text.Replace("\r\n", "\n").Split('\n'))
+            {
+                for (int at = 0; at == 0 || at < line.Length; at += perLine)
+                {
+                    lines.Add(line.Substring(at, Math.Min(perLine, line.Length - at)));
+                }
+            }
+            var pages = new PageCollection();
+            for (int first = 0; first < lines.Count; first += perPage)
+            {
+                pages.Add(new Page(this, lines.GetRange(first, Math.Min(perPage, lines.Count - first))));
+            }
+            return pages;
+        }
+
+        private void LoadText(string text, StreamType streamType, LoadSettings settings)
         {
             _appended.Clear();
             ApplicationFields.Clear();
@@ -179,7 +222,7 @@ namespace TXTextControl
             switch (streamType)
             {
                 case StreamType.RichTextFormat:
-                    _rtf = File.ReadAllText(path, Encoding.Default);
+                    _rtf = text;
                     foreach (Match field in FieldPattern.Matches(_rtf))
                     {
                         var tokens = new List<string>();
@@ -194,7 +237,7 @@ namespace TXTextControl
                     }
                     break;
                 case StreamType.PlainText:
-                    _plain = File.ReadAllText(path, Encoding.Default);
+                    _plain = text;
                     break;
                 default:
                     throw new NotSupportedException("The stand-in reads RTF and plain text only, not " + streamType + ".");
@@ -249,6 +292,79 @@ namespace TXTextControl
         private static string Escape(string text)
         {
             return text.Replace("\\", "\\\\").Replace("{", "\\{").Replace("}", "\\}").Replace("\r\n", "\\par ").Replace("\n", "\\par ");
+        }
+    }
+
+    public class PageMargins
+    {
+        public int Top { get; set; } = 100;
+
+        public int Bottom { get; set; } = 100;
+
+        public int Left { get; set; } = 100;
+
+        public int Right { get; set; } = 100;
+    }
+
+    public class PageSize
+    {
+        public int Width { get; set; } = 850;
+
+        public int Height { get; set; } = 1100;
+    }
+
+    /// <summary>The pages of a document, numbered from 1.</summary>
+    public class PageCollection
+    {
+        private readonly List<Page> _pages = new List<Page>();
+
+        public int Count
+        {
+            get { return _pages.Count; }
+        }
+
+        public Page this[int number]
+        {
+            get { return _pages[number - 1]; }
+        }
+
+        internal void Add(Page page)
+        {
+            _pages.Add(page);
+        }
+    }
+
+    public class Page
+    {
+        public enum PageContent
+        {
+            All
+        }
+
+        private readonly ServerTextControl _owner;
+        private readonly List<string> _lines;
+
+        internal Page(ServerTextControl owner, List<string> lines)
+        {
+            _owner = owner;
+            _lines = lines;
+        }
+
+        /// <summary>The page drawn at 96 dots an inch times scale percent: its text in black on white.</summary>
+        public System.Drawing.Image GetImage(int scale, PageContent content)
+        {
+            float dots = 0.96f * scale / 100;
+            var image = new System.Drawing.Bitmap((int)(_owner.PageSize.Width * dots), (int)(_owner.PageSize.Height * dots));
+            using (var graphics = System.Drawing.Graphics.FromImage(image))
+            using (var font = new System.Drawing.Font(System.Drawing.FontFamily.GenericMonospace, 8 * dots, System.Drawing.GraphicsUnit.Pixel))
+            {
+                graphics.Clear(System.Drawing.Color.White);
+                for (int i = 0; i < _lines.Count; i++)
+                {
+                    graphics.DrawString(_lines[i], font, System.Drawing.Brushes.Black, _owner.PageMargins.Left * dots, (_owner.PageMargins.Top + i * 10) * dots);
+                }
+            }
+            return image;
         }
     }
 }

@@ -1,4 +1,5 @@
 using System.IO;
+using System.IO.Compression;
 using A;
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -19,6 +20,7 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new ESB());
             ImGearFileFormats.Filters.Add(new VVB());
             ImGearFileFormats.Filters.Add(new YZB());
+            ImGearFileFormats.Filters.Add(new MWB());
         }
 
         private static ImGearRasterPage MakeRgbPage(int width, int height)
@@ -119,6 +121,40 @@ namespace ImageGear.Formats.Tests
                 for (int i = 0; i < 900; i++)
                 {
                     Assert.Equal(((byte[])expected.Content)[expected.Offset + i], ((byte[])actual.Content)[actual.Offset + i]);
+                }
+            }
+        }
+
+        [Fact]
+        public void PngSaveWritesEveryRgbSampleAsOneZlibStream()
+        {
+            // The chunk names come from the encrypted string table, which this build lacks, so a
+            // saved PNG is checked here through its image data chunk, the second one.
+            ImGearRasterPage page = MakeRgbPage(300, 40);
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.PNG);
+
+            stream.Position = 0;
+            Assert.Equal(ImGearFormats.PNG, ImGearFileFormats.Detect(stream).ID);
+            byte[] file = stream.ToArray();
+            int headerLength = file[8] << 24 | file[9] << 16 | file[10] << 8 | file[11];
+            int dataStart = 8 + 12 + headerLength;
+            int dataLength = file[dataStart] << 24 | file[dataStart + 1] << 16 | file[dataStart + 2] << 8 | file[dataStart + 3];
+            Assert.Equal(0x78, file[dataStart + 8]);
+            MemoryStream rows = new MemoryStream();
+            using (DeflateStream inflater = new DeflateStream(new MemoryStream(file, dataStart + 10, dataLength - 6), CompressionMode.Decompress))
+            {
+                inflater.CopyTo(rows);
+            }
+            byte[] pixels = rows.ToArray();
+            Assert.Equal(40 * 901, pixels.Length);
+            for (int y = 0; y < 40; y++)
+            {
+                ImGearArrayRef expected = page.DIB.GetRaster(y);
+                Assert.Equal(0, pixels[y * 901]);
+                for (int i = 0; i < 900; i++)
+                {
+                    Assert.Equal(((byte[])expected.Content)[expected.Offset + i], pixels[y * 901 + 1 + i]);
                 }
             }
         }

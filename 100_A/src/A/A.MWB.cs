@@ -55,23 +55,23 @@ namespace A {
                     // colours, then the text. Reordering these calls changes the bytes written.
                     List<byte> list = new List<byte>();
 
-                    list.AddRange(QKB(imGearMetadataTree2, ImGearGIFTagIDs.TEXT_GRID_LEFT, KBC.B(12955), false));
+                    list.AddRange(QKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextGridLeft, KBC.B(12955), false));
 
-                    list.AddRange(QKB(imGearMetadataTree2, ImGearGIFTagIDs.TEXT_GRID_TOP, KBC.B(12982), false));
+                    list.AddRange(QKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextGridTop, KBC.B(12982), false));
 
-                    list.AddRange(RKB(imGearMetadataTree2, ImGearGIFTagIDs.TEXT_GRID_WIDTH, KBC.B(13007), false));
+                    list.AddRange(RKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextGridWidth, KBC.B(13007), false));
 
-                    list.AddRange(RKB(imGearMetadataTree2, ImGearGIFTagIDs.TEXT_GRID_HEIGHT, KBC.B(13028), false));
+                    list.AddRange(RKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextGridHeight, KBC.B(13028), false));
 
-                    list.Add(SKB(imGearMetadataTree2, ImGearGIFTagIDs.CHAR_CELL_WIDTH, KBC.B(13051)));
+                    list.Add(SKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextCharWidth, KBC.B(13051)));
 
-                    list.Add(SKB(imGearMetadataTree2, ImGearGIFTagIDs.CHAR_CELL_HEIGHT, KBC.B(13072)));
+                    list.Add(SKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextCharHeight, KBC.B(13072)));
 
-                    list.AddRange(TKB(imGearMetadataTree2, ImGearGIFTagIDs.TEXT_FOREGROUND_COLOR, KBC.B(13095)));
+                    list.AddRange(TKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextForeColorIndex, KBC.B(13095)));
 
-                    list.AddRange(TKB(imGearMetadataTree2, ImGearGIFTagIDs.TEXT_BACKGROUND_COLOR, KBC.B(13128)));
+                    list.AddRange(TKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextBackColorIndex, KBC.B(13128)));
 
-                    list.AddRange(UKB(imGearMetadataTree2, ImGearGIFTagIDs.PLAIN_TEXT_DATA, KBC.B(29646)));
+                    list.AddRange(UKB(imGearMetadataTree2, ImGearGIFTagIDs.gifPlainTextData, KBC.B(29646)));
 
                     byte[] array = NQ.A(KBC.B(10246));
 
@@ -220,13 +220,13 @@ namespace A {
 
             arrayList.Add(new MX((ImGearColorSpaceIDs)257, 16, 0, null));
 
-            FX.EX eX = new FX.EX(saveOptions);
+            FX.QBB eX = new FX.QBB(saveOptions);
 
             eX.A = validate;
 
             eX.C = arrayList;
 
-            FX fX = OX.U(page, eX);
+            FX fX = ACB.U(page, eX);
 
             // When validating, a colour space 3 result with no palette (B.B is null) raises an
             // error instead of returning that format.

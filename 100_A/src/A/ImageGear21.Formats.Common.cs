@@ -146,7 +146,7 @@ namespace A
 			int processed = 0;
 			short zlibHeader = 0;
 			byte[] headerBytes = new byte[4];
-			FH stream = FH.CC(output, 0, output.Length, GZ.BB);
+			FH stream = FH.CC(output, 0, output.Length, XY.B);
 			stream.FC = XY.B;
 			IVB.HVB deflater = new IVB.HVB();
 			deflater.EC();
@@ -225,7 +225,7 @@ namespace A
 					}
 					else
 					{
-						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(15885));
+						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(15885));
 					}
 				}
 			}
@@ -233,7 +233,7 @@ namespace A
 
 		private static void HIB(DWB writer, ImageGear.Core.ImGearPage page)
 		{
-			if (page.Metadata != null && page.Metadata.Format == ImageGear.Formats.ImGearMetadataFormats.PNG && page.Metadata.Child != null && page.Metadata.Child.Format == ImageGear.Formats.ImGearMetadataFormats.PNG && page.Metadata.Child is ImageGear.Core.ImGearMetadataTree && page.DIB != null && page.DIB.ColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.PseudoColor && page.DIB.Palette != null)
+			if (page.Metadata != null && page.Metadata.Format == ImageGear.Formats.ImGearMetadataFormats.PNG && page.Metadata.Child != null && page.Metadata.Child.Format == ImageGear.Formats.ImGearMetadataFormats.PNG && page.Metadata.Child is ImageGear.Core.ImGearMetadataTree && page.DIB != null && page.DIB.ColorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.I && page.DIB.Palette != null)
 			{
 				ImageGear.Core.ImGearMetadataTree tree = (ImageGear.Core.ImGearMetadataTree)page.Metadata.Child;
 				ImageGear.Core.ImGearMetadataLeaf leaf = tree.Children.L(ImageGear.Formats.ImGearPNGTagIDs.PLTE_COLOUR_HIST);
@@ -488,7 +488,7 @@ namespace A
 					}
 					else
 					{
-						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(16193));
+						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(16193));
 					}
 				}
 			}
@@ -496,7 +496,7 @@ namespace A
 
 		private static void OIB()
 		{
-			ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(16473));
+			ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(16473));
 		}
 
 		private static byte[] PIB(ImageGear.Core.ImGearMetadataLeaf leaf)
@@ -622,19 +622,19 @@ namespace A
 					// rejected.
 					if (text.Length > maxLength)
 					{
-						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, name + KBC.B(16625));
+						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, name + KBC.B(16625));
 						text = text.Substring(0, maxLength);
 					}
 					result = NQ.A(text);
 				}
 				else
 				{
-					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, name + KBC.B(16779));
+					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, name + KBC.B(16779));
 				}
 			}
 			else
 			{
-				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, name + KBC.B(16917));
+				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, name + KBC.B(16917));
 			}
 			return result;
 		}
@@ -650,12 +650,12 @@ namespace A
 				}
 				else
 				{
-					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17030));
+					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(17030));
 				}
 			}
 			else
 			{
-				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17182));
+				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(17182));
 			}
 			return result;
 		}
@@ -735,7 +735,7 @@ namespace A
 			}
 			byte[] chunkType = NQ.A(KBC.B(10075));
 			ImageGear.Core.ImGearColorSpace colorSpace = page.DIB.ColorSpace;
-			if (colorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.PseudoColor)
+			if (colorSpace.Value == ImageGear.Core.ImGearColorSpaceIDs.I)
 			{
 				if (page.DIB.Palette == null)
 				{
@@ -809,12 +809,12 @@ namespace A
 				}
 				else
 				{
-					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17325));
+					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(17325));
 				}
 			}
 			else
 			{
-				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17531));
+				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(17531));
 			}
 			return result;
 		}
@@ -832,7 +832,7 @@ namespace A
 					// tried anyway.
 					if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.BYTE || !(leaf.Data is byte))
 					{
-						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17717));
+						ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(17717));
 					}
 					try
 					{
@@ -848,12 +848,12 @@ namespace A
 				}
 				else
 				{
-					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(17941));
+					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(17941));
 				}
 			}
 			else
 			{
-				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18089));
+				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(18089));
 			}
 			return result;
 		}
@@ -866,7 +866,7 @@ namespace A
 			{
 				if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.BYTE || leaf.Data == null || !(leaf.Data is byte))
 				{
-					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18269));
+					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(18269));
 				}
 				try
 				{
@@ -889,7 +889,7 @@ namespace A
 			}
 			else
 			{
-				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18374));
+				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(18374));
 			}
 			return result;
 		}
@@ -902,7 +902,7 @@ namespace A
 			{
 				if (!(leaf.NativeType is ImageGear.Formats.ImGearNativeDataTypes) || (ImageGear.Formats.ImGearNativeDataTypes)leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.SHORT || leaf.Data == null || !(leaf.Data is ushort))
 				{
-					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18269));
+					ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(18269));
 				}
 				try
 				{
@@ -925,7 +925,7 @@ namespace A
 			}
 			else
 			{
-				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UnsupportedMetaData, KBC.B(18504));
+				ImageGear.Core.ImGearWarning.D(ImageGear.Core.ImGearErrorCodes.UNSUPPORTED_FORMAT_FEATURE, KBC.B(18504));
 			}
 			return result;
 		}

@@ -116,7 +116,7 @@ namespace A
         {
             if (context.E)
             {
-                context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1934772034, data[0], ImGearNativeDataTypes.CHAR, false));
+                context.I.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1934772034, data[0], ImGearNativeDataTypes.ASCII, false));
             }
         }
 
@@ -140,7 +140,7 @@ namespace A
                 profileTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, 1883789694, profileName, ImGearNativeDataTypes.STRING, false));
                 byte[] profile = null;
                 int profileLength = 0;
-                FH profileStream = FH.CC(data, nameLength + 2, length - nameLength, GZ.A);
+                FH profileStream = FH.CC(data, nameLength + 2, length - nameLength, XY.A);
                 this.UGB(profileStream, 0, length - nameLength - 2, ref profile, ref profileLength);
                 if (profile != null)
                 {

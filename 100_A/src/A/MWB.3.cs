@@ -355,7 +355,7 @@ namespace A {
             FH compressedStream;
             if (position < data.Length) {
                 if (compressionFlag > 0) {
-                    compressedStream = FH.CC(data, position, data.Length - position, GZ.B);
+                    compressedStream = FH.CC(data, position, data.Length - position, XY.B);
                     UGB(compressedStream, 0, data.Length - position, ref text, ref textLength);
                     position = 0;
                 } else {
@@ -534,7 +534,7 @@ namespace A {
             int copyIndex;
             ImGearColorSpace colorSpace = dib.ColorSpace;
             if (((colorSpace.Value == ImGearColorSpaceIDs.RGBA) ||
-                 (dib.ColorSpace.Value == ImGearColorSpaceIDs.IA)) && hasAlpha) {
+                 (dib.ColorSpace.Value == (ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha))) && hasAlpha) {
                 alphaBytes = HHB(dib.Width, dib.ChannelDepths[dib.ChannelCount - 1]);
                 alpha = new Byte[alphaBytes];
                 hasAlpha = true;

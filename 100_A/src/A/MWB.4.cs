@@ -781,7 +781,9 @@ internal partial class MWB : KY
                         WN.S((int[])(raster.Content), buffer, offset, (header.A + 7) / 8);
                         break;
                     case 4:
-                        WN.FB((byte[])(raster.Content), raster.Offset, buffer, offset, pixelOffset, header.A, false);
+                        byte[] packed = new byte[(header.A + 1) / 2];
+                        WN.FB((byte[])(raster.Content), raster.Offset, packed, packed.Length, header.A);
+                        System.Array.Copy(packed, 0, buffer, offset, packed.Length);
                         break;
                     default:
                         switch (header.C)
@@ -819,7 +821,9 @@ internal partial class MWB : KY
                                 WN.S((int[])(raster.Content), buffer, offset, (header.A + 7) / 8);
                                 break;
                             case 4:
-                                WN.FB((byte[])(raster.Content), raster.Offset, buffer, offset, pixelOffset, header.A, false);
+                                byte[] packed = new byte[(header.A + 1) / 2];
+                                WN.FB((byte[])(raster.Content), raster.Offset, packed, packed.Length, header.A);
+                                System.Array.Copy(packed, 0, buffer, offset, packed.Length);
                                 break;
                             case 8:
                                 System.Array.Copy((System.Array)((byte[])(raster.Content)), raster.Offset + start, (System.Array)buffer, offset, header.A);
@@ -866,7 +870,7 @@ internal partial class MWB : KY
 
         if (metadata.Format != ImGearMetadataFormats.PNG)
         {
-            ImGearException.ThrowError(ImGearErrorCodes.IncorrectMetadataFormat, KBC.B(15701));
+            ImGearException.ThrowError(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, KBC.B(15701));
         }
 
         source.FC = (XY)1;
@@ -979,7 +983,6 @@ internal partial class MWB : KY
             ImGearRGBQuad[] palette = null;
 
             if (((ImGearPage)page).Transparency != null
-                && ((ImGearPage)page).Transparency.DisplayColor != null
                 && codec.D
                 && dib.Palette != null)
             {
@@ -1046,15 +1049,15 @@ internal partial class MWB : KY
         ImGearColorSpaceIDs colorSpace = codec.A.Value;
         switch (colorSpace)
         {
-            case ImGearColorSpaceIDs.GrayScale:
+            case ImGearColorSpaceIDs.Gy:
                 header.G = HWB.A;
                 header.C = codec.C[0];
                 break;
-            case ImGearColorSpaceIDs.GrayScaleAlpha:
+            case (ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha):
                 header.G = HWB.D;
                 header.C = codec.C[0];
                 break;
-            case ImGearColorSpaceIDs.PseudoColor:
+            case ImGearColorSpaceIDs.I:
                 header.G = HWB.C;
                 header.C = codec.C[0];
                 break;

@@ -181,9 +181,9 @@ namespace A {
             ImGearMetadataNodeList children = tree.Children;
             // Both enum values are boxed as Enum so that the conditional has one type and can pick
             // the GIF or PNG tag ID.
-            ImGearMetadataLeaf metadataLeaf = children.L(isGif ? ((Enum)ImGearGIFTagIDs.ApplicationIdentifier) : ((Enum)ImGearPNGTagIDs.GIFXIdentifier));
+            ImGearMetadataLeaf metadataLeaf = children.L(isGif ? ((Enum)ImGearGIFTagIDs.gifAppId) : ((Enum)ImGearPNGTagIDs.GIFXIdentifier));
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.CHAR && metadataLeaf.Data != null) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.ASCII && metadataLeaf.Data != null) {
                     if (metadataLeaf.Data is string)
                     {
                         string text = (string)metadataLeaf.Data;
@@ -218,7 +218,7 @@ namespace A {
         /// </summary>
         static byte[] FKB(ImGearMetadataTree tree, bool isGif){
             byte[] result = (new byte[3]);
-            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFXAuthenticationCode) : ((Enum)ImGearGIFTagIDs.ApplicationAuthenticationCode));
+            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFXAuthenticationCode) : ((Enum)ImGearGIFTagIDs.gifAppAuth));
             if (metadataLeaf != null) {
                 if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BYTE) {
                     if (metadataLeaf.Data != null && metadataLeaf.Data is byte[])
@@ -258,7 +258,7 @@ namespace A {
         static byte[] GKB(ImGearMetadataTree tree, bool isGif){
             byte[] result;
             result = new byte[0];
-            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFXData) : ((Enum)ImGearGIFTagIDs.ApplicationData));
+            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFXData) : ((Enum)ImGearGIFTagIDs.gifAppData));
             if (metadataLeaf != null) {
                 if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.UNDEFINED && metadataLeaf.Data != null) {
                     if (metadataLeaf.Data is byte[])
@@ -319,7 +319,7 @@ namespace A {
             }
 
             bool isGif;
-            isGif = head.Child.Format == ImGearMetadataFormats.GIFApplicationExtension;
+            isGif = head.Child.Format == ImGearMetadataFormats.GIF;
             bool isPng;
             isPng = head.Child.Format == ImGearMetadataFormats.PNGChunk;
             if (!isGif && !isPng) {
@@ -385,7 +385,7 @@ namespace A {
         static byte JKB(ImGearMetadataTree tree, bool isGif){
             byte result;
             result = 0;
-            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFGUserInputFlag) : ((Enum)ImGearGIFTagIDs.GraphicControlUserInputFlag));
+            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFGUserInputFlag) : ((Enum)ImGearGIFTagIDs.gifGcUserInput));
             if (metadataLeaf != null) {
                 if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.BOOL && metadataLeaf.Data != null && metadataLeaf.Data is bool) {
                     result = (((bool)metadataLeaf.Data) ? ((byte)1) : ((byte)0));
@@ -406,7 +406,7 @@ namespace A {
         /// </summary>
         static byte[] KKB(ImGearMetadataTree tree, bool isGif){
             byte[] result = (new byte[2]);
-            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFGDelayTime) : ((Enum)ImGearGIFTagIDs.GraphicControlDelayTime));
+            ImGearMetadataLeaf metadataLeaf = tree.Children.L((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFGDelayTime) : ((Enum)ImGearGIFTagIDs.gitDelayTime));
             if (metadataLeaf != null) {
                 if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.SHORT && metadataLeaf.Data != null && metadataLeaf.Data is ushort) {
                     // The cast from ushort to short keeps all 16 bits. For example, 40000 becomes
@@ -437,7 +437,7 @@ namespace A {
             }
 
             bool isGif;
-            isGif = head.Child.Format == ImGearMetadataFormats.GIFApplicationExtension;
+            isGif = head.Child.Format == ImGearMetadataFormats.GIF;
             bool isPng;
             isPng = head.Child.Format == ImGearMetadataFormats.PNGChunk;
             if (!isGif && !isPng) {
@@ -445,7 +445,7 @@ namespace A {
             }
 
             ImGearMetadataTree root = (ImGearMetadataTree)head.Child;
-            ImGearMetadataTree metadataTree = root.Children.M((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFG) : ((Enum)ImGearGIFTagIDs.GraphicControlExtension));
+            ImGearMetadataTree metadataTree = root.Children.M((!isGif) ? ((Enum)ImGearPNGTagIDs.GIFG) : ((Enum)ImGearGIFTagIDs.gitGraphicControlExtension));
             if (metadataTree == null) {
                 return;
             }
@@ -715,7 +715,7 @@ namespace A {
             result = new byte[0];
             ImGearMetadataLeaf metadataLeaf = tree.Children.L(tagId);
             if (metadataLeaf != null) {
-                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.CHAR && metadataLeaf.Data != null && metadataLeaf.Data is string) {
+                if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.ASCII && metadataLeaf.Data != null && metadataLeaf.Data is string) {
                     result = NQ.A((string)metadataLeaf.Data);
                 }
                 else {

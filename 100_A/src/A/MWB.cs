@@ -188,7 +188,7 @@ namespace A
 					if (keepAlpha)
 					{
 						channels = 4;
-						colorSpaceId = ImGearColorSpaceIDs.ImGearColorSpaceRGBA;
+						colorSpaceId = ImGearColorSpaceIDs.RGBA;
 					}
 					else
 					{
@@ -239,14 +239,14 @@ namespace A
 					}
 					else
 					{
-						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorSpacePalette);
+						colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.I);
 					}
 					break;
 				case MWB.HWB.D:
 					if (keepAlpha)
 					{
 						channels = 2;
-						colorSpaceId = ImGearColorSpaceIDs.ImGearColorSpaceGrayA;
+						colorSpaceId = (ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha);
 					}
 					else
 					{
@@ -425,11 +425,12 @@ namespace A
 
 		public override HY OO(FH stream, int pageIndex, bool loadMetadata, CY options)
 		{
-			return OO(stream, pageIndex, loadMetadata, options, (DY) null, (ImGearLoadOptions)null);
+			return OO(stream, pageIndex, loadMetadata, options, default(DY), (ImGearLoadOptions)null);
 		}
 
 		void IEB(ref MWB.BWB info)
 		{
+			info.D = new ImGearResolution();
 			info.D.XDenominator = 1;
 			info.D.YDenominator = 1;
 			info.D.Units = ImGearResolutionUnits.NO_ABS;
@@ -769,12 +770,12 @@ namespace A
 				}
 				else
 				{
-					ImGearWarning.D(ImGearErrorCodes.ConversionWarning, KBC.B(10255) + name);
+					ImGearWarning.D(ImGearErrorCodes.DATABLOCK_CONVERSION, KBC.B(10255) + name);
 				}
 			}
 			else
 			{
-				ImGearWarning.D(ImGearErrorCodes.ConversionWarning, KBC.B(10308) + name + KBC.B(10345));
+				ImGearWarning.D(ImGearErrorCodes.DATABLOCK_CONVERSION, KBC.B(10308) + name + KBC.B(10345));
 			}
 			return bytes;
 		}
@@ -790,12 +791,12 @@ namespace A
 				}
 				else
 				{
-					ImGearWarning.D(ImGearErrorCodes.ConversionWarning, KBC.B(10255) + name);
+					ImGearWarning.D(ImGearErrorCodes.DATABLOCK_CONVERSION, KBC.B(10255) + name);
 				}
 			}
 			else
 			{
-				ImGearWarning.D(ImGearErrorCodes.ConversionWarning, KBC.B(10308) + name + KBC.B(10345));
+				ImGearWarning.D(ImGearErrorCodes.DATABLOCK_CONVERSION, KBC.B(10308) + name + KBC.B(10345));
 			}
 			return value;
 		}
@@ -833,7 +834,7 @@ namespace A
 			resolution.XDenominator = 1;
 			resolution.YNumerator = physical.B;
 			resolution.YDenominator = 1;
-			resolution.Units = ((physical.C != 1) ? ImGearResolutionUnits.NO_ABS : ImGearResolutionUnits.DotsPerMeter);
+			resolution.Units = ((physical.C != 1) ? ImGearResolutionUnits.NO_ABS : ImGearResolutionUnits.METERS);
 			ImGearMetadataTree result = new ImGearMetadataTree(
 				ImGearMetadataFormats.PNGTag, 
 				(int)1883789683);

@@ -149,7 +149,7 @@ namespace A
 		{
 			ImGearLicense.E(true);
 			// DEFAULT is mapped to PACKBITS, matching the registered compression default.
-			if (compression == ImGearCompressions.DEFAULT)
+			if (compression == ImGearCompressions.AUTO)
 			{
 				compression = ImGearCompressions.PACKBITS;
 			}
@@ -372,7 +372,7 @@ namespace A
 		public override void LO(ImGearDocument document, FH file, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY filterOptions)
 		{
 			ImGearLicense.E(true);
-			if (compression == ImGearCompressions.DEFAULT)
+			if (compression == ImGearCompressions.AUTO)
 			{
 				compression = ImGearCompressions.PACKBITS;
 			}
@@ -532,7 +532,7 @@ namespace A
 
 		public override bool ZN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
 		{
-			return ImGearPDF.X(page, compression, saveOptions);
+			return ImGearPDF.enhanceToPagesPrivateInfo(page, compression, saveOptions);
 		}
 
 		/// <summary>
@@ -571,7 +571,7 @@ namespace A
 			{
 				ImGearPDFPreflight imGearPDFPreflight = new ImGearPDFPreflight(document);
 				ImGearPDFPreflightReport imGearPDFPreflightReport = imGearPDFPreflight.Convert(imGearPDFPreflightConvertOptions);
-				if (imGearPDFPreflightReport.Status == ImGearPDFPreflightStatuses.SUCCESS)
+				if (imGearPDFPreflightReport.Status == ImGearPDFPreflightStatusCode.Fixed)
 				{
 					return true;
 				}

@@ -81,7 +81,7 @@ namespace A
             try
             {
                 C = NativeCreate();
-                if (C == nint.Zero)
+                if (C == IntPtr.Zero)
                 {
                     ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)27, JRD.B(22867));
                 }
@@ -103,7 +103,7 @@ namespace A
             try
             {
                 C = NativeOpenBuffer(nativeFormat, buffer, buffer.Length, password, authCallback);
-                if (C == nint.Zero)
+                if (C == IntPtr.Zero)
                 {
                     ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)27, JRD.B(22914));
                 }
@@ -121,7 +121,7 @@ namespace A
             try
             {
                 C = NativeOpenFile(nativeFormat, fileName, password, authCallback);
-                if (C == nint.Zero)
+                if (C == IntPtr.Zero)
                 {
                     ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)27, JRD.B(22914));
                 }
@@ -159,7 +159,7 @@ namespace A
             {
                 ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)27, JRD.B(22957));
             }
-            if (C == nint.Zero)
+            if (C == IntPtr.Zero)
             {
                 ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)27, JRD.B(22914));
             }
@@ -199,7 +199,7 @@ namespace A
                 int count = 0;
                 try
                 {
-                    if (C != nint.Zero)
+                    if (C != IntPtr.Zero)
                     {
                         count = NativeGetRefCount(C);
                     }
@@ -259,7 +259,7 @@ namespace A
         {
             get
             {
-                nint cosDocument = nint.Zero;
+                nint cosDocument = IntPtr.Zero;
                 try
                 {
                     cosDocument = NativeGetCosDocument(C);
@@ -332,12 +332,12 @@ namespace A
                 switch (format)
                 {
                     case (ImageGear.Formats.ImGearMetadataFormats)13:
-                        ImageGear.Formats.ImGearFilter pdfFilter = ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)13);
+                        ImageGear.Formats.IImGearFormat pdfFilter = ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)13);
                         string password = (string)pdfFilter.Parameters.GetByName(JRD.B(429)).Value;
                         document = TR(stream, password);
                         break;
                     case (ImageGear.Formats.ImGearMetadataFormats)15:
-                        ImageGear.Formats.ImGearFilter psFilter = ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)15);
+                        ImageGear.Formats.IImGearFormat psFilter = ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)15);
                         int width = (int)psFilter.Parameters.GetByName(JRD.B(638)).Value;
                         int height = (int)psFilter.Parameters.GetByName(JRD.B(649)).Value;
                         string settings = (string)psFilter.Parameters.GetByName(JRD.B(662)).Value;
@@ -422,7 +422,7 @@ namespace A
 
         public static GPD VR(System.IO.FileStream stream, int width, int height, string settings, bool option)
         {
-            string convertedFile = ImageGear.Formats.PDF.ImGearPDF.Y(stream.Name, width, height, settings, option);
+            string convertedFile = ImageGear.Formats.PDF.ImGearPDF.GetDIBFromStream(stream.Name, width, height, settings, option);
             return new GPD((ImageGear.Formats.ImGearFormats)15, convertedFile, "");
         }
 
@@ -439,7 +439,7 @@ namespace A
             {
                 try
                 {
-                    string convertedFile = ImageGear.Formats.PDF.ImGearPDF.Y(fileStream.Name, width, height, settings, option);
+                    string convertedFile = ImageGear.Formats.PDF.ImGearPDF.GetDIBFromStream(fileStream.Name, width, height, settings, option);
                     return new GPD((ImageGear.Formats.ImGearFormats)15, convertedFile, "");
                 }
                 catch (Exception)
@@ -447,7 +447,7 @@ namespace A
                     // Fall back to converting the stream contents.
                 }
             }
-            FH converted = ImageGear.Formats.PDF.ImGearPDF.Y(stream, width, height, settings, option);
+            FH converted = ImageGear.Formats.PDF.ImGearPDF.GetDIBFromStream(new ImageGear.Core.ImGearReadFile(stream), width, height, settings, option).File;
             return OpenFromStream(converted, (ImageGear.Formats.ImGearFormats)15, "");
         }
 
@@ -465,7 +465,7 @@ namespace A
         {
             try
             {
-                NativeRegisterAuthProc(authProc, nint.Zero);
+                NativeRegisterAuthProc(authProc, IntPtr.Zero);
             }
             catch (Exception ex)
             {
@@ -512,7 +512,7 @@ namespace A
                 }
                 if (release)
                 {
-                    C = nint.Zero;
+                    C = IntPtr.Zero;
                 }
             }
             // This is assigned outside the isDisposed check, so it also records a call that kept
@@ -877,14 +877,14 @@ namespace A
             }
             ImageGear.Formats.ImGearSaveOptions options = ImageGear.Formats.ImGearSaveOptions.H;
             options.ForceColorspace = colorSpace;
-            return OX.U(page, targets, options, option, true);
+            return ACB.U(page, targets, options, option, true);
         }
 
         private FX CreateMaskConversion(ImageGear.Core.ImGearPage page, bool option)
         {
             System.Collections.ArrayList targets = new System.Collections.ArrayList();
             targets.Add(new MX((ImageGear.Core.ImGearColorSpaceIDs)2, 8, 0, (object)null));
-            return OX.U(page, targets, ImageGear.Formats.ImGearSaveOptions.H, option);
+            return ACB.U(page, targets, ImageGear.Formats.ImGearSaveOptions.H, option);
         }
 
         /// <summary>
@@ -1097,10 +1097,10 @@ namespace A
                 ImageGear.Core.ImGearRasterPage raster = page.Clone() as ImageGear.Core.ImGearRasterPage;
                 if (conversion.F != null)
                 {
-                    ((OM)conversion.F).K(raster);
+                    ImageGear.Processing.ImGearRasterProcessing.ConvertColorSpace(raster, conversion.A);
                 }
                 FH encoded = FH.DC();
-                ImageGear.Formats.ImGearFileFormats.H((ImageGear.Core.ImGearPage)raster, encoded, 0, (ImageGear.Formats.ImGearSavingModes)0, (ImageGear.Formats.ImGearSavingFormats)45);
+                ImageGear.Formats.ImGearFileFormats.SavePage((ImageGear.Core.ImGearPage)raster, encoded.OB, 0, (ImageGear.Formats.ImGearSavingModes)0, (ImageGear.Formats.ImGearSavingFormats)45);
                 encoded.SB(0L, (EZ)0);
                 storage = new YLD();
                 entry = storage.JC(null);
@@ -1143,7 +1143,7 @@ namespace A
             try
             {
                 nint handle = NativeGetBookmarkRoot(C);
-                if (handle != nint.Zero)
+                if (handle != IntPtr.Zero)
                 {
                     bookmark = new ImageGear.Formats.PDF.ImGearPDFBookmark(handle);
                 }
@@ -1165,7 +1165,7 @@ namespace A
             try
             {
                 nint handle = NativeGetSecurityData(C);
-                if (handle != nint.Zero)
+                if (handle != IntPtr.Zero)
                 {
                     securityData = (ImageGear.Formats.PDF.ImGearPDFSecurityData)System.Runtime.InteropServices.Marshal.PtrToStructure(handle, typeof(ImageGear.Formats.PDF.ImGearPDFSecurityData));
                     StripPasswordMarkers(ref securityData);
@@ -1184,7 +1184,7 @@ namespace A
             try
             {
                 nint handle = NativeGetNewCryptHandler(C);
-                if (handle != nint.Zero)
+                if (handle != IntPtr.Zero)
                 {
                     cryptHandler = new ImageGear.Formats.PDF.ImGearPDFAtom(handle);
                 }
@@ -1205,7 +1205,7 @@ namespace A
             try
             {
                 nint handle = NativeGetNewSecurityData(C);
-                if (handle != nint.Zero)
+                if (handle != IntPtr.Zero)
                 {
                     securityData = (ImageGear.Formats.PDF.ImGearPDFSecurityData)System.Runtime.InteropServices.Marshal.PtrToStructure(handle, typeof(ImageGear.Formats.PDF.ImGearPDFSecurityData));
                     StripPasswordMarkers(ref securityData);
@@ -1239,7 +1239,7 @@ namespace A
         {
             try
             {
-                NativeSetNewCryptHandler(C, cryptHandler.C, nint.Zero);
+                NativeSetNewCryptHandler(C, cryptHandler.C, IntPtr.Zero);
             }
             catch (Exception ex)
             {
@@ -1265,7 +1265,7 @@ namespace A
             try
             {
                 nint handle = NativeGetLayer(C, index);
-                if (handle != nint.Zero)
+                if (handle != IntPtr.Zero)
                 {
                     layer = new ImageGear.Formats.PDF.ImGearPDFLayer(handle);
                 }
@@ -1282,7 +1282,7 @@ namespace A
             ImageGear.Formats.PDF.ImGearPDFLayer layer = null;
             try
             {
-                layer = ImageGear.Formats.PDF.ImGearPDFLayer.YD(this, name);
+                layer = ImageGear.Formats.PDF.ImGearPDFLayer.FromName(this, name);
             }
             catch (Exception ex)
             {
@@ -1293,12 +1293,12 @@ namespace A
 
         public void HT(ImageGear.Formats.PDF.ImGearPDFLayer layer)
         {
-            layer.RO();
+            layer.Remove();
         }
 
         public ImageGear.Formats.PDF.ImGearPDFDictionary IT(ImageGear.Formats.PDF.ImGearPDFLayer[] layers, ImageGear.Formats.PDF.ImGearPDFOCMDVisPolicy policy)
         {
-            return ImageGear.Formats.PDF.ImGearPDFDictionary.YD(this, layers, policy);
+            return ImageGear.Formats.PDF.ImGearPDFDictionary.FromLayers(this, layers, policy);
         }
 
         public void JT(string key, string value)
@@ -1322,7 +1322,7 @@ namespace A
             System.Text.StringBuilder value = null;
             try
             {
-                int length = NativeGetInfo(C, key, nint.Zero, 0);
+                int length = NativeGetInfo(C, key, IntPtr.Zero, 0);
                 value = new System.Text.StringBuilder(length);
                 NativeGetInfo(C, key, value, value.Capacity);
             }
@@ -1342,7 +1342,7 @@ namespace A
             byte[] data = null;
             try
             {
-                int length = NativeGetInfoNonXmp(C, key, nint.Zero, 0);
+                int length = NativeGetInfoNonXmp(C, key, IntPtr.Zero, 0);
                 data = new byte[length];
                 NativeGetInfoNonXmp(C, key, data, length);
             }
@@ -1482,7 +1482,7 @@ namespace A
         /// </summary>
         public void VT(int pageIndex, ImageGear.Core.ImGearPage page, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.PDF.ImGearPDFTextEncoding encoding, bool useSize, int width, int height, ImageGear.Core.ImGearColorSpaceIDs colorSpace)
         {
-            ImageGear.Core.ImGearRectangle bounds = new ImageGear.Core.ImGearRectangle(0, 0);
+            ImageGear.Core.ImGearRectangle bounds = new ImageGear.Core.ImGearRectangle();
             ImageGear.Formats.PDF.ImGearPDFBasDict decodeParameters = null;
             // The explicit size is used only when useSize is set and both width and height are
             // positive. Otherwise each side is the pixel count times ImGearPDF.L, divided by the
@@ -1584,7 +1584,7 @@ namespace A
                 }
                 pdfColorSpace.Dispose();
                 pdfPage.AAB();
-                pdfPage.GW((object)page.D, null);
+                pdfPage.GW((object)page.Metadata, null);
                 content.Dispose();
                 pdfPage.Dispose();
                 if (pdfPage.NV != null)
@@ -1653,7 +1653,7 @@ namespace A
             }
             catch (Exception ex)
             {
-                WOD.GN();
+                PdfEngine.HandleNativeCatch();
                 RB(ex);
             }
         }
@@ -1679,7 +1679,7 @@ namespace A
         {
             try
             {
-                using (DMD text = new DMD(metadata))
+                using (ImageGear.Formats.PDF.ImGearPDFString text = new ImageGear.Formats.PDF.ImGearPDFString(metadata))
                 {
                     NativeSetXAPMetadata(C, text.C);
                 }
@@ -1706,10 +1706,10 @@ namespace A
             try
             {
                 nint handle = NativeGetXAPMetadata(C);
-                if (handle != nint.Zero)
+                if (handle != IntPtr.Zero)
                 {
-                    DMD text = new DMD(handle);
-                    metadata = text.FD();
+                    ImageGear.Formats.PDF.ImGearPDFString text = new ImageGear.Formats.PDF.ImGearPDFString(handle);
+                    metadata = text.GetText();
                     text.Dispose();
                 }
             }
@@ -1725,7 +1725,7 @@ namespace A
             ImageGear.Formats.PDF.ImGearPDFBasDict root = null;
             try
             {
-                nint handle = nint.Zero;
+                nint handle = IntPtr.Zero;
                 NativeGetRoot(C, ref handle);
                 root = new ImageGear.Formats.PDF.ImGearPDFBasDict(handle);
             }
@@ -1752,7 +1752,7 @@ namespace A
         {
             try
             {
-                NativeReplacePages(C, pageIndex, source.C, startPage, pageCount, ImageGear.Formats.PDF.ImGearPDF.AB(option));
+                NativeReplacePages(C, pageIndex, source.C, startPage, pageCount, ImageGear.Formats.PDF.ImGearPDF.BoolToUint(option));
             }
             catch (Exception ex)
             {
@@ -1786,7 +1786,7 @@ namespace A
 
         public nint QU(int pageIndex)
         {
-            nint page = nint.Zero;
+            nint page = IntPtr.Zero;
             try
             {
                 page = NativeAcquirePage(C, pageIndex);
@@ -1815,7 +1815,7 @@ namespace A
                 C = documentHandle;
                 ImageGear.Formats.PDF.ImGearPDFDocument document = new ImageGear.Formats.PDF.ImGearPDFDocument(this, (IW)2);
                 isAuthorized = ImageGear.Formats.PDF.ImGearPDFDocument.S.Invoke(document, ImageGear.Formats.PDF.ImGearPDFDocument.T);
-                C = nint.Zero;
+                C = IntPtr.Zero;
                 document.Dispose();
             }
             else
@@ -1825,7 +1825,7 @@ namespace A
             }
             // HandleOpenFailure later reads isAuthorized to report a refused authorization rather
             // than a generic open failure.
-            return ImageGear.Formats.PDF.ImGearPDF.AB(isAuthorized);
+            return ImageGear.Formats.PDF.ImGearPDF.BoolToUint(isAuthorized);
         }
 
         public ImageGear.Formats.PDF.ImGearPDFPermsFlags TU(ImageGear.Formats.PDF.ImGearPDFPermsFlags permissions, string password)
@@ -1865,8 +1865,8 @@ namespace A
         {
             try
             {
-                nint streamHandle = nint.Zero;
-                nint storageHandle = nint.Zero;
+                nint streamHandle = IntPtr.Zero;
+                nint storageHandle = IntPtr.Zero;
                 NativeSaveDocumentToFile(C, flags, majorVersion, minorVersion, ref streamHandle, ref storageHandle);
                 XLD savedStream = new XLD(streamHandle);
                 savedStream.BC(0);

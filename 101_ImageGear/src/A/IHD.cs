@@ -16,7 +16,7 @@ namespace A
             this.document = document;
             this.report = report;
             this.profile = profile;
-            this.infoReader = new LHD(this.document);
+            this.infoReader = new PdfXmpMetadata(this.document);
         }
 
         public void L()
@@ -172,13 +172,13 @@ namespace A
         {
             // Null or empty info values are skipped, so an absent or blank info entry never
             // produces an error even when the metadata lacks it.
-            string infoValue = this.document.DB.WM(key);
+            string infoValue = this.document.FB.LT(key);
             if (infoValue != null)
             {
                 if (infoValue != string.Empty)
                 {
                     string metadataValue;
-                    bool found = this.infoReader.D(key, out metadataValue);
+                    bool found = this.infoReader.TryGetProperty(key, out metadataValue);
                     if (!found)
                     {
                         AddError(ImGearPDFPreflightReportCodes.INCOMPLIANT_METADATA, LID.B(4788) + key + LID.B(4827));
@@ -719,9 +719,9 @@ namespace A
             if (item == null)
             {
                 item = new ImGearPDFPreflightReport(ImGearPDFPreflightReportCodes.INCOMPLIANT_METADATA, ImGearPDFPreflightStatusCode.Unfixable, LID.B(7001), 0);
-                this.report.E.Insert(0, item);
+                this.report._recordsListInternal.Insert(0, item);
             }
-            item.E.Add(record);
+            item._recordsListInternal.Add(record);
         }
 
         /// <summary>
@@ -1079,10 +1079,10 @@ namespace A
                     // both a missing tree and not well-formed text.
                     if (stream.Length > 0)
                     {
-                        tree = PVB.O(stream);
+                        tree = HSB.O(stream);
                         if (tree != null)
                         {
-                            tree.Format = ImGearMetadataFormats.IG_META_PDF;
+                            tree.Format = ImGearMetadataFormats.PDF;
                             tree.Tag = 14;
                         }
                     }
@@ -1096,7 +1096,7 @@ namespace A
         private ImGearPDFPreflightProfile profile;
         private string metadataText; //this is the string code
         private ImGearMetadataTree metadataTree; //This is the Tree code
-        private LHD infoReader;
+        private PdfXmpMetadata infoReader;
         private List<string> docInfoKeys = new List<string>(new string[] { 
             LID.B(10271),
             LID.B(10282),

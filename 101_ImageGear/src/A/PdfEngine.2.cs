@@ -5,7 +5,7 @@ using ImageGear.Formats.PDF;
 namespace A
 {
 	// Creates a new ImGearPDFEngine object
-	internal class PdfEngine : ImGearPDFObject
+	internal partial class PdfEngine : ImGearPDFObject
 	{
 		/// <summary>
 		/// Builds the native engine, registers the four font resource lists under a

@@ -6,7 +6,7 @@ namespace A
 	/// Wraps a native PDF engine handle. Exceptions in each call are passed to RB rather than
 	/// raised here.
 	/// </summary>
-	internal class PdfEngine : ImageGear.Formats.PDF.ImGearPDFObject
+	internal partial class PdfEngine : ImageGear.Formats.PDF.ImGearPDFObject
 	{
 		[DllImport("igPDF21nu.dll", EntryPoint = "CPDFEngine_GetInitCount")]
 		private static extern int GetInitCount(IntPtr engine);
@@ -18,8 +18,6 @@ namespace A
 		private static extern void AddResourcePath(IntPtr engine, int kind, [MarshalAs(UnmanagedType.LPStr)] string path);
 		[DllImport("igPDF21nu.dll", EntryPoint = "CPDFEngine_Delete")]
 		private static extern IntPtr DeleteEngine(IntPtr engine);
-		[DllImport("igPDF21nu.dll", EntryPoint = "CPDF_HandleCatch")]
-		private static extern void HandleCatch();
 		[DllImport("igPDF21nu.dll", EntryPoint = "CPDF_Lock")]
 		private static extern void LockEngine();
 		[DllImport("igPDF21nu.dll", EntryPoint = "CPDF_Unlock")]

@@ -178,7 +178,7 @@ namespace A
 		private void CreateDefaultMetadata()
 		{
 			ImageGear.Formats.PDF.ImGearPDFDocument imGearPDFDocument = new ImageGear.Formats.PDF.ImGearPDFDocument();
-			this.document.Metadata.Child = imGearPDFDocument.Metadata.Child.Clone();
+			this.document.Metadata.Child = (ImageGear.Core.ImGearMetadataNode)imGearPDFDocument.Metadata.Child.Clone();
 			imGearPDFDocument.Dispose();
 		}
 		private ImageGear.Core.ImGearMetadataNode FindChild(ImageGear.Core.ImGearMetadataTree tree, string name)
@@ -219,12 +219,12 @@ namespace A
 				}
 				else
 				{
-					imGearMetadataNode = new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.MAIN_TIFF, this.GetNodeTag(text), value, ImageGear.Formats.ImGearNativeDataTypes.ASCII, false, text);
+					imGearMetadataNode = new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.TIFF, this.GetNodeTag(text), value, ImageGear.Formats.ImGearNativeDataTypes.ASCII, false, text);
 					// Under a parent tagged 11 an extra fixed leaf is added ahead of the value
 					// leaf.
 					if (tree.Parent.Tag == 11)
 					{
-						ImageGear.Core.ImGearMetadataLeaf imGearMetadataLeaf = new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.MAIN_TIFF, 13, JRD.B(18938), ImageGear.Formats.ImGearNativeDataTypes.ASCII, false, JRD.B(18957));
+						ImageGear.Core.ImGearMetadataLeaf imGearMetadataLeaf = new ImageGear.Core.ImGearMetadataLeaf(ImageGear.Formats.ImGearMetadataFormats.TIFF, 13, JRD.B(18938), ImageGear.Formats.ImGearNativeDataTypes.ASCII, false, JRD.B(18957));
 						tree.Children.Add(imGearMetadataLeaf);
 					}
 					tree.Children.Add(imGearMetadataNode);

@@ -106,7 +106,7 @@ namespace A
                                     IW cs,
                                                CY opt7load)
         {
-            ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.B_Unsuported_format);
+            ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED);
 
             return null;
         }
@@ -157,7 +157,21 @@ namespace A
                                      ImGearSaveOptions saveProps,
                                      CY fmtParams)
         {
-            ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.B_Unsuported_format);
+            ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED);
+        }
+
+        /// <summary>
+        /// No metadata is read from a drawing, so the head is empty; writing metadata alone is
+        /// refused like saving a document.
+        /// </summary>
+        public override ImageGear.Core.ImGearMetadataHead CO(FH fileStream, ImGearLoadOptions loadOptions)
+        {
+            return new ImageGear.Core.ImGearMetadataHead();
+        }
+
+        public override void EO(FH source, FH target, ImageGear.Core.ImGearMetadataHead metadata)
+        {
+            ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED);
         }
 
         private ImageGear.Core.ImGearPage LoadPage(FH fileStream,
@@ -232,7 +246,7 @@ namespace A
             {
                 // Interop failures, such as a missing native library, are turned into an ImageGear
                 // error instead of escaping as .NET exceptions.
-                ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.G_Unsuported_format, YOE.B(10625));
+                ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED, YOE.B(10625));
             }
 
             // report the last error of the native library
@@ -245,7 +259,7 @@ namespace A
                 // 1024-byte buffer.
                 int eCdRtn = OZD.M(OZD.L() - 1, ref iExtndPos, bytesReason, bytesReason.Length);
 
-                ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.G_Unsuported_format, HEE.B(bytesReason));
+                ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED, HEE.B(bytesReason));
             }
 
             if (dataA.F != IntPtr.Zero)
@@ -302,10 +316,10 @@ namespace A
         {
             ImageGear.Core.ImGearDocument retDoc = new ImageGear.Core.ImGearDocument();
 
-            // A negative end index means loading up to the page count from base.TN.
+            // A negative end index means loading up to the page count from TN.
             if (i4End < 0)
             {
-                i4End = base.TN(fileStream);
+                i4End = TN(fileStream, stPrms);
             }
 
             for (var i = i4Sta; i < i4End; i++)
@@ -369,7 +383,7 @@ namespace A
             }
             else
             {
-                ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.H,
+                ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION,
                                                       YOE.B(10748));
             }
         } // SavePage

@@ -209,6 +209,20 @@ namespace A
 			};
 		}
 
+		/// <summary>
+		/// No metadata is read from a drawing, so the head is empty; writing metadata alone is
+		/// refused like saving a document.
+		/// </summary>
+		public override ImGearMetadataHead CO(FH stream, ImGearLoadOptions loadOptions)
+		{
+		    return new ImGearMetadataHead();
+		}
+
+		public override void EO(FH source, FH target, ImGearMetadataHead metadata)
+		{
+		    ImGearException.ThrowError((ImGearErrorCodes)4);
+		}
+
 		public override void LO(ImGearDocument document, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY options)
 		{
 			// An index past the page count saves nothing, without error.

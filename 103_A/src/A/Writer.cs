@@ -95,6 +95,20 @@ namespace A
         /// <summary>
         /// Multi-page saving always fails; only single pages can be saved, through KO.
         /// </summary>
+        /// <summary>
+        /// No metadata is read from a drawing, so the head is empty; writing metadata alone is
+        /// refused like saving a document.
+        /// </summary>
+        public override ImGearMetadataHead CO(FH stream, ImGearLoadOptions loadOptions)
+        {
+            return new ImGearMetadataHead();
+        }
+
+        public override void EO(FH source, FH target, ImGearMetadataHead metadata)
+        {
+            ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_SAVE_MULTI_PAGE_NOT_SUPPORTED);
+        }
+
         public override void LO(ImageGear.Core.ImGearDocument doc, FH ostream, int nFirstPage, ImageGear.Formats.ImGearCompressions Compression, ImageGear.Formats.ImGearSavingModes SavingMode, ImGearSaveOptions saveOptions, CY current)
         { ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_SAVE_MULTI_PAGE_NOT_SUPPORTED); }
 

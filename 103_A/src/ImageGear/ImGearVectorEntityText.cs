@@ -30,13 +30,13 @@ namespace ImageGear
 					// limited by that size.
 					byte[] text = new byte[1024];
 					int ret = LibUtilsGlobalUndeclared.IGTextObjectGetText(mHandle, text, text.Length);
-					return Utility.ByteArrayToString(text);
+					return global::A.HEE.B(text);
 				}
 				set
 				{
-					// The string is converted to bytes with Utility.StringToByteArray before it is
+					// The string is converted to bytes with HEE.C before it is
 					// passed to the engine.
-					int ret = LibUtilsGlobalUndeclared.IGTextObjectSetText(mHandle, Utility.StringToByteArray(value));
+					int ret = LibUtilsGlobalUndeclared.IGTextObjectSetText(mHandle, global::A.HEE.C(value));
 				}
 			}
 
@@ -194,11 +194,11 @@ namespace ImageGear
 				// round trip to read it.
 				if (null == text)
 				{
-					int ret = LibUtilsGlobalUndeclared.IGTextObjectComputeWidth(mHandle, Utility.StringToByteArray(this.Text), ref textWidth);
+					int ret = LibUtilsGlobalUndeclared.IGTextObjectComputeWidth(mHandle, global::A.HEE.C(this.Text), ref textWidth);
 				}
 				else
 				{
-					int ret = LibUtilsGlobalUndeclared.IGTextObjectComputeWidth(mHandle, Utility.StringToByteArray(text), ref textWidth);
+					int ret = LibUtilsGlobalUndeclared.IGTextObjectComputeWidth(mHandle, global::A.HEE.C(text), ref textWidth);
 				}
 
 				return textWidth;

@@ -119,9 +119,9 @@ namespace ImageGear
 			{
 				IntPtr content = IntPtr.Zero;
 				int ret = LibUtilsGlobalUndeclared.IGViewportGetContent(mHandle, ref content);
-				// Utility.ConvertHandleToEntity picks the wrapper type for this handle, so callers
+				// HEE.A picks the wrapper type for this handle, so callers
 				// receive a subclass of ImGearVectorEntity.
-				return Utility.ConvertHandleToEntity(content);
+				return global::A.HEE.A(content);
 			}
 
 			/// <summary>
@@ -143,7 +143,7 @@ namespace ImageGear
 			{
 				IntPtr boundary = IntPtr.Zero;
 				int ret = LibUtilsGlobalUndeclared.IGViewportGetBoundary(mHandle, ref boundary);
-				return Utility.ConvertHandleToEntity(boundary);
+				return global::A.HEE.A(boundary);
 			}
 
 			/// <summary>

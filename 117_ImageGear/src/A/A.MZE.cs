@@ -24,7 +24,7 @@ namespace A
         /// <summary>
         /// The members the wrapped component type must provide.
         /// </summary>
-        private List<UZE>
+        private List<MemberSignature>
             _coreImageComponentMemberList;
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace A
         /// <summary>
         /// The members discovered in the assembly.
         /// </summary>
-        private List<UZE>
+        private List<MemberSignature>
             _coreImageComponentTaskList;
 
         /// <summary>
@@ -77,8 +77,8 @@ namespace A
             _coreImageComponentAssembly = assembly;
             // The task list grows with every public member scanned across all candidate types. It
             // is never cleared.
-            _coreImageComponentTaskList = new List<UZE>(1);
-            _coreImageComponentMemberList = new List<UZE>(1);
+            _coreImageComponentTaskList = new List<MemberSignature>(1);
+            _coreImageComponentMemberList = new List<MemberSignature>(1);
             // The logger can come back null. CountTasks checks for that before logging load
             // failures.
             _webServiceEventLogger = PAF.D();
@@ -305,31 +305,31 @@ namespace A
         private void UpdateCoreTaskTable()
         {
             _coreImageComponentMemberList.Add(
-                new UZE(
+                new MemberSignature(
                     0,
                     UAF.GetString(349)
                 )
             );
             _coreImageComponentMemberList.Add(
-                new UZE(
+                new MemberSignature(
                     1,
                     UAF.GetString(442)
                 )
             );
             _coreImageComponentMemberList.Add(
-                new UZE(
+                new MemberSignature(
                     2,
                     UAF.GetString(505)
                 )
             );
             _coreImageComponentMemberList.Add(
-                new UZE(
+                new MemberSignature(
                     6,
                     UAF.GetString(554)
                 )
             );
             _coreImageComponentMemberList.Add(
-                new UZE(
+                new MemberSignature(
                     7,
                     UAF.GetString(599)
                 )
@@ -341,23 +341,23 @@ namespace A
         /// One discovered member satisfies at most one required entry. Entries already marked found
         /// are skipped, so duplicates in the scan do not double-count.
         /// </summary>
-        private bool CheckForTaskOwner(UZE dataItemRef)
+        private bool CheckForTaskOwner(MemberSignature dataItemRef)
         {
             bool result = false; // exclusively asume false
 
 
-            foreach (UZE item in _coreImageComponentMemberList)
+            foreach (MemberSignature item in _coreImageComponentMemberList)
             {
-                UZE member = (UZE)item;
-                if (member.D == true)
+                MemberSignature member = (MemberSignature)item;
+                if (member.Matched == true)
                     continue;
 
                 // find the required member matching dataItem
-                if (ItemFound(member.E, dataItemRef.E) == true)
+                if (ItemFound(member.Signature, dataItemRef.Signature) == true)
                 {
-                    // This marks the shared UZE object, so the flag persists in the member list
+                    // This marks the shared MemberSignature object, so the flag persists in the member list
                     // until AllTasksMatch resets it.
-                    member.D = true;
+                    member.Matched = true;
                     result = true;
                     break; // discovered existence of surrogate dataItem.
                 }
@@ -431,15 +431,15 @@ namespace A
 
             // If any required member is missing, every flag is cleared. Each candidate type is
             // then judged only by its own members, not by those found earlier in other types.
-            foreach (UZE memberItem in _coreImageComponentMemberList)
+            foreach (MemberSignature memberItem in _coreImageComponentMemberList)
             {
-                UZE member = (UZE)memberItem;
-                if (member.D == false)
+                MemberSignature member = (MemberSignature)memberItem;
+                if (member.Matched == false)
                 {
-                    foreach (UZE item in _coreImageComponentMemberList)
+                    foreach (MemberSignature item in _coreImageComponentMemberList)
                     {
-                        UZE otherMember = (UZE)item;
-                        otherMember.D = false;
+                        MemberSignature otherMember = (MemberSignature)item;
+                        otherMember.Matched = false;
                     }
                     result = false;
                     return result; // not found.
@@ -485,12 +485,12 @@ namespace A
                                 BindingFlags.Static |
                                 BindingFlags.Public;
                             MemberInfo[] members;
-                            UZE pItem;
+                            MemberSignature pItem;
 
                             members = ctx.GetMembers(flags);
                             foreach (MemberInfo memberInfo in members)
                             {
-                                pItem = new UZE(memberInfo.MemberType.ToString(),
+                                pItem = new MemberSignature(memberInfo.MemberType.ToString(),
                                                         memberInfo.ToString());
                                 // determine if dataItem corresponds to a
                                 // required member.

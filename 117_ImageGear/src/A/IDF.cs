@@ -287,7 +287,7 @@ namespace A
                             if (mark != null)
                             {
                                 StringBuilder dummy2 = sb.Append("  ");
-                                mark.OB(ref sb);
+                                mark.GetMarkJsonStrings(ref sb);
                                 // Every entry is followed by ",\n", so the last character is a
                                 // newline and not a comma. The trailing-comma check therefore does
                                 // not see it.
@@ -441,7 +441,7 @@ namespace A
                             throw new Exception("Mark type not supported.");
                         }
 
-                        ImGearARTMarkObjectXML annotation = marks[i].MB();
+                        ImGearARTMarkObjectXML annotation = marks[i].GetMarkObjectXmlObject();
 
                         // ID 0 means the mark is unassigned, so its list index is used. This can
                         // collide with an existing nonzero ID.
@@ -632,7 +632,7 @@ namespace A
 
             foreach (AnnotationMark Mark in newMarks)
             {
-                ImGearARTMarkObjectXML m = Mark.MB();
+                ImGearARTMarkObjectXML m = Mark.GetMarkObjectXmlObject();
                 if (m.ID == 0)
                 {
                     // New marks get consecutive IDs after ReturnID, which is also returned. A mark
@@ -673,7 +673,7 @@ namespace A
             foreach (AnnotationMark Mark in updatedMarks)
             {
                 updated = false;
-                ImGearARTMarkObjectXML m = Mark.MB();
+                ImGearARTMarkObjectXML m = Mark.GetMarkObjectXmlObject();
                 if (!IndexList.ContainsKey(m.ID))
                 {
                     // Stops at the first unknown ID and returns false, but replacements made

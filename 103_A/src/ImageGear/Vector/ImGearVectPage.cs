@@ -239,7 +239,7 @@ namespace ImageGear.Vector {
                 cdata.C = (int) DIB.ColorSpace.Value;
                 // Indexed pages pass a 256-entry palette as 1024 bytes, in blue, green, red,
                 // reserved order, and render at 8 bits. All other pages render at 24 bits.
-                if ((DIB.ColorSpace.Value & ImGearColorSpaceIDs.ColorSpaceMask) == 
+                if ((DIB.ColorSpace.Value & ImGearColorSpaceIDs.ColorMask) == 
                         ImGearColorSpaceIDs.I) {
                     cdata.E = new byte[1024];
                     IntPtr _palPtr = CB.F();

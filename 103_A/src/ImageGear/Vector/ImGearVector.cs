@@ -390,7 +390,7 @@ namespace ImageGear.Vector
 
         // The raw handle is turned into an entity wrapper by a shared helper, so the concrete
         // subclass depends on that helper.
-        return ImGearVectorCommonFunctions.GetImGearVectorEntity (retval);
+        return global::A.HEE.A (retval);
       }
       set
       {
@@ -538,7 +538,7 @@ namespace ImageGear.Vector
         // The length passed matches the buffer size so the native side does not write past it.
         int retval = WrapperWindowsVector.get_layer_name (m_ptr, layerName, 1024);
 
-        return ImGearVectorCommonFunctions.GetString (layerName);
+        return global::A.HEE.B (layerName);
       }
       set
       {
@@ -1332,7 +1332,7 @@ namespace ImageGear.Vector
         byte[] typeface = new byte[1024];
         WrapperWindowsVector.get_font_typeface (m_ptr, typeface, typeface.Length);
 
-        return ImGearVectorCommonFunctions.GetString (typeface);
+        return global::A.HEE.B (typeface);
       }
     }
 
@@ -1482,7 +1482,7 @@ namespace ImageGear.Vector
         byte[] entityID = new byte[1024];
         WrapperWindowsVector.get_entity_id (m_ptr, entityID, 1024);
 
-        return ImGearVectorCommonFunctions.GetString (entityID);
+        return global::A.HEE.B (entityID);
       }
       set
       {
@@ -1785,7 +1785,7 @@ namespace ImageGear.Vector
 
       // The shared helper chooses the wrapper for the handle. Unlike the other getters, this
       // method has no zero-handle check of its own.
-      return ImGearVectorCommonFunctions.GetImGearVectorEntity (retval);
+      return global::A.HEE.A (retval);
     }
 
     /// <summary>This method searches the container for a specified pointer to an entity, and return its index if found.</summary>
@@ -1835,7 +1835,7 @@ namespace ImageGear.Vector
         byte[] name = new byte[1024];
         WrapperWindowsVector.get_block_name (m_ptr, name, name.Length);
 
-        return ImGearVectorCommonFunctions.GetString (name);
+        return global::A.HEE.B (name);
       }
       set
       {

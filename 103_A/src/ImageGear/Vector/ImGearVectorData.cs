@@ -602,7 +602,7 @@ namespace ImageGear.Vector
                         source = new ImGearArrayRef((Array)((global::A.WY)page.DIB).F[y], 0);
                     }
 
-                    ((global::A.OM)converter).K(source, rowRef, width);
+                    converter.K(source, rowRef, width);
 
                     // pixelIndex keeps counting across rows, so row y fills entries y × width
                     // through y × width + width − 1.

@@ -7,6 +7,7 @@ namespace ImageGear.ART
 	{
 		Regular = 0,
 		REGULAR = Regular,
+		Normal = Regular,
 		Bold = 1,
 		Italic = 2,
 		Underline = 4,

@@ -27,6 +27,7 @@ using ImageGear.Formats.HPGL;
 using ImageGear.Processing;
 using ImageGear.Vector;
 using Microsoft.Win32;
+using ZBF = ImageGear.Web.Tracing;
 
 namespace ImageGear.Web
 {
@@ -568,7 +569,7 @@ namespace ImageGear.Web
                             else
                             {
                                 //for unsuported images do faster/large memory method
-                                ImGearProcessing.Resize(theCurrentPage, newDim.Width, newDim.Height, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NearestNeighbor));
+                                ImGearProcessing.Resize(theCurrentPage, newDim.Width, newDim.Height, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NEAREST_NEIGHBOR));
                             }
                         }
                         else
@@ -700,7 +701,7 @@ namespace ImageGear.Web
                                 else
                                 {
                                     //for unsuported images do faster/large memory method
-                                    ImGearProcessing.Resize(theCurrentPage, newDim.Width, newDim.Height, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NearestNeighbor));
+                                    ImGearProcessing.Resize(theCurrentPage, newDim.Width, newDim.Height, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NEAREST_NEIGHBOR));
                                 }
                             }
                             else
@@ -846,7 +847,7 @@ namespace ImageGear.Web
                         else
                         {
                             //for unsuported images do faster/large memory method
-                            ImGearProcessing.Resize(theCurrentPage, newDim.Width, newDim.Height, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NearestNeighbor));
+                            ImGearProcessing.Resize(theCurrentPage, newDim.Width, newDim.Height, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.NEAREST_NEIGHBOR));
                         }
                     }
                     else
@@ -910,7 +911,7 @@ namespace ImageGear.Web
             Int32 sizeX = theCurrentPage.DIB.Width;
             Int32 sizeY = theCurrentPage.DIB.Height;
 
-            theCurrentPage.DIB.ImageResolution.ConvertUnits(ImGearResolutionUnits.Inch);
+            theCurrentPage.DIB.ImageResolution.ConvertUnits(ImGearResolutionUnits.INCHES);
 
             Double XResV = (Double)theCurrentPage.DIB.ImageResolution.XNumerator / (Double)theCurrentPage.DIB.ImageResolution.XDenominator;
             if (XResV < 0.0001)
@@ -942,7 +943,7 @@ namespace ImageGear.Web
             PutString(FCF.B(199) + sizeY.ToString(CultureInfo.InvariantCulture) + FCF.B(196));
             PutString(FCF.B(224) + XResV.ToString(CultureInfo.InvariantCulture) + FCF.B(196));
             PutString(FCF.B(259) + YResV.ToString(CultureInfo.InvariantCulture) + FCF.B(196));
-            if (theCurrentPage.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Rgb && theCurrentPage.DIB.BitsPerChannel > 8)
+            if (theCurrentPage.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB && theCurrentPage.DIB.BitsPerChannel > 8)
             {
                 PutString(FCF.B(4316));
             }
@@ -1131,7 +1132,7 @@ namespace ImageGear.Web
             else if (jpeg == true || bypass == true)
             {
                 jpeg = true;
-                SaveFormat = ImGearSavingFormats.JFIF;
+                SaveFormat = ImGearSavingFormats.JPG;
                 IImGearFormat jpegFormat = ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
                 jpegFormat.Parameters.GetByName(FCF.B(4922)).Value = m_data.ImageQuality;
             }
@@ -1677,7 +1678,7 @@ namespace ImageGear.Web
 
         private void Vec()
         {
-            if (ImGearFileFormats.Filters.Contains(ImGearFormats.JP2) == false)
+            if (ImGearFileFormats.Filters.Contains(ImGearFormats.JPEG2K) == false)
             {
                 if (m_log != null && m_log.K(SourceLevels.Verbose))
                 {
@@ -1687,7 +1688,7 @@ namespace ImageGear.Web
                 try
                 {
                     ImGearFileFormats.Filters.Insert(0, ImGearJPEG2K.CreateJP2Format());
-                    IImGearFormat jp2 = ImGearFileFormats.Filters.Get(ImGearFormats.JP2);
+                    IImGearFormat jp2 = ImGearFileFormats.Filters.Get(ImGearFormats.JPEG2K);
                     if (jp2 != null)
                     {
                         ImGearControlParameter param = jp2.Parameters.GetByName(FCF.B(8678));
@@ -1874,7 +1875,7 @@ namespace ImageGear.Web
             IImGearFormat PNGFormat = ImGearFileFormats.Filters.Get(ImGearFormats.PNG);
 
             //remove this format from its current location
-            ImGearFileFormats.Filters.Remove(ImGearFormats.PNG);
+            ImGearFileFormats.Filters.Remove(PNGFormat);
 
             bool inSetting;
             if ((DebugCount & FormatsPng) == 0)
@@ -1896,7 +1897,7 @@ namespace ImageGear.Web
             double YResV;
             ImGearPDFSmoothFlags smoothFlags;
 
-            ImGearFormatParameters pdfParameters
+            ImGearControlParameters pdfParameters
                             = ImGearFileFormats.Filters.Get(ImGearFormats.PDF).Parameters;
 
             XResV = Convert.ToDouble((int)pdfParameters.GetByName(FCF.B(11496)).Value);
@@ -1910,7 +1911,7 @@ namespace ImageGear.Web
                 YResV = ImageResDefault;
             }
             smoothFlags = (ImGearPDFSmoothFlags)pdfParameters.GetByName(FCF.B(11542)).Value;
-            smoothFlags = ImGearPDFSmoothFlags.Text | ImGearPDFSmoothFlags.Image;
+            smoothFlags = ImGearPDFSmoothFlags.TEXT | ImGearPDFSmoothFlags.IMAGE;
             pdfParameters.GetByName(FCF.B(11542)).Value = smoothFlags;
             if (m_log != null && m_log.K(SourceLevels.Verbose))
             {
@@ -1988,7 +1989,7 @@ namespace ImageGear.Web
             {
                 string qoption = null;
                 string foption = null;
-                ImGearFormatParameters pdfParameters
+                ImGearControlParameters pdfParameters
                                 = ImGearFileFormats.Filters.Get(imgFormat.ID).Parameters;
 
                 if (queryOptions != null)
@@ -2066,7 +2067,7 @@ namespace ImageGear.Web
             bool forcedbitdepth = false;
             if ((Vector == false) && (Raster == false))
             {
-                forcedbitdepth = ((page.DIB.BitsPerChannel <= 32) && (page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Rgb));
+                forcedbitdepth = ((page.DIB.BitsPerChannel <= 32) && (page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB));
                 if (forcedbitdepth == true)
                 {
                     if (page.DIB.BitsPerChannel > 8)

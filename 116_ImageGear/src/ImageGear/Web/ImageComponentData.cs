@@ -109,7 +109,7 @@ namespace ImageGear.Web
         /// the non-empty pieces in order. Example: "{width, height}" gives ["width", "height"].
         /// Throws on a null string.
         /// </summary>
-        internal static List<string> ParseQueryValues(string s)
+        internal static List<string> W(string s)
         {
             List<string> ServerCheckValues;
             string[] strSplitValues;
@@ -168,7 +168,7 @@ namespace ImageGear.Web
         /// Builds the cache file path for the processed result, so identical requests map to the
         /// same file and differing parameters to different files.
         /// </summary>
-        internal string GetGeneratedFileName()
+        internal string X()
         {
             string s;
 

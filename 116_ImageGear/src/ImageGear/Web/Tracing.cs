@@ -184,6 +184,17 @@ namespace ImageGear.Web
 			 return false ;
 		}
 
+		// The component's calls use these short names (as ZBF): D is GetInstance, K IsTracingEnabled,
+		// J TraceVerbose, I TraceInformation and F logs a message at a SourceLevels level.
+		internal static Tracing D() { return GetInstance(); }
+		internal bool K(SourceLevels zTraceLevel) { return IsTracingEnabled(zTraceLevel); }
+		internal void J(string s) { TraceVerbose(s); }
+		internal void I(string s) { TraceInformation(s); }
+		internal void F(int level, string s)
+		{
+			TraceLog(level == (int)SourceLevels.Error ? TraceEventType.Error : TraceEventType.Verbose, 0, s);
+		}
+
 		#endregion Public Members
 
 		#region Private Members

@@ -267,11 +267,11 @@ namespace ImageGear.Web
 		/// <summary>
 		/// Serializes this instance to Json format
 		/// </summary>
-		internal override void ToArttextJson(ref StringBuilder graphicsJson)
+		internal override void GetMarkJsonStrings(ref StringBuilder graphicsJson)
 		{
 			StringBuilder data = graphicsJson.AppendFormat(Resources.json_annotationArtEllipseOpenPad, Resources.json_class, typeof(EllipseMark).Namespace.ToString());
 
-			base.ToArttextJson(ref graphicsJson);
+			base.GetMarkJsonStrings(ref graphicsJson);
 			graphicsJson.AppendFormat(Resources.json_artEllipeData_IsStrokeEnabled_open, this.isStrokeEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
 			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, Resources.json_artEllipeData_ES, this.fillColor.ToLower(CultureInfo.InvariantCulture));
@@ -284,9 +284,9 @@ namespace ImageGear.Web
 			}
 		}
 
-		internal override ImGearARTMarkObjectXML ToArtMarkObjectXML()
+		internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
 		{
-			ImGearARTMarkObjectXML xmlMark = base.ToArtMarkObjectXML();
+			ImGearARTMarkObjectXML xmlMark = base.GetMarkObjectXmlObject();
 			xmlMark.ItemElementName = ItemChoiceType.Ellipse;
 			ImGearARTEllipseXML ellipse = new ImGearARTEllipseXML();
 			// Without stroke no Border is written, which the XML constructor reads back as stroke
@@ -325,7 +325,7 @@ namespace ImageGear.Web
 		/// Picks the ImageGear constructor that matches the enabled parts. Bounds become integer
 		/// edges, for example X 10, Width 30 gives Left 10, Right 40.
 		/// </summary>
-		internal override ImGearARTMark ToArtMarkObject()
+		internal override ImGearARTMark GetMarkObject()
 		{
 			ImGearARTEllipse ellipse = null;
 			ImGearRectangle bounds = new ImGearRectangle();

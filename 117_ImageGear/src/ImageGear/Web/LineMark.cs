@@ -14,7 +14,6 @@ namespace ImageGear.Web {
     using ImageGear.Formats;
     using ImageGear.ART;
     using ImageGear.ART.XML;
-    using ImageGear.ART.Exp;
     using System.Globalization;
 
     /// <summary>
@@ -259,9 +258,9 @@ namespace ImageGear.Web {
         /// culture, so a value such as 12.5 is written with a dot on any server locale. The flag is
         /// lowercased, so true is written as true, not True.
         /// </summary>
-        internal override void Create(ref StringBuilder sb) {
+        internal override void GetMarkJsonStrings(ref StringBuilder sb) {
             sb.AppendFormat(TeS.Lq(983), TeS.Lq(26360), typeof(LineMark).Namespace.ToString());
-            base.Create(ref sb);
+            base.GetMarkJsonStrings(ref sb);
             sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
             sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
             sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
@@ -278,8 +277,8 @@ namespace ImageGear.Web {
         /// becomes 12 and 13.5 becomes 14. Fractional head sizes and coordinates do not survive a
         /// round trip.
         /// </summary>
-        internal override ImGearARTMarkObjectXML ToXML() {
-            ImGearARTMarkObjectXML markObject = base.ToXML();
+        internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject() {
+            ImGearARTMarkObjectXML markObject = base.GetMarkObjectXmlObject();
             markObject.ItemElementName = ItemChoiceType.Line;
             ImGearARTLineXML mv = new ImGearARTLineXML();
             // FillColor is emitted only when the heads are filled and a colour is known. Its
@@ -326,7 +325,7 @@ namespace ImageGear.Web {
         /// Converts to a toolkit line. Only _points[0] and _points[1] are used, so any further
         /// points are dropped, and the array must hold at least two entries.
         /// </summary>
-        internal override ImGearARTMark ToIG() {
+        internal override ImGearARTMark GetMarkObject() {
             ImGearARTLine mk = null;
             ImGearRGBQuad fill, head;
             ImGearARTPenStyle lineStyle;

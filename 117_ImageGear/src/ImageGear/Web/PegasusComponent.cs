@@ -8,6 +8,7 @@ using System.IO;
 using System.Resources;
 using System.Globalization;
 using A;
+using ADF = ImageGear.Web.Tracing;
 
 namespace ImageGear.Web
 {

@@ -337,11 +337,11 @@ namespace ImageGear.Web
         /// Order matters: the type header, then the shared base fields, then the polyline fields,
         /// then the points.
         /// </summary>
-        internal override void AddPdfAnnotationSource(ref StringBuilder aInPageData)
+        internal override void GetMarkJsonStrings(ref StringBuilder aInPageData)
         {
             aInPageData.AppendFormat(mtRDF.StringValue(983), mtRDF.StringValue(30704), typeof(PolyLineMark).Namespace.ToString());
 
-            base.AddPdfAnnotationSource(ref aInPageData);
+            base.GetMarkJsonStrings(ref aInPageData);
 
             // Booleans are lower-cased so the output reads "true"/"false" rather than
             // "True"/"False".
@@ -364,9 +364,9 @@ namespace ImageGear.Web
         /// Doubles are rounded to whole numbers here, so fractions such as a 12.5 angle or a 3.6
         /// point coordinate are lost (12 and 4; Convert rounds halves to even).
         /// </summary>
-        internal override ImGearARTMarkObjectXML ToXmlMarkObject()
+        internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
         {
-            ImGearARTMarkObjectXML markItem = base.ToXmlMarkObject();
+            ImGearARTMarkObjectXML markItem = base.GetMarkObjectXmlObject();
 
             markItem.ItemElementName = ItemChoiceType.LinearPolyline;
 
@@ -419,7 +419,7 @@ namespace ImageGear.Web
         /// <summary>
         /// Returns null when there are no points; callers must expect that.
         /// </summary>
-        internal override ImGearARTMark ToMark()
+        internal override ImGearARTMark GetMarkObject()
         {
             ImGearARTPolyline line = null;
             ImGearRGBQuad lineColor;

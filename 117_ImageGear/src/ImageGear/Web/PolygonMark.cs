@@ -294,13 +294,13 @@ namespace ImageGear.Web
     /// Writes the browser-side object text; the type and namespace entry comes first, then the base
     /// fields, then the polygon fields and the points.
     /// </summary>
-    internal override void OB(ref StringBuilder appendTo)
+    internal override void GetMarkJsonStrings(ref StringBuilder appendTo)
     {
       //This namespace is set because the serialized object is an object of what is
       //technically a different class, even though they derive from the same base class.
       appendTo.AppendFormat(RDF.B(983), RDF.B(4013),
         typeof(PolygonMark).Namespace.ToString());
-      base.OB(ref appendTo);
+      base.GetMarkJsonStrings(ref appendTo);
 
       // Booleans are written in lowercase invariant form so the browser reads them as true and
       // false.
@@ -323,9 +323,9 @@ namespace ImageGear.Web
     /// Converts to the toolkit XML form. Border and fill are written only when visible, and the
     /// fill also needs a non-null colour.
     /// </summary>
-    internal override ImGearARTMarkObjectXML MB()
+    internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
     {
-      ImGearARTMarkObjectXML artXml = base.MB();
+      ImGearARTMarkObjectXML artXml = base.GetMarkObjectXmlObject();
       artXml.ItemElementName = ItemChoiceType.polygon;
       ImGearARTPolygonXML polygonXML = new ImGearARTPolygonXML();
 
@@ -383,7 +383,7 @@ namespace ImageGear.Web
     /// Creates the live toolkit polygon; the line colour is always parsed, so Lc must hold a colour
     /// JDF.Q accepts.
     /// </summary>
-    internal override ImGearARTMark NB()
+    internal override ImGearARTMark GetMarkObject()
     {
       ImGearARTPolygon polygon = null;
 

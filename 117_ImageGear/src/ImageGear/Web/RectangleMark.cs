@@ -87,7 +87,7 @@ namespace ImageGear.Web
             // Fill
             if (rectangleMarkXML.FillColor != null)
             {
-                // Color channels become a hex string, the same form that RetrieveBaseObjectXml
+                // Color channels become a hex string, the same form that GetMarkObjectXmlObject
                 // turns back into RGB.
                 this.fillColor = ConvertRgbToHex(rectangleMarkXML.FillColor.Red,
                                                              rectangleMarkXML.FillColor.Green,
@@ -292,11 +292,11 @@ namespace ImageGear.Web
         /// Appends this mark's fields to the serialized text after the base class's fields, in a
         /// fixed order.
         /// </summary>
-        internal override void WriteNonCommonPropertiesXml(ref StringBuilder inputString)
+        internal override void GetMarkJsonStrings(ref StringBuilder inputString)
         {
             StringBuilder sb = inputString.AppendFormat(StringResources.TypeXml, StringResources.KeyTypeString, typeof(RectangleMark).Namespace.ToString());
             
-            base.WriteNonCommonPropertiesXml(ref inputString);            
+            base.GetMarkJsonStrings(ref inputString);            
 
             inputString.AppendFormat(StringResources.LineVisibleXML,
                                     lineVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));            
@@ -317,9 +317,9 @@ namespace ImageGear.Web
             }        
         }
 
-        internal override ImGearARTMarkObjectXML RetrieveBaseObjectXml()
+        internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
         {
-            ImGearARTMarkObjectXML imgMarkObjXML = base.RetrieveBaseObjectXml();
+            ImGearARTMarkObjectXML imgMarkObjXML = base.GetMarkObjectXmlObject();
             imgMarkObjXML.ItemElementName = ItemChoiceType.ImGearARTRectangleMarkXML;
 
             ImGearARTRectangleXML objItem = new ImGearARTRectangleXML();
@@ -362,7 +362,7 @@ namespace ImageGear.Web
         /// Picks a native rectangle constructor by fill and border visibility; only the constructor
         /// with both fill and border takes width, style and opacity.
         /// </summary>
-        internal override ImGearARTMark RetrieveAsImGearARTMark()
+        internal override ImGearARTMark GetMarkObject()
         {
             ImGearARTRectangle imgRectangle = null;
             ImGearCore.ImGearRectangle imgRect = new ImGearCore.ImGearRectangle();

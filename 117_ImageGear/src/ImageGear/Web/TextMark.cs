@@ -136,7 +136,7 @@ namespace ImageGear.Web
 
 			_TEXTVALUE = art_text.Text;
 			// The stored alignment packs both axes into one int: the high nibble (0xF0) holds the
-			// horizontal mode and the low nibble (0x0F) the vertical one. GetAnnotationInfo
+			// horizontal mode and the low nibble (0x0F) the vertical one. GetMarkObjectXmlObject
 			// rebuilds it with a bitwise OR, so the two enums must keep their values inside their
 			// own nibble for the round trip to hold.
 			_HORIZONTALALIGNMENT = (AlignmentHorizontalModes)(art_text.Alignment & 0xF0);
@@ -745,13 +745,13 @@ namespace ImageGear.Web
 		/// <summary>
 		/// Appends the properties of the mark in JSON form to the given builder.
 		/// </summary>
-		internal override void GetMarkInfo(ref StringBuilder MarkInfo)
+		internal override void GetMarkJsonStrings(ref StringBuilder MarkInfo)
 		{
 			// This opens an object whose first property is the namespace of the type. The format
 			// braces are doubled so that one literal "{" is written.
 			MarkInfo.AppendFormat(ImGearService.KEYOBJECTTYPE + "{{ \"{0}\":\"{1}\",", ImGearService.KEYTEXTMARK, typeof(TextMark).Namespace.ToString());
 
-			base.GetMarkInfo(ref MarkInfo);
+			base.GetMarkJsonStrings(ref MarkInfo);
 			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYBORDERVISIBLE, _BORDERVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 			// Fill color is lower-cased without a null check, so a null fill color throws here.
 			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYFILLCOLOR, _FILLCOLOR.ToLower(CultureInfo.InvariantCulture));
@@ -814,9 +814,9 @@ namespace ImageGear.Web
 		/// Will return the ART XML data object for the mark.
 		/// </summary>
 		/// <returns>ImGearARTMarkObjectXML</returns>
-		internal override ImGearARTMarkObjectXML GetAnnotationInfo()
+		internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
 		{
-			ImGearARTMarkObjectXML info = base.GetAnnotationInfo();
+			ImGearARTMarkObjectXML info = base.GetMarkObjectXmlObject();
 
 			info.ItemElementName = ItemChoiceType.Text2;
 
@@ -913,7 +913,7 @@ namespace ImageGear.Web
 		/// defined for this image mark.
 		/// </summary>
 		/// <returns>ImGearARTMark Object</returns>
-		internal override ImGearARTMark GetARTMarkObject()
+		internal override ImGearARTMark GetMarkObject()
 		{
 			ImGearARTText returnedMark = null;
 			ImGearRectangle artBounds = new ImGearRectangle();

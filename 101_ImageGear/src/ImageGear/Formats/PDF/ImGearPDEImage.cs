@@ -626,7 +626,7 @@ namespace ImageGear.Formats.PDF
                cTable = pdEColorSpace.GetCTable();
 
                if(pdEColorSpace.BaseName.String=="ICCBased"){
-                  ImGearRasterPage tmpPage=new ImGearRasterPage(cTable.Length/4,1,new ImGearColorSpace(ImGearColorSpaceIDs.DEVICE_CMYK),new int[4]{8,8,8,8},true);
+                  ImGearRasterPage tmpPage=new ImGearRasterPage(cTable.Length/4,1,new ImGearColorSpace(ImGearColorSpaceIDs.CMYK),new int[4]{8,8,8,8},true);
                   ImGearArrayRef row=((ImGearPage)tmpPage).DIB.GetRaster(0);
                   Array.Copy((Array)cTable,0,(Array)row.Content,row.Offset,cTable.Length);
                   // convert to RGB
@@ -662,7 +662,7 @@ namespace ImageGear.Formats.PDF
          ImGearPage igPage=null;
          int colorBits =  pdColorComponents * pdBitsPerComponent;
          ImGearRGBQuad[] palette = null;
-         ImGearColorSpace igColorSpace =new ImGearColorSpace(ImGearColorSpaceIDs.UN_KNOWN);
+         ImGearColorSpace igColorSpace =new ImGearColorSpace(ImGearColorSpaceIDs.NONE);
          int[] channelDepths = null;
 
          // A mask page is always four 8-bit channels in ICC_ALPHA. The RGB comes from key and only
@@ -673,7 +673,7 @@ namespace ImageGear.Formats.PDF
             // channel depths
             channelDepths =new int[]{8,8,8,8};
             // color space
-            igColorSpace =new ImGearColorSpace(ImGearColorSpaceIDs.ICC_ALPHA);
+            igColorSpace =new ImGearColorSpace(ImGearColorSpaceIDs.RGBA);
          }else{
             switch (colorBits){
                // set channel depths and get image color space here
@@ -687,10 +687,10 @@ namespace ImageGear.Formats.PDF
                   channelDepths =new int[1];
                   channelDepths[0]=colorBits;
                   if(cTable!=null){
-                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.PALETTE);
+                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.I);
                      palette = new ImGearRGBQuad[cTable.Length/3];
                   }else
-                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRAY);
+                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
                   break;
 
                case 9:
@@ -708,7 +708,7 @@ namespace ImageGear.Formats.PDF
                   if(pdColorComponents==1){
                      channelDepths =new int[1];
                      channelDepths[0]=colorBits;
-                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRAY);
+                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
                      break;
                   }else if(pdColorComponents==3){
                      channelDepths =new int[3]{4,4,4};
@@ -716,7 +716,7 @@ namespace ImageGear.Formats.PDF
                      break;
                   }else if(pdColorComponents==4){
                      channelDepths =new int[4]{4,4,4,4};
-                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.DEVICE_CMYK);
+                     igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.CMYK);
                      break;
                   }
                   break;
@@ -729,7 +729,7 @@ namespace ImageGear.Formats.PDF
                   // change to 8888
                case 32:
                   channelDepths =new int[4]{8,8,8,8};
-                  igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.DEVICE_CMYK);
+                  igColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.CMYK);
                   break;
                // Any other bit count leaves channelDepths null and the colour space UN_KNOWN.
                default:

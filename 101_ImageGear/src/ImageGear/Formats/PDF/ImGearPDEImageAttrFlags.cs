@@ -11,6 +11,7 @@ namespace ImageGear.Formats.PDF
 		HAVE_DECODE = 8,
 		INDEXED = 0x10,
 		MASKED_BY_POSITION = 0x20,
-		MASKED_BY_COLOR = 0x40
+		MASKED_BY_COLOR = 0x40,
+		DECODE = HAVE_DECODE
 	}
 }

@@ -80,6 +80,29 @@ namespace ImageGear.Formats.PDF
 		{
 			get { return FIXED_16; }
 		}
+		/// <summary>The points of PDF space in an inch, by which page sizes are worked out (L), the
+		/// resolution pages are rasterized at (O), the highest resolution (N) and the raster
+		/// setting (P) the PDF filter registers as its defaults.</summary>
+		internal static short L
+		{
+			get { return UNIT_RESOLUTION; }
+		}
+
+		internal static short O
+		{
+			get { return CANVAS_RESOLUTION; }
+		}
+
+		internal static short N
+		{
+			get { return TRUETYPE_UNIT_RESOLUTION; }
+		}
+
+		internal static short P
+		{
+			get { return FIXED_16; }
+		}
+
 		#endregion
 
 		#region Resource Path
@@ -139,7 +162,7 @@ namespace ImageGear.Formats.PDF
             System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
             string preambleString;
             // save the current offset
-            ImGearMetadataFormats format = ImGearMetadataFormats.Undefined;
+            ImGearMetadataFormats format = ImGearMetadataFormats.UNKNOWN;
             try
             {
                 saveOffset = loadBase.Position;
@@ -254,6 +277,12 @@ namespace ImageGear.Formats.PDF
             return format;
 	    }
 
+        /// <summary>The format of what file holds (see difFormat).</summary>
+        internal static ImGearMetadataFormats V(A.FH file)
+        {
+            return difFormat(new ImGearReadFile(file));
+        }
+
         /// <summary>
         /// Reads the first 4096 bytes, or the whole file if shorter, from offset 0, then puts the
         /// stream back at its offset on entry.
@@ -314,7 +343,7 @@ namespace ImageGear.Formats.PDF
             {
                 if (page is ImGearPDFPage)
                 {
-                    if (Compression == ImGearCompressions.Unknown)
+                    if (Compression == ImGearCompressions.AUTO)
                     {
                         compressionSupported = true;
                     }
@@ -323,7 +352,7 @@ namespace ImageGear.Formats.PDF
                 {
                     // None and both LZW kinds are allowed at every raster depth that the switch
                     // handles.
-                    bool genericCompression = Compression == ImGearCompressions.None || Compression == ImGearCompressions.Lzw || Compression == ImGearCompressions.Lzw_Tiff;
+                    bool genericCompression = Compression == ImGearCompressions.NONE || Compression == ImGearCompressions.LZW || Compression == ImGearCompressions.LZW;
                     // Depths not listed, such as 16, leave the result false.
                     switch (page.DIB.BitDepth)
                     {
@@ -348,10 +377,10 @@ namespace ImageGear.Formats.PDF
                         case 8: // 8 bit per pixel
                             // JPEG is allowed for 8-bit images only when the palette is a
                             // brightness (gray) ramp.
-                            if (ImageGear.Formats.Common.ImGearColorConverter.IsBrightnessPalette(page.DIB.Palette))
+                            if (A.EL.E(page.DIB.Palette))
                             {
                                 compressionSupported = genericCompression ||
-                                    Compression == ImGearCompressions.Jpeg ||
+                                    Compression == ImGearCompressions.JPEG ||
                                     (ImGearFileFormats.Filters.Contains(ImGearFormats.JBIG) && Compression == ImGearCompressions.JBIG) ||
                                     Compression == ImGearCompressions.JBIG2;
                             }
@@ -366,7 +395,7 @@ namespace ImageGear.Formats.PDF
                         case 32:
                             compressionSupported = genericCompression ||
                                 (ImGearFileFormats.Filters.Contains(ImGearFormats.JBIG) && Compression == ImGearCompressions.JBIG) ||
-                                Compression == ImGearCompressions.Jpeg;
+                                Compression == ImGearCompressions.JPEG;
                             break;
                     }
                 }
@@ -446,15 +475,15 @@ namespace ImageGear.Formats.PDF
         {
             // Licence checks run before the native library path is set, so an unlicensed call
             // changes no state.
-            ImGearLicense.CheckLicense(Product.PDF, 10);
-            bool Product_License = ImGearLicense.GetProductLicenseStatus();
+            ImGearLicense.C(ImageGear.Internal.LicenseComponent.PDF, 10);
+            bool Product_License = ImGearLicense.H();
             if (!Product_License)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.PRODUCT_NOT_LICENSED, "ImageGear .Net PDF library is not licensed.");
             }
 
             ImGearPDFObject.RuntimeLibrary.setLibraryPath(libraryPath);
-            return new ImGearPDFFormat();
+            return A.FMD.QNB();
         }
 
         /// <summary>
@@ -477,8 +506,8 @@ namespace ImageGear.Formats.PDF
 		/// This interface should be released to prevent memory leaks.</returns>
         public static IImGearFormat CreatePSFormat(string libraryPath)
         {
-            ImGearLicense.CheckLicense(Product.PDF, 10);
-            bool Product_License = ImGearLicense.GetProductLicenseStatus();
+            ImGearLicense.C(ImageGear.Internal.LicenseComponent.PDF, 10);
+            bool Product_License = ImGearLicense.H();
             if (!Product_License)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.PRODUCT_NOT_LICENSED, "ImageGear .Net PDF library is not licensed.");

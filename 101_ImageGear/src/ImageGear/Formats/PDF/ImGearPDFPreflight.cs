@@ -116,8 +116,8 @@ namespace ImageGear.Formats.PDF
 
         private void fixComplianceReports(ImGearPDFPreflightReport root, ImGearPDFPreflightProfile profile, int startPage, int pageCount)
         {
-            ComplianceFixer complianceFixer = new ComplianceFixer(_doc, root, profile);
-            complianceFixer.Verify();
+            A.IHD complianceFixer = new A.IHD(_doc, root, profile);
+            complianceFixer.L();
         }
 
         /// <summary>
@@ -261,7 +261,7 @@ namespace ImageGear.Formats.PDF
             if (_reportFixers.ContainsKey(report.Code))
             {
                 ImGearPDFPreflightFixer fixer = _reportFixers[report.Code];
-                fixer.FixReport(report, doc, options, _badPageNumber);
+                fixer.Fix(report, doc, options, _badPageNumber);
                 // The fixer signals success by setting the code to CONFORMS; only then is the
                 // record marked Fixed.
                 if (report.Code == ImGearPDFPreflightReportCodes.CONFORMS)

@@ -24,13 +24,13 @@ namespace ImageGear.Formats.CAD
         {
             // The license check runs before the native CAD library is located or initialised, so
             // an unlicensed call never loads it.
-            ImGearLicense.C(A.CP.BL, 10);
+            ImGearLicense.C(CP.BL, 10);
 
             bool CKR = ImGearLicense.H();
 
             if (!CKR)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.A, A.YOE.B(10470));
+                ImGearException.ThrowError(ImGearErrorCodes.PRODUCT_NOT_LICENSED, A.YOE.B(10470));
             }
         }
 

@@ -192,13 +192,27 @@ namespace A
             ImGearException.ThrowError(ImGearErrorCodes.NotSupported);
         }
 
+        /// <summary>
+        /// The filter reads no metadata from a drawing, so the head is empty; writing metadata is
+        /// refused like saving.
+        /// </summary>
+        public override ImGearMetadataHead CO(FH stream, ImGearLoadOptions loadOptions)
+        {
+            return new ImGearMetadataHead();
+        }
+
+        public override void EO(FH source, FH target, ImGearMetadataHead metadata)
+        {
+            ImGearException.ThrowError(ImGearErrorCodes.NotSupported);
+        }
+
         private ImGearDocument LoadDocument(FH stream, int firstPage, int lastPage, IW progress, CY options)
         {
             ImGearDocument document = new ImGearDocument();
-            // A negative lastPage asks for every page, and base.TN supplies the count.
+            // A negative lastPage asks for every page, and TN supplies the count.
             if (lastPage < 0)
             {
-                lastPage = base.TN(stream);
+                lastPage = TN(stream, options);
             }
 
             // lastPage is exclusive: firstPage 0 and lastPage 1 load page 0 only. Pages that come

@@ -21,12 +21,12 @@ namespace ImageGear.Web.DataProviders
 
 		public override System.IO.Stream Read()
 		{
-			return (base.ArtDataConnection as FileArtDataConnection).ReadFile(base.DocumentIdentifier);
+			return (base.ArtDataConnection as FileArtDataConnection).OpenStream(base.DocumentIdentifier);
 		}
 
 		public override void Write(System.IO.Stream stream)
 		{
-			(base.ArtDataConnection as FileArtDataConnection).WriteFile(base.DocumentIdentifier, stream);
+			(base.ArtDataConnection as FileArtDataConnection).SaveStream(base.DocumentIdentifier, stream);
 		}
 
 		/// <summary>

@@ -20,6 +20,12 @@ namespace ImageGear.Web.DataProviders
         /// <returns>ArtDataConnection object.</returns>
 		public abstract ArtDataConnection OpenArtData();
 
+		/// <summary>
+		/// Opens the connection to the image data.
+		/// </summary>
+		/// <returns>ImageDataConnection object.</returns>
+		public abstract ImageDataConnection OpenImageData();
+
         
 		/// <summary>
         /// Obtains the System.IO.Stream object of the image data of the document identified by documentIdentifier.
@@ -35,7 +41,7 @@ namespace ImageGear.Web.DataProviders
 			ImageDataConnection conn = ImageDataProviderManager.Provider.OpenImageData();
 			// The document connection and the data connection are not closed here; the caller owns
 			// only the returned stream.
-			ImageDocumentDataConnection doc = conn.OpenDocument(documentIdentifier, FileAccess.Read);
+			ImageDocumentDataConnection doc = conn.OpenDocument(documentIdentifier, null);
 			stm = doc.Read();
 			
 			return stm;

@@ -43,7 +43,7 @@ namespace ImageGear.Web.DataProviders
 		{
 			_artDataConnection = artDataConnection;
 			_documentIdentifier = documentIdentifier;
-			_artDataConnection.Add(this);
+			_artDataConnection.AddArtDocument(this);
 		}
 
 		public string DocumentIdentifier
@@ -79,7 +79,7 @@ namespace ImageGear.Web.DataProviders
 		/// </summary>
 		internal virtual void Dispose(bool disposing)
 		{
-			_artDataConnection.Remove(this);
+			_artDataConnection.RemoveArtDocument(this);
 			Closed();
 		}
 	}

@@ -28,7 +28,7 @@ namespace ImageGear.Web.DataProviders
       this.contextData = contextData;
       // Registration runs before the derived constructor body, so the parent can see an instance
       // that is not yet fully set up.
-      this.imageDataConnection.M(this);
+      this.imageDataConnection.AddImageDocument(this);
     }
 
     public string DocumentIdentifier
@@ -63,7 +63,7 @@ namespace ImageGear.Web.DataProviders
     /// </summary>
     internal virtual void D(bool disposing)
     {
-      imageDataConnection.L(this);
+      imageDataConnection.RemoveImageDocument(this);
       Closed();
     }
   }

@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.Configuration;
 using System.Web;
+using A;
 
 namespace ImageGear.Web.Services
 {

@@ -6,13 +6,13 @@ namespace A
     /// <summary>
     /// Represents a thread item. The reference to its processing object.
     /// </summary>
-    internal class UZE
+    internal class MemberSignature
     {
         private string m_sName;
         private int m_iIndex;
         private bool m_bFlag;
         
-        internal UZE(int index, string name)
+        internal MemberSignature(int index, string name)
         {
             m_sName = name;
             m_iIndex = index;
@@ -21,17 +21,17 @@ namespace A
         /// <summary>
         /// The name is built from the two parts joined by a separator. The index stays 0.
         /// </summary>
-        internal UZE(string first, string second)
+        internal MemberSignature(string first, string second)
         {
             m_sName = first + UAF.B(14459) + second;
         }
 
-        internal bool D
+        internal bool Matched
         {
             get { return m_bFlag; }
             set { m_bFlag = value; }
         }
-        internal string E
+        internal string Signature
         {
             get { return m_sName; }
         }

@@ -1,0 +1,71 @@
+namespace A
+{
+    /// <summary>
+    /// Reads and writes 16- and 32-bit numbers in a byte array in a given byte order (XY.A low byte
+    /// first, XY.B high byte first).
+    /// </summary>
+    internal static class ZY
+    {
+        private static long Read(byte[] data, int offset, int size, XY byteOrder)
+        {
+            long value = 0L;
+            for (int i = 0; i < size; i++)
+            {
+                int index = byteOrder == XY.A ? offset + size - 1 - i : offset + i;
+                value = value << 8 | data[index];
+            }
+            return value;
+        }
+
+        private static void Write(long value, byte[] data, int offset, int size, XY byteOrder)
+        {
+            for (int i = 0; i < size; i++)
+            {
+                int index = byteOrder == XY.A ? offset + i : offset + size - 1 - i;
+                data[index] = (byte)(value >> (8 * i));
+            }
+        }
+
+        public static short C(byte[] data, int offset, XY byteOrder)
+        {
+            return (short)Read(data, offset, 2, byteOrder);
+        }
+
+        public static int G(byte[] data, int offset, XY byteOrder)
+        {
+            return (int)Read(data, offset, 4, byteOrder);
+        }
+
+        public static uint J(byte[] data, int offset, XY byteOrder)
+        {
+            return (uint)Read(data, offset, 4, byteOrder);
+        }
+
+        public static void O(short value, byte[] data, int offset, XY byteOrder)
+        {
+            Write(value, data, offset, 2, byteOrder);
+        }
+
+        public static void O(ushort value, byte[] data, int offset, XY byteOrder)
+        {
+            Write(value, data, offset, 2, byteOrder);
+        }
+
+        public static void O(int value, byte[] data, int offset, XY byteOrder)
+        {
+            Write(value, data, offset, 4, byteOrder);
+        }
+
+        public static void O(uint value, byte[] data, int offset, XY byteOrder)
+        {
+            Write(value, data, offset, 4, byteOrder);
+        }
+
+        public static byte[] P(int value, XY byteOrder)
+        {
+            byte[] data = new byte[4];
+            Write(value, data, 0, 4, byteOrder);
+            return data;
+        }
+    }
+}

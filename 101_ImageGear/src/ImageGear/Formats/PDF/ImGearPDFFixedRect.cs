@@ -1,0 +1,14 @@
+using System.Runtime.InteropServices;
+
+namespace ImageGear.Formats.PDF
+{
+    /// <summary>A rectangle in PDF space, in fixed-point units (16.16).</summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public class ImGearPDFFixedRect
+    {
+        public int Left;
+        public int Top;
+        public int Right;
+        public int Bottom;
+    }
+}

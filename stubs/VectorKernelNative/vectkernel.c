@@ -1,0 +1,463 @@
+/*
+ * Stand-in for the native vector kernel igvectkernel.dll that ImageGear.Vector (103) binds through
+ * UUD, WrapperWindowsVector and LibUtilsGlobalUndeclared. The kernel (a drawing engine that stores,
+ * renders and transforms vector drawings) can't be had here. This stand-in keeps a drawing's
+ * entities in memory: it makes and frees a drawing, creates entities of a type, finds them by
+ * id and index, keeps an entity's id, colour, line type, a line's end points and an arc's radius,
+ * holds the drawing's content block with the entities added to it, its line types and views,
+ * and measures the content's extent. Rendering is plain: the background of the first view, then
+ * the content's lines one pixel wide in their colours, the extent fitted to the buffer. Only
+ * these entry points are
+ * exported; the others the bindings declare are not served, so a call to one stops with
+ * EntryPointNotFoundException. ImageGear.Vector.dll.config maps the DLL name to this library.
+ *
+ * Build: gcc -shared -fPIC -O2 -o stubs/VectorKernelNative/libigvectkernel.so stubs/VectorKernelNative/vectkernel.c -lm
+ */
+#include <stdlib.h>
+#include <string.h>
+#include <math.h>
+
+typedef struct point3d { float x, y, z; } point3d;
+typedef struct color { unsigned char r, g, b, a; } color;
+typedef struct colorex { color c; int flags; } colorex;
+typedef struct minmax { float xmin, xmax, ymin, ymax, zmin, zmax; } minmax;
+
+typedef struct list {
+    void **items;
+    int count;
+    int capacity;
+} list;
+
+typedef struct entity {
+    int type;
+    char id[1024];
+    float radius_x;
+    point3d start;
+    point3d end;
+    colorex colour;
+    int linetype;
+    list content; /* the entities of a block */
+} entity;
+
+typedef struct view {
+    color background;
+} view;
+
+typedef struct drawing {
+    entity **items;
+    int count;
+    int capacity;
+    entity *root;
+    int linetypes;
+    list views;
+} drawing;
+
+static int add(list *l, void *item)
+{
+    if (l->count == l->capacity) {
+        int capacity = l->capacity == 0 ? 16 : 2 * l->capacity;
+        void **items = (void **)realloc(l->items, capacity * sizeof(void *));
+        if (items == NULL)
+            return -1;
+        l->items = items;
+        l->capacity = capacity;
+    }
+    l->items[l->count++] = item;
+    return 0;
+}
+
+/* UUD.D: makes an empty drawing. */
+int D(drawing **handle)
+{
+    *handle = (drawing *)calloc(1, sizeof(drawing));
+    return *handle == NULL ? -1 : 0;
+}
+
+/* UUD.F: frees a drawing and its entities; a zero handle is ignored. */
+int F(drawing *d)
+{
+    int i;
+    if (d == NULL)
+        return 0;
+    for (i = 0; i < d->count; i++) {
+        free(d->items[i]->content.items);
+        free(d->items[i]);
+    }
+    free(d->items);
+    if (d->root != NULL) {
+        free(d->root->content.items);
+        free(d->root);
+    }
+    for (i = 0; i < d->views.count; i++)
+        free(d->views.items[i]);
+    free(d->views.items);
+    free(d);
+    return 0;
+}
+
+/* UUD.FN: creates an entity of the given type and name in the drawing. */
+int FN(drawing *d, int type, const char *name, entity **result)
+{
+    entity *e;
+    *result = NULL;
+    if (d == NULL)
+        return -1;
+    if (d->count == d->capacity) {
+        int capacity = d->capacity == 0 ? 16 : 2 * d->capacity;
+        entity **items = (entity **)realloc(d->items, capacity * sizeof(entity *));
+        if (items == NULL)
+            return -1;
+        d->items = items;
+        d->capacity = capacity;
+    }
+    e = (entity *)calloc(1, sizeof(entity));
+    if (e == NULL)
+        return -1;
+    e->type = type;
+    if (name != NULL)
+        strncpy(e->id, name, sizeof(e->id) - 1);
+    d->items[d->count++] = e;
+    *result = e;
+    return 0;
+}
+
+/* UUD.GN: the index of the first entity from start whose id is the given one, else -1. */
+int GN(drawing *d, const char *id, int start, int *index)
+{
+    int i;
+    *index = -1;
+    if (d == NULL || id == NULL)
+        return -1;
+    for (i = start < 0 ? 0 : start; i < d->count; i++) {
+        if (strcmp(d->items[i]->id, id) == 0) {
+            *index = i;
+            return 0;
+        }
+    }
+    return -1;
+}
+
+/* UUD.HN: the entity at an index, or zero out of range. */
+int HN(drawing *d, int index, entity **result)
+{
+    *result = NULL;
+    if (d == NULL || index < 0 || index >= d->count)
+        return -1;
+    *result = d->items[index];
+    return 0;
+}
+
+/* UUD.AE and get_entity_type: an entity's type. */
+int AE(entity *e, int *type)
+{
+    if (e == NULL)
+        return -1;
+    *type = e->type;
+    return 0;
+}
+
+int get_entity_type(entity *e, int *type)
+{
+    return AE(e, type);
+}
+
+/* put_entity_id and get_entity_id: an entity's id, read into a buffer of the given size. */
+int put_entity_id(entity *e, const char *id)
+{
+    if (e == NULL || id == NULL)
+        return -1;
+    memset(e->id, 0, sizeof(e->id));
+    strncpy(e->id, id, sizeof(e->id) - 1);
+    return 0;
+}
+
+int get_entity_id(entity *e, char *buffer, int size)
+{
+    if (e == NULL || buffer == NULL || size <= 0)
+        return -1;
+    strncpy(buffer, e->id, size - 1);
+    buffer[size - 1] = 0;
+    return 0;
+}
+
+/* IGArcSetRadiusX and IGArcGetRadiusX: an arc's X radius. */
+int IGArcSetRadiusX(entity *e, float radius)
+{
+    if (e == NULL)
+        return -1;
+    e->radius_x = radius;
+    return 0;
+}
+
+int IGArcGetRadiusX(entity *e, float *radius)
+{
+    if (e == NULL)
+        return -1;
+    *radius = e->radius_x;
+    return 0;
+}
+
+/* UUD.DO: the drawing's content, a block made on first use. */
+int DO(drawing *d, entity **root)
+{
+    *root = NULL;
+    if (d == NULL)
+        return -1;
+    if (d->root == NULL) {
+        d->root = (entity *)calloc(1, sizeof(entity));
+        if (d->root == NULL)
+            return -1;
+        d->root->type = 1; /* BLOCK */
+    }
+    *root = d->root;
+    return 0;
+}
+
+/* UUD.DN: the drawing's content block, or zero when nothing was read into it. */
+int DN(drawing *d, entity **root)
+{
+    *root = d == NULL ? NULL : d->root;
+    return *root == NULL ? -1 : 0;
+}
+
+/* UUD.VO: the drawing is complete; the stand-in keeps nothing to update. */
+int VO(drawing *d)
+{
+    return d == NULL ? -1 : 0;
+}
+
+/* UUD.GF and get_block_entitycont: the container of a block's entities. */
+int GF(entity *block, list **content)
+{
+    *content = block == NULL ? NULL : &block->content;
+    return *content == NULL ? -1 : 0;
+}
+
+int get_block_entitycont(entity *block, list **content)
+{
+    return GF(block, content);
+}
+
+/* UUD.CF: adds an entity to a container. */
+int CF(list *content, entity *e)
+{
+    if (content == NULL || e == NULL)
+        return -1;
+    return add(content, e);
+}
+
+int get_entitycont_count(list *content, int *count)
+{
+    *count = content == NULL ? 0 : content->count;
+    return content == NULL ? -1 : 0;
+}
+
+int get_entitycont_entity(list *content, int index, entity **result)
+{
+    *result = NULL;
+    if (content == NULL || index < 0 || index >= content->count)
+        return -1;
+    *result = (entity *)content->items[index];
+    return 0;
+}
+
+/* UUD.EQ and UUD.GQ: a line's start and end points, read by get_easyline_startpt/endpt. */
+int EQ(entity *e, point3d *p)
+{
+    if (e == NULL)
+        return -1;
+    e->start = *p;
+    return 0;
+}
+
+int GQ(entity *e, point3d *p)
+{
+    if (e == NULL)
+        return -1;
+    e->end = *p;
+    return 0;
+}
+
+int get_easyline_startpt(entity *e, point3d *p)
+{
+    if (e == NULL)
+        return -1;
+    *p = e->start;
+    return 0;
+}
+
+int get_easyline_endpt(entity *e, point3d *p)
+{
+    if (e == NULL)
+        return -1;
+    *p = e->end;
+    return 0;
+}
+
+/* UUD.WO: an entity's colour. */
+int WO(entity *e, colorex *c)
+{
+    if (e == NULL)
+        return -1;
+    e->colour = *c;
+    return 0;
+}
+
+/* UUD.LN: adds a line type (a dash pattern and its length) and gives its index. */
+int LN(drawing *d, int pattern, float length, int *index)
+{
+    (void)pattern;
+    (void)length;
+    if (d == NULL)
+        return -1;
+    *index = d->linetypes++;
+    return 0;
+}
+
+/* UUD.YO: an entity's line type. */
+int YO(entity *e, int linetype)
+{
+    if (e == NULL)
+        return -1;
+    e->linetype = linetype;
+    return 0;
+}
+
+/* UUD.YM, UUD.BN and UUD.GM: the drawing's views, and a view's background colour. */
+int YM(drawing *d, int *count)
+{
+    *count = d == NULL ? 0 : d->views.count;
+    return d == NULL ? -1 : 0;
+}
+
+int BN(drawing *d, int index, view **result)
+{
+    *result = NULL;
+    if (d == NULL || index < 0 || index >= d->views.count)
+        return -1;
+    *result = (view *)d->views.items[index];
+    return 0;
+}
+
+int GM(view *v, color c)
+{
+    if (v == NULL)
+        return -1;
+    v->background = c;
+    return 0;
+}
+
+static void extend(minmax *m, const point3d *p, int *first)
+{
+    if (*first) {
+        m->xmin = m->xmax = p->x;
+        m->ymin = m->ymax = p->y;
+        m->zmin = m->zmax = p->z;
+        *first = 0;
+        return;
+    }
+    if (p->x < m->xmin) m->xmin = p->x;
+    if (p->x > m->xmax) m->xmax = p->x;
+    if (p->y < m->ymin) m->ymin = p->y;
+    if (p->y > m->ymax) m->ymax = p->y;
+    if (p->z < m->zmin) m->zmin = p->z;
+    if (p->z > m->zmax) m->zmax = p->z;
+}
+
+/* UUD.XL: the extent of a block's lines. */
+int XL(entity *block, minmax *m)
+{
+    int i, first = 1;
+    if (block == NULL)
+        return -1;
+    memset(m, 0, sizeof(*m));
+    for (i = 0; i < block->content.count; i++) {
+        entity *e = (entity *)block->content.items[i];
+        extend(m, &e->start, &first);
+        extend(m, &e->end, &first);
+    }
+    return 0;
+}
+
+/* The render request of ImageGear.Vector's GEE: size, colour space, bits per pixel (8 with a
+   palette of 256 blue, green, red, reserved entries, else 24), the drawing and the buffer. */
+typedef struct render_request {
+    int width;
+    int height;
+    int colorspace;
+    int bits;
+    unsigned char palette[1024];
+    drawing *d;
+    unsigned char *buffer;
+} render_request;
+
+/* UUD.QO: the drawing's own palette; the stand-in keeps none, so the page's palette is used. */
+void *QO(drawing *d)
+{
+    (void)d;
+    return NULL;
+}
+
+static int nearest(const render_request *r, color c)
+{
+    int i, best = 0;
+    long best_distance = -1;
+    for (i = 0; i < 256; i++) {
+        long db = (long)r->palette[4 * i] - c.b;
+        long dg = (long)r->palette[4 * i + 1] - c.g;
+        long dr = (long)r->palette[4 * i + 2] - c.r;
+        long distance = dr * dr + dg * dg + db * db;
+        if (best_distance < 0 || distance < best_distance) {
+            best = i;
+            best_distance = distance;
+        }
+    }
+    return best;
+}
+
+static void plot(const render_request *r, int stride, int x, int y, color c, int index)
+{
+    unsigned char *p;
+    if (x < 0 || y < 0 || x >= r->width || y >= r->height)
+        return;
+    p = r->buffer + (long)y * stride;
+    if (r->bits == 8) {
+        p[x] = (unsigned char)index;
+    } else {
+        p[3 * x] = c.r;
+        p[3 * x + 1] = c.g;
+        p[3 * x + 2] = c.b;
+    }
+}
+
+/* UUD.PO: renders the drawing's content into the request's buffer, rows padded to 4 bytes. */
+int PO(drawing *d, render_request *r)
+{
+    int stride, x, y, i;
+    color background = {0, 0, 0, 255};
+    minmax m;
+    if (d == NULL || r == NULL || r->buffer == NULL)
+        return -1;
+    stride = r->bits == 8 ? (r->width + 3) & ~3 : (3 * r->width + 3) & ~3;
+    if (d->views.count > 0)
+        background = ((view *)d->views.items[0])->background;
+    for (y = 0; y < r->height; y++)
+        for (x = 0; x < r->width; x++)
+            plot(r, stride, x, y, background, r->bits == 8 ? nearest(r, background) : 0);
+    if (d->root == NULL || XL(d->root, &m) != 0 || m.xmax <= m.xmin || m.ymax <= m.ymin)
+        return 0;
+    for (i = 0; i < d->root->content.count; i++) {
+        entity *e = (entity *)d->root->content.items[i];
+        float x0 = (e->start.x - m.xmin) / (m.xmax - m.xmin) * (r->width - 1);
+        float y0 = (m.ymax - e->start.y) / (m.ymax - m.ymin) * (r->height - 1);
+        float x1 = (e->end.x - m.xmin) / (m.xmax - m.xmin) * (r->width - 1);
+        float y1 = (m.ymax - e->end.y) / (m.ymax - m.ymin) * (r->height - 1);
+        float dx = x1 - x0, dy = y1 - y0;
+        int steps = (int)(fabsf(dx) > fabsf(dy) ? fabsf(dx) : fabsf(dy)) + 1;
+        int index = r->bits == 8 ? nearest(r, e->colour.c) : 0;
+        int k;
+        for (k = 0; k <= steps; k++)
+            plot(r, stride, (int)(x0 + dx * k / steps + 0.5f), (int)(y0 + dy * k / steps + 0.5f), e->colour.c, index);
+    }
+    return 0;
+}

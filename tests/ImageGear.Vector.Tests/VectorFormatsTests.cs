@@ -1,0 +1,97 @@
+using System.IO;
+using A;
+using ImageGear.Core;
+using ImageGear.Formats;
+using ImageGear.Formats.CAD;
+using Xunit;
+
+namespace ImageGear.Vector.Tests
+{
+    /// <summary>
+    /// The vector filters, registered directly as the factories do after their licence checks.
+    /// </summary>
+    public class VectorFormatsTests
+    {
+        static VectorFormatsTests()
+        {
+            ImGearFileFormats.Filters.Add(new TXD());
+        }
+
+        [Fact]
+        public void DgnDesignHeaderIsDetectedAndOtherBytesAreNot()
+        {
+            // A 2D design file starts with the type-9 header element 08 09 FE 02 01 08.
+            MemoryStream dgn = new MemoryStream(new byte[] { 8, 9, 254, 2, 1, 8, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+            Assert.Equal(ImGearFormats.DGN, ImGearFileFormats.Detect(dgn).ID);
+
+            MemoryStream other = new MemoryStream(new byte[] { 8, 9, 254, 3, 1, 8, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 });
+            IImGearFormat detected = ImGearFileFormats.Detect(other);
+            Assert.True(detected == null || detected.ID != ImGearFormats.DGN);
+        }
+
+        /// <summary>A 2D design file: its 1536-byte type-9 header element, then one line element.</summary>
+        private static MemoryStream MakeDgnWithOneLine(int x1, int y1, int x2, int y2)
+        {
+            MemoryStream stream = new MemoryStream();
+            byte[] header = new byte[1536];
+            header[0] = 8; header[1] = 9; header[2] = 254; header[3] = 2;
+            stream.Write(header, 0, header.Length);
+            // Level 1, type 3, 24 words follow: the 24-byte range, the display header, two points.
+            stream.Write(new byte[] { 1, 3, 24, 0 }, 0, 4);
+            stream.Write(new byte[24 + 8], 0, 32);
+            foreach (int value in new[] { x1, y1, x2, y2 })
+            {
+                // Coordinates are 32-bit, high word first, each word low byte first.
+                byte[] bytes = System.BitConverter.GetBytes(value);
+                stream.Write(new[] { bytes[2], bytes[3], bytes[0], bytes[1] }, 0, 4);
+            }
+            stream.Position = 0;
+            return stream;
+        }
+
+        [Fact]
+        public void DgnLineLoadsAsVectorPageWhoseContentListsIt()
+        {
+            MemoryStream dgn = MakeDgnWithOneLine(100000, 200000, 400000, 600000);
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(dgn, 0);
+
+            ImGearVectorEntityCont content = ((ImGearVectorEntityBlock)page.VectorData.GetContent()).GetEntityCont();
+            Assert.Equal(1, content.Count);
+            ImGearVectorEntityEasyline line = (ImGearVectorEntityEasyline)content.GetEntity(0);
+            Assert.Equal(ImGearVectEntities.EASYLINE, line.Type);
+            Assert.Equal(1f, line.GetStartPoint().m_x);
+            Assert.Equal(2f, line.GetStartPoint().m_y);
+            Assert.Equal(4f, line.GetEndPoint().m_x);
+            Assert.Equal(6f, line.GetEndPoint().m_y);
+            // The page is 512 pixels wide (the default width) and as tall as the 3 by 4 extent asks.
+            Assert.Equal(512, page.DIB.Width);
+            Assert.Equal(683, page.DIB.Height);
+        }
+
+        [Fact]
+        public void DgnPageRasterizesItsLineOverTheBackground()
+        {
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(MakeDgnWithOneLine(100000, 200000, 400000, 600000), 0);
+            ImGearRasterPage raster = page.Rasterize();
+
+            Assert.Equal(512, raster.DIB.Width);
+            Assert.Equal(683, raster.DIB.Height);
+            // The line runs from the bottom left corner to the top right one, in DGN colour 0 (white).
+            Assert.Equal(255, PixelRed(raster, 0, 682));
+            Assert.Equal(255, PixelRed(raster, 511, 0));
+            Assert.Equal(0, PixelRed(raster, 0, 0));
+        }
+
+        private static int PixelRed(ImGearRasterPage raster, int x, int y)
+        {
+            ImGearArrayRef row = raster.DIB.GetRaster(y);
+            return raster.DIB.Palette[((byte[])row.Content)[row.Offset + x]].Red;
+        }
+
+        [Fact]
+        public void DxfFactoryRefusesWithoutLicence()
+        {
+            Assert.Throws<ImGearException>(() => ImGearCAD.CreateDXFFormat());
+        }
+    }
+}
