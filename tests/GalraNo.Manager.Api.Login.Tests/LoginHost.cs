@@ -8,6 +8,7 @@ using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Server.SessionManagement;
 using GalraNo.SigEvents;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -25,23 +26,23 @@ namespace GalraNo.Manager.Api.Login.Tests
         public LoginHost()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            Insert("user_mstr (user_id, login_id, password, pin, last_name, first_name)", 1, "ada", "pw-1", "pin-1", "Lane", "Ada");
-            Insert("user_mstr (user_id, login_id, password, pin, last_name, first_name)", 2, "bob", "pw-2", "pin-2", "Reed", "Bob");
-            Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
-            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
-            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0002", "00001", "Hill Road", "N");
-            Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
-            Insert("user_group_xref (user_id, group_id)", 1, 10);
-            Insert("user_group_xref (user_id, group_id)", 2, 10);
-            Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
-            Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
-            Insert("timezone_xref (zone_name, windows_zone_name)", "America/Chicago", "Central Standard Time");
-            Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "5.8.1", "N", DateTime.Now);
-            Insert("configuration_options (app_name, instance_name, key_name, option_value)", "API", "PLSR Client", "LicenseKey", "KEY-0001");
+            TestDatabase.Insert("user_mstr (user_id, login_id, password, pin, last_name, first_name)", 1, "ada", "pw-1", "pin-1", "Lane", "Ada");
+            TestDatabase.Insert("user_mstr (user_id, login_id, password, pin, last_name, first_name)", 2, "bob", "pw-2", "pin-2", "Reed", "Bob");
+            TestDatabase.Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
+            TestDatabase.Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
+            TestDatabase.Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0002", "00001", "Hill Road", "N");
+            TestDatabase.Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
+            TestDatabase.Insert("user_group_xref (user_id, group_id)", 1, 10);
+            TestDatabase.Insert("user_group_xref (user_id, group_id)", 2, 10);
+            TestDatabase.Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
+            TestDatabase.Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
+            TestDatabase.Insert("timezone_xref (zone_name, windows_zone_name)", "America/Chicago", "Central Standard Time");
+            TestDatabase.Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "5.8.1", "N", DateTime.Now);
+            TestDatabase.Insert("configuration_options (app_name, instance_name, key_name, option_value)", "API", "PLSR Client", "LicenseKey", "KEY-0001");
             var personId = Guid.NewGuid();
-            Insert("person (person_id, last_name, first_name, date_of_birth, city)", personId, "Smith", "John", "19700101", "Springfield");
-            Insert("patient (person_id, practice_id, med_rec_nbr)", personId, "0001", 42);
-            Insert("person (person_id, last_name, first_name)", Guid.NewGuid(), "Smithers", "Jane");
+            TestDatabase.Insert("person (person_id, last_name, first_name, date_of_birth, city)", personId, "Smith", "John", "19700101", "Springfield");
+            TestDatabase.Insert("patient (person_id, practice_id, med_rec_nbr)", personId, "0001", 42);
+            TestDatabase.Insert("person (person_id, last_name, first_name)", Guid.NewGuid(), "Smithers", "Jane");
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;
@@ -65,22 +66,6 @@ namespace GalraNo.Manager.Api.Login.Tests
             SigEventClient.AddContext(e.SessionId);
         }
 
-        public static void Insert(string table, params object[] values)
-        {
-            var columns = table.Substring(table.IndexOf('(') + 1).TrimEnd(')').Split(',');
-            var parameters = new SmartParam[values.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
-            }
-            // Written outside the test thread's ambient transaction, which the database stand-in's
-            // connections would enlist in and which never completes.
-            using (new System.Transactions.TransactionScope(System.Transactions.TransactionScopeOption.Suppress))
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
-            }
-        }
     }
 
     [CollectionDefinition("host")]

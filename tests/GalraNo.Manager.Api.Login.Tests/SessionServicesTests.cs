@@ -7,6 +7,7 @@ using GalraNo.Contract.License;
 using GalraNo.Manager.Api.UserSecurity;
 using GalraNo.Manager.License;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Manager.Api.Login.Tests
 {
@@ -42,8 +43,8 @@ namespace GalraNo.Manager.Api.Login.Tests
             Assert.Null(organization.GetPractice("0002"));
             Assert.Equal(new[] { LoginHost.LocationId }, organization.GetLocations("0001").Select(l => l.LocationId));
 
-            LoginHost.Insert("security_groups (group_id, enterprise_id, practice_id)", 11, "00001", "0002");
-            LoginHost.Insert("user_group_xref (user_id, group_id)", 1, 11);
+            TestDatabase.Insert("security_groups (group_id, enterprise_id, practice_id)", 11, "00001", "0002");
+            TestDatabase.Insert("user_group_xref (user_id, group_id)", 1, 11);
             Assert.Null(organization.GetPractice("0002"));
             security.RefreshListCache();
             Assert.Equal("Hill Road", organization.GetPractice("0002").Name);

@@ -4,6 +4,7 @@ using GalraNo.Contract.Api.ClinicalChart;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.Manager.Api.PatientAllergy;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.ClinicalData.Tests
 {
@@ -18,7 +19,7 @@ namespace GalraNo.Services.ClinicalData.Tests
         public void AddedAllergyIsListedAndADuplicateRefused()
         {
             Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
-            ClinicalHost.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "PCN", 1, "Penicillin");
+            TestDatabase.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "PCN", 1, "Penicillin");
             var manager = ClinicalHost.SignedIn(new PatientAllergyManager(), new Permission(PermissionType.Add, PermissionTokenType.UiToken, (long)Perms.PatientAllergy));
             Func<PatientAllergyAddRequest> request = () => new PatientAllergyAddRequest { PatientAllergy = new PatientAllergyMobile { PersonId = personId, EncounterId = encounterId, AllergyId = "PCN", AllergyTypeId = 1, LegacyTypeId = 1, Description = "Penicillin" } };
 

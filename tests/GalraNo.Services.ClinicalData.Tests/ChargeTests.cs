@@ -5,6 +5,7 @@ using GalraNo.Contract.Api.ClinicalChart;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.Manager.Api.PatientCharge;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.ClinicalData.Tests
 {
@@ -18,9 +19,9 @@ namespace GalraNo.Services.ClinicalData.Tests
         [Fact]
         public void ModifiersListTheActiveOnes()
         {
-            ClinicalHost.Insert("modifier_mstr (modifier_id, description, delete_ind)", "59", "Distinct procedural service", "N");
-            ClinicalHost.Insert("modifier_mstr (modifier_id, description, delete_ind)", "25", "Significant, separate E/M service", "N");
-            ClinicalHost.Insert("modifier_mstr (modifier_id, description, delete_ind)", "AA", "Retired", "Y");
+            TestDatabase.Insert("modifier_mstr (modifier_id, description, delete_ind)", "59", "Distinct procedural service", "N");
+            TestDatabase.Insert("modifier_mstr (modifier_id, description, delete_ind)", "25", "Significant, separate E/M service", "N");
+            TestDatabase.Insert("modifier_mstr (modifier_id, description, delete_ind)", "AA", "Retired", "Y");
 
             ClinicalHost.Hosted<IPatientChargeManager>(ClinicalHost.Base + "3/GalraNo/PatientChargeManager", manager =>
                 Assert.Equal(new[] { "25", "59" }, manager.GetModifiers().Select(m => m.ModifierId)));
@@ -30,10 +31,10 @@ namespace GalraNo.Services.ClinicalData.Tests
         public void AddedGroupChargeIsChargedAsItsMembers()
         {
             Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
-            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 12.5m, "11", "N");
-            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "85025", "Blood count", "85025", 1, 0, "11", "N");
-            ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "80048");
-            ClinicalHost.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "85025");
+            TestDatabase.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 12.5m, "11", "N");
+            TestDatabase.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "85025", "Blood count", "85025", 1, 0, "11", "N");
+            TestDatabase.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "80048");
+            TestDatabase.Insert("service_item_group_members (service_item_id, member_service_item_id)", "LABS", "85025");
 
             var manager = ClinicalHost.SignedIn(new PatientChargeManager(), new Permission(PermissionType.Create, PermissionTokenType.Unknown, 26));
 

@@ -8,6 +8,7 @@ using GalraNo.iFX.Core;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Server.Security;
+using GalraNo.Tests.Shared;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -26,28 +27,13 @@ namespace GalraNo.Services.ClinicalData.Tests
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
         }
 
-        internal static void Insert(string table, params object[] values)
-        {
-            var names = new string[values.Length];
-            var parms = new SmartParam[values.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                names[i] = "@p" + i;
-                parms[i] = new SmartParam(names[i], values[i]);
-            }
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")", parms);
-            }
-        }
-
         /// <summary>
         /// A clinical encounter of a new patient of practice 0001.
         /// </summary>
         internal static Guid NewEncounter(Guid personId)
         {
             Guid encounterId = Guid.NewGuid();
-            Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id)",
+            TestDatabase.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id)",
                 encounterId, personId, "00001", "0001", "Y", "Y", DateTime.Today, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, Guid.NewGuid(), Guid.NewGuid(), personId, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty);
             return encounterId;
         }

@@ -4,6 +4,7 @@ using GalraNo.Contract.AllergyMaster;
 using GalraNo.Contract.DiagnosisMaster;
 using GalraNo.Contract.ProcedureMaster;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.ClinicalData.Tests
 {
@@ -17,10 +18,10 @@ namespace GalraNo.Services.ClinicalData.Tests
         [Fact]
         public void AllergySearchMatchesTheStartOrAnywhere()
         {
-            ClinicalHost.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "101", 1, "Penicillin");
-            ClinicalHost.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "102", 1, "Amoxicillin");
-            ClinicalHost.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "103", 2, "Augmentin");
-            ClinicalHost.Insert("allergy_base_ingredient (allergy_id, allergy_type_id, base_allergy_id, base_allergy_type_id)", "103", 2, "102", 1);
+            TestDatabase.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "101", 1, "Penicillin");
+            TestDatabase.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "102", 1, "Amoxicillin");
+            TestDatabase.Insert("allergy_mstr (allergy_id, allergy_type_id, description)", "103", 2, "Augmentin");
+            TestDatabase.Insert("allergy_base_ingredient (allergy_id, allergy_type_id, base_allergy_id, base_allergy_type_id)", "103", 2, "102", 1);
 
             ClinicalHost.Hosted<IAllergyMasterManager>(ClinicalHost.Base + "0/GalraNo/AllergyMasterManager", manager =>
             {
@@ -36,9 +37,9 @@ namespace GalraNo.Services.ClinicalData.Tests
         [Fact]
         public void DiagnosisSearchFindsCodeOrDescription()
         {
-            ClinicalHost.Insert("diagnosis_code_mstr (delete_ind, description, diagnosis_code_id, icd9cm_code_id)", "N", "Essential hypertension", "401.9", "401.9");
-            ClinicalHost.Insert("diagnosis_code_mstr (delete_ind, description, diagnosis_code_id, icd9cm_code_id)", "N", "Asthma", "493.90", "493.90");
-            ClinicalHost.Insert("diagnosis_code_mstr (delete_ind, description, diagnosis_code_id, icd9cm_code_id)", "Y", "Old hypertension", "401.0", "401.0");
+            TestDatabase.Insert("diagnosis_code_mstr (delete_ind, description, diagnosis_code_id, icd9cm_code_id)", "N", "Essential hypertension", "401.9", "401.9");
+            TestDatabase.Insert("diagnosis_code_mstr (delete_ind, description, diagnosis_code_id, icd9cm_code_id)", "N", "Asthma", "493.90", "493.90");
+            TestDatabase.Insert("diagnosis_code_mstr (delete_ind, description, diagnosis_code_id, icd9cm_code_id)", "Y", "Old hypertension", "401.0", "401.0");
 
             ClinicalHost.Hosted<IDiagnosisMasterManager>(ClinicalHost.Base + "1/GalraNo/DiagnosisMasterManager", manager =>
             {
@@ -50,9 +51,9 @@ namespace GalraNo.Services.ClinicalData.Tests
         [Fact]
         public void ProcedureSearchAndTheProvidersCategories()
         {
-            ClinicalHost.Insert("service_item_mstr (service_item_lib_id, service_item_id, description, cpt4_code_id, delete_ind)", Guid.NewGuid(), "99213", "Office visit, established", "99213", "N");
-            ClinicalHost.Insert("service_item_mstr (service_item_lib_id, service_item_id, description, cpt4_code_id, delete_ind)", Guid.NewGuid(), "90658", "Flu vaccine", "90658", "N");
-            ClinicalHost.Insert("service_category_mstr (category_id, provider_id, description, delete_ind)", Guid.NewGuid(), Guid.NewGuid(), "Another provider's", "N");
+            TestDatabase.Insert("service_item_mstr (service_item_lib_id, service_item_id, description, cpt4_code_id, delete_ind)", Guid.NewGuid(), "99213", "Office visit, established", "99213", "N");
+            TestDatabase.Insert("service_item_mstr (service_item_lib_id, service_item_id, description, cpt4_code_id, delete_ind)", Guid.NewGuid(), "90658", "Flu vaccine", "90658", "N");
+            TestDatabase.Insert("service_category_mstr (category_id, provider_id, description, delete_ind)", Guid.NewGuid(), Guid.NewGuid(), "Another provider's", "N");
 
             ClinicalHost.Hosted<IProcedureMasterManager>(ClinicalHost.Base + "2/GalraNo/ProcedureMasterManager", manager =>
             {

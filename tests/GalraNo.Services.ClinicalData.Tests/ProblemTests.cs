@@ -5,6 +5,7 @@ using GalraNo.Contract.PatientProblems;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.Manager.Api.PatientProblems;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.ClinicalData.Tests
 {
@@ -50,9 +51,9 @@ namespace GalraNo.Services.ClinicalData.Tests
         public void ProblemMappedToAnIcdCodeIsCheckedAgainstTakenDrugs()
         {
             Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
-            ClinicalHost.Insert("snomed_icd_map (concept_id, icd_code, description, effective_date, end_date)", "195967001", "J45", "Asthma", "20000101", "20991231");
-            ClinicalHost.Insert("patient_medication (person_id, gcn_seqno, generic_name, brand_name)", personId, 100, "propranolol", "Inderal");
-            ClinicalHost.Insert("fdb_drug_disease (gcn_seqno, ddxcn, dxid, ddxcn_sl, dxid_desc56, search_icd)", 100, 1, 2, 1, "Asthma", "J45");
+            TestDatabase.Insert("snomed_icd_map (concept_id, icd_code, description, effective_date, end_date)", "195967001", "J45", "Asthma", "20000101", "20991231");
+            TestDatabase.Insert("patient_medication (person_id, gcn_seqno, generic_name, brand_name)", personId, 100, "propranolol", "Inderal");
+            TestDatabase.Insert("fdb_drug_disease (gcn_seqno, ddxcn, dxid, ddxcn_sl, dxid_desc56, search_icd)", 100, 1, 2, 1, "Asthma", "J45");
             var manager = ClinicalHost.SignedIn(new PatientProblemsManager(), new Permission(PermissionType.View, PermissionTokenType.Normal, (long)PermPos.Diagnoses));
 
             var code = manager.MapSnomedToICD("195967001", "20240601").Single();

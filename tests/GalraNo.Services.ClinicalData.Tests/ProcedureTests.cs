@@ -4,6 +4,7 @@ using GalraNo.Contract.Api.ClinicalChart;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.Manager.Api.PatientProcedure;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.ClinicalData.Tests
 {
@@ -18,7 +19,7 @@ namespace GalraNo.Services.ClinicalData.Tests
         public void AddedProcedureBecomesAQuickPickAtItsLocation()
         {
             Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId), locationId = Guid.NewGuid();
-            ClinicalHost.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, place_of_service, delete_ind)", "99213", "Office visit", "99213", 1, "11", "N");
+            TestDatabase.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, place_of_service, delete_ind)", "99213", "Office visit", "99213", 1, "11", "N");
             var manager = ClinicalHost.SignedIn(new PatientProcedureManager(), new Permission(PermissionType.Add, PermissionTokenType.FEATURE, (long)PermPos.ProceduresDesktop));
 
             var result = manager.Add(new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemLibId = Guid.NewGuid(), ServiceItemId = "99213", ServiceItemDesc = "Office visit", Units = 1, LocationId = locationId });

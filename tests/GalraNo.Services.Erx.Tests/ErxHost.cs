@@ -8,6 +8,7 @@ using GalraNo.Data;
 using GalraNo.iFX.Core;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Server.Security;
+using GalraNo.Tests.Shared;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -26,41 +27,26 @@ namespace GalraNo.Services.Erx.Tests
         internal static void NewDatabase()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            Insert("person (person_id, first_name, last_name, date_of_birth, sex, address_line_1, city, state, zip, home_phone, enterprise_id, practice_id)",
+            TestDatabase.Insert("person (person_id, first_name, last_name, date_of_birth, sex, address_line_1, city, state, zip, home_phone, enterprise_id, practice_id)",
                    PersonId, "Jane", "Doe", "19700101", "F", "1 Elm St", "Springfield", "IL", "62701", "2175550100", "00001", "0001");
-            Insert("provider_mstr (provider_id, first_name, last_name, national_provider_id, address_line_1, city, state, zip, phone, delete_ind)",
+            TestDatabase.Insert("provider_mstr (provider_id, first_name, last_name, national_provider_id, address_line_1, city, state, zip, phone, delete_ind)",
                    ProviderId, "Marcus", "Welby", "1234567893", "2 Oak St", "Springfield", "IL", "62701", "2175550111", "N");
-            Insert("erx_provider_mstr (provider_id, practice_id, spi_nbr, require_supervisor_ind, surescripts_service_level, phone, fax, address_line_1, city, state, zip, enroll_date, unenroll_date)",
+            TestDatabase.Insert("erx_provider_mstr (provider_id, practice_id, spi_nbr, require_supervisor_ind, surescripts_service_level, phone, fax, address_line_1, city, state, zip, enroll_date, unenroll_date)",
                    ProviderId, "0001", "6123456789001", "N", 1, "2175550111", "2175550112", "2 Oak St", "Springfield", "IL", "62701", DateTime.Today.AddYears(-1), DateTime.Today.AddYears(1));
-            Insert("user_mstr (user_id, last_name, first_name)", 7, "Welby", "Marcus");
-            Insert("provider_practice_mstr (provider_id, enterprise_id, practice_id, dea_nbr, delete_ind)", ProviderId, "00001", "0001", "AW1234563", "N");
-            Insert("pharmacy_mstr (pharmacy_id, name, address_line_1, city, state, zip, phone, fax, ncpdp_id, rx_by_fax_ind, mail_order_ind, delete_ind, surescripts_enroll_date, surescripts_unenroll_date)",
+            TestDatabase.Insert("user_mstr (user_id, last_name, first_name)", 7, "Welby", "Marcus");
+            TestDatabase.Insert("provider_practice_mstr (provider_id, enterprise_id, practice_id, dea_nbr, delete_ind)", ProviderId, "00001", "0001", "AW1234563", "N");
+            TestDatabase.Insert("pharmacy_mstr (pharmacy_id, name, address_line_1, city, state, zip, phone, fax, ncpdp_id, rx_by_fax_ind, mail_order_ind, delete_ind, surescripts_enroll_date, surescripts_unenroll_date)",
                    PharmacyId, "Main Street Pharmacy", "3 Main St", "Springfield", "IL", "62701", "2175550122", "2175550123", "1234567", "N", "N", "N", DateTime.Today.AddYears(-1), DateTime.Today.AddYears(1));
-            Insert("fdb_medication (ndc_id, medid, med_name, brand_name, generic_name, dose, gcn_seqno, dea_class_code, dosage_form_desc, strength, strength_uom, erx_excluded_ind)",
+            TestDatabase.Insert("fdb_medication (ndc_id, medid, med_name, brand_name, generic_name, dose, gcn_seqno, dea_class_code, dosage_form_desc, strength, strength_uom, erx_excluded_ind)",
                    Ndc, "1001", "Lisinopril 10 mg tablet", "Lisinopril", "lisinopril", "10 mg", 1, "0", "tablet", "10", "mg", "N");
-            Insert("patient_medication (uniq_id, person_id, enterprise_id, practice_id, provider_id, medication_name, ndc_id, medid, gcn_seqno, sig_desc, rx_quanity, rx_refills, start_date, create_timestamp, delete_ind)",
+            TestDatabase.Insert("patient_medication (uniq_id, person_id, enterprise_id, practice_id, provider_id, medication_name, ndc_id, medid, gcn_seqno, sig_desc, rx_quanity, rx_refills, start_date, create_timestamp, delete_ind)",
                    MedicationId, PersonId, "00001", "0001", ProviderId, "Lisinopril 10 mg tablet", Ndc, 1001, 1, "Take one tablet daily", "30", "2", DateTime.Today.ToString("yyyyMMdd"), DateTime.Now.AddDays(-40), "N");
-            Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id, lock_ind)",
+            TestDatabase.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id, lock_ind)",
                    Guid.NewGuid(), PersonId, "00001", "0001", "Y", "Y", DateTime.Today, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, ProviderId, Guid.NewGuid(), PersonId, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, "N");
-            Insert("preference_groups (pref_group, pref_key, pref_value)", "System", "eRefillEmailAsBlob", "false");
-            Insert("preference_groups (pref_group, pref_key, pref_value)", "Universal", "eDocumentsMessagingPath", System.IO.Path.GetTempPath());
+            TestDatabase.Insert("preference_groups (pref_group, pref_key, pref_value)", "System", "eRefillEmailAsBlob", "false");
+            TestDatabase.Insert("preference_groups (pref_group, pref_key, pref_value)", "Universal", "eDocumentsMessagingPath", System.IO.Path.GetTempPath());
             GalraNo.iFX.Cache.PreferenceCache.Refresh();
             GalraNo.iFX.Cache.ListCache.Refresh();
-        }
-
-        internal static void Insert(string table, params object[] values)
-        {
-            var names = new string[values.Length];
-            var parms = new SmartParam[values.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                names[i] = "@p" + i;
-                parms[i] = new SmartParam(names[i], values[i]);
-            }
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")", parms);
-            }
         }
 
         internal static SmartValue Scalar(string sql, params object[] values)
@@ -83,8 +69,8 @@ namespace GalraNo.Services.Erx.Tests
         internal static Guid NewRefillRequest(bool matched = true)
         {
             Guid requestId = Guid.NewGuid(), taskId = Guid.NewGuid();
-            Insert("user_todo_list (task_id, user_id, pat_item_type, task_completed)", taskId, 7, "R", 0);
-            Insert("rx_refill_request (request_id, workflow_task_id, provider_id, matched_person_id, practice_id, pharmacy_id, ndc_id, request_med, req_refill_qty, requested_amount, days_supply, sig, dea_class, last_fill_date, create_timestamp)",
+            TestDatabase.Insert("user_todo_list (task_id, user_id, pat_item_type, task_completed)", taskId, 7, "R", 0);
+            TestDatabase.Insert("rx_refill_request (request_id, workflow_task_id, provider_id, matched_person_id, practice_id, pharmacy_id, ndc_id, request_med, req_refill_qty, requested_amount, days_supply, sig, dea_class, last_fill_date, create_timestamp)",
                    requestId, taskId, ProviderId, matched ? (object)PersonId : DBNull.Value, "0001", PharmacyId, Ndc, "Lisinopril 10 mg tablet", "2", "30", "30", "Take one tablet daily", "0", "20240101", DateTime.Now);
             string message = "<Message xmlns=\"http://www.ncpdp.org/schema/SCRIPT\"><Header><To>6123456789001</To><From>1234567</From><MessageID>" + requestId + "</MessageID></Header>" +
                              "<Body><RefillRequest><Pharmacy><Identification><NCPDPID>1234567</NCPDPID></Identification><StoreName>Main Street Pharmacy</StoreName></Pharmacy>" +
@@ -93,7 +79,7 @@ namespace GalraNo.Services.Erx.Tests
                              "<MedicationPrescribed><DrugDescription>Lisinopril 10 mg tablet</DrugDescription><DrugCoded><ProductCode>" + Ndc + "</ProductCode><ProductCodeQualifier>ND</ProductCodeQualifier></DrugCoded>" +
                              "<Quantity><Value>30</Value><CodeListQualifier>38</CodeListQualifier></Quantity><Refills><Qualifier>R</Qualifier><Value>2</Value></Refills></MedicationPrescribed>" +
                              "</RefillRequest></Body></Message>";
-            Insert("erx_message_history (message_id, enrollment_type, message_type, message_text, pharmacy_id, provider_id, person_id)", requestId, "SURESCRIPTS", "RefillRequest", message, PharmacyId, ProviderId, PersonId);
+            TestDatabase.Insert("erx_message_history (message_id, enrollment_type, message_type, message_text, pharmacy_id, provider_id, person_id)", requestId, "SURESCRIPTS", "RefillRequest", message, PharmacyId, ProviderId, PersonId);
             return requestId;
         }
 

@@ -4,6 +4,7 @@ using GalraNo.Contract.Pharmacies;
 using GalraNo.Engine.Api.Erx;
 using GalraNo.Manager.Api.ErxRefills;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.Erx.Tests
 {
@@ -50,7 +51,7 @@ namespace GalraNo.Services.Erx.Tests
         [Fact]
         public void DatabaseVersion81ESendsThePrescriptionIn81ELayout()
         {
-            ErxHost.Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "8.1E", "N", DateTime.Now);
+            TestDatabase.Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "8.1E", "N", DateTime.Now);
             var manager = ErxHost.SignedIn(new ApiErxRefillManager());
             using (var engine = manager.CreateService<IErxEngine>())
             {

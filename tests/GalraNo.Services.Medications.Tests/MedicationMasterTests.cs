@@ -3,6 +3,7 @@ using System.Linq;
 using GalraNo.Contract.Api.MedicationMaster;
 using GalraNo.Contract.MedicationMaster;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.Medications.Tests
 {
@@ -16,16 +17,16 @@ namespace GalraNo.Services.Medications.Tests
         public MedicationMasterTests()
         {
             MedicationsHost.NewDatabase();
-            MedicationSearchTests.Insert("fdb_medication (ndc_id, medid, medid_desc, brand_name, generic_name, gcn_seqno, dea_class_code)", "00001", "101", "Amoxicillin 500 mg capsule", "Amoxil", "amoxicillin", 200, "0");
+            TestDatabase.Insert("fdb_medication (ndc_id, medid, medid_desc, brand_name, generic_name, gcn_seqno, dea_class_code)", "00001", "101", "Amoxicillin 500 mg capsule", "Amoxil", "amoxicillin", 200, "0");
         }
 
         [Fact]
         public void SearchHitBecomesTheMasterMedicationAndFavoritesCarryTheirOrder()
         {
             Guid providerId = Guid.NewGuid(), groupId = Guid.NewGuid(), orderId = Guid.NewGuid();
-            MedicationSearchTests.Insert("provider_order_group (order_group_id, provider_id, private_group_ind, group_name, seq_num, default_ind)", groupId, providerId, "Y", "Antibiotics", 1, "Y");
-            MedicationSearchTests.Insert("provider_order_favorite (order_group_id, provider_order_id, ndc_id, sig_desc, units)", groupId, orderId, "00001", "1 cap tid", "cap");
-            MedicationSearchTests.Insert("provider_order (provider_order_id, dosage_low, dosage_unit_low)", orderId, "500", "mg");
+            TestDatabase.Insert("provider_order_group (order_group_id, provider_id, private_group_ind, group_name, seq_num, default_ind)", groupId, providerId, "Y", "Antibiotics", 1, "Y");
+            TestDatabase.Insert("provider_order_favorite (order_group_id, provider_order_id, ndc_id, sig_desc, units)", groupId, orderId, "00001", "1 cap tid", "cap");
+            TestDatabase.Insert("provider_order (provider_order_id, dosage_low, dosage_unit_low)", orderId, "500", "mg");
 
             MedicationsHost.Hosted<IMedicationMasterManager>(Address, manager =>
             {
@@ -42,8 +43,8 @@ namespace GalraNo.Services.Medications.Tests
         [Fact]
         public void CustomDosageOptionsListTheSigUnits()
         {
-            MedicationSearchTests.Insert("code_tables (code, code_type, delete_ind, description)", "TAB", "SigUnit", "N", "tablet");
-            MedicationSearchTests.Insert("code_tables (code, code_type, delete_ind, description)", "CAP", "SigUnit", "Y", "capsule");
+            TestDatabase.Insert("code_tables (code, code_type, delete_ind, description)", "TAB", "SigUnit", "N", "tablet");
+            TestDatabase.Insert("code_tables (code, code_type, delete_ind, description)", "CAP", "SigUnit", "Y", "capsule");
 
             MedicationsHost.Hosted<IMedicationMasterManager>(Address, manager =>
             {

@@ -7,6 +7,7 @@ using GalraNo.Engine.Api.FavoriteMedicationSearch;
 using GalraNo.Engine.Api.StandardMedicationSearch;
 using GalraNo.iFX.Core;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -25,19 +26,9 @@ namespace GalraNo.Services.Medications.Tests
             Medication("00003", "Oxycodone 5 mg tablet", "Y", "2", "H3A");
         }
 
-        internal static void Insert(string table, params object[] values)
-        {
-            var names = values.Select((v, i) => "@p" + i).ToArray();
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")",
-                    values.Select((v, i) => new SmartParam(names[i], v)).ToArray());
-            }
-        }
-
         private static void Medication(string ndcId, string name, string generic, string deaClass, string hic3)
         {
-            Insert("fdb_medication (ndc_id, medid_desc, generic_indicator, dea_class_code, hic3, hic3_desc)", ndcId, name, generic, deaClass, hic3, hic3 + " class");
+            TestDatabase.Insert("fdb_medication (ndc_id, medid_desc, generic_indicator, dea_class_code, hic3, hic3_desc)", ndcId, name, generic, deaClass, hic3, hic3 + " class");
         }
 
         [Fact]
@@ -56,8 +47,8 @@ namespace GalraNo.Services.Medications.Tests
         public void FavoriteSearchFindsAProvidersOrdersByGroup()
         {
             Guid providerId = Guid.NewGuid(), groupId = Guid.NewGuid(), orderId = Guid.NewGuid();
-            Insert("provider_order_group (order_group_id, provider_id, private_group_ind, group_name, seq_num, default_ind)", groupId, providerId, "Y", "Antibiotics", 1, "Y");
-            Insert("provider_order_favorite (order_group_id, provider_order_id, ndc_id, sig_desc, units)", groupId, orderId, "00001", "1 cap tid", "cap");
+            TestDatabase.Insert("provider_order_group (order_group_id, provider_id, private_group_ind, group_name, seq_num, default_ind)", groupId, providerId, "Y", "Antibiotics", 1, "Y");
+            TestDatabase.Insert("provider_order_favorite (order_group_id, provider_order_id, ndc_id, sig_desc, units)", groupId, orderId, "00001", "1 cap tid", "cap");
 
             var engine = new FavoriteMedicationSearchEngine();
             var favorite = engine.SearchAllFavorites(string.Empty, providerId).Single();

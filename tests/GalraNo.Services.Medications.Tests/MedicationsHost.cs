@@ -8,6 +8,7 @@ using GalraNo.iFX.PermissionSets;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Server.Security;
 using User = GalraNo.iFX.Server.Security.User;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.Medications.Tests
 {
@@ -33,8 +34,8 @@ namespace GalraNo.Services.Medications.Tests
         {
             Guid personId = Guid.NewGuid();
             encounterId = Guid.NewGuid();
-            MedicationSearchTests.Insert("person (person_id, person_nbr, last_name, first_name, sex, date_of_birth)", personId, 501, "Smith", "John", "M", DateTime.Today.AddYears(-10).ToString("yyyyMMdd"));
-            MedicationSearchTests.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id, lock_ind)",
+            TestDatabase.Insert("person (person_id, person_nbr, last_name, first_name, sex, date_of_birth)", personId, 501, "Smith", "John", "M", DateTime.Today.AddYears(-10).ToString("yyyyMMdd"));
+            TestDatabase.Insert("patient_encounter (enc_id, person_id, enterprise_id, practice_id, billable_ind, clinical_ind, enc_timestamp, case_id, casemgt_case_id, parent_enc_id, group_enc_id, rendering_provider_id, location_id, guar_id, cob1_payer_id, cob1_insured_person_id, cob1_person_payer_id, refer_provider_id, lock_ind)",
                 encounterId, personId, "00001", "0001", "Y", "Y", DateTime.Today, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, ProviderId, Guid.Empty, personId, Guid.Empty, Guid.Empty, Guid.Empty, Guid.Empty, "N");
             return personId;
         }

@@ -9,6 +9,7 @@ using GalraNo.Data;
 using GalraNo.iFX.Core;
 using GalraNo.Manager.Api.PatientMedication;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.Medications.Tests
 {
@@ -24,7 +25,7 @@ namespace GalraNo.Services.Medications.Tests
         public PatientMedicationTests()
         {
             MedicationsHost.NewDatabase();
-            MedicationSearchTests.Insert("fdb_medication (ndc_id, medid, medid_desc, gcn_seqno, dea_class_code)", "00003", "103", "Oxycodone 5 mg tablet", 300, "2");
+            TestDatabase.Insert("fdb_medication (ndc_id, medid, medid_desc, gcn_seqno, dea_class_code)", "00003", "103", "Oxycodone 5 mg tablet", 300, "2");
             _personId = MedicationsHost.NewPatient(out _encounterId);
         }
 
@@ -75,7 +76,7 @@ namespace GalraNo.Services.Medications.Tests
         [Fact]
         public void ValidationRequiresASigAndKeepsTheDeaRefillLimit()
         {
-            MedicationSearchTests.Insert("preference_groups (enterprise_id, practice_id, pref_group, pref_key, pref_value)", "00001", "0001", "Universal", "CheckDeaRefillLimit", "true");
+            TestDatabase.Insert("preference_groups (enterprise_id, practice_id, pref_group, pref_key, pref_value)", "00001", "0001", "Universal", "CheckDeaRefillLimit", "true");
             var manager = MedicationsHost.SignedIn(new PatientMedicationManager(), 70);
             var medication = Oxycodone();
             medication.CustomSig = null;
@@ -92,7 +93,7 @@ namespace GalraNo.Services.Medications.Tests
         [Fact]
         public void DosingAboveTheRangeForTheAgeIsReported()
         {
-            MedicationSearchTests.Insert("fdb_dose_range (gcn_seqno, min_age_days, max_age_days, dose_low, dose_high, dose_unit, per_kg_ind)", 300, 0, 6570, 10.0, 15.0, "mg", "N");
+            TestDatabase.Insert("fdb_dose_range (gcn_seqno, min_age_days, max_age_days, dose_low, dose_high, dose_unit, per_kg_ind)", 300, 0, 6570, 10.0, 15.0, "mg", "N");
             var manager = MedicationsHost.SignedIn(new PatientMedicationManager());
             var medication = Oxycodone();
 
@@ -117,7 +118,7 @@ namespace GalraNo.Services.Medications.Tests
         [Fact]
         public void PrescriptionIsFaxedToThePharmacyButNotWithoutAFaxNumber()
         {
-            MedicationSearchTests.Insert("provider_mstr (provider_id, description, national_provider_id, delete_ind)", MedicationsHost.ProviderId, "Dr. Jones", "1234567893", "N");
+            TestDatabase.Insert("provider_mstr (provider_id, description, national_provider_id, delete_ind)", MedicationsHost.ProviderId, "Dr. Jones", "1234567893", "N");
             string queue = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "faxqueue");
             if (Directory.Exists(queue))
                 Directory.Delete(queue, true);

@@ -3,6 +3,7 @@ using System.Linq;
 using GalraNo.Contract.Pharmacies;
 using GalraNo.Engine.Pharmacies;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.Medications.Tests
 {
@@ -15,9 +16,9 @@ namespace GalraNo.Services.Medications.Tests
 
         private static void Pharmacy(string name, string zip, string model, double latitude, double longitude)
         {
-            MedicationSearchTests.Insert("pharmacy_mstr (pharmacy_id, name, address_line_1, address_line_2, city, state, zip, phone, pharmacy_model, delete_ind)",
+            TestDatabase.Insert("pharmacy_mstr (pharmacy_id, name, address_line_1, address_line_2, city, state, zip, phone, pharmacy_model, delete_ind)",
                 Guid.NewGuid(), name, "1 Main St", "", "springfield", "il", zip, "5550100", model, "N");
-            MedicationSearchTests.Insert("zip_code_mstr (city, state, zip, latitude, longitude)", "springfield", "il", zip, latitude, longitude);
+            TestDatabase.Insert("zip_code_mstr (city, state, zip, latitude, longitude)", "springfield", "il", zip, latitude, longitude);
         }
 
         private static PharmacySearchCriteria Criteria(int radius, string zip, string searchType)
@@ -47,7 +48,7 @@ namespace GalraNo.Services.Medications.Tests
         public void MailOrderPermissionIsThePatientsOwn()
         {
             Guid allowed = Guid.NewGuid();
-            MedicationSearchTests.Insert("patient_mail_order_permission (person_id, permission_ind)", allowed, "Y");
+            TestDatabase.Insert("patient_mail_order_permission (person_id, permission_ind)", allowed, "Y");
             var engine = new PharmacyEngine();
             Assert.True(engine.MailOrderPermssion(allowed));
             Assert.False(engine.MailOrderPermssion(Guid.NewGuid()));

@@ -8,6 +8,7 @@ using GalraNo.iFX.Core;
 using GalraNo.iFX.PermissionSets;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Server.Security;
+using GalraNo.Tests.Shared;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -22,21 +23,6 @@ namespace GalraNo.Services.Orders.Tests
         internal static void NewDatabase()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-        }
-
-        internal static void Insert(string table, params object[] values)
-        {
-            var names = new string[values.Length];
-            var parms = new SmartParam[values.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                names[i] = "@p" + i;
-                parms[i] = new SmartParam(names[i], values[i]);
-            }
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")", parms);
-            }
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using GalraNo.iFX.Server.SessionManagement;
 using GalraNo.Manager.Api.UserSecurity;
 using GalraNo.SigEvents;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -29,23 +30,23 @@ namespace GalraNo.Services.Patient.Tests
         public PatientHost()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
-            Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
-            Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
-            Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
-            Insert("user_group_xref (user_id, group_id)", 1, 10);
-            Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
-            Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
-            Insert("provider_mstr (provider_id, description, last_name, first_name)", ProviderId, "Dr. Reed", "Reed", "Bob");
-            Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "DuplicateCheckDemographics", "true");
-            Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "PracticeDefaults", "00001", "0001", "DefaultClinicalEncounters", "true");
-            Insert("local_site_info (site_id)", "001");
+            TestDatabase.Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
+            TestDatabase.Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
+            TestDatabase.Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
+            TestDatabase.Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
+            TestDatabase.Insert("user_group_xref (user_id, group_id)", 1, 10);
+            TestDatabase.Insert("location_mstr (location_id, location_name)", LocationId, "Main Street Clinic");
+            TestDatabase.Insert("practice_location_xref (practice_id, location_id)", "0001", LocationId);
+            TestDatabase.Insert("provider_mstr (provider_id, description, last_name, first_name)", ProviderId, "Dr. Reed", "Reed", "Bob");
+            TestDatabase.Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "Practice", "00001", "0001", "DuplicateCheckDemographics", "true");
+            TestDatabase.Insert("preference_groups (pref_group, enterprise_id, practice_id, pref_key, pref_value)", "PracticeDefaults", "00001", "0001", "DefaultClinicalEncounters", "true");
+            TestDatabase.Insert("local_site_info (site_id)", "001");
             Grant(PermissionType.Add, PermissionTokenType.Module, (long)AreaEntityList.Patients);
             Grant(PermissionType.Update, PermissionTokenType.Module, (long)AreaEntityList.Patients);
             Grant(PermissionType.Execute, PermissionTokenType.BusinesRuler, 25);
             Grant(PermissionType.Execute, PermissionTokenType.BusinesRuler, 891);
-            Insert("person (person_id, person_nbr, last_name, first_name, sex, date_of_birth, city)", PersonId, 501, "Smith", "John", "M", DateTime.Today.AddYears(-10).ToString("yyyyMMdd"), "Springfield");
-            Insert("patient (person_id, practice_id, med_rec_nbr)", PersonId, "0001", 42);
+            TestDatabase.Insert("person (person_id, person_nbr, last_name, first_name, sex, date_of_birth, city)", PersonId, 501, "Smith", "John", "M", DateTime.Today.AddYears(-10).ToString("yyyyMMdd"), "Springfield");
+            TestDatabase.Insert("patient (person_id, practice_id, med_rec_nbr)", PersonId, "0001", 42);
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;
@@ -76,7 +77,7 @@ namespace GalraNo.Services.Patient.Tests
 
         private static void Grant(PermissionType type, PermissionTokenType token, long position)
         {
-            Insert("security_group_permissions (group_id, permission_type, token_type, position)", 10, type.ToString(), token.ToString(), position);
+            TestDatabase.Insert("security_group_permissions (group_id, permission_type, token_type, position)", 10, type.ToString(), token.ToString(), position);
         }
 
         private static void OnSessionAdded(object sender, SessionEventArgs e)
@@ -85,19 +86,6 @@ namespace GalraNo.Services.Patient.Tests
             SigEventClient.AddContext(e.SessionId);
         }
 
-        public static void Insert(string table, params object[] values)
-        {
-            var columns = table.Substring(table.IndexOf('(') + 1).TrimEnd(')').Split(',');
-            var parameters = new SmartParam[values.Length];
-            for (int i = 0; i < values.Length; i++)
-            {
-                parameters[i] = new SmartParam("@" + columns[i].Trim(), values[i]);
-            }
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", Array.ConvertAll(parameters, p => p.Name)) + ")", parameters);
-            }
-        }
     }
 
     [CollectionDefinition("host")]

@@ -9,6 +9,7 @@ using GalraNo.Contract.Persons;
 using GalraNo.Contract.PatientVitalSigns;
 using GalraNo.DataAccess.Persons;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 namespace GalraNo.Services.Patient.Tests
 {
@@ -49,7 +50,7 @@ namespace GalraNo.Services.Patient.Tests
         [Fact]
         public void ChartSummaryCountsAndDemographicsOfThePatient()
         {
-            PatientHost.Insert("patient_problems (id, person_id, enterprise_id, practice_id, delete_ind)", Guid.NewGuid(), PatientHost.PersonId, "00001", "0001", "N");
+            TestDatabase.Insert("patient_problems (id, person_id, enterprise_id, practice_id, delete_ind)", Guid.NewGuid(), PatientHost.PersonId, "00001", "0001", "N");
             var chart = PatientHost.LogIn().CreateService<IClinicalChartManager>();
 
             var summary = chart.GetSummary(PatientHost.PersonId);
@@ -98,7 +99,7 @@ namespace GalraNo.Services.Patient.Tests
         public void DictationAudioIsWrittenToTheConfiguredFolderOverWcf()
         {
             var encounterId = Guid.NewGuid();
-            PatientHost.Insert("patient_encounter (enc_id, person_id, rendering_provider_id)", encounterId, PatientHost.PersonId, PatientHost.ProviderId);
+            TestDatabase.Insert("patient_encounter (enc_id, person_id, rendering_provider_id)", encounterId, PatientHost.PersonId, PatientHost.ProviderId);
             PatientHost.OnOwnThread(() =>
             {
                 var factory = new ChannelFactory<ITranscriptionsManager>(new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:8702/GalraNo/TranscriptionsManager");

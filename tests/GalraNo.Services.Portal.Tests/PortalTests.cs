@@ -9,6 +9,7 @@ using GalraNo.iFX.PermissionSets;
 using GalraNo.iFX.Server.Security;
 using GalraNo.Manager.Api.PatientPortal;
 using Xunit;
+using GalraNo.Tests.Shared;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -26,17 +27,7 @@ namespace GalraNo.Services.Portal.Tests
         public PortalTests()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            Insert("nx_practice (nx_practice_id, practice_id, enterprise_id)", NxPracticeId, "0001", "00001");
-        }
-
-        private static void Insert(string table, params object[] values)
-        {
-            var names = values.Select((v, i) => "@p" + i).ToArray();
-            using (var db = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
-            {
-                db.ExecuteNonQuery("INSERT INTO " + table + " VALUES (" + string.Join(", ", names) + ")",
-                    values.Select((v, i) => new SmartParam(names[i], v)).ToArray());
-            }
+            TestDatabase.Insert("nx_practice (nx_practice_id, practice_id, enterprise_id)", NxPracticeId, "0001", "00001");
         }
 
         private static PatientPortalManager SignedIn(int userId)
@@ -75,14 +66,14 @@ namespace GalraNo.Services.Portal.Tests
         {
             Guid personId = Guid.NewGuid(), approvedMed = Guid.NewGuid(), deniedMed = Guid.NewGuid();
             string requestId = Guid.NewGuid().ToString();
-            Insert("person (person_id, first_name, last_name, address_line_1, address_line_2, city, state, zip)", personId, "Ann", "Lee", "1 Main St", "", "Springfield", "IL", "62701");
-            Insert("patient_medication (person_id, uniq_id, medication_name, sig_desc, rx_refills, delete_ind)", personId, approvedMed, "Lisinopril 10 mg tablet", "1 tab daily", "3", "N");
-            Insert("patient_medication (person_id, uniq_id, medication_name, sig_desc, rx_refills, delete_ind)", personId, deniedMed, "Oxycodone 5 mg tablet", "1 tab q6h", "0", "N");
-            Insert("nx_user_routing_rules (nx_practice_id, user_id, category, rr_category_name)", NxPracticeId, "7", 1, "Renewals");
-            Insert("nx_med_renewal (trans_id, nx_practice_id, person_id, patient_first_name, patient_last_name, rr_category_name, request_reason, request_date, delete_ind)",
+            TestDatabase.Insert("person (person_id, first_name, last_name, address_line_1, address_line_2, city, state, zip)", personId, "Ann", "Lee", "1 Main St", "", "Springfield", "IL", "62701");
+            TestDatabase.Insert("patient_medication (person_id, uniq_id, medication_name, sig_desc, rx_refills, delete_ind)", personId, approvedMed, "Lisinopril 10 mg tablet", "1 tab daily", "3", "N");
+            TestDatabase.Insert("patient_medication (person_id, uniq_id, medication_name, sig_desc, rx_refills, delete_ind)", personId, deniedMed, "Oxycodone 5 mg tablet", "1 tab q6h", "0", "N");
+            TestDatabase.Insert("nx_user_routing_rules (nx_practice_id, user_id, category, rr_category_name)", NxPracticeId, "7", 1, "Renewals");
+            TestDatabase.Insert("nx_med_renewal (trans_id, nx_practice_id, person_id, patient_first_name, patient_last_name, rr_category_name, request_reason, request_date, delete_ind)",
                 requestId, NxPracticeId, personId.ToString(), "Ann", "Lee", "Renewals", "Out of pills &amp; refills", DateTime.UtcNow, "N");
-            Insert("nx_med_renewal_items (item_id, trans_id, medication_id, provider_first_name, provider_last_name, status, delete_ind)", "item-1", requestId, approvedMed.ToString(), "Jo", "Kim", 0, "N");
-            Insert("nx_med_renewal_items (item_id, trans_id, medication_id, provider_first_name, provider_last_name, status, delete_ind)", "item-2", requestId, deniedMed.ToString(), "Jo", "Kim", 0, "N");
+            TestDatabase.Insert("nx_med_renewal_items (item_id, trans_id, medication_id, provider_first_name, provider_last_name, status, delete_ind)", "item-1", requestId, approvedMed.ToString(), "Jo", "Kim", 0, "N");
+            TestDatabase.Insert("nx_med_renewal_items (item_id, trans_id, medication_id, provider_first_name, provider_last_name, status, delete_ind)", "item-2", requestId, deniedMed.ToString(), "Jo", "Kim", 0, "N");
 
             var manager = SignedIn(7);
             Assert.Empty(SignedIn(8).GetPrescriptionInboxItems().Prescriptions);
