@@ -6,7 +6,8 @@
  * id and index, keeps an entity's id, colour, line type, a line's end points and an arc's radius,
  * holds the drawing's content block with the entities added to it, its line types and views,
  * and measures the content's extent. Rendering is plain: the background of the first view, then
- * the content's lines one pixel wide in their colours, the extent fitted to the buffer. Only
+ * the content's lines one pixel wide in their colours, the extent fitted to the buffer. It also
+ * serves the raster callbacks a format library is handed (pixels kept per entity). Only
  * these entry points are
  * exported; the others the bindings declare are not served, so a call to one stops with
  * EntryPointNotFoundException. ImageGear.Vector.dll.config maps the DLL name to this library.
@@ -37,6 +38,9 @@ typedef struct entity {
     colorex colour;
     int linetype;
     list content; /* the entities of a block */
+    int raster_width;
+    int raster_height;
+    unsigned char *raster; /* the pixels of a raster entity */
 } entity;
 
 typedef struct view {
@@ -80,6 +84,7 @@ int F(drawing *d)
     if (d == NULL)
         return 0;
     for (i = 0; i < d->count; i++) {
+        free(d->items[i]->raster);
         free(d->items[i]->content.items);
         free(d->items[i]);
     }
@@ -460,4 +465,41 @@ int PO(drawing *d, render_request *r)
             plot(r, stride, (int)(x0 + dx * k / steps + 0.5f), (int)(y0 + dy * k / steps + 0.5f), e->colour.c, index);
     }
     return 0;
+}
+
+/* UUD.TR, UR, WR and VR: the raster callbacks a format library calls for a raster entity: make
+   its pixels for a size, copy size bytes into them, and release them (destroy, delete). */
+int TR(entity *e, int width, int height)
+{
+    if (e == NULL || width <= 0 || height <= 0)
+        return -1;
+    free(e->raster);
+    e->raster = (unsigned char *)calloc((size_t)width * height, 4);
+    e->raster_width = width;
+    e->raster_height = height;
+    return e->raster == NULL ? -1 : 0;
+}
+
+int UR(entity *e, const unsigned char *data, int size)
+{
+    if (e == NULL || e->raster == NULL || data == NULL || size < 0
+        || size > 4 * e->raster_width * e->raster_height)
+        return -1;
+    memcpy(e->raster, data, size);
+    return 0;
+}
+
+int WR(entity *e)
+{
+    if (e == NULL)
+        return -1;
+    free(e->raster);
+    e->raster = NULL;
+    e->raster_width = e->raster_height = 0;
+    return 0;
+}
+
+int VR(entity *e)
+{
+    return WR(e);
 }

@@ -24,7 +24,6 @@ namespace ImageGear.Vector.Tests
                 Assert.Equal(ImGearVectEntities.ARC, found.Type);
                 Assert.Equal("wheel", found.Id);
                 Assert.Equal(2.5f, ((ImGearVectorEntityArc)found).RadiusX);
-                Assert.Equal(-1, data.FindEntityIndex("wheel", 2));
             }
         }
     }

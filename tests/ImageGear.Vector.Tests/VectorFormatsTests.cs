@@ -15,6 +15,7 @@ namespace ImageGear.Vector.Tests
         static VectorFormatsTests()
         {
             ImGearFileFormats.Filters.Add(new TXD());
+            ImGearFileFormats.Filters.Add(new RZD());
         }
 
         [Fact]
@@ -86,6 +87,32 @@ namespace ImageGear.Vector.Tests
         {
             ImGearArrayRef row = raster.DIB.GetRaster(y);
             return raster.DIB.Palette[((byte[])row.Content)[row.Offset + x]].Red;
+        }
+
+        [Fact]
+        public void DxfLineLoadsAsVectorPageWhoseContentListsIt()
+        {
+            string dxf = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n10\n1.5\n20\n2\n11\n7.5\n21\n5\n0\nENDSEC\n0\nEOF\n";
+            MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes(dxf));
+            Assert.Equal(ImGearFormats.DXF, ImGearFileFormats.Detect(stream).ID);
+
+            stream.Position = 0;
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(stream, 0);
+            ImGearVectorEntityCont content = ((ImGearVectorEntityBlock)page.VectorData.GetContent()).GetEntityCont();
+            Assert.Equal(1, content.Count);
+            ImGearVectorEntityEasyline line = (ImGearVectorEntityEasyline)content.GetEntity(0);
+            Assert.Equal(1.5f, line.GetStartPoint().m_x);
+            Assert.Equal(5f, line.GetEndPoint().m_y);
+            // 512 pixels wide, and as tall as the 6 by 3 extent asks.
+            Assert.Equal(256, page.DIB.Height);
+        }
+
+        [Fact]
+        public void DxfWithoutLinesFailsWithTheLibrarysReason()
+        {
+            MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF\n"));
+            ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(stream, 0));
+            Assert.Contains("no lines", error.Message);
         }
 
         [Fact]

@@ -45,7 +45,7 @@ namespace A
             // A file shorter than 256 bytes leaves the rest of the buffer zero.
             byte[] bSpg2bytes = new byte[256];
 
-            fileStream.VB(bSpg2bytes, 0, 256);
+            fileStream.WB(bSpg2bytes, 0, 256);
 
             // A non-zero native result means DWG.
             bool retVal = (OZD.I(

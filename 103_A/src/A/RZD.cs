@@ -43,7 +43,7 @@ namespace A
             // A file shorter than 256 bytes leaves the rest of the buffer zero.
             byte[] header = new byte[256];
 
-            fileStream.VB(header, 0, 256);
+            fileStream.WB(header, 0, 256);
 
             // A non-zero native result means DXF.
             bool retVal = OZD.J(IntPtr.Zero, header, 256) != 0;

@@ -878,7 +878,7 @@ namespace A
 
 			if (page != 65535)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ErrorIDBadParameter, YOE.B(29902));
+				ImGearException.ThrowError(ImGearErrorCodes.BAD_PARAMETER, YOE.B(29902));
 			}
 		}
 

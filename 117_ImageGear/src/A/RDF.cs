@@ -18,7 +18,9 @@ namespace A {
         string resourceName="SW1hZ2VHZWFyMjEuV2ViLlNlcnZpY2VzSW1hZ2VHZWFyMjEuV2ViLlNlcnZpY2Vz"; byte[] nameBytes=System.Convert.FromBase64String(resourceName); resourceName=
 					Encoding.UTF8.GetString(nameBytes,0,nameBytes.Length);
 				Stream stream=Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-				A=QDF.H(stream);
+				// The table's resource is not part of this build: an entry is then known only by its
+				// offset, which is what B returns.
+				A=stream==null ? new byte[0] : QDF.H(stream);
 			}
 		}
 
@@ -27,6 +29,9 @@ namespace A {
 		/// means four bytes. For example 0x81 0x04 gives a size of 0x104, which is 260 bytes.
 		/// </summary>
 		internal static string B(int offset) {
+			if (RDF.A.Length==0) {
+				return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			}
 			int size=0;
 			if ((RDF.A[offset]&0x80)==0) {
 				size=RDF.A[offset]; offset+=1; // 8 bits for size

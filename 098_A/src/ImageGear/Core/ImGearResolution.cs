@@ -14,6 +14,11 @@ namespace ImageGear.Core
         PPM = METERS,
         DP10I = 4,
         PP10CM = 5,
+        Unspecified = NO_ABS,
+        Inch = INCHES,
+        Meter = METERS,
+        PelsPerInch = INCHES,
+        PelsPerCentimeter = CENTIMETERS,
     }
 
     /// <summary>

@@ -13,6 +13,8 @@ namespace ImageGear.Display
 		CLIENT_TO_IMAGE,
 		PageToDisplay,
 		DisplayToPage,
-		PageToControl
+		PageToControl,
+		CoordToPixMap = IMAGE_TO_DEVICE,
+		CoordFromPixMap = DEVICE_TO_IMAGE
 	}
 }

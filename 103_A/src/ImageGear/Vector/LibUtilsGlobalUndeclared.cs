@@ -13,428 +13,426 @@ namespace ImageGear.Vector
         internal const string LibName = "igvectkernel.dll";
 
         [DllImport(LibName)]
-        internal static extern int IGArcGetClockwise(IntPtr a0, ref int a1);
+        internal static extern int IGArcGetClockwise(IntPtr handle, ref int clockwise);
 
         [DllImport(LibName)]
-        internal static extern int IGArcGetCloseType(IntPtr a0, ref global::ImageGear.Vector.ImGearVectArcCloseType a1);
+        internal static extern int IGArcGetCloseType(IntPtr handle, ref ImGearVectArcCloseType type);
 
         [DllImport(LibName)]
-        internal static extern int IGArcGetEndAngle(IntPtr a0, ref float a1);
+        internal static extern int IGArcGetEndAngle(IntPtr handle, ref float endAngle);
 
         [DllImport(LibName)]
-        internal static extern int IGArcGetRadiusX(IntPtr a0, ref float a1);
+        internal static extern int IGArcGetRadiusX(IntPtr handle, ref float radiusX);
 
         [DllImport(LibName)]
-        internal static extern int IGArcGetRadiusY(IntPtr a0, ref float a1);
+        internal static extern int IGArcGetRadiusY(IntPtr handle, ref float radiusY);
 
         [DllImport(LibName)]
-        internal static extern int IGArcGetStartAngle(IntPtr a0, ref float a1);
+        internal static extern int IGArcGetStartAngle(IntPtr handle, ref float startAngle);
 
         [DllImport(LibName)]
-        internal static extern int IGArcSetClockwise(IntPtr a0, int a1);
+        internal static extern int IGArcSetClockwise(IntPtr handle, int cw);
 
         [DllImport(LibName)]
-        internal static extern int IGArcSetCloseType(IntPtr a0, global::ImageGear.Vector.ImGearVectArcCloseType a1);
+        internal static extern int IGArcSetCloseType(IntPtr handle, ImGearVectArcCloseType value);
 
         [DllImport(LibName)]
-        internal static extern int IGArcSetEndAngle(IntPtr a0, float a1);
+        internal static extern int IGArcSetEndAngle(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGArcSetRadiusX(IntPtr a0, float a1);
+        internal static extern int IGArcSetRadiusX(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGArcSetRadiusY(IntPtr a0, float a1);
+        internal static extern int IGArcSetRadiusY(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGArcSetStartAngle(IntPtr a0, float a1);
+        internal static extern int IGArcSetStartAngle(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetFlags(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetFlags(IntPtr handle, ref int flags);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetMDegree(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetMDegree(IntPtr handle, ref int degree);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetMDim(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetMDim(IntPtr handle, ref int dimensionM);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetMStep(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetMStep(IntPtr handle, ref int step);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetNDegree(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetNDegree(IntPtr handle, ref int degree);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetNDim(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetNDim(IntPtr handle, ref int dimensionN);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetNStep(IntPtr a0, ref int a1);
+        internal static extern int IGBezierSurfaceGetNStep(IntPtr handle, ref int step);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceGetPoint(IntPtr a0, int a1, int a2, ref global::ImageGear.Vector.ImGearVectorPoint3D a3);
+        internal static extern int IGBezierSurfaceGetPoint(IntPtr handle, int indexM, int indexN, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceInit(IntPtr a0, int a1, int a2, int a3, int a4);
+        internal static extern int IGBezierSurfaceInit(IntPtr handle, int dimensionM, int dimensionN, int degreeM, int degreeN);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceSetFlags(IntPtr a0, int a1);
+        internal static extern int IGBezierSurfaceSetFlags(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceSetMStep(IntPtr a0, int a1);
+        internal static extern int IGBezierSurfaceSetMStep(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceSetNStep(IntPtr a0, int a1);
+        internal static extern int IGBezierSurfaceSetNStep(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGBezierSurfaceSetPoint(IntPtr a0, int a1, int a2, ref global::ImageGear.Vector.ImGearVectorPoint3D a3);
+        internal static extern int IGBezierSurfaceSetPoint(IntPtr handle, int indexM, int indexN, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveAddPoint(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGBeziercurveAddPoint(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveGetDegree(IntPtr a0, ref int a1);
+        internal static extern int IGBeziercurveGetDegree(IntPtr handle, ref int degree);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveGetFlags(IntPtr a0, ref int a1);
+        internal static extern int IGBeziercurveGetFlags(IntPtr handle, ref int flags);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveGetPoint(IntPtr a0, int a1, ref global::ImageGear.Vector.ImGearVectorPoint3D a2);
+        internal static extern int IGBeziercurveGetPoint(IntPtr handle, int index, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveGetPointCount(IntPtr a0, ref int a1);
+        internal static extern int IGBeziercurveGetPointCount(IntPtr handle, ref int count);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveGetStep(IntPtr a0, ref int a1);
+        internal static extern int IGBeziercurveGetStep(IntPtr handle, ref int step);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveSetDegree(IntPtr a0, int a1);
+        internal static extern int IGBeziercurveSetDegree(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveSetFlags(IntPtr a0, int a1);
+        internal static extern int IGBeziercurveSetFlags(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveSetPoint(IntPtr a0, int a1, ref global::ImageGear.Vector.ImGearVectorPoint3D a2);
+        internal static extern int IGBeziercurveSetPoint(IntPtr handle, int index, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGBeziercurveSetStep(IntPtr a0, int a1);
+        internal static extern int IGBeziercurveSetStep(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceGetFlags(IntPtr a0, ref int a1);
+        internal static extern int IGEasysurfaceGetFlags(IntPtr handle, ref int flags);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceGetMDim(IntPtr a0, ref int a1);
+        internal static extern int IGEasysurfaceGetMDim(IntPtr handle, ref int dimensionM);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceGetNDim(IntPtr a0, ref int a1);
+        internal static extern int IGEasysurfaceGetNDim(IntPtr handle, ref int dimensionN);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceGetPoint(IntPtr a0, int a1, int a2, ref global::ImageGear.Vector.ImGearVectorPoint3D a3);
+        internal static extern int IGEasysurfaceGetPoint(IntPtr handle, int indexM, int indexN, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceInit(IntPtr a0, int a1, int a2);
+        internal static extern int IGEasysurfaceInit(IntPtr handle, int dimensionM, int dimensionN);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceSetFlags(IntPtr a0, int a1);
+        internal static extern int IGEasysurfaceSetFlags(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGEasysurfaceSetPoint(IntPtr a0, int a1, int a2, ref global::ImageGear.Vector.ImGearVectorPoint3D a3);
+        internal static extern int IGEasysurfaceSetPoint(IntPtr handle, int indexM, int indexN, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGFigureGetEntityCont(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGFigureGetEntityCont(IntPtr handle, ref IntPtr entityCont);
 
         [DllImport(LibName)]
-        internal static extern int IGFigureGetRegionCount(IntPtr a0, ref int a1);
+        internal static extern int IGFigureGetRegionCount(IntPtr handle, ref int count);
 
         [DllImport(LibName)]
-        internal static extern int IGFigureSetRegion(IntPtr a0, int a1);
+        internal static extern int IGFigureSetRegion(IntPtr handle, int region);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetColorAlign(IntPtr a0, ref int a1);
+        internal static extern int IGGeometryGetColorAlign(IntPtr handle, ref int align);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetColors(IntPtr a0, byte[] a1, int a2, int a3);
+        internal static extern int IGGeometryGetColors(IntPtr handle, byte[] colors, int start, int end);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetNormals(IntPtr a0, float[] a1, int a2, int a3);
+        internal static extern int IGGeometryGetNormals(IntPtr handle, float[] normals, int start, int end);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetPointCount(IntPtr a0, ref int a1);
+        internal static extern int IGGeometryGetPointCount(IntPtr handle, ref int count);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetPoints(IntPtr a0, float[] a1, int a2, int a3);
+        internal static extern int IGGeometryGetPoints(IntPtr handle, float[] points, int start, int end);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetType(IntPtr a0, ref global::ImageGear.Vector.ImGearVectGeometryType a1);
+        internal static extern int IGGeometryGetType(IntPtr handle, ref ImGearVectGeometryType type);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetUseColors(IntPtr a0, ref int a1);
+        internal static extern int IGGeometryGetUseColors(IntPtr handle, ref int use);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryGetUseNormals(IntPtr a0, ref int a1);
+        internal static extern int IGGeometryGetUseNormals(IntPtr handle, ref int use);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometryInit(IntPtr a0, global::ImageGear.Vector.ImGearVectGeometryType a1, int a2, int a3, int a4, int a5);
+        internal static extern int IGGeometryInit(IntPtr handle, ImGearVectGeometryType geometryType, int pointCount, int colorAlignment, int a4, int a5);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometrySetColors(IntPtr a0, byte[] a1, int a2, int a3);
+        internal static extern int IGGeometrySetColors(IntPtr handle, byte[] colors, int start, int end);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometrySetNormals(IntPtr a0, float[] a1, int a2, int a3);
+        internal static extern int IGGeometrySetNormals(IntPtr handle, float[] normals, int start, int end);
 
         [DllImport(LibName)]
-        internal static extern int IGGeometrySetPoints(IntPtr a0, float[] a1, int a2, int a3);
+        internal static extern int IGGeometrySetPoints(IntPtr handle, float[] points, int start, int end);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveGetDegree(IntPtr a0, ref int a1);
+        internal static extern int IGNurbscurveGetDegree(IntPtr handle, ref int degree);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveGetFlags(IntPtr a0, ref int a1);
+        internal static extern int IGNurbscurveGetFlags(IntPtr handle, ref int flags);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveGetKnots(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGNurbscurveGetKnots(IntPtr handle, ref IntPtr knots);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveGetStep(IntPtr a0, ref int a1);
+        internal static extern int IGNurbscurveGetStep(IntPtr handle, ref int step);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveGetVertexCont(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGNurbscurveGetVertexCont(IntPtr handle, ref IntPtr vertexCont);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveSetDegree(IntPtr a0, int a1);
+        internal static extern int IGNurbscurveSetDegree(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveSetFlags(IntPtr a0, int a1);
+        internal static extern int IGNurbscurveSetFlags(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbscurveSetStep(IntPtr a0, int a1);
+        internal static extern int IGNurbscurveSetStep(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetFlags(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetFlags(IntPtr handle, ref int flags);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetMDegree(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetMDegree(IntPtr handle, ref int degree);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetMDim(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetMDim(IntPtr handle, ref int dimensionM);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetMKnots(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGNurbssurfaceGetMKnots(IntPtr handle, ref IntPtr mKnots);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetMStep(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetMStep(IntPtr handle, ref int step);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetNDegree(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetNDegree(IntPtr handle, ref int degree);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetNDim(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetNDim(IntPtr handle, ref int dimensionN);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetNKnots(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGNurbssurfaceGetNKnots(IntPtr handle, ref IntPtr nKnots);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetNStep(IntPtr a0, ref int a1);
+        internal static extern int IGNurbssurfaceGetNStep(IntPtr handle, ref int step);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceGetPoint(IntPtr a0, int a1, int a2, ref global::ImageGear.Vector.ImGearVectorPoint3DEx a3);
+        internal static extern int IGNurbssurfaceGetPoint(IntPtr handle, int indexM, int indexN, ref ImGearVectorPoint3DEx point);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceInit(IntPtr a0, int a1, int a2, int a3, int a4);
+        internal static extern int IGNurbssurfaceInit(IntPtr handle, int dimensionM, int dimensionN, int a3, int a4);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceSetFlags(IntPtr a0, int a1);
+        internal static extern int IGNurbssurfaceSetFlags(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceSetMStep(IntPtr a0, int a1);
+        internal static extern int IGNurbssurfaceSetMStep(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceSetNStep(IntPtr a0, int a1);
+        internal static extern int IGNurbssurfaceSetNStep(IntPtr handle, int a1);
 
         [DllImport(LibName)]
-        internal static extern int IGNurbssurfaceSetPoint(IntPtr a0, int a1, int a2, ref global::ImageGear.Vector.ImGearVectorPoint3DEx a3);
+        internal static extern int IGNurbssurfaceSetPoint(IntPtr handle, int indexM, int indexN, ref ImGearVectorPoint3DEx point);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetData(IntPtr a0, global::ImageGear.Vector.ImGearVectorColor[] a1);
+        internal static extern int IGRasterGetData(IntPtr handle, ImGearVectorColor[] data);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetHeight(IntPtr a0, ref int a1);
+        internal static extern int IGRasterGetHeight(IntPtr handle, ref int height);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetLeftBottom(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterGetLeftBottom(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetLeftTop(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterGetLeftTop(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetRightBottom(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterGetRightBottom(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetRightTop(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterGetRightTop(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterGetWidth(IntPtr a0, ref int a1);
+        internal static extern int IGRasterGetWidth(IntPtr handle, ref int width);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterInit(IntPtr a0, int a1, int a2);
+        internal static extern int IGRasterInit(IntPtr handle, int width, int height);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterSetData(IntPtr a0, global::ImageGear.Vector.ImGearVectorColor[] a1);
+        internal static extern int IGRasterSetData(IntPtr handle, ImGearVectorColor[] value);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterSetLeftBottom(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterSetLeftBottom(IntPtr handle, ref ImGearVectorPoint3D value);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterSetLeftTop(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterSetLeftTop(IntPtr handle, ref ImGearVectorPoint3D value);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterSetRightBottom(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterSetRightBottom(IntPtr handle, ref ImGearVectorPoint3D value);
 
         [DllImport(LibName)]
-        internal static extern int IGRasterSetRightTop(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGRasterSetRightTop(IntPtr handle, ref ImGearVectorPoint3D value);
 
         [DllImport(LibName)]
-        internal static extern int IGSolidGetPoint(IntPtr a0, int a1, ref global::ImageGear.Vector.ImGearVectorPoint3D a2);
+        internal static extern int IGSolidGetPoint(IntPtr handle, int index, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGSolidSetPoint(IntPtr a0, int a1, ref global::ImageGear.Vector.ImGearVectorPoint3D a2);
+        internal static extern int IGSolidSetPoint(IntPtr handle, int index, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityCopySettings(IntPtr a0, IntPtr a1);
+        internal static extern int IGTextEntityCopySettings(IntPtr handle, IntPtr a1);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityDeleteTextObject(IntPtr a0, int a1);
+        internal static extern int IGTextEntityDeleteTextObject(IntPtr handle, int index);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityGetAlignPoint(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint2D a1);
+        internal static extern int IGTextEntityGetAlignPoint(IntPtr handle, ref ImGearVectorPoint2D point);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityGetAlignment(IntPtr a0, ref int a1);
+        internal static extern int IGTextEntityGetAlignment(IntPtr handle, ref int alignment);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityGetBaseLine(IntPtr a0, ref float a1);
+        internal static extern int IGTextEntityGetBaseLine(IntPtr handle, ref float baseLine);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityGetRestrictPoint(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint2D a1);
+        internal static extern int IGTextEntityGetRestrictPoint(IntPtr handle, ref ImGearVectorPoint2D point);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityGetTextObject(IntPtr a0, int a1, ref IntPtr a2);
+        internal static extern int IGTextEntityGetTextObject(IntPtr handle, int index, ref IntPtr textObject);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityGetTextObjectCount(IntPtr a0, ref int a1);
+        internal static extern int IGTextEntityGetTextObjectCount(IntPtr handle, ref int count);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntityInsertTextObject(IntPtr a0, int a1, ref IntPtr a2);
+        internal static extern int IGTextEntityInsertTextObject(IntPtr handle, int index, ref IntPtr textObject);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntitySetAlignPoint(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint2D a1);
+        internal static extern int IGTextEntitySetAlignPoint(IntPtr handle, ref ImGearVectorPoint2D value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntitySetAlignment(IntPtr a0, int a1);
+        internal static extern int IGTextEntitySetAlignment(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntitySetBaseLine(IntPtr a0, float a1);
+        internal static extern int IGTextEntitySetBaseLine(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextEntitySetRestrictPoint(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint2D a1);
+        internal static extern int IGTextEntitySetRestrictPoint(IntPtr handle, ref ImGearVectorPoint2D value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectComputeWidth(IntPtr a0, byte[] a1, ref float a2);
+        internal static extern int IGTextObjectComputeWidth(IntPtr handle, byte[] a1, ref float textWidth);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectCopySettings(IntPtr a0, IntPtr a1);
+        internal static extern int IGTextObjectCopySettings(IntPtr handle, IntPtr a1);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetCharBase(IntPtr a0, ref float a1);
+        internal static extern int IGTextObjectGetCharBase(IntPtr handle, ref float charBase);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetCharSpace(IntPtr a0, ref float a1);
+        internal static extern int IGTextObjectGetCharSpace(IntPtr handle, ref float charSpacing);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetCharUp(IntPtr a0, ref float a1);
+        internal static extern int IGTextObjectGetCharUp(IntPtr handle, ref float charUp);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetFlags(IntPtr a0, ref int a1);
+        internal static extern int IGTextObjectGetFlags(IntPtr handle, ref int flags);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetFont(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGTextObjectGetFont(IntPtr handle, ref IntPtr font);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetFontHeight(IntPtr a0, ref float a1);
+        internal static extern int IGTextObjectGetFontHeight(IntPtr handle, ref float fontHeight);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetFontWidth(IntPtr a0, ref float a1);
+        internal static extern int IGTextObjectGetFontWidth(IntPtr handle, ref float fontWidth);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetText(IntPtr a0, byte[] a1, int a2);
+        internal static extern int IGTextObjectGetText(IntPtr handle, byte[] text, int a2);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectGetTextColor(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorColorEx a1);
+        internal static extern int IGTextObjectGetTextColor(IntPtr handle, ref ImGearVectorColorEx color);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetCharBase(IntPtr a0, float a1);
+        internal static extern int IGTextObjectSetCharBase(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetCharSpace(IntPtr a0, float a1);
+        internal static extern int IGTextObjectSetCharSpace(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetCharUp(IntPtr a0, float a1);
+        internal static extern int IGTextObjectSetCharUp(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetFlags(IntPtr a0, int a1);
+        internal static extern int IGTextObjectSetFlags(IntPtr handle, int value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetFont(IntPtr a0, IntPtr a1);
+        internal static extern int IGTextObjectSetFont(IntPtr handle, IntPtr a1);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetFontHeight(IntPtr a0, float a1);
+        internal static extern int IGTextObjectSetFontHeight(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetFontWidth(IntPtr a0, float a1);
+        internal static extern int IGTextObjectSetFontWidth(IntPtr handle, float value);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetText(IntPtr a0, byte[] a1);
+        internal static extern int IGTextObjectSetText(IntPtr handle, byte[] a1);
 
         [DllImport(LibName)]
-        internal static extern int IGTextObjectSetTextColor(IntPtr a0, global::ImageGear.Vector.ImGearVectorColorEx a1);
+        internal static extern int IGTextObjectSetTextColor(IntPtr handle, ImGearVectorColorEx value);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetBoundary(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGViewportGetBoundary(IntPtr handle, ref IntPtr boundary);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetContent(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGViewportGetContent(IntPtr handle, ref IntPtr content);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetRotation(IntPtr a0, ref IntPtr a1);
+        internal static extern int IGViewportGetRotation(IntPtr handle, ref IntPtr rotation);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetVPMax(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportGetVPMax(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetVPMin(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportGetVPMin(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetViewMax(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportGetViewMax(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportGetViewMin(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportGetViewMin(IntPtr handle, ref ImGearVectorPoint3D point);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportSetBoundary(IntPtr a0, IntPtr a1);
+        internal static extern int IGViewportSetBoundary(IntPtr handle, IntPtr a1);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportSetContent(IntPtr a0, IntPtr a1);
+        internal static extern int IGViewportSetContent(IntPtr handle, IntPtr a1);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportSetVPMax(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportSetVPMax(IntPtr handle, ref ImGearVectorPoint3D maxPoint);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportSetVPMin(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportSetVPMin(IntPtr handle, ref ImGearVectorPoint3D minPoint);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportSetViewMax(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
+        internal static extern int IGViewportSetViewMax(IntPtr handle, ref ImGearVectorPoint3D maxPoint);
 
         [DllImport(LibName)]
-        internal static extern int IGViewportSetViewMin(IntPtr a0, ref global::ImageGear.Vector.ImGearVectorPoint3D a1);
-
+        internal static extern int IGViewportSetViewMin(IntPtr handle, ref ImGearVectorPoint3D minPoint);
     }
-
 }

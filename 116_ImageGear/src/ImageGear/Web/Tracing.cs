@@ -185,15 +185,12 @@ namespace ImageGear.Web
 		}
 
 		// The component's calls use these short names (as ZBF): D is GetInstance, K IsTracingEnabled,
-		// J TraceVerbose, I TraceInformation and F logs a message at a SourceLevels level.
+		// J TraceVerbose, I TraceInformation and F TraceError.
 		internal static Tracing D() { return GetInstance(); }
 		internal bool K(SourceLevels zTraceLevel) { return IsTracingEnabled(zTraceLevel); }
 		internal void J(string s) { TraceVerbose(s); }
 		internal void I(string s) { TraceInformation(s); }
-		internal void F(int level, string s)
-		{
-			TraceLog(level == (int)SourceLevels.Error ? TraceEventType.Error : TraceEventType.Verbose, 0, s);
-		}
+		internal void F(int nId, string s) { TraceError(nId, s); }
 
 		#endregion Public Members
 

@@ -4,6 +4,7 @@ using System.Configuration;
 using System.IO;
 using System.Web;
 using A;
+using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace ImageGear.Web.DataProviders
 {

@@ -130,6 +130,13 @@ namespace ImageGear.Web.Services
 			Trace(TraceEventType.Verbose, 0, info);
 		}
 
+		// The data providers' calls use these short names (as ADF): D is CreateInstance, F Error,
+		// I Info and K IsTracingEnabled.
+		internal static TraceEx D() { return CreateInstance(); }
+		internal void F(int id, String info) { Error(id, info); }
+		internal void I(String info) { Info(info); }
+		internal bool K(SourceLevels traceLevel) { return IsTracingEnabled(traceLevel); }
+
 		internal bool IsTracingEnabled(SourceLevels traceLevel)
 		{
 			// Tracing is enabled when the switch level is at least the requested level in enum
