@@ -26,7 +26,7 @@ namespace GalraNo.Services.Erx.Tests
             Assert.Equal("Lisinopril 10 mg tablet", refill.MedicationName);
             Assert.Equal("Main Street Pharmacy", manager.GetDetailedRefillRequest(ErxHost.PersonId, requestId).PharmacyName);
 
-            ErxHost.Hosted<IApiErxRefillManager>("net.tcp://localhost:8860/GalraNo/ApiErxRefillManager", hosted =>
+            ErxHost.Hosted<IApiErxRefillManager>("net.tcp://localhost:8880/GalraNo/ApiErxRefillManager", hosted =>
                 Assert.NotEqual(Guid.Empty, hosted.GetWorkFlowTaskId(requestId)));
         }
 

@@ -1,3 +1,11 @@
+using UU = A.FH;
+using KK = A.KY;
+using LS = A.FX;
+using QCB = A.EZ;
+using EDC = A.DicomCharacterSet;
+using VEC = A.ValueRepresentationInfos;
+using XEC = A.TransferSyntaxInfo;
+using UEC = A.TransferSyntaxInfos;
 using ImageGear.Formats.DICOM;
 using ImageGear.Core;
 
@@ -59,16 +67,16 @@ namespace A
 								{
 									if (this.J.D[1] != 0)
 									{
-										this.F = VEC.D(EAB.E(2, this.J.D, 0));
+										this.F = VEC.Find(EAB.E(2, this.J.D, 0));
 									}
 								}
 								if (DEC.FO)
 								{
-									DEC.TOB(JFC.B(10318));
-									DEC.TOB(this.F.F.ToString());
-									DEC.TOB(JFC.B(10318));
+									DEC.TOB(StringTable.Get(10318));
+									DEC.TOB(this.F.ValueRepresentation.ToString());
+									DEC.TOB(StringTable.Get(10318));
 									DEC.TOB(this.PC.ToString());
-									DEC.TOB(JFC.B(10318));
+									DEC.TOB(StringTable.Get(10318));
 								}
 							}
 							else
@@ -76,7 +84,7 @@ namespace A
 								this.K = MEC.C;
 							}
 						}
-						if (this.F.F == ImGearDICOMValueRepresentations.OtherByteString || this.F.F == ImGearDICOMValueRepresentations.OtherFloatString || this.F.F == ImGearDICOMValueRepresentations.OtherWordString || this.F.F == ImGearDICOMValueRepresentations.SequenceOfItems || this.F.F == ImGearDICOMValueRepresentations.UnlimitedText || this.F.F == ImGearDICOMValueRepresentations.Unknown)
+						if (this.F.ValueRepresentation == ImGearDICOMValueRepresentations.OtherByteString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.OtherFloatString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.OtherWordString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.SequenceOfItems || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.UnlimitedText || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.Unknown)
 						{
 							if (this.A != ImGearDICOMTagsIDs.Item && this.A != ImGearDICOMTagsIDs.ItemDelimitationItem && this.A != ImGearDICOMTagsIDs.SequenceDelimitationItem)
 							{
@@ -96,7 +104,7 @@ namespace A
 					int lengthSize = explicitVR ? 2 : 4;
 					if (explicitVR)
 					{
-						if (this.F.F == ImGearDICOMValueRepresentations.OtherByteString || this.F.F == ImGearDICOMValueRepresentations.OtherFloatString || this.F.F == ImGearDICOMValueRepresentations.OtherWordString || this.F.F == ImGearDICOMValueRepresentations.SequenceOfItems || this.F.F == ImGearDICOMValueRepresentations.UnlimitedText || this.F.F == ImGearDICOMValueRepresentations.Unknown)
+						if (this.F.ValueRepresentation == ImGearDICOMValueRepresentations.OtherByteString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.OtherFloatString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.OtherWordString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.SequenceOfItems || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.UnlimitedText || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.Unknown)
 						{
 							lengthSize = 4;
 						}
@@ -128,7 +136,7 @@ namespace A
 						}
 						if (DEC.FO)
 						{
-							DEC.TOB(JFC.B(10341));
+							DEC.TOB(StringTable.Get(10341));
 							DEC.TOB(System.Convert.ToString((int)this.RC, 10));
 						}
 					}
@@ -163,7 +171,7 @@ namespace A
 					}
 					if (this.PC == ImGearDICOMValueRepresentations.Unknown && this.A != ImGearDICOMTagsIDs.Item && this.A != ImGearDICOMTagsIDs.ItemDelimitationItem && this.A != ImGearDICOMTagsIDs.SequenceDelimitationItem && this.G > BO && this.G != CO && DEC.FO)
 					{
-						DEC.SOB(JFC.B(12797));
+						DEC.SOB(StringTable.Get(12797));
 					}
 					long dataStart;
 					int itemTag;
@@ -317,7 +325,7 @@ namespace A
 								}
 								if (DEC.FO)
 								{
-									DEC.TOB(JFC.B(12846));
+									DEC.TOB(StringTable.Get(12846));
 									DEC.SOB(System.Convert.ToString(this.I));
 								}
 							}
@@ -345,9 +353,9 @@ namespace A
 					if (explicitVR)
 					{
 						bool matches = true;
-						if (this.F.F != ImGearDICOMValueRepresentations.Unknown || this.F.F != ImGearDICOMValueRepresentations.None)
+						if (this.F.ValueRepresentation != ImGearDICOMValueRepresentations.Unknown || this.F.ValueRepresentation != ImGearDICOMValueRepresentations.None)
 						{
-							if (this.F.F != this.E.ValueRepresentation)
+							if (this.F.ValueRepresentation != this.E.ValueRepresentation)
 							{
 								switch (this.A)
 								{
@@ -363,20 +371,20 @@ namespace A
 									case ImGearDICOMTagsIDs.GreenPaletteColorLookupTableData:
 									case ImGearDICOMTagsIDs.BluePaletteColorLookupTableData:
 									case ImGearDICOMTagsIDs.LUTDescriptor:
-										matches = this.F.F != ImGearDICOMValueRepresentations.SignedShort || this.F.F != ImGearDICOMValueRepresentations.UnsignedShort;
+										matches = this.F.ValueRepresentation != ImGearDICOMValueRepresentations.SignedShort || this.F.ValueRepresentation != ImGearDICOMValueRepresentations.UnsignedShort;
 										break;
 									case ImGearDICOMTagsIDs.PixelData:
-										matches = this.F.F != ImGearDICOMValueRepresentations.OtherByteString || this.F.F != ImGearDICOMValueRepresentations.OtherWordString;
+										matches = this.F.ValueRepresentation != ImGearDICOMValueRepresentations.OtherByteString || this.F.ValueRepresentation != ImGearDICOMValueRepresentations.OtherWordString;
 										break;
 									default:
 										matches = false;
 										break;
 								}
-								if (this.F.F == ImGearDICOMValueRepresentations.ShortString && this.E.ValueRepresentation == ImGearDICOMValueRepresentations.LongString || this.F.F == ImGearDICOMValueRepresentations.LongString && this.E.ValueRepresentation == ImGearDICOMValueRepresentations.ShortString)
+								if (this.F.ValueRepresentation == ImGearDICOMValueRepresentations.ShortString && this.E.ValueRepresentation == ImGearDICOMValueRepresentations.LongString || this.F.ValueRepresentation == ImGearDICOMValueRepresentations.LongString && this.E.ValueRepresentation == ImGearDICOMValueRepresentations.ShortString)
 								{
 									matches = true;
 								}
-								if (this.F.F == 0)
+								if (this.F.ValueRepresentation == 0)
 								{
 									if (this.E.ValueRepresentation == ImGearDICOMValueRepresentations.LongString || this.E.ValueRepresentation == ImGearDICOMValueRepresentations.ShortString)
 									{
@@ -387,14 +395,14 @@ namespace A
 								{
 									if (DEC.FO)
 									{
-										DEC.SOB(JFC.B(12865));
+										DEC.SOB(StringTable.Get(12865));
 									}
 								}
 								else
 								{
 									if (DEC.FO)
 									{
-										DEC.SOB(JFC.B(13037));
+										DEC.SOB(StringTable.Get(13037));
 									}
 								}
 							}
@@ -460,7 +468,7 @@ namespace A
 			public UU A;
 
 
-			public IEC.HEC C;
+			public DicomFormat.DicomSaveOptions C;
 
 
 			private RDC context;
@@ -489,9 +497,9 @@ namespace A
 			private ushort currentGroup = 65535;
 
 
-			private EDC characterSet = EDC.I;
+			private EDC characterSet = EDC.Default;
 
-			public CEC(UU output, UU source, TDC info, IEC.HEC options)
+			public CEC(UU output, UU source, TDC info, DicomFormat.DicomSaveOptions options)
 			{
 				this.Init(output, options);
 				this.pixelBuffer = new BEC(source, (int)info.J, (int)info.K);
@@ -505,28 +513,28 @@ namespace A
 				this.context = new RDC();
 			}
 
-			public CEC(UU output, IEC.HEC options)
+			public CEC(UU output, DicomFormat.DicomSaveOptions options)
 			{
 				this.Init(output, options);
 			}
 
-			public CEC(UU output, IEC.HEC options, ImGearRasterPage page, LS lut, TDC info)
+			public CEC(UU output, DicomFormat.DicomSaveOptions options, ImGearRasterPage page, LS lut, TDC info)
 			{
 				this.A = output;
 				this.C = options;
-				this.context = new RDC(options.ZC);
-				this.encoder = UEC.B(options.ZC);
+				this.context = new RDC(options.SaveTransferSyntax);
+				this.encoder = UEC.Find(options.SaveTransferSyntax);
 				this.dataInfo = info;
 				this.lut = lut;
 				this.page = page;
 			}
 
-			private void Init(UU output, IEC.HEC options)
+			private void Init(UU output, DicomFormat.DicomSaveOptions options)
 			{
 				this.currentGroup = 65535;
 				this.A = output;
 				this.C = options;
-				this.context = new RDC(options.ZC);
+				this.context = new RDC(options.SaveTransferSyntax);
 			}
 
 			public void O()
@@ -589,7 +597,7 @@ namespace A
 				}
 				if (this.F.R)
 				{
-					if (this.C.AD || this.F.Q == 2)
+					if (this.C.SaveLossy || this.F.Q == 2)
 					{
 						if (this.NeedsGroupLength(this.F.Q, this.E))
 						{

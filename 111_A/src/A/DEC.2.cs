@@ -1,3 +1,13 @@
+using UU = A.FH;
+using CK = A.CY;
+using KK = A.KY;
+using LS = A.FX;
+using QCB = A.EZ;
+using RL = A.XY;
+using EDC = A.DicomCharacterSet;
+using WEC = A.ValueRepresentationInfo;
+using VEC = A.ValueRepresentationInfos;
+using XEC = A.TransferSyntaxInfo;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +29,7 @@ namespace A
 			private LS layout;				
 			private XEC transfer;
 			private ImGearRasterPage page;
-			private IEC.HEC saveSettings;
+			private DicomFormat.DicomSaveOptions saveSettings;
 			private BEC batchData;
 			public delegate void ODC (bool AppendingInMultipage);
 			public ODC H;
@@ -33,7 +43,7 @@ namespace A
 			private UU Writer							{get {return writer; } }
 			public DEC.TDC K							{get {return imageInfo; } }
 			private LS Layout							{get {return layout; } }
-			private DEC.XEC Transfer								{get {return transfer; } }
+			private XEC Transfer								{get {return transfer; } }
 			private ImGearRasterPage Page							{get {return page; } }
 		
 
@@ -74,7 +84,7 @@ namespace A
                 uint length = 0;
 
 				writer.XB (length);
-				writer.SB (length, QCB.Current);
+				writer.SB (length, QCB.B);
 			}
 
 			private void ExtractChannel (byte[] source, int offset, byte[] target, int channel)
@@ -146,7 +156,7 @@ namespace A
 
 			private void WriteCompressedData ()
 			{
-                ImGearDICOMTransferSyntaxes syntax = Transfer.A;
+                ImGearDICOMTransferSyntaxes syntax = Transfer.TransferSyntax;
 
                 switch (syntax)
 				{
@@ -188,11 +198,11 @@ namespace A
 			{
 				ImGearSaveOptions csoStringSaveOptions = new ImGearSaveOptions ();
 				KK filter = (KK)ImGearFileFormats.Filters.Get (ImGearFormats.ImGearFormatJPEG2K);
-				CK ck = DEC.UOB (saveSettings.ZC);
+				CK ck = DEC.UOB (saveSettings.SaveTransferSyntax);
 
 				// The JPEG 2000 filter writes the page straight into this writer with default save
 				// options.
-				filter.HQ (page, writer, 0, ImGearCompressions.Jpeg2k, ImGearSavingModes.OVERWRITE, csoStringSaveOptions, ck, layout);
+				filter.BP (page, writer, 0, ImGearCompressions.JPEG_2000, ImGearSavingModes.OVERWRITE, csoStringSaveOptions, ck, layout);
 			}
 
 			private void WriteJpeg ()
@@ -200,9 +210,9 @@ namespace A
 				ImGearSaveOptions csoStringSaveOptions = new ImGearSaveOptions ();
 				OBC.AAC acl;
 				
-				if (saveSettings.ZC == ImGearDICOMTransferSyntaxes.JPEG_LOSSY ||
-                    saveSettings.ZC == ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1 ||
-                    saveSettings.ZC == ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4)
+				if (saveSettings.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_LOSSY ||
+                    saveSettings.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1 ||
+                    saveSettings.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4)
                     acl = DEC.KT (OBC.BAC.A);
 				else
                     acl = DEC.KT (OBC.BAC.B);
@@ -254,12 +264,12 @@ namespace A
 
 				// Seek past the 4-byte segment count to rewrite only the offset table, then return
 				// to the end so later writes append.
-				writer.SB (headerPosition + 4, QCB.Begin);
+				writer.SB (headerPosition + 4, QCB.A);
 				
 				for (i = 0; i < EO; ++i)		
 					writer.XB (offsets[i]);
 
-				writer.SB (endPosition, QCB.Begin);
+				writer.SB (endPosition, QCB.A);
 			}
 
 			private void WriteEncapsulatedItem ()
@@ -291,11 +301,11 @@ namespace A
 
 				// The length was first written as 0 and is back-patched here. Seeking to
 				// endPosition afterwards keeps the delimiter after the data.
-				writer.SB (lengthPosition, QCB.Begin);
+				writer.SB (lengthPosition, QCB.A);
 
 				writer.XB (length);
 
-				writer.SB (endPosition, QCB.Begin);
+				writer.SB (endPosition, QCB.A);
 				WriteTag (ImGearDICOMTagsIDs.SequenceDelimitationItem);
 
 				length = 0;
@@ -413,10 +423,10 @@ namespace A
 
 			private void ThrowDataChanged ()
 			{
-				ImGearException.ThrowError (ImGearErrorCodes.ImGearException, JFC.B (10130));
+				ImGearException.ThrowError (ImGearErrorCodes.ImGearException, StringTable.Get (10130));
 			}
 
-            public PDC(UU writer, ImGearRasterPage page, LS layout, XEC transfer, TDC imageInfo, IEC.HEC saveSettings)
+            public PDC(UU writer, ImGearRasterPage page, LS layout, XEC transfer, TDC imageInfo, DicomFormat.DicomSaveOptions saveSettings)
 			{			
 				this.writer	= writer;
 				this.page = page;
@@ -464,9 +474,9 @@ namespace A
 				// exception rather than writing nothing.
 				WriteHandler handler = new WriteHandler (ThrowDataChanged);
 
-                switch (Transfer.D)
+                switch (Transfer.Compression)
 				{
-                    case ImGearCompressions.Uncompressed:
+                    case ImGearCompressions.NONE:
                         int bpc = DEC.TW (Layout.C);
                         switch (bpc) {
                             case 8 :
@@ -488,21 +498,21 @@ namespace A
                             case 24 :
                                 // CD of zero selects interleaved pixels. Any other value writes
                                 // one full plane per channel.
-                                if ((int)saveSettings.CD == 0) {
+                                if ((int)saveSettings.PlanarConfiguration == 0) {
                                     handler = new WriteHandler (WriteInterleavedRows);
                                 }
                                 else
                                     handler = new WriteHandler (WritePlanarRows);
                                 break;
                             default:
-                                ImGearException.ThrowError (ImGearErrorCodes.ImGearExceptionNotImplemented, JFC.B (10247));
+                                ImGearException.ThrowError (ImGearErrorCodes.ImGearExceptionNotImplemented, StringTable.Get (10247));
                                 break;
                         }
  						break;
 
-					case ImGearCompressions.Rle:
-					case ImGearCompressions.Jpeg:
-					case ImGearCompressions.Jpeg2k:
+					case ImGearCompressions.RLE:
+					case ImGearCompressions.JPEG:
+					case ImGearCompressions.JPEG_2000:
 						// The leading empty item is written only for the first frame. Appended
 						// frames add just their own fragment item.
 						if (!appending)
@@ -521,7 +531,7 @@ namespace A
 		internal partial class QDC 
 		{
 			private const byte A = 32;
-            private readonly EDC B = EDC.I;
+            private readonly EDC B = EDC.Default;
 			private UU C;
 			private ushort D;
 			private ushort E;
@@ -553,7 +563,7 @@ namespace A
 				CB (tag, vr, value);
 			}
 
-			public QDC (UU writer, ImGearMetadataLeaf leaf, bool explicitVr, DEC.XEC transfer, BEC batchData, DEC.TDC imageInfo, IEC.HEC saveSettings, int index, EDC encoder)
+			public QDC (UU writer, ImGearMetadataLeaf leaf, bool explicitVr, XEC transfer, BEC batchData, DEC.TDC imageInfo, DicomFormat.DicomSaveOptions saveSettings, int index, EDC encoder)
 			{
                 this.B = encoder;
 
@@ -563,11 +573,11 @@ namespace A
 				N = batchData;
 				UB (writer, leaf.Tag, explicitVr, index);
 
-				P = saveSettings.GD;
+				P = saveSettings.UpdateAllSlices;
 
 				O = new DEC.PDC (this.C, batchData, imageInfo);
 
-				if (leaf.Format == ImGearMetadataFormats.ImGearMetadataFormatDICOM)
+				if (leaf.Format == ImGearMetadataFormats.DICOM)
 				{
 					if (leaf.NativeType is ImGearDICOMValueRepresentations)
 						F = (ImGearDICOMValueRepresentations)leaf.NativeType;
@@ -600,12 +610,12 @@ namespace A
 				}
 			}
 
-			public QDC (UU writer, ImGearMetadataLeaf leaf, bool explicitVr, ImGearRasterPage page, LS layout, XEC transfer, DEC.TDC imageInfo, IEC.HEC saveSettings, int index, EDC encoder)
+			public QDC (UU writer, ImGearMetadataLeaf leaf, bool explicitVr, ImGearRasterPage page, LS layout, XEC transfer, DEC.TDC imageInfo, DicomFormat.DicomSaveOptions saveSettings, int index, EDC encoder)
 			{
 				this.B = encoder;
 				UB (writer, leaf.Tag, explicitVr, index);
 
-				P = saveSettings.GD;
+				P = saveSettings.UpdateAllSlices;
 
 				bool isPixelData = false;
 
@@ -616,7 +626,7 @@ namespace A
 						O = new DEC.PDC (this.C, page, layout, transfer, imageInfo, saveSettings);					
 				}
 				
-				if (leaf.Format == ImGearMetadataFormats.ImGearMetadataFormatDICOM)
+				if (leaf.Format == ImGearMetadataFormats.DICOM)
 				{
 					if (leaf.NativeType is ImGearDICOMValueRepresentations)
 						this.F = (ImGearDICOMValueRepresentations)leaf.NativeType;
@@ -707,15 +717,15 @@ namespace A
 
 			private void V ()
 			{
-				WEC vrInfo = VEC.D (F);
+				WEC vrInfo = VEC.Find (F);
                 if (DEC.FO)
                 {
                     DEC.TOB(" ");
-                    DEC.TOB(vrInfo.A);
+                    DEC.TOB(vrInfo.Code);
                     DEC.TOB(" ");
                 }
 
-				C.XB (EAB.A (vrInfo.A));
+				C.XB (EAB.A (vrInfo.Code));
 			}
 
 			private void W (object value)
@@ -875,11 +885,11 @@ namespace A
 			private string DB (string value, WEC vrInfo)
 			{
 				// Text longer than vrInfo.B is truncated to that length.
-				if (vrInfo.B < value.Length)
-					value = value.Remove (vrInfo.B, value.Length - vrInfo.B);
-				else if (vrInfo.B > value.Length)
+				if (vrInfo.MaxLength < value.Length)
+					value = value.Remove (vrInfo.MaxLength, value.Length - vrInfo.MaxLength);
+				else if (vrInfo.MaxLength > value.Length)
 				{
-					switch (vrInfo.C)
+					switch (vrInfo.LengthSize)
 					{
 						case TEC.B:
 							ImGearWarning.D (ImGearErrorCodes.ImGearWarningOther, "AddElementToDataSet() " + Convert.ToString (RB) +
@@ -893,7 +903,7 @@ namespace A
 							if (D == 0x0028 && E == 0x1050)
 							{
 								//Added a space to 'Window Center' as per Section 2.9 of Document 'PS3.11-2000' 
-								string spaces = new string (' ', vrInfo.B - value.Length);
+								string spaces = new string (' ', vrInfo.MaxLength - value.Length);
 								value += spaces;
 							}
 							break;
@@ -906,10 +916,10 @@ namespace A
 			private byte[] EB (object value, out int length)
 			{
 				bool adjust = false;
-				WEC vrInfo = VEC.D (F);
+				WEC vrInfo = VEC.Find (F);
 				
 				// Truncation and padding apply only when vrInfo.C is TEC.B or zero.
-				if (vrInfo.C == TEC.B || (int)vrInfo.C == 0) 
+				if (vrInfo.LengthSize == TEC.B || (int)vrInfo.LengthSize == 0) 
 					adjust = true;
 				
 				List<string> strings;
@@ -943,7 +953,7 @@ namespace A
 
 				}
 
-				byte[] encoded = B.N (strings, F);
+				byte[] encoded = B.Encode (strings, F);
 
 				length = encoded.Length;
 

@@ -1,3 +1,13 @@
+using UU = A.FH;
+using CK = A.CY;
+using KK = A.KY;
+using HK = A.HY;
+using DK = A.DY;
+using LS = A.FX;
+using RL = A.XY;
+using SS = A.MX;
+using US = A.ACB;
+using UEC = A.TransferSyntaxInfos;
 namespace A
 {
     using System;
@@ -117,7 +127,7 @@ namespace A
                         }
                         // The length is the character count of the joined text that B.N builds,
                         // not a byte count per value.
-                        var text = B.N(strings, F);
+                        var text = B.Encode(strings, F);
                         length = text.Length;
                         result = text;
                         break;
@@ -520,7 +530,7 @@ namespace A
                 {
                     if (DEC.FO)
                     {
-                        DEC.SOB(Convert.ToString(RB, 0x10), JFC.B(10474));
+                        DEC.SOB(Convert.ToString(RB, 0x10), StringTable.Get(10474));
                     }
                     return;
                 }
@@ -605,18 +615,18 @@ namespace A
             public RDC(ImGearDICOMTransferSyntaxes syntax)
             {
                 this.C = syntax;
-                var info = UEC.B(syntax);
+                var info = UEC.Find(syntax);
                 // An unrecognised syntax resets all fields, which also overwrites the C that was
                 // assigned just above with UNKNOWN.
-                if (info.A == ImGearDICOMTransferSyntaxes.UNKNOWN)
+                if (info.TransferSyntax == ImGearDICOMTransferSyntaxes.UNKNOWN)
                 {
                     Reset();
                     return;
                 }
                 // The stream mode is chosen from the syntax's RL value, and any value other than
                 // RL.B or RL.A maps to PEC.A.
-                this.B = info.B == RL.B ? PEC.C : info.B == RL.A ? PEC.B : PEC.A;
-                this.A = info.C ? QEC.A : QEC.B;
+                this.B = info.ByteOrder == RL.B ? PEC.C : info.ByteOrder == RL.A ? PEC.B : PEC.A;
+                this.A = info.IsExplicitVR ? QEC.A : QEC.B;
                 this.D = ImGearDICOMTransferSyntaxes.UNKNOWN;
                 this.E = false;
             }
@@ -628,10 +638,10 @@ namespace A
 
             public bool F(ImGearDICOMTransferSyntaxes syntax)
             {
-                var info = UEC.B(syntax);
+                var info = UEC.Find(syntax);
                 // A syntax is compatible when it shares this stream's RL mode and endian flag,
                 // even when the syntax itself differs.
-                return I == info.B && J == info.C;
+                return I == info.ByteOrder && J == info.IsExplicitVR;
             }
 
             private void Reset()
@@ -645,15 +655,15 @@ namespace A
 
             public void H(string syntaxUid)
             {
-                var info = UEC.B(syntaxUid);
-                if (info.A == ImGearDICOMTransferSyntaxes.UNKNOWN)
+                var info = UEC.Find(syntaxUid);
+                if (info.TransferSyntax == ImGearDICOMTransferSyntaxes.UNKNOWN)
                 {
                     Reset();
                     return;
                 }
-                this.B = info.B == RL.B ? PEC.C : info.B == RL.A ? PEC.B : PEC.A;
-                this.A = info.C ? QEC.A : QEC.B;
-                this.C = info.A;
+                this.B = info.ByteOrder == RL.B ? PEC.C : info.ByteOrder == RL.A ? PEC.B : PEC.A;
+                this.A = info.IsExplicitVR ? QEC.A : QEC.B;
+                this.C = info.TransferSyntax;
                 // Setting the syntax from a UID marks the stream as having a Part 10 meta header,
                 // unlike the constructor that takes an enum.
                 this.D = ImGearDICOMTransferSyntaxes.PART_10;
@@ -663,15 +673,15 @@ namespace A
             {
                 // These properties are always derived again from C, so they follow any later
                 // change to C.
-                get { return UEC.B(this.C).B; }
+                get { return UEC.Find(this.C).ByteOrder; }
             }
             public bool J
             {
-                get { return UEC.B(this.C).C; }
+                get { return UEC.Find(this.C).IsExplicitVR; }
             }
             public ImGearCompressions K
             {
-                get { return UEC.B(this.C).D; }
+                get { return UEC.Find(this.C).Compression; }
             }
         }
         internal class SDC
@@ -809,7 +819,7 @@ namespace A
                 this.O = this.P = 0;
                 this.Q = ((ImGearResolutionUnits)(0));
             }
-            public TDC(LS format, IEC.HEC settings, ImGearRasterPage page)
+            public TDC(LS format, DicomFormat.DicomSaveOptions settings, ImGearRasterPage page)
             {
                 this.R = ImGearDICOMPlanarConfigurations.PIXEL_BY_PIXEL;
                 this.C = page.DIB.Height;
@@ -860,7 +870,7 @@ namespace A
                         this.A = 3;
                         // Only 24-bit colour takes the planar layout from the settings; all other
                         // depths keep pixel-by-pixel.
-                        this.R = settings.CD;
+                        this.R = settings.PlanarConfiguration;
                         break;
                     }
                 case 32:
@@ -881,7 +891,7 @@ namespace A
                     {
                         this.E = this.F = this.G = this.A = 0;
                         ImGearException.ThrowError((ImGearErrorCodes)
-                        9, JFC.B(10576));
+                        9, StringTable.Get(10576));
                         break;
                     }
                 }
@@ -892,8 +902,8 @@ namespace A
                 // check below then picks a default.
                 switch ((int)format.A.Value)
                 {
-                case (int)ImGearColorSpaceIDs.CSID_GRAY:
-                case (int)ImGearColorSpaceIDs.CSID_CIELAB:
+                case (int)ImGearColorSpaceIDs.I:
+                case (int)ImGearColorSpaceIDs.LAB:
                     {
                         this.B = ImGearDICOMPhotoInterpretations.MONOCHROME2;
                         // Grey or Lab pages may carry a palette; StorePalette can switch the
@@ -901,12 +911,12 @@ namespace A
                         StorePalette(page, format);
                         break;
                     }
-                case (int)ImGearColorSpaceIDs.CSID_RGB:
+                case (int)ImGearColorSpaceIDs.RGB:
                     {
                         this.B = ImGearDICOMPhotoInterpretations.RGB;
                         break;
                     }
-                case (int)ImGearColorSpaceIDs.CSID_YUV:
+                case (int)ImGearColorSpaceIDs.YUV:
                     {
                         this.B = ImGearDICOMPhotoInterpretations.YBR_FULL;
                         break;
@@ -931,7 +941,7 @@ namespace A
                         {
                             // For colour images the interpretation depends on the target transfer
                             // syntax, and these JPEG encodings reject plane-by-plane layout.
-                            switch (settings.ZC)
+                            switch (settings.SaveTransferSyntax)
                             {
                             case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                             case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
@@ -940,7 +950,7 @@ namespace A
                                     if (this.R == ImGearDICOMPlanarConfigurations.PLANE_BY_PLANE)
                                     {
                                         ImGearException.ThrowError((ImGearErrorCodes)
-                                        3, JFC.B(10641));
+                                        3, StringTable.Get(10641));
                                     }
                                     // Baseline and extended lossy JPEG store colour as
                                     // YBR_FULL_422.
@@ -968,7 +978,7 @@ namespace A
                                     if (this.R == ImGearDICOMPlanarConfigurations.PLANE_BY_PLANE)
                                     {
                                         ImGearException.ThrowError((ImGearErrorCodes)
-                                        3, JFC.B(10641));
+                                        3, StringTable.Get(10641));
                                     }
                                     this.B = ImGearDICOMPhotoInterpretations.RGB;
                                     break;
@@ -979,7 +989,7 @@ namespace A
                                     if (this.R == ImGearDICOMPlanarConfigurations.PLANE_BY_PLANE)
                                     {
                                         ImGearException.ThrowError((ImGearErrorCodes)
-                                        3, JFC.B(10726));
+                                        3, StringTable.Get(10726));
                                     }
                                     this.B = ImGearDICOMPhotoInterpretations.RGB;
                                     break;
@@ -1001,7 +1011,7 @@ namespace A
                         // by an unsupported depth, throw error 9.
                         this.B = ImGearDICOMPhotoInterpretations.UNKNOWN;
                         ImGearException.ThrowError((ImGearErrorCodes)
-                        9, JFC.B(10576));
+                        9, StringTable.Get(10576));
                         break;
                     }
                 }
@@ -1058,7 +1068,7 @@ namespace A
                 }
                 // Statistics are gathered only for single-channel pages, and only when one of the
                 // two settings flags is set; a result with more than one entry is ignored.
-                if (settings.DD | settings.ED && format.C.Length == 1)
+                if (settings.SaveFragmented | settings.SaveStudyRootDirectory && format.C.Length == 1)
                 {
                     ImGearChannelStatistics[] statistics = ImGearRasterProcessing.CalculateStatistics(page);
                     if (statistics.Length == 1)
@@ -1185,7 +1195,7 @@ namespace A
                 {
                     // do not tag monochrome images as palette PhotoInterpretation
 
-                    if (format.A.Value == ImGearColorSpaceIDs.CSID_GRAY)
+                    if (format.A.Value == ImGearColorSpaceIDs.I)
                         return;
                     int count = palette.Length;
                     this.B = ImGearDICOMPhotoInterpretations.PALETTE_COLOR;
@@ -1231,9 +1241,9 @@ namespace A
 
             public HK BK = null;
 
-            public HSB.ESB CK = null;
+            public HK CK = null;
 
-            public IEC.HEC DK = null;
+            public DicomFormat.DicomSaveOptions DK = null;
 
             public VDC(UU stream)
             {
@@ -1259,11 +1269,11 @@ namespace A
                 // The shift is the bit offset within the byte, position modulo 8; position 11
                 // reads bit 3 of byte 1.
                 int shift = position - (position / 8) * 8;
-                byte mask = TN;
+                byte mask = TNA;
                 for (int step = 0; step < shift; step++)
                 {
-                    // The mask starts at TN and moves right once for each bit of offset, so bit 0
-                    // of the offset lines up with TN.
+                    // The mask starts at TNA and moves right once for each bit of offset, so bit 0
+                    // of the offset lines up with TNA.
                     mask = (byte)(mask >> 1);
                 }
                 return (byte)(current & mask);

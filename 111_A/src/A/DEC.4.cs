@@ -1,3 +1,10 @@
+using UU = A.FH;
+using KN = A.SK;
+using CK = A.CY;
+using KK = A.KY;
+using HK = A.HY;
+using QCB = A.EZ;
+using RL = A.XY;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,12 +19,12 @@ namespace A
     {
         public partial class VDC : HK
         {
-            private void CR(ImGearRasterPage page, IEC.HEC context)
+            private void CR(ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 UU _source = this.ZE;
                 TDC header = this.CS;
                 int bytesPerRow = (header.D + 7) / 8;
-                _source.SB((long)header.J + (header.C * bytesPerRow) * header.S, QCB.Begin);
+                _source.SB((long)header.J + (header.C * bytesPerRow) * header.S, QCB.A);
                 byte[] buffer = new byte[bytesPerRow];
                 try
                 {
@@ -38,21 +45,21 @@ namespace A
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        DEC.SOB(ex.Message, JFC.B(10902));
+                        DEC.SOB(ex.Message, StringTable.Get(10902));
                     }
                 }
                 finally
                 {
-                    _source.SB(0L, QCB.Begin);
+                    _source.SB(0L, QCB.A);
                 }
             }
-            private void DR (ImGearRasterPage page, IEC.HEC context)
+            private void DR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 UU _source = this.ZE;
-                _source.SB((long)this.CS.J + this.CS.C * this.CS.D * this.CS.S, QCB.Begin);
+                _source.SB((long)this.CS.J + this.CS.C * this.CS.D * this.CS.S, QCB.A);
                 try
                 {
                     for (int i = 0; i < this.CS.C; ++i)
@@ -64,17 +71,17 @@ namespace A
                 catch (EndOfStreamException ex)
                 {
                     ImGearErrorCodes code = (ImGearErrorCodes)WJ;
-                    string content = JFC.B(10815);
+                    string content = StringTable.Get(10815);
                     ImGearWarning.D(code, content);
                     if (DEC.FO)
                     {
-                        string messageMethod = JFC.B(10902);
+                        string messageMethod = StringTable.Get(10902);
                         DEC.SOB(ex.Message, messageMethod);
                     }
                 }
                 finally
                 {
-                    long pos1 = this.ZE.SB(0L, QCB.Begin);
+                    long pos1 = this.ZE.SB(0L, QCB.A);
                 }
             }
             private int ER(int group, int element)
@@ -193,15 +200,15 @@ namespace A
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        DEC.SOB(ex.Message, JFC.B(10902));
+                        DEC.SOB(ex.Message, StringTable.Get(10902));
                     }
                 }
                 finally
                 {
-                    ZE.SB(0L, QCB.Begin);
+                    ZE.SB(0L, QCB.A);
                 }
                 int k;
                 k = 0;
@@ -229,9 +236,9 @@ namespace A
                     }
                 }
             }
-            private void JR (ImGearRasterPage page, IEC.HEC context)
+            private void JR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
-long pos = this.ZE.SB((long)this.CS.J + 2 * this.CS.C * this.CS.D * this.CS.S, QCB.Begin);
+long pos = this.ZE.SB((long)this.CS.J + 2 * this.CS.C * this.CS.D * this.CS.S, QCB.A);
 ZE.FC = XJ.I;
 ImGearMetadataHead pageMeta = page.Metadata;
 ImGearMetadataNode tree = pageMeta.Child;
@@ -296,23 +303,23 @@ try
 catch (EndOfStreamException ex)
 {
     ImGearErrorCodes err = (ImGearErrorCodes)WJ;
-    string msg = JFC.B(10815);
+    string msg = StringTable.Get(10815);
     ImGearWarning.D(err, msg);
     if (DEC.FO)
     {
-        string messageSource = JFC.B(10902);
+        string messageSource = StringTable.Get(10902);
         DEC.SOB(ex.Message, messageSource);
     }
 }
 finally
 {
-    this.ZE.SB(0L, QCB.Begin);
+    this.ZE.SB(0L, QCB.A);
 }
 
             }
-            private void KR (ImGearRasterPage page, IEC.HEC context)
+            private void KR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
-                ZE.SB((long)CS.J + 4*CS.C*CS.D*CS.S, QCB.Begin);
+                ZE.SB((long)CS.J + 4*CS.C*CS.D*CS.S, QCB.A);
                 ZE.FC = XJ.I;
                 try
                 {
@@ -328,17 +335,17 @@ finally
                 catch (EndOfStreamException ex)
                 {
                     ImGearErrorCodes err = (ImGearErrorCodes)WJ;
-                    string msg = JFC.B(10815);
+                    string msg = StringTable.Get(10815);
                     ImGearWarning.D(err, msg);
                     if (DEC.FO)
                     {
-                        string messageSource = JFC.B(10902);
+                        string messageSource = StringTable.Get(10902);
                         DEC.SOB(ex.Message, messageSource);
                     }
                 }
                 finally
                 {
-                    ZE.SB(0L, QCB.Begin);
+                    ZE.SB(0L, QCB.A);
                 }
             }
             private bool LR (bool oppositeEndian, ImGearMetadataTree root)
@@ -362,12 +369,12 @@ finally
                 }
                 return invert;
             }
-            private void MR (ImGearRasterPage page, IEC.HEC context)
+            private void MR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 int rowSize = CS.D * 2;
                 int frameStride = CS.C * rowSize;
-                ZE.SB((long)CS.J + frameStride * CS.S, QCB.Begin);
-                bool invert = LR(XJ.I == RL.BigEndian, (ImGearMetadataTree)page.Metadata.Child);
+                ZE.SB((long)CS.J + frameStride * CS.S, QCB.A);
+                bool invert = LR(XJ.I == RL.B, (ImGearMetadataTree)page.Metadata.Child);
                 int roundedRowSize = 0;
                 if (invert)
                 {
@@ -424,23 +431,23 @@ finally
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        DEC.SOB(ex.Message, JFC.B(10902));
+                        DEC.SOB(ex.Message, StringTable.Get(10902));
                     }
                 }
                 finally
                 {
-                    ZE.SB(0L, QCB.Begin);
+                    ZE.SB(0L, QCB.A);
                 }
             }
-            private void NR (ImGearRasterPage page, IEC.HEC context)
+            private void NR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 int rowSize = CS.D * 3;
                 int frameStride = CS.C * rowSize;
-                long pos = ZE.SB((long)CS.J + frameStride * CS.S, QCB.Begin);
-                bool invert = LR(XJ.I == RL.BigEndian, (ImGearMetadataTree)(page.Metadata.Child));
+                long pos = ZE.SB((long)CS.J + frameStride * CS.S, QCB.A);
+                bool invert = LR(XJ.I == RL.B, (ImGearMetadataTree)(page.Metadata.Child));
                 int roundedRowSize = 0;
                 if (invert)
                 {
@@ -479,15 +486,15 @@ finally
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        DEC.SOB(ex.Message, JFC.B(10902));
+                        DEC.SOB(ex.Message, StringTable.Get(10902));
                     }
                 }
                 finally
                 {
-                    ZE.SB(0L, QCB.Begin);
+                    ZE.SB(0L, QCB.A);
                 }
             }
             private void OR (byte[] source, int channel, byte[] target, int offset, int count, int step)
@@ -499,11 +506,11 @@ finally
                     pos += step;
                 }
             }
-            private void PR (ImGearRasterPage page, IEC.HEC context)
+            private void PR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 int rowSize = CS.D;
                 byte[] buffer = new byte[rowSize];
-                long pos = ZE.SB((long)CS.J + ((3 * CS.C) * CS.D) * CS.S, QCB.Begin);
+                long pos = ZE.SB((long)CS.J + ((3 * CS.C) * CS.D) * CS.S, QCB.A);
                 try
                 {
                     for (int i = 0; i < 3; i += 1)
@@ -522,16 +529,16 @@ finally
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        string messageSource = JFC.B(10902);
+                        string messageSource = StringTable.Get(10902);
                         DEC.SOB(ex.Message, messageSource);
                     }
                 }
                 finally
                 {
-                    long pos1 = ZE.SB(0L, QCB.Begin);
+                    long pos1 = ZE.SB(0L, QCB.A);
                 }
             }
             private bool QR (UU stream)
@@ -543,18 +550,18 @@ finally
                 {
                     bVal1 = stream.UB();
                     bVal2 = stream.UB();
-                    long pos1 = stream.SB(pos, QCB.Begin);
+                    long pos1 = stream.SB(pos, QCB.A);
                 }
                 else
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)10, JFC.B(10973));
+                    ImGearException.ThrowError((ImGearErrorCodes)10, StringTable.Get(10973));
                 }
 
                 return ((bVal1 == 0xFF) && (bVal2 == 0xD8));
             }
-            private void RR (ImGearRasterPage page, IEC.HEC context)
+            private void RR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
-                long pos1 = ZE.SB((long)CS.J, QCB.Begin);
+                long pos1 = ZE.SB((long)CS.J, QCB.A);
                 UU source = TR();
                 SR(source);
                 if (this.CK != null)
@@ -585,11 +592,11 @@ finally
 
                 if (found)
                 {
-                    stream.SB(-2L, QCB.Current);
+                    stream.SB(-2L, QCB.B);
                 }
                 else
                 {
-                    stream.SB(-32L, QCB.Current);
+                    stream.SB(-32L, QCB.B);
                 }
             }
             public UU TR ()
@@ -602,14 +609,14 @@ finally
                 int tag = VOB(ZE);
                 if (tag != unchecked((int)0xFFFEE000))
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)10, JFC.B(10973));
+                    ImGearException.ThrowError((ImGearErrorCodes)10, StringTable.Get(10973));
                 }
 
                 if (CS.S == 0)
                 {
                     long offset = ZE.PB;
                     List<KeyValuePair<long, int>> offsetLengths = new List<KeyValuePair<long, int>>(2);
-                    long pos = ZE.SB(-4L, QCB.Current);
+                    long pos = ZE.SB(-4L, QCB.B);
                     try
                     {
                         bool reading = true;
@@ -624,7 +631,7 @@ finally
                                     {
                                         byte[] buffer = new byte[4];
                                         TL.O(length, buffer, 0, ZE.FC);
-                                        if (ZE.FC == RL.LittleEndian)
+                                        if (ZE.FC == RL.A)
                                         {
                                             length = TL.I(buffer, 0);
                                         }
@@ -634,7 +641,7 @@ finally
                                         }
                                     }
                                     offsetLengths.Add(new KeyValuePair<long, int>(ZE.PB, length));
-                                    ZE.SB((long)length, QCB.Current);
+                                    ZE.SB((long)length, QCB.B);
                                     break;
                                 case ImGearDICOMTagsIDs.SequenceDelimitationItem:
                                     reading = false;
@@ -650,7 +657,7 @@ finally
                     {
                         offsetLengths.Clear();
                     }
-                    ZE.SB(offset + 4, QCB.Begin);
+                    ZE.SB(offset + 4, QCB.A);
                     if (offsetLengths.Count > 1)
                     {
                         return new JEC(offsetLengths, ZE);
@@ -663,18 +670,18 @@ finally
 
                 return ZE;
             }
-            private void UR (ImGearRasterPage page, IEC.HEC context)
+            private void UR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
-                ZE.SB((long)CS.J, QCB.Begin);
+                ZE.SB((long)CS.J, QCB.A);
                 UU source = TR();
                 KK JP2F = (KK)ImGearFileFormats.Filters.Get((ImGearFormats)45);
                 if (JP2F != null && BK != null)
                 {
-                    JP2F.WP(page, source, BK);
+                    JP2F.QO(page, source, BK);
                 }
                 else
                 {
-                    ImGearException.ThrowError((ImGearErrorCodes)19, JFC.B(11058));
+                    ImGearException.ThrowError((ImGearErrorCodes)19, StringTable.Get(11058));
                 }
 
                 if ((page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.I) && (page.DIB.ChannelDepths[0] > AK.F))
@@ -695,9 +702,9 @@ finally
                 for (int i = 0; i < plane.Length; ++i)
                     raster[i * 3 + offset + channel] = plane[i];
             }
-            private void WR (ImGearRasterPage page, UU stream, int channel, IEC.HEC context)
+            private void WR (ImGearRasterPage page, UU stream, int channel, DicomFormat.DicomSaveOptions context)
             {
-                MAB source = new EEC(context.FD, stream, CS.C, CS.Z);
+                MAB source = new EEC(context.CalculateCharacterSet, stream, CS.C, CS.Z);
                 try
                 {
                     byte[] buffer = new byte[CS.Z / 3];
@@ -711,21 +718,21 @@ finally
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        string messageSource = JFC.B(10902);
+                        string messageSource = StringTable.Get(10902);
                         DEC.SOB(ex.Message, messageSource);
                     }
                 }
                 finally
                 {
-                    stream.SB(0L, QCB.Begin);
+                    stream.SB(0L, QCB.A);
                 }
             }
-            private void XR (ImGearRasterPage page, UU stream, int byteIndex, IEC.HEC context)
+            private void XR (ImGearRasterPage page, UU stream, int byteIndex, DicomFormat.DicomSaveOptions context)
             {
-                MAB source = new EEC(context.FD, stream, CS.C, CS.Z);
+                MAB source = new EEC(context.CalculateCharacterSet, stream, CS.C, CS.Z);
                 try
                 {
                     byte[] buffer = new byte[CS.D];
@@ -741,16 +748,16 @@ finally
                 }
                 catch (EndOfStreamException ex)
                 {
-                    ImGearWarning.D((ImGearErrorCodes)WJ, JFC.B(10815));
+                    ImGearWarning.D((ImGearErrorCodes)WJ, StringTable.Get(10815));
                     if (DEC.FO)
                     {
-                        string messageSource = JFC.B(10902);
+                        string messageSource = StringTable.Get(10902);
                         DEC.SOB(ex.Message, messageSource);
                     }
                 }
                 finally
                 {
-                    long pos1 = stream.SB(0L, QCB.Begin);
+                    long pos1 = stream.SB(0L, QCB.A);
                 }
             }
         }

@@ -1,3 +1,4 @@
+using UU = A.FH;
 using ImageGear.Core;
 using ImageGear.Formats.DICOM;
 

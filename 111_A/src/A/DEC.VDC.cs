@@ -1,3 +1,8 @@
+using UU = A.FH;
+using KK = A.KY;
+using HK = A.HY;
+using DK = A.DY;
+using QCB = A.EZ;
 using System;
 using System.Globalization;
 using ImageGear.Core;
@@ -12,7 +17,7 @@ namespace A
 		{
 			#region Internal
 
-			public delegate void UDC(ImageGear.Core.ImGearRasterPage page, IEC.HEC opts);
+			public delegate void UDC(ImageGear.Core.ImGearRasterPage page, DicomFormat.DicomSaveOptions opts);
 
 			public DEC.TDC CS
 			{
@@ -131,10 +136,10 @@ namespace A
 				#endregion
 			}
 
-			private void ZR(ImageGear.Core.ImGearRasterPage page, UU stream, IEC.HEC options)
+			private void ZR(ImageGear.Core.ImGearRasterPage page, UU stream, DicomFormat.DicomSaveOptions options)
 			{
 				EEC decoder = new EEC(
-					options.FD,
+					options.CalculateCharacterSet,
 					stream,
 					this.CS.C,
 					this.CS.Z
@@ -145,7 +150,7 @@ namespace A
 					if (decoder.MB)
 					{
 						ImageGear.Core.ImGearWarning.AddWarning.Invoke(new ImageGear.Core.ImGearWarning(
-							(ImageGear.Core.ImGearErrorCodes)DEC.EO, JFC.B(11171)));
+							(ImageGear.Core.ImGearErrorCodes)DEC.EO, StringTable.Get(11171)));
 						ImageGear.Core.ImGearArrayRef rb = page.DIB.GetRaster(0);
 						byte[] rb2 = (byte[])rb.Content;
 						decoder.NB(stream, rb2, rb.Offset, rb2.Length);
@@ -164,16 +169,16 @@ namespace A
 				catch (System.IO.EndOfStreamException ex)
 				{
 					ImageGear.Core.ImGearWarning.D(
-						(ImageGear.Core.ImGearErrorCodes)WJ, JFC.B(10815));
+						(ImageGear.Core.ImGearErrorCodes)WJ, StringTable.Get(10815));
 					if (DEC.FO)
 					{
-						DEC.SOB(ex.Message, JFC.B(10902));
+						DEC.SOB(ex.Message, StringTable.Get(10902));
 					}
 				}
 				finally
 				{
 					//seek back to start
-					long z = stream.SB(0, QCB.Begin);
+					long z = stream.SB(0, QCB.A);
 				}
 			}
 
@@ -196,7 +201,7 @@ namespace A
 				{
 					ImageGear.Core.ImGearException.ThrowError(
 						(ImageGear.Core.ImGearErrorCodes)10,
-						JFC.B(10973));
+						StringTable.Get(10973));
 					return;
 				}
 				uint tableLength = (uint)ZE.JC();
@@ -210,11 +215,11 @@ namespace A
 						{
 							ImageGear.Core.ImGearException.ThrowError(
 								(ImageGear.Core.ImGearErrorCodes)10,
-								JFC.B(11319));
+								StringTable.Get(11319));
 							return;
 						}
 						uint itemLength = (uint)ZE.JC();
-						ZE.SB(itemLength, QCB.Current);
+						ZE.SB(itemLength, QCB.B);
 					}
 				}
 				else
@@ -233,20 +238,20 @@ namespace A
 					{
 						ImageGear.Core.ImGearException.ThrowError(
 								(ImageGear.Core.ImGearErrorCodes)10,
-								JFC.B(11319));
+								StringTable.Get(11319));
 						return;
 					}
 
-					long lastEl = ZE.SB(target, QCB.Begin);
+					long lastEl = ZE.SB(target, QCB.A);
 
 					uint SEQLength = (uint)ZE.JC();
 
-					ZE.SB(tableStart + tableLength + SEQLength, QCB.Begin);
+					ZE.SB(tableStart + tableLength + SEQLength, QCB.A);
 					return;
 				}
 			}
 
-			private void BS(ImageGear.Core.ImGearRasterPage page, IEC.HEC options)
+			private void BS(ImageGear.Core.ImGearRasterPage page, DicomFormat.DicomSaveOptions options)
 			{
 				UU stream = ZE;
 				uint[] segmentOffsets = new uint[WJ];
@@ -260,7 +265,7 @@ namespace A
 					{
 						ImageGear.Core.ImGearException.ThrowError(
 							(ImageGear.Core.ImGearErrorCodes)10,
-							JFC.B(10973));
+							StringTable.Get(10973));
 					}
 					stream.JC();
 					headerStart = stream.PB;
@@ -273,12 +278,12 @@ namespace A
 				catch (System.IO.EndOfStreamException ex)
 				{
 					ImageGear.Core.ImGearWarning.D(
-						(ImageGear.Core.ImGearErrorCodes)WJ, JFC.B(10815));
+						(ImageGear.Core.ImGearErrorCodes)WJ, StringTable.Get(10815));
 					if (DEC.FO)
 					{
-						DEC.SOB(ex.Message, JFC.B(10902));
+						DEC.SOB(ex.Message, StringTable.Get(10902));
 					}
-					stream.SB(0, QCB.Begin);
+					stream.SB(0, QCB.A);
 					return;
 				}
 
@@ -289,7 +294,7 @@ namespace A
 
 				for (int s = 0; s < segmentCount; s++)
 				{
-					stream.SB(headerStart + segmentOffsets[s], QCB.Begin);
+					stream.SB(headerStart + segmentOffsets[s], QCB.A);
 					if (page.DIB.ChannelCount == 1)
 					{
 						if (page.DIB.ChannelDepths[0] < 9)
@@ -416,7 +421,7 @@ namespace A
 									case ImGearDICOMPhotoInterpretations.YBR_PARTIAL_422:
 										string message = string.Format(
 											CultureInfo.InvariantCulture,
-											JFC.B(11424),
+											StringTable.Get(11424),
 											CS.B.ToString());
 										ImageGear.Core.ImGearException.ThrowError(
 											(ImageGear.Core.ImGearErrorCodes)DEC.EO,
@@ -655,7 +660,7 @@ namespace A
 											{
 												ImageGear.Core.ImGearWarning.D(
 													(ImageGear.Core.ImGearErrorCodes)3,
-													JFC.B(11586));
+													StringTable.Get(11586));
 											}
 											AK.O = AK.P = 0;
 										}
@@ -689,7 +694,7 @@ namespace A
 											{
 												ImageGear.Core.ImGearWarning.D(
 													(ImageGear.Core.ImGearErrorCodes)3,
-													JFC.B(11695));
+													StringTable.Get(11695));
 											}
 											AK.O = AK.P = 0;
 										}
@@ -749,7 +754,7 @@ namespace A
 						(this.AK.E == 8)
 						)
 					{
-						this.CM = new ImageGear.Core.ImGearRGBQuad[256];
+						this.YL = new ImageGear.Core.ImGearRGBQuad[256];
 						switch (this.CS.T.C)
 						{
 							case 0x08:
@@ -757,26 +762,26 @@ namespace A
 							case 0x1008:
 								for (int i = 0; i < 256; i++)
 								{
-									this.CM[i].Red = (this.CS.T.D.Length > i) ?
+									this.YL[i].Red = (this.CS.T.D.Length > i) ?
 										(byte)(this.CS.T.D[i]) : (byte)(0);
-									this.CM[i].Green = (this.CS.U.D.Length > i) ?
+									this.YL[i].Green = (this.CS.U.D.Length > i) ?
 										(byte)(this.CS.U.D[i]) : (byte)(0);
-									this.CM[i].Blue = (this.CS.V.D.Length > i) ?
+									this.YL[i].Blue = (this.CS.V.D.Length > i) ?
 										(byte)(this.CS.V.D[i]) : (byte)(0);
-									this.CM[i].Reserved = (byte)(0);
+									this.YL[i].Reserved = (byte)(0);
 								}
 								break;
 
 							case 0x10:
 								for (int i = 0; i < 256; i++)
 								{
-									this.CM[i].Red = (this.CS.T.D.Length > i) ?
+									this.YL[i].Red = (this.CS.T.D.Length > i) ?
 										(byte)((this.CS.T.D[i]) >> 8) : (byte)(0);
-									this.CM[i].Green = (this.CS.U.D.Length > i) ?
+									this.YL[i].Green = (this.CS.U.D.Length > i) ?
 										(byte)((this.CS.U.D[i]) >> 8) : (byte)(0);
-									this.CM[i].Blue = (this.CS.V.D.Length > i) ?
+									this.YL[i].Blue = (this.CS.V.D.Length > i) ?
 										(byte)((this.CS.V.D[i]) >> 8) : (byte)(0);
-									this.CM[i].Reserved = (byte)(0);
+									this.YL[i].Reserved = (byte)(0);
 								}
 								break;
 
@@ -784,7 +789,7 @@ namespace A
 							default:
 								ImageGear.Core.ImGearException.ThrowError(
 									(ImageGear.Core.ImGearErrorCodes)10,
-									JFC.B(11812));
+									StringTable.Get(11812));
 								break;
 
 						}
@@ -808,7 +813,7 @@ namespace A
 			public void FM()
 			{
 				this.PP();
-				if (DK.GD == false)
+				if (DK.UpdateAllSlices == false)
 				{
 					//fill panel
 					this.HS();
@@ -837,12 +842,12 @@ namespace A
 					{
 						ImageGear.Core.ImGearWarning.D(
 							(ImageGear.Core.ImGearErrorCodes)WJ,
-							JFC.B(11905));
+							StringTable.Get(11905));
 					}
 				}
 			}
 
-			public override ImGearCompressions ZL
+			public override ImGearCompressions VL
 			{
 				get
 				{

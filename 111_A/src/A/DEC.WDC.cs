@@ -1,3 +1,6 @@
+using UU = A.FH;
+using JK = A.JY;
+using DK = A.DY;
 using ImageGear.Core;
 using ImageGear.Formats;
 
@@ -19,7 +22,7 @@ namespace A
 						(ImGearMetadataFormats)48, 48
 						);
 			}
-			public void X(IEC.HEC options)
+			public void X(DicomFormat.DicomSaveOptions options)
 			{
 				int[] B_new = new int[1];
 				DEC.VDC Z = new VDC(stream);

@@ -1,3 +1,15 @@
+using UU = A.FH;
+using CK = A.CY;
+using KK = A.KY;
+using HK = A.HY;
+using JK = A.JY;
+using DK = A.DY;
+using LS = A.FX;
+using QCB = A.EZ;
+using RL = A.XY;
+using SS = A.MX;
+using US = A.ACB;
+using XEC = A.TransferSyntaxInfo;
 using System;
 using System.Collections;
 using System.Globalization;
@@ -29,7 +41,7 @@ namespace A
       #endregion
 
       #region Protected / Internal fields
-      protected const int TN = 128;
+      protected const int TNA = 128;
       protected const int UN = 4;
       protected const string XN = "DICM";
       protected const int YN = 7;
@@ -86,10 +98,10 @@ namespace A
 
       private static bool WOB(XEC options)
       {
-         switch (options.D)
+         switch (options.Compression)
          {
-            case ImGearCompressions.DCT:
-            case ImGearCompressions.JPEG2000:
+            case ImGearCompressions.JPEG:
+            case ImGearCompressions.JPEG_2000:
             case ImGearCompressions.RLE:
                return true;
          }
@@ -108,14 +120,14 @@ namespace A
       //===========================================
       //  Save Handlers
       //===========================================
-      public override LS JQ(
+      public override LS DP(
           ImGearRasterPage A, CK B, ImGearCompressions C,
           ImGearSaveOptions D, bool E)
       {
          //---------------------------------
          // Save Handlers
          //---------------------------------
-         IEC.HEC dicomOptions = (IEC.HEC)B;
+         DicomFormat.DicomSaveOptions dicomOptions = (DicomFormat.DicomSaveOptions)B;
 
          //Create a new ColorSpace array.
          ArrayList colorSpaces = new ArrayList();
@@ -132,11 +144,11 @@ namespace A
             // i.e. if we want to compress it, check that it's either a private
             // or lossless syntax.
             //
-            if (!dicomOptions.GD)
+            if (!dicomOptions.UpdateAllSlices)
             {
                // Each syntax listed before the break is accepted as it is; any other syntax throws
                // INVALID_DICOM, naming the syntax.
-               switch (dicomOptions.ZC)
+               switch (dicomOptions.SaveTransferSyntax)
                {
                   case ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE:
                   case ImGearDICOMTransferSyntaxes.EXPLICIT_VR_LE:
@@ -182,8 +194,8 @@ namespace A
                   default:
                      ImGearException.ThrowError(ImGearErrorCodes.INVALID_DICOM,
                          String.Format(CultureInfo.InvariantCulture,
-                         JFC.B(0x2398),
-                         (dicomOptions.ZC).ToString(System.Globalization.
+                         StringTable.Get(0x2398),
+                         (dicomOptions.SaveTransferSyntax).ToString(System.Globalization.
                          CultureInfo.InvariantCulture)));
                      break;
                }
@@ -200,16 +212,16 @@ namespace A
             switch (C)
             {
                case ImGearCompressions.LITERAL:
-                  dicomOptions.ZC = ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE;
+                  dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE;
                   break;
-               case ImGearCompressions.DCT:
-                  dicomOptions.ZC = ImGearDICOMTransferSyntaxes.JPEG_LOSSY;
+               case ImGearCompressions.JPEG:
+                  dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.JPEG_LOSSY;
                   break;
-               case ImGearCompressions.JPEG2000:
-                  dicomOptions.ZC = ImGearDICOMTransferSyntaxes.JPEG_2K;
+               case ImGearCompressions.JPEG_2000:
+                  dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.JPEG_2K;
                   break;
                case ImGearCompressions.RLE:
-                  dicomOptions.ZC = ImGearDICOMTransferSyntaxes.RLE;
+                  dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.RLE;
 #pragma warning disable 162
                   break;
                default:
@@ -225,25 +237,25 @@ namespace A
          //Loop thru the DIB bands and setup thecolorspace array.
          bool defaultSignedness = true;
          ImGearColorSpace color = A.DIB.ColorSpace;
-         bool isGrayscale = color.Value == ImGearColorSpaceIDs.GRAYSCALE;
-         switch (dicomOptions.ZC)
+         bool isGrayscale = color.Value == ImGearColorSpaceIDs.I;
+         switch (dicomOptions.SaveTransferSyntax)
          {
             case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.RGB, 8, 0, null));
                colorSpaces.Add(
-                   new SS(ImGearColorSpaceIDs.GRAYSCALE, 8, 0, null));
+                   new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                break;
             case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
             case ImGearDICOMTransferSyntaxes.JPEG_LOSSY:
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.RGB, 8, 0, null));
                colorSpaces.Add(
-                   new SS(ImGearColorSpaceIDs.GRAYSCALE, 8, 0, null));
+                   new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                // Lossy JPEG grayscale is offered only up to AO bits, 12, while the lossless
                // syntaxes below go up to 16.
                for (int depth = 9; depth <= AO; depth++)
                {
                   colorSpaces.Add(
-                     new SS(ImGearColorSpaceIDs.GRAYSCALE, depth, 0, null));
+                     new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
                // A signed source page clears the default signedness, and the metadata check below
                // is skipped.
@@ -279,13 +291,13 @@ namespace A
             case ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS:
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.RGB, 8, 0, null));
                colorSpaces.Add(
-                   new SS(ImGearColorSpaceIDs.GRAYSCALE, 8, 0, null));
+                   new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                colorSpaces.Add(
                    new SS(ImGearColorSpaceIDs.PALETTE_COLOR, 8, 0, null));
                for (int depth = 9; depth <= 16; depth++)
                {
                   colorSpaces.Add(
-                      new SS(ImGearColorSpaceIDs.GRAYSCALE, depth, 0, null));
+                      new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
                break;
             case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
@@ -294,11 +306,11 @@ namespace A
                // encoder options; otherwise the list stays empty.
                if (XOB())
                {
-                  CK encoderOptions = UOB(dicomOptions.ZC);
+                  CK encoderOptions = UOB(dicomOptions.SaveTransferSyntax);
 
                   if (encoderOptions != null)
                   {
-                     colorSpaces.Add(new SS(ImGearColorSpaceIDs.GRAYSCALE,
+                     colorSpaces.Add(new SS(ImGearColorSpaceIDs.I,
                        8, 0, null));
                      colorSpaces.Add(
                        new SS(ImGearColorSpaceIDs.RGB,
@@ -307,7 +319,7 @@ namespace A
                      for (int depth = 9; depth <= 16; depth++)
                      {
                         colorSpaces.Add(
-                          new SS(ImGearColorSpaceIDs.GRAYSCALE,
+                          new SS(ImGearColorSpaceIDs.I,
                           depth, 0, null));
                      }
                   }
@@ -316,12 +328,12 @@ namespace A
             case ImGearDICOMTransferSyntaxes.RLE:
                ImGearColorSpaceIDs planeColorSpace = ImGearColorSpaceIDs.RGB;
 
-               colorSpaces.Add(new SS(ImGearColorSpaceIDs.GRAYSCALE,
+               colorSpaces.Add(new SS(ImGearColorSpaceIDs.I,
                    8, 0, null));
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.PALETTE_COLOR, 8, 0, null));
                // With plane-by-plane RLE, the 8-bit colour entry takes the page's own colour space
                // instead of RGB, provided the page has a DIB.
-               if (dicomOptions.CD == ImGearDICOMPlanarConfigurations.PLANE_BY_PLANE)
+               if (dicomOptions.PlanarConfiguration == ImGearDICOMPlanarConfigurations.PLANE_BY_PLANE)
                {
                   if (A.DIB != null)
                   {
@@ -332,7 +344,7 @@ namespace A
                colorSpaces.Add(new SS(planeColorSpace, 8, 0, null));
                for (int depth = 9; depth <= 16; depth++)
                {
-                  colorSpaces.Add(new SS(ImGearColorSpaceIDs.GRAYSCALE, depth, 0, null));
+                  colorSpaces.Add(new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
 
                break;
@@ -342,11 +354,11 @@ namespace A
             // palette and RGB.
             default:
                colorSpaces.Add(
-                   new SS(ImGearColorSpaceIDs.GRAYSCALE, 8, 0, null));
+                   new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                for (int depth = 9; depth <= 32; depth++)
                {
                   colorSpaces.Add(
-                      new SS(ImGearColorSpaceIDs.GRAYSCALE, depth, 0, null));
+                      new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.PALETTE_COLOR, 8, 0, null));
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.RGB, 8, 0, null));
@@ -361,7 +373,7 @@ namespace A
          // constructor gave them.
          foreach (SS band in colorSpaces)
          {
-            if (band.B.Value == ImGearColorSpaceIDs.GRAYSCALE)
+            if (band.B.Value == ImGearColorSpaceIDs.I)
             {
                band.F = signInfo;
             }
@@ -373,15 +385,15 @@ namespace A
          // After encoding, the transfer syntax is made to match the depth actually written: lossy
          // JPEG deeper than 8 bits becomes extended, and extended at 8 bits or less becomes
          // baseline.
-         if (dicomOptions.ZC == ImGearDICOMTransferSyntaxes.JPEG_LOSSY &&
+         if (dicomOptions.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_LOSSY &&
              result.C[0] > 8)
          {
-            dicomOptions.ZC = ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4;
+            dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4;
          }
-         else if (dicomOptions.ZC == ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4 &&
+         else if (dicomOptions.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4 &&
              result.C[0] <= 8)
          {
-            dicomOptions.ZC = ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1;
+            dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1;
          }
 
          return result;
@@ -397,11 +409,11 @@ namespace A
          return sum;
       }
       //-----------------------------------------------------------------------
-      public override ImGearRasterPage XP(HK A)
+      public override ImGearRasterPage RO(HK A)
       {
          VDC decoderData = (VDC)A;
          int[] bitsPerChannel = new int[1];
-         ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.LUMINANCE);
+         ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.I);
          ImGearRasterPage decodedPage = null;
          bool decodedPageHasBeenCreated = false;
 
@@ -426,9 +438,9 @@ namespace A
                      // decodedPage null.
                      if (jpeg2000Filter != null)
                      {
-                        decoderData.BK = jpeg2000Filter.UP(stream, decoderData.CS.S, false, jpeg2000Options);
+                        decoderData.BK = jpeg2000Filter.OO(stream, decoderData.CS.S, false, jpeg2000Options);
                         decoderData.ZE.FC = savedByteOrder;
-                        decodedPage = jpeg2000Filter.XP((HK)decoderData.BK);
+                        decodedPage = jpeg2000Filter.RO((HK)decoderData.BK);
                      }
                      decodedPageHasBeenCreated = true;
                      break;
@@ -463,9 +475,9 @@ namespace A
 
                      if (jpegFilter != null)
                      {
-                        decoderData.CK = (HSB.ESB)jpegFilter.UP(stream, decoderData.CS.S, false, jpegOptions);
+                        decoderData.CK = jpegFilter.OO(stream, decoderData.CS.S, false, jpegOptions);
                         decoderData.ZE.FC = savedByteOrder;
-                        decodedPage = jpegFilter.XP((HK)decoderData.CK);
+                        decodedPage = jpegFilter.RO(decoderData.CK);
 
                         // A palette image that the JPEG filter returns as grayscale is rebuilt as
                         // a palette page with the same size, depths, profile, metadata and
@@ -473,7 +485,7 @@ namespace A
                         if (decoderData.CS.B == ImGearDICOMPhotoInterpretations.PALETTE_COLOR)
                         {
                            decodedColorSpace = decodedPage.DIB.ColorSpace;
-                           if (decodedColorSpace.Value == ImGearColorSpaceIDs.GRAYSCALE)
+                           if (decodedColorSpace.Value == ImGearColorSpaceIDs.I)
                            {
                               ImGearRasterPage xrpgPage = new ImGearRasterPage(
                                  decodedPage.DIB.Width, decodedPage.DIB.Height,
@@ -503,7 +515,7 @@ namespace A
                      if (decoderData.CS.F == 32)
                      {
                         colorSpace = new ImageGear.Core.ImGearColorSpace(
-                           ImGearColorSpaceIDs.GRAYSCALE
+                           ImGearColorSpaceIDs.I
                         );
                         bitsPerChannel[0] = 32;
                      }
@@ -524,7 +536,7 @@ namespace A
                         }
                         else
                         {
-                           colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.GRAYSCALE);
+                           colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.I);
                            bitsPerChannel[0] = decoderData.CS.F;
                         }
                      }
@@ -538,13 +550,13 @@ namespace A
                         }
                         else
                         {
-                           colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.GRAYSCALE);
+                           colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.I);
                         }
                         bitsPerChannel = new int[1] { 8 };
                      }
                      else
                      {
-                        colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.GRAYSCALE);
+                        colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.I);
                         bitsPerChannel = new int[1] { 8 };
                      }
                      break;
@@ -577,11 +589,11 @@ namespace A
             decodedPage.DIB.Signed = true;
          }
 
-         decodedPage.Metadata.Child = (ImageGear.Core.ImGearMetadataNode)decoderData.AM;
+         decodedPage.Metadata.Child = (ImageGear.Core.ImGearMetadataNode)decoderData.WL;
 
          // Display settings are read from the metadata only for grayscale pages, after that
          // metadata has been attached.
-         if (decodedPage.DIB.ColorSpace.Value == ImGearColorSpaceIDs.GRAYSCALE)
+         if (decodedPage.DIB.ColorSpace.Value == ImGearColorSpaceIDs.I)
          {
             ImageGear.Formats.DICOM.ImGearDICOMDisplaySettings ds = new ImageGear.Formats.DICOM.ImGearDICOMDisplaySettings();
             ds.UpdateFromMetadata(decodedPage.Metadata);
@@ -591,7 +603,7 @@ namespace A
       }
       //----------------------------------------------------------------------------
       //Creates a new File Access. 
-      public override JK FQ(UU A, bool B, CK C)
+      public override JK ZO(UU A, bool B, CK C)
       {
          WDC fileAccess = new WDC(A);
          // Setting B runs P on the new access object before options are applied.
@@ -599,7 +611,7 @@ namespace A
          {
             fileAccess.P();
          }
-         fileAccess.X(C as IEC.HEC);
+         fileAccess.X(C as DicomFormat.DicomSaveOptions);
          return fileAccess;
       }
       //-------------------------------------
@@ -608,11 +620,11 @@ namespace A
       //Load Handlers
       //----------------------------------
       //LowLevel Processing
-      public static bool YOB(UU A, RDC B, IEC.HEC C)
+      public static bool YOB(UU A, RDC B, DicomFormat.DicomSaveOptions C)
       {
          bool isDicom = false;
 
-         KEC syntaxHint = C.UF;
+         KEC syntaxHint = C.TransferSyntaxMode;
 
          byte[] buffer = null;
          // We must perform up to two extra reads here to determine if this is
@@ -623,7 +635,7 @@ namespace A
             // A Part 10 file begins with a 128-byte preamble followed by the 4-byte marker, so the
             // marker is read at offset 128; a stream shorter than 132 bytes ends the read early
             // and leaves buffer null.
-            A.SB(128, QCB.SEEK_SET);
+            A.SB(128, QCB.A);
             buffer = A.PC(4);
          }
          catch (System.IO.EndOfStreamException)
@@ -631,8 +643,8 @@ namespace A
          }
          // Rewind before any other check, because the fallback parsers below all expect to start
          // at offset zero.
-         A.SB(0, QCB.SEEK_SET);
-         if ((JFC.B(0x23ef).CompareTo(EAB.E(4, buffer, 0))) == 0)
+         A.SB(0, QCB.A);
+         if ((StringTable.Get(0x23ef).CompareTo(EAB.E(4, buffer, 0))) == 0)
          {
             B.D = ImGearDICOMTransferSyntaxes.PART_10;
             B.E = true; // is Part10
@@ -647,11 +659,11 @@ namespace A
             {
                // Every attempt rewinds and resets the byte order, because a failed parse leaves
                // the position and byte order wherever it stopped.
-               A.SB(0, QCB.SEEK_SET);
+               A.SB(0, QCB.A);
                A.FC = RL.Others;
                bool explicitVr = false;
                AEC parser = new AEC(A, B, null, null);
-               isDicom = parser.J(explicitVr, 3, C.XC);
+               isDicom = parser.J(explicitVr, 3, C.SaveBigEndian);
                if (isDicom)
                {
                   B.A = QEC.B;
@@ -668,11 +680,11 @@ namespace A
                // wins.
                if (!isDicom)
                {
-                  A.SB(0, QCB.SEEK_SET);
+                  A.SB(0, QCB.A);
                   A.FC = RL.Others;
                   bool explicitVr = true;
                   AEC parser = new AEC(A, B, null, null);
-                  isDicom = parser.J(explicitVr, 3, C.XC);
+                  isDicom = parser.J(explicitVr, 3, C.SaveBigEndian);
                   if (isDicom)
                   {
                      B.A = QEC.A;
@@ -686,11 +698,11 @@ namespace A
             {
                if (!isDicom)
                {
-                  A.SB(0, QCB.SEEK_SET);
-                  A.FC = RL.BigEndian;
+                  A.SB(0, QCB.A);
+                  A.FC = RL.B;
                   bool explicitVr = true;
                   AEC parser = new AEC(A, B, null, null);
-                  isDicom = parser.J(explicitVr, 3, C.XC);
+                  isDicom = parser.J(explicitVr, 3, C.SaveBigEndian);
                   if (isDicom)
                   {
                      B.A = QEC.A;
@@ -703,13 +715,13 @@ namespace A
          }
          return isDicom;
       }
-      public override bool MP(UU A)
+      public override bool GO(UU A)
       {
          // Probing without load options is not supported by this format and always throws.
          ImGearException.ThrowError(ImGearErrorCodes.DECODER_DEC_CANT_PROBE);
          return false;
       }
-      public override bool MP(UU A, ref DK B, CK C, ImGearLoadOptions D)
+      public bool MP(UU A, ref DK B, CK C, ImGearLoadOptions D)
       {
          bool isDicom = false;
          // Probing needs at least 132 bytes, the preamble plus the marker; a shorter stream is
@@ -720,7 +732,7 @@ namespace A
             // afterwards for the caller.
             RL savedByteOrder = A.FC;
             RDC detectionInfo = new RDC();
-            isDicom = YOB(A, detectionInfo, C as IEC.HEC);
+            isDicom = YOB(A, detectionInfo, C as DicomFormat.DicomSaveOptions);
             A.FC = savedByteOrder;
          }
          return isDicom;

@@ -1,10 +1,18 @@
+using UU = A.FH;
+using CK = A.CY;
+using KK = A.KY;
+using HK = A.HY;
+using DK = A.DY;
+using LS = A.FX;
+using XEC = A.TransferSyntaxInfo;
+using UEC = A.TransferSyntaxInfos;
 using System;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.DICOM;
 namespace A
 {
-		using HEC = IEC.HEC;
+		using HEC = DicomFormat.DicomSaveOptions;
 		internal partial class DEC : KK
 		{
 						public void ZOB(
@@ -16,7 +24,7 @@ namespace A
 				if(info.DK == null)
 					ImGearException.ThrowError(ImGearErrorCodes.
 						FormatNotSupported,
-						JFC.B(9208));
+						StringTable.Get(9208));
 
 				HEC
 					options = info.DK;
@@ -29,9 +37,9 @@ namespace A
 
 				index = root.Children.Add(metadata.Child.Clone());
 
-				options.ZC = info.XJ.C;
+				options.SaveTransferSyntax = info.XJ.C;
 				XEC
-					syntax = UEC.B(options.ZC);
+					syntax = UEC.Find(options.SaveTransferSyntax);
 				ImGearMetadataTree
 					dataSet = root.Children.M((Enum) ImGearDICOMTagsIDs.
 						FORMAT);
@@ -44,7 +52,7 @@ namespace A
 				ImGearMetadataNode
 					node = root.Children.LookUp((int)ImGearDICOMTagsIDs.
 						FORMAT);
-				if(options.BD)
+				if(options.UseCompactStorage)
 					JPB(destination, (ImGearMetadataTree)node, options);
 				node = ((ImGearMetadataTree)node).Children.LookUp(
 					(int)ImGearDICOMTagsIDs.DataSet);
@@ -52,17 +60,17 @@ namespace A
 				{
 					ImGearException.ThrowError(ImGearErrorCodes.
 						FormatNotSupported,
-						JFC.B(9255));
+						StringTable.Get(9255));
 					return ;
 				}
 
 				CEC
 					writer = new CEC(destination, source, info.CS, options);
 
-				DPB(writer, (ImGearMetadataTree) node, syntax.C);
+				DPB(writer, (ImGearMetadataTree) node, syntax.IsExplicitVR);
 			}
 
-						public override HK UP(
+						public override HK OO(
 				UU stream,
 				int pageIndex,
 				bool loadInfo,
@@ -75,18 +83,18 @@ namespace A
 				reader.FM();
 
 				if(loadInfo)
-					reader.AM = reader.YJ.H;
+					reader.WL = reader.YJ.H;
 				return reader;
 			}
 
-						public override CK SP()
+						public override CK MO()
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.
 					FormatNotSupported);
 				return null;
 			}
 
-						public override int ZO(
+						public override int TN(
 				UU stream, 
 				CK options)
 			{
@@ -260,9 +268,9 @@ namespace A
 								{
 									ImGearWarning.D(
 										ImGearErrorCodes.OverwriteTag,
-										JFC.B(9308));
+										StringTable.Get(9308));
 									if(FO)
-										SOB(JFC.B(9351) +
+										SOB(StringTable.Get(9351) +
 											Convert.ToString(
 												previousTag,
 												16));
@@ -286,7 +294,7 @@ namespace A
 
 				// Flushes at every level of recursion whenever the writer's AD flag is set, not
 				// just at the outermost call.
-				if(writer.C.AD)
+				if(writer.C.SaveLossy)
 					writer.O();
 			}
 
@@ -376,7 +384,7 @@ namespace A
 				HEC options)
 			{
 					bool
-						savedFlag = options.AD;
+						savedFlag = options.SaveLossy;
 
 					CEC
 						writer = new CEC(stream, options);
@@ -426,7 +434,7 @@ namespace A
 						ImGearDICOMTagsIDs.TransferSyntaxUID,
 						writer,
 						true,
-						REC.B(options.ZC));
+						REC.B(options.SaveTransferSyntax));
 					FPB(
 						fileMeta, 
 						ImGearDICOMTagsIDs.ImplementationClassUID,
@@ -459,7 +467,7 @@ namespace A
 
 					// Restores AD after the meta header is written; the writer made for the header
 					// may change it.
-					options.AD = savedFlag;
+					options.SaveLossy = savedFlag;
 			}
 
 
@@ -470,7 +478,7 @@ namespace A
 				// The preamble starts zeroed, and at most its length in bytes is copied from an
 				// existing Preamble leaf; a shorter leaf leaves the remaining bytes zero.
 				byte[]
-					preamble = new byte[TN];
+					preamble = new byte[TNA];
 				SM.O(preamble, 0);
 				ImGearMetadataLeaf
 					leaf = EPB(
@@ -491,7 +499,7 @@ namespace A
 				stream.XB(preamble);
 
 				stream.XB(
-					EAB.A(JFC.B(9199)));
+					EAB.A(StringTable.Get(9199)));
 			}
 
 						private void JPB(
@@ -725,7 +733,7 @@ namespace A
 				}
 			}
 
-						public override void HQ(
+						public override void BP(
 				ImGearRasterPage page,
 				UU stream,
 				int pageIndex,
@@ -748,7 +756,7 @@ namespace A
 						reader = new VDC(stream);
 					reader.DK = options;
 					XEC
-						syntax = UEC.B(options.ZC);
+						syntax = UEC.Find(options.SaveTransferSyntax);
 					TDC
 						imageInfo = !page.DIB.IsEmpty() ? new TDC(context, options, page) : 
 						null;
@@ -769,7 +777,7 @@ namespace A
 						if(isEmpty)
 							ImGearException.ThrowError(
 								ImGearErrorCodes.NoDIBData,
-								JFC.B(9398));
+								StringTable.Get(9398));
 
 						// Rewind before parsing so the reader sees the file from its preamble.
 						stream.SB(0, 0);
@@ -780,18 +788,18 @@ namespace A
 						// JPEG_LS_LOSSLESS with JPEG_LOSSLESS_NONH_PR_14. Any other mismatch
 						// throws.
 						if(
-							(syntax.A != reader.XJ.C) &&
-							((syntax.A != ImGearDICOMTransferSyntaxes.
+							(syntax.TransferSyntax != reader.XJ.C) &&
+							((syntax.TransferSyntax != ImGearDICOMTransferSyntaxes.
 								JPEG_LOSSY) ||
 							(reader.XJ.C != ImGearDICOMTransferSyntaxes.
 								JPEG_BASELINE_PR_1)) &&
-							((syntax.A != ImGearDICOMTransferSyntaxes.
+							((syntax.TransferSyntax != ImGearDICOMTransferSyntaxes.
 								JPEG_LS_LOSSLESS) ||
 							(reader.XJ.C != ImGearDICOMTransferSyntaxes.
 								JPEG_LOSSLESS_NONH_PR_14)))
 							ImGearException.ThrowError(
 								(ImGearErrorCodes)EO,
-								JFC.B(9748));
+								StringTable.Get(9748));
 						else
 						{
 							if(savingMode == ImGearSavingModes.
@@ -808,13 +816,13 @@ namespace A
 									ImGearException.ThrowError(
 										ImGearErrorCodes.
 										OverwriteTag,
-										JFC.B(9449));
+										StringTable.Get(9449));
 								else
 								{
 									if(
 										reader.CS.Y(imageInfo))
 									{
-										stream.FC = syntax.B;
+										stream.FC = syntax.ByteOrder;
 										long
 											position;
 										position = stream.SB(reader.CS.M, 0);
@@ -825,13 +833,13 @@ namespace A
 										// seeks to the data start itself and is told so with
 										// H(true), with no length rewrite or padding here.
 										if(
-											syntax.D ==
+											syntax.Compression ==
 												ImGearCompressions.
 													CCITT_G3_2D_RLE ||
-											syntax.D ==
+											syntax.Compression ==
 												ImGearCompressions.
 													CCITT_G3_1D_RLE ||
-											syntax.D == 
+											syntax.Compression == 
 												ImGearCompressions.
 													CCITT_G4)
 										{
@@ -877,14 +885,14 @@ namespace A
 											ThrowError(
 											ImGearErrorCodes.
 												NoDIBData,
-											JFC.B(9572));
+											StringTable.Get(9572));
 								}
 							}
 							else
 								ImGearException.ThrowError(
 									ImGearErrorCodes.
 										NotSupported,
-									JFC.B(9665));
+									StringTable.Get(9665));
 						}
 					}
 					else
@@ -905,13 +913,13 @@ namespace A
 						else
 							tree = new ImGearMetadataTree();
 
-						if(options.BD)
+						if(options.UseCompactStorage)
 							JPB(
 								stream, 
 								tree,
 								options);
 
-						stream.FC = syntax.B;
+						stream.FC = syntax.ByteOrder;
 
 						ImGearMetadataTree
 							dataSet;
@@ -930,7 +938,7 @@ namespace A
 						if(!page.DIB.IsEmpty())
 						{
 							PPB(dataSet, imageInfo, 
-								(options.DD | options.ED));
+								(options.SaveFragmented | options.SaveStudyRootDirectory));
 							ImGearColorSpaceIDs
 								colorSpace = context.A.Value;
 							// For colour space I, the page's own display settings are kept when
@@ -982,7 +990,7 @@ namespace A
 							children.Sort();
 						}
 
-						DPB(writer, dataSet, syntax.C);
+						DPB(writer, dataSet, syntax.IsExplicitVR);
 					}
 				}
 				finally
@@ -1003,11 +1011,11 @@ namespace A
 			{
 				A = ImGearFormats.DICOM;
 
-				B= JFC.B(9869);
+				B= StringTable.Get(9869);
 
-				C= JFC.B(9880);
+				C= StringTable.Get(9880);
 
-				D = JFC.B(9985);
+				D = StringTable.Get(9985);
 			}
 
 						public static int RPB(string text, char separator)
@@ -1074,7 +1082,7 @@ namespace A
 
 
 
-						public override void WP(
+						public override void QO(
 				ImGearRasterPage page,
 				UU stream,
 				HK info)
@@ -1088,7 +1096,7 @@ namespace A
 				else
 					ImGearException.ThrowError(ImGearErrorCodes.
 						DontUseIt,
-						JFC.B(10026));
+						StringTable.Get(10026));
 
 				// Set default VOI transform if one doesn't exsist
 				ImGearDICOMDisplaySettings

@@ -1,3 +1,5 @@
+using UU = A.FH;
+using QCB = A.EZ;
 using System;
 using System.IO;
 using System.Collections.Generic;
@@ -100,16 +102,16 @@ namespace A
         {
 		    switch (origin)
 		    {
-		    case QCB.SEEK_CURSTART:		// from current position
+		    case QCB.B:		// from current position
 			    // No clamping is done, so the position may go negative or past the end.
 			    position += offset;
 			    break;
     			
-		    case QCB.SEEK_ABSSTART:		// from start
+		    case QCB.A:		// from start
 			    position = offset;
 			    break;
     			
-		    case QCB.SEEK_ABSEND:		// from end
+		    case QCB.C:		// from end
 			    position = this.QB + offset;
 			    break;
 		    }
@@ -131,7 +133,7 @@ namespace A
 		    long rPos = MapPosition(out available);
 		    // Every read seeks baseFile absolutely, so the base file's own position is not
 		    // preserved.
-		    baseFile.SB(rPos, QCB.SEEK_ABSSTART);
+		    baseFile.SB(rPos, QCB.A);
 		    int rValue = baseFile.UB();
 		    position ++;
 		    return (byte) rValue;
@@ -154,7 +156,7 @@ namespace A
 		    {
                 int available;
 			    long rOrigPos = MapPosition(out available);
-			    baseFile.SB(rOrigPos,QCB.SEEK_ABSSTART);
+			    baseFile.SB(rOrigPos,QCB.A);
 			    // read as much as we can
 			    int LReadBytes = Math.Min(available, count);
 			    // The loop stops once the position lies beyond all segments, because available is

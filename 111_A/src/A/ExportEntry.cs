@@ -1,3 +1,4 @@
+using CK = A.CY;
 using ImageGear.Core;
 using ImageGear.Formats.DICOM;
 namespace A {

@@ -2,7 +2,7 @@ using ImGear = ImageGear.Formats.DICOM;
 
 namespace A
 {
-	internal class FEC : BAB
+	internal class FEC : CCB
 	{
 		private ImageGear.Core.ImGearDICOMMetadataDictRecord[] records;
 
@@ -10,118 +10,118 @@ namespace A
 		{
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] group0020Records = new ImageGear.Core.ImGearDICOMMetadataDictRecord[1]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2109696, JFC.B(13142), ImGear.ImGearDICOMValueRepresentations.CodeString, 0)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2109696, StringTable.Get(13142), ImGear.ImGearDICOMValueRepresentations.CodeString, 0)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] group0028LowRecords = new ImageGear.Core.ImGearDICOMMetadataDictRecord[4]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622464, JFC.B(13187), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622465, JFC.B(13262), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622466, JFC.B(13343), ImGear.ImGearDICOMValueRepresentations.LongString, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622467, JFC.B(13392), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622464, StringTable.Get(13187), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622465, StringTable.Get(13262), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622466, StringTable.Get(13343), ImGear.ImGearDICOMValueRepresentations.LongString, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2622467, StringTable.Get(13392), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] group0028HighRecords = new ImageGear.Core.ImGearDICOMMetadataDictRecord[5]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623488, JFC.B(13459), ImGear.ImGearDICOMValueRepresentations.CodeString, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623490, JFC.B(13492), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623491, JFC.B(13537), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623492, JFC.B(13588), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623496, JFC.B(13637), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623488, StringTable.Get(13459), ImGear.ImGearDICOMValueRepresentations.CodeString, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623490, StringTable.Get(13492), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623491, StringTable.Get(13537), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623492, StringTable.Get(13588), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2623496, StringTable.Get(13637), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] group1000Records = new ImageGear.Core.ImGearDICOMMetadataDictRecord[6]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435456, JFC.B(13688), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435457, JFC.B(13729), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435458, JFC.B(13778), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435459, JFC.B(13827), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435460, JFC.B(13882), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435461, JFC.B(13927), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435456, StringTable.Get(13688), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435457, StringTable.Get(13729), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435458, StringTable.Get(13778), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435459, StringTable.Get(13827), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435460, StringTable.Get(13882), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(268435461, StringTable.Get(13927), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 3)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] group1010Records = new ImageGear.Core.ImGearDICOMMetadataDictRecord[1]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(269484032, JFC.B(13978), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(269484032, StringTable.Get(13978), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] curveRecords = new ImageGear.Core.ImGearDICOMMetadataDictRecord[27]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177280, JFC.B(14009), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177285, JFC.B(14056), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177296, JFC.B(14101), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177312, JFC.B(14146), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177314, JFC.B(14183), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177328, JFC.B(14230), ImGear.ImGearDICOMValueRepresentations.ShortString, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177344, JFC.B(14263), ImGear.ImGearDICOMValueRepresentations.ShortString, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177539, JFC.B(14298), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177540, JFC.B(14361), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177541, JFC.B(14422), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177542, JFC.B(14483), ImGear.ImGearDICOMValueRepresentations.ShortString, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177552, JFC.B(14518), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177554, JFC.B(14573), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177556, JFC.B(14630), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342181377, JFC.B(14685), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185472, JFC.B(14742), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185474, JFC.B(14775), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185476, JFC.B(14826), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185478, JFC.B(14875), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185480, JFC.B(14922), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185482, JFC.B(14957), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185484, JFC.B(14990), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185486, JFC.B(15037), ImGear.ImGearDICOMValueRepresentations.LongText, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342186752, JFC.B(15078), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342187008, JFC.B(15113), ImGear.ImGearDICOMValueRepresentations.SequenceOfItems, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342187024, JFC.B(15192), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342189568, JFC.B(15265), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177280, StringTable.Get(14009), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177285, StringTable.Get(14056), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177296, StringTable.Get(14101), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177312, StringTable.Get(14146), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177314, StringTable.Get(14183), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177328, StringTable.Get(14230), ImGear.ImGearDICOMValueRepresentations.ShortString, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177344, StringTable.Get(14263), ImGear.ImGearDICOMValueRepresentations.ShortString, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177539, StringTable.Get(14298), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177540, StringTable.Get(14361), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177541, StringTable.Get(14422), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177542, StringTable.Get(14483), ImGear.ImGearDICOMValueRepresentations.ShortString, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177552, StringTable.Get(14518), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177554, StringTable.Get(14573), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342177556, StringTable.Get(14630), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342181377, StringTable.Get(14685), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185472, StringTable.Get(14742), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185474, StringTable.Get(14775), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185476, StringTable.Get(14826), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185478, StringTable.Get(14875), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185480, StringTable.Get(14922), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185482, StringTable.Get(14957), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185484, StringTable.Get(14990), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342185486, StringTable.Get(15037), ImGear.ImGearDICOMValueRepresentations.LongText, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342186752, StringTable.Get(15078), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342187008, StringTable.Get(15113), ImGear.ImGearDICOMValueRepresentations.SequenceOfItems, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342187024, StringTable.Get(15192), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1342189568, StringTable.Get(15265), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] overlayRecords = new ImageGear.Core.ImGearDICOMMetadataDictRecord[41]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612736, JFC.B(15298), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612752, JFC.B(15345), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612753, JFC.B(15370), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612754, JFC.B(15401), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612757, JFC.B(15442), ImGear.ImGearDICOMValueRepresentations.IntegerString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612770, JFC.B(15497), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612800, JFC.B(15536), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612805, JFC.B(15561), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612816, JFC.B(15592), ImGear.ImGearDICOMValueRepresentations.SignedShort, 2),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612817, JFC.B(15621), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612818, JFC.B(15658), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612832, JFC.B(15711), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612833, JFC.B(15772), ImGear.ImGearDICOMValueRepresentations.ShortString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612834, JFC.B(15845), ImGear.ImGearDICOMValueRepresentations.ShortString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612835, JFC.B(15908), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612838, JFC.B(15983), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612840, JFC.B(16062), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612841, JFC.B(16121), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612992, JFC.B(16174), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612994, JFC.B(16219), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610613008, JFC.B(16260), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610613248, JFC.B(16301), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614784, JFC.B(16346), ImGear.ImGearDICOMValueRepresentations.CodeString, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614786, JFC.B(16395), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614787, JFC.B(16456), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614788, JFC.B(16523), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610616833, JFC.B(16588), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617088, JFC.B(16637), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617089, JFC.B(16700), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617090, JFC.B(16761), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617091, JFC.B(16826), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617344, JFC.B(16889), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617345, JFC.B(16932), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617346, JFC.B(16973), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617347, JFC.B(17018), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617601, JFC.B(17061), ImGear.ImGearDICOMValueRepresentations.IntegerString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617602, JFC.B(17078), ImGear.ImGearDICOMValueRepresentations.DecimalString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617603, JFC.B(17095), ImGear.ImGearDICOMValueRepresentations.DecimalString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610618112, JFC.B(17140), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610625024, JFC.B(17167), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610629120, JFC.B(17192), ImGear.ImGearDICOMValueRepresentations.LongText, 1)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612736, StringTable.Get(15298), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612752, StringTable.Get(15345), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612753, StringTable.Get(15370), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612754, StringTable.Get(15401), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612757, StringTable.Get(15442), ImGear.ImGearDICOMValueRepresentations.IntegerString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612770, StringTable.Get(15497), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612800, StringTable.Get(15536), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612805, StringTable.Get(15561), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612816, StringTable.Get(15592), ImGear.ImGearDICOMValueRepresentations.SignedShort, 2),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612817, StringTable.Get(15621), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612818, StringTable.Get(15658), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612832, StringTable.Get(15711), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612833, StringTable.Get(15772), ImGear.ImGearDICOMValueRepresentations.ShortString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612834, StringTable.Get(15845), ImGear.ImGearDICOMValueRepresentations.ShortString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612835, StringTable.Get(15908), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612838, StringTable.Get(15983), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612840, StringTable.Get(16062), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612841, StringTable.Get(16121), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612992, StringTable.Get(16174), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610612994, StringTable.Get(16219), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610613008, StringTable.Get(16260), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610613248, StringTable.Get(16301), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614784, StringTable.Get(16346), ImGear.ImGearDICOMValueRepresentations.CodeString, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614786, StringTable.Get(16395), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614787, StringTable.Get(16456), ImGear.ImGearDICOMValueRepresentations.AttributeTag, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610614788, StringTable.Get(16523), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610616833, StringTable.Get(16588), ImGear.ImGearDICOMValueRepresentations.CodeString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617088, StringTable.Get(16637), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617089, StringTable.Get(16700), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617090, StringTable.Get(16761), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617091, StringTable.Get(16826), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617344, StringTable.Get(16889), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617345, StringTable.Get(16932), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617346, StringTable.Get(16973), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617347, StringTable.Get(17018), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 0),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617601, StringTable.Get(17061), ImGear.ImGearDICOMValueRepresentations.IntegerString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617602, StringTable.Get(17078), ImGear.ImGearDICOMValueRepresentations.DecimalString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610617603, StringTable.Get(17095), ImGear.ImGearDICOMValueRepresentations.DecimalString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610618112, StringTable.Get(17140), ImGear.ImGearDICOMValueRepresentations.LongString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610625024, StringTable.Get(17167), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(1610629120, StringTable.Get(17192), ImGear.ImGearDICOMValueRepresentations.LongText, 1)
 			};
 			ImageGear.Core.ImGearDICOMMetadataDictRecord[] pixelDataRecords = new ImageGear.Core.ImGearDICOMMetadataDictRecord[6]
 			{
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706432, JFC.B(17237), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706448, JFC.B(17284), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706449, JFC.B(17335), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706464, JFC.B(17396), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706480, JFC.B(17461), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
-				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706496, JFC.B(17526), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1)
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706432, StringTable.Get(17237), ImGear.ImGearDICOMValueRepresentations.UnsignedLong, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706448, StringTable.Get(17284), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706449, StringTable.Get(17335), ImGear.ImGearDICOMValueRepresentations.UnsignedShort, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706464, StringTable.Get(17396), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706480, StringTable.Get(17461), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1),
+				new ImageGear.Core.ImGearDICOMMetadataDictRecord(2130706496, StringTable.Get(17526), ImGear.ImGearDICOMValueRepresentations.OtherWordString, 1)
 			};
 			// The size must equal exactly what the loops below write, or the last write throws
 			// IndexOutOfRangeException (too small) or trailing null slots are left that D and E
@@ -239,7 +239,7 @@ namespace A
 			}
 			// The fallback is built fresh on each call with the caller's tag and a multiplicity of
 			// 0, so it is never stored in records and two calls never return the same instance.
-			ImageGear.Core.ImGearDICOMMetadataDictRecord fallback = new ImageGear.Core.ImGearDICOMMetadataDictRecord(tag, JFC.B(12782), ImGear.ImGearDICOMValueRepresentations.ApplicationEntity, 0);
+			ImageGear.Core.ImGearDICOMMetadataDictRecord fallback = new ImageGear.Core.ImGearDICOMMetadataDictRecord(tag, StringTable.Get(12782), ImGear.ImGearDICOMValueRepresentations.ApplicationEntity, 0);
 			return fallback;
 		}
 	}

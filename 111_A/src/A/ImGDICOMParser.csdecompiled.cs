@@ -1,3 +1,10 @@
+using UU = A.FH;
+using KK = A.KY;
+using QCB = A.EZ;
+using RL = A.XY;
+using EDC = A.DicomCharacterSet;
+using WEC = A.ValueRepresentationInfo;
+using VEC = A.ValueRepresentationInfos;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.DICOM;
@@ -60,7 +67,7 @@ namespace A
 
 				private XDC X;
 
-				private EDC W = EDC.I;
+				private EDC W = EDC.Default;
 
 				public long Y => R;
 
@@ -131,7 +138,7 @@ namespace A
 					I = (int)(G / 1u);
 					J.C = I;
 					B.VB(J.D, 0, I);
-					H = W.M(J.D, 0, I, A);
+					H = W.DecodeValue(J.D, 0, I, A);
 				}
 
 				private void JB()
@@ -473,11 +480,11 @@ namespace A
 				{
 					get
 					{
-						return F.F;
+						return F.ValueRepresentation;
 					}
 					set
 					{
-						F.F = value;
+						F.ValueRepresentation = value;
 					}
 				}
 
@@ -526,7 +533,7 @@ namespace A
 						if (FO)
 						{
 							TOB(Convert.ToString(B.PB, 10));
-							TOB(JFC.B(10318));
+							TOB(StringTable.Get(10318));
 						}
 						B.VB(J.D, 0, 4);
 						C = (ushort)TL.C(J.D, 0, B.FC);
@@ -536,20 +543,20 @@ namespace A
 						if (iImGearMetadataDictRecord is ImGearDICOMMetadataDictRecord)
 						{
 							E = (ImGearDICOMMetadataDictRecord)iImGearMetadataDictRecord;
-							F = VEC.D(E.ValueRepresentation);
+							F = VEC.Find(E.ValueRepresentation);
 						}
 						else
 						{
-							E = new ImGearDICOMMetadataDictRecord(8, JFC.B(12782), ImGearDICOMValueRepresentations.Unknown, 1);
+							E = new ImGearDICOMMetadataDictRecord(8, StringTable.Get(12782), ImGearDICOMValueRepresentations.Unknown, 1);
 							F = VEC.C;
 						}
 						if (FO)
 						{
-							TOB(JFC.B(10321));
+							TOB(StringTable.Get(10321));
 							TOB(Convert.ToString((int)A, 16));
-							TOB(JFC.B(10318));
+							TOB(StringTable.Get(10318));
 							TOB(A.ToString());
-							TOB(JFC.B(10318));
+							TOB(StringTable.Get(10318));
 						}
 					}
 					else
@@ -591,7 +598,7 @@ namespace A
 					{
 						if (FO)
 						{
-							SOB((object)JFC.B(11936), Convert.ToString(element.VC, 10));
+							SOB((object)StringTable.Get(11936), Convert.ToString(element.VC, 10));
 						}
 						result = false;
 						break;
@@ -600,7 +607,7 @@ namespace A
 					{
 						if (FO)
 						{
-							SOB(JFC.B(12041));
+							SOB(StringTable.Get(12041));
 						}
 						result = false;
 						break;
@@ -612,7 +619,7 @@ namespace A
 						{
 							if (FO)
 							{
-								SOB(JFC.B(12134));
+								SOB(StringTable.Get(12134));
 							}
 							result = false;
 							break;
@@ -627,7 +634,7 @@ namespace A
 							{
 								if (FO)
 								{
-									SOB(JFC.B(12201));
+									SOB(StringTable.Get(12201));
 								}
 								result = false;
 								break;
@@ -646,10 +653,10 @@ namespace A
 					}
 					catch (EndOfStreamException ex)
 					{
-						ImGearWarning.D(ImGearErrorCodes.InvalidArgument, JFC.B(12288));
+						ImGearWarning.D(ImGearErrorCodes.InvalidArgument, StringTable.Get(12288));
 						if (FO)
 						{
-							SOB((object)ex.Message, JFC.B(12381));
+							SOB((object)ex.Message, StringTable.Get(12381));
 						}
 					}
 				}
@@ -657,7 +664,7 @@ namespace A
 				{
 					if (FO)
 					{
-						SOB(JFC.B(12458));
+						SOB(StringTable.Get(12458));
 					}
 					result = false;
 				}
@@ -665,7 +672,7 @@ namespace A
 				{
 					if (FO)
 					{
-						SOB(JFC.B(12555));
+						SOB(StringTable.Get(12555));
 					}
 					result = false;
 				}
@@ -1028,12 +1035,12 @@ namespace A
 				return result;
 			}
 
-			private ImGearMetadataTree U(IEC.HEC A)
+			private ImGearMetadataTree U(DicomFormat.DicomSaveOptions A)
 			{
 				bool explicitVr = C.J;
 				B.FC = C.I;
 				ImGearMetadataTree imGearMetadataTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 7);
-				ZDC element = new ZDC(B, D, A.GD, A.YC);
+				ZDC element = new ZDC(B, D, A.UpdateAllSlices, A.AddOriginalDataSet);
 				while (element.MC == MEC.B)
 				{
 					element.CD(explicitVr);
@@ -1056,10 +1063,10 @@ namespace A
 				return imGearMetadataTree;
 			}
 
-			public void V(IEC.HEC A)
+			public void V(DicomFormat.DicomSaveOptions A)
 			{
-				ImGearDICOMTransferSyntaxes syntax = A.WC;
-				bool forceSyntax = A.HD;
+				ImGearDICOMTransferSyntaxes syntax = A.LoadTransferSyntax;
+				bool forceSyntax = A.RecalculateSliceThickness;
 				bool useForcedSyntax = false;
 				bool detected = false;
 				if (forceSyntax)
@@ -1085,8 +1092,8 @@ namespace A
 				{
 					if (C.D == ImGearDICOMTransferSyntaxes.PART_10)
 					{
-						Array preamble = Array.CreateInstance(typeof(byte), TN);
-						this.A.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 5, preamble, TN, true));
+						Array preamble = Array.CreateInstance(typeof(byte), TNA);
+						this.A.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 5, preamble, TNA, true));
 						_ = B.SB(128L, QCB.A);
 						_ = B.SB(4L, QCB.B);
 						B.FC = RL.D;
@@ -1101,7 +1108,7 @@ namespace A
 						}
 						else
 						{
-							ImGearException.ThrowError(ImGearErrorCodes.NotSupported, JFC.B(12689));
+							ImGearException.ThrowError(ImGearErrorCodes.NotSupported, StringTable.Get(12689));
 						}
 					}
 				}

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Markup;
 using System.Windows.Media;
+using A;
 
 namespace Drarivan.ImagXpressSDK
 {

@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
+using A;
 
 
 namespace Drarivan.ImageGearOfficeFormatsSdk

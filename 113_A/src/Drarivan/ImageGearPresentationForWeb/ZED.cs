@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using A;
 
 namespace Drarivan.ImageGearPresentationForWeb
 {

@@ -1,4 +1,5 @@
 using System.Windows;
+using A;
 
 namespace ImageGear.Formats.Office
 {

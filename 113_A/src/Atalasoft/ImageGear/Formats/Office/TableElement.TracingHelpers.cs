@@ -1,4 +1,5 @@
 using System.Globalization;
+using A;
 
 namespace Atalasoft.ImageGear.Formats.Office
 {

@@ -3,6 +3,7 @@ using System;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.Office;
+using A;
 
 namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 {
@@ -10,7 +11,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
    /// Implementation of the IGXDocumentService interface for Microsoft Office
    /// files.
    /// </summary>
-   internal class IRC : XU
+   internal class IRC : GY
    {
       #region Public Constructors
 
@@ -31,11 +32,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </summary>
       /// 
       /// <returns>
-      /// An instance of <see cref="TU"/> that can be used to load an entire document.
+      /// An instance of <see cref="CY"/> that can be used to load an entire document.
       /// </returns>
       /// 
-      /// <seealso cref="TU"/>
-      public override TU IO()
+      /// <seealso cref="CY"/>
+      public override CY MO()
       {
          return new HRC();
       }
@@ -50,13 +51,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </summary>
       /// 
       /// <param name="filePackage">
-      /// An XZ that represents an Office file.
+      /// An FH that represents an Office file.
       /// </param>
       /// 
       /// <returns>
       /// True if this service can load the file for viewing or editing.
       /// </returns>
-      public override bool CO(XZ filePackage)
+      public override bool GO(FH filePackage)
       {
          // A null package is reported as not loadable rather than raising an exception.
          if (filePackage == null)
@@ -73,11 +74,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
       /// <summary>
       /// Retrieves the number of logical pages associated with the document
-      /// stored in the specified <see cref="XZ"/>.
+      /// stored in the specified <see cref="FH"/>.
       /// </summary>
       /// 
       /// <param name="storage">
-      /// An XZ that represents an Office file.
+      /// An FH that represents an Office file.
       /// </param>
       /// 
       /// <param name="loadOptions">
@@ -89,10 +90,10 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// when <paramref name="storage"/> is null.
       /// </returns>
       /// 
-      /// <seealso cref="XZ"/>
-      /// <seealso cref="TU"/>
+      /// <seealso cref="FH"/>
+      /// <seealso cref="CY"/>
       /// <seealso cref="CO"/>
-      public override int PN(XZ storage, TU loadOptions)
+      public override int TN(FH storage, CY loadOptions)
       {
          // -1 signals a null package. Any other value comes from OLD.Y.
          if (storage == null)
@@ -130,7 +131,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <returns>
       /// Always returns <b>null</b>.
       /// </returns> 
-      public override ImGearRasterPage EO(XZ filePackage, int zeroBasedPageNumber, WX loadFlags, TU loadOptions)
+      public override ImGearRasterPage IO(FH filePackage, int zeroBasedPageNumber, IW loadFlags, CY loadOptions)
       {
          return null;
       }
@@ -140,7 +141,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       #region LoadPage
 
       /// <summary>
-      /// Loads a page of the Microsoft Office document stored in the given <see cref="XZ"/>.
+      /// Loads a page of the Microsoft Office document stored in the given <see cref="FH"/>.
       /// </summary>
       /// 
       /// <remarks>
@@ -149,7 +150,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </remarks>
       /// 
       /// <param name="filePackage">
-      /// The <see cref="XZ"/> (a.k.a. the file) from which to load the page.
+      /// The <see cref="FH"/> (a.k.a. the file) from which to load the page.
       /// </param>
       /// 
       /// <param name="zeroBasedPageNumber">
@@ -165,17 +166,17 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </param>
       /// 
       /// <returns>
-      /// A new <see cref="ImGearPage"/> containing the data in the given XZ, or <b>null</b>
+      /// A new <see cref="ImGearPage"/> containing the data in the given FH, or <b>null</b>
       /// when the page does not exist.
       /// </returns>
       /// 
-      /// <seealso cref="TU"/>
+      /// <seealso cref="CY"/>
       /// 
       /// <exception cref="ImGearException">
       /// <b>ImGearErrorCodes.DocumentHandlerFileMissing</b> - The file parts needed to load the
       /// document were not found.
       /// </exception>
-      public override ImGearPage DO(XZ filePackage, int zeroBasedPageNumber, WX loadFlags, TU loadOptions)
+      public override ImGearPage HO(FH filePackage, int zeroBasedPageNumber, IW loadFlags, CY loadOptions)
       {
          if (filePackage == null)
          {
@@ -242,9 +243,9 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <param name="saveFlags">
       /// This parameter is not used.
       /// </param>
-      public override void GO(ImGearPage page, XZ filePackage,
+      public override void KO(ImGearPage page, FH filePackage,
           int zeroBasedPageNumber, ImGearCompressions compression,
-          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU saveFlags)
+          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY saveFlags)
       {
          ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, WLD.B(7803));
       }
@@ -254,11 +255,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       #region LoadDocument
 
       /// <summary>
-      /// Loads the Microsoft Office document stored in the given <see cref="XZ"/>.
+      /// Loads the Microsoft Office document stored in the given <see cref="FH"/>.
       /// </summary>
       /// 
       /// <param name="filePackage">
-      /// The <see cref="XZ"/> from which to load the document.
+      /// The <see cref="FH"/> from which to load the document.
       /// </param>
       /// 
       /// <param name="zeroBasedFirstPageNumber">
@@ -281,14 +282,14 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// A new <see cref="ImGearDocument"/>.
       /// </returns>
       /// 
-      /// <seealso cref="XZ"/>
+      /// <seealso cref="FH"/>
       /// <seealso cref="ImGearDocument"/>
       /// 
       /// <exception cref="ImGearException">
       /// ImGearErrorCodes.DocumentHandlerFileMissing - The file parts needed to load the document were not found.
       /// </exception>
-      public override ImGearDocument FO(XZ filePackage, int zeroBasedFirstPageNumber,
-                                        int pageCount, WX loadFlags, TU loadOptions)
+      public override ImGearDocument JO(FH filePackage, int zeroBasedFirstPageNumber,
+                                        int pageCount, IW loadFlags, CY loadOptions)
       {
          if (filePackage == null)
          {
@@ -326,7 +327,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
       /// <summary>
       /// Saves an <see cref="ImGearDocument"/> into a Microsoft Office document at the
-      /// given <see cref="XZ"/>.
+      /// given <see cref="FH"/>.
       /// </summary>
       /// 
       /// <remarks>
@@ -360,9 +361,9 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <param name="saveFlags">
       /// This parameter is not used.
       /// </param>
-      public override void HO(ImGearDocument document, XZ filePackage,
+      public override void LO(ImGearDocument document, FH filePackage,
           int zeroBasedPageNumber, ImGearCompressions compression,
-          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU saveFlags)
+          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY saveFlags)
       {
          ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, WLD.B(7943));
       }
@@ -389,9 +390,19 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <returns>
       /// Always returns <b>false</b>.
       /// </returns> 
-      public override bool VN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
+      public override bool ZN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
       {
          return false;
+      }
+
+      public override ImGearMetadataHead CO(FH filePackage, ImGearLoadOptions loadOptions)
+      {
+         return new ImGearMetadataHead();
+      }
+
+      public override void EO(FH sourcePackage, FH targetPackage, ImGearMetadataHead metadata)
+      {
+         ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, WLD.B(7803));
       }
 
       #endregion
@@ -416,7 +427,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <summary>
       /// Load options with no settings of their own. The service ignores load options.
       /// </summary>
-      private class HRC : TU
+      private class HRC : CY
       {
          public HRC()
             : base()
