@@ -9,7 +9,7 @@ namespace A
     /// System.IO.Compression's DeflateStream; this class keeps the codec state (HVB), the row
     /// source (FVB) and output (GVB) callbacks, the CRC-32 (UB) and the Adler-32 (TB).
     /// </summary>
-    internal static class IVB
+    internal class IVB
     {
         /// <summary>A reader of compressed bytes, such as the PNG filter's IDAT chunk reader.</summary>
         public interface EVB
@@ -278,11 +278,14 @@ namespace A
             return 0;
         }
 
-        /// <summary>Decompresses until count bytes wait or the data ends; available gets the count waiting, at most count.</summary>
+        /// <summary>
+        /// Decompresses until count bytes wait or the data ends; available gets the count waiting, at
+        /// most count (0 once all is taken). At the end of the data the mode goes back to UUB.C.
+        /// </summary>
         public static int KB(ref HVB state, long count, ref long available)
         {
             available = 0L;
-            if (state.A != UUB.B || state.Inflater == null)
+            if (state.Inflater == null)
             {
                 return 1;
             }

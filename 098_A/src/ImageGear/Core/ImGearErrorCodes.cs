@@ -169,5 +169,6 @@ namespace ImageGear.Core
         ImErrorEvaluation = 1000,
         errBarcodeRead = 1001,
         errFileNotFound = 1002,
+        imDataError = INVALIDDATA,
     }
 }
