@@ -24,18 +24,24 @@ namespace GalraNo.DataAccess.Appointments
         {
             using (var dbClient = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
             {
-                // Sharing decides whether the per-user patient filter is joined. The parameter
-                // list below has no enterprise or user id, so this query only lines up with the
-                // SQL when share is false. Rows are always read without the NOLOCK hint.
+                // Sharing decides whether the per-user patient filter is joined; only then does
+                // the SQL reference @enterprise_id and @user_id. Rows are always read without the
+                // NOLOCK hint.
                 bool share = UserFilterHelper.GetPatientShareType(Session.EnterpriseId, Session.PracticeId, Session.UserId) != PatientShareType.NoSharing;
                 string command = GetAppointmentsSelectFrom(ehrDetailOverride, share, false);
                 command = command + "WHERE a.practice_id = @practice_id AND a.appt_id = @appt_id AND (a.delete_ind = 'N') ";
 
+                var smartParameters = new List<SmartParam> { new SmartParam("@practice_id", Session.PracticeId), new SmartParam("@appt_id", apptId) };
+                if (share)
+                {
+                    smartParameters.Add(new SmartParam("@enterprise_id", Session.EnterpriseId));
+                    smartParameters.Add(new SmartParam("@user_id", Session.UserId));
+                }
+
                 using (var dataTable = new SmartDataTable(
                     command,
                     dbClient,
-                    new SmartParam("@practice_id", Session.PracticeId),
-                    new SmartParam("@appt_id", apptId)))
+                    smartParameters.ToArray()))
                 {
                     // With several resources the join yields several rows for one appointment.
                     // Only the first is returned, and null when nothing matches or it is deleted.

@@ -2286,7 +2286,7 @@ CREATE PROCEDURE ng_add_appointment
     @pi_person_id uniqueidentifier = NULL
 AS
 BEGIN
-    SET @pio_appt_id = NEWID();
+    SET @pio_appt_id = ISNULL(@pio_appt_id, NEWID());
     INSERT INTO appointments (appt_id, practice_id, appt_date, begintime, endtime, event_id, duration, appt_type, location_id,
         rendering_provider_id, workflow_status, details, person_id, cancel_ind, delete_ind, created_by, create_timestamp, modified_by, modify_timestamp)
     VALUES (@pio_appt_id, @pi_practice_id, @pi_appt_date, @pi_begintime, @pi_endtime, @pi_event_id, @pi_duration, @pi_appt_type, @pi_location_id,
@@ -2296,8 +2296,29 @@ BEGIN
         FROM resources r
         WHERE @pi_insert_resources_ind = 'Y' AND r.practice_id = @pi_practice_id
           AND CHARINDEX(CONVERT(varchar(36), r.resource_id), @pi_resources_id) > 0;
+    INSERT INTO appointment_slot (appt_id, practice_id, slot_status)
+        SELECT @pio_appt_id, @pi_practice_id, 'BOOKED' WHERE @pi_call_ng_update_slot_from_appt = 1;
     SET @po_result_code = 0;
     SET @po_result_message = '';
+END
+GO
+
+-- The state of the schedule slot each appointment holds (BOOKED when added, FREE when released).
+CREATE TABLE appointment_slot (
+    appt_id uniqueidentifier NOT NULL,
+    practice_id char(4) NULL,
+    slot_status varchar(10) NULL
+);
+GO
+
+CREATE PROCEDURE ng_update_slot_from_appt
+    @pi_practice_id char(4),
+    @pi_appt_id uniqueidentifier,
+    @pi_action varchar(10)
+AS
+BEGIN
+    DELETE FROM appointment_slot WHERE appt_id = @pi_appt_id;
+    INSERT INTO appointment_slot (appt_id, practice_id, slot_status) VALUES (@pi_appt_id, @pi_practice_id, @pi_action);
 END
 GO
 

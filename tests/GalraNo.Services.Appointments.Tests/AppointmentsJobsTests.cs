@@ -29,12 +29,13 @@ namespace GalraNo.Services.Appointments.Tests
         }
 
         [Fact]
-        public void AddedAppointmentIsBookedAndListedForThePatient()
+        public void AddedAppointmentIsBookedListedAndDeletedFreeingItsSlot()
         {
             var security = AppointmentsHost.LogIn();
             var engine = security.CreateService<GalraNo.Engine.Appointments.IAppointmentsEngine>();
             var appt = new Appointment { ApptDate = DateTime.Today.AddHours(14), Duration = 45, EventId = AppointmentsHost.EventId, PersonId = AppointmentsHost.PersonId, LocationId = AppointmentsHost.LocationId, Status = "Booked" };
-            Assert.Equal("1445", engine.Add(appt, new[] { AppointmentsHost.R2 }).EndTime);
+            var added = engine.Add(appt, new[] { AppointmentsHost.R2 });
+            Assert.Equal("1445", added.EndTime);
 
             var listed = security.CreateService<IApiAppointmentsManager>().GetPatientAppointments(DateTime.Today, DateTime.Today, AppointmentsHost.PersonId);
             var booked = listed.Single(a => a.BeginTime == "1400");
@@ -44,6 +45,9 @@ namespace GalraNo.Services.Appointments.Tests
             var unknown = Guid.NewGuid();
             var ex = Assert.Throws<ArgumentException>(() => engine.Add(appt, new[] { unknown }));
             Assert.Contains(unknown.ToString(), ex.Message);
+
+            Assert.True(engine.Delete(added.UniqueId).Succeeded);
+            Assert.DoesNotContain(security.CreateService<IApiAppointmentsManager>().GetPatientAppointments(DateTime.Today, DateTime.Today, AppointmentsHost.PersonId), a => a.BeginTime == "1400");
         }
 
         [Fact]
