@@ -5,7 +5,7 @@ using System.Net.Sockets;
 using System.Threading;
 using Xunit;
 
-namespace GalraNo.Engine.ImageProcessor.Tests
+namespace GalraNo.iFX.Tests
 {
     public class ApiHostTests
     {
