@@ -22,6 +22,12 @@ namespace A
             }
         }
 
+        /// <summary>value divided by divisor, rounded up: the bytes that hold value bits when divisor is 8.</summary>
+        public static int F(int value, int divisor)
+        {
+            return (value + divisor - 1) / divisor;
+        }
+
         /// <summary>Degrees to radians.</summary>
         public static double H(double degrees)
         {

@@ -118,6 +118,18 @@ namespace A
             return (int)ReadNumber(4);
         }
 
+        /// <summary>Reads a 32-bit floating point number.</summary>
+        public float NC()
+        {
+            return BitConverter.ToSingle(BitConverter.GetBytes(JC()), 0);
+        }
+
+        /// <summary>Reads a 64-bit floating point number.</summary>
+        public double OC()
+        {
+            return BitConverter.Int64BitsToDouble(ReadNumber(8));
+        }
+
         /// <summary>Reads count bytes.</summary>
         public byte[] PC(int count)
         {
@@ -155,6 +167,25 @@ namespace A
         public void XB(uint value)
         {
             WriteNumber(value, 4);
+        }
+
+        public void XB(float value)
+        {
+            WriteNumber(BitConverter.ToInt32(BitConverter.GetBytes(value), 0), 4);
+        }
+
+        public void XB(double value)
+        {
+            WriteNumber(BitConverter.DoubleToInt64Bits(value), 8);
+        }
+
+        /// <summary>Writes count ints of data from offset, each in the byte order FC.</summary>
+        public void XB(int[] data, int offset, int count)
+        {
+            for (int i = offset; i < offset + count; i++)
+            {
+                WriteNumber(data[i], 4);
+            }
         }
 
         /// <summary>Writes count shorts of data from offset, each in the byte order FC.</summary>

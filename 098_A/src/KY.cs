@@ -36,6 +36,19 @@ namespace A
         {
             get { return B == null ? 0 : B.Length; }
         }
+
+        /// <summary>The offset of page index.</summary>
+        public int M(int index)
+        {
+            return B[index];
+        }
+
+        /// <summary>The file's metadata, A.</summary>
+        public ImGearMetadataTree N
+        {
+            get { return A; }
+            set { A = value; }
+        }
     }
 
     /// <summary>What the caller of a load already knows of the file: metadata attached to it (A, B).</summary>
@@ -162,6 +175,32 @@ namespace A
         public virtual FX DP(ImGearRasterPage page, CY parameters, ImGearCompressions compression, ImGearSaveOptions saveOptions, bool prepareRows)
         {
             return null;
+        }
+
+        /// <summary>
+        /// The thumbnail of page that options ask for, sampled from the nearest pixels; null when
+        /// they ask for none or the channels are not bytes.
+        /// </summary>
+        public static ImGearRasterPage MP(ImGearRasterPage page, ImGearThumbnailSaveOptions options)
+        {
+            ImGearDIB dib = page.DIB;
+            if (options == null || options.Width <= 0 || options.Height <= 0 || dib.BitDepth != 8 * dib.ChannelCount)
+            {
+                return null;
+            }
+            int pixelBytes = dib.ChannelCount;
+            ImGearRasterPage thumbnail = new ImGearRasterPage(options.Width, options.Height, dib.ColorSpace, dib.ChannelDepths, true);
+            for (int y = 0; y < options.Height; y++)
+            {
+                ImGearArrayRef source = dib.GetRaster((int)((long)y * dib.Height / options.Height));
+                ImGearArrayRef target = thumbnail.DIB.GetRaster(y);
+                for (int x = 0; x < options.Width; x++)
+                {
+                    int from = source.Offset + (int)((long)x * dib.Width / options.Width) * pixelBytes;
+                    System.Array.Copy(source.Content, from, target.Content, target.Offset + x * pixelBytes, pixelBytes);
+                }
+            }
+            return thumbnail;
         }
 
         /// <summary>Writes a copy of source with the metadata of page pageIndex replaced.</summary>

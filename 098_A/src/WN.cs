@@ -73,6 +73,88 @@ namespace A
             return (int[])row.Clone();
         }
 
+        /// <summary>A blank bitonal row of width pixels.</summary>
+        public static int[] M(int width)
+        {
+            return O(width);
+        }
+
+        /// <summary>
+        /// Sets a fax change list (element 0 its used length, then change positions) to a row
+        /// without changes: width three times.
+        /// </summary>
+        public static void Q(int[] changes, int width)
+        {
+            changes[1] = width;
+            changes[2] = width;
+            changes[3] = width;
+            changes[0] = 4;
+        }
+
+        /// <summary>
+        /// A fax change list for a row of width pixels: its used length, up to width changes, three
+        /// closing positions and one more for a list shifted by the colour inversion.
+        /// </summary>
+        public static int[] V(int width)
+        {
+            return new int[width + 5];
+        }
+
+        /// <summary>
+        /// The fax change list (element 0 its used length, then change positions ending with width
+        /// three times) of width pixels of a bitonal row from offset, whose runs start with 0.
+        /// </summary>
+        public static int[] U(int[] row, int offset, int width)
+        {
+            int[] changes = new int[width + 5];
+            int count = 1;
+            int value = 0;
+            for (int x = 0; x < width; x++)
+            {
+                if (row[offset + x] != value)
+                {
+                    changes[count++] = x;
+                    value ^= 1;
+                }
+            }
+            changes[count++] = width;
+            changes[count++] = width;
+            changes[count++] = width;
+            changes[0] = count;
+            return changes;
+        }
+
+        /// <summary>Widens a fax change list to width: its closing positions become width.</summary>
+        public static void W(int[] changes, int width)
+        {
+            int end = changes[changes[0] - 1];
+            for (int i = changes[0] - 1; i > 0 && changes[i] == end; i--)
+            {
+                changes[i] = width;
+            }
+        }
+
+        /// <summary>
+        /// A bitonal row of width pixels from a fax change list (element 0 its used length, then
+        /// change positions): runs alternate between 0 and 1, starting with 0.
+        /// </summary>
+        public static int[] T(int[] changes, int width)
+        {
+            int[] row = O(width);
+            int value = 0;
+            int x = 0;
+            for (int i = 1; i < changes[0] && x < width; i++)
+            {
+                int end = Math.Min(changes[i], width);
+                for (; x < end; x++)
+                {
+                    row[x] = value;
+                }
+                value ^= 1;
+            }
+            return row;
+        }
+
         /// <summary>Unpacks width pixels of packed bits, first pixel in the highest bit, into row.</summary>
         public static void R(byte[] bits, int offset, int[] row, int width)
         {
@@ -136,6 +218,81 @@ namespace A
                     packed[x >> 3] |= (byte)(0x80 >> (x & 7));
                 }
             }
+        }
+
+        /// <summary>Unpacks width 2-bit pixels, first pixel in the highest bits of a byte, one a byte.</summary>
+        public static void DB(byte[] packed, int offset, byte[] target, int targetOffset, int width)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                target[targetOffset + x] = (byte)((packed[offset + (x >> 2)] >> (6 - 2 * (x & 3))) & 3);
+            }
+        }
+
+        /// <summary>Unpacks count 12-bit samples, two in three bytes, high bits first.</summary>
+        public static void BB(byte[] packed, int offset, short[] target, int targetOffset, int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                int at = offset + 3 * (i >> 1);
+                target[targetOffset + i] = (short)((i & 1) == 0
+                    ? packed[at] << 4 | packed[at + 1] >> 4
+                    : (packed[at + 1] & 0x0F) << 8 | packed[at + 2]);
+            }
+        }
+
+        /// <summary>Packs count 12-bit samples into the first size bytes of packed, two in three bytes, high bits first.</summary>
+        public static void CB(short[] source, int offset, byte[] packed, int size, int count)
+        {
+            Array.Clear(packed, 0, size);
+            for (int i = 0; i < count && 3 * (i >> 1) + 1 + (i & 1) < size; i++)
+            {
+                int value = source[offset + i] & 0x0FFF;
+                int at = 3 * (i >> 1);
+                if ((i & 1) == 0)
+                {
+                    packed[at] = (byte)(value >> 4);
+                    packed[at + 1] |= (byte)((value & 0x0F) << 4);
+                }
+                else
+                {
+                    packed[at + 1] |= (byte)(value >> 8);
+                    packed[at + 2] = (byte)value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Turns the a and b samples (channels 1 and 2) of width CIELab pixels between the signed
+        /// form of the file and the offset form of the DIB, by flipping their highest bit.
+        /// </summary>
+        public static void NB(int channels, int[] depths, int width, Array buffer, int offset)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                for (int c = 1; c < 3 && c < channels; c++)
+                {
+                    int index = offset + x * channels + c;
+                    if (index >= buffer.Length)
+                    {
+                        return;
+                    }
+                    if (buffer is byte[])
+                    {
+                        ((byte[])buffer)[index] ^= (byte)(1 << (depths[c] - 1));
+                    }
+                    else
+                    {
+                        ((short[])buffer)[index] ^= (short)(1 << (depths[c] - 1));
+                    }
+                }
+            }
+        }
+
+        /// <summary>The reverse of NB, from the DIB's offset a and b samples to the file's signed ones.</summary>
+        public static void MB(int channels, int[] depths, int width, Array buffer, int offset)
+        {
+            NB(channels, depths, width, buffer, offset);
         }
 
         /// <summary>Swaps the first and third sample of width 3-byte pixels, which turns RGB into BGR and back.</summary>

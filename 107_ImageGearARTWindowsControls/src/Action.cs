@@ -1,4 +1,5 @@
 using ImageGear.Core;
+using ImageGear.Display;
 
 namespace ImageGear.ART.Windows.Controls
 {
@@ -15,6 +16,19 @@ namespace ImageGear.ART.Windows.Controls
 		{
 			_annotator = annotator;
 			_page = page;
+			InteractionLimiter = new InteractionAreaLimiter(annotator, page);
+		}
+
+		protected InteractionAreaLimiter InteractionLimiter { get; private set; }
+
+		/// <summary>
+		/// Returns the view points converted to image coordinates; the given array is not changed.
+		/// </summary>
+		protected ImGearPoint[] ConvertToImage(ImGearPoint[] points)
+		{
+			ImGearPoint[] imagePoints = (ImGearPoint[])points.Clone();
+			_page.ConvertCoordinates(_annotator.PageView, _annotator.PageView.Display, ImGearCoordConvModes.DEVICE_TO_IMAGE, imagePoints);
+			return imagePoints;
 		}
 
 		public abstract void Draw(ImGearPoint[] points);

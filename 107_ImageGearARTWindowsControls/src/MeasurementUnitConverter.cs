@@ -11,7 +11,7 @@ namespace ImageGear.ART.Windows.Controls
     class MeasurementUnitConverter
     {
         ImGearARTMeasurementUnit unit;
-        ImGearResolution resolution;
+        ImGearResolution resolution = new ImGearResolution();
 
         int aspectNumeratorX;
         int aspectNumeratorY;

@@ -515,19 +515,22 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 
         #region Pin
 
+        // The readable names in their order, mapped by name onto the ART values.
+        static readonly ImGearARTPinAlignment[] pinAlignments = { ImGearARTPinAlignment.LEFT_TOP, ImGearARTPinAlignment.LEFT_BOTTOM, ImGearARTPinAlignment.RIGHT_TOP, ImGearARTPinAlignment.RIGHT_BOTTON };
+
         [CategoryAttribute("Pin")]
         [DisplayName("Alignment")]
         public ReadableImGearARTPinAlignment PinAlignment
         {
             get
             {
-                return pin.Alignment;
+                return (ReadableImGearARTPinAlignment)Array.IndexOf(pinAlignments, pin.Alignment);
             }
             set
             {
                 // A pin alignment change made while the pin is hidden is kept locally until the
                 // pin is shown.
-                pin.Alignment = value;
+                pin.Alignment = pinAlignments[(int)value];
                 if (mark.Pin != null)
                 {
                     mark.Pin = pin;

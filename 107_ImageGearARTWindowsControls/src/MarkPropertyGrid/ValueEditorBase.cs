@@ -17,7 +17,6 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 			Property = property;
 			this.HorizontalAlignment = HorizontalAlignment.Stretch;
 			this.VerticalAlignment = VerticalAlignment.Center;
-			this.IsEnabled = property.CanWrite;
 		}
 
 		public PropertyGridLabel Label { get; private set; }

@@ -21,6 +21,7 @@ namespace ImageGear.Core
         CMYK = 9,
         YCbCr = 10,
         YUV = 11,
+        YCCK = 12,
         ColorMask = 0xFF,
         ImG_CS_ID = ColorMask,
         Alpha = 0x100,
@@ -33,5 +34,10 @@ namespace ImageGear.Core
         RGBPA = RGB | Alpha | Premultiplied,
         RGBAEx = RGBA | Ex,
         RGBPAEx = RGBPA | Ex,
+        Palette = I,
+        CIELab = LAB,
+        Unassociated = Alpha,
+        Associated = Alpha | Premultiplied,
+        Unspecified = Extra,
     }
 }

@@ -170,5 +170,19 @@ namespace ImageGear.Core
         errBarcodeRead = 1001,
         errFileNotFound = 1002,
         imDataError = INVALIDDATA,
+        /// <summary>The names the DICOM filter raises these codes by.</summary>
+        InvalidArgument = INVALID_ARGUMENT,
+        FormatNotSupported = UNSUPPORTED_FORMAT,
+        ImGearException = INTERNAL_ERROR,
+        ImGearExceptionNotImplemented = NOT_SUPPORTED,
+        ImGearInvalidStatusException = FAILED_OPERATION,
+        ImGearWarningOther = 1003,
+        NoDIBData = 1004,
+        OverwriteTag = 1005,
+        DontUseIt = 1006,
+        /// <summary>The names the TIFF filter raises these codes by.</summary>
+        NotSupportedOrImplemented = NOT_SUPPORTED,
+        MetadataFolderNotFound = 1007,
+        WarningMalformedFileContents = ERR_FILE_CORRUPTED,
     }
 }

@@ -26,6 +26,11 @@ namespace ImageGear.Core
         public ImGearMetadataNode this[int index]
         {
             get { return (ImGearMetadataNode)nodes[index]; }
+            set
+            {
+                value.Parent = owner;
+                nodes[index] = value;
+            }
         }
 
         public int Add(ImGearMetadataNode node)
@@ -59,6 +64,17 @@ namespace ImageGear.Core
             }
             Insert(index, node);
             return index;
+        }
+
+        /// <summary>Puts the children in the order of their tags, as AddOrdered would have added them.</summary>
+        public void Sort()
+        {
+            ArrayList sorted = new ArrayList(nodes);
+            nodes.Clear();
+            foreach (ImGearMetadataNode node in sorted)
+            {
+                AddOrdered(node);
+            }
         }
 
         public void Insert(int index, ImGearMetadataNode node)
@@ -151,6 +167,17 @@ namespace ImageGear.Core
         public ImGearMetadataTree M(object tag)
         {
             return LookUpTree(tag);
+        }
+
+        /// <summary>The tree at the end of a path of tags from tag, or null when one is missing.</summary>
+        public ImGearMetadataTree M(object tag, params object[] path)
+        {
+            ImGearMetadataTree tree = LookUpTree(tag);
+            for (int i = 0; i < path.Length && tree != null; i++)
+            {
+                tree = tree.Children.LookUpTree(path[i]);
+            }
+            return tree;
         }
 
         public IEnumerator GetEnumerator()

@@ -9,6 +9,7 @@ namespace ImageGear.Core
         private ImGearDIB dib;
         private ImGearColorProfile colorProfile;
         private ImGearROI roi;
+        private IImGearDICOMDisplaySettings dicomDisplaySettings;
 
         /// <summary>An empty page: a DIB of no pixels.</summary>
         public ImGearRasterPage()
@@ -40,11 +41,26 @@ namespace ImageGear.Core
                 Orientation = new ImGearOrientation(orientation.Value);
             }
             this.colorProfile = colorProfile;
+            this.dicomDisplaySettings = displaySettings;
         }
 
         public override ImGearDIB DIB
         {
             get { return dib; }
+        }
+
+        /// <summary>The page's DIB, for the filters that fill a page with one they made.</summary>
+        internal ImGearDIB YB
+        {
+            get { return dib; }
+            set { dib = value; }
+        }
+
+        /// <summary>The display settings of a DICOM page; null for other pages.</summary>
+        public IImGearDICOMDisplaySettings DICOMDisplaySettings
+        {
+            get { return dicomDisplaySettings; }
+            set { dicomDisplaySettings = value; }
         }
 
         /// <summary>The region processing works on; null for the whole page.</summary>

@@ -14,6 +14,8 @@ namespace ImageGear.Core
         PPM = METERS,
         DP10I = 4,
         PP10CM = 5,
+        Feet = 6,
+        Millimeters = 7,
         Unspecified = NO_ABS,
         Inch = INCHES,
         Meter = METERS,

@@ -7,5 +7,7 @@ namespace ImageGear.Formats
         ColorSpace = 40961,
         PixelXDimension = 40962,
         PixelYDimension = 40963,
+        EXIF_IFD = 34665,
+        MAKER_NOTE = 37500,
     }
 }

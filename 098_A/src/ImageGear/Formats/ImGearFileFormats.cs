@@ -197,7 +197,16 @@ namespace ImageGear.Formats
                 if (filter != null)
                 {
                     io.SB(0, EZ.A);
-                    bool found = filter.GO(io);
+                    bool found;
+                    try
+                    {
+                        found = filter.GO(io);
+                    }
+                    catch (EndOfStreamException)
+                    {
+                        // A stream shorter than the header a filter reads is not of its format.
+                        found = false;
+                    }
                     io.SB(0, EZ.A);
                     if (found)
                     {

@@ -69,6 +69,14 @@ namespace ImageGear.Formats
         JPEG_2000 = 12,
         HUFFMAN = 13,
         AUTO = 14,
+        FAX_BW = 15,
+        FAX_GRAY = 16,
+        ABIC_IOCA = 17,
+        EXIFJPEG = 18,
+        UNKNOWN = 19,
+        Unknown = UNKNOWN,
+        Undefined = UNKNOWN,
+        ChromographRle = 20,
     }
 
     /// <summary>

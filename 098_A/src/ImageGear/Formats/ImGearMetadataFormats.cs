@@ -4,6 +4,7 @@ namespace ImageGear.Formats
     public enum ImGearMetadataFormats
     {
         UNKNOWN = 0,
+        Unrecognized = UNKNOWN,
         ROOT,
         TIFF,
         TIFF_FIRST_IFD,
@@ -56,5 +57,19 @@ namespace ImageGear.Formats
         // (ImageGear.Formats.IPTC).
         IPTCRecord,
         IPTCPrenObjectDescritorData,
+        // The TIFF filter's own trees: plain and FRX (fax) directories, Adobe APP13 resources,
+        // JPEG-in-TIFF tables, and the IPTC records 7 to 9.
+        TIF_STD,
+        TIF_FRX,
+        TIF_FRX_PAGES,
+        AdobeAPP13,
+        Enhanced_TIFF,
+        IptcRecord7C,
+        IptcRecord8C,
+        IptcRecord9C,
+        IptcC = IPTC,
+        IptcRecord1C = IPTCEnvelopeRecord,
+        IptcRecord2C = IPTCApplicationRecord,
+        IptcRecord3C = IPTCPhotoRecord,
     }
 }

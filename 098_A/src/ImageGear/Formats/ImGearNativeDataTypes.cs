@@ -33,6 +33,9 @@ namespace ImageGear.Formats
         Float = DOUBLE,
         StringSequence = STRING,
         Boolean = BOOL,
+        Text = ASCII,
+        NChar = ASCII,
+        UInt64 = UnsignedInt64,
     }
 
     /// <summary>Sizes of the native data types.</summary>

@@ -29,6 +29,9 @@ namespace ImageGear.Formats
         /// <summary>The colour space the pixels are converted to before saving; NONE keeps the page's own.</summary>
         public ImageGear.Core.ImGearColorSpaceIDs ForceColorspace { get; set; }
 
+        /// <summary>The thumbnail written with the page.</summary>
+        public ImGearThumbnailSaveOptions Thumbnail { get; set; } = new ImGearThumbnailSaveOptions();
+
         /// <summary>New default settings.</summary>
         internal static ImGearSaveOptions H
         {

@@ -5,6 +5,7 @@ namespace ImageGear.ART
 	public enum ImGearARTCoordinatesType
 	{
 		CT_PAGE = 0,
-		IMAGE_COORD = 1
+		IMAGE_COORD = 1,
+		Image = IMAGE_COORD
 	}
 }

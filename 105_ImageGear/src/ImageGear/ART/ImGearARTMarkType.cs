@@ -151,6 +151,27 @@ namespace ImageGear.ART
 		TextCallout = 144,
 		TextFromFile = 145,
 		TextStamp = 146,
-		TypedText = 147
+		TypedText = 147,
+		DOT = 148,
+		DISCONTINUOUS_FREEHAND_LINE = 149,
+		FREEHAND_CURVE = 150,
+		FREEHAND_POLYGON = 151,
+		Undefined = SELECT,
+		ImGearARTMarkSelect = SELECT,
+		FreeLine = Freeline,
+		ImGearARTMarkFreeHand = Freeline,
+		PointMark = Point,
+		ImGearARTMarkPoint = Point,
+		ImGearARTMarkText = Text,
+		ImGearARTMarkLine = Line,
+		ImGearARTMarkProtractor = Protractor,
+		ImGearARTMarkRuler = Ruler,
+		ImGearARTMarkRectangle = Rectangle,
+		ImGearARTMarkEllipse = Ellipse,
+		ImGearARTMarkPolygon = Polygon,
+		ImGearARTMarkPolyLine = Polyline,
+		ImGearARTMarkPolyRuler = PolyRuler,
+		ImGearARTMarkImage = Image,
+		ImGearARTCurve = Curve
 	}
 }

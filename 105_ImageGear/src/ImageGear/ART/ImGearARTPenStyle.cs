@@ -14,6 +14,8 @@ namespace ImageGear.ART
 		PDFDASH4 = 7,
 		PDFDASH5 = 8,
 		PDFDASH6 = 9,
-		SOLID = 10
+		SOLID = 10,
+		Solid = SOLID,
+		PS_SOLID = SOLID
 	}
 }

@@ -7,6 +7,7 @@ namespace ImageGear.ART
 		LEFT_BOTTOM = 0,
 		LEFT_TOP = 1,
 		RIGHT_BOTTON = 2,
-		RIGHT_TOP = 3
+		RIGHT_TOP = 3,
+		LeftTop = LEFT_TOP
 	}
 }
