@@ -1,6 +1,7 @@
 using System.IO;
 using A;
 using ImageGear.Core;
+using ImageGear.Evaluation;
 using ImageGear.Formats;
 using ImageGear.Formats.CAD;
 using Xunit;
@@ -16,6 +17,7 @@ namespace ImageGear.Vector.Tests
         {
             ImGearFileFormats.Filters.Add(new TXD());
             ImGearFileFormats.Filters.Add(new RZD());
+            ImGearFileFormats.Filters.Add(new U3DFormat());
         }
 
         [Fact]
@@ -113,6 +115,26 @@ namespace ImageGear.Vector.Tests
             MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF\n"));
             ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(stream, 0));
             Assert.Contains("no lines", error.Message);
+        }
+
+        [Fact]
+        public void VectorPageSavesAsU3DAndItsSceneLoadFailsWithTheLibrarysReason()
+        {
+            // Saving passes the licence's save check through the evaluation module.
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(MakeDgnWithOneLine(0, 0, 100000, 100000), 0);
+            MemoryStream u3d = new MemoryStream();
+            ImGearFileFormats.SavePage(page, u3d, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.U3D << 16));
+
+            // The file starts with the U3D file header block.
+            byte[] bytes = u3d.ToArray();
+            Assert.Equal(new byte[] { 0x55, 0x33, 0x44, 0 }, new[] { bytes[0], bytes[1], bytes[2], bytes[3] });
+            u3d.Position = 0;
+            ImGearLoadOptions asU3D = new ImGearLoadOptions();
+            asU3D.Format = ImGearFormats.U3D;
+            ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(u3d, 0, asU3D));
+            Assert.Contains("not decoded", error.Message);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using ImageGear.Core;
+using ImageGear.Formats;
 using ImageGear.Formats.TIF;
 
 namespace A

@@ -140,6 +140,9 @@ namespace A
                     pixels = WN.M(this.image.Width);
                 }
 
+                // The coders take the row's colour changes, not its pixels.
+                pixels = WN.U(pixels, rowRef.Content == null ? 0 : rowRef.Offset, width);
+
                 if (!this.isTiled)
                 {
                     // The last flag marks the block's final row, counted by block height, not real

@@ -75,7 +75,7 @@ namespace A
 				if (tables.Data is Array)
 				{
 					byte[] data = tables.Data as byte[];
-					FH tableStream = FH.CC(data, 0, data.Length, GZ.B);
+					FH tableStream = FH.CC(data, 0, data.Length, XY.B);
 					tableStream.FC = XY.B;
 					this.ReadMarkers(tableStream, decoder);
 				}
@@ -109,13 +109,13 @@ namespace A
 			{
 				switch (info.RH)
 				{
-				case ImageGear.Formats.TIF.ImGearPhotoInterpretations.RGB:
+				case ImageGear.Formats.ImGearPhotoInterpretations.RGB:
 					decoder.A.I = PZB.DYB.D;
 					break;
-				case ImageGear.Formats.TIF.ImGearPhotoInterpretations.YCBCR:
+				case ImageGear.Formats.ImGearPhotoInterpretations.YCBCR:
 					decoder.A.I = PZB.DYB.C;
 					break;
-				case ImageGear.Formats.TIF.ImGearPhotoInterpretations.SEPARATED:
+				case ImageGear.Formats.ImGearPhotoInterpretations.SEPARATED:
 					decoder.A.I = PZB.DYB.I;
 					break;
 				}

@@ -12,5 +12,10 @@ namespace A
 		{
 			ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.NOT_SUPPORTED, "16-bit samples are not supported by this decoder");
 		}
+
+		public virtual void DB(FH stream, int[] buffer, int offset, int count)
+		{
+			ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.NOT_SUPPORTED, "32-bit samples are not supported by this decoder");
+		}
 	}
 }

@@ -43,7 +43,7 @@ namespace A
                     imGearRes.Units = ImGearResolutionUnits.CENTIMETERS;
                     break;
                 case MSB.C:
-                    imGearRes.Units = ImGearResolutionUnits.AspectRatio;
+                    imGearRes.Units = ImGearResolutionUnits.NO_ABS;
                     break;
                 // Unknown unit codes fall back to the caller's default B.
                 default:
@@ -841,7 +841,7 @@ namespace A
             }
 
             DY position = new DY();
-            if (E != ImGearSavingModes.ForceCreate && this.GO(B, ref position))
+            if (E != ImGearSavingModes.OVERWRITE && this.GO(B, ref position))
             {
                 layoutCount = TN(B, G);
                 B.SB(0L, EZ.A);

@@ -341,11 +341,11 @@ namespace A{
 			int rowsPerStrip;
 			int otherValue;
 			GTB.AAB(tiffOptions, page.DIB.Width, page.DIB.Height, out rowsPerStrip, out otherValue);
-			FX.EX request = new FX.EX(saveOptions);
+			FX.QBB request = new FX.QBB(saveOptions);
 			request.A = strict;
 			request.C = formats;
 			request.F = rowsPerStrip;
-			FX result = OX.U(page, request);
+			FX result = global::A.ACB.U(page, request);
 			// In strict mode, an intensity result whose B.B is null is rejected instead of being
 			// written.
 			if (strict && result != null && result.A.Value == IntensityColorSpace && result.B.B == null)
@@ -831,7 +831,7 @@ namespace A{
 						if (leaf.Data is Array)
 						{
 							byte[] photoshopData = (byte[])leaf.Data;
-							FH photoshopStream = FH.CC(photoshopData, 0, photoshopData.Length, GZ.B);
+							FH photoshopStream = FH.CC(photoshopData, 0, photoshopData.Length, XY.B);
 							ImageGear.Core.ImGearMetadataTree photoshopTree = WXB.F(photoshopStream, TiffMetadataFormat, 34377, photoshopData.Length);
 							if (photoshopTree != null)
 							{
@@ -844,7 +844,7 @@ namespace A{
 						if (leaf.Data is byte[])
 						{
 							byte[] iptcData = (byte[])leaf.Data;
-							FH iptcStream = FH.CC(iptcData, 0, iptcData.Length, GZ.B);
+							FH iptcStream = FH.CC(iptcData, 0, iptcData.Length, XY.B);
 							ImageGear.Core.ImGearMetadataTree iptcTree = XTB.I(iptcStream, TiffMetadataFormat, 33723);
 							if (iptcTree != null)
 							{

@@ -406,7 +406,7 @@ namespace A
 				{
 					if (this.RH == ImGearPhotoInterpretations.MIN_IS_WHITE || this.RH == ImGearPhotoInterpretations.MIN_IS_BLACK)
 					{
-						this.YL = EL.J(this.JE[0]);
+						this.YL = global::A.GP.J(this.JE[0]);
 					}
 					else
 					{
@@ -467,7 +467,7 @@ namespace A
 					{
 						if (this.YL == null)
 						{
-							this.YL = EL.K(this.JE[0]);
+							this.YL = global::A.GP.J(this.JE[0]);
 						}
 						else if (this.YL[0].Red + this.YL[0].Green + this.YL[0].Blue < this.YL[1].Red + this.YL[1].Green + this.YL[1].Blue)
 						{
@@ -484,7 +484,7 @@ namespace A
 					{
 						if (this.YL == null)
 						{
-							this.YL = EL.I(this.JE[0]);
+							this.YL = new ImGearRGBQuad[1 << this.JE[0]];
 							for (int i = 0; i < this.YL.Length; i++)
 							{
 								this.YL[i].Red = this.YL[i].Green = this.YL[i].Blue = 0;
@@ -493,7 +493,7 @@ namespace A
 					}
 					else if (paletteMode == ImGearTIFFBitonalPaletteMode.LEGACY && this.YL == null)
 					{
-						this.YL = EL.J(this.JE[0]);
+						this.YL = global::A.GP.J(this.JE[0]);
 					}
 				}
 				this.KB = GTB.JBB(this.WL);
@@ -619,6 +619,25 @@ namespace A
 				return names;
 			}
 
+			/// <summary>The names as QP reads them: each a length byte and that many characters.</summary>
+			public static byte[] YP(string[] names)
+			{
+				System.IO.MemoryStream data = new System.IO.MemoryStream();
+				if (names != null)
+				{
+					foreach (string name in names)
+					{
+						int length = System.Math.Min(name.Length, 255);
+						data.WriteByte((byte)length);
+						for (int i = 0; i < length; i++)
+						{
+							data.WriteByte((byte)name[i]);
+						}
+					}
+				}
+				return data.ToArray();
+			}
+
 			public static string[] RP(byte[] data)
 			{
 				string[] names = new string[0];
@@ -634,7 +653,7 @@ namespace A
 					}
 					for (int i = 0; i < length; i++)
 					{
-						text += ZY.C(data, position, (XY)1);
+						text += (char)ZY.C(data, position, (XY)1);
 						position += 2;
 					}
 					names = (string[])BN.K(names, names.Length + 1);

@@ -47,7 +47,7 @@ namespace A {
             this.convertTransitions = convertTransitions;
             // Only allocated when conversion is on; otherwise the caller's transitions are encoded
             // directly.
-            transitionBuffer = this.convertTransitions ? WN.O(width) : null;
+            transitionBuffer = this.convertTransitions ? WN.V(width) : null;
         }
 
         /// <summary>

@@ -535,7 +535,7 @@ namespace A
                 int stringIndex = tree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.JPEG,
                     (int)ImGearJPEGTagIDs.TAG_IPTC_NAA_STRING, HB, ImGearNativeDataTypes.ASCII, true));
 
-                int resourceIndex = tree.Children.Add(resourceTree.Clone());
+                int resourceIndex = tree.Children.Add((ImGearMetadataNode)resourceTree.Clone());
 
                 return tree;
             }
@@ -1094,8 +1094,8 @@ namespace A
                 {
                     // Multiplies each coefficient by its IdctScale entry (9-bit fixed point) and
                     // by 2. This prepares the block for QB, which applies no scale factors of its
-                    // own. The table is indexed through PZB.D.
-                    coefficients[index] *= IdctScale[PZB.D[zigzagIndex]] * factor;
+                    // own. Both are in natural order.
+                    coefficients[index] *= IdctScale[index] * factor;
                     count++;
                     index++;
                     zigzagIndex++;

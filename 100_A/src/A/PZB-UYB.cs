@@ -296,7 +296,7 @@ namespace A
         ImGearMetadataNodeList children = tree.Children;
         string[] path = new string[3];
         path[0] = KBC.B(32435);
-        path[1] = ImGearXMPTagIDs.Description.ToString();
+        path[1] = ImGearXMPTagIDs.DESCRIPTION.ToString();
         path[2] = KBC.B(32509);
         ImGearMetadataTree hasExtendedTree = children.M(path);
         if (hasExtendedTree != null)

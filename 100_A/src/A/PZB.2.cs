@@ -36,10 +36,10 @@ namespace A
             }
 
             // Call the encoding function
-            FX.EX encodingParams = new FX.EX(D);
+            FX.QBB encodingParams = new FX.QBB(D);
             encodingParams.A = C;
             encodingParams.C = formats;
-            FX result = OX.U(A, encodingParams);
+            FX result = ACB.U(A, encodingParams);
             return result;
         }
 
@@ -1137,7 +1137,7 @@ namespace A
                 else
                 {
                     WYB segment = new WYB(C);
-                    node = segment.PC().Clone();
+                    node = (ImGearMetadataNode)segment.PC().Clone();
                 }
                 return node;
             }
@@ -1280,7 +1280,7 @@ namespace A
                 {
                     A.SB(start + 18L, EZ.A);
                     metaData = A.PC((int)length - 18);
-                    segmentData = FH.CC(metaData);
+                    segmentData = FH.CC(metaData, 0, metaData.Length, XY.B);
 
                     A.SB(start, EZ.A);
                     UC(segmentData, A);

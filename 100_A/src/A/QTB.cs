@@ -15,7 +15,7 @@ namespace A {
 
         public QTB(FH writer, bool swapBits, bool convertTransitions, int width):base(writer, swapBits, convertTransitions, width) {
             lineWidth = width;
-            referenceLine = WN.O(width);
+            referenceLine = WN.V(width);
         }
 
         public override void Q() {

@@ -21,7 +21,7 @@ namespace A {
             rowsRemaining = rowCount;
             this.compression = compression;
             lineWidth = width;
-            referenceLine = WN.O(width);
+            referenceLine = WN.V(width);
         }
 
         public override void Q() {
@@ -60,6 +60,7 @@ namespace A {
                 BN.O(src, 0xff);
                 transitions = WN.O(width);
                 WN.R(src, 0, transitions, width);
+                transitions = WN.U(transitions, 0, width);
             }
             if (convertTransitions) {
                 XZB.X(transitions, transitionBuffer);

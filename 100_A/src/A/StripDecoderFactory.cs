@@ -6,9 +6,9 @@ namespace A
     /// Picks the strip decoder by pixel layout: 12-bit channel depth takes priority over bits per
     /// channel.
     /// </summary>
-    internal class StripDecoderFactory : GTB.ATB
+    internal class HXB : GTB.ATB
     {
-        public StripDecoderFactory()
+        public HXB()
         {
         }
 

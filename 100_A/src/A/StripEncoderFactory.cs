@@ -5,9 +5,9 @@ namespace A
     /// <summary>
     /// Picks the strip encoder from the format's channel depths.
     /// </summary>
-    internal class StripEncoderFactory : GTB.DTB
+    internal class IXB : GTB.DTB
     {
-        public StripEncoderFactory()
+        public IXB()
         {
         }
         public override GTB.ETB A(ImGearDIB image, GTB.WSB settings, FH stream, FX format, EQ encoder)

@@ -170,11 +170,11 @@ namespace A
                          // A subtree for the press-caption tag is serialized to bytes and written
                          // as a UChar leaf. It is detached from its parent first, so the tree no
                          // longer holds it as a subtree.
-                         case (int)ImGearTIFTagIDs.PRIVATE__PHOTOSHOP:
+                         case (int)ImGearTIFTagIDs.IPTC:
                            byte[] bytes = XTB.M((ImGearMetadataTree)node);
                            if (node.Parent != null)
                               node.K();
-                           leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.PRIVATE__PHOTOSHOP, bytes, ImGearNativeDataTypes.BYTE, false);
+                           leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.IPTC, bytes, ImGearNativeDataTypes.BYTE, false);
                            break;
                         default:
                            leaf = null;
@@ -262,7 +262,7 @@ namespace A
             {
                case ImGearNativeDataTypes.Char:
                case ImGearNativeDataTypes.BYTE:
-               case ImGearNativeDataTypes.BYTE:
+               case ImGearNativeDataTypes.SBYTE:
                case ImGearNativeDataTypes.NChar:
                   if ((A.Data is byte) || (A.Data is sbyte) || (A.Data is byte[]) || (A.Data is sbyte[]))
                      IsValid = true;
@@ -493,6 +493,27 @@ namespace A
 
                return compression;
             }
+         }
+
+         /// <summary>Sets a tag of the directory: A replaces the leaf of its tag, or joins in tag order.</summary>
+         public void DQ(ImGearMetadataLeaf A)
+         {
+            CQ((ImGearTIFTagIDs)A.Tag);
+            WL.Children.AddOrdered(A);
+         }
+
+         /// <summary>Sets tag A of the directory to value B of type C.</summary>
+         public void DQ(ImGearTIFTagIDs A, object B, ImGearNativeDataTypes C)
+         {
+            DQ(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)A, B, C, false));
+         }
+
+         /// <summary>Removes tag A from the directory.</summary>
+         public void CQ(ImGearTIFTagIDs A)
+         {
+            ImGearMetadataNode node = WL.Children.LookUp((int)A);
+            if (node != null)
+               WL.Children.Remove(node);
          }
       }
 

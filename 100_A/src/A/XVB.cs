@@ -459,17 +459,17 @@ namespace A{
             foreach (System.Enum tag in copiedTags){
                 leaf = tree.Children.L(tag);
                 if ((leaf != null)){
-                    int leafIndex = result.Children.AddOrdered(leaf.Clone());
+                    int leafIndex = result.Children.AddOrdered((ImageGear.Core.ImGearMetadataNode)leaf.Clone());
                 }
             }
             ImageGear.Core.ImGearMetadataTree subTree = null;
             subTree = tree.Children.M(ImageGear.Formats.ImGearEXIFTagIDs.EXIF_IFD);
             if ((subTree != null)){
-                int exifIndex = result.Children.AddOrdered(subTree.Clone());
+                int exifIndex = result.Children.AddOrdered((ImageGear.Core.ImGearMetadataNode)subTree.Clone());
             }
             subTree = tree.Children.M(ImageGear.Formats.ImGearEXIFGPSTagIDs.GPS_IFD);
             if ((subTree != null)){
-                result.Children.AddOrdered(subTree.Clone());
+                result.Children.AddOrdered((ImageGear.Core.ImGearMetadataNode)subTree.Clone());
             }
             return result;
         }
@@ -487,7 +487,7 @@ namespace A{
             for (int index = 0; (index < tree.Children.Count); index++){
                 ImageGear.Core.ImGearMetadataNode node = tree.Children[index];
                 if (node is ImageGear.Core.ImGearMetadataLeaf){
-                    int copyIndex = copy.Children.Add(node.Clone());
+                    int copyIndex = copy.Children.Add((ImageGear.Core.ImGearMetadataNode)node.Clone());
                 }
                 else {
                     copy.Children.Add(XVB.BB(((ImageGear.Core.ImGearMetadataTree)(node)), node.Format, node.Tag));

@@ -256,11 +256,11 @@ namespace A
 		public void L(FH source, int byteCount, ImGearDIB dib, int rows, int startRow, bool byteAligned, bool leadingEol, bool noEol)
 		{
 			WY target = (WY)(object)dib;
-			int[] runs = WN.O(dib.Width);
+			int[] runs = WN.V(dib.Width);
 			int[] inverted = null;
 			if (this.invertColors)
 			{
-				inverted = WN.O(dib.Width);
+				inverted = WN.V(dib.Width);
 			}
 			this.Begin(source, byteCount);
 			this.SkipLeadingEol(byteAligned, leadingEol);
@@ -273,11 +273,11 @@ namespace A
 					if (this.invertColors)
 					{
 						XZB.X(runs, inverted);
-						target.F[row + startRow] = WN.P(inverted);
+						target.F[row + startRow] = WN.T(inverted, dib.Width);
 					}
 					else
 					{
-						target.F[row + startRow] = WN.P(runs);
+						target.F[row + startRow] = WN.T(runs, dib.Width);
 					}
 				}
 			}
@@ -330,12 +330,12 @@ namespace A
 		public void M(FH source, int byteCount, ImGearDIB dib, int rows, int startRow)
 		{
 			WY target = (WY)(object)dib;
-			int[] runs = WN.O(dib.Width);
-			int[] reference = WN.O(dib.Width);
+			int[] runs = WN.V(dib.Width);
+			int[] reference = WN.V(dib.Width);
 			int[] inverted = null;
 			if (this.invertColors)
 			{
-				inverted = WN.O(dib.Width);
+				inverted = WN.V(dib.Width);
 			}
 			// The starting reference is an all-white row: length 8 with every change at width.
 			reference[0] = 8;
@@ -355,11 +355,11 @@ namespace A
 					if (this.invertColors)
 					{
 						XZB.X(runs, inverted);
-						target.F[row + startRow] = WN.P(inverted);
+						target.F[row + startRow] = WN.T(inverted, dib.Width);
 					}
 					else
 					{
-						target.F[row + startRow] = WN.P(runs);
+						target.F[row + startRow] = WN.T(runs, dib.Width);
 					}
 				}
 			}
@@ -422,8 +422,8 @@ namespace A
 		public void O(FH source, int byteCount, ImGearDIB dib, int rows, int startRow)
 		{
 			WY target = (WY)(object)dib;
-			int[] runs = WN.O(dib.Width);
-			int[] reference = WN.O(dib.Width);
+			int[] runs = WN.V(dib.Width);
+			int[] reference = WN.V(dib.Width);
 			this.Begin(source, byteCount);
 			this.SkipLeadingEol(false, true);
 			if (this.bitPosition == 0)
@@ -439,7 +439,7 @@ namespace A
 			runs[1] = runs[2] = runs[3] = dib.Width;
 			this.DecodeRow1D(runs, dib.Width, false, false, false);
 			Array.Copy(runs, 0, reference, 0, runs[0]);
-			target.F[startRow] = WN.P(runs);
+			target.F[startRow] = WN.T(runs, dib.Width);
 			if (this.bitPosition == 0)
 			{
 				this.ReadByte();
@@ -459,7 +459,7 @@ namespace A
 					skipEol = false;
 					this.DecodeRow2D(runs, reference, dib.Width, ref skipEol);
 					Array.Copy(runs, 0, reference, 0, runs[0]);
-					target.F[row + startRow] = WN.P(runs);
+					target.F[row + startRow] = WN.T(runs, dib.Width);
 					row++;
 				}
 			}
@@ -874,12 +874,12 @@ namespace A
 		public void P(FH source, int byteCount, ImGearDIB dib, int rows, int startRow)
 		{
 			WY target = (WY)(object)dib;
-			int[] runs = WN.O(dib.Width);
-			int[] reference = WN.O(dib.Width);
+			int[] runs = WN.V(dib.Width);
+			int[] reference = WN.V(dib.Width);
 			int[] inverted = null;
 			if (this.invertColors)
 			{
-				inverted = WN.O(dib.Width);
+				inverted = WN.V(dib.Width);
 			}
 			this.Begin(source, byteCount);
 			bool twoDimensional = true;
@@ -916,11 +916,11 @@ namespace A
 					if (this.invertColors)
 					{
 						XZB.X(runs, inverted);
-						target.F[row + startRow] = WN.P(inverted);
+						target.F[row + startRow] = WN.T(inverted, dib.Width);
 					}
 					else
 					{
-						target.F[row + startRow] = WN.P(runs);
+						target.F[row + startRow] = WN.T(runs, dib.Width);
 					}
 					row++;
 				}

@@ -418,7 +418,7 @@ namespace A
             int offsetNumberOfEntriesToNextIFD = count * 12;
 
             // go to the end of the directory table
-            long curLoc = A.SB(offsetNumberOfEntriesToNextIFD, EZ.BeginningOfCurrentIFD);
+            long curLoc = A.SB(offsetNumberOfEntriesToNextIFD, EZ.B);
             int offset = A.JC();
 
             return offset;
@@ -452,14 +452,14 @@ namespace A
                else
                {
                   // Skip this entry, which was not the one we wanted.
-                  long curLoc = A.SB(4, EZ.BeginningOfCurrentIFD); // the IFD table includes 12 bytes of numbers, for each item	    
+                  long curLoc = A.SB(4, EZ.B); // the IFD table includes 12 bytes of numbers, for each item	    
                }
                i++;
             }
 
             // Entries not yet visited are skipped, 12 bytes each, to reach the next-IFD offset.
             int countOffsetSizeInBytes = (count - i) * 12; // the file pointer is immediately after the token we're searching for;  Thus, this is the number of bytes remaining in the IFD
-            A.SB(countOffsetSizeInBytes, EZ.BeginningOfCurrentIFD);// the IFD table includes 12 bytes of numbers, for each remaining item
+            A.SB(countOffsetSizeInBytes, EZ.B);// the IFD table includes 12 bytes of numbers, for each remaining item
             int offset = A.JC();
             return offset;
          }

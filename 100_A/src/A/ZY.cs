@@ -6,6 +6,9 @@ namespace A
     /// </summary>
     internal static class ZY
     {
+        /// <summary>The byte order of this machine.</summary>
+        public static readonly XY B = System.BitConverter.IsLittleEndian ? XY.A : XY.B;
+
         private static long Read(byte[] data, int offset, int size, XY byteOrder)
         {
             long value = 0L;
@@ -59,6 +62,19 @@ namespace A
         public static void O(uint value, byte[] data, int offset, XY byteOrder)
         {
             Write(value, data, offset, 4, byteOrder);
+        }
+
+        /// <summary>A rational as two 4-byte numbers, numerator first.</summary>
+        public static void O(ImageGear.Core.ImGearRationalInt value, byte[] data, int offset, XY byteOrder)
+        {
+            Write(value.Numerator, data, offset, 4, byteOrder);
+            Write(value.Denominator, data, offset + 4, 4, byteOrder);
+        }
+
+        /// <summary>A double in this machine's byte order.</summary>
+        public static void O(double value, byte[] data, int offset)
+        {
+            System.BitConverter.GetBytes(value).CopyTo(data, offset);
         }
 
         public static byte[] P(int value, XY byteOrder)

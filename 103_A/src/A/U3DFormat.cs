@@ -348,7 +348,7 @@ namespace A
 			int textureHeight = (int)U3DFormat.NextPowerOfTwo((uint)height);
 			uint size = (uint)(4 * textureWidth * textureHeight);
 			output = new byte[size];
-			FX fx = OX.U(imGearPage, new FX.EX
+			FX fx = ACB.U(imGearPage, new FX.QBB
 			{
 				A = true,
 				B = (ImGearRasterConversionModes)0,
@@ -423,6 +423,9 @@ namespace A
 		/// Shared by every instance and by ImGearU3D.CreateU3DFormat.
 		/// </summary>
 		public static object SyncRoot = new object();
+
+		/// <summary>The save settings, apart from the filter's settings G.</summary>
+		private ImGearControlParameters H = new ImGearControlParameters();
 
 		private byte[] textureData;
 

@@ -20,6 +20,58 @@ namespace ImageGear.Processing
         }
 
         /// <summary>A new one-channel (gray) page holding channel channelIndex of page's pixels.</summary>
+        /// <summary>
+        /// Passes each sample of channel c of the page through lut[c] (a channel without a LUT is
+        /// copied); the page's DIB is replaced by one of the LUTs' output depths.
+        /// </summary>
+        public static void TransformWithLUT(ImGearRasterPage page, ImGearMultichannelLUT lut)
+        {
+            ImGearDIB source = page.DIB;
+            int width = source.Width;
+            int channels = source.ChannelCount;
+            int[] depths = (int[])source.ChannelDepths.Clone();
+            for (int c = 0; c < channels; c++)
+            {
+                if (lut[c] != null)
+                {
+                    depths[c] = lut[c].OutputDepth;
+                }
+            }
+            ImGearDIB target = ImGearDIB.M(width, source.Height, (ImGearColorSpace)source.ColorSpace.Clone(), depths, true);
+            ImGearDIB.N(target, source);
+            for (int y = 0; y < source.Height; y++)
+            {
+                ImGearArrayRef from = source.GetRaster(y);
+                ImGearArrayRef to = target.GetRaster(y);
+                for (int i = 0; i < width * channels; i++)
+                {
+                    int value = Convert.ToInt32(from.Content.GetValue(from.Offset + i));
+                    if (from.Content is short[] && !source.Signed)
+                    {
+                        value &= 0xFFFF;
+                    }
+                    ImGearLUT channelLut = lut[i % channels];
+                    if (channelLut != null)
+                    {
+                        value = channelLut[value];
+                    }
+                    if (to.Content is byte[])
+                    {
+                        ((byte[])to.Content)[to.Offset + i] = (byte)value;
+                    }
+                    else if (to.Content is short[])
+                    {
+                        ((short[])to.Content)[to.Offset + i] = (short)value;
+                    }
+                    else
+                    {
+                        ((int[])to.Content)[to.Offset + i] = value;
+                    }
+                }
+            }
+            page.ProcessingResult = target;
+        }
+
         public static ImGearRasterPage CreateChannelCopy(ImGearRasterPage page, int channelIndex)
         {
             int width = page.DIB.Width;
