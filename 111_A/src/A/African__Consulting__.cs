@@ -610,14 +610,14 @@ namespace A
 		}
 	}
 
-	internal class EEC : NAB
+	internal class EEC : WJ
 	{
 		private bool spansRows;
 
 		private int pendingCount;
 
 		private byte[] pendingBuffer;
-		public EEC(bool detect, UU stream, int rowCount, int rowLength) : base(false)
+		public EEC(bool detect, UU stream, int rowCount, int rowLength)
 		{
 			this.spansRows = detect ? this.DetectRowSpanning(stream, rowCount, rowLength) : false;
 		}

@@ -14,7 +14,6 @@ using System.Collections.Generic;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.DICOM;
-using ImageGear.Formats.Vector;
 
 namespace A
 {
@@ -125,7 +124,7 @@ namespace A
 				int row;
                 ImGearArrayRef rowRef;
                 byte[] rowBytes;
-                XR encoder = new FS();
+                EQ encoder = new MQ();
                 byte[] buffer = new byte[((ImGearPage)Page).DIB.Width];
 
 				for (row = 0; row < Page.DIB.Height; row++)

@@ -660,7 +660,7 @@ finally
                     ZE.SB(offset + 4, QCB.A);
                     if (offsetLengths.Count > 1)
                     {
-                        return new JEC(offsetLengths, ZE);
+                        return new SegmentedStream(offsetLengths, ZE);
                     }
                 }
                 else
@@ -704,7 +704,7 @@ finally
             }
             private void WR (ImGearRasterPage page, UU stream, int channel, DicomFormat.DicomSaveOptions context)
             {
-                MAB source = new EEC(context.CalculateCharacterSet, stream, CS.C, CS.Z);
+                WJ source = new EEC(context.CalculateCharacterSet, stream, CS.C, CS.Z);
                 try
                 {
                     byte[] buffer = new byte[CS.Z / 3];
@@ -712,7 +712,7 @@ finally
                     {
                         ImGearArrayRef rasterRef = page.DIB.GetRaster(i);
                         byte[] raster = (byte[])rasterRef.Content;
-                        ((VZ)source).DB(stream, buffer, 0, buffer.Length);
+                        source.DB(stream, buffer, 0, buffer.Length);
                         this.VR(raster, rasterRef.Offset, buffer, channel);
                     }
                 }
@@ -732,7 +732,7 @@ finally
             }
             private void XR (ImGearRasterPage page, UU stream, int byteIndex, DicomFormat.DicomSaveOptions context)
             {
-                MAB source = new EEC(context.CalculateCharacterSet, stream, CS.C, CS.Z);
+                WJ source = new EEC(context.CalculateCharacterSet, stream, CS.C, CS.Z);
                 try
                 {
                     byte[] buffer = new byte[CS.D];
@@ -740,7 +740,7 @@ finally
                     {
                         ImGearArrayRef rasterRef = page.DIB.GetRaster(i);
                         short[] raster = (short[])rasterRef.Content;
-                        ((VZ)source).DB(stream, buffer, 0, buffer.Length);
+                        source.DB(stream, buffer, 0, buffer.Length);
                         this.VR(raster, rasterRef.Offset, buffer, 1 - byteIndex);
                     }
 

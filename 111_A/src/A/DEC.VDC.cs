@@ -44,7 +44,7 @@ namespace A
 					&& (this.CS.V != null)
 					)
 				{
-					ImageGear.Core.ImGearMetadataNode n = this.B.Children.LookUp(7);
+					ImageGear.Core.ImGearMetadataNode n = this.WL.Children.LookUp(7);
 					if (n is ImageGear.Core.ImGearMetadataTree)
 					{
 						this.CS.T =
@@ -149,8 +149,8 @@ namespace A
 				{
 					if (decoder.MB)
 					{
-						ImageGear.Core.ImGearWarning.AddWarning.Invoke(new ImageGear.Core.ImGearWarning(
-							(ImageGear.Core.ImGearErrorCodes)DEC.EO, StringTable.Get(11171)));
+						ImageGear.Core.ImGearWarning.AddWarning.Invoke(
+							(ImageGear.Core.ImGearErrorCodes)DEC.EO, StringTable.Get(11171));
 						ImageGear.Core.ImGearArrayRef rb = page.DIB.GetRaster(0);
 						byte[] rb2 = (byte[])rb.Content;
 						decoder.NB(stream, rb2, rb.Offset, rb2.Length);
@@ -162,7 +162,7 @@ namespace A
 							ImageGear.Core.ImGearArrayRef g1 =
 								page.DIB.GetRaster(r);
 							byte[] g2 = (byte[])g1.Content;
-							((VZ)decoder).DB(stream, g2, g1.Offset, this.CS.Z);
+							decoder.DB(stream, g2, g1.Offset, this.CS.Z);
 						}
 					}
 				}
@@ -508,7 +508,7 @@ namespace A
 							if (!(lf2.Data is System.Array))
 							{
 								string pstr = System.Convert.ToString(lf2.Data);
-								AK.B = OEC.B(pstr);
+								AK.B = PhotoInterpretationNames.GetInterpretation(pstr);
 							}
 						}
 

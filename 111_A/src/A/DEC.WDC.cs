@@ -18,7 +18,7 @@ namespace A
 
 			public void P()
 			{
-				N = new ImageGear.Core.ImGearMetadataTree(
+				A = new ImageGear.Core.ImGearMetadataTree(
 						(ImGearMetadataFormats)48, 48
 						);
 			}

@@ -211,7 +211,7 @@ namespace A
             // it unchanged.
             switch (C)
             {
-               case ImGearCompressions.LITERAL:
+               case ImGearCompressions.NONE:
                   dicomOptions.SaveTransferSyntax = ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE;
                   break;
                case ImGearCompressions.JPEG:
@@ -293,7 +293,7 @@ namespace A
                colorSpaces.Add(
                    new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                colorSpaces.Add(
-                   new SS(ImGearColorSpaceIDs.PALETTE_COLOR, 8, 0, null));
+                   new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                for (int depth = 9; depth <= 16; depth++)
                {
                   colorSpaces.Add(
@@ -330,7 +330,7 @@ namespace A
 
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.I,
                    8, 0, null));
-               colorSpaces.Add(new SS(ImGearColorSpaceIDs.PALETTE_COLOR, 8, 0, null));
+               colorSpaces.Add(new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                // With plane-by-plane RLE, the 8-bit colour entry takes the page's own colour space
                // instead of RGB, provided the page has a DIB.
                if (dicomOptions.PlanarConfiguration == ImGearDICOMPlanarConfigurations.PLANE_BY_PLANE)
@@ -360,7 +360,7 @@ namespace A
                   colorSpaces.Add(
                       new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
-               colorSpaces.Add(new SS(ImGearColorSpaceIDs.PALETTE_COLOR, 8, 0, null));
+               colorSpaces.Add(new SS(ImGearColorSpaceIDs.I, 8, 0, null));
                colorSpaces.Add(new SS(ImGearColorSpaceIDs.RGB, 8, 0, null));
                break;
          }
@@ -489,13 +489,13 @@ namespace A
                            {
                               ImGearRasterPage xrpgPage = new ImGearRasterPage(
                                  decodedPage.DIB.Width, decodedPage.DIB.Height,
-                                 new ImGearColorSpace(ImGearColorSpaceIDs.PALETTE_COLOR),
+                                 new ImGearColorSpace(ImGearColorSpaceIDs.I),
                                  decodedPage.DIB.ChannelDepths,
                                  false
                               );
                               xrpgPage.ColorProfile = decodedPage.ColorProfile;
                               if (decodedPage.Metadata != null)
-                                 xrpgPage.Metadata.Child = decodedPage.Metadata.Child.Clone();
+                                 xrpgPage.Metadata.Child = (ImGearMetadataNode)decodedPage.Metadata.Child.Clone();
                               xrpgPage.DIB.ImageResolution = decodedPage.DIB.ImageResolution;
                               decodedPage = xrpgPage;
                            }
@@ -546,7 +546,7 @@ namespace A
                         // otherwise the page falls back to 8-bit grayscale.
                         if (decoderData.CS.U != null && decoderData.CS.V != null)
                         {
-                           colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.PALETTE_COLOR);
+                           colorSpace = new ImageGear.Core.ImGearColorSpace(ImGearColorSpaceIDs.I);
                         }
                         else
                         {
@@ -660,7 +660,7 @@ namespace A
                // Every attempt rewinds and resets the byte order, because a failed parse leaves
                // the position and byte order wherever it stopped.
                A.SB(0, QCB.A);
-               A.FC = RL.Others;
+               A.FC = RL.A;
                bool explicitVr = false;
                AEC parser = new AEC(A, B, null, null);
                isDicom = parser.J(explicitVr, 3, C.SaveBigEndian);
@@ -681,7 +681,7 @@ namespace A
                if (!isDicom)
                {
                   A.SB(0, QCB.A);
-                  A.FC = RL.Others;
+                  A.FC = RL.A;
                   bool explicitVr = true;
                   AEC parser = new AEC(A, B, null, null);
                   isDicom = parser.J(explicitVr, 3, C.SaveBigEndian);

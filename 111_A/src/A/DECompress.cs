@@ -35,7 +35,7 @@ namespace A
 						ImGearMetadataFormats.DICOM, 
 						(int)ImGearDICOMTagsIDs.FORMAT);
 
-				index = root.Children.Add(metadata.Child.Clone());
+				index = root.Children.Add((ImGearMetadataNode)metadata.Child.Clone());
 
 				options.SaveTransferSyntax = info.XJ.C;
 				XEC
@@ -434,7 +434,7 @@ namespace A
 						ImGearDICOMTagsIDs.TransferSyntaxUID,
 						writer,
 						true,
-						REC.B(options.SaveTransferSyntax));
+						TransferSyntaxTools.IdToUid(options.SaveTransferSyntax));
 					FPB(
 						fileMeta, 
 						ImGearDICOMTagsIDs.ImplementationClassUID,
@@ -538,7 +538,7 @@ namespace A
 					ImGearMetadataFormats.DICOM,
 					(int)tag,
 					value,
-					vr,
+					(ImGearNativeDataTypes)vr,
 					true));
 			}
 
@@ -554,7 +554,7 @@ namespace A
 					ImGearMetadataFormats.DICOM,
 					(int)tag,
 					value,
-					vr,
+					(ImGearNativeDataTypes)vr,
 					true));
 			}
 
@@ -596,7 +596,7 @@ namespace A
 				NPB(tree, ImGearDICOMTagsIDs.SamplesPerPixel, info.A);
 				NPB(tree,
 					ImGearDICOMTagsIDs.PhotometricInterpretation,
-					OEC.B(info.B));
+					PhotoInterpretationNames.GetName(info.B));
 				// Planar configuration applies only to multi-sample pixels; for single-sample
 				// images any stale value is removed.
 				if(info.A > 1)
@@ -628,7 +628,7 @@ namespace A
 				// With no resolution unit, both values must be nonzero to write an integer aspect
 				// ratio. With a unit, physical spacing is written if either value is nonzero.
 				// Otherwise both tags are removed so stale values don't stay.
-				if(info.Q == ImGearResolutionUnits.NONE)
+				if(info.Q == ImGearResolutionUnits.UNSPECIFIED)
 				{
 					if(info.P != 0 && info.O != 0)
 					{
@@ -746,7 +746,7 @@ namespace A
 					options = (HEC) formatOptions;
 
 				LS
-					context = JQ(page, formatOptions, compression, saveOptions);
+					context = DP(page, formatOptions, compression, saveOptions);
 
 				try
 				{
@@ -835,10 +835,10 @@ namespace A
 										if(
 											syntax.Compression ==
 												ImGearCompressions.
-													CCITT_G3_2D_RLE ||
+													CCITT_G3_2D ||
 											syntax.Compression ==
 												ImGearCompressions.
-													CCITT_G3_1D_RLE ||
+													CCITT_G3 ||
 											syntax.Compression == 
 												ImGearCompressions.
 													CCITT_G4)
@@ -863,8 +863,8 @@ namespace A
 											// pad up to the end of the last existing frame.
 											stream.SB((long)
 												(reader.CS.J - 4), 0);
-											stream.XB((uint)reader.CS.AB *
-												frames);
+											stream.XB((uint)((uint)reader.CS.AB *
+												frames));
 											// The new frame is written at data start + frame size
 											// × (frames − 1), which is the end of the frames
 											// already stored.
@@ -906,7 +906,7 @@ namespace A
 						if(metadataHead.Child is ImGearMetadataTree)
 						{
 							ImGearMetadataNode
-								clone = page.Metadata.Child.Clone();
+								clone = (ImGearMetadataNode)page.Metadata.Child.Clone();
 							node = clone;
 							tree = (ImGearMetadataTree) node;
 						}

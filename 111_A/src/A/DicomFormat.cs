@@ -1,17 +1,24 @@
+using UU = A.FH;
+using CK = A.CY;
+using KK = A.KY;
+using HK = A.HY;
+using DK = A.DY;
+using LS = A.FX;
+using QCB = A.EZ;
+using RL = A.XY;
 using System;
 using System.IO;
 using ImageGear.Core;
 using ImageGear.Formats;
 using A;
 using ImageGear.Formats.DICOM;
-using ImageGear.Formats.Vector;
 
 namespace A
 {
     /// <summary>
     /// The class DicomFormat implements IImGearFormat interface for the DICOM format.
     /// </summary>
-    internal class DicomFormat : GK
+    internal class DicomFormat : KY
     {
 
         #region Constants //---------------------------------------------------------
@@ -38,13 +45,17 @@ namespace A
         /// Pages are loaded through this backend only when the DICOM backend returns a page with
         /// zero bit depth and the data set holds a WaveformSequence.
         /// </summary>
+#if DICOM_WAVEFORM
         private EK tiffBackend;//DICOM backend to handle Multiframe TIFF-DCM files.
         /// <summary>
-        /// Load, save, page count and metadata calls all go through this backend. HP and LP cast it
+        /// Load, save, page count and metadata calls all go through this backend. HP and FO cast it
         /// to DEC, so it must stay a DEC instance.
         /// </summary>
         private KK dicomBackend;//DICOM backend to handle non-multiframe DICOM files that are converted
                       //while loading into the C++ dicom format
+#else
+        private KK dicomBackend;
+#endif
         #endregion
 
 
@@ -55,11 +66,13 @@ namespace A
         /// </summary>
         internal DicomFormat()
         {
-            // Control parameters are registered before anything reads them. SP looks each one up
+            // Control parameters are registered before anything reads them. MO looks each one up
             // by name, so every name read there must be added here.
             InitControlParameters();
             InitFormatProperties();
+#if DICOM_WAVEFORM
             tiffBackend = new LDC();
+#endif
             dicomBackend = new DEC();
         }
 
@@ -83,18 +96,18 @@ namespace A
         /// </summary>
         private void InitControlParameters()
         {
-            // These defaults are what SP copies into DicomSaveOptions. The names must match those
-            // used in SP exactly, because GetByName is looked up by the same JFC.B keys.
-            this.G.B(new ImGearControlParameter(JFC.B(208196), ImGearDICOMTransferSyntaxes.AUTODETECT));
-            this.G.B(new ImGearControlParameter(JFC.B(208217), false));
-            this.G.B(new ImGearControlParameter(JFC.B(208256), false));
-            this.G.B(new ImGearControlParameter(JFC.B(208307), ImGearDICOMTransferSyntaxes.DEFAULT));
-            this.G.B(new ImGearControlParameter(JFC.B(208328), true));
-            this.G.B(new ImGearControlParameter(JFC.B(208359), true));
-            this.G.B(new ImGearControlParameter(JFC.B(208384), ImGearDICOMPlanarConfigurations.PIXEL_BY_PIXEL));
-            this.G.B(new ImGearControlParameter(JFC.B(208417), true));
-            this.G.B(new ImGearControlParameter(JFC.B(208456), false));
-            this.G.B(new ImGearControlParameter(JFC.B(208493), false));
+            // These defaults are what MO copies into DicomSaveOptions. The names must match those
+            // used in MO exactly, because GetByName is looked up by the same StringTable.Get keys.
+            this.G.B(new ImGearControlParameter(StringTable.Get(208196), ImGearDICOMTransferSyntaxes.AUTODETECT));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208217), false));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208256), false));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208307), ImGearDICOMTransferSyntaxes.DEFAULT));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208328), true));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208359), true));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208384), ImGearDICOMPlanarConfigurations.PIXEL_BY_PIXEL));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208417), true));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208456), false));
+            this.G.B(new ImGearControlParameter(StringTable.Get(208493), false));
         }
 
         #endregion
@@ -103,40 +116,36 @@ namespace A
         /// <summary>
         /// Reads the specified slice from the DICOM file.
         /// </summary>
-        public virtual IK ReadSlice(UU file, int index, bool loadMetadata, CK options)
+        public override HK OO(UU file, int index, bool loadMetadata, CK options)
         {
-            // This returns null, and OP treats null as an invalid file. A derived class must
-            // override it for OP to work.
-            return null;
+            return this.dicomBackend.OO(file, index, loadMetadata, options);
         }
 
         /// <summary>
         /// Copies information from the given DICOM data block to the given page.
         /// </summary>
-        public virtual void CopySliceToPage(ImGearRasterPage page, UU file, IK slice)
+        public override void QO(ImGearRasterPage page, UU file, HK slice)
         {
-
+            this.dicomBackend.QO(page, file, slice);
         }
 
         /// <summary>
         /// Returns an empty DICOM page.
         /// </summary>
-        public virtual ImGearRasterPage CreateEmptyPage(IK slice)
+        public override ImGearRasterPage RO(HK slice)
         {
-            // This returns null, and OP dereferences the result when image data is requested. A
-            // derived class must override it together with ReadSlice.
-            return null;
+            return this.dicomBackend.RO(slice);
         }
 
     // End of IDicomInterface Members
         #endregion
 
-        #region GK methods
+        #region KY methods
         /// <summary>
         /// Returns a new DicomSaveOptions instance filled from the control parameters.
         /// </summary>
         /// <returns>The newly allocated save options object.</returns>
-        public override CK SP()
+        public override CK MO()
         {
             // A fresh object is built on every call, so callers may change it without touching the
             // control parameters. SaveFragmented and SaveStudyRootDirectory are always false here,
@@ -145,27 +154,27 @@ namespace A
 
 
             ((DicomSaveOptions)rDefSaveOptions).LoadTransferSyntax =
-                (ImGearDICOMTransferSyntaxes)this.G.GetByName(JFC.B(208196)).Value;
+                (ImGearDICOMTransferSyntaxes)this.G.GetByName(StringTable.Get(208196)).Value;
             ((DicomSaveOptions)rDefSaveOptions).SaveBigEndian =
-                (bool)this.G.GetByName(JFC.B(208217)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208217)).Value;
             ((DicomSaveOptions)rDefSaveOptions).AddOriginalDataSet =
-                (bool)this.G.GetByName(JFC.B(208256)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208256)).Value;
             ((DicomSaveOptions)rDefSaveOptions).SaveTransferSyntax =
-                (ImGearDICOMTransferSyntaxes)this.G.GetByName(JFC.B(208307)).Value;
+                (ImGearDICOMTransferSyntaxes)this.G.GetByName(StringTable.Get(208307)).Value;
             ((DicomSaveOptions)rDefSaveOptions).SaveLossy =
-                (bool)this.G.GetByName(JFC.B(208328)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208328)).Value;
             ((DicomSaveOptions)rDefSaveOptions).UseCompactStorage =
-                (bool)this.G.GetByName(JFC.B(208359)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208359)).Value;
             ((DicomSaveOptions)rDefSaveOptions).PlanarConfiguration =
-                (ImGearDICOMPlanarConfigurations)this.G.GetByName(JFC.B(208384)).Value;
+                (ImGearDICOMPlanarConfigurations)this.G.GetByName(StringTable.Get(208384)).Value;
             ((DicomSaveOptions)rDefSaveOptions).SaveFragmented = false;
             ((DicomSaveOptions)rDefSaveOptions).SaveStudyRootDirectory = false;
             ((DicomSaveOptions)rDefSaveOptions).CalculateCharacterSet =
-                (bool)this.G.GetByName(JFC.B(208417)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208417)).Value;
             ((DicomSaveOptions)rDefSaveOptions).UpdateAllSlices =
-                (bool)this.G.GetByName(JFC.B(208456)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208456)).Value;
             ((DicomSaveOptions)rDefSaveOptions).RecalculateSliceThickness =
-                (bool)this.G.GetByName(JFC.B(208493)).Value;
+                (bool)this.G.GetByName(StringTable.Get(208493)).Value;
 
 
             return rDefSaveOptions;
@@ -174,19 +183,19 @@ namespace A
         /// <summary>
         /// Returns the number of pages (slices) in a DICOM file.
         /// </summary>
-        public override int ZO(UU file, CK options)
+        public override int TN(UU file, CK options)
         {
             // first, check if DICOM file is WaveForm
-            ImGearPage page = ((GK)this.dicomBackend).NP(file, 0, RU.P_METADATA, options);
-            // Only metadata is loaded here (P_METADATA), so detecting a waveform does not decode
-            // any image data.
-            ImGearMetadataNode mdnRoot = page.Metadata.Child;
+            HK header = this.dicomBackend.OO(file, 0, true, options);
+            // Only the header and its metadata are read here, so detecting a waveform does not
+            // decode any image data.
+            ImGearMetadataNode mdnRoot = header.WL;
             ImGearMetadataNodeList cMDList = ((ImGearMetadataTree)mdnRoot).Children;
             // Without a WaveformSequence the backend's own page count is used. With one, the count
             // is the number of nested data sets, one page per waveform item.
-            if (cMDList.LookUp(ImGearDICOMTagsIDs.DataSet, ImGearDICOMTagsIDs.WaveformSequence) == null)
+            if (cMDList.LookUpTree(ImGearDICOMTagsIDs.DataSet)?.Children.LookUp(ImGearDICOMTagsIDs.WaveformSequence) == null)
             {
-                return ((GK)this.dicomBackend).ZO(file, options);
+                return this.dicomBackend.TN(file, options);
             }
             else
             {
@@ -194,7 +203,7 @@ namespace A
                 cMDList = ((ImGearMetadataTree)mdnRoot).Children;
                 // get WaveformSequence node
                 ImGearMetadataTree mdnWaveform =
-                    ((ImGearMetadataTree)(cMDList.LookUp(ImGearDICOMTagsIDs.DataSet, ImGearDICOMTagsIDs.WaveformSequence)));
+                    ((ImGearMetadataTree)(cMDList.LookUpTree(ImGearDICOMTagsIDs.DataSet)?.Children.LookUp(ImGearDICOMTagsIDs.WaveformSequence)));
                 // get nested DataSets list
                 ImGearMetadataNodeList cDataSets = mdnWaveform.Children;
 
@@ -202,6 +211,7 @@ namespace A
                 return cDataSets.Count;
             }
         }
+#if DICOM_WAVEFORM
         /// <summary>
         /// Loads a DICOM page. Waveform DICOM files are loaded through
         /// the multiframe TIFF backend.
@@ -225,7 +235,7 @@ namespace A
             ImGearMetadataNode mdnRoot = page.Metadata.Child;
             ImGearMetadataNodeList cMDList = ((ImGearMetadataTree)mdnRoot).Children;
             // A zero-depth page without waveform data is returned as is rather than rerouted.
-            if (cMDList.LookUp(ImGearDICOMTagsIDs.DataSet, ImGearDICOMTagsIDs.WaveformSequence) == null)
+            if (cMDList.LookUpTree(ImGearDICOMTagsIDs.DataSet)?.Children.LookUp(ImGearDICOMTagsIDs.WaveformSequence) == null)
             {
                 return page; // this is not WaveForm DICOM, do nothing
             }
@@ -242,8 +252,8 @@ namespace A
                 // A missing library file only raises a warning, and the zero-depth DICOM page is
                 // returned instead. A missing native DLL is treated as an error instead.
                 ImGearWarning.D(ImGearErrorCodes.VP_LIBTIFF_IS_NOT_FOUND, 
-                    JFC.B(208534) + ex.FileName + 
-                    JFC.B(208649));
+                    StringTable.Get(208534) + ex.FileName + 
+                    StringTable.Get(208649));
             }
             catch (System.DllNotFoundException ex)
             {
@@ -302,6 +312,7 @@ namespace A
             // call PP method of inner DICOM backend class to load DICOM Document
             return this.dicomBackend.PP(file, firstPage, lastPage, attributes, options);
         }
+#endif
 
         /// <summary>
         /// Checks if the specified page can be saved to the DICOM
@@ -312,7 +323,7 @@ namespace A
         /// <param name="saveOptions">Save options.</param>
         /// <returns><b>true</b> if the page in the specified format can be saved
         /// with the specified compression, <b>false</b> otherwise.</returns>
-        public override bool FP(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
+        public bool FP(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
         {
             // If the page can be saved with the specified compression,
             // return true; otherwise return false.
@@ -321,11 +332,11 @@ namespace A
             if (page is ImGearRasterPage)
             {
                 // Create a default save options object.
-                CK pSaveOptions = this.SP();
+                CK pSaveOptions = this.MO();
 
                 // The dry-run result is disposed straight away. Only whether JQ returned non-null
                 // matters, and the last argument is false here.
-                using (LS kColorized = dicomBackend.JQ((ImGearRasterPage)page, pSaveOptions, compression, saveOptions, false)) 
+                using (LS kColorized = dicomBackend.DP((ImGearRasterPage)page, pSaveOptions, compression, saveOptions, false)) 
                 {
                     // Non-raster pages are never saveable, whatever the compression.
                     rIsSaveable = (kColorized != null);
@@ -353,23 +364,23 @@ namespace A
                     {
                         ImGearDIB dib = page.DIB;
                         ImGearColorSpace cs = dib.ColorSpace;
-                        if (cs.Value == ImGearColorSpaceIDs.BI_RGB)
+                        if (cs.Value == ImGearColorSpaceIDs.RGB)
                         {
                             if (dib.BitDepth > 24)
                             {
                                 ImGearWarning.D(ImGearErrorCodes.VP_DICOM_NO_SAVE_OPTIONS,
-                                    JFC.B(208730) +
-                                    dib.BitDepth + JFC.B(208809));
+                                    StringTable.Get(208730) +
+                                    dib.BitDepth + StringTable.Get(208809));
                                 rToUncmpDICOM = true;
                             }
                         }
-                        else if (dib.ColorSpace.Value == ImGearColorSpaceIDs.BI_GRAY)
+                        else if (dib.ColorSpace.Value == ImGearColorSpaceIDs.Gy)
                         {
                             if (dib.BitDepth > 8)
                             {
                                 ImGearWarning.D(ImGearErrorCodes.VP_DICOM_NO_SAVE_OPTIONS,
-                                    JFC.B(208890) +
-                                    dib.BitDepth + JFC.B(208967));
+                                    StringTable.Get(208890) +
+                                    dib.BitDepth + StringTable.Get(208967));
                                 rToUncmpDICOM = true;
                             }
                         }
@@ -390,7 +401,7 @@ namespace A
         /// <param name="mode">A combination of ImGearSavingModes enumeration flags.</param>
         /// <param name="saveOptions">A save options object.</param>
         /// <param name="formatOptions">DICOM specific save options.</param>
-        public override void QP(ImGearPage page, UU file, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CK formatOptions)
+        public override void BP(ImGearRasterPage page, UU file, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CK formatOptions)
         {
             if (compression == ImGearCompressions.NONE)
             {
@@ -398,13 +409,14 @@ namespace A
                 // effect before the backend save.
                 bool uncompressDICOMToSaveAsBMP = RequiresUncompressedSave(page, formatOptions);
             }
-            this.dicomBackend.QP(page, file, pageIndex, compression, mode, saveOptions, formatOptions); // delegate call
+            this.dicomBackend.BP(page, file, pageIndex, compression, mode, saveOptions, formatOptions); // delegate call
         }
         
         /// <summary>
         /// Saves all pages in the specified document to a file through
         /// the inner DICOM backend.
         /// </summary>
+#if DICOM_WAVEFORM
         public override void RP(ImGearDocument document, UU file, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CK formatOptions)
         {
             if (compression == ImGearCompressions.NONE)
@@ -421,6 +433,7 @@ namespace A
             this.dicomBackend.RP(document, file, pageIndex, compression, mode, saveOptions, formatOptions);
         }
 
+#endif
         #endregion
 
         #region IImGearFormat Members
@@ -432,9 +445,9 @@ namespace A
         {
             this.A = ImGearFormats.DICOM;
             // B and C come from the same string key.
-            this.B = JFC.B(9869);
-            this.C = JFC.B(9869);
-            this.D = JFC.B(9985);
+            this.B = StringTable.Get(9869);
+            this.C = StringTable.Get(9869);
+            this.D = StringTable.Get(9985);
         }
 
         /// <summary>
@@ -442,7 +455,7 @@ namespace A
         /// </summary>
         /// <param name="file">ImGearFile instance.</param>
         /// <returns>Never returns normally.</returns>
-        public override bool MP(UU file)
+        public bool MP(UU file)
         {
             // Note: this overload does not support detection.
             ImGearException.ThrowError(ImGearErrorCodes.VP_DETECT_ERROR);
@@ -454,7 +467,13 @@ namespace A
         /// <summary>
         /// Detects whether the file has DICOM data.
         /// </summary>
-        public override bool MP(UU file, ref DK detectInfo, CK options, ImGearLoadOptions loadOptions)
+        public override bool GO(UU file)
+        {
+            DK detectInfo = new DK();
+            return MP(file, ref detectInfo, this.MO(), null);
+        }
+
+        public bool MP(UU file, ref DK detectInfo, CK options, ImGearLoadOptions loadOptions)
         {
             bool rDetected = false;
 
@@ -477,14 +496,14 @@ namespace A
         /// data from the specified file and puts it into the ImGearMetadataHead
         /// instance.
         /// </summary>
-        public override void HP(UU a_file, UU a_cmdfile, ImGearMetadataHead a_head)
+        public void HP(UU a_file, UU a_cmdfile, ImGearMetadataHead a_head)
         {
             // Metadata is always read from the start of the file, whatever the caller's position.
             // The returned position is not used to restore it.
-            long currFPos=a_file.SB(0, QCB.SEEK_ABSSTART);
+            long currFPos=a_file.SB(0, QCB.A);
 
-            DicomSaveOptions myDefSaveOptions = (DicomSaveOptions)this.SP();
-            DEC.VDC header = (DEC.VDC)((GK)this.dicomBackend).UP(a_file, 0, false, myDefSaveOptions);
+            DicomSaveOptions myDefSaveOptions = (DicomSaveOptions)this.MO();
+            DEC.VDC header = (DEC.VDC)this.dicomBackend.OO(a_file, 0, false, myDefSaveOptions);
             // A header with zero J or K in CS is reported as an invalid LUT, and no metadata is
             // read.
             if (header.CS.J > 0 && header.CS.K > 0)
@@ -495,7 +514,7 @@ namespace A
             else
             {
                 ImGearException.ThrowError(ImGearErrorCodes.VP_DICOM_INVALID_LUT,
-                    JFC.B(209044));
+                    StringTable.Get(209044));
             }
         }
 
@@ -503,10 +522,10 @@ namespace A
         /// Loads metadata from stream or updates metadata. 
         /// For DICOM metadata should be always in file.
         /// </summary>
-        public override void KP(UU a_file, UU a_cmdfile, ImGearMetadataHead a_head) 
+        public void KP(UU a_file, UU a_cmdfile, ImGearMetadataHead a_head) 
         {
             // Page 0 is always used, because DICOM metadata is read from the file itself.
-            LP(a_file, a_cmdfile, a_head, 0);
+            FO(a_file, a_cmdfile, a_head, 0);
         }
 
 
@@ -515,12 +534,12 @@ namespace A
         /// data from the specified file and puts it into the ImGearMetadataHead
         /// instance.
         /// </summary>
-        public override void LP(UU a_file, UU a_cmdfile, ImGearMetadataHead a_head, int nPageIndex)
+        public override void FO(UU a_file, UU a_cmdfile, ImGearMetadataHead a_head, int nPageIndex)
         {
-            a_file.SB(0, QCB.SEEK_ABSSTART);
+            a_file.SB(0, QCB.A);
 
-            DicomSaveOptions myDefSaveOptions = (DicomSaveOptions)this.SP();
-            DEC.VDC header = (DEC.VDC)((GK)this.dicomBackend).UP(a_file, 0, false, myDefSaveOptions);
+            DicomSaveOptions myDefSaveOptions = (DicomSaveOptions)this.MO();
+            DEC.VDC header = (DEC.VDC)this.dicomBackend.OO(a_file, 0, false, myDefSaveOptions);
             if (header.CS.J > 0 && header.CS.K > 0)
             {
                 //try/catch added to return friendlier error messages
@@ -535,13 +554,13 @@ namespace A
                 catch (Exception)
                 {
                     ImGearException.ThrowError(ImGearErrorCodes.VP_INTERNAL_ERROR,
-                        JFC.B(209129));
+                        StringTable.Get(209129));
                 }
             }
             else
             {
                 ImGearException.ThrowError(ImGearErrorCodes.VP_DICOM_INVALID_LUT,
-                    JFC.B(209044));
+                    StringTable.Get(209044));
             }
         }
 
@@ -550,9 +569,9 @@ namespace A
         /// data from the specified file and puts it into the ImGearMetadataHead
         /// instance.
         /// </summary>
-        public override ImGearMetadataHead IP(UU file, ImGearLoadOptions loadOptions)
+        public ImGearMetadataHead IP(UU file, ImGearLoadOptions loadOptions)
         {
-            return JP(file, 0, loadOptions);
+            return DO(file, 0, loadOptions);
         }
 
         /// <summary>
@@ -560,29 +579,29 @@ namespace A
         /// data from the specified file and puts it into the ImGearMetadataHead
         /// instance.
         /// </summary>
-        public override ImGearMetadataHead JP(UU file, int index, ImGearLoadOptions loadOptions)
+        public override ImGearMetadataHead DO(UU file, int index, ImGearLoadOptions loadOptions)
         {
             ImGearMetadataHead rHead = null;
             // The options are rebuilt from the control parameters. loadOptions is not used.
-            HK dcmBlock = dicomBackend.UP(file, index, true, SP());
+            HK dcmBlock = dicomBackend.OO(file, index, true, MO());
             if (dcmBlock != null)
             {
                 DEC.VDC dcm = (DEC.VDC)dcmBlock;
-                if (dcm.AM != null)
+                if (dcm.WL != null)
                 {
-                    rHead = new ImGearMetadataHead(dcm.AM.Format);
-                    rHead.Child = dcm.AM;
+                    rHead = new ImGearMetadataHead(dcm.WL.Format);
+                    rHead.Child = dcm.WL;
                 }
                 else
                 {
                     ImGearWarning.D(ImGearErrorCodes.VP_CANNOT_LOAD_METADATA,
-                        JFC.B(209174));
+                        StringTable.Get(209174));
                 }
             }
             else
             {
                 ImGearWarning.D(ImGearErrorCodes.VP_CANNOT_LOAD_METADATA,
-                    JFC.B(209239));
+                    StringTable.Get(209239));
             }
 
             // This returns null, with a warning, when there is no block or no metadata tree.

@@ -548,7 +548,7 @@ namespace A
 						else
 						{
 							E = new ImGearDICOMMetadataDictRecord(8, StringTable.Get(12782), ImGearDICOMValueRepresentations.Unknown, 1);
-							F = VEC.C;
+							F = VEC.Unknown;
 						}
 						if (FO)
 						{
@@ -803,7 +803,7 @@ namespace A
 				{
 					return;
 				}
-				A.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, (int)B.SC, B.OC, B.PC, R(B.SC)));
+				A.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, (int)B.SC, B.OC, (ImGearNativeDataTypes)B.PC, R(B.SC)));
 			}
 
 			private bool P(ImGearMetadataTree A, object B, ImGearDICOMValueRepresentations C)
@@ -920,7 +920,7 @@ namespace A
 
 			private bool R(ImGearDICOMTagsIDs A)
 			{
-				return BFC.B(A);
+				return ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, (int)A) != null;
 			}
 
 			private MEC S(ImGearMetadataTree A, ZDC B)
@@ -1093,10 +1093,10 @@ namespace A
 					if (C.D == ImGearDICOMTransferSyntaxes.PART_10)
 					{
 						Array preamble = Array.CreateInstance(typeof(byte), TNA);
-						this.A.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 5, preamble, TNA, true));
+						this.A.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 5, preamble, (ImGearNativeDataTypes)TNA, true));
 						_ = B.SB(128L, QCB.A);
 						_ = B.SB(4L, QCB.B);
-						B.FC = RL.D;
+						B.FC = RL.A;
 						imGearMetadataTree = L();
 						this.A.Children.Add(imGearMetadataTree);
 					}

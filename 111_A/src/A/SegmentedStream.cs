@@ -1,3 +1,5 @@
+using RL = A.FH;
+using NL = A.EZ;
 using System;
 using System.IO;
 
@@ -78,13 +80,13 @@ namespace A
         {
             switch (origin)
             {
-                case NL.YB:
+                case NL.B:
                     position += offset;
                     break;
-                case NL.XB:
+                case NL.A:
                     position = offset;
                     break;
-                case NL.ZB:
+                case NL.C:
                     position = QB + offset;
                     break;
             }
@@ -103,7 +105,7 @@ namespace A
             // The remaining length is not checked here, so reading past the last piece seeks the
             // base stream to offset 0 and returns whatever is there.
             long pos = GetSegmentPos(out length);
-            baseStream.SB(pos, NL.XB);
+            baseStream.SB(pos, NL.A);
 
             int ret = baseStream.UB();
             ++position;
@@ -132,7 +134,7 @@ namespace A
                 if (length <= 0)
                     break;
 
-                baseStream.SB(pos, NL.XB);
+                baseStream.SB(pos, NL.A);
 
                 int nToRead = Math.Min(length, count);
                 baseStream.VB(buffer, offset, nToRead);

@@ -16,7 +16,11 @@ internal class StringTable {
         byte[] nameBytes = Convert.FromBase64String(resourceName);
         resourceName = Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
         Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-        data = ResourceDecoder.Decode(manifestResourceStream);
+        // The encrypted table is not part of this build: without it an entry is known only by its
+        // number, as the core's string table gives it.
+        if (manifestResourceStream != null) {
+            data = ResourceDecoder.Decode(manifestResourceStream);
+        }
     }
     /// <summary>
     /// Length prefix: a first byte of 0xxxxxxx holds 7 bits; 10xxxxxx plus one byte holds 14 bits;
@@ -24,6 +28,9 @@ internal class StringTable {
     /// UTF-16 bytes, not characters.
     /// </summary>
     internal static string Get(int offset) {
+        if (StringTable.data == null) {
+            return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        }
         // Get string length information
         int length;
         if ((StringTable.data[offset] & 128) == 0) {

@@ -34,7 +34,7 @@ namespace ImageGear.Formats.DICOM
             public LutDescriptor(ushort[] values)
             {
                 if (values.Length < 3)
-                    ImGearException.ThrowError(ImGearErrorCodes.InvalidParameter, (string)global::A.JFC.B(247781), (object)values.Length, 3);
+                    ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER, (string)global::A.StringTable.Get(247781), (object)values.Length, 3);
                 this.EntryCount = (int)values[0] == 0 ? 65536 : (int)values[0];
                 this.FirstMappedValue = (int)values[1];
                 this.BitsPerEntry = (int)values[2];
@@ -70,9 +70,9 @@ namespace ImageGear.Formats.DICOM
 
             public PresentationLutShapes()
             {
-                this.First = global::A.JFC.B(247736);
-                this.Second = global::A.JFC.B(247753);
-                this.Third = global::A.JFC.B(247768);
+                this.First = global::A.StringTable.Get(247736);
+                this.Second = global::A.StringTable.Get(247753);
+                this.Third = global::A.StringTable.Get(247768);
             }
         }
 
@@ -136,7 +136,7 @@ namespace ImageGear.Formats.DICOM
                 if (_lut != value)
                 {
                     _lut = value;
-                    OnPropertyChanged(global::A.JFC.B(247652));
+                    OnPropertyChanged(global::A.StringTable.Get(247652));
                 }
             }
         }
@@ -180,9 +180,9 @@ namespace ImageGear.Formats.DICOM
             if (VOI == null)
             {
                 if (depth > 16)
-                    voiWindow = ImGearVOIWindow.CreateFromMinMax64(0, global::A.LN.H(depth));
+                    voiWindow = ImGearVOIWindow.CreateFromMinMax64(0, global::A.OP.H(depth));
                 else
-                    voiWindow = ImGearVOIWindow.CreateFromMinMax(0, (int)global::A.LN.H(depth));
+                    voiWindow = ImGearVOIWindow.CreateFromMinMax(0, (int)global::A.OP.H(depth));
             }
             else
             {
@@ -196,7 +196,7 @@ namespace ImageGear.Formats.DICOM
 
             if (Inverted)
             {
-                uint max = global::A.LN.H(depth);
+                uint max = global::A.OP.H(depth);
 
                 mod.Slope = -mod.Slope;
                 mod.Intercept = max - mod.Intercept;
@@ -281,7 +281,7 @@ namespace ImageGear.Formats.DICOM
             {
                 ImGearFullLUT curLUT = lut as ImGearFullLUT;
 
-                int outDepth = (int)global::A.LN.G(curLUT.OutputDepth);
+                int outDepth = (int)global::A.OP.G(curLUT.OutputDepth);
 
                 int val = 0;
 
@@ -347,10 +347,10 @@ namespace ImageGear.Formats.DICOM
 
                 if (PresentationLUT != null)
                 {
-                    presLutMin = (int)global::A.LN.I(PresentationLUT.InputDepth);
-                    presLutMax = (int)global::A.LN.H(PresentationLUT.InputDepth);
+                    presLutMin = (int)global::A.OP.I(PresentationLUT.InputDepth);
+                    presLutMax = (int)global::A.OP.H(PresentationLUT.InputDepth);
                     destBPP = StandardDisplayLUT != null ? StandardDisplayLUT.InputDepth : curLUT.OutputDepth;
-                    presLutCorrFactor = (double)global::A.LN.H(destBPP) / (double)global::A.LN.H(PresentationLUT.OutputDepth);
+                    presLutCorrFactor = (double)global::A.OP.H(destBPP) / (double)global::A.OP.H(PresentationLUT.OutputDepth);
                     monitorLUTSize = 1 << PresentationLUT.OutputDepth;
                 }
 
@@ -360,15 +360,15 @@ namespace ImageGear.Formats.DICOM
 
                 if (StandardDisplayLUT != null)
                 {
-                    displayLutMin = (int)global::A.LN.I(StandardDisplayLUT.InputDepth);
-                    displayLutMax = (int)global::A.LN.H(StandardDisplayLUT.InputDepth);
-                    displayLutCorrFactor = (double)global::A.LN.H(curLUT.OutputDepth) / (double)global::A.LN.H(StandardDisplayLUT.OutputDepth);                    
+                    displayLutMin = (int)global::A.OP.I(StandardDisplayLUT.InputDepth);
+                    displayLutMax = (int)global::A.OP.H(StandardDisplayLUT.InputDepth);
+                    displayLutCorrFactor = (double)global::A.OP.H(curLUT.OutputDepth) / (double)global::A.OP.H(StandardDisplayLUT.OutputDepth);                    
                 }
 
 
-                int min = (int)global::A.LN.I(curLUT.OutputDepth);
-                int max = (int)global::A.LN.H(curLUT.OutputDepth);
-                int dataMin = (int)(curLUT.InputIsSigned ? (uint)global::A.LN.J(curLUT.InputDepth) : global::A.LN.I(curLUT.InputDepth));
+                int min = (int)global::A.OP.I(curLUT.OutputDepth);
+                int max = (int)global::A.OP.H(curLUT.OutputDepth);
+                int dataMin = (int)(curLUT.InputIsSigned ? (uint)global::A.OP.J(curLUT.InputDepth) : global::A.OP.I(curLUT.InputDepth));
                 int dataMax = dataMin + lut.Table.Length;
 
                 int maxStatValue = 1 << curLUT.OutputDepth;
@@ -972,7 +972,7 @@ namespace ImageGear.Formats.DICOM
                     LutDescriptor descriptor = new LutDescriptor(ar);
 
                     if (descriptor.BitsPerEntry < 9)
-                        ImGearException.ThrowError(ImGearErrorCodes.InvalidBPP, global::A.JFC.B(247687));
+                        ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, global::A.StringTable.Get(247687));
 
                     PresentationLUT = new ImGearFullLUT(descriptor.InputDepth, false, descriptor.BitsPerEntry, false);
 
@@ -985,7 +985,7 @@ namespace ImageGear.Formats.DICOM
                             ar = (UInt16[])leaf.Data;
 
                             if (ar.Length != PresentationLUT.Table.Length)
-                                ImGearException.ThrowError(ImGearErrorCodes.InvalidBPP, global::A.JFC.B(247687));
+                                ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, global::A.StringTable.Get(247687));
 
                             for (int I = 0; I < ar.Length; I++)
                             {
@@ -1183,7 +1183,7 @@ namespace ImageGear.Formats.DICOM
         {
             ImGearDIB dib = page.DIB;
             if (dib == null)
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidParameter);
+                ImGearException.ThrowError(ImGearErrorCodes.INVALID_PARAMETER);
 
             ImageGear.Processing.ImGearChannelStatistics[] stats = ImageGear.Processing.ImGearRasterProcessing.CalculateStatistics(page);
 

@@ -69,10 +69,12 @@ namespace ImageGear.Formats.DICOM
         ItemDelimitationItem = unchecked((int)0xFFFEE00D),
         SequenceDelimitationItem = unchecked((int)0xFFFEE0DD),
 
-        // Nodes of the metadata tree that hold no element of their own: group FFFF is no DICOM group.
-        Preamble = unchecked((int)0xFFFF0001),
-        FORMAT = unchecked((int)0xFFFF0002),
-        DataSet = unchecked((int)0xFFFF0003),
+        // Nodes of the metadata tree that hold no element of their own, with the ids the parser
+        // gives them (ImGDICOMParser: preamble 5, file meta information 6, data set 7, root 48).
+        Preamble = 5,
+        FileMetaInformation = 6,
+        DataSet = 7,
+        FORMAT = 48,
         ImageData = unchecked((int)0xFFFF0004),
         PrivateInformation = unchecked((int)0xFFFF0005)
     }

@@ -49,6 +49,7 @@ namespace ImageGear.Formats.DICOM
                 imGearModalityTransform.LUT = LUT.Clone();
             }
             imGearModalityTransform.Index = Index;
+            imGearModalityTransform.A = A;
             return imGearModalityTransform;
         }
 
@@ -72,6 +73,9 @@ namespace ImageGear.Formats.DICOM
         //     If used, Modality LUT transformation operation yields normalized full dynamic
         //     range output.
         public ImGearLinearTransform Rescale;
+
+        /// <summary>The number of entries of the LUT read from the data set (at most 65535).</summary>
+        internal ushort A;
 
         //
         // Summary:

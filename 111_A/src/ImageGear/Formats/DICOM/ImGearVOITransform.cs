@@ -39,6 +39,7 @@ namespace ImageGear.Formats.DICOM
             // Index is internal but is still copied, so a clone keeps the same internal index as
             // the original.
             imGearVOITransform.Index = Index;
+            imGearVOITransform.A = A;
             return imGearVOITransform;
         }
 
@@ -59,6 +60,9 @@ namespace ImageGear.Formats.DICOM
         //      A default generic window is one that gives an objective display of the image.
         //      For a definition about the Window values please see the DICOM Standard.
         public ImGearVOIWindow Window;
+
+        /// <summary>The number of entries of the LUT read from the data set (at most 65535).</summary>
+        internal ushort A;
 
         //
         // Summary:

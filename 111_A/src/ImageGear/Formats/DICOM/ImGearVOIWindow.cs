@@ -49,6 +49,18 @@ namespace ImageGear.Formats.DICOM
         // Remarks:
         //      A default generic window is one that gives an objective display of the image.
         //
+        /// <summary>
+        /// The window as a linear transform onto 0 .. 2^outputDepth - 1, by the DICOM standard's
+        /// linear window function: y = ((x - (center - 0.5)) / (width - 1) + 0.5) * ymax.
+        /// </summary>
+        internal ImGearLinearTransform C(int outputDepth)
+        {
+            double yMax = (double)((1L << outputDepth) - 1);
+            double span = width > 1 ? (double)(width - 1) : 1.0;
+            double slope = yMax / span;
+            return new ImGearLinearTransform(slope, yMax * 0.5 - slope * ((double)center - 0.5));
+        }
+
         public static ImGearVOIWindow CreateDefault()
         {
             return new ImGearVOIWindow(0, 0);
