@@ -301,9 +301,19 @@ namespace A
         {
             int num = source.Offset;
             int num2 = target.Offset;
-            // When both sides are packed (stride equals channel count), the whole run is one block
-            // copy. Otherwise each pixel is copied separately.
-            if (this.channelCount == sourceStride && this.channelCount == targetStride)
+            // Samples of another element type (a bitonal row's ints into bytes) are stored one by
+            // one. When both sides are packed (stride equals channel count), the whole run is one
+            // block copy. Otherwise each pixel is copied separately.
+            if (source.Content.GetType() != target.Content.GetType())
+            {
+                for (int i = 0; i < count * this.channelCount; i++)
+                {
+                    int channel = i % this.channelCount;
+                    int pixel = i / this.channelCount;
+                    SK.R(target.Content, num2 + pixel * targetStride + channel, (int)System.Convert.ChangeType(source.Content.GetValue(num + pixel * sourceStride + channel), typeof(int)));
+                }
+            }
+            else if (this.channelCount == sourceStride && this.channelCount == targetStride)
             {
                 Array.Copy(source.Content, source.Offset, target.Content, target.Offset, this.channelCount * count);
             }

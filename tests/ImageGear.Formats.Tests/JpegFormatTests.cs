@@ -64,6 +64,59 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void LosslessJpegKeepsEveryGreySample()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(23, 11, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 8 }, true);
+            ImGearRGBQuad[] palette = new ImGearRGBQuad[256];
+            for (int i = 0; i < 256; i++)
+            {
+                palette[i] = new ImGearRGBQuad(i, i, i);
+            }
+            page.DIB.Palette = palette;
+            for (int y = 0; y < 11; y++)
+            {
+                ImGearArrayRef row = page.DIB.GetRaster(y);
+                for (int x = 0; x < 23; x++)
+                {
+                    ((byte[])row.Content)[row.Offset + x] = (byte)(9 * x + 17 * y);
+                }
+            }
+            NVB filter = (NVB)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
+            NVB.LVB options = (NVB.LVB)filter.MO();
+            options.QB = 1;
+            MemoryStream stream = new MemoryStream();
+            filter.BP(page, FH.ZB(stream), 0, ImGearCompressions.JPEG, ImGearSavingModes.OVERWRITE, null, options);
+
+            stream.Position = 0;
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            for (int y = 0; y < 11; y++)
+            {
+                ImGearArrayRef expected = page.DIB.GetRaster(y);
+                byte[] samples = new byte[23];
+                Array.Copy((byte[])expected.Content, expected.Offset, samples, 0, 23);
+                Assert.Equal(0, LargestDifference(samples, loaded.DIB.GetRaster(y)));
+            }
+        }
+
+        [Fact]
+        public void JpegCommentOfThePageMetadataIsWrittenAndReadBack()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(9, 9, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+            ImGearMetadataTree root = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, 0);
+            ImGearMetadataTree comment = new ImGearMetadataTree(ImGearMetadataFormats.Options, 0xFFFE);
+            comment.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Options, 350, "scanned page 3", ImGearNativeDataTypes.ASCII, false));
+            root.Children.Add(comment);
+            page.Metadata.Children.Add(root);
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.JPG);
+
+            NVB filter = (NVB)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
+            ImGearMetadataHead head = filter.DO(FH.ZB(new MemoryStream(stream.ToArray())), 0, null);
+            ImGearMetadataTree read = ((ImGearMetadataTree)head.Children[0]).Children.M(0xFFFE);
+            Assert.Equal("scanned page 3", read.Children.L(350).Data);
+        }
+
+        [Fact]
         public void ProgressiveJpegFromAnotherEncoderDecodesEveryScan()
         {
             ImGearPage loaded = ImGearFileFormats.LoadPage(new MemoryStream(Convert.FromBase64String(ProgressiveFile)), 0);

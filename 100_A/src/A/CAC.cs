@@ -1,6 +1,7 @@
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.TIF;
+using AYB = A.PZB.AYB;
 using System;
 
 namespace A

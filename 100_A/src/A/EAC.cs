@@ -1,5 +1,6 @@
 using System;
 using ImageGear.Formats.TIF;
+using AYB = A.PZB.AYB;
 using ImageGear.Core;
 using ImageGear.Formats;
 

@@ -3,6 +3,7 @@ using System;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.TIF;
+using AYB = A.PZB.AYB;
 
 namespace A
 {

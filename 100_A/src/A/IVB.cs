@@ -77,6 +77,8 @@ namespace A
             public bool TB;
 
             internal FH Stream;
+            /// <summary>The stream the codec reads or writes; the strip writers take positions from it.</summary>
+            public FH C { get { return Stream; } }
             internal int Level;
             internal int BufferSize = 16384;
             internal int RowSize;

@@ -64,6 +64,18 @@ namespace A
                 ImGearException.ThrowError(ImGearErrorCodes.INVALID_FORMAT, KBC.B(95), (int)this.A, 0);
             }
             info.DataOffset = stream.PB;
+            if (loadMetadata)
+            {
+                info.WL = new ImGearMetadataTree(ImGearMetadataFormats.JPEG, 0);
+                foreach (PZB.EYB segment in info.Header.M)
+                {
+                    ImGearMetadataNode node = segment.PC();
+                    if (node != null)
+                    {
+                        info.WL.Children.Add(node);
+                    }
+                }
+            }
             return info;
         }
 
@@ -73,7 +85,7 @@ namespace A
         public override ImGearRasterPage RO(HY info)
         {
             PZB.HYB frame = ((JpegImageInfo)info).Header.A;
-            ImGearColorSpaceIDs colorSpace = frame.G == 1 ? ImGearColorSpaceIDs.I : frame.G == 4 ? ImGearColorSpaceIDs.CMYK : ImGearColorSpaceIDs.RGB;
+            ImGearColorSpaceIDs colorSpace = frame.G == 1 ? ImGearColorSpaceIDs.Gy : frame.G == 4 ? ImGearColorSpaceIDs.CMYK : ImGearColorSpaceIDs.RGB;
             int[] depths = new int[frame.G];
             for (int i = 0; i < depths.Length; i++)
             {

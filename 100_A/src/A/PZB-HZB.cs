@@ -11,7 +11,7 @@ namespace A
     /// <summary>
     /// Everything about one JPEG image: frame A, quantisation tables B, Huffman tables C,
     /// restart interval D, scan E, the JFIF (F), EXIF (G), ICC (H), Adobe (I), IPTC (J), comment
-    /// (K) and XMP (L) segments, the process N, O when decoded planes are kept whole (Q) instead
+    /// (K) and XMP (L) segments, the segments M a read found for the metadata, the process N, O when decoded planes are kept whole (Q) instead
     /// of written row by row, the progressive coefficients P, the row reader S of an encode, the
     /// row writer T of a decode and the row splitter U of an encode.
     /// </summary>
@@ -29,6 +29,7 @@ namespace A
       public PZB.EYB J;
       public PZB.EYB K;
       public PZB.EYB L;
+      public List<PZB.EYB> M = new List<PZB.EYB>();
       public PZB.CYB N;
       public bool O;
       public PZB.ZYB P;
@@ -102,9 +103,25 @@ namespace A
         this.E.ZC(page.DIB, encoder, this.N == PZB.CYB.B ? PZB.CYB.B : PZB.CYB.A, (PZB.MZB)Math.Max(1, parameters.C));
       }
 
-      /// <summary>Segments carried over from the page's metadata (none so far).</summary>
+      /// <summary>
+      /// Segments carried over from the page's metadata: the comment of a JPEG tree's comment
+      /// segment (tag 0xFFFE).
+      /// </summary>
       public void MB(ImGearMetadataHead metadata)
       {
+        ImGearMetadataTree root = metadata == null ? null : metadata.Child as ImGearMetadataTree;
+        if (root == null)
+        {
+          return;
+        }
+        foreach (ImGearMetadataNode node in root.Children)
+        {
+          if (node is ImGearMetadataTree && node.Tag == (int)PZB.AYB.JB)
+          {
+            this.K = new PZB.RYB(node);
+            return;
+          }
+        }
       }
 
       /// <summary>
@@ -161,11 +178,18 @@ namespace A
               {
                 this.F = new PZB.TYB(length);
                 this.F.OC(stream);
+                this.M.Add(this.F);
               }
+              break;
+            case PZB.AYB.JB:
+              this.K = new PZB.RYB(marker, length);
+              this.K.OC(stream);
+              this.M.Add(this.K);
               break;
             case PZB.AYB.HB:
               this.I = new PZB.XYB(length);
               this.I.OC(stream);
+              this.M.Add(this.I);
               break;
             case PZB.AYB.K:
               this.E = new PZB.OYB(marker, length);

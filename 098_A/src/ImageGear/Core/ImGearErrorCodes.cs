@@ -184,5 +184,8 @@ namespace ImageGear.Core
         NotSupportedOrImplemented = NOT_SUPPORTED,
         MetadataFolderNotFound = 1007,
         WarningMalformedFileContents = ERR_FILE_CORRUPTED,
+        /// <summary>The names the TIFF filter's JPEG strip codecs raise these codes by.</summary>
+        ImGearErrorInvalidMetadataTag = ERR_META_INVALID_TAG_REFERENCED,
+        ImGearErrorMissingMetadata = FORMAT_FORMATDATA,
     }
 }

@@ -4,7 +4,7 @@ namespace ImageGear.Core
     /// Describes one extra channel of an image (alpha, mask or spot colour), after its colour
     /// channels.
     /// </summary>
-    public abstract class ImGearExtraChannelInfo
+    public class ImGearExtraChannelInfo
     {
         public string Name { get; set; }
     }

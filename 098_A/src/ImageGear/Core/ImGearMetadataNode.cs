@@ -48,6 +48,12 @@ namespace ImageGear.Core
 
         public abstract object Clone();
 
+        /// <summary>Points the node back at the tree it was taken from, once a removal has cleared its parent.</summary>
+        public void J(ImGearMetadataTree tree)
+        {
+            parent = tree;
+        }
+
         /// <summary>Takes the node out of its parent's children.</summary>
         public void K()
         {

@@ -2,50 +2,51 @@ using System;
 using System.Reflection;
 using System.Globalization;
 using ImageGear.Core;
+using ImageGear.Formats;
 using ImageGear.Formats.TIF;
 
-namespace ImageGear.Formats
+namespace A
 {
-	internal partial class IG_format_TIFF_common
+	internal partial class GTB : KY
 	{
-		public partial class TIFF_Encoder_File_Info : TIFF_File_Info
+		public partial class WSB : HY
 		{
-		public static ImGearPhotoInterpretations Get_Photo_Interp(TIF_File_Info file_info,
-																  TIF_Filter_Options filter_opts,
+		public static ImGearPhotoInterpretations Get_Photo_Interp(FX file_info,
+																  ZSB filter_opts,
 																  ImGearCompressions compression,
 																  ref bool isibmreversebitorder)
 		{
 			// Colour spaces not listed below fall through as WhiteIsZero.
-			ImGearPhotoInterpretations result = ImGearPhotoInterpretations.WhiteIsZero;
-			ImGearRGBQuad[] rgb_palette = file_info.palette.Palette;
+			ImGearPhotoInterpretations result = ImGearPhotoInterpretations.MIN_IS_WHITE;
+			ImGearRGBQuad[] rgb_palette = file_info.B.B;
 
-			switch (file_info.color_space.Value)
+			switch (file_info.A.Value)
 			{
-				case ImGearColorSpaceIDs.IP:
+				case ImGearColorSpaceIDs.I:
 					// An all-black or all-white palette is written as greyscale rather than as a
 					// colormap. If the chosen polarity disagrees with the palette, reverse bit
 					// order is flagged so the stored bits are inverted.
-					if (Palette_Utils.IsBlackPalette(rgb_palette) || Palette_Utils.IsWhitePalette(rgb_palette))
+					if (EL.E(rgb_palette) || EL.F(rgb_palette))
 					{
 						// A 1-bit image defaults to WhiteIsZero unless the options ask for
 						// BlackIsZero. Deeper images always use BlackIsZero.
-						if (file_info.native_bitspersample[0] == 1 && filter_opts.PhotoInterpretation != ImGearPhotoInterpretations.BlackIsZero)
-							result = ImGearPhotoInterpretations.WhiteIsZero;
+						if (file_info.C[0] == 1 && filter_opts.P != ImGearPhotoInterpretations.MIN_IS_BLACK)
+							result = ImGearPhotoInterpretations.MIN_IS_WHITE;
 						else
-							result = ImGearPhotoInterpretations.BlackIsZero;
+							result = ImGearPhotoInterpretations.MIN_IS_BLACK;
 
-						if ((Palette_Utils.IsBlackPalette(rgb_palette) && result == ImGearPhotoInterpretations.WhiteIsZero)
-							|| (Palette_Utils.IsWhitePalette(rgb_palette) && result == ImGearPhotoInterpretations.BlackIsZero))
+						if ((EL.E(rgb_palette) && result == ImGearPhotoInterpretations.MIN_IS_WHITE)
+							|| (EL.F(rgb_palette) && result == ImGearPhotoInterpretations.MIN_IS_BLACK))
 							isibmreversebitorder = true;
 					}
 					else
-						result = ImGearPhotoInterpretations.Palette_RGB;
+						result = ImGearPhotoInterpretations.RGB_PALETTE;
 					break;
-				case ImGearColorSpaceIDs.I:
-				case ImGearColorSpaceIDs.I | ImGearColorSpaceIDs.Gamma:
-				case ImGearColorSpaceIDs.I | ImGearColorSpaceIDs.Alpha:
-				case ImGearColorSpaceIDs.I | ImGearColorSpaceIDs.Gamma | ImGearColorSpaceIDs.Alpha:
-					result = ImGearPhotoInterpretations.BlackIsZero;
+				case ImGearColorSpaceIDs.Gy:
+				case ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Gamma:
+				case ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Alpha:
+				case ImGearColorSpaceIDs.Gy | ImGearColorSpaceIDs.Gamma | ImGearColorSpaceIDs.Alpha:
+					result = ImGearPhotoInterpretations.MIN_IS_BLACK;
 					break;
 				case ImGearColorSpaceIDs.RGB:
 				case ImGearColorSpaceIDs.RGB | ImGearColorSpaceIDs.Gamma:
@@ -59,7 +60,7 @@ namespace ImageGear.Formats
 						object v = ImGearFileFormats.Filters.Get(ImGearFormats.TIFF).Parameters.GetByName("Break_YCbCr").Value;
 						if ((int)v != 1)
 						{
-							result = ImGearPhotoInterpretations.YCbCr;
+							result = ImGearPhotoInterpretations.YCBCR;
 							break;
 						}
 					}
@@ -67,64 +68,64 @@ namespace ImageGear.Formats
 					break;
 				case ImGearColorSpaceIDs.CMYK:
 				case ImGearColorSpaceIDs.CMYK | ImGearColorSpaceIDs.Alpha:
-					result = ImGearPhotoInterpretations.SeparatedInk;
+					result = ImGearPhotoInterpretations.SEPARATED;
 					break;
 				case ImGearColorSpaceIDs.CIELab:
 				case ImGearColorSpaceIDs.CIELab | ImGearColorSpaceIDs.Alpha:
-					result = ImGearPhotoInterpretations.CIELab;
+					result = ImGearPhotoInterpretations.CIELAB;
 					break;
 			}
 			return result;
 		}
 
-		public static Planar_Configurations Get_Planar_Configuration(int _samplesPerPixel, ImGearTIFFCompression compression, TIF_Filter_Options filter_opts)
+		public static LSB Get_Planar_Configuration(int _samplesPerPixel, ImGearTIFFCompression compression, ZSB filter_opts)
 		{
-			Planar_Configurations result = Planar_Configurations.OneChannel;
+			LSB result = LSB.B;
 			// JPEG data is always written chunky, so the Separate option is ignored for it.
-			if (_samplesPerPixel > 1 && compression != ImGearTIFFCompression.JPEG && filter_opts.PlanarSeparate)
-				result = Planar_Configurations.Separate;
+			if (_samplesPerPixel > 1 && compression != ImGearTIFFCompression.JPEG && filter_opts.LB)
+				result = LSB.A;
 			return result;
 		}
 
-		public void Initialize(ImGearRasterPage page, ImGearCompressions compression, TIF_Filter_Options filter_opts, TIF_File_Info file_info)
+		public void WP(ImGearRasterPage page, ImGearCompressions compression, ZSB filter_opts, FX file_info)
 		{
 			ImGearDIB dib = page.DIB;
 			K = dib.Width;
 			L = dib.Height;
-			WH = filter_opts.FillOrder == ImGearFillOrder.MSB_TO_LSB ? Fill_Orders.MSB : Fill_Orders.LSB;
+			WH = filter_opts.O == ImGearFillOrder.MSB ? OSB.A : OSB.B;
 			YH = false;
 			II = file_info;
 
-			VG = Get_TIFF_Compression(compression, filter_opts);
+			VG = TP(compression, filter_opts);
 
-			QH = file_info.native_bitspersample.Length;
-			JE = file_info.native_bitspersample;
-			ImGearColorSpace srcColorSpace = file_info.color_space;
-			ImGearRGBQuad[] rgbPalette = file_info.palette.Palette;
+			QH = file_info.C.Length;
+			JE = file_info.C;
+			ImGearColorSpace srcColorSpace = file_info.A;
+			ImGearRGBQuad[] rgbPalette = file_info.B.B;
 
 			switch (VG)
 			{
 				case ImGearTIFFCompression.LZW:
 					// A horizontal predictor is used only with LZW, and only for 8-bit
 					// grey-palette images or samples of 16 bits or more.
-					if (filter_opts.UsePredictor && ((JE[0] == 8 && Palette_Utils.IsGrayPalette(rgbPalette)) || JE[0] >= 16))
-						FI = Predictors.Horizontal;
+					if (filter_opts.AB && ((JE[0] == 8 && global::A.PaletteUtils.IsGrayscale(rgbPalette)) || JE[0] >= 16))
+						FI = RSB.B;
 					else
-						FI = Predictors.None;
+						FI = RSB.A;
 					break;
 				case ImGearTIFFCompression.CCITT_1D:
-					EI = T4_Encoding_Format.Huffman_1D;
+					EI = SSB.A;
 					break;
 				case ImGearTIFFCompression.GROUP_3:
 					// DI is read here before it is assigned from the options further down, so the
 					// Fill variant depends on the value DI held before this call.
 					if (compression != ImGearCompressions.CCITT_G3_2D)
-						EI = DI ? T4_Encoding_Format.Group_3_1D_Fill : T4_Encoding_Format.Group_3_1D;
+						EI = DI ? SSB.C : SSB.B;
 					else
-						EI = DI ? T4_Encoding_Format.Group_3_2D_Fill : T4_Encoding_Format.Group_3_2D;
+						EI = DI ? SSB.E : SSB.D;
 					break;
 				case ImGearTIFFCompression.GROUP_4:
-					EI = T4_Encoding_Format.Group_4;
+					EI = SSB.F;
 					break;
 			}
 
@@ -135,7 +136,7 @@ namespace ImageGear.Formats
 
 				// Samples beyond the colour channels become ExtraSamples entries. The first is
 				// marked 1 when the colour space is premultiplied, and the others are 0.
-				int difference = file_info.native_bitspersample.Length - srcColorSpace.ColorChannelCount;
+				int difference = file_info.C.Length - srcColorSpace.ColorChannelCount;
 			
 				if(difference > 0)
 				{
@@ -155,14 +156,14 @@ namespace ImageGear.Formats
 			VH = Get_Planar_Configuration(QH, VG, filter_opts);
 
 			// The fax checks read RH, VG and QH, so they must run after those are set above.
-			DI = filter_opts.FaxCompatible;
+			DI = filter_opts.X;
 			if (DI)
 				CheckG3G4Dimensions(dib, this);
 
 			// A zero width or height is rejected before strip counts are computed, because SH is
 			// used as a divisor below.
 			if (K == 0 || L == 0)
-				ImGearException.ThrowError(ImGearErrorCodes.INVALID_IMAGE_PARAMETERS, StringTable.Get(5195), K, L);
+				ImGearException.ThrowError(ImGearErrorCodes.INVALID_IMAGE_PARAMETERS, KBC.B(5195), K, L);
 
 			// decide whether the image will be encoded using strips or tiles
 			int strips = 1;
@@ -175,29 +176,29 @@ namespace ImageGear.Formats
 			}
 			else
 			{
-				if (filter_opts.StripMode == ImGearStripModes.TILE_NUMBER)
+				if (filter_opts.R == ImGearStripModes.SingleImage)
 				{
-					IG_format_TIFF_common.Compute_Tile_Parameters(filter_opts, K, L, out AI, out BI);
+					AAB(filter_opts, K, L, out AI, out BI);
 					YH = true;
-					strips = filter_opts.TileColumns * filter_opts.TileRows;
-					SH = filter_opts.TileStripRows;
+					strips = filter_opts.BB * filter_opts.CB;
+					SH = BI;
 				}
-				else if (filter_opts.StripMode == ImGearStripModes.TILE_SIZE)
+				else if (filter_opts.R == ImGearStripModes.SingleStrip)
 				{
-					IG_format_TIFF_common.Compute_Tile_Parameters(filter_opts, K, L, out AI, out BI);
+					AAB(filter_opts, K, L, out AI, out BI);
 					YH = true;
-					strips = filter_opts.TileColumns * filter_opts.TileRows;
-					SH = filter_opts.TileStripRows;
+					strips = filter_opts.BB * filter_opts.CB;
+					SH = BI;
 				}
-				else if (filter_opts.StripMode == ImGearStripModes.STRIP_NUMBER)
+				else if (filter_opts.R == ImGearStripModes.THREE_COLOR_STRIP)
 				{
 					// The strip count is capped at the height so each strip has at least one row.
 					// For example, L=100 and StripCount=8 give SH = ceil(100/8) = 13 rows per
 					// strip.
-					strips = Math.Min(filter_opts.StripCount, L);  // Strips actually used
+					strips = Math.Min(filter_opts.T, L);  // Strips actually used
 
 					// Here we set rowsPerStrip so that we get exactly the requested number of strips.
-					SH = AppFile.ROUND_UP(L, strips);
+					SH = EH.F(L, strips);
 
 					// In certain cases (such as JPEG-TTN2), the encoder will write only a portion of
 					// each requested strip, so we must ask for more strips to make sure we cover the
@@ -214,25 +215,25 @@ namespace ImageGear.Formats
 				else
 				{
 					int rowSize;
-					if (dib is Native_DIB)
+					if (dib is SK)
 					{
-						rowSize = ((Native_DIB)dib).Row_Size_Bytes();
+						rowSize = ((SK)dib).P();
 					}
 					else
 					{
-						rowSize = AppFile.ROUND_UP(dib.Width, 8);
+						rowSize = EH.F(dib.Width, 8);
 					}
 					// Rows per strip come from the byte budget per strip, clamped to the range
 					// 1..L. For example, StripSize 8192 with a 1000-byte row gives 8 rows and
 					// ceil(L/8) strips.
-					SH = Math.Max(filter_opts.StripSize / rowSize, 1);
+					SH = Math.Max(filter_opts.S / rowSize, 1);
 					SH = Math.Min(SH, L);
-					strips = AppFile.ROUND_UP(L, SH);
+					strips = EH.F(L, SH);
 				}
 
 				// if planar configuration is SEPARATE, we will write one strip for each channel for
 				// every block of image rows.
-				if (VH == Planar_Configurations.Separate)
+				if (VH == LSB.A)
 					strips *= QH;
 			}
 
@@ -242,7 +243,7 @@ namespace ImageGear.Formats
 			TH = new int[strips];
 
 			KB = dib.ImageResolution;
-			IG_format_TIFF_common.Resolution_FX_To_TIFF(ref KB);
+			JCB(ref KB);
 
 			XE = page.Orientation.Value;
 		}
@@ -339,7 +340,7 @@ namespace ImageGear.Formats
 					}
 
 					if (info_array[j] is ImGearMaskColorChannelInfo)
-						mode = (byte)((((ImGearMaskColorChannelInfo)info_array[j]).Mode == ImGearMaskChannelModes.ALPHA) ? 0 : 1);
+						mode = (byte)((((ImGearMaskColorChannelInfo)info_array[j]).Mode == ImGearMaskChannelModes.AlphaChannel) ? 0 : 1);
 					else
 						mode = 2;
 
@@ -378,7 +379,7 @@ namespace ImageGear.Formats
 					uid = (short)(int)((ImGearSpotChannelInfo)info_array[j]).VendorID;
 
 					if (info_array[j] is ImGearMaskSpotChannelInfo)
-						mode = (byte)((((ImGearMaskSpotChannelInfo)info_array[j]).Mode == ImGearMaskChannelModes.ALPHA) ? 0 : 1);
+						mode = (byte)((((ImGearMaskSpotChannelInfo)info_array[j]).Mode == ImGearMaskChannelModes.AlphaChannel) ? 0 : 1);
 					else
 						mode = 2;
 
@@ -414,7 +415,7 @@ namespace ImageGear.Formats
 		// Some G3/G4 code is written to depend on particular image dimensions.  The only
 		// things we check are width, photometric interpretation, compression, bit depth
 		// & one s.p.p.
-		private void CheckG3G4Dimensions(ImGearDIB dib, TIFF_Encoder_File_Info file_info)
+		private void CheckG3G4Dimensions(ImGearDIB dib, WSB file_info)
 		{ 
 			// Only the listed fax widths are accepted. Each failed check throws, so the return
 			// that follows is never reached.
@@ -424,8 +425,8 @@ namespace ImageGear.Formats
 				return;
 			}
 			
-			if (file_info.RH != ImGearPhotoInterpretations.BlackIsZero &&
-				file_info.RH != ImGearPhotoInterpretations.WhiteIsZero)
+			if (file_info.RH != ImGearPhotoInterpretations.MIN_IS_BLACK &&
+				file_info.RH != ImGearPhotoInterpretations.MIN_IS_WHITE)
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.INVALID_IMAGE_PARAMETERS, "Bad photointerpretation encoding fax data.", 1, 0);
 				return;
@@ -448,16 +449,16 @@ namespace ImageGear.Formats
 				ImGearException.ThrowError(ImGearErrorCodes.INVALID_CHANNEL_COUNT, "Bad samples per pixel encoding fax data.", 4, 0);
 		}
 
-		public void Create_Metadata_Tree()
+		public void BQ()
 		{
-			MetadataTree = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 20);
+			WL = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 20);
 		}
 
 		public void Remove_Tag_by_TagID(ImGearTIFTagIDs tag)
 		{
-			ImGearMetadataLeaf leaf = Find_Tag_by_TagID(tag);
+			ImGearMetadataLeaf leaf = EP(tag);
 			if (leaf != null)
-				MetadataTree.Children.Remove(leaf);
+				WL.Children.Remove(leaf);
 		}
 
 		/// <summary>
@@ -466,26 +467,26 @@ namespace ImageGear.Formats
 		/// </summary>
 		private void Set_Tag_and_Value(ImGearTIFTagIDs tag, object value, ImGearNativeDataTypes nativeType)
 		{
-			ImGearMetadataLeaf leaf = Find_Tag_by_TagID(tag);
+			ImGearMetadataLeaf leaf = EP(tag);
 			if (leaf != null)
-				MetadataTree.Children.Remove(leaf);
+				WL.Children.Remove(leaf);
 
-			MetadataTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)tag, value, nativeType, true));
+			WL.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)tag, value, nativeType, true));
 		}
 
 		private void Set_Tag_and_Value(ImGearMetadataLeaf leaf)
 		{
 			if (!(leaf.NativeType is ImGearNativeDataTypes))
-				ImGearException.ThrowError(ImGearErrorCodes.WRONG_DATA_TYPE, StringTable.Get(5718) + leaf.NativeType.GetType().ToString() + StringTable.Get(2370));
+				ImGearException.ThrowError(ImGearErrorCodes.WRONG_DATA_TYPE, KBC.B(5718) + leaf.NativeType.GetType().ToString() + KBC.B(2370));
 
 			Set_Tag_and_Value((ImGearTIFTagIDs)leaf.Tag, leaf.Data, (ImGearNativeDataTypes)leaf.NativeType);
 		}
 
-		public void Set_GeneralTIFF_Tags(TIF_File_Info file_info)
+		public void EQ(FX file_info)
 		{
-				Set_Tag_and_Value(ImGearTIFTagIDs.IMAGE_WIDTH, K, ImGearNativeDataTypes.GeneralUInt32);
+				Set_Tag_and_Value(ImGearTIFTagIDs.IMAGE_WIDTH, K, ImGearNativeDataTypes.LONG);
 
-				Set_Tag_and_Value(ImGearTIFTagIDs.IMAGE_HEIGHT, L, ImGearNativeDataTypes.GeneralUInt32);
+				Set_Tag_and_Value(ImGearTIFTagIDs.IMAGE_LENGTH, L, ImGearNativeDataTypes.LONG);
 
 				Set_Tag_and_Value(ImGearTIFTagIDs.SAMPLES_PER_PIXEL, (short)QH, ImGearNativeDataTypes.Int16);
 				short[] bits_per_samp_val = new short[JE.Length];
@@ -512,47 +513,47 @@ namespace ImageGear.Formats
 				// strips
 				if (!YH)
 				{
-					Set_Tag_and_Value(ImGearTIFTagIDs.STRIP_OFFSETS, GH, ImGearNativeDataTypes.GeneralUInt32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.STRIP_BYTE_COUNTS, TH, ImGearNativeDataTypes.GeneralUInt32);
+					Set_Tag_and_Value(ImGearTIFTagIDs.STRIP_OFFSETS, GH, ImGearNativeDataTypes.LONG);
+					Set_Tag_and_Value(ImGearTIFTagIDs.STRIP_BYTE_COUNTS, TH, ImGearNativeDataTypes.LONG);
                     // Values up to 0xFFFF are stored as 16-bit. Larger values need 32-bit, because
                     // the short cast would wrap.
                     if (SH <= 0xffff)
     					Set_Tag_and_Value(ImGearTIFTagIDs.ROWS_PER_STRIP, (short)SH, ImGearNativeDataTypes.Int16);
                     else
-                        Set_Tag_and_Value(ImGearTIFTagIDs.ROWS_PER_STRIP, SH, ImGearNativeDataTypes.GeneralUInt32);
+                        Set_Tag_and_Value(ImGearTIFTagIDs.ROWS_PER_STRIP, SH, ImGearNativeDataTypes.LONG);
 			    }
 				else
 				{
-					Set_Tag_and_Value(ImGearTIFTagIDs.TILE_OFFSETS, GH, ImGearNativeDataTypes.GeneralUInt32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.TILE_BYTE_COUNTS, TH, ImGearNativeDataTypes.GeneralUInt32);
+					Set_Tag_and_Value(ImGearTIFTagIDs.TILE_OFFSETS, GH, ImGearNativeDataTypes.LONG);
+					Set_Tag_and_Value(ImGearTIFTagIDs.TILE_BYTE_COUNTS, TH, ImGearNativeDataTypes.LONG);
                     if (AI <= 0xffff)
 						Set_Tag_and_Value(ImGearTIFTagIDs.TILE_WIDTH, (short) AI, ImGearNativeDataTypes.Int16);
                     else
-                        Set_Tag_and_Value(ImGearTIFTagIDs.TILE_WIDTH, AI, ImGearNativeDataTypes.GeneralUInt32);
+                        Set_Tag_and_Value(ImGearTIFTagIDs.TILE_WIDTH, AI, ImGearNativeDataTypes.LONG);
                     
                     if (BI <= 0xffff)
 						Set_Tag_and_Value(ImGearTIFTagIDs.TILE_LENGTH, (short) BI, ImGearNativeDataTypes.Int16);
                     else
-                        Set_Tag_and_Value(ImGearTIFTagIDs.TILE_LENGTH, BI, ImGearNativeDataTypes.GeneralUInt32);
+                        Set_Tag_and_Value(ImGearTIFTagIDs.TILE_LENGTH, BI, ImGearNativeDataTypes.LONG);
 				}
 
 				Set_Tag_and_Value(ImGearTIFTagIDs.ORIENTATION, (short)XE, ImGearNativeDataTypes.Int16);
 
 				// TIFF resolution
-                ImGearTIFFResolutionUnit units = IG_format_TIFF_common.ResolutionUnits_FX_To_TIFF(KB.Units);            
+                ImGearTIFFResolutionUnit units = KCB(KB.Units);            
 				ImGearRationalInt xres = new ImGearRationalInt(KB.XNumerator, KB.XDenominator);
 				ImGearRationalInt yres =  new ImGearRationalInt(KB.YNumerator, KB.YDenominator);
 
 				Set_Tag_and_Value(ImGearTIFTagIDs.RESOLUTION_UNIT, (short)units, ImGearNativeDataTypes.Int16);
-				Set_Tag_and_Value(ImGearTIFTagIDs.X_RESOLUTION, xres, ImGearNativeDataTypes.GeneralRational);
-				Set_Tag_and_Value(ImGearTIFTagIDs.Y_RESOLUTION, yres, ImGearNativeDataTypes.GeneralRational);
+				Set_Tag_and_Value(ImGearTIFTagIDs.X_RESOLUTION, xres, ImGearNativeDataTypes.RATIONAL);
+				Set_Tag_and_Value(ImGearTIFTagIDs.Y_RESOLUTION, yres, ImGearNativeDataTypes.RATIONAL);
 				// Compression specific tags
 
 				if (VG != ImGearTIFFCompression.LZW)
 				{
-					ImGearMetadataLeaf pred = Find_Tag_by_TagID(ImGearTIFTagIDs.PREDICTOR);
+					ImGearMetadataLeaf pred = EP(ImGearTIFTagIDs.PREDICTOR);
 					if (pred != null)
-						MetadataTree.Children.Remove(pred);
+						WL.Children.Remove(pred);
 				}
 
 				if (VG == ImGearTIFFCompression.GROUP_3)
@@ -560,32 +561,32 @@ namespace ImageGear.Formats
 					int t4option = 0;
 					// T4Options bit 0 marks 2-D coding and bit 2 marks fill bits, so Group 3 2-D
 					// with fill gives 5.
-					if (EI == T4_Encoding_Format.Group_3_2D
-						|| EI == T4_Encoding_Format.Group_3_2D_Fill)
+					if (EI == SSB.D
+						|| EI == SSB.E)
 						t4option = 1;
 					if (DI)
 						t4option += 4;
 
-					Set_Tag_and_Value(ImGearTIFTagIDs.T4_OPTIONS,  t4option, ImGearNativeDataTypes.GeneralUInt32);
+					Set_Tag_and_Value(ImGearTIFTagIDs.T4_OPTIONS,  t4option, ImGearNativeDataTypes.LONG);
 				}
 				else if (VG == ImGearTIFFCompression.JPEG)
 				{
 					// The JPEG tables and the interchange-format tags are written as zero
 					// placeholders.
 					int[] jpgQTables = new int[QH];
-					IG_core_utilities.Memset(jpgQTables, 0);
+					Array.Clear(jpgQTables, 0, jpgQTables.Length);
 					// Memset clears this array right away, so the 2,1 initialiser is overwritten
 					// with zeros.
 					short[] subsampling = new short[]{ 2, 1 };
-					IG_core_utilities.Memset(subsampling, (short)0);
+					Array.Clear(subsampling, 0, subsampling.Length);
 					// jpg tags for compatibility
 					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGPROC, 1, ImGearNativeDataTypes.Int32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGQTABLES, jpgQTables, ImGearNativeDataTypes.GeneralUInt32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGDCTABLES, jpgQTables, ImGearNativeDataTypes.GeneralUInt32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGACTABLES, jpgQTables, ImGearNativeDataTypes.GeneralUInt32);
+					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGQTABLES, jpgQTables, ImGearNativeDataTypes.LONG);
+					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGDCTABLES, jpgQTables, ImGearNativeDataTypes.LONG);
+					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGACTABLES, jpgQTables, ImGearNativeDataTypes.LONG);
 					Set_Tag_and_Value(ImGearTIFTagIDs.YCBCR_SUBSAMPLING, subsampling, ImGearNativeDataTypes.Int32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGINTERCHANGEFORMAT, 0, ImGearNativeDataTypes.GeneralUInt32);
-					Set_Tag_and_Value(ImGearTIFTagIDs.JPEGINTERCHANGEFMT_LEN, 0, ImGearNativeDataTypes.GeneralUInt32);
+					Set_Tag_and_Value(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT, 0, ImGearNativeDataTypes.LONG);
+					Set_Tag_and_Value(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT_LENGTH, 0, ImGearNativeDataTypes.LONG);
 				}
 				else if (VG == ImGearTIFFCompression.JPEG_2)
 				{
@@ -595,8 +596,8 @@ namespace ImageGear.Formats
 					Remove_Tag_by_TagID(ImGearTIFTagIDs.JPEGDCTABLES);
 					Remove_Tag_by_TagID(ImGearTIFTagIDs.JPEGACTABLES);
 					Remove_Tag_by_TagID(ImGearTIFTagIDs.YCBCR_SUBSAMPLING);
-					Remove_Tag_by_TagID(ImGearTIFTagIDs.JPEGINTERCHANGEFORMAT);
-					Remove_Tag_by_TagID(ImGearTIFTagIDs.JPEGINTERCHANGEFMT_LEN);
+					Remove_Tag_by_TagID(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT);
+					Remove_Tag_by_TagID(ImGearTIFTagIDs.JPEG_INTERCHANGE_FORMAT_LENGTH);
 				}
 				else if (VG == ImGearTIFFCompression.LZW)
 				{
@@ -607,12 +608,12 @@ namespace ImageGear.Formats
 				Remove_Tag_by_TagID(ImGearTIFTagIDs.PRIMARY_CHROMATICITIES);
 		}
 
-		public void Set_PaletteTIFF_Tags(ImGearRasterPage page, TIF_File_Info file_info)
+		public void FQ(ImGearRasterPage page, FX file_info)
 		{
-				if (RH == ImGearPhotoInterpretations.Palette_RGB)
+				if (RH == ImGearPhotoInterpretations.RGB_PALETTE)
 				{
 					// If it is a palette, colormap is required
-					ImGearRGBQuad[] rgb_palette = file_info.palette.Palette;
+					ImGearRGBQuad[] rgb_palette = file_info.B.B;
 					int len = rgb_palette.Length;
 					short[] cmap = new short[3 * len];
 					for (int i = 0; i < len; ++i)
@@ -628,23 +629,23 @@ namespace ImageGear.Formats
 				}
 
 				// if tag exists - remove it first to make sure that NativeType retained     				 
-				Remove_Tag_by_TagID(ImGearTIFTagIDs.ICCPROFILE);
+				Remove_Tag_by_TagID(ImGearTIFTagIDs.ICC_PROFILE);
 
-				if (file_info.palette.ICCProfile != null)
+				if (file_info.B.A != null)
 				{
-					Set_Tag_and_Value(ImGearTIFTagIDs.ICCPROFILE, file_info.palette.ICCProfile.ProfileData, ImGearNativeDataTypes.GeneralUndefined);
+					Set_Tag_and_Value(ImGearTIFTagIDs.ICC_PROFILE, file_info.B.A.ProfileData, ImGearNativeDataTypes.UNDEFINED);
 				}
 		}
 
-		public void Set_Datetime_Artist_Tiff_Option(ImGearRasterPage page, int page_number, int page_count, TIF_Filter_Options filter_opts)
+		public void GQ(ImGearRasterPage page, int page_number, int page_count, ZSB filter_opts)
 		{
 			uint subfile_type = 0;
 			// Bit 1 of NewSubfileType marks a page of a multi-page file.
 			if (page_count > 1)
 				subfile_type |= 2;
-			Set_Tag_and_Value(ImGearTIFTagIDs.NEW_SUBFILE_TYPE, (int)subfile_type, ImGearNativeDataTypes.GeneralUInt32);
+			Set_Tag_and_Value(ImGearTIFTagIDs.NEW_SUBFILE_TYPE, (int)subfile_type, ImGearNativeDataTypes.LONG);
 
-			if (filter_opts.WritePageNumber)
+			if (filter_opts.Q)
 			{
 				short[] page_numbers = new short[2];
 				page_numbers[0] = (short)page_number;
@@ -652,17 +653,17 @@ namespace ImageGear.Formats
 				Set_Tag_and_Value(ImGearTIFTagIDs.PAGE_NUMBER, page_numbers, ImGearNativeDataTypes.Int16);
 			}
 
-			string software = StringTable.Get(5765);
-			Set_Tag_and_Value(ImGearTIFTagIDs.SOFTWARE, software, ImGearNativeDataTypes.String);
+			string software = KBC.B(5765);
+			Set_Tag_and_Value(ImGearTIFTagIDs.SOFTWARE, software, ImGearNativeDataTypes.ASCII);
 
             string dt_string;
             DateTime now_dt = DateTime.Now;
 			// The invariant culture keeps the digits and separators the same whatever the
 			// machine's locale is.
 			dt_string = now_dt.ToString("yyyy.MM.dd HH:mm:ss", CultureInfo.InvariantCulture);
-			Set_Tag_and_Value(ImGearTIFTagIDs.DATE_TIME, dt_string, ImGearNativeDataTypes.String);
+			Set_Tag_and_Value(ImGearTIFTagIDs.DATE_TIME, dt_string, ImGearNativeDataTypes.ASCII);
 
-			if (!filter_opts.FaxCompatible)
+			if (!filter_opts.X)
 			{
 				object[] copyright_attribs = Assembly.GetCallingAssembly().GetCustomAttributes(typeof(AssemblyCopyrightAttribute), false);
 				string artistString;
@@ -671,7 +672,7 @@ namespace ImageGear.Formats
 				else
 					artistString = LI;
 
-				Set_Tag_and_Value(ImGearTIFTagIDs.ARTIST, artistString, ImGearNativeDataTypes.String);
+				Set_Tag_and_Value(ImGearTIFTagIDs.ARTIST, artistString, ImGearNativeDataTypes.ASCII);
 			}
 		}
 	}
