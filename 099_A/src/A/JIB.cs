@@ -26,7 +26,7 @@ namespace A
             HY imageInfo)
         {
             ImageInfo info = (ImageInfo)imageInfo;
-            ImGearImageData dIB = page.DIB;
+            ImGearDIB dIB = page.DIB;
             int num = 1;
             // Encodings 0 and 2 select the two-dimensional mode of the decoder; any other value,
             // including unknown ones, falls back to one-dimensional.

@@ -103,9 +103,9 @@ namespace A
 		private void WriteHeader(ImGearRasterPage page, FH stream, int pageIndex, OGB.SaveState state)
 		{
 			OGB.PageInfo pageInfo = new OGB.PageInfo();
-			if (stream is GH)
+			if (stream is FH)
 			{
-				GH fileStream = (GH)stream;
+				FH fileStream = stream;
 				if (fileStream.OB is FileStream)
 				{
 					string path = ((FileStream)fileStream.OB).Name;

@@ -22,6 +22,8 @@ namespace ImageGear.Formats
             filters.Add(new global::A.IGB());
             filters.Add(new global::A.GFB());
             filters.Add(new global::A.NFB());
+            filters.Add(new global::A.OGB());
+            filters.Add(new global::A.JIB());
         }
     }
 }
