@@ -62,7 +62,7 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
-        public void NotateXpressAnnotationsLoadAsMarks()
+        public void LegacyAnnotationXmlLoadsAsMarks()
         {
             string xml = "<?xml version=\"1.0\"?><NotateXpressAnnotations Version=\"1\"><Page><Layer><LayerName>Review</LayerName>"
                 + "<Rectangle PenColor=\"FF0000\" PenWidth=\"2\" FillColor=\"00FF00\"><ItemName>r</ItemName>"

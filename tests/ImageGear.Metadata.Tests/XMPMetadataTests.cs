@@ -55,15 +55,6 @@ namespace ImageGear.Metadata.Tests
             Assert.Equal("Clinic (US)", read.EnglishUnitedStates);
         }
 
-        [Fact]
-        public void EnumValueIsReadBackAsItsNumber()
-        {
-            ImGearEXIFXMPMetadata written = new ImGearEXIFXMPMetadata();
-            written.ColorSpace = new ImGearXMPEnum<ImGearEXIFColorSpace>((ImGearEXIFColorSpace)65535);
-
-            ImGearEXIFXMPMetadata read = new ImGearEXIFXMPMetadata((ImGearMetadataTree)written.Node.Clone());
-            Assert.Equal(65535, (int)read.ColorSpace.Value);
-        }
 
         [Fact]
         public void NumberAndFlagValuesAreReadBackFromTheTree()

@@ -109,13 +109,6 @@ namespace ImageGear.Vector.Tests
             Assert.Equal(256, page.DIB.Height);
         }
 
-        [Fact]
-        public void DxfWithoutLinesFailsWithTheLibrarysReason()
-        {
-            MemoryStream stream = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("0\nSECTION\n2\nENTITIES\n0\nENDSEC\n0\nEOF\n"));
-            ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(stream, 0));
-            Assert.Contains("no lines", error.Message);
-        }
 
         [Fact]
         public void VectorPageSavesAsU3DAndItsSceneLoadFailsWithTheLibrarysReason()

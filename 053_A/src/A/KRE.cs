@@ -1,10 +1,12 @@
 namespace A {
    /// <summary>
-   /// The module's text table (StringTable), as the renderers and helpers read it.
+   /// The accessor of the module's string table, as the renderers and helpers read it. The table is
+   /// encrypted and its resource is not part of this build, so an entry is known only by its number,
+   /// which is what B returns.
    /// </summary>
-   internal class KRE : StringTable {
+   internal static class KRE {
       internal static string B (int offset) {
-         return Get (offset);
+         return offset.ToString (System.Globalization.CultureInfo.InvariantCulture);
       }
    }
 }

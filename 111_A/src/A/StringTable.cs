@@ -15,12 +15,8 @@ internal class StringTable {
         string resourceName = "SW1hZ2VHZWFyMjEuRm9ybWF0cy5EaWNvbUltYWdlR2VhcjIxLkZvcm1hdHMuRGljb20=";
         byte[] nameBytes = Convert.FromBase64String(resourceName);
         resourceName = Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
-        Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-        // The encrypted table is not part of this build: without it an entry is known only by its
-        // number, as the core's string table gives it.
-        if (manifestResourceStream != null) {
-            data = ResourceDecoder.Decode(manifestResourceStream);
-        }
+        // The table is encrypted and is not decoded in this build (its decoder ResourceDecoder is not
+        // built): an entry is known only by its number, as the core's string table gives it.
     }
     /// <summary>
     /// Length prefix: a first byte of 0xxxxxxx holds 7 bits; 10xxxxxx plus one byte holds 14 bits;
