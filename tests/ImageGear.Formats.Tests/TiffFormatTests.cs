@@ -26,8 +26,10 @@ namespace ImageGear.Formats.Tests
             return ImGearFileFormats.LoadPage(stream, 0);
         }
 
-        [Fact]
-        public void LzwRoundTripKeepsEveryRgbSample()
+        [Theory]
+        [InlineData(ImGearSavingFormats.TIF_LZW)]
+        [InlineData(ImGearSavingFormats.TIF_PACKED)]
+        public void RoundTripKeepsEveryRgbSample(ImGearSavingFormats format)
         {
             ImGearRasterPage page = new ImGearRasterPage(9, 4, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
             for (int y = 0; y < 4; y++)
@@ -38,8 +40,14 @@ namespace ImageGear.Formats.Tests
                     ((byte[])row.Content)[row.Offset + i] = (byte)(i < 12 ? 50 : 31 * y + 7 * i);
                 }
             }
-            ImGearPage loaded = RoundTrip(page, ImGearSavingFormats.TIF_LZW);
+            page.DIB.ImageResolution = new ImGearResolution(300, 1, 300, 1, ImGearResolutionUnits.INCHES);
+            ImGearPage loaded = RoundTrip(page, format);
             Assert.Equal(9, loaded.DIB.Width);
+            // The resolution goes through the XResolution, YResolution and ResolutionUnit tags.
+            ImGearResolution resolution = loaded.DIB.ImageResolution;
+            Assert.Equal(ImGearResolutionUnits.INCHES, resolution.Units);
+            Assert.Equal(300.0, (double)resolution.XNumerator / resolution.XDenominator);
+            Assert.Equal(300.0, (double)resolution.YNumerator / resolution.YDenominator);
             Assert.Equal(4, loaded.DIB.Height);
             for (int y = 0; y < 4; y++)
             {

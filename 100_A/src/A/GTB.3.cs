@@ -13,7 +13,9 @@ namespace A
         public static ImGearResolution JBB(ImGearMetadataTree A, ImGearResolutionUnits B)
         {
             ImGearResolution imGearRes = new ImGearResolution(ImGearResolutionUnits.INCHES);
-            MSB rUnit = MSB.A;
+            // The ResolutionUnit tag holds 1 (no unit, MSB.A), 2 (inch, MSB.B) or 3 (centimetre,
+            // MSB.C); a missing tag means inches.
+            MSB rUnit = MSB.B;
             ImGearMetadataLeaf imGearLeaf = GX(A, (ImGearTIFTagIDs)296);
             ImGearMetadataLeaf imGearLeaf1 = imGearLeaf;
             if (imGearLeaf1 != null)
@@ -36,13 +38,13 @@ namespace A
             }
             switch (rUnit)
             {
-                case MSB.A:
+                case MSB.B:
                     imGearRes.Units = ImGearResolutionUnits.INCHES;
                     break;
-                case MSB.B:
+                case MSB.C:
                     imGearRes.Units = ImGearResolutionUnits.CENTIMETERS;
                     break;
-                case MSB.C:
+                case MSB.A:
                     imGearRes.Units = ImGearResolutionUnits.NO_ABS;
                     break;
                 // Unknown unit codes fall back to the caller's default B.
@@ -163,7 +165,7 @@ namespace A
                 // relative to the output header at B, not absolute.
                 xsb.E = (int)(E.PB - B);
                 long positionSave = D.PB;
-                D.SB(C.E + A, EZ.B);
+                D.SB(C.E + A, EZ.A);
                 E.XB(D.PC(C.J));
                 // Pads to an even length so the next out-of-line value or directory starts on a
                 // word boundary. Offsets count from B, the header start of the output.
@@ -171,7 +173,7 @@ namespace A
                 {
                     E.XB((byte)0);
                 }
-                D.SB(positionSave, EZ.B);
+                D.SB(positionSave, EZ.A);
             }
 
             return xsb;
@@ -490,14 +492,14 @@ namespace A
             {
                 uint size = C.K(F, A, b);
                 uint position = D.K(F, A, b);
-                F.SB(position + A, EZ.B);
+                F.SB(position + A, EZ.A);
                 // Stores the new offset relative to B before copying, so each strip points at its
                 // own bytes in the output.
                 E.L(G, B, b, (uint)(G.PB - B));
                 G.XB(F.PC((int)size));
             }
             // Returns the source to the position it had before the strips were copied.
-            long bytesReadAfter = F.SB(bytesReadBefore, EZ.B);
+            long bytesReadAfter = F.SB(bytesReadBefore, EZ.A);
             return E;
         }
 
@@ -572,7 +574,7 @@ namespace A
             this.WBB(A, B, entries, C, D);
             long endPosition = D.PB;
 
-            long bytesWritten = D.SB(entriesPosition, EZ.B);
+            long bytesWritten = D.SB(entriesPosition, EZ.A);
             for (int b = 0; b < entries.Length; b++)
             {
                 XSB xsb = entries[b];
@@ -586,7 +588,7 @@ namespace A
             // right after this one's data, relative to the header start A, because XBB is called
             // back to back for each directory in order.
             D.XB((uint)(E ? 0L : endPosition - A));
-            endPosition = D.SB(endPosition, EZ.B);
+            endPosition = D.SB(endPosition, EZ.A);
         }
 
         private CTB[] YBB(YSB A, ImGearMetadataTree B)
@@ -702,7 +704,7 @@ namespace A
             }
 
             long endPosition = D.PB;
-            long bytesWritten = D.SB(entriesPosition, EZ.B);
+            long bytesWritten = D.SB(entriesPosition, EZ.A);
             for (int b = 0; b < entries.Length; b++)
             {
                 XSB xsb = entries[b].B;
@@ -715,7 +717,7 @@ namespace A
             // Same chain rule as in XBB. The next directory follows immediately after this one's
             // out-of-line data.
             D.XB((uint)(F ? 0L : endPosition - A));
-            endPosition = D.SB(endPosition, EZ.B);
+            endPosition = D.SB(endPosition, EZ.A);
         }
 
         private void ACB(FH A, FH B, ImGearMetadataTree C, int D)
@@ -742,7 +744,7 @@ namespace A
             do
             {
                 // read the address of this TIFF Layout
-                A.SB(addressPos + sourceTSB.U, EZ.B);
+                A.SB(addressPos + sourceTSB.U, EZ.A);
                 tag = new YSB(sourceTSB.U);
                 tag.M(A);    // read TIFF Layout
                 tagList.Add(tag);
@@ -844,7 +846,7 @@ namespace A
             if (E != ImGearSavingModes.OVERWRITE && this.GO(B, ref position))
             {
                 layoutCount = TN(B, G);
-                B.SB(0L, EZ.A);
+                B.SB(0L, EZ.C);
             }
             else
             {
@@ -881,7 +883,7 @@ namespace A
                 }
                 if (thumbnail != null)
                 {
-                    B.SB(0L, EZ.A);
+                    B.SB(0L, EZ.C);
                     C++;
                     layoutCount++;
                     pageCount++;
@@ -1066,7 +1068,7 @@ namespace A
                     // Rounds an odd position up to the next even byte, so the directory starts on
                     // a word boundary: start 1001 becomes 1002, and 1000 stays 1000.
                     start += start - ((start >> 1) << 1);
-                    B.SB(start, EZ.B);
+                    B.SB(start, EZ.A);
 
                     // record where the IFD actually starts so we can return it
                     seek = (int)start;
@@ -1078,7 +1080,7 @@ namespace A
                     // Skips past the space reserved for the directory and its overflow, so that
                     // image data written next goes after it. The directory itself is filled in
                     // later, once strip offsets are known.
-                    B.SB(XPosition, EZ.C);
+                    B.SB(XPosition, EZ.B);
 
                     #region compress data
 
@@ -1087,10 +1089,10 @@ namespace A
                     writer.KQ(G);
 
                     // write the metatags so the first tag is the GIS tag which we need to update
-                    B.SB(start, EZ.B);
+                    B.SB(start, EZ.A);
                     this.DCB(B, writer.WL, gis, iptc, geotiff, G);
 
-                    B.SB(writeSeek, EZ.B);
+                    B.SB(writeSeek, EZ.A);
 
                     #endregion compress data
                 }
@@ -1105,7 +1107,7 @@ namespace A
                     // Rounds an odd end-of-image position up to even before the directory is
                     // written, the same way as in the other branch: 2047 becomes 2048.
                     start += start - ((start >> 1) << 1);
-                    B.SB(start, EZ.B);
+                    B.SB(start, EZ.A);
 
                     // resolve tag overflow
                     int XPosition = XVB.J(writer.WL, gis, iptc, geotiff, (int)start);

@@ -16,15 +16,15 @@ namespace A{
 		private const ImageGear.Formats.ImGearSavingModes DefaultSavingMode = (ImageGear.Formats.ImGearSavingModes)0;
 		private const ImageGear.Formats.ImGearSavingModes ReplaceSavingMode = (ImageGear.Formats.ImGearSavingModes)3;
 
-		private const ImageGear.Formats.ImGearCompressions FullColorCompressionA = (ImageGear.Formats.ImGearCompressions)1;
+		private const ImageGear.Formats.ImGearCompressions FullColorCompressionA = ImageGear.Formats.ImGearCompressions.NONE;
 		private const ImageGear.Formats.ImGearCompressions BilevelCompressionA = (ImageGear.Formats.ImGearCompressions)2;
 		private const ImageGear.Formats.ImGearCompressions BilevelCompressionB = (ImageGear.Formats.ImGearCompressions)3;
 		private const ImageGear.Formats.ImGearCompressions BilevelCompressionC = (ImageGear.Formats.ImGearCompressions)4;
 		private const ImageGear.Formats.ImGearCompressions BilevelCompressionD = (ImageGear.Formats.ImGearCompressions)5;
-		private const ImageGear.Formats.ImGearCompressions FullColorCompressionB = (ImageGear.Formats.ImGearCompressions)6;
-		private const ImageGear.Formats.ImGearCompressions JpegCompression = (ImageGear.Formats.ImGearCompressions)7;
-		private const ImageGear.Formats.ImGearCompressions FullColorCompressionC = (ImageGear.Formats.ImGearCompressions)9;
-		private const ImageGear.Formats.ImGearCompressions FullColorCompressionD = (ImageGear.Formats.ImGearCompressions)10;
+		private const ImageGear.Formats.ImGearCompressions FullColorCompressionB = ImageGear.Formats.ImGearCompressions.LZW;
+		private const ImageGear.Formats.ImGearCompressions JpegCompression = ImageGear.Formats.ImGearCompressions.JPEG;
+		private const ImageGear.Formats.ImGearCompressions FullColorCompressionC = ImageGear.Formats.ImGearCompressions.PACKBITS;
+		private const ImageGear.Formats.ImGearCompressions FullColorCompressionD = ImageGear.Formats.ImGearCompressions.DEFLATE;
 
 		private const ImageGear.Formats.ImGearPhotoInterpretations RgbPhotometric = (ImageGear.Formats.ImGearPhotoInterpretations)2;
 		private const ImageGear.Formats.ImGearPhotoInterpretations SeparatedPhotometric = (ImageGear.Formats.ImGearPhotoInterpretations)5;
@@ -61,18 +61,18 @@ namespace A{
 		private const ImageGear.Formats.ImGearMetadataFormats TiffMetadataFormat = (ImageGear.Formats.ImGearMetadataFormats)20;
 
 		private const ImageGear.Formats.ImGearNativeDataTypes UnspecifiedNativeType = (ImageGear.Formats.ImGearNativeDataTypes)0;
-		private const ImageGear.Formats.ImGearNativeDataTypes SubIfdNativeType = (ImageGear.Formats.ImGearNativeDataTypes)2;
-		private const ImageGear.Formats.ImGearNativeDataTypes ShortNativeType = (ImageGear.Formats.ImGearNativeDataTypes)4;
+		private const ImageGear.Formats.ImGearNativeDataTypes SubIfdNativeType = ImageGear.Formats.ImGearNativeDataTypes.BYTE;
+		private const ImageGear.Formats.ImGearNativeDataTypes ShortNativeType = ImageGear.Formats.ImGearNativeDataTypes.SHORT;
 
 		private const ImageGear.Formats.ImGearFormats JpegFormat = (ImageGear.Formats.ImGearFormats)46;
 
 		private const ImageGear.Core.ImGearOrientationModes TopLeftOrientation = (ImageGear.Core.ImGearOrientationModes)1;
 
-		private const ImageGear.Core.ImGearResolutionUnits MetersUnits = (ImageGear.Core.ImGearResolutionUnits)1;
-		private const ImageGear.Core.ImGearResolutionUnits InchesUnits = (ImageGear.Core.ImGearResolutionUnits)2;
-		private const ImageGear.Core.ImGearResolutionUnits CentimetersUnits = (ImageGear.Core.ImGearResolutionUnits)3;
-		private const ImageGear.Core.ImGearResolutionUnits TenInchesUnits = (ImageGear.Core.ImGearResolutionUnits)4;
-		private const ImageGear.Core.ImGearResolutionUnits TenCentimetersUnits = (ImageGear.Core.ImGearResolutionUnits)5;
+		private const ImageGear.Core.ImGearResolutionUnits MetersUnits = ImageGear.Core.ImGearResolutionUnits.METERS;
+		private const ImageGear.Core.ImGearResolutionUnits InchesUnits = ImageGear.Core.ImGearResolutionUnits.INCHES;
+		private const ImageGear.Core.ImGearResolutionUnits CentimetersUnits = ImageGear.Core.ImGearResolutionUnits.CENTIMETERS;
+		private const ImageGear.Core.ImGearResolutionUnits TenInchesUnits = ImageGear.Core.ImGearResolutionUnits.DP10I;
+		private const ImageGear.Core.ImGearResolutionUnits TenCentimetersUnits = ImageGear.Core.ImGearResolutionUnits.PP10CM;
 
 		private bool CCB(GTB.ZSB options, ImageGear.Core.ImGearMetadataHead metadata)
 		{

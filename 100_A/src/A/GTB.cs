@@ -33,18 +33,18 @@ namespace A
             // Each entry pairs a TIFF field type with its ImGear native data type and its size in
             // bytes per element, e.g. the 8-byte entries are the rational and double types.
             KSB[] types = new KSB[12];
-            types[0] = new KSB(NSB.A, (ImGearNativeDataTypes)2, 1);
-            types[1] = new KSB(NSB.B, (ImGearNativeDataTypes)8, 1);
-            types[2] = new KSB(NSB.C, (ImGearNativeDataTypes)4, 2);
-            types[3] = new KSB(NSB.D, (ImGearNativeDataTypes)6, 4);
-            types[4] = new KSB(NSB.E, (ImGearNativeDataTypes)10, 8);
-            types[5] = new KSB(NSB.F, (ImGearNativeDataTypes)1, 1);
-            types[6] = new KSB(NSB.H, (ImGearNativeDataTypes)3, 2);
-            types[7] = new KSB(NSB.I, (ImGearNativeDataTypes)5, 4);
-            types[8] = new KSB(NSB.J, (ImGearNativeDataTypes)9, 8);
+            types[0] = new KSB(NSB.A, ImGearNativeDataTypes.BYTE, 1);
+            types[1] = new KSB(NSB.B, ImGearNativeDataTypes.ASCII, 1);
+            types[2] = new KSB(NSB.C, ImGearNativeDataTypes.SHORT, 2);
+            types[3] = new KSB(NSB.D, ImGearNativeDataTypes.LONG, 4);
+            types[4] = new KSB(NSB.E, ImGearNativeDataTypes.RATIONAL, 8);
+            types[5] = new KSB(NSB.F, ImGearNativeDataTypes.SBYTE, 1);
+            types[6] = new KSB(NSB.H, ImGearNativeDataTypes.SSHORT, 2);
+            types[7] = new KSB(NSB.I, ImGearNativeDataTypes.SLONG, 4);
+            types[8] = new KSB(NSB.J, ImGearNativeDataTypes.SRATIONAL, 8);
             types[9] = new KSB(NSB.K, (ImGearNativeDataTypes)11, 4);
             types[10] = new KSB(NSB.L, (ImGearNativeDataTypes)12, 8);
-            types[11] = new KSB(NSB.G, (ImGearNativeDataTypes)13, 1);
+            types[11] = new KSB(NSB.G, ImGearNativeDataTypes.UNDEFINED, 1);
 
             JH = types;
             // Cleared here and assigned below; the sorted copies must be built only after JH is
@@ -99,12 +99,13 @@ namespace A
             KAB(new HXB());
             KAB(new NUB());
             KAB(new HTB());
-            KAB(new ZZB());
+            // JPEG in TIFF (ZZB, AAC over BAC..FAC) is registered once it builds against PZB.
+            //KAB(new ZZB());
             HCB(new ZTB());
             HCB(new IXB());
             HCB(new ITB());
             HCB(new OUB());
-            HCB(new AAC());
+            //HCB(new AAC());
         }
 
         /// <summary>

@@ -283,6 +283,8 @@ namespace A
     public class LYB : PZB.EYB
     {
       public PZB.LYB.MYB[] V = new PZB.LYB.MYB[4];
+      /// <summary>The file offsets the tables were written at, for the JPEGQTables tag of old-style JPEG in TIFF.</summary>
+      public uint[] U;
 
       public LYB(PZB.AYB A, int B) : base(A, B)
       {

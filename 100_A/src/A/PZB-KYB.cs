@@ -13,6 +13,9 @@ namespace A
     {
       public PZB.KYB.JYB[] Q = new PZB.KYB.JYB[4];
       public PZB.KYB.JYB[] R = new PZB.KYB.JYB[4];
+      /// <summary>The file offsets the DC (P) and AC (O) tables were written at, for the JPEGDCTables and JPEGACTables tags of old-style JPEG in TIFF.</summary>
+      public uint[] P;
+      public uint[] O;
 
       public KYB(PZB.AYB A, int B) : base(A, B)
       {

@@ -169,6 +169,17 @@ namespace ImageGear.Core
             return LookUpTree(tag);
         }
 
+        /// <summary>The tree at the end of a path of tags given as one array, or null when one is missing.</summary>
+        public ImGearMetadataTree M(Enum[] path)
+        {
+            ImGearMetadataTree tree = LookUpTree(path[0]);
+            for (int i = 1; i < path.Length && tree != null; i++)
+            {
+                tree = tree.Children.LookUpTree(path[i]);
+            }
+            return tree;
+        }
+
         /// <summary>The tree at the end of a path of tags from tag, or null when one is missing.</summary>
         public ImGearMetadataTree M(object tag, params object[] path)
         {

@@ -177,7 +177,8 @@ namespace ImageGear.Formats
             {
                 return pageFilter.HO(io, pageIndex, IW.ONE_FILE, filter.MO());
             }
-            HY info = filter.OO(io, pageIndex, true, filter.MO());
+            // The overload with the file's info and load options: filters that need them (TIFF) throw from the plain one.
+            HY info = filter.OO(io, pageIndex, true, filter.MO(), new DY(), new ImGearLoadOptions());
             ImGearRasterPage page = filter.RO(info);
             // The palette read with the header goes to the page's DIB.
             if (info.YL != null)
@@ -200,7 +201,9 @@ namespace ImageGear.Formats
                     bool found;
                     try
                     {
-                        found = filter.GO(io);
+                        // The overload with the file's info: filters that need it (TIFF) throw from the plain one.
+                        DY info = new DY();
+                        found = filter.GO(io, ref info);
                     }
                     catch (EndOfStreamException)
                     {

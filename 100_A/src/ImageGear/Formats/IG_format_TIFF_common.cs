@@ -108,7 +108,7 @@ namespace A
 				case ImGearTIFFCompression.LZW:
 					// A horizontal predictor is used only with LZW, and only for 8-bit
 					// grey-palette images or samples of 16 bits or more.
-					if (filter_opts.AB && ((JE[0] == 8 && global::A.PaletteUtils.IsGrayscale(rgbPalette)) || JE[0] >= 16))
+					if (filter_opts.AB && ((JE[0] == 8 && ImageGear.Internal.PaletteUtils.IsGrayscale(rgbPalette)) || JE[0] >= 16))
 						FI = RSB.B;
 					else
 						FI = RSB.A;

@@ -17,11 +17,11 @@ namespace ImageGear.Formats{
         /// The order of registration here sets each handler's index in the list.
         /// </summary>
         private static void AddFilters(ImGearFileFilters filters){
-            // Work in progress (issue 13): the JPEG (HAC, NVB) and TIFF (GTB) filters are not built
-            // yet; they are registered here as they compile.
+            // Work in progress (issue 13): the JPEG decoder HAC is registered here when it joins the
+            // build.
             //int index1 = filters.Add(new global::A.HAC());
-            //filters.Add(new global::A.GTB());
-            //int index2 = filters.Add(new global::A.NVB());
+            filters.Add(new global::A.GTB());
+            int index2 = filters.Add(new global::A.NVB());
             filters.Add(new global::A.MWB());
             int index3 = filters.Add(new global::A.MUB());
             int index4 = filters.Add(new global::A.ZWB());

@@ -804,11 +804,11 @@ namespace A
 			/// </summary>
 			/// <param name="stream">The stream of the strip data.</param>
 			/// <param name="startRow">The first row of the strip.</param>
-			/// <param name="rowCount">The number of rows.</param>
 			/// <param name="xStart">The first column.</param>
 			/// <param name="xCount">The number of columns.</param>
+			/// <param name="plane">The plane, when planes are stored apart.</param>
 			/// <returns>The row following the strip.</returns>
-			public abstract int AB(FH stream, int startRow, int rowCount, int xStart, int xCount);
+			public abstract int AB(FH stream, int startRow, int xStart, int xCount, int plane);
 
 			/// <summary>
 			/// Completes a switch between codecs.

@@ -383,18 +383,18 @@ namespace ImageGear.Formats.TIF
 		/// </summary>
 		/// <param name="stream"></param>
 		/// <param name="startRow"></param>
-		/// <param name="rowCount"></param>
 		/// <param name="xStart"></param>
 		/// <param name="xCount"></param>
+		/// <param name="plane"></param>
 		/// <returns></returns>
-		public override int AB(FH stream, int startRow, int rowCount, int xStart, int xCount)
+		public override int AB(FH stream, int startRow, int xStart, int xCount, int plane)
 		{
 			int nextY = 0;
 			m_ByteOrder = stream.FC;
 			m_PackedBitsCodec = new ZXB(8,false);	
 
 			m_Cstream = FH.DC();
-			nextY = m_Decoder(startRow, xStart, xCount, rowCount);
+			nextY = m_Decoder(startRow, xStart, xCount, plane);
 			m_PackedBitsCodec.P(m_Decompressed, m_Cstream);                
 
             System.IO.MemoryStream ms = (System.IO.MemoryStream)m_Cstream.OB;
