@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.Advanced")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.PDF")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]

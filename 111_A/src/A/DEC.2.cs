@@ -159,6 +159,7 @@ namespace A
 
                 switch (syntax)
 				{
+#if DICOM_JPEG
                     case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                     case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
                     case ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_PR_14:
@@ -173,16 +174,19 @@ namespace A
                             WriteJpeg ();
                             writer.FC = RL.A;
                             break;
+#endif
 
                     case ImGearDICOMTransferSyntaxes.RLE:
                             WriteRle ();
                             break;
 
+#if DICOM_JPEG2000
                     case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
                     case ImGearDICOMTransferSyntaxes.JPEG_2K:
                         WriteJpeg2k();
 						writer.FC = RL.A;
 						break;
+#endif
 						
                     case ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSLESS:
                     case ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSY:
@@ -193,6 +197,7 @@ namespace A
 				}	
 			}
 
+#if DICOM_JPEG2000
 			private void WriteJpeg2k ()
 			{
 				ImGearSaveOptions csoStringSaveOptions = new ImGearSaveOptions ();
@@ -203,7 +208,9 @@ namespace A
 				// options.
 				filter.BP (page, writer, 0, ImGearCompressions.JPEG_2000, ImGearSavingModes.OVERWRITE, csoStringSaveOptions, ck, layout);
 			}
+#endif
 
+#if DICOM_JPEG
 			private void WriteJpeg ()
 			{
 				ImGearSaveOptions csoStringSaveOptions = new ImGearSaveOptions ();
@@ -218,6 +225,7 @@ namespace A
 
 				OBC.JD (Page, writer, csoStringSaveOptions, acl, layout);
 			}
+#endif
 
 			private void WriteRle ()
 			{

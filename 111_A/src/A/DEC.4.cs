@@ -230,8 +230,10 @@ namespace A
 
                         if (d > 0)
                         {
+#if DICOM_OVERLAYS
                             ImGearRasterPage bitPage= ImGearDICOM.S(((ImGearPage)page).DIB.Width, ((ImGearPage)page).DIB.Height, overlays[hi]);
                             ImGearDICOM.Q(bitPage, dataSet, null, k++);
+#endif
                         }
                     }
                 }
@@ -559,6 +561,7 @@ finally
 
                 return ((bVal1 == 0xFF) && (bVal2 == 0xD8));
             }
+#if DICOM_JPEG
             private void RR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 long pos1 = ZE.SB((long)CS.J, QCB.A);
@@ -578,6 +581,7 @@ finally
                     ImGearRasterProcessing.ChangeChannelDepths(page, new int[] { AK.F }, true);
                 }
             }
+#endif
             public static void SR (UU stream)
             {
                 byte v1 = 0;

@@ -61,6 +61,7 @@ namespace A
       protected static bool FO = false;
       #endregion //Generic TRACE
 
+#if DICOM_JPEG2000
       private static CK UOB(ImGearDICOMTransferSyntaxes transferSyntax)
       {
          GK jpeg2000Filter =
@@ -74,6 +75,8 @@ namespace A
 
          return jpeg2000Filter.TP(encoderOptions);
       }
+#endif
+#if DICOM_JPEG
       private static OBC.AAC KT(OBC.BAC kind)
       {
          HSB.FSB jpegOptions = ImGearCommonFormats.C();
@@ -86,6 +89,7 @@ namespace A
 
          return settings;
       }
+#endif
 
       internal static int VOB(UU stream)
       {
@@ -112,10 +116,12 @@ namespace A
       //Save Handlers
       //---------------------------------------------
 
+#if DICOM_JPEG2000
       private bool XOB()
       {
          return ImGearFileFormats.Filters.Contains(ImGearFormats.JFIF_JP2_JPEG2000_DICOM);
       }
+#endif
 
       //===========================================
       //  Save Handlers
@@ -300,6 +306,7 @@ namespace A
                       new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
                break;
+#if DICOM_JPEG2000
             case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
             case ImGearDICOMTransferSyntaxes.JPEG_2K:
                // The JPEG 2000 layouts are offered only when that filter is registered and returns
@@ -325,6 +332,7 @@ namespace A
                   }
                }
                break;
+#endif
             case ImGearDICOMTransferSyntaxes.RLE:
                ImGearColorSpaceIDs planeColorSpace = ImGearColorSpaceIDs.RGB;
 
@@ -366,6 +374,7 @@ namespace A
          }
 
          // Tell the sub-bands what signed they are.
+#if DICOM_SIGN_INFO
          PS signInfo = new PS();
          signInfo.A = defaultSignedness;
          signInfo.B = isGrayscale;
@@ -378,6 +387,7 @@ namespace A
                band.F = signInfo;
             }
          }
+#endif
 
          // Call the compression
          result = US.U(A, colorSpaces, D, E);
@@ -424,6 +434,7 @@ namespace A
             ImGearColorSpace decodedColorSpace;
             switch (decoderData.XJ.C)
             {
+#if DICOM_JPEG2000
                case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
                case ImGearDICOMTransferSyntaxes.JPEG_2K:
                   {
@@ -445,7 +456,9 @@ namespace A
                      decodedPageHasBeenCreated = true;
                      break;
                   }
+#endif
 
+#if DICOM_JPEG
                case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
                case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_3_5:
@@ -504,6 +517,7 @@ namespace A
                      decodedPageHasBeenCreated = true;
                      break;
                   }
+#endif
             }
             if (!decodedPageHasBeenCreated)
             {

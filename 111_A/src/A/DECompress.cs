@@ -954,7 +954,7 @@ namespace A
 									IImGearDICOMDisplaySettings 
 										existingSettings = page.DICOMDisplaySettings;
 									(existingSettings as
-										ImGearDICOMDisplaySettings).AB(dataSet);
+										ImGearDICOMDisplaySettings).UpdateMetadata(dataSet);
 								}
 								else
 								{
@@ -973,13 +973,13 @@ namespace A
 										VOILUTSequence);
 									IImGearDICOMDisplaySettings
 										pageSettings = page.DICOMDisplaySettings;
-									if(pageSettings != null && !context.D && context.H.B)
+									if(pageSettings != null && !context.D && context.H.A)
 										newSettings.Inverted =
 											page.DICOMDisplaySettings.
 											Inverted;
 									else
 										newSettings.Inverted = false;
-									newSettings.AB(dataSet);
+									newSettings.UpdateMetadata(dataSet);
 								}
 
 							}
