@@ -7,17 +7,10 @@ namespace A {
 /// Lookup table of strings held in an embedded resource, read by byte offset.
 /// </summary>
 internal class StringTable {
+    // The table is encrypted and is not decoded in this build (its decoder ResourceDecoder is not
+    // built), so data stays null: an entry is known only by its number, as the core's string table
+    // gives it.
     internal static readonly byte[] data;
-    static StringTable() {
-        if (data != null) {
-            return;
-        }
-        string resourceName = "SW1hZ2VHZWFyMjEuRm9ybWF0cy5EaWNvbUltYWdlR2VhcjIxLkZvcm1hdHMuRGljb20=";
-        byte[] nameBytes = Convert.FromBase64String(resourceName);
-        resourceName = Encoding.UTF8.GetString(nameBytes, 0, nameBytes.Length);
-        // The table is encrypted and is not decoded in this build (its decoder ResourceDecoder is not
-        // built): an entry is known only by its number, as the core's string table gives it.
-    }
     /// <summary>
     /// Length prefix: a first byte of 0xxxxxxx holds 7 bits; 10xxxxxx plus one byte holds 14 bits;
     /// 11xxxxxx plus three bytes holds 30 bits. For example, 0x81 0x02 gives 258. The length counts
