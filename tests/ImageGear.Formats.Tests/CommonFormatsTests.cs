@@ -5,6 +5,10 @@ using ImageGear.Core;
 using ImageGear.Formats;
 using Xunit;
 
+// The tests register their filters in the one process-wide ImGearFileFormats.Filters list: they run one
+// at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ImageGear.Formats.Tests
 {
     /// <summary>
