@@ -9,6 +9,10 @@ namespace A
         A = 0,
         B = 1,
         C = 2,
+        // The names the metafile reader (103) seeks by, from another version.
+        IB = A,
+        PB = B,
+        Begin = A,
     }
 
     /// <summary>The byte order numbers are read and written in: A little-endian, B big-endian.</summary>

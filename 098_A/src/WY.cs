@@ -23,6 +23,12 @@ namespace A
             }
         }
 
+        /// <summary>The rows as run lists of their ink pixels (see WYRows).</summary>
+        public WYRows Rows
+        {
+            get { return new WYRows(this); }
+        }
+
         public override ImGearArrayRef GetRaster(int row)
         {
             return new ImGearArrayRef(F[row], 0);

@@ -15,6 +15,8 @@ namespace ImageGear.Formats.Tests
         static TiffFormatTests()
         {
             ImGearFileFormats.Filters.Add(new GTB());
+            // JPEG strips take their options from the JPEG filter.
+            ImGearFileFormats.Filters.Add(new NVB());
         }
 
         private static ImGearPage RoundTrip(ImGearRasterPage page, ImGearSavingFormats format)
@@ -56,6 +58,32 @@ namespace ImageGear.Formats.Tests
                 for (int i = 0; i < 27; i++)
                 {
                     Assert.Equal(((byte[])expected.Content)[expected.Offset + i], ((byte[])actual.Content)[actual.Offset + i]);
+                }
+            }
+        }
+
+        [Fact]
+        public void JpegRoundTripKeepsRgbPixelsWithinTheLoss()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(24, 16, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+            for (int y = 0; y < 16; y++)
+            {
+                ImGearArrayRef row = page.DIB.GetRaster(y);
+                for (int i = 0; i < 72; i++)
+                {
+                    ((byte[])row.Content)[row.Offset + i] = (byte)(i % 3 == 0 ? 9 * y : i % 3 == 1 ? 3 * i : 150);
+                }
+            }
+            ImGearPage loaded = RoundTrip(page, ImGearSavingFormats.TIF_JPG);
+            Assert.Equal(24, loaded.DIB.Width);
+            Assert.Equal(16, loaded.DIB.Height);
+            for (int y = 0; y < 16; y++)
+            {
+                ImGearArrayRef expected = page.DIB.GetRaster(y);
+                ImGearArrayRef actual = loaded.DIB.GetRaster(y);
+                for (int i = 0; i < 72; i++)
+                {
+                    Assert.InRange(((byte[])actual.Content)[actual.Offset + i] - ((byte[])expected.Content)[expected.Offset + i], -24, 24);
                 }
             }
         }

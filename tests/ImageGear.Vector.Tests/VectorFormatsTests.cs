@@ -4,20 +4,25 @@ using ImageGear.Core;
 using ImageGear.Evaluation;
 using ImageGear.Formats;
 using ImageGear.Formats.CAD;
+using ImageGear.Formats.CGM;
+using ImageGear.Formats.DGN;
 using Xunit;
 
 namespace ImageGear.Vector.Tests
 {
     /// <summary>
-    /// The vector filters, registered directly as the factories do after their licence checks.
+    /// The vector filters: DGN and CGM through their factories (which check no licence), the others
+    /// registered directly as their factories do after their licence checks.
     /// </summary>
     public class VectorFormatsTests
     {
         static VectorFormatsTests()
         {
-            ImGearFileFormats.Filters.Add(new TXD());
+            ImGearFileFormats.Filters.Add(ImGearDGN.CreateDGNFormat());
             ImGearFileFormats.Filters.Add(new RZD());
             ImGearFileFormats.Filters.Add(new U3DFormat());
+            ImGearFileFormats.Filters.Add(ImGearCGM.CreateCGMFormat());
+            ImGearFileFormats.Filters.Add(new DwfFormat());
         }
 
         [Fact]
@@ -128,6 +133,68 @@ namespace ImageGear.Vector.Tests
             asU3D.Format = ImGearFormats.U3D;
             ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(u3d, 0, asU3D));
             Assert.Contains("not decoded", error.Message);
+        }
+
+        [Fact]
+        public void VectorPageSavesAsMetafileAndLoadsBackWithItsLine()
+        {
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(MakeDgnWithOneLine(100000, 200000, 400000, 600000), 0);
+            MemoryStream cgm = new MemoryStream();
+            ImGearFileFormats.SavePage(page, cgm, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.CGM << 16));
+
+            cgm.Position = 0;
+            Assert.Equal(ImGearFormats.CGM, ImGearFileFormats.Detect(cgm).ID);
+            cgm.Position = 0;
+            ImGearVectPage loaded = (ImGearVectPage)ImGearFileFormats.LoadPage(cgm, 0);
+            ImGearVectorEntityCont content = ((ImGearVectorEntityBlock)loaded.VectorData.GetContent()).GetEntityCont();
+            Assert.Equal(1, content.Count);
+            // The line comes back as a polyline, the metafile's own line element, with its two points.
+            ImGearVectorVertexCont vertices = ((ImGearVectorEntityPolyline)content.GetEntity(0)).GetVertexCont();
+            Assert.Equal(2, vertices.Count);
+            Assert.Equal(4f, vertices.GetVertex(1).m_point.m_x);
+            Assert.Equal(6f, vertices.GetVertex(1).m_point.m_y);
+        }
+
+        [Fact]
+        public void MetafilePolygonTextAndCircleLoadAsEntities()
+        {
+            // Begin metafile, metafile version 1, begin picture, VDC extent 0,0 to 10,10, begin
+            // picture body, a polygon of three points, the final text "Hi" at 5,5, a circle of
+            // radius 2 about 5,5, end picture, end metafile.
+            byte[] cgm =
+            {
+                0x00, 0x21, 0, 0, 0x10, 0x22, 0, 1, 0x00, 0x61, 0, 0,
+                0x20, 0xC8, 0, 0, 0, 0, 0, 10, 0, 10, 0x00, 0x80,
+                0x40, 0xEC, 0, 0, 0, 0, 0, 10, 0, 0, 0, 10, 0, 10,
+                0x40, 0x89, 0, 5, 0, 5, 0, 1, 2, (byte)'H', (byte)'i', 0,
+                0x41, 0x86, 0, 5, 0, 5, 0, 2,
+                0x00, 0xA0, 0x00, 0x40,
+            };
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(new MemoryStream(cgm), 0);
+
+            ImGearVectorEntityCont content = ((ImGearVectorEntityBlock)page.VectorData.GetContent()).GetEntityCont();
+            ImGearVectorEntityPolylineEx polygon = (ImGearVectorEntityPolylineEx)content.GetEntity(0);
+            Assert.Equal(1, polygon.ContourCount);
+            // The contour is closed: its first point is repeated at its end.
+            ImGearVectorVertexCont vertices = polygon.GetVertexCont();
+            Assert.Equal(4, vertices.Count);
+            Assert.Equal(0f, vertices.GetVertex(3).m_point.m_x);
+            Assert.Equal(0f, vertices.GetVertex(3).m_point.m_y);
+            ImGearVectorEntityText text = (ImGearVectorEntityText)content.GetEntity(1);
+            Assert.Equal("Hi", text.GetTextObject(0).Text);
+            Assert.Equal(2f, ((ImGearVectorEntityEllipse)content.GetEntity(2)).RadiusY);
+        }
+
+        [Fact]
+        public void DwfIsDetectedAndItsPagesFailWithTheLibrarysReason()
+        {
+            MemoryStream dwf = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("(DWF V06.00)PK"));
+            Assert.Equal(ImGearFormats.DWF, ImGearFileFormats.Detect(dwf).ID);
+            dwf.Position = 0;
+            ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(dwf, 0));
+            Assert.Contains("not read", error.Message);
         }
 
         [Fact]

@@ -43,7 +43,7 @@ namespace A
             if (borderWidth.HasValue)
                 retVal.StrokeThickness = borderWidth.Value;
             if (borderStyle.HasValue)
-                VOE<ImGearARTRectangle, object>.SetDashPattern(retVal.StrokeDashArray, borderStyle.Value);
+                VOE<ImGearARTRectangle, object>.FillDashPattern(retVal.StrokeDashArray, borderStyle.Value);
             retVal.Stroke = new System.Windows.Media.SolidColorBrush(bc2);
             return retVal;
         }

@@ -1,5 +1,4 @@
 namespace A {
-   using ImageGear.Common;
    using System.Security.Cryptography;
    using System.IO.Compression;
    using System.IO;
@@ -58,10 +57,10 @@ namespace A {
       public void L ( System.Drawing.Image image , int x , int y ) {}
       /// <summary>
       /// Returns the input unchanged when there is no transparency colour. Otherwise returns a new
-      /// PNG stream with that opaque colour made transparent.
+      /// PNG stream with its display colour made transparent.
       /// </summary>
       protected MemoryStream ApplyTransparency ( MemoryStream source, ImGearTransparency transparency) {
-         if ( ( transparency == null ) || ( transparency.DisplayColor == null) ) {
+         if ( transparency == null ) {
             return source;
          }
          System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap ( source );

@@ -29,7 +29,7 @@ namespace A
         public ImGearARTMarkHitTest HitTest()
         {
             IImGearPoint anchor = converter.K(new ImGearPoint(mark.X + mark.AnchorX, mark.Y + mark.AnchorY));
-            IImGearSize size = mark.IE();
+            IImGearSize size = mark.GetDisplaySize();
             // The icon rectangle is centred on the anchor in device units, the same way the
             // renderer places it.
             ImGearRectangle iconRectangle = new ImGearRectangle(anchor.X - size.cX / 2, anchor.Y - size.cY / 2, size.cX, size.cY);

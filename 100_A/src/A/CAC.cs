@@ -36,7 +36,7 @@ namespace A
 			stream.SB((long)offset, EZ.A);
 			this.jpeg = this.KB(stream, info);
 			// Colour transform is forced to C unless unset, I, or the header flag is B.
-			if (this.jpeg.F != null && this.jpeg.A.I != 0 && this.jpeg.A.I != PZB.DYB.I && this.jpeg.N != PZB.CYB.B)
+			if (this.jpeg.F != null && this.jpeg.A.I != 0 && this.jpeg.A.I != PZB.DYB.F && this.jpeg.N != PZB.CYB.B)
 			{
 				this.jpeg.A.I = PZB.DYB.C;
 			}
@@ -53,16 +53,7 @@ namespace A
 
 		private void ReadMarkers(FH stream, PZB.HZB decoder)
 		{
-			PZB.EYB marker;
-			do
-			{
-				marker = decoder.CB(stream);
-				if (marker.A == AYB.B)
-				{
-					break;
-				}
-			}
-			while (marker.A != AYB.R);
+			decoder.CB(stream);
 		}
 
 		/// <summary>
@@ -88,7 +79,6 @@ namespace A
 		public PZB.HZB KB(FH stream, GTB.WSB info)
 		{
 			PZB.HZB decoder = new PZB.HZB();
-			decoder.M = new ImGearMetadataTree(ImageGear.Formats.ImGearMetadataFormats.Enhanced_TIFF, 46);
 			this.ReadTables(stream, info, decoder);
 			if (decoder.A == null)
 			{
@@ -117,7 +107,7 @@ namespace A
 					decoder.A.I = PZB.DYB.C;
 					break;
 				case ImageGear.Formats.ImGearPhotoInterpretations.SEPARATED:
-					decoder.A.I = PZB.DYB.I;
+					decoder.A.I = PZB.DYB.F;
 					break;
 				}
 			}
@@ -137,7 +127,7 @@ namespace A
 			{
 				this.jpeg = this.KB(stream, this.info);
 				stream.SB((long)this.jpeg.E.CB, EZ.A);
-				if (this.jpeg.F == null || this.jpeg.A.I == 0 || this.jpeg.A.I == PZB.DYB.I)
+				if (this.jpeg.F == null || this.jpeg.A.I == 0 || this.jpeg.A.I == PZB.DYB.F)
 				{
 					return;
 				}
@@ -160,7 +150,7 @@ namespace A
 			if (this.stripBuffer != null)
 			{
 				this.ReadStripHeader(stream);
-				PZB.BB(this.stripBuffer, stream, this.jpeg);
+				PZB.Z(this.stripBuffer, stream, this.jpeg);
 				ImGearArrayRef sourceRef = ((ImGearDIB)this.stripBuffer).GetRaster(0);
 				byte[] source = (byte[])sourceRef.Content;
 				ImGearArrayRef targetRef = ((ImGearDIB)this.target).GetRaster(row);
@@ -171,7 +161,7 @@ namespace A
 			else
 			{
 				stream.SB((long)this.jpeg.E.CB, EZ.A);
-				PZB.BB(this.target, stream, this.jpeg);
+				PZB.Z(this.target, stream, this.jpeg);
 			}
 			return row + rowsInStrip;
 		}

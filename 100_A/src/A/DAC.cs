@@ -81,7 +81,7 @@ namespace A
 				}
 				stream.SB((long)this.jpeg.E.CB, EZ.A);
 			}
-			PZB.BB(this.stripBuffer, stream, this.jpeg);
+			PZB.Z(this.stripBuffer, stream, this.jpeg);
 			ImGearArrayRef sourceRef = ((ImGearDIB)this.stripBuffer).GetRaster(0);
 			byte[] source = (byte[])sourceRef.Content;
 			ImGearArrayRef targetRef = ((ImGearDIB)this.target).GetRaster(row);
@@ -95,23 +95,12 @@ namespace A
 		{
 			stream.FC = XY.B;
 			PZB.HZB decoder = new PZB.HZB();
-			decoder.M = new ImGearMetadataTree(ImageGear.Formats.ImGearMetadataFormats.Enhanced_TIFF, 46);
-			decoder.Z(stream);
-			PZB.EYB marker;
-			do
-			{
-				marker = decoder.CB(stream);
-				if (marker.A == AYB.B)
-				{
-					break;
-				}
-			}
-			while (marker.A != AYB.R);
+			decoder.CB(stream);
 			// Without scan headers the first strip offset is tried instead.
 			if (decoder.E == null)
 			{
 				stream.SB((long)fallbackOffset, EZ.A);
-				marker = decoder.CB(stream);
+				decoder.CB(stream);
 			}
 			return decoder;
 		}

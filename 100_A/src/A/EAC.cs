@@ -47,7 +47,7 @@ namespace A
 				// Later strips are decoded into the one-strip buffer and then copied into the
 				// image. So this path needs more than one strip, because only then does the
 				// constructor allocate the buffer.
-				PZB.BB(stripBuffer, stream, header);
+				PZB.Z(stripBuffer, stream, header);
 				ImGearArrayRef stripRaster = stripBuffer.GetRaster(0);
 				byte[] stripBytes = (byte[])(object)stripRaster.Content;
 				ImGearArrayRef imageRaster = image.GetRaster(startRow);
@@ -83,7 +83,7 @@ namespace A
 				{
 					stream.SB((long)(-prefix.Length), EZ.B);
 				}
-				PZB.BB(image, stream, header);
+				PZB.Z(image, stream, header);
 			}
 			return startRow + rows;
 		}
@@ -95,7 +95,7 @@ namespace A
 		public PZB.HZB KB(FH stream, GTB.WSB info)
 		{
 			PZB.HZB result = new PZB.HZB();
-			PZB.HYB.GYB[] components = new PZB.HYB.GYB[tiffInfo.QH];
+			PZB.GYB[] components = new PZB.GYB[tiffInfo.QH];
 			int horizontalSubsampling = 1;
 			int verticalSubsampling = 1;
 			ImGearMetadataLeaf leaf = tiffInfo.EP(ImGearTIFTagIDs.YCBCR_SUBSAMPLING);
@@ -116,35 +116,35 @@ namespace A
 				// always 1x1.
 				if (i == 0)
 				{
-					components[i].B = PZB.HYB.GYB.H(horizontalSubsampling, verticalSubsampling);
+					components[i].B = PZB.OYB.NYB.K(horizontalSubsampling, verticalSubsampling);
 				}
 				else
 				{
-					components[i].B = PZB.HYB.GYB.H(1, 1);
+					components[i].B = PZB.OYB.NYB.K(1, 1);
 				}
 				// Component i uses quantisation table i, so the quantisation table tag needs at
 				// least as many entries as there are components.
 				components[i].C = (byte)i;
 			}
-			result.A = new PZB.HYB(AYB.SOF0, 0, (byte)tiffInfo.JE[0], (ushort)tiffInfo.L, (ushort)tiffInfo.K, components);
+			result.A = new PZB.HYB(AYB.G, 0, (byte)tiffInfo.JE[0], (ushort)tiffInfo.L, (ushort)tiffInfo.K, components);
 			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGQTABLES);
 			if (leaf != null)
 			{
 				int[] offsets = GTB.HAB(leaf.Data);
 				if (offsets != null)
 				{
-					int[][] tables = new int[offsets.Length][];
+					result.B = new PZB.LYB(AYB.L, 0);
 					for (int j = 0; j < offsets.Length; j++)
 					{
-						tables[j] = new int[64];
+						int[] table = new int[64];
 						stream.SB((long)offsets[j], EZ.A);
 						// Each quantisation table is read as 64 single values from its offset.
 						for (int k = 0; k < 64; k++)
 						{
-							tables[j][k] = stream.UB();
+							table[k] = stream.UB();
 						}
+						result.B.V[j] = new PZB.LYB.MYB((byte)j, table);
 					}
-					result.B = new PZB.MYB(tables);
 				}
 			}
 			int[] dcOffsets = null;
@@ -169,12 +169,20 @@ namespace A
 					acTables = ReadHuffmanTables(stream, acOffsets, 1);
 				}
 			}
-			result.C = new PZB.KYB(dcTables, acTables);
+			result.C = new PZB.KYB(AYB.H, 0);
+			if (dcTables != null)
+			{
+				Array.Copy(dcTables, result.C.Q, Math.Min(dcTables.Length, result.C.Q.Length));
+			}
+			if (acTables != null)
+			{
+				Array.Copy(acTables, result.C.R, Math.Min(acTables.Length, result.C.R.Length));
+			}
 			leaf = tiffInfo.EP(ImGearTIFTagIDs.JPEGRestartInterval);
 			if (leaf != null)
 			{
 				int restartInterval = GTB.FAB(leaf);
-				result.D = new PZB.PYB(AYB.DRI, 0, (ushort)restartInterval);
+				result.D = new PZB.PYB(AYB.M, 0, (ushort)restartInterval);
 			}
 			int componentCount = tiffInfo.QH;
 			PZB.OYB.NYB[] scanComponents = new PZB.OYB.NYB[componentCount];
@@ -186,7 +194,10 @@ namespace A
 				// 0 through 63.
 				scanComponents[l].B = PZB.OYB.NYB.K(l, l);
 			}
-			result.E = new PZB.OYB(scanComponents, 0, 63, 0);
+			result.E = new PZB.OYB(AYB.K, 0);
+			result.E.G = (byte)componentCount;
+			result.E.H = scanComponents;
+			result.E.Y = 63;
 			return result;
 		}
 
@@ -196,7 +207,8 @@ namespace A
 			for (int i = 0; i < offsets.Length; i++)
 			{
 				stream.SB((long)offsets[i], EZ.A);
-				tables[i] = PZB.KYB.AD(stream, tableClass, i);
+				tables[i] = PZB.RD(stream, tableClass, i);
+				tables[i].U();
 			}
 			return tables;
 		}

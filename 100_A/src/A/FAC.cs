@@ -34,7 +34,7 @@ namespace A
 			tiffInfo = info;
 			// The buffer width depends on YH. It is either K or AI.
 			width = ((!info.YH) ? info.K : info.AI);
-			IImGearFormat imGearFormat = ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+			IImGearFormat imGearFormat = ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
 			NVB tiffFilter = (NVB)(object)imGearFormat;
 			NVB.LVB filterOptions = (NVB.LVB)(object)((KY)tiffFilter).MO();
 			options = new PZB.BYB(filterOptions);

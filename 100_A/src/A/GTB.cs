@@ -99,13 +99,12 @@ namespace A
             KAB(new HXB());
             KAB(new NUB());
             KAB(new HTB());
-            // JPEG in TIFF (ZZB, AAC over BAC..FAC) is registered once it builds against PZB.
-            //KAB(new ZZB());
+            KAB(new ZZB());
             HCB(new ZTB());
             HCB(new IXB());
             HCB(new ITB());
             HCB(new OUB());
-            //HCB(new AAC());
+            HCB(new AAC());
         }
 
         /// <summary>

@@ -195,6 +195,7 @@ namespace A
               this.E = new PZB.OYB(marker, length);
               this.E.OC(stream);
               stream.SB(end, EZ.A);
+              this.E.CB = (int)stream.PB;
               return this.A != null;
           }
           stream.SB(end, EZ.A);
@@ -344,17 +345,20 @@ namespace A
 
       public override void RC(FH A)
       {
+        System.Collections.Generic.List<uint> offsets = new System.Collections.Generic.List<uint>();
         foreach (PZB.LYB.MYB table in this.V)
         {
           if (table != null)
           {
             A.XB(table.A);
+            offsets.Add((uint)A.PB);
             for (int i = 0; i < 64; i++)
             {
               A.XB((byte)table.B[i]);
             }
           }
         }
+        this.U = offsets.ToArray();
       }
 
       /// <summary>One table: id A and the 64 values B in zig-zag order.</summary>
@@ -466,6 +470,8 @@ namespace A
       public byte Z;
       public int AB;
       public int BB;
+      /// <summary>The stream position of the scan's coded data, for JPEG in TIFF.</summary>
+      public int CB;
 
       public OYB(PZB.AYB A, int B) : base(A, B)
       {

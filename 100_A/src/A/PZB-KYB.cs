@@ -88,20 +88,23 @@ namespace A
       /// </summary>
       public override void RC(FH A)
       {
-        foreach (PZB.KYB.JYB table in this.Q)
+        this.P = PZB.KYB.WriteTables(A, this.Q);
+        this.O = PZB.KYB.WriteTables(A, this.R);
+      }
+
+      /// <summary>Writes the tables present and returns the offsets of their code counts.</summary>
+      private static uint[] WriteTables(FH A, PZB.KYB.JYB[] tables)
+      {
+        System.Collections.Generic.List<uint> offsets = new System.Collections.Generic.List<uint>();
+        foreach (PZB.KYB.JYB table in tables)
         {
           if (table != null)
           {
+            offsets.Add((uint)A.PB + 1);
             table.W(A);
           }
         }
-        foreach (PZB.KYB.JYB table in this.R)
-        {
-          if (table != null)
-          {
-            table.W(A);
-          }
-        }
+        return offsets.ToArray();
       }
 
       /// <summary>

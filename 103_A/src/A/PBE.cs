@@ -98,6 +98,16 @@ namespace A
 			ImGearException.ThrowError(ImGearErrorCodes.Internal);
 		}
 
+		public override ImGearMetadataHead CO(FH A, ImGearLoadOptions B)
+		{
+			return new ImGearMetadataHead();
+		}
+
+		public override void EO(FH A, FH B, ImGearMetadataHead C)
+		{
+			ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED);
+		}
+
 		private ImGearPage LoadPage(FH A, int B, IW C, CY D)
 		{
 			ImGearVectPage imGearVectPage = null;
@@ -160,7 +170,7 @@ namespace A
 			// A negative end index means load through to the last page counted in the stream.
 			if (C < 0)
 			{
-				C = base.TN(A);
+				C = this.TN(A, E);
 			}
 			// Each page load seeks back to this position, so LoadPage can read page i from a known
 			// offset even after earlier pages moved the stream.

@@ -427,5 +427,93 @@ namespace A
 
         [DllImport(LibName)]
         internal static extern int ZP(IntPtr vertices, int vertexCount, ref ImGearVectorVertex vertex);
+
+        // Called by the metafile reader (OCE).
+        [DllImport(LibName)]
+        internal static extern int AR(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int BF(IntPtr container, ref int count);
+
+        [DllImport(LibName)]
+        internal static extern int CE(IntPtr block, string name);
+
+        [DllImport(LibName)]
+        internal static extern int EH(IntPtr text, int index, ref IntPtr block);
+
+        [DllImport(LibName)]
+        internal static extern int FM(IntPtr drawing, ref ImGearVectorColor color);
+
+        [DllImport(LibName)]
+        internal static extern int HI(IntPtr curve, ref IntPtr knots);
+
+        [DllImport(LibName)]
+        internal static extern int HK(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int IQ(IntPtr viewport, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int JK(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int KF(IntPtr insertion, IntPtr block);
+
+        [DllImport(LibName)]
+        internal static extern int KQ(IntPtr viewport, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int LI(IntPtr curve, int order);
+
+        [DllImport(LibName)]
+        internal static extern int LK(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int MQ(IntPtr viewport, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int NK(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int OC(IntPtr vertices, int index, ImGearVectVertexData data, float value);
+
+        [DllImport(LibName)]
+        internal static extern int OQ(IntPtr viewport, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int QQ(IntPtr text, ref ImGearVectorPoint2D size);
+
+        [DllImport(LibName)]
+        internal static extern int SQ(IntPtr text, ref ImGearVectorPoint2D size);
+
+        [DllImport(LibName)]
+        internal static extern int UJ(IntPtr figure, ref IntPtr container);
+
+        [DllImport(LibName)]
+        internal static extern int UQ(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int VJ(IntPtr figure, ref int count);
+
+        [DllImport(LibName)]
+        internal static extern int VK(IntPtr viewport, IntPtr block);
+
+        [DllImport(LibName)]
+        internal static extern int WG(IntPtr block, float angle);
+
+        [DllImport(LibName)]
+        internal static extern int WJ(IntPtr figure, int count);
+
+        [DllImport(LibName)]
+        internal static extern int WQ(IntPtr raster, ref ImGearVectorPoint3D corner);
+
+        [DllImport(LibName)]
+        internal static extern int YL(IntPtr layout, ref ImGearVectorMinMax extent);
+
+        [DllImport(LibName)]
+        internal static extern int YP(IntPtr vertices, int index, ref ImGearVectorVertex vertex);
+
+        [DllImport(LibName)]
+        internal static extern int YQ(IntPtr raster, ref ImGearVectorPoint3D corner);
     }
 }

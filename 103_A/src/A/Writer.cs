@@ -39,7 +39,7 @@ namespace A
 
         void InitFormat()
         {
-            this.A = ImageGear.Formats.ImGearFormats.ImGearFormatDWF;
+            this.A = ImageGear.Formats.ImGearFormats.DWF;
             this.B = YOE.B(6787);
             this.C = YOE.B(6794);
             this.D = YOE.B(6829);
@@ -136,7 +136,7 @@ namespace A
             // A negative last page means up to the page count. The end is exclusive, so first 0
             // and last 3 load pages 0, 1 and 2.
             if( nLastPage < 0 )
-                nLastPage   = base.TN(istream);
+                nLastPage   = this.TN(istream, current);
             int i;
             // The stream is read once and the bytes are shared, but each page still builds its own
             // native reader from them. Pages that load as null are skipped.
@@ -262,7 +262,7 @@ namespace A
                     DwfNative.DWFReadVectorPage(vpBuffer, nPage, ref imgData, ref iWidth, ref iHeight);
 
                     CheckErrorsB();
-                    imgRes  = new ImGearVectPage(iWidth, iHeight, new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorSpaceIG1BitBiLevelZeroIsWhite), bitsPerSample);
+                    imgRes  = new ImGearVectPage(iWidth, iHeight, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), bitsPerSample);
                     ((ImGearVectPage)imgRes).CB.A = imgData;
                 }
             }
@@ -317,7 +317,7 @@ namespace A
                 {
                     ImGearRasterPage impPage = (ImGearRasterPage)ImGearLicense.F(image);
                     System.IO.MemoryStream t = new System.IO.MemoryStream();
-                    ImGearFileFormats.SavePage(impPage, t, 0, ImageGear.Formats.ImGearSavingModes.ImGearSavingModeMonolith, ImGearSavingFormats.ImGearFormatBMP);
+                    ImGearFileFormats.SavePage(impPage, t, 0, ImageGear.Formats.ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
                     buffer  = t.GetBuffer();
                     if (buffer == null || buffer.Length == 0)
                     {
@@ -331,29 +331,20 @@ namespace A
                 // DWFCreateWriter; unlisted formats get the same code as TIFF G4, 33.
                 switch (control.RasterFormat)
                 {
-                    case ImGearFormats.ImGearFormatPNG:
+                    case ImGearFormats.PNG:
                         bpp = 2;
                         break;
-                    case ImGearFormats.ImGearFormatJPEG:
+                    case ImGearFormats.JPEG:
                         bpp = 4;
                         break;
-                    case ImGearFormats.ImGearFormatTIFF:
+                    case ImGearFormats.TIFF:
                         bpp = 14;
                         break;
-                    case ImGearFormats.ImGearFormatTIFF_LZW:
-                        bpp = 31;
-                        break;
-                    case ImGearFormats.ImGearFormatTIFF_G4:
-                        bpp = 33;
-                        break;
-                    case ImGearFormats.ImGearFormatJBIG2:
+                    case ImGearFormats.JBIG2:
                         bpp = 21;
                         break;
-                    case ImGearFormats.ImGearFormatJPEG2000:
+                    case ImGearFormats.JPEG2K:
                         bpp = 39;
-                        break;
-                    case ImGearFormats.ImGearFormatJPEG2000_J2K:
-                        bpp = 40;
                         break;
                     default:
                         bpp = 33;

@@ -6,3 +6,6 @@ using System.Runtime.CompilerServices;
 
 // The part's tests add marks the way AddMark does after its licence check.
 [assembly: InternalsVisibleTo("ImageGear.ART.Tests")]
+
+// The WPF display part hit-tests popup marks by the size their icon is shown at.
+[assembly: InternalsVisibleTo("ImageGear.Display")]

@@ -224,6 +224,8 @@ internal class DicomCharacterSet {
     /// Repertoire lookup ignores case. Several names share a code page.
     /// </summary>
     static DicomCharacterSet() {
+        // The code pages a runtime lacks (Mono has no 20949) come from the code pages provider.
+        Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
         // repertoire, code page, description (for debugging).
         var repertoires = new Dictionary<string, DicomCharacterSet.CharacterRepertoire>(StringComparer.OrdinalIgnoreCase) {
             { StringTable.Get(725), new DicomCharacterSet.CharacterRepertoire(StringTable.Get(725), 20127, StringTable.Get(873)) }, { StringTable.Get(924), new DicomCharacterSet.CharacterRepertoire(StringTable.Get(924), 28591, StringTable.Get(945)) },

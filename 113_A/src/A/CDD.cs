@@ -59,8 +59,8 @@ namespace A
             // Page size in device-independent units of 1/96 inch; 816 x 1056 is 8.5 x 11 inches,
             // since 816 / 96 = 8.5 and 1056 / 96 = 11.
             PageSize = new Size(816, 1056);
-            // Tab stop width is 72 times TSC.B, so the result takes its unit from TSC.B.
-            TabStopSize = 72 * TSC.B;
+            // Tab stop width is 72 times TSC.LeftRightRatio, so the result takes its unit from it.
+            TabStopSize = 72 * TSC.LeftRightRatio;
             // The implicit conversion wraps the enum in an EnumValue, so this property is never
             // null after construction.
             TableCellAlignment = TableVerticalAlignmentValues.Top;

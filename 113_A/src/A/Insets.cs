@@ -68,17 +68,17 @@ namespace A
         /// </summary>
         public void Apply(BodyProperties bodyProperties)
         {
-            if (bodyProperties.LeftInset != null) { Left = TSC.C((int)bodyProperties.LeftInset); }
-            if (bodyProperties.TopInset != null) { Top = TSC.C((int)bodyProperties.TopInset); }
-            if (bodyProperties.RightInset != null) { Right = TSC.C((int)bodyProperties.RightInset); }
-            if (bodyProperties.BottomInset != null) { Bottom = TSC.C((int)bodyProperties.BottomInset); }
+            if (bodyProperties.LeftInset != null) { Left = TSC.EmuToDIPs((int)bodyProperties.LeftInset); }
+            if (bodyProperties.TopInset != null) { Top = TSC.EmuToDIPs((int)bodyProperties.TopInset); }
+            if (bodyProperties.RightInset != null) { Right = TSC.EmuToDIPs((int)bodyProperties.RightInset); }
+            if (bodyProperties.BottomInset != null) { Bottom = TSC.EmuToDIPs((int)bodyProperties.BottomInset); }
         }
         public void Apply(TableCellProperties cellProperties)
         {
-            if (cellProperties.LeftMargin != null) { Left = TSC.C((int)cellProperties.LeftMargin); }
-            if (cellProperties.TopMargin != null) { Top = TSC.C((int)cellProperties.TopMargin); }
-            if (cellProperties.RightMargin != null) { Right = TSC.C((int)cellProperties.RightMargin); }
-            if (cellProperties.BottomMargin != null) { Bottom = TSC.C((int)cellProperties.BottomMargin); }
+            if (cellProperties.LeftMargin != null) { Left = TSC.EmuToDIPs((int)cellProperties.LeftMargin); }
+            if (cellProperties.TopMargin != null) { Top = TSC.EmuToDIPs((int)cellProperties.TopMargin); }
+            if (cellProperties.RightMargin != null) { Right = TSC.EmuToDIPs((int)cellProperties.RightMargin); }
+            if (cellProperties.BottomMargin != null) { Bottom = TSC.EmuToDIPs((int)cellProperties.BottomMargin); }
         }
         /// <summary>
         /// Adds another set of insets side by side; a null argument leaves these values unchanged.

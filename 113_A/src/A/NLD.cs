@@ -10,7 +10,7 @@ namespace A
         /// <summary>
         /// Text insets (internal margin) for text box, table cell, etc.
         /// </summary>
-        public YQC Inset { get; private set; }
+        public Insets Inset { get; private set; }
 
         /// <summary>
         /// Anchor type
@@ -74,11 +74,11 @@ namespace A
         private NLD()
         {
             // These are the values used whenever the source properties omit an attribute.
-            this.Inset = new YQC();
-            this.Inset.Left = TSC.C(91440L);
-            this.Inset.Right = TSC.C(91440L);
-            this.Inset.Top = TSC.C(45720L);
-            this.Inset.Bottom = TSC.C(45720L);
+            this.Inset = new Insets();
+            this.Inset.Left = TSC.EmuToDIPs(91440L);
+            this.Inset.Right = TSC.EmuToDIPs(91440L);
+            this.Inset.Top = TSC.EmuToDIPs(45720L);
+            this.Inset.Bottom = TSC.EmuToDIPs(45720L);
 
             this.Anchor = Drawing.TextAnchoringTypeValues.Top;
             this.AnchorCenter = false;
@@ -110,7 +110,7 @@ namespace A
 
             // Insets are merged before anchor and rotation, but their order does not matter
             // because each property is read independently.
-            this.Inset.E(bodyProperties);
+            this.Inset.Apply(bodyProperties);
 
             // Each attribute overrides only when present, so LoadInstance can be called repeatedly
             // to layer inherited settings over one another.
@@ -144,7 +144,7 @@ namespace A
             // Rotation is only replaced when present; otherwise a value inherited from an earlier
             // load or the copy source is kept.
             if (bodyProperties.Rotation != null)
-                this.RotationAngle = TSC.D(bodyProperties.Rotation);
+                this.RotationAngle = TSC.Deg(bodyProperties.Rotation);
         }
 
         /// <summary>
@@ -155,7 +155,7 @@ namespace A
             if (cellProperties == null)
                 return;
 
-            this.Inset.E(cellProperties);
+            this.Inset.Apply(cellProperties);
 
             // Table cell properties carry no autofit or rotation, so FontScale, LineSpaceReduction
             // and RotationAngle keep their earlier values.

@@ -55,7 +55,7 @@ namespace A
 
         bool rightToLeft;
 
-        KPC.IPC<double, double> userPageSize;
+        XXC.VXC<double, double> userPageSize;
 
         public SID()
         {
@@ -145,7 +145,7 @@ namespace A
             set { rightToLeft = value; }
         }
 
-        public KPC.IPC<double, double> UserPageSize
+        public XXC.VXC<double, double> UserPageSize
         {
             get { return userPageSize; }
             set { userPageSize = value; }

@@ -6,6 +6,8 @@ using DocumentFormat.OpenXml.Presentation;
 using Point = System.Windows.Point;
 using Transform = DocumentFormat.OpenXml.Presentation.Transform;
 using TransformGroup = System.Windows.Media.TransformGroup;
+using Point2DType = DocumentFormat.OpenXml.Drawing.Point2DType;
+using PositiveSize2DType = DocumentFormat.OpenXml.Drawing.PositiveSize2DType;
 
 namespace A
 {
@@ -23,13 +25,13 @@ namespace A
         /// </summary>
         protected XSC()
         {
-            this.BoundingBox = new OTD(0, 0, 0, 0);
+            this.BoundingBox = new BoundingBox(0, 0, 0, 0);
         }
 
         /// <summary>
         /// Gets the bounding box.
         /// </summary>
-        public OTD BoundingBox
+        public BoundingBox BoundingBox
         { 
             get; 
             private set;
@@ -99,22 +101,22 @@ namespace A
             if (offset != null)
             {
                 if (offset.X != null)
-                    this.BoundingBox.X = TSC.EmuToPoint((long)offset.X);
+                    this.BoundingBox.X = TSC.EmuToDIPs((long)offset.X);
                 if (offset.Y != null)
-                    this.BoundingBox.Y = TSC.EmuToPoint((long)offset.Y);
+                    this.BoundingBox.Y = TSC.EmuToDIPs((long)offset.Y);
             }
 
             PositiveSize2DType size = transform.Extents;
             if (size != null)
             {
                 if (size.Cx != null)
-                    this.BoundingBox.Width = TSC.EmuToPoint((long)size.Cx);
+                    this.BoundingBox.Width = TSC.EmuToDIPs((long)size.Cx);
                 if (size.Cy != null)
-                    this.BoundingBox.Height = TSC.EmuToPoint((long)size.Cy);
+                    this.BoundingBox.Height = TSC.EmuToDIPs((long)size.Cy);
             }
 
             if (transform.Rotation != null)
-                this.RotationAngle = TSC.FixedAngleToDouble(transform.Rotation.Value);
+                this.RotationAngle = TSC.Deg(transform.Rotation.Value);
 
             // Missing flip attributes keep the previous value rather than resetting it to false.
             if (transform.HorizontalFlip != null)
@@ -137,22 +139,22 @@ namespace A
             if (offset != null)
             {
                 if (offset.X != null)
-                    this.BoundingBox.X = TSC.EmuToPoint((long)offset.X);
+                    this.BoundingBox.X = TSC.EmuToDIPs((long)offset.X);
                 if (offset.Y != null)
-                    this.BoundingBox.Y = TSC.EmuToPoint((long)offset.Y);
+                    this.BoundingBox.Y = TSC.EmuToDIPs((long)offset.Y);
             }
 
             PositiveSize2DType size = transform.Extents;
             if (size != null)
             {
                 if (size.Cx != null)
-                    this.BoundingBox.Width = TSC.EmuToPoint((long)size.Cx);
+                    this.BoundingBox.Width = TSC.EmuToDIPs((long)size.Cx);
                 if (size.Cy != null)
-                    this.BoundingBox.Height = TSC.EmuToPoint((long)size.Cy);
+                    this.BoundingBox.Height = TSC.EmuToDIPs((long)size.Cy);
             }
 
             if (transform.Rotation != null)
-                this.RotationAngle = TSC.FixedAngleToDouble(transform.Rotation.Value);
+                this.RotationAngle = TSC.Deg(transform.Rotation.Value);
 
             if (transform.HorizontalFlip != null)
                 this.FlipHorizontal = transform.HorizontalFlip.Value;

@@ -8,7 +8,7 @@ namespace A {
 		/// a WPF geometry and then kept in step by Offset and ApplyTransform.
 		/// </summary>
 		private abstract class CurveSegment : PathCommand {
-			private KGD bounds;
+			private RZC bounds;
 			public override double Left {
 				get {
 					return bounds.X;
@@ -42,7 +42,7 @@ namespace A {
 				// Freezing makes the geometry read-only before its Bounds are read.
 				pathGeometry.Freeze();
 				Rect geometryBounds = pathGeometry.Bounds;
-				bounds = new KGD(geometryBounds.X, geometryBounds.Y, geometryBounds.Width, geometryBounds.Height);
+				bounds = new RZC(geometryBounds.X, geometryBounds.Y, geometryBounds.Width, geometryBounds.Height);
 			}
 
 			/// <summary>
@@ -64,7 +64,7 @@ namespace A {
 				// old box in place.
 				Rect transformed = transform.TransformBounds(new Rect(bounds.X, bounds.Y, bounds.Width, bounds.Height));
 				if (!transformed.IsEmpty) {
-					bounds = new KGD(transformed.X, transformed.Y, transformed.Width, transformed.Height);
+					bounds = new RZC(transformed.X, transformed.Y, transformed.Width, transformed.Height);
 				}
 
 				return true;

@@ -23,7 +23,7 @@ namespace A
         /// </summary>
         internal MemberSignature(string first, string second)
         {
-            m_sName = first + UAF.B(14459) + second;
+            m_sName = first + RDF.B(14459) + second;
         }
 
         internal bool Matched

@@ -1,4 +1,3 @@
-using ImageGear.Art.Controllers;
 using ImageGear.Core;
 using System.Collections.Generic;
 

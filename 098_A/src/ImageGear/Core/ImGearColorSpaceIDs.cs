@@ -13,6 +13,7 @@ namespace ImageGear.Core
         RGB = 1,
         Gy = 2,
         I = 3,
+        Indexed = I,
         IHS = 4,
         HLS = 5,
         LAB = 6,

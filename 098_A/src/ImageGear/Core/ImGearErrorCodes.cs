@@ -187,5 +187,11 @@ namespace ImageGear.Core
         /// <summary>The names the TIFF filter's JPEG strip codecs raise these codes by.</summary>
         ImGearErrorInvalidMetadataTag = ERR_META_INVALID_TAG_REFERENCED,
         ImGearErrorMissingMetadata = FORMAT_FORMATDATA,
+        /// <summary>The names the metafile filter (103) raises these codes by.</summary>
+        Internal = INTERNAL_ERROR,
+        Error = FAILED_OPERATION,
+        InvalidParameter = INVALID_PARAMETER,
+        /// <summary>The name the document clean-up (114) raises it by.</summary>
+        I_Incompatible_dib_type = IP_FUNCTION_NOT_APPLICABLE_TO_DIB,
     }
 }

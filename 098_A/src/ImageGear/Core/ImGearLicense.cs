@@ -102,6 +102,12 @@ namespace ImageGear.Core
             module.H(closing);
         }
 
+        /// <summary>Checks the licence of a module of a group before it works (see I).</summary>
+        public static void ValidateModule(ImGearModules group, ImGearModules1 module)
+        {
+            I(LicenseComponent.Formats, QDB.B(3829));
+        }
+
         /// <summary>Checks the licence of a product at the given level (see I).</summary>
         public static void C(LicenseComponent component, int level)
         {

@@ -13,6 +13,11 @@ namespace ImageGear.Core
             luts = new ImGearLUT[channelCount];
         }
 
+        public int ChannelCount
+        {
+            get { return luts.Length; }
+        }
+
         public ImGearLUT this[int channel]
         {
             get { return luts[channel]; }

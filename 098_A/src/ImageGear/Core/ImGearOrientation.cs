@@ -13,6 +13,19 @@ namespace ImageGear.Core
         RIGHT_TOP = 6,
         RIGHT_BOTTOM = 7,
         LEFT_BOTTOM = 8,
+        // The names the WPF mark renderers use.
+        ImGearOrientationMode180 = BOTTOM_RIGHT,
+        ImGearOrientationMode90Left = LEFT_BOTTOM,
+        ImGearOrientationModeTranspose = LEFT_TOP,
+        ImGearOrientationModeTransverse = RIGHT_BOTTOM,
+        TopLeft = TOP_LEFT,
+        TopRight = TOP_RIGHT,
+        BottomRight = BOTTOM_RIGHT,
+        BottomLeft = BOTTOM_LEFT,
+        LeftTop = LEFT_TOP,
+        RightTop = RIGHT_TOP,
+        RightBottom = RIGHT_BOTTOM,
+        LeftBottom = LEFT_BOTTOM,
     }
 
     /// <summary>A page's orientation.</summary>

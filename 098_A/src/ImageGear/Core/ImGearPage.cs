@@ -33,6 +33,9 @@ namespace ImageGear.Core
             set { transparency = value; }
         }
 
+        /// <summary>The document the page was loaded in, or null for a page loaded alone.</summary>
+        public ImGearDocument Document { get; internal set; }
+
         /// <summary>The annotation page XML saved with the page, or null.</summary>
         internal object D { get; set; }
 

@@ -26,6 +26,9 @@ namespace ImageGear.Core
 
         /// <summary>Takes the edges of other.</summary>
         void CopyFrom(IImGearRectangle other);
+
+        /// <summary>Whether the point lies inside the rectangle.</summary>
+        bool Contains(IImGearPoint point);
     }
 
     /// <summary>

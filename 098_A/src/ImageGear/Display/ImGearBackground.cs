@@ -6,7 +6,7 @@ namespace ImageGear.Display
 	/// <summary>
 	/// The colour and mode of the area around the page.
 	/// </summary>
-	public class ImGearBackground
+	public class ImGearBackground : IImGearBackground
 	{
 		public ImGearBackground()
 		{

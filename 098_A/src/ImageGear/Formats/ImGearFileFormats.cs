@@ -72,7 +72,9 @@ namespace ImageGear.Formats
             ImGearDocument document = new ImGearDocument();
             for (int i = firstPage; i < last; i++)
             {
-                document.Pages.Add(Load(filter, io, i));
+                ImGearPage page = Load(filter, io, i);
+                page.Document = document;
+                document.Pages.Add(page);
             }
             return document;
         }

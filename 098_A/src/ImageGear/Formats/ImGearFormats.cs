@@ -27,6 +27,7 @@ namespace ImageGear.Formats
         SVG = 19,
         CameraRaw = 20,
         CGM = 21,
+        Vector = CGM,
         DWG = 22,
         DXF = 23,
         DGN = 24,

@@ -43,6 +43,7 @@ namespace ImageGear.Formats
         JPEGPROC = 512,
         JPEG_INTERCHANGE_FORMAT = 513,
         JPEG_INTERCHANGE_FORMAT_LENGTH = 514,
+        JPEGRestartInterval = 515,
         JPEGQTABLES = 519,
         JPEGDCTABLES = 520,
         JPEGACTABLES = 521,

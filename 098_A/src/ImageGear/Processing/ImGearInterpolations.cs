@@ -9,6 +9,8 @@ namespace ImageGear.Processing
         BICUBIC = 3,
         AVERAGE = 4,
         Replicate = NEAREST_NEIGHBOR,
+        Grayscale = 5,
+        PreserveBlack = 6,
     }
 
     /// <summary>Whether a rotation keeps the canvas (DEST_FULL) or grows it to hold the whole turned raster.</summary>

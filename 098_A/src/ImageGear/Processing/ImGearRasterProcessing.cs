@@ -136,6 +136,22 @@ namespace ImageGear.Processing
             {
                 ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
             }
+            if (page.DIB is WY)
+            {
+                // A bitonal page's pixels are flipped where its region holds them.
+                WY bitonal = (WY)page.DIB;
+                for (int y = 0; y < bitonal.Height; y++)
+                {
+                    for (int x = 0; x < bitonal.Width; x++)
+                    {
+                        if (page.ROI == null || page.ROI.PointInRegion(x, y))
+                        {
+                            bitonal.F[y][x] = 1 - bitonal.F[y][x];
+                        }
+                    }
+                }
+                return;
+            }
             ImGearRectangle region = page.ROI == null ? null : page.ROI.BoundRectangle;
             page.ProcessingResult = SJ.D(page.DIB, ImGearContrastModes.AUTO, 0, page.DIB.ColorSpace.ColorChannelCount, region, false);
         }

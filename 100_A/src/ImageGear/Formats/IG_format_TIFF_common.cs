@@ -55,10 +55,10 @@ namespace A
 					if (compression == ImGearCompressions.JPEG)
 					{
 						// JPEG-compressed RGB is stored as YCbCr unless the TIFF filter parameter
-						// Break_YCbCr is set to 1. The cast to int throws if that parameter does
-						// not hold an int.
-						object v = ImGearFileFormats.Filters.Get(ImGearFormats.TIFF).Parameters.GetByName("Break_YCbCr").Value;
-						if ((int)v != 1)
+						// Break_YCbCr is set to 1 (GTB.PP registers no parameter of that name: then
+						// YCbCr). The cast to int throws if that parameter does not hold an int.
+						ImGearControlParameter v = ImGearFileFormats.Filters.Get(ImGearFormats.TIFF).Parameters.GetByName("Break_YCbCr");
+						if (v == null || (int)v.Value != 1)
 						{
 							result = ImGearPhotoInterpretations.YCBCR;
 							break;

@@ -5,6 +5,11 @@ namespace ImageGear.ART
 	public enum ImGearARTCapStyle
 	{
 		Flat = 0,
-		Round = 1
+		Round = 1,
+		// The names other versions of the renderers use.
+		ilcsFlat = Flat,
+		ImGearARTCapStyleButt = Flat,
+		ilcsRound = Round,
+		ImGearARTCapStyleRound = Round
 	}
 }

@@ -5,6 +5,8 @@ namespace ImageGear.ART
 	public enum ImGearARTFillRule
 	{
 		EvenOdd,
-		NonZero
+		NonZero,
+		// The name the WPF polygon visual uses.
+		Winding = NonZero
 	}
 }

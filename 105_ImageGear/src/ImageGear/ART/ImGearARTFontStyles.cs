@@ -8,6 +8,7 @@ namespace ImageGear.ART
 		Regular = 0,
 		REGULAR = Regular,
 		Normal = Regular,
+		None = Regular,
 		Bold = 1,
 		Italic = 2,
 		Underline = 4,

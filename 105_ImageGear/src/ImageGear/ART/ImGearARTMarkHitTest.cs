@@ -5,6 +5,17 @@ namespace ImageGear.ART
 	public enum ImGearARTMarkHitTest
 	{
 		OUTSIDE = 0,
-		ONMARK = 1
+		ONMARK = 1,
+		// The names other versions of the renderers and hit testers use.
+		None = OUTSIDE,
+		Outside = OUTSIDE,
+		ImGearARTMarkHitTestNone = OUTSIDE,
+		ilhtNotFound = OUTSIDE,
+		MarkContent = ONMARK,
+		Inside = ONMARK,
+		ImGearARTMarkHitTestEdge = ONMARK,
+		ilhtFound = ONMARK,
+		Fill = ONMARK,
+		Interior = OUTSIDE
 	}
 }

@@ -14,16 +14,24 @@ using A;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.CAD;
+#if IMGEAR_CGM
 using ImageGear.Formats.CGM;
+#endif
 using ImageGear.Formats.DGN;
 using ImageGear.Formats.DICOM;
+#if IMGEAR_DWF
 using ImageGear.Formats.DWF;
+#endif
 using ImageGear.Formats.Office;
 using ImageGear.Formats.PDF;
 using ImageGear.Formats.JPEG2K;
+#if IMGEAR_SVG
 using ImageGear.Formats.SVG;
+#endif
 using ImageGear.Formats.U3D;
+#if IMGEAR_HPGL
 using ImageGear.Formats.HPGL;
+#endif
 using ImageGear.Processing;
 using ImageGear.Vector;
 using Microsoft.Win32;
@@ -257,10 +265,12 @@ namespace ImageGear.Web
             {
                 ImGearCommonFormats.Initialize();
             }
+#if IMGEAR_COMMON_FORMATS_PATH
             else
             {
                 ImGearCommonFormats.Initialize(path);
             }
+#endif
         }
 
         private void CommonInitPDF(string assemblyPath = null)
@@ -277,6 +287,29 @@ namespace ImageGear.Web
         private void CommonTerminatePDF()
         {
             ImGearPDF.Terminate();
+        }
+
+        /// <summary>
+        /// LoadPage loads the requested page of the source stream in its document; a PDF or Office page is rasterized.
+        /// </summary>
+        private ImGearPage LoadPage(Stream theSourceStream)
+        {
+            IImGearFormat theFormat = ImGearFileFormats.Detect(theSourceStream);
+            SetParameter(theFormat, m_data.QueryOptions);
+            ImGearPage thePage = ImGearFileFormats.LoadDocument(theSourceStream, m_data.PageIndex, 1).Pages[0];
+            if (theFormat.ID == ImGearFormats.PDF || theFormat.ID == ImGearFormats.PS)
+            {
+                PerformRepagination(ref thePage);
+            }
+#if IMGEAR_OFFICE
+            else if (theFormat.ID == ImGearFormats.DOCX || theFormat.ID == ImGearFormats.XLSX || theFormat.ID == ImGearFormats.PPTX)
+            {
+                PerformRepagination(ref thePage, theFormat, m_data.QueryOptions);
+            }
+#endif
+            SetVectorGraphicsStyle(ref thePage, theFormat, m_data.QueryOptions);
+            CommonForceMaximumBitsPerChannel(ref thePage);
+            return thePage;
         }
 
         /// <summary>
@@ -951,6 +984,7 @@ namespace ImageGear.Web
             {
                 PutString(FCF.B(294) + theCurrentPage.DIB.BitDepth.ToString(CultureInfo.InvariantCulture) + FCF.B(196));
             }
+#if IMGEAR_OFFICE
             if (theFormat.ID == ImGearFormats.XLSX)
             {
                 if (IsAddingPageCount(m_data.QueryOptions) == true)
@@ -974,6 +1008,7 @@ namespace ImageGear.Web
                 }
             }
             else
+#endif
             {
                 PutString(FCF.B(323));
             }
@@ -1000,10 +1035,12 @@ namespace ImageGear.Web
             SetContentType(FCF.B(4517));
         }
 
+#if IMGEAR_OFFICE
         private ImGearDocument repaginateExcellPage(ImGearPage theTempPage, Int32 sizeX, Int32 sizeY, Int32 pageOrder)
         {
             return ((ImGearExcelBookPage)theTempPage).Repaginate(sizeX, sizeY, (ImGearExcelPageOrder)pageOrder);
         }
+#endif
         /// <summary>
         /// This put a single string into the detination buffer
         /// </summary>
@@ -1127,7 +1164,7 @@ namespace ImageGear.Web
             ImGearSavingFormats SaveFormat;
             if (tiff == true)
             {
-                SaveFormat = ImGearSavingFormats.TIFF_COMPUTER;
+                SaveFormat = ImGearSavingFormats.TIF_UNCOMP;
             }
             else if (jpeg == true || bypass == true)
             {
@@ -1142,7 +1179,7 @@ namespace ImageGear.Web
             }
             else
             {
-                SaveFormat = ImGearSavingFormats.ImagProperty;
+                SaveFormat = ImGearSavingFormats.Unknown;
             }
             Stream PageStream;
             if (m_data.ImageDestinationStream != null)
@@ -1411,11 +1448,13 @@ namespace ImageGear.Web
                         try
                         {
                             CommonInitGenericFormats(RegConfig);
+#if IMGEAR_FILTER_FACTORIES
                             if ((DebugCount & FormatsCommon) != 0)
                             {
                                 ImGearFileFormats.Filters.Set(ImGearCommonFormats.CreatePngFormat());
                                 ImGearFileFormats.Filters.Set(ImGearCommonFormats.CreateJpegFormat());
                             }
+#endif
                         }
                         catch (Exception exc)
                         {
@@ -1450,6 +1489,7 @@ namespace ImageGear.Web
                             Div();
                         }
 
+#if IMGEAR_SVG
                         if (ImGearFileFormats.Filters.Contains(ImGearFormats.SVG) == false)
                         {
                             try
@@ -1463,6 +1503,7 @@ namespace ImageGear.Web
                                 m_log.F(level, A1);
                             }
                         }
+#endif
 
                         if (m_log != null)
                         {
@@ -1574,12 +1615,14 @@ namespace ImageGear.Web
                             haveGone = true;
                         }
                     }
+#if IMGEAR_DICOM
                     if (ImGearFileFormats.Filters.Contains(ImGearFormats.DICOM) == false)
                     {
                         ImGearFileFormats.Filters.Add(ImGearDICOM.CreateDICOMFormat());
                     }
                     ImGearFileFormats.Filters.Get(ImGearFormats.DICOM).Parameters.GetByName(FCF.B(7888)).Value = true;
                     ImGearFileFormats.Filters.Get(ImGearFormats.DICOM).Parameters.GetByName(FCF.B(7927)).Value = true;
+#endif
                 }
             }
         }
@@ -1718,6 +1761,7 @@ namespace ImageGear.Web
         }
         private void Office()
         {
+#if IMGEAR_OFFICE
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DOCX) == false)
             {
                 if (m_log != null && m_log.K(SourceLevels.Verbose))
@@ -1763,9 +1807,11 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
+#endif
         }
         private void Div()
         {
+#if IMGEAR_CGM
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.CGM) == false)
             {
                 if (m_log != null)
@@ -1787,6 +1833,7 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
+#endif
 
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DGN) == false)
             {
@@ -1801,6 +1848,7 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
+#if IMGEAR_DWF
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DWF) == false)
             {
                 try
@@ -1814,6 +1862,7 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
+#endif
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DWG) == false)
             {
                 try
@@ -1840,6 +1889,7 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
+#if IMGEAR_HPGL
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.HPGL) == false)
             {
                 try
@@ -1853,6 +1903,7 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
+#endif
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.U3D) == false)
             {
                 try
@@ -1887,7 +1938,9 @@ namespace ImageGear.Web
                 inSetting = true;
             }
 
+#if IMGEAR_FILTER_DETECTION
             PNGFormat.DetectionEnabled = inSetting;
+#endif
             ImGearFileFormats.Filters.Add(PNGFormat);
         }
 
@@ -1920,13 +1973,16 @@ namespace ImageGear.Web
             }
             ImGearPDFPage thepdfPage = (ImGearPDFPage)page;
             ImGearPage repaginatedPage;
+#if IMGEAR_PDF_REGION
             if (m_data.Action != ImageAction.ScaleCrop)
             {
+#endif
                 repaginatedPage = ((ImGearVectorPage)thepdfPage).Rasterize(page.DIB.BitDepth, Convert.ToInt32(XResV), Convert.ToInt32(YResV));
                 XResV = Convert.ToDouble((int)pdfParameters.GetByName(FCF.B(11496)).Value);
                 double newimageScale = ((ImGearPage)thepdfPage).DIB.Width * (ImageResDefault / XResV)
                     * m_data.ImageScale / repaginatedPage.DIB.Width;
                 m_data.ImageScale = newimageScale;
+#if IMGEAR_PDF_REGION
             }
             else
             {
@@ -1938,9 +1994,11 @@ namespace ImageGear.Web
 
                 repaginatedPage = thepdfPage.Rasterize(topLeft, pageSize, page.DIB.BitDepth, XResV, YResV);
             }
+#endif
             thepdfPage.Dispose();
             page = repaginatedPage;
         }
+#if IMGEAR_OFFICE
         private void PerformRepagination(ref ImGearPage page, IImGearFormat imgFormat, NameValueCollection queryOptions)
         {
             double XResV = Convert.ToDouble(page.DIB.ImageResolution.XNumerator) / Convert.ToDouble(page.DIB.ImageResolution.XDenominator);
@@ -1982,6 +2040,7 @@ namespace ImageGear.Web
             }
             m_data.ImageScale = 1;
         }
+#endif
 
         private void SetParameter(IImGearFormat imgFormat, NameValueCollection queryOptions)
         {
@@ -2058,7 +2117,9 @@ namespace ImageGear.Web
         {
             if (page is ImGearVectPage)
             {
+#if IMGEAR_VECT_GRAPHICS_BASE
                 ((ImGearVectPage)page).VectorData.GraphicsType = ImGearVectGraphics.Base;
+#endif
             }
         }
 
@@ -2081,6 +2142,7 @@ namespace ImageGear.Web
         private void ForceBitDepthTo8(ref ImGearPage page)
         {
             ImGearRasterPage mypage = page as ImGearRasterPage;
+#if IMGEAR_DICOM
             ImGearDICOMDisplaySettings displaysettings = mypage.DICOMDisplaySettings as ImGearDICOMDisplaySettings;
 
             if (displaysettings == null)
@@ -2095,6 +2157,7 @@ namespace ImageGear.Web
                 displaysettings.SetAutoVOITransform(mypage);
                 displaysettings.UpdateDisplaySummaryLUT(mypage.DIB);
             }
+#endif
 
             ImGearRasterProcessing.ChangeChannelDepths(mypage, new int[] { 8 });
         }

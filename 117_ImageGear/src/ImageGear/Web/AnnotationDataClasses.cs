@@ -12,6 +12,7 @@ using ImageGear.ART.XML;
 
 namespace ImageGear.Web
 {
+#if IMGEAR_WEB_ART
     /// <summary>
     /// Lists every mark subclass so the data contract serializer can handle the polymorphic field
     /// m.
@@ -80,6 +81,8 @@ namespace ImageGear.Web
         public List<AnnotationMark> d;
     }
 
+#endif
+
     /// <summary>
     /// Image properties sent to the client; member names are the wire names.
     /// </summary>
@@ -138,8 +141,8 @@ namespace ImageGear.Web
         {
             bool success = long.TryParse(imageWidth, out this.imageWidth);
             success = long.TryParse(imageHeight, out this.imageHeight);
-            this.imageXResolution = ImGearService.GetDoubleFromString(imageXResolution, 72.0);
-            this.imageYResolution = ImGearService.GetDoubleFromString(imageYResolution, 72.0);
+            this.imageXResolution = ImGearService.StringToDouble(imageXResolution, 72.0);
+            this.imageYResolution = ImGearService.StringToDouble(imageYResolution, 72.0);
             int.TryParse(imageBitDepth, out this.imageBitDepth);
             success = long.TryParse(fileImageCount, out this.fileImageCount);
             // Copied as given, so contentType may be null here, unlike the default constructor.

@@ -533,6 +533,7 @@ namespace ImageGear.Web
         #endregion HTTP PUT
 
         #region 'All Art' HTTP Object operations
+#if IMGEAR_WEB_ART
         /// <summary>
         /// GetDocumentPageAnnotations 
         /// GET, NEW, SET, and DELETE HTTP method Art respectively
@@ -580,7 +581,9 @@ namespace ImageGear.Web
             object1.Marks = collection;
             return object1;
         }
+#endif
 
+#if IMGEAR_WEB_ART
         /// <summary>
         /// NewDocumentPageArtJson
         /// HTTP method POST
@@ -622,7 +625,9 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
+#endif
 
+#if IMGEAR_WEB_ART
         /// <summary>
         /// SetDocumentPageArtJson
         /// HTTP method POST
@@ -687,7 +692,9 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
+#endif
 
+#if IMGEAR_WEB_ART
         /// <summary>
         /// UpdateDocumentPageArtJson
         /// HTTP method POST
@@ -730,7 +737,9 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
+#endif
 
+#if IMGEAR_WEB_ART
         /// <summary>
         /// DeleteDocumentPageArtJson
         /// HTTP method POST
@@ -780,6 +789,7 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
+#endif
         #endregion
 
         #region DocumentInformation service call.
@@ -1677,7 +1687,7 @@ namespace ImageGear.Web
                 retStream.Read(attrRet, 0, (int)retStream.Length);
                 retStream.Close();
                 imgAttributes = ASCIIEncoding.ASCII.GetString(attrRet);
-                attrsRet = ImageComponentData.CreateParameterArray(imgAttributes);
+                attrsRet = ImageComponentData.W(imgAttributes);
                 int halfArray = attrsRet.Count /2;
                 for( int i=0; i < halfArray; i++)
                 {

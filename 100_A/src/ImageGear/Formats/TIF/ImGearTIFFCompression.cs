@@ -2,8 +2,8 @@ namespace ImageGear.Formats.TIF
 {
     /// <summary>
     /// The values of the TIFF Compression tag (259), as the TIFF specification and its registered
-    /// extensions number them. JPEG is the JPEG-in-TIFF of TIFF technical note 2; JPEG_2 the older
-    /// JPEG of TIFF 6.0.
+    /// extensions number them. JPEG is the older JPEG of TIFF 6.0 (tables in tags); JPEG_2 the
+    /// JPEG-in-TIFF of TIFF technical note 2 (each strip a JPEG stream).
     /// </summary>
     public enum ImGearTIFFCompression : ushort
     {
@@ -12,8 +12,8 @@ namespace ImageGear.Formats.TIF
         GROUP_3 = 3,
         GROUP_4 = 4,
         LZW = 5,
-        JPEG_2 = 6,
-        JPEG = 7,
+        JPEG = 6,
+        JPEG_2 = 7,
         Deflate = 8,
         Packbits = 32773,
         Thunderscan = 32809,

@@ -20,7 +20,7 @@ namespace ImageGear.Formats.DWF
         /// </summary>
         private static void CheckLicense()
         {
-            ImGearLicense.C(global::A.CP.Design, 10);
+            ImGearLicense.C(CP.Design, 10);
             bool Res = ImGearLicense.H();
             if (!Res)
             {

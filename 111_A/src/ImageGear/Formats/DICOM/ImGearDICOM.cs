@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ImageGear.Core;
-using ImageGear.Utilities;
 using ImageGear.Formats;
 using ImageGear.Processing;
 using ImageGear.Display;
@@ -22,7 +21,9 @@ namespace ImageGear.Formats.DICOM
         static ImGearDICOM()
         {
             ImGearDICOMSupportInitializer.Initialize();
+#if DICOM_PRESSTATE
             ImGearRasterPage.PostLoad = new ImGearRasterPage.PostLoadEventHandler(ImGearDICOMDisplaySettings.SetDICOMDisplaySettingsINT);
+#endif
         }
 
         /// <summary> 
@@ -32,9 +33,10 @@ namespace ImageGear.Formats.DICOM
         public static IImGearFormat CreateDICOMFormat()
 		{
 			ImGearLicense.ValidateModule(ImGearModules.Formats, ImGearModules1.DICOM);
-			return new ImGearDICOMFormat();
+			return new global::A.DicomFormat();
 		}
 
+#if DICOM_PRESSTATE
         #region Constants
 
         /// <summary>
@@ -2048,6 +2050,7 @@ namespace ImageGear.Formats.DICOM
         }
 
         #endregion
+#endif
 
         #region Presentation States - Presentation States Load methods
 

@@ -1,6 +1,7 @@
 using System;
 using ImageGear.Core;
 using ImageGear.Processing;
+using GImgDIB = A.WY;
 
 namespace ImageGear.Processing.ImageClean
 {
@@ -13,10 +14,12 @@ namespace ImageGear.Processing.ImageClean
 		{
 		}
 		
+#if IC_ORIENTATION_DETECT
 		public static int DetectOrientation(ImGearRasterPage Page, int Resolution)
 		{
 			return FindOrientation(Page.DIB, Resolution);
 		}
+#endif
 
 
 		/// <summary>Removes border lines along the page edges</summary>
@@ -286,7 +289,7 @@ namespace ImageGear.Processing.ImageClean
 			if (vres == 0) // default
 				vres = 11811;
 			
-			if (pLineOptions.Unit != ImGearICUnits.PIXELS)
+			if (pLineOptions.Unit != ImGearICUnits.PIXEL)
 			{
 				// The millimetre value is scaled by pixels per metre / 1000. Example: MaxWidth 2
 				// mm at 11811 px/m gives (int)23.6 = 23 pixels. Horizontal resolution is used for
@@ -327,7 +330,7 @@ namespace ImageGear.Processing.ImageClean
 						ConComp pSpot = (ConComp) VectorFuncs.At(pConCompList.Comps, spotIndex);
 						if (spotCounter == 0)
 						{
-							pForm.Rectangle = pSpot.Rect;
+							pForm.Rectangle = (ImGearRectangle)pSpot.Rect.Clone();
 						}
 						else
 						{
@@ -758,7 +761,7 @@ namespace ImageGear.Processing.ImageClean
             if(vres == 0) // default
                 vres = 11811;
 
-			if(pOptions.Unit != ImGearICUnits.PIXELS)
+			if(pOptions.Unit != ImGearICUnits.PIXEL)
 			{
                 maxSpotWidth_pix = (int) (UnitsInMM(pOptions.Unit, pOptions.MaxDiameter) * hres / 1000d);
                 minSpotWidth_pix = (int) (UnitsInMM(pOptions.Unit, pOptions.MinDiameter) * hres / 1000d);
@@ -821,7 +824,7 @@ namespace ImageGear.Processing.ImageClean
 			if(vres == 0) // default
 				vres = 11811;
 
-			if (pOptions.Unit != ImGearICUnits.PIXELS)
+			if (pOptions.Unit != ImGearICUnits.PIXEL)
 			{
 				maxSpotWidth_pix = (int) (UnitsInMM(pOptions.Unit, pOptions.MaxDiameter) * hres / 1000d);
 				minSpotWidth_pix = (int) (UnitsInMM(pOptions.Unit, pOptions.MinDiameter) * hres / 1000d);
@@ -1155,7 +1158,7 @@ namespace ImageGear.Processing.ImageClean
 			int width = dib.Width;
 			int height = dib.Height;
 			int row;
-			ImGearRectangle bounds = default(ImGearRectangle);
+			ImGearRectangle bounds = new ImGearRectangle();
 			bounds.Top = 0;
 			bounds.Bottom = height - 1;
 
@@ -1229,7 +1232,7 @@ namespace ImageGear.Processing.ImageClean
 			}
 
 			dib = (GImgDIB)CropFuncs.Crop(dib, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
-			Page.DIBInternal = dib;
+			((ImGearRasterPage)Page).ProcessingResult = dib;
 		}
 	} // end of CropToContent
 
@@ -1263,8 +1266,8 @@ namespace ImageGear.Processing.ImageClean
 			if (invert)
 			{
 				ImGearRectangle wholeRect = new ImGearRectangle(0, 0, width, height);
-				dib = (GImgDIB)ContrastFuncs.Apply(dib, ImGearContrastModes.INVERT, wholeRect);
-				Page.DIBInternal = dib;
+				dib = (GImgDIB)ContrastFuncs.InvertRegion(dib, wholeRect);
+				((ImGearRasterPage)Page).ProcessingResult = dib;
 			}
 		}
 	} // end of NegativeCorrection
@@ -1352,7 +1355,7 @@ namespace ImageGear.Processing.ImageClean
             itdIb = (GImgDIB)RotateFuncs.Rotate(itdIb, ImGearRotationValues.VALUE_270);    // rotate back
         }
 
-        Page.DIBInternal = itdIb;
+        ((ImGearRasterPage)Page).ProcessingResult = itdIb;
     }// end of BordersMaxScan
 
     /*------------------------ RightBorder ----------------------------
@@ -1721,8 +1724,8 @@ namespace ImageGear.Processing.ImageClean
         GImgDIB dib = (GImgDIB)theDIB;
         Dashes holes = default(Dashes);
         Dashes regions = default(Dashes);
-        ImGearRectangle wholeRect = default(ImGearRectangle);
-        ImGearRectangle fillRect = default(ImGearRectangle);
+        ImGearRectangle wholeRect = new ImGearRectangle();
+        ImGearRectangle fillRect = new ImGearRectangle();
 
         int width = dib.Width;
         int height = dib.Height;
@@ -1880,7 +1883,7 @@ namespace ImageGear.Processing.ImageClean
             holeCount = holes.Size;
 
             // build the mask of the areas to invert
-            GImgDIB mask = (GImgDIB)ImGearDIB.CreateDIB(dib.Width, dib.Height, dib.ColorSpace, dib.ChannelDepths, true);
+            GImgDIB mask = (GImgDIB)ImGearDIB.M(dib.Width, dib.Height, dib.ColorSpace, dib.ChannelDepths, true);
             for (int row = 0; row < mask.Height; row++)
             {
                 int[] runs = RunLengthFuncs.EmptyRow(mask.Width);
@@ -1909,12 +1912,13 @@ namespace ImageGear.Processing.ImageClean
             // the call leaves no ROI behind.
             Page.ROI = roiMask;
             // The re-inverted DIB must be on the page before InvertContrast runs on it.
-            Page.DIBInternal = dib;
+            ((ImGearRasterPage)Page).ProcessingResult = dib;
             ImGearRasterProcessing.InvertContrast(Page);
             Page.ROI = savedROI;
         }
     } // end of InverseText
 
+#if IC_ORIENTATION_DETECT
     /*--------------------------- FindOrientation ------------------------------------
     Program Intent:  Detects the orientation of the page
     ---------------------------------------------------------------------*/
@@ -1937,6 +1941,7 @@ namespace ImageGear.Processing.ImageClean
         }
         return orientation;
     }
+#endif
 
     /*--------------------------- QuickFormCleanDocType ------------------------------------
     Program Intent:  Turns the page by 180 degrees if the text lines show
@@ -1979,7 +1984,7 @@ namespace ImageGear.Processing.ImageClean
             {
                 dib = (GImgDIB)RotateFuncs.Rotate(dib, ImGearRotationValues.VALUE_180);
             }
-            Page.DIBInternal = dib;
+            ((ImGearRasterPage)Page).ProcessingResult = dib;
         }
     }
 

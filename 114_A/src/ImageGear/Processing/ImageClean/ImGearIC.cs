@@ -18,6 +18,7 @@ namespace ImageGear.Processing.ImageClean
 			}
 		}
 
+#if IC_ORIENTATION_DETECT
 		/// <summary>
 		/// Returns 0 if the DIB check below fails. The verifier throws first on unsupported pages.
 		/// </summary>
@@ -31,14 +32,15 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			// This repeats the verifier's type check, so the call below is reached only for a GP
+			// This repeats the verifier's type check, so the call below is reached only for a WY
 			// DIB.
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				result = global::A.BVE.A(imGearRasterPage, objectSize);
+				result = Clean.DetectOrientation(imGearRasterPage, objectSize);
 			}
 			return result;
 		}
+#endif
 
 		public static void CleanBorders(ImGearPage page, ImGearICBorderOptions cleanBorderOptions)
 		{
@@ -47,9 +49,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.B(imGearRasterPage, cleanBorderOptions);
+				Clean.RemoveBordersMaxScan(imGearRasterPage, cleanBorderOptions);
 			}
 		}
 
@@ -60,14 +62,14 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.C(imGearRasterPage, minWidth, minHeight, minThickness);
+				Clean.CorrectInverseText(imGearRasterPage, minWidth, minHeight, minThickness);
 			}
 		}
 
 		/// <summary>
-		/// Overload that also bounds letter and border sizes. It reaches the same BVE.C entry
+		/// Overload that also bounds letter and border sizes. It reaches the same Clean.CorrectInverseText entry
 		/// point.
 		/// </summary>
 		public static void InvertWhiteText(ImGearPage page, int minWidth, int minHeight, int minThickness, int minLetterSize, int maxLetterSize, int maxBorderSize)
@@ -77,9 +79,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.C(imGearRasterPage, minWidth, minHeight, minThickness, minLetterSize, maxLetterSize, maxBorderSize);
+				Clean.CorrectInverseText(imGearRasterPage, minWidth, minHeight, minThickness, minLetterSize, maxLetterSize, maxBorderSize);
 			}
 		}
 
@@ -90,9 +92,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.D(imGearRasterPage, documentType);
+				Clean.DefineDocumentType(imGearRasterPage, documentType);
 			}
 		}
 
@@ -103,9 +105,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.E(imGearRasterPage, percentOfBlack);
+				Clean.CorrectNegativeImage(imGearRasterPage, percentOfBlack);
 			}
 		}
 
@@ -116,9 +118,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.F(imGearRasterPage);
+				Clean.AutoCrop(imGearRasterPage);
 			}
 		}
 
@@ -132,9 +134,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.G(imGearRasterPage, options);
+				Clean.RemovePunchHoles(imGearRasterPage, options);
 			}
 		}
 
@@ -145,9 +147,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.H(imGearRasterPage, options);
+				Clean.RemoveDotLines(imGearRasterPage, options);
 			}
 		}
 
@@ -158,9 +160,9 @@ namespace ImageGear.Processing.ImageClean
 				ImGearException.ThrowError(ImGearErrorCodes.I_Incompatible_dib_type);
 			}
 			ImGearRasterPage imGearRasterPage = (ImGearRasterPage)page;
-			if (imGearRasterPage.DIB is global::A.GP)
+			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				global::A.BVE.I(imGearRasterPage, options);
+				Clean.RemoveLines(imGearRasterPage, options);
 			}
 		}
 	}

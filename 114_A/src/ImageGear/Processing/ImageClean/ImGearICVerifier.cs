@@ -10,11 +10,11 @@ namespace ImageGear.Processing.ImageClean
 
 		/// <summary>
 		/// Every image-clean operation shares this single test: a non-null raster page whose DIB is
-		/// a GP.
+		/// a WY (bitonal).
 		/// </summary>
 		private bool IsSupportedPage(ImGearPage page)
 		{
-			if (page != null && page is ImGearRasterPage && page.DIB != null && page.DIB is global::A.GP)
+			if (page != null && page is ImGearRasterPage && page.DIB != null && page.DIB is global::A.WY)
 			{
 				return true;
 			}

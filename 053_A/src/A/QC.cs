@@ -1,0 +1,67 @@
+using ImageGear.Core;
+
+namespace A
+{
+    /// <summary>
+    /// Converts between the coordinates of an annotation page (K: image to device) and of the
+    /// device it is drawn on (L: device to image), for points, rectangles and lengths. P (or Q) is
+    /// the orientation the page is shown with. A and B are the screen's dots and the points per inch
+    /// a font size is measured in.
+    /// </summary>
+    internal abstract class QC
+    {
+        public const float A = 96f;
+
+        public const float B = 72f;
+
+        public abstract ImGearOrientationModes P { get; }
+
+        public ImGearOrientationModes Q
+        {
+            get { return P; }
+        }
+
+        public abstract IImGearPoint K(IImGearPoint point);
+
+        public abstract IImGearDoublePoint K(IImGearDoublePoint point);
+
+        public abstract IImGearRectangle K(IImGearRectangle rectangle);
+
+        public abstract int K(int length);
+
+        public abstract double K(double length);
+
+        public abstract IImGearPoint L(IImGearPoint point);
+
+        public abstract IImGearDoublePoint L(IImGearDoublePoint point);
+
+        public abstract IImGearRectangle L(IImGearRectangle rectangle);
+
+        public abstract int L(int length);
+
+        public abstract double L(double length);
+
+        /// <summary>
+        /// A font size given in points, in device units at the given dots per inch.
+        /// </summary>
+        public abstract float M(float fontSize, float dotsPerInch);
+
+        /// <summary>
+        /// Converts points in place, image to device.
+        /// </summary>
+        public void K(ImGearPoint[] points)
+        {
+            for (int i = 0; i < points.Length; i++)
+            {
+                IImGearPoint point = K((IImGearPoint)points[i]);
+                points[i] = new ImGearPoint(point.X, point.Y);
+            }
+        }
+
+        public void K(ImGearDoublePoint[] points)
+        {
+            for (int i = 0; i < points.Length; i++)
+                points[i] = new ImGearDoublePoint(K((IImGearDoublePoint)points[i]));
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using A;
+using ImageGear.Core;
+
+namespace ImageGear.Display.Wpf
+{
+    /// <summary>
+    /// The image-to-device converter (QC) under the names the XAML mark visuals and shape hit
+    /// tests call.
+    /// </summary>
+    internal class RenderShapeConverter
+    {
+        private readonly QC converter;
+
+        public RenderShapeConverter(QC converter)
+        {
+            this.converter = converter;
+        }
+
+        public QC QC
+        {
+            get { return converter; }
+        }
+
+        public int Int32(int length)
+        {
+            return converter.K(length);
+        }
+
+        public double Distance(double length)
+        {
+            return converter.K(length);
+        }
+
+        public IImGearPoint Point(IImGearPoint point)
+        {
+            return converter.K(point);
+        }
+
+        public IImGearDoublePoint Point(IImGearDoublePoint point)
+        {
+            return converter.K(point);
+        }
+
+        /// <summary>
+        /// A point of the image in device coordinates, rounded to whole pixels.
+        /// </summary>
+        public IImGearPoint IntPoint(IImGearDoublePoint point)
+        {
+            IImGearDoublePoint device = converter.K(point);
+            return new ImGearPoint((int)System.Math.Round(device.X), (int)System.Math.Round(device.Y));
+        }
+
+        public IImGearRectangle Rectangle(IImGearRectangle rectangle)
+        {
+            return converter.K(rectangle);
+        }
+    }
+}
