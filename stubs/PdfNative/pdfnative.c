@@ -4,8 +4,10 @@
  * whose content is images, opened from PDF files this engine or others wrote with unfiltered
  * images (pages are counted and their media boxes, images and placements read), made in code,
  * copied between documents, drawn into memory, and saved as minimal valid PDF files; its
- * preflight checks that device colour comes with an output intent. It exports only the functions
- * the component calls on those paths. Text, fonts, filters other than none, encryption, printing
+ * preflight checks that device colour comes with an output intent. Text elements hold runs of
+ * one-byte text in a base font (no embedding, no metrics: a glyph is as wide as the font's widths
+ * say, else half an em) and are written as text operators. It exports only the functions the
+ * component calls on those paths. Font programs, filters other than none, encryption, printing
  * and the other preflight checks are not done here.
  *
  * Built by .ci/run:
@@ -274,9 +276,11 @@ handle CPDEImage_Create(const image_attrs *attrs, const fixed_matrix *matrix, in
     return (handle)im;
 }
 int CPDEElement_GetType(handle element) { return ((image *)element)->type; }
+static void text_free(handle element);
 void CPDEElement_Release(handle element)
 {
     image *im = (image *)element;
+    if (im && im->type != PDE_IMAGE) { text_free(element); return; }
     if (im && --im->refs <= 0) {
         CPDEColorSpace_Release((handle)im->cs);
         free(im->data);
@@ -453,6 +457,7 @@ int CPDPage_DrawToMem(handle pg, int smooth, uint32_t background, clip_rect *cli
     double sx = width / page_w, sy = height / page_h;
     for (int i = 0; i < p->content.count; i++) {
         image *im = p->content.items[i];
+        if (im->type != PDE_IMAGE) continue;
         double w = im->matrix.a / 65536.0, h = im->matrix.d / 65536.0, e = im->matrix.h / 65536.0, f = im->matrix.v / 65536.0;
         int x0 = (int)(e * sx), x1 = (int)((e + w) * sx), y0 = (int)((page_h - f - h) * sy), y1 = (int)((page_h - f) * sy);
         if (x1 <= x0 || y1 <= y0 || im->width <= 0 || im->height <= 0) continue;
@@ -463,6 +468,205 @@ int CPDPage_DrawToMem(handle pg, int smooth, uint32_t background, clip_rect *cli
             }
     }
     return 0;
+}
+
+/* Fonts: a base font known by its name, type and encoding, with the widths of its codes
+   first..last in thousandths of an em. */
+enum { PDE_TEXT = 1, PDE_FONT = 8 };
+typedef struct { int refs; int type; handle name, subtype, encoding; int first, last; int widths[256]; } font;
+
+handle CPDEFont_Create(handle name, handle subtype, handle encoding, int first, int last, const int *widths)
+{
+    font *f = calloc(1, sizeof(font));
+    f->refs = 1;
+    f->type = PDE_FONT;
+    f->name = name;
+    f->subtype = subtype;
+    f->encoding = encoding;
+    f->first = first < 0 ? 0 : first;
+    f->last = last > 255 ? 255 : last;
+    for (int c = 0; c < 256; c++)
+        f->widths[c] = widths && c >= f->first && c <= f->last ? widths[c - f->first] : 500;
+    return (handle)f;
+}
+void CPDEFont_Release(handle f) { if (f && --((font *)f)->refs <= 0) free((void *)f); }
+handle CPDEFont_GetName(handle f) { return ((font *)f)->name; }
+
+/* Text: runs of one-byte codes, each with its font, matrix, graphic and text state. Lengths
+   and spacings are fixed-point (16.16); the horizontal scale is a percentage. */
+typedef struct { handle stroke_space, fill_space; int32_t line_width, miter_limit, flatness; } gstate;
+typedef struct { int32_t char_spacing, word_spacing, scale, leading, rise, font_size, render_mode; } text_state;
+typedef struct { font *f; fixed_matrix matrix, stroke; gstate gs; text_state ts; unsigned char *codes; int len; } text_run;
+typedef struct { int refs; int type; int count; text_run *runs; } text;
+
+handle CPDEText_Create(void)
+{
+    text *t = calloc(1, sizeof(text));
+    t->refs = 1;
+    t->type = PDE_TEXT;
+    return (handle)t;
+}
+static void text_free(handle element)
+{
+    text *t = (text *)element;
+    if (--t->refs > 0) return;
+    for (int i = 0; i < t->count; i++) { CPDEFont_Release((handle)t->runs[i].f); free(t->runs[i].codes); }
+    free(t->runs);
+    free(t);
+}
+static int text_add(text *t, int index, const unsigned char *codes, int len, handle f,
+                    const gstate *gs, const text_state *ts, const fixed_matrix *matrix, const fixed_matrix *stroke)
+{
+    int at = index < 0 || index > t->count ? t->count : index;
+    t->runs = realloc(t->runs, sizeof(text_run) * (t->count + 1));
+    memmove(t->runs + at + 1, t->runs + at, sizeof(text_run) * (t->count - at));
+    text_run *r = &t->runs[at];
+    memset(r, 0, sizeof *r);
+    r->f = (font *)f;
+    if (r->f) r->f->refs++;
+    if (matrix) r->matrix = *matrix; else r->matrix.a = r->matrix.d = 65536;
+    if (stroke) r->stroke = *stroke; else r->stroke.a = r->stroke.d = 65536;
+    if (gs) r->gs = *gs;
+    if (ts) r->ts = *ts; else { r->ts.scale = 100 << 16; r->ts.font_size = 65536; }
+    r->codes = malloc(len > 0 ? len : 1);
+    if (len > 0) memcpy(r->codes, codes, len);
+    r->len = len;
+    t->count++;
+    return at;
+}
+int CPDEText_Add(handle t, int flags, int index, const char *codes, int len, handle f,
+                 const gstate *gs, const text_state *ts, const fixed_matrix *matrix, const fixed_matrix *stroke)
+{
+    return text_add((text *)t, index, (const unsigned char *)codes, len, f, gs, ts, matrix, stroke);
+}
+/* Text given as UTF-16LE, ended by the one zero byte the caller appends (so at the first code unit
+   whose low byte is zero); codes above 255 become '?'. */
+int CPDEText_AddEncoded(handle t, int flags, int index, const unsigned char *utf16, handle f,
+                        const gstate *gs, const text_state *ts, const fixed_matrix *matrix)
+{
+    int len = 0;
+    while (utf16[len * 2]) len++;
+    unsigned char *codes = malloc(len ? len : 1);
+    for (int i = 0; i < len; i++) codes[i] = utf16[i * 2 + 1] ? '?' : utf16[i * 2];
+    int at = text_add((text *)t, index, codes, len, f, gs, ts, matrix, NULL);
+    free(codes);
+    return at;
+}
+int CPDEText_GetRunsCount(handle t) { return ((text *)t)->count; }
+int CPDEText_GetCharCount(handle t)
+{
+    int n = 0;
+    for (int i = 0; i < ((text *)t)->count; i++) n += ((text *)t)->runs[i].len;
+    return n;
+}
+/* The run an index names: a run's index, or the run holding that character (its offset in *at). */
+static text_run *text_find(handle t, int flags, int index, int *at)
+{
+    text *tx = (text *)t;
+    *at = -1;
+    if (flags & 2) {
+        for (int i = 0; i < tx->count; i++) {
+            if (index < tx->runs[i].len) { *at = index; return &tx->runs[i]; }
+            index -= tx->runs[i].len;
+        }
+        return NULL;
+    }
+    return index >= 0 && index < tx->count ? &tx->runs[index] : NULL;
+}
+int CPDEText_GetText(handle t, int flags, int index, unsigned char *data, int length)
+{
+    int at;
+    text_run *r = text_find(t, flags, index, &at);
+    if (!r) return 0;
+    const unsigned char *from = at < 0 ? r->codes : r->codes + at;
+    int len = at < 0 ? r->len : 1;
+    if (data) memcpy(data, from, length < len ? length : len);
+    return len;
+}
+int CPDEText_GetByteCount(handle t, int flags, int index) { return CPDEText_GetText(t, flags, index, NULL, 0); }
+handle CPDEText_GetFont(handle t, int flags, int index)
+{
+    int at;
+    text_run *r = text_find(t, flags, index, &at);
+    if (r && r->f) r->f->refs++;
+    return r ? (handle)r->f : 0;
+}
+void CPDEText_GetTextMatrix(handle t, int flags, int index, fixed_matrix *m) { int at; text_run *r = text_find(t, flags, index, &at); if (r) *m = r->matrix; }
+void CPDEText_GetStrokeMatrix(handle t, int flags, int index, fixed_matrix *m) { int at; text_run *r = text_find(t, flags, index, &at); if (r) *m = r->stroke; }
+void CPDEText_GetTextState(handle t, int flags, int index, text_state *ts) { int at; text_run *r = text_find(t, flags, index, &at); if (r) *ts = r->ts; }
+void CPDEText_GetGState(handle t, int flags, int index, gstate *gs) { int at; text_run *r = text_find(t, flags, index, &at); if (r) *gs = r->gs; }
+void CPDEText_RunSetState(handle t, int index, const text_state *ts) { int at; text_run *r = text_find(t, 1, index, &at); if (r && ts) r->ts = *ts; }
+void CPDEText_RunSetMatrix(handle t, int index, const fixed_matrix *m) { int at; text_run *r = text_find(t, 1, index, &at); if (r && m) r->matrix = *m; }
+void CPDEText_Remove(handle t, int flags, int index, int count)
+{
+    text *tx = (text *)t;
+    if (index < 0 || index >= tx->count) return;
+    if (count > tx->count - index) count = tx->count - index;
+    for (int i = index; i < index + count; i++) { CPDEFont_Release((handle)tx->runs[i].f); free(tx->runs[i].codes); }
+    memmove(tx->runs + index, tx->runs + index + count, sizeof(text_run) * (tx->count - index - count));
+    tx->count -= count;
+}
+/* Width of codes in text space: font widths times size and scale, plus the spacings. */
+static double run_width(const text_run *r, int from, int len)
+{
+    double size = r->ts.font_size / 65536.0, w = 0;
+    for (int i = from; i < from + len; i++) {
+        w += (r->f ? r->f->widths[r->codes[i]] : 500) / 1000.0 * size + r->ts.char_spacing / 65536.0;
+        if (r->codes[i] == ' ') w += r->ts.word_spacing / 65536.0;
+    }
+    return w * r->ts.scale / 65536.0 / 100.0;
+}
+/* The bounds on the page: the run's (or character's) advance and one text unit high, through
+   its matrix. */
+void CPDEText_GetBBox(handle t, int flags, int index, fixed_rect *box)
+{
+    int at;
+    text_run *r = text_find(t, flags, index, &at);
+    if (!r) return;
+    double x0 = at < 0 ? 0 : run_width(r, 0, at), x1 = x0 + run_width(r, at < 0 ? 0 : at, at < 0 ? r->len : 1);
+    double y1 = r->ts.font_size / 65536.0, rise = r->ts.rise / 65536.0;
+    double a = r->matrix.a / 65536.0, b = r->matrix.b / 65536.0, c = r->matrix.c / 65536.0, d = r->matrix.d / 65536.0;
+    double h = r->matrix.h / 65536.0, v = r->matrix.v / 65536.0;
+    double xs[4] = {x0, x1, x0, x1}, ys[4] = {rise, rise, rise + y1, rise + y1};
+    double l = 1e30, rt = -1e30, bt = 1e30, tp = -1e30;
+    for (int i = 0; i < 4; i++) {
+        double px = a * xs[i] + c * ys[i] + h, py = b * xs[i] + d * ys[i] + v;
+        if (px < l) l = px;
+        if (px > rt) rt = px;
+        if (py < bt) bt = py;
+        if (py > tp) tp = py;
+    }
+    box->left = (int32_t)(l * 65536); box->right = (int32_t)(rt * 65536);
+    box->bottom = (int32_t)(bt * 65536); box->top = (int32_t)(tp * 65536);
+}
+static void text_ops(buffer *ops, handle element, int k)
+{
+    text *t = (text *)element;
+    for (int i = 0; i < t->count; i++) {
+        text_run *r = &t->runs[i];
+        fixed_matrix *m = &r->matrix;
+        buf_printf(ops, "BT /F%d %.4f Tf %.4f %.4f %.4f %.4f %.4f %.4f Tm %.4f Tz %d Tr (", k, r->ts.font_size / 65536.0,
+                   m->a / 65536.0, m->b / 65536.0, m->c / 65536.0, m->d / 65536.0, m->h / 65536.0, m->v / 65536.0,
+                   r->ts.scale / 65536.0, r->ts.render_mode);
+        for (int j = 0; j < r->len; j++) {
+            unsigned char c = r->codes[j];
+            if (c == '(' || c == ')' || c == '\\') buf_printf(ops, "\\%c", c);
+            else if (c < 32 || c > 126) buf_printf(ops, "\\%03o", c);
+            else buf_add(ops, &c, 1);
+        }
+        buf_printf(ops, ") Tj ET\n");
+    }
+}
+/* The font of a text element's first run, as a base font dictionary. */
+static void text_font(buffer *out, handle element, int obj)
+{
+    text *t = (text *)element;
+    font *f = t->count ? t->runs[0].f : NULL;
+    const char *name = f && f->name ? (const char *)f->name : "Helvetica";
+    const char *subtype = f && f->subtype ? (const char *)f->subtype : "Type1";
+    buf_printf(out, "%d 0 obj\n<< /Type /Font /Subtype /%s /BaseFont /%s", obj, subtype, name);
+    if (f && f->encoding && *(const char *)f->encoding) buf_printf(out, " /Encoding /%s", (const char *)f->encoding);
+    buf_printf(out, " >>\nendobj\n");
 }
 
 /* Writing: a catalog, the page tree, and for each page its dictionary, content and images. */
@@ -493,10 +697,15 @@ static buffer *write_pdf(document *d)
         offsets[++count] = (long)out->len;
         buf_printf(out, "%d 0 obj\n<< /Type /Page /Parent 2 0 R /MediaBox [%.4f %.4f %.4f %.4f] /Contents %d 0 R /Resources << /XObject <<",
                    page_obj, p->box.left / 65536.0, p->box.bottom / 65536.0, p->box.right / 65536.0, p->box.top / 65536.0, content_obj);
-        for (int k = 0; k < p->content.count; k++) buf_printf(out, " /Im%d %d 0 R", k, content_obj + 1 + k);
+        for (int k = 0; k < p->content.count; k++)
+            if (p->content.items[k]->type == PDE_IMAGE) buf_printf(out, " /Im%d %d 0 R", k, content_obj + 1 + k);
+        buf_printf(out, " >> /Font <<");
+        for (int k = 0; k < p->content.count; k++)
+            if (p->content.items[k]->type != PDE_IMAGE) buf_printf(out, " /F%d %d 0 R", k, content_obj + 1 + k);
         buf_printf(out, " >> >> >>\nendobj\n");
         buffer ops = {0};
         for (int k = 0; k < p->content.count; k++) {
+            if (p->content.items[k]->type != PDE_IMAGE) { text_ops(&ops, (handle)p->content.items[k], k); continue; }
             fixed_matrix *m = &p->content.items[k]->matrix;
             buf_printf(&ops, "q %.4f %.4f %.4f %.4f %.4f %.4f cm /Im%d Do Q\n", m->a / 65536.0, m->b / 65536.0, m->c / 65536.0, m->d / 65536.0, m->h / 65536.0, m->v / 65536.0, k);
         }
@@ -508,6 +717,7 @@ static buffer *write_pdf(document *d)
         for (int k = 0; k < p->content.count; k++) {
             image *im = p->content.items[k];
             offsets[++count] = (long)out->len;
+            if (im->type != PDE_IMAGE) { text_font(out, (handle)im, content_obj + 1 + k); continue; }
             buf_printf(out, "%d 0 obj\n<< /Type /XObject /Subtype /Image /Width %d /Height %d /BitsPerComponent %d /ColorSpace ",
                        content_obj + 1 + k, im->width, im->height, im->bpc);
             if (im->cs && im->cs->lookup) {
@@ -706,7 +916,7 @@ handle CPDFPreflight_VerifyCompliance(handle preflight, int profile, int start, 
     for (int i = start < 0 ? 0 : start; i < last; i++) {
         page *p = d->pages[i];
         int device = 0;
-        for (int k = 0; k < p->content.count; k++) device |= !(p->content.items[k]->cs && p->content.items[k]->cs->lookup);
+        for (int k = 0; k < p->content.count; k++) device |= p->content.items[k]->type == PDE_IMAGE && !(p->content.items[k]->cs && p->content.items[k]->cs->lookup);
         if (device && !has_intent) {
             char text[64];
             snprintf(text, sizeof text, "Page %d", i + 1);

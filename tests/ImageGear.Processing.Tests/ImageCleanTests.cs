@@ -40,7 +40,7 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
-        public void AutoCropKeepsTheInkWithAMarginAndABlackPageIsInverted()
+        public void AutoCropKeepsTheInkWithAMarginABlackPageIsInvertedAndSpecksAreCounted()
         {
             ImGearRasterPage page = MakePage(40, 30, (x, y) => x >= 10 && x < 20 && y >= 8 && y < 13);
             ImGearIC.AutoCrop(page);
@@ -49,12 +49,16 @@ namespace ImageGear.Processing.Tests
             Assert.Equal(50, Ink(page));
             Assert.Equal(0, page.DIB.GetPixelCopy(2, 2)[0]);
 
-            // 75% ink is above 50%: the page is inverted; below the bound it is left alone.
+            // A page 75% ink is left alone at a bound of 80% and inverted at 50%.
             ImGearRasterPage dark = MakePage(20, 10, (x, y) => x < 15);
             ImGearIC.InvertBlackImage(dark, 80);
             Assert.Equal(150, Ink(dark));
             ImGearIC.InvertBlackImage(dark, 50);
             Assert.Equal(50, Ink(dark));
+
+            // Two specks of at most 3 pixels across; the block is no noise.
+            ImGearRasterPage specks = MakePage(30, 20, (x, y) => x == 3 && y == 3 || (x == 10 || x == 11) && y == 10 || x >= 20 && x < 26 && y >= 5 && y < 9);
+            Assert.Equal(2, ImGearIC.CheckForNoise(specks, 3));
 
             ImGearException e = Assert.Throws<ImGearException>(() => ImGearIC.AutoCrop(new ImGearRasterPage(4, 4, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new int[] { 8 }, true)));
             Assert.Equal(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, e.ErrorCode);

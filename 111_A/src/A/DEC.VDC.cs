@@ -479,7 +479,7 @@ namespace A
 					this.YJ.H.Children.LookUp(7);
 				if (n is ImageGear.Core.ImGearMetadataTree)
 				{
-					if (n.Format == (ImGearMetadataFormats)48)
+					if (n.Format == ImGearMetadataFormats.DICOM)
 					{
 						ImageGear.Core.ImGearMetadataTree tr = (
 							ImageGear.Core.ImGearMetadataTree)n;
@@ -718,7 +718,7 @@ namespace A
 				ImageGear.Core.ImGearMetadataNode n =
 					this.YJ.H.Children.LookUp(7);
 				if ((n is ImageGear.Core.ImGearMetadataTree) &&
-					n.Format == (ImGearMetadataFormats)48)
+					n.Format == ImGearMetadataFormats.DICOM)
 				{
 					this.AK.T = new MDC(
 						(ImageGear.Core.ImGearMetadataTree)n,

@@ -19,7 +19,7 @@ namespace A
 			public void P()
 			{
 				A = new ImageGear.Core.ImGearMetadataTree(
-						(ImGearMetadataFormats)48, 48
+						ImGearMetadataFormats.DICOM, 48
 						);
 			}
 			public void X(DicomFormat.DicomSaveOptions options)

@@ -7,22 +7,16 @@ namespace A
 
    internal class YBF
    {
+      // The table is encrypted and is not decoded in this build (its decoder XBF is not held), so A
+      // stays null: an entry is known only by its number, as the core's string table gives it.
       internal static readonly byte[] A;
-
-      static YBF()
-      {
-         if (A == null)
-         {
-            string sa = "SW1hZ2VHZWFyMjEuV2ViSW1hZ2VHZWFyMjEuV2Vi";
-            byte[] bytes = Convert.FromBase64String(sa);
-            sa = Encoding.UTF8.GetString(bytes, 0, bytes.Length);
-            Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(sa);
-            YBF.A = XBF.H(stream);
-         }
-      }
 
       internal static string B(int offset)
       {
+         if (YBF.A == null)
+         {
+            return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+         }
 
          int nLength = 0;
          if ((YBF.A[offset] & 0x80) == 0)

@@ -101,7 +101,7 @@ namespace A
 
             // The result is wrapped in the same string-table entry at both ends, so the output is
             // a complete JSON string literal with its delimiters.
-            StringBuilder b = stringBuilder.Append(UAF.GetString(53));
+            StringBuilder b = stringBuilder.Append(RDF.B(53));
             char c;
             foreach (char item in value)
             {
@@ -111,25 +111,25 @@ namespace A
                 switch (c)
                 {
                     case '\"':
-                        stringBuilder.Append(UAF.GetString(56));
+                        stringBuilder.Append(RDF.B(56));
                         break;
                     case '\\':
-                        StringBuilder a = stringBuilder.Append(UAF.GetString(61));
+                        StringBuilder a = stringBuilder.Append(RDF.B(61));
                         break;
                     case '\b': // \010
-                        StringBuilder f = stringBuilder.Append(UAF.GetString(66));
+                        StringBuilder f = stringBuilder.Append(RDF.B(66));
                         break;
                     case '\f': // \014
-                        StringBuilder d = stringBuilder.Append(UAF.GetString(71));
+                        StringBuilder d = stringBuilder.Append(RDF.B(71));
                         break;
                     case '\n':
-                        stringBuilder.Append(UAF.GetString(76));
+                        stringBuilder.Append(RDF.B(76));
                         break;
                     case '\r':
-                        StringBuilder e = stringBuilder.Append(UAF.GetString(81));
+                        StringBuilder e = stringBuilder.Append(RDF.B(81));
                         break;
                     case '\t':
-                        StringBuilder g = stringBuilder.Append(UAF.GetString(86));
+                        StringBuilder g = stringBuilder.Append(RDF.B(86));
                         break;
                     // Vertical tab has no short JSON escape, so it shares the default path and is
                     // written in numeric form.
@@ -141,7 +141,7 @@ namespace A
                         // non-Latin text.
                         if (i < 32 || i > 127)
                         {
-                            StringBuilder ha = stringBuilder.AppendFormat(UAF.GetString(91), i);
+                            StringBuilder ha = stringBuilder.AppendFormat(RDF.B(91), i);
                         }
                         else
                         {
@@ -151,7 +151,7 @@ namespace A
                 }
             }
             // This is the closing delimiter, matching the opening one.
-            StringBuilder fa = stringBuilder.Append(UAF.GetString(53));
+            StringBuilder fa = stringBuilder.Append(RDF.B(53));
 
             return stringBuilder.ToString();
         }

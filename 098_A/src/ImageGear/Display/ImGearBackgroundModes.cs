@@ -8,6 +8,11 @@ namespace ImageGear.Display
 	public enum ImGearBackgroundModes
 	{
 		None,
-		Solid
+		Solid,
+		// The names the WPF display tests the mode by: no fill, a fill around the page, a fill
+		// of the page's own rectangle.
+		Transparent = None,
+		Opaque = Solid,
+		Highlight = 2
 	}
 }

@@ -7,7 +7,7 @@ namespace ImageGear.Display
 	/// Where and how a page display lays the page out: device and clip rectangles, fit mode,
 	/// alignment and aspect ratio.
 	/// </summary>
-	public class ImGearLayout
+	public class ImGearLayout : IImGearLayout
 	{
 		public ImGearLayout()
 		{

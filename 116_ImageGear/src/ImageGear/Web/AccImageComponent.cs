@@ -14,14 +14,10 @@ using A;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.CAD;
-#if IMGEAR_CGM
 using ImageGear.Formats.CGM;
-#endif
 using ImageGear.Formats.DGN;
 using ImageGear.Formats.DICOM;
-#if IMGEAR_DWF
 using ImageGear.Formats.DWF;
-#endif
 using ImageGear.Formats.Office;
 using ImageGear.Formats.PDF;
 using ImageGear.Formats.JPEG2K;
@@ -1615,11 +1611,11 @@ namespace ImageGear.Web
                             haveGone = true;
                         }
                     }
-#if IMGEAR_DICOM
                     if (ImGearFileFormats.Filters.Contains(ImGearFormats.DICOM) == false)
                     {
                         ImGearFileFormats.Filters.Add(ImGearDICOM.CreateDICOMFormat());
                     }
+#if IMGEAR_DICOM_PARAMETERS
                     ImGearFileFormats.Filters.Get(ImGearFormats.DICOM).Parameters.GetByName(FCF.B(7888)).Value = true;
                     ImGearFileFormats.Filters.Get(ImGearFormats.DICOM).Parameters.GetByName(FCF.B(7927)).Value = true;
 #endif
@@ -1811,7 +1807,6 @@ namespace ImageGear.Web
         }
         private void Div()
         {
-#if IMGEAR_CGM
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.CGM) == false)
             {
                 if (m_log != null)
@@ -1833,7 +1828,6 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
-#endif
 
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DGN) == false)
             {
@@ -1848,7 +1842,6 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
-#if IMGEAR_DWF
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DWF) == false)
             {
                 try
@@ -1862,7 +1855,6 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
-#endif
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DWG) == false)
             {
                 try
@@ -2142,7 +2134,6 @@ namespace ImageGear.Web
         private void ForceBitDepthTo8(ref ImGearPage page)
         {
             ImGearRasterPage mypage = page as ImGearRasterPage;
-#if IMGEAR_DICOM
             ImGearDICOMDisplaySettings displaysettings = mypage.DICOMDisplaySettings as ImGearDICOMDisplaySettings;
 
             if (displaysettings == null)
@@ -2157,7 +2148,6 @@ namespace ImageGear.Web
                 displaysettings.SetAutoVOITransform(mypage);
                 displaysettings.UpdateDisplaySummaryLUT(mypage.DIB);
             }
-#endif
 
             ImGearRasterProcessing.ChangeChannelDepths(mypage, new int[] { 8 });
         }

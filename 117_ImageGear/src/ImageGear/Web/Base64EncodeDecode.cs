@@ -1,14 +1,18 @@
 using System;
 using System.Text;
+using A;
 
 namespace ImageGear.Web
 {
-    /// <summary>Base64 decoding of document identifiers (UTF-8 text) and of uploads.</summary>
+    /// <summary>
+    /// Decoding of document identifiers (JZE's URL token text, two bytes a character) and of base64
+    /// uploads.
+    /// </summary>
     internal static class Base64EncodeDecode
     {
         internal static string Base64DecodeString(string encoded)
         {
-            return Encoding.UTF8.GetString(Convert.FromBase64String(encoded));
+            return JZE.Base64Decode(encoded);
         }
 
         internal static byte[] Base64DecodeData(byte[] encoded)

@@ -27,16 +27,18 @@ namespace ImageGear.ART.Forms
         private double polyMarkAutoRollbackThreshold = 100;
         private ImGearARTToolBar toolBar = new ImGearARTToolBar();
         private A.ImGearARTFormsInteractionHandler handler;
+        private ImGearARTModes mode = ImGearARTModes.EDIT;
+        private DelegateHotSpotAction hotSpotAction;
+        private DelegateButtonAction buttonAction;
 
         public ImGearARTForms(ImGearPageView pageView, ImGearARTPage page)
         {
             this.pageView = pageView;
             this.page = page;
-            handler = new A.OE(pageView, page, this);
-            handler.ToolBar = toolBar;
-            pageView.MouseDown += new System.Windows.Forms.MouseEventHandler(handler.OnMouseDown);
-            pageView.MouseMove += new System.Windows.Forms.MouseEventHandler(handler.OnMouseMove);
-            pageView.MouseUp += new System.Windows.Forms.MouseEventHandler(handler.OnMouseUp);
+            pageView.MouseDown += new System.Windows.Forms.MouseEventHandler(OnMouseDown);
+            pageView.MouseMove += new System.Windows.Forms.MouseEventHandler(OnMouseMove);
+            pageView.MouseUp += new System.Windows.Forms.MouseEventHandler(OnMouseUp);
+            Mode = ImGearARTModes.EDIT;
         }
 
         public event EventHandler<ImGearARTFormsMarkCreatingEventArgs> MarkCreating;
@@ -51,6 +53,67 @@ namespace ImageGear.ART.Forms
         public ImGearARTPage Page
         {
             get { return page; }
+        }
+
+        /// <summary>
+        /// What the mouse does on the view: draws and edits marks (EDIT), runs them, playing audio,
+        /// pressing buttons and raising the hot spot and button actions (RUN), or nothing (VIEW).
+        /// The handler of the mode left is deactivated.
+        /// </summary>
+        public ImGearARTModes Mode
+        {
+            get { return mode; }
+            set
+            {
+                if (handler != null)
+                {
+                    handler.Deactivate();
+                }
+                mode = value;
+                handler = null;
+                if (value == ImGearARTModes.EDIT)
+                {
+                    handler = new A.OE(pageView, page, this);
+                }
+                else if (value == ImGearARTModes.RUN)
+                {
+                    handler = new ImGearARTFormsRunModeHandler(pageView, page);
+                }
+                if (handler != null)
+                {
+                    handler.ToolBar = toolBar;
+                    handler.Event_HotSpotAction = hotSpotAction;
+                    handler.Event_ButtonAction = buttonAction;
+                }
+            }
+        }
+
+        /// <summary>The action a hot spot mark clicked in run mode runs.</summary>
+        public DelegateHotSpotAction HotSpotAction
+        {
+            get { return hotSpotAction; }
+            set
+            {
+                hotSpotAction = value;
+                if (handler != null)
+                {
+                    handler.Event_HotSpotAction = value;
+                }
+            }
+        }
+
+        /// <summary>The action a button mark clicked in run mode runs.</summary>
+        public DelegateButtonAction ButtonAction
+        {
+            get { return buttonAction; }
+            set
+            {
+                buttonAction = value;
+                if (handler != null)
+                {
+                    handler.Event_ButtonAction = value;
+                }
+            }
         }
 
         /// <summary>The toolbar whose tool the next mark is drawn with.</summary>
@@ -98,6 +161,30 @@ namespace ImageGear.ART.Forms
         {
             get { return polyMarkAutoRollbackThreshold; }
             set { polyMarkAutoRollbackThreshold = value; }
+        }
+
+        private void OnMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (handler != null)
+            {
+                handler.OnMouseDown(sender, e);
+            }
+        }
+
+        private void OnMouseMove(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (handler != null)
+            {
+                handler.OnMouseMove(sender, e);
+            }
+        }
+
+        private void OnMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
+        {
+            if (handler != null)
+            {
+                handler.OnMouseUp(sender, e);
+            }
         }
 
         /// <summary>Raises MarkCreating.</summary>

@@ -17,22 +17,22 @@ namespace ImageGear.ART.Forms
 
     #region Constructors
     /// <summary>
-    /// Refresh is called on construction so the hit-testing state matches the current page.
+    /// Redraw is called on construction so the hit-testing state matches the current page.
     /// </summary>
     public ImGearARTFormsRunModeHandler(ImGearPageView pageView, ImGearARTPage page)
       : base(pageView, page)
     {
-      Refresh();
+      Redraw();
     }
     #endregion
 
     #region Public Properties
     public override ImGearARTPage Page
     {
-      get { return m_artPage; }
+      get { return _Page; }
       set
       {
-        m_artPage = value;
+        _Page = value;
         // Any tool bar belongs to the old page's mark, so it is closed when the page changes.
         ShowToolBar(null);
       }
@@ -42,20 +42,20 @@ namespace ImageGear.ART.Forms
     #region Public Methods
     public override void SetCursor(int x, int y)
     {
-      if (HitTest(x, y) >= 0)
+      if (GetMarkId(x, y) >= 0)
       {
-        m_pageView.Cursor = Cursors.Hand;
+        _PageView.Cursor = Cursors.Hand;
         return;
       }
-      m_pageView.Cursor = Cursors.Arrow;
+      _PageView.Cursor = Cursors.Arrow;
     }
 
     public override void OnMouseDown(object sender, MouseEventArgs e)
     {
-      int markIndex = HitTest(e.X, e.Y);
-      // Refresh runs before any action so that hit results and state are current for the switch
+      int markIndex = GetMarkId(e.X, e.Y);
+      // Redraw runs before any action so that hit results and state are current for the switch
       // below.
-      Refresh();
+      Redraw();
       if (markIndex < 0)
       {
         // A click on empty space closes the image tool bar, with any mouse button.
@@ -74,9 +74,9 @@ namespace ImageGear.ART.Forms
           A.NativeSound.Play(((ImGearARTAudio)mark).FileName);
           break;
         case ImGearARTMarkType.HotSpot:
-          if (m_hotSpotHandler != null)
+          if (Event_HotSpotAction != null)
           {
-            m_hotSpotHandler((ImGearARTHotSpot)mark);
+            Event_HotSpotAction((ImGearARTHotSpot)mark);
           }
           break;
         case ImGearARTMarkType.Encryption:
@@ -86,8 +86,8 @@ namespace ImageGear.ART.Forms
         // raised.
         case ImGearARTMarkType.Button:
           ((ImGearARTButton)mark).State = ImGearARTButtonState.Down;
-          m_currentMark = mark;
-          m_pageView.Update();
+          _HotMark = mark;
+          _PageView.Update();
           break;
         case ImGearARTMarkType.Image:
           ShowToolBar(mark);
@@ -110,18 +110,18 @@ namespace ImageGear.ART.Forms
       }
 
       // Only a pressed button or an image mark with a tool bar reacts to release.
-      if (m_currentMark != null)
+      if (_HotMark != null)
       {
-        switch (m_currentMark.Type)
+        switch (_HotMark.Type)
         {
           case ImGearARTMarkType.Button:
-            ImGearARTButton button = (ImGearARTButton)m_currentMark;
+            ImGearARTButton button = (ImGearARTButton)_HotMark;
             button.State = ImGearARTButtonState.Up;
-            if (m_buttonHandler != null)
+            if (Event_ButtonAction != null)
             {
-              m_buttonHandler(button);
+              Event_ButtonAction(button);
             }
-            m_currentMark = null;
+            _HotMark = null;
             break;
           case ImGearARTMarkType.Image:
             if (m_toolBar != null)
@@ -131,7 +131,7 @@ namespace ImageGear.ART.Forms
             break;
         }
       }
-      m_pageView.Update();
+      _PageView.Update();
     }
 
     public override void OnMouseMove(object sender, MouseEventArgs e)
@@ -140,22 +140,22 @@ namespace ImageGear.ART.Forms
       {
         SetCursor(e.X, e.Y);
       }
-      // Overwrites the last tracked point. This throws if m_trackPoints is empty.
-      m_trackPoints[m_trackPoints.Count - 1] = new Point(e.X, e.Y);
+      // Overwrites the last tracked point. This throws if _CurrentTool is empty.
+      _CurrentTool[_CurrentTool.Count - 1] = new Point(e.X, e.Y);
 
-      if (e.Button != MouseButtons.Left || m_currentMark == null)
+      if (e.Button != MouseButtons.Left || _HotMark == null)
       {
         return;
       }
       // Dragging forwards only to the image tool bar. Other marks ignore movement.
-      if (m_currentMark.Type != ImGearARTMarkType.Image)
+      if (_HotMark.Type != ImGearARTMarkType.Image)
       {
         return;
       }
       if (m_toolBar != null)
       {
         m_toolBar.OnMouseMove(e);
-        m_pageView.Update();
+        _PageView.Update();
       }
     }
 
@@ -167,7 +167,12 @@ namespace ImageGear.ART.Forms
       ShowToolBar(null);
     }
 
-    internal override void OnPageChanged(object sender, EventArgs e)
+    public override void Redraw()
+    {
+      _PageView.Update();
+    }
+
+    internal override void OnScroll(object sender, EventArgs e)
     {
     }
     #endregion
@@ -190,51 +195,59 @@ namespace ImageGear.ART.Forms
       return page != null;
     }
 
+    /// <summary>
+    /// The image tool bar tells of the image picked on its mark; the view is drawn again with it.
+    /// </summary>
+    private void OnImageSelected(ImGearARTMark mark)
+    {
+      _PageView.Update();
+    }
+
     private void UnlockEncryption(ImGearARTMark mark)
     {
-      InputBox inputBox = new InputBox(ResourceStrings.Get(10841), ResourceStrings.Get(12880), "", true);
+      InputBox inputBox = new InputBox(A.VF.B(10841), A.VF.B(12880), "", true);
       if (inputBox.ShowDialog() == DialogResult.OK)
       {
         ImGearARTEncryption encryption = (ImGearARTEncryption)mark;
         if (encryption.Password == inputBox.DlgText)
         {
           // The right password removes the encryption mark.
-          m_artPage.MarkRemove(mark);
+          _Page.MarkRemove(mark);
           mark = null;
         }
         else
         {
-          MessageBox.Show(ResourceStrings.Get(12977), ResourceStrings.Get(10841),
+          MessageBox.Show(A.VF.B(12977), A.VF.B(10841),
             MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
         }
       }
       inputBox.Dispose();
       // After an unlock this is null. After a wrong or cancelled password it is the encryption
       // mark.
-      m_currentMark = mark;
-      m_pageView.Update();
+      _HotMark = mark;
+      _PageView.Update();
     }
 
     private void ShowToolBar(ImGearARTMark mark)
     {
       bool shown = false;
       // A hidden tool bar, or one for a different mark, is closed before any new one is shown.
-      if (m_toolBar != null && (!m_toolBar.Visible || mark != m_currentMark))
+      if (m_toolBar != null && (!m_toolBar.Visible || mark != _HotMark))
       {
         m_toolBar.Close();
         m_toolBar = null;
       }
 
       // Clicking the same mark again while its tool bar is open keeps that tool bar.
-      if (mark != null && (mark != m_currentMark || m_toolBar == null) && HasPage(mark))
+      if (mark != null && (mark != _HotMark || m_toolBar == null) && HasPage(mark))
       {
         // Place the tool bar above the top left corner of the mark.
         ImGearPoint[] corner = new ImGearPoint[1];
         corner[0].X = mark.Bounds.Left;
         corner[0].Y = mark.Bounds.Top;
-        m_artPage.ConvertCoordinates((IImGearScrollableView)m_pageView, m_pageView.Display, m_transform,
+        _Page.ConvertCoordinates((IImGearScrollableView)_PageView, _PageView.Display,
           ImGearCoordConvModes.IMAGE_TO_DEVICE, corner);
-        Point location = m_pageView.PointToScreen(new Point(corner[0].X, corner[0].Y));
+        Point location = _PageView.PointToScreen(new Point(corner[0].X, corner[0].Y));
         // Raising by 64 pixels puts the bar above the mark. It is clamped so it never goes above
         // the top of the screen.
         location.Y -= 64;
@@ -258,13 +271,13 @@ namespace ImageGear.ART.Forms
       }
 
       // Drops a tool bar left over from a failed attempt for a different mark.
-      if (!shown && m_toolBar != null && mark != m_currentMark)
+      if (!shown && m_toolBar != null && mark != _HotMark)
       {
         m_toolBar.Close();
         m_toolBar = null;
       }
       // The current mark is always updated, including to null, which ends any image drag.
-      m_currentMark = mark;
+      _HotMark = mark;
     }
     #endregion
   }

@@ -18,7 +18,6 @@ namespace ImageGear.Processing.ImageClean
 			}
 		}
 
-#if IC_ORIENTATION_DETECT
 		/// <summary>
 		/// Returns 0 if the DIB check below fails. The verifier throws first on unsupported pages.
 		/// </summary>
@@ -36,11 +35,10 @@ namespace ImageGear.Processing.ImageClean
 			// DIB.
 			if (imGearRasterPage.DIB is global::A.WY)
 			{
-				result = Clean.DetectOrientation(imGearRasterPage, objectSize);
+				result = NoiseFuncs.CheckForNoise(imGearRasterPage, objectSize);
 			}
 			return result;
 		}
-#endif
 
 		public static void CleanBorders(ImGearPage page, ImGearICBorderOptions cleanBorderOptions)
 		{

@@ -982,14 +982,14 @@ namespace ImageGear.Web.UI
                 }
                 else
                 {
-                    absoluteUri = PageView.NormalizeUrlString(this.ImageServicePath);
+                    absoluteUri = PageView.GetServiceAbsoluteUrl(this.ImageServicePath);
                 }
             }
             else
             {
                 if (!string.IsNullOrEmpty(this.ImageServicePath))
                 {
-                    absoluteUri = PageView.NormalizeUrlString(this.ImageServicePath);
+                    absoluteUri = PageView.GetServiceAbsoluteUrl(this.ImageServicePath);
                 }
             }
 
@@ -1111,7 +1111,7 @@ namespace ImageGear.Web.UI
                                  // Identifiers arrive encoded by the client and are decoded before
                                  // storage, so they can be compared with the bound identifiers in
                                  // GenerateClientScript.
-                                 spage.DocumentIdentifier= ClientValueDecoder.Decode((string)doc["DID"]);
+                                 spage.DocumentIdentifier= A.EncodingUtility.DecodeUrlToken((string)doc["DID"]);
                              }else if(((string)docEnum.Key).Equals("PGN"))
                              {
                                  // Convert.ToInt32 accepts the int or decimal that the serializer
@@ -1214,12 +1214,12 @@ namespace ImageGear.Web.UI
                         }
                         else
                         {
-                            string absoluteUri = PageView.NormalizeUrlString(this.ImageServicePath);
+                            string absoluteUri = PageView.GetServiceAbsoluteUrl(this.ImageServicePath);
                         }
                     }
                     else if (!string.IsNullOrEmpty(this.ImageServicePath))
                     {
-                        PageView.NormalizeUrlString(this.ImageServicePath);
+                        PageView.GetServiceAbsoluteUrl(this.ImageServicePath);
                     }
                     writer.RenderBeginTag(HtmlTextWriterTag.Img);
                     writer.RenderEndTag();

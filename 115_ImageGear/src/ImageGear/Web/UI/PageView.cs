@@ -134,13 +134,13 @@ namespace ImageGear.Web.UI
             }
             if (Height.IsEmpty) Height = 226;
             if (Width.IsEmpty) Width = 254;
-            if (A.TBF.D() != null)
+            if (Tracing.D() != null)
             {
-                if (A.TBF.D().K(SourceLevels.Information))
+                if (Tracing.D().K(SourceLevels.Information))
                 {
-                    A.TBF.D().I(string.Format(CultureInfo.InvariantCulture, A.YBF.B(5722), this.Context.Request.UserAgent));
+                    Tracing.D().I(string.Format(CultureInfo.InvariantCulture, A.YBF.B(5722), this.Context.Request.UserAgent));
                     HttpBrowserCapabilities browser = this.Context.Request.Browser;
-                    A.TBF.D().I(String.Format(CultureInfo.InvariantCulture, A.YBF.B(5791),
+                    Tracing.D().I(String.Format(CultureInfo.InvariantCulture, A.YBF.B(5791),
                            browser.Browser,
                            browser.EcmaScriptVersion,
                            browser.Crawler));
@@ -174,7 +174,7 @@ namespace ImageGear.Web.UI
             {
                 if (!String.IsNullOrEmpty(this.DocumentIdentifier))
                 {
-                    return A.UBF.A(DocumentIdentifier);
+                    return A.EncodingUtility.EncodeUrlToken(DocumentIdentifier);
                 }
 
                 return null;
@@ -1003,7 +1003,7 @@ namespace ImageGear.Web.UI
                 this.ClientViewerState[enumerator.Key as string] = enumerator.Value;
                 if (((String)enumerator.Key).Equals("currentDocumentIdentifier"))
                 {
-                    this.DocumentIdentifier = A.UBF.B(((String)this.ClientViewerState["currentDocumentIdentifier"]));
+                    this.DocumentIdentifier = A.EncodingUtility.DecodeUrlToken(((String)this.ClientViewerState["currentDocumentIdentifier"]));
                 }
                 else if (((String)enumerator.Key).Equals("enableContextMenu"))
                 {
@@ -1031,8 +1031,9 @@ namespace ImageGear.Web.UI
                 }
                 else if (((String)enumerator.Key).Equals("clientMarksXML"))
                 {
-                    markupsXml = A.UBF.B(this.ClientViewerState["clientMarksXML"].ToString());
+                    markupsXml = A.EncodingUtility.DecodeUrlToken(this.ClientViewerState["clientMarksXML"].ToString());
 
+#if IMGEAR_WEB_ART
                     if (this.artEnableMode == ArtEnableOption.ReadWrite)
                     {
                         try
@@ -1044,9 +1045,10 @@ namespace ImageGear.Web.UI
                         }
                         catch (Exception ex)
                         {
-                            A.TBF.D().F(-4, "Art save exception" + ex.Message);
+                            Tracing.D().F(-4, "Art save exception" + ex.Message);
                         }
                     }
+#endif
                 }
             }
             if (this.ClientViewerState.ContainsKey("paintRectangle"))
@@ -1247,6 +1249,7 @@ namespace ImageGear.Web.UI
             else markupsJS.Append("true");
 
             // Obtiene el Art de la imagen si esta asi especificado
+#if IMGEAR_WEB_ART
             if (this.ArtEnableMode == ArtEnableOption.ReadOnly || this.ArtEnableMode == ArtEnableOption.ReadWrite)
             {
                 try
@@ -1257,7 +1260,7 @@ namespace ImageGear.Web.UI
                     {
                         markupsXml = connection.Read(parsedID[0], this.PageNumber);
                     }
-                    var cData = A.UBF.C(markupsXml);
+                    var cData = A.EncodingUtility.QuoteString(markupsXml);
 
                     markupsJS.Append("},{'Type':'ClientArtEnable','v':true},{'Type':'artToRead','v':");
                     markupsJS.Append(cData);
@@ -1269,9 +1272,10 @@ namespace ImageGear.Web.UI
                     markupsJS.Append("'");
                     markupsJS.Append(ex.Message);
                     markupsJS.Append("'");
-                    A.TBF.D().F(-4, "Art exception" + ex.Message);
+                    Tracing.D().F(-4, "Art exception" + ex.Message);
                 }
             }
+#endif
             markupsJS.Append("}");
 
             return markupsJS.ToString();

@@ -46,16 +46,16 @@ namespace ImageGear.Web.UI
             {
                 return;
             }   
-            if (TBF.D() == null)
+            if (Tracing.D() == null)
             {
                 return;
             }
-            if (!TBF.D().K(System.Diagnostics.SourceLevels.Information))
+            if (!Tracing.D().K(System.Diagnostics.SourceLevels.Information))
             {
                 return;
             }   
             string s = String.Format(System.Globalization.CultureInfo.InvariantCulture, YBF.B(6052), this.Context.Request.UserAgent);
-            TBF.D().I(s);
+            Tracing.D().I(s);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace ImageGear.Web.UI
             get
             {
                 if (!String.IsNullOrEmpty(DocumentIdentifier))
-                    return UBF.A(DocumentIdentifier);
+                    return EncodingUtility.EncodeUrlToken(DocumentIdentifier);
                 return null;
             }
         }
@@ -498,6 +498,7 @@ namespace ImageGear.Web.UI
             sb.Append(PageNumber.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             // Only retrieve the ARTInfo if our ReadAnnotationOption is enabled.
+#if IMGEAR_WEB_ART
             if (ArtEnableMode == ArtEnableOption.ReadOnly ||
                 ArtEnableMode == ArtEnableOption.ReadWrite)
             {
@@ -517,7 +518,7 @@ namespace ImageGear.Web.UI
                         if (artConnection != null)
                             ((IDisposable)artConnection).Dispose();
                     }
-                    artInfo = UBF.C(artContent);
+                    artInfo = EncodingUtility.QuoteString(artContent);
                     sb.Append(YBF.B(5509));
                     sb.Append(artInfo);
                 }
@@ -527,9 +528,10 @@ namespace ImageGear.Web.UI
                     sb.Append(YBF.B(5565));
                     sb.Append(e.Message);
                     sb.Append(YBF.B(5565));
-                    TBF.D().F(LogLevelError, YBF.B(5568) + e.Message);
+                    Tracing.D().F(LogLevelError, YBF.B(5568) + e.Message);
                 }
             }
+#endif
             sb.Append(YBF.B(5400));
 
             return sb.ToString();
@@ -559,12 +561,12 @@ namespace ImageGear.Web.UI
                 }
                 else
                 {
-                    imageService = PageView.NB(ImageHandlerUrl);
+                    imageService = PageView.GetServiceAbsoluteUrl(ImageHandlerUrl);
                 }
             }
             else if (!String.IsNullOrEmpty(this.ImageHandlerUrl))
             {
-                imageService = PageView.NB(ImageHandlerUrl);
+                imageService = PageView.GetServiceAbsoluteUrl(ImageHandlerUrl);
             }
             descriptor.AddProperty(YBF.B(3175), imageService);
             descriptor.AddProperty(YBF.B(6002), PageViewID);
@@ -614,7 +616,7 @@ namespace ImageGear.Web.UI
             Dictionary<string, object> keyValues = javaScriptSerializer.DeserializeObject(fieldsValue) as Dictionary<string, object>;
             if (keyValues.ContainsKey(YBF.B(4021)))
             {
-                DocumentIdentifier = UBF.B(keyValues[YBF.B(4021)] as string);
+                DocumentIdentifier = EncodingUtility.DecodeUrlToken(keyValues[YBF.B(4021)] as string);
             }
             if (keyValues.ContainsKey(YBF.B(4113)))
             {
@@ -626,7 +628,8 @@ namespace ImageGear.Web.UI
             }                   
             if (keyValues.ContainsKey(YBF.B(4235)))
             {
-                myArtContent = UBF.B(keyValues[YBF.B(4235)].ToString());
+                myArtContent = EncodingUtility.DecodeUrlToken(keyValues[YBF.B(4235)].ToString());
+#if IMGEAR_WEB_ART
                 if (ArtEnableMode == ArtEnableOption.ReadWrite)
                 {
                     try
@@ -639,9 +642,10 @@ namespace ImageGear.Web.UI
                     }
                     catch(Exception e)
                     {
-                        TBF.D().F(LogLevelError, YBF.B(4258) + e.Message);
+                        Tracing.D().F(LogLevelError, YBF.B(4258) + e.Message);
                     }
                 }
+#endif
             }
         }
         /// <summary>
@@ -731,12 +735,12 @@ namespace ImageGear.Web.UI
                     }
                     else
                     {
-                        imageService = PageView.NB(ImageHandlerUrl);
+                        imageService = PageView.GetServiceAbsoluteUrl(ImageHandlerUrl);
                     }
                 }
                 else if (!String.IsNullOrEmpty(this.ImageHandlerUrl))
                 {
-                    imageService = PageView.NB(ImageHandlerUrl);
+                    imageService = PageView.GetServiceAbsoluteUrl(ImageHandlerUrl);
                 }
                 
                 writer.AddAttribute(HtmlTextWriterAttribute.Src, 
