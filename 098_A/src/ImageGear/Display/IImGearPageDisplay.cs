@@ -12,11 +12,11 @@ namespace ImageGear.Display
 
 		ImGearAnnotationPage ARTPage { get; set; }
 
-		ImGearOrientation Orientation { get; set; }
+		IImGearOrientation Orientation { get; }
 
-		ImGearLayout Layout { get; }
+		IImGearLayout Layout { get; }
 
-		ImGearBackground Background { get; }
+		IImGearBackground Background { get; }
 
 		object InternalUseOnly();
 	}

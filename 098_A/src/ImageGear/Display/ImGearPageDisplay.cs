@@ -9,7 +9,7 @@ namespace ImageGear.Display
 	/// Draws a raster page, and maps its coordinates, into a view: the page is fitted to the
 	/// view's client area (or shown at its actual size) and aligned by the layout.
 	/// </summary>
-	public class ImGearPageDisplay : IImGearPageDisplay
+	public partial class ImGearPageDisplay : IImGearPageDisplay
 	{
 		private ImGearPage page;
 
