@@ -106,19 +106,6 @@ namespace A
         }
     }
 
-    /// <summary>The buffer an active lookup writes a row into (A).</summary>
-    public sealed class XBB
-    {
-        public ImGearArrayRef A;
-
-        public static XBB B(VBB lookup, int[] depths, int width)
-        {
-            XBB buffer = new XBB();
-            buffer.A = QQ.L(depths, width);
-            return buffer;
-        }
-    }
-
     /// <summary>Depths and converters for a change of colour space.</summary>
     internal static class CR
     {

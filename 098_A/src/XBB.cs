@@ -3,7 +3,7 @@ using ImageGear.Core;
 
 namespace A
 {
-	internal struct XBB
+	public struct XBB
 	{
 		/// <summary>
 		/// Row buffer for the lookup step; left unset when the lookup is inactive.

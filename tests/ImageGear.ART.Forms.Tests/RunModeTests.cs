@@ -7,6 +7,9 @@ using ImageGear.Core;
 using ImageGear.Windows.Forms;
 using Xunit;
 
+// Mono's WinForms drives the windows of one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ImageGear.ART.Forms.Tests
 {
     /// <summary>

@@ -105,6 +105,29 @@ namespace ImageGear.PDF.Tests
         }
 
         [Fact]
+        public void TextElementAddedToPageContentIsReadBackAndSaved()
+        {
+            ImGearPDFPage page = (ImGearPDFPage)ImGearFileFormats.LoadPage(SavePdf(MakePage(200, 50, 255, 255, 255)), 0);
+            ImGearPDEFontAttrs attrs = new ImGearPDEFontAttrs();
+            attrs.Name = new ImGearPDFAtom("Helvetica");
+            attrs.Type = new ImGearPDFAtom("Type1");
+            ImGearPDEFont font = new ImGearPDEFont(attrs, 0, 0xFF, null, null, null, null, 0, 0, 0);
+            ImGearPDFFixedMatrix matrix = new ImGearPDFFixedMatrix { A = ImGearPDF.IntToFixed(12), D = ImGearPDF.IntToFixed(12), H = ImGearPDF.IntToFixed(10), V = ImGearPDF.IntToFixed(20) };
+            ImGearPDEText text = new ImGearPDEText();
+            text.Add(ImGearPDETextFlags.RUN, 0, "Hello", font, new ImGearPDEGraphicState(), null, matrix);
+            ImGearPDEContent content = page.JC.WZ();
+
+            content.AddElement(0, text);
+
+            ImGearPDEText read = (ImGearPDEText)content.GetElement(1);
+            Assert.Equal("Hello", read.GetText(ImGearPDETextFlags.RUN, 0));
+            Assert.Equal("l", read.GetText(ImGearPDETextFlags.CHAR, 3));
+            ImGearPDFFixedRect bounds = read.GetBBox(ImGearPDETextFlags.RUN, 0);
+            Assert.Equal(30, ImGearPDF.FixedRoundToInt(bounds.Right - bounds.Left));
+            Assert.Contains("(Hello) Tj", System.Text.Encoding.ASCII.GetString(SavePdf(page).ToArray()));
+        }
+
+        [Fact]
         public void FaxCompressionGetsItsFilterAndParameterDictionary()
         {
             ImGearPDFDocument document = new ImGearPDFDocument();

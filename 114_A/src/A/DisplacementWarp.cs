@@ -1,5 +1,6 @@
 using System;
 using ImageGear.Core;
+using EP = A.SK;
 
 namespace A
 {

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
+using ImageGear.Web;
 
 namespace A
 {
@@ -18,7 +19,7 @@ namespace A
             this.m_type = type;
             this.m_taskToDo = threadRef;
             this.m_clientCommand = clientCommand;
-            this.m_pd = new RCF();
+            this.m_pd = new ComponentControlNotifier();
             this.m_deltaThreadDoneSignal = new System.Threading.AutoResetEvent(false);
             // m_baseComponentDllName is still null here, so LoadComponent always resolves the
             // assembly path from the application settings; setting PoolLogPath later does not
@@ -171,14 +172,14 @@ namespace A
 
 
         // Sends pool status back to website manager
-        internal void AddReportListener(PCF listener)
+        internal void AddReportListener(ComponentControlEventHandler listener)
         {
-            this.m_pd.Event += listener;
+            this.m_pd.ComponentControlChanged += listener;
         }
 
-        internal void RemoveReportListener(PCF listener)
+        internal void RemoveReportListener(ComponentControlEventHandler listener)
         {
-            this.m_pd.Event -= listener;
+            this.m_pd.ComponentControlChanged -= listener;
         }
 
         #region Methods
@@ -549,7 +550,7 @@ namespace A
         private ImageGear.Web.ComponentControl m_type_master;
 
         // Status report dispatcher
-        private RCF m_pd;
+        private ComponentControlNotifier m_pd;
 
         // Pools command code (specified by website manager)
         private int m_taskToDo;
@@ -573,7 +574,7 @@ namespace A
         /// </summary>
         internal virtual void ThreadStatusChanged(ImageGear.Web.ComponentControl type, int clientCommand, int taskToDo, int ID, int statusCode)
         {
-            m_pd.Fire(type, clientCommand, taskToDo, ID, statusCode);
+            m_pd.RaiseComponentControlChanged(type, clientCommand, taskToDo, ID, statusCode);
         }
     }
 }

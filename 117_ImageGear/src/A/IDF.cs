@@ -9,7 +9,9 @@ using System.Web;
 using System.Xml;
 using System.Xml.Serialization;
 using ImageGear.ART.XML;
+using ImageGear.Core;
 using ImageGear.Web;
+using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace A
 {
@@ -195,7 +197,7 @@ namespace A
             // Gives null when the document has no pages.
             if (doc.ARTPage.Length > 0)
             {
-                ObRetVal = AnnotationMark.QB(doc, page);
+                ObRetVal = AnnotationMark.LoadListOfMarks(doc, page);
             }
 
             return ObRetVal;
@@ -251,7 +253,7 @@ namespace A
                     if (doc.ARTPage.Length > 0)
                     {
                     #region "main"
-                        AnnoGATFPageList = AnnotationMark.QB(doc, page);
+                        AnnoGATFPageList = AnnotationMark.LoadListOfMarks(doc, page);
                         return (F(AnnoGATFPageList));
                     }
                     #endregion
@@ -317,8 +319,8 @@ namespace A
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
-            // When DDF.J() is false, the document is written back unchanged.
-            if (DDF.J())
+            // When ImGearLicense.H() is false, the document is written back unchanged.
+            if (ImGearLicense.H())
             {
                 H(ref document, page);
                 ImGearARTPageXML artPage = J(marks);
@@ -336,7 +338,7 @@ namespace A
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
-            if (DDF.J())
+            if (ImGearLicense.H())
             {
                 H(ref document, page);
                 ImGearARTPageXML artPage = I(marks);
@@ -352,7 +354,7 @@ namespace A
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
-            if (DDF.J())
+            if (ImGearLicense.H())
             {
                 // Protect against too small an array
                 if (lastPage >= page)

@@ -56,6 +56,13 @@ namespace ImageGear.Core
             get { return 0 != (value & ImGearColorSpaceIDs.Premultiplied); }
         }
 
+        /// <summary>True when the DIB's colour model is one the pixel converters know, so an
+        /// edge filter can work on its colour channels.</summary>
+        internal static bool IsEmbeddable(ImGearDIB dib)
+        {
+            return global::ImageGear.Internal.ColorSpaceConverter.CanConvert(dib.ColorSpace, dib.ColorSpace);
+        }
+
         public bool ContainsExtra
         {
             get { return 0 != (value & (ImGearColorSpaceIDs.Ex | ImGearColorSpaceIDs.Extra)); }

@@ -193,5 +193,10 @@ namespace ImageGear.Core
         InvalidParameter = INVALID_PARAMETER,
         /// <summary>The name the document clean-up (114) raises it by.</summary>
         I_Incompatible_dib_type = IP_FUNCTION_NOT_APPLICABLE_TO_DIB,
+        /// <summary>The names the effects (114) raise these codes by.</summary>
+        NotSupportedForPage = IP_FUNCTION_NOT_APPLICABLE_TO_DIB,
+        UserParam = PARAMETER_HAS_INVALID_VALUE,
+        /// <summary>Raised by the web marks (117) when an annotation page holds no marks.</summary>
+        ARTNoArtifacts = 1008,
     }
 }

@@ -104,6 +104,12 @@ namespace ImageGear.Display
 			set { orientation = value; }
 		}
 
+		IImGearOrientation IImGearPageDisplay.Orientation => orientation;
+
+		IImGearLayout IImGearPageDisplay.Layout => layout;
+
+		IImGearBackground IImGearPageDisplay.Background => background;
+
 		public object InternalUseOnly()
 		{
 			return this;

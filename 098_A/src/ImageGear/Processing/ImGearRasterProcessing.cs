@@ -528,5 +528,40 @@ namespace ImageGear.Processing
             ImageScrambler scrambler = new ImageScrambler(page.DIB, password, region);
             page.ProcessingResult = encrypt ? scrambler.Scramble() : scrambler.Unscramble();
         }
+
+        /// <summary>
+        /// Converts a pixel given in the colour space, depths and palette named to the format of
+        /// the page's DIB, in place, through the page conversions on a page of one pixel.
+        /// </summary>
+        public static void ConvertPixelFormat(ImGearPixel pixel, ImGearColorSpace colorSpace, int[] channelDepths, ImGearRGBQuad[] palette, ImGearRasterPage page)
+        {
+            ImGearRasterPage single = new ImGearRasterPage(1, 1, colorSpace, channelDepths, true);
+            if (palette != null)
+            {
+                single.DIB.Palette = palette;
+            }
+            single.DIB.UpdatePixelFrom(0, 0, pixel);
+            if (single.DIB.ColorSpace.Value != page.DIB.ColorSpace.Value)
+            {
+                ConvertColorSpace(single, page.DIB.ColorSpace);
+            }
+            if (global::ImageGear.Internal.ChannelDepthUtils.Compare(single.DIB.ChannelDepths, page.DIB.ChannelDepths, page.DIB.ChannelDepths.Length) != 0)
+            {
+                ChangeChannelDepths(single, page.DIB.ChannelDepths);
+            }
+            pixel.F(single.DIB.GetPixelCopy(0, 0));
+        }
+
+        /// <summary>True for a palette of two entries (the effects' verifier lets these through).</summary>
+        internal static bool IsBitonalPalette(ImGearRGBQuad[] palette)
+        {
+            return palette != null && palette.Length == 2;
+        }
+
+        /// <summary>True for a palette of colours, not a grey ramp.</summary>
+        internal static bool IsPseudocolorPalette(ImGearRGBQuad[] palette)
+        {
+            return palette != null && !global::ImageGear.Internal.PaletteUtils.IsGrayscale(palette);
+        }
     }
 }

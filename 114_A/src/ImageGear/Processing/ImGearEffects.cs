@@ -31,6 +31,7 @@ namespace ImageGear.Processing
 		public static ImGearEffectsVerifier Verifier { get { return s_verifier; } }
 
 
+#if IG_EFFECT_OPERATORS // Solarize, Amplify, Boost, NightVision, PerformNightVision: their operators are in no file (see the csproj)
 		/// <summary>
 		/// Shorthand that applies the threshold to every channel of the page's color space, with
 		/// default contrast options.
@@ -388,6 +389,7 @@ namespace ImageGear.Processing
 			}
 			prg.Complete();
 		}
+#endif
 
 		/// <summary>
 		/// darkenBy is passed on as the factor 1.0 - darkenBy. For example, 0.3 keeps 70% of the
@@ -418,11 +420,11 @@ namespace ImageGear.Processing
 				ImGearRasterProcessing.ConvertPixelFormat(lights[i].Color, pageColorSpace, pageDepths, null, page);
 				// Parameters are checked after conversion, so the check sees the colors in page
 				// format.
-				lights[i].CheckParameters();
+				lights[i].V();
 			}
 
-			Internal.SpotlightsOperator op = new Internal.SpotlightsOperator(page, lights, 1.0 - darkenBy);
-			op.Apply();
+			global::A.OYE op = new global::A.OYE(page, lights, 1.0 - darkenBy);
+			op.D();
 			
 			//change spotlights colors back
 			for (int i = 0; i < lights.Length; ++i)
@@ -457,12 +459,12 @@ namespace ImageGear.Processing
 			{
 				spotlightColors[i] = lights[i].Color.Clone();
 				ImGearRasterProcessing.ConvertPixelFormat( lights[i].Color, pageColorSpace, pageDepths, null, page );
-				lights[i].CheckParameters();
+				lights[i].V();
 			}
 
 
-			Internal.SpotlightsOperator op = new Internal.SpotlightsOperator(page, lights, 1.0 - darkenBy);
-			op.ApplyPreview(previewPage);
+			global::A.OYE op = new global::A.OYE(page, lights, 1.0 - darkenBy);
+			op.E(previewPage);
 			
 			//change spotlights colors back
 			for (int i = 0; i < lights.Length; ++i)
@@ -474,6 +476,7 @@ namespace ImageGear.Processing
 			prg2.Complete();
 		}
 
+#if IG_EFFECT_OPERATORS // Vignette, PerformVignette, Picturize, ToyCamera, RemoveChromaticAberration, AdjustWhiteBalance, RoundCorners, Duotone, Sepia: their operators are in no file (see the csproj)
 		public static void Vignette( ImGearRasterPage page, IImGearShape shape, int smoothWidth, double smoothFactor, ImGearPixel fillColor, bool fillInside )
 		{
 			if ( !Verifier.CanApplyVignette( page ) )
@@ -750,6 +753,7 @@ namespace ImageGear.Processing
 
 			prg.Complete();
 		}
+#endif
 
 		public static void HotWax( ImGearRasterPage page, ImGearPixel waxColor )
 		{
@@ -769,11 +773,12 @@ namespace ImageGear.Processing
 			double[] waxRGB = { 1.0 * colorWax[0] / (1 << colorWax.BitsPerChannel),
 				1.0 * colorWax[1] / (1 << colorWax.BitsPerChannel),
 				1.0 * colorWax[2] / (1 << colorWax.BitsPerChannel) };
-			new Internal.HotWaxOperator( page, waxRGB );
+			new global::A.SketchFilter( page, waxRGB );
 
 			prg.Complete();
 		}
 
+#if IG_EFFECT_OPERATORS // DetectArea, ProcessArea, Pixelate, Mosaic, Pinch: their operators are in no file (see the csproj)
 		public static void DetectArea(ImGearRasterPage page, ImGearPoint point, IImGearPixelChecker checker)
 		{
 			if (!Verifier.CanApplyProcessArea(page))
@@ -981,6 +986,7 @@ namespace ImageGear.Processing
 			if (src != page)
 				page.ApplyChanges(src); //apply changes
 		}
+#endif
 
 		public static void WarpCylinder(ImGearRasterPage page, int distance, int radius, int height, bool horizontal, bool interpolate, ImGearPixel color)
 		{
@@ -1016,7 +1022,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.CylinderWarpFilter.Apply(
+			src.ProcessingResult = global::A.WVE.A(
 												 src.DIB,
 												 distance,
 												 radius,
@@ -1060,7 +1066,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.SphereWarpFilter.Apply(
+			src.ProcessingResult = global::A.YVE.A(
 					src.DIB,
 					center,
 					radius,
@@ -1103,7 +1109,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.ParabolicWarpFilter.Apply(
+			src.ProcessingResult = global::A.AWE.A(
 					src.DIB,
 					center,
 					strength,
@@ -1153,7 +1159,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.RadialWaveFilter.Apply(
+			src.ProcessingResult = global::A.QVE.A(
 					src.DIB,
 					center,
 					amplitude,
@@ -1199,7 +1205,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.DirectionalWaveFilter.Apply(
+			src.ProcessingResult = global::A.SVE.A(
 					src.DIB,
 					angle,
 					amplitude,
@@ -1217,6 +1223,7 @@ namespace ImageGear.Processing
 				page.ApplyChanges(src); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // EdgeDetection, EdgeMap, Perspective, DropShadow: their operators are in no file (see the csproj)
 		/// <summary>
 		/// Applies edge detection to every channel of the page's color space.
 		/// </summary>
@@ -1334,6 +1341,7 @@ namespace ImageGear.Processing
 			}
 			page.ProcessingResult = Internal.DropShadowFilter.Apply(page.DIB, width, distance, angle, insideColor, outsideColor);
 		}
+#endif
 
 		public static void RadialLight( ImGearRasterPage page, ImGearPoint center, float[] amplitude, float frequency, float phase, float attenuation )
 		{
@@ -1359,7 +1367,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.FunctionalLightFilter.RadialLight( page.DIB, center, amplitude, frequency, phase, attenuation, roiRect );
+			page.ProcessingResult = global::A.WaveEffects.ApplyRadialWave( page.DIB, center, amplitude, frequency, phase, attenuation, roiRect );
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
@@ -1389,7 +1397,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.FunctionalLightFilter.DirectionalLight( page.DIB, direction, amplitude, frequency, phase, attenuation, roiRect );
+			page.ProcessingResult = global::A.WaveEffects.ApplyLinearWave( page.DIB, direction, amplitude, frequency, phase, attenuation, roiRect );
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
@@ -1419,7 +1427,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.FunctionalLightFilter.FreeRadialLight( page.DIB, center, points, amplitude, frequency, phase, attenuation, roiRect );
+			page.ProcessingResult = global::A.WaveEffects.ApplyRadialPaletteWave( page.DIB, center, points, amplitude, frequency, phase, attenuation, roiRect );
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
@@ -1449,12 +1457,13 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.FunctionalLightFilter.FreeDirectionalLight( page.DIB, direction, points, amplitude, frequency, phase, attenuation, roiRect );
+			page.ProcessingResult = global::A.WaveEffects.ApplyLinearPaletteWave( page.DIB, direction, points, amplitude, frequency, phase, attenuation, roiRect );
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // Spatter, Fragment, Oilify, Pointillist, LensFlare: their operators are in no file (see the csproj)
 		public static void Spatter( ImGearRasterPage page, int horizontalDiffusion, int verticalDiffusion, int smoothness )
 		{
 			if ( !Verifier.CanApplySpatter( page ) )
@@ -1581,9 +1590,9 @@ namespace ImageGear.Processing
 			//Black & White image smoothness should be replaced to 0
 			if (page.DIB.Palette != null)
 			{
-				if (!Internal.PaletteHelper.IsGrayscalePalette(page.DIB.Palette))
+				if (!Internal.PaletteUtils.IsGrayscale(page.DIB.Palette))
 				{
-				 if (!Internal.PaletteHelper.IsColorPalette( page.DIB.Palette))
+				 if (!ImGearRasterProcessing.IsPseudocolorPalette( page.DIB.Palette))
 				 {
 				   smoothness = 0;
 				 }
@@ -1668,6 +1677,7 @@ namespace ImageGear.Processing
 				page.ApplyChanges(src); //apply changes
 
 		}
+#endif
 
 		public static void Shear( ImGearRasterPage page, double[] curvePoints, ImGearShearFillStyle fillStyle, bool interpolate, bool vertical, ImGearPixel color )
 		{
@@ -1678,17 +1688,18 @@ namespace ImageGear.Processing
 			//Black & White image interpolate should be replaced to false
 			if (page.DIB.Palette != null)
 			{
-				if (!Internal.PaletteHelper.IsGrayscalePalette(page.DIB.Palette))
+				if (!Internal.PaletteUtils.IsGrayscale(page.DIB.Palette))
 				{
-				  if (!Internal.PaletteHelper.IsColorPalette(page.DIB.Palette))
+				  if (!ImGearRasterProcessing.IsPseudocolorPalette(page.DIB.Palette))
 				  {
 				    interpolate = false;
 				  }
 				}
 			}
-			page.ProcessingResult = Internal.ShearFilter.Apply( page.DIB, curvePoints, fillStyle, interpolate, vertical, color );
+			page.ProcessingResult = global::A.ShearProcessor.Shear( page.DIB, curvePoints, fillStyle, interpolate, vertical, color );
 		}
 
+#if IG_EFFECT_OPERATORS // Aging, Ripple: their operators are in no file (see the csproj)
 		public static void Aging( ImGearRasterPage page, double saturation, double deviation, double imageContrast, double lineContrast, int lineDensity, double[] backgroundColor )
 		{
 			if ( !Verifier.CanApplyAging( page ) )
@@ -1747,6 +1758,7 @@ namespace ImageGear.Processing
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
 		}
+#endif
 
 		public static void RippleTexture( ImGearRasterPage page, ImGearRasterPage texture, float depth, float scale, int offsetX, int offsetY, float smoothness, bool invert )
 		{
@@ -1756,7 +1768,7 @@ namespace ImageGear.Processing
 			}
 			// A missing texture, or one whose DIB is the empty type, is rejected the same way as
 			// an unsupported page.
-			if ( texture == null || texture.DIB is Internal.EmptyDIB) //texture is empty or unknown type
+			if ( texture == null || texture.DIB.IsEmpty()) //texture is empty or unknown type
 			{
 				ImGearException.ThrowError( ImGearErrorCodes.NotSupportedForPage );
 			}
@@ -1778,7 +1790,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.RippleTextureFilter.Apply(page.DIB, texture.DIB, depth, scale, offsetX, offsetY, smoothness, invert, roiRect);
+			page.ProcessingResult = global::A.DisplacementWarp.Apply(page.DIB, texture.DIB, depth, scale, offsetX, offsetY, smoothness, invert, roiRect);
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
@@ -1814,7 +1826,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.RippleFreeHandFilter.Apply(page.DIB, depth, distributionX, distributionY, periodX, phaseX, periodY, phaseY, smoothness, angle, roiRect);
+			page.ProcessingResult = global::A.WaveWarp.Apply(page.DIB, depth, distributionX, distributionY, periodX, phaseX, periodY, phaseY, smoothness, angle, roiRect);
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
@@ -1828,7 +1840,7 @@ namespace ImageGear.Processing
 			}
 
 			Internal.ProgressScope prg = new Internal.ProgressScope(page, Internal.StringResources.Get(149));
-			new Internal.GlowingEdgesOperator(page, intensity, sharpness, saturation);
+			new global::A.EdgeFilter(page, intensity, sharpness, saturation);
 			prg.Complete();
 		}
 
@@ -1863,7 +1875,7 @@ namespace ImageGear.Processing
 			}
 			Internal.ProgressScope prg = new Internal.ProgressScope( page, Internal.StringResources.Get(149) );
 
-			new Internal.SketchOperator( page, texCopy );
+			new global::A.TextureFilter( page, texCopy );
 			prg.Complete();
 		}
 
@@ -1875,7 +1887,7 @@ namespace ImageGear.Processing
 			}
 
 			Internal.ProgressScope prg = new Internal.ProgressScope( page, Internal.StringResources.Get(149) );
-			new Internal.HighDensityRangeOperator( page, shadowStart, shadowEnd, shadowThreshold, highlightStart, highlightEnd, highlightThreshold, midtoneStart, midtoneEnd, radius );
+			new global::A.ShadowHighlightFilter( page, shadowStart, shadowEnd, shadowThreshold, highlightStart, highlightEnd, highlightThreshold, midtoneStart, midtoneEnd, radius );
 			prg.Complete();
 
 		}
@@ -1893,42 +1905,42 @@ namespace ImageGear.Processing
 			Internal.ProgressScope prg = new Internal.ProgressScope(page, Internal.StringResources.Get(109));
 			if (preset.Equals(ImGearMonochromeFilmPreset.AgfaPanAPX))
 			{
-				new Internal.MonochromeFilmOperator(
+				new global::A.HueCurveGrayscale(
 					page,
 					new double[] { 0.4, 0.9, 0.62, 0.51, 0.35, 0.83, 0.4 }
 					);
 			}
 			if (preset.Equals(ImGearMonochromeFilmPreset.IIfordDelta))
 			{
-				new Internal.MonochromeFilmOperator(
+				new global::A.HueCurveGrayscale(
 					page,
 					new double[] { 0.52, 0.65, 0.68, 0.7, 0.45, 0.65, 0.52 }
 					);
 			}
 			if (preset.Equals(ImGearMonochromeFilmPreset.IIfordFP4))
 			{
-				new Internal.MonochromeFilmOperator(
+				new global::A.HueCurveGrayscale(
 					page,
 					new double[] { 0.45, 0.9, 0.65, 0.56, 0.4, 0.5, 0.45 }
 					);
 			}
 			if (preset.Equals(ImGearMonochromeFilmPreset.KodakTriX))
 			{
-				new Internal.MonochromeFilmOperator(
+				new global::A.HueCurveGrayscale(
 					page,
 					new double[] { 0.38, 0.82, 0.63, 0.72, 0.68, 0.9, 0.38 }
 					);
 			}
 			if (preset.Equals(ImGearMonochromeFilmPreset.Linear))
 			{
-				new Internal.MonochromeFilmOperator(
+				new global::A.HueCurveGrayscale(
 					page,
 					new double[] { 0.5, 0.5, 0.5, 0.5, 0.5, 0.5, 0.5 }
 					);
 			}
 			if (preset.Equals(ImGearMonochromeFilmPreset.SilverHalide))
 			{
-				new Internal.MonochromeFilmOperator(
+				new global::A.HueCurveGrayscale(
 					page,
 					new double[] { 0.05, 0.05, 0.05, 0.2, 0.7, 0.8, 0.05 }
 					);

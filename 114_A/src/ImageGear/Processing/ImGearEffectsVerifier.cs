@@ -1,6 +1,8 @@
 using System;
 using ImageGear.Core;
 using ImageGear.Processing;
+using ImageGear.Internal;
+using ImGearDIBFixedPoint = A.SK;
 namespace ImageGear.Processing
 {
     /// <summary>
@@ -42,7 +44,7 @@ namespace ImageGear.Processing
             // The license is checked only after the null test, so a null page returns false
             // without a license check. A non-null page is always checked, even when its DIB turns
             // out to be empty.
-            ImGearLicense.CheckLicense(ImGearLicenseEditionContext.BasicImageProcessing, ImGearLicenseFeatures.BasicImageProcessing);
+            ImGearLicense.I(LicenseComponent.Processing, global::A.QDB.B(3829));
             if (page.DIB.IsEmpty())
             {
                 return false;
@@ -82,7 +84,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -96,7 +98,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -110,7 +112,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -124,7 +126,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -147,7 +149,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -166,7 +168,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -190,7 +192,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -214,7 +216,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -229,7 +231,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -250,7 +252,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -275,7 +277,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -294,7 +296,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -309,7 +311,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -324,7 +326,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -348,7 +350,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -372,7 +374,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -387,7 +389,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -395,7 +397,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (previewPage.DIB is ImGearDIBPremultiplied)
+            if (previewPage.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -410,7 +412,7 @@ namespace ImageGear.Processing
             {
                 return false;
             }
-            if (page.DIB is ImGearDIBPremultiplied)
+            if (page.DIB.ColorSpace.IsPremultiplied)
             {
                 return false;
             }
@@ -844,15 +846,15 @@ namespace ImageGear.Processing
         public static IMGEFFECTSHELPER.CONVERSIONTABLE[] GetConversionTable()
         {
             IMGEFFECTSHELPER.CONVERSIONTABLE[] table = new IMGEFFECTSHELPER.CONVERSIONTABLE[9];
-            table[0] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(109),24 ,ImGearColorSpaceIDs.RGB);
-            table[1] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(109), 48, ImGearColorSpaceIDs.RGB);
-            table[2] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(138), 24, ImGearColorSpaceIDs.RGB);
-            table[3] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(138), 48, ImGearColorSpaceIDs.RGB);
-            table[4] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(149), 24, ImGearColorSpaceIDs.RGB);
-            table[5] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(158), 24, ImGearColorSpaceIDs.RGB);
-            table[6] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(158), 48, ImGearColorSpaceIDs.RGB);
-            table[7] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(158), 32, ImGearColorSpaceIDs.RGBA);
-            table[8] = new IMGEFFECTSHELPER.CONVERSIONTABLE(EncryptedStrings.Get(158), 64, ImGearColorSpaceIDs.RGBA);
+            table[0] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(109),24 ,ImGearColorSpaceIDs.RGB);
+            table[1] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(109), 48, ImGearColorSpaceIDs.RGB);
+            table[2] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(138), 24, ImGearColorSpaceIDs.RGB);
+            table[3] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(138), 48, ImGearColorSpaceIDs.RGB);
+            table[4] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(149), 24, ImGearColorSpaceIDs.RGB);
+            table[5] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(158), 24, ImGearColorSpaceIDs.RGB);
+            table[6] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(158), 48, ImGearColorSpaceIDs.RGB);
+            table[7] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(158), 32, ImGearColorSpaceIDs.RGBA);
+            table[8] = new IMGEFFECTSHELPER.CONVERSIONTABLE(global::A.TZE.B(158), 64, ImGearColorSpaceIDs.RGBA);
             return table;
         }
 

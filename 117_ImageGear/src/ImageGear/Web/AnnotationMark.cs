@@ -13,6 +13,8 @@ using ImageGear.Core;
 using ImageGear.ART;
 using ImageGear.ART.XML;
 using ImageGear.Formats;
+using ADF = ImageGear.Web.Services.TraceEx;
+using JDF = A.JDF;
 
 namespace ImageGear.Web
 {
@@ -210,38 +212,38 @@ namespace ImageGear.Web
             {
                 // Mark types without their own XML element fall back to the generic ARTMark
                 // element, as Select does for a default-constructed mark.
-                var type = ItemChoiceType.ARTMark;
+                var type = ItemChoiceType.CUSTOM;
 
                 switch (this.T)
                 {
                     case MarkType.Ellipse:
                         {
-                            type = ItemChoiceType.Ellipse;
+                            type = ItemChoiceType.ELLIPSE;
                             break;
                         }
                     case MarkType.Line:
                         {
-                            type = ItemChoiceType.Line;
+                            type = ItemChoiceType.LINE;
                             break;
                         }
                     case MarkType.Polygon:
                         {
-                            type = ItemChoiceType.Polygon;
+                            type = ItemChoiceType.POLYGON;
                             break;
                         }
                     case MarkType.Polyline:
                         {
-                            type = ItemChoiceType.Polyline;
+                            type = ItemChoiceType.POLYLINE;
                             break;
                         }
                     case MarkType.Rectangle:
                         {
-                            type = ItemChoiceType.Rect;
+                            type = ItemChoiceType.RECTANGLE;
                             break;
                         }
                     case MarkType.Text:
                         {
-                            type = ItemChoiceType.Text;
+                            type = ItemChoiceType.TEXT;
                             break;
                         }
                 }
@@ -269,7 +271,7 @@ namespace ImageGear.Web
                 // logged and rethrown by the catch.
                 if (artDocument != null && artDocument.ARTPage.Length > pageNumber)
                 {
-                    if (ImGear.IsLicensed())
+                    if (ImGearLicense.H())
                     {
                         ImGearARTPageXML annotationPage = artDocument.ARTPage[pageNumber];
 
@@ -322,7 +324,7 @@ namespace ImageGear.Web
 
             try
             {
-                if (annotationStream != null && ImGear.IsLicensed())
+                if (annotationStream != null && ImGearLicense.H())
                 {
                     // A stream of zero or one byte is treated as having no annotations, and an
                     // empty list is returned without loading.
@@ -363,7 +365,7 @@ namespace ImageGear.Web
                                         list.Add(new LineMark(lineMark));
                                         break;
                                     }
-                                case ImGearARTMarkType.Rect:
+                                case ImGearARTMarkType.Rectangle:
                                     {
                                         ImGearARTRectangle rectangleMark = mark as ImGearARTRectangle;
                                         list.Add(new RectangleMark(rectangleMark));
@@ -429,7 +431,7 @@ namespace ImageGear.Web
 
             try
             {
-                if (annotationStream != null && ImGear.IsLicensed())
+                if (annotationStream != null && ImGearLicense.H())
                 {
                     if (annotationStream.Length <= 1)
                     {
@@ -467,7 +469,7 @@ namespace ImageGear.Web
                                         ++count;
                                         break;
                                     }
-                                case ImGearARTMarkType.Rect:
+                                case ImGearARTMarkType.Rectangle:
                                     {
                                         break;
                                     }
@@ -497,32 +499,32 @@ namespace ImageGear.Web
             AnnotationMark mark = null;
             switch (xmlObject.ItemElementName)
             {
-                case ImageGear.ART.XML.ItemChoiceType.Ellipse:
+                case ImageGear.ART.XML.ItemChoiceType.ELLIPSE:
                     {
                         mark = new EllipseMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Line:
+                case ImageGear.ART.XML.ItemChoiceType.LINE:
                     {
                         mark = new LineMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Polygon:
+                case ImageGear.ART.XML.ItemChoiceType.POLYGON:
                     {
                         mark = new PolygonMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Polyline:
+                case ImageGear.ART.XML.ItemChoiceType.POLYLINE:
                     {
                         mark = new PolyLineMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Rect:
+                case ImageGear.ART.XML.ItemChoiceType.RECTANGLE:
                     {
                         mark = new RectangleMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Text:
+                case ImageGear.ART.XML.ItemChoiceType.TEXT:
                     {
                         mark = new TextMark(xmlObject);
                         break;
@@ -722,7 +724,7 @@ namespace ImageGear.Web
             }
             // The generic element name is set here, and subclasses that override this method are
             // expected to replace it.
-            xmlObject.ItemElementName = (ItemChoiceType.ARTMark);
+            xmlObject.ItemElementName = (ItemChoiceType.CUSTOM);
 
             return xmlObject;
         }
@@ -922,7 +924,7 @@ namespace ImageGear.Web
             styleXmlObject.Color = new ImGearARTXMLrgb();
             // The color string must be in HTML form. The first three bytes are taken as red, green
             // and blue.
-            byte[] rgbColors = JDF.GetRGBFromHTML(_lineColor);
+            byte[] rgbColors = JDF.Q(_lineColor);
             styleXmlObject.Color.Red = (rgbColors[0]);
             styleXmlObject.Color.Green = rgbColors[1];
             styleXmlObject.Color.Blue = rgbColors[2];
@@ -989,7 +991,7 @@ namespace ImageGear.Web
                     {
                         // A quoted value is read by JDF.ParseJsonString, which moves startIndex
                         // along. The value is stored as that method returns it.
-                        AddToSortedList(sortedList, key, JDF.ParseJsonString(content, ref startIndex));
+                        AddToSortedList(sortedList, key, JDF.U(content, ref startIndex));
                         isValue = false;
                         key = string.Empty;
                         value = string.Empty;

@@ -41,7 +41,7 @@ namespace ImageGear.Web
 {
     [AspNetCompatibilityRequirements(RequirementsMode = AspNetCompatibilityRequirementsMode.Allowed)]
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)] //service shell instantiates ImGearService() singleton class object
-    public class ImGearService : IImGearService
+    public partial class ImGearService : IImGearService
     {
         private const double m_SCALE_FACTOR = 100000;
         private static long m_imageIndex = 0;
@@ -556,7 +556,7 @@ namespace ImageGear.Web
                     ids = UnencodeIdentifier(encodedDocumentIdentifier);
                     string topToken = !string.IsNullOrEmpty(ids[1]) ? ids[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
                     ArtConnection art = new ArtConnection(topToken);
-                    collection = art.GetAnnotations(ids[0],iPageNumber);
+                    collection = art.ReadMarks(ids[0],iPageNumber);
                 }
             }
             catch (ImGearException imException)
@@ -578,7 +578,7 @@ namespace ImageGear.Web
             WebOperationContext.Current.OutgoingResponse.ContentType = WebPaths.ContentJsonApplication;
             ImGearService.ImGearWebResponseHandler();
             AnnotationArtPage object1 = new AnnotationArtPage();
-            object1.Marks = collection;
+            object1.m = collection;
             return object1;
         }
 #endif
@@ -605,7 +605,7 @@ namespace ImageGear.Web
                     ids = UnencodeIdentifier(encodedDocumentIdentifier);
                     string topToken = !string.IsNullOrEmpty(ids[1]) ? ids[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
                     ArtConnection art1Conn = new ArtConnection(topToken);
-                    iRetVal = art1Conn.AddAnnotations(ids[0],iPageNumber,art.Marks);
+                    iRetVal = (int)art1Conn.WriteMarks(ids[0],iPageNumber,art.m);
                 }
             }
             catch (ImGearException imException)
@@ -650,17 +650,17 @@ namespace ImageGear.Web
                     string topToken = !string.IsNullOrEmpty(ids[1]) ? ids[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
                     ArtConnection art1Conn = new ArtConnection(topToken);
                     List<int> deletes = null;
-                    if (art.Delete != null && art.Delete.Count > 0)
+                    if (art.d != null && art.d.Count > 0)
                     {
                         deletes = new List<int>();
-                        foreach (var m in art.Delete)
+                        foreach (var m in art.d)
                         {
-                            if (!string.IsNullOrEmpty(m.ScratchInfo))
+                            if (!string.IsNullOrEmpty(m.Mi))
                             {
                                 int identity;
-                                if (!int.TryParse(m.ScratchInfo, out identity))
+                                if (!int.TryParse(m.Mi, out identity))
                                 {
-                                    string msg = string.Format(CultureInfo.InvariantCulture, ImGearWebServicesRes.IDMsgDeleteValueBadIdentity, m.ScratchInfo.ToString());
+                                    string msg = string.Format(CultureInfo.InvariantCulture, ImGearWebServicesRes.IDMsgDeleteValueBadIdentity, m.Mi.ToString());
                                     ImGearWebServicesTrace.Instance.Write(TraceLevel.Error, msg); 
                                     break;
                                 }
@@ -674,7 +674,7 @@ namespace ImageGear.Web
                             }
                         }
                     }
-                    iRetVal = art1Conn.AddAnnotations(ids[0],iPageNumber, art.Marks, art.Modify, deletes);
+                    iRetVal = (int)art1Conn.WriteMarks(ids[0],iPageNumber, art.a, art.m, deletes);
                 }
             }
             catch (ImGearException imException)
@@ -718,8 +718,8 @@ namespace ImageGear.Web
                     string topToken = !string.IsNullOrEmpty(ids[1]) ? ids[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
                     ArtConnection art1Conn = new ArtConnection(topToken);
                     List<AnnotationMark> modifies = new List<AnnotationMark>();
-                    modifies.Add(art.Mark);
-                    iRetVal = art1Conn.AddAnnotations(ids[0],iPageNumber, null,modifies,null);
+                    modifies.Add(art.m);
+                    iRetVal = (int)art1Conn.WriteMarks(ids[0],iPageNumber, null,modifies,null);
                 }
             }
             catch (ImGearException imException)
@@ -766,7 +766,7 @@ namespace ImageGear.Web
                     if (int.TryParse(identity, out iIdentity))
                     {
                         deletes.Add(iIdentity);
-                        iRetVal = art1Conn.AddAnnotations(ids[0],iPageNumber, null, null, deletes); 
+                        iRetVal = (int)art1Conn.WriteMarks(ids[0],iPageNumber, null, null, deletes); 
                     }
                     else
                     {

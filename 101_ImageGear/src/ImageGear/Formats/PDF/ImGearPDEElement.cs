@@ -25,6 +25,10 @@ namespace ImageGear.Formats.PDF
             {
                 return new ImGearPDEImage(element);
             }
+            if (element != IntPtr.Zero && CPDEElement_GetType(element) == ImGearPDEType.TEXT)
+            {
+                return new ImGearPDEText(element);
+            }
             return null;
         }
     }

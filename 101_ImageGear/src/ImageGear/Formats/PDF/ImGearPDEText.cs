@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using System.Text;
 using ImageGear.Formats.Common;
 using ImageGear.Formats;
-using ImageGear.Formats.Vector;
 using System.Diagnostics.CodeAnalysis;
 
 /// <summary>

@@ -130,12 +130,17 @@ namespace ImageGear.Web.Services
 			Trace(TraceEventType.Verbose, 0, info);
 		}
 
-		// The data providers' calls use these short names (as ADF): D is CreateInstance, F Error,
-		// I Info and K IsTracingEnabled.
+		// The data providers' and the marks' calls use these names (as ADF): D and ADFobject are
+		// CreateInstance, F and WriteToServiceExceptionLog Error, I and WriteToServiceInfoLog Info,
+		// K and IsLoggingEnabled IsTracingEnabled.
 		internal static TraceEx D() { return CreateInstance(); }
 		internal void F(int id, String info) { Error(id, info); }
 		internal void I(String info) { Info(info); }
 		internal bool K(SourceLevels traceLevel) { return IsTracingEnabled(traceLevel); }
+		internal static TraceEx ADFobject() { return CreateInstance(); }
+		internal void WriteToServiceExceptionLog(int id, String info) { Error(id, info); }
+		internal void WriteToServiceInfoLog(String info) { Info(info); }
+		internal bool IsLoggingEnabled(SourceLevels traceLevel) { return IsTracingEnabled(traceLevel); }
 
 		internal bool IsTracingEnabled(SourceLevels traceLevel)
 		{

@@ -6,13 +6,13 @@ using System.Windows.Media;
 using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Windows.Controls.MarkPropertyGrid.Converters;
-using ImageGear.Toolkit;
+using A;
 
 namespace ImageGear.Windows.Controls.MarkPropertyGrid {
     /// <summary>
     /// Base class for adding metadata to ART and its property getters and setters.
     /// </summary>
-    internal abstract class ArtMarkPropertyWrapper : INotifyPropertyChanged {
+    internal abstract partial class ArtMarkPropertyWrapper : INotifyPropertyChanged {
         /// <summary>
         /// ART mark
         /// </summary>

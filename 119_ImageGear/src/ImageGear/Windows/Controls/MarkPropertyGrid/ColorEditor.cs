@@ -2,8 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using ImageGear.Controls.MarkPropertyGrid;
-using ImageGear.Resources.Cultures;
 using System.ComponentModel;
 using FE = System.Windows.FrameworkElement;
 using View = System.Windows.Controls.StackPanel;

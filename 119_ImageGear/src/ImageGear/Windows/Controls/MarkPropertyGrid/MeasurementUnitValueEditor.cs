@@ -9,7 +9,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
         public override void InitializeCombo()
         {
             // Adds every unit from the collection's Values, in enumeration order, as a combo item.
-            MeasurementUnitCollection units = new MeasurementUnitCollection();
+            A.MeasurementUnitNames units = new A.MeasurementUnitNames();
             foreach (ImGearARTMeasurementUnit item in units.Values)
             {
                 int num = this.cbo.Items.Add(item);

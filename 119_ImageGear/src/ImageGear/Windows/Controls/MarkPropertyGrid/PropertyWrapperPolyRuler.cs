@@ -27,7 +27,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
         /// <summary>
         /// The measurement units
         /// </summary>
-        private MeasurementUnitTable measurementUnits;
+        private A.MeasurementUnitNames measurementUnits;
 
         #endregion
 
@@ -48,7 +48,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
             this.resolution = res;
             // Each wrapper has its own unit table, which is used to turn the label abbreviation
             // back into a unit.
-            this.measurementUnits = new MeasurementUnitTable();
+            this.measurementUnits = new A.MeasurementUnitNames();
         }
 
         #endregion

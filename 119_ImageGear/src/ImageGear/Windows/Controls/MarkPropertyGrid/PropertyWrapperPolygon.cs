@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Windows.Controls.MarkPropertyGrid.Converters;
-using ImageGear.Toolkit;
 
 namespace ImageGear.Windows.Controls.MarkPropertyGrid {
     /// <summary>

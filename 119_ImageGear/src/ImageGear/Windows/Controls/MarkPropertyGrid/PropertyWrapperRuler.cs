@@ -26,7 +26,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
         /// <summary>
         /// The measurement units
         /// </summary>
-        private MeasurementUnitTable measurementUnits;
+        private A.MeasurementUnitNames measurementUnits;
 
         #endregion
 
@@ -47,7 +47,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
             this.MarkTypeName = "Ruler";
             // Each wrapper creates its own table, which is used to look up units by their
             // abbreviation in the label.
-            this.measurementUnits = new MeasurementUnitTable();
+            this.measurementUnits = new A.MeasurementUnitNames();
         }
 
         #endregion

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Text;
-using ImageGear.Resources.Cultures;
 
 namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using ImageGear.Resources.Cultures;
 
 namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
 {

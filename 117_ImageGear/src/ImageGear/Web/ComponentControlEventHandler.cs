@@ -1,0 +1,7 @@
+namespace ImageGear.Web
+{
+    /// <summary>
+    /// Handles ComponentControlNotifier.ComponentControlChanged.
+    /// </summary>
+    internal delegate void ComponentControlEventHandler(object sender, ComponentControlEventArgs e);
+}

@@ -1,0 +1,171 @@
+using System;
+using ImageGear.Core;
+using ImageGear.Evaluation;
+using Xunit;
+
+namespace ImageGear.Processing.Tests
+{
+    /// <summary>The effects, started in the evaluation module's mode, which their verifier's licence check lets through.</summary>
+    public class EffectsTests
+    {
+        private static ImGearRasterPage MakePage(int width, int height, ImGearColorSpaceIDs space, Func<int, int, int, int> value)
+        {
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            int channels = space == ImGearColorSpaceIDs.RGB ? 3 : 1;
+            int[] depths = new int[channels];
+            for (int c = 0; c < channels; c++)
+            {
+                depths[c] = 8;
+            }
+            ImGearRasterPage page = new ImGearRasterPage(width, height, new ImGearColorSpace(space), depths, true);
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    ImGearPixel pixel = new ImGearPixel(channels, 8);
+                    for (int c = 0; c < channels; c++)
+                    {
+                        pixel[c] = value(x, y, c);
+                    }
+                    page.DIB.UpdatePixelFrom(x, y, pixel);
+                }
+            }
+            return page;
+        }
+
+        private static int At(ImGearRasterPage page, int x, int y, int channel = 0)
+        {
+            return page.DIB.GetPixelCopy(x, y)[channel];
+        }
+
+        [Fact]
+        public void DirectionalLightModulatesAcrossItsDirection()
+        {
+            ImGearRasterPage page = MakePage(8, 3, ImGearColorSpaceIDs.Gy, (x, y, c) => 100);
+            ImGearEffects.DirectionalLight(page, 0f, new float[] { 0.5f }, 0.25f, 0f, 0f);
+            // Period 4: rows 0 and 2 lie half a wave apart, one brightened, one darkened; each row is even.
+            Assert.Equal(122, At(page, 0, 0));
+            Assert.Equal(77, At(page, 0, 2));
+            Assert.Equal(At(page, 0, 2), At(page, 7, 2));
+        }
+
+        [Fact]
+        public void ShearWrapsEachRowByItsFactor()
+        {
+            ImGearRasterPage page = MakePage(6, 3, ImGearColorSpaceIDs.Gy, (x, y, c) => x == 1 ? 200 : 0);
+            ImGearEffects.Shear(page, new double[] { 0, 0.5, 1.25 }, ImGearShearFillStyle.WRAP, false, true, new ImGearPixel(1, 8));
+            // Half the width moves the mark from 1 to 4; 1.25 shifts like 0.25 (1.5 rounded to 2).
+            Assert.Equal(200, At(page, 1, 0));
+            Assert.Equal(200, At(page, 4, 1));
+            Assert.Equal(200, At(page, 3, 2));
+            Assert.Equal(0, At(page, 1, 2));
+        }
+
+        [Fact]
+        public void GlowingEdgesLightsAStepAndRefusesAPalettePage()
+        {
+            ImGearRasterPage page = MakePage(8, 4, ImGearColorSpaceIDs.RGB, (x, y, c) => x < 4 ? 0 : 200);
+            ImGearEffects.GlowingEdges(page, 5, 10, 1.0);
+            Assert.Equal(new[] { 0, 255, 255, 0 }, new[] { At(page, 1, 2), At(page, 3, 2), At(page, 4, 2, 1), At(page, 6, 2) });
+
+            ImGearRasterPage indexed = MakePage(2, 2, ImGearColorSpaceIDs.I, (x, y, c) => 0);
+            ImGearException e = Assert.Throws<ImGearException>(() => ImGearEffects.GlowingEdges(indexed, 5, 10, 1.0));
+            Assert.Equal(ImGearErrorCodes.NotSupportedForPage, e.ErrorCode);
+        }
+
+        [Fact]
+        public void SketchTakesTheTextureByBrightness()
+        {
+            ImGearRasterPage page = MakePage(4, 2, ImGearColorSpaceIDs.RGB, (x, y, c) => x < 2 ? 255 : 128);
+            ImGearRasterPage texture = MakePage(2, 2, ImGearColorSpaceIDs.Gy, (x, y, c) => 200);
+            ImGearEffects.Sketch(page, texture, 1.0);
+            // 200 * 765 / 768 and 200 * 384 / 768.
+            Assert.Equal(199, At(page, 0, 0));
+            Assert.Equal(100, At(page, 3, 1, 2));
+        }
+
+        [Fact]
+        public void MonochromeFilmWeighsEachHue()
+        {
+            ImGearRasterPage page = MakePage(2, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => x == 0 ? (c == 0 ? 200 : 0) : (c == 2 ? 200 : 0));
+            ImGearEffects.MonochromeFilm(page, ImGearMonochromeFilmPreset.KodakTriX);
+            // Red takes the preset's first weight (0.38), blue its fifth (0.68).
+            Assert.Equal(76, At(page, 0, 0));
+            Assert.Equal(76, At(page, 0, 0, 2));
+            Assert.Equal(136, At(page, 1, 0));
+        }
+
+        [Fact]
+        public void HighDensityRangeLiftsTheShadows()
+        {
+            ImGearRasterPage page = MakePage(4, 4, ImGearColorSpaceIDs.RGB, (x, y, c) => x < 2 ? 20 : 235);
+            ImGearEffects.HighDensityRangeEffect(page, 0, 0.3, 0.5, 0, 0.3, 0.5, 0, 0.5, 1);
+            Assert.Equal(65, At(page, 0, 0));
+            Assert.Equal(255, At(page, 3, 3));
+        }
+
+        [Fact]
+        public void RipplesMovePixelsByTheirProfileOrMap()
+        {
+            // A constant x profile moves every pixel by the depth: each takes the pixel two to its right, the edge repeating.
+            ImGearRasterPage page = MakePage(8, 2, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x);
+            ImGearEffects.RippleFreeHand(page, 2f, new float[] { 1f, 1f }, new float[] { 0f, 0f }, 4, 0, 4, 0, 0f, 0f);
+            Assert.Equal(new[] { 20, 70, 70 }, new[] { At(page, 0, 1), At(page, 5, 1), At(page, 7, 0) });
+
+            // A map rising by 16 a column (127 its zero) moves column x by its gradient, 32, times (16x - 0) / 256: 2x.
+            page = MakePage(8, 1, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x);
+            ImGearRasterPage map = MakePage(8, 1, ImGearColorSpaceIDs.Gy, (x, y, c) => 127 + 16 * x);
+            ImGearEffects.RippleTexture(page, map, 1f, 1f, 0, 0, 0f, false);
+            Assert.Equal(new[] { 0, 30, 60, 70 }, new[] { At(page, 0, 0), At(page, 1, 0), At(page, 2, 0), At(page, 3, 0) });
+        }
+
+        [Fact]
+        public void SpotlightLightsItsConeAndDarkensTheRest()
+        {
+            ImGearRasterPage page = MakePage(9, 9, ImGearColorSpaceIDs.RGB, (x, y, c) => 100);
+            ImGearSpotlight light = new ImGearSpotlight();
+            ImGearPixel white = new ImGearPixel(3, 8);
+            white[0] = 255; white[1] = 255; white[2] = 255;
+            light.Color = white;
+            light.OpeningAngle = 0.5;
+            light.Radius = 3;
+            light.Position = new ImGearPoint(4, 4);
+            light.BrightnessFactor = 1;
+            ImGearEffects.Spotlights(page, new[] { light }, 0.5);
+            // Outside the cone: 100 * 0.5. Inside it the light (255 / 256) is added: (100 + 128) * 1.496 - 128.
+            Assert.Equal(50, At(page, 4, 6));
+            Assert.Equal(213, At(page, 4, 1, 2));
+            Assert.Equal(50, At(page, 0, 1));
+        }
+
+        [Fact]
+        public void HotWaxTintsByTheWaxColour()
+        {
+            ImGearRasterPage page = MakePage(6, 6, ImGearColorSpaceIDs.RGB, (x, y, c) => x < 3 ? 200 : 50);
+            ImGearPixel wax = new ImGearPixel(3, 8);
+            wax[0] = 255; wax[1] = 128; wax[2] = 0;
+            ImGearEffects.HotWax(page, wax);
+            Assert.Equal(new[] { 192, 96, 0 }, new[] { At(page, 0, 2), At(page, 0, 2, 1), At(page, 0, 2, 2) });
+            Assert.True(At(page, 5, 2) < At(page, 0, 2));
+        }
+
+        [Fact]
+        public void WarpsMagnifyShrinkAndWaveAboutTheirCenter()
+        {
+            Func<ImGearRasterPage> ramp = () => MakePage(17, 3, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x);
+            ImGearRasterPage page = ramp();
+            ImGearEffects.WarpSphere(page, new ImGearPoint(8, 1), 6, 3, false, new ImGearPixel(1, 8));
+            // A raised sphere takes its pixels from nearer the center, a sunken one from farther; the rest stays.
+            Assert.Equal(new[] { 20, 70, 80, 90, 140 }, new[] { At(page, 2, 1), At(page, 6, 1), At(page, 8, 1), At(page, 10, 1), At(page, 14, 1) });
+            page = ramp();
+            ImGearEffects.WarpSphere(page, new ImGearPoint(8, 1), 6, -3, false, new ImGearPixel(1, 8));
+            Assert.Equal(new[] { 50, 80, 110 }, new[] { At(page, 6, 1), At(page, 8, 1), At(page, 10, 1) });
+
+            // A vertical wave moves pixels along the row; those moved from outside the page take the fill pixel.
+            page = ramp();
+            ImGearEffects.DirectionalWave(page, (float)(Math.PI / 2), 0.01f, 0.25f, 0f, 0f, false, new ImGearPixel(1, 8));
+            Assert.Equal(new[] { 0, 20, 0 }, new[] { At(page, 0, 1), At(page, 1, 1), At(page, 16, 1) });
+        }
+    }
+}
