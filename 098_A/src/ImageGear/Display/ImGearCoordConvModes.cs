@@ -15,6 +15,8 @@ namespace ImageGear.Display
 		DisplayToPage,
 		PageToControl,
 		CoordToPixMap = IMAGE_TO_DEVICE,
-		CoordFromPixMap = DEVICE_TO_IMAGE
+		CoordFromPixMap = DEVICE_TO_IMAGE,
+		ImageToDevice = IMAGE_TO_DEVICE,
+		DeviceToImage = DEVICE_TO_IMAGE
 	}
 }

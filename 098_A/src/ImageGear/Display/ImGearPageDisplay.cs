@@ -270,6 +270,7 @@ namespace ImageGear.Display
 			else
 				scroll.Vertical.Pos = scrollValue;
 			OnScrollChanged(new ImGearScrollChangedEventArgs(ImGearScrollChangeType.Update, scrollBarType, GetScrollInfo(view), true, true));
+			if (PageScrolled != null) PageScrolled(this, EventArgs.Empty);
 		}
 
 		/// <summary>
