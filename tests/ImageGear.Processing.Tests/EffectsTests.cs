@@ -3,6 +3,9 @@ using ImageGear.Core;
 using ImageGear.Evaluation;
 using Xunit;
 
+// The tests share the evaluation module's and the FFT's static state, so no two run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ImageGear.Processing.Tests
 {
     /// <summary>The effects, started in the evaluation module's mode, which their verifier's licence check lets through.</summary>
@@ -166,6 +169,66 @@ namespace ImageGear.Processing.Tests
             page = ramp();
             ImGearEffects.DirectionalWave(page, (float)(Math.PI / 2), 0.01f, 0.25f, 0f, 0f, false, new ImGearPixel(1, 8));
             Assert.Equal(new[] { 0, 20, 0 }, new[] { At(page, 0, 1), At(page, 1, 1), At(page, 16, 1) });
+        }
+
+        [Fact]
+        public void SepiaMapsLightnessOntoTheColoursHue()
+        {
+            ImGearRasterPage page = MakePage(3, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => x * 127);
+            ImGearPixel brown = new ImGearPixel(3, 8);
+            brown[0] = 112; brown[1] = 66; brown[2] = 20;
+            ImGearEffects.Sepia(page, brown);
+            // Black stays dark, grey turns brown, white a light cream: red over green over blue.
+            Assert.Equal(new[] { 5, 0, 0 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+            Assert.Equal(new[] { 184, 116, 46 }, new[] { At(page, 1, 0), At(page, 1, 0, 1), At(page, 1, 0, 2) });
+            Assert.Equal(new[] { 255, 236, 118 }, new[] { At(page, 2, 0), At(page, 2, 0, 1), At(page, 2, 0, 2) });
+        }
+
+        [Fact]
+        public void WhiteBalanceWarmsTowardATungstenWhite()
+        {
+            ImGearDoublePoint daylight = new ImGearDoublePoint(0.3127, 0.3290);
+            ImGearRasterPage page = MakePage(1, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => 128);
+            ImGearEffects.AdjustWhiteBalance(page, daylight, new ImGearDoublePoint(0.4476, 0.4074));
+            Assert.Equal(new[] { 170, 117, 64 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+
+            // The same white on both sides leaves the pixels as they were.
+            page = MakePage(1, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => 128);
+            ImGearEffects.AdjustWhiteBalance(page, daylight, daylight);
+            Assert.Equal(new[] { 128, 128, 128 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+        }
+
+        [Fact]
+        public void PerspectiveMapsThePageOntoItsCorners()
+        {
+            ImGearRasterPage page = MakePage(8, 8, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x + y);
+            ImGearPixel fill = new ImGearPixel(1, 8);
+            fill[0] = 255;
+            ImGearEffects.Perspective(page, new ImGearPoint(0, 0), new ImGearPoint(3, 0), new ImGearPoint(0, 3), new ImGearPoint(3, 3), fill);
+            // The whole page shrinks into the top-left square, its corners onto the corners; the rest takes the fill.
+            Assert.Equal(new[] { 0, 70, 77, 7 }, new[] { At(page, 0, 0), At(page, 3, 0), At(page, 3, 3), At(page, 0, 3) });
+            Assert.Equal(new[] { 255, 255 }, new[] { At(page, 4, 0), At(page, 0, 7) });
+        }
+
+        [Fact]
+        public void BoostSpreadsColourAndContrastAndKeepsStrengthAtLeastOne()
+        {
+            ImGearRasterPage page = MakePage(1, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => 100 + 28 * c);
+            ImGearEffects.Boost(page, 1.5);
+            // Grey 128: red 100 -> 86 by colour, 65 by contrast; blue 156 -> 170 -> 191.
+            Assert.Equal(new[] { 65, 128, 191 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+
+            page = MakePage(1, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => 100 + 28 * c);
+            ImGearEffects.Boost(page, 0.5);
+            Assert.Equal(new[] { 100, 128, 156 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+        }
+
+        [Fact]
+        public void SolarizeTurnsRoundWhatLiesAboveTheThreshold()
+        {
+            ImGearRasterPage page = MakePage(4, 1, ImGearColorSpaceIDs.Gy, (x, y, c) => new[] { 0, 100, 200, 255 }[x]);
+            ImGearEffects.Solarize(page, 128);
+            Assert.Equal(new[] { 0, 100, 55, 0 }, new[] { At(page, 0, 0), At(page, 1, 0), At(page, 2, 0), At(page, 3, 0) });
         }
     }
 }

@@ -39,7 +39,7 @@ namespace A {
    /// Base for WPF surfaces. The GDI-oriented members of IP are inert here, and the image and layer
    /// members do nothing until overridden.
    /// </summary>
-   internal abstract class WpfSurfaceBase :IP {
+   internal abstract class WpfSurfaceBase :ImGearRenderDevice, IP {
       private ImGearRectangle bounds;
       public WpfSurfaceBase ( ImGearRectangle bounds ) {
          this.bounds = bounds;
@@ -177,6 +177,20 @@ namespace A {
          get {
             return bounds;
          }
+      }
+      public override ImGearRectangle BitmapRectangle {
+         get {
+            return M;
+         }
+      }
+      /// <summary>
+      /// The page display's background fills go to the surface's background (T).
+      /// </summary>
+      public override void FillRectangle ( ImGearRGBQuad color , ImGearRectangle rect ) {
+         ImGearBackground background = new ImGearBackground ();
+         background.Color = color;
+         background.Mode = ImGearBackgroundModes.Opaque;
+         T ( background );
       }
       public virtual FrameworkElement W {
          get {

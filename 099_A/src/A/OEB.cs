@@ -27,7 +27,7 @@ namespace A
             {
             }
 
-            public override ImGearCompressions Compression
+            public override ImGearCompressions VL
             {
                 get
                 {
@@ -49,24 +49,25 @@ namespace A
         }
         private void InitMembers()
         {
-            base.Format = ImGearFormats.IMG;
-            c_sh_info = JMB.B(0x1);
-            c_sh_Signature = JMB.B(0x1);
-            cINSize = JMB.B(8);
+            base.A = ImGearFormats.IMG;
+            // The base's extension, name and MIME type (c_sh_info, c_sh_Signature and cINSize in another version).
+            B = JMB.B(0x1);
+            C = JMB.B(0x1);
+            D = JMB.B(8);
         }
-        public override int GetScore(FileStreamX A, CY B)
+        public override int TN(FH A, CY B)
         {
             return 1;
         }
-        public override void Load(ImGearRasterPage A, FileStreamX B, HY C)
+        public override void QO(ImGearRasterPage A, FH B, HY C)
         {
             ImgInfo imgInfo = (ImgInfo)C;
 
-            B.Seek(imgInfo.Header.YPos - imgInfo.Header.ImgPos, SeekOrigin.Current);
+            B.SB(imgInfo.Header.YPos - imgInfo.Header.ImgPos, EZ.B);
 
             // call util routine to do the work
             XZB pXZB = new XZB(false, false);
-            pXZB.Read(B, 0, A.DIB, (int)imgInfo.Header.OffBits, 0);
+            pXZB.M(B, 0, A.DIB, (int)imgInfo.Header.OffBits, 0);
 
             return;
         }
@@ -91,18 +92,18 @@ namespace A
 
             return bRet;
         }
-        public override HY LoadInfo(FileStreamX A, int B, bool C, CY D)
+        public override HY OO(FH A, int B, bool C, CY D)
         {
-            A.ByteOrder = ByteOrder.LittleEndian;
+            A.FC = XY.A;
 
             ImgInfo imgInfo = new ImgInfo();
             imgInfo.Header.OffX = 0;
             imgInfo.Header.ImageResolution = new ImGearResolution();
 
-            long s = A.Seek(8, SeekOrigin.Current);
-            A.Seek(20, SeekOrigin.Current);
+            long s = A.SB(8, EZ.B);
+            A.SB(20, EZ.B);
 
-            byte[] version = A.ReadBytes(8);
+            byte[] version = A.PC(8);
             if (NQ.E(8, version, 0) == JMB.B(0x13))
             {
                 imgInfo.Header.Compression = ImGearCompressions.G3RLE;
@@ -112,20 +113,20 @@ namespace A
                 ImGearException.ThrowError(ImGearErrorCodes.INVALID_COMPRESSION, JMB.B(36), (int)ImGearFormats.IMG, (int)imgInfo.Header.Compression);
             }
 
-            s = A.Seek(8, SeekOrigin.Current);
+            s = A.SB(8, EZ.B);
 
             //Read Important header 
-            imgInfo.Header.lWidth = A.ReadInt32();
-            imgInfo.Header.OffBits = A.ReadInt32();
+            imgInfo.Header.lWidth = A.JC();
+            imgInfo.Header.OffBits = A.JC();
             if (imgInfo.Header.lWidth <= 0 || imgInfo.Header.OffBits <= 0)
             {
                 throw new InvalidDataException("Invalid image dimensions.");
             }
 
-            s = A.Seek(4, SeekOrigin.Current);
+            s = A.SB(4, EZ.B);
 
             //options for dpi
-            byte[] optionforDPI = A.ReadBytes(4);
+            byte[] optionforDPI = A.PC(4);
             if (optionforDPI[0] == 'i' && optionforDPI[1] == 'n')
             {
                 imgInfo.Header.ImageResolution.Units = ImGearResolutionUnits.INCHES;
@@ -134,45 +135,45 @@ namespace A
             {
                 imgInfo.Header.ImageResolution.Units = ImGearResolutionUnits.NO_ABS;
             }
-            imgInfo.Header.ImageResolution.XNumerator = A.ReadInt32();
+            imgInfo.Header.ImageResolution.XNumerator = A.JC();
             imgInfo.Header.ImageResolution.XDenominator = 1;
-            imgInfo.Header.ImageResolution.YNumerator = A.ReadInt32();
+            imgInfo.Header.ImageResolution.YNumerator = A.JC();
             imgInfo.Header.ImageResolution.YDenominator = 1;
 
-            s = A.Seek(4, SeekOrigin.Current);
+            s = A.SB(4, EZ.B);
 
             //Read YPos
-            imgInfo.Header.YPos = A.ReadInt32();
+            imgInfo.Header.YPos = A.JC();
 
-            imgInfo.Header.ImgPos = A.Position;
+            imgInfo.Header.ImgPos = A.PB;
 
-            imgInfo.ColorTable = new ImGearRGBQuad[2];
-            imgInfo.ColorTable[0].Red = imgInfo.ColorTable[0].Green = imgInfo.ColorTable[0].Blue = 0;
-            imgInfo.ColorTable[1].Red = imgInfo.ColorTable[1].Green = imgInfo.ColorTable[1].Blue = 255;
+            imgInfo.YL = new ImGearRGBQuad[2];
+            imgInfo.YL[0].Red = imgInfo.YL[0].Green = imgInfo.YL[0].Blue = 0;
+            imgInfo.YL[1].Red = imgInfo.YL[1].Green = imgInfo.YL[1].Blue = 255;
 
-            imgInfo.ColorTable[0].Reserved = imgInfo.ColorTable[1].Reserved = 0;
+            imgInfo.YL[0].Reserved = imgInfo.YL[1].Reserved = 0;
 
             return imgInfo;
         }
-        public override bool DetectFormat(FileStreamX A)
+        public override bool GO(FH A)
         {
-            if (!A.CanRead(8))
+            if (!A.RB(8))
             {
                 return false;
             }
-            byte[] signature = A.ReadBytes(8);
+            byte[] signature = A.PC(8);
             if (NQ.E(8, signature, 0) == JMB.B(121))
             {
                 return true;
             }
             return false;
         }
-        public override CY CreateFormatParams()
+        public override CY MO()
         {
             ImgFormatParams formatParams = new ImgFormatParams();
             return formatParams;
         }
-        public override ImGearRasterPage GetSpecificImagePixels(HY A)
+        public override ImGearRasterPage RO(HY A)
         {
             ImgInfo imgInfo = (ImgInfo)A;
 
@@ -187,24 +188,17 @@ namespace A
 
             return aptrRasterPageDest;
         }
-        public override void Save(ImGearRasterPage A, FileStreamX B, int iImageToSave, ImGearCompressions imCompression, ImGearSavingModes imSavingMode, ImGearSaveOptions imSaveOptions, CY imHeaderInfo)
+        public override void BP(ImGearRasterPage A, FH B, int iImageToSave, ImGearCompressions imCompression, ImGearSavingModes imSavingMode, ImGearSaveOptions imSaveOptions, CY imHeaderInfo)
         {
         }
-        public override FX QuerySavingCapabilities(ImGearRasterPage A, CY B, ImGearCompressions imCompr, ImGearSaveOptions imSaveOpts, bool imColorChange)
+        public override FX DP(ImGearRasterPage A, CY B, ImGearCompressions imCompr, ImGearSaveOptions imSaveOpts, bool imColorChange)
         {
             ArrayList alOptions = new ArrayList();
             alOptions.Add(new MX(ImGearColorSpaceIDs.Gy, (int)1, 0, null));
             FX pCaps;
-            pCaps = OX.Initialize(A, alOptions, imSaveOpts, imColorChange);
+            pCaps = ACB.U(A, alOptions, imSaveOpts, imColorChange);
             return pCaps;
         }
     };
 
-
-    public class AssemblyInfoAttribute : System.Attribute
-    {
-        public AssemblyInfoAttribute(String str)
-        {
-        }
-    }
 }

@@ -125,6 +125,8 @@ namespace A
 			byte second = stream.UB();
 			if (first == 255 && second == 216)
 			{
+				// The header reader starts at the start-of-image marker.
+				stream.SB(position, EZ.A);
 				this.jpeg = this.KB(stream, this.info);
 				stream.SB((long)this.jpeg.E.CB, EZ.A);
 				if (this.jpeg.F == null || this.jpeg.A.I == 0 || this.jpeg.A.I == PZB.DYB.F)

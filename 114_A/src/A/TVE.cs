@@ -1,5 +1,6 @@
 using System;
 using ImageGear.Core;
+using OL = A.RI;
 
 namespace A
 {

@@ -160,6 +160,16 @@ namespace ImageGear.Display
          set { drawAnnotations = value; }
       }
 
+        /// <summary>
+        /// Whether the page is drawn over a transparent background; hit tests follow the last draw's value.
+        /// </summary>
+        public bool IsTransparent { get; set; }
+
+        /// <summary>
+        /// The factor annotations are scaled by when drawn; 1 by default.
+        /// </summary>
+        public double RenderingScaleFactor { get; set; } = 1.0;
+
         internal double Dpi
         {
             get { return dpiValue; }

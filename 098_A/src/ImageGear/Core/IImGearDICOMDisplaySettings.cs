@@ -6,6 +6,9 @@ namespace ImageGear.Core
         /// <summary>True when the page is shown with its grey levels inverted.</summary>
         bool Inverted { get; }
 
+        /// <summary>The lookup table the page's grey levels are shown through.</summary>
+        ImGearLUT DisplaySummaryLUT { get; }
+
         /// <summary>A copy of the settings.</summary>
         IImGearDICOMDisplaySettings Clone();
     }

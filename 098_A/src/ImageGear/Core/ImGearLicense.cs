@@ -115,6 +115,34 @@ namespace ImageGear.Core
         }
 
         /// <summary>
+        /// Checks the licence before a display draws a page (see E): without a licence or an
+        /// evaluation module it throws; in evaluation the trial dialog gets its turn.
+        /// </summary>
+        public static void DebugInit(bool closing)
+        {
+            E(closing);
+        }
+
+        /// <summary>
+        /// What a display may show of the content it drew: a page goes through F (the evaluation
+        /// watermark); other content (the WPF display's bitmaps and elements, which the evaluation
+        /// module cannot mark) is handed back as it is, after DebugInit has checked the licence.
+        /// </summary>
+        public static object DebugInject(object content)
+        {
+            ImGearPage page = content as ImGearPage;
+            return page != null ? F(page) : content;
+        }
+
+        /// <summary>
+        /// DebugInject for content drawn into the given rectangle with the given orientation.
+        /// </summary>
+        public static object DebugInject(object content, ImGearRectangle rect, ImGearOrientationModes orientation)
+        {
+            return DebugInject(content);
+        }
+
+        /// <summary>
         /// The page as an unlicensed library may hand it out: the evaluation module's watermarked
         /// copy in evaluation, the page itself with a licence.
         /// </summary>

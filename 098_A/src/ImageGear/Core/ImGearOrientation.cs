@@ -26,6 +26,10 @@ namespace ImageGear.Core
         RightTop = RIGHT_TOP,
         RightBottom = RIGHT_BOTTOM,
         LeftBottom = LEFT_BOTTOM,
+        Normal = TOP_LEFT,
+        MirrorHorizontal = TOP_RIGHT,
+        UpsideDown = BOTTOM_RIGHT,
+        MirrorVertical = BOTTOM_LEFT,
     }
 
     /// <summary>A page's orientation.</summary>

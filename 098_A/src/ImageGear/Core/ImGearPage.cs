@@ -53,5 +53,14 @@ namespace ImageGear.Core
             page.transparency = transparency == null ? null : (ImGearTransparency)transparency.Clone();
             return page;
         }
+
+        /// <summary>Whether the page can be shown: a vector page that displays itself, or a page with pixels.</summary>
+        public bool IsDisplayable()
+        {
+            ImGearVectorPage vectorPage = this as ImGearVectorPage;
+            if (vectorPage != null)
+                return vectorPage.IB();
+            return DIB != null && !DIB.IsEmpty();
+        }
     }
 }

@@ -77,6 +77,44 @@ namespace ImageGear.Core
             set { dib = value; }
         }
 
+        /// <summary>
+        /// Takes a DICOM page's display settings into its pixels: each sample through the display
+        /// LUT (turned round when the settings are inverted), at the LUT's output depth; the page
+        /// then has no display settings. Other pages stay as they are.
+        /// </summary>
+        public void ApplyDICOMDisplaySettings()
+        {
+            if (dicomDisplaySettings == null || dicomDisplaySettings.DisplaySummaryLUT == null)
+            {
+                return;
+            }
+            ImGearLUT lut = dicomDisplaySettings.DisplaySummaryLUT;
+            int max = (1 << lut.OutputDepth) - 1;
+            int channels = dib.ChannelCount;
+            int[] depths = new int[channels];
+            for (int c = 0; c < channels; c++)
+            {
+                depths[c] = lut.OutputDepth;
+            }
+            ImGearDIB result = ImGearDIB.M(dib.Width, dib.Height, dib.ColorSpace, depths, true);
+            for (int y = 0; y < dib.Height; y++)
+            {
+                for (int x = 0; x < dib.Width; x++)
+                {
+                    ImGearPixel source = dib.GetPixelCopy(x, y);
+                    ImGearPixel target = new ImGearPixel(channels, lut.OutputDepth);
+                    for (int c = 0; c < channels; c++)
+                    {
+                        int value = lut[source[c]];
+                        target[c] = dicomDisplaySettings.Inverted ? max - value : value;
+                    }
+                    result.UpdatePixelFrom(x, y, target);
+                }
+            }
+            dib = result;
+            dicomDisplaySettings = null;
+        }
+
         /// <summary>A new page holding a copy of the pixels of rectangle, clipped to the page.</summary>
         public ImGearRasterPage DuplicateRect(ImGearRectangle rectangle)
         {

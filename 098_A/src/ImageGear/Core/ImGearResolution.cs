@@ -10,6 +10,7 @@ namespace ImageGear.Core
         METERS = 3,
         UNSPECIFIED = NO_ABS,
         DPI = INCHES,
+        DotsPerInch = INCHES,
         PPCM = CENTIMETERS,
         PPM = METERS,
         DP10I = 4,
@@ -21,6 +22,7 @@ namespace ImageGear.Core
         Meter = METERS,
         PelsPerInch = INCHES,
         PelsPerCentimeter = CENTIMETERS,
+        ASPECT_RATIO = NO_ABS,
     }
 
     /// <summary>

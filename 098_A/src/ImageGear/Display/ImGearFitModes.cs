@@ -10,6 +10,8 @@ namespace ImageGear.Display
 		ActualSize,
 		FIT_TO_WINDOW,
 		FIT_TO_WIDTH,
-		FIT_TO_HEIGHT
+		FIT_TO_HEIGHT,
+		// The name the WPF display's export fits the page to its canvas by.
+		AlwaysFit = FIT_TO_WINDOW
 	}
 }

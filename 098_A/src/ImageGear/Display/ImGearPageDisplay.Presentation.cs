@@ -27,21 +27,6 @@ namespace ImageGear.Display
 			ArtData = artData;
 		}
 
-		IImGearOrientation IImGearPageDisplay.Orientation
-		{
-			get { return orientation; }
-		}
-
-		IImGearLayout IImGearPageDisplay.Layout
-		{
-			get { return layout; }
-		}
-
-		IImGearBackground IImGearPageDisplay.Background
-		{
-			get { return background; }
-		}
-
 		/// <summary>
 		/// The page drawn (Page).
 		/// </summary>

@@ -118,6 +118,44 @@ namespace ImageGear.Processing
         }
 
         /// <summary>
+        /// Converts the page to the colour space, then takes its first three channels through the
+        /// matrix (each result channel the sum of the matrix row times the channels), kept within
+        /// the channel range.
+        /// </summary>
+        public static void ConvertColorSpace(ImGearRasterPage page, ImGearColorSpace colorSpace, double[,] matrix)
+        {
+            if (page.DIB.ColorSpace.Value != colorSpace.Value)
+            {
+                ConvertColorSpace(page, colorSpace);
+            }
+            ImGearDIB dib = page.DIB;
+            int size = Math.Min(3, Math.Min(matrix.GetLength(0), matrix.GetLength(1)));
+            double[] input = new double[size];
+            for (int y = 0; y < dib.Height; y++)
+            {
+                for (int x = 0; x < dib.Width; x++)
+                {
+                    ImGearPixel pixel = dib.GetPixelCopy(x, y);
+                    for (int c = 0; c < size; c++)
+                    {
+                        input[c] = pixel[c];
+                    }
+                    for (int c = 0; c < size; c++)
+                    {
+                        double sum = 0.0;
+                        for (int k = 0; k < size; k++)
+                        {
+                            sum += matrix[c, k] * input[k];
+                        }
+                        int max = (1 << dib.ChannelDepths[c]) - 1;
+                        pixel[c] = (int)Math.Max(0.0, Math.Min(max, sum + 0.5));
+                    }
+                    dib.UpdatePixelFrom(x, y, pixel);
+                }
+            }
+        }
+
+        /// <summary>
         /// Converts the page's pixels into colorSpace; the conversion above goes without colour
         /// profiles, so useProfiles changes nothing yet.
         /// </summary>

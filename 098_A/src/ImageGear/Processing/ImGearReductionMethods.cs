@@ -19,5 +19,7 @@ namespace ImageGear.Processing
         AUTO = 0,
         PALETTE = 1,
         PIXEL = 2,
+        /// <summary>The name the effects (114) use for PIXEL.</summary>
+        BrightnessLevel = PIXEL,
     }
 }

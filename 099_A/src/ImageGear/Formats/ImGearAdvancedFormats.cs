@@ -24,6 +24,7 @@ namespace ImageGear.Formats
             filters.Add(new global::A.NFB());
             filters.Add(new global::A.OGB());
             filters.Add(new global::A.JIB());
+            filters.Add(new global::A.OEB());
         }
     }
 }

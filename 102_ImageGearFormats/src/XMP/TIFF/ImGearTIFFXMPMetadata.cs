@@ -314,11 +314,11 @@ namespace ImageGear.Formats.XMP.TIFF
         /// <summary>
         /// Gets or sets the "tiff:PhotometricInterpretation" property.
         /// </summary>
-        public ImGearXMPEnum<ImGearTIFFPhotoInterpretation> PhotometricInterpretation
+        public ImGearXMPEnum<ImGearPhotoInterpretations> PhotometricInterpretation
         {
             get
             {
-                return GetEnum<ImGearTIFFPhotoInterpretation>(ImGearEncoding.ASCII.Decode(new byte[]
+                return GetEnum<ImGearPhotoInterpretations>(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					121,
 					44,
@@ -347,7 +347,7 @@ namespace ImageGear.Formats.XMP.TIFF
             }
             set
             {
-                SetEnum<ImGearTIFFPhotoInterpretation>(ImGearEncoding.ASCII.Decode(new byte[]
+                SetEnum<ImGearPhotoInterpretations>(ImGearEncoding.ASCII.Decode(new byte[]
 				{
 					121,
 					44,

@@ -7,6 +7,8 @@ namespace ImageGear.ART
 		LINE = 0,
 		TRIANGLE = 1,
 		/// <summary>The WPF mark property grid's default callout; no outline is drawn for it.</summary>
-		Top = 2
+		Top = 2,
+		/// <summary>The name the other version's property grid (119) gives the same default callout.</summary>
+		Left = Top
 	}
 }

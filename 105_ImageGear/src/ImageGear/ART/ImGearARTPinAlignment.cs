@@ -8,6 +8,7 @@ namespace ImageGear.ART
 		LEFT_TOP = 1,
 		RIGHT_BOTTON = 2,
 		RIGHT_TOP = 3,
-		LeftTop = LEFT_TOP
+		LeftTop = LEFT_TOP,
+		TopLeft = LEFT_TOP
 	}
 }

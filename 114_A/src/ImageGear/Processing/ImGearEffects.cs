@@ -31,7 +31,6 @@ namespace ImageGear.Processing
 		public static ImGearEffectsVerifier Verifier { get { return s_verifier; } }
 
 
-#if IG_EFFECT_OPERATORS // Solarize, Amplify, Boost, NightVision, PerformNightVision: their operators are in no file (see the csproj)
 		/// <summary>
 		/// Shorthand that applies the threshold to every channel of the page's color space, with
 		/// default contrast options.
@@ -87,7 +86,7 @@ namespace ImageGear.Processing
 			if (!options.IgnoreDICOMDisplaySettings)
 				page.ApplyDICOMDisplaySettings();
 			
-			src.ProcessingResult = Internal.RasterFilters.Solarize(src.DIB, threshold, channels.Start, channels.Count, roiRect, true);
+			src.ProcessingResult = global::A.SJ.E(src.DIB, threshold, channels.Start, channels.Count, roiRect, true);
 			
 			// Only the mask-ROI path produces a separate copy that needs to be merged back.
 			if (src != page)
@@ -100,7 +99,7 @@ namespace ImageGear.Processing
 		/// </summary>
 		private static void Amplify(ImGearRasterPage page, double multValue)
 		{
-			new Internal.AmplifyOperator(page, multValue, false);
+			new global::A.SaturationFilter(page, multValue, false);
 		}
 
 		public static void Boost( ImGearRasterPage page, double strength )
@@ -117,11 +116,12 @@ namespace ImageGear.Processing
 			}
 
 			Internal.ProgressScope progress = new Internal.ProgressScope( page, Internal.StringResources.Get(149) );
-			new Internal.AmplifyOperator( page, strength, true );
+			new global::A.SaturationFilter( page, strength, true );
 
 			progress.Complete();
 		}
 
+#if IG_EFFECT_OPERATORS // NightVision, PerformNightVision: their operators are in no file (see the csproj)
 		/// <summary>
 		/// Each preset builds a shape mask from the page size, then passes fixed inner and outer
 		/// colors, a darkening amount, a border color offset and a border darkening factor to
@@ -476,7 +476,7 @@ namespace ImageGear.Processing
 			prg2.Complete();
 		}
 
-#if IG_EFFECT_OPERATORS // Vignette, PerformVignette, Picturize, ToyCamera, RemoveChromaticAberration, AdjustWhiteBalance, RoundCorners, Duotone, Sepia: their operators are in no file (see the csproj)
+#if IG_EFFECT_OPERATORS // Vignette, PerformVignette, Picturize, ToyCamera, RemoveChromaticAberration: their operators are in no file (see the csproj)
 		public static void Vignette( ImGearRasterPage page, IImGearShape shape, int smoothWidth, double smoothFactor, ImGearPixel fillColor, bool fillInside )
 		{
 			if ( !Verifier.CanApplyVignette( page ) )
@@ -663,6 +663,7 @@ namespace ImageGear.Processing
 			new Internal.ChromaticAberrationOperator(page, scaleArr, centerPoint);  // Creating an instance of the operator does all the processing.
 			prg.Complete();
 		}
+#endif
 
 		public static void AdjustWhiteBalance( ImGearRasterPage page, ImGearDoublePoint sourceWhiteXY, ImGearDoublePoint destinationWhiteXY )
 		{
@@ -671,10 +672,11 @@ namespace ImageGear.Processing
 				ImGearException.ThrowError( ImGearErrorCodes.NotSupportedForPage );
 			}
 			Internal.ProgressScope prg = new Internal.ProgressScope( page, Internal.StringResources.Get(149) );
-			new Internal.WhiteBalanceOperator( page, sourceWhiteXY, destinationWhiteXY );
+			new global::A.ChromaticAdaptation( page, sourceWhiteXY, destinationWhiteXY );
 			prg.Complete();
 		}
 
+#if IG_EFFECT_OPERATORS // the white balance presets (ImGearWhiteBalancePreset, ImGearWhiteBalance) are in no file
 		/// <summary>
 		/// Presets are turned into white-point xy coordinates, then the same operator as the other
 		/// overload is used.
@@ -691,7 +693,9 @@ namespace ImageGear.Processing
 			new Internal.WhiteBalanceOperator( page, bal1.GetWhiteXY(), bal2.GetWhiteXY() );
 			prg.Complete();
 		}
+#endif
 
+#if IG_EFFECT_OPERATORS // RoundCorners, Duotone: their operators are in no file (see the csproj)
 		public static void RoundCorners( ImGearRasterPage page, int radius, ImGearPixel fillColor )
 		{
 			if ( !Verifier.CanApplyRoundCorners( page ) )
@@ -733,6 +737,7 @@ namespace ImageGear.Processing
 
 			prg.Complete();
 		}
+#endif
 
 		public static void Sepia( ImGearRasterPage page, ImGearPixel sepiaColor )
 		{
@@ -749,11 +754,10 @@ namespace ImageGear.Processing
 			ImGearPixel sepiaColorCopy = sepiaColor.Clone();
 			ImGearRasterProcessing.ConvertPixelFormat( sepiaColorCopy, pageColorSpace, pageDepths, null, page );
 
-			new Internal.SepiaOperator( page, sepiaColorCopy );
+			new global::A.DYE( page, sepiaColorCopy );
 
 			prg.Complete();
 		}
-#endif
 
 		public static void HotWax( ImGearRasterPage page, ImGearPixel waxColor )
 		{
@@ -1223,7 +1227,7 @@ namespace ImageGear.Processing
 				page.ApplyChanges(src); //apply changes
 		}
 
-#if IG_EFFECT_OPERATORS // EdgeDetection, EdgeMap, Perspective, DropShadow: their operators are in no file (see the csproj)
+#if IG_EFFECT_OPERATORS // EdgeDetection, EdgeMap: their operators are in no file (see the csproj)
 		/// <summary>
 		/// Applies edge detection to every channel of the page's color space.
 		/// </summary>
@@ -1302,6 +1306,7 @@ namespace ImageGear.Processing
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
 		}
+#endif
 
 		public static void Perspective( ImGearRasterPage page, ImGearPoint point0, ImGearPoint point1, ImGearPoint point2, ImGearPoint point3, ImGearPixel color )
 		{
@@ -1327,12 +1332,13 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.PerspectiveFilter.Apply( src.DIB, point0, point1, point2, point3, color, 0, -1, roiRect );
+			src.ProcessingResult = global::A.UVE.A( src.DIB, point0, point1, point2, point3, color, 0, -1, roiRect );
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // DropShadow: their operators are in no file (see the csproj)
 		public static void DropShadow(ImGearRasterPage page, int width, int distance, int angle, ImGearPixel insideColor, ImGearPixel outsideColor)
 		{
 			if (!Verifier.CanApplyDropShadow(page))

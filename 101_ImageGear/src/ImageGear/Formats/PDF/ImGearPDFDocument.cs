@@ -44,6 +44,11 @@ namespace ImageGear.Formats.PDF
             get { return FB; }
         }
 
+        internal GPD pdfObject
+        {
+            get { return FB; }
+        }
+
         internal IntPtr _handle
         {
             get { return FB.C; }

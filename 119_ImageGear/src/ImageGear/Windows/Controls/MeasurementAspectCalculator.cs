@@ -1,14 +1,11 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
-using ImageGear.Resources.Cultures;
 using ImageGear.ART;
-using ImageGear.ART.Marks.Basic;
 using ImageGear.Core;
 using System.Windows.Ink;
 using System.Windows;
 using System.Windows.Controls;
 using ImageGear.Display;
-using ImageGear.ART.Marks.Texts;
 
 namespace ImageGear.Windows.Controls
 {

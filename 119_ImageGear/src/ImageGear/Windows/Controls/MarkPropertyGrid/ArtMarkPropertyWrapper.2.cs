@@ -388,7 +388,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
         /// </summary>
         [Category("Pin")]
         [DisplayName("Alignment")]
-        public ArtMarkPropertyWrapper.ReadableImGearARTPinAlignment PinAlignment { get { return pin.Alignment; } set { pin.Alignment = value; if (mark.Pin != null) mark.Pin = pin; OnPropertyChanged(); } }
+        public ArtMarkPropertyWrapper.ReadableImGearARTPinAlignment PinAlignment { get { return (ArtMarkPropertyWrapper.ReadableImGearARTPinAlignment)System.Array.IndexOf(PinAlignments, pin.Alignment); } set { pin.Alignment = PinAlignments[(int)value]; if (mark.Pin != null) mark.Pin = pin; OnPropertyChanged(); } }
         [Category("Pin")]
         [DisplayName("Color")]
         public System.Windows.Media.Color PinColor

@@ -320,19 +320,19 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
 
                 // The aspect ratio for the new unit is derived from the resolution passed to the
                 // constructor.
-                var calcRes = new CalculateResolution
+                var calcRes = new MeasurementAspectCalculator
                 {
-                    InitialResolution = this.resolution,
-                    NewUnit = value
+                    Resolution = this.resolution,
+                    MeasurementUnit = value
                 };
                 calcRes.Calculate();
 
                 // All four aspect terms come from one calculation, so X and Y stay consistent for
                 // the same unit.
-                mark.AspectNumeratorX = calcRes.NewResNumX;
-                mark.AspectDenominatorX = calcRes.NewResDenomX;
-                mark.AspectNumeratorY = calcRes.NewResNumY;
-                mark.AspectDenominatorY = calcRes.NewResDenomY;
+                mark.AspectNumeratorX = calcRes.XNumerator;
+                mark.AspectDenominatorX = calcRes.XDenominator;
+                mark.AspectNumeratorY = calcRes.YNumerator;
+                mark.AspectDenominatorY = calcRes.YDenominator;
                 this.OnPropertyChanged();
             }
         }

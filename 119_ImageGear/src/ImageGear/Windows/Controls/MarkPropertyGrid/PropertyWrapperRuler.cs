@@ -289,19 +289,19 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
 
                 // Works out the aspect ratio for the new unit from the resolution passed to the
                 // constructor.
-                var calcRes = new CalculateResolution
+                var calcRes = new MeasurementAspectCalculator
                 {
-                    InitialResolution = this.resolution,
-                    NewUnit = value
+                    Resolution = this.resolution,
+                    MeasurementUnit = value
                 };
                 calcRes.Calculate();
 
                 // All four aspect terms are written together from one calculation, so the X and Y
                 // ratios match the same unit.
-                this.mark.AspectNumeratorX = calcRes.NewResNumX;
-                this.mark.AspectDenominatorX = calcRes.NewResDenomX;
-                this.mark.AspectNumeratorY = calcRes.NewResNumY;
-                this.mark.AspectDenominatorY = calcRes.NewResDenomY;
+                this.mark.AspectNumeratorX = calcRes.XNumerator;
+                this.mark.AspectDenominatorX = calcRes.XDenominator;
+                this.mark.AspectNumeratorY = calcRes.YNumerator;
+                this.mark.AspectDenominatorY = calcRes.YDenominator;
                 this.OnPropertyChanged();
             }
         }

@@ -13,14 +13,14 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
 			List<EnumWrapper> values = new List<EnumWrapper>();
 			foreach (object value in Enum.GetValues(enumType))
 			{
-				values.Add(new EnumWrapper(value));
+				values.Add(new EnumWrapper { Name = value.ToString(), Value = value });
 			}
 			return values;
 		}
 
 		public static EnumWrapper GetValueWrapped(object value)
 		{
-			return value == null ? null : new EnumWrapper(value);
+			return value == null ? null : new EnumWrapper { Name = value.ToString(), Value = value };
 		}
 	}
 }
