@@ -65,23 +65,24 @@ namespace ImageGear.Formats.Tests
         [Fact]
         public void JpegRoundTripKeepsRgbPixelsWithinTheLoss()
         {
-            ImGearRasterPage page = new ImGearRasterPage(24, 16, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
-            for (int y = 0; y < 16; y++)
+            ImGearRasterPage page = new ImGearRasterPage(240, 160, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+            for (int y = 0; y < 160; y++)
             {
                 ImGearArrayRef row = page.DIB.GetRaster(y);
-                for (int i = 0; i < 72; i++)
+                for (int i = 0; i < 720; i++)
                 {
-                    ((byte[])row.Content)[row.Offset + i] = (byte)(i % 3 == 0 ? 9 * y : i % 3 == 1 ? 3 * i : 150);
+                    ((byte[])row.Content)[row.Offset + i] = (byte)(i % 3 == 0 ? y : i % 3 == 1 ? i / 3 : 150);
                 }
             }
+            // Larger than one strip: each strip is a JPEG stream of its own.
             ImGearPage loaded = RoundTrip(page, ImGearSavingFormats.TIF_JPG);
-            Assert.Equal(24, loaded.DIB.Width);
-            Assert.Equal(16, loaded.DIB.Height);
-            for (int y = 0; y < 16; y++)
+            Assert.Equal(240, loaded.DIB.Width);
+            Assert.Equal(160, loaded.DIB.Height);
+            for (int y = 0; y < 160; y++)
             {
                 ImGearArrayRef expected = page.DIB.GetRaster(y);
                 ImGearArrayRef actual = loaded.DIB.GetRaster(y);
-                for (int i = 0; i < 72; i++)
+                for (int i = 0; i < 720; i++)
                 {
                     Assert.InRange(((byte[])actual.Content)[actual.Offset + i] - ((byte[])expected.Content)[expected.Offset + i], -24, 24);
                 }

@@ -230,5 +230,35 @@ namespace ImageGear.Processing.Tests
             ImGearEffects.Solarize(page, 128);
             Assert.Equal(new[] { 0, 100, 55, 0 }, new[] { At(page, 0, 0), At(page, 1, 0), At(page, 2, 0), At(page, 3, 0) });
         }
+
+        private sealed class Halver : IImGearPixelProcessor
+        {
+            public void ProcessPixel(ImGearPixel pixel)
+            {
+                pixel[0] = pixel[0] / 2;
+            }
+        }
+
+        [Fact]
+        public void ProcessAreaHandsTheRegionsPixelsToTheProcessor()
+        {
+            ImGearRasterPage page = MakePage(4, 4, ImGearColorSpaceIDs.Gy, (x, y, c) => 100);
+            page.ROI = new ImGearROIRectangle(1, 1, 2, 2);
+            ImGearEffects.ProcessArea(page, new Halver());
+            Assert.Equal(new[] { 50, 50, 100, 100 }, new[] { At(page, 1, 1), At(page, 2, 2), At(page, 0, 0), At(page, 3, 2) });
+        }
+
+        [Fact]
+        public void DetectAreaMarksTheConnectedPixelsWithinTheThreshold()
+        {
+            ImGearRasterPage page = MakePage(6, 5, ImGearColorSpaceIDs.Gy, (x, y, c) => x >= 1 && x <= 3 && y >= 1 && y <= 2 ? 20 + x : 200);
+            ImGearPixel start = new ImGearPixel(1, 8);
+            start[0] = 20;
+            ImGearEffects.DetectArea(page, new ImGearPoint(2, 1), new ImGearPixelCheckerThreshold(start, 10));
+            ImGearRectangle bounds = page.ROI.BoundRectangle;
+            Assert.Equal(new[] { 1, 1, 3, 2 }, new[] { bounds.Left, bounds.Top, bounds.Width, bounds.Height });
+            Assert.True(page.ROI.PointInRegion(3, 2));
+            Assert.False(page.ROI.PointInRegion(4, 1));
+        }
     }
 }

@@ -120,9 +120,9 @@ namespace A {
             public bool CheckPixel(int x, int y) {
                 int channels = _src.ChannelCount;
 
-                if (_src is GP) {
+                if (_src is WY) {
                     // Packed images expose one value per pixel via T, placed in channel 0.
-                    pixel[0] = ((GP)_src).T(x, y);
+                    pixel[0] = _src.GetPixelCopy(x, y)[0];
                 } else {
                     int offset = ((SK)_src).S(y) + x * channels;
 
@@ -312,7 +312,7 @@ namespace A {
             int heightMarked = info.maxY - info.minY + 1;
 
             ImGearROIMask markedArea = new ImGearROIMask(info.minX, info.minY,
-              ImGearRasterPage.CreateFromDIB(ImGearROIMask.H(widthMarked, heightMarked, used, info.minX, info.minY)));
+              ImGearROIMask.H(widthMarked, heightMarked, used, info.minX, info.minY));
 
             return markedArea;
         }

@@ -20,6 +20,27 @@ namespace ImageGear.Core
             this.mask = mask;
         }
 
+        /// <summary>
+        /// A mask of width by height: 255 where marked[top + y, left + x] is set, else 0.
+        /// </summary>
+        internal static ImGearDIB H(int width, int height, bool[,] marked, int left, int top)
+        {
+            ImGearDIB result = ImGearDIB.M(width, height, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new int[] { 8 }, true);
+            ImGearPixel on = new ImGearPixel(1, 8);
+            on[0] = 255;
+            for (int y = 0; y < height; y++)
+            {
+                for (int x = 0; x < width; x++)
+                {
+                    if (marked[top + y, left + x])
+                    {
+                        result.UpdatePixelFrom(x, y, on);
+                    }
+                }
+            }
+            return result;
+        }
+
         public override ImGearRectangle BoundRectangle
         {
             get { return new ImGearRectangle(left, top, mask.Width, mask.Height); }

@@ -782,7 +782,6 @@ namespace ImageGear.Processing
 			prg.Complete();
 		}
 
-#if IG_EFFECT_OPERATORS // DetectArea, ProcessArea, Pixelate, Mosaic, Pinch: their operators are in no file (see the csproj)
 		public static void DetectArea(ImGearRasterPage page, ImGearPoint point, IImGearPixelChecker checker)
 		{
 			if (!Verifier.CanApplyProcessArea(page))
@@ -792,7 +791,7 @@ namespace ImageGear.Processing
 
 			// Replaces any existing ROI with the detected area. It uses the same verifier check as
 			// ProcessArea.
-			page.ROI = Internal.AreaDetector.Detect(page.DIB, point, checker);
+			page.ROI = global::A.LYE.MarkPixels(page.DIB, point, checker);
 		}
 
 		public static void ProcessArea(ImGearRasterPage page, IImGearPixelProcessor processor)
@@ -819,12 +818,13 @@ namespace ImageGear.Processing
 				}
 			}
 
-			Internal.RasterFilters.ProcessPixels(src.DIB, processor, roiRect);
+			global::A.SJ.J(src.DIB, processor, roiRect);
 
 			if (src != page)
 				page.ApplyChanges(src); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // Pixelate, Mosaic, Pinch: their operators are in no file (see the csproj)
 		public static void Pixelate
 			( ImGearRasterPage page
 			, ImGearPixelateFillParams fillParameters
