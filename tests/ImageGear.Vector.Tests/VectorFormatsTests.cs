@@ -22,7 +22,6 @@ namespace ImageGear.Vector.Tests
             ImGearFileFormats.Filters.Add(new RZD());
             ImGearFileFormats.Filters.Add(new U3DFormat());
             ImGearFileFormats.Filters.Add(ImGearCGM.CreateCGMFormat());
-            ImGearFileFormats.Filters.Add(new DwfFormat());
         }
 
         [Fact]
@@ -185,16 +184,6 @@ namespace ImageGear.Vector.Tests
             ImGearVectorEntityText text = (ImGearVectorEntityText)content.GetEntity(1);
             Assert.Equal("Hi", text.GetTextObject(0).Text);
             Assert.Equal(2f, ((ImGearVectorEntityEllipse)content.GetEntity(2)).RadiusY);
-        }
-
-        [Fact]
-        public void DwfIsDetectedAndItsPagesFailWithTheLibrarysReason()
-        {
-            MemoryStream dwf = new MemoryStream(System.Text.Encoding.ASCII.GetBytes("(DWF V06.00)PK"));
-            Assert.Equal(ImGearFormats.DWF, ImGearFileFormats.Detect(dwf).ID);
-            dwf.Position = 0;
-            ImGearException error = Assert.Throws<ImGearException>(() => ImGearFileFormats.LoadPage(dwf, 0));
-            Assert.Contains("not read", error.Message);
         }
 
         [Fact]

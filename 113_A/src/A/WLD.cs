@@ -8,6 +8,24 @@ namespace A
 
         // The table is encrypted and is not decoded in this build (its decoder VLD is not built), so A
         // stays null: an entry is known only by its number, as the core's string table gives it.
+#if STRING_TABLE_DECODER
+        /// <summary>
+        /// The table is loaded once per AppDomain, before the first call to B. The resource name is
+        /// kept Base64-encoded and is decoded to UTF-8 here before the lookup.
+        /// </summary>
+        static WLD()
+        {
+            if (A == null)
+            {
+                String resourceName = "SW1hZ2VHZWFyMjEuRm9ybWF0cy5PZmZpY2VJbWFnZUdlYXIyMS5Gb3JtYXRzLk9mZmljZQ==";
+                Byte[] bytes = Convert.FromBase64String(resourceName);
+                resourceName = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
+
+                System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
+                A = VLD.H(stream);
+            }
+        }
+#endif
 
         /// <summary>
         /// Reads one string from the embedded table at the given byte offset. The first byte sets

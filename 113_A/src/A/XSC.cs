@@ -101,18 +101,18 @@ namespace A
             if (offset != null)
             {
                 if (offset.X != null)
-                    this.BoundingBox.X = TSC.EmuToDIPs((long)offset.X);
+                    this.BoundingBox.X = TSC.Emu((int)(long)offset.X);
                 if (offset.Y != null)
-                    this.BoundingBox.Y = TSC.EmuToDIPs((long)offset.Y);
+                    this.BoundingBox.Y = TSC.Emu((int)(long)offset.Y);
             }
 
             PositiveSize2DType size = transform.Extents;
             if (size != null)
             {
                 if (size.Cx != null)
-                    this.BoundingBox.Width = TSC.EmuToDIPs((long)size.Cx);
+                    this.BoundingBox.Width = TSC.Emu((int)(long)size.Cx);
                 if (size.Cy != null)
-                    this.BoundingBox.Height = TSC.EmuToDIPs((long)size.Cy);
+                    this.BoundingBox.Height = TSC.Emu((int)(long)size.Cy);
             }
 
             if (transform.Rotation != null)
@@ -139,18 +139,18 @@ namespace A
             if (offset != null)
             {
                 if (offset.X != null)
-                    this.BoundingBox.X = TSC.EmuToDIPs((long)offset.X);
+                    this.BoundingBox.X = TSC.Emu((int)(long)offset.X);
                 if (offset.Y != null)
-                    this.BoundingBox.Y = TSC.EmuToDIPs((long)offset.Y);
+                    this.BoundingBox.Y = TSC.Emu((int)(long)offset.Y);
             }
 
             PositiveSize2DType size = transform.Extents;
             if (size != null)
             {
                 if (size.Cx != null)
-                    this.BoundingBox.Width = TSC.EmuToDIPs((long)size.Cx);
+                    this.BoundingBox.Width = TSC.Emu((int)(long)size.Cx);
                 if (size.Cy != null)
-                    this.BoundingBox.Height = TSC.EmuToDIPs((long)size.Cy);
+                    this.BoundingBox.Height = TSC.Emu((int)(long)size.Cy);
             }
 
             if (transform.Rotation != null)

@@ -41,6 +41,11 @@ namespace ImageGear.Formats.PDF
             return Wrap(obj);
         }
 
+        internal static ImGearPDFBasObj EE(IntPtr obj)
+        {
+            return Wrap(obj);
+        }
+
         internal static ImGearPDFBasObj FromHandle(IntPtr obj)
         {
             return obj == IntPtr.Zero ? null : new ImGearPDFBasObj(obj);
