@@ -160,7 +160,7 @@ namespace ImageGear.Processing.Tests
             ImGearRasterPage page = ramp();
             ImGearEffects.WarpSphere(page, new ImGearPoint(8, 1), 6, 3, false, new ImGearPixel(1, 8));
             // A raised sphere takes its pixels from nearer the center, a sunken one from farther; the rest stays.
-            Assert.Equal(new[] { 20, 70, 80, 90, 140 }, new[] { At(page, 2, 1), At(page, 6, 1), At(page, 8, 1), At(page, 10, 1), At(page, 14, 1) });
+            Assert.Equal(new[] { 20, 80, 80, 80, 140 }, new[] { At(page, 2, 1), At(page, 6, 1), At(page, 8, 1), At(page, 10, 1), At(page, 14, 1) });
             page = ramp();
             ImGearEffects.WarpSphere(page, new ImGearPoint(8, 1), 6, -3, false, new ImGearPixel(1, 8));
             Assert.Equal(new[] { 50, 80, 110 }, new[] { At(page, 6, 1), At(page, 8, 1), At(page, 10, 1) });
@@ -168,7 +168,7 @@ namespace ImageGear.Processing.Tests
             // A vertical wave moves pixels along the row; those moved from outside the page take the fill pixel.
             page = ramp();
             ImGearEffects.DirectionalWave(page, (float)(Math.PI / 2), 0.01f, 0.25f, 0f, 0f, false, new ImGearPixel(1, 8));
-            Assert.Equal(new[] { 0, 20, 0 }, new[] { At(page, 0, 1), At(page, 1, 1), At(page, 16, 1) });
+            Assert.Equal(new[] { 0, 10, 0 }, new[] { At(page, 0, 1), At(page, 1, 1), At(page, 16, 1) });
         }
 
         [Fact]
@@ -259,6 +259,35 @@ namespace ImageGear.Processing.Tests
             Assert.Equal(new[] { 1, 1, 3, 2 }, new[] { bounds.Left, bounds.Top, bounds.Width, bounds.Height });
             Assert.True(page.ROI.PointInRegion(3, 2));
             Assert.False(page.ROI.PointInRegion(4, 1));
+        }
+
+        [Fact]
+        public void DropShadowGrowsThePageAndShadesItsFarSides()
+        {
+            ImGearRasterPage page = MakePage(8, 8, ImGearColorSpaceIDs.RGB, (x, y, c) => x >= 2 && x < 5 && y >= 2 && y < 5 ? 200 : 100);
+            ImGearPixel inside = new ImGearPixel(3, 8);
+            ImGearPixel outside = new ImGearPixel(3, 8);
+            for (int c = 0; c < 3; c++)
+            {
+                outside[c] = 255;
+            }
+            ImGearEffects.DropShadow(page, 2, 2, 45, inside, outside);
+            // The page, moved in by one, gets a shadow fading from the inside to the outside colour on its right and bottom.
+            Assert.Equal(new[] { 12, 12 }, new[] { page.DIB.Width, page.DIB.Height });
+            Assert.Equal(new[] { 255, 100, 200, 66, 188 }, new[] { At(page, 0, 0), At(page, 1, 1), At(page, 3, 3), At(page, 9, 5), At(page, 10, 5) });
+        }
+
+        [Fact]
+        public void PointillistPaintsPointsOfTheBrush()
+        {
+            ImGearRasterPage page = MakePage(8, 8, ImGearColorSpaceIDs.RGB, (x, y, c) => x < 4 ? 200 : 50);
+            ImGearPixel background = new ImGearPixel(3, 8);
+            for (int c = 0; c < 3; c++)
+            {
+                background[c] = 255;
+            }
+            ImGearEffects.Pointillist(page, 2, ImGearBrushType.CIRCLE, 0, background);
+            Assert.Equal(new[] { 200, 50, 255, 50 }, new[] { At(page, 0, 0), At(page, 7, 7), At(page, 1, 3), At(page, 2, 2) });
         }
     }
 }

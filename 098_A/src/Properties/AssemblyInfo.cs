@@ -13,6 +13,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.PDF")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]
 [assembly: InternalsVisibleTo("ImageGear.Vector")]
+[assembly: InternalsVisibleTo("ImageGear.Recognition")]
 
 // The annotation part draws and burns its marks with the core's internal page, DIB and display members.
 [assembly: InternalsVisibleTo("ImageGear.ART")]

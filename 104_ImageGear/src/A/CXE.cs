@@ -62,7 +62,7 @@ namespace A
 			ImageGear.Formats.PDF.ImGearPDEFontAttrs fontAttrs = new ImageGear.Formats.PDF.ImGearPDEFontAttrs();
 			fontAttrs.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(name);
 			fontAttrs.Type = new ImageGear.Formats.PDF.ImGearPDFAtom(type);
-			fontAttrs.Encoding = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(660));
+			fontAttrs.Encoding = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(660));
 			ImageGear.Formats.PDF.ImGearPDEFont result = null;
 			// With no flags, a base font is built from attributes alone, with no system font
 			// lookup. Codes run from 0 to 255.
@@ -140,7 +140,7 @@ namespace A
 		private static ImageGear.Formats.PDF.ImGearPDEText CreateText(string text, ImageGear.Formats.PDF.ImGearPDEFont font, int fontSize, bool unicode, double x, double y, double width, bool invisible)
 		{
 			ImageGear.Formats.PDF.ImGearPDEText pdeText = null;
-			ImageGear.Formats.PDF.ImGearPDEColorSpace colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(691)));
+			ImageGear.Formats.PDF.ImGearPDEColorSpace colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(691)));
 			ImageGear.Formats.PDF.ImGearPDEGraphicState graphicState = new ImageGear.Formats.PDF.ImGearPDEGraphicState();
 			graphicState.StrokeColorSpec.Space = colorSpace;
 			graphicState.FillColorSpec.Space = colorSpace;
@@ -246,8 +246,8 @@ namespace A
 				int hasPalette = 0;
 				// An 8-bit image is indexed only if the recognizer reports a palette. Otherwise it
 				// is treated as grayscale.
-				int errorCode = CYE.I(recPage.Handle.Value, recPage.YB, KXE.D, out hasPalette);
-				BXE.B(errorCode);
+				int errorCode = NativeMethods.kRecIsImgPalette(recPage.Handle.Value, recPage.EC, ImageGear.Recognition.ImageIndex.Original, out hasPalette);
+				RecUtils.CheckError(errorCode);
 				if (hasPalette != 0)
 				{
 					colorSpace = new ImageGear.Core.ImGearColorSpace((ImageGear.Core.ImGearColorSpaceIDs)3);
@@ -268,7 +268,7 @@ namespace A
 				colorSpace = new ImageGear.Core.ImGearColorSpace((ImageGear.Core.ImGearColorSpaceIDs)1);
 				break;
 			default:
-				ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)32, HYE.B(470), new object[]
+				ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)32, ABF.B(470), new object[]
 				{
 					bitsPerPixel
 				});
@@ -282,8 +282,8 @@ namespace A
 			rasterPage.DIB.ImageResolution.YDenominator = 1;
 			rasterPage.DIB.Palette = CXE.GetPalette(recPage);
 			ushort rowSize;
-			int errorCode2 = CYE.QE(recPage.Handle.Value, recPage.YB, KXE.D, IntPtr.Zero, ImageGear.Recognition.ImGearRecOrientationMode.NO, out rowSize);
-			BXE.B(errorCode2);
+			int errorCode2 = NativeMethods.kRecStartReadImg(recPage.Handle.Value, recPage.EC, ImageGear.Recognition.ImageIndex.Original, IntPtr.Zero, ImageGear.Recognition.ImGearRecOrientationMode.NO, out rowSize);
+			RecUtils.CheckError(errorCode2);
 			IntPtr rowBuffer = IntPtr.Zero;
 			try
 			{
@@ -300,8 +300,8 @@ namespace A
 				ImageGear.Core.ImGearPixelArray pixelArray = new ImageGear.Core.ImGearPixelArray(rasterPage.DIB.Width, rasterPage.DIB.ChannelCount, rasterPage.DIB.BitsPerChannel);
 				for (int row = 0; row < height; row++)
 				{
-					errorCode2 = CYE.RE(recPage.Handle.Value, rowBuffer);
-					BXE.B(errorCode2);
+					errorCode2 = NativeMethods.kRecReadImg(recPage.Handle.Value, rowBuffer);
+					RecUtils.CheckError(errorCode2);
 					System.Runtime.InteropServices.Marshal.Copy(rowBuffer, rowBytes, 0, (int)rowSize);
 					if (bitsPerPixel != 1)
 					{
@@ -336,7 +336,7 @@ namespace A
 			{
 				// This runs even when reading fails, so the recognizer's row-reading state is
 				// always closed.
-				CYE.SE(recPage.Handle.Value);
+				NativeMethods.kRecStopReadImg(recPage.Handle.Value);
 				if (rowBuffer != IntPtr.Zero)
 				{
 					System.Runtime.InteropServices.Marshal.FreeCoTaskMem(rowBuffer);
@@ -390,7 +390,7 @@ namespace A
 			ImageGear.Formats.ImGearSaveOptions saveOptions = ImageGear.Formats.ImGearSaveOptions.H;
 			saveOptions.ConversionMode = (ImageGear.Formats.ImGearRasterConversionModes)0;
 			saveOptions.ForceColorspace = forceColorSpace;
-			return OX.U(page, formats, saveOptions, convert, true);
+			return ACB.U(page, formats, saveOptions, convert, true);
 		}
 
 		private static ImageGear.Core.ImGearRGBQuad[] GetPalette(ImageGear.Recognition.ImGearRecPage recPage)
@@ -408,13 +408,13 @@ namespace A
 			case 8:
 			{
 				int hasPalette = 0;
-				int errorCode = CYE.I(recPage.Handle.Value, recPage.YB, KXE.D, out hasPalette);
-				BXE.B(errorCode);
+				int errorCode = NativeMethods.kRecIsImgPalette(recPage.Handle.Value, recPage.EC, ImageGear.Recognition.ImageIndex.Original, out hasPalette);
+				RecUtils.CheckError(errorCode);
 				if (hasPalette == 0)
 				{
 					return null;
 				}
-				return recPage.Image.FC();
+				return recPage.Image.GetDIBPalette();
 			}
 			default:
 				return null;
@@ -428,7 +428,7 @@ namespace A
 			switch (bitsPerPixel)
 			{
 			case 1:
-				baseColorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(712)));
+				baseColorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(712)));
 				break;
 			default:
 				if (bitsPerPixel != 4)
@@ -437,28 +437,28 @@ namespace A
 					{
 						if (bitsPerPixel != 24)
 						{
-							ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)35, HYE.B(731), new object[]
+							ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)35, ABF.B(731), new object[]
 							{
 								bitsPerPixel
 							});
 						}
 						else
 						{
-							colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(712)));
+							colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(712)));
 						}
 					}
 					else if (palette != null)
 					{
-						baseColorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(712)));
+						baseColorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(712)));
 					}
 					else
 					{
-						colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(691)));
+						colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(691)));
 					}
 				}
 				else
 				{
-					colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(691)));
+					colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(691)));
 				}
 				break;
 			}
@@ -476,7 +476,7 @@ namespace A
 					indexedData.LookUp[i * 3 + 1] = palette[i].Green;
 					indexedData.LookUp[i * 3 + 2] = palette[i].Blue;
 				}
-				colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(772)), indexedData);
+				colorSpace = new ImageGear.Formats.PDF.ImGearPDEColorSpace(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(772)), indexedData);
 			}
 			return colorSpace;
 		}
@@ -500,10 +500,10 @@ namespace A
 			switch (encoding)
 			{
 			case (ImageGear.Formats.PDF.ImGearPDFTextEncoding)3:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(787));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(787));
 				break;
 			case (ImageGear.Formats.PDF.ImGearPDFTextEncoding)2:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(816));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(816));
 				break;
 			}
 			return filterSpec;
@@ -522,9 +522,9 @@ namespace A
 			case (ImageGear.Formats.ImGearCompressions)3:
 			case (ImageGear.Formats.ImGearCompressions)4:
 			case (ImageGear.Formats.ImGearCompressions)5:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(843));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(843));
 				filterParams = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, false, 2U);
-				key.String = HYE.B(872);
+				key.String = ABF.B(872);
 				switch (compression)
 				{
 				case (ImageGear.Formats.ImGearCompressions)3:
@@ -537,38 +537,38 @@ namespace A
 					filterParams.PutInt(key, false, 4);
 					break;
 				}
-				key.String = HYE.B(875);
+				key.String = ABF.B(875);
 				filterParams.PutInt(key, false, width);
 				filterSpec.DecodeParams = filterParams;
 				filterSpec.EncodeParams = filterParams;
 				break;
 			case (ImageGear.Formats.ImGearCompressions)7:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(890));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(890));
 				filterParams = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, false, 3U);
-				key.String = HYE.B(875);
+				key.String = ABF.B(875);
 				filterParams.PutInt(key, false, width);
-				key.String = HYE.B(909);
+				key.String = ABF.B(909);
 				filterParams.PutInt(key, false, height);
-				key.String = HYE.B(918);
+				key.String = ABF.B(918);
 				filterParams.PutInt(key, false, (bitsPerPixel <= 8) ? 1 : (bitsPerPixel / 8));
-				filterParams.PutFixed(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(931)), false, ImageGear.Formats.PDF.ImGearPDF.DoubleToFixed(CXE.GetJpegQFactor()));
+				filterParams.PutFixed(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(931)), false, ImageGear.Formats.PDF.ImGearPDF.DoubleToFixed(CXE.GetJpegQFactor()));
 				CXE.GetJpegSamplingFactors(null, ref horizontalCount, null, ref verticalCount);
 				horizontalSamples = new ImageGear.Formats.PDF.ImGearPDFBasArray(document, false, horizontalCount);
 				verticalSamples = new ImageGear.Formats.PDF.ImGearPDFBasArray(document, false, verticalCount);
 				CXE.GetJpegSamplingFactors(horizontalSamples, ref horizontalCount, verticalSamples, ref verticalCount);
-				filterParams.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(946)), horizontalSamples);
-				filterParams.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(963)), verticalSamples);
+				filterParams.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(946)), horizontalSamples);
+				filterParams.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(963)), verticalSamples);
 				filterSpec.DecodeParams = filterParams;
 				filterSpec.EncodeParams = filterParams;
 				break;
 			case (ImageGear.Formats.ImGearCompressions)9:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(980));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(980));
 				break;
 			case (ImageGear.Formats.ImGearCompressions)8:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(999));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(999));
 				break;
 			case (ImageGear.Formats.ImGearCompressions)10:
-				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1030));
+				filterSpec.Name = new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1030));
 				break;
 			case (ImageGear.Formats.ImGearCompressions)1:
 				filterSpec = null;
@@ -620,7 +620,7 @@ namespace A
 			{
 				if (imageData == null)
 				{
-					ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)21, HYE.B(1053), new object[]
+					ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)21, ABF.B(1053), new object[]
 					{
 						13
 					});
@@ -629,7 +629,7 @@ namespace A
 				// is present.
 				if (compression == (ImageGear.Formats.ImGearCompressions)11 && imageData.A.Value == (ImageGear.Core.ImGearColorSpaceIDs)3 && (imageData.C[0] == 1 || imageData.C[0] == 4 || imageData.C[0] == 8) && imageData.B.B == null)
 				{
-					ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)3, HYE.B(1273), new object[0]);
+					ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)3, ABF.B(1273), new object[0]);
 				}
 				int bitsPerPixel = OP.N(imageData.C);
 				ImageGear.Formats.PDF.ImGearPDEColorSpace colorSpace = CXE.CreateColorSpace(bitsPerPixel, imageData.B.B);
@@ -661,7 +661,7 @@ namespace A
 
 		private static double GetJpegQFactor()
 		{
-			int quality = (int)ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)46).Parameters.GetByName(HYE.B(1354)).Value;
+			int quality = (int)ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)46).Parameters.GetByName(ABF.B(1354)).Value;
 			double result = 0.0;
 			if (quality < 75)
 			{
@@ -683,7 +683,7 @@ namespace A
 		/// </summary>
 		private static void GetJpegSamplingFactors(ImageGear.Formats.PDF.ImGearPDFBasArray horizontalSamples, ref uint horizontalCount, ImageGear.Formats.PDF.ImGearPDFBasArray verticalSamples, ref uint verticalCount)
 		{
-			ImageGear.Formats.JPG.ImGearDecimationTypes decimation = (ImageGear.Formats.JPG.ImGearDecimationTypes)ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)46).Parameters.GetByName(HYE.B(1369)).Value;
+			ImageGear.Formats.JPG.ImGearDecimationTypes decimation = (ImageGear.Formats.JPG.ImGearDecimationTypes)ImageGear.Formats.ImGearFileFormats.Filters.Get((ImageGear.Formats.ImGearFormats)46).Parameters.GetByName(ABF.B(1369)).Value;
 			if (horizontalSamples != null && verticalSamples != null)
 			{
 				switch (decimation)
@@ -842,7 +842,7 @@ namespace A
 			}
 			ImageGear.Formats.PDF.ImGearPDEImageAttrs imageAttrs = new ImageGear.Formats.PDF.ImGearPDEImageAttrs();
 			imageAttrs.Flags = (ImageGear.Formats.PDF.ImGearPDEImageAttrFlags)1;
-			if (colorSpace.Name.String == HYE.B(772))
+			if (colorSpace.Name.String == ABF.B(772))
 			{
 				imageAttrs.Flags |= (ImageGear.Formats.PDF.ImGearPDEImageAttrFlags)16;
 			}
@@ -879,12 +879,12 @@ namespace A
 			ImageGear.Formats.PDF.ImGearPDFBasDict structTreeRoot = null;
 			using (ImageGear.Formats.PDF.ImGearPDFBasDict root = document.GetRoot())
 			{
-				structTreeRoot = (ImageGear.Formats.PDF.ImGearPDFBasDict)CXE.GetValue(root, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1398)));
+				structTreeRoot = (ImageGear.Formats.PDF.ImGearPDFBasDict)CXE.GetValue(root, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1398)));
 				if (structTreeRoot == null)
 				{
 					structTreeRoot = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, true, 1U);
-					structTreeRoot.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1398)));
-					root.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1398)), structTreeRoot);
+					structTreeRoot.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1398)));
+					root.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1398)), structTreeRoot);
 				}
 				CXE.SetRoleMap(document, structTreeRoot);
 				CXE.SetMarkInfo(document, root);
@@ -894,15 +894,15 @@ namespace A
 
 		private static void SetRoleMap(ImageGear.Formats.PDF.ImGearPDFDocument document, ImageGear.Formats.PDF.ImGearPDFBasDict structTreeRoot)
 		{
-			ImageGear.Formats.PDF.ImGearPDFBasDict roleMap = (ImageGear.Formats.PDF.ImGearPDFBasDict)CXE.GetValue(structTreeRoot, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1436)));
+			ImageGear.Formats.PDF.ImGearPDFBasDict roleMap = (ImageGear.Formats.PDF.ImGearPDFBasDict)CXE.GetValue(structTreeRoot, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1436)));
 			if (roleMap == null)
 			{
 				roleMap = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, true, 1U);
-				structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1436)), roleMap);
+				structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1436)), roleMap);
 			}
-			roleMap.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1451)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1468)));
-			roleMap.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1475)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1494)));
-			roleMap.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1507)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1524)));
+			roleMap.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1451)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1468)));
+			roleMap.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1475)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1494)));
+			roleMap.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1507)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1524)));
 			((ImageGear.Formats.PDF.ImGearPDFObject)roleMap).Dispose();
 		}
 
@@ -911,8 +911,8 @@ namespace A
 			ImageGear.Formats.PDF.ImGearPDFBasDict markInfo = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, false, 1U);
 			try
 			{
-				markInfo.PutBool(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1533)), false, true);
-				root.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1546)), markInfo);
+				markInfo.PutBool(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1533)), false, true);
+				root.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1546)), markInfo);
 			}
 			finally
 			{
@@ -926,7 +926,7 @@ namespace A
 		private static ImageGear.Formats.PDF.ImGearPDFBasDict GetDocumentElement(ImageGear.Formats.PDF.ImGearPDFDocument document, ImageGear.Formats.PDF.ImGearPDFBasDict structTreeRoot)
 		{
 			ImageGear.Formats.PDF.ImGearPDFBasDict result = null;
-			ImageGear.Formats.PDF.ImGearPDFBasObj kids = CXE.GetValue(structTreeRoot, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)));
+			ImageGear.Formats.PDF.ImGearPDFBasObj kids = CXE.GetValue(structTreeRoot, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)));
 			if (kids != null)
 			{
 				result = CXE.WrapKidsInDocumentElement(document, structTreeRoot, kids);
@@ -936,11 +936,11 @@ namespace A
 				result = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, true, 1U);
 				using (ImageGear.Formats.PDF.ImGearPDFBasArray kidsArray = new ImageGear.Formats.PDF.ImGearPDFBasArray(document, false, 1U))
 				{
-					result.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), kidsArray);
-					result.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1563)));
-					result.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1587)));
-					result.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1604)), structTreeRoot);
-					structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), result);
+					result.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), kidsArray);
+					result.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1563)));
+					result.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1587)));
+					result.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1604)), structTreeRoot);
+					structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), result);
 				}
 			}
 			return result;
@@ -957,7 +957,7 @@ namespace A
 			if (kids is ImageGear.Formats.PDF.ImGearPDFBasDict)
 			{
 				documentElement = (ImageGear.Formats.PDF.ImGearPDFBasDict)kids;
-				using (ImageGear.Formats.PDF.ImGearPDFBasObj elementKids = CXE.GetValue(documentElement, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872))))
+				using (ImageGear.Formats.PDF.ImGearPDFBasObj elementKids = CXE.GetValue(documentElement, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872))))
 				{
 					if (elementKids == null || elementKids is ImageGear.Formats.PDF.ImGearPDFBasDict)
 					{
@@ -967,7 +967,7 @@ namespace A
 							{
 								kidsArray.Put(0, elementKids);
 							}
-							documentElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), kidsArray);
+							documentElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), kidsArray);
 						}
 					}
 				}
@@ -985,11 +985,11 @@ namespace A
 						if (kid != null && kid is ImageGear.Formats.PDF.ImGearPDFBasDict)
 						{
 							ImageGear.Formats.PDF.ImGearPDFBasDict kidDict = (ImageGear.Formats.PDF.ImGearPDFBasDict)kid;
-							using (ImageGear.Formats.PDF.ImGearPDFBasName kidType = (ImageGear.Formats.PDF.ImGearPDFBasName)CXE.GetValue(kidDict, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1427))))
+							using (ImageGear.Formats.PDF.ImGearPDFBasName kidType = (ImageGear.Formats.PDF.ImGearPDFBasName)CXE.GetValue(kidDict, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1427))))
 							{
-								if (kidType == null || kidType.Value.String == HYE.B(1563))
+								if (kidType == null || kidType.Value.String == ABF.B(1563))
 								{
-									kidDict.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1604)), documentElement);
+									kidDict.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1604)), documentElement);
 								}
 							}
 						}
@@ -998,12 +998,12 @@ namespace A
 				}
 				// K is removed before the array is placed under the new element, so that the array
 				// is not referenced from both places at once.
-				structTreeRoot.Remove(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)));
-				documentElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), kidsArray2);
-				documentElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1563)));
-				documentElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1587)));
-				documentElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1604)), structTreeRoot);
-				structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), documentElement);
+				structTreeRoot.Remove(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)));
+				documentElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), kidsArray2);
+				documentElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1563)));
+				documentElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1587)));
+				documentElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1604)), structTreeRoot);
+				structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), documentElement);
 				((ImageGear.Formats.PDF.ImGearPDFObject)kidsArray2).Dispose();
 				result = documentElement;
 			}
@@ -1017,13 +1017,13 @@ namespace A
 		private static ImageGear.Formats.PDF.ImGearPDFBasDict AddPartElement(ImageGear.Formats.PDF.ImGearPDFDocument document, ImageGear.Formats.PDF.ImGearPDFBasDict documentElement)
 		{
 			ImageGear.Formats.PDF.ImGearPDFBasDict partElement = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, true, 1U);
-			partElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1563)));
-			partElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1507)));
-			partElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1604)), documentElement);
+			partElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1563)));
+			partElement.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1507)));
+			partElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1604)), documentElement);
 			using (ImageGear.Formats.PDF.ImGearPDFBasArray kidsArray = new ImageGear.Formats.PDF.ImGearPDFBasArray(document, false, 1U))
 			{
-				partElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), kidsArray);
-				ImageGear.Formats.PDF.ImGearPDFBasArray parentKids = (ImageGear.Formats.PDF.ImGearPDFBasArray)CXE.GetValue(documentElement, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)));
+				partElement.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), kidsArray);
+				ImageGear.Formats.PDF.ImGearPDFBasArray parentKids = (ImageGear.Formats.PDF.ImGearPDFBasArray)CXE.GetValue(documentElement, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)));
 				try
 				{
 					// Parentkids is cast directly from K. This assumes GetDocumentElement has
@@ -1059,25 +1059,25 @@ namespace A
 							// same number is written to the element's K entry, to the array slot,
 							// and to the marked-content properties, and all three must agree.
 							int mcid = parentTreeArray.Length;
-							string role = HYE.B(1451);
+							string role = ABF.B(1451);
 							// The role is picked from the last element of the content. Image-only
 							// content gets the image role, and everything else gets the zone role.
 							if (content.ElementCount > 0 && content.GetElement(content.ElementCount - 1) is ImageGear.Formats.PDF.ImGearPDEImage)
 							{
-								role = HYE.B(1475);
+								role = ABF.B(1475);
 							}
-							element.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(role));
-							element.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1563)));
-							element.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1604)), parentElement);
-							element.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1607)), pageDict);
-							element.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), false, mcid);
+							element.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1584)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(role));
+							element.PutName(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1427)), false, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1563)));
+							element.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1604)), parentElement);
+							element.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1607)), pageDict);
+							element.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), false, mcid);
 							parentKids.Put(parentKids.Length, element);
 							parentTreeArray.Put(mcid, element);
 							ImageGear.Formats.PDF.ImGearPDFBasDict properties = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, false, 1U);
 							try
 							{
-								properties.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1612)), false, mcid);
-								using (ImageGear.Formats.PDF.ImGearPDEContainer container = new ImageGear.Formats.PDF.ImGearPDEContainer(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1621)), properties, true))
+								properties.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1612)), false, mcid);
+								using (ImageGear.Formats.PDF.ImGearPDEContainer container = new ImageGear.Formats.PDF.ImGearPDEContainer(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1621)), properties, true))
 								{
 									container.SetMCTag(new ImageGear.Formats.PDF.ImGearPDFAtom(role));
 									container.SetContent(content);
@@ -1131,7 +1131,7 @@ namespace A
 		private static ImageGear.Formats.PDF.ImGearPDFBasArray GetKidsArray(ImageGear.Formats.PDF.ImGearPDFDocument document, ImageGear.Formats.PDF.ImGearPDFBasDict element)
 		{
 			ImageGear.Formats.PDF.ImGearPDFBasArray kidsArray = null;
-			ImageGear.Formats.PDF.ImGearPDFBasObj kids = CXE.GetValue(element, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)));
+			ImageGear.Formats.PDF.ImGearPDFBasObj kids = CXE.GetValue(element, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)));
 			// Always returns an array stored as the element's K. A single existing kid is wrapped
 			// into slot 0 first, so that appending at Length keeps it.
 			if (kids is ImageGear.Formats.PDF.ImGearPDFBasArray)
@@ -1146,7 +1146,7 @@ namespace A
 					kidsArray.Put(0, kids);
 					((ImageGear.Formats.PDF.ImGearPDFObject)kids).Dispose();
 				}
-				element.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(872)), kidsArray);
+				element.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(872)), kidsArray);
 			}
 			return kidsArray;
 		}
@@ -1163,17 +1163,17 @@ namespace A
 			int structParents = -1;
 			int key = -1;
 			bool isNew = true;
-			using (ImageGear.Formats.PDF.ImGearPDFBasObj structParentsValue = CXE.GetValue(pageDict, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1638))))
+			using (ImageGear.Formats.PDF.ImGearPDFBasObj structParentsValue = CXE.GetValue(pageDict, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1638))))
 			{
 				if (structParentsValue != null && structParentsValue is ImageGear.Formats.PDF.ImGearPDFBasInt)
 				{
 					structParents = ((ImageGear.Formats.PDF.ImGearPDFBasInt)structParentsValue).Value;
 				}
 			}
-			parentTree = (ImageGear.Formats.PDF.ImGearPDFBasDict)CXE.GetValue(structTreeRoot, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1665)));
+			parentTree = (ImageGear.Formats.PDF.ImGearPDFBasDict)CXE.GetValue(structTreeRoot, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1665)));
 			if (parentTree != null)
 			{
-				nums = (ImageGear.Formats.PDF.ImGearPDFBasArray)CXE.GetValue(parentTree, new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1686)));
+				nums = (ImageGear.Formats.PDF.ImGearPDFBasArray)CXE.GetValue(parentTree, new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1686)));
 				if (nums != null)
 				{
 					uint index = 0U;
@@ -1218,21 +1218,21 @@ namespace A
 			if (isNew)
 			{
 				key++;
-				structTreeRoot.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1695)), false, key + 1);
+				structTreeRoot.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1695)), false, key + 1);
 			}
 			if (structParents < 0)
 			{
-				pageDict.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1638)), false, key);
+				pageDict.PutInt(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1638)), false, key);
 			}
 			if (parentTree == null)
 			{
 				parentTree = new ImageGear.Formats.PDF.ImGearPDFBasDict(document, true, 1U);
-				structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1665)), parentTree);
+				structTreeRoot.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1665)), parentTree);
 			}
 			if (nums == null)
 			{
 				nums = new ImageGear.Formats.PDF.ImGearPDFBasArray(document, false, 1U);
-				parentTree.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(HYE.B(1686)), nums);
+				parentTree.Put(new ImageGear.Formats.PDF.ImGearPDFAtom(ABF.B(1686)), nums);
 			}
 			if (pageArray == null)
 			{
@@ -1258,11 +1258,11 @@ namespace A
 			ImageGear.Formats.PDF.ImGearPDFBasObj result = null;
 			if (key == null)
 			{
-				ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)55, HYE.B(1730));
+				ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)55, ABF.B(1730));
 			}
 			if (dict == null)
 			{
-				ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)55, string.Format(HYE.B(1849), key.String));
+				ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)55, string.Format(ABF.B(1849), key.String));
 			}
 			if (dict.Known(key))
 			{
@@ -1311,27 +1311,27 @@ namespace A
 			{
 				if (options.FontSerif != null)
 				{
-					serifFont = CXE.CreateFont(options.FontSerif.GetAttributes().Name.String, options.FontSerif.GetAttributes().Type.String, HYE.B(2007), createFlags);
+					serifFont = CXE.CreateFont(options.FontSerif.GetAttributes().Name.String, options.FontSerif.GetAttributes().Type.String, ABF.B(2007), createFlags);
 				}
 				else
 				{
-					serifFont = CXE.CreateFont(HYE.B(2028), HYE.B(2051), HYE.B(2007), createFlags);
+					serifFont = CXE.CreateFont(ABF.B(2028), ABF.B(2051), ABF.B(2007), createFlags);
 				}
 				if (options.FontSans != null)
 				{
-					sansFont = CXE.CreateFont(options.FontSans.GetAttributes().Name.String, options.FontSans.GetAttributes().Type.String, HYE.B(2007), createFlags);
+					sansFont = CXE.CreateFont(options.FontSans.GetAttributes().Name.String, options.FontSans.GetAttributes().Type.String, ABF.B(2007), createFlags);
 				}
 				else
 				{
-					sansFont = CXE.CreateFont(HYE.B(2062), HYE.B(2051), HYE.B(2007), createFlags);
+					sansFont = CXE.CreateFont(ABF.B(2062), ABF.B(2051), ABF.B(2007), createFlags);
 				}
 				if (options.FontCourier != null)
 				{
-					courierFont = CXE.CreateFont(options.FontCourier.GetAttributes().Name.String, options.FontCourier.GetAttributes().Type.String, HYE.B(2007), createFlags);
+					courierFont = CXE.CreateFont(options.FontCourier.GetAttributes().Name.String, options.FontCourier.GetAttributes().Type.String, ABF.B(2007), createFlags);
 				}
 				else
 				{
-					courierFont = CXE.CreateFont(HYE.B(2073), HYE.B(2051), HYE.B(2007), createFlags);
+					courierFont = CXE.CreateFont(ABF.B(2073), ABF.B(2051), ABF.B(2007), createFlags);
 				}
 			}
 			else
@@ -1342,7 +1342,7 @@ namespace A
 				}
 				else
 				{
-					serifFont = CXE.CreateFont(HYE.B(2028), HYE.B(2094), createFlags);
+					serifFont = CXE.CreateFont(ABF.B(2028), ABF.B(2094), createFlags);
 				}
 				if (options.FontSans != null)
 				{
@@ -1350,7 +1350,7 @@ namespace A
 				}
 				else
 				{
-					sansFont = CXE.CreateFont(HYE.B(2105), HYE.B(2094), createFlags);
+					sansFont = CXE.CreateFont(ABF.B(2105), ABF.B(2094), createFlags);
 				}
 				if (options.FontCourier != null)
 				{
@@ -1358,7 +1358,7 @@ namespace A
 				}
 				else
 				{
-					courierFont = CXE.CreateFont(HYE.B(2124), HYE.B(2094), createFlags);
+					courierFont = CXE.CreateFont(ABF.B(2124), ABF.B(2094), createFlags);
 				}
 			}
 			// Pixels are converted to points at 72 per inch. For example, 2550 px at 300 dpi gives
@@ -1404,7 +1404,7 @@ namespace A
 				ImageGear.Recognition.ImGearRecLetter letter = letters[i];
 				if (letter.Language == ImageGear.Recognition.ImGearRecLanguage.CHS || letter.Language == ImageGear.Recognition.ImGearRecLanguage.CHT || letter.Language == ImageGear.Recognition.ImGearRecLanguage.KRN || letter.Language == ImageGear.Recognition.ImGearRecLanguage.JPN)
 				{
-					ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)32, HYE.B(2139), new object[]
+					ImageGear.Core.ImGearException.ThrowError((ImageGear.Core.ImGearErrorCodes)32, ABF.B(2139), new object[]
 					{
 						0
 					});
@@ -1439,17 +1439,17 @@ namespace A
 					if (((int)letter.FontAttribute & 64) == 0 && !options.ForceProportional)
 					{
 						font = courierFont;
-						fontKind = HYE.B(2124);
+						fontKind = ABF.B(2124);
 					}
 					else if (((int)letter.FontAttribute & 16) != 0)
 					{
 						font = sansFont;
-						fontKind = HYE.B(2307);
+						fontKind = ABF.B(2307);
 					}
 					else
 					{
 						font = serifFont;
-						fontKind = HYE.B(2328);
+						fontKind = ABF.B(2328);
 					}
 					// Fonts are collected only when some create flag is set, because FinalizeFont
 					// has nothing to do for zero flags.
@@ -1465,11 +1465,11 @@ namespace A
 						{
 							if (missing != string.Empty)
 							{
-								missing += HYE.B(2339);
+								missing += ABF.B(2339);
 							}
 							missing += c;
 						}
-						ImageGear.Core.ImGearWarning.D((ImageGear.Core.ImGearErrorCodes)49, string.Format(HYE.B(2342), new object[]
+						ImageGear.Core.ImGearWarning.D((ImageGear.Core.ImGearErrorCodes)49, string.Format(ABF.B(2342), new object[]
 						{
 							fontKind,
 							font.GetAttributes().Name.String,

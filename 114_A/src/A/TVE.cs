@@ -1,6 +1,5 @@
 using System;
 using ImageGear.Core;
-using OL = A.RI;
 
 namespace A
 {

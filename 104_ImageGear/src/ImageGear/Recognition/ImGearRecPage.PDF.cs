@@ -6,7 +6,7 @@ namespace ImageGear.Recognition
           ImageGear.Formats.PDF.ImGearPDFDocument outputDocument,
           ImGearRecPDFOutputOptions options)
         {
-            A.SAF.BC(this, outputDocument, null, options);
+            A.CXE.BC(this, outputDocument, null, options);
         }
 
         public void PopulatePDFPage(
@@ -14,7 +14,7 @@ namespace ImageGear.Recognition
           ImageGear.Formats.PDF.ImGearPDFPage outputPage,
           ImGearRecPDFOutputOptions options)
         {
-            A.SAF.BC(this, outputDocument, outputPage, options);
+            A.CXE.BC(this, outputDocument, outputPage, options);
         }
     }
 }

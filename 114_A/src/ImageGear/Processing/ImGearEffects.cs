@@ -824,7 +824,7 @@ namespace ImageGear.Processing
 				page.ApplyChanges(src); //apply changes
 		}
 
-#if IG_EFFECT_OPERATORS // Pixelate, Mosaic, Pinch: their operators are in no file (see the csproj)
+#if IG_EFFECT_OPERATORS // Pixelate, Mosaic: their operators are in no file (see the csproj)
 		public static void Pixelate
 			( ImGearRasterPage page
 			, ImGearPixelateFillParams fillParameters
@@ -945,6 +945,7 @@ namespace ImageGear.Processing
 			if (src != page)
 				page.ApplyChanges(src); //apply changes
 		}
+#endif
 
 		public static void Pinch(ImGearRasterPage page, ImGearPoint center, int radius, float strength, bool interpolate, ImGearPixel color)
 		{
@@ -975,7 +976,7 @@ namespace ImageGear.Processing
 				}
 			}
 
-			src.ProcessingResult = Internal.PinchFilter.Apply(
+			src.ProcessingResult = global::A.OVE.A(
 												 src.DIB,
 												 center,
 												 radius,
@@ -990,7 +991,6 @@ namespace ImageGear.Processing
 			if (src != page)
 				page.ApplyChanges(src); //apply changes
 		}
-#endif
 
 		public static void WarpCylinder(ImGearRasterPage page, int distance, int radius, int height, bool horizontal, bool interpolate, ImGearPixel color)
 		{
@@ -1338,16 +1338,14 @@ namespace ImageGear.Processing
 				page.ApplyChanges( src ); //apply changes
 		}
 
-#if IG_EFFECT_OPERATORS // DropShadow: their operators are in no file (see the csproj)
 		public static void DropShadow(ImGearRasterPage page, int width, int distance, int angle, ImGearPixel insideColor, ImGearPixel outsideColor)
 		{
 			if (!Verifier.CanApplyDropShadow(page))
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.NotSupportedForPage);
 			}
-			page.ProcessingResult = Internal.DropShadowFilter.Apply(page.DIB, width, distance, angle, insideColor, outsideColor);
+			page.ProcessingResult = global::A.LVE.B(page.DIB, width, distance, angle, insideColor, outsideColor);
 		}
-#endif
 
 		public static void RadialLight( ImGearRasterPage page, ImGearPoint center, float[] amplitude, float frequency, float phase, float attenuation )
 		{
@@ -1469,7 +1467,7 @@ namespace ImageGear.Processing
 				page.ApplyChanges( src ); //apply changes
 		}
 
-#if IG_EFFECT_OPERATORS // Spatter, Fragment, Oilify, Pointillist, LensFlare: their operators are in no file (see the csproj)
+#if IG_EFFECT_OPERATORS // Spatter, Fragment, Oilify: their operators are in no file (see the csproj)
 		public static void Spatter( ImGearRasterPage page, int horizontalDiffusion, int verticalDiffusion, int smoothness )
 		{
 			if ( !Verifier.CanApplySpatter( page ) )
@@ -1586,6 +1584,7 @@ namespace ImageGear.Processing
 				ImGearRasterProcessing.ChangeChannelDepths(page, pageTempDepths);
 			}
 		}
+#endif
 
 		public static void Pointillist( ImGearRasterPage page, int pointSize, ImGearBrushType pointType, int smoothness, ImGearPixel color )
 		{
@@ -1620,12 +1619,13 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.PointillistFilter.Apply( page.DIB, pointSize, pointType, smoothness, color );
+			page.ProcessingResult = global::A.KVE.J( page.DIB, pointSize, pointType, smoothness, color );
 
 			if (src != page)
 				page.ApplyChanges(src); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // LensFlare: their operators are in no file (see the csproj)
 		public static void LensFlare(ImGearRasterPage page, ImGearPoint flareCenter, double primaryBrightness, double secondaryBrightness, ImGearLensFlareType flareType)
 		{
 			if (!Verifier.CanApplyLensFlare(page))

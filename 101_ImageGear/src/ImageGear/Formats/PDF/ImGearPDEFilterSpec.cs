@@ -1,7 +1,7 @@
 namespace ImageGear.Formats.PDF
 {
     /// <summary>One filter of an image's data: its name and its decode and encode parameters.</summary>
-    public struct ImGearPDEFilterSpec
+    public class ImGearPDEFilterSpec
     {
         public ImGearPDFAtom Name;
 

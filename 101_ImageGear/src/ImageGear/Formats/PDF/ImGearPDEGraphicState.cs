@@ -3,7 +3,7 @@ using System;
 namespace ImageGear.Formats.PDF
 {
     /// <summary>The graphic state content is drawn with; DefaultGS is the state ImGearPDF.GetDefaultGraphicState describes.</summary>
-    public sealed class ImGearPDEGraphicState : IDisposable
+    public sealed class ImGearPDEGraphicState : ImGearPDFObject
     {
         private static readonly ImGearPDEGraphicState defaultState = new ImGearPDEGraphicState();
 
@@ -66,7 +66,7 @@ namespace ImageGear.Formats.PDF
             set { state.Flatness = value; }
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
         }
     }

@@ -52,6 +52,17 @@ namespace ImageGear.Formats.PDF
                 }
                 return text.ToString();
             }
+            set
+            {
+                try
+                {
+                    C = CPDFAtom_FromString(value);
+                }
+                catch (Exception ex)
+                {
+                    RB(ex);
+                }
+            }
         }
     }
 }

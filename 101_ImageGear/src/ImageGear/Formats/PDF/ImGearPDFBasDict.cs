@@ -27,8 +27,19 @@ namespace ImageGear.Formats.PDF
         [DllImport("igPDF21nu.dll")]
         private static extern IntPtr CPDFBasDict_Get(IntPtr dict, IntPtr key);
 
+        [DllImport("igPDF21nu.dll")]
+        private static extern void CPDFBasDict_PutName(IntPtr dict, IntPtr key, bool indirect, IntPtr value);
+
+        [DllImport("igPDF21nu.dll")]
+        private static extern void CPDFBasDict_PutBool(IntPtr dict, IntPtr key, bool indirect, bool value);
+
         internal ImGearPDFBasDict(IntPtr dict)
             : base(dict)
+        {
+        }
+
+        public ImGearPDFBasDict(ImGearPDFDocument document, bool indirect, uint size)
+            : this(document.FB, indirect, size)
         {
         }
 
@@ -61,6 +72,30 @@ namespace ImageGear.Formats.PDF
             try
             {
                 CPDFBasDict_PutFixed(C, key.C, indirect, value);
+            }
+            catch (Exception ex)
+            {
+                RB(ex);
+            }
+        }
+
+        public void PutName(ImGearPDFAtom key, bool indirect, ImGearPDFAtom value)
+        {
+            try
+            {
+                CPDFBasDict_PutName(C, key.C, indirect, value.C);
+            }
+            catch (Exception ex)
+            {
+                RB(ex);
+            }
+        }
+
+        public void PutBool(ImGearPDFAtom key, bool indirect, bool value)
+        {
+            try
+            {
+                CPDFBasDict_PutBool(C, key.C, indirect, value);
             }
             catch (Exception ex)
             {

@@ -31,6 +31,12 @@ namespace ImageGear.Formats.PDF
                     return new ImGearPDFBasDict(obj);
                 case ImGearPDFBasicType.STREAM:
                     return new ImGearPDFBasStream(obj);
+                case ImGearPDFBasicType.ARRAY:
+                    return new ImGearPDFBasArray(obj);
+                case ImGearPDFBasicType.INTEGER:
+                    return new ImGearPDFBasInt(obj);
+                case ImGearPDFBasicType.NAME:
+                    return new ImGearPDFBasName(obj);
                 default:
                     return new ImGearPDFBasObj(obj);
             }

@@ -68,6 +68,14 @@ namespace ImageGear.Formats.PDF
             }
         }
 
+        /// <summary>A new page with that media box after page pageIndex (-1: first).</summary>
+        public ImGearPDFPage CreateNewPage(int pageIndex, ImGearPDFFixedRect mediaBox)
+        {
+            ImGearPDFPage page = new ImGearPDFPage(QPD.YD(FB, pageIndex, mediaBox), ImGearMetadataFormats.PDF);
+            Pages.Insert(Math.Max(0, Math.Min(pageIndex + 1, Pages.Count)), page);
+            return page;
+        }
+
         /// <summary>The document's catalog.</summary>
         public ImGearPDFBasDict GetRoot()
         {

@@ -10,5 +10,17 @@ namespace ImageGear.Formats.PDF
         public int Top;
         public int Right;
         public int Bottom;
+
+        public ImGearPDFFixedRect()
+        {
+        }
+
+        public ImGearPDFFixedRect(int left, int top, int right, int bottom)
+        {
+            Left = left;
+            Top = top;
+            Right = right;
+            Bottom = bottom;
+        }
     }
 }

@@ -26,6 +26,37 @@ namespace ImageGear.Formats.PDF
             get { return JC; }
         }
 
+        [System.Runtime.InteropServices.DllImport("igPDF21nu.dll")]
+        private static extern IntPtr CPDPage_GetDictionary(IntPtr page);
+
+        /// <summary>The page's media box.</summary>
+        internal ImGearPDFFixedRect LC
+        {
+            get { return JC.MediaBox; }
+        }
+
+        /// <summary>The page's content elements, to change and write back with SetContent.</summary>
+        public ImGearPDEContent GetContent()
+        {
+            return JC.WZ();
+        }
+
+        public bool SetContent()
+        {
+            return JC.YZ();
+        }
+
+        public void ReleaseContent()
+        {
+            JC.AAB();
+        }
+
+        /// <summary>The page's dictionary in the document's object layer.</summary>
+        public ImGearPDFBasDict GetDictionary()
+        {
+            return new ImGearPDFBasDict(CPDPage_GetDictionary(JC.C));
+        }
+
         /// <summary>The pixels of the page rasterized at the filter's resolution.</summary>
         public override ImGearDIB DIB
         {

@@ -1,0 +1,13 @@
+namespace ImageGear.Formats.PDF
+{
+    /// <summary>An encoding of the system's, known by its name.</summary>
+    public sealed class ImGearPDFSysEncoding
+    {
+        internal readonly ImGearPDFAtom Name;
+
+        public ImGearPDFSysEncoding(ImGearPDFAtom name)
+        {
+            Name = name;
+        }
+    }
+}
