@@ -6,9 +6,13 @@
  * copied between documents, drawn into memory, and saved as minimal valid PDF files; its
  * preflight checks that device colour comes with an output intent. Text elements hold runs of
  * one-byte text in a base font (no embedding, no metrics: a glyph is as wide as the font's widths
- * say, else half an em) and are written as text operators. It exports only the functions the
- * component calls on those paths. Font programs, filters other than none, encryption, printing
- * and the other preflight checks are not done here.
+ * say, else half an em) and are written as text operators. A system font is the base font of
+ * its name; requests to embed or subset a font, or to write its widths or Unicode map, are
+ * recorded on the font only. Object-layer names, booleans, integers, arrays and page
+ * dictionaries are kept in memory for the code that builds them (the structure tree of a tagged
+ * page) but not written; a marked-content container adds its elements in its place. It exports
+ * only the functions the component calls on those paths. Font programs, filters other than
+ * none, encryption, printing and the other preflight checks are not done here.
  *
  * Built by .ci/run:
  *   gcc -shared -fPIC -O2 -o stubs/PdfNative/libigPDF21nu.so stubs/PdfNative/pdfnative.c
@@ -108,6 +112,7 @@ typedef struct object {
     handle *keys;
     struct object **items;
     buffer data;
+    handle name;
 } object;
 
 static object *new_object(int type, int value)
@@ -161,6 +166,27 @@ void CPDFBasArray_PutInt(handle array, int index, int indirect, int value)
     }
     a->items[index] = new_object(T_INTEGER, value);
 }
+void CPDFBasDict_PutName(handle dict, handle key, int indirect, handle value)
+{
+    object *name = new_object(T_NAME, 0);
+    name->name = value;
+    dict_put((object *)dict, key, name);
+}
+void CPDFBasDict_PutBool(handle dict, handle key, int indirect, int value) { dict_put((object *)dict, key, new_object(T_BOOLEAN, value != 0)); }
+void CPDFBasArray_Put(handle array, int index, handle value)
+{
+    CPDFBasArray_PutInt(array, index, 0, 0);
+    ((object *)array)->items[index] = (object *)value;
+}
+handle CPDFBasArray_Get(handle array, uint32_t index)
+{
+    object *a = (object *)array;
+    return index < (uint32_t)a->count ? (handle)a->items[index] : 0;
+}
+int CPDFBasArray_GetLength(handle array) { return ((object *)array)->count; }
+handle CPDFBasInt_Create(handle doc, int indirect, int value) { return (handle)new_object(T_INTEGER, value); }
+int CPDFBasInt_GetValue(handle obj) { return ((object *)obj)->value; }
+handle CPDFBasName_GetValue(handle obj) { return ((object *)obj)->name; }
 int CPDFBasObj_GetType(handle obj) { return ((object *)obj)->type; }
 int CPDFBasStream_GetData(handle stream, unsigned char *data, int length)
 {
@@ -277,9 +303,11 @@ handle CPDEImage_Create(const image_attrs *attrs, const fixed_matrix *matrix, in
 }
 int CPDEElement_GetType(handle element) { return ((image *)element)->type; }
 static void text_free(handle element);
+static void container_release(handle element);
 void CPDEElement_Release(handle element)
 {
     image *im = (image *)element;
+    if (im && im->type == 12 /* PDE_CONTAINER */) { container_release(element); return; }
     if (im && im->type != PDE_IMAGE) { text_free(element); return; }
     if (im && --im->refs <= 0) {
         CPDEColorSpace_Release((handle)im->cs);
@@ -300,7 +328,48 @@ static void content_add(content *c, int preceding, image *im)
     c->count++;
     im->refs++;
 }
-void CPDEContent_AddElement(handle c, int preceding, handle element) { content_add((content *)c, preceding, (image *)element); }
+/* A marked-content container: its tag and the elements it holds. Marks are not written: a
+   container added to content adds its elements in its place. */
+enum { PDE_CONTAINER = 12 };
+typedef struct { int refs; int type; handle tag; content items; } container;
+handle CPDEContainer_Create(handle tag, handle properties, int inline_properties)
+{
+    container *k = calloc(1, sizeof(container));
+    k->refs = 1;
+    k->type = PDE_CONTAINER;
+    k->tag = tag;
+    return (handle)k;
+}
+static void container_release(handle element)
+{
+    container *k = (container *)element;
+    if (--k->refs > 0) return;
+    for (int i = 0; i < k->items.count; i++) CPDEElement_Release((handle)k->items.items[i]);
+    free(k->items.items);
+    free(k);
+}
+void CPDEContainer_SetMCTag(handle k, handle tag) { ((container *)k)->tag = tag; }
+void CPDEContainer_SetContent(handle k, handle c)
+{
+    content *from = (content *)c, *to = &((container *)k)->items;
+    for (int i = 0; i < from->count; i++) content_add(to, to->count - 1, from->items[i]);
+}
+handle CPDEContent_Create(void) { return (handle)calloc(1, sizeof(content)); }
+void CPDEContent_Delete(handle c)
+{
+    content *ct = (content *)c;
+    for (int i = 0; i < ct->count; i++) CPDEElement_Release((handle)ct->items[i]);
+    free(ct->items);
+    free(ct);
+}
+void CPDEContent_AddElement(handle c, int preceding, handle element)
+{
+    content *ct = (content *)c;
+    if (((image *)element)->type != PDE_CONTAINER) { content_add(ct, preceding, (image *)element); return; }
+    content *items = &((container *)element)->items;
+    int at = preceding < 0 ? 0 : preceding + 1 > ct->count ? ct->count : preceding + 1;
+    for (int i = 0; i < items->count; i++, at++) content_add(ct, at - 1, items->items[i]);
+}
 int CPDEContent_GetElementCount(handle c) { return ((content *)c)->count; }
 handle CPDEContent_GetElement(handle c, int index)
 {
@@ -313,7 +382,7 @@ handle CPDEContent_GetElement(handle c, int index)
 /* Pages and documents. A page belongs to one document; a document counts the references its
    wrappers and acquired pages hold, and is freed when the last is given back. */
 typedef struct document document;
-typedef struct { int refs; document *doc; fixed_rect box; content content; } page;
+typedef struct { int refs; document *doc; fixed_rect box; content content; object *dict; } page;
 struct document { int refs; int count; page **pages; object *root; };
 
 static page *new_page(document *doc, const fixed_rect *box)
@@ -411,6 +480,13 @@ void CPDPage_Release(handle p) { page_release((page *)p); }
 handle CPDPage_AcquireContent(handle p) { return (handle)&((page *)p)->content; }
 int CPDPage_SetContent(handle p) { return 1; }
 void CPDPage_ReleaseContent(handle p) {}
+/* The page's dictionary, made when first asked for; the writer writes its own page objects. */
+handle CPDPage_GetDictionary(handle p)
+{
+    page *pg = (page *)p;
+    if (!pg->dict) pg->dict = new_object(T_DICTIONARY, 0);
+    return (handle)pg->dict;
+}
 void CPDPage_GetMediaBox(handle p, fixed_rect *box) { *box = ((page *)p)->box; }
 
 /* One sample of an image as 0..255 RGB. */
@@ -473,7 +549,7 @@ int CPDPage_DrawToMem(handle pg, int smooth, uint32_t background, clip_rect *cli
 /* Fonts: a base font known by its name, type and encoding, with the widths of its codes
    first..last in thousandths of an em. */
 enum { PDE_TEXT = 1, PDE_FONT = 8 };
-typedef struct { int refs; int type; handle name, subtype, encoding; int first, last; int widths[256]; } font;
+typedef struct { int refs; int type; handle name, subtype, encoding; int first, last; int widths[256]; int requests; } font;
 
 handle CPDEFont_Create(handle name, handle subtype, handle encoding, int first, int last, const int *widths)
 {
@@ -491,6 +567,15 @@ handle CPDEFont_Create(handle name, handle subtype, handle encoding, int first, 
 }
 void CPDEFont_Release(handle f) { if (f && --((font *)f)->refs <= 0) free((void *)f); }
 handle CPDEFont_GetName(handle f) { return ((font *)f)->name; }
+handle CPDEFont_GetSubtype(handle f) { return ((font *)f)->subtype; }
+handle CPDEFont_GetEncoding(handle f) { return ((font *)f)->encoding; }
+/* The engine has no font programs: a request to embed, subset or write widths or a Unicode map
+   is recorded on the font, and the font is still written as a base font. */
+enum { F_TO_UNICODE = 1, F_WIDTHS = 2, F_SUBSET = 4, F_EMBED = 8 };
+void CPDEFont_CreateToUnicodeNow(handle f, handle doc) { ((font *)f)->requests |= F_TO_UNICODE; }
+void CPDEFont_CreateWidthsNow(handle f, handle doc) { ((font *)f)->requests |= F_WIDTHS; }
+void CPDEFont_SubsetNow(handle f, handle doc) { ((font *)f)->requests |= F_SUBSET; }
+void CPDEFont_EmbedNow(handle f, handle doc) { ((font *)f)->requests |= F_EMBED; }
 
 /* Text: runs of one-byte codes, each with its font, matrix, graphic and text state. Lengths
    and spacings are fixed-point (16.16); the horizontal scale is a percentage. */

@@ -4,7 +4,7 @@
  * component's code run, and hands the recognition itself to Debian's Tesseract (libtesseract):
  * settings collections (languages, output and preprocessing settings kept as set, named integer
  * settings, defaults, settings files of this engine's own, the progress callback), images loaded
- * from memory or written row by row (kept as 8-bit grey), recognition
+ * from memory or written row by row (kept as 8-bit grey) and read back row by row, recognition
  * of a page or of its zones into letters (boxes, codes, confidences, a space letter between
  * words), zones located as Tesseract's text blocks, recognition statistics and the direct text
  * output of recognised pages; and, for RecAPIPlus, documents of recognised pages (kept in a data
@@ -88,6 +88,9 @@ typedef struct
   /* the image being written row by row */
   unsigned char *rows;
   int rowWidth, rowHeight, rowBits, rowStride, rowsWritten, rowXRes, rowYRes;
+  /* the image being read row by row */
+  const struct Image *readImage;
+  int rowsRead;
 } Settings;
 
 #pragma pack(push, 2)
@@ -134,7 +137,7 @@ typedef struct
 } Letter;
 #pragma pack(pop)
 
-typedef struct
+typedef struct Image
 {
   int width, height, bits, xres, yres;
   unsigned char *grey; /* width * height, 0 black to 255 white */
@@ -675,6 +678,49 @@ int kRecStopWriteImg(int id, Image **image)
   free(s->rows);
   s->rows = NULL;
   return *image ? REC_OK : ERR_MEMORY;
+}
+
+/* an image is read back row by row in the depth it was given, from its grey levels (the area
+   and orientation are not taken: the whole image is read as it stands) */
+int kRecStartReadImg(int id, const Image *image, int imageIndex, const void *area, int orientation, uint16_t *lineLength)
+{
+  Settings *s = get_settings(id);
+  if (!s || !image)
+    return ERR_HANDLE;
+  s->readImage = image;
+  s->rowsRead = 0;
+  *lineLength = (uint16_t)row_bytes(image->width, image->bits);
+  return REC_OK;
+}
+
+int kRecReadImg(int id, unsigned char *buffer)
+{
+  Settings *s = get_settings(id);
+  if (!s || !s->readImage)
+    return ERR_HANDLE;
+  const Image *image = s->readImage;
+  if (s->rowsRead >= image->height)
+    return ERR_OCR;
+  const unsigned char *grey = image->grey + (size_t)s->rowsRead++ * image->width;
+  memset(buffer, 0, row_bytes(image->width, image->bits));
+  for (int x = 0; x < image->width; x++)
+    switch (image->bits)
+    {
+    case 1: if (grey[x] < 128) buffer[x >> 3] |= (unsigned char)(0x80 >> (x & 7)); break;
+    case 4: buffer[x >> 1] |= (unsigned char)((x & 1) ? grey[x] >> 4 : grey[x] & 0xF0); break;
+    case 8: buffer[x] = grey[x]; break;
+    default: buffer[3 * x] = buffer[3 * x + 1] = buffer[3 * x + 2] = grey[x]; break;
+    }
+  return REC_OK;
+}
+
+int kRecStopReadImg(int id)
+{
+  Settings *s = get_settings(id);
+  if (!s)
+    return ERR_HANDLE;
+  s->readImage = NULL;
+  return REC_OK;
 }
 
 int kRecGetImgInfo(int id, const Image *image, int imageIndex, ImageInfo *info)

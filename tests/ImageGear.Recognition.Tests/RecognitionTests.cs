@@ -6,6 +6,8 @@ using System.Text;
 using A;
 using ImageGear.Core;
 using ImageGear.Evaluation;
+using ImageGear.Formats;
+using ImageGear.Formats.PDF;
 using Xunit;
 
 namespace ImageGear.Recognition.Tests
@@ -48,6 +50,30 @@ namespace ImageGear.Recognition.Tests
                 recognition.OutputManager.WriteDirectText(page, file);
                 Assert.Equal("HELLO WORLD", File.ReadAllText(file).Trim());
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void WritesTheRecognisedPageAsASearchablePdfPage()
+        {
+            StartEvaluation();
+            Assert.Equal(0, NativeMethods.kRecInit("", ""));
+            ImGearPDF.Initialize();
+            using (ImGearRecognition recognition = new ImGearRecognition())
+            using (ImGearRecPage page = recognition.ImportPage(MakeTextPage("SEARCHABLE")))
+            using (ImGearPDFDocument document = new ImGearPDFDocument())
+            {
+                Recognize(recognition, page);
+
+                page.CreatePDFPage(document, null);
+
+                Assert.Single(document.Pages);
+                MemoryStream pdf = new MemoryStream();
+                document.Save(pdf, ImGearSavingFormats.PDF, 0, 0, 1, ImGearSavingModes.OVERWRITE);
+                string written = Encoding.ASCII.GetString(pdf.ToArray());
+                Assert.Contains("(SEARCHABLE) Tj", written);
+                Assert.Contains("3 Tr", written);
+                Assert.Contains("/Im", written);
             }
         }
 

@@ -295,7 +295,7 @@ namespace A
 				// converted in place.
 				if (bitsPerPixel == 1 || bitsPerPixel == 4)
 				{
-					pixelBytes = new byte[width * rasterPage.DIB.ChannelCount * (rasterPage.DIB.BitsPerChannel / 8)];
+					pixelBytes = new byte[width * rasterPage.DIB.ChannelCount * ((rasterPage.DIB.BitsPerChannel + 7) / 8)];
 				}
 				ImageGear.Core.ImGearPixelArray pixelArray = new ImageGear.Core.ImGearPixelArray(rasterPage.DIB.Width, rasterPage.DIB.ChannelCount, rasterPage.DIB.BitsPerChannel);
 				for (int row = 0; row < height; row++)
@@ -1397,7 +1397,7 @@ namespace A
 			ImageGear.Recognition.ImGearRecLetter[] letters = recPage.GetLetters();
 			int letterCount = letters.Length;
 			int wordLength = 0;
-			ImageGear.Core.ImGearRectangle wordRect = default(ImageGear.Core.ImGearRectangle);
+			ImageGear.Core.ImGearRectangle wordRect = new ImageGear.Core.ImGearRectangle();
 			string text = "";
 			for (int i = 0; i < letterCount; i++)
 			{
@@ -1412,7 +1412,7 @@ namespace A
 				bool isWordEnd = false;
 				if (wordLength == 0)
 				{
-					wordRect = default(ImageGear.Core.ImGearRectangle);
+					wordRect = new ImageGear.Core.ImGearRectangle();
 					wordRect.Left = letter.Rect.Left;
 				}
 				// Wordrect.Bottom is used as a running sum of baselines, not as a rectangle edge.

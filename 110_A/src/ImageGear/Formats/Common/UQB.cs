@@ -304,7 +304,7 @@ namespace ImageGear.Formats.Common
 				}
 				else
 				{
-					dest = new ImGearRasterPage(temp.TiffInfo.HB, temp.TiffInfo.IB,
+					dest = new ImGearRasterPage(temp.TiffInfo.K, temp.TiffInfo.L,
 						new ImGearColorSpace(ImGearColorSpaceIDs.Gy), temp.TiffInfo.JE, false);
 				}
 			}
@@ -313,7 +313,7 @@ namespace ImageGear.Formats.Common
 				dest = ((KY)temp.TiffFilter).RO(temp.TiffInfo);
 			}
 			dest.Metadata.Child = temp.WL;
-			dest.DIB.ImageResolution = (IImGearResolution)temp.TiffInfo.KC;
+			dest.DIB.ImageResolution = (IImGearResolution)temp.TiffInfo.KB;
 			return dest;
 		}
 
@@ -360,14 +360,14 @@ namespace ImageGear.Formats.Common
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, XRB.B(9349));
 			}
-			if (info.TiffInfo.PF.Length > 1)
+			if (info.TiffInfo.GH.Length > 1)
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9440));
 			}
 			int stride = dib.P();
-			int rowSize = info.TiffInfo.HB * info.TiffInfo.OH * 2;
+			int rowSize = info.TiffInfo.K * info.TiffInfo.QH * 2;
 			byte[] buffer = new byte[rowSize];
-			source.SB(info.TiffInfo.PF[0], EZ.A);
+			source.SB(info.TiffInfo.GH[0], EZ.A);
 			ImGearArrayRef raster = ((ImGearDIB)dib).GetRaster(0);
 			short[] pixels = (short[])raster.Content;
 			for (int row = 0; row < info.ImageHeight; row++)
@@ -375,7 +375,7 @@ namespace ImageGear.Formats.Common
 				if (info.TiffInfo.JE[0] == 16)
 				{
 					source.VB(buffer, 0, rowSize);
-					short[] samples = YY.C(info.TiffInfo.HB * info.TiffInfo.OH, buffer, 0, source.FC);
+					short[] samples = BN.C(info.TiffInfo.K * info.TiffInfo.QH, buffer, 0, source.FC);
 					int sampleIndex = 0;
 					for (int column = 0; column < info.ImageWidth; column++)
 					{
@@ -395,22 +395,22 @@ namespace ImageGear.Formats.Common
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, XRB.B(9349));
 			}
-			if (info.TiffInfo.PF.Length > 1)
+			if (info.TiffInfo.GH.Length > 1)
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9440));
 			}
-			int rowSize = info.TiffInfo.HB * info.TiffInfo.OH * 2;
+			int rowSize = info.TiffInfo.K * info.TiffInfo.QH * 2;
 			byte[] buffer = new byte[rowSize];
-			source.SB(info.TiffInfo.PF[0], EZ.A);
-			for (int row = 0; row < info.TiffInfo.IB; row++)
+			source.SB(info.TiffInfo.GH[0], EZ.A);
+			for (int row = 0; row < info.TiffInfo.L; row++)
 			{
 				source.VB(buffer, 0, rowSize);
-				short[] samples = YY.C(info.TiffInfo.HB * info.TiffInfo.OH, buffer, 0, source.FC);
+				short[] samples = BN.C(info.TiffInfo.K * info.TiffInfo.QH, buffer, 0, source.FC);
 				ImGearArrayRef raster = ((ImGearDIB)dib).GetRaster(row);
 				short[] pixels = (short[])raster.Content;
-				for (int column = 0; column < info.TiffInfo.HB; column++)
+				for (int column = 0; column < info.TiffInfo.K; column++)
 				{
-					pixels[raster.Offset + column] = samples[info.TiffInfo.OH * column];
+					pixels[raster.Offset + column] = samples[info.TiffInfo.QH * column];
 				}
 			}
 		}
@@ -426,9 +426,9 @@ namespace ImageGear.Formats.Common
 		{
 			UQB.RawPageInfo param = (UQB.RawPageInfo)info;
 			ImGearDIB dib = raster.DIB;
-			if (param.TiffInfo.GF == ImGearTIFFCompression.Uncompressed)
+			if (param.TiffInfo.VG == ImGearTIFFCompression.Uncompressed)
 			{
-				if (param.TiffInfo.OH == 2)
+				if (param.TiffInfo.QH == 2)
 				{
 					if (param.CfaLayout == 2)
 					{
@@ -446,36 +446,36 @@ namespace ImageGear.Formats.Common
 			}
 			else
 			{
-				for (int frameIndex = 0; frameIndex < param.TiffInfo.PF.GetLength(0); frameIndex++)
+				for (int frameIndex = 0; frameIndex < param.TiffInfo.GH.GetLength(0); frameIndex++)
 				{
-					source.SB(param.TiffInfo.PF[frameIndex], EZ.A);
+					source.SB(param.TiffInfo.GH[frameIndex], EZ.A);
 					byte[] data;
-					if ((frameIndex + 1) < param.TiffInfo.PF.GetLength(0))
+					if ((frameIndex + 1) < param.TiffInfo.GH.GetLength(0))
 					{
-						data = source.PC(param.TiffInfo.PF[frameIndex + 1] - param.TiffInfo.PF[frameIndex]);
+						data = source.PC(param.TiffInfo.GH[frameIndex + 1] - param.TiffInfo.GH[frameIndex]);
 					}
 					else
 					{
-						data = source.PC((int)source.QB - param.TiffInfo.PF[frameIndex]);
+						data = source.PC((int)source.QB - param.TiffInfo.GH[frameIndex]);
 					}
 					KY jpegFilter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
 					FH JPEGData = FH.CC(data, 0, data.Length, XY.A);
 					ImGearRasterPage pageRaster = (ImGearRasterPage)jpegFilter.DO(JPEGData, 
 						0, (WX)3, 
 						new PVB.NVB());
-					if (param.TiffInfo.PF.GetLength(0) > 1)
+					if (param.TiffInfo.GH.GetLength(0) > 1)
 					{
 						int bitsPerChannel = pageRaster.DIB.BitsPerChannel;
 						bool isLinearRawTile = (bitsPerChannel == 16) &&
-							((int)param.TiffInfo.PH == LinearRawPhotometric) &&
-							(param.TiffInfo.OH > 1);
+							((int)param.TiffInfo.RH == LinearRawPhotometric) &&
+							(param.TiffInfo.QH > 1);
 						if ((bitsPerChannel == 8) || isLinearRawTile)
 						{
-							int css_width = raster.DIB.Width / param.TiffInfo.YH + ((raster.DIB.Width % param.TiffInfo.YH > 0) ? 1 : 0);
+							int css_width = raster.DIB.Width / param.TiffInfo.AI + ((raster.DIB.Width % param.TiffInfo.AI > 0) ? 1 : 0);
 							int x_stripcount = frameIndex % css_width;
 							int y_stripcount = frameIndex / css_width;
-							int x_InDest = param.TiffInfo.YH * x_stripcount;
-							int y_InDest = param.TiffInfo.ZH * y_stripcount;
+							int x_InDest = param.TiffInfo.AI * x_stripcount;
+							int y_InDest = param.TiffInfo.BI * y_stripcount;
 							ImGearRasterProcessing.Merge(raster, pageRaster, x_InDest, y_InDest, ImGearMergeModes.ImGearMergeOr);
 						}
 						else if (bitsPerChannel == 16)
@@ -488,14 +488,14 @@ namespace ImageGear.Formats.Common
 							if (channeldepth_raster != 3)
 								channeldepth_raster = 1;
 							ulong cur = (ulong)raster.DIB.Width * (ulong)channeldepth_raster;
-							ulong width_strip = (ulong)param.TiffInfo.YH * (ulong)channeldepth_raster;
+							ulong width_strip = (ulong)param.TiffInfo.AI * (ulong)channeldepth_raster;
 							ulong strip_row_ct = cur / width_strip + (ulong)((cur % width_strip) > 0 ? 1 : 0);
-							ulong dataWritingIndex = ((ulong)(frameIndex / (int)strip_row_ct)) * (ulong)param.TiffInfo.ZH * cur + width_strip * ((ulong)frameIndex % strip_row_ct);
-							for (ulong i = 0; i < (ulong)raster_ptr.GetLength(0); i = i + (ulong)param.TiffInfo.OH)
+							ulong dataWritingIndex = ((ulong)(frameIndex / (int)strip_row_ct)) * (ulong)param.TiffInfo.BI * cur + width_strip * ((ulong)frameIndex % strip_row_ct);
+							for (ulong i = 0; i < (ulong)raster_ptr.GetLength(0); i = i + (ulong)param.TiffInfo.QH)
 							{
-								ulong currentColumn = i / (ulong)param.TiffInfo.OH;
+								ulong currentColumn = i / (ulong)param.TiffInfo.QH;
 								ulong dataIndex = (currentColumn / width_strip) * cur + (currentColumn % width_strip) + dataWritingIndex;
-								ulong widthSum = width_strip * ((ulong)frameIndex % strip_row_ct) + (i / (ulong)param.TiffInfo.OH) % width_strip;
+								ulong widthSum = width_strip * ((ulong)frameIndex % strip_row_ct) + (i / (ulong)param.TiffInfo.QH) % width_strip;
 								if (widthSum < cur)
 								{
 									if ((countSamples_data <= (long)dataIndex) ||
@@ -529,7 +529,7 @@ namespace ImageGear.Formats.Common
 					}
 				}
 			}
-			if (param.TiffInfo.OH == 2)
+			if (param.TiffInfo.QH == 2)
 			{
 				if (param.CfaLayout > 1)
 				{
@@ -968,9 +968,9 @@ namespace ImageGear.Formats.Common
 			{
 				get
 				{
-					if ((TiffInfo.GF == ImGearTIFFCompression.Uncompressed) &&
+					if ((TiffInfo.VG == ImGearTIFFCompression.Uncompressed) &&
 						(CfaLayout == 2) &&
-						(TiffInfo.OH == 2))
+						(TiffInfo.QH == 2))
 					{
 						return true;
 					}
@@ -1071,9 +1071,9 @@ namespace ImageGear.Formats.Common
 				object data = (node as ImGearMetadataLeaf).Data;
 				if (data is short[])
 				{
-					return (ushort)GTB.DAB(data)[0];
+					return (ushort)GTB.IAB(data)[0];
 				}
-				int result = GTB.AAB(data);
+				int result = GTB.FAB(data);
 				return (ushort)result;
 			}
 			private ImGearCFAColor[,] ReadCfaPattern(ImGearMetadataTree ifd)
@@ -1307,8 +1307,8 @@ namespace ImageGear.Formats.Common
 					}
 					TiffInfo.PP(new GTB.ZSB(), Source);
 					RawIfd = rawIfd;
-					ImageHeight = TiffInfo.IB;
-					ImageWidth = TiffInfo.HB;
+					ImageHeight = TiffInfo.L;
+					ImageWidth = TiffInfo.K;
 					ImGearMetadataLeaf node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_DEFAULT_SCALE);
 
@@ -1321,25 +1321,25 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_DEFAULT_CROP_ORIGIN);
 					if (node != null)
 					{
-						this.DefaultCropOrigin = GTB.CAB(node.Data);
+						this.DefaultCropOrigin = GTB.HAB(node.Data);
 					}
 					node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_DEFAULT_CROP_SIZE);
 					if (node != null)
 					{
-						this.DefaultCropSize = GTB.CAB(node.Data);
+						this.DefaultCropSize = GTB.HAB(node.Data);
 					}
 					node = ifd.Children.L(
 						ImGearTIFTagIDs.ORIENTATION);
 					if (node != null)
 					{
-						TiffInfo.XE = (ImGearOrientationModes)GTB.AAB(node.Data);
+						TiffInfo.XE = (ImGearOrientationModes)GTB.FAB(node.Data);
 					}
 					node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_LINEARIZATION_TABLE);
 					if (node != null)
 					{
-						this.LinearizationTable = GTB.DAB(node.Data);
+						this.LinearizationTable = GTB.IAB(node.Data);
 					}
 					else
 					{
@@ -1349,7 +1349,7 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_ACTIVE_AREA);
 					if (node != null)
 					{
-						this.ActiveArea = GTB.CAB(node.Data);
+						this.ActiveArea = GTB.HAB(node.Data);
 					}
 					else
 					{
@@ -1359,10 +1359,10 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_CFA_LAYOUT);
 					if (node != null)
 					{
-						CfaLayout = GTB.AAB(node.Data);
+						CfaLayout = GTB.FAB(node.Data);
 					}
-					if ((CfaLayout == 2) && (TiffInfo.GF == ImGearTIFFCompression.Uncompressed) &&
-						(TiffInfo.OH == 2))
+					if ((CfaLayout == 2) && (TiffInfo.VG == ImGearTIFFCompression.Uncompressed) &&
+						(TiffInfo.QH == 2))
 					{
 						this.DiagonalWidth = (this.ImageWidth + 1) / 2;
 						this.RasterWidth = this.ImageHeight + this.DiagonalWidth;
