@@ -5,11 +5,14 @@ namespace A
 {
     internal class StringTable
     {
+        // The table is encrypted and is not decoded in this build (its decoder ResourceDecoder is not
+        // built), so Data stays null: an entry is known only by its number.
         internal static readonly byte[] Data;
 
         /// <summary>
         /// Runs once per AppDomain. Every GetString call depends on Data having loaded here.
         /// </summary>
+#if STRING_TABLE_DECODER
         static StringTable()
         {
             if (StringTable.Data == null)
@@ -21,6 +24,7 @@ namespace A
                 StringTable.Data = ResourceDecoder.Decode(manifestResourceStream);
             }
         }
+#endif
 
         /// <summary>
         /// Reads a length-prefixed UTF-16 string. A first byte with the top bit clear is a one-byte
@@ -30,6 +34,10 @@ namespace A
         /// </summary>
         internal static string GetString(int offset)
         {
+            if (StringTable.Data == null)
+            {
+                return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            }
             int num = 0;
             if ((StringTable.Data[offset] & 128) == 0)
             {

@@ -75,7 +75,7 @@ namespace A
         {
             get
             {
-                return ImGearARTSelectionType.Polygon;
+                return ImGearARTSelectionType.PointList;
             }
         }
 

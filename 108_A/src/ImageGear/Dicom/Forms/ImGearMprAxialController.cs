@@ -72,7 +72,7 @@ namespace ImageGear.Dicom.Forms
         /// Returns the line mark for the given view, or null when none is placed or the view type
         /// is not tracked.
         /// </summary>
-        internal override TDB GB(IGMprViewType viewType)
+        internal override TDB GetLineData(IGMprViewType viewType)
         {
             int num;
             switch (viewType)
@@ -94,10 +94,10 @@ namespace ImageGear.Dicom.Forms
             {
                 return null;
             }
-            return base.KB(num);
+            return base.GetLineData(num);
         }
 
-        internal override ICollection<ImGearPageView> FB(IGMprViewType viewType)
+        internal override ICollection<ImGearPageView> GetViewCollection(IGMprViewType viewType)
         {
             switch (viewType)
             {
@@ -167,16 +167,16 @@ namespace ImageGear.Dicom.Forms
             {
                 if (this.coronalViews.Count > 0)
                 {
-                    TDB tDB = base.MB(base.Settings.CoronalLineColor);
+                    TDB tDB = base.CreateHorizontalLineData(base.Settings.CoronalLineColor);
                     tDB.ViewType = IGMprViewType.Coronal;
-                    this.coronalMarkIndex = base.LB(tDB);
+                    this.coronalMarkIndex = base.CreateMark(tDB);
                     base.PageView.Update();
                     return;
                 }
             }
             else if (this.coronalViews.Count == 0)
             {
-                base.HB.Page.MarkRemove(this.coronalMarkIndex);
+                base.ArtForms.Page.MarkRemove(this.coronalMarkIndex);
                 this.coronalMarkIndex = -1;
                 base.PageView.Update();
             }
@@ -192,16 +192,16 @@ namespace ImageGear.Dicom.Forms
             {
                 if (this.sagittalViews.Count > 0)
                 {
-                    TDB tDB = base.NB(base.Settings.SagittalLineColor);
+                    TDB tDB = base.CreateVerticalLineData(base.Settings.SagittalLineColor);
                     tDB.ViewType = IGMprViewType.Sagittal;
-                    this.sagittalMarkIndex = base.LB(tDB);
+                    this.sagittalMarkIndex = base.CreateMark(tDB);
                     base.PageView.Update();
                     return;
                 }
             }
             else if (this.sagittalViews.Count == 0)
             {
-                base.HB.Page.MarkRemove(this.sagittalMarkIndex);
+                base.ArtForms.Page.MarkRemove(this.sagittalMarkIndex);
                 this.sagittalMarkIndex = -1;
                 base.PageView.Update();
             }
@@ -217,16 +217,16 @@ namespace ImageGear.Dicom.Forms
             {
                 if (this.obliqueViews.Count > 0)
                 {
-                    TDB tDB = base.OB(base.Settings.ObliqueLineColor);
+                    TDB tDB = base.CreateObliqueLineData(base.Settings.ObliqueLineColor);
                     tDB.ViewType = IGMprViewType.Oblique;
-                    this.obliqueMarkIndex = base.LB(tDB);
+                    this.obliqueMarkIndex = base.CreateMark(tDB);
                     base.PageView.Update();
                     return;
                 }
             }
             else if (this.obliqueViews.Count == 0)
             {
-                base.HB.Page.MarkRemove(this.obliqueMarkIndex);
+                base.ArtForms.Page.MarkRemove(this.obliqueMarkIndex);
                 this.obliqueMarkIndex = -1;
                 base.PageView.Update();
             }

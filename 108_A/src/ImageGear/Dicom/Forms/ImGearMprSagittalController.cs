@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Collections.Generic;
 using ImageGear.Core;
@@ -14,9 +15,9 @@ namespace ImageGear.Dicom.Forms
     {
         #region members
 
-        private readonly OnlyUniqueItemsImGearPageViewCollection _coronalViews = new OnlyUniqueItemsImGearPageViewCollection();
-        private readonly OnlyUniqueItemsImGearPageViewCollection _axialViews = new OnlyUniqueItemsImGearPageViewCollection();
-        private readonly OnlyUniqueItemsImGearPageViewCollection _obliqueViews = new OnlyUniqueItemsImGearPageViewCollection();
+        private readonly PageViewCollection _coronalViews = new PageViewCollection();
+        private readonly PageViewCollection _axialViews = new PageViewCollection();
+        private readonly PageViewCollection _obliqueViews = new PageViewCollection();
 
         private int _coronalLine = -1;
         private int _axialLine = -1;
@@ -32,9 +33,9 @@ namespace ImageGear.Dicom.Forms
         /// <param name="pageView">ImGearPageView object in which ImGearMprSagittalController displays the sagittal view.</param>
         public ImGearMprSagittalController( ImGearPageView pageView ) : base( pageView )
         {
-            _coronalViews.CountChanged += new OnlyUniqueItemsImGearPageViewCollection.PageViewChanged( OnCoronalPageViewCountChanged );
-            _axialViews.CountChanged += new OnlyUniqueItemsImGearPageViewCollection.PageViewChanged( OnAxialPageViewCountChanged );
-            _obliqueViews.CountChanged += new OnlyUniqueItemsImGearPageViewCollection.PageViewChanged( OnObliquePageViewCountChanged );
+            _coronalViews.Changed += new PageViewCollection.ChangedHandler( OnCoronalPageViewCountChanged );
+            _axialViews.Changed += new PageViewCollection.ChangedHandler( OnAxialPageViewCountChanged );
+            _obliqueViews.Changed += new PageViewCollection.ChangedHandler( OnObliquePageViewCountChanged );
         }
 
         #endregion
@@ -73,7 +74,7 @@ namespace ImageGear.Dicom.Forms
             get { return ImGearMprViewType.Sagittal; }
         }
 
-        internal override ILineData GetLineData( IGMprViewType lineType )
+        internal override TDB GetLineData( IGMprViewType lineType )
         {
             int lineNumber;
             switch( lineType )
@@ -162,7 +163,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _coronalViews.Count > 0 )
                 {
-                    ILineData options = CreateVerticalLineData( Settings.CoronalLineColor );
+                    TDB options = CreateVerticalLineData( Settings.CoronalLineColor );
                     options.ViewType = IGMprViewType.Coronal;
                     this._coronalLine = CreateMark( options );
                     PageView.Update();
@@ -172,7 +173,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _coronalViews.Count == 0 )
                 {
-                    PageView.Page.MarkRemove( this._coronalLine );
+                    ArtForms.Page.MarkRemove( this._coronalLine );
                     _coronalLine = -1;
                     PageView.Update();
                 }
@@ -190,7 +191,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _axialViews.Count > 0 )
                 {
-                    ILineData options = CreateHorizontalLineData( Settings.AxialLineColor );
+                    TDB options = CreateHorizontalLineData( Settings.AxialLineColor );
                     options.ViewType = IGMprViewType.Axial;
                     this._axialLine = CreateMark( options );
                     PageView.Update();
@@ -200,7 +201,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _axialViews.Count == 0 )
                 {
-                    PageView.Page.MarkRemove( this._axialLine );
+                    ArtForms.Page.MarkRemove( this._axialLine );
                     _axialLine = -1;
                     PageView.Update();
                 }
@@ -218,7 +219,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( this._obliqueViews.Count > 0 )
                 {
-                    ILineData options = CreateObliqueLineData( Settings.ObliqueLineColor );
+                    TDB options = CreateObliqueLineData( Settings.ObliqueLineColor );
                     options.ViewType = IGMprViewType.Oblique;
                     this._obliqueLine = CreateMark( options );
                     PageView.Update();
@@ -228,7 +229,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _obliqueViews.Count == 0 )
                 {
-                    PageView.Page.MarkRemove( this._obliqueLine );
+                    ArtForms.Page.MarkRemove( this._obliqueLine );
                     this._obliqueLine = -1;
                     PageView.Update();
                 }

@@ -1,6 +1,7 @@
 namespace ImageGear.Dicom.Forms
 {
     using System;
+    using A;
     using System.Drawing;
     using System.Windows.Forms;
     using ImageGear.Core;
@@ -51,7 +52,7 @@ namespace ImageGear.Dicom.Forms
             SagittalController = new ImGearMprSagittalController(imGearPageView3);
             Settings = new ImGearMprSettings();
 
-            Settings.ColorChanged += new ImGearMprSettings.ColorChangedHandler(Settings_ColorChanged);
+            Settings.LineColorChanged += new ImGearMprSettings.LineColorChangedHandler(Settings_ColorChanged);
             this.toolTip1.SetToolTip(this.trackBar1, ImageGear.Dicom.Resources.Strings_DICOM.MprVisualizerTrackBarTooltip);
         }
 
@@ -353,9 +354,7 @@ namespace ImageGear.Dicom.Forms
         {
             if( view.Display != null )
             {
-                view.Display.Background.Color.Red = 0;
-                view.Display.Background.Color.Green = 0;
-                view.Display.Background.Color.Blue = 0;
+                view.Display.Background.Color = new ImGearRGBQuad(0, 0, 0);
             }
         }
 
@@ -441,7 +440,7 @@ namespace ImageGear.Dicom.Forms
         {
             foreach( IGMprViewType enumType in Enum.GetValues( typeof( IGMprViewType ) ) )
             {
-                ILineData lineData = mprController.GetLineData( enumType );
+                TDB lineData = mprController.GetLineData( enumType );
                 mprController.PrepareViews( lineData, true );
             }
         }
@@ -491,7 +490,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _viewType == ImGearMprViewType.Coronal )
                 {
-                    ILineData lineData = CoronalController.GetLineData( IGMprViewType.Axial );
+                    TDB lineData = CoronalController.GetLineData( IGMprViewType.Axial );
                     delta = CoronalController.Top + lineData.StartPoint.Y;
                     AxialController.Left = CoronalController.Left + lineData.StartPoint.X;
                     AxialController.Right = CoronalController.Left + lineData.EndPoint.X;
@@ -502,7 +501,7 @@ namespace ImageGear.Dicom.Forms
                 }
                 else if( _viewType == ImGearMprViewType.Sagittal )
                 {
-                    ILineData lineData = SagittalController.GetLineData( IGMprViewType.Axial );
+                    TDB lineData = SagittalController.GetLineData( IGMprViewType.Axial );
                     if( _initialMprViewType == ImGearMprViewType.Coronal )
                     {
                         delta = SagittalController.Left + lineData.StartPoint.Y;
@@ -549,7 +548,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _viewType == ImGearMprViewType.Axial )
                 {
-                    ILineData lineData = AxialController.GetLineData( IGMprViewType.Coronal );
+                    TDB lineData = AxialController.GetLineData( IGMprViewType.Coronal );
                     delta = AxialController.Top + lineData.StartPoint.Y;
                     CoronalController.Left = AxialController.Left + lineData.StartPoint.X;
                     CoronalController.Right = AxialController.Left + lineData.EndPoint.X;
@@ -560,7 +559,7 @@ namespace ImageGear.Dicom.Forms
                 }
                 else if( _viewType == ImGearMprViewType.Sagittal )
                 {
-                    ILineData lineData = SagittalController.GetLineData( IGMprViewType.Coronal );
+                    TDB lineData = SagittalController.GetLineData( IGMprViewType.Coronal );
                     delta = SagittalController.Left + lineData.StartPoint.X;
                     CoronalController.Left = SagittalController.Z1;
                     CoronalController.Right = SagittalController.Z2;
@@ -594,7 +593,7 @@ namespace ImageGear.Dicom.Forms
             {
                 if( _viewType == ImGearMprViewType.Axial )
                 {
-                    ILineData lineData = AxialController.GetLineData( IGMprViewType.Sagittal );
+                    TDB lineData = AxialController.GetLineData( IGMprViewType.Sagittal );
                     delta = AxialController.Left + lineData.StartPoint.X;
                     if( _initialMprViewType == ImGearMprViewType.Coronal )
                     {
@@ -617,7 +616,7 @@ namespace ImageGear.Dicom.Forms
                 }
                 else if( _viewType == ImGearMprViewType.Coronal )
                 {
-                    ILineData lineData = CoronalController.GetLineData( IGMprViewType.Sagittal );
+                    TDB lineData = CoronalController.GetLineData( IGMprViewType.Sagittal );
                     delta = CoronalController.Left + lineData.StartPoint.X;
                     if( _initialMprViewType == ImGearMprViewType.Axial )
                     {
@@ -712,7 +711,7 @@ namespace ImageGear.Dicom.Forms
             SagittalController.MouseMove( sender, e );
         }
 
-        private void Settings_ColorChanged( object sender, ColorChangedArgs color )
+        private void Settings_ColorChanged( object sender, MprViewTypeEventArgs color )
         {
             switch( color.Line )
             {
