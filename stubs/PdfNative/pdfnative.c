@@ -7,8 +7,8 @@
  * preflight checks that device colour comes with an output intent. Text elements hold runs of
  * one-byte text in a base font (no embedding, no metrics: a glyph is as wide as the font's widths
  * say, else half an em) and are written as text operators. A system font is the base font of
- * its name; requests to embed or subset a font, or to write its widths or Unicode map, are
- * recorded on the font only. Object-layer names, booleans, integers, arrays and page
+ * its name; requests to embed or subset a font, or to write its widths or Unicode map, do
+ * nothing (there are no font programs). Object-layer names, booleans, integers, arrays and page
  * dictionaries are kept in memory for the code that builds them (the structure tree of a tagged
  * page) but not written; a marked-content container adds its elements in its place. It exports
  * only the functions the component calls on those paths. Font programs, filters other than
@@ -549,7 +549,7 @@ int CPDPage_DrawToMem(handle pg, int smooth, uint32_t background, clip_rect *cli
 /* Fonts: a base font known by its name, type and encoding, with the widths of its codes
    first..last in thousandths of an em. */
 enum { PDE_TEXT = 1, PDE_FONT = 8 };
-typedef struct { int refs; int type; handle name, subtype, encoding; int first, last; int widths[256]; int requests; } font;
+typedef struct { int refs; int type; handle name, subtype, encoding; int first, last; int widths[256]; } font;
 
 handle CPDEFont_Create(handle name, handle subtype, handle encoding, int first, int last, const int *widths)
 {
@@ -570,12 +570,12 @@ handle CPDEFont_GetName(handle f) { return ((font *)f)->name; }
 handle CPDEFont_GetSubtype(handle f) { return ((font *)f)->subtype; }
 handle CPDEFont_GetEncoding(handle f) { return ((font *)f)->encoding; }
 /* The engine has no font programs: a request to embed, subset or write widths or a Unicode map
-   is recorded on the font, and the font is still written as a base font. */
-enum { F_TO_UNICODE = 1, F_WIDTHS = 2, F_SUBSET = 4, F_EMBED = 8 };
-void CPDEFont_CreateToUnicodeNow(handle f, handle doc) { ((font *)f)->requests |= F_TO_UNICODE; }
-void CPDEFont_CreateWidthsNow(handle f, handle doc) { ((font *)f)->requests |= F_WIDTHS; }
-void CPDEFont_SubsetNow(handle f, handle doc) { ((font *)f)->requests |= F_SUBSET; }
-void CPDEFont_EmbedNow(handle f, handle doc) { ((font *)f)->requests |= F_EMBED; }
+   does nothing, and the font is written as a base font. */
+
+void CPDEFont_CreateToUnicodeNow(handle f, handle doc) { }
+void CPDEFont_CreateWidthsNow(handle f, handle doc) { }
+void CPDEFont_SubsetNow(handle f, handle doc) { }
+void CPDEFont_EmbedNow(handle f, handle doc) { }
 
 /* Text: runs of one-byte codes, each with its font, matrix, graphic and text state. Lengths
    and spacings are fixed-point (16.16); the horizontal scale is a percentage. */

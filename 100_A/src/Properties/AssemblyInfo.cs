@@ -6,5 +6,4 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.PDF")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]
-[assembly: InternalsVisibleTo("ImageGear.Formats.CameraRaw")]
 [assembly: InternalsVisibleTo("ImageGear.Vector")]

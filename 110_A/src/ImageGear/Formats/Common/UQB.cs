@@ -1,4 +1,3 @@
-using A;
 using System;
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -11,13 +10,13 @@ namespace ImageGear.Formats.Common
 	/// <summary>
 	/// Represents the CameraRaw format filter.
 	/// </summary>
-	/// <seealso cref="KY" />
-	internal class UQB : KY
+	/// <seealso cref="BV" />
+	internal class UQB : BV
 	{
 		/// <summary>
 		/// Camera raw processing options.
 		/// </summary>
-		public class PQB : GTB.ZSB
+		public class PQB : BTB.USB
 		{
 			/// <summary>
 			/// Whether the raw data processing is applied.
@@ -49,11 +48,11 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">The data source to detect the format for.</param>
 		/// <param name="info">Additional information produced by the detection process.</param>
 		/// <returns>True if the file is detected, false otherwise.</returns>
-		public override bool GO(FH source, ref DY info)
+		public override bool CO(XZ source, ref UU info)
 		{
 			if ((info.A != null))
 			{
-				if ((info.A.Format == ImGearMetadataFormats.TIFF))
+				if ((info.A.Format == ImGearMetadataFormats.ImGearTIFFormat))
 				{
 					return this.IsSupportedRawData(((ImGearMetadataTree)(info.A.Child)));
 				}
@@ -67,9 +66,9 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="source">The data source to detect the format for.</param>
 		/// <returns>False in all cases.</returns>
-		public override bool GO(FH source)
+		public override bool CO(XZ source)
 		{
-			ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARG, XRB.B(1));
+			ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidArgData, XRB.B(1));
 			return false;
 		}
 
@@ -119,16 +118,16 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">A source to get metadata for.</param>
 		/// <param name="info">The format information structure to fill.</param>
 		/// <returns>A root node of the tree obtained after a successful operation, or null otherwise.</returns>
-		public static ImGearMetadataTree FX(FH source, ref DY info)
+		public static ImGearMetadataTree FX(XZ source, ref UU info)
 		{
-			GTB TIF = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
-			if (TIF.GO(source, ref info))
+			BTB TIF = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearTIFF);
+			if (TIF.CO(source, ref info))
 			{
 				long Offset = 0L;
-				ImGearMetadataTree tree = TIF.MAB(source, Offset);
+				ImGearMetadataTree tree = TIF.HAB(source, Offset);
 				if ((tree != null) && (tree.Children.Count > 0))
 				{
-					ImGearMetadataHead head = new ImGearMetadataHead(ImGearMetadataFormats.TIFF);
+					ImGearMetadataHead head = new ImGearMetadataHead(ImGearMetadataFormats.ImGearTIFFormat);
 					head.Child = tree;
 					info.A = head;
 					ANB.EX(source, info, Offset);
@@ -149,7 +148,7 @@ namespace ImageGear.Formats.Common
 
 		private void InitializeFormat()
 		{
-			this.A = ImGearFormats.CameraRaw;
+			this.A = ImGearFormats.ImGearCameraRaw;
 			B = XRB.B(9314);
 			C = XRB.B(9321);
 			D = XRB.B(9338);
@@ -167,7 +166,7 @@ namespace ImageGear.Formats.Common
 		/// Gets an instance of save options for the current file system.
 		/// </summary>
 		/// <returns>Save options. </returns>
-		public override CY MO()
+		public override TU IO()
 		{
 			UQB.PQB temp = new UQB.PQB();
 			temp.J = (bool)this.G.GetByName(UQB.ProcessRawParameterName).Value;
@@ -185,9 +184,9 @@ namespace ImageGear.Formats.Common
 		/// <param name="load">Specifies whether page user data should be filled with page related raw data.</param>
 		/// <param name="saveOptions">The save options structure.</param>
 		/// <returns>The page information structure.</returns>
-		public override HY OO(FH source, int pageIndex, bool load, CY saveOptions)
+		public override YU KO(XZ source, int pageIndex, bool load, TU saveOptions)
 		{
-			ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARG, XRB.B(1));
+			ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidArgData, XRB.B(1));
 			UQB.RawPageInfo temp = new UQB.RawPageInfo(source);
 			return temp;
 		}
@@ -209,14 +208,14 @@ namespace ImageGear.Formats.Common
 		/// <returns>The page information structure.</returns>
 		/// <remarks>This version of method uses information detected in the <b>Detect</b> method.</remarks>
 		/// <exception cref="ImGearException">The metadata could not be read. </exception>
-		public override HY OO(FH source, int pageIndex, bool load, CY saveOptions, DY info, ImGearLoadOptions loadOptions)
+		public override YU KO(XZ source, int pageIndex, bool load, TU saveOptions, UU info, ImGearLoadOptions loadOptions)
 		{
 			UQB.RawPageInfo temp = new UQB.RawPageInfo(source);
-			temp.TiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+			temp.TiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearTIFF);
 			ImGearMetadataTree tree = (ImGearMetadataTree)info.A.Child;
 			if (tree == null)
 			{
-				tree = temp.TiffFilter.MAB(source, 0L);
+				tree = temp.TiffFilter.HAB(source, 0L);
 				if (tree == null)
 				{
 					ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorFileOpen, XRB.B(976));
@@ -226,9 +225,9 @@ namespace ImageGear.Formats.Common
 			{
 				temp.SetMetadata((ImGearMetadataTree)tree.Clone());
 			}
-			GTB.ZSB tiffOptions = (GTB.ZSB)new GTB().MO();
+			BTB.USB tiffOptions = (BTB.USB)new BTB().IO();
 			tiffOptions.LB = true;
-			temp.TiffInfo = (GTB.WSB)((KY)temp.TiffFilter).OO(source, pageIndex, load, tiffOptions, info, loadOptions);
+			temp.TiffInfo = (BTB.RSB)((BV)temp.TiffFilter).KO(source, pageIndex, load, tiffOptions, info, loadOptions);
 			temp.ParseMetadata(tree, saveOptions);
 			UQB.PQB options = (UQB.PQB)saveOptions;
 			temp.Options = new UQB.PQB();
@@ -245,7 +244,7 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">The data source to open from.</param>
 		/// <param name="saveOptions">Save options to use.</param>
 		/// <returns>Always 1.</returns>
-		public override int TN(FH source, CY saveOptions)
+		public override int PN(XZ source, TU saveOptions)
 		{
 			return 1;
 		}
@@ -258,7 +257,7 @@ namespace ImageGear.Formats.Common
 		/// <param name="load">Specifies whether page user data should be filled.</param>
 		/// <param name="saveOptions">The save options structure.</param>
 		/// <returns>The page information structure.</returns>
-		public override IY WO(FH source, int pageIndex, bool load, CY saveOptions)
+		public override ZU SO(XZ source, int pageIndex, bool load, TU saveOptions)
 		{
 			return new UQB.TiffPageInfo(source);
 		}
@@ -268,10 +267,10 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="info">The page information structure.</param>
 		/// <returns>The raster page.</returns>
-		public override ImGearRasterPage YO(IY info)
+		public override ImGearRasterPage UO(ZU info)
 		{
 			UQB.TiffPageInfo pageInfo = (UQB.TiffPageInfo)info;
-			return pageInfo.Filter.RO(pageInfo.PageInfo);
+			return pageInfo.Filter.NO(pageInfo.PageInfo);
 		}
 
 		/// <summary>
@@ -280,10 +279,10 @@ namespace ImageGear.Formats.Common
 		/// <param name="raster">The raster page to fill.</param>
 		/// <param name="source">The data source to read from.</param>
 		/// <param name="info">The page information structure.</param>
-		public override void XO(ImGearRasterPage raster, FH source, IY info)
+		public override void TO(ImGearRasterPage raster, XZ source, ZU info)
 		{
 			UQB.TiffPageInfo pageInfo = (UQB.TiffPageInfo)info;
-			pageInfo.Filter.QO(raster, source, pageInfo.PageInfo);
+			pageInfo.Filter.MO(raster, source, pageInfo.PageInfo);
 		}
 
 		/// <summary>
@@ -291,7 +290,7 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="info">The page information to create the page for.</param>
 		/// <returns>The raster page.</returns>
-		public override ImGearRasterPage RO(HY info)
+		public override ImGearRasterPage NO(YU info)
 		{
 			UQB.RawPageInfo temp = info as UQB.RawPageInfo;
 			ImGearRasterPage dest = null;
@@ -300,20 +299,20 @@ namespace ImageGear.Formats.Common
 				if (temp.CfaLayout == 2 && temp.TiffInfo.JE[0] == 16)
 				{
 					dest = new ImGearRasterPage(temp.RasterWidth, temp.RasterHeight,
-						new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new int[] { 16 }, false);
+						new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorGray), new int[] { 16 }, false);
 				}
 				else
 				{
-					dest = new ImGearRasterPage(temp.TiffInfo.K, temp.TiffInfo.L,
-						new ImGearColorSpace(ImGearColorSpaceIDs.Gy), temp.TiffInfo.JE, false);
+					dest = new ImGearRasterPage(temp.TiffInfo.HB, temp.TiffInfo.IB,
+						new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorGray), temp.TiffInfo.JE, false);
 				}
 			}
 			else
 			{
-				dest = ((KY)temp.TiffFilter).RO(temp.TiffInfo);
+				dest = ((BV)temp.TiffFilter).NO(temp.TiffInfo);
 			}
 			dest.Metadata.Child = temp.WL;
-			dest.DIB.ImageResolution = (IImGearResolution)temp.TiffInfo.KB;
+			dest.DIB.ImageResolution = (IImGearResolution)temp.TiffInfo.KC;
 			return dest;
 		}
 
@@ -354,20 +353,20 @@ namespace ImageGear.Formats.Common
 			sampleIndex = sampleIndex + 2;
 		}
 
-		private void ReadDiagonalRaster(ImGearDIB dib, FH source, UQB.RawPageInfo info)
+		private void ReadDiagonalRaster(OO dib, XZ source, UQB.RawPageInfo info)
 		{
 			if (info.TiffInfo.JE[0] < 9)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, XRB.B(9349));
+				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidBitDepth, XRB.B(9349));
 			}
-			if (info.TiffInfo.GH.Length > 1)
+			if (info.TiffInfo.PF.Length > 1)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9440));
+				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9440));
 			}
 			int stride = dib.P();
-			int rowSize = info.TiffInfo.K * info.TiffInfo.QH * 2;
+			int rowSize = info.TiffInfo.HB * info.TiffInfo.OH * 2;
 			byte[] buffer = new byte[rowSize];
-			source.SB(info.TiffInfo.GH[0], EZ.A);
+			source.SB(info.TiffInfo.PF[0], NCB.Begin);
 			ImGearArrayRef raster = ((ImGearDIB)dib).GetRaster(0);
 			short[] pixels = (short[])raster.Content;
 			for (int row = 0; row < info.ImageHeight; row++)
@@ -375,7 +374,7 @@ namespace ImageGear.Formats.Common
 				if (info.TiffInfo.JE[0] == 16)
 				{
 					source.VB(buffer, 0, rowSize);
-					short[] samples = BN.C(info.TiffInfo.K * info.TiffInfo.QH, buffer, 0, source.FC);
+					short[] samples = YY.C(info.TiffInfo.HB * info.TiffInfo.OH, buffer, 0, source.FC);
 					int sampleIndex = 0;
 					for (int column = 0; column < info.ImageWidth; column++)
 					{
@@ -384,33 +383,33 @@ namespace ImageGear.Formats.Common
 				}
 				else
 				{
-					ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9533));
+					ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9533));
 				}
 			}
 		}
 
-		private void ReadInterleavedRaster(ImGearDIB dib, FH source, UQB.RawPageInfo info)
+		private void ReadInterleavedRaster(OO dib, XZ source, UQB.RawPageInfo info)
 		{
 			if (info.TiffInfo.JE[0] < 9)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, XRB.B(9349));
+				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidBitDepth, XRB.B(9349));
 			}
-			if (info.TiffInfo.GH.Length > 1)
+			if (info.TiffInfo.PF.Length > 1)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9440));
+				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9440));
 			}
-			int rowSize = info.TiffInfo.K * info.TiffInfo.QH * 2;
+			int rowSize = info.TiffInfo.HB * info.TiffInfo.OH * 2;
 			byte[] buffer = new byte[rowSize];
-			source.SB(info.TiffInfo.GH[0], EZ.A);
-			for (int row = 0; row < info.TiffInfo.L; row++)
+			source.SB(info.TiffInfo.PF[0], NCB.Begin);
+			for (int row = 0; row < info.TiffInfo.IB; row++)
 			{
 				source.VB(buffer, 0, rowSize);
-				short[] samples = BN.C(info.TiffInfo.K * info.TiffInfo.QH, buffer, 0, source.FC);
+				short[] samples = YY.C(info.TiffInfo.HB * info.TiffInfo.OH, buffer, 0, source.FC);
 				ImGearArrayRef raster = ((ImGearDIB)dib).GetRaster(row);
 				short[] pixels = (short[])raster.Content;
-				for (int column = 0; column < info.TiffInfo.K; column++)
+				for (int column = 0; column < info.TiffInfo.HB; column++)
 				{
-					pixels[raster.Offset + column] = samples[info.TiffInfo.QH * column];
+					pixels[raster.Offset + column] = samples[info.TiffInfo.OH * column];
 				}
 			}
 		}
@@ -422,60 +421,60 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">The data source to read from.</param>
 		/// <param name="info">The page information structure.</param>
 		/// <exception cref="ImGearException">The data are not supported.</exception>
-		public override void QO(ImGearRasterPage raster, FH source, HY info)
+		public override void MO(ImGearRasterPage raster, XZ source, YU info)
 		{
 			UQB.RawPageInfo param = (UQB.RawPageInfo)info;
 			ImGearDIB dib = raster.DIB;
-			if (param.TiffInfo.VG == ImGearTIFFCompression.Uncompressed)
+			if (param.TiffInfo.GF == ImGearTIFFCompression.TIFF_NO)
 			{
-				if (param.TiffInfo.QH == 2)
+				if (param.TiffInfo.OH == 2)
 				{
 					if (param.CfaLayout == 2)
 					{
-						this.ReadDiagonalRaster((ImGearDIB)raster.DIB, source, param);
+						this.ReadDiagonalRaster((OO)raster.DIB, source, param);
 					}
 					else
 					{
-						this.ReadInterleavedRaster((ImGearDIB)raster.DIB, source, param);
+						this.ReadInterleavedRaster((OO)raster.DIB, source, param);
 					}
 				}
 				else
 				{
-					((KY)param.TiffFilter).QO(raster, source, param.TiffInfo);
+					((BV)param.TiffFilter).MO(raster, source, param.TiffInfo);
 				}
 			}
 			else
 			{
-				for (int frameIndex = 0; frameIndex < param.TiffInfo.GH.GetLength(0); frameIndex++)
+				for (int frameIndex = 0; frameIndex < param.TiffInfo.PF.GetLength(0); frameIndex++)
 				{
-					source.SB(param.TiffInfo.GH[frameIndex], EZ.A);
+					source.SB(param.TiffInfo.PF[frameIndex], NCB.Begin);
 					byte[] data;
-					if ((frameIndex + 1) < param.TiffInfo.GH.GetLength(0))
+					if ((frameIndex + 1) < param.TiffInfo.PF.GetLength(0))
 					{
-						data = source.PC(param.TiffInfo.GH[frameIndex + 1] - param.TiffInfo.GH[frameIndex]);
+						data = source.PC(param.TiffInfo.PF[frameIndex + 1] - param.TiffInfo.PF[frameIndex]);
 					}
 					else
 					{
-						data = source.PC((int)source.QB - param.TiffInfo.GH[frameIndex]);
+						data = source.PC((int)source.QB - param.TiffInfo.PF[frameIndex]);
 					}
-					KY jpegFilter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
-					FH JPEGData = FH.CC(data, 0, data.Length, XY.A);
+					BV jpegFilter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearJPEG);
+					XZ JPEGData = XZ.CC(data);
 					ImGearRasterPage pageRaster = (ImGearRasterPage)jpegFilter.DO(JPEGData, 
 						0, (WX)3, 
 						new PVB.NVB());
-					if (param.TiffInfo.GH.GetLength(0) > 1)
+					if (param.TiffInfo.PF.GetLength(0) > 1)
 					{
 						int bitsPerChannel = pageRaster.DIB.BitsPerChannel;
 						bool isLinearRawTile = (bitsPerChannel == 16) &&
-							((int)param.TiffInfo.RH == LinearRawPhotometric) &&
-							(param.TiffInfo.QH > 1);
+							((int)param.TiffInfo.PH == LinearRawPhotometric) &&
+							(param.TiffInfo.OH > 1);
 						if ((bitsPerChannel == 8) || isLinearRawTile)
 						{
-							int css_width = raster.DIB.Width / param.TiffInfo.AI + ((raster.DIB.Width % param.TiffInfo.AI > 0) ? 1 : 0);
+							int css_width = raster.DIB.Width / param.TiffInfo.YH + ((raster.DIB.Width % param.TiffInfo.YH > 0) ? 1 : 0);
 							int x_stripcount = frameIndex % css_width;
 							int y_stripcount = frameIndex / css_width;
-							int x_InDest = param.TiffInfo.AI * x_stripcount;
-							int y_InDest = param.TiffInfo.BI * y_stripcount;
+							int x_InDest = param.TiffInfo.YH * x_stripcount;
+							int y_InDest = param.TiffInfo.ZH * y_stripcount;
 							ImGearRasterProcessing.Merge(raster, pageRaster, x_InDest, y_InDest, ImGearMergeModes.ImGearMergeOr);
 						}
 						else if (bitsPerChannel == 16)
@@ -488,14 +487,14 @@ namespace ImageGear.Formats.Common
 							if (channeldepth_raster != 3)
 								channeldepth_raster = 1;
 							ulong cur = (ulong)raster.DIB.Width * (ulong)channeldepth_raster;
-							ulong width_strip = (ulong)param.TiffInfo.AI * (ulong)channeldepth_raster;
+							ulong width_strip = (ulong)param.TiffInfo.YH * (ulong)channeldepth_raster;
 							ulong strip_row_ct = cur / width_strip + (ulong)((cur % width_strip) > 0 ? 1 : 0);
-							ulong dataWritingIndex = ((ulong)(frameIndex / (int)strip_row_ct)) * (ulong)param.TiffInfo.BI * cur + width_strip * ((ulong)frameIndex % strip_row_ct);
-							for (ulong i = 0; i < (ulong)raster_ptr.GetLength(0); i = i + (ulong)param.TiffInfo.QH)
+							ulong dataWritingIndex = ((ulong)(frameIndex / (int)strip_row_ct)) * (ulong)param.TiffInfo.ZH * cur + width_strip * ((ulong)frameIndex % strip_row_ct);
+							for (ulong i = 0; i < (ulong)raster_ptr.GetLength(0); i = i + (ulong)param.TiffInfo.OH)
 							{
-								ulong currentColumn = i / (ulong)param.TiffInfo.QH;
+								ulong currentColumn = i / (ulong)param.TiffInfo.OH;
 								ulong dataIndex = (currentColumn / width_strip) * cur + (currentColumn % width_strip) + dataWritingIndex;
-								ulong widthSum = width_strip * ((ulong)frameIndex % strip_row_ct) + (i / (ulong)param.TiffInfo.QH) % width_strip;
+								ulong widthSum = width_strip * ((ulong)frameIndex % strip_row_ct) + (i / (ulong)param.TiffInfo.OH) % width_strip;
 								if (widthSum < cur)
 								{
 									if ((countSamples_data <= (long)dataIndex) ||
@@ -507,7 +506,7 @@ namespace ImageGear.Formats.Common
 						}
 						else
 						{
-							ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9564));
+							ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9564));
 						}
 					}
 					else
@@ -529,7 +528,7 @@ namespace ImageGear.Formats.Common
 					}
 				}
 			}
-			if (param.TiffInfo.QH == 2)
+			if (param.TiffInfo.OH == 2)
 			{
 				if (param.CfaLayout > 1)
 				{
@@ -604,7 +603,7 @@ namespace ImageGear.Formats.Common
 				}
 				ImGearCameraRawProcessing.C(raster, blackAndWhiteLevel, activeAreaRect);
 				uint level = (info as UQB.RawPageInfo).WhiteLevel;
-				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Gy) &&
+				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.ImGearColorGray) &&
 					(raster.DIB.ChannelDepths[0] > 16))
 				{
 					ImGearRasterProcessing.ChangeChannelDepths(raster, new int[] { 16 }, true);
@@ -650,7 +649,7 @@ namespace ImageGear.Formats.Common
 				int maxD = 65535;
 				double contrast = (double)maxD / ((long)level - averageBlackLevel);
 				ImGearRasterProcessing.AdjustContrast(raster, contrast, 0.0, 1.0);
-				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Gy) &&
+				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.ImGearColorGray) &&
 					((info as UQB.RawPageInfo).CfaPattern != null))
 				{
 					KCB.A(raster, activeAreaRect, (info as UQB.RawPageInfo).CfaPattern, (info as UQB.RawPageInfo).BayerGreenSplit, new GCB());
@@ -812,8 +811,8 @@ namespace ImageGear.Formats.Common
 		/// <param name="options">The save options to test for compatibility.</param>
 		/// <param name="createSupportData">Specifies whether support data have to be created by the filter or not.</param>
 		/// <returns>Null to indicate that CameraRaw is not intended for writing.</returns>
-		public override FX DP(ImGearRasterPage raster, 
-			CY saveOptions, ImGearCompressions compression, 
+		public override RBB ZO(ImGearRasterPage raster, 
+			TU saveOptions, ImGearCompressions compression, 
 			ImGearSaveOptions options, bool createSupportData)
 		{
 			return null;
@@ -824,7 +823,7 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="info">The page to determine if the direct saving is supported for.</param>
 		/// <returns>False in all cases.</returns>
-		public bool PO(HY info)
+		public override bool PO(YU info)
 		{
 			return false;
 		}
@@ -839,10 +838,10 @@ namespace ImageGear.Formats.Common
 		/// <param name="savingMode">Mode of saving process in case of multipage support.</param>
 		/// <param name="options">The save options to save with.</param>
 		/// <param name="formatOptions">Format specific save options.</param>
-		public override void BP(ImGearRasterPage raster, FH destination, int pageIndex, 
+		public override void XO(ImGearRasterPage raster, XZ destination, int pageIndex, 
 			ImGearCompressions compression, 
 			ImGearSavingModes savingMode, 
-			ImGearSaveOptions options, CY formatOptions)
+			ImGearSaveOptions options, TU formatOptions)
 		{
 		}
 
@@ -903,12 +902,12 @@ namespace ImageGear.Formats.Common
 			}
 		}
 
-		internal class RawPageInfo : HY
+		internal class RawPageInfo : YU
 		{
 			private const int Reserved1 = 2112;
 			private const int Reserved2 = 2;
-			public GTB.WSB TiffInfo;
-			public GTB TiffFilter;
+			public BTB.RSB TiffInfo;
+			public BTB TiffFilter;
 			public UQB.PQB Options;
 			public int DiagonalWidth;
 			public int OriginTop;
@@ -937,7 +936,7 @@ namespace ImageGear.Formats.Common
 			public bool ApplyWhiteBalance;
 			public bool ApplyToneCurve;
 			public bool UseAsShotNeutral;
-			public FH Source;
+			public XZ Source;
 			public ImGearMetadataTree RawIfd;
 			public ImGearCFAColor[,] CfaPattern;
 			public GQ BlackLevels;
@@ -968,9 +967,9 @@ namespace ImageGear.Formats.Common
 			{
 				get
 				{
-					if ((TiffInfo.VG == ImGearTIFFCompression.Uncompressed) &&
+					if ((TiffInfo.GF == ImGearTIFFCompression.TIFF_NO) &&
 						(CfaLayout == 2) &&
-						(TiffInfo.QH == 2))
+						(TiffInfo.OH == 2))
 					{
 						return true;
 					}
@@ -978,7 +977,7 @@ namespace ImageGear.Formats.Common
 				}
 			}
 
-			public RawPageInfo(FH source)
+			public RawPageInfo(XZ source)
 			{
 				Source = source;
 			}
@@ -1071,9 +1070,9 @@ namespace ImageGear.Formats.Common
 				object data = (node as ImGearMetadataLeaf).Data;
 				if (data is short[])
 				{
-					return (ushort)GTB.IAB(data)[0];
+					return (ushort)BTB.DAB(data)[0];
 				}
-				int result = GTB.FAB(data);
+				int result = BTB.AAB(data);
 				return (ushort)result;
 			}
 			private ImGearCFAColor[,] ReadCfaPattern(ImGearMetadataTree ifd)
@@ -1282,7 +1281,7 @@ namespace ImageGear.Formats.Common
 				}
 				return (int)(data);
 			}
-			public void ParseMetadata(ImGearMetadataTree ifd, CY saveOptions)
+			public void ParseMetadata(ImGearMetadataTree ifd, TU saveOptions)
 			{
 				ImGearMetadataTree rawIfd = UQB.FindRawSubIfd(ifd);
 				if (rawIfd == null)
@@ -1298,17 +1297,17 @@ namespace ImageGear.Formats.Common
 				}
 				if (rawIfd != null)
 				{
-					TiffInfo.WL = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 
-						(int)ImGearMetadataFormats.TIFF);
+					TiffInfo.WL = new ImGearMetadataTree(ImGearMetadataFormats.ImGearTIFFormat, 
+						(int)ImGearMetadataFormats.ImGearTIFFormat);
 					foreach (object metadataNode in rawIfd.Children)
 					{
 						ImGearMetadataNode child = (ImGearMetadataNode)(metadataNode);
 						TiffInfo.WL.Children.Add(child.Clone());
 					}
-					TiffInfo.PP(new GTB.ZSB(), Source);
+					TiffInfo.PP(new BTB.USB(), Source);
 					RawIfd = rawIfd;
-					ImageHeight = TiffInfo.L;
-					ImageWidth = TiffInfo.K;
+					ImageHeight = TiffInfo.IB;
+					ImageWidth = TiffInfo.HB;
 					ImGearMetadataLeaf node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_DEFAULT_SCALE);
 
@@ -1321,25 +1320,25 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_DEFAULT_CROP_ORIGIN);
 					if (node != null)
 					{
-						this.DefaultCropOrigin = GTB.HAB(node.Data);
+						this.DefaultCropOrigin = BTB.CAB(node.Data);
 					}
 					node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_DEFAULT_CROP_SIZE);
 					if (node != null)
 					{
-						this.DefaultCropSize = GTB.HAB(node.Data);
+						this.DefaultCropSize = BTB.CAB(node.Data);
 					}
 					node = ifd.Children.L(
-						ImGearTIFTagIDs.ORIENTATION);
+						ImGearTIFTagIDs.TIF_ORIENTATION);
 					if (node != null)
 					{
-						TiffInfo.XE = (ImGearOrientationModes)GTB.FAB(node.Data);
+						TiffInfo.XE = (ImGearOrientationModes)BTB.AAB(node.Data);
 					}
 					node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_LINEARIZATION_TABLE);
 					if (node != null)
 					{
-						this.LinearizationTable = GTB.IAB(node.Data);
+						this.LinearizationTable = BTB.DAB(node.Data);
 					}
 					else
 					{
@@ -1349,7 +1348,7 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_ACTIVE_AREA);
 					if (node != null)
 					{
-						this.ActiveArea = GTB.HAB(node.Data);
+						this.ActiveArea = BTB.CAB(node.Data);
 					}
 					else
 					{
@@ -1359,10 +1358,10 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_CFA_LAYOUT);
 					if (node != null)
 					{
-						CfaLayout = GTB.FAB(node.Data);
+						CfaLayout = BTB.AAB(node.Data);
 					}
-					if ((CfaLayout == 2) && (TiffInfo.VG == ImGearTIFFCompression.Uncompressed) &&
-						(TiffInfo.QH == 2))
+					if ((CfaLayout == 2) && (TiffInfo.GF == ImGearTIFFCompression.TIFF_NO) &&
+						(TiffInfo.OH == 2))
 					{
 						this.DiagonalWidth = (this.ImageWidth + 1) / 2;
 						this.RasterWidth = this.ImageHeight + this.DiagonalWidth;
@@ -1403,16 +1402,16 @@ namespace ImageGear.Formats.Common
 			}
 		}
 
-		internal class TiffPageInfo : IY
+		internal class TiffPageInfo : ZU
 		{
-			public HY PageInfo;
-			public KY Filter;
-			public TiffPageInfo(FH source)
+			public YU PageInfo;
+			public BV Filter;
+			public TiffPageInfo(XZ source)
 			{
 
-				source.SB(0, EZ.A);
-				Filter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
-				PageInfo = Filter.OO(source, 0, true, Filter.MO(), new DY(),
+				source.SB(0, NCB.Begin);
+				Filter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearTIFF);
+				PageInfo = Filter.KO(source, 0, true, Filter.IO(), new UU(),
 					new ImGearLoadOptions());
 			}
 
