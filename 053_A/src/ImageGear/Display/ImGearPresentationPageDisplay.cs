@@ -1,6 +1,5 @@
 namespace ImageGear.Display
 {
-	using A;
 	using ImageGear.Core;
 	using ImageGear.ART;
 	using System;
@@ -318,7 +317,7 @@ namespace ImageGear.Display
 		/// <param name="renderSettings">The <see cref="ImGearRenderSettings" /> to apply to this operation.  If null is specified, ImageGear uses the default settings.</param>
 		public void DrawToCanvas(IImGearScrollableView pageView, Canvas canvas, ImGearRenderSettings renderSettings)
 		{
-			CanvasSurface device = new CanvasSurface(pageView, canvas);
+			ImGearPresentationDevice device = new ImGearPresentationDevice(pageView, canvas);
 			DrawToDevice(pageView, device, renderSettings, false);
 		}
 
@@ -349,7 +348,7 @@ namespace ImageGear.Display
 				dIBSelRect.Right = clientRectangle.Right;
 				dIBSelRect.Bottom = pageView.ClientRectangle.Bottom;
 			}
-			JPE device = new JPE(dIBSelRect, bitmapImage);
+			ImGearPresentationBitmapImageDevice device = new ImGearPresentationBitmapImageDevice(dIBSelRect, bitmapImage);
 			ImGearRasterPage page = DrawToDevice(pageView, device, settings, false);
 		}
 
@@ -364,13 +363,13 @@ namespace ImageGear.Display
 		/// <returns>Hit test results of the annotation layer in an enum mask.</returns>
 		public int HitTestCanvas(ImGearDoublePoint devicePoint, IImGearScrollableView pageView, Canvas context, int offsetLeft, int offsetTop)
 		{
-			CanvasSurface m_RenderDevice = new CanvasSurface(pageView, context);
+			ImGearPresentationDevice m_RenderDevice = new ImGearPresentationDevice(pageView, context);
 			return AnnotationController.HitTest(devicePoint, pageView, m_PageDisplay, ((ImGearRenderDevice)m_RenderDevice), offsetLeft, offsetTop, m_IsTransparent, m_DeviceScaleFactor);
 		}
 
 		internal int HitTestCanvasHints(ImGearDoublePoint devicePoint, IImGearScrollableView pageView, Canvas context, int offsetLeft, int offsetTop)
 		{
-			CanvasSurface renderDevice = new CanvasSurface(pageView, context);
+			ImGearPresentationDevice renderDevice = new ImGearPresentationDevice(pageView, context);
 			return AnnotationController.HitTestHints(devicePoint, pageView, m_PageDisplay, (ImGearRenderDevice)renderDevice, offsetLeft, offsetTop, m_IsTransparent, m_DeviceScaleFactor);
 		}
 
@@ -400,13 +399,13 @@ namespace ImageGear.Display
 			return new ImGearRectangle(rect);
 		}
 
-		private void ClearBackground(WpfSurfaceBase bitmapDevice)
+		private void ClearBackground(ImGearPresentationBitmapDevice bitmapDevice)
 		{
 			if ((m_PageDisplay.State.BackgroundSettings.Mode & ImGearBackgroundModes.Opaque) != 0)
 			{
 				if (m_PageDisplay.CurrentPage.IsDisplayable())
 				{
-					bitmapDevice.T(m_PageDisplay.Background);
+					bitmapDevice.ClearContext(m_PageDisplay.Background);
 				}
 			}
 		}
@@ -443,7 +442,7 @@ namespace ImageGear.Display
 		{
 			if (renderSettings.DrawImage)
 			{
-				WpfSurfaceBase bitmapDevice = device as WpfSurfaceBase;
+				ImGearPresentationBitmapDevice bitmapDevice = device as ImGearPresentationBitmapDevice;
 				ImGearOrientationModes orientationMode = 
 					ImGearOrientation.Combine(
                         this.m_PageDisplay.State.Orientation,
@@ -521,7 +520,7 @@ namespace ImageGear.Display
 					ImGearWpfDisplayScaleSettings rmw = renderSettings.ImageScaleSettings is ImGearWpfDisplayScaleSettings ? (renderSettings.ImageScaleSettings as ImGearWpfDisplayScaleSettings) : new ImGearWpfDisplayScaleSettings();
 
 					// when drawing the WPF content treat the transform differently
-					Transform translation = WpfSurfaceBase.DB(displayArgs.SupportedTransformModes, new ImGearRectangle(0, 0, (int)displayArgs.WpfContent.RenderSize.Width, (int)displayArgs.WpfContent.RenderSize.Height), new ImGearDoubleRectangle(finalImageRect.Left, finalImageRect.Top, finalImageRect.Width, finalImageRect.Height), rmw, new Point(1 / devicePixelResolution.X, 1 / devicePixelResolution.Y));
+					Transform translation = ImGearPresentationBitmapDevice.GetTransform(displayArgs.SupportedTransformModes, new ImGearRectangle(0, 0, (int)displayArgs.WpfContent.RenderSize.Width, (int)displayArgs.WpfContent.RenderSize.Height), new ImGearDoubleRectangle(finalImageRect.Left, finalImageRect.Top, finalImageRect.Width, finalImageRect.Height), rmw, new Point(1 / devicePixelResolution.X, 1 / devicePixelResolution.Y));
 
 					UIElement wpfContent = displayArgs.WpfContent;
 					if (!m_ExportMode)
@@ -530,7 +529,7 @@ namespace ImageGear.Display
 						wpfContent = ImGearLicense.DebugInject(wpfContent) as UIElement;
 					}
 
-					bitmapDevice.S(wpfContent, translation, rmw, newSelectRect, m_PageDisplay.Name);
+					bitmapDevice.BlitWpfCanvas(wpfContent, translation, rmw, newSelectRect, m_PageDisplay.Name);
 					// WPF content replaces the raster result, so the off-screen bitmap path is
 					// skipped.
 					return;
@@ -538,7 +537,7 @@ namespace ImageGear.Display
 				else
 				{
 
-					BitmapSource result = bitmapDevice.V(osDevice.Image, m_PageDisplay.CurrentPage.Transparency);
+					BitmapSource result = bitmapDevice.ConvertHandleToWpf(osDevice.Image, m_PageDisplay.CurrentPage.Transparency);
 					// This scale comes after the translation in the group, so the offset is
 					// applied in device units before the downscale.
 					TransformGroup.Children.Add(new ScaleTransform((1/devicePixelResolution.X), (1/devicePixelResolution.Y)));
@@ -550,7 +549,7 @@ namespace ImageGear.Display
 						bitmapSource = ImGearLicense.DebugInject(result, offsetRect, orientationMode) as BitmapSource;
 					}
 
-					bitmapDevice.R(bitmapSource, TransformGroup, new ImGearNativeDisplayScaleSettings(), newSelectRect, m_PageDisplay.Name);
+					bitmapDevice.Blit(bitmapSource, TransformGroup, new ImGearNativeDisplayScaleSettings(), newSelectRect, m_PageDisplay.Name);
 				}
 			}
 		}
@@ -562,7 +561,7 @@ namespace ImageGear.Display
 		private ImGearRasterPage DrawRasterData(ImGearRenderDevice device, ImGearRenderSettings renderSettings, ref DRAWAREAINFO drawAreaInfo, ref ImGearRectangle pageImageRect, ref ImGearRectangle scaledImageRect, ref ImGearRectangle bandRect, ref ImGearRectangle clipRect, System.Windows.Media.Transform scaleTransform, bool export)
 		{
 			ImGearRasterPage newRasterPage = null;
-			WpfSurfaceBase bitmapDevice = device as WpfSurfaceBase;
+			ImGearPresentationBitmapDevice bitmapDevice = device as ImGearPresentationBitmapDevice;
 			
 			ImGearRectangle newSelectRect1 = new ImGearRectangle();
 			newSelectRect1.CopyFrom(drawAreaInfo.srcImageRect);
@@ -595,14 +594,14 @@ namespace ImageGear.Display
 					if (set != null)
 					{
 						bool isScaled = renderSettings.ImageScaleSettings is ImGearNativeDisplayScaleSettings;
-						BitmapRenderTarget offscreenDevice;
+						OffscreenBitmapDevice offscreenDevice;
 						if (isScaled)
-							offscreenDevice = new BitmapRenderTarget(scaledImageRect.Width, scaledImageRect.Height);
+							offscreenDevice = new OffscreenBitmapDevice(scaledImageRect.Width, scaledImageRect.Height);
 						else
-							offscreenDevice = new BitmapRenderTarget(bandRect.Width, bandRect.Height);
+							offscreenDevice = new OffscreenBitmapDevice(bandRect.Width, bandRect.Height);
 
-						offscreenDevice.Render(set.Image, set.Rectangle.Width, set.Rectangle.Height, new ImGearColorSpace(ImGearColorSpaceIDs.B8G8R8), set.YPosition);
-						bitmap_source = offscreenDevice.Bitmap;
+						offscreenDevice.DrawInMemory(set.Image, set.Rectangle, set.YPosition, new ImGearColorSpace(ImGearColorSpaceIDs.B8G8R8), 0);
+						bitmap_source = offscreenDevice.BitmapSource;
 					}
 				}
 			}
@@ -613,7 +612,7 @@ namespace ImageGear.Display
 			{
                 DisplayBitmap set = ImGearDisplay.DrawToImGearPageDisplay(this.m_PageDisplay.Renderer, lut, this.m_PageDisplay.ContrastInfo, drawAreaInfo.background.Color, this.m_PageDisplay.ColorAntiAlias, null);
 				if (!set.IsEmpty())
-					bitmap_source = bitmapDevice.V(set.Image, this.m_PageDisplay.CurrentPage.Transparency);
+					bitmap_source = bitmapDevice.ConvertHandleToWpf(set.Image, this.m_PageDisplay.CurrentPage.Transparency);
 			}
 
             if (!m_ExportMode)
@@ -622,7 +621,7 @@ namespace ImageGear.Display
 				bitmap_source = ImGearLicense.DebugInject(bitmap_source) as BitmapSource;
 			}
 
-			bitmapDevice.R(bitmap_source, scaleTransform, renderSettings.ImageScaleSettings, clipRect, m_PageDisplay.Name);
+			bitmapDevice.Blit(bitmap_source, scaleTransform, renderSettings.ImageScaleSettings, clipRect, m_PageDisplay.Name);
 
 			return newRasterPage;
 		}
@@ -643,7 +642,7 @@ namespace ImageGear.Display
 			drawAreaInfo.Init();
 
 			ImGearRasterPage newRasterPage = null;
-			WpfSurfaceBase bitmapDevice = device as WpfSurfaceBase;
+			ImGearPresentationBitmapDevice bitmapDevice = device as ImGearPresentationBitmapDevice;
 			ImGearRectangle pageImageRect = new ImGearRectangle();
 			ImGearRectangle finalImageRect = new ImGearRectangle();
 			ImGearRectangle newSelectRect = new ImGearRectangle();
@@ -714,7 +713,7 @@ namespace ImageGear.Display
 						{
 							ImGearRectangle destImageRect = GetBandRect(renderSettings.ImageScaleSettings, rect, m_PageDisplay.CurrentPage.DIB.ColorSpace);
 
-							System.Windows.Media.Transform scaleTransform = WpfSurfaceBase.DB(drawAreaInfo.orientation.Value, destImageRect, dstRect, renderSettings.ImageScaleSettings, new System.Windows.Point(1 / actualScaleFactor.X, 1 / actualScaleFactor.Y));
+							System.Windows.Media.Transform scaleTransform = ImGearPresentationBitmapDevice.GetTransform(drawAreaInfo.orientation.Value, destImageRect, dstRect, renderSettings.ImageScaleSettings, new System.Windows.Point(1 / actualScaleFactor.X, 1 / actualScaleFactor.Y));
 							// A full re-render happens for native settings, or for WPF settings
 							// that are not layout-only. A layout-only update re-applies the
 							// transform to the existing content.
@@ -727,7 +726,7 @@ namespace ImageGear.Display
 							}
 							else
 							{
-								bitmapDevice.U(scaleTransform, clippingClientRect, m_PageDisplay.Name);
+								bitmapDevice.BlitTransform(scaleTransform, clippingClientRect, m_PageDisplay.Name);
 							}
 						}
 
@@ -744,7 +743,7 @@ namespace ImageGear.Display
 									DrawAnnotations(pageView, device, offsetRect.Left, offsetRect.Top, false, renderSettings.AnnotationScaleSettings, renderSettings.RenderingScaleFactor * m_DeviceScaleFactor, renderSettings.IsTransparent);
 								}
 								else
-									bitmapDevice.X();
+									bitmapDevice.FinalizeOverlay();
 							}
 						}
 					}
@@ -757,8 +756,8 @@ namespace ImageGear.Display
 				{
 					// Commit and the view update make the cleared background visible even when
 					// there is no image to draw.
-					bitmapDevice.T(m_PageDisplay.Background);
-					bitmapDevice.Y();
+					bitmapDevice.ClearContext(m_PageDisplay.Background);
+					bitmapDevice.Commit();
 					m_PageDisplay.UpdateView(pageView);
 				}
 
@@ -771,7 +770,7 @@ namespace ImageGear.Display
 							DrawAnnotations(pageView, device, 0, 0, false, renderSettings.AnnotationScaleSettings, renderSettings.RenderingScaleFactor, renderSettings.IsTransparent);
 						}
 						else
-							bitmapDevice.X();
+							bitmapDevice.FinalizeOverlay();
 					}
 				}
 			}
@@ -785,7 +784,7 @@ namespace ImageGear.Display
 		/// </summary>
 		private void DrawAnnotations(IImGearScrollableView pageView, ImGearRenderDevice device, int offsetLeft, int offsetTop, bool export, ImGearDisplayScaleSettings scaleSettings, double scaleFactor, bool isTransparent)
 		{
-			if (device is CanvasSurface)
+			if (device is ImGearPresentationDevice)
 			{
 				AnnotationController.DrawAnnotations(pageView, m_PageDisplay, device, offsetLeft, offsetTop, export, scaleSettings, scaleFactor, isTransparent, m_DeviceScaleFactor);
 				AnnotationController.DrawAnnotationHints(pageView, m_PageDisplay, device, offsetLeft, offsetTop, export, scaleSettings, 0, isTransparent, m_DeviceScaleFactor);
@@ -835,16 +834,16 @@ namespace ImageGear.Display
 				if (uiImage.Source is BitmapSource)
 				{
 					// invert the applied transform to get the original pixels
-					BitmapRenderTarget bitmapDevice = new BitmapRenderTarget(uiImage.Source as BitmapSource);
-					bitmapDevice.Render(canvas, invertedTransform);
-					bitmapDevice.Release();
-					ImGearRasterPage pg = bitmapDevice.ToRasterPage();
+					OffscreenBitmapDevice bitmapDevice = new OffscreenBitmapDevice(uiImage.Source as BitmapSource);
+					bitmapDevice.BlitWpfCanvas(canvas, invertedTransform);
+					bitmapDevice.DrawEnd();
+					ImGearRasterPage pg = bitmapDevice.GetBitmapPage();
 
 					//copy other important information from the page
 					pg.DIB.ImageResolution = this.Page.DIB.ImageResolution;
 					pg.Orientation.Value = this.Page.Orientation.Value;
 					if (this.Page.Metadata.Child != null)
-						pg.Metadata.Child = (ImGearMetadataNode)this.Page.Metadata.Child.Clone();
+						pg.Metadata.Child = this.Page.Metadata.Child.Clone();
 
 					return pg;
 				}
@@ -862,16 +861,16 @@ namespace ImageGear.Display
 					bitmapSize.Height = Page.DIB.Height;
 				}
 
-				BitmapRenderTarget bitmapDevice = new BitmapRenderTarget((int)bitmapSize.Width, (int)bitmapSize.Height);
-				bitmapDevice.Render(canvas, invertedTransform);
-				bitmapDevice.Release();
-				ImGearRasterPage pg = bitmapDevice.ToRasterPage();
+				OffscreenBitmapDevice bitmapDevice = new OffscreenBitmapDevice((int)bitmapSize.Width, (int)bitmapSize.Height);
+				bitmapDevice.BlitWpfCanvas(canvas, invertedTransform);
+				bitmapDevice.DrawEnd();
+				ImGearRasterPage pg = bitmapDevice.GetBitmapPage();
 
 				//copy other important information from the page
 				pg.DIB.ImageResolution = this.Page.DIB.ImageResolution;
 				pg.Orientation.Value = this.Page.Orientation.Value;
 				if (this.Page.Metadata.Child != null)
-					pg.Metadata.Child = (ImGearMetadataNode)this.Page.Metadata.Child.Clone();
+					pg.Metadata.Child = this.Page.Metadata.Child.Clone();
 
 				return pg;
 			}
@@ -899,7 +898,7 @@ namespace ImageGear.Display
 					destHeight = width;
 					break;
 			}
-			System.Windows.Media.Transform t = WpfSurfaceBase.DB(orientation, new ImGearRectangle(width, height), new ImGearDoubleRectangle(destWidth, destHeight), new ImGearNativeDisplayScaleSettings(), new System.Windows.Point(1, 1));
+			System.Windows.Media.Transform t = ImGearPresentationBitmapDevice.GetTransform(orientation, new ImGearRectangle(width, height), new ImGearDoubleRectangle(destWidth, destHeight), new ImGearNativeDisplayScaleSettings(), new System.Windows.Point(1, 1));
 
 			// invert the transform
 			GeneralTransform invertedTransform = t.Inverse;
@@ -922,7 +921,7 @@ namespace ImageGear.Display
 			// nothing.
 			if (array is ImGearPoint[] || array is ImGearDoublePoint[])
 			{
-				ImGearRenderDevice device = new CanvasSurface(null, canvas); // Only context is valid no windows control in WPF
+				ImGearRenderDevice device = new ImGearPresentationDevice(null, canvas); // Only context is valid no windows control in WPF
 				switch (mode)
 				{
 					case ImGearCoordConvModes.DeviceToImage:
