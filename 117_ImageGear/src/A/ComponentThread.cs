@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
-using ImageGear.Web;
 
 namespace A
 {
@@ -19,7 +18,7 @@ namespace A
             this.m_type = type;
             this.m_taskToDo = threadRef;
             this.m_clientCommand = clientCommand;
-            this.m_pd = new ComponentControlNotifier();
+            this.m_pd = new RCF();
             this.m_deltaThreadDoneSignal = new System.Threading.AutoResetEvent(false);
             // m_baseComponentDllName is still null here, so LoadComponent always resolves the
             // assembly path from the application settings; setting PoolLogPath later does not
@@ -172,14 +171,14 @@ namespace A
 
 
         // Sends pool status back to website manager
-        internal void AddReportListener(ComponentControlEventHandler listener)
+        internal void AddReportListener(PCF listener)
         {
-            this.m_pd.ComponentControlChanged += listener;
+            this.m_pd.Event += listener;
         }
 
-        internal void RemoveReportListener(ComponentControlEventHandler listener)
+        internal void RemoveReportListener(PCF listener)
         {
-            this.m_pd.ComponentControlChanged -= listener;
+            this.m_pd.Event -= listener;
         }
 
         #region Methods
@@ -550,7 +549,7 @@ namespace A
         private ImageGear.Web.ComponentControl m_type_master;
 
         // Status report dispatcher
-        private ComponentControlNotifier m_pd;
+        private RCF m_pd;
 
         // Pools command code (specified by website manager)
         private int m_taskToDo;
@@ -574,7 +573,7 @@ namespace A
         /// </summary>
         internal virtual void ThreadStatusChanged(ImageGear.Web.ComponentControl type, int clientCommand, int taskToDo, int ID, int statusCode)
         {
-            m_pd.RaiseComponentControlChanged(type, clientCommand, taskToDo, ID, statusCode);
+            m_pd.Fire(type, clientCommand, taskToDo, ID, statusCode);
         }
     }
 }

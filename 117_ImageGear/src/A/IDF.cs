@@ -9,9 +9,7 @@ using System.Web;
 using System.Xml;
 using System.Xml.Serialization;
 using ImageGear.ART.XML;
-using ImageGear.Core;
 using ImageGear.Web;
-using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace A
 {
@@ -197,7 +195,7 @@ namespace A
             // Gives null when the document has no pages.
             if (doc.ARTPage.Length > 0)
             {
-                ObRetVal = AnnotationMark.LoadListOfMarks(doc, page);
+                ObRetVal = AnnotationMark.QB(doc, page);
             }
 
             return ObRetVal;
@@ -253,7 +251,7 @@ namespace A
                     if (doc.ARTPage.Length > 0)
                     {
                     #region "main"
-                        AnnoGATFPageList = AnnotationMark.LoadListOfMarks(doc, page);
+                        AnnoGATFPageList = AnnotationMark.QB(doc, page);
                         return (F(AnnoGATFPageList));
                     }
                     #endregion
@@ -319,8 +317,8 @@ namespace A
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
-            // When ImGearLicense.H() is false, the document is written back unchanged.
-            if (ImGearLicense.H())
+            // When DDF.J() is false, the document is written back unchanged.
+            if (DDF.J())
             {
                 H(ref document, page);
                 ImGearARTPageXML artPage = J(marks);
@@ -338,7 +336,7 @@ namespace A
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
-            if (ImGearLicense.H())
+            if (DDF.J())
             {
                 H(ref document, page);
                 ImGearARTPageXML artPage = I(marks);
@@ -354,7 +352,7 @@ namespace A
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
-            if (ImGearLicense.H())
+            if (DDF.J())
             {
                 // Protect against too small an array
                 if (lastPage >= page)

@@ -13,8 +13,6 @@ using ImageGear.Core;
 using ImageGear.ART;
 using ImageGear.ART.XML;
 using ImageGear.Formats;
-using ADF = ImageGear.Web.Services.TraceEx;
-using JDF = A.JDF;
 
 namespace ImageGear.Web
 {
@@ -212,38 +210,38 @@ namespace ImageGear.Web
             {
                 // Mark types without their own XML element fall back to the generic ARTMark
                 // element, as Select does for a default-constructed mark.
-                var type = ItemChoiceType.CUSTOM;
+                var type = ItemChoiceType.ARTMark;
 
                 switch (this.T)
                 {
                     case MarkType.Ellipse:
                         {
-                            type = ItemChoiceType.ELLIPSE;
+                            type = ItemChoiceType.Ellipse;
                             break;
                         }
                     case MarkType.Line:
                         {
-                            type = ItemChoiceType.LINE;
+                            type = ItemChoiceType.Line;
                             break;
                         }
                     case MarkType.Polygon:
                         {
-                            type = ItemChoiceType.POLYGON;
+                            type = ItemChoiceType.Polygon;
                             break;
                         }
                     case MarkType.Polyline:
                         {
-                            type = ItemChoiceType.POLYLINE;
+                            type = ItemChoiceType.Polyline;
                             break;
                         }
                     case MarkType.Rectangle:
                         {
-                            type = ItemChoiceType.RECTANGLE;
+                            type = ItemChoiceType.Rect;
                             break;
                         }
                     case MarkType.Text:
                         {
-                            type = ItemChoiceType.TEXT;
+                            type = ItemChoiceType.Text;
                             break;
                         }
                 }
@@ -271,7 +269,7 @@ namespace ImageGear.Web
                 // logged and rethrown by the catch.
                 if (artDocument != null && artDocument.ARTPage.Length > pageNumber)
                 {
-                    if (ImGearLicense.H())
+                    if (ImGear.IsLicensed())
                     {
                         ImGearARTPageXML annotationPage = artDocument.ARTPage[pageNumber];
 
@@ -324,7 +322,7 @@ namespace ImageGear.Web
 
             try
             {
-                if (annotationStream != null && ImGearLicense.H())
+                if (annotationStream != null && ImGear.IsLicensed())
                 {
                     // A stream of zero or one byte is treated as having no annotations, and an
                     // empty list is returned without loading.
@@ -365,7 +363,7 @@ namespace ImageGear.Web
                                         list.Add(new LineMark(lineMark));
                                         break;
                                     }
-                                case ImGearARTMarkType.Rectangle:
+                                case ImGearARTMarkType.Rect:
                                     {
                                         ImGearARTRectangle rectangleMark = mark as ImGearARTRectangle;
                                         list.Add(new RectangleMark(rectangleMark));
@@ -431,7 +429,7 @@ namespace ImageGear.Web
 
             try
             {
-                if (annotationStream != null && ImGearLicense.H())
+                if (annotationStream != null && ImGear.IsLicensed())
                 {
                     if (annotationStream.Length <= 1)
                     {
@@ -469,7 +467,7 @@ namespace ImageGear.Web
                                         ++count;
                                         break;
                                     }
-                                case ImGearARTMarkType.Rectangle:
+                                case ImGearARTMarkType.Rect:
                                     {
                                         break;
                                     }
@@ -499,32 +497,32 @@ namespace ImageGear.Web
             AnnotationMark mark = null;
             switch (xmlObject.ItemElementName)
             {
-                case ImageGear.ART.XML.ItemChoiceType.ELLIPSE:
+                case ImageGear.ART.XML.ItemChoiceType.Ellipse:
                     {
                         mark = new EllipseMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.LINE:
+                case ImageGear.ART.XML.ItemChoiceType.Line:
                     {
                         mark = new LineMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.POLYGON:
+                case ImageGear.ART.XML.ItemChoiceType.Polygon:
                     {
                         mark = new PolygonMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.POLYLINE:
+                case ImageGear.ART.XML.ItemChoiceType.Polyline:
                     {
                         mark = new PolyLineMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.RECTANGLE:
+                case ImageGear.ART.XML.ItemChoiceType.Rect:
                     {
                         mark = new RectangleMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.TEXT:
+                case ImageGear.ART.XML.ItemChoiceType.Text:
                     {
                         mark = new TextMark(xmlObject);
                         break;
@@ -724,7 +722,7 @@ namespace ImageGear.Web
             }
             // The generic element name is set here, and subclasses that override this method are
             // expected to replace it.
-            xmlObject.ItemElementName = (ItemChoiceType.CUSTOM);
+            xmlObject.ItemElementName = (ItemChoiceType.ARTMark);
 
             return xmlObject;
         }
@@ -924,7 +922,7 @@ namespace ImageGear.Web
             styleXmlObject.Color = new ImGearARTXMLrgb();
             // The color string must be in HTML form. The first three bytes are taken as red, green
             // and blue.
-            byte[] rgbColors = JDF.Q(_lineColor);
+            byte[] rgbColors = JDF.GetRGBFromHTML(_lineColor);
             styleXmlObject.Color.Red = (rgbColors[0]);
             styleXmlObject.Color.Green = rgbColors[1];
             styleXmlObject.Color.Blue = rgbColors[2];
@@ -991,7 +989,7 @@ namespace ImageGear.Web
                     {
                         // A quoted value is read by JDF.ParseJsonString, which moves startIndex
                         // along. The value is stored as that method returns it.
-                        AddToSortedList(sortedList, key, JDF.U(content, ref startIndex));
+                        AddToSortedList(sortedList, key, JDF.ParseJsonString(content, ref startIndex));
                         isValue = false;
                         key = string.Empty;
                         value = string.Empty;

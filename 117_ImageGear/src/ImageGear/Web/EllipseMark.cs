@@ -8,7 +8,6 @@ using System.ServiceModel;
 using ImageGear.ART;
 using ImageGear.ART.XML;
 using ImageGear.Core;
-using JDF = A.JDF;
 using System;
 using System.Drawing.Imaging;
 using System.Globalization;
@@ -31,7 +30,7 @@ namespace ImageGear.Web
 			: base(MarkType.Ellipse)
 		{
 			isFillEnabled = true;
-			fillColor = ImGearService.ColorBlack;
+			fillColor = Resources.BLACK_COLOR;
 			isStrokeEnabled = true;
 		}
 
@@ -47,7 +46,7 @@ namespace ImageGear.Web
 
 			if (null != xmlEllipse.Bounds)
 			{
-				SetRectangle(xmlEllipse.Bounds.X, xmlEllipse.Bounds.Y, xmlEllipse.Bounds.Width, xmlEllipse.Bounds.Height);
+				SetBounds(xmlEllipse.Bounds.X, xmlEllipse.Bounds.Y, xmlEllipse.Bounds.Width, xmlEllipse.Bounds.Height);
 			}
 
 			// Stroke counts as enabled only when both a border and a border color are present;
@@ -58,14 +57,14 @@ namespace ImageGear.Web
 				if (null != xmlEllipse.Border.Color)
 				{
 					isStrokeEnabled = true;
-					Lc = JDF.P(xmlEllipse.Border.Color.Red, xmlEllipse.Border.Color.Green, xmlEllipse.Border.Color.Blue);
+					Lc = Utils.RGBToHexColor(xmlEllipse.Border.Color.Red, xmlEllipse.Border.Color.Green, xmlEllipse.Border.Color.Blue);
 					Lw = xmlEllipse.Border.Width;
 					Ls = (PenStyle)xmlEllipse.Border.Style;
 				}
 				else
 				{
 					isStrokeEnabled = false;
-                    Lc = ImGearConstants.DEFAULT_MARK_COLOR;
+                    Lc = Resources.DEFAULT_COLOR;
 					Lw = 0;
 					Ls = PenStyle.Solid;
 				}
@@ -74,7 +73,7 @@ namespace ImageGear.Web
 			{
 				isStrokeEnabled = false;
 				isStrokeEnabled = false;
-                Lc = ImGearConstants.DEFAULT_MARK_COLOR;
+                Lc = Resources.DEFAULT_COLOR;
 				Lw = 0;
 				Ls = PenStyle.Solid;
 			}
@@ -82,17 +81,17 @@ namespace ImageGear.Web
 			// A missing fill color means fill is disabled, not black.
 			if (null != xmlEllipse.FillColor)
 			{
-				fillColor = JDF.P(xmlEllipse.FillColor.Red, xmlEllipse.FillColor.Green, xmlEllipse.FillColor.Blue);
+				fillColor = Utils.RGBToHexColor(xmlEllipse.FillColor.Red, xmlEllipse.FillColor.Green, xmlEllipse.FillColor.Blue);
 				isFillEnabled = true;
 			}
 			else
 			{
-				fillColor = ImGearConstants.DEFAULT_MARK_COLOR;
+				fillColor = Resources.DEFAULT_COLOR;
 				isFillEnabled = false;
 			}
 
-			O = xmlEllipse.Opacity;
-			V = xmlEllipse.Mark.Visible;
+			_opacity = xmlEllipse.Opacity;
+			_isVisible = xmlEllipse.Mark.Visible;
 			// The ID is formatted with the invariant culture so the string does not depend on the
 			// server locale.
 			Mi = imageGearARTMarkObject.ID.ToString(CultureInfo.InvariantCulture);
@@ -106,21 +105,21 @@ namespace ImageGear.Web
 			: base(MarkType.Ellipse)
 		{
 
-			SetRectangle(_ellipse.X, _ellipse.Y, _ellipse.Bounds.Width, _ellipse.Bounds.Height);
+			SetBounds(_ellipse.X, _ellipse.Y, _ellipse.Bounds.Width, _ellipse.Bounds.Height);
 
 			if (null != _ellipse.Border)
 			{
 				if (null != _ellipse.Border.Color)
 				{
 					isStrokeEnabled = true;
-					Lc = JDF.P(_ellipse.Border.Color.Red, _ellipse.Border.Color.Green, _ellipse.Border.Color.Blue);
+					Lc = Utils.RGBToHexColor(_ellipse.Border.Color.Red, _ellipse.Border.Color.Green, _ellipse.Border.Color.Blue);
 					Lw = _ellipse.Border.Width;
-					Ls = (PenStyle)_ellipse.Border.Style;
+					Ls = _ellipse.Border.Style;
 				}
 				else
 				{
 					isStrokeEnabled = false;
-                    Lc = ImGearConstants.DEFAULT_MARK_COLOR;
+                    Lc = Resources.DEFAULT_COLOR;
 					Lw = 0;
 					Ls = PenStyle.Solid;
 				}
@@ -128,26 +127,26 @@ namespace ImageGear.Web
 			else
 			{
 				isStrokeEnabled = false;
-                Lc = ImGearConstants.DEFAULT_MARK_COLOR;
+                Lc = Resources.DEFAULT_COLOR;
 				Lw = 0;
 				Ls = PenStyle.Solid;
 			}
 
 			if (null != _ellipse.FillColor)
 			{
-				fillColor = JDF.P(_ellipse.FillColor.Red, _ellipse.FillColor.Green, _ellipse.FillColor.Blue);
+				fillColor = Utils.RGBToHexColor(_ellipse.FillColor.Red, _ellipse.FillColor.Green, _ellipse.FillColor.Blue);
 				isFillEnabled = true;
 			}
 			else
 			{
-				fillColor = ImGearConstants.DEFAULT_MARK_COLOR;
+				fillColor = Resources.DEFAULT_COLOR;
 				isFillEnabled = false;
 			}
 
-			O = _ellipse.Opacity;
-			V = _ellipse.Visible;
+			_opacity = _ellipse.Opacity;
+			_isVisible = _ellipse.Visible;
 			Mi = _ellipse.Id.ToString();
-			MarkObject = _ellipse.UserData;
+			_userData = _ellipse.UserData;
 		}
 
 		/// <summary>
@@ -158,22 +157,22 @@ namespace ImageGear.Web
 			: base(MarkType.Ellipse)
 		{
 			isFillEnabled = true;
-			fillColor = ImGearService.ColorBlack;
+			fillColor = Resources.BLACK_COLOR;
 			isStrokeEnabled = true;
 
-			CommonMarkProperties(_sortedList);
+			InitBase(_sortedList);
 
 			ArrayList _key;
 
-			if (_sortedList.ContainsKey(ImGearService.KEYFILLCOLOR))
+			if (_sortedList.ContainsKey(Resources.FILLCOLOR))
 			{
-				_key = (ArrayList)_sortedList[ImGearService.KEYFILLCOLOR];
+				_key = (ArrayList)_sortedList[Resources.FILLCOLOR];
 				fillColor = (string)_key[0];
 			}
 
-			if (_sortedList.ContainsKey(ImGearService.KEYFILLVISIBLE))
+			if (_sortedList.ContainsKey(Resources.ISFILLENABLED))
 			{
-				_key = (ArrayList)_sortedList[ImGearService.KEYFILLVISIBLE];
+				_key = (ArrayList)_sortedList[Resources.ISFILLENABLED];
 
 				string tmpval = (string)_key[0];
 
@@ -181,7 +180,7 @@ namespace ImageGear.Web
 				// equal to the true resource disables it.
 				tmpval = tmpval.ToLower(CultureInfo.InvariantCulture).Trim();
 
-				if (tmpval == ImGearService.TRUE)
+				if (tmpval == Resources.TRUE)
 				{
 					isFillEnabled = true;
 				}
@@ -191,15 +190,15 @@ namespace ImageGear.Web
 				}
 			}
 
-			if (_sortedList.ContainsKey(ImGearService.KEYBORDERVISIBLE))
+			if (_sortedList.ContainsKey(Resources.ISSTROKEENABLED))
 			{
-				_key = (ArrayList)_sortedList[ImGearService.KEYBORDERVISIBLE];
+				_key = (ArrayList)_sortedList[Resources.ISSTROKEENABLED];
 
 				string tmpval = (string)_key[0];
 
 				tmpval = tmpval.ToLower(CultureInfo.InvariantCulture).Trim();
 
-				if (tmpval == ImGearService.TRUE)
+				if (tmpval == Resources.TRUE)
 				{
 					isStrokeEnabled = true;
 				}
@@ -270,14 +269,14 @@ namespace ImageGear.Web
 		/// </summary>
 		internal override void GetMarkJsonStrings(ref StringBuilder graphicsJson)
 		{
-			StringBuilder data = graphicsJson.AppendFormat(ImGearResourceConstants.MARK_OBJECT_OPEN_JSON_STRING, ImGearService.KEYTEXTMARK, typeof(EllipseMark).Namespace.ToString());
+			StringBuilder data = graphicsJson.AppendFormat(Resources.json_annotationArtEllipseOpenPad, Resources.json_class, typeof(EllipseMark).Namespace.ToString());
 
 			base.GetMarkJsonStrings(ref graphicsJson);
-			graphicsJson.AppendFormat(ImGearResourceConstants.LINE_VISIBLE_JSON_STRING, this.isStrokeEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			graphicsJson.AppendFormat(Resources.json_artEllipeData_IsStrokeEnabled_open, this.isStrokeEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearResourceConstants.FILLCOLOR_JSON_STRING, this.fillColor.ToLower(CultureInfo.InvariantCulture));
+			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, Resources.json_artEllipeData_ES, this.fillColor.ToLower(CultureInfo.InvariantCulture));
 
-			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearResourceConstants.FILL_VISIBLE_JSON_STRING, this.isFillEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, Resources.json_artEllipeData_IsFillEnabled_open, this.isFillEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
 			if (graphicsJson[graphicsJson.Length - 1] == ',')
 			{
@@ -288,13 +287,13 @@ namespace ImageGear.Web
 		internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
 		{
 			ImGearARTMarkObjectXML xmlMark = base.GetMarkObjectXmlObject();
-			xmlMark.ItemElementName = ItemChoiceType.ELLIPSE;
+			xmlMark.ItemElementName = ItemChoiceType.Ellipse;
 			ImGearARTEllipseXML ellipse = new ImGearARTEllipseXML();
 			// Without stroke no Border is written, which the XML constructor reads back as stroke
 			// disabled.
 			if (this.isStrokeEnabled != false)
 			{
-				ellipse.Border = this.CommonStyleXmlObject();
+				ellipse.Border = this.GetStrokeStyle();
 			}
 
 			if (this.isFillEnabled == true)
@@ -304,18 +303,18 @@ namespace ImageGear.Web
 				if (this.fillColor != null)
 				{
 					ellipse.FillColor = new ImGearARTXMLrgb();
-					Byte[] fillColor = JDF.Q(this.fillColor);
+					Byte[] fillColor = Utils.HexColorToRGB(this.fillColor);
 					ellipse.FillColor.Red = fillColor[0];
 					ellipse.FillColor.Green = fillColor[1];
 					ellipse.FillColor.Blue = fillColor[2];
 				}
 			}
-			ellipse.Bounds = base.CommonMarKRectXmlObject();
+			ellipse.Bounds = base.GetBoundsXML();
 			ellipse.Mark = new ImGearARTMarkXML();
-			ellipse.Mark.Visible = this.V;
+			ellipse.Mark.Visible = this._isVisible;
 			ellipse.Mark.Type = 601;
 			ellipse.Mark.UserData = string.Empty;
-			ellipse.Opacity = System.Convert.ToInt32(this.O);
+			ellipse.Opacity = System.Convert.ToInt32(this._opacity);
 
 			xmlMark.Item = ellipse;
 
@@ -333,23 +332,23 @@ namespace ImageGear.Web
 			ImGearRGBQuad fillRGB, strokeRGB;
 			ImGearARTPenStyle s1;
 			int _borderWidth2 = 0;
-			int _opacity = System.Convert.ToInt32(this.O);
+			int _opacity = System.Convert.ToInt32(this._opacity);
 
-			bounds.Left = System.Convert.ToInt32(R.X);
-			bounds.Top = System.Convert.ToInt32(R.Y);
-			bounds.Right = bounds.Left + Convert.ToInt32(R.Width);
-			bounds.Bottom = bounds.Top + Convert.ToInt32(R.Height);
+			bounds.Left = System.Convert.ToInt32(_bounds.X);
+			bounds.Top = System.Convert.ToInt32(_bounds.Y);
+			bounds.Right = bounds.Left + Convert.ToInt32(_bounds.Width);
+			bounds.Bottom = bounds.Top + Convert.ToInt32(_bounds.Height);
 
 			PenStyle s2 = Ls;
-			s1 = (ImGearARTPenStyle)s2;
+			s1 = s2;
 
 			// Both fill and stroke are used only when the fill color is present.
 			if (this.isFillEnabled && this.fillColor != null && this.isStrokeEnabled)
 			{
-				Byte[] _aByte = JDF.Q(this.fillColor);
+				Byte[] _aByte = Utils.HexColorToRGB(this.fillColor);
 				fillRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
-				_aByte = JDF.Q(this.Lc);
+				_aByte = Utils.HexColorToRGB(this.Lc);
 				strokeRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
 				double s3 = this.Lw;
@@ -360,7 +359,7 @@ namespace ImageGear.Web
 			}
 			else if (this.isStrokeEnabled)
 			{
-				Byte[] _aByte = JDF.Q(this.Lc);
+				Byte[] _aByte = Utils.HexColorToRGB(this.Lc);
 				strokeRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
 				double s5 = this.Lw;
@@ -372,7 +371,7 @@ namespace ImageGear.Web
 			}
 			else if (this.isFillEnabled && this.fillColor != null)
 			{
-				Byte[] _aByte = JDF.Q(this.fillColor);
+				Byte[] _aByte = Utils.HexColorToRGB(this.fillColor);
 				fillRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
 				ellipse = new ImGearARTEllipse(bounds, fillRGB);
@@ -391,7 +390,7 @@ namespace ImageGear.Web
 			{
 				ellipse.Opacity = _opacity;
 			}
-			bool isVisible = this.V;
+			bool isVisible = this._isVisible;
 			ellipse.Visible = isVisible;
 			return ellipse;
 		}

@@ -48,7 +48,7 @@ namespace ImageGear.Web
 
       if (polygonXML.Bounds != null)
       {
-        SetRectangle(polygonXML.Bounds.X, polygonXML.Bounds.Y, polygonXML.Bounds.Width, polygonXML.Bounds.Height);
+        VB(polygonXML.Bounds.X, polygonXML.Bounds.Y, polygonXML.Bounds.Width, polygonXML.Bounds.Height);
       }
       // A missing border or border colour gives a hidden line of width 0 with a solid pen.
       if (polygonXML.Border != null)
@@ -114,7 +114,7 @@ namespace ImageGear.Web
     internal PolygonMark(ImGearARTPolygon artPolygon) :
       base(MarkType.Polygon)
     {
-      SetRectangle(artPolygon.Bounds.Left, artPolygon.Bounds.Top, artPolygon.Bounds.Width, artPolygon.Bounds.Height);
+      VB(artPolygon.Bounds.Left, artPolygon.Bounds.Top, artPolygon.Bounds.Width, artPolygon.Bounds.Height);
 
       if (artPolygon.Border != null)
       {
@@ -125,7 +125,7 @@ namespace ImageGear.Web
             artPolygon.Border.Color.Green,
             artPolygon.Border.Color.Blue);
           Lw = artPolygon.Border.Width;
-          Ls = (PenStyle)artPolygon.Border.Style;
+          Ls = artPolygon.Border.Style;
         }
         else
         {
@@ -161,7 +161,7 @@ namespace ImageGear.Web
 
       Mi = artPolygon.Id.ToString();
 
-      MarkObject = artPolygon.UserData;
+      PB = artPolygon.UserData;
 
       // The vertices are taken from SelectionPoints.
       System.Collections.ObjectModel.ReadOnlyCollection<ImGearPoint> vertices = artPolygon.SelectionPoints;
@@ -188,8 +188,8 @@ namespace ImageGear.Web
       bLineVisible = true;
       fillRule = 0;
 
-      CommonMarkProperties(ht);
-      MarkPointsProperties(ht, out points);
+      WB(ht);
+      XB(ht, out points);
 
       if (ht.ContainsKey(RDF.B(1128)))
       {
@@ -316,7 +316,7 @@ namespace ImageGear.Web
       appendTo.AppendFormat(RDF.B(4036),
         fillRule.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-      BuildJsonMarkPoints(ref appendTo, points);
+      YB(ref appendTo, points);
     }
 
     /// <summary>
@@ -326,13 +326,13 @@ namespace ImageGear.Web
     internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
     {
       ImGearARTMarkObjectXML artXml = base.GetMarkObjectXmlObject();
-      artXml.ItemElementName = ItemChoiceType.POLYGON;
+      artXml.ItemElementName = ItemChoiceType.polygon;
       ImGearARTPolygonXML polygonXML = new ImGearARTPolygonXML();
 
       //Border Attributes
       if (bLineVisible)
       {
-        polygonXML.Border = CommonStyleXmlObject();
+        polygonXML.Border = ZB();
       }
 
       //Background (fill color) Attributes
@@ -349,7 +349,7 @@ namespace ImageGear.Web
 
       //-Polygon Attributes
       // Bounds
-      polygonXML.Bounds = CommonMarKRectXmlObject();
+      polygonXML.Bounds = AC();
 
       // Points
       polygonXML.Points = new ImGearARTXMLpoint[points.Length];
@@ -395,7 +395,7 @@ namespace ImageGear.Web
 
       iOpacity = Convert.ToInt32(O);
       //Line Attributes
-      penStyle = (ImGearARTPenStyle)Ls;
+      penStyle = Ls;
       byte[] values = JDF.Q(Lc);
       lineColor = new ImGearRGBQuad((int)values[0], (int)values[1], (int)values[2]);
       lineWidth = Convert.ToInt32(Lw);

@@ -6,7 +6,6 @@ using System.Collections;
 using ImageGear.ART.XML;
 using ImageGear.ART;
 using ImGearCore = ImageGear.Core;
-using JDF = A.JDF;
 
 namespace ImageGear.Web
 {
@@ -29,7 +28,7 @@ namespace ImageGear.Web
         internal RectangleMark() : base(MarkType.Rectangle)
         {
             this.fillVisible = true;
-            this.fillColor = ImGearService.ColorBlack;
+            this.fillColor = StringResources.DefaultFillColor;
             this.lineVisible = true;                             
         }
 
@@ -46,7 +45,7 @@ namespace ImageGear.Web
 
             if (rectangleMarkXML.Bounds != null)
             {
-                this.SetRectangle(rectangleMarkXML.Bounds.X,
+                this.SetBounds(rectangleMarkXML.Bounds.X,
                                rectangleMarkXML.Bounds.Y,
                                rectangleMarkXML.Bounds.Width,
                                rectangleMarkXML.Bounds.Height);
@@ -61,36 +60,36 @@ namespace ImageGear.Web
                 {
                     this.lineVisible = true;
 
-                    this.Lc = JDF.P(rectangleMarkXML.Border.Color.Red,
+                    this.lineColor = ConvertRgbToHex(rectangleMarkXML.Border.Color.Red,
                                                      rectangleMarkXML.Border.Color.Green,
                                                      rectangleMarkXML.Border.Color.Blue
                                                  );
-                    this.Lw = rectangleMarkXML.Border.Width;
+                    this.lineWidth = rectangleMarkXML.Border.Width;
                     // The XML style value is cast straight to PenStyle, so it must use the same
                     // numbering.
-                    this.Ls = (PenStyle)rectangleMarkXML.Border.Style;
+                    this.lineStyle = (PenStyle)rectangleMarkXML.Border.Style;
                 }
                 else
                 {
                     this.lineVisible = false;
-                    this.Lc = ImGearConstants.DEFAULT_MARK_COLOR;
-                    this.Lw = 0;
-                    this.Ls = PenStyle.Solid;
+                    this.lineColor = StringResources.DefaultLineColor;
+                    this.lineWidth = 0;
+                    this.lineStyle = PenStyle.Solid;
                 }
             }
             else
             {
                 this.lineVisible = false;
-                this.Lc = ImGearConstants.DEFAULT_MARK_COLOR;
-                this.Lw = 0;
-                this.Ls = PenStyle.Solid;
+                this.lineColor = StringResources.DefaultLineColor;
+                this.lineWidth = 0;
+                this.lineStyle = PenStyle.Solid;
             }
             // Fill
             if (rectangleMarkXML.FillColor != null)
             {
                 // Color channels become a hex string, the same form that GetMarkObjectXmlObject
                 // turns back into RGB.
-                this.fillColor = JDF.P(rectangleMarkXML.FillColor.Red,
+                this.fillColor = ConvertRgbToHex(rectangleMarkXML.FillColor.Red,
                                                              rectangleMarkXML.FillColor.Green,
                                                              rectangleMarkXML.FillColor.Blue
                                                          );
@@ -99,14 +98,14 @@ namespace ImageGear.Web
             }
             else
             {
-                this.fillColor = ImGearService.ColorBlack;
+                this.fillColor = StringResources.DefaultFillColor;
                 this.fillVisible = false;
             }
 
-            this.O = rectangleMarkXML.Opacity;
-            this.V = rectangleMarkXML.Mark.Visible;
+            this.Opacity = rectangleMarkXML.Opacity;
+            this.Visible = rectangleMarkXML.Mark.Visible;
             // The invariant culture keeps the id free of culture-specific digit formatting.
-            this.Mi = objectXml.ID.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            this.MarkId = objectXml.ID.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -117,7 +116,7 @@ namespace ImageGear.Web
             : base(MarkType.Rectangle)
 	    {
             ImGearARTRectangle tempImgearRect = ((ImGearARTRectangle)imgRect);            
-            this.SetRectangle(tempImgearRect.Bounds.Left,
+            this.SetBounds(tempImgearRect.Bounds.Left,
                            tempImgearRect.Bounds.Top,
                            tempImgearRect.Bounds.Width,
                            tempImgearRect.Bounds.Height
@@ -128,32 +127,32 @@ namespace ImageGear.Web
                 if (imgRect.Border.Color != null)
                 {
                     this.lineVisible = true;
-                    this.Lc = JDF.P(imgRect.Border.Color.Red,
+                    this.lineColor = ConvertRgbToHex(imgRect.Border.Color.Red,
                                                      imgRect.Border.Color.Green,
                                                      imgRect.Border.Color.Blue
                                                     );
-                    this.Lw = imgRect.Border.Width;
-                    this.Ls = (PenStyle)imgRect.Border.Style;
+                    this.lineWidth = imgRect.Border.Width;
+                    this.lineStyle = imgRect.Border.Style;
                 }
                 else
                 {
                     this.lineVisible = false;
-                    this.Lc = ImGearConstants.DEFAULT_MARK_COLOR;
-                    this.Lw = 0;
-                    this.Ls = PenStyle.Solid;
+                    this.lineColor = StringResources.DefaultLineColor;
+                    this.lineWidth = 0;
+                    this.lineStyle = PenStyle.Solid;
                 }
             }
             else
             {
                 this.lineVisible = false;
-                this.Lc = ImGearConstants.DEFAULT_MARK_COLOR;
-                this.Lw = 0;
-                this.Ls = PenStyle.Solid;
+                this.lineColor = StringResources.DefaultLineColor;
+                this.lineWidth = 0;
+                this.lineStyle = PenStyle.Solid;
             }
 
             if (imgRect.FillColor != null)
             {
-                this.fillColor = JDF.P(imgRect.FillColor.Red,
+                this.fillColor = ConvertRgbToHex(imgRect.FillColor.Red,
                                                   imgRect.FillColor.Green,
                                                   imgRect.FillColor.Blue
                                                 );
@@ -163,7 +162,7 @@ namespace ImageGear.Web
             {
                 // With no fill color, the default line color is stored rather than the default
                 // fill color, and the fill is hidden.
-                this.fillColor = ImGearConstants.DEFAULT_MARK_COLOR;
+                this.fillColor = StringResources.DefaultLineColor;
                 this.fillVisible = false;
             }
             
@@ -171,14 +170,14 @@ namespace ImageGear.Web
 
             bool visible = imgRect.Visible;
 
-            this.O = opacityValue;
+            this.Opacity = opacityValue;
 
-            this.V = visible;
+            this.Visible = visible;
 
             // Unlike the XML constructor, this id is formatted with the current culture.
-            this.Mi = imgRect.Id.ToString();
+            this.MarkId = imgRect.Id.ToString();
 
-            this.MarkObject = imgRect.UserData;
+            this.UserData = imgRect.UserData;
 	    }
 
         /// <summary>
@@ -190,26 +189,26 @@ namespace ImageGear.Web
 	    {
             // These defaults stay in effect for every key that is missing from the list.
             this.fillVisible = true;
-            this.fillColor = ImGearService.ColorBlack;
+            this.fillColor = StringResources.DefaultFillColor;
             this.lineVisible = true;
 
-            this.CommonMarkProperties(list);
+            this.InitializeCommonMarkProperties(list);
             
             ArrayList arr;
-            if (list.ContainsKey(ImGearService.KEYFILLCOLOR))
+            if (list.ContainsKey(StringResources.SecondToLastParamF))
             {
-                arr = (ArrayList)list[ImGearService.KEYFILLCOLOR];
+                arr = (ArrayList)list[StringResources.SecondToLastParamF];
                 this.fillColor = (string)arr[0];
             }
 
-            if (list.ContainsKey(ImGearService.KEYBORDERVISIBLE))
+            if (list.ContainsKey(StringResources.SecondToFirstParamLV))
             {
-                arr = (ArrayList)list[ImGearService.KEYBORDERVISIBLE];
+                arr = (ArrayList)list[StringResources.SecondToFirstParamLV];
                 string strVal = (string)arr[0];
                 // Lower-casing and trimming lets values such as " True" or "TRUE" match the true
                 // value.
                 strVal = strVal.ToLower(System.Globalization.CultureInfo.InvariantCulture).Trim();
-                if (strVal == ImGearService.TRUE)
+                if (strVal == StringResources.TrueValue)
                 {
                     this.lineVisible = true;
                 }
@@ -219,12 +218,12 @@ namespace ImageGear.Web
                 }
             }
 
-            if (list.ContainsKey(ImGearService.KEYFILLVISIBLE))
+            if (list.ContainsKey(StringResources.FirstParamFV))
             {
-                arr = (ArrayList)list[ImGearService.KEYFILLVISIBLE];
+                arr = (ArrayList)list[StringResources.FirstParamFV];
                 string strVal = (string)arr[0];
                 strVal = strVal.ToLower(System.Globalization.CultureInfo.InvariantCulture).Trim();
-                if (strVal == ImGearService.TRUE)
+                if (strVal == StringResources.TrueValue)
                 {
                     // Allow for the rectangle to be filed
                     this.fillVisible = true;
@@ -295,17 +294,17 @@ namespace ImageGear.Web
         /// </summary>
         internal override void GetMarkJsonStrings(ref StringBuilder inputString)
         {
-            StringBuilder sb = inputString.AppendFormat(ImGearResourceConstants.MARK_OBJECT_OPEN_JSON_STRING, ImGearService.KEYTEXTMARK, typeof(RectangleMark).Namespace.ToString());
+            StringBuilder sb = inputString.AppendFormat(StringResources.TypeXml, StringResources.KeyTypeString, typeof(RectangleMark).Namespace.ToString());
             
             base.GetMarkJsonStrings(ref inputString);            
 
-            inputString.AppendFormat(ImGearResourceConstants.LINE_VISIBLE_JSON_STRING,
+            inputString.AppendFormat(StringResources.LineVisibleXML,
                                     lineVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));            
 
-            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearResourceConstants.FILLCOLOR_JSON_STRING,
+            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, StringResources.FillColorXML,
                                       fillColor.ToLower(System.Globalization.CultureInfo.InvariantCulture));
             
-            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearResourceConstants.FILL_VISIBLE_JSON_STRING,
+            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, StringResources.FillVisibleXML,
                                      fillVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));
 
             // Drops a trailing comma left by the last appended field, so the field list does not
@@ -321,7 +320,7 @@ namespace ImageGear.Web
         internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
         {
             ImGearARTMarkObjectXML imgMarkObjXML = base.GetMarkObjectXmlObject();
-            imgMarkObjXML.ItemElementName = ItemChoiceType.RECTANGLE;
+            imgMarkObjXML.ItemElementName = ItemChoiceType.ImGearARTRectangleMarkXML;
 
             ImGearARTRectangleXML objItem = new ImGearARTRectangleXML();
             
@@ -329,7 +328,7 @@ namespace ImageGear.Web
             // false.
             if (this.lineVisible == true)
             {
-                objItem.Border  =  this.CommonStyleXmlObject();
+                objItem.Border  =  this.RetrieveBorderAsObjectXml();
             }
 
             // A hidden fill is not written, so the XML constructor reads it back as fillVisible
@@ -339,21 +338,21 @@ namespace ImageGear.Web
                 if (fillColor != null)
                 {
                     objItem.FillColor = new ImGearARTXMLrgb();
-                    byte[] rgb = JDF.Q(this.fillColor);
+                    byte[] rgb = ConvertHexToRGB(this.fillColor);
                     objItem.FillColor.Red   = rgb[0];
                     objItem.FillColor.Green = rgb[1];
                     objItem.FillColor.Blue  = rgb[2];
                 }
             }
 
-            objItem.Bounds = this.CommonMarKRectXmlObject();
+            objItem.Bounds = this.RetrieveBoundsAsObjectXml();
             objItem.Mark = new ImGearARTMarkXML();
-            objItem.Mark.Visible    = this.V;            
+            objItem.Mark.Visible    = this.Visible;            
             objItem.Mark.Type       = 600;
             objItem.Mark.UserData   = string.Empty;
             // Convert.ToInt32 rounds the opacity to the nearest integer, with halves going to the
             // even value.
-            objItem.Opacity = Convert.ToInt32(this.O);
+            objItem.Opacity = Convert.ToInt32(this.Opacity);
             imgMarkObjXML.Item = objItem;
             
             return imgMarkObjXML;
@@ -367,14 +366,14 @@ namespace ImageGear.Web
         {
             ImGearARTRectangle imgRectangle = null;
             ImGearCore.ImGearRectangle imgRect = new ImGearCore.ImGearRectangle();
-            System.Drawing.RectangleF rect = this.R;
+            System.Drawing.RectangleF rect = this.Bounds;
             // Each edge is rounded on its own; for example X 10.6 and width 5.5 give Left 11 and
             // Right 11 + 6 = 17.
             imgRect.Left = Convert.ToInt32(rect.X);
             imgRect.Top = Convert.ToInt32(rect.Y);
-            imgRect.Right = imgRect.Left + Convert.ToInt32(this.R.Width);
-            imgRect.Bottom = imgRect.Top + Convert.ToInt32(this.R.Height);
-            ImGearARTPenStyle borderStyle = (ImGearARTPenStyle)Ls;            
+            imgRect.Right = imgRect.Left + Convert.ToInt32(this.Bounds.Width);
+            imgRect.Bottom = imgRect.Top + Convert.ToInt32(this.Bounds.Height);
+            ImGearARTPenStyle borderStyle = lineStyle;            
 
             if ((fillVisible == true) && (fillColor != null))
             {   
@@ -384,16 +383,16 @@ namespace ImageGear.Web
 
                 if (lineVisible == true)
                 {
-                    bufRgb = JDF.Q(fillColor);
+                    bufRgb = ConvertHexToRGB(fillColor);
                     fillClr = new ImGearCore.ImGearRGBQuad((int)bufRgb[0], (int)bufRgb[1], (int)bufRgb[2]);
-                    bufRgb = JDF.Q(Lc);
+                    bufRgb = ConvertHexToRGB(lineColor);
                     borderClr = new ImGearCore.ImGearRGBQuad((int)bufRgb[0], (int)bufRgb[1], (int)bufRgb[2]);
-                    int lineWidthValue = Convert.ToInt32(Lw);                    
-                    imgRectangle = new ImGearARTRectangle(imgRect, fillClr, borderClr, borderStyle, lineWidthValue, Convert.ToInt32(O));
+                    int lineWidthValue = Convert.ToInt32(lineWidth);                    
+                    imgRectangle = new ImGearARTRectangle(imgRect, fillClr, borderClr, borderStyle, lineWidthValue, Convert.ToInt32(Opacity));
                 }
                 else
                 {
-                    bufRgb = JDF.Q(fillColor);
+                    bufRgb = ConvertHexToRGB(fillColor);
                     fillClr = new ImGearCore.ImGearRGBQuad((int)bufRgb[0], (int)bufRgb[1], (int)bufRgb[2]);
                     imgRectangle = new ImGearARTRectangle(imgRect, fillClr);
                 }
@@ -402,9 +401,9 @@ namespace ImageGear.Web
             {
                 if (lineVisible == true)
                 {
-                    byte[] rgb = JDF.Q(Lc);
+                    byte[] rgb = ConvertHexToRGB(lineColor);
                     ImGearCore.ImGearRGBQuad color = new ImGearCore.ImGearRGBQuad((int)rgb[0], (int)rgb[1], (int)rgb[2]);
-                    int lineWidthValue = Convert.ToInt32(Lw);
+                    int lineWidthValue = Convert.ToInt32(lineWidth);
                     imgRectangle = new ImGearARTRectangle(imgRect, color, borderStyle, lineWidthValue);
                 }
                 else
@@ -415,7 +414,7 @@ namespace ImageGear.Web
                 }
             }
                                            
-            int opacityVal = Convert.ToInt32(this.O);
+            int opacityVal = Convert.ToInt32(this.Opacity);
                         
             // An opacity of zero or less leaves the opacity set by the chosen constructor
             // unchanged.
@@ -424,7 +423,7 @@ namespace ImageGear.Web
                 imgRectangle.Opacity = opacityVal;
             }
           
-            imgRectangle.Visible = this.V;
+            imgRectangle.Visible = this.Visible;
             
             return imgRectangle;
         }

@@ -111,9 +111,9 @@ namespace ImageGear.Web.UI
             {
                 System.IO.Stream artStream = artDocumentDataConnection.Read();
 
-                List<AnnotationMark> annotationMarkList = AnnotationMark.LoadListOfMarks(artStream, pageNumber);
+                List<AnnotationMark> annotationMarkList = AnnotationMark.ReadPage(artStream, pageNumber);
 
-                outJson = JDF.F(annotationMarkList);
+                outJson = ArtMarkConverter.ToJson(annotationMarkList);
                 return outJson;
             }
         }
@@ -141,9 +141,9 @@ namespace ImageGear.Web.UI
                     // Each page read consumes the stream, so it must be rewound before the next
                     // page is read.
                     long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
-                    List<AnnotationMark> annotationMarkList = AnnotationMark.LoadListOfMarks(artStream, artPageNumber);
+                    List<AnnotationMark> annotationMarkList = AnnotationMark.ReadPage(artStream, artPageNumber);
 
-                    string outJson = JDF.F(annotationMarkList);
+                    string outJson = ArtMarkConverter.ToJson(annotationMarkList);
 
                     artPageJsonPairList.Add(new ArtPageJsonPair(artPageNumber, outJson));
                 }
@@ -173,12 +173,12 @@ namespace ImageGear.Web.UI
 
                     // Parsing the whole document consumes the stream, so it is rewound before the
                     // page is rewritten into it.
-                    ImGearARTDocumentXML artDocumentXML = JDF.D(artStream);
+                    ImGearARTDocumentXML artDocumentXML = ArtMarkConverter.ReadDocument(artStream);
                     long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-                    List<AnnotationMark> annotationMarkList = AnnotationMark.LoadListOfMarksFromResponseString(artPageJson);
+                    List<AnnotationMark> annotationMarkList = AnnotationMark.FromJson(artPageJson);
 
-                    JDF.G(annotationMarkList, artStream, pageNumber, artDocumentXML);
+                    ArtMarkConverter.WritePage(annotationMarkList, artStream, pageNumber, artDocumentXML);
 
                     // Complete must come after Write, so that a failed write leaves the
                     // transaction uncommitted.
@@ -212,7 +212,7 @@ namespace ImageGear.Web.UI
                 using (TransactionScope artTransactionScope = new TransactionScope(TransactionScopeOption.Required))
                 {
                     System.IO.Stream artStream = artDocumentDataConnection.Read();
-                    ImGearARTDocumentXML artDocumentXML = JDF.D(artStream);
+                    ImGearARTDocumentXML artDocumentXML = ArtMarkConverter.ReadDocument(artStream);
                     foreach (ArtPageJsonPair pageToWrite in pagesToWrite)
                     {
                         int pageNumber = pageToWrite.PageNumber;
@@ -221,8 +221,8 @@ namespace ImageGear.Web.UI
                         // pages in the batch are kept.
                         long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-                        List<AnnotationMark> annotationMarkList = AnnotationMark.LoadListOfMarksFromResponseString(artPageJson);
-                        JDF.G(annotationMarkList, artStream, pageNumber, maxPageNumber, artDocumentXML);
+                        List<AnnotationMark> annotationMarkList = AnnotationMark.FromJson(artPageJson);
+                        ArtMarkConverter.WritePage(annotationMarkList, artStream, pageNumber, maxPageNumber, artDocumentXML);
                     }
                     // All pages are saved in a single write and a single commit: either the whole
                     // batch commits or none of it does.
@@ -264,7 +264,7 @@ namespace ImageGear.Web.UI
                 if (artStream == null || artStream.Length < 1)
                     return annotationMarkList;
 
-                annotationMarkList = AnnotationMark.LoadListOfMarks(artStream, pageNumber);
+                annotationMarkList = AnnotationMark.ReadPage(artStream, pageNumber);
 
                 artStream.Close();
             }
@@ -280,7 +280,7 @@ namespace ImageGear.Web.UI
             using (ArtDocumentDataConnection artDocumentDataConnection = _artDataConnection.OpenDocument(virtualPath))
             {
                 System.IO.Stream artStream = artDocumentDataConnection.Read();
-                artPage = AnnotationMark.GetMarkCount(artStream, pageNumber, virtualPath);
+                artPage = AnnotationMark.GetPageCount(artStream, pageNumber, virtualPath);
             }
             return artPage;
         }
@@ -305,7 +305,7 @@ namespace ImageGear.Web.UI
                 {
                     System.IO.Stream artStream = artDocumentDataConnection.Read();
 
-                    ImGearARTDocumentXML artDocumentXML = JDF.D(artStream);
+                    ImGearARTDocumentXML artDocumentXML = ArtMarkConverter.ReadDocument(artStream);
                     long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
 
                     // A page index beyond the document leaves artPageXML null, so it is treated as
@@ -314,10 +314,10 @@ namespace ImageGear.Web.UI
                         artPageXML = artDocumentXML.ARTPage[pageNumber];
 
 
-                    List<ImGearARTMarkObjectXML> oldAnnotationMarkList = JDF.K(artPageXML);
+                    List<ImGearARTMarkObjectXML> oldAnnotationMarkList = ArtMarkConverter.GetMarks(artPageXML);
                     // The count is taken before deletes and edits, and AddMarks receives this
                     // original count.
-                    int oldCount = JDF.L(oldAnnotationMarkList);
+                    int oldCount = ArtMarkConverter.GetMarkCount(oldAnnotationMarkList);
 
                     // Assumed true so an absent delete list lets edits and adds proceed.
                     succeeded = true;
@@ -325,7 +325,7 @@ namespace ImageGear.Web.UI
                     if (deleteAnnotationMarkList != null)
                         if (deleteAnnotationMarkList.Count > 0)
                         {
-                            succeeded = JDF.O(oldAnnotationMarkList, deleteAnnotationMarkList);
+                            succeeded = ArtMarkConverter.DeleteMarks(oldAnnotationMarkList, deleteAnnotationMarkList);
                             retVal = succeeded ? ArtWriteErrorCodes.Success : ArtWriteErrorCodes.ImproperDelete;
                         }
 
@@ -333,7 +333,7 @@ namespace ImageGear.Web.UI
                         if (editAnnotationMarkList != null)
                             if (editAnnotationMarkList.Count > 0)
                             {
-                                succeeded = JDF.N(oldAnnotationMarkList, editAnnotationMarkList);
+                                succeeded = ArtMarkConverter.EditMarks(oldAnnotationMarkList, editAnnotationMarkList);
                                 retVal = succeeded ? ArtWriteErrorCodes.Success : ArtWriteErrorCodes.ImproperEdit;
                             }
 
@@ -343,13 +343,13 @@ namespace ImageGear.Web.UI
                             {
                                 // AddMarks signals failure with a negative result and may replace
                                 // the list through ref.
-                                succeeded = JDF.M(ref oldAnnotationMarkList, addAnnotationMarkList, oldCount) >= 0;
+                                succeeded = ArtMarkConverter.AddMarks(ref oldAnnotationMarkList, addAnnotationMarkList, oldCount) >= 0;
                                 retVal = succeeded ? ArtWriteErrorCodes.Success : ArtWriteErrorCodes.ImproperAdd;
                             }
 
                     if (succeeded)
                     {
-                        JDF.G(oldAnnotationMarkList, artStream, pageNumber, artDocumentXML);
+                        ArtMarkConverter.WritePage(oldAnnotationMarkList, artStream, pageNumber, artDocumentXML);
 
                         artDocumentDataConnection.Write(artStream);
 
@@ -372,10 +372,10 @@ namespace ImageGear.Web.UI
                 {
                     System.IO.Stream artStream = artDocumentDataConnection.Read();
 
-                    ImGearARTDocumentXML artDocumentXML = JDF.D(artStream);
+                    ImGearARTDocumentXML artDocumentXML = ArtMarkConverter.ReadDocument(artStream);
                     long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-                    JDF.G(addAnnotationMarkList, artStream, pageNumber, artDocumentXML);
+                    ArtMarkConverter.WritePage(addAnnotationMarkList, artStream, pageNumber, artDocumentXML);
 
                     artDocumentDataConnection.Write(artStream);
 
