@@ -20,7 +20,7 @@ namespace ImageGear.Web
         internal const string ArgumentHighestQualityValue = "100";
         internal const string AttributeMultiCores = "MultiCores";
         internal const string Component_Control = "ComponentControl";
-        internal const string Component_ImagXpress = "ImagXpress";
+        internal const string Component_ImagXpress = nameof(ComponentControl.ImagXpress);
         internal const string ContentCompressibleType = "image/bmp";
         internal const string ContentJsonApplication = "application/json";
         internal const string ContentTextPlain = "text/plain";
