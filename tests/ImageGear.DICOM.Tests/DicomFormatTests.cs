@@ -1,5 +1,6 @@
 using System.IO;
 using A;
+using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Evaluation;
 using ImageGear.Formats;
@@ -21,6 +22,7 @@ namespace ImageGear.DICOM.Tests
             ImGearEvaluationManager.Initialize();
             ImGearDICOMSupportInitializer.Initialize();
             ImGearFileFormats.Filters.Add(new DicomFormat());
+            ImGearFileFormats.Filters.Add(new NVB());
         }
 
         private static ImGearRasterPage MakeGreyPage(int width, int height, int depth)
@@ -102,6 +104,121 @@ namespace ImageGear.DICOM.Tests
                 for (int x = 0; x < 7; x++)
                 {
                     Assert.Equal(GetSample(page, x, y), GetSample(loaded, x, y));
+                }
+            }
+        }
+
+        /// <summary>
+        /// The pixel data's fragment after its empty offset-table item. Encapsulated syntaxes are
+        /// written with explicit VR, whose codes are hidden strings, so the data set can't be read
+        /// back: the fragment is checked on its own.
+        /// </summary>
+        private static byte[] FragmentOf(byte[] file)
+        {
+            int at = file.Length - 8;
+            while (file[at] != 0xE0 || file[at + 1] != 0x7F || file[at + 2] != 0x10 || file[at + 3] != 0)
+            {
+                at--;
+            }
+            while (file[at] != 0xFE || file[at + 1] != 0xFF || file[at + 2] != 0 || file[at + 3] != 0xE0)
+            {
+                at++;
+            }
+            at += 8 + System.BitConverter.ToInt32(file, at + 4);
+            byte[] fragment = new byte[System.BitConverter.ToInt32(file, at + 4)];
+            System.Array.Copy(file, at + 8, fragment, 0, fragment.Length);
+            return fragment;
+        }
+
+        [Fact]
+        public void RleSaveWritesOnePackBitsSegmentPerBytePlane()
+        {
+            ImGearRasterPage page = MakeGreyPage(7, 5, 8);
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.DICOM << 16 | (int)ImGearCompressions.RLE));
+
+            byte[] fragment = FragmentOf(stream.ToArray());
+            Assert.Equal(1, System.BitConverter.ToInt32(fragment, 0));
+            Assert.Equal(64, System.BitConverter.ToInt32(fragment, 4));
+            for (int y = 0; y < 5; y++)
+            {
+                // Each row is one literal run of its 7 samples.
+                Assert.Equal(6, fragment[64 + 8 * y]);
+                for (int x = 0; x < 7; x++)
+                {
+                    Assert.Equal(GetSample(page, x, y), fragment[65 + 8 * y + x]);
+                }
+            }
+        }
+
+        [Fact]
+        public void JpegLosslessSaveHoldsTheSamplesInItsFragment()
+        {
+            ImGearRasterPage page = MakeGreyPage(7, 5, 8);
+            MemoryStream stream = new MemoryStream();
+            ImGearControlParameter syntax = ImGearFileFormats.Filters.Get(ImGearFormats.DICOM).Parameters.GetByName(StringTable.Get(208307));
+            syntax.Value = ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS;
+            try
+            {
+                ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
+            }
+            finally
+            {
+                syntax.Value = ImGearDICOMTransferSyntaxes.DEFAULT;
+            }
+
+            byte[] fragment = FragmentOf(stream.ToArray());
+            MemoryStream jpegStream = new MemoryStream(fragment);
+            ImGearLoadOptions options = new ImGearLoadOptions();
+            options.Format = ImGearFormats.JPEG;
+            ImGearPage loaded = ImGearFileFormats.LoadPage(jpegStream, 0, options);
+            for (int y = 0; y < 5; y++)
+            {
+                for (int x = 0; x < 7; x++)
+                {
+                    Assert.Equal(GetSample(page, x, y), GetSample(loaded, x, y));
+                }
+            }
+        }
+        private static ImGearMetadataTree DataSetTreeOf(ImGearPage page)
+        {
+            return (ImGearMetadataTree)((ImGearMetadataTree)page.Metadata.Child).Children.LookUp(7);
+        }
+
+        /// <summary>
+        /// An overlay plane stored in a page's data set (as ImGearDICOM.SaveOverlay stores each burned-in
+        /// annotation group, and the reader the overlay bits above the stored ones) is saved with the page
+        /// and loaded back as a one-bit page. The ART side of SaveOverlay and LoadOverlay adds marks,
+        /// which the annotation licence check guards.
+        /// </summary>
+        [Fact]
+        public void OverlaySavedInTheDataSetLoadsBackAsItsBits()
+        {
+            ImGearLoadOptions options = new ImGearLoadOptions();
+            options.Format = ImGearFormats.DICOM;
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(MakeGreyPage(16, 8, 8), stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
+            ImGearPage page = ImGearFileFormats.LoadPage(DataSetOf(stream.ToArray()), 0, options);
+            ImGearRasterPage drawn = new ImGearRasterPage(16, 8, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 8 }, true);
+            for (int y = 2; y < 5; y++)
+            {
+                for (int x = 4; x < 10; x++)
+                {
+                    SetSample(drawn, x, y, 255);
+                }
+            }
+
+            ImGearDICOM.Save_OverlayRasterPageINT(drawn, DataSetTreeOf(page), null, 0);
+            stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
+            ImGearPage reloaded = ImGearFileFormats.LoadPage(DataSetOf(stream.ToArray()), 0, options);
+            ImGearRasterPage bits = ImGearDICOM.Load_OverlayRasterPageINT(0, DataSetTreeOf(reloaded));
+
+            for (int y = 0; y < 8; y++)
+            {
+                for (int x = 0; x < 16; x++)
+                {
+                    Assert.Equal(GetSample(drawn, x, y) & 1, ((int[])bits.DIB.GetRaster(y).Content)[x]);
                 }
             }
         }

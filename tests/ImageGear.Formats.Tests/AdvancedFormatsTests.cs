@@ -13,6 +13,8 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new IGB());
             ImGearFileFormats.Filters.Add(new GFB());
             ImGearFileFormats.Filters.Add(new NFB());
+            ImGearFileFormats.Filters.Add(new DLB());
+            ImGearFileFormats.Filters.Add(new ELB());
         }
 
         [Fact]
@@ -75,6 +77,35 @@ namespace ImageGear.Formats.Tests
                 for (int i = 0; i < 15; i++)
                 {
                     Assert.Equal(((byte[])row.Content)[row.Offset + i], ((byte[])loadedRow.Content)[loadedRow.Offset + i]);
+                }
+            }
+        }
+
+        [Fact]
+        public void PsdAndPsbRoundTripKeepEveryRgbSampleRawOrPackBits()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(9, 2, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+            ImGearArrayRef row = page.DIB.GetRaster(1);
+            for (int i = 0; i < 27; i++)
+            {
+                ((byte[])row.Content)[row.Offset + i] = (byte)(i < 12 ? 40 : 9 * i);
+            }
+            foreach (ImGearFormats format in new[] { ImGearFormats.PSD, ImGearFormats.PSB })
+            {
+                foreach (ImGearCompressions compression in new[] { ImGearCompressions.NONE, ImGearCompressions.PACKBITS })
+                {
+                    MemoryStream stream = new MemoryStream();
+                    ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)format << 16 | (int)compression));
+
+                    stream.Position = 0;
+                    Assert.Equal(format, ImGearFileFormats.Detect(stream).ID);
+                    ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+                    Assert.Equal(ImGearColorSpaceIDs.RGB, loaded.DIB.ColorSpace.Value);
+                    ImGearArrayRef loadedRow = loaded.DIB.GetRaster(1);
+                    for (int i = 0; i < 27; i++)
+                    {
+                        Assert.Equal(((byte[])row.Content)[row.Offset + i], ((byte[])loadedRow.Content)[loadedRow.Offset + i]);
+                    }
                 }
             }
         }

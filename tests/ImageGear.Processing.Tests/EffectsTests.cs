@@ -262,6 +262,111 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void VignetteFillsOutsideTheShapeFadingOverItsSmoothWidth()
+        {
+            ImGearRasterPage page = MakePage(9, 9, ImGearColorSpaceIDs.RGB, (x, y, c) => 100);
+            ImGearEllipse circle = new ImGearEllipse();
+            circle.LeftTop = new ImGearPoint(2, 2);
+            circle.RightBottom = new ImGearPoint(6, 6);
+            ImGearPixel red = new ImGearPixel(3, 8);
+            red[0] = 255;
+            ImGearEffects.Vignette(page, circle, 2, 0.5, red, false);
+            // Inside kept; one pixel beyond the edge half way to red; two and more pixels out all red.
+            Assert.Equal(new[] { 100, 100, 177, 50, 255, 0 }, new[] { At(page, 4, 4), At(page, 4, 4, 1), At(page, 4, 7), At(page, 4, 7, 1), At(page, 0, 0), At(page, 0, 0, 1) });
+        }
+
+        [Fact]
+        public void NightVisionTintsByTheInnerColourAndDarkensOutsideTheOutline()
+        {
+            ImGearRasterPage page = MakePage(20, 20, ImGearColorSpaceIDs.RGB, (x, y, c) => 100);
+            ImGearEffects.NightVision(page, ImGearNightVisionPresets.LEARectangle, 0, 0);
+            // Grey level from the outer colour's weights, times the inner colour; outside the rectangle at 0.35 of it.
+            Assert.Equal(new[] { 48, 61, 86 }, new[] { At(page, 10, 10), At(page, 10, 10, 1), At(page, 10, 10, 2) });
+            Assert.Equal(new[] { 16, 21, 30 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+        }
+
+        [Fact]
+        public void ToyCameraDesaturatesAndDarkensBeyondItsVignette()
+        {
+            ImGearRasterPage page = MakePage(20, 20, ImGearColorSpaceIDs.RGB, (x, y, c) => 200 - 100 * c);
+            ImGearEffects.ToyCamera(page, 4, 0, 0.5, 1, 0, 0.5, 0);
+            // Half way to the grey level inside the circle, and half as bright again outside it.
+            Assert.Equal(new[] { 150, 100, 50 }, new[] { At(page, 10, 10), At(page, 10, 10, 1), At(page, 10, 10, 2) });
+            Assert.Equal(new[] { 75, 50, 25 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2) });
+        }
+
+        [Fact]
+        public void LensFlareLightsItsCentreAndGhostsAlongItsAxis()
+        {
+            ImGearRasterPage page = MakePage(160, 120, ImGearColorSpaceIDs.RGB, (x, y, c) => 50);
+            ImGearEffects.LensFlare(page, new ImGearPoint(40, 30), 1, 1, ImGearLensFlareType.FixedFocusLens);
+            // The glow saturates its centre and fades out; a ghost lies on the line through the page's
+            // middle at one and a half times the way; the corner away from that line is left.
+            Assert.Equal(255, At(page, 40, 30));
+            Assert.InRange(At(page, 40, 10), 60, 120);
+            Assert.True(At(page, 100, 75) > 50);
+            Assert.Equal(50, At(page, 159, 0));
+        }
+
+        [Fact]
+        public void AgingPullsColourToGreyAndShiftsItsTint()
+        {
+            ImGearRasterPage page = MakePage(8, 4, ImGearColorSpaceIDs.RGB, (x, y, c) => 200 - 100 * c);
+            ImGearEffects.Aging(page, 0.5, 0, 1, 0, 0, new double[] { 0.1, 0, 0 });
+            // Half way to the grey level 100, then a tenth of full scale added to red.
+            Assert.Equal(new[] { 175, 100, 50 }, new[] { At(page, 5, 2), At(page, 5, 2, 1), At(page, 5, 2, 2) });
+        }
+
+        [Fact]
+        public void FragmentSpreadsAPixelIntoFourShiftedCopies()
+        {
+            ImGearRasterPage page = MakePage(9, 3, ImGearColorSpaceIDs.Gy, (x, y, c) => x == 4 && y == 1 ? 200 : 0);
+            ImGearEffects.Fragment(page, 1);
+            Assert.Equal(new[] { 0, 50, 50, 50, 50, 0 }, new[] { At(page, 4, 1), At(page, 3, 1), At(page, 5, 1), At(page, 4, 0), At(page, 4, 2), At(page, 2, 1) });
+        }
+
+        [Fact]
+        public void DuotonePlacesEachPixelBetweenItsTwoColoursByIntensity()
+        {
+            ImGearRasterPage page = MakePage(3, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => new[] { 0, 102, 255 }[x]);
+            ImGearPixel navy = new ImGearPixel(3, 8);
+            navy[2] = 128;
+            ImGearPixel yellow = new ImGearPixel(3, 8);
+            yellow[0] = 255;
+            yellow[1] = 255;
+            ImGearEffects.Duotone(page, navy, yellow);
+            Assert.Equal(new[] { 0, 0, 128, 102, 102, 77, 255, 255, 0 }, new[] { At(page, 0, 0), At(page, 0, 0, 1), At(page, 0, 0, 2), At(page, 1, 0), At(page, 1, 0, 1), At(page, 1, 0, 2), At(page, 2, 0), At(page, 2, 0, 1), At(page, 2, 0, 2) });
+        }
+
+        [Fact]
+        public void RemoveChromaticAberrationScalesRedAboutTheCentre()
+        {
+            ImGearRasterPage page = MakePage(21, 3, ImGearColorSpaceIDs.RGB, (x, y, c) => 10 * x);
+            ImGearEffects.RemoveChromaticAberration(page, 1.05, 1.0, new ImGearPoint(10, 1));
+            // Red at x = 20 is read 10 / 1.05 from the centre; green and blue stay.
+            Assert.Equal(new[] { 195, 200, 200, 100 }, new[] { At(page, 20, 1), At(page, 20, 1, 1), At(page, 20, 1, 2), At(page, 10, 1) });
+        }
+
+        [Fact]
+        public void SpatterCopiesEachPixelFromNearbyWithinItsRow()
+        {
+            ImGearRasterPage page = MakePage(21, 40, ImGearColorSpaceIDs.Gy, (x, y, c) => x == 10 ? 200 : 0);
+            ImGearEffects.Spatter(page, 1, 0, 0);
+            int moved = 0;
+            for (int y = 0; y < 40; y++)
+            {
+                for (int x = 0; x < 21; x++)
+                {
+                    // Only whole pixels of the row are copied, from a few pixels away at most.
+                    Assert.Contains(At(page, x, y), new[] { 0, 200 });
+                    Assert.True(At(page, x, y) == 0 || Math.Abs(x - 10) <= 5);
+                    moved += x != 10 && At(page, x, y) == 200 ? 1 : 0;
+                }
+            }
+            Assert.True(moved > 0);
+        }
+
+        [Fact]
         public void DropShadowGrowsThePageAndShadesItsFarSides()
         {
             ImGearRasterPage page = MakePage(8, 8, ImGearColorSpaceIDs.RGB, (x, y, c) => x >= 2 && x < 5 && y >= 2 && y < 5 ? 200 : 100);

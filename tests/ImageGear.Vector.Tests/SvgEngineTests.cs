@@ -3,13 +3,15 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Xml;
+using A;
 using SharpVectors.Net;
 using Xunit;
 
 namespace ImageGear.Vector.Tests
 {
     /// <summary>
-    /// The SVG engine's own request for data URIs, which carry embedded documents and images.
+    /// The SVG engine: its DOM, and its own request for data URIs, which carry embedded documents
+    /// and images. Element and attribute names are string-table entries (read through YOE).
     /// </summary>
     public class SvgEngineTests
     {
@@ -30,6 +32,43 @@ namespace ImageGear.Vector.Tests
             Assert.Equal("rect", document.DocumentElement.FirstChild.LocalName);
 
             Assert.Throws<WebException>(() => new DataWebRequest(new Uri("data:text/plain")).GetResponse());
+        }
+
+        [Fact]
+        public void SvgDocumentReadsLengthsAgainstItsViewportAndStyleDeclarations()
+        {
+            YEE document = new YEE();
+            FTD svg = (FTD)document.CreateElement("", YOE.B(152), YOE.B(4821));
+            document.AppendChild(svg);
+            svg.SetAttribute(YOE.B(1245), "2in");
+            svg.SetAttribute(YOE.B(1265), "100");
+            svg.SetAttribute(YOE.B(1349), "0 0 96 50");
+            EAE rect = new EAE("", "rect", YOE.B(4821), document);
+            svg.AppendChild(rect);
+            rect.SetAttribute(YOE.B(1245), "50%");
+            rect.SetAttribute("style", "fill: red; opacity: 0.5 !important");
+
+            Assert.Equal(48.0, rect.HG.C.I, 6);
+            rect.SetAttribute(YOE.B(1245), "1in");
+            Assert.Equal(96.0, rect.HG.C.I, 6);
+            Assert.Equal(2.0, svg.KQ.I, 6);
+            Assert.Equal("0.5", rect.DQ("opacity"));
+            Assert.Equal("red", rect.WE("").K("fill").EB);
+        }
+
+        [Fact]
+        public void EngineValuesReadColoursAndRectsAndFitViewBoxes()
+        {
+            YWD colour = new YWD("#102030");
+            Assert.Equal(new[] { "16", "32", "48" }, new[] { colour.D.EB, colour.E.EB, colour.F.EB });
+            Assert.Equal("0", new YWD("no colour").D.EB);
+
+            HJE rect = new HJE("1 2 3 4", false);
+            Assert.Equal("3", rect.H.EB);
+            Assert.Throws<SharpVectors.Dom.DomException>(() => new HJE("1 2 3", false));
+
+            double[] fit = new QWD("", null).G(new HME(0, 0, 100, 50), new HME(0, 0, 200, 200));
+            Assert.Equal(new[] { 0.0, 50.0, 2.0, 2.0 }, fit);
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Net.Sockets;
 using System.ServiceModel.Web;
 using System.Text;
 using System.Web;
+using ImageGear.Evaluation;
 using Xunit;
 
 namespace ImageGear.Web.Tests
@@ -20,6 +21,14 @@ namespace ImageGear.Web.Tests
         private readonly string folder = Path.Combine(Environment.CurrentDirectory, "29697");
         private readonly string address;
         private readonly WebServiceHost host;
+
+        static ImGearServiceTests()
+        {
+            // The annotation routes run behind the licence check, here on the evaluation module's
+            // own path.
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+        }
 
         public ImGearServiceTests()
         {
@@ -59,6 +68,20 @@ namespace ImageGear.Web.Tests
             byte[] reply = client.UploadData(address + "Document", Encoding.ASCII.GetBytes(Convert.ToBase64String(new byte[] { 0x49, 0x49, 0x2A, 0x00 })));
             string name = Encoding.UTF8.GetString(reply);
             Assert.Equal(new byte[] { 0x49, 0x49, 0x2A, 0x00 }, File.ReadAllBytes(Path.Combine(folder, name)));
+        }
+
+        [Fact]
+        public void AnnotationsSavedThroughTheServiceLoadBack()
+        {
+            string art = address + "Page/" + HttpServerUtility.UrlTokenEncode(Encoding.Unicode.GetBytes("page.tif")) + "/0/Art";
+            WebClient client = new WebClient();
+            client.Headers[HttpRequestHeader.ContentType] = "application/json";
+            Assert.Equal("0", client.UploadString(art, "{\"m\":[{\"__type\":\"RectangleMark:#ImageGear.Web\",\"t\":600,\"v\":true,\"lc\":\"#ff0000\",\"ls\":0,\"lw\":2,\"o\":128,"
+                + "\"r\":{\"x\":10,\"y\":20,\"width\":30,\"height\":40},\"fc\":\"#00ff00\",\"fv\":true,\"lv\":true}]}"));
+
+            Assert.Equal("{\"m\":[{\"__type\":\"RectangleMark:#ImageGear.Web\",\"lc\":\"#ff0000\",\"ls\":0,\"lw\":2,\"mi\":\"0\",\"o\":128,"
+                + "\"r\":{\"height\":40,\"width\":30,\"x\":10,\"y\":20},\"t\":600,\"v\":true,\"fc\":\"#00ff00\",\"fv\":true,\"lv\":true}]}",
+                new WebClient().DownloadString(art));
         }
     }
 }

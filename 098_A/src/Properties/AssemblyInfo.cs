@@ -17,6 +17,7 @@ using System.Runtime.CompilerServices;
 
 // The annotation part draws and burns its marks with the core's internal page, DIB and display members.
 [assembly: InternalsVisibleTo("ImageGear.ART")]
+[assembly: InternalsVisibleTo("ImageGear.Display")]
 
 // The WPF part converts pages with the core's internal pixel-type entries.
 [assembly: InternalsVisibleTo("ImageGear.WPF")]

@@ -6,4 +6,6 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.PDF")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.XMP")]
 [assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.CameraRaw")]
 [assembly: InternalsVisibleTo("ImageGear.Vector")]
+[assembly: InternalsVisibleTo("ImageGear.DICOM.Tests")]

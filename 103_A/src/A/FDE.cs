@@ -1449,6 +1449,7 @@ public override string EB
         }
     }
     
+#if SVG_WPF_RENDERER // the renderers' base LUD and their settings RJE are in no file (see the csproj)
     /// <summary>
     /// Converts every matching file in a folder tree into a file of the same base name in a
     /// mirrored target tree.
@@ -1724,4 +1725,5 @@ public string BC
         }
     }
     
+#endif
 }

@@ -1,9 +1,11 @@
 namespace A
 {
 	/// <summary>
-	/// An animated value of a component transfer function of the SVG DOM. No caller uses a member of it.
+	/// A CSS value of the SVG engine (ZAE is one; a colour's components and a rect's sides are
+	/// such values): EB is its text.
 	/// </summary>
 	internal interface GZD
 	{
+		string EB { get; }
 	}
 }

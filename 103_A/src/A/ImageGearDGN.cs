@@ -427,6 +427,7 @@ using System.Collections.Generic;
         }
     }
 }
+#if SVG_WPF_RENDERER // the renderers' drawing cache base BXD, context UCE and nodes GME are in no file (see the csproj)
 namespace A
 {
 using System;
@@ -458,6 +459,7 @@ using SharpVectors.Runtime;
         }
 	}
 }
+#endif
 namespace A
 {
 using System;
@@ -602,6 +604,7 @@ using SharpVectors.Dom.Svg;
         #endregion
     }
 }
+#if SVG_WPF_RENDERER // the renderers' drawing cache base BXD, context UCE and nodes GME are in no file (see the csproj)
 namespace A
 {
 using System;
@@ -1058,3 +1061,4 @@ using SharpVectors.Runtime;
 	}
 
 }
+#endif

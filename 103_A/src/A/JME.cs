@@ -5,6 +5,7 @@ namespace A {
     using System.Windows.Media;
     using System.Xml;
 
+#if SVG_WPF_RENDERER // the renderers' bases (YRD, UCE, ASD, RJE) are in no file (see the csproj)
     /// <summary>
     /// Turns the pattern element into a tiled DrawingBrush.
     /// </summary>
@@ -149,6 +150,7 @@ namespace A {
             return m;
         }
     }
+#endif
 
     internal sealed class YME : YZD, QKE, XSD, PVD, KSD, JSD, ISD, CSD, BSD, RSD
         , SSD, TSD, MSD, DSD {

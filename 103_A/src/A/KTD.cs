@@ -1,9 +1,11 @@
 namespace A
 {
 	/// <summary>
-	/// A style sheet read from an element's text (UEE makes one). No caller uses a member of it.
+	/// A CSS declaration block of the SVG engine (LTD, MTD): K gives the value declared for a
+	/// property, or null.
 	/// </summary>
 	internal interface KTD
 	{
+		GZD K(string propertyName);
 	}
 }

@@ -1,9 +1,12 @@
 namespace A
 {
 	/// <summary>
-	/// A rendered node, the result of rendering an element. No caller uses a member of it.
+	/// A rectangle of the SVG DOM (HME is one): H its width, I its height.
 	/// </summary>
 	internal interface OJE
 	{
+		double H { get; }
+
+		double I { get; }
 	}
 }

@@ -32,7 +32,7 @@ namespace A
         /// Holds the compressed copy's path, exposed as OutputFileZlib, not the XAML path.
         /// </summary>
         private string _outputPath;
-        private SM.DrawingGroup _drawingGroup;
+        private SW.Media.DrawingGroup _drawingGroup;
 
         private readonly UGE _wpfRenderer;
         private readonly ASD _textDocument;
@@ -90,7 +90,7 @@ namespace A
         /// <summary>
         /// Gets a value that represents the converted WPF XAML <see cref="SW.Media.DrawingGroup"/> object.
         /// </summary>
-        public SM.DrawingGroup DrawingGroup
+        public SW.Media.DrawingGroup DrawingGroup
         {
             get => _drawingGroup;
         }
@@ -344,7 +344,7 @@ namespace A
 
             // If the result is not a DrawingGroup, false is returned, nothing is written and
             // DrawingGroup stays null.
-            _drawingGroup = _textDocument.N as SM.DrawingGroup;
+            _drawingGroup = _textDocument.N as SW.Media.DrawingGroup;
             if (_drawingGroup == null)
             {
                 return false;
@@ -366,7 +366,7 @@ namespace A
 
             _textDocument.I((IBE)(_wpfRenderer.J as YEE));
 
-            _drawingGroup = _textDocument.N as SM.DrawingGroup;
+            _drawingGroup = _textDocument.N as SW.Media.DrawingGroup;
             if (_drawingGroup == null)
             {
                 return false;
@@ -389,7 +389,7 @@ namespace A
 
             _textDocument.I((IBE)(_wpfRenderer.J as YEE));
 
-            _drawingGroup = _textDocument.N as SM.DrawingGroup;
+            _drawingGroup = _textDocument.N as SW.Media.DrawingGroup;
             if (_drawingGroup == null)
             {
                 return false;
@@ -412,7 +412,7 @@ namespace A
 
             _textDocument.I((IBE)(_wpfRenderer.J as YEE));
 
-            _drawingGroup = _textDocument.N as SM.DrawingGroup;
+            _drawingGroup = _textDocument.N as SW.Media.DrawingGroup;
             if (_drawingGroup == null)
             {
                 return false;
@@ -424,7 +424,7 @@ namespace A
             return true;
         }
 
-        private bool InternalConvert(SM.Drawing drawingInfo, string sourcePath, string outPath)
+        private bool InternalConvert(SW.Media.Drawing drawingInfo, string sourcePath, string outPath)
         {
             // Reset here so WriterError only reflects this save.
             _isWriterError = false;

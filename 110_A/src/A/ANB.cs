@@ -356,6 +356,58 @@ namespace A
 			return A.Children.L(B);
 		}
 
+		/// <summary>
+		/// Reads the EXIF directories of the TIFF tree that detection put in B into that tree, when
+		/// it still holds their pointer (tag 34665); C is where the TIFF starts in stream A. The
+		/// stream's position and byte order are kept.
+		/// </summary>
+		internal static void EX(FH A, DY B, long C)
+		{
+			ImGearMetadataTree tree = B.A == null ? null : B.A.Child as ImGearMetadataTree;
+			if (tree != null && tree.Children.LookUp(34665) is ImGearMetadataLeaf)
+			{
+				long position = A.PB;
+				XY byteOrder = A.FC;
+				XVB exif = new XVB((int)C);
+				exif.A = tree;
+				exif.G(A);
+				A.SB(position, EZ.A);
+				A.FC = byteOrder;
+			}
+		}
+
+		/// <summary>
+		/// Clips the highlights of the demosaiced page A: a pixel with a channel at the top of its
+		/// range has all its channels set there, so that a burnt-out area stays white instead of
+		/// taking the colour of the channels that did not saturate.
+		/// </summary>
+		internal static void JX(ImGearRasterPage A)
+		{
+			ImGearDIB dib = A.DIB;
+			int channels = dib.ChannelCount;
+			if (channels < 3)
+				return;
+			for (int y = 0; y < dib.Height; y++)
+			{
+				ImGearArrayRef raster = dib.GetRaster(y);
+				for (int x = 0; x < dib.Width; x++)
+				{
+					int index = raster.Offset + x * channels;
+					bool saturated = false;
+					for (int c = 0; c < channels; c++)
+					{
+						if (ImageGear.Processing.ImGearRasterProcessing.Sample(raster, index + c, dib.Signed) >= (1L << dib.ChannelDepths[c]) - 1)
+							saturated = true;
+					}
+					if (saturated)
+					{
+						for (int c = 0; c < channels; c++)
+							SK.R(raster.Content, index + c, (int)((1L << dib.ChannelDepths[c]) - 1));
+					}
+				}
+			}
+		}
+
 		/// <summary>The maker notes tree (tag 37500) under the EXIF directory of A, or null.</summary>
 		internal static ImGearMetadataTree DX(ImGearMetadataTree A)
 		{

@@ -29,7 +29,12 @@ namespace A
 				System.Byte[] key = System.Convert.FromBase64String(resourceName);
 				resourceName = System.Text.Encoding.UTF8.GetString(key, 0, key.Length);
 				System.IO.Stream resource = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-				Strings = WRB.H(resource);
+				// The encrypted table is not part of this build: without it an entry is known
+				// only by its number, as the core's string table gives it.
+				if (resource != null)
+				{
+					Strings = WRB.H(resource);
+				}
 			}
 
 		}
@@ -39,6 +44,10 @@ namespace A
 		/// </summary>
 		internal static String B(int offset)
 		{
+			if (XRB.Strings == null)
+			{
+				return offset.ToString(System.Globalization.CultureInfo.InvariantCulture);
+			}
 			int length = 0;
 			// A top bit of 0 means a 1-byte length (0..127). Bits 10 mean a 2-byte big-endian
 			// length of 14 bits, so 0x81 0x02 gives 0x102 = 258 bytes. Bits 11 mean a 4-byte

@@ -159,7 +159,6 @@ namespace A
 
                 switch (syntax)
 				{
-#if DICOM_JPEG
                     case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                     case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
                     case ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS_NONH_PR_14:
@@ -174,7 +173,6 @@ namespace A
                             WriteJpeg ();
                             writer.FC = RL.A;
                             break;
-#endif
 
                     case ImGearDICOMTransferSyntaxes.RLE:
                             WriteRle ();
@@ -210,22 +208,20 @@ namespace A
 			}
 #endif
 
-#if DICOM_JPEG
 			private void WriteJpeg ()
 			{
 				ImGearSaveOptions csoStringSaveOptions = new ImGearSaveOptions ();
-				OBC.AAC acl;
+				PZB.BYB acl;
 				
 				if (saveSettings.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_LOSSY ||
                     saveSettings.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1 ||
                     saveSettings.SaveTransferSyntax == ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4)
-                    acl = DEC.KT (OBC.BAC.A);
+                    acl = DEC.KT (PZB.CYB.A);
 				else
-                    acl = DEC.KT (OBC.BAC.B);
+                    acl = DEC.KT (PZB.CYB.B);
 
-				OBC.JD (Page, writer, csoStringSaveOptions, acl, layout);
+				PZB.JD (Page, writer, csoStringSaveOptions, acl, layout);
 			}
-#endif
 
 			private void WriteRle ()
 			{

@@ -230,10 +230,8 @@ namespace A
 
                         if (d > 0)
                         {
-#if DICOM_OVERLAYS
-                            ImGearRasterPage bitPage= ImGearDICOM.S(((ImGearPage)page).DIB.Width, ((ImGearPage)page).DIB.Height, overlays[hi]);
-                            ImGearDICOM.Q(bitPage, dataSet, null, k++);
-#endif
+                            ImGearRasterPage bitPage= ImGearDICOM.Get_OverlayRasterPage(((ImGearPage)page).DIB.Width, ((ImGearPage)page).DIB.Height, overlays[hi]);
+                            ImGearDICOM.Save_OverlayRasterPageINT(bitPage, dataSet, null, k++);
                         }
                     }
                 }
@@ -561,7 +559,6 @@ finally
 
                 return ((bVal1 == 0xFF) && (bVal2 == 0xD8));
             }
-#if DICOM_JPEG
             private void RR (ImGearRasterPage page, DicomFormat.DicomSaveOptions context)
             {
                 long pos1 = ZE.SB((long)CS.J, QCB.A);
@@ -569,7 +566,7 @@ finally
                 SR(source);
                 if (this.CK != null)
                 {
-                    OBC.AB((KN)page.DIB, source, CK.OH);
+                    new NVB().QO(page, source, CK);
                 }
                 else
                 {
@@ -581,7 +578,6 @@ finally
                     ImGearRasterProcessing.ChangeChannelDepths(page, new int[] { AK.F }, true);
                 }
             }
-#endif
             public static void SR (UU stream)
             {
                 byte v1 = 0;

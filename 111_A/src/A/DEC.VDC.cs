@@ -434,7 +434,6 @@ namespace A
 						}
 						return;
 
-#if DICOM_JPEG
 					case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
 					case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
 					case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_3_5:
@@ -457,7 +456,6 @@ namespace A
 					case ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS:
 						Y = new UDC(RR);
 						return;
-#endif
 
 					case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
 					case ImGearDICOMTransferSyntaxes.JPEG_2K:

@@ -76,20 +76,18 @@ namespace A
          return jpeg2000Filter.TP(encoderOptions);
       }
 #endif
-#if DICOM_JPEG
-      private static OBC.AAC KT(OBC.BAC kind)
+      private static PZB.BYB KT(PZB.CYB kind)
       {
-         HSB.FSB jpegOptions = ImGearCommonFormats.C();
-         OBC.AAC settings = new OBC.AAC();
+         NVB.LVB jpegOptions = new NVB.LVB();
+         PZB.BYB settings = new PZB.BYB();
          settings.B = (int)kind;
-         settings.A = jpegOptions.N;
-         settings.D = jpegOptions.O;
+         settings.A = jpegOptions.OB;
+         settings.D = jpegOptions.PB;
          settings.E = false;
-         settings.C = jpegOptions.S;
+         settings.C = jpegOptions.RB;
 
          return settings;
       }
-#endif
 
       internal static int VOB(UU stream)
       {
@@ -458,7 +456,6 @@ namespace A
                   }
 #endif
 
-#if DICOM_JPEG
                case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:
                case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_3_5:
@@ -483,8 +480,8 @@ namespace A
                      RL savedByteOrder = decoderData.ZE.FC;
                      UU stream =
                          decoderData.TR();
-                     HSB jpegFilter = ImGearCommonFormats.B();
-                     HSB.FSB jpegOptions = ImGearCommonFormats.C();
+                     NVB jpegFilter = new NVB();
+                     NVB.LVB jpegOptions = new NVB.LVB();
 
                      if (jpegFilter != null)
                      {
@@ -517,7 +514,6 @@ namespace A
                      decodedPageHasBeenCreated = true;
                      break;
                   }
-#endif
             }
             if (!decodedPageHasBeenCreated)
             {

@@ -30,7 +30,7 @@ namespace A
 		/// Identifies a text style dependency property.
 		/// <para>Specifies the <see cref="double"/> value to apply to text styles.</para>
 		/// </summary>
-		public static readonly DependencyProperty M = DependencyProperty.Register( WLD.B( 1513 ), typeof( double ), typeof( BWC ), new PropertyMetadata( TSC.B * 11D ) );
+		public static readonly DependencyProperty M = DependencyProperty.Register( WLD.B( 1513 ), typeof( double ), typeof( BWC ), new PropertyMetadata( TSC.LeftRightRatio * 11D ) );
 
 		/// <summary>
 		/// Identifies a text style dependency property.
@@ -162,7 +162,7 @@ namespace A
 				String text;
 				if( fontFamily != null )
 				{
-					text = TSC.M( fontFamily );
+					text = TSC.StringFromColor( fontFamily );
 					if( text.Length > 0 )
 					{
 						result += WLD.B( 1334 ) + ':' + text;
@@ -183,7 +183,7 @@ namespace A
 				// found in the style that equals Normal adds nothing.
 				if( fontStretch != System.Windows.FontStretches.Normal )
 				{
-					text = WLD.B( 1387 ) + ':' + TSC.M( fontStretch );
+					text = WLD.B( 1387 ) + ':' + TSC.StringFromColor( fontStretch );
 					if( result.Length > 0 )
 					{
 						result += ';';
@@ -192,7 +192,7 @@ namespace A
 				}
 				if( fontStyle != System.Windows.FontStyles.Normal )
 				{
-					text = WLD.B( 1412 ) + ':' + TSC.M( fontStyle );
+					text = WLD.B( 1412 ) + ':' + TSC.StringFromColor( fontStyle );
 					if( result.Length > 0 )
 					{
 						result += ';';
@@ -201,7 +201,7 @@ namespace A
 				}
 				if( fontWeight != System.Windows.FontWeights.Normal )
 				{
-					text = WLD.B( 1433 ) + ':' + TSC.M( fontWeight );
+					text = WLD.B( 1433 ) + ':' + TSC.StringFromColor( fontWeight );
 					if( result.Length > 0 )
 					{
 						result += ';';
@@ -215,7 +215,7 @@ namespace A
 					if( foreground is SolidColorBrush )
 					{
 						SolidColorBrush solidBrush = foreground as SolidColorBrush;
-						text = WLD.B( 799 ) + ':' + TSC.M( solidBrush.Color, false );
+						text = WLD.B( 799 ) + ':' + TSC.StringFromColor( solidBrush.Color, false );
 						if( result.Length > 0 )
 						{
 							result += ';';

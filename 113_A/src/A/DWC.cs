@@ -341,8 +341,8 @@ namespace A
 		/// <summary>
 		/// Returns the left, center, right and similar stops sorted by position, or null when none
 		/// remain. Clear, decimal and bar stops are skipped, as are stops without a position. Twips
-		/// are divided by 20 to get points, then scaled by TSC.B; for example, 1440 twips gives 72
-		/// * TSC.B.
+		/// are divided by 20 to get points, then scaled by TSC.LeftRightRatio; for example, 1440 twips gives 72
+		/// * TSC.LeftRightRatio.
 		/// </summary>
 		public static List<EWC> KE( DocumentFormat.OpenXml.Wordprocessing.Tabs tabs )
 		{
@@ -358,7 +358,7 @@ namespace A
 						if( tabStop.Val == null || !tabStop.Val.HasValue )
 						{
 							// When the tab type isn't specified use "left" aligned by default
-							result.Add( new EWC( ( double )tabStop.Position / 20 * TSC.B, DocumentFormat.OpenXml.Wordprocessing.TabStopValues.Left, ( tabStop.Leader != null && tabStop.Leader.HasValue ? tabStop.Leader.Value : DocumentFormat.OpenXml.Wordprocessing.TabStopLeaderCharValues.None ) ) );
+							result.Add( new EWC( ( double )tabStop.Position / 20 * TSC.LeftRightRatio, DocumentFormat.OpenXml.Wordprocessing.TabStopValues.Left, ( tabStop.Leader != null && tabStop.Leader.HasValue ? tabStop.Leader.Value : DocumentFormat.OpenXml.Wordprocessing.TabStopLeaderCharValues.None ) ) );
 						}
 						else
 						{
@@ -369,7 +369,7 @@ namespace A
 								case DocumentFormat.OpenXml.Wordprocessing.TabStopValues.Bar:
 									continue;
 							}
-							result.Add( new EWC( ( double )tabStop.Position / 20 * TSC.B, tabStop.Val.Value, ( tabStop.Leader != null && tabStop.Leader.HasValue ? tabStop.Leader.Value : DocumentFormat.OpenXml.Wordprocessing.TabStopLeaderCharValues.None ) ) );
+							result.Add( new EWC( ( double )tabStop.Position / 20 * TSC.LeftRightRatio, tabStop.Val.Value, ( tabStop.Leader != null && tabStop.Leader.HasValue ? tabStop.Leader.Value : DocumentFormat.OpenXml.Wordprocessing.TabStopLeaderCharValues.None ) ) );
 						}
 					}
 				}

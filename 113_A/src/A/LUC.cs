@@ -146,7 +146,7 @@ namespace A
         }
 
         /// <summary>
-        /// Reads the run of digits that begins at start and returns TSC.J of those digits minus
+        /// Reads the run of digits that begins at start and returns TSC.StringToInt of those digits minus
         /// one. It returns -1 when value[start] is not a digit, when start is at or past the end,
         /// or when the digits fail to parse or overflow.
         /// </summary>
@@ -176,7 +176,7 @@ namespace A
 
             try
             {
-                return (TSC.J(digits)) - 1;
+                return (TSC.StringToInt(digits)) - 1;
             }
             catch (FormatException)
             {

@@ -8,6 +8,7 @@ using System.IO;
 using System.IO.Packaging;
 using System.Linq;
 using System.Xml;
+using ImageGear.Formats.Office;
 using Drawing = DocumentFormat.OpenXml.Drawing;
 using A14 = DocumentFormat.OpenXml.Office2010.Drawing;
 using P = DocumentFormat.OpenXml.Presentation;
@@ -88,10 +89,10 @@ namespace A
                 {
                     if (this.settings.PageSize.Width.HasValue && this.settings.PageSize.Height != null && this.settings.PageSize.Height.HasValue)
                     {
-                        // Settings values are divided by 20 and scaled by TSC.B; for example a
-                        // width of 14400 gives 720 times TSC.B.
-                        pageSize.Width = this.settings.PageSize.Width.Value / 20.0 * TSC.B;
-                        pageSize.Height = this.settings.PageSize.Height.Value / 20.0 * TSC.B;
+                        // Settings values are divided by 20 and scaled by TSC.LeftRightRatio; for example a
+                        // width of 14400 gives 720 times TSC.LeftRightRatio.
+                        pageSize.Width = this.settings.PageSize.Width.Value / 20.0 * TSC.LeftRightRatio;
+                        pageSize.Height = this.settings.PageSize.Height.Value / 20.0 * TSC.LeftRightRatio;
                     }
                 }
 
@@ -191,7 +192,7 @@ namespace A
             if (fillAttribute == null)
                 return System.Windows.Media.Color.FromRgb(255, 255, 255); // WHITE color
 
-            return TSC.L(fillAttribute.Value);
+            return TSC.ColorFromString(fillAttribute.Value);
         }
 
         /// <summary>
@@ -462,8 +463,8 @@ namespace A
 
                 if (this.settings.PageSize != null && this.settings.PageSize.Width != null && this.settings.PageSize.Width.HasValue && this.settings.PageSize.Height != null && this.settings.PageSize.Height.HasValue)
                 {
-                    slideSize.Width = this.settings.PageSize.Width.Value / 20.0 * TSC.B;
-                    slideSize.Height = this.settings.PageSize.Height.Value / 20.0 * TSC.B;
+                    slideSize.Width = this.settings.PageSize.Width.Value / 20.0 * TSC.LeftRightRatio;
+                    slideSize.Height = this.settings.PageSize.Height.Value / 20.0 * TSC.LeftRightRatio;
                 }
             }
             else
@@ -476,7 +477,7 @@ namespace A
 
                 if (this.settings.PageMargin.Left != null && this.settings.PageMargin.Left.HasValue)
                 {
-                    double value = this.settings.PageMargin.Left.Value / 20.0 * TSC.B;
+                    double value = this.settings.PageMargin.Left.Value / 20.0 * TSC.LeftRightRatio;
                     // Only positive margins are kept; zero or negative values leave that edge
                     // unset on the margin object.
                     if (value > 0)
@@ -484,25 +485,25 @@ namespace A
                 }
                 if (this.settings.PageMargin.Top != null && this.settings.PageMargin.Top.HasValue)
                 {
-                    double value = this.settings.PageMargin.Top.Value / 20.0 * TSC.B;
+                    double value = this.settings.PageMargin.Top.Value / 20.0 * TSC.LeftRightRatio;
                     if (value > 0)
                         pageMargin.Top = value;
                 }
                 if (this.settings.PageMargin.Right != null && this.settings.PageMargin.Right.HasValue)
                 {
-                    double value = this.settings.PageMargin.Right.Value / 20.0 * TSC.B;
+                    double value = this.settings.PageMargin.Right.Value / 20.0 * TSC.LeftRightRatio;
                     if (value > 0)
                         pageMargin.Right = value;
                 }
                 if (this.settings.PageMargin.Bottom != null && this.settings.PageMargin.Bottom.HasValue)
                 {
-                    double value = this.settings.PageMargin.Bottom.Value / 20.0 * TSC.B;
+                    double value = this.settings.PageMargin.Bottom.Value / 20.0 * TSC.LeftRightRatio;
                     if (value > 0)
                         pageMargin.Bottom = value;
                 }
                 if (this.settings.PageMargin.Gutter != null && this.settings.PageMargin.Gutter.HasValue)
                 {
-                    double value = this.settings.PageMargin.Gutter.Value / 20.0 * TSC.B;
+                    double value = this.settings.PageMargin.Gutter.Value / 20.0 * TSC.LeftRightRatio;
                     if (value > 0)
                         pageMargin.Gutter = value;
                 }
@@ -548,7 +549,7 @@ namespace A
             XmlAttribute fillAttr = newInstance.CreateAttribute(WLD.B(799));
             // The page starts with a white fill, which GetBackgroundColor reads back and also uses
             // as its fallback.
-            fillAttr.Value = TSC.M(System.Windows.Media.Colors.White, false);
+            fillAttr.Value = TSC.StringFromColor(System.Windows.Media.Colors.White, false);
             var backgroundFill = backgroundRect.Attributes.Append(fillAttr);
             XmlAttribute strokeAttr = newInstance.CreateAttribute(WLD.B(710));
             strokeAttr.Value = WLD.B(723);
@@ -631,8 +632,8 @@ namespace A
 
             // get presentation slide size
             DocumentFormat.OpenXml.Presentation.SlideSize slideSize = presentationPart.Presentation.SlideSize;
-            double width = TSC.C(slideSize.Cx);
-            double height = TSC.C(slideSize.Cy);
+            double width = TSC.EmuToDIPs(slideSize.Cx);
+            double height = TSC.EmuToDIPs(slideSize.Cy);
             this.SlideSize = new System.Windows.Size(width, height);
 
             // get presentation styles

@@ -3,7 +3,6 @@ namespace A
   using System.Xml;
   using System.Windows;
   using System.Windows.Media;
-  using ImageGear.Formats.Vector;
 
   /// <summary>
   /// Represents class that stores info about worksheet background.

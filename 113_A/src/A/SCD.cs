@@ -4,7 +4,7 @@ using System.Windows;
 using System.Windows.Media;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
-using XXC;
+using static A.XXC;
 using Point = System.Windows.Point;
 using Transform = System.Windows.Media.Transform;
 
@@ -41,9 +41,9 @@ namespace A
         /// </summary>
         public SCD(LinePropertiesType lineProperties)
         {
-            // 9525 is passed through TSC.C to give the default width; the result is used directly
+            // 9525 is passed through TSC.EmuToDIPs to give the default width; the result is used directly
             // as a multiplier for dash lengths.
-            Width = TSC.C(9525L);
+            Width = TSC.EmuToDIPs(9525L);
             Dash = PresetLineDashValues.Solid;
             Cap = LineCapValues.Flat;
 

@@ -419,7 +419,7 @@ namespace A
 				string encodeAttr = string.Empty;
 				if( flowDirection != FlowDirection.LeftToRight )
 				{
-					encodeAttr = WLD.B( 24354 ) + ":" + TSC.M( flowDirection );
+					encodeAttr = WLD.B( 24354 ) + ":" + TSC.StringFromColor( flowDirection );
 					if( styleDeclaration.Length > 0 )
 					{
 						styleDeclaration += ";";
@@ -428,7 +428,7 @@ namespace A
 				}
 				if( fontCapitals != FontCapitals.Normal )
 				{
-					encodeAttr = WLD.B( 24373 ) + ":" + TSC.M( fontCapitals );
+					encodeAttr = WLD.B( 24373 ) + ":" + TSC.StringFromColor( fontCapitals );
 					if( styleDeclaration.Length > 0 )
 					{
 						styleDeclaration += ";";
@@ -641,7 +641,7 @@ namespace A
 			{
 				if( languagesXml.Val.HasValue )
 				{
-					XmlLanguage language = TSC.H( languagesXml.Val.Value );
+					XmlLanguage language = TSC.LanguageFromString( languagesXml.Val.Value );
 					if( language != null )
 					{
 						newItemStyle.Setters.Add( TWC.F( KRC.A, language, false, isTop ) );
@@ -652,7 +652,7 @@ namespace A
 			{
 				if( languagesXml.Bidi.HasValue )
 				{
-					XmlLanguage language = TSC.H( languagesXml.Bidi.Value );
+					XmlLanguage language = TSC.LanguageFromString( languagesXml.Bidi.Value );
 					if( language != null )
 					{
 						newItemStyle.ComplexScriptSetters.Add( TWC.F( KRC.A, language ) );
@@ -663,7 +663,7 @@ namespace A
 			{
 				if( languagesXml.EastAsia.HasValue )
 				{
-					XmlLanguage language = TSC.H( languagesXml.EastAsia.Value );
+					XmlLanguage language = TSC.LanguageFromString( languagesXml.EastAsia.Value );
 					if( language != null )
 					{
 						newItemStyle.ComplexScriptSetters.Add( TWC.F( KRC.A, language ) );
@@ -681,7 +681,7 @@ namespace A
 					// The position value is halved and only its sign is used: negative gives
 					// subscript and positive gives superscript. Values of 1 and -1 halve to 0 and
 					// are ignored.
-					int distance = TSC.J( position.Val.Value ) / 2;
+					int distance = TSC.StringToInt( position.Val.Value ) / 2;
 					if( distance != 0 )
 					{
 						itemStyle.Setters.Add( TWC.F( DWC.T, ( distance < 0 ) ? BaselineAlignment.Subscript : BaselineAlignment.Superscript ) );
@@ -729,7 +729,7 @@ namespace A
 				{
 					// Scale is clamped to between 1 and 600 percent and turned into a ratio, so
 					// 150 becomes 1.5 (Expanded). Ratios between 0.9 and 1.1 stay Normal.
-					double valR = TSC.U( 1, Convert.ToDouble( charScale.Val.Value ), 600.0 ) / 100.0;
+					double valR = TSC.MinMax( 1, Convert.ToDouble( charScale.Val.Value ), 600.0 ) / 100.0;
 					FontStretch fontStretch = FontStretches.Normal;
 					if( valR >= 1.1 && valR < 1.5 )
 					{

@@ -9,6 +9,8 @@ namespace A
     using System.Windows.Media;
     using Color = System.Windows.Media.Color;
     using GradientStop = DocumentFormat.OpenXml.Drawing.GradientStop;
+    using HslColor = DocumentFormat.OpenXml.Drawing.HslColor;
+    using ColorType = DocumentFormat.OpenXml.Drawing.ColorType;
 
     /// <summary>
     /// One fill or color from a presentation part. It holds either a gradient, a fixed color, or a
@@ -483,15 +485,15 @@ namespace A
         /// </summary>
         private static Color ApplyShade(Color source, double factor)
         {
-            double red = TSC.P(source.R);
-            double green = TSC.P(source.G);
-            double blue = TSC.P(source.B);
+            double red = TSC.ComponentProcessingRGB(source.R);
+            double green = TSC.ComponentProcessingRGB(source.G);
+            double blue = TSC.ComponentProcessingRGB(source.B);
             red = Math.Max(0d, Math.Min(255d, red*factor));
             green = Math.Max(0d, Math.Min(255d, green*factor));
             blue = Math.Max(0d, Math.Min(255d, blue*factor));
-            red = TSC.Q(red);
-            green = TSC.Q(green);
-            blue = TSC.Q(blue);
+            red = TSC.ComponentProcessingRGBInv(red);
+            green = TSC.ComponentProcessingRGBInv(green);
+            blue = TSC.ComponentProcessingRGBInv(blue);
             return Color.FromArgb(source.A, (byte) red, (byte) green, (byte) blue);
         }
 
@@ -502,9 +504,9 @@ namespace A
         /// </summary>
         private static Color ApplyTint(Color source, double factor)
         {
-            double red = TSC.P(source.R);
-            double green = TSC.P(source.G);
-            double blue = TSC.P(source.B);
+            double red = TSC.ComponentProcessingRGB(source.R);
+            double green = TSC.ComponentProcessingRGB(source.G);
+            double blue = TSC.ComponentProcessingRGB(source.B);
             red /= 255;
             green /= 255;
             blue /= 255;
@@ -514,9 +516,9 @@ namespace A
             red *= 255;
             green *= 255;
             blue *= 255;
-            red = TSC.Q(red);
-            green = TSC.Q(green);
-            blue = TSC.Q(blue);
+            red = TSC.ComponentProcessingRGBInv(red);
+            green = TSC.ComponentProcessingRGBInv(green);
+            blue = TSC.ComponentProcessingRGBInv(blue);
             return Color.FromArgb(source.A, (byte) red, (byte) green, (byte) blue);
         }
 
@@ -563,14 +565,14 @@ namespace A
         /// </summary>
         private static Color GetComplement(Color source)
         {
-            TSC.SSC hsl = TSC.N(source);
-            hsl.G(false);
-            double hue = hsl.D;
+            TSC.SSC hsl = TSC.RGBToHSL(source);
+            hsl.Normalize(false);
+            double hue = hsl.H;
             hue *= 360;
             double opposite = hue < 180 ? hue + 180 : hue - 180;
-            hsl.D = opposite/360;
-            hsl.G(true);
-            return TSC.O(hsl);
+            hsl.H = opposite/360;
+            hsl.Normalize(true);
+            return TSC.HSLToRGB(hsl);
         }
 
         /// <summary>
@@ -587,42 +589,42 @@ namespace A
                 if (alpha != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Alpha,
-                                                                          TSC.E(alpha.Val.Value)));
+                                                                          TSC.Pct(alpha.Val.Value)));
                     continue;
                 }
                 AlphaModulation alphaModulation = element as AlphaModulation;
                 if (alphaModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.AlphaModulation,
-                                                                          TSC.E(alphaModulation.Val.Value)));
+                                                                          TSC.Pct(alphaModulation.Val.Value)));
                     continue;
                 }
                 AlphaOffset alphaOffset = element as AlphaOffset;
                 if (alphaOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.AlphaOffset,
-                                                                          TSC.E(alphaOffset.Val.Value)));
+                                                                          TSC.Pct(alphaOffset.Val.Value)));
                     continue;
                 }
                 Blue blue = element as Blue;
                 if (blue != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Blue,
-                                                                          TSC.E(blue.Val.Value)));
+                                                                          TSC.Pct(blue.Val.Value)));
                     continue;
                 }
                 BlueModulation blueModulation = element as BlueModulation;
                 if (blueModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.BlueModulation,
-                                                                          TSC.E(blueModulation.Val.Value)));
+                                                                          TSC.Pct(blueModulation.Val.Value)));
                     continue;
                 }
                 BlueOffset blueOffset = element as BlueOffset;
                 if (blueOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.BlueOffset,
-                                                                          TSC.E(blueOffset.Val.Value)));
+                                                                          TSC.Pct(blueOffset.Val.Value)));
                     continue;
                 }
                 Complement complement = element as Complement;
@@ -647,21 +649,21 @@ namespace A
                 if (green != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Green,
-                                                                          TSC.E(green.Val.Value)));
+                                                                          TSC.Pct(green.Val.Value)));
                     continue;
                 }
                 GreenModulation greenModulation = element as GreenModulation;
                 if (greenModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.GreenModulation,
-                                                                          TSC.E(greenModulation.Val.Value)));
+                                                                          TSC.Pct(greenModulation.Val.Value)));
                     continue;
                 }
                 GreenOffset greenOffset = element as GreenOffset;
                 if (greenOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.GreenOffset,
-                                                                          TSC.E(greenOffset.Val.Value)));
+                                                                          TSC.Pct(greenOffset.Val.Value)));
                     continue;
                 }
                 Hue hue = element as Hue;
@@ -670,21 +672,21 @@ namespace A
                     // Hue and hue offset go through D rather than E, like the gradient angle
                     // below.
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Hue,
-                                                                          TSC.D(hue.Val)));
+                                                                          TSC.Deg(hue.Val)));
                     continue;
                 }
                 HueModulation hueModulation = element as HueModulation;
                 if (hueModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.HueModulation,
-                                                                          TSC.E(hueModulation.Val.Value)));
+                                                                          TSC.Pct(hueModulation.Val.Value)));
                     continue;
                 }
                 HueOffset hueOffset = element as HueOffset;
                 if (hueOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.HueOffset,
-                                                                          TSC.D(hueOffset.Val)));
+                                                                          TSC.Deg(hueOffset.Val)));
                     continue;
                 }
                 Inverse inverse = element as Inverse;
@@ -703,77 +705,77 @@ namespace A
                 if (luminance != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Luminance,
-                                                                          TSC.E(luminance.Val.Value)));
+                                                                          TSC.Pct(luminance.Val.Value)));
                     continue;
                 }
                 LuminanceModulation luminanceModulation = element as LuminanceModulation;
                 if (luminanceModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.LuminanceModulation,
-                                                                          TSC.E(luminanceModulation.Val.Value)));
+                                                                          TSC.Pct(luminanceModulation.Val.Value)));
                     continue;
                 }
                 LuminanceOffset luminanceOffset = element as LuminanceOffset;
                 if (luminanceOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.LuminanceOffset,
-                                                                          TSC.E(luminanceOffset.Val.Value)));
+                                                                          TSC.Pct(luminanceOffset.Val.Value)));
                     continue;
                 }
                 Red red = element as Red;
                 if (red != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Red,
-                                                                          TSC.E(red.Val.Value)));
+                                                                          TSC.Pct(red.Val.Value)));
                     continue;
                 }
                 RedModulation redModulation = element as RedModulation;
                 if (redModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.RedModulation,
-                                                                          TSC.E(redModulation.Val.Value)));
+                                                                          TSC.Pct(redModulation.Val.Value)));
                     continue;
                 }
                 RedOffset redOffset = element as RedOffset;
                 if (redOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.RedOffset,
-                                                                          TSC.E(redOffset.Val.Value)));
+                                                                          TSC.Pct(redOffset.Val.Value)));
                     continue;
                 }
                 Saturation saturation = element as Saturation;
                 if (saturation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Saturation,
-                                                                          TSC.E(saturation.Val.Value)));
+                                                                          TSC.Pct(saturation.Val.Value)));
                     continue;
                 }
                 SaturationModulation saturationModulation = element as SaturationModulation;
                 if (saturationModulation != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.SaturationModulation,
-                                                                          TSC.E(saturationModulation.Val.Value)));
+                                                                          TSC.Pct(saturationModulation.Val.Value)));
                     continue;
                 }
                 SaturationOffset saturationOffset = element as SaturationOffset;
                 if (saturationOffset != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.SaturationOffset,
-                                                                          TSC.E(saturationOffset.Val.Value)));
+                                                                          TSC.Pct(saturationOffset.Val.Value)));
                     continue;
                 }
                 Shade shade = element as Shade;
                 if (shade != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Shade,
-                                                                          TSC.E(shade.Val.Value)));
+                                                                          TSC.Pct(shade.Val.Value)));
                     continue;
                 }
                 Tint tint = element as Tint;
                 if (tint != null)
                 {
                     modifiers.Add(new KeyValuePair<ColorModifier, double>(ColorModifier.Tint,
-                                                                          TSC.E(tint.Val.Value)));
+                                                                          TSC.Pct(tint.Val.Value)));
                 }
             }
         }
@@ -812,19 +814,19 @@ namespace A
                     case (ColorModifier.Blue):
                         color = new Color?(Color.FromArgb(current.A, current.R, current.G,
                                                           (byte)
-                                                          TSC.R(255, modifier.Value,
+                                                          TSC.RGBbrightSV(255, modifier.Value,
                                                                 true)));
                         break;
                     case (ColorModifier.BlueModulation):
                         color = new Color?(Color.FromArgb(current.A, current.R, current.G,
                                                           (byte)
-                                                          TSC.R(current.B, modifier.Value,
+                                                          TSC.RGBbrightSV(current.B, modifier.Value,
                                                                 true)));
                         break;
                     case (ColorModifier.BlueOffset):
                         color = new Color?(Color.FromArgb(current.A, current.R, current.G,
                                                           (byte)
-                                                          TSC.S(current.B, modifier.Value,
+                                                          TSC.RGBdarkSV(current.B, modifier.Value,
                                                                 true)));
                         break;
                     case (ColorModifier.Complement):
@@ -839,19 +841,19 @@ namespace A
                     case (ColorModifier.Green):
                         color = new Color?(Color.FromArgb(current.A, current.R,
                                                           (byte)
-                                                          TSC.R(255, modifier.Value,
+                                                          TSC.RGBbrightSV(255, modifier.Value,
                                                                 true), current.B));
                         break;
                     case (ColorModifier.GreenModulation):
                         color = new Color?(Color.FromArgb(current.A, current.R,
                                                           (byte)
-                                                          TSC.R(current.G, modifier.Value,
+                                                          TSC.RGBbrightSV(current.G, modifier.Value,
                                                                 true), current.B));
                         break;
                     case (ColorModifier.GreenOffset):
                         color = new Color?(Color.FromArgb(current.A, current.R,
                                                           (byte)
-                                                          TSC.S(current.G, modifier.Value,
+                                                          TSC.RGBdarkSV(current.G, modifier.Value,
                                                                 true), current.B));
                         break;
                     case (ColorModifier.Hue):
@@ -874,19 +876,19 @@ namespace A
                     case (ColorModifier.Red):
                         color = new Color?(Color.FromArgb(current.A,
                                                           (byte)
-                                                          TSC.R(255, modifier.Value,
+                                                          TSC.RGBbrightSV(255, modifier.Value,
                                                                 true), current.G, current.B));
                         break;
                     case (ColorModifier.RedModulation):
                         color = new Color?(Color.FromArgb(current.A,
                                                           (byte)
-                                                          TSC.R(current.R, modifier.Value,
+                                                          TSC.RGBbrightSV(current.R, modifier.Value,
                                                                 true), current.G, current.B));
                         break;
                     case (ColorModifier.RedOffset):
                         color = new Color?(Color.FromArgb(current.A,
                                                           (byte)
-                                                          TSC.S(current.R, modifier.Value,
+                                                          TSC.RGBdarkSV(current.R, modifier.Value,
                                                                 true), current.G, current.B));
                         break;
                     case (ColorModifier.Shade):
@@ -912,19 +914,19 @@ namespace A
                         // Alpha ignores the current alpha and sets it from 255 times the value,
                         // for example a value of 0.5 gives an alpha of about 127.
                         color = new Color?(Color.FromArgb((byte)
-                                                          TSC.R(255, modifier.Value,
+                                                          TSC.RGBbrightSV(255, modifier.Value,
                                                                 false), current.R,
                                                           current.G, current.B));
                         break;
                     case (ColorModifier.AlphaModulation):
                         color = new Color?(Color.FromArgb((byte)
-                                                          TSC.R(current.A, modifier.Value,
+                                                          TSC.RGBbrightSV(current.A, modifier.Value,
                                                                 false), current.R,
                                                           current.G, current.B));
                         break;
                     case (ColorModifier.AlphaOffset):
                         color = new Color?(Color.FromArgb((byte)
-                                                          TSC.S(current.A, modifier.Value,
+                                                          TSC.RGBdarkSV(current.A, modifier.Value,
                                                                 false), current.R,
                                                           current.G, current.B));
                         break;
@@ -944,50 +946,50 @@ namespace A
             {
                 return;
             }
-            TSC.SSC hsl = TSC.N(color.Value);
+            TSC.SSC hsl = TSC.RGBToHSL(color.Value);
             // G(false) and G(true) bracket the change, so the channel values are read and written
             // in the form the switch below uses. Hue is held as a fraction of a full turn: 90
             // degrees is 0.25.
-            hsl.G(false);
+            hsl.Normalize(false);
             switch (kind)
             {
                 case (ColorModifier.Hue):
                     // Hue values come in degrees. 120 becomes 120/360 = 0.333.
-                    hsl.D = value/360;
+                    hsl.H = value/360;
                     break;
                 case (ColorModifier.HueModulation):
-                    hsl.D *= value;
+                    hsl.H *= value;
                     break;
                 case (ColorModifier.HueOffset):
                     // A positive offset turns the hue forward. The result is handed back to
                     // G(true) without being wrapped here.
-                    hsl.D += value/360;
+                    hsl.H += value/360;
                     break;
                 case (ColorModifier.Luminance):
-                    hsl.F = value;
+                    hsl.V = value;
                     break;
                 case (ColorModifier.LuminanceModulation):
-                    hsl.F *= value;
+                    hsl.V *= value;
                     break;
                 case (ColorModifier.LuminanceOffset):
-                    hsl.F += value;
+                    hsl.V += value;
                     break;
                 case (ColorModifier.Saturation):
-                    hsl.E = value;
+                    hsl.S = value;
                     break;
                 case (ColorModifier.SaturationModulation):
-                    hsl.E *= value;
+                    hsl.S *= value;
                     break;
                 case (ColorModifier.SaturationOffset):
-                    hsl.E = hsl.E + value;
+                    hsl.S = hsl.S + value;
                     break;
                 // Kinds other than the HSL ones leave the color unchanged and skip the conversion
                 // back.
                 default:
                     return;
             }
-            hsl.G(true);
-            color = new Color?(TSC.O(hsl));
+            hsl.Normalize(true);
+            color = new Color?(TSC.HSLToRGB(hsl));
         }
 
         /// <summary>
@@ -1051,7 +1053,7 @@ namespace A
                         System.Windows.Media.GradientStop mediaStop =
                             new System.Windows.Media.GradientStop();
                         mediaStop.Color = resolved.Value;
-                        mediaStop.Offset = TSC.E(stop.Position.Value);
+                        mediaStop.Offset = TSC.Pct(stop.Position.Value);
                         // Insertion keeps the stops sorted by offset. A stop is inserted before
                         // the first existing stop with a strictly greater offset, so stops with
                         // equal offsets keep their document order. For example, positions 100%,
@@ -1116,7 +1118,7 @@ namespace A
             }
             if (linear != null)
             {
-                double angle = TSC.D((int) linear.Angle);
+                double angle = TSC.Deg((int) linear.Angle);
                 // The shape rotation is added to the gradient angle only for positive rotations,
                 // and only when rotate-with-shape is on (true by default). For example, 315 + 90 =
                 // 405 becomes 45.
@@ -1132,7 +1134,7 @@ namespace A
                     double startY;
                     double endX;
                     double endY;
-                    TSC.K(angle, bounds.Width, bounds.Height, out startX, out startY, out endX, out endY);
+                    TSC.CalculationOfGradientVector(angle, bounds.Width, bounds.Height, out startX, out startY, out endX, out endY);
                     startX = bounds.X + startX*bounds.Width;
                     startY = bounds.Y + startY*bounds.Height;
                     endX = bounds.X + endX*bounds.Width;
@@ -1150,7 +1152,7 @@ namespace A
                     double startY;
                     double endX;
                     double endY;
-                    TSC.K(angle, out startX, out startY, out endX, out endY);
+                    TSC.CalculationOfGradientVector(angle, out startX, out startY, out endX, out endY);
                     brush =
                         new LinearGradientBrush(stops, new System.Windows.Point(startX, startY),
                                                 new System.Windows.Point(endX, endY))
@@ -1189,12 +1191,12 @@ namespace A
                             if (path.FillToRectangle.Left != null)
                             {
                                 centerX =
-                                    TSC.E(path.FillToRectangle.Left.Value);
+                                    TSC.Pct(path.FillToRectangle.Left.Value);
                             }
                             if (path.FillToRectangle.Top != null)
                             {
                                 centerY =
-                                    TSC.E(path.FillToRectangle.Top.Value);
+                                    TSC.Pct(path.FillToRectangle.Top.Value);
                             }
                             // The focus point is rotated about the middle of the unit square,
                             // (0.5, 0.5). For example, a center of (0, 0.5) rotated by 90 degrees

@@ -54,7 +54,7 @@ namespace A
             WLD.B(19625), typeof(FontFamily), typeof(XHD), new PropertyMetadata(new FontFamily(WLD.B(1498))));
 
       public static readonly DependencyProperty IC = DependencyProperty.Register(
-            WLD.B(19672), typeof(double), typeof(XHD), new PropertyMetadata(11.0 * TSC.B));
+            WLD.B(19672), typeof(double), typeof(XHD), new PropertyMetadata(11.0 * TSC.LeftRightRatio));
 
       private const string ParagraphElementName = "p";
 
@@ -871,7 +871,7 @@ namespace A
                LUC bulletDefinition = new LUC();
                bulletDefinition.Style = KUC.K;
                // The bullet offset is derived from the negated paragraph indent.
-               bulletDefinition.Offset = TSC.C(-localStyle.Indent);
+               bulletDefinition.Offset = TSC.EmuToDIPs(-localStyle.Indent);
 
                string bulletText;
                if (localStyle.BulletStyle.IsPicture)

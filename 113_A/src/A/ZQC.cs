@@ -10,7 +10,7 @@ namespace A {
     /// Represents the base class for preset geometry shapes.
     /// </summary>
     internal abstract class ZQC {
-        private readonly YQC textRectangle = new YQC();
+        private readonly Insets textRectangle = new Insets();
 
         private AdjustValueList adjustValueList;
         private SCD lineStyle;
@@ -23,7 +23,7 @@ namespace A {
         private double startY;
         private double endX;
         private double endY;
-        private CXC formula;
+        private RXC formula;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ZQC"/> class.
@@ -57,7 +57,7 @@ namespace A {
 
             // The evaluator is built from the size alone; guide values are offsets from the
             // shape's top-left corner, which V and W add back.
-            this.Formula = new CXC(this.Width, this.Height);
+            this.Formula = new RXC(this.Width, this.Height);
 
             double scale = 1d;
             // Only scale transforms directly on the shape or one level inside a transform group
@@ -85,7 +85,7 @@ namespace A {
         /// <summary>
         /// Gets the text rectangle of the current shape.
         /// </summary>
-        public YQC T {
+        public Insets T {
             get { return this.textRectangle; }
         }
 
@@ -173,7 +173,7 @@ namespace A {
         /// <summary>
         /// Gets the formula evaluator of the current shape.
         /// </summary>
-        protected CXC Formula {
+        protected RXC Formula {
             get { return this.formula; }
 
             private set { this.formula = value; }

@@ -7,7 +7,7 @@ namespace A {
     /// Per-row effect that blends with an 8-step smoothed copy, then replaces each pixel by the old
     /// color scaled by a weighted gray level.
     /// </summary>
-    internal class AYE : TXE {
+    internal class AYE : RowProcessor {
         byte[] _oldPixel = new byte[3];
         System.Random _randomizer;
 
@@ -22,10 +22,10 @@ namespace A {
         double _offsetValue2;
 
         public AYE(ImGearRasterPage page,
-          MXE maskInfo, ImGearPixel oldRGB, ImGearPixel newRGB,
+          ShapeMask maskInfo, ImGearPixel oldRGB, ImGearPixel newRGB,
           double rndRadius, double maxIofs,
           int offset, double offsetValue2) {
-            this.A = maskInfo;
+            this.mask = maskInfo;
 
             _oldPixel[0] = (byte)oldRGB[0];
             _oldPixel[1] = (byte)oldRGB[1];
@@ -57,13 +57,13 @@ namespace A {
             ImGearRasterProcessing.Smooth(_insidePage, smoth);
         }
 
-        public override void S(Array src, int row, int initSourceOffset, int count) {
+        public override void ProcessRow(Array src, int row, int initSourceOffset, int count) {
             byte[] srcArray = (byte[])src;
 
             for (int i = 0; i < count; i++) {
                 // check the mask value. 1 - value default
                 // the more value gonna be - the more impact for the pixel
-                double pixelValue = 1 - this.A.Z(i, row);
+                double pixelValue = 1 - this.mask.GetWeight(i, row);
                 if (pixelValue < 0)
                     pixelValue = 0;
 

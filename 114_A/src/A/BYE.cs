@@ -6,15 +6,15 @@ namespace A {
     /// <summary>
     /// Per-row effect that blends each pixel with its right-hand neighbour by mask weight.
     /// </summary>
-    internal class BYE : UXE {
+    internal class BYE : MaskBlender {
         System.Random _randomizer;
 
-        public BYE(MXE maskInfo, ImGearPixel backgroundPixel, bool singleByte)
+        public BYE(ShapeMask maskInfo, ImGearPixel backgroundPixel, bool singleByte)
           : base(maskInfo, backgroundPixel, singleByte) {
             _randomizer = new System.Random();
         }
 
-        public override void S(Array src, int row, int initSourceOffset, int count) {
+        public override void ProcessRow(Array src, int row, int initSourceOffset, int count) {
             byte[] srcArray = (byte[])src;
 
             // Stops three pixels short so the neighbour read at offset +3..+5 stays inside the
@@ -22,7 +22,7 @@ namespace A {
             for (int i = 0; i < count - 3; i++) {
                 // check the mask value. 1 - value default
                 // the more value gonna be - the more impact for the pixel
-                double pixelValue = 1 - this.A.Z(i, row);
+                double pixelValue = 1 - this.mask.GetWeight(i, row);
                 if (pixelValue < 0)
                     pixelValue = 0;
                 if (pixelValue > 1)

@@ -138,11 +138,11 @@ namespace A {
         public virtual ImGearDIB ApplyDisturbWithWriteRun() {
             int i, j;
 
-            GP inputRunsSrc = (GP)_inverseSrc;
+            WY inputRunsSrc = (WY)_inverseSrc;
             int _width = _inverseSrc.Width;
             int _height = _inverseSrc.Height;
 
-            GP resultDib = (GP)ImGearDIB.M(_inverseSrc.Width, _inverseSrc.Height,
+            WY resultDib = (WY)ImGearDIB.M(_inverseSrc.Width, _inverseSrc.Height,
               ((ImGearDIB)inputRunsSrc).ColorSpace, inputRunsSrc.ChannelDepths, true);
 
             // Rows are padded to a multiple of 32 bits and expressed in bytes; e.g. width 50 gives

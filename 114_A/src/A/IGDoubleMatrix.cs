@@ -15,6 +15,32 @@ namespace A
 			this.values = (double[,])values.Clone();
 		}
 
+		/// <summary>A matrix of rows by columns zeros.</summary>
+		public IGDoubleMatrix(int rows, int columns)
+		{
+			this.values = new double[rows, columns];
+		}
+
+		public int GetRowCount()
+		{
+			return Rows;
+		}
+
+		public int GetColCount()
+		{
+			return Columns;
+		}
+
+		public double GetElem(int row, int column)
+		{
+			return values[row, column];
+		}
+
+		public void SetElem(int row, int column, double value)
+		{
+			values[row, column] = value;
+		}
+
 		private int Rows
 		{
 			get { return values.GetLength(0); }

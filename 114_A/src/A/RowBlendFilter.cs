@@ -18,10 +18,10 @@ internal class RowBlendFilter : NL {
     filterRadius = radius;
     Type elementType = ((SK)image).A.GetType().GetElementType();
     rowWindow = new EYE();
-    rowWindow.F(this.C, filterRadius + 1, 0, elementType, image.ChannelCount);
-    rowWindow.I();
+    rowWindow.Initialize(this.C, filterRadius + 1, 0, elementType, image.ChannelCount);
+    rowWindow.Clear();
     rowBuffer = new EYE();
-    rowBuffer.F(this.C, 1, rowWindow.E.Length / 2, elementType, image.ChannelCount);
+    rowBuffer.Initialize(this.C, 1, rowWindow._raster.Length / 2, elementType, image.ChannelCount);
   }
   
   private void AccumulateRow(Array target, int targetIndex, Array source, int sourceIndex, int pixels) {
@@ -96,10 +96,10 @@ internal class RowBlendFilter : NL {
       return;
     }
     ImGearPixelArray row = sourceImage.GetRowCopy(this.A, 0, C);
-    int windowSize = rowWindow.E.Length;
+    int windowSize = rowWindow._raster.Length;
     int channels = sourceImage.ChannelCount;
-    rowBuffer.H(sourceImage, this.A, 0);
-    int half = rowWindow.E.Length / 2;
+    rowBuffer.Add(sourceImage, this.A, 0);
+    int half = rowWindow._raster.Length / 2;
     int index;
     int source;
     // Prefills the window before the first output row; the source index wraps at windowSize.
@@ -107,24 +107,24 @@ internal class RowBlendFilter : NL {
       if (source >= windowSize) {
 		source = 0;
       }
-      rowBuffer.H(sourceImage, this.A, source);
-      AccumulateRow(rowWindow.E[index], 0, rowBuffer.E[0], 0, C);
-      AccumulateRow(rowWindow.E[index], 0, rowBuffer.E[0], filterRadius * channels, C);
+      rowBuffer.Add(sourceImage, this.A, source);
+      AccumulateRow(rowWindow._raster[index], 0, rowBuffer._raster[0], 0, C);
+      AccumulateRow(rowWindow._raster[index], 0, rowBuffer._raster[0], filterRadius * channels, C);
     }
     for (index = this.B; index <= this.F; index++) {
       // Near the bottom, no new rows are loaded, so the last loaded buffer is accumulated again.
       if (index + half <= this.F) {
-		rowBuffer.H(sourceImage, this.A, index + half);
+		rowBuffer.Add(sourceImage, this.A, index + half);
       }
-      AccumulateRow(rowWindow.E[0], 0, rowBuffer.E[0], 0, C);
-      AccumulateRow(rowWindow.E[0], 0, rowBuffer.E[0], filterRadius * channels, C);
-      AccumulateRow(rowWindow.E[windowSize - 1], 0, rowBuffer.E[0], 0, C);
-      AccumulateRow(rowWindow.E[windowSize - 1], 0, rowBuffer.E[0], filterRadius * channels, C);
-      Array.Copy(rowWindow.E[0], 0, row.A, 0, C * sourceImage.ChannelCount);
+      AccumulateRow(rowWindow._raster[0], 0, rowBuffer._raster[0], 0, C);
+      AccumulateRow(rowWindow._raster[0], 0, rowBuffer._raster[0], filterRadius * channels, C);
+      AccumulateRow(rowWindow._raster[windowSize - 1], 0, rowBuffer._raster[0], 0, C);
+      AccumulateRow(rowWindow._raster[windowSize - 1], 0, rowBuffer._raster[0], filterRadius * channels, C);
+      Array.Copy(rowWindow._raster[0], 0, row.A, 0, C * sourceImage.ChannelCount);
       sourceImage.UpdateRowFrom(this.A, index, row);
-      // Clears the finished slot, and then G advances the window so slot 0 holds the next row.
-      rowWindow.I(0);
-      rowWindow.G();
+      // Clears the finished slot, and then Shift advances the window so slot 0 holds the next row.
+      rowWindow.ClearRowAt(0);
+      rowWindow.Shift();
     }
   }
   

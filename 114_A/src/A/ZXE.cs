@@ -7,7 +7,7 @@ namespace A {
     /// Per-row effect that blends each pixel toward a smoothed copy, pulls it toward its gray
     /// level, darkens it by mask weight and adds noise.
     /// </summary>
-    internal class ZXE : TXE {
+    internal class ZXE : RowProcessor {
         private System.Random _randomizer;
 
         private ImGearRasterPage _insidePage;
@@ -25,9 +25,9 @@ namespace A {
         private int _smooth;
 
         public ZXE(ImGearRasterPage page,
-          MXE maskInfo, double blur,
+          ShapeMask maskInfo, double blur,
           int smoth, double inside, double outside) {
-            this.A = maskInfo;
+            this.mask = maskInfo;
             _blur = blur;
             _noise = inside;
             _power = outside;
@@ -51,7 +51,7 @@ namespace A {
             ImGearRasterProcessing.Smooth(_insidePage, _smooth);
         }
 
-        public override void S(Array src, int row, int initSourceOffset, int count) {
+        public override void ProcessRow(Array src, int row, int initSourceOffset, int count) {
             byte[] srcArray = (byte[])src;
             double insideValue = 0;
             double outsideValue = 0;
@@ -69,7 +69,7 @@ namespace A {
 
                     // The mask value is inverted, so a mask of 0 gives full weight to the original
                     // pixel; values above 1 are clamped to 0.
-                    insideValue = 1 - this.A.Z(i / 3, row);
+                    insideValue = 1 - this.mask.GetWeight(i / 3, row);
 
                     if (insideValue < 0)
                         insideValue = 0;

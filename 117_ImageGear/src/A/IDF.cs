@@ -10,6 +10,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using ImageGear.ART.XML;
 using ImageGear.Web;
+using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace A
 {
@@ -169,8 +170,8 @@ namespace A
     }
     #endregion //IDF
 
-    #region --- JDF ---
-    internal class JDF
+    #region --- ArtMarkConverter ---
+    internal class ArtMarkConverter
     {
         #region --- Fields ---
         private const string DefaultGroupName = "Drarivan ASP.NET Art Group";
@@ -178,14 +179,14 @@ namespace A
         #endregion
 
         #region --- Constructors/Destructors ---
-        private JDF()
+        private ArtMarkConverter()
         {
         }
         #endregion
 
         #region --- Methods ---
         #region --- Public ---
-        internal static List<AnnotationMark> C(Stream stream, int page)
+        internal static List<AnnotationMark> ReadPage(Stream stream, int page)
         {
             List<AnnotationMark> ObRetVal = null;
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
@@ -195,13 +196,13 @@ namespace A
             // Gives null when the document has no pages.
             if (doc.ARTPage.Length > 0)
             {
-                ObRetVal = AnnotationMark.QB(doc, page);
+                ObRetVal = AnnotationMark.LoadListOfMarks(doc, page);
             }
 
             return ObRetVal;
         }
 
-        internal static ImGearARTDocumentXML D(Stream stream)
+        internal static ImGearARTDocumentXML ReadDocument(Stream stream)
         {
             ImGearARTDocumentXML xmlObj = null;
 
@@ -251,8 +252,8 @@ namespace A
                     if (doc.ARTPage.Length > 0)
                     {
                     #region "main"
-                        AnnoGATFPageList = AnnotationMark.QB(doc, page);
-                        return (F(AnnoGATFPageList));
+                        AnnoGATFPageList = AnnotationMark.LoadListOfMarks(doc, page);
+                        return (ToJson(AnnoGATFPageList));
                     }
                     #endregion
                 }
@@ -267,7 +268,7 @@ namespace A
             return ObRetVal;
         }
 
-        internal static string F(List<AnnotationMark> marks)
+        internal static string ToJson(List<AnnotationMark> marks)
         {
             // This fixed text is returned for a null or empty list and on any error.
             string ObRetVal = "Error setting annotation.";
@@ -313,7 +314,7 @@ namespace A
             }
             return ObRetVal;
         }
-        internal static void G(List<ImGearARTMarkObjectXML> marks, Stream output, int page, ImGearARTDocumentXML document)
+        internal static void WritePage(List<ImGearARTMarkObjectXML> marks, Stream output, int page, ImGearARTDocumentXML document)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
@@ -332,7 +333,7 @@ namespace A
             serializer.Serialize(output, document);
         }
 
-        internal static void G(List<AnnotationMark> marks, Stream output, int page, ImGearARTDocumentXML document)
+        internal static void WritePage(List<AnnotationMark> marks, Stream output, int page, ImGearARTDocumentXML document)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
@@ -348,7 +349,7 @@ namespace A
             serializer.Serialize(output, document);
         }
 
-        internal static void G(List<AnnotationMark> marks, Stream output, int page, int lastPage, ImGearARTDocumentXML document)
+        internal static void WritePage(List<AnnotationMark> marks, Stream output, int page, int lastPage, ImGearARTDocumentXML document)
         {
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
 
@@ -464,7 +465,7 @@ namespace A
                     ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                     mark.CoordinatesType = 1;
-                    mark.ItemElementName = (ItemChoiceType)15;
+                    mark.ItemElementName = ItemChoiceType.ELLIPSE;
                     mark.ID = 0;
                     mark.Item = new ImGearARTEllipseXML();
 
@@ -478,7 +479,7 @@ namespace A
                 ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                 mark.CoordinatesType = 1;
-                mark.ItemElementName = (ItemChoiceType)15;
+                mark.ItemElementName = ItemChoiceType.ELLIPSE;
                 mark.ID = 0;
                 mark.Item = new ImGearARTEllipseXML();
 
@@ -529,7 +530,7 @@ namespace A
                     ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                     mark.CoordinatesType = 1;
-                    mark.ItemElementName = (ItemChoiceType)15;
+                    mark.ItemElementName = ItemChoiceType.ELLIPSE;
                     mark.ID = 0;
                     mark.Item = new ImGearARTEllipseXML();
 
@@ -543,7 +544,7 @@ namespace A
                 ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                 mark.CoordinatesType = 1;
-                mark.ItemElementName = (ItemChoiceType)15;
+                mark.ItemElementName = ItemChoiceType.ELLIPSE;
                 mark.ID = 0;
                 mark.Item = new ImGearARTEllipseXML();
 
@@ -558,7 +559,7 @@ namespace A
             return page;
         }
 
-        internal static List<ImGearARTMarkObjectXML> K(ImGearARTPageXML page)
+        internal static List<ImGearARTMarkObjectXML> GetMarks(ImGearARTPageXML page)
         {
             List<ImGearARTMarkObjectXML> marks = new List<ImGearARTMarkObjectXML>();
             if (page == null)
@@ -586,7 +587,7 @@ namespace A
         /// Gives the largest ID, or -1 when IDs do not strictly ascend or more than one zero
         /// appears. For example, 1,2,5 gives 5; 0,1,3 gives 3; 2,1 gives -1.
         /// </summary>
-        internal static int L(List<ImGearARTMarkObjectXML> marks)
+        internal static int GetMarkCount(List<ImGearARTMarkObjectXML> marks)
         {
             int MaxEntry = 0;
             bool FoundZeroEntry = false;
@@ -611,7 +612,7 @@ namespace A
             return MaxEntry;
         }
 
-        internal static int M(ref List<ImGearARTMarkObjectXML> marks, List<AnnotationMark> newMarks, int lastID)
+        internal static int AddMarks(ref List<ImGearARTMarkObjectXML> marks, List<AnnotationMark> newMarks, int lastID)
         {
             int ReturnID = lastID;
 
@@ -623,7 +624,7 @@ namespace A
             // the next ID becomes 0.
             if (lastID == 0 && marks != null)
             {
-                ReturnID = L(marks);
+                ReturnID = GetMarkCount(marks);
             }
             if (marks == null)
             {
@@ -649,7 +650,7 @@ namespace A
             return ReturnID;
         }
 
-        internal static bool N(List<ImGearARTMarkObjectXML> marks, List<AnnotationMark> updatedMarks)
+        internal static bool EditMarks(List<ImGearARTMarkObjectXML> marks, List<AnnotationMark> updatedMarks)
         {
             bool updated = false;
 
@@ -687,7 +688,7 @@ namespace A
             return updated;
         }
 
-        internal static bool O(List<ImGearARTMarkObjectXML> marks, List<int> ids)
+        internal static bool DeleteMarks(List<ImGearARTMarkObjectXML> marks, List<int> ids)
         {
             bool deleted = false;
 
@@ -714,13 +715,13 @@ namespace A
             return deleted;
         }
 
-        internal static string P(byte red, byte green, byte blue)
+        internal static string ConvertRGBTostring(byte red, byte green, byte blue)
         {
             // Gives lowercase #rrggbb; for example, 255, 0, 16 becomes "#ff0010".
             return String.Format(CultureInfo.InvariantCulture, "#{0:x2}{1:x2}{2:x2}", red, green, blue);
         }
 
-        internal static byte[] Q(string color)
+        internal static byte[] GetRGBFromHTML(string color)
         {
             // Gives bytes [red, green, blue, 0]; the fourth byte is never set.
             byte[] OutColorBytes = new byte[4];
@@ -782,7 +783,7 @@ namespace A
 
         internal static string R(Stream stream, int page)
         {
-            ImGearARTDocumentXML doc = D(stream);
+            ImGearARTDocumentXML doc = ReadDocument(stream);
             string json = E(doc, page);
             ADF debugobj = ADF.D();
             
@@ -868,7 +869,7 @@ namespace A
             return sb.ToString();
         }
 
-        internal static string U(string text, ref int position)
+        internal static string ParseJsonString(string text, ref int position)
         {
             string completed = string.Empty;
             // After skipping leading characters, position is taken to be on the opening quote, and

@@ -9,6 +9,10 @@ namespace ImageGear.Display
 	using System.Windows.Data;
 	using System.Windows.Media;
 	using System.Windows.Media.Imaging;
+	using ImGearPresentationBitmapDevice = A.WpfSurfaceBase;
+	using ImGearPresentationDevice = A.CanvasSurface;
+	using ImGearPresentationBitmapImageDevice = A.JPE;
+	using OffscreenBitmapDevice = A.BitmapRenderTarget;
 
 	/// <summary>
 	/// Represents a layered wrapper around the display settings options applied to the underlying page.
@@ -405,7 +409,7 @@ namespace ImageGear.Display
 			{
 				if (m_PageDisplay.CurrentPage.IsDisplayable())
 				{
-					bitmapDevice.ClearContext(m_PageDisplay.Background);
+					bitmapDevice.T(m_PageDisplay.Background);
 				}
 			}
 		}
@@ -520,7 +524,7 @@ namespace ImageGear.Display
 					ImGearWpfDisplayScaleSettings rmw = renderSettings.ImageScaleSettings is ImGearWpfDisplayScaleSettings ? (renderSettings.ImageScaleSettings as ImGearWpfDisplayScaleSettings) : new ImGearWpfDisplayScaleSettings();
 
 					// when drawing the WPF content treat the transform differently
-					Transform translation = ImGearPresentationBitmapDevice.GetTransform(displayArgs.SupportedTransformModes, new ImGearRectangle(0, 0, (int)displayArgs.WpfContent.RenderSize.Width, (int)displayArgs.WpfContent.RenderSize.Height), new ImGearDoubleRectangle(finalImageRect.Left, finalImageRect.Top, finalImageRect.Width, finalImageRect.Height), rmw, new Point(1 / devicePixelResolution.X, 1 / devicePixelResolution.Y));
+					Transform translation = ImGearPresentationBitmapDevice.DB(displayArgs.SupportedTransformModes, new ImGearRectangle(0, 0, (int)displayArgs.WpfContent.RenderSize.Width, (int)displayArgs.WpfContent.RenderSize.Height), new ImGearDoubleRectangle(finalImageRect.Left, finalImageRect.Top, finalImageRect.Width, finalImageRect.Height), rmw, new Point(1 / devicePixelResolution.X, 1 / devicePixelResolution.Y));
 
 					UIElement wpfContent = displayArgs.WpfContent;
 					if (!m_ExportMode)
@@ -529,7 +533,7 @@ namespace ImageGear.Display
 						wpfContent = ImGearLicense.DebugInject(wpfContent) as UIElement;
 					}
 
-					bitmapDevice.BlitWpfCanvas(wpfContent, translation, rmw, newSelectRect, m_PageDisplay.Name);
+					bitmapDevice.S(wpfContent, translation, rmw, newSelectRect, m_PageDisplay.Name);
 					// WPF content replaces the raster result, so the off-screen bitmap path is
 					// skipped.
 					return;
@@ -537,7 +541,7 @@ namespace ImageGear.Display
 				else
 				{
 
-					BitmapSource result = bitmapDevice.ConvertHandleToWpf(osDevice.Image, m_PageDisplay.CurrentPage.Transparency);
+					BitmapSource result = bitmapDevice.V(osDevice.Image, m_PageDisplay.CurrentPage.Transparency);
 					// This scale comes after the translation in the group, so the offset is
 					// applied in device units before the downscale.
 					TransformGroup.Children.Add(new ScaleTransform((1/devicePixelResolution.X), (1/devicePixelResolution.Y)));
@@ -549,7 +553,7 @@ namespace ImageGear.Display
 						bitmapSource = ImGearLicense.DebugInject(result, offsetRect, orientationMode) as BitmapSource;
 					}
 
-					bitmapDevice.Blit(bitmapSource, TransformGroup, new ImGearNativeDisplayScaleSettings(), newSelectRect, m_PageDisplay.Name);
+					bitmapDevice.R(bitmapSource, TransformGroup, new ImGearNativeDisplayScaleSettings(), newSelectRect, m_PageDisplay.Name);
 				}
 			}
 		}
@@ -600,8 +604,8 @@ namespace ImageGear.Display
 						else
 							offscreenDevice = new OffscreenBitmapDevice(bandRect.Width, bandRect.Height);
 
-						offscreenDevice.DrawInMemory(set.Image, set.Rectangle, set.YPosition, new ImGearColorSpace(ImGearColorSpaceIDs.B8G8R8), 0);
-						bitmap_source = offscreenDevice.BitmapSource;
+						offscreenDevice.Render(set.Image, set.YPosition, null);
+						bitmap_source = offscreenDevice.Bitmap;
 					}
 				}
 			}
@@ -612,7 +616,7 @@ namespace ImageGear.Display
 			{
                 DisplayBitmap set = ImGearDisplay.DrawToImGearPageDisplay(this.m_PageDisplay.Renderer, lut, this.m_PageDisplay.ContrastInfo, drawAreaInfo.background.Color, this.m_PageDisplay.ColorAntiAlias, null);
 				if (!set.IsEmpty())
-					bitmap_source = bitmapDevice.ConvertHandleToWpf(set.Image, this.m_PageDisplay.CurrentPage.Transparency);
+					bitmap_source = bitmapDevice.V(set.Image, this.m_PageDisplay.CurrentPage.Transparency);
 			}
 
             if (!m_ExportMode)
@@ -621,7 +625,7 @@ namespace ImageGear.Display
 				bitmap_source = ImGearLicense.DebugInject(bitmap_source) as BitmapSource;
 			}
 
-			bitmapDevice.Blit(bitmap_source, scaleTransform, renderSettings.ImageScaleSettings, clipRect, m_PageDisplay.Name);
+			bitmapDevice.R(bitmap_source, scaleTransform, renderSettings.ImageScaleSettings, clipRect, m_PageDisplay.Name);
 
 			return newRasterPage;
 		}
@@ -713,7 +717,7 @@ namespace ImageGear.Display
 						{
 							ImGearRectangle destImageRect = GetBandRect(renderSettings.ImageScaleSettings, rect, m_PageDisplay.CurrentPage.DIB.ColorSpace);
 
-							System.Windows.Media.Transform scaleTransform = ImGearPresentationBitmapDevice.GetTransform(drawAreaInfo.orientation.Value, destImageRect, dstRect, renderSettings.ImageScaleSettings, new System.Windows.Point(1 / actualScaleFactor.X, 1 / actualScaleFactor.Y));
+							System.Windows.Media.Transform scaleTransform = ImGearPresentationBitmapDevice.DB(drawAreaInfo.orientation.Value, destImageRect, dstRect, renderSettings.ImageScaleSettings, new System.Windows.Point(1 / actualScaleFactor.X, 1 / actualScaleFactor.Y));
 							// A full re-render happens for native settings, or for WPF settings
 							// that are not layout-only. A layout-only update re-applies the
 							// transform to the existing content.
@@ -726,7 +730,7 @@ namespace ImageGear.Display
 							}
 							else
 							{
-								bitmapDevice.BlitTransform(scaleTransform, clippingClientRect, m_PageDisplay.Name);
+								bitmapDevice.U(scaleTransform, clippingClientRect, m_PageDisplay.Name);
 							}
 						}
 
@@ -743,7 +747,7 @@ namespace ImageGear.Display
 									DrawAnnotations(pageView, device, offsetRect.Left, offsetRect.Top, false, renderSettings.AnnotationScaleSettings, renderSettings.RenderingScaleFactor * m_DeviceScaleFactor, renderSettings.IsTransparent);
 								}
 								else
-									bitmapDevice.FinalizeOverlay();
+									bitmapDevice.X();
 							}
 						}
 					}
@@ -756,8 +760,8 @@ namespace ImageGear.Display
 				{
 					// Commit and the view update make the cleared background visible even when
 					// there is no image to draw.
-					bitmapDevice.ClearContext(m_PageDisplay.Background);
-					bitmapDevice.Commit();
+					bitmapDevice.T(m_PageDisplay.Background);
+					bitmapDevice.Y();
 					m_PageDisplay.UpdateView(pageView);
 				}
 
@@ -770,7 +774,7 @@ namespace ImageGear.Display
 							DrawAnnotations(pageView, device, 0, 0, false, renderSettings.AnnotationScaleSettings, renderSettings.RenderingScaleFactor, renderSettings.IsTransparent);
 						}
 						else
-							bitmapDevice.FinalizeOverlay();
+							bitmapDevice.X();
 					}
 				}
 			}
@@ -835,15 +839,15 @@ namespace ImageGear.Display
 				{
 					// invert the applied transform to get the original pixels
 					OffscreenBitmapDevice bitmapDevice = new OffscreenBitmapDevice(uiImage.Source as BitmapSource);
-					bitmapDevice.BlitWpfCanvas(canvas, invertedTransform);
-					bitmapDevice.DrawEnd();
-					ImGearRasterPage pg = bitmapDevice.GetBitmapPage();
+					bitmapDevice.Render(canvas, invertedTransform);
+					bitmapDevice.Release();
+					ImGearRasterPage pg = bitmapDevice.ToRasterPage();
 
 					//copy other important information from the page
 					pg.DIB.ImageResolution = this.Page.DIB.ImageResolution;
 					pg.Orientation.Value = this.Page.Orientation.Value;
 					if (this.Page.Metadata.Child != null)
-						pg.Metadata.Child = this.Page.Metadata.Child.Clone();
+						pg.Metadata.Child = (ImGearMetadataNode)this.Page.Metadata.Child.Clone();
 
 					return pg;
 				}
@@ -862,15 +866,15 @@ namespace ImageGear.Display
 				}
 
 				OffscreenBitmapDevice bitmapDevice = new OffscreenBitmapDevice((int)bitmapSize.Width, (int)bitmapSize.Height);
-				bitmapDevice.BlitWpfCanvas(canvas, invertedTransform);
-				bitmapDevice.DrawEnd();
-				ImGearRasterPage pg = bitmapDevice.GetBitmapPage();
+				bitmapDevice.Render(canvas, invertedTransform);
+				bitmapDevice.Release();
+				ImGearRasterPage pg = bitmapDevice.ToRasterPage();
 
 				//copy other important information from the page
 				pg.DIB.ImageResolution = this.Page.DIB.ImageResolution;
 				pg.Orientation.Value = this.Page.Orientation.Value;
 				if (this.Page.Metadata.Child != null)
-					pg.Metadata.Child = this.Page.Metadata.Child.Clone();
+					pg.Metadata.Child = (ImGearMetadataNode)this.Page.Metadata.Child.Clone();
 
 				return pg;
 			}
@@ -898,7 +902,7 @@ namespace ImageGear.Display
 					destHeight = width;
 					break;
 			}
-			System.Windows.Media.Transform t = ImGearPresentationBitmapDevice.GetTransform(orientation, new ImGearRectangle(width, height), new ImGearDoubleRectangle(destWidth, destHeight), new ImGearNativeDisplayScaleSettings(), new System.Windows.Point(1, 1));
+			System.Windows.Media.Transform t = ImGearPresentationBitmapDevice.DB(orientation, new ImGearRectangle(width, height), new ImGearDoubleRectangle(destWidth, destHeight), new ImGearNativeDisplayScaleSettings(), new System.Windows.Point(1, 1));
 
 			// invert the transform
 			GeneralTransform invertedTransform = t.Inverse;

@@ -11,6 +11,7 @@ namespace ImageGear.Core
     {
         NONE = 0,
         RGB = 1,
+        B8G8R8 = RGB,
         Gy = 2,
         I = 3,
         Indexed = I,
@@ -21,6 +22,7 @@ namespace ImageGear.Core
         CMY = 8,
         CMYK = 9,
         YCbCr = 10,
+        YPcPr = YCbCr,
         YUV = 11,
         YCCK = 12,
         ColorMask = 0xFF,
@@ -43,5 +45,7 @@ namespace ImageGear.Core
         Unassociated = Alpha,
         Associated = Alpha | Premultiplied,
         Unspecified = Extra,
+        IG_IDEAL_RGBA = RGBA,
+        IG_IDEAL_RGB_I = RGB,
     }
 }

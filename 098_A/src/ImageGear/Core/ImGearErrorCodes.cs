@@ -198,5 +198,8 @@ namespace ImageGear.Core
         UserParam = PARAMETER_HAS_INVALID_VALUE,
         /// <summary>Raised by the web marks (117) when an annotation page holds no marks.</summary>
         ARTNoArtifacts = 1008,
+        /// <summary>The names the camera raw filter (110) raises these codes by.</summary>
+        ImGearErrorBadFormatData = ERR_FILE_CORRUPTED,
+        ImGearErrorFileOpen = ERR_FILE_OPERATION,
     }
 }

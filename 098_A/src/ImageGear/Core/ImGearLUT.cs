@@ -50,5 +50,16 @@ namespace ImageGear.Core
 
         /// <summary>A deep copy of the table.</summary>
         public abstract ImGearLUT Clone();
+
+        /// <summary>The table that passes each input through this table, then through next.</summary>
+        public ImGearLUT Concatenate(ImGearLUT next)
+        {
+            ImGearFullLUT result = new ImGearFullLUT(InputDepth, InputIsSigned, next.OutputDepth, next.OutputIsSigned);
+            for (int input = 0; input < (1 << InputDepth); input++)
+            {
+                result[input] = next[this[input]];
+            }
+            return result;
+        }
     }
 }

@@ -30,6 +30,15 @@ namespace ImageGear.Core
         MirrorHorizontal = TOP_RIGHT,
         UpsideDown = BOTTOM_RIGHT,
         MirrorVertical = BOTTOM_LEFT,
+        // The names the vector page renderer uses.
+        IG_ORIENTATION_TOP_LEFT = TOP_LEFT,
+        IG_ORIENTATION_TOP_RIGHT = TOP_RIGHT,
+        IG_ORIENTATION_BOTTOM_RIGHT = BOTTOM_RIGHT,
+        IG_ORIENTATION_BOTTOM_LEFT = BOTTOM_LEFT,
+        IG_ORIENTATION_DIAGONAL_TOP_LEFT = LEFT_TOP,
+        IG_ORIENTATION_VERTICAL_BOTTOM_RIGHT = RIGHT_TOP,
+        IG_ORIENTATION_VERTICAL_TOP_RIGHT = RIGHT_BOTTOM,
+        IG_ORIENTATION_DIAGONAL_BOTTOM_LEFT = LEFT_BOTTOM,
     }
 
     /// <summary>A page's orientation.</summary>

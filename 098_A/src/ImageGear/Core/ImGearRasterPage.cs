@@ -63,6 +63,12 @@ namespace ImageGear.Core
             set { dicomDisplaySettings = value; }
         }
 
+        /// <summary>The lookup table the page is shown through: its DICOM display settings' summary LUT, or none.</summary>
+        internal ImGearLUT InternalLUT
+        {
+            get { return dicomDisplaySettings == null ? null : dicomDisplaySettings.DisplaySummaryLUT; }
+        }
+
         /// <summary>The region processing works on; null for the whole page.</summary>
         public ImGearROI ROI
         {

@@ -36,7 +36,7 @@ namespace ImageGear.Core
     /// setting Width or Height moves Right or Bottom.
     /// </summary>
     [Serializable]
-    public class ImGearRectangle : IImGearRectangle, ICloneable
+    public class ImGearRectangle : IImGearRectangle, IImGearShape, ICloneable
     {
         private int left;
         private int top;

@@ -20,7 +20,7 @@ namespace ImageGear.Core
         /// the kind of filter it comes from (UB). A vector page that does not handle one refuses it.
         /// </summary>
         internal virtual void KB(A.OY cropArea) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
-        internal virtual void LB(A.LY drawParams) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
+        internal virtual void LB(A.ZX drawParams) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
         internal virtual ImGearRasterPage NB(int bitDepth, double resFactorX, double resFactorY) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); return null; }
         internal virtual void MB(A.QY rotation) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
         internal virtual void PB(int width, int height) { ImGearException.ThrowError(ImGearErrorCodes.ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION); }
@@ -28,6 +28,11 @@ namespace ImageGear.Core
         internal virtual bool HB() { return false; }
         internal virtual bool IB() { return false; }
         internal virtual int TB { get { return YB == null ? 0 : YB.BitDepth; } }
+        public int ColorDepth { get { return TB; } }
+
+        /// <summary>The renderer of WPF content a presentation display registers, and the page's WPF content (VB).</summary>
+        internal static A.BY WpfRenderer { get; set; }
+        internal object VB { get; set; }
         internal virtual A.SY UB { get { return A.SY.VVT; } }
 
         /// <summary>The drawing the page holds, for the filters that save it as it is; null when it holds none they know.</summary>

@@ -17,12 +17,19 @@ namespace ImageGear.Display
 
 		public ImGearOrientation orientation;
 
+		public ImGearOrientationModes orientationMode;
+
+		public int stripOffset;
+
+		public ImGearColorSpaceIDs pixelLayout;
+
 		public void Init()
 		{
 			visibleRect = new ImGearRectangle();
 			srcImageRect = new ImGearRectangle();
 			background = new ImGearBackground();
 			orientation = new ImGearOrientation();
+			pixelLayout = ImGearColorSpaceIDs.B8G8R8;
 		}
 	}
 }

@@ -30,5 +30,13 @@ namespace ImageGear.Display
 			SourceRect = new ImGearRectangle(srcRect);
 			DestinationRect = new ImGearRectangle(scaledRect);
 		}
+
+		/// <summary>
+		/// The same, for a draw in the given orientation and pixel layout, on the device's ticket.
+		/// </summary>
+		public void DrawToImGearPageDisplay(ImGearDIB dib, ImGearRectangle srcRect, ImGearRectangle pageRect, ImGearRectangle scaledRect, ImGearOrientationModes orientationMode, ImGearColorSpaceIDs pixelLayout, int ticketToNotify, int redrawCounter)
+		{
+			DrawToImGearPageDisplay(dib, srcRect, pageRect, scaledRect);
+		}
 	}
 }

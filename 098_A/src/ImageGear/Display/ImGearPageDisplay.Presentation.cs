@@ -99,6 +99,7 @@ namespace ImageGear.Display
 		public IImGearColorAntiAlias ColorAntiAlias
 		{
 			get { return ColorAntiAliasing; }
+			set { ColorAntiAliasing = value; }
 		}
 
 		/// <summary>
@@ -107,6 +108,7 @@ namespace ImageGear.Display
 		public ImGearPageDisplayState State
 		{
 			get { return new ImGearPageDisplayState { BackgroundSettings = background, Orientation = orientation }; }
+			set { background = (ImGearBackground)value.BackgroundSettings; orientation = (ImGearOrientation)value.Orientation; }
 		}
 
 		/// <summary>
@@ -115,6 +117,7 @@ namespace ImageGear.Display
 		public ImGearDisplayRenderer Renderer
 		{
 			get { return renderer; }
+			set { renderer = value; }
 		}
 
 		/// <summary>
@@ -234,6 +237,7 @@ namespace ImageGear.Display
 			drawAreaInfo.background.Color = background.Color;
 			drawAreaInfo.background.Mode = background.Mode;
 			drawAreaInfo.orientation = ImGearOrientation.Combine(orientation, page.Orientation);
+			drawAreaInfo.orientationMode = drawAreaInfo.orientation.Value;
 			ImGearRectangle visible = GetDisplayRectangle(target);
 			visible.Intersect(target.ClientRectangle);
 			drawAreaInfo.visibleRect = visible;

@@ -94,9 +94,9 @@ namespace ImageGear.Display
 			get { return background; }
 		}
 
-		public IImGearAntiAlias AntiAliasing { get; } = new ImGearAntiAlias();
+		public IImGearAntiAlias AntiAliasing { get; private set; } = new ImGearAntiAlias();
 
-		public IImGearColorAntiAlias ColorAntiAliasing { get; } = new ImGearColorAntiAlias();
+		public IImGearColorAntiAlias ColorAntiAliasing { get; private set; } = new ImGearColorAntiAlias();
 
 		public ImGearOrientation Orientation
 		{

@@ -18,5 +18,13 @@ namespace ImageGear.Display
 		/// Fills a rectangle of the device with a colour.
 		/// </summary>
 		public abstract void FillRectangle(ImGearRGBQuad color, ImGearRectangle rect);
+
+		/// <summary>
+		/// The ticket of the draw the device is for and the count of its redraws, handed on to the
+		/// renderer with each draw.
+		/// </summary>
+		public long TicketToNotify { get; set; }
+
+		public long RedrawCounter { get; set; }
 	}
 }

@@ -93,5 +93,8 @@ namespace ImageGear.Formats
         SEPARATED = 5,
         YCBCR = 6,
         CIELAB = 8,
+        /// <summary>The colour filter array and linear raw samples of DNG (32803 and 34892), read as signed shorts.</summary>
+        CFA = -32733,
+        LINEAR_RAW = -30644,
     }
 }

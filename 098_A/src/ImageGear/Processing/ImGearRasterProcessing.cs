@@ -138,7 +138,8 @@ namespace ImageGear.Processing
                     ImGearPixel pixel = dib.GetPixelCopy(x, y);
                     for (int c = 0; c < size; c++)
                     {
-                        input[c] = pixel[c];
+                        // A pixel gives 16-bit samples back sign-extended.
+                        input[c] = dib.Signed ? pixel[c] : pixel[c] & ((1L << OP.G(dib.ChannelDepths[c])) - 1);
                     }
                     for (int c = 0; c < size; c++)
                     {
@@ -461,6 +462,31 @@ namespace ImageGear.Processing
                 {
                     long value = Sample(sourceRow, sourceRow.Offset + x * from.ChannelCount + source.ChannelIndex, from.Signed);
                     SK.R(targetRow.Content, targetRow.Offset + x * to.ChannelCount + target.ChannelIndex, (int)value);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Merges source into page with its top left corner at (x, y), over the area both cover:
+        /// ImGearMergeOr ors each sample of source into the sample beneath it.
+        /// </summary>
+        public static void Merge(ImGearRasterPage page, ImGearRasterPage source, int x, int y, ImGearMergeModes mode)
+        {
+            ImGearDIB to = page.DIB;
+            ImGearDIB from = source.DIB;
+            int channels = Math.Min(to.ChannelCount, from.ChannelCount);
+            for (int row = Math.Max(0, -y); row < from.Height && row + y < to.Height; row++)
+            {
+                ImGearArrayRef targetRow = to.GetRaster(row + y);
+                ImGearArrayRef sourceRow = from.GetRaster(row);
+                for (int column = Math.Max(0, -x); column < from.Width && column + x < to.Width; column++)
+                {
+                    for (int c = 0; c < channels; c++)
+                    {
+                        int index = targetRow.Offset + (column + x) * to.ChannelCount + c;
+                        long value = Sample(targetRow, index, to.Signed) | Sample(sourceRow, sourceRow.Offset + column * from.ChannelCount + c, from.Signed);
+                        SK.R(targetRow.Content, index, (int)value);
+                    }
                 }
             }
         }

@@ -25,6 +25,8 @@ namespace ImageGear.Formats
             filters.Add(new global::A.OGB());
             filters.Add(new global::A.JIB());
             filters.Add(new global::A.OEB());
+            filters.Add(new global::A.DLB());
+            filters.Add(new global::A.ELB());
         }
     }
 }

@@ -71,7 +71,7 @@ namespace ImageGear.Vector {
 
         ///<include file='docs\ImGearVectPage.xml' path='docs/ImGearVectPage/DrawDIB/*' />
         [PermissionSet(SecurityAction.Assert, Name="FullTrust")]
-        internal override void LB(LY drawParams) {
+        internal override void LB(ZX drawParams) {
             DrawPage(drawParams);
         }
 
@@ -206,7 +206,7 @@ namespace ImageGear.Vector {
 
         ///<include file='docs\ImGearVectPage.xml' path='docs/ImGearVectPage/ED/*' />
         private void 
-                DrawPage(LY drawParams) {
+                DrawPage(ZX drawParams) {
             // Nothing is drawn when there is no vector data.
             if (CB != null) {
                 Rectangle _src = new Rectangle(drawParams.P.Left, drawParams.P.Top, drawParams.P.Width, 

@@ -23,6 +23,16 @@ namespace SharpVectors.Dom
             _code = code;
         }
 
+        public DomException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        protected DomException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
+
         public CBE Code
         {
             get { return _code; }

@@ -49,6 +49,12 @@ namespace ImageGear.ART
       internal static MarkVisitor Defaults;
 
       /// <summary>
+      /// The creator of annotation controllers that a page display registers (the WPF
+      /// presentation display's); this part does not know the display's types.
+      /// </summary>
+      internal static object ARTControllerCreator;
+
+      /// <summary>
       /// Drawing order list. Index zero is drawn first and so sits at the bottom, and the last
       /// entry is drawn last and sits on top. Hit testing walks it in reverse so that the topmost
       /// mark wins.

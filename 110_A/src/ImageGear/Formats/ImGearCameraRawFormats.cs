@@ -19,11 +19,11 @@ namespace ImageGear.Formats
 
         private static void AddFilters(ImGearFileFilters filters)
         {
-            // Work in progress (issue 13): the camera raw filter (UQB, on the TIFF filter BTB of the
-            // common formats) and the camera filters on the camera raw base (the Canon OQB, the
-            // Hasselblad DNB, the Pentax HNB, RawSony, ImGearPhaseOneFilter) are not built yet;
-            // they are registered here as they compile.
-            //filters.Add(new global::ImageGear.Formats.Common.UQB());
+            // The camera raw (DNG) filter reads through the TIFF filter of the common formats.
+            // Work in progress (issue 13): the camera filters on the camera raw base (the Canon
+            // OQB, the Hasselblad DNB, the Pentax HNB, RawSony, ImGearPhaseOneFilter) are not built
+            // yet; they are registered here as they compile.
+            filters.Add(new global::ImageGear.Formats.Common.UQB());
             //filters.Add(new global::A.OQB());
             //filters.Add(new global::A.DNB());
             //filters.Add(new global::A.HNB());

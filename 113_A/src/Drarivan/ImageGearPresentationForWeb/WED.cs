@@ -14,7 +14,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         #region Fields
 
         /// <summary>
-        /// Path segments in the order they were added; UpdateData serialises them in this order.
+        /// Path segments in the order they were added; VE serialises them in this order.
         /// </summary>
         List<PED> iItems = new List<PED>();
         bool iInsertBeforeRelatesElement;
@@ -93,7 +93,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Creates the path element as a sibling of the related element, placed before or after it,
         /// and records that choice so ResumeInPaint can repeat it.
         /// </summary>
-        public static WED Create(JSD pRelatedElement, string pId, bool pInsertBeforeRelatesElement)
+        public static WED GE(JSD pRelatedElement, string pId, bool pInsertBeforeRelatesElement)
         {
             JSD aBindingElement = pRelatedElement.Document.CreateElement(System.String.Empty, WLD.B(15618), WLD.B(1738)) as JSD;
             WED aWED = new WED(aBindingElement, pRelatedElement);
@@ -115,7 +115,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Creates the path element as the last child of the given element; with no owner,
         /// ResumeInPaint appends it again.
         /// </summary>
-        public static WED Create(JSD pRelatedElement, string pId)
+        public static WED GE(JSD pRelatedElement, string pId)
         {
             JSD aBindingElement = pRelatedElement.Document.CreateElement(System.String.Empty, WLD.B(15618), WLD.B(1738)) as JSD;
             WED aWED = new WED(aBindingElement, null);
@@ -144,7 +144,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             }
         }
 
-        public override KRC MakeNew(OIE factory)
+        public override KRC SC(OIE factory)
         {
             WED aWED = new WED(factory.CreateElement(String.Empty, WLD.B(15618), WLD.B(1738)) as JSD, null);
             aWED.Init(this);
@@ -155,7 +155,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Re-inserts the binding element the same way it was first placed: beside the related node
         /// when an owner exists, otherwise appended.
         /// </summary>
-        public override void ResumeInPaint(XmlNode pSourceOfElement, XmlNode pRelatesElement)
+        public override void VC(XmlNode pSourceOfElement, XmlNode pRelatesElement)
         {
             if (OwnerElement != null)
             {
@@ -175,7 +175,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// stroke on each side. With no segments the box is left at +Infinity with width and height
         /// -Infinity minus +Infinity, i.e. NaN-free -Infinity.
         /// </summary>
-        public override void Refresh()
+        public override void UC()
         {
             double aMinX = double.PositiveInfinity;
             double aMinY = double.PositiveInfinity;
@@ -211,7 +211,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Both parameters are offsets added to every segment, not a target position; a zero offset
         /// skips the data rewrite.
         /// </summary>
-        public override void MoveTo(double pNewLeft, double pNewTop)
+        public override void WC(double pNewLeft, double pNewTop)
         {
             if ((pNewLeft == 0) && (pNewTop == 0))
                 return;
@@ -221,36 +221,36 @@ namespace Drarivan.ImageGearPresentationForWeb
                 aItem.MoveTo(pNewLeft, pNewTop);
             }
 
-            UpdateData();
+            VE();
         }
 
         /// <summary>
         /// Moves the path so its stroked box's top-left lands on the given offsets; the other
         /// parameters are not used here.
         /// </summary>
-        public override void MoveBy(double pLeftOffset, double pTopOffset, double pParentWidth, double pParentHeight, double pScale, FlowDirection pFlowDirection, OLD pMoveBy)
+        public override void XC(double pLeftOffset, double pTopOffset, double pParentWidth, double pParentHeight, double pScale, FlowDirection pFlowDirection, OLD pMoveBy)
         {
             if (iItems.Count == 0)
                 return;
 
-            // Refresh must run first so the shift is measured from the current box; the second
-            // Refresh recomputes the box after the move.
-            Refresh();
+            // UC must run first so the shift is measured from the current box; the second
+            // UC recomputes the box after the move.
+            UC();
 
             foreach (PED aItem in iItems)
             {
                 aItem.MoveTo(pLeftOffset - BoundingBox.Left, pTopOffset - BoundingBox.Top);
             }
 
-            Refresh();
+            UC();
 
-            UpdateData();
+            VE();
         }
 
         /// <summary>
         /// Empties the path so the next segment starts again from (0,0).
         /// </summary>
-        public void Reset()
+        public void UE()
         {
             iItems.Clear();
 
@@ -261,7 +261,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Joins segments with single spaces and appends the close command when IsClosed; an empty
         /// path leaves the stored data unchanged.
         /// </summary>
-        public void UpdateData()
+        public void VE()
         {
             if (iItems.Count == 0)
                 return;
@@ -287,7 +287,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Returns true only when every segment transformed fully; the box is refreshed if at least
         /// one did.
         /// </summary>
-        public bool Transform(Transform pTransform)
+        public bool WE(Transform pTransform)
         {
             if (iItems.Count == 0)
                 return false;
@@ -300,34 +300,34 @@ namespace Drarivan.ImageGearPresentationForWeb
             }
 
             if (aTransformedItemsCount != 0)
-                Refresh();
+                UC();
 
             return aTransformedItemsCount == iItems.Count;
         }
 
-        public void MoveTo(double pTo_X, double pTo_Y, bool pRelative)
+        public void XC(double pTo_X, double pTo_Y, bool pRelative)
         {
             AddPathElement(new QED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pTo_X, pTo_Y, pRelative));
         }
 
-        public void LineTo(double pTo_X, double pTo_Y, bool pRelative)
+        public void XE(double pTo_X, double pTo_Y, bool pRelative)
         {
             AddPathElement(new RED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pTo_X, pTo_Y, pRelative));
         }
 
-        public void BezierCurveTo(double pControl1_X, double pControl1_Y, double pControl2_X, double pControl2_Y, double pTo_X, double pTo_Y, bool pRelative)
+        public void YE(double pControl1_X, double pControl1_Y, double pControl2_X, double pControl2_Y, double pTo_X, double pTo_Y, bool pRelative)
         {
             AddPathElement(new TED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pControl1_X, pControl1_Y, pControl2_X, pControl2_Y, pTo_X, pTo_Y, pRelative));
         }
 
-        public void Bezier3CurveTo(double pControlPoint_X, double pControlPoint_Y, double pTo_X, double pTo_Y, bool pRelative)
+        public void ZE(double pControlPoint_X, double pControlPoint_Y, double pTo_X, double pTo_Y, bool pRelative)
         {
             AddPathElement(new UED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pControlPoint_X, pControlPoint_Y, pTo_X, pTo_Y, pRelative));
         }
 
-        public void ArcTo(double pElpseWidth, double pElpseHeight, double pRotationAngle, bool pIsLargeArcFlag, bool pSweepFlag, double pTo_X, double pTo_Y, bool pRelative)
+        public void AF(double pElpseWidth, double pElpseHeight, double pRotationAngle, bool largeArc, bool pSweepFlag, double pTo_X, double pTo_Y, bool fixRedundantEndPoints)
         {
-            AddPathElement(new VED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pElpseWidth, pElpseHeight, pRotationAngle, pIsLargeArcFlag, pSweepFlag, pTo_X, pTo_Y, pRelative));
+            AddPathElement(new VED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pElpseWidth, pElpseHeight, pRotationAngle, largeArc, pSweepFlag, pTo_X, pTo_Y, fixRedundantEndPoints));
         }
 
         /// <summary>

@@ -121,7 +121,6 @@ namespace ImageGear.Processing
 			progress.Complete();
 		}
 
-#if IG_EFFECT_OPERATORS // NightVision, PerformNightVision: their operators are in no file (see the csproj)
 		/// <summary>
 		/// Each preset builds a shape mask from the page size, then passes fixed inner and outer
 		/// colors, a darkening amount, a border color offset and a border darkening factor to
@@ -139,7 +138,7 @@ namespace ImageGear.Processing
 				ImGearException.ThrowError(ImGearErrorCodes.NotSupportedForPage);
 			}
 
-			Internal.TransparencyMask mask;
+			global::A.ShapeMask mask;
 			ImGearPixel innerColor, outterColor;
 
 			switch (preset)
@@ -175,7 +174,7 @@ namespace ImageGear.Processing
 						}
 
 						// The fade width is one twentieth of a single eyepiece's width.
-						mask = Internal.TransparencyMaskBuilder.Build(binocular, singleWidth / 20, 1);
+						mask = global::A.ShapeRegion.Create(binocular, singleWidth / 20, 1);
 
 						innerColor = new ImGearPixel(3, 8);
 						outterColor = new ImGearPixel(3, 8);
@@ -207,7 +206,7 @@ namespace ImageGear.Processing
 							roundRect.Radius = pageWidth / 20;
 						}
 
-						mask = Internal.TransparencyMaskBuilder.Build(roundRect, 95, 1);
+						mask = global::A.ShapeRegion.Create(roundRect, 95, 1);
 
 						innerColor = new ImGearPixel(3, 8);
 						outterColor = new ImGearPixel(3, 8);
@@ -242,7 +241,7 @@ namespace ImageGear.Processing
 
 						// The fade width is one twentieth of the diameter, so 15 pixels in the
 						// example above.
-						mask = Internal.TransparencyMaskBuilder.Build(ellipse, border / 20, 1);
+						mask = global::A.ShapeRegion.Create(ellipse, border / 20, 1);
 
 						innerColor = new ImGearPixel(3, 8);
 						outterColor = new ImGearPixel(3, 8);
@@ -273,7 +272,7 @@ namespace ImageGear.Processing
 							roundRect.Radius = pageWidth / 20;
 						}
 
-						mask = Internal.TransparencyMaskBuilder.Build(roundRect, 25, 1);
+						mask = global::A.ShapeRegion.Create(roundRect, 25, 1);
 
 
 						innerColor = new ImGearPixel(3, 8);
@@ -294,7 +293,7 @@ namespace ImageGear.Processing
 						ellipse.LeftTop = new ImGearPoint(35, 35);
 						ellipse.RightBottom = new ImGearPoint(pageWidth - 36, pageHeight - 36);
 
-						mask = Internal.TransparencyMaskBuilder.Build(ellipse, 35, 1);
+						mask = global::A.ShapeRegion.Create(ellipse, 35, 1);
 
 						innerColor = new ImGearPixel(3, 8);
 						outterColor = new ImGearPixel(3, 8);
@@ -319,7 +318,7 @@ namespace ImageGear.Processing
 						rect.Right = pageWidth - pageWidth / 10;
 						rect.Bottom = pageHeight - pageWidth / 10;
 
-						mask = Internal.TransparencyMaskBuilder.Build(rect, pageWidth / 10, 1);
+						mask = global::A.ShapeRegion.Create(rect, pageWidth / 10, 1);
 
 						innerColor = new ImGearPixel(3, 8);
 						outterColor = new ImGearPixel(3, 8);
@@ -342,7 +341,7 @@ namespace ImageGear.Processing
 						roundRect.RightBottom = new ImGearPoint(pageWidth - pageWidth / 7, pageHeight - pageWidth / 7);
 						roundRect.Radius = 5;
 
-						mask = Internal.TransparencyMaskBuilder.Build(roundRect, pageWidth / 10, 1);
+						mask = global::A.ShapeRegion.Create(roundRect, pageWidth / 10, 1);
 
 						innerColor = new ImGearPixel(3, 8);
 						outterColor = new ImGearPixel(3, 8);
@@ -361,7 +360,7 @@ namespace ImageGear.Processing
 		/// </summary>
 		internal static void PerformNightVision
 			( ImGearRasterPage page
-			, Internal.TransparencyMask mask
+			, global::A.ShapeMask mask
 			, ImGearPixel innerColor
 			, ImGearPixel outterColor
 			, double noise
@@ -371,14 +370,14 @@ namespace ImageGear.Processing
 			)
 		{
 			Internal.ProgressScope prg = new Internal.ProgressScope(page, Internal.StringResources.Get(149));
-			Internal.RasterOperator nightVisionOperator = null; // dedicated interation class
+			global::A.RowProcessor nightVisionOperator = null; // dedicated interation class
 			// An operator is created only for 8-bit grayscale pages. It receives the page itself
 			// as well as each row.
-			if (page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Grayscale)
+			if (page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB)
 			{
 				if (page.DIB.ChannelDepths[0] == 8)
 				{
-					nightVisionOperator = new Internal.NightVisionOperator8(page, mask, innerColor, outterColor, noise, darkenBy, borderColorOffset, borderDarkenFactor);
+					nightVisionOperator = new global::A.AYE(page, mask, innerColor, outterColor, noise, darkenBy, borderColorOffset, borderDarkenFactor);
 				}
 			}
 
@@ -389,7 +388,6 @@ namespace ImageGear.Processing
 			}
 			prg.Complete();
 		}
-#endif
 
 		/// <summary>
 		/// darkenBy is passed on as the factor 1.0 - darkenBy. For example, 0.3 keeps 70% of the
@@ -476,7 +474,6 @@ namespace ImageGear.Processing
 			prg2.Complete();
 		}
 
-#if IG_EFFECT_OPERATORS // Vignette, PerformVignette, Picturize, ToyCamera, RemoveChromaticAberration: their operators are in no file (see the csproj)
 		public static void Vignette( ImGearRasterPage page, IImGearShape shape, int smoothWidth, double smoothFactor, ImGearPixel fillColor, bool fillInside )
 		{
 			if ( !Verifier.CanApplyVignette( page ) )
@@ -487,14 +484,14 @@ namespace ImageGear.Processing
 			// The smoothing factor is squared and scaled by 4 to give the mask spread. For
 			// example, 0.5 gives 1.0 and 1.5 gives 9.0.
 			double spread = 4.0 * smoothFactor * smoothFactor;
-			Internal.TransparencyMask transparency = Internal.TransparencyMaskBuilder.Build( shape, smoothWidth, spread );
+			global::A.ShapeMask transparency = global::A.ShapeRegion.Create( shape, smoothWidth, spread );
 			PerformVignette(page, transparency, fillColor, fillInside);
 		}
 
 		/// <summary>
 		/// The fill color is cloned before conversion, so the caller's pixel keeps its own format.
 		/// </summary>
-		internal static void PerformVignette(ImGearRasterPage page, Internal.TransparencyMask transparency, ImGearPixel fillColor, bool fillInside)
+		internal static void PerformVignette(ImGearRasterPage page, global::A.ShapeMask transparency, ImGearPixel fillColor, bool fillInside)
 		{
 			// convert fill color to the same color space
 
@@ -503,38 +500,38 @@ namespace ImageGear.Processing
 
 			Internal.ProgressScope prg = new Internal.ProgressScope(page, Internal.StringResources.Get(158));
 
-			Internal.RasterOperator vignetteOperator = null; // dedicated interation class
+			global::A.RowProcessor vignetteOperator = null; // dedicated interation class
 
 			ImGearPixel colorFill = fillColor.Clone();
 			ImGearRasterProcessing.ConvertPixelFormat(colorFill, pageColorSpace, pageDepths, null, page);
 
 			// The operator depends on color space and depth: 8 or 16-bit grayscale, or 8 or 16-bit
 			// grayscale with alpha.
-			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Grayscale )
+			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB )
 			{
 				if ( page.DIB.ChannelDepths[0] == 8 )
 				{
-					vignetteOperator = new Internal.VignetteOperatorGray8( transparency, colorFill, fillInside );
+					vignetteOperator = new global::A.Rgb8Blender( transparency, colorFill, fillInside );
 				}
 				else if ( page.DIB.ChannelDepths[0] == 16 )
 				{
-					vignetteOperator = new Internal.VignetteOperatorGray16( transparency, colorFill, fillInside );
+					vignetteOperator = new global::A.Rgb16Blender( transparency, colorFill, fillInside );
 				}
 			}
 
-			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.GrayscaleAlpha )
+			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGBA )
 			{
 				if ( page.DIB.ChannelDepths[0] == 8 )
 				{
-					vignetteOperator = new Internal.VignetteOperatorGrayAlpha8( transparency, colorFill, fillInside );
+					vignetteOperator = new global::A.Alpha8Blender( transparency, colorFill, fillInside );
 				}
 			}
 
-			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.GrayscaleAlpha )
+			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGBA )
 			{
 				if ( page.DIB.ChannelDepths[0] == 16 )
 				{
-					vignetteOperator = new Internal.VignetteOperatorGrayAlpha16( transparency, colorFill, fillInside );
+					vignetteOperator = new global::A.Alpha16Blender( transparency, colorFill, fillInside );
 				}
 			}
 
@@ -549,6 +546,7 @@ namespace ImageGear.Processing
 			prg.Complete();
 		}
 
+#if IG_EFFECT_OPERATORS // Picturize: its matching matrix is in no file (see the csproj)
 		/// <summary>
 		/// Uses no page. It only builds per-channel weights and lets the matching matrix compose
 		/// the result.
@@ -569,6 +567,7 @@ namespace ImageGear.Processing
 
 			return matchingMatrix.Compose(distributionSettings.MaxRepeatCount, canBright, canPixel);
 		}
+#endif
 			
 		/// <summary>
 		/// Imitates the output of a toy camera, applying a vignette, noise, saturation, and alters
@@ -590,10 +589,10 @@ namespace ImageGear.Processing
 			}
 
 			Internal.ProgressScope prg = new Internal.ProgressScope( page, Internal.StringResources.Get(149) );
-			Internal.RasterOperator to = null;
+			global::A.RowProcessor to = null;
 
 			// Make a transparency mask
-			Internal.TransparencyMask transparency;
+			global::A.ShapeMask transparency;
 			ImGearEllipse el = new ImGearEllipse();
 			int w = page.DIB.Width;
 			int h = page.DIB.Height;
@@ -605,15 +604,15 @@ namespace ImageGear.Processing
 			// built before the pinch, so it uses the image size from before the warp.
 			el.LeftTop = new ImGearPoint(w / 2 - vignetteRadius, h / 2 - vignetteRadius);
 			el.RightBottom = new ImGearPoint(w / 2 + vignetteRadius, h / 2 + vignetteRadius);
-			transparency = Internal.TransparencyMaskBuilder.Build(el, vignetteWidth, 1);
+			transparency = global::A.ShapeRegion.Create(el, vignetteWidth, 1);
 
 			// Do first a fish eye to get the perspective to be limited-looking
 			Pinch( page, new ImGearPoint(page.DIB.Width / 2, page.DIB.Height / 2), pinchRadius, (float)-fisheyeAmount, true, null );
 
 			// Change the brightness
-			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Grayscale && page.DIB.ChannelDepths[0] == 8 )
+			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB && page.DIB.ChannelDepths[0] == 8 )
 			{
-				to = new Internal.ToyCameraOperatorGray8( page, transparency, vignetteDarkness, vignetteBlur, noiseAmount, saturationAmount );
+				to = new global::A.ZXE( page, transparency, vignetteDarkness, vignetteBlur, noiseAmount, saturationAmount );
 			}
 			for ( int i = 0; i < page.DIB.Height; i++ )
 			{
@@ -663,7 +662,6 @@ namespace ImageGear.Processing
 			new Internal.ChromaticAberrationOperator(page, scaleArr, centerPoint);  // Creating an instance of the operator does all the processing.
 			prg.Complete();
 		}
-#endif
 
 		public static void AdjustWhiteBalance( ImGearRasterPage page, ImGearDoublePoint sourceWhiteXY, ImGearDoublePoint destinationWhiteXY )
 		{
@@ -695,7 +693,6 @@ namespace ImageGear.Processing
 		}
 #endif
 
-#if IG_EFFECT_OPERATORS // RoundCorners, Duotone: their operators are in no file (see the csproj)
 		public static void RoundCorners( ImGearRasterPage page, int radius, ImGearPixel fillColor )
 		{
 			if ( !Verifier.CanApplyRoundCorners( page ) )
@@ -710,7 +707,7 @@ namespace ImageGear.Processing
 			shape.RightBottom = new ImGearPoint( page.DIB.Width - 1, page.DIB.Height - 1 );
 			shape.Radius = radius;
 			// A fade width of 1 with spread 2 gives a nearly hard corner edge.
-			Internal.TransparencyMask transparency = Internal.TransparencyMaskBuilder.Build( shape, 1, 2 );
+			global::A.ShapeMask transparency = global::A.ShapeRegion.Create( shape, 1, 2 );
 
 			PerformVignette( page, transparency, fillColor, false );
 		}
@@ -737,7 +734,6 @@ namespace ImageGear.Processing
 
 			prg.Complete();
 		}
-#endif
 
 		public static void Sepia( ImGearRasterPage page, ImGearPixel sepiaColor )
 		{
@@ -1467,7 +1463,6 @@ namespace ImageGear.Processing
 				page.ApplyChanges( src ); //apply changes
 		}
 
-#if IG_EFFECT_OPERATORS // Spatter, Fragment, Oilify: their operators are in no file (see the csproj)
 		public static void Spatter( ImGearRasterPage page, int horizontalDiffusion, int verticalDiffusion, int smoothness )
 		{
 			if ( !Verifier.CanApplySpatter( page ) )
@@ -1492,11 +1487,12 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.SpatterFilter.Apply( page.DIB, horizontalDiffusion, verticalDiffusion, smoothness, roiRect );
+			page.ProcessingResult = global::A.HYE.Apply( page.DIB, horizontalDiffusion, verticalDiffusion, smoothness, roiRect );
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
 		}
+
 
 		public static void Fragment( ImGearRasterPage page, int displacement )
 		{
@@ -1528,6 +1524,7 @@ namespace ImageGear.Processing
 				page.ApplyChanges( src ); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // Oilify: its operator is in no file, and its depth test names colour-space ids (BaseTypeMask, Bitmap) that no file holds
 		public static void Oilify( ImGearRasterPage page, int brushSize )
 		{
 			if (!Verifier.CanApplyOilify(page))
@@ -1625,7 +1622,6 @@ namespace ImageGear.Processing
 				page.ApplyChanges(src); //apply changes
 		}
 
-#if IG_EFFECT_OPERATORS // LensFlare: their operators are in no file (see the csproj)
 		public static void LensFlare(ImGearRasterPage page, ImGearPoint flareCenter, double primaryBrightness, double secondaryBrightness, ImGearLensFlareType flareType)
 		{
 			if (!Verifier.CanApplyLensFlare(page))
@@ -1662,28 +1658,27 @@ namespace ImageGear.Processing
 
 			// Initialize runs before the preset configurations are read. Any type other than the
 			// first three uses the special-lens configuration.
-			Internal.LensFlareFilter.Initialize();
-            Internal.LensFlareConfig flareCfg;
+			global::A.TWE.PI();
+            global::A.SWE flareCfg;
             if (flareType == ImGearLensFlareType.FixedFocusLens)
-                flareCfg = Internal.LensFlareFilter.FixedFocusLens;
+                flareCfg = global::A.TWE.SD;
             else if (flareType == ImGearLensFlareType.SingleLens35)
-                flareCfg = Internal.LensFlareFilter.SingleLens35;
+                flareCfg = global::A.TWE.TD;
             else if (flareType == ImGearLensFlareType.SoftFocus)
-                flareCfg = Internal.LensFlareFilter.SoftFocus;
+                flareCfg = global::A.TWE.UD;
             else
-                flareCfg = Internal.LensFlareFilter.SpecialLens;
+                flareCfg = global::A.TWE.VD;
 
             // The brightness values are written into the chosen preset configuration.
-            flareCfg.PrimaryBrightness = primaryBrightness;
-            flareCfg.SecondaryBrightness = secondaryBrightness;
+            flareCfg.A = primaryBrightness;
+            flareCfg.B = secondaryBrightness;
 
-            page.ProcessingResult = Internal.LensFlareFilter.Apply(page.DIB, flareCenter, flareCfg, roiRect);
+            page.ProcessingResult = global::A.TWE.IJ(page.DIB, flareCenter, flareCfg, roiRect);
 	
 			if (src != page)
 				page.ApplyChanges(src); //apply changes
 
 		}
-#endif
 
 		public static void Shear( ImGearRasterPage page, double[] curvePoints, ImGearShearFillStyle fillStyle, bool interpolate, bool vertical, ImGearPixel color )
 		{
@@ -1705,7 +1700,6 @@ namespace ImageGear.Processing
 			page.ProcessingResult = global::A.ShearProcessor.Shear( page.DIB, curvePoints, fillStyle, interpolate, vertical, color );
 		}
 
-#if IG_EFFECT_OPERATORS // Aging, Ripple: their operators are in no file (see the csproj)
 		public static void Aging( ImGearRasterPage page, double saturation, double deviation, double imageContrast, double lineContrast, int lineDensity, double[] backgroundColor )
 		{
 			if ( !Verifier.CanApplyAging( page ) )
@@ -1730,12 +1724,13 @@ namespace ImageGear.Processing
 				}
 			}
 
-			page.ProcessingResult = Internal.AgingFilter.Apply(page.DIB, saturation, deviation, imageContrast, lineContrast, lineDensity, backgroundColor, roiRect);
+			page.ProcessingResult = global::A.NYE.RJ(page.DIB, saturation, deviation, imageContrast, lineContrast, lineDensity, backgroundColor, roiRect);
 
 			if ( src != page )
 				page.ApplyChanges( src ); //apply changes
 		}
 
+#if IG_EFFECT_OPERATORS // Ripple: its mosaic map operator is in no file (see the csproj)
 		public static void Ripple( ImGearRasterPage page, float depth, int periodX, int periodY, ImGearRipplePattern pattern, float smoothness, bool invert )
 		{
 			if ( !Verifier.CanApplyRipple( page ) )

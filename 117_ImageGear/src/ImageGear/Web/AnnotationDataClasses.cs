@@ -12,7 +12,6 @@ using ImageGear.ART.XML;
 
 namespace ImageGear.Web
 {
-#if IMGEAR_WEB_ART
     /// <summary>
     /// Lists every mark subclass so the data contract serializer can handle the polymorphic field
     /// m.
@@ -81,7 +80,6 @@ namespace ImageGear.Web
         public List<AnnotationMark> d;
     }
 
-#endif
 
     /// <summary>
     /// Image properties sent to the client; member names are the wire names.

@@ -13,6 +13,8 @@ using ImageGear.Core;
 using ImageGear.ART;
 using ImageGear.ART.XML;
 using ImageGear.Formats;
+using A;
+using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace ImageGear.Web
 {
@@ -40,6 +42,8 @@ namespace ImageGear.Web
         /// MarkObject. It starts as the boxed int 0.
         /// </summary>
         private object markObject = 0;
+        /// <summary>The user data of the toolkit mark a mark was made from.</summary>
+        internal object UserData;
 
         #endregion private members
 
@@ -208,40 +212,40 @@ namespace ImageGear.Web
         {
             get
             {
-                // Mark types without their own XML element fall back to the generic ARTMark
+                // Mark types without their own XML element fall back to the generic CUSTOM
                 // element, as Select does for a default-constructed mark.
-                var type = ItemChoiceType.ARTMark;
+                var type = ItemChoiceType.CUSTOM;
 
                 switch (this.T)
                 {
                     case MarkType.Ellipse:
                         {
-                            type = ItemChoiceType.Ellipse;
+                            type = ItemChoiceType.ELLIPSE;
                             break;
                         }
                     case MarkType.Line:
                         {
-                            type = ItemChoiceType.Line;
+                            type = ItemChoiceType.LINE;
                             break;
                         }
                     case MarkType.Polygon:
                         {
-                            type = ItemChoiceType.Polygon;
+                            type = ItemChoiceType.POLYGON;
                             break;
                         }
                     case MarkType.Polyline:
                         {
-                            type = ItemChoiceType.Polyline;
+                            type = ItemChoiceType.POLYLINE;
                             break;
                         }
                     case MarkType.Rectangle:
                         {
-                            type = ItemChoiceType.Rect;
+                            type = ItemChoiceType.RECTANGLE;
                             break;
                         }
                     case MarkType.Text:
                         {
-                            type = ItemChoiceType.Text;
+                            type = ItemChoiceType.TEXT;
                             break;
                         }
                 }
@@ -269,7 +273,7 @@ namespace ImageGear.Web
                 // logged and rethrown by the catch.
                 if (artDocument != null && artDocument.ARTPage.Length > pageNumber)
                 {
-                    if (ImGear.IsLicensed())
+                    if (DDF.J())
                     {
                         ImGearARTPageXML annotationPage = artDocument.ARTPage[pageNumber];
 
@@ -322,7 +326,7 @@ namespace ImageGear.Web
 
             try
             {
-                if (annotationStream != null && ImGear.IsLicensed())
+                if (annotationStream != null && DDF.J())
                 {
                     // A stream of zero or one byte is treated as having no annotations, and an
                     // empty list is returned without loading.
@@ -330,7 +334,9 @@ namespace ImageGear.Web
                     {
                         return list;
                     }
+#if IMGEAR_WEB_POOL
                     KCF.Z();
+#endif
                     ImGearARTPage artPage = ImGearART.LoadPage(annotationStream, pageNumber);
                     if (artPage != null)
                     {
@@ -363,7 +369,7 @@ namespace ImageGear.Web
                                         list.Add(new LineMark(lineMark));
                                         break;
                                     }
-                                case ImGearARTMarkType.Rect:
+                                case ImGearARTMarkType.Rectangle:
                                     {
                                         ImGearARTRectangle rectangleMark = mark as ImGearARTRectangle;
                                         list.Add(new RectangleMark(rectangleMark));
@@ -429,7 +435,7 @@ namespace ImageGear.Web
 
             try
             {
-                if (annotationStream != null && ImGear.IsLicensed())
+                if (annotationStream != null && DDF.J())
                 {
                     if (annotationStream.Length <= 1)
                     {
@@ -467,7 +473,7 @@ namespace ImageGear.Web
                                         ++count;
                                         break;
                                     }
-                                case ImGearARTMarkType.Rect:
+                                case ImGearARTMarkType.Rectangle:
                                     {
                                         break;
                                     }
@@ -497,32 +503,32 @@ namespace ImageGear.Web
             AnnotationMark mark = null;
             switch (xmlObject.ItemElementName)
             {
-                case ImageGear.ART.XML.ItemChoiceType.Ellipse:
+                case ImageGear.ART.XML.ItemChoiceType.ELLIPSE:
                     {
                         mark = new EllipseMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Line:
+                case ImageGear.ART.XML.ItemChoiceType.LINE:
                     {
                         mark = new LineMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Polygon:
+                case ImageGear.ART.XML.ItemChoiceType.POLYGON:
                     {
                         mark = new PolygonMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Polyline:
+                case ImageGear.ART.XML.ItemChoiceType.POLYLINE:
                     {
                         mark = new PolyLineMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Rect:
+                case ImageGear.ART.XML.ItemChoiceType.RECTANGLE:
                     {
                         mark = new RectangleMark(xmlObject);
                         break;
                     }
-                case ImageGear.ART.XML.ItemChoiceType.Text:
+                case ImageGear.ART.XML.ItemChoiceType.TEXT:
                     {
                         mark = new TextMark(xmlObject);
                         break;
@@ -722,7 +728,7 @@ namespace ImageGear.Web
             }
             // The generic element name is set here, and subclasses that override this method are
             // expected to replace it.
-            xmlObject.ItemElementName = (ItemChoiceType.ARTMark);
+            xmlObject.ItemElementName = (ItemChoiceType.CUSTOM);
 
             return xmlObject;
         }
@@ -784,7 +790,7 @@ namespace ImageGear.Web
             if (map.ContainsKey(ImGearConstants.RESPONSE_OPACITY_KEY))
             {
                 value = (System.Collections.ArrayList)map[ImGearConstants.RESPONSE_OPACITY_KEY];
-                _opacity = ImGearService.ConvertString((string)value[0]);
+                _opacity = ImGearService.StringToFloat((string)value[0]);
             }
 
             if (map.ContainsKey(ImGearConstants.RESPONSE_LINECOLOR_KEY))
@@ -796,7 +802,7 @@ namespace ImageGear.Web
             if (map.ContainsKey(ImGearConstants.RESPONSE_LINE_WIDTH_KEY))
             {
                 value = (System.Collections.ArrayList)map[ImGearConstants.RESPONSE_LINE_WIDTH_KEY];
-                _lineWidth = ImGearService.ConvertString((string)value[0]);
+                _lineWidth = ImGearService.StringToFloat((string)value[0]);
             }
 
             if (map.ContainsKey(ImGearConstants.RESPONSE_STYLE_KEY))
@@ -821,10 +827,10 @@ namespace ImageGear.Web
                 ArrayList arr2 = (System.Collections.ArrayList)map3[ImGearConstants.RESPONSE_Y_KEY];
                 ArrayList arr3 = (System.Collections.ArrayList)map3[ImGearConstants.RESPONSE_W_KEY];
                 ArrayList arr4 = (System.Collections.ArrayList)map3[ImGearConstants.RESPONSE_H_KEY];
-                _rect = new RectangleF(ImGearService.ConvertString((string)arr1[0],
-                    ImGearConstants.NUMBER_ZERO), ImGearService.ConvertString(
-                    (string)arr2[0], ImGearConstants.NUMBER_ZERO), ImGearService.ConvertString((string)arr3[0],
-                    1), ImGearService.ConvertString((string)arr4[0],
+                _rect = new RectangleF(ImGearService.StringToFloat((string)arr1[0],
+                    ImGearConstants.NUMBER_ZERO), ImGearService.StringToFloat(
+                    (string)arr2[0], ImGearConstants.NUMBER_ZERO), ImGearService.StringToFloat((string)arr3[0],
+                    1), ImGearService.StringToFloat((string)arr4[0],
                     1));
 
             }
@@ -850,7 +856,7 @@ namespace ImageGear.Web
                     SortedList map2 = (System.Collections.SortedList)vector[i];
                     ArrayList arrX = (System.Collections.ArrayList)map2[ImGearConstants.RESPONSE_X_KEY];
                     ArrayList arrY = (System.Collections.ArrayList)map2[ImGearConstants.RESPONSE_Y_KEY];
-                    tempPoints[i] = new PointF(ImGearService.ConvertString((string)arrX[0]), ImGearService.ConvertString((string)arrY[0]));
+                    tempPoints[i] = new PointF(ImGearService.StringToFloat((string)arrX[0]), ImGearService.StringToFloat((string)arrY[0]));
                 }
             }
             points = tempPoints;
@@ -922,7 +928,7 @@ namespace ImageGear.Web
             styleXmlObject.Color = new ImGearARTXMLrgb();
             // The color string must be in HTML form. The first three bytes are taken as red, green
             // and blue.
-            byte[] rgbColors = JDF.GetRGBFromHTML(_lineColor);
+            byte[] rgbColors = ArtMarkConverter.GetRGBFromHTML(_lineColor);
             styleXmlObject.Color.Red = (rgbColors[0]);
             styleXmlObject.Color.Green = rgbColors[1];
             styleXmlObject.Color.Blue = rgbColors[2];
@@ -987,9 +993,9 @@ namespace ImageGear.Web
                 {
                     if (c == ImGearConstants.DBL_QUOTE)
                     {
-                        // A quoted value is read by JDF.ParseJsonString, which moves startIndex
+                        // A quoted value is read by ArtMarkConverter.ParseJsonString, which moves startIndex
                         // along. The value is stored as that method returns it.
-                        AddToSortedList(sortedList, key, JDF.ParseJsonString(content, ref startIndex));
+                        AddToSortedList(sortedList, key, ArtMarkConverter.ParseJsonString(content, ref startIndex));
                         isValue = false;
                         key = string.Empty;
                         value = string.Empty;

@@ -11,6 +11,7 @@ using ImageGear.Core;
 using System;
 using System.Drawing.Imaging;
 using System.Globalization;
+using A;
 
 namespace ImageGear.Web
 {
@@ -30,7 +31,7 @@ namespace ImageGear.Web
 			: base(MarkType.Ellipse)
 		{
 			isFillEnabled = true;
-			fillColor = Resources.BLACK_COLOR;
+			fillColor = ImGearConstants.BLACK_COLOR;
 			isStrokeEnabled = true;
 		}
 
@@ -46,7 +47,7 @@ namespace ImageGear.Web
 
 			if (null != xmlEllipse.Bounds)
 			{
-				SetBounds(xmlEllipse.Bounds.X, xmlEllipse.Bounds.Y, xmlEllipse.Bounds.Width, xmlEllipse.Bounds.Height);
+				SetRectangle(xmlEllipse.Bounds.X, xmlEllipse.Bounds.Y, xmlEllipse.Bounds.Width, xmlEllipse.Bounds.Height);
 			}
 
 			// Stroke counts as enabled only when both a border and a border color are present;
@@ -57,14 +58,14 @@ namespace ImageGear.Web
 				if (null != xmlEllipse.Border.Color)
 				{
 					isStrokeEnabled = true;
-					Lc = Utils.RGBToHexColor(xmlEllipse.Border.Color.Red, xmlEllipse.Border.Color.Green, xmlEllipse.Border.Color.Blue);
+					Lc = ArtMarkConverter.ConvertRGBTostring(xmlEllipse.Border.Color.Red, xmlEllipse.Border.Color.Green, xmlEllipse.Border.Color.Blue);
 					Lw = xmlEllipse.Border.Width;
 					Ls = (PenStyle)xmlEllipse.Border.Style;
 				}
 				else
 				{
 					isStrokeEnabled = false;
-                    Lc = Resources.DEFAULT_COLOR;
+                    Lc = ImGearConstants.DEFAULT_COLOR;
 					Lw = 0;
 					Ls = PenStyle.Solid;
 				}
@@ -73,7 +74,7 @@ namespace ImageGear.Web
 			{
 				isStrokeEnabled = false;
 				isStrokeEnabled = false;
-                Lc = Resources.DEFAULT_COLOR;
+                Lc = ImGearConstants.DEFAULT_COLOR;
 				Lw = 0;
 				Ls = PenStyle.Solid;
 			}
@@ -81,17 +82,17 @@ namespace ImageGear.Web
 			// A missing fill color means fill is disabled, not black.
 			if (null != xmlEllipse.FillColor)
 			{
-				fillColor = Utils.RGBToHexColor(xmlEllipse.FillColor.Red, xmlEllipse.FillColor.Green, xmlEllipse.FillColor.Blue);
+				fillColor = ArtMarkConverter.ConvertRGBTostring(xmlEllipse.FillColor.Red, xmlEllipse.FillColor.Green, xmlEllipse.FillColor.Blue);
 				isFillEnabled = true;
 			}
 			else
 			{
-				fillColor = Resources.DEFAULT_COLOR;
+				fillColor = ImGearConstants.DEFAULT_COLOR;
 				isFillEnabled = false;
 			}
 
-			_opacity = xmlEllipse.Opacity;
-			_isVisible = xmlEllipse.Mark.Visible;
+			O = xmlEllipse.Opacity;
+			V = xmlEllipse.Mark.Visible;
 			// The ID is formatted with the invariant culture so the string does not depend on the
 			// server locale.
 			Mi = imageGearARTMarkObject.ID.ToString(CultureInfo.InvariantCulture);
@@ -105,21 +106,21 @@ namespace ImageGear.Web
 			: base(MarkType.Ellipse)
 		{
 
-			SetBounds(_ellipse.X, _ellipse.Y, _ellipse.Bounds.Width, _ellipse.Bounds.Height);
+			SetRectangle(_ellipse.X, _ellipse.Y, _ellipse.Bounds.Width, _ellipse.Bounds.Height);
 
 			if (null != _ellipse.Border)
 			{
 				if (null != _ellipse.Border.Color)
 				{
 					isStrokeEnabled = true;
-					Lc = Utils.RGBToHexColor(_ellipse.Border.Color.Red, _ellipse.Border.Color.Green, _ellipse.Border.Color.Blue);
+					Lc = ArtMarkConverter.ConvertRGBTostring(_ellipse.Border.Color.Red, _ellipse.Border.Color.Green, _ellipse.Border.Color.Blue);
 					Lw = _ellipse.Border.Width;
-					Ls = _ellipse.Border.Style;
+					Ls = (PenStyle)_ellipse.Border.Style;
 				}
 				else
 				{
 					isStrokeEnabled = false;
-                    Lc = Resources.DEFAULT_COLOR;
+                    Lc = ImGearConstants.DEFAULT_COLOR;
 					Lw = 0;
 					Ls = PenStyle.Solid;
 				}
@@ -127,26 +128,26 @@ namespace ImageGear.Web
 			else
 			{
 				isStrokeEnabled = false;
-                Lc = Resources.DEFAULT_COLOR;
+                Lc = ImGearConstants.DEFAULT_COLOR;
 				Lw = 0;
 				Ls = PenStyle.Solid;
 			}
 
 			if (null != _ellipse.FillColor)
 			{
-				fillColor = Utils.RGBToHexColor(_ellipse.FillColor.Red, _ellipse.FillColor.Green, _ellipse.FillColor.Blue);
+				fillColor = ArtMarkConverter.ConvertRGBTostring(_ellipse.FillColor.Red, _ellipse.FillColor.Green, _ellipse.FillColor.Blue);
 				isFillEnabled = true;
 			}
 			else
 			{
-				fillColor = Resources.DEFAULT_COLOR;
+				fillColor = ImGearConstants.DEFAULT_COLOR;
 				isFillEnabled = false;
 			}
 
-			_opacity = _ellipse.Opacity;
-			_isVisible = _ellipse.Visible;
+			O = _ellipse.Opacity;
+			V = _ellipse.Visible;
 			Mi = _ellipse.Id.ToString();
-			_userData = _ellipse.UserData;
+			UserData = _ellipse.UserData;
 		}
 
 		/// <summary>
@@ -157,22 +158,22 @@ namespace ImageGear.Web
 			: base(MarkType.Ellipse)
 		{
 			isFillEnabled = true;
-			fillColor = Resources.BLACK_COLOR;
+			fillColor = ImGearConstants.BLACK_COLOR;
 			isStrokeEnabled = true;
 
-			InitBase(_sortedList);
+			CommonMarkProperties(_sortedList);
 
 			ArrayList _key;
 
-			if (_sortedList.ContainsKey(Resources.FILLCOLOR))
+			if (_sortedList.ContainsKey(ImGearConstants.FILLCOLOR))
 			{
-				_key = (ArrayList)_sortedList[Resources.FILLCOLOR];
+				_key = (ArrayList)_sortedList[ImGearConstants.FILLCOLOR];
 				fillColor = (string)_key[0];
 			}
 
-			if (_sortedList.ContainsKey(Resources.ISFILLENABLED))
+			if (_sortedList.ContainsKey(ImGearConstants.ISFILLENABLED))
 			{
-				_key = (ArrayList)_sortedList[Resources.ISFILLENABLED];
+				_key = (ArrayList)_sortedList[ImGearConstants.ISFILLENABLED];
 
 				string tmpval = (string)_key[0];
 
@@ -180,7 +181,7 @@ namespace ImageGear.Web
 				// equal to the true resource disables it.
 				tmpval = tmpval.ToLower(CultureInfo.InvariantCulture).Trim();
 
-				if (tmpval == Resources.TRUE)
+				if (tmpval == ImGearConstants.TRUE)
 				{
 					isFillEnabled = true;
 				}
@@ -190,15 +191,15 @@ namespace ImageGear.Web
 				}
 			}
 
-			if (_sortedList.ContainsKey(Resources.ISSTROKEENABLED))
+			if (_sortedList.ContainsKey(ImGearConstants.ISSTROKEENABLED))
 			{
-				_key = (ArrayList)_sortedList[Resources.ISSTROKEENABLED];
+				_key = (ArrayList)_sortedList[ImGearConstants.ISSTROKEENABLED];
 
 				string tmpval = (string)_key[0];
 
 				tmpval = tmpval.ToLower(CultureInfo.InvariantCulture).Trim();
 
-				if (tmpval == Resources.TRUE)
+				if (tmpval == ImGearConstants.TRUE)
 				{
 					isStrokeEnabled = true;
 				}
@@ -269,14 +270,14 @@ namespace ImageGear.Web
 		/// </summary>
 		internal override void GetMarkJsonStrings(ref StringBuilder graphicsJson)
 		{
-			StringBuilder data = graphicsJson.AppendFormat(Resources.json_annotationArtEllipseOpenPad, Resources.json_class, typeof(EllipseMark).Namespace.ToString());
+			StringBuilder data = graphicsJson.AppendFormat(ImGearConstants.json_annotationArtEllipseOpenPad, ImGearConstants.json_class, typeof(EllipseMark).Namespace.ToString());
 
 			base.GetMarkJsonStrings(ref graphicsJson);
-			graphicsJson.AppendFormat(Resources.json_artEllipeData_IsStrokeEnabled_open, this.isStrokeEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			graphicsJson.AppendFormat(ImGearConstants.json_artEllipeData_IsStrokeEnabled_open, this.isStrokeEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, Resources.json_artEllipeData_ES, this.fillColor.ToLower(CultureInfo.InvariantCulture));
+			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearConstants.json_artEllipeData_ES, this.fillColor.ToLower(CultureInfo.InvariantCulture));
 
-			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, Resources.json_artEllipeData_IsFillEnabled_open, this.isFillEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearConstants.json_artEllipeData_IsFillEnabled_open, this.isFillEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
 			if (graphicsJson[graphicsJson.Length - 1] == ',')
 			{
@@ -287,13 +288,13 @@ namespace ImageGear.Web
 		internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
 		{
 			ImGearARTMarkObjectXML xmlMark = base.GetMarkObjectXmlObject();
-			xmlMark.ItemElementName = ItemChoiceType.Ellipse;
+			xmlMark.ItemElementName = ItemChoiceType.ELLIPSE;
 			ImGearARTEllipseXML ellipse = new ImGearARTEllipseXML();
 			// Without stroke no Border is written, which the XML constructor reads back as stroke
 			// disabled.
 			if (this.isStrokeEnabled != false)
 			{
-				ellipse.Border = this.GetStrokeStyle();
+				ellipse.Border = this.CommonStyleXmlObject();
 			}
 
 			if (this.isFillEnabled == true)
@@ -303,18 +304,18 @@ namespace ImageGear.Web
 				if (this.fillColor != null)
 				{
 					ellipse.FillColor = new ImGearARTXMLrgb();
-					Byte[] fillColor = Utils.HexColorToRGB(this.fillColor);
+					Byte[] fillColor = ArtMarkConverter.GetRGBFromHTML(this.fillColor);
 					ellipse.FillColor.Red = fillColor[0];
 					ellipse.FillColor.Green = fillColor[1];
 					ellipse.FillColor.Blue = fillColor[2];
 				}
 			}
-			ellipse.Bounds = base.GetBoundsXML();
+			ellipse.Bounds = base.CommonMarKRectXmlObject();
 			ellipse.Mark = new ImGearARTMarkXML();
-			ellipse.Mark.Visible = this._isVisible;
+			ellipse.Mark.Visible = this.V;
 			ellipse.Mark.Type = 601;
 			ellipse.Mark.UserData = string.Empty;
-			ellipse.Opacity = System.Convert.ToInt32(this._opacity);
+			ellipse.Opacity = System.Convert.ToInt32(this.O);
 
 			xmlMark.Item = ellipse;
 
@@ -332,23 +333,23 @@ namespace ImageGear.Web
 			ImGearRGBQuad fillRGB, strokeRGB;
 			ImGearARTPenStyle s1;
 			int _borderWidth2 = 0;
-			int _opacity = System.Convert.ToInt32(this._opacity);
+			int _opacity = System.Convert.ToInt32(this.O);
 
-			bounds.Left = System.Convert.ToInt32(_bounds.X);
-			bounds.Top = System.Convert.ToInt32(_bounds.Y);
-			bounds.Right = bounds.Left + Convert.ToInt32(_bounds.Width);
-			bounds.Bottom = bounds.Top + Convert.ToInt32(_bounds.Height);
+			bounds.Left = System.Convert.ToInt32(R.X);
+			bounds.Top = System.Convert.ToInt32(R.Y);
+			bounds.Right = bounds.Left + Convert.ToInt32(R.Width);
+			bounds.Bottom = bounds.Top + Convert.ToInt32(R.Height);
 
 			PenStyle s2 = Ls;
-			s1 = s2;
+			s1 = (ImGearARTPenStyle)s2;
 
 			// Both fill and stroke are used only when the fill color is present.
 			if (this.isFillEnabled && this.fillColor != null && this.isStrokeEnabled)
 			{
-				Byte[] _aByte = Utils.HexColorToRGB(this.fillColor);
+				Byte[] _aByte = ArtMarkConverter.GetRGBFromHTML(this.fillColor);
 				fillRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
-				_aByte = Utils.HexColorToRGB(this.Lc);
+				_aByte = ArtMarkConverter.GetRGBFromHTML(this.Lc);
 				strokeRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
 				double s3 = this.Lw;
@@ -359,7 +360,7 @@ namespace ImageGear.Web
 			}
 			else if (this.isStrokeEnabled)
 			{
-				Byte[] _aByte = Utils.HexColorToRGB(this.Lc);
+				Byte[] _aByte = ArtMarkConverter.GetRGBFromHTML(this.Lc);
 				strokeRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
 				double s5 = this.Lw;
@@ -371,7 +372,7 @@ namespace ImageGear.Web
 			}
 			else if (this.isFillEnabled && this.fillColor != null)
 			{
-				Byte[] _aByte = Utils.HexColorToRGB(this.fillColor);
+				Byte[] _aByte = ArtMarkConverter.GetRGBFromHTML(this.fillColor);
 				fillRGB = new ImGearRGBQuad(_aByte[0], _aByte[1], _aByte[2]);
 
 				ellipse = new ImGearARTEllipse(bounds, fillRGB);
@@ -390,7 +391,7 @@ namespace ImageGear.Web
 			{
 				ellipse.Opacity = _opacity;
 			}
-			bool isVisible = this._isVisible;
+			bool isVisible = this.V;
 			ellipse.Visible = isVisible;
 			return ellipse;
 		}

@@ -250,7 +250,6 @@ namespace ImageGear.Web
     ResponseFormat = WebMessageFormat.Json)]
     Stream UploadData(Stream dataStream);
 
-#if IMGEAR_WEB_ART
     /// <summary>
     /// Retrieves the JSON data for an annotation art page.
     /// </summary>
@@ -270,9 +269,7 @@ namespace ImageGear.Web
     UriTemplate = "/Page/{encodedDocumentIdentifier}/{pageNumber}/Art",
     ResponseFormat = WebMessageFormat.Json)]
     AnnotationArtPage GetDocumentPageAnnotations(string encodedDocumentIdentifier, string pageNumber);
-#endif
 
-#if IMGEAR_WEB_ART
     /// <summary>
     /// Saves the annotation art set on a page.
     /// </summary>
@@ -296,9 +293,7 @@ namespace ImageGear.Web
     Method = "POST",
     ResponseFormat = WebMessageFormat.Json)]
     int NewDocumentPageArtJson(string encodedDocumentIdentifier, string pageNumber, AnnotationArtPage art);
-#endif
 
-#if IMGEAR_WEB_ART
     /// <summary>
     /// Updates the annotation art set on a page.
     /// </summary>
@@ -322,9 +317,7 @@ namespace ImageGear.Web
     Method = "PUT",
     ResponseFormat = WebMessageFormat.Json)]
     int SetDocumentPageArtJson(string encodedDocumentIdentifier, string pageNumber, AnnotationArtEdits art);
-#endif
 
-#if IMGEAR_WEB_ART
     /// <summary>
     /// Updates one annotation art mark.
     /// </summary>
@@ -351,9 +344,7 @@ namespace ImageGear.Web
     Method = "PUT",
     ResponseFormat = WebMessageFormat.Json)]
     int UpdateDocumentPageArtJson(string encodedDocumentIdentifier, string pageNumber, string identity, SingleAnnotationMark art);
-#endif
 
-#if IMGEAR_WEB_ART
     /// <summary>
     /// Deletes all annotation art marks of a particular identity.
     /// </summary>
@@ -377,7 +368,6 @@ namespace ImageGear.Web
     Method = "DELETE",
     ResponseFormat = WebMessageFormat.Json)]
     int DeleteDocumentPageArtJson(string encodedDocumentIdentifier, string pageNumber, string identity);
-#endif
 
     /// <summary>
     /// Returns a set of service specific resources encoded as a JSON string.

@@ -533,7 +533,6 @@ namespace ImageGear.Web
         #endregion HTTP PUT
 
         #region 'All Art' HTTP Object operations
-#if IMGEAR_WEB_ART
         /// <summary>
         /// GetDocumentPageAnnotations 
         /// GET, NEW, SET, and DELETE HTTP method Art respectively
@@ -581,9 +580,7 @@ namespace ImageGear.Web
             object1.m = collection;
             return object1;
         }
-#endif
 
-#if IMGEAR_WEB_ART
         /// <summary>
         /// NewDocumentPageArtJson
         /// HTTP method POST
@@ -625,9 +622,7 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
-#endif
 
-#if IMGEAR_WEB_ART
         /// <summary>
         /// SetDocumentPageArtJson
         /// HTTP method POST
@@ -692,9 +687,7 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
-#endif
 
-#if IMGEAR_WEB_ART
         /// <summary>
         /// UpdateDocumentPageArtJson
         /// HTTP method POST
@@ -737,9 +730,7 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
-#endif
 
-#if IMGEAR_WEB_ART
         /// <summary>
         /// DeleteDocumentPageArtJson
         /// HTTP method POST
@@ -789,7 +780,6 @@ namespace ImageGear.Web
             if (iRetVal < 0) WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotModified;
             return iRetVal;
         }
-#endif
         #endregion
 
         #region DocumentInformation service call.

@@ -15,6 +15,7 @@ namespace ImageGear.Web {
     using ImageGear.ART;
     using ImageGear.ART.XML;
     using System.Globalization;
+    using A;
 
     /// <summary>
     /// Data contract for a straight line with optional heads at each end. It converts between the
@@ -48,11 +49,11 @@ namespace ImageGear.Web {
             // When the XML has no bounds, the mark gets an empty 0,0,0,0 rectangle instead of
             // leaving the base values unset.
             if (xML.Bounds != null) {
-                Set(xML.Bounds.X, xML.Bounds.Y, xML.Bounds.Width, xML.Bounds.Height);
+                SetRectangle(xML.Bounds.X, xML.Bounds.Y, xML.Bounds.Width, xML.Bounds.Height);
             } else {
-                Set(0, 0, 0, 0);
+                SetRectangle(0, 0, 0, 0);
             }
-            Lc = ImGService.Color2Hex(xML.Line.Color.Red, xML.Line.Color.Green, xML.Line.Color.Blue);
+            Lc = ArtMarkConverter.ConvertRGBTostring(xML.Line.Color.Red, xML.Line.Color.Green, xML.Line.Color.Blue);
             Lw = xML.Line.Width;
             Ls = (PenStyle)xML.Line.Style;
             O = xML.Opacity;
@@ -74,10 +75,10 @@ namespace ImageGear.Web {
             // present. ToXML writes the colour only when the mark is filled, so this keeps the
             // flag stable across a round trip.
             if (xML.FillColor != null) {
-                _headFillColor = ImGService.Color2Hex(xML.FillColor.Red, xML.FillColor.Green, xML.FillColor.Blue);
+                _headFillColor = ArtMarkConverter.ConvertRGBTostring(xML.FillColor.Red, xML.FillColor.Green, xML.FillColor.Blue);
                 _headFilled = true;
             } else {
-                _headFillColor = TeS.Lq(1125);
+                _headFillColor = RDF.B(1125);
                 _headFilled = false;
             }
         }
@@ -86,14 +87,14 @@ namespace ImageGear.Web {
         /// end point, so the array always has length two here.
         /// </summary>
         internal LineMark(ImGearARTLine markObj) : base(MarkType.Line) {
-            base.Set(markObj.Bounds.Left, markObj.Bounds.Top, markObj.Bounds.Width, markObj.Bounds.Height);
-            Lc = ImGService.Color2Hex(markObj.Color.Red, markObj.Color.Green, markObj.Color.Blue);
+            base.SetRectangle(markObj.Bounds.Left, markObj.Bounds.Top, markObj.Bounds.Width, markObj.Bounds.Height);
+            Lc = ArtMarkConverter.ConvertRGBTostring(markObj.Color.Red, markObj.Color.Green, markObj.Color.Blue);
             Lw = markObj.Width;
-            Ls = markObj.Style;
+            Ls = (PenStyle)markObj.Style;
             O = (int)markObj.Opacity;
             V = markObj.Visible;
             Mi = markObj.Id.ToString();
-            PB = markObj.UserData;
+            UserData = markObj.UserData;
             _points = new PointF[2];
             _points[0] = new PointF(markObj.StartPoint.X, markObj.StartPoint.Y);
             _points[1] = new PointF(markObj.EndPoint.X, markObj.EndPoint.Y);
@@ -101,15 +102,15 @@ namespace ImageGear.Web {
             _startHeadLength = markObj.StartHeadLength;
             _endHeadAngle = markObj.EndHeadAngle;
             _endHeadLength = markObj.EndHeadLength;
-            _startHeadType = markObj.StartHeadType;
-            _endHeadType = markObj.EndHeadType;
+            _startHeadType = (LineHeadType)markObj.StartHeadType;
+            _endHeadType = (LineHeadType)markObj.EndHeadType;
             // With no head fill colour, the heads are unfilled and the stored colour falls back to
             // black, so Hfc is never null on this path.
             if (markObj.HeadFillColor != null) {
-                _headFillColor = ImGService.Color2Hex(markObj.HeadFillColor.Red, markObj.HeadFillColor.Green, markObj.HeadFillColor.Blue);
+                _headFillColor = ArtMarkConverter.ConvertRGBTostring(markObj.HeadFillColor.Red, markObj.HeadFillColor.Green, markObj.HeadFillColor.Blue);
                 _headFilled = true;
             } else {
-                _headFillColor = ImGService.Color2Hex(0, 0, 0);
+                _headFillColor = ArtMarkConverter.ConvertRGBTostring(0, 0, 0);
                 _headFilled = false;
             }
         }
@@ -125,56 +126,56 @@ namespace ImageGear.Web {
             _endHeadAngle = 15;
             _endHeadLength = 25;
             _endHeadType = LineHeadType.None;
-            _headFillColor = TeS.Lq(486);
+            _headFillColor = RDF.B(486);
             _headFilled = true;
             // Shared base fields and the points are taken before the line-specific keys.
-            base.Process(values);
-            base.Assign(values, out _points);
+            base.CommonMarkProperties(values);
+            base.MarkPointsProperties(values, out _points);
             ArrayList ar;
-            if (values.ContainsKey(TeS.Lq(26528))) {
-                ar = (ArrayList)values[TeS.Lq(26528)];
+            if (values.ContainsKey(RDF.B(26528))) {
+                ar = (ArrayList)values[RDF.B(26528)];
                 // ParseDouble is given the same default as above, so text that does not parse
                 // still yields 15 or 25.
-                _startHeadAngle = ImGService.ParseDouble((string)ar[0], 15.0);
+                _startHeadAngle = ImGearService.StringToDouble((string)ar[0], 15.0);
             }
-            if (values.ContainsKey(TeS.Lq(26535))) {
-                ar = (ArrayList)values[TeS.Lq(26535)];
-                _startHeadLength = ImGService.ParseDouble((string)ar[0], 25.0);
+            if (values.ContainsKey(RDF.B(26535))) {
+                ar = (ArrayList)values[RDF.B(26535)];
+                _startHeadLength = ImGearService.StringToDouble((string)ar[0], 25.0);
             }
-            if (values.ContainsKey(TeS.Lq(26542))) {
-                ar = (ArrayList)values[TeS.Lq(26542)];
+            if (values.ContainsKey(RDF.B(26542))) {
+                ar = (ArrayList)values[RDF.B(26542)];
                 // If the text does not parse, TryParse leaves v at 0, so the head type becomes the
                 // enum value 0 rather than keeping its default.
                 int v;
                 bool b = int.TryParse((string)ar[0], out v);
                 _startHeadType = (LineHeadType)v;
             }
-            if (values.ContainsKey(TeS.Lq(26549))) {
-                ar = (ArrayList)values[TeS.Lq(26549)];
-                _endHeadAngle = ImGService.ParseDouble((string)ar[0], 15.0);
+            if (values.ContainsKey(RDF.B(26549))) {
+                ar = (ArrayList)values[RDF.B(26549)];
+                _endHeadAngle = ImGearService.StringToDouble((string)ar[0], 15.0);
             }
-            if (values.ContainsKey(TeS.Lq(26556))) {
-                ar = (ArrayList)values[TeS.Lq(26556)];
-                _endHeadLength = ImGService.ParseDouble((string)ar[0], 25.0);
+            if (values.ContainsKey(RDF.B(26556))) {
+                ar = (ArrayList)values[RDF.B(26556)];
+                _endHeadLength = ImGearService.StringToDouble((string)ar[0], 25.0);
             }
-            if (values.ContainsKey(TeS.Lq(26563))) {
-                ar = (ArrayList)values[TeS.Lq(26563)];
+            if (values.ContainsKey(RDF.B(26563))) {
+                ar = (ArrayList)values[RDF.B(26563)];
                 int v;
                 bool b = int.TryParse((string)ar[0], out v);
                 _endHeadType = (LineHeadType)v;
             }
-            if (values.ContainsKey(TeS.Lq(26570))) {
-                ar = (ArrayList)values[TeS.Lq(26570)];
+            if (values.ContainsKey(RDF.B(26570))) {
+                ar = (ArrayList)values[RDF.B(26570)];
                 _headFillColor = (string)ar[0];
             }
-            if (values.ContainsKey(TeS.Lq(1138))) {
-                ar = (ArrayList)values[TeS.Lq(1138)];
+            if (values.ContainsKey(RDF.B(1138))) {
+                ar = (ArrayList)values[RDF.B(1138)];
                 string v = (string)ar[0];
                 // The comparison ignores case and surrounding spaces. Any value other than the
                 // expected one clears the flag, so a present but unrecognised value means
                 // unfilled.
                 v = v.ToLower(CultureInfo.InvariantCulture).Trim();
-                if (v == TeS.Lq(509)) {
+                if (v == RDF.B(509)) {
                     _headFilled = true;
                 } else {
                     _headFilled = false;
@@ -259,17 +260,17 @@ namespace ImageGear.Web {
         /// lowercased, so true is written as true, not True.
         /// </summary>
         internal override void GetMarkJsonStrings(ref StringBuilder sb) {
-            sb.AppendFormat(TeS.Lq(983), TeS.Lq(26360), typeof(LineMark).Namespace.ToString());
+            sb.AppendFormat(RDF.B(983), RDF.B(26360), typeof(LineMark).Namespace.ToString());
             base.GetMarkJsonStrings(ref sb);
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26444), _startHeadLength.ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26465), ((int)_endHeadType).ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26486), _endHeadAngle.ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(26507), _endHeadLength.ToString(CultureInfo.InvariantCulture));
-            sb.AppendFormat(CultureInfo.InvariantCulture, TeS.Lq(3470), _headFilled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
-            Dispatch(ref sb, _points);
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26444), _startHeadLength.ToString(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26465), ((int)_endHeadType).ToString(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26486), _endHeadAngle.ToString(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26507), _endHeadLength.ToString(CultureInfo.InvariantCulture));
+            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(3470), _headFilled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+            BuildJsonMarkPoints(ref sb, _points);
         }
 
         /// <summary>
@@ -279,21 +280,21 @@ namespace ImageGear.Web {
         /// </summary>
         internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject() {
             ImGearARTMarkObjectXML markObject = base.GetMarkObjectXmlObject();
-            markObject.ItemElementName = ItemChoiceType.Line;
+            markObject.ItemElementName = ItemChoiceType.LINE;
             ImGearARTLineXML mv = new ImGearARTLineXML();
             // FillColor is emitted only when the heads are filled and a colour is known. Its
             // absence is what tells the XML constructor the heads are unfilled.
             if (_headFilled) {
                 if (_headFillColor != null) {
                     mv.FillColor = new ImGearARTXMLrgb();
-                    byte[] rgb = ImGService.Hex2Color(_headFillColor);
+                    byte[] rgb = ArtMarkConverter.GetRGBFromHTML(_headFillColor);
                     mv.FillColor.Red = rgb[0];
                     mv.FillColor.Green = rgb[1];
                     mv.FillColor.Blue = rgb[2];
                 }
             }
             // Closed is false because a line is an open shape.
-            mv.Bounds = Get();
+            mv.Bounds = CommonMarKRectXmlObject();
             mv.Closed = false;
             mv.EndHead = new ImGearARTXMLhead();
             mv.EndHead.Angle = System.Convert.ToInt32(_endHeadAngle);
@@ -303,7 +304,7 @@ namespace ImageGear.Web {
             mv.StartHead.Angle = System.Convert.ToInt32(_startHeadAngle);
             mv.StartHead.Length = System.Convert.ToInt32(_startHeadLength);
             mv.StartHead.Type = (int)_startHeadType;
-            mv.Line = ExtractLine();
+            mv.Line = CommonStyleXmlObject();
             // Every stored point is written, not only the first two.
             mv.Points = new ImGearARTXMLpoint[_points.Length];
             for (int i = 0; i < _points.Length; i++) {
@@ -332,18 +333,18 @@ namespace ImageGear.Web {
             int lineWidth = 0, lineOpacity;
             byte[] rgb;
             int startHeadAngle, startHeadLength;
-            ImGearARTLineHeadType startHeadType = _startHeadType;
+            ImGearARTLineHeadType startHeadType = (ImGearARTLineHeadType)_startHeadType;
             startHeadAngle = System.Convert.ToInt32(_startHeadAngle);
             startHeadLength = System.Convert.ToInt32(_startHeadLength);
             int endHeadAngle, endHeadLength;
-            ImGearARTLineHeadType endHeadType = _endHeadType;
+            ImGearARTLineHeadType endHeadType = (ImGearARTLineHeadType)_endHeadType;
             endHeadAngle = System.Convert.ToInt32(_endHeadAngle);
             endHeadLength = System.Convert.ToInt32(_endHeadLength);
             lineOpacity = System.Convert.ToInt32(O);
-            lineStyle = Ls;
+            lineStyle = (ImGearARTPenStyle)Ls;
             // The line colour Lc is what the toolkit constructor receives as its colour argument.
             // The local name fill refers to that colour, not to the head fill.
-            rgb = ImGService.Hex2Color(Lc);
+            rgb = ArtMarkConverter.GetRGBFromHTML(Lc);
             fill = new ImGearRGBQuad(rgb[0], rgb[1], rgb[2]);
             lineWidth = System.Convert.ToInt32(Lw);
             // With no points there is nothing to draw, so null is returned and no toolkit object
@@ -359,7 +360,7 @@ namespace ImageGear.Web {
             endPoint.Y = System.Convert.ToInt32(_points[1].Y);
             // The full constructor, which takes a head colour, is used only for filled heads.
             if (_headFilled && _headFillColor != null) {
-                rgb = ImGService.Hex2Color(_headFillColor);
+                rgb = ArtMarkConverter.GetRGBFromHTML(_headFillColor);
                 head = new ImGearRGBQuad(rgb[0], rgb[1], rgb[2]);
                 mk = new ImGearARTLine(startPoint, endPoint, fill, lineStyle,
                         lineWidth, lineOpacity, head, startHeadType,

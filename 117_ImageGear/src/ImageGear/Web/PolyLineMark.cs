@@ -13,6 +13,7 @@ using System.Runtime.Serialization;
 using ImageGear.Core;
 using ImageGear.ART;
 using ImageGear.ART.XML;
+using A;
 
 namespace ImageGear.Web
 {
@@ -56,16 +57,16 @@ namespace ImageGear.Web
             if (mark.Bounds != null)
             {
                 // Bounds are optional in the XML; when absent the base bounds stay as they were.
-                SetBounds(mark.Bounds.X, mark.Bounds.Y, mark.Bounds.Width, mark.Bounds.Height);
+                SetRectangle(mark.Bounds.X, mark.Bounds.Y, mark.Bounds.Width, mark.Bounds.Height);
             }
 
-            LineColor = mtJDF.ConvertRGBTostring(mark.Line.Color.Red, mark.Line.Color.Green, mark.Line.Color.Blue);
-            LineWidth = mark.Line.Width;
-            LineStyle = (PenStyle)mark.Line.Style;
+            Lc = ArtMarkConverter.ConvertRGBTostring(mark.Line.Color.Red, mark.Line.Color.Green, mark.Line.Color.Blue);
+            Lw = mark.Line.Width;
+            Ls = (PenStyle)mark.Line.Style;
 
-            Opacity = mark.Opacity;
-            IsVisible = mark.Mark.Visible;
-            Identifier = aItem.ID.ToString(CultureInfo.InvariantCulture);
+            O = mark.Opacity;
+            V = mark.Mark.Visible;
+            Mi = aItem.ID.ToString(CultureInfo.InvariantCulture);
 
             int countpoints = mark.Points.Length;
             _points = new PointF[countpoints];
@@ -87,12 +88,12 @@ namespace ImageGear.Web
 
             if (mark.FillColor != null)
             {
-                _headFillColor = mtJDF.ConvertRGBTostring(mark.FillColor.Red, mark.FillColor.Green, mark.FillColor.Blue);
+                _headFillColor = ArtMarkConverter.ConvertRGBTostring(mark.FillColor.Red, mark.FillColor.Green, mark.FillColor.Blue);
                 _fillVolume = true;
             }
             else
             {
-                _headFillColor = mtRDF.StringValue(1125);
+                _headFillColor = RDF.B(1125);
                 _fillVolume = false;
             }
         }
@@ -105,14 +106,14 @@ namespace ImageGear.Web
         {
             ImGearRectangle bounds = aAnnotation.Bounds;
 
-            SetBounds(bounds.Left, bounds.Top, bounds.Width, bounds.Height);
-            LineColor = mtJDF.ConvertRGBTostring(aAnnotation.Color.Red, aAnnotation.Color.Green, aAnnotation.Color.Blue);
-            LineWidth = aAnnotation.Width;
-            LineStyle = (PenStyle)aAnnotation.Style;
-            Opacity = aAnnotation.Opacity;
-            IsVisible = aAnnotation.Visible;
-            Identifier = aAnnotation.Id.ToString();
-            _userData = aAnnotation.UserData;
+            SetRectangle(bounds.Left, bounds.Top, bounds.Width, bounds.Height);
+            Lc = ArtMarkConverter.ConvertRGBTostring(aAnnotation.Color.Red, aAnnotation.Color.Green, aAnnotation.Color.Blue);
+            Lw = aAnnotation.Width;
+            Ls = (PenStyle)aAnnotation.Style;
+            O = aAnnotation.Opacity;
+            V = aAnnotation.Visible;
+            Mi = aAnnotation.Id.ToString();
+            UserData = aAnnotation.UserData;
 
             ReadOnlyCollection<ImGearPoint> selectionPoints = aAnnotation.SelectionPoints;
             int count = selectionPoints.Count;
@@ -133,12 +134,12 @@ namespace ImageGear.Web
             // As with the XML form, a missing head fill color means the volume is not filled.
             if (aAnnotation.HeadFillColor != null)
             {
-                _headFillColor = mtJDF.ConvertRGBTostring(aAnnotation.HeadFillColor.Red, aAnnotation.HeadFillColor.Green, aAnnotation.HeadFillColor.Blue);
+                _headFillColor = ArtMarkConverter.ConvertRGBTostring(aAnnotation.HeadFillColor.Red, aAnnotation.HeadFillColor.Green, aAnnotation.HeadFillColor.Blue);
                 _fillVolume = true;
             }
             else
             {
-                _headFillColor = mtRDF.StringValue(1125);
+                _headFillColor = RDF.B(1125);
                 _fillVolume = false;
             }
         }
@@ -157,23 +158,23 @@ namespace ImageGear.Web
             _endHeadAngle = 15;
             _endHeadLength = 25;
             _endHeadType = LineHeadType.None;
-            _headFillColor = mtRDF.StringValue(486);
+            _headFillColor = RDF.B(486);
             _fillVolume = true;
 
-            SetAnnotationMarkSharedProperties(aItem);
+            CommonMarkProperties(aItem);
             // Shared properties and points are read before the polyline-specific keys, which only
             // override the defaults set above.
-            ExtractAnnotationMarkPoints(aItem, out _points);
+            MarkPointsProperties(aItem, out _points);
 
             ArrayList Values;
-            if (aItem.ContainsKey(mtRDF.StringValue(30748)))
+            if (aItem.ContainsKey(RDF.B(30748)))
             {
                 // Each value arrives as a list; only its first entry is used, compared lower-cased
                 // and trimmed, so any value other than the one match leaves the flag false.
-                Values = (ArrayList)aItem[mtRDF.StringValue(30748)];
+                Values = (ArrayList)aItem[RDF.B(30748)];
                 string value = (string)Values[0];
                 value = value.ToLower(CultureInfo.InvariantCulture).Trim();
-                if (value == mtRDF.StringValue(509))
+                if (value == RDF.B(509))
                 {
                     _isClosed = true;
                 }
@@ -183,12 +184,12 @@ namespace ImageGear.Web
                 }
             }
 
-            if (aItem.ContainsKey(mtRDF.StringValue(1138)))
+            if (aItem.ContainsKey(RDF.B(1138)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(1138)];
+                Values = (ArrayList)aItem[RDF.B(1138)];
                 string value = (string)Values[0];
                 value = value.ToLower(CultureInfo.InvariantCulture).Trim();
-                if (value == mtRDF.StringValue(509))
+                if (value == RDF.B(509))
                 {
                     _fillVolume = true;
                 }
@@ -198,24 +199,24 @@ namespace ImageGear.Web
                 }
             }
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26528)))
+            if (aItem.ContainsKey(RDF.B(26528)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26528)];
+                Values = (ArrayList)aItem[RDF.B(26528)];
                 // An unparsable angle or length falls back to the same default as above (15 or 25)
                 // instead of throwing.
-                _startHeadAngle = ImGearService.ParseDouble((string)Values[0], 15);
+                _startHeadAngle = ImGearService.StringToDouble((string)Values[0], 15);
             }
 
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26535)))
+            if (aItem.ContainsKey(RDF.B(26535)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26535)];
-                _startHeadLength = ImGearService.ParseDouble((string)Values[0], 25);
+                Values = (ArrayList)aItem[RDF.B(26535)];
+                _startHeadLength = ImGearService.StringToDouble((string)Values[0], 25);
             }
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26542)))
+            if (aItem.ContainsKey(RDF.B(26542)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26542)];
+                Values = (ArrayList)aItem[RDF.B(26542)];
                 int result;
                 // The parse result is ignored: a failed parse leaves result at 0, so the head type
                 // becomes the enum value 0, not the default set above.
@@ -223,30 +224,30 @@ namespace ImageGear.Web
                 _startHeadType = (LineHeadType)result;
             }
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26549)))
+            if (aItem.ContainsKey(RDF.B(26549)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26549)];
-                _endHeadAngle = ImGearService.ParseDouble((string)Values[0], 15);
+                Values = (ArrayList)aItem[RDF.B(26549)];
+                _endHeadAngle = ImGearService.StringToDouble((string)Values[0], 15);
             }
 
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26556)))
+            if (aItem.ContainsKey(RDF.B(26556)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26556)];
-                _endHeadLength = ImGearService.ParseDouble((string)Values[0], 25);
+                Values = (ArrayList)aItem[RDF.B(26556)];
+                _endHeadLength = ImGearService.StringToDouble((string)Values[0], 25);
             }
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26563)))
+            if (aItem.ContainsKey(RDF.B(26563)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26563)];
+                Values = (ArrayList)aItem[RDF.B(26563)];
                 int result;
                 bool success = int.TryParse((string)Values[0], out result);
                 _endHeadType = (LineHeadType)result;
             }
 
-            if (aItem.ContainsKey(mtRDF.StringValue(26570)))
+            if (aItem.ContainsKey(RDF.B(26570)))
             {
-                Values = (ArrayList)aItem[mtRDF.StringValue(26570)];
+                Values = (ArrayList)aItem[RDF.B(26570)];
                 // The fill color string is taken as sent, with no case change or check; it is
                 // lower-cased only when written to PDF and parsed as RGB on conversion.
                 _headFillColor = (string)Values[0];
@@ -339,25 +340,25 @@ namespace ImageGear.Web
         /// </summary>
         internal override void GetMarkJsonStrings(ref StringBuilder aInPageData)
         {
-            aInPageData.AppendFormat(mtRDF.StringValue(983), mtRDF.StringValue(30704), typeof(PolyLineMark).Namespace.ToString());
+            aInPageData.AppendFormat(RDF.B(983), RDF.B(30704), typeof(PolyLineMark).Namespace.ToString());
 
             base.GetMarkJsonStrings(ref aInPageData);
 
             // Booleans are lower-cased so the output reads "true"/"false" rather than
             // "True"/"False".
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(30729), _isClosed.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(30729), _isClosed.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
             // Throws if the head fill color is null, which the browser-data constructor allows
             // when that key's value is null.
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26444), _startHeadLength.ToString(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26465), ((int)_endHeadType).ToString(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26486), _endHeadAngle.ToString(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(26507), _endHeadLength.ToString(CultureInfo.InvariantCulture));
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, mtRDF.StringValue(3470), _fillVolume.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26444), _startHeadLength.ToString(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26465), ((int)_endHeadType).ToString(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26486), _endHeadAngle.ToString(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26507), _endHeadLength.ToString(CultureInfo.InvariantCulture));
+            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(3470), _fillVolume.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-            ConvertPointsToPdfSource(ref aInPageData, _points);
+            BuildJsonMarkPoints(ref aInPageData, _points);
         }
 
         /// <summary>
@@ -368,7 +369,7 @@ namespace ImageGear.Web
         {
             ImGearARTMarkObjectXML markItem = base.GetMarkObjectXmlObject();
 
-            markItem.ItemElementName = ItemChoiceType.LinearPolyline;
+            markItem.ItemElementName = ItemChoiceType.POLYLINE;
 
             ImGearARTPolylineXML markPolyline = new ImGearARTPolylineXML();
             // A fill color is written only when fill is on and a color exists; otherwise FillColor
@@ -378,14 +379,14 @@ namespace ImageGear.Web
                 if (_headFillColor != null)
                 {
                     markPolyline.FillColor = new ImGearARTXMLrgb();
-                    byte[] newRgb = mtJDF.ConvertStringToRGB(_headFillColor);
+                    byte[] newRgb = ArtMarkConverter.GetRGBFromHTML(_headFillColor);
                     markPolyline.FillColor.Red = newRgb[0];
                     markPolyline.FillColor.Green = newRgb[1];
                     markPolyline.FillColor.Blue = newRgb[2];
                 }
             }
 
-            markPolyline.Bounds = GetBoundsRectangle();
+            markPolyline.Bounds = CommonMarKRectXmlObject();
 
             markPolyline.Closed = _isClosed;
             markPolyline.EndHead = new ImGearARTXMLhead();
@@ -396,7 +397,7 @@ namespace ImageGear.Web
             markPolyline.StartHead.Angle = System.Convert.ToInt32(_startHeadAngle);
             markPolyline.StartHead.Length = System.Convert.ToInt32(_startHeadLength);
             markPolyline.StartHead.Type = (int)_startHeadType;
-            markPolyline.Line = GetLineStyle();
+            markPolyline.Line = CommonStyleXmlObject();
             // Throws if the points were never set, unlike ToMark, which returns null in that case.
             markPolyline.Points = new ImGearARTXMLpoint[_points.Length];
             for (int i = 0; i < _points.Length; i++)
@@ -408,10 +409,10 @@ namespace ImageGear.Web
                 markPolyline.Points[i] = point;
             }
             markPolyline.Mark = new ImGearARTMarkXML();
-            markPolyline.Mark.Visible = IsVisible;
+            markPolyline.Mark.Visible = V;
             markPolyline.Mark.Type = 502;
             markPolyline.Mark.UserData = string.Empty;
-            markPolyline.Opacity = System.Convert.ToInt32(Opacity);
+            markPolyline.Opacity = System.Convert.ToInt32(O);
             markItem.Item = markPolyline;
             return markItem;
         }
@@ -439,11 +440,11 @@ namespace ImageGear.Web
             endHeadAngle = System.Convert.ToInt32(_endHeadAngle);
             endHeadLength = System.Convert.ToInt32(_endHeadLength);
 
-            lineOpacity = System.Convert.ToInt32(Opacity);
-            lineStyle = (ImGearARTPenStyle)LineStyle;
-            newRgb = mtJDF.ConvertStringToRGB(LineColor);
+            lineOpacity = System.Convert.ToInt32(O);
+            lineStyle = (ImGearARTPenStyle)Ls;
+            newRgb = ArtMarkConverter.GetRGBFromHTML(Lc);
             lineColor = new ImGearRGBQuad(newRgb[0], newRgb[1], newRgb[2]);
-            lineWidth = System.Convert.ToInt32(LineWidth);
+            lineWidth = System.Convert.ToInt32(Lw);
 
             if (_points == null) { return null; }
             ImGearPoint[] points = new ImGearPoint[_points.Length];
@@ -459,7 +460,7 @@ namespace ImageGear.Web
             // form sets the heads afterwards so they survive either way.
             if (_fillVolume && _headFillColor != null)
             {
-                newRgb = mtJDF.ConvertStringToRGB(_headFillColor);
+                newRgb = ArtMarkConverter.GetRGBFromHTML(_headFillColor);
                 fillVolumeColor = new ImGearRGBQuad(newRgb[0], newRgb[1], newRgb[2]);
                 line = new ImGearARTPolyline(points, lineColor, lineStyle, lineWidth, lineOpacity, _isClosed, fillVolumeColor, startHeadType, startHeadAngle, startHeadLength, endHeadType, endHeadAngle, endHeadLength);
             }
@@ -474,7 +475,7 @@ namespace ImageGear.Web
                 line.EndHeadType = endHeadType;
                 line.IsClosed = _isClosed;
             }
-            line.Visible = IsVisible;
+            line.Visible = V;
             return line;
         }
         #endregion

@@ -48,7 +48,7 @@ namespace ImageGear.Web
 
       if (polygonXML.Bounds != null)
       {
-        VB(polygonXML.Bounds.X, polygonXML.Bounds.Y, polygonXML.Bounds.Width, polygonXML.Bounds.Height);
+        SetRectangle(polygonXML.Bounds.X, polygonXML.Bounds.Y, polygonXML.Bounds.Width, polygonXML.Bounds.Height);
       }
       // A missing border or border colour gives a hidden line of width 0 with a solid pen.
       if (polygonXML.Border != null)
@@ -56,7 +56,7 @@ namespace ImageGear.Web
         if (polygonXML.Border.Color != null)
         {
           bLineVisible = true;
-          Lc = JDF.P(polygonXML.Border.Color.Red,
+          Lc = ArtMarkConverter.ConvertRGBTostring(polygonXML.Border.Color.Red,
             polygonXML.Border.Color.Green,
             polygonXML.Border.Color.Blue);
           Lw = polygonXML.Border.Width;
@@ -81,7 +81,7 @@ namespace ImageGear.Web
       // A missing fill colour means no fill is drawn, and the colour is set to a placeholder.
       if (polygonXML.FillColor != null)
       {
-        fillColor = JDF.P(polygonXML.FillColor.Red,
+        fillColor = ArtMarkConverter.ConvertRGBTostring(polygonXML.FillColor.Red,
           polygonXML.FillColor.Green,
           polygonXML.FillColor.Blue);
 
@@ -114,18 +114,18 @@ namespace ImageGear.Web
     internal PolygonMark(ImGearARTPolygon artPolygon) :
       base(MarkType.Polygon)
     {
-      VB(artPolygon.Bounds.Left, artPolygon.Bounds.Top, artPolygon.Bounds.Width, artPolygon.Bounds.Height);
+      SetRectangle(artPolygon.Bounds.Left, artPolygon.Bounds.Top, artPolygon.Bounds.Width, artPolygon.Bounds.Height);
 
       if (artPolygon.Border != null)
       {
         if (artPolygon.Border.Color != null)
         {
           bLineVisible = true;
-          Lc = JDF.P(artPolygon.Border.Color.Red,
+          Lc = ArtMarkConverter.ConvertRGBTostring(artPolygon.Border.Color.Red,
             artPolygon.Border.Color.Green,
             artPolygon.Border.Color.Blue);
           Lw = artPolygon.Border.Width;
-          Ls = artPolygon.Border.Style;
+          Ls = (PenStyle)artPolygon.Border.Style;
         }
         else
         {
@@ -144,7 +144,7 @@ namespace ImageGear.Web
       }
       if (artPolygon.FillColor != null)
       {
-        fillColor = JDF.P(artPolygon.FillColor.Red,
+        fillColor = ArtMarkConverter.ConvertRGBTostring(artPolygon.FillColor.Red,
           artPolygon.FillColor.Green,
           artPolygon.FillColor.Blue);
 
@@ -161,7 +161,7 @@ namespace ImageGear.Web
 
       Mi = artPolygon.Id.ToString();
 
-      PB = artPolygon.UserData;
+      UserData = artPolygon.UserData;
 
       // The vertices are taken from SelectionPoints.
       System.Collections.ObjectModel.ReadOnlyCollection<ImGearPoint> vertices = artPolygon.SelectionPoints;
@@ -188,8 +188,8 @@ namespace ImageGear.Web
       bLineVisible = true;
       fillRule = 0;
 
-      WB(ht);
-      XB(ht, out points);
+      CommonMarkProperties(ht);
+      MarkPointsProperties(ht, out points);
 
       if (ht.ContainsKey(RDF.B(1128)))
       {
@@ -316,7 +316,7 @@ namespace ImageGear.Web
       appendTo.AppendFormat(RDF.B(4036),
         fillRule.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-      YB(ref appendTo, points);
+      BuildJsonMarkPoints(ref appendTo, points);
     }
 
     /// <summary>
@@ -326,13 +326,13 @@ namespace ImageGear.Web
     internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
     {
       ImGearARTMarkObjectXML artXml = base.GetMarkObjectXmlObject();
-      artXml.ItemElementName = ItemChoiceType.polygon;
+      artXml.ItemElementName = ItemChoiceType.POLYGON;
       ImGearARTPolygonXML polygonXML = new ImGearARTPolygonXML();
 
       //Border Attributes
       if (bLineVisible)
       {
-        polygonXML.Border = ZB();
+        polygonXML.Border = CommonStyleXmlObject();
       }
 
       //Background (fill color) Attributes
@@ -340,7 +340,7 @@ namespace ImageGear.Web
       {
         polygonXML.FillColor = new ImGearARTXMLrgb();
 
-        byte[] values = JDF.Q(fillColor);
+        byte[] values = ArtMarkConverter.GetRGBFromHTML(fillColor);
 
         polygonXML.FillColor.Red = values[0];
         polygonXML.FillColor.Green = values[1];
@@ -349,7 +349,7 @@ namespace ImageGear.Web
 
       //-Polygon Attributes
       // Bounds
-      polygonXML.Bounds = AC();
+      polygonXML.Bounds = CommonMarKRectXmlObject();
 
       // Points
       polygonXML.Points = new ImGearARTXMLpoint[points.Length];
@@ -381,7 +381,7 @@ namespace ImageGear.Web
 
     /// <summary>
     /// Creates the live toolkit polygon; the line colour is always parsed, so Lc must hold a colour
-    /// JDF.Q accepts.
+    /// ArtMarkConverter.GetRGBFromHTML accepts.
     /// </summary>
     internal override ImGearARTMark GetMarkObject()
     {
@@ -395,8 +395,8 @@ namespace ImageGear.Web
 
       iOpacity = Convert.ToInt32(O);
       //Line Attributes
-      penStyle = Ls;
-      byte[] values = JDF.Q(Lc);
+      penStyle = (ImGearARTPenStyle)Ls;
+      byte[] values = ArtMarkConverter.GetRGBFromHTML(Lc);
       lineColor = new ImGearRGBQuad((int)values[0], (int)values[1], (int)values[2]);
       lineWidth = Convert.ToInt32(Lw);
 
@@ -411,7 +411,7 @@ namespace ImageGear.Web
       // afterwards.
       if ((bFillVisible) && (fillColor != null))
       {
-        values = JDF.Q(fillColor);
+        values = ArtMarkConverter.GetRGBFromHTML(fillColor);
         ImGearRGBQuad fillColorQuad = new ImGearRGBQuad((int)values[0], (int)values[1], (int)values[2]);
         polygon = new ImGearARTPolygon(selectionPoints, fillColorQuad, lineColor, penStyle, lineWidth, iOpacity);
       }

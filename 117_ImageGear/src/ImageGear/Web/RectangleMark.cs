@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using System.Collections;
 using ImageGear.ART.XML;
 using ImageGear.ART;
+using A;
 using ImGearCore = ImageGear.Core;
 
 namespace ImageGear.Web
@@ -28,7 +29,7 @@ namespace ImageGear.Web
         internal RectangleMark() : base(MarkType.Rectangle)
         {
             this.fillVisible = true;
-            this.fillColor = StringResources.DefaultFillColor;
+            this.fillColor = ImGearConstants.DefaultFillColor;
             this.lineVisible = true;                             
         }
 
@@ -45,7 +46,7 @@ namespace ImageGear.Web
 
             if (rectangleMarkXML.Bounds != null)
             {
-                this.SetBounds(rectangleMarkXML.Bounds.X,
+                this.SetRectangle(rectangleMarkXML.Bounds.X,
                                rectangleMarkXML.Bounds.Y,
                                rectangleMarkXML.Bounds.Width,
                                rectangleMarkXML.Bounds.Height);
@@ -60,36 +61,36 @@ namespace ImageGear.Web
                 {
                     this.lineVisible = true;
 
-                    this.lineColor = ConvertRgbToHex(rectangleMarkXML.Border.Color.Red,
+                    this.Lc = ArtMarkConverter.ConvertRGBTostring(rectangleMarkXML.Border.Color.Red,
                                                      rectangleMarkXML.Border.Color.Green,
                                                      rectangleMarkXML.Border.Color.Blue
                                                  );
-                    this.lineWidth = rectangleMarkXML.Border.Width;
+                    this.Lw = rectangleMarkXML.Border.Width;
                     // The XML style value is cast straight to PenStyle, so it must use the same
                     // numbering.
-                    this.lineStyle = (PenStyle)rectangleMarkXML.Border.Style;
+                    this.Ls = (PenStyle)rectangleMarkXML.Border.Style;
                 }
                 else
                 {
                     this.lineVisible = false;
-                    this.lineColor = StringResources.DefaultLineColor;
-                    this.lineWidth = 0;
-                    this.lineStyle = PenStyle.Solid;
+                    this.Lc = ImGearConstants.DefaultLineColor;
+                    this.Lw = 0;
+                    this.Ls = PenStyle.Solid;
                 }
             }
             else
             {
                 this.lineVisible = false;
-                this.lineColor = StringResources.DefaultLineColor;
-                this.lineWidth = 0;
-                this.lineStyle = PenStyle.Solid;
+                this.Lc = ImGearConstants.DefaultLineColor;
+                this.Lw = 0;
+                this.Ls = PenStyle.Solid;
             }
             // Fill
             if (rectangleMarkXML.FillColor != null)
             {
                 // Color channels become a hex string, the same form that GetMarkObjectXmlObject
                 // turns back into RGB.
-                this.fillColor = ConvertRgbToHex(rectangleMarkXML.FillColor.Red,
+                this.fillColor = ArtMarkConverter.ConvertRGBTostring(rectangleMarkXML.FillColor.Red,
                                                              rectangleMarkXML.FillColor.Green,
                                                              rectangleMarkXML.FillColor.Blue
                                                          );
@@ -98,14 +99,14 @@ namespace ImageGear.Web
             }
             else
             {
-                this.fillColor = StringResources.DefaultFillColor;
+                this.fillColor = ImGearConstants.DefaultFillColor;
                 this.fillVisible = false;
             }
 
-            this.Opacity = rectangleMarkXML.Opacity;
-            this.Visible = rectangleMarkXML.Mark.Visible;
+            this.O = rectangleMarkXML.Opacity;
+            this.V = rectangleMarkXML.Mark.Visible;
             // The invariant culture keeps the id free of culture-specific digit formatting.
-            this.MarkId = objectXml.ID.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            this.Mi = objectXml.ID.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
@@ -116,7 +117,7 @@ namespace ImageGear.Web
             : base(MarkType.Rectangle)
 	    {
             ImGearARTRectangle tempImgearRect = ((ImGearARTRectangle)imgRect);            
-            this.SetBounds(tempImgearRect.Bounds.Left,
+            this.SetRectangle(tempImgearRect.Bounds.Left,
                            tempImgearRect.Bounds.Top,
                            tempImgearRect.Bounds.Width,
                            tempImgearRect.Bounds.Height
@@ -127,32 +128,32 @@ namespace ImageGear.Web
                 if (imgRect.Border.Color != null)
                 {
                     this.lineVisible = true;
-                    this.lineColor = ConvertRgbToHex(imgRect.Border.Color.Red,
+                    this.Lc = ArtMarkConverter.ConvertRGBTostring(imgRect.Border.Color.Red,
                                                      imgRect.Border.Color.Green,
                                                      imgRect.Border.Color.Blue
                                                     );
-                    this.lineWidth = imgRect.Border.Width;
-                    this.lineStyle = imgRect.Border.Style;
+                    this.Lw = imgRect.Border.Width;
+                    this.Ls = (PenStyle)imgRect.Border.Style;
                 }
                 else
                 {
                     this.lineVisible = false;
-                    this.lineColor = StringResources.DefaultLineColor;
-                    this.lineWidth = 0;
-                    this.lineStyle = PenStyle.Solid;
+                    this.Lc = ImGearConstants.DefaultLineColor;
+                    this.Lw = 0;
+                    this.Ls = PenStyle.Solid;
                 }
             }
             else
             {
                 this.lineVisible = false;
-                this.lineColor = StringResources.DefaultLineColor;
-                this.lineWidth = 0;
-                this.lineStyle = PenStyle.Solid;
+                this.Lc = ImGearConstants.DefaultLineColor;
+                this.Lw = 0;
+                this.Ls = PenStyle.Solid;
             }
 
             if (imgRect.FillColor != null)
             {
-                this.fillColor = ConvertRgbToHex(imgRect.FillColor.Red,
+                this.fillColor = ArtMarkConverter.ConvertRGBTostring(imgRect.FillColor.Red,
                                                   imgRect.FillColor.Green,
                                                   imgRect.FillColor.Blue
                                                 );
@@ -162,7 +163,7 @@ namespace ImageGear.Web
             {
                 // With no fill color, the default line color is stored rather than the default
                 // fill color, and the fill is hidden.
-                this.fillColor = StringResources.DefaultLineColor;
+                this.fillColor = ImGearConstants.DefaultLineColor;
                 this.fillVisible = false;
             }
             
@@ -170,12 +171,12 @@ namespace ImageGear.Web
 
             bool visible = imgRect.Visible;
 
-            this.Opacity = opacityValue;
+            this.O = opacityValue;
 
-            this.Visible = visible;
+            this.V = visible;
 
             // Unlike the XML constructor, this id is formatted with the current culture.
-            this.MarkId = imgRect.Id.ToString();
+            this.Mi = imgRect.Id.ToString();
 
             this.UserData = imgRect.UserData;
 	    }
@@ -189,26 +190,26 @@ namespace ImageGear.Web
 	    {
             // These defaults stay in effect for every key that is missing from the list.
             this.fillVisible = true;
-            this.fillColor = StringResources.DefaultFillColor;
+            this.fillColor = ImGearConstants.DefaultFillColor;
             this.lineVisible = true;
 
-            this.InitializeCommonMarkProperties(list);
+            this.CommonMarkProperties(list);
             
             ArrayList arr;
-            if (list.ContainsKey(StringResources.SecondToLastParamF))
+            if (list.ContainsKey(ImGearConstants.SecondToLastParamF))
             {
-                arr = (ArrayList)list[StringResources.SecondToLastParamF];
+                arr = (ArrayList)list[ImGearConstants.SecondToLastParamF];
                 this.fillColor = (string)arr[0];
             }
 
-            if (list.ContainsKey(StringResources.SecondToFirstParamLV))
+            if (list.ContainsKey(ImGearConstants.SecondToFirstParamLV))
             {
-                arr = (ArrayList)list[StringResources.SecondToFirstParamLV];
+                arr = (ArrayList)list[ImGearConstants.SecondToFirstParamLV];
                 string strVal = (string)arr[0];
                 // Lower-casing and trimming lets values such as " True" or "TRUE" match the true
                 // value.
                 strVal = strVal.ToLower(System.Globalization.CultureInfo.InvariantCulture).Trim();
-                if (strVal == StringResources.TrueValue)
+                if (strVal == ImGearConstants.TrueValue)
                 {
                     this.lineVisible = true;
                 }
@@ -218,12 +219,12 @@ namespace ImageGear.Web
                 }
             }
 
-            if (list.ContainsKey(StringResources.FirstParamFV))
+            if (list.ContainsKey(ImGearConstants.FirstParamFV))
             {
-                arr = (ArrayList)list[StringResources.FirstParamFV];
+                arr = (ArrayList)list[ImGearConstants.FirstParamFV];
                 string strVal = (string)arr[0];
                 strVal = strVal.ToLower(System.Globalization.CultureInfo.InvariantCulture).Trim();
-                if (strVal == StringResources.TrueValue)
+                if (strVal == ImGearConstants.TrueValue)
                 {
                     // Allow for the rectangle to be filed
                     this.fillVisible = true;
@@ -294,17 +295,17 @@ namespace ImageGear.Web
         /// </summary>
         internal override void GetMarkJsonStrings(ref StringBuilder inputString)
         {
-            StringBuilder sb = inputString.AppendFormat(StringResources.TypeXml, StringResources.KeyTypeString, typeof(RectangleMark).Namespace.ToString());
+            StringBuilder sb = inputString.AppendFormat(ImGearConstants.TypeXml, ImGearConstants.KeyTypeString, typeof(RectangleMark).Namespace.ToString());
             
             base.GetMarkJsonStrings(ref inputString);            
 
-            inputString.AppendFormat(StringResources.LineVisibleXML,
+            inputString.AppendFormat(ImGearConstants.LineVisibleXML,
                                     lineVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));            
 
-            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, StringResources.FillColorXML,
+            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearConstants.FillColorXML,
                                       fillColor.ToLower(System.Globalization.CultureInfo.InvariantCulture));
             
-            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, StringResources.FillVisibleXML,
+            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearConstants.FillVisibleXML,
                                      fillVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));
 
             // Drops a trailing comma left by the last appended field, so the field list does not
@@ -320,7 +321,7 @@ namespace ImageGear.Web
         internal override ImGearARTMarkObjectXML GetMarkObjectXmlObject()
         {
             ImGearARTMarkObjectXML imgMarkObjXML = base.GetMarkObjectXmlObject();
-            imgMarkObjXML.ItemElementName = ItemChoiceType.ImGearARTRectangleMarkXML;
+            imgMarkObjXML.ItemElementName = ItemChoiceType.RECTANGLE;
 
             ImGearARTRectangleXML objItem = new ImGearARTRectangleXML();
             
@@ -328,7 +329,7 @@ namespace ImageGear.Web
             // false.
             if (this.lineVisible == true)
             {
-                objItem.Border  =  this.RetrieveBorderAsObjectXml();
+                objItem.Border  =  this.CommonStyleXmlObject();
             }
 
             // A hidden fill is not written, so the XML constructor reads it back as fillVisible
@@ -338,21 +339,21 @@ namespace ImageGear.Web
                 if (fillColor != null)
                 {
                     objItem.FillColor = new ImGearARTXMLrgb();
-                    byte[] rgb = ConvertHexToRGB(this.fillColor);
+                    byte[] rgb = ArtMarkConverter.GetRGBFromHTML(this.fillColor);
                     objItem.FillColor.Red   = rgb[0];
                     objItem.FillColor.Green = rgb[1];
                     objItem.FillColor.Blue  = rgb[2];
                 }
             }
 
-            objItem.Bounds = this.RetrieveBoundsAsObjectXml();
+            objItem.Bounds = this.CommonMarKRectXmlObject();
             objItem.Mark = new ImGearARTMarkXML();
-            objItem.Mark.Visible    = this.Visible;            
+            objItem.Mark.Visible    = this.V;            
             objItem.Mark.Type       = 600;
             objItem.Mark.UserData   = string.Empty;
             // Convert.ToInt32 rounds the opacity to the nearest integer, with halves going to the
             // even value.
-            objItem.Opacity = Convert.ToInt32(this.Opacity);
+            objItem.Opacity = Convert.ToInt32(this.O);
             imgMarkObjXML.Item = objItem;
             
             return imgMarkObjXML;
@@ -366,14 +367,14 @@ namespace ImageGear.Web
         {
             ImGearARTRectangle imgRectangle = null;
             ImGearCore.ImGearRectangle imgRect = new ImGearCore.ImGearRectangle();
-            System.Drawing.RectangleF rect = this.Bounds;
+            System.Drawing.RectangleF rect = this.R;
             // Each edge is rounded on its own; for example X 10.6 and width 5.5 give Left 11 and
             // Right 11 + 6 = 17.
             imgRect.Left = Convert.ToInt32(rect.X);
             imgRect.Top = Convert.ToInt32(rect.Y);
-            imgRect.Right = imgRect.Left + Convert.ToInt32(this.Bounds.Width);
-            imgRect.Bottom = imgRect.Top + Convert.ToInt32(this.Bounds.Height);
-            ImGearARTPenStyle borderStyle = lineStyle;            
+            imgRect.Right = imgRect.Left + Convert.ToInt32(this.R.Width);
+            imgRect.Bottom = imgRect.Top + Convert.ToInt32(this.R.Height);
+            ImGearARTPenStyle borderStyle = (ImGearARTPenStyle)Ls;            
 
             if ((fillVisible == true) && (fillColor != null))
             {   
@@ -383,16 +384,16 @@ namespace ImageGear.Web
 
                 if (lineVisible == true)
                 {
-                    bufRgb = ConvertHexToRGB(fillColor);
+                    bufRgb = ArtMarkConverter.GetRGBFromHTML(fillColor);
                     fillClr = new ImGearCore.ImGearRGBQuad((int)bufRgb[0], (int)bufRgb[1], (int)bufRgb[2]);
-                    bufRgb = ConvertHexToRGB(lineColor);
+                    bufRgb = ArtMarkConverter.GetRGBFromHTML(Lc);
                     borderClr = new ImGearCore.ImGearRGBQuad((int)bufRgb[0], (int)bufRgb[1], (int)bufRgb[2]);
-                    int lineWidthValue = Convert.ToInt32(lineWidth);                    
-                    imgRectangle = new ImGearARTRectangle(imgRect, fillClr, borderClr, borderStyle, lineWidthValue, Convert.ToInt32(Opacity));
+                    int lineWidthValue = Convert.ToInt32(Lw);                    
+                    imgRectangle = new ImGearARTRectangle(imgRect, fillClr, borderClr, borderStyle, lineWidthValue, Convert.ToInt32(O));
                 }
                 else
                 {
-                    bufRgb = ConvertHexToRGB(fillColor);
+                    bufRgb = ArtMarkConverter.GetRGBFromHTML(fillColor);
                     fillClr = new ImGearCore.ImGearRGBQuad((int)bufRgb[0], (int)bufRgb[1], (int)bufRgb[2]);
                     imgRectangle = new ImGearARTRectangle(imgRect, fillClr);
                 }
@@ -401,9 +402,9 @@ namespace ImageGear.Web
             {
                 if (lineVisible == true)
                 {
-                    byte[] rgb = ConvertHexToRGB(lineColor);
+                    byte[] rgb = ArtMarkConverter.GetRGBFromHTML(Lc);
                     ImGearCore.ImGearRGBQuad color = new ImGearCore.ImGearRGBQuad((int)rgb[0], (int)rgb[1], (int)rgb[2]);
-                    int lineWidthValue = Convert.ToInt32(lineWidth);
+                    int lineWidthValue = Convert.ToInt32(Lw);
                     imgRectangle = new ImGearARTRectangle(imgRect, color, borderStyle, lineWidthValue);
                 }
                 else
@@ -414,7 +415,7 @@ namespace ImageGear.Web
                 }
             }
                                            
-            int opacityVal = Convert.ToInt32(this.Opacity);
+            int opacityVal = Convert.ToInt32(this.O);
                         
             // An opacity of zero or less leaves the opacity set by the chosen constructor
             // unchanged.
@@ -423,7 +424,7 @@ namespace ImageGear.Web
                 imgRectangle.Opacity = opacityVal;
             }
           
-            imgRectangle.Visible = this.Visible;
+            imgRectangle.Visible = this.V;
             
             return imgRectangle;
         }

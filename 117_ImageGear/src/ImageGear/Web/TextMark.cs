@@ -9,6 +9,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Runtime.Serialization;
 using System.Text;
+using A;
 
 namespace ImageGear.Web
 {
@@ -48,7 +49,7 @@ namespace ImageGear.Web
 			_TEXTVALUE = string.Empty;
 			_HORIZONTALALIGNMENT = AlignmentHorizontalModes.Left;
 			_VERTICALALIGNMENT = AlignmentVerticleModes.Top;
-			_TEXTCOLOR = ImGearService.ColorBlack;
+			_TEXTCOLOR = ImGearConstants.ColorBlack;
 			_TEXTOPACITY = 255;
 			_TEXTORIENTATION = OrientationModes.Top_Left;
 			_FILLCOLOR = null;
@@ -57,7 +58,7 @@ namespace ImageGear.Web
 			_CALLOUTVISIBLE = false;
 			_CALLOUTWIDTH = 1;
 			_CALLOUTTYPE = CalloutType.Triangle;
-			_CALLOUTCOLOR = ImGearService.ColorRed;
+			_CALLOUTCOLOR = ImGearConstants.ColorRed;
 			_CALLOUTLINEVISIBLE = false;
 			_CALLOUTLINESTYLE = PenStyle.Solid;
 		}
@@ -74,7 +75,7 @@ namespace ImageGear.Web
 			_CALLOUTVISIBLE = false;
 			_CALLOUTWIDTH = 1;
 			_CALLOUTTYPE = CalloutType.Triangle;
-			_CALLOUTCOLOR = ImGearService.ColorRed;
+			_CALLOUTCOLOR = ImGearConstants.ColorRed;
 			_CALLOUTLINEVISIBLE = false;
 			_CALLOUTLINESTYLE = PenStyle.Solid;
 
@@ -97,42 +98,42 @@ namespace ImageGear.Web
 				if (null != art_text.Border.Color)
 				{
 					_BORDERVISIBLE = true;
-					_BORDERCOLOR = ImGearService.GetRGB(art_text.Border.Color.Red, art_text.Border.Color.Green, art_text.Border.Color.Blue);
-					_BORDERWIDTH = (double)art_text.Border.Width;
-					_BORDERSTYLE = (PenStyle)art_text.Border.Style;
+					Lc = ArtMarkConverter.ConvertRGBTostring(art_text.Border.Color.Red, art_text.Border.Color.Green, art_text.Border.Color.Blue);
+					Lw = (double)art_text.Border.Width;
+					Ls = (PenStyle)art_text.Border.Style;
 				}
 				else
 				{
 					_BORDERVISIBLE = false;
-					_BORDERCOLOR = ImGearService.ColorBlack;
-					_BORDERWIDTH = 0;
-					_BORDERSTYLE = PenStyle.Solid;
+					Lc = ImGearConstants.ColorBlack;
+					Lw = 0;
+					Ls = PenStyle.Solid;
 				}
 			}
 			else
 			{
 				_BORDERVISIBLE = false;
-				_BORDERCOLOR = ImGearService.ColorBlack;
-				_BORDERWIDTH = 0;
-				_BORDERSTYLE = PenStyle.Solid;
+				Lc = ImGearConstants.ColorBlack;
+				Lw = 0;
+				Ls = PenStyle.Solid;
 			}
 			
 			if (null != art_text.FillColor)
 			{
-				_FILLCOLOR = ImGearService.GetRGB(art_text.FillColor.Red, art_text.FillColor.Green, art_text.FillColor.Blue);
+				_FILLCOLOR = ArtMarkConverter.ConvertRGBTostring(art_text.FillColor.Red, art_text.FillColor.Green, art_text.FillColor.Blue);
 				_FILLVISIBLE = true;
 			}
 			else
 			{
 				// Fill color is set to black even when fill is hidden, so it is never null after
 				// this constructor and later string calls on it do not fail.
-				_FILLCOLOR = ImGearService.ColorBlack;
+				_FILLCOLOR = ImGearConstants.ColorBlack;
 				_FILLVISIBLE = false;
 			}
 
-			OPACITY = art_text.Opacity;
-			VISIBLE = art_text.Mark.Visible;
-			ID = ART.ID.ToString(CultureInfo.InvariantCulture);
+			O = art_text.Opacity;
+			V = art_text.Mark.Visible;
+			Mi = ART.ID.ToString(CultureInfo.InvariantCulture);
 
 			_TEXTVALUE = art_text.Text;
 			// The stored alignment packs both axes into one int: the high nibble (0xF0) holds the
@@ -141,7 +142,7 @@ namespace ImageGear.Web
 			// own nibble for the round trip to hold.
 			_HORIZONTALALIGNMENT = (AlignmentHorizontalModes)(art_text.Alignment & 0xF0);
 			_VERTICALALIGNMENT = (AlignmentVerticleModes)(art_text.Alignment & 0x0F);
-			_TEXTCOLOR = ImGearService.GetRGB(art_text.TextColor.Red, art_text.TextColor.Green, art_text.TextColor.Blue);
+			_TEXTCOLOR = ArtMarkConverter.ConvertRGBTostring(art_text.TextColor.Red, art_text.TextColor.Green, art_text.TextColor.Blue);
 			_TEXTOPACITY = art_text.TextOpacity;
 
 			// A stored text opacity of -1 is read as fully opaque (255), so callers never see -1
@@ -166,7 +167,7 @@ namespace ImageGear.Web
 
 					if (null != art_text.Callout.Line.Color)
 					{
-						_CALLOUTCOLOR = ImGearService.GetRGB(art_text.Callout.Line.Color.Red, art_text.Callout.Line.Color.Green, art_text.Callout.Line.Color.Blue);
+						_CALLOUTCOLOR = ArtMarkConverter.ConvertRGBTostring(art_text.Callout.Line.Color.Red, art_text.Callout.Line.Color.Green, art_text.Callout.Line.Color.Blue);
 					}
 					else
 					{
@@ -175,11 +176,11 @@ namespace ImageGear.Web
 						// hidden, even though a line element was present.
 						if (_BORDERVISIBLE)
 						{
-							_CALLOUTCOLOR = _BORDERCOLOR;
+							_CALLOUTCOLOR = Lc;
 						}
 						else
 						{
-							_CALLOUTCOLOR = ImGearService.ColorBlack;
+							_CALLOUTCOLOR = ImGearConstants.ColorBlack;
 							_CALLOUTLINEVISIBLE = false;
 						}
 					}
@@ -192,7 +193,7 @@ namespace ImageGear.Web
 				else
 				{
 					_CALLOUTLINEVISIBLE = false;
-					_CALLOUTCOLOR = ImGearService.ColorBlack;
+					_CALLOUTCOLOR = ImGearConstants.ColorBlack;
 					_CALLOUTLINESTYLE = PenStyle.Solid;
 					_CALLOUTWIDTH = 0;
 				}
@@ -207,7 +208,7 @@ namespace ImageGear.Web
 			{
 				_CALLOUTVISIBLE = false;
 				_CALLOUTLINEVISIBLE = false;
-				_CALLOUTCOLOR = ImGearService.ColorBlack;
+				_CALLOUTCOLOR = ImGearConstants.ColorBlack;
 				_CALLOUTLINESTYLE = PenStyle.Solid;
 				_CALLOUTWIDTH = 0;
 				// With no callout, the type becomes Line instead of the Triangle set at the top of
@@ -228,7 +229,7 @@ namespace ImageGear.Web
 			_CALLOUTVISIBLE = false;
 			_CALLOUTWIDTH = 1;
 			_CALLOUTTYPE = CalloutType.Triangle;
-			_CALLOUTCOLOR = ImGearService.ColorRed;
+			_CALLOUTCOLOR = ImGearConstants.ColorRed;
 			_CALLOUTLINEVISIBLE = false;
 			_CALLOUTLINESTYLE = PenStyle.Solid;
 
@@ -241,46 +242,46 @@ namespace ImageGear.Web
 				if (null != Mark.Border.Color)
 				{
 					_BORDERVISIBLE = true;
-					_BORDERCOLOR = ImGearService.GetRGB(Mark.Border.Color.Red, Mark.Border.Color.Green, Mark.Border.Color.Blue);
-					_BORDERWIDTH = Mark.Border.Width;
-					_BORDERSTYLE = Mark.Border.Style;
+					Lc = ArtMarkConverter.ConvertRGBTostring(Mark.Border.Color.Red, Mark.Border.Color.Green, Mark.Border.Color.Blue);
+					Lw = Mark.Border.Width;
+					Ls = (PenStyle)Mark.Border.Style;
 				}
 				else
                 {
 					_BORDERVISIBLE = false;
-					_BORDERCOLOR = ImGearService.ColorBlack;
-					_BORDERWIDTH = 0;
-					_BORDERSTYLE = PenStyle.Solid;
+					Lc = ImGearConstants.ColorBlack;
+					Lw = 0;
+					Ls = PenStyle.Solid;
                 }
 			}
 			else
             {
 				_BORDERVISIBLE = false;
-				_BORDERCOLOR = ImGearService.ColorBlack;
-				_BORDERWIDTH = 0;
-				_BORDERSTYLE = PenStyle.Solid;
+				Lc = ImGearConstants.ColorBlack;
+				Lw = 0;
+				Ls = PenStyle.Solid;
             }
 
 			if (null != Mark.FillColor)
 			{
-				_FILLCOLOR = ImGearService.GetRGB(Mark.FillColor.Red, Mark.FillColor.Green, Mark.FillColor.Blue);
+				_FILLCOLOR = ArtMarkConverter.ConvertRGBTostring(Mark.FillColor.Red, Mark.FillColor.Green, Mark.FillColor.Blue);
 				_FILLVISIBLE = true;
 			}
 			else
 			{
-				_FILLCOLOR = ImGearService.ColorBlack;
+				_FILLCOLOR = ImGearConstants.ColorBlack;
 				_FILLVISIBLE = false;
 			}
 
-			OPACITY = Mark.Opacity;
-			VISIBLE = Mark.Visible;
-			// Unlike the XML constructor, the ID is formatted with the current culture.
-			ID = Mark.Id.ToString();
-			USERDATA = Mark.UserData;
+			O = Mark.Opacity;
+			V = Mark.Visible;
+			// Unlike the XML constructor, the Mi is formatted with the current culture.
+			Mi = Mark.Id.ToString();
+			UserData = Mark.UserData;
 			_TEXTVALUE = Mark.Text;
-			_HORIZONTALALIGNMENT = Mark.AlignmentH;
-			_VERTICALALIGNMENT = Mark.AlignmentV;
-			_TEXTCOLOR = ImGearService.GetRGB(Mark.TextColor.Red, Mark.TextColor.Green, Mark.TextColor.Blue);
+			_HORIZONTALALIGNMENT = (AlignmentHorizontalModes)Mark.AlignmentH;
+			_VERTICALALIGNMENT = (AlignmentVerticleModes)Mark.AlignmentV;
+			_TEXTCOLOR = ArtMarkConverter.ConvertRGBTostring(Mark.TextColor.Red, Mark.TextColor.Green, Mark.TextColor.Blue);
 			_TEXTOPACITY = (double)Mark.TextOpacity;
 			
 			if (_TEXTOPACITY == -1)
@@ -288,10 +289,10 @@ namespace ImageGear.Web
 				_TEXTOPACITY = 255;
             }
 
-			_TEXTORIENTATION = Mark.Orientation;
+			_TEXTORIENTATION = (OrientationModes)Mark.Orientation;
 			_FONTNAME = Mark.FontName;
             _FONTSIZE = (double)Mark.FontSize;
-			_FONTSTYLE = Mark.FontStyleART;
+			_FONTSTYLE = (FontStyles)Mark.FontStyleART;
 
 			if (null != Mark.Callout)
 			{
@@ -303,22 +304,22 @@ namespace ImageGear.Web
 
 					if (null != Mark.Callout.Line.Color)
 					{
-						_CALLOUTCOLOR = ImGearService.GetRGB(Mark.Callout.Line.Color.Red, Mark.Callout.Line.Color.Green, Mark.Callout.Line.Color.Blue);
+						_CALLOUTCOLOR = ArtMarkConverter.ConvertRGBTostring(Mark.Callout.Line.Color.Red, Mark.Callout.Line.Color.Green, Mark.Callout.Line.Color.Blue);
 					}
 					else
                     {
 						if (_BORDERVISIBLE)
 						{
-							_CALLOUTCOLOR = _BORDERCOLOR;
+							_CALLOUTCOLOR = Lc;
 						}
 						else
                         {
-							_CALLOUTCOLOR = ImGearService.ColorBlack;
+							_CALLOUTCOLOR = ImGearConstants.ColorBlack;
 							_CALLOUTLINEVISIBLE = false;
                         }
                     }
 
-					_CALLOUTLINESTYLE = Mark.Callout.Line.Style;
+					_CALLOUTLINESTYLE = (PenStyle)Mark.Callout.Line.Style;
 					// No int truncation here, unlike the XML path, so fractional widths from the
 					// mark object are kept.
 					_CALLOUTWIDTH = Mark.Callout.Line.Width;
@@ -326,19 +327,19 @@ namespace ImageGear.Web
 				else
 				{
 					_CALLOUTLINEVISIBLE = false;
-					_CALLOUTCOLOR = ImGearService.ColorBlack;
+					_CALLOUTCOLOR = ImGearConstants.ColorBlack;
 					_CALLOUTLINESTYLE = PenStyle.Solid;
 					_CALLOUTWIDTH = 0;
 				}
 
-				_CALLOUTTYPE = Mark.Callout.Type;
+				_CALLOUTTYPE = (CalloutType)Mark.Callout.Type;
 				_CALLOUTPOINT = new PointF(Mark.Callout.X, Mark.Callout.Y);
 			}
 			else
 			{
 				_CALLOUTVISIBLE = false;
 				_CALLOUTLINEVISIBLE = false;
-				_CALLOUTCOLOR = ImGearService.ColorBlack;
+				_CALLOUTCOLOR = ImGearConstants.ColorBlack;
 				_CALLOUTLINESTYLE = PenStyle.Solid;
 				_CALLOUTWIDTH = 0;
 				_CALLOUTTYPE = CalloutType.Line;
@@ -359,33 +360,33 @@ namespace ImageGear.Web
 			_TEXTVALUE = string.Empty;
 			_HORIZONTALALIGNMENT = AlignmentHorizontalModes.Left;
 			_VERTICALALIGNMENT = AlignmentVerticleModes.Top;
-			_TEXTCOLOR = ImGearService.ColorRed;
+			_TEXTCOLOR = ImGearConstants.ColorRed;
 			_TEXTOPACITY = 255;
 			_TEXTORIENTATION = OrientationModes.Top_Left;
 			_FILLVISIBLE = true;
-			_FILLCOLOR = ImGearService.ColorWhite;
-			_FONTNAME = ImGearService.FontNameArial;
+			_FILLCOLOR = ImGearConstants.ColorWhite;
+			_FONTNAME = ImGearConstants.FontNameArial;
 			_FONTSIZE = 11.5;
 			_FONTSTYLE = FontStyles.Regular;
 			_BORDERVISIBLE = true;
 
-			// Common fields such as bounds, opacity and ID are read first; the text-specific keys
+			// Common fields such as bounds, opacity and Mi are read first; the text-specific keys
 			// below may then override the defaults.
-			GetCommonInformationFromSortedList(itemslist);
+			CommonMarkProperties(itemslist);
 
 			ArrayList temp;
 
-			if (itemslist.ContainsKey(ImGearService.KEYTEXTVALUE))
+			if (itemslist.ContainsKey(ImGearConstants.KEYTEXTVALUE))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYTEXTVALUE];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYTEXTVALUE];
 				// Every value is an ArrayList whose first element is the string; an empty list
 				// throws here.
 				_TEXTVALUE = (string)temp[0];
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYHORIZONTALALIGNMENT))
+			if (itemslist.ContainsKey(ImGearConstants.KEYHORIZONTALALIGNMENT))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYHORIZONTALALIGNMENT];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYHORIZONTALALIGNMENT];
 				int b;
 				// A value that fails to parse leaves b at 0, so the enum becomes its zero member
 				// rather than keeping the default.
@@ -393,76 +394,76 @@ namespace ImageGear.Web
 				_HORIZONTALALIGNMENT = (AlignmentHorizontalModes)b;
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYVERTICALALIGNMENT))
+			if (itemslist.ContainsKey(ImGearConstants.KEYVERTICALALIGNMENT))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYVERTICALALIGNMENT];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYVERTICALALIGNMENT];
 				int b;
 				int.TryParse((string)temp[0], out b);
 				_VERTICALALIGNMENT = (AlignmentVerticleModes)b;
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYTEXTCOLOR))
+			if (itemslist.ContainsKey(ImGearConstants.KEYTEXTCOLOR))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYTEXTCOLOR];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYTEXTCOLOR];
 				_TEXTCOLOR = (string)temp[0];
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYTEXTOPACITY))
+			if (itemslist.ContainsKey(ImGearConstants.KEYTEXTOPACITY))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYTEXTOPACITY];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYTEXTOPACITY];
 				// 255 is the fallback when the opacity string cannot be read as a number.
-				_TEXTOPACITY = ImGearService.GetDouble((string)temp[0], 255);
+				_TEXTOPACITY = ImGearService.StringToDouble((string)temp[0], 255);
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYTEXTORIENTATION))
+			if (itemslist.ContainsKey(ImGearConstants.KEYTEXTORIENTATION))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYTEXTORIENTATION];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYTEXTORIENTATION];
 				int b;
 				int.TryParse((string)temp[0], out b);
 				_TEXTORIENTATION = (OrientationModes)b;
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYFONTNAME))
+			if (itemslist.ContainsKey(ImGearConstants.KEYFONTNAME))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYFONTNAME];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYFONTNAME];
 				_FONTNAME = (string)temp[0];
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYFONTSIZE))
+			if (itemslist.ContainsKey(ImGearConstants.KEYFONTSIZE))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYFONTSIZE];
-				_FONTSIZE = ImGearService.GetDouble((string)temp[0], 11.5);
+				temp = (ArrayList)itemslist[ImGearConstants.KEYFONTSIZE];
+				_FONTSIZE = ImGearService.StringToDouble((string)temp[0], 11.5);
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYFONTSTYLE))
+			if (itemslist.ContainsKey(ImGearConstants.KEYFONTSTYLE))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYFONTSTYLE];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYFONTSTYLE];
 				int b;
 				int.TryParse((string)temp[0], out b);
 				_FONTSTYLE = (FontStyles)b;
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYFILLCOLOR))
+			if (itemslist.ContainsKey(ImGearConstants.KEYFILLCOLOR))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYFILLCOLOR];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYFILLCOLOR];
 				_FILLCOLOR = (string)temp[0];
 			}
 
 			// The callout keys are only read when at least one visibility key is present.
 			// Otherwise all callout fields keep their C# defaults, because this constructor sets
 			// no callout defaults.
-			if (itemslist.ContainsKey(ImGearService.KEYCALLOUTLINEVISIBLE) || 
-				itemslist.ContainsKey(ImGearService.KEYCALLOUTVISIBLE))
+			if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTLINEVISIBLE) || 
+				itemslist.ContainsKey(ImGearConstants.KEYCALLOUTVISIBLE))
 			{
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTLINEVISIBLE))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTLINEVISIBLE))
 				{
-					temp = (ArrayList)itemslist[ImGearService.KEYCALLOUTLINEVISIBLE];
+					temp = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTLINEVISIBLE];
 					string c = (string)temp[0];
 					// Booleans are compared after lower-casing and trimming, so " True " counts as
 					// true and any other text counts as false.
 					c = c.ToLower(CultureInfo.InvariantCulture).Trim();
 
-					if (c == ImGearService.TRUE)
+					if (c == ImGearConstants.TRUE)
 					{
 						_CALLOUTLINEVISIBLE = true;
 					}
@@ -472,42 +473,42 @@ namespace ImageGear.Web
 					}
 				}
 
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTVISIBLE))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTVISIBLE))
 				{
-					temp = (ArrayList)itemslist[ImGearService.KEYCALLOUTVISIBLE];
+					temp = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTVISIBLE];
 					string c = (string)temp[0];
 					c = c.ToLower(CultureInfo.InvariantCulture).Trim();
 
-					if (c == ImGearService.TRUE)
+					if (c == ImGearConstants.TRUE)
 						_CALLOUTVISIBLE = true;
 					else
 						_CALLOUTVISIBLE = false;
 				}
 
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTCOLOR))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTCOLOR))
 				{
-					temp = (ArrayList)itemslist[ImGearService.KEYCALLOUTCOLOR];
+					temp = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTCOLOR];
 					_CALLOUTCOLOR = (string)temp[0];
 				}
 
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTLINESTYLE))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTLINESTYLE))
 				{
-					temp = (ArrayList)itemslist[ImGearService.KEYCALLOUTLINESTYLE];
+					temp = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTLINESTYLE];
 					int b;
 					int.TryParse((string)temp[0], out b);
 					_CALLOUTLINESTYLE = (PenStyle)b;
 				}
 
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTWIDTH))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTWIDTH))
 				{
-					temp = (ArrayList)itemslist[ImGearService.KEYCALLOUTWIDTH];
+					temp = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTWIDTH];
 					// No fallback is passed here, unlike font size and opacity.
-					_CALLOUTWIDTH = ImGearService.GetDouble((string)temp[0]);
+					_CALLOUTWIDTH = ImGearService.StringToDouble((string)temp[0]);
 				}
 
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTTYPE))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTTYPE))
 				{
-					temp = (ArrayList)itemslist[ImGearService.KEYCALLOUTTYPE];
+					temp = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTTYPE];
 					int b;
 					int.TryParse((string)temp[0], out b);
 					_CALLOUTTYPE = (CalloutType)b;
@@ -517,25 +518,25 @@ namespace ImageGear.Web
 				// value.
 				_CALLOUTPOINT = new PointF();
 
-				if (itemslist.ContainsKey(ImGearService.KEYCALLOUTPOINT))
+				if (itemslist.ContainsKey(ImGearConstants.KEYCALLOUTPOINT))
 				{
-					ArrayList calloutparent = (ArrayList)itemslist[ImGearService.KEYCALLOUTPOINT];
+					ArrayList calloutparent = (ArrayList)itemslist[ImGearConstants.KEYCALLOUTPOINT];
 					// The callout point is a nested list holding x and y keys, each wrapped in its
 					// own ArrayList; a missing x or y key throws on the cast.
 					SortedList calloutpoint = (SortedList)calloutparent[0];
-					ArrayList tmp1 = (ArrayList)calloutpoint[ImGearService.KEYPOINTX];
-					ArrayList tmp2 = (ArrayList)calloutpoint[ImGearService.KEYPOINTY];
-					_CALLOUTPOINT = new PointF(ImGearService.GetFloat((string)tmp1[0]), ImGearService.GetFloat((string)tmp2[0]));
+					ArrayList tmp1 = (ArrayList)calloutpoint[ImGearConstants.KEYPOINTX];
+					ArrayList tmp2 = (ArrayList)calloutpoint[ImGearConstants.KEYPOINTY];
+					_CALLOUTPOINT = new PointF(ImGearService.StringToFloat((string)tmp1[0]), ImGearService.StringToFloat((string)tmp2[0]));
 				}
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYBORDERVISIBLE))
+			if (itemslist.ContainsKey(ImGearConstants.KEYBORDERVISIBLE))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYBORDERVISIBLE];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYBORDERVISIBLE];
 				string c = (string)temp[0];
 				c = c.ToLower(CultureInfo.InvariantCulture).Trim();
 
-				if (c == ImGearService.TRUE)
+				if (c == ImGearConstants.TRUE)
 				{
 					_BORDERVISIBLE = true;
 				}
@@ -545,13 +546,13 @@ namespace ImageGear.Web
 				}
 			}
 
-			if (itemslist.ContainsKey(ImGearService.KEYFILLVISIBLE))
+			if (itemslist.ContainsKey(ImGearConstants.KEYFILLVISIBLE))
 			{
-				temp = (ArrayList)itemslist[ImGearService.KEYFILLVISIBLE];
+				temp = (ArrayList)itemslist[ImGearConstants.KEYFILLVISIBLE];
 				string c = (string)temp[0];
 				c = c.ToLower(CultureInfo.InvariantCulture).Trim();
 
-				if (c == ImGearService.TRUE)
+				if (c == ImGearConstants.TRUE)
 				{
 					_FILLVISIBLE = true;
 				}
@@ -749,60 +750,60 @@ namespace ImageGear.Web
 		{
 			// This opens an object whose first property is the namespace of the type. The format
 			// braces are doubled so that one literal "{" is written.
-			MarkInfo.AppendFormat(ImGearService.KEYOBJECTTYPE + "{{ \"{0}\":\"{1}\",", ImGearService.KEYTEXTMARK, typeof(TextMark).Namespace.ToString());
+			MarkInfo.AppendFormat(ImGearConstants.KEYOBJECTTYPE + "{{ \"{0}\":\"{1}\",", ImGearConstants.KEYTEXTMARK, typeof(TextMark).Namespace.ToString());
 
 			base.GetMarkJsonStrings(ref MarkInfo);
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYBORDERVISIBLE, _BORDERVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYBORDERVISIBLE, _BORDERVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 			// Fill color is lower-cased without a null check, so a null fill color throws here.
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYFILLCOLOR, _FILLCOLOR.ToLower(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYFILLVISIBLE, _FILLVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFILLCOLOR, _FILLCOLOR.ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFILLVISIBLE, _FILLVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
 			int a = 0;
 			string b;
 
 			// a is passed by reference but its result is not used below; only the escaped text b
 			// is written.
-			b = ImGearService.ReplaceStringWithSpec(_TEXTVALUE, ref a);
+			b = ArtMarkConverter.T(_TEXTVALUE, ref a);
 
 			if (!string.IsNullOrEmpty(_TEXTVALUE))
 			{
-				MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYTEXTVALUE, b.ToString(CultureInfo.InvariantCulture));
+				MarkInfo.AppendFormat("\"{0}\":{1},", ImGearConstants.KEYTEXTVALUE, b.ToString(CultureInfo.InvariantCulture));
 			}
 			else
 			{
 				// This key is written without quotes, unlike every other key in the output.
-				MarkInfo.AppendFormat(ImGearService.KEYTEXTVALUE + ":\"\",", "");
+				MarkInfo.AppendFormat(ImGearConstants.KEYTEXTVALUE + ":\"\",", "");
 			}	
 
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYHORIZONTALALIGNMENT, ((int)_HORIZONTALALIGNMENT).ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYVERTICALALIGNMENT, ((int)_VERTICALALIGNMENT).ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYTEXTCOLOR, _TEXTCOLOR.ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYHORIZONTALALIGNMENT, ((int)_HORIZONTALALIGNMENT).ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYVERTICALALIGNMENT, ((int)_VERTICALALIGNMENT).ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYTEXTCOLOR, _TEXTCOLOR.ToLower(CultureInfo.InvariantCulture));
 
 			// A -1 opacity is written as an empty string instead of a number.
 			if (_TEXTOPACITY != -1)
 			{
-				MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYTEXTOPACITY, _TEXTOPACITY.ToString(CultureInfo.InvariantCulture));
+				MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYTEXTOPACITY, _TEXTOPACITY.ToString(CultureInfo.InvariantCulture));
 			}
 			else
 			{
-				MarkInfo.AppendFormat("\"{0}\":\"\",", ImGearService.KEYTEXTOPACITY);
+				MarkInfo.AppendFormat("\"{0}\":\"\",", ImGearConstants.KEYTEXTOPACITY);
 			}	
 
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYTEXTORIENTATION, ((int)_TEXTORIENTATION).ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYCALLOUTCOLOR, _CALLOUTCOLOR.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYCALLOUTLINEVISIBLE, _CALLOUTLINEVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYCALLOUTLINESTYLE, ((int)_CALLOUTLINESTYLE).ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYCALLOUTWIDTH, _CALLOUTWIDTH.ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYCALLOUTTYPE, ((int)_CALLOUTTYPE).ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYCALLOUTVISIBLE, _CALLOUTVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYTEXTORIENTATION, ((int)_TEXTORIENTATION).ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYCALLOUTCOLOR, _CALLOUTCOLOR.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYCALLOUTLINEVISIBLE, _CALLOUTLINEVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYCALLOUTLINESTYLE, ((int)_CALLOUTLINESTYLE).ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYCALLOUTWIDTH, _CALLOUTWIDTH.ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYCALLOUTTYPE, ((int)_CALLOUTTYPE).ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYCALLOUTVISIBLE, _CALLOUTVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 			// The callout point is written as one "x;y" string, not as the nested x/y object that
 			// the SortedList constructor reads.
-			MarkInfo.AppendFormat("\"{0}\":\"{1};{2}\",", ImGearService.KEYCALLOUTPOINT, _CALLOUTPOINT.X.ToString(CultureInfo.InvariantCulture), _CALLOUTPOINT.Y.ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYFONTNAME, _FONTNAME.ToString(CultureInfo.InvariantCulture));
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearService.KEYFONTSIZE, _FONTSIZE.ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1};{2}\",", ImGearConstants.KEYCALLOUTPOINT, _CALLOUTPOINT.X.ToString(CultureInfo.InvariantCulture), _CALLOUTPOINT.Y.ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFONTNAME, _FONTNAME.ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFONTSIZE, _FONTSIZE.ToString(CultureInfo.InvariantCulture));
 			// The last property has no comma. The trim below only matters if a trailing comma is
 			// ever left by an edit.
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\"", ImGearService.KEYFONTSTYLE, ((int)_FONTSTYLE).ToString(CultureInfo.InvariantCulture));
+			MarkInfo.AppendFormat("\"{0}\":\"{1}\"", ImGearConstants.KEYFONTSTYLE, ((int)_FONTSTYLE).ToString(CultureInfo.InvariantCulture));
 
 			if (MarkInfo[MarkInfo.Length - 1] == ',')
 			{
@@ -818,7 +819,7 @@ namespace ImageGear.Web
 		{
 			ImGearARTMarkObjectXML info = base.GetMarkObjectXmlObject();
 
-			info.ItemElementName = ItemChoiceType.Text2;
+			info.ItemElementName = ItemChoiceType.TEXT;
 
 			ImGearARTTextXML text2 = new ImGearARTTextXML();
 
@@ -828,7 +829,7 @@ namespace ImageGear.Web
 			// base class.
 			if (_BORDERVISIBLE)
 			{
-				text2.Border = AnnotationMark.SetBorder();
+				text2.Border = base.CommonStyleXmlObject();
 			}
 			
 			// Fill is written only when it is visible and has a color, so hidden fill leaves
@@ -836,13 +837,13 @@ namespace ImageGear.Web
 			if (_FILLVISIBLE && _FILLCOLOR != null)
 			{
 				text2.FillColor = new ImGearARTXMLrgb();
-				cRGB = ImGearService.GetRGBfromString(_FILLCOLOR);
+				cRGB = ArtMarkConverter.GetRGBFromHTML(_FILLCOLOR);
 				text2.FillColor.Red = cRGB[0];
 				text2.FillColor.Green = cRGB[1];
 				text2.FillColor.Blue = cRGB[2];
 			}
 
-			text2.Bounds = base.GetBounds();
+			text2.Bounds = base.CommonMarKRectXmlObject();
 
 			// A callout element is written if either flag is set, so a visible line forces a
 			// callout even when the callout itself is hidden.
@@ -856,7 +857,7 @@ namespace ImageGear.Web
 					if (_CALLOUTCOLOR != null)
 					{
 						text2.Callout.Line.Color = new ImGearARTXMLrgb();
-						cRGB = ImGearService.GetRGBfromString(_CALLOUTCOLOR);
+						cRGB = ArtMarkConverter.GetRGBFromHTML(_CALLOUTCOLOR);
 						text2.Callout.Line.Color.Red = cRGB[0];
 						text2.Callout.Line.Color.Green = cRGB[1];
 						text2.Callout.Line.Color.Blue = cRGB[2];
@@ -887,7 +888,7 @@ namespace ImageGear.Web
 			if (_TEXTCOLOR != null)
 			{
 				text2.TextColor = new ImGearARTXMLrgb();
-				cRGB = ImGearService.GetRGBfromString(_TEXTCOLOR);
+				cRGB = ArtMarkConverter.GetRGBFromHTML(_TEXTCOLOR);
 				text2.TextColor.Red = cRGB[0];
 				text2.TextColor.Green = cRGB[1];
 				text2.TextColor.Blue = cRGB[2];
@@ -898,10 +899,10 @@ namespace ImageGear.Web
 			text2.TextOpacity = Convert.ToInt32(_TEXTOPACITY);
 			text2.TextType = 0;
 			text2.Mark = new ImGearARTMarkXML();
-			text2.Mark.Visible = this.VISIBLE;
+			text2.Mark.Visible = this.V;
 			text2.Mark.Type = (int)MarkType.Text;
 			text2.Mark.UserData = string.Empty;
-			text2.Opacity = Convert.ToInt32(this.OPACITY);
+			text2.Opacity = Convert.ToInt32(this.O);
 
 			info.Item = text2;
 
@@ -925,19 +926,19 @@ namespace ImageGear.Web
 			ImGearARTBorder artBorder = null;
 			int borderwidth = 0, opacity;
 
-			opacity = Convert.ToInt32(this.OPACITY);
+			opacity = Convert.ToInt32(this.O);
 
 			// Set the properties for the ImGearARTText Object
-			artBounds.Left = Convert.ToInt32(Rectangle.X);
-			artBounds.Top = Convert.ToInt32(Rectangle.Y);
+			artBounds.Left = Convert.ToInt32(R.X);
+			artBounds.Top = Convert.ToInt32(R.Y);
 			// Right and Bottom are built from the rounded left and top plus the rounded size, so
 			// each part is rounded on its own.
-			artBounds.Right = artBounds.Left + Convert.ToInt32(Rectangle.Width);
-			artBounds.Bottom = artBounds.Top + Convert.ToInt32(Rectangle.Height);
+			artBounds.Right = artBounds.Left + Convert.ToInt32(R.Width);
+			artBounds.Bottom = artBounds.Top + Convert.ToInt32(R.Height);
 
 			if (_TEXTCOLOR != null)
 			{
-				byte[] tempRGB = ImGearService.GetRGBfromString(_TEXTCOLOR);
+				byte[] tempRGB = ArtMarkConverter.GetRGBFromHTML(_TEXTCOLOR);
 				// The fourth byte of the quad is set to zero for text color.
 				textColor = new ImGearRGBQuad(tempRGB[0], tempRGB[1], tempRGB[2], 0x00);
 			}
@@ -947,28 +948,28 @@ namespace ImageGear.Web
 			// Set the properties on the returned ImGearARTText object
 			returnedMark.FontName = _FONTNAME;
 			returnedMark.FontSize = (float)_FONTSIZE;
-			returnedMark.FontStyleART = _FONTSTYLE;
-			returnedMark.Orientation = _TEXTORIENTATION;
-			returnedMark.AlignmentH = _HORIZONTALALIGNMENT;
-			returnedMark.AlignmentV = _VERTICALALIGNMENT;
-			returnedMark.TextType = ImGearARTTextType.Normal;
+			returnedMark.FontStyleART = (ImGearARTFontStyles)_FONTSTYLE;
+			returnedMark.Orientation = (ImGearOrientationModes)_TEXTORIENTATION;
+			returnedMark.AlignmentH = (ImGearAlignmentHModes)_HORIZONTALALIGNMENT;
+			returnedMark.AlignmentV = (ImGearAlignmentVModes)_VERTICALALIGNMENT;
+			returnedMark.TextType = ImGearARTTextType.DIRECT_TEXT;
 
 			// Fill is applied only when the border is visible too, so turning the border off also
 			// drops the fill on this mark object, though not in the XML output.
 			if (_FILLVISIBLE && _FILLCOLOR != null && _BORDERVISIBLE)
 			{
-				byte[] tempRGB = ImGearService.GetRGBfromString(_FILLCOLOR);
+				byte[] tempRGB = ArtMarkConverter.GetRGBFromHTML(_FILLCOLOR);
 				fillColor = new ImGearRGBQuad(tempRGB[0], tempRGB[1], tempRGB[2]);
 				returnedMark.FillColor = fillColor;
 			}
 
 			if (_BORDERVISIBLE)
 			{
-				borderStyle = _BORDERSTYLE;
-				borderwidth = Convert.ToInt32(_BORDERWIDTH);
-				byte[] tempRGB = ImGearService.GetRGBfromString(_BORDERCOLOR);
+				borderStyle = Ls;
+				borderwidth = Convert.ToInt32(Lw);
+				byte[] tempRGB = ArtMarkConverter.GetRGBFromHTML(Lc);
 				borderColor = new ImGearRGBQuad(tempRGB[0], tempRGB[1], tempRGB[2]);
-				artBorder = new ImGearARTBorder(borderColor, borderwidth, borderStyle);
+				artBorder = new ImGearARTBorder(borderColor, borderwidth, (ImGearARTPenStyle)borderStyle);
 				returnedMark.Border = artBorder;
 				// Border shading is always turned off whenever a border is set.
 				returnedMark.BorderShading = false;
@@ -980,7 +981,7 @@ namespace ImageGear.Web
 				int pointXValue = Convert.ToInt32(tempPoint.X);
 				int pointYValue = Convert.ToInt32(_CALLOUTPOINT.Y);
 
-				artCallOut = new ImGearARTCallout(_CALLOUTTYPE, pointXValue, pointYValue);
+				artCallOut = new ImGearARTCallout((ImGearARTCalloutType)_CALLOUTTYPE, pointXValue, pointYValue);
 
 				if (_CALLOUTLINEVISIBLE)
 				{
@@ -988,11 +989,11 @@ namespace ImageGear.Web
 
 					if (_CALLOUTCOLOR != null)
 					{
-						tempRGB = ImGearService.GetRGBfromString(_CALLOUTCOLOR);
+						tempRGB = ArtMarkConverter.GetRGBFromHTML(_CALLOUTCOLOR);
 					}
 					else
 					{
-						tempRGB = ImGearService.GetRGBfromString(null);
+						tempRGB = ArtMarkConverter.GetRGBFromHTML(null);
 					}
 
 					// The callout constructor may or may not create a line, so both cases are
@@ -1013,7 +1014,7 @@ namespace ImageGear.Web
 						artCallOut.Line.Width = Convert.ToInt32(_CALLOUTWIDTH);
 					}
 
-					artCallOut.Line.Style = _CALLOUTLINESTYLE;
+					artCallOut.Line.Style = (ImGearARTPenStyle)_CALLOUTLINESTYLE;
 				}
 
 				returnedMark.Callout = artCallOut;
@@ -1026,7 +1027,7 @@ namespace ImageGear.Web
 				returnedMark.Opacity = opacity;
 			}
 
-			returnedMark.Visible = this.VISIBLE;
+			returnedMark.Visible = this.V;
 
 			return returnedMark;
 		}
@@ -1053,7 +1054,7 @@ namespace ImageGear.Web
 				_CALLOUTVISIBLE = true;
 				_CALLOUTWIDTH = 1;
 				_CALLOUTTYPE = CalloutType.Triangle;
-				_CALLOUTCOLOR = ImGearService.ColorRed;
+				_CALLOUTCOLOR = ImGearConstants.ColorRed;
 				_CALLOUTLINEVISIBLE = false;
 				_CALLOUTLINESTYLE = PenStyle.Solid;
 			}

@@ -1,5 +1,6 @@
 using ImageGear.Core;
 using A;
+using ImageGear.Formats.Common;
 
 namespace ImageGear.Formats.TIF
 {

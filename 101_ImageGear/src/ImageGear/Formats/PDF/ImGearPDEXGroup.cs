@@ -27,7 +27,7 @@ namespace ImageGear.Formats.PDF
 	{
 		/// <summary>
 		/// The getters return bool with the default marshalling, which is a 4-byte Win32 BOOL. The
-		/// setters take a 16-bit value, so their argument goes through BoolToUshort.
+		/// setters take a 16-bit value, so their argument goes through BoolToUint.
 		/// </summary>
 		[System.Runtime.InteropServices.DllImport( "igPDF21nu.dll" )]
 		private static extern bool CPDEXGroup_GetIsolated(IntPtr hPDEXGroup);
@@ -118,7 +118,7 @@ namespace ImageGear.Formats.PDF
 				try
 				{
 					// Converted to ushort to match the 16-bit flag parameter of the native setter.
-					CPDEXGroup_SetIsolated( hObj, ImGearPDF.BoolToUshort( value ) );
+					CPDEXGroup_SetIsolated( hObj, ImGearPDF.BoolToUint( value ) );
 				}
 				catch(System.Exception e)
 				{
@@ -158,7 +158,7 @@ namespace ImageGear.Formats.PDF
 			{
 				try
 				{
-					CPDEXGroup_SetKnockout( hObj, ImGearPDF.BoolToUshort( value ) );
+					CPDEXGroup_SetKnockout( hObj, ImGearPDF.BoolToUint( value ) );
 				}
 				catch(System.Exception e)
 				{

@@ -54,6 +54,12 @@ namespace ImageGear.Formats.PDF
             get { return FB.C; }
         }
 
+        /// <summary>The document as the content source page content elements are made in.</summary>
+        internal ImGearPDFCSource hCSouce
+        {
+            get { return new ImGearPDFCSource(FB.C); }
+        }
+
         /// <summary>Drops the pages wrapped so far, which the engine may have changed.</summary>
         internal void releaseHandle()
         {

@@ -1,3 +1,4 @@
+using A;
 using System;
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -10,13 +11,13 @@ namespace ImageGear.Formats.Common
 	/// <summary>
 	/// Represents the CameraRaw format filter.
 	/// </summary>
-	/// <seealso cref="BV" />
-	internal class UQB : BV
+	/// <seealso cref="KY" />
+	internal partial class UQB : KY
 	{
 		/// <summary>
 		/// Camera raw processing options.
 		/// </summary>
-		public class PQB : BTB.USB
+		public class PQB : GTB.ZSB
 		{
 			/// <summary>
 			/// Whether the raw data processing is applied.
@@ -48,11 +49,11 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">The data source to detect the format for.</param>
 		/// <param name="info">Additional information produced by the detection process.</param>
 		/// <returns>True if the file is detected, false otherwise.</returns>
-		public override bool CO(XZ source, ref UU info)
+		public override bool GO(FH source, ref DY info)
 		{
 			if ((info.A != null))
 			{
-				if ((info.A.Format == ImGearMetadataFormats.ImGearTIFFormat))
+				if ((info.A.Format == ImGearMetadataFormats.TIFF))
 				{
 					return this.IsSupportedRawData(((ImGearMetadataTree)(info.A.Child)));
 				}
@@ -66,9 +67,9 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="source">The data source to detect the format for.</param>
 		/// <returns>False in all cases.</returns>
-		public override bool CO(XZ source)
+		public override bool GO(FH source)
 		{
-			ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidArgData, XRB.B(1));
+			ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARG, XRB.B(1));
 			return false;
 		}
 
@@ -118,16 +119,16 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">A source to get metadata for.</param>
 		/// <param name="info">The format information structure to fill.</param>
 		/// <returns>A root node of the tree obtained after a successful operation, or null otherwise.</returns>
-		public static ImGearMetadataTree FX(XZ source, ref UU info)
+		public static ImGearMetadataTree FX(FH source, ref DY info)
 		{
-			BTB TIF = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearTIFF);
-			if (TIF.CO(source, ref info))
+			GTB TIF = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+			if (TIF.GO(source, ref info))
 			{
 				long Offset = 0L;
-				ImGearMetadataTree tree = TIF.HAB(source, Offset);
+				ImGearMetadataTree tree = TIF.MAB(source, Offset);
 				if ((tree != null) && (tree.Children.Count > 0))
 				{
-					ImGearMetadataHead head = new ImGearMetadataHead(ImGearMetadataFormats.ImGearTIFFormat);
+					ImGearMetadataHead head = new ImGearMetadataHead(ImGearMetadataFormats.TIFF);
 					head.Child = tree;
 					info.A = head;
 					ANB.EX(source, info, Offset);
@@ -148,7 +149,7 @@ namespace ImageGear.Formats.Common
 
 		private void InitializeFormat()
 		{
-			this.A = ImGearFormats.ImGearCameraRaw;
+			this.A = ImGearFormats.CameraRaw;
 			B = XRB.B(9314);
 			C = XRB.B(9321);
 			D = XRB.B(9338);
@@ -166,7 +167,7 @@ namespace ImageGear.Formats.Common
 		/// Gets an instance of save options for the current file system.
 		/// </summary>
 		/// <returns>Save options. </returns>
-		public override TU IO()
+		public override CY MO()
 		{
 			UQB.PQB temp = new UQB.PQB();
 			temp.J = (bool)this.G.GetByName(UQB.ProcessRawParameterName).Value;
@@ -184,9 +185,9 @@ namespace ImageGear.Formats.Common
 		/// <param name="load">Specifies whether page user data should be filled with page related raw data.</param>
 		/// <param name="saveOptions">The save options structure.</param>
 		/// <returns>The page information structure.</returns>
-		public override YU KO(XZ source, int pageIndex, bool load, TU saveOptions)
+		public override HY OO(FH source, int pageIndex, bool load, CY saveOptions)
 		{
-			ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidArgData, XRB.B(1));
+			ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARG, XRB.B(1));
 			UQB.RawPageInfo temp = new UQB.RawPageInfo(source);
 			return temp;
 		}
@@ -208,14 +209,14 @@ namespace ImageGear.Formats.Common
 		/// <returns>The page information structure.</returns>
 		/// <remarks>This version of method uses information detected in the <b>Detect</b> method.</remarks>
 		/// <exception cref="ImGearException">The metadata could not be read. </exception>
-		public override YU KO(XZ source, int pageIndex, bool load, TU saveOptions, UU info, ImGearLoadOptions loadOptions)
+		public override HY OO(FH source, int pageIndex, bool load, CY saveOptions, DY info, ImGearLoadOptions loadOptions)
 		{
 			UQB.RawPageInfo temp = new UQB.RawPageInfo(source);
-			temp.TiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearTIFF);
-			ImGearMetadataTree tree = (ImGearMetadataTree)info.A.Child;
+			temp.TiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+			ImGearMetadataTree tree = info.A == null ? null : (ImGearMetadataTree)info.A.Child;
 			if (tree == null)
 			{
-				tree = temp.TiffFilter.HAB(source, 0L);
+				tree = temp.TiffFilter.MAB(source, 0L);
 				if (tree == null)
 				{
 					ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorFileOpen, XRB.B(976));
@@ -225,9 +226,9 @@ namespace ImageGear.Formats.Common
 			{
 				temp.SetMetadata((ImGearMetadataTree)tree.Clone());
 			}
-			BTB.USB tiffOptions = (BTB.USB)new BTB().IO();
+			GTB.ZSB tiffOptions = (GTB.ZSB)new GTB().MO();
 			tiffOptions.LB = true;
-			temp.TiffInfo = (BTB.RSB)((BV)temp.TiffFilter).KO(source, pageIndex, load, tiffOptions, info, loadOptions);
+			temp.TiffInfo = (GTB.WSB)((KY)temp.TiffFilter).OO(source, pageIndex, load, tiffOptions, info, loadOptions);
 			temp.ParseMetadata(tree, saveOptions);
 			UQB.PQB options = (UQB.PQB)saveOptions;
 			temp.Options = new UQB.PQB();
@@ -244,7 +245,7 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">The data source to open from.</param>
 		/// <param name="saveOptions">Save options to use.</param>
 		/// <returns>Always 1.</returns>
-		public override int PN(XZ source, TU saveOptions)
+		public override int TN(FH source, CY saveOptions)
 		{
 			return 1;
 		}
@@ -257,7 +258,7 @@ namespace ImageGear.Formats.Common
 		/// <param name="load">Specifies whether page user data should be filled.</param>
 		/// <param name="saveOptions">The save options structure.</param>
 		/// <returns>The page information structure.</returns>
-		public override ZU SO(XZ source, int pageIndex, bool load, TU saveOptions)
+		public override IY WO(FH source, int pageIndex, bool load, CY saveOptions)
 		{
 			return new UQB.TiffPageInfo(source);
 		}
@@ -267,10 +268,10 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="info">The page information structure.</param>
 		/// <returns>The raster page.</returns>
-		public override ImGearRasterPage UO(ZU info)
+		public override ImGearRasterPage YO(IY info)
 		{
 			UQB.TiffPageInfo pageInfo = (UQB.TiffPageInfo)info;
-			return pageInfo.Filter.NO(pageInfo.PageInfo);
+			return pageInfo.Filter.RO(pageInfo.PageInfo);
 		}
 
 		/// <summary>
@@ -279,10 +280,10 @@ namespace ImageGear.Formats.Common
 		/// <param name="raster">The raster page to fill.</param>
 		/// <param name="source">The data source to read from.</param>
 		/// <param name="info">The page information structure.</param>
-		public override void TO(ImGearRasterPage raster, XZ source, ZU info)
+		public override void XO(ImGearRasterPage raster, FH source, IY info)
 		{
 			UQB.TiffPageInfo pageInfo = (UQB.TiffPageInfo)info;
-			pageInfo.Filter.MO(raster, source, pageInfo.PageInfo);
+			pageInfo.Filter.QO(raster, source, pageInfo.PageInfo);
 		}
 
 		/// <summary>
@@ -290,7 +291,7 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="info">The page information to create the page for.</param>
 		/// <returns>The raster page.</returns>
-		public override ImGearRasterPage NO(YU info)
+		public override ImGearRasterPage RO(HY info)
 		{
 			UQB.RawPageInfo temp = info as UQB.RawPageInfo;
 			ImGearRasterPage dest = null;
@@ -299,20 +300,20 @@ namespace ImageGear.Formats.Common
 				if (temp.CfaLayout == 2 && temp.TiffInfo.JE[0] == 16)
 				{
 					dest = new ImGearRasterPage(temp.RasterWidth, temp.RasterHeight,
-						new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorGray), new int[] { 16 }, false);
+						new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new int[] { 16 }, false);
 				}
 				else
 				{
-					dest = new ImGearRasterPage(temp.TiffInfo.HB, temp.TiffInfo.IB,
-						new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorGray), temp.TiffInfo.JE, false);
+					dest = new ImGearRasterPage(temp.TiffInfo.K, temp.TiffInfo.L,
+						new ImGearColorSpace(ImGearColorSpaceIDs.Gy), temp.TiffInfo.JE, false);
 				}
 			}
 			else
 			{
-				dest = ((BV)temp.TiffFilter).NO(temp.TiffInfo);
+				dest = ((KY)temp.TiffFilter).RO(temp.TiffInfo);
 			}
 			dest.Metadata.Child = temp.WL;
-			dest.DIB.ImageResolution = (IImGearResolution)temp.TiffInfo.KC;
+			dest.DIB.ImageResolution = temp.TiffInfo.KB;
 			return dest;
 		}
 
@@ -353,20 +354,20 @@ namespace ImageGear.Formats.Common
 			sampleIndex = sampleIndex + 2;
 		}
 
-		private void ReadDiagonalRaster(OO dib, XZ source, UQB.RawPageInfo info)
+		private void ReadDiagonalRaster(ImGearDIB dib, FH source, UQB.RawPageInfo info)
 		{
 			if (info.TiffInfo.JE[0] < 9)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidBitDepth, XRB.B(9349));
+				ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, XRB.B(9349));
 			}
-			if (info.TiffInfo.PF.Length > 1)
+			if (info.TiffInfo.GH.Length > 1)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9440));
+				ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9440));
 			}
-			int stride = dib.P();
-			int rowSize = info.TiffInfo.HB * info.TiffInfo.OH * 2;
+			int stride = ((SK)dib).P();
+			int rowSize = info.TiffInfo.K * info.TiffInfo.QH * 2;
 			byte[] buffer = new byte[rowSize];
-			source.SB(info.TiffInfo.PF[0], NCB.Begin);
+			source.SB(info.TiffInfo.GH[0], EZ.A);
 			ImGearArrayRef raster = ((ImGearDIB)dib).GetRaster(0);
 			short[] pixels = (short[])raster.Content;
 			for (int row = 0; row < info.ImageHeight; row++)
@@ -374,7 +375,7 @@ namespace ImageGear.Formats.Common
 				if (info.TiffInfo.JE[0] == 16)
 				{
 					source.VB(buffer, 0, rowSize);
-					short[] samples = YY.C(info.TiffInfo.HB * info.TiffInfo.OH, buffer, 0, source.FC);
+					short[] samples = BN.C(info.TiffInfo.K * info.TiffInfo.QH, buffer, 0, source.FC);
 					int sampleIndex = 0;
 					for (int column = 0; column < info.ImageWidth; column++)
 					{
@@ -383,33 +384,33 @@ namespace ImageGear.Formats.Common
 				}
 				else
 				{
-					ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9533));
+					ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9533));
 				}
 			}
 		}
 
-		private void ReadInterleavedRaster(OO dib, XZ source, UQB.RawPageInfo info)
+		private void ReadInterleavedRaster(ImGearDIB dib, FH source, UQB.RawPageInfo info)
 		{
 			if (info.TiffInfo.JE[0] < 9)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorInvalidBitDepth, XRB.B(9349));
+				ImGearException.ThrowError(ImGearErrorCodes.ERR_INVALID_BITDEPTH, XRB.B(9349));
 			}
-			if (info.TiffInfo.PF.Length > 1)
+			if (info.TiffInfo.GH.Length > 1)
 			{
-				ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9440));
+				ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9440));
 			}
-			int rowSize = info.TiffInfo.HB * info.TiffInfo.OH * 2;
+			int rowSize = info.TiffInfo.K * info.TiffInfo.QH * 2;
 			byte[] buffer = new byte[rowSize];
-			source.SB(info.TiffInfo.PF[0], NCB.Begin);
-			for (int row = 0; row < info.TiffInfo.IB; row++)
+			source.SB(info.TiffInfo.GH[0], EZ.A);
+			for (int row = 0; row < info.TiffInfo.L; row++)
 			{
 				source.VB(buffer, 0, rowSize);
-				short[] samples = YY.C(info.TiffInfo.HB * info.TiffInfo.OH, buffer, 0, source.FC);
+				short[] samples = BN.C(info.TiffInfo.K * info.TiffInfo.QH, buffer, 0, source.FC);
 				ImGearArrayRef raster = ((ImGearDIB)dib).GetRaster(row);
 				short[] pixels = (short[])raster.Content;
-				for (int column = 0; column < info.TiffInfo.HB; column++)
+				for (int column = 0; column < info.TiffInfo.K; column++)
 				{
-					pixels[raster.Offset + column] = samples[info.TiffInfo.OH * column];
+					pixels[raster.Offset + column] = samples[info.TiffInfo.QH * column];
 				}
 			}
 		}
@@ -421,60 +422,61 @@ namespace ImageGear.Formats.Common
 		/// <param name="source">The data source to read from.</param>
 		/// <param name="info">The page information structure.</param>
 		/// <exception cref="ImGearException">The data are not supported.</exception>
-		public override void MO(ImGearRasterPage raster, XZ source, YU info)
+		public override void QO(ImGearRasterPage raster, FH source, HY info)
 		{
 			UQB.RawPageInfo param = (UQB.RawPageInfo)info;
 			ImGearDIB dib = raster.DIB;
-			if (param.TiffInfo.GF == ImGearTIFFCompression.TIFF_NO)
+			if (param.TiffInfo.VG == ImGearTIFFCompression.Uncompressed)
 			{
-				if (param.TiffInfo.OH == 2)
+				if (param.TiffInfo.QH == 2)
 				{
 					if (param.CfaLayout == 2)
 					{
-						this.ReadDiagonalRaster((OO)raster.DIB, source, param);
+						this.ReadDiagonalRaster((ImGearDIB)raster.DIB, source, param);
 					}
 					else
 					{
-						this.ReadInterleavedRaster((OO)raster.DIB, source, param);
+						this.ReadInterleavedRaster((ImGearDIB)raster.DIB, source, param);
 					}
 				}
 				else
 				{
-					((BV)param.TiffFilter).MO(raster, source, param.TiffInfo);
+					((KY)param.TiffFilter).QO(raster, source, param.TiffInfo);
 				}
 			}
 			else
 			{
-				for (int frameIndex = 0; frameIndex < param.TiffInfo.PF.GetLength(0); frameIndex++)
+				for (int frameIndex = 0; frameIndex < param.TiffInfo.GH.GetLength(0); frameIndex++)
 				{
-					source.SB(param.TiffInfo.PF[frameIndex], NCB.Begin);
+					source.SB(param.TiffInfo.GH[frameIndex], EZ.A);
 					byte[] data;
-					if ((frameIndex + 1) < param.TiffInfo.PF.GetLength(0))
+					if ((frameIndex + 1) < param.TiffInfo.GH.GetLength(0))
 					{
-						data = source.PC(param.TiffInfo.PF[frameIndex + 1] - param.TiffInfo.PF[frameIndex]);
+						data = source.PC(param.TiffInfo.GH[frameIndex + 1] - param.TiffInfo.GH[frameIndex]);
 					}
 					else
 					{
-						data = source.PC((int)source.QB - param.TiffInfo.PF[frameIndex]);
+						data = source.PC((int)source.QB - param.TiffInfo.GH[frameIndex]);
 					}
-					BV jpegFilter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearJPEG);
-					XZ JPEGData = XZ.CC(data);
-					ImGearRasterPage pageRaster = (ImGearRasterPage)jpegFilter.DO(JPEGData, 
-						0, (WX)3, 
-						new PVB.NVB());
-					if (param.TiffInfo.PF.GetLength(0) > 1)
+					KY jpegFilter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
+					FH JPEGData = FH.CC(data, 0, data.Length, XY.A);
+					HY jpegInfo = jpegFilter.OO(JPEGData, 0, false, jpegFilter.MO());
+					ImGearRasterPage pageRaster = jpegFilter.RO(jpegInfo);
+					pageRaster.DIB.AllocateImage();
+					jpegFilter.QO(pageRaster, JPEGData, jpegInfo);
+					if (param.TiffInfo.GH.GetLength(0) > 1)
 					{
 						int bitsPerChannel = pageRaster.DIB.BitsPerChannel;
 						bool isLinearRawTile = (bitsPerChannel == 16) &&
-							((int)param.TiffInfo.PH == LinearRawPhotometric) &&
-							(param.TiffInfo.OH > 1);
+							((int)param.TiffInfo.RH == LinearRawPhotometric) &&
+							(param.TiffInfo.QH > 1);
 						if ((bitsPerChannel == 8) || isLinearRawTile)
 						{
-							int css_width = raster.DIB.Width / param.TiffInfo.YH + ((raster.DIB.Width % param.TiffInfo.YH > 0) ? 1 : 0);
+							int css_width = raster.DIB.Width / param.TiffInfo.AI + ((raster.DIB.Width % param.TiffInfo.AI > 0) ? 1 : 0);
 							int x_stripcount = frameIndex % css_width;
 							int y_stripcount = frameIndex / css_width;
-							int x_InDest = param.TiffInfo.YH * x_stripcount;
-							int y_InDest = param.TiffInfo.ZH * y_stripcount;
+							int x_InDest = param.TiffInfo.AI * x_stripcount;
+							int y_InDest = param.TiffInfo.BI * y_stripcount;
 							ImGearRasterProcessing.Merge(raster, pageRaster, x_InDest, y_InDest, ImGearMergeModes.ImGearMergeOr);
 						}
 						else if (bitsPerChannel == 16)
@@ -487,14 +489,14 @@ namespace ImageGear.Formats.Common
 							if (channeldepth_raster != 3)
 								channeldepth_raster = 1;
 							ulong cur = (ulong)raster.DIB.Width * (ulong)channeldepth_raster;
-							ulong width_strip = (ulong)param.TiffInfo.YH * (ulong)channeldepth_raster;
+							ulong width_strip = (ulong)param.TiffInfo.AI * (ulong)channeldepth_raster;
 							ulong strip_row_ct = cur / width_strip + (ulong)((cur % width_strip) > 0 ? 1 : 0);
-							ulong dataWritingIndex = ((ulong)(frameIndex / (int)strip_row_ct)) * (ulong)param.TiffInfo.ZH * cur + width_strip * ((ulong)frameIndex % strip_row_ct);
-							for (ulong i = 0; i < (ulong)raster_ptr.GetLength(0); i = i + (ulong)param.TiffInfo.OH)
+							ulong dataWritingIndex = ((ulong)(frameIndex / (int)strip_row_ct)) * (ulong)param.TiffInfo.BI * cur + width_strip * ((ulong)frameIndex % strip_row_ct);
+							for (ulong i = 0; i < (ulong)raster_ptr.GetLength(0); i = i + (ulong)param.TiffInfo.QH)
 							{
-								ulong currentColumn = i / (ulong)param.TiffInfo.OH;
+								ulong currentColumn = i / (ulong)param.TiffInfo.QH;
 								ulong dataIndex = (currentColumn / width_strip) * cur + (currentColumn % width_strip) + dataWritingIndex;
-								ulong widthSum = width_strip * ((ulong)frameIndex % strip_row_ct) + (i / (ulong)param.TiffInfo.OH) % width_strip;
+								ulong widthSum = width_strip * ((ulong)frameIndex % strip_row_ct) + (i / (ulong)param.TiffInfo.QH) % width_strip;
 								if (widthSum < cur)
 								{
 									if ((countSamples_data <= (long)dataIndex) ||
@@ -506,7 +508,7 @@ namespace ImageGear.Formats.Common
 						}
 						else
 						{
-							ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorNotSupported, XRB.B(9564));
+							ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, XRB.B(9564));
 						}
 					}
 					else
@@ -528,7 +530,7 @@ namespace ImageGear.Formats.Common
 					}
 				}
 			}
-			if (param.TiffInfo.OH == 2)
+			if (param.TiffInfo.QH == 2)
 			{
 				if (param.CfaLayout > 1)
 				{
@@ -603,7 +605,7 @@ namespace ImageGear.Formats.Common
 				}
 				ImGearCameraRawProcessing.C(raster, blackAndWhiteLevel, activeAreaRect);
 				uint level = (info as UQB.RawPageInfo).WhiteLevel;
-				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.ImGearColorGray) &&
+				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Gy) &&
 					(raster.DIB.ChannelDepths[0] > 16))
 				{
 					ImGearRasterProcessing.ChangeChannelDepths(raster, new int[] { 16 }, true);
@@ -649,14 +651,14 @@ namespace ImageGear.Formats.Common
 				int maxD = 65535;
 				double contrast = (double)maxD / ((long)level - averageBlackLevel);
 				ImGearRasterProcessing.AdjustContrast(raster, contrast, 0.0, 1.0);
-				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.ImGearColorGray) &&
+				if ((raster.DIB.ColorSpace.Value == ImGearColorSpaceIDs.Gy) &&
 					((info as UQB.RawPageInfo).CfaPattern != null))
 				{
 					KCB.A(raster, activeAreaRect, (info as UQB.RawPageInfo).CfaPattern, (info as UQB.RawPageInfo).BayerGreenSplit, new GCB());
 				}
 				if (param.IsDiagonalLayout)
 				{
-					ImGearProcessing.Rotate(raster, 45.0, ImGearRotationModes.RotateExtendSize, null);
+					ImGearProcessing.Rotate(raster, 45.0, ImGearRotationModes.EXPAND, null);
 					int nw = (int)(param.DiagonalWidth / Math.Sqrt(0.5));
 					int nh = (int)((param.RasterHeight - param.DiagonalWidth) / Math.Sqrt(0.5));
 					cropInfo.Left = (raster.DIB.Width - nw) / 2;
@@ -674,7 +676,7 @@ namespace ImageGear.Formats.Common
 						{
 							ImGearProcessing.Resize(raster, raster.DIB.Width, 
 								(int)(raster.DIB.Height * ((info as UQB.RawPageInfo).DefaultScale[1] / (info as UQB.RawPageInfo).DefaultScale[0])), 
-								new ImGearInterpolationOptions(default(ImGearInterpolations), default(PO)));
+								new ImGearInterpolationOptions(default(ImGearInterpolations)));
 							cropInfo.Right = cropInfo.Left + raster.DIB.Width;
 							cropInfo.Bottom = cropInfo.Top + raster.DIB.Height;
 						}
@@ -774,7 +776,7 @@ namespace ImageGear.Formats.Common
 						forwardMatrix2Temp, wbInfo.Illuminant2, anchor
 						);
 					ImGearRasterProcessing.ConvertColorSpace(raster,
-						new ImGearColorSpace(ImGearColorSpaceIDs.ImGearColorSRGB),
+						new ImGearColorSpace(ImGearColorSpaceIDs.RGB),
 						resultedMatrix);
 				}
 				#endregion
@@ -811,8 +813,8 @@ namespace ImageGear.Formats.Common
 		/// <param name="options">The save options to test for compatibility.</param>
 		/// <param name="createSupportData">Specifies whether support data have to be created by the filter or not.</param>
 		/// <returns>Null to indicate that CameraRaw is not intended for writing.</returns>
-		public override RBB ZO(ImGearRasterPage raster, 
-			TU saveOptions, ImGearCompressions compression, 
+		public override FX DP(ImGearRasterPage raster, 
+			CY saveOptions, ImGearCompressions compression, 
 			ImGearSaveOptions options, bool createSupportData)
 		{
 			return null;
@@ -823,7 +825,7 @@ namespace ImageGear.Formats.Common
 		/// </summary>
 		/// <param name="info">The page to determine if the direct saving is supported for.</param>
 		/// <returns>False in all cases.</returns>
-		public override bool PO(YU info)
+		public bool PO(HY info)
 		{
 			return false;
 		}
@@ -838,10 +840,10 @@ namespace ImageGear.Formats.Common
 		/// <param name="savingMode">Mode of saving process in case of multipage support.</param>
 		/// <param name="options">The save options to save with.</param>
 		/// <param name="formatOptions">Format specific save options.</param>
-		public override void XO(ImGearRasterPage raster, XZ destination, int pageIndex, 
+		public override void BP(ImGearRasterPage raster, FH destination, int pageIndex, 
 			ImGearCompressions compression, 
 			ImGearSavingModes savingMode, 
-			ImGearSaveOptions options, TU formatOptions)
+			ImGearSaveOptions options, CY formatOptions)
 		{
 		}
 
@@ -902,12 +904,12 @@ namespace ImageGear.Formats.Common
 			}
 		}
 
-		internal class RawPageInfo : YU
+		internal class RawPageInfo : HY
 		{
 			private const int Reserved1 = 2112;
 			private const int Reserved2 = 2;
-			public BTB.RSB TiffInfo;
-			public BTB TiffFilter;
+			public GTB.WSB TiffInfo;
+			public GTB TiffFilter;
 			public UQB.PQB Options;
 			public int DiagonalWidth;
 			public int OriginTop;
@@ -936,7 +938,7 @@ namespace ImageGear.Formats.Common
 			public bool ApplyWhiteBalance;
 			public bool ApplyToneCurve;
 			public bool UseAsShotNeutral;
-			public XZ Source;
+			public FH Source;
 			public ImGearMetadataTree RawIfd;
 			public ImGearCFAColor[,] CfaPattern;
 			public GQ BlackLevels;
@@ -967,9 +969,9 @@ namespace ImageGear.Formats.Common
 			{
 				get
 				{
-					if ((TiffInfo.GF == ImGearTIFFCompression.TIFF_NO) &&
+					if ((TiffInfo.VG == ImGearTIFFCompression.Uncompressed) &&
 						(CfaLayout == 2) &&
-						(TiffInfo.OH == 2))
+						(TiffInfo.QH == 2))
 					{
 						return true;
 					}
@@ -977,7 +979,7 @@ namespace ImageGear.Formats.Common
 				}
 			}
 
-			public RawPageInfo(XZ source)
+			public RawPageInfo(FH source)
 			{
 				Source = source;
 			}
@@ -1070,9 +1072,9 @@ namespace ImageGear.Formats.Common
 				object data = (node as ImGearMetadataLeaf).Data;
 				if (data is short[])
 				{
-					return (ushort)BTB.DAB(data)[0];
+					return (ushort)GTB.IAB(data)[0];
 				}
-				int result = BTB.AAB(data);
+				int result = GTB.FAB(data);
 				return (ushort)result;
 			}
 			private ImGearCFAColor[,] ReadCfaPattern(ImGearMetadataTree ifd)
@@ -1281,7 +1283,7 @@ namespace ImageGear.Formats.Common
 				}
 				return (int)(data);
 			}
-			public void ParseMetadata(ImGearMetadataTree ifd, TU saveOptions)
+			public void ParseMetadata(ImGearMetadataTree ifd, CY saveOptions)
 			{
 				ImGearMetadataTree rawIfd = UQB.FindRawSubIfd(ifd);
 				if (rawIfd == null)
@@ -1297,17 +1299,17 @@ namespace ImageGear.Formats.Common
 				}
 				if (rawIfd != null)
 				{
-					TiffInfo.WL = new ImGearMetadataTree(ImGearMetadataFormats.ImGearTIFFormat, 
-						(int)ImGearMetadataFormats.ImGearTIFFormat);
+					TiffInfo.WL = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 
+						(int)ImGearMetadataFormats.TIFF);
 					foreach (object metadataNode in rawIfd.Children)
 					{
 						ImGearMetadataNode child = (ImGearMetadataNode)(metadataNode);
-						TiffInfo.WL.Children.Add(child.Clone());
+						TiffInfo.WL.Children.Add((ImGearMetadataNode)child.Clone());
 					}
-					TiffInfo.PP(new BTB.USB(), Source);
+					TiffInfo.PP(new GTB.ZSB(), Source);
 					RawIfd = rawIfd;
-					ImageHeight = TiffInfo.IB;
-					ImageWidth = TiffInfo.HB;
+					ImageHeight = TiffInfo.L;
+					ImageWidth = TiffInfo.K;
 					ImGearMetadataLeaf node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_DEFAULT_SCALE);
 
@@ -1320,25 +1322,25 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_DEFAULT_CROP_ORIGIN);
 					if (node != null)
 					{
-						this.DefaultCropOrigin = BTB.CAB(node.Data);
+						this.DefaultCropOrigin = GTB.HAB(node.Data);
 					}
 					node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_DEFAULT_CROP_SIZE);
 					if (node != null)
 					{
-						this.DefaultCropSize = BTB.CAB(node.Data);
+						this.DefaultCropSize = GTB.HAB(node.Data);
 					}
 					node = ifd.Children.L(
-						ImGearTIFTagIDs.TIF_ORIENTATION);
+						ImGearTIFTagIDs.ORIENTATION);
 					if (node != null)
 					{
-						TiffInfo.XE = (ImGearOrientationModes)BTB.AAB(node.Data);
+						TiffInfo.XE = (ImGearOrientationModes)GTB.FAB(node.Data);
 					}
 					node = rawIfd.Children.L(
 						ImGearTIFTagIDs.TIF_LINEARIZATION_TABLE);
 					if (node != null)
 					{
-						this.LinearizationTable = BTB.DAB(node.Data);
+						this.LinearizationTable = GTB.IAB(node.Data);
 					}
 					else
 					{
@@ -1348,7 +1350,7 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_ACTIVE_AREA);
 					if (node != null)
 					{
-						this.ActiveArea = BTB.CAB(node.Data);
+						this.ActiveArea = GTB.HAB(node.Data);
 					}
 					else
 					{
@@ -1358,10 +1360,10 @@ namespace ImageGear.Formats.Common
 						ImGearTIFTagIDs.TIF_CFA_LAYOUT);
 					if (node != null)
 					{
-						CfaLayout = BTB.AAB(node.Data);
+						CfaLayout = GTB.FAB(node.Data);
 					}
-					if ((CfaLayout == 2) && (TiffInfo.GF == ImGearTIFFCompression.TIFF_NO) &&
-						(TiffInfo.OH == 2))
+					if ((CfaLayout == 2) && (TiffInfo.VG == ImGearTIFFCompression.Uncompressed) &&
+						(TiffInfo.QH == 2))
 					{
 						this.DiagonalWidth = (this.ImageWidth + 1) / 2;
 						this.RasterWidth = this.ImageHeight + this.DiagonalWidth;
@@ -1398,20 +1400,20 @@ namespace ImageGear.Formats.Common
 			/// </summary>
 			public void SetMetadata(ImGearMetadataTree metadata)
 			{
-				B = metadata;
+				WL = metadata;
 			}
 		}
 
-		internal class TiffPageInfo : ZU
+		internal class TiffPageInfo : IY
 		{
-			public YU PageInfo;
-			public BV Filter;
-			public TiffPageInfo(XZ source)
+			public HY PageInfo;
+			public KY Filter;
+			public TiffPageInfo(FH source)
 			{
 
-				source.SB(0, NCB.Begin);
-				Filter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.ImGearTIFF);
-				PageInfo = Filter.KO(source, 0, true, Filter.IO(), new UU(),
+				source.SB(0, EZ.A);
+				Filter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				PageInfo = Filter.OO(source, 0, true, Filter.MO(), new DY(),
 					new ImGearLoadOptions());
 			}
 

@@ -5,6 +5,7 @@ using ImageGear.Formats;
 using ImageGear.Processing;
 using ImageGear.Display;
 using ImageGear.ART;
+using A;
 
 namespace ImageGear.Formats.DICOM
 {
@@ -178,13 +179,13 @@ namespace ImageGear.Formats.DICOM
                 // ... if not create new node.
                 if (bEnd == true)
                 {
-                    IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Convert.ToInt32(enumTag));
+                    IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Convert.ToInt32(enumTag));
                     ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
 
                     if (enumTag == enumType[enumType.Length - 1])
-                        listSubList.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Convert.ToInt32(enumTag), (value), vrtag, true));
+                        listSubList.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Convert.ToInt32(enumTag), (value), (ImGearNativeDataTypes)vrtag, true));
                     else
-                        listSubList.Add(new ImGearMetadataTree(ImGearMetadataFormats.Dicom, Convert.ToInt32(enumTag)));
+                        listSubList.Add(new ImGearMetadataTree(ImGearMetadataFormats.DICOM, Convert.ToInt32(enumTag)));
 
                     // Save the node into returnNode...
                     foreach (ImGearMetadataNode searchNode in listSubList)
@@ -481,6 +482,7 @@ namespace ImageGear.Formats.DICOM
         }
 
         #endregion
+#endif
 
         #region Basic Math
 
@@ -697,7 +699,7 @@ namespace ImageGear.Formats.DICOM
         /// <param name="page">The DICOM page whose metadata receives the overlays.</param>
         public static void SaveOverlay(ImGearARTPage artPage, ImGearRasterPage page)
         {
-            if (page.Metadata.Child.Format != ImGearMetadataFormats.Dicom)
+            if (page.Metadata.Child.Format != ImGearMetadataFormats.DICOM)
                 return;
 
             ImGearMetadataTree metaTree = (ImGearMetadataTree)page.Metadata.Child;
@@ -711,7 +713,7 @@ namespace ImageGear.Formats.DICOM
 
         internal static ImGearRasterPage Get_OverlayRasterPage(Int32 iWidth, Int32 iHeight, UInt16[] pusOverlayBits)
         {
-            ImGearRasterPage binaryPage = new ImGearRasterPage(iWidth, iHeight, new ImGearColorSpace(ImGearColorSpaceIDs.Gray), new Int32[] { 8 }, true);
+            ImGearRasterPage binaryPage = new ImGearRasterPage(iWidth, iHeight, new ImGearColorSpace(ImGearColorSpaceIDs.I), new Int32[] { 8 }, true);
             int pixelIndex = 0;
             for (int r = 0; r < binaryPage.DIB.Height; r++)
             {
@@ -731,11 +733,11 @@ namespace ImageGear.Formats.DICOM
         {
             // Create binary raster page based on height/width in page
             ImGearRasterPage binaryPage = new ImGearRasterPage(page.DIB.Width, page.DIB.Height,
-                new ImGearColorSpace(ImGearColorSpaceIDs.Gray), new Int32[] { 8, 8, 8 }, true);
+                new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new Int32[] { 8, 8, 8 }, true);
             // Now the art page with one group
             ImGearARTPage tempPage = new ImGearARTPage();
             int tempIndex = tempPage.Groups.Add(artPage.Groups[iGroupId].Clone());
-            binaryPage = ImGearART.BurnIn(binaryPage, tempPage, ImGearARTBurnInOptions.Grayscale, null) as ImGearRasterPage;
+            binaryPage = ImGearART.BurnIn(binaryPage, tempPage, ImGearARTBurnInOptions.ALL, null) as ImGearRasterPage;
             // Encode into meta
             Save_OverlayRasterPageINT(binaryPage, metaTree, page, iGroupId);
         }
@@ -770,9 +772,7 @@ namespace ImageGear.Formats.DICOM
                 }
             }
 
-			ImGearBinaryPage binPage = ImGearColorSpaceConvert.ConvertBITONALf(
-				binaryPage.DIB, new ImGearColorSpace(ImGearColorSpaceIDs.Bitonal), 
-				new Int32[] {1}, ImGearReductionMethods.FixedThreshold, null) as ImGearBinaryPage;
+			ImGearDIB binPage = binaryPage.DIB;
 			usRows = (UInt16)binPage.Height;
             usColumns = (UInt16)binPage.Width;
             Int32 iLineAlign = LineAlign32(binPage.Width, 8) / 8;
@@ -793,12 +793,16 @@ namespace ImageGear.Formats.DICOM
             // Write the bits...
             Byte ucCache = 0;
             
-            Int32[] lineBuff = ImGearCommon.CreateInt32Raster(binPage.Width);
-                
             for (Int32 iRowCnt = 0; iRowCnt < binPage.Height; ++iRowCnt)
             {
-                lineBuff = binPage.Raster[iRowCnt];
-                ImGearByteOperations.Int32ArrayToByteArray(lineBuff, 0, bytes, 0, iLineAlign);
+                // The row at a fixed threshold of zero, packed eight pixels a byte, the first in the high bit.
+                ImGearArrayRef lineBuff = binPage.GetRaster(iRowCnt);
+                Array.Clear(bytes, 0, iLineAlign);
+                for (Int32 iColCnt = 0; iColCnt < binPage.Width; ++iColCnt)
+                {
+                    if (Convert.ToInt32(lineBuff.Content.GetValue(lineBuff.Offset + iColCnt * binPage.ChannelCount)) != 0)
+                        bytes[iColCnt / 8] |= (Byte)(0x80 >> (iColCnt % 8));
+                }
                 for (Int32 iColCnt = 0; iColCnt < binPage.Width; ++iColCnt)
                 {
                     Set_Next_OverlayPixelValueINT(bytes, iColCnt, bits, iColCnt + iRowCnt * binPage.Width, ref ucCache);
@@ -814,9 +818,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (strGroupDescription), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (strGroupDescription), (ImGearNativeDataTypes)vrtag, true);
                 metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = strGroupDescription;
@@ -825,9 +829,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (usRows), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (usRows), (ImGearNativeDataTypes)vrtag, true);
                 metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = usRows;
@@ -837,9 +841,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (usColumns), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (usColumns), (ImGearNativeDataTypes)vrtag, true);
                 metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = usColumns;
@@ -848,9 +852,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (originBytes), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (originBytes), (ImGearNativeDataTypes)vrtag, true);
                 Int32 i = metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = originBytes;
@@ -860,9 +864,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (overlaysBytes), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (overlaysBytes), (ImGearNativeDataTypes)vrtag, true);
                 metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = overlaysBytes;
@@ -871,9 +875,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (bitPos), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (bitPos), (ImGearNativeDataTypes)vrtag, true);
                 metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = bitPos;
@@ -882,9 +886,9 @@ namespace ImageGear.Formats.DICOM
             metaNode = metaTree.Children.LookUp(Get_OverlayWithoutGroup(iGroupId, iTag));
             if (metaNode == null)
             {
-                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag));
+                IImGearMetadataDictRecord searchResults = ImGearMetadataDictionary.LookUp(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag));
                 ImGearDICOMValueRepresentations vrtag = ((ImGearDICOMMetadataDictRecord)searchResults).ValueRepresentation;
-                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, Get_OverlayWithoutGroup(iGroupId, iTag), (bits), vrtag, true);
+                metaNode = new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, Get_OverlayWithoutGroup(iGroupId, iTag), (bits), (ImGearNativeDataTypes)vrtag, true);
                 Int32 i = metaTree.Children.Add(metaNode);
             }
             ((ImGearMetadataLeaf)metaNode).Data = bits;
@@ -1010,14 +1014,14 @@ namespace ImageGear.Formats.DICOM
             Int32 iPageWidth = (Int32)usWidth;
             Int32 iPageHeight = (Int32)usHeight;
             // Binary data representation
-            ImGearColorSpace colorFormat = new ImGearColorSpace(ImGearColorSpaceIDs.Bitonal);
+            ImGearColorSpace colorFormat = new ImGearColorSpace(ImGearColorSpaceIDs.I);
             ImGearRasterPage imGearOverlayRasterPage = new ImGearRasterPage(iPageWidth, iPageHeight, colorFormat, new int[] { 1 }, true);
             // New DIB this comes from the page                
             ImGearDIB imGearOvlayDIB = imGearOverlayRasterPage.DIB;
 
             Int32 iLineAlign32 = LineAlign32(imGearOvlayDIB.Width, 1);
             Byte[] wbyteArray = new Byte[iLineAlign32];
-            Int32[] raster = ImGearCommon.CreateInt32Raster(imGearOvlayDIB.Width);
+            Int32[] raster = WN.O(imGearOvlayDIB.Width);
 
             // Loop across the bitmap one byte at a time.
             for (Int32 iRowCnt = 0; iRowCnt < imGearOvlayDIB.Height; iRowCnt++)
@@ -1029,8 +1033,8 @@ namespace ImageGear.Formats.DICOM
                     Get_Next_OverlayPixelValueINT(pusOverlayBits, iColCnt + iRowCnt * imGearOvlayDIB.Width, wbyteArray, iColCnt);
                 }
 
-                ImGearByteOperations.ByteArrayToInt32Array(wbyteArray, 0, raster, 0, imGearOvlayDIB.Width);
-                imGearOvlayDIB.Raster[iRowCnt] = ImGearByteOperations.Raster32ToByteArray(raster);
+                WN.R(wbyteArray, 0, raster, imGearOvlayDIB.Width);
+                ((WY)imGearOvlayDIB).F[iRowCnt] = WN.P(raster);
             }
             return imGearOverlayRasterPage;
         }
@@ -1070,7 +1074,7 @@ namespace ImageGear.Formats.DICOM
         /// <returns>The annotation page with one group per overlay, or null.</returns>
         public static ImGearARTPage LoadOverlay(ImGearPage source)
         {
-            if (source.Metadata.Child.Format != ImGearMetadataFormats.Dicom)
+            if (source.Metadata.Child.Format != ImGearMetadataFormats.DICOM)
                 return null;
 
             ImGearMetadataTree metaTree = (ImGearMetadataTree)source.Metadata.Child;
@@ -1105,7 +1109,7 @@ namespace ImageGear.Formats.DICOM
         /// <returns>The annotation page with one group per overlay, or null.</returns>
         public static ImGearARTPage LoadOverlay(ImGearPage source, bool useLegacyMarks)
         {
-            if (source.Metadata.Child.Format != ImGearMetadataFormats.Dicom)
+            if (source.Metadata.Child.Format != ImGearMetadataFormats.DICOM)
                 return null;
 
             ImGearMetadataTree metaTree = (ImGearMetadataTree)source.Metadata.Child;
@@ -1159,6 +1163,7 @@ namespace ImageGear.Formats.DICOM
             overlayPage.Transparency = new ImGearTransparency((Byte)0, (Byte)0, (Byte)0);
         }
 
+#if DICOM_PRESSTATE
         /// <summary>
         /// Builds an annotation page from the graphic annotation sequence of a presentation state.
         /// </summary>
@@ -1497,8 +1502,10 @@ namespace ImageGear.Formats.DICOM
                 artPage.AddMark(mark, ImGearARTCoordinatesType.IMAGE_COORD, groupName);
         }
 
+#endif
         #endregion
 
+#if DICOM_PRESSTATE
         #region Pres State - Save methods
 
         /// <summary> 
@@ -1528,7 +1535,7 @@ namespace ImageGear.Formats.DICOM
         /// <param name="metadata">The metadata head contains pres state</param>
         private static void SavePresStateINT(System.IO.Stream stream, ImGearMetadataHead metadata)
         {
-            ImGearRasterPage rasterPage = new ImGearRasterPage(0, 0, new ImGearColorSpace(ImGearColorSpaceIDs.Rgb), new Int32[] { 8 }, false);
+            ImGearRasterPage rasterPage = new ImGearRasterPage(0, 0, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new Int32[] { 8 }, false);
             ImGearMetadataTree metaTree = ((ImGearMetadataTree)metadata.Child.Clone());
             rasterPage.Metadata.Child = metaTree;
             ImGearFileFormats.SavePage(rasterPage, stream, 0, ImGearSavingModes.VerifyLicensing, ImGearSavingFormats.Dicom);
@@ -1585,13 +1592,13 @@ namespace ImageGear.Formats.DICOM
         /// <returns>The updated metadata head.</returns>
         private static ImGearMetadataHead PreparePresStateMetadata(ImGearRasterPage page, ImGearPageDisplay pageDisplay, ImGearMetadataHead userMetadata, ImGearPresStateOptions options)
         {
-            ImGearMetadataHead preparedMetaHead = new ImGearMetadataHead(ImGearMetadataFormats.Dicom);
+            ImGearMetadataHead preparedMetaHead = new ImGearMetadataHead(ImGearMetadataFormats.DICOM);
             ImGearMetadataTree imGearMetaTree;
 
-            if (userMetadata != null && userMetadata.Child.Format == ImGearMetadataFormats.Dicom)
+            if (userMetadata != null && userMetadata.Child.Format == ImGearMetadataFormats.DICOM)
                 imGearMetaTree = (ImGearMetadataTree)userMetadata.Child.Clone();
             else
-                imGearMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, 48);
+                imGearMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 48);
             preparedMetaHead.Child = imGearMetaTree;
 
 
@@ -1602,7 +1609,7 @@ namespace ImageGear.Formats.DICOM
                 imGearMetaPresStateInfo = (ImGearMetadataTree)imGearMetaNodePresStateInfo;
             else
             {
-                imGearMetaPresStateInfo = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, 0x0007);
+                imGearMetaPresStateInfo = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 0x0007);
                 imGearMetaTree.Children.Add(imGearMetaPresStateInfo);
             }
             ImGearMetadataNode displayArea = imGearMetaPresStateInfo;
@@ -1654,12 +1661,12 @@ namespace ImageGear.Formats.DICOM
             if (gImGearDICOM_ADCList == null)
                 return;
 
-            ImGearMetadataTree adcSeqMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, 0x00700060);
+            ImGearMetadataTree adcSeqMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 0x00700060);
             foreach (ADC adc in gImGearDICOM_ADCList)
             {
-                ImGearMetadataTree itemMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, ItemTag);
-                itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700002, (adc.Name), ImGearDICOMValueRepresentations.CodeString, false));
-                itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700062, (adc.GroupID), ImGearDICOMValueRepresentations.IntegerString, false));
+                ImGearMetadataTree itemMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, ItemTag);
+                itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700002, (adc.Name), (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
+                itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700062, (adc.GroupID), (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.IntegerString, false));
                 if (adc.Color == null)    // No color known for the layer - use white.
                 {
                     adc.Color = new ImGearRGBQuad(255);
@@ -1670,7 +1677,7 @@ namespace ImageGear.Formats.DICOM
                     // Gray color value.
                     UInt16 rgbquad32 = (UInt16)(adc.Color.Red << 8);
                     rgbquad32 += (UInt16)(adc.Color.Red);
-                    itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700066, (rgbquad32), ImGearDICOMValueRepresentations.UnsignedShort, false));
+                    itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700066, (rgbquad32), (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.UnsignedShort, false));
                 }
                 else
                 {
@@ -1682,7 +1689,7 @@ namespace ImageGear.Formats.DICOM
                     rgbquad32[1] += (UInt16)(adc.Color.Green);
                     rgbquad32[2] = (UInt16)(adc.Color.Blue << 8);
                     rgbquad32[2] += (UInt16)(adc.Color.Blue);
-                    Int32 i = itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700067, (rgbquad32), ImGearDICOMValueRepresentations.UnsignedShort, false));
+                    Int32 i = itemMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700067, (rgbquad32), (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.UnsignedShort, false));
                 }
 
                 adcSeqMetaTree.Children.Add(itemMetaTree);
@@ -1854,16 +1861,16 @@ namespace ImageGear.Formats.DICOM
             if (gImGearDICOM_ADCList == null)
                 return;
 
-            ImGearMetadataTree imGearOverlayTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, 0x00700001);   // Graphic annotation sequence
+            ImGearMetadataTree imGearOverlayTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 0x00700001);   // Graphic annotation sequence
 
             foreach (ImGearARTGroup artGroup in actualARTPage.Groups)
             {
-                ImGearMetadataTree groupMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, ItemTag);
-                Int32 iLayerIndex = groupMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700002, (artGroup.Name), ImGearDICOMValueRepresentations.CodeString, false));
+                ImGearMetadataTree groupMetaTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, ItemTag);
+                Int32 iLayerIndex = groupMetaTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700002, (artGroup.Name), (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
 
 
-                ImGearMetadataTree imGearTextObjTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, 0x00700008);
-                ImGearMetadataTree imGearGraphicObjTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, 0x00700009);
+                ImGearMetadataTree imGearTextObjTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 0x00700008);
+                ImGearMetadataTree imGearGraphicObjTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 0x00700009);
                 //
                 for (Int32 i = 0; i < artGroup.Count; i++)
                 {
@@ -2006,36 +2013,36 @@ namespace ImageGear.Formats.DICOM
 
                     if (foundText == true)
                     {
-                        ImGearMetadataTree textObjTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, ItemTag);
-                        textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700003, "N", ImGearDICOMValueRepresentations.CodeString, false));
+                        ImGearMetadataTree textObjTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, ItemTag);
+                        textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700003, "N", (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
                         if (pointvalues != null)
-                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700004, "N", ImGearDICOMValueRepresentations.CodeString, false));
-                        textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700006, actualText, ImGearDICOMValueRepresentations.ShortText, false));
+                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700004, "N", (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
+                        textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700006, actualText, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.ShortText, false));
                         if (textpoints != null)
-                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700010, textpoints, ImGearDICOMValueRepresentations.FloatingPointSingle, false));
+                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700010, textpoints, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.FloatingPointSingle, false));
                         if (refpointvalues != null)
                         {
                             GetActualTextPointINT(page, refRect, actualText,
                                                         Math.Abs(textHeight), refpointvalues);
-                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700011, refpointvalues, ImGearDICOMValueRepresentations.FloatingPointSingle, false));
+                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700011, refpointvalues, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.FloatingPointSingle, false));
                         }
-                        textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700012, "L", ImGearDICOMValueRepresentations.CodeString, false));
+                        textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700012, "L", (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
                         if (pointvalues != null)
-                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700014, pointvalues, ImGearDICOMValueRepresentations.FloatingPointSingle, false));
+                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700014, pointvalues, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.FloatingPointSingle, false));
                         if (visibleMark != null)
-                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700015, visibleMark, ImGearDICOMValueRepresentations.CodeString, false));
+                            textObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700015, visibleMark, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
                         imGearTextObjTree.Children.Add(textObjTree);
                     }
                     else
                     {
-                        ImGearMetadataTree graphicObjTree = new ImGearMetadataTree(ImGearMetadataFormats.Dicom, ItemTag);
-                        graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700005, "N", ImGearDICOMValueRepresentations.CodeString, false));
-                        graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700020, 2, ImGearDICOMValueRepresentations.UnsignedShort, false));
-                        Int32 iGraphicObjPointsCount = graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700021, pointvalues.Length / 2, ImGearDICOMValueRepresentations.UnsignedShort, false));
-                        Int32 iGraphicObjPointsArrayCount = graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700022, pointvalues, ImGearDICOMValueRepresentations.FloatingPointSingle, false));
-                        Int32 iGraphicObjTypeCount = graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700023, graphicType, ImGearDICOMValueRepresentations.CodeString, false));
+                        ImGearMetadataTree graphicObjTree = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, ItemTag);
+                        graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700005, "N", (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
+                        graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700020, 2, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.UnsignedShort, false));
+                        Int32 iGraphicObjPointsCount = graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700021, pointvalues.Length / 2, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.UnsignedShort, false));
+                        Int32 iGraphicObjPointsArrayCount = graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700022, pointvalues, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.FloatingPointSingle, false));
+                        Int32 iGraphicObjTypeCount = graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700023, graphicType, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
                         if (imgQuadColor != null)
-                            graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.Dicom, 0x00700024, imgQuadColor, ImGearDICOMValueRepresentations.CodeString, false));
+                            graphicObjTree.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, 0x00700024, imgQuadColor, (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.CodeString, false));
                         imGearGraphicObjTree.Children.Add(graphicObjTree);
                     }
                 }

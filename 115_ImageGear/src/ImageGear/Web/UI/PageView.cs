@@ -1033,7 +1033,6 @@ namespace ImageGear.Web.UI
                 {
                     markupsXml = A.EncodingUtility.DecodeUrlToken(this.ClientViewerState["clientMarksXML"].ToString());
 
-#if IMGEAR_WEB_ART
                     if (this.artEnableMode == ArtEnableOption.ReadWrite)
                     {
                         try
@@ -1048,7 +1047,6 @@ namespace ImageGear.Web.UI
                             Tracing.D().F(-4, "Art save exception" + ex.Message);
                         }
                     }
-#endif
                 }
             }
             if (this.ClientViewerState.ContainsKey("paintRectangle"))
@@ -1249,7 +1247,6 @@ namespace ImageGear.Web.UI
             else markupsJS.Append("true");
 
             // Obtiene el Art de la imagen si esta asi especificado
-#if IMGEAR_WEB_ART
             if (this.ArtEnableMode == ArtEnableOption.ReadOnly || this.ArtEnableMode == ArtEnableOption.ReadWrite)
             {
                 try
@@ -1275,7 +1272,6 @@ namespace ImageGear.Web.UI
                     Tracing.D().F(-4, "Art exception" + ex.Message);
                 }
             }
-#endif
             markupsJS.Append("}");
 
             return markupsJS.ToString();

@@ -498,7 +498,6 @@ namespace ImageGear.Web.UI
             sb.Append(PageNumber.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
             // Only retrieve the ARTInfo if our ReadAnnotationOption is enabled.
-#if IMGEAR_WEB_ART
             if (ArtEnableMode == ArtEnableOption.ReadOnly ||
                 ArtEnableMode == ArtEnableOption.ReadWrite)
             {
@@ -531,7 +530,6 @@ namespace ImageGear.Web.UI
                     Tracing.D().F(LogLevelError, YBF.B(5568) + e.Message);
                 }
             }
-#endif
             sb.Append(YBF.B(5400));
 
             return sb.ToString();
@@ -629,7 +627,6 @@ namespace ImageGear.Web.UI
             if (keyValues.ContainsKey(YBF.B(4235)))
             {
                 myArtContent = EncodingUtility.DecodeUrlToken(keyValues[YBF.B(4235)].ToString());
-#if IMGEAR_WEB_ART
                 if (ArtEnableMode == ArtEnableOption.ReadWrite)
                 {
                     try
@@ -645,7 +642,6 @@ namespace ImageGear.Web.UI
                         Tracing.D().F(LogLevelError, YBF.B(4258) + e.Message);
                     }
                 }
-#endif
             }
         }
         /// <summary>

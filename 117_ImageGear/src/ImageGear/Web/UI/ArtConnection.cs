@@ -111,7 +111,7 @@ namespace ImageGear.Web.UI
             {
                 System.IO.Stream artStream = artDocumentDataConnection.Read();
 
-                List<AnnotationMark> annotationMarkList = AnnotationMark.ReadPage(artStream, pageNumber);
+                List<AnnotationMark> annotationMarkList = ArtMarkConverter.ReadPage(artStream, pageNumber);
 
                 outJson = ArtMarkConverter.ToJson(annotationMarkList);
                 return outJson;
@@ -141,7 +141,7 @@ namespace ImageGear.Web.UI
                     // Each page read consumes the stream, so it must be rewound before the next
                     // page is read.
                     long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
-                    List<AnnotationMark> annotationMarkList = AnnotationMark.ReadPage(artStream, artPageNumber);
+                    List<AnnotationMark> annotationMarkList = ArtMarkConverter.ReadPage(artStream, artPageNumber);
 
                     string outJson = ArtMarkConverter.ToJson(annotationMarkList);
 
@@ -176,7 +176,7 @@ namespace ImageGear.Web.UI
                     ImGearARTDocumentXML artDocumentXML = ArtMarkConverter.ReadDocument(artStream);
                     long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-                    List<AnnotationMark> annotationMarkList = AnnotationMark.FromJson(artPageJson);
+                    List<AnnotationMark> annotationMarkList = AnnotationMark.LoadListOfMarksFromResponseString(artPageJson);
 
                     ArtMarkConverter.WritePage(annotationMarkList, artStream, pageNumber, artDocumentXML);
 
@@ -221,7 +221,7 @@ namespace ImageGear.Web.UI
                         // pages in the batch are kept.
                         long position = artStream.Seek(0, System.IO.SeekOrigin.Begin);
 
-                        List<AnnotationMark> annotationMarkList = AnnotationMark.FromJson(artPageJson);
+                        List<AnnotationMark> annotationMarkList = AnnotationMark.LoadListOfMarksFromResponseString(artPageJson);
                         ArtMarkConverter.WritePage(annotationMarkList, artStream, pageNumber, maxPageNumber, artDocumentXML);
                     }
                     // All pages are saved in a single write and a single commit: either the whole
@@ -264,7 +264,7 @@ namespace ImageGear.Web.UI
                 if (artStream == null || artStream.Length < 1)
                     return annotationMarkList;
 
-                annotationMarkList = AnnotationMark.ReadPage(artStream, pageNumber);
+                annotationMarkList = ArtMarkConverter.ReadPage(artStream, pageNumber);
 
                 artStream.Close();
             }
@@ -280,7 +280,7 @@ namespace ImageGear.Web.UI
             using (ArtDocumentDataConnection artDocumentDataConnection = _artDataConnection.OpenDocument(virtualPath))
             {
                 System.IO.Stream artStream = artDocumentDataConnection.Read();
-                artPage = AnnotationMark.GetPageCount(artStream, pageNumber, virtualPath);
+                artPage = AnnotationMark.GetMarkCount(artStream, pageNumber, virtualPath);
             }
             return artPage;
         }

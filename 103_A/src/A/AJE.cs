@@ -1,0 +1,9 @@
+namespace A
+{
+	/// <summary>
+	/// The radial gradient element (BJE). No caller uses a member of it.
+	/// </summary>
+	internal interface AJE
+	{
+	}
+}

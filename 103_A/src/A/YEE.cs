@@ -1,0 +1,83 @@
+using System.Xml;
+
+namespace A
+{
+	/// <summary>
+	/// The SVG document of the engine. Its element factory makes each element of the SVG namespace
+	/// an engine element. The namespace and the element names are string-table entries: of the
+	/// names only the svg element's (FTD) is known from the engine's callers, so every other element
+	/// is an NSD. QK is the window the document is shown in (none until a renderer sets it); WE
+	/// gives an element's computed style, the declarations of its style attribute.
+	/// </summary>
+	internal class YEE : SEE, IBE, VEE
+	{
+		private VTD window;
+
+		private bool busy;
+
+		public YEE()
+		{
+		}
+
+		public VTD QK
+		{
+			get
+			{
+				return this.window;
+			}
+			set
+			{
+				this.window = value;
+			}
+		}
+
+		public bool VQ
+		{
+			get
+			{
+				return this.busy;
+			}
+			set
+			{
+				this.busy = value;
+			}
+		}
+
+		public override XmlElement CreateElement(string prefix, string localName, string namespaceURI)
+		{
+			if (namespaceURI != YOE.B(4821))
+			{
+				return base.CreateElement(prefix, localName, namespaceURI);
+			}
+			if (localName == YOE.B(152))
+			{
+				return new FTD(prefix, localName, namespaceURI, this);
+			}
+			return new NSD(prefix, localName, namespaceURI, this);
+		}
+
+		/// <summary>
+		/// The element whose id attribute has the value; SVG declares no DTD, so the ids are read
+		/// from the attributes themselves.
+		/// </summary>
+		public override XmlElement GetElementById(string elementId)
+		{
+			foreach (XmlNode node in this.SelectNodes("//*[@id]"))
+			{
+				XmlElement element = (XmlElement)node;
+				if (element.GetAttribute("id") == elementId)
+				{
+					return element;
+				}
+			}
+			return null;
+		}
+
+		public KTD WE(XmlElement element, string pseudoElement)
+		{
+			MTD style = new MTD();
+			new LTD(element.GetAttribute("style")).S(style, int.MaxValue);
+			return style;
+		}
+	}
+}

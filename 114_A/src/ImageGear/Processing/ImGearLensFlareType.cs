@@ -1,0 +1,11 @@
+namespace ImageGear.Processing
+{
+	/// <summary>The lens whose flare LensFlare draws.</summary>
+	public enum ImGearLensFlareType
+	{
+		FixedFocusLens,
+		SingleLens35,
+		SoftFocus,
+		SpecialLens
+	}
+}

@@ -1,0 +1,133 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using A;
+using ImageGear.Core;
+using ImageGear.Evaluation;
+using ImageGear.Formats;
+using ImageGear.Formats.Common;
+using Xunit;
+
+namespace ImageGear.Formats.Tests
+{
+    /// <summary>
+    /// The camera raw (DNG) filter, registered directly ahead of the other filters as
+    /// ImGearCameraRawFormats.Initialize does after its licence check (it runs before the common
+    /// formats'), over the TIFF filter it reads through.
+    /// </summary>
+    public class CameraRawTests
+    {
+        static CameraRawTests()
+        {
+            ImGearFileFormats.Filters.Insert(0, new UQB());
+            if (!ImGearFileFormats.Filters.Contains(ImGearFormats.TIFF))
+            {
+                ImGearFileFormats.Filters.Add(new GTB());
+            }
+        }
+
+        /// <summary>One directory at start: entries of (tag, type, count, value bytes), the longer values after it.</summary>
+        private static byte[] Ifd(int start, params object[][] entries)
+        {
+            MemoryStream ifd = new MemoryStream();
+            MemoryStream data = new MemoryStream();
+            BinaryWriter writer = new BinaryWriter(ifd);
+            int dataStart = start + 2 + 12 * entries.Length + 4;
+            writer.Write((short)entries.Length);
+            foreach (object[] entry in entries)
+            {
+                byte[] value = (byte[])entry[3];
+                writer.Write((ushort)(int)entry[0]);
+                writer.Write((short)(int)entry[1]);
+                writer.Write((int)entry[2]);
+                if (value.Length <= 4)
+                {
+                    writer.Write(value);
+                    writer.Write(new byte[4 - value.Length]);
+                }
+                else
+                {
+                    writer.Write(dataStart + (int)data.Length);
+                    data.Write(value, 0, value.Length);
+                }
+            }
+            writer.Write(0);
+            data.WriteTo(ifd);
+            return ifd.ToArray();
+        }
+
+        private static object[] Entry(int tag, int type, params int[] values)
+        {
+            int size = type == 1 ? 1 : type == 3 ? 2 : type == 4 ? 4 : 8;
+            List<byte> bytes = new List<byte>();
+            foreach (int value in values)
+            {
+                bytes.AddRange(type == 1 ? new[] { (byte)value } : type == 3 ? BitConverter.GetBytes((short)value) : BitConverter.GetBytes(value));
+                if (size == 8)
+                {
+                    bytes.AddRange(BitConverter.GetBytes(10000));
+                }
+            }
+            return new object[] { tag, type, values.Length, bytes.ToArray() };
+        }
+
+        [Fact]
+        public void DngCfaImageLoadsAsTheDemosaicedRgbOfItsScene()
+        {
+            // An 8x8 RGGB mosaic of a red scene, 12-bit samples with black level 64; the camera
+            // sees linear sRGB under D65 (its colour matrix is XYZ to sRGB, in ten-thousandths).
+            byte[] raw = new byte[8 * 8 * 2];
+            for (int y = 0; y < 8; y++)
+            {
+                for (int x = 0; x < 8; x++)
+                {
+                    int sample = (y % 2 == 0 && x % 2 == 0) ? 3000 : 150;
+                    BitConverter.GetBytes((short)(64 + sample)).CopyTo(raw, 2 * (8 * y + x));
+                }
+            }
+            Func<int, int, byte[]> ifd0 = (subIfd, strips) => Ifd(8,
+                Entry(254, 4, 1), Entry(256, 4, 1), Entry(257, 4, 1), Entry(258, 3, 8, 8, 8), Entry(259, 3, 1),
+                Entry(262, 3, 2), Entry(273, 4, strips), Entry(277, 3, 3), Entry(278, 4, 1), Entry(279, 4, 3),
+                Entry(330, 4, subIfd), Entry(50706, 1, 1, 4, 0, 0),
+                Entry(50721, 10, 32405, -15371, -4985, -9693, 18760, 416, 556, -2040, 10572),
+                Entry(50728, 5, 10000, 10000, 10000), Entry(50778, 3, 21));
+            int subStart = 8 + ifd0(0, 0).Length;
+            Func<int, byte[]> rawIfd = strips => Ifd(subStart,
+                Entry(254, 4, 0), Entry(256, 4, 8), Entry(257, 4, 8), Entry(258, 3, 16), Entry(259, 3, 1),
+                Entry(262, 3, 32803), Entry(273, 4, strips), Entry(277, 3, 1), Entry(278, 4, 8), Entry(279, 4, raw.Length),
+                Entry(33421, 3, 2, 2), Entry(33422, 1, 0, 1, 1, 2), Entry(50713, 3, 2, 2), Entry(50714, 3, 64, 64, 64, 64),
+                Entry(50717, 3, 4095));
+            int pixels = subStart + rawIfd(0).Length;
+            MemoryStream file = new MemoryStream();
+            file.Write(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 }, 0, 8);
+            foreach (byte[] part in new[] { ifd0(subStart, pixels + raw.Length), rawIfd(pixels), raw, new byte[] { 200, 200, 200 } })
+            {
+                file.Write(part, 0, part.Length);
+            }
+
+            file.Position = 0;
+            Assert.Equal(ImGearFormats.CameraRaw, ImGearFileFormats.Detect(file).ID);
+            // The raw processing checks the processing licence: it runs in the evaluation module,
+            // which is taken away again for the tests that show the check refusing.
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            ImGearPage page;
+            try
+            {
+                page = ImGearFileFormats.LoadPage(file, 0);
+            }
+            finally
+            {
+                ImGearLicense.D(null);
+            }
+            Assert.Equal(8, page.DIB.Width);
+            Assert.Equal(8, page.DIB.Height);
+            Assert.Equal(3, page.DIB.ChannelCount);
+            // A green cell of the mosaic: its red comes from the neighbouring red cells.
+            ImGearPixel pixel = page.DIB.GetPixelCopy(3, 4);
+            int red = pixel[0] & 0xFFFF, green = pixel[1] & 0xFFFF, blue = pixel[2] & 0xFFFF;
+            Assert.True(red > 2 * green, "red " + red + " green " + green);
+            Assert.InRange(blue - green, -green / 10 - 1, green / 10 + 1);
+        }
+    }
+}
