@@ -279,7 +279,7 @@ namespace ImageGear.Windows.Controls {
                             fullcache.Remove(thumbnailItem);
 
                         if (marksCache.ContainsKey(thumbnailItem))
-                            marksCache.RemoveWithoutChecks(thumbnailItem);
+                            marksCache.Internal_Remove(thumbnailItem);
                     }
                 }
 
@@ -608,7 +608,7 @@ namespace ImageGear.Windows.Controls {
                 else
                     item = new ImGearThumbnailPage(thumbnailItem);
                 lock (item) {
-                    marksCache.SetWithoutChecks(item, SelectedPageDisplay.ARTPage as ImGearARTPage);
+                    marksCache.Internal_SetValue(item, SelectedPageDisplay.ARTPage as ImGearARTPage);
                     ImGearThumbnailListItem thumbnailItemC = this.ItemContainerGenerator.ContainerFromIndex(mListCurrentItemIndex) as ImGearThumbnailListItem;
                     if (thumbnailItemC != null) {
                         ImGearPresentationPageDisplay sourceThumbnailItemC = thumbnailItemC.GetValue(ImGearThumbnailListItem.PageDisplayProperty) as ImGearPresentationPageDisplay;
@@ -789,7 +789,7 @@ namespace ImageGear.Windows.Controls {
                     if (thumbnailListPanel != null) {
                         int firstIndex = -1;
                         int lastIndex = -1;
-                        thumbnailListPanel.FindIndexRange(out firstIndex, out lastIndex);
+                        thumbnailListPanel.GetVisibleRange(out firstIndex, out lastIndex);
                         if ((previousIndex - 1) < firstIndex && (previousIndex >= firstIndex) && (previousIndex <= lastIndex))
                             thumbnailListPanel.LineUp();
                     }
@@ -812,7 +812,7 @@ namespace ImageGear.Windows.Controls {
                         if (thumbnailListPanel != null) {
                             int firstIndex = -1;
                             int lastIndex = -1;
-                            thumbnailListPanel.FindIndexRange(out firstIndex, out lastIndex);
+                            thumbnailListPanel.GetVisibleRange(out firstIndex, out lastIndex);
                             if ((previousIndex + 1) > lastIndex && (previousIndex >= firstIndex) && (previousIndex <= lastIndex))
                                 thumbnailListPanel.LineDown();
                         }
@@ -829,7 +829,7 @@ namespace ImageGear.Windows.Controls {
             if (thumbnailListPanel != null) {
                 // bandCount is the number of items per row in vertical mode, so a band step moves
                 // straight up one row. For example, with 4 columns index 9 moves to 5.
-                int bandCount = thumbnailListPanel.GetColumnCount();
+                int bandCount = thumbnailListPanel.GetPanelLineCount();
                 if (SelectedItems != null) {
                     if (SelectedItems.Count > 0) {
                         int previousIndex = this.Items.IndexOf(this.SelectedItem);
@@ -839,7 +839,7 @@ namespace ImageGear.Windows.Controls {
                             // See if we need to scroll the panel to get us to the next item:
                             int firstIndex = -1;
                             int lastIndex = -1;
-                            thumbnailListPanel.FindIndexRange(out firstIndex, out lastIndex);
+                            thumbnailListPanel.GetVisibleRange(out firstIndex, out lastIndex);
                             if (((previousIndex - bandCount) < firstIndex) && (previousIndex >= firstIndex) && (previousIndex <= lastIndex))
                                 thumbnailListPanel.LineUp();
                         }
@@ -854,7 +854,7 @@ namespace ImageGear.Windows.Controls {
         public void SelectNextBandItem() {
             ImGearVirtualizingWrapPanel thumbnailListPanel = (ImGearVirtualizingWrapPanel)FindChild<ImGearVirtualizingWrapPanel>(this);
             if (thumbnailListPanel != null) {
-                int bandCount = thumbnailListPanel.GetColumnCount();
+                int bandCount = thumbnailListPanel.GetPanelLineCount();
                 if (SelectedItems != null) {
                     if (SelectedItems.Count > 0) {
                         int previousIndex = this.Items.IndexOf(this.SelectedItem);
@@ -864,7 +864,7 @@ namespace ImageGear.Windows.Controls {
                             // See if we need to scroll the panel to get us to the next item:
                             int firstIndex = -1;
                             int lastIndex = -1;
-                            thumbnailListPanel.FindIndexRange(out firstIndex, out lastIndex);
+                            thumbnailListPanel.GetVisibleRange(out firstIndex, out lastIndex);
                             if ((previousIndex + bandCount) > lastIndex && (previousIndex >= firstIndex) && (previousIndex <= lastIndex))
                                 thumbnailListPanel.LineDown();
                         }
@@ -983,10 +983,10 @@ namespace ImageGear.Windows.Controls {
                     if (!marksCache.ContainsKey(thumbnailItem)) {
                         ImGearMarksLoadingEventArgs e = new ImGearMarksLoadingEventArgs();
                         e.ARTPage = new ImGearARTPage();
-                        e.Source = thumbnailItem;
+                        e._item = thumbnailItem;
                         OnMarksLoading(e);
 
-                        marksCache.AddWithoutChecks(thumbnailItem, e.ARTPage);
+                        marksCache.Internal_Add(thumbnailItem, e.ARTPage);
 
                         // The selected page's display gets the new marks at once.
                         if (SelectedPageDisplay != null) {
@@ -1023,7 +1023,7 @@ namespace ImageGear.Windows.Controls {
 
                 ImGearVirtualizingWrapPanel thumbnailListPanel = (ImGearVirtualizingWrapPanel)FindChild<ImGearVirtualizingWrapPanel>(this);
                 if (thumbnailListPanel != null) {
-                    int bandCount = thumbnailListPanel.GetColumnCount();
+                    int bandCount = thumbnailListPanel.GetPanelLineCount();
                     int bandIndex = index / bandCount;
                     if (thumbnailListPanel.ScrollDirection == ImGearScrollDirection.Vertical) {
                         thumbnailListPanel.SetVerticalOffset(bandIndex * (ItemHeight + YSpacing));
@@ -1132,7 +1132,7 @@ namespace ImageGear.Windows.Controls {
                         // Layout is updated first so the panel's extent covers the current items
                         // before it scrolls to the end.
                         UpdateLayout();
-                        thumbnailListPanel.ScrollToLastItem();
+                        thumbnailListPanel.ScrollToEnd();
                     }
                 }
             }
@@ -1479,7 +1479,7 @@ namespace ImageGear.Windows.Controls {
         private bool CanExecuteSelectPreviousBandItemCommand(object obj) {
             ImGearVirtualizingWrapPanel thumbnailListPanel = (ImGearVirtualizingWrapPanel)FindChild<ImGearVirtualizingWrapPanel>(this);
             if (thumbnailListPanel != null) {
-                int bandCount = thumbnailListPanel.GetColumnCount();
+                int bandCount = thumbnailListPanel.GetPanelLineCount();
                 if (SelectedItems != null) {
                     if (SelectedItems.Count > 0) {
                         int previousIndex = this.Items.IndexOf(this.SelectedItem);
@@ -1519,7 +1519,7 @@ namespace ImageGear.Windows.Controls {
         private bool CanExecuteSelectNextBandItemCommand(object obj) {
             ImGearVirtualizingWrapPanel thumbnailListPanel = (ImGearVirtualizingWrapPanel)FindChild<ImGearVirtualizingWrapPanel>(this);
             if (thumbnailListPanel != null) {
-                int bandCount = thumbnailListPanel.GetColumnCount();
+                int bandCount = thumbnailListPanel.GetPanelLineCount();
                 if (SelectedItems != null) {
                     if (SelectedItems.Count > 0) {
                         int previousIndex = this.Items.IndexOf(this.SelectedItem);
@@ -1619,7 +1619,7 @@ namespace ImageGear.Windows.Controls {
                 else
                     artPage = new ImGearARTPage();
                 ImGearPresentationPageDisplay display = new ImGearPresentationPageDisplay(result.Page, artPage);
-                display.ThumbnailScale = result.Scale;
+                display.DeviceScaleFactor = result.Scale;
 
                 result.Container.SetValue(ImGearThumbnailListItem.CaptionProperty, result.Caption);
                 result.Container.SetValue(ImGearThumbnailListItem.PageNumberProperty, result.PageNumber);
@@ -1709,10 +1709,10 @@ namespace ImageGear.Windows.Controls {
                 else {
                     ImGearMarksLoadingEventArgs e = new ImGearMarksLoadingEventArgs();
                     e.ARTPage = new ImGearARTPage();
-                    e.Source = resultParam.ThumbnailPage;
+                    e._item = resultParam.ThumbnailPage;
                     OnMarksLoading(e);
                     resultParam.ARTPage = e.ARTPage;
-                    marksCache.AddWithoutChecks(resultParam.ThumbnailPage, resultParam.ARTPage);
+                    marksCache.Internal_Add(resultParam.ThumbnailPage, resultParam.ARTPage);
                 }
 
                 if (thumbnailCache.ContainsKey(resultParam.ThumbnailPage)) {

@@ -15,6 +15,7 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new NFB());
             ImGearFileFormats.Filters.Add(new DLB());
             ImGearFileFormats.Filters.Add(new ELB());
+            ImGearFileFormats.Filters.Add(new XLB());
         }
 
         [Fact]
@@ -106,6 +107,34 @@ namespace ImageGear.Formats.Tests
                     {
                         Assert.Equal(((byte[])row.Content)[row.Offset + i], ((byte[])loadedRow.Content)[loadedRow.Offset + i]);
                     }
+                }
+            }
+        }
+
+        [Fact]
+        public void ModcaRoundTripKeepsEveryPixelInBothTwoDimensionalCodings()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(40, 6, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);
+            for (int y = 0; y < 6; y++)
+            {
+                for (int x = 0; x < 40; x++)
+                {
+                    ((int[])page.DIB.GetRaster(y).Content)[x] = x > 3 * y && x < 30 - y ? 1 : 0;
+                }
+            }
+            // The filter's id and compression numbers are another version's: 7 (the IMG filter's
+            // here), 4 for Group 4 and 14 for rows coded two-dimensionally after a first one-dimensional one.
+            foreach (ImGearCompressions compression in new[] { (ImGearCompressions)4, (ImGearCompressions)14 })
+            {
+                MemoryStream stream = new MemoryStream();
+                ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)(7 << 16 | (int)compression));
+
+                stream.Position = 0;
+                ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+                Assert.Equal(40, loaded.DIB.Width);
+                for (int y = 0; y < 6; y++)
+                {
+                    Assert.Equal((int[])page.DIB.GetRaster(y).Content, (int[])loaded.DIB.GetRaster(y).Content);
                 }
             }
         }

@@ -364,6 +364,29 @@ namespace ImageGear.Processing.Tests
                 }
             }
             Assert.True(moved > 0);
+
+            // A bitonal page goes through its rows' runs: its ink column spreads the same way.
+            ImGearRasterPage bitonal = new ImGearRasterPage(21, 40, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 1 }, true);
+            for (int y = 0; y < 40; y++)
+            {
+                for (int x = 0; x < 21; x++)
+                {
+                    ImGearPixel pixel = new ImGearPixel(1, 1);
+                    pixel[0] = x == 10 ? 0 : 1;
+                    bitonal.DIB.UpdatePixelFrom(x, y, pixel);
+                }
+            }
+            ImGearEffects.Spatter(bitonal, 1, 0, 0);
+            int ink = 0;
+            for (int y = 0; y < 40; y++)
+            {
+                for (int x = 0; x < 21; x++)
+                {
+                    Assert.True(At(bitonal, x, y) == 1 || Math.Abs(x - 10) <= 5);
+                    ink += At(bitonal, x, y) == 0 ? 1 : 0;
+                }
+            }
+            Assert.InRange(ink, 1, 40 * 11);
         }
 
         [Fact]

@@ -72,7 +72,7 @@ namespace A
             // threads are marshalled through ZQE.A.
             if (!uie.Dispatcher.CheckAccess()) // CheckAccess returns true if you're on the dispatcher thread
             {
-                return ZQE.A(uie.Dispatcher, true, System.Windows.Threading.DispatcherPriority.Normal, work) as ImGearRasterPage;
+                return ZQE.Invoke(uie.Dispatcher, true, System.Windows.Threading.DispatcherPriority.Normal, work) as ImGearRasterPage;
             }
             return work();
         }
@@ -323,7 +323,7 @@ namespace A
                 };
             if (!uie.Dispatcher.CheckAccess()) // CheckAccess returns true if you're on the dispatcher thread
             {
-                return ZQE.A(uie.Dispatcher, true, System.Windows.Threading.DispatcherPriority.Normal, work) as SPE;
+                return ZQE.Invoke(uie.Dispatcher, true, System.Windows.Threading.DispatcherPriority.Normal, work) as SPE;
             }
             return work();
         }

@@ -205,14 +205,18 @@ namespace A
             if (segmentHeader != null)
             {
                 records.XB(segmentHeader);
-                segmentHeader = null;
-                pending = new byte[limit - 4];
             }
             records.XB((byte)0xFE);
             records.XB((byte)0x92);
             records.XB((ushort)pendingCount);
             records.XB(pending, 0, pendingCount);
             pendingCount = 0;
+            if (segmentHeader != null)
+            {
+                // Later structured fields hold data alone.
+                segmentHeader = null;
+                pending = new byte[limit - 4];
+            }
         }
 
         private void WriteRecordHeader(int payloadLength)

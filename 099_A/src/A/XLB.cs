@@ -5,6 +5,7 @@ using System.IO;
 using ImageGear;
 using ImageGear.Core;
 using ImageGear.Formats;
+using ImageGear.Formats.Common;
 
 namespace A
 {
@@ -531,6 +532,8 @@ namespace A
                                 if (missing) {
                                     pixels = WN.M(page.DIB.Width);
                                 }
+                                // The encoders take the row's colour changes, not its pixels.
+                                pixels = WN.U(pixels, missing ? 0 : row.Offset, page.DIB.Width);
                                 bool last = i == page.DIB.Height - 1;
                                 encoder.S(stream, pixels, page.DIB.Width, last);
                             }
@@ -550,6 +553,8 @@ namespace A
                                 if (missing) {
                                     pixels = WN.M(page.DIB.Width);
                                 }
+                                // The encoders take the row's colour changes, not its pixels.
+                                pixels = WN.U(pixels, missing ? 0 : row.Offset, page.DIB.Width);
                                 bool last = i == page.DIB.Height - 1;
                                 ((PTB)encoder).S(stream, pixels, page.DIB.Width, last);
                             }
@@ -571,6 +576,8 @@ namespace A
                                 if (missing) {
                                     pixels = WN.M(page.DIB.Width);
                                 }
+                                // The encoders take the row's colour changes, not its pixels.
+                                pixels = WN.U(pixels, missing ? 0 : row.Offset, page.DIB.Width);
                                 bool last = i == page.DIB.Height - 1;
                                 encoder.S(stream, pixels, page.DIB.Width, last);
                             }
@@ -746,6 +753,8 @@ namespace A
             public ULB()
             {
                 D.G = 0;
+                // The resolution is a class here, not a value as D's other fields.
+                D.H = new ImGearResolution();
             }
 
             public override ImGearCompressions VL

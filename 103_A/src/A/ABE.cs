@@ -40,7 +40,7 @@ namespace A
 		/// <summary>
 		/// Pixels in one unit, or NaN for a unit that is not absolute.
 		/// </summary>
-		internal static double Pixels(VIE unitType)
+		protected virtual double Pixels(VIE unitType)
 		{
 			switch (unitType)
 			{
@@ -67,7 +67,7 @@ namespace A
 			{
 				return this.T;
 			}
-			double value = this.T * Pixels(this.SB) / Pixels(unitType);
+			double value = this.T * this.Pixels(this.SB) / this.Pixels(unitType);
 			if (double.IsNaN(value))
 			{
 				throw new SharpVectors.Dom.DomException(CBE.O);

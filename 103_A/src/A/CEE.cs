@@ -1,9 +1,9 @@
 namespace A
 {
 	/// <summary>
-	/// How an SVG element takes part in rendering (NSD.JF): B a shape or other drawn element, E a
-	/// container, F an element drawn only where it is referenced (a pattern), H an element that is
-	/// not drawn at all.
+	/// How the renderers treat an SVG element (NSD.JF): A no particular way (the base), B a shape
+	/// (rect), F a pattern, H the conditional and reference elements; a text renderer draws nothing
+	/// for an element of kind E.
 	/// </summary>
 	internal enum CEE
 	{

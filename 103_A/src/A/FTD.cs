@@ -14,27 +14,11 @@ namespace A
 			this.viewport = new UAE(this);
 		}
 
-		public override CEE JF
-		{
-			get
-			{
-				return CEE.E;
-			}
-		}
-
 		public BZD MG
 		{
 			get
 			{
 				return this.viewport.MG;
-			}
-		}
-
-		public RWD NG
-		{
-			get
-			{
-				return this.viewport.NG;
 			}
 		}
 

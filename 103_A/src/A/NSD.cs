@@ -33,7 +33,7 @@ namespace A
 		{
 			get
 			{
-				return CEE.E;
+				return CEE.A;
 			}
 		}
 

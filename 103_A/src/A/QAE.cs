@@ -1,10 +1,9 @@
 namespace A
 {
 	/// <summary>
-	/// A transform list of the SVG DOM (RAE is one): H the number of its transforms.
+	/// A transform list of the SVG DOM (RAE is one). No caller uses a member of it.
 	/// </summary>
 	internal interface QAE
 	{
-		uint H { get; }
 	}
 }

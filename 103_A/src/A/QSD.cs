@@ -8,13 +8,5 @@ namespace A
 		public QSD(string prefix, string localName, string namespaceUri, YEE document) : base(prefix, localName, namespaceUri, document)
 		{
 		}
-
-		public override CEE JF
-		{
-			get
-			{
-				return CEE.B;
-			}
-		}
 	}
 }

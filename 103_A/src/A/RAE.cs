@@ -58,14 +58,6 @@ namespace A
 			}
 		}
 
-		public uint H
-		{
-			get
-			{
-				return (uint)this.transforms.Count;
-			}
-		}
-
 		public VJE T
 		{
 			get

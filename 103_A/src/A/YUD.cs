@@ -1,7 +1,7 @@
 namespace A
 {
 	/// <summary>
-	/// The base of the path segments: its type, its letter in path data (P, lower case for
+	/// The base of the path segments: the letter in path data (P, lower case for
 	/// offsets), the segment before it (KB, null for the first) and its end point (X). W is the
 	/// segment's path data.
 	/// </summary>
@@ -16,14 +16,6 @@ namespace A
 		protected YUD(RLE type)
 		{
 			this.type = type;
-		}
-
-		public RLE O
-		{
-			get
-			{
-				return this.type;
-			}
 		}
 
 		public string P

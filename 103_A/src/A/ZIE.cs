@@ -24,14 +24,6 @@ namespace A
 			}
 		}
 
-		public override CEE JF
-		{
-			get
-			{
-				return CEE.H;
-			}
-		}
-
 		public PJE CG
 		{
 			get

@@ -28,7 +28,7 @@ internal class RunLists {
   }
 
   internal static bool ResizeRuns(ref KUE region, int size) {
-    region.G = (JUE[]) SM.K(region.G, size);
+    region.G = (JUE[]) YY.K(region.G, size);
     region.A = size;
     return true;
   }
@@ -37,7 +37,7 @@ internal class RunLists {
     if (list.B >= size) {
       return true;
     }
-    list.C = ((object[]) SM.K(list.C, size));
+    list.C = ((object[]) YY.K(list.C, size));
     list.B = size;
     return true;
   }
@@ -47,7 +47,7 @@ internal class RunLists {
   /// </summary>
   internal static int AddRun(ref KUE region, int left, int top, int right, int bottom) {
     if (region.B >= region.A) {
-      JUE[] runs = (JUE[]) SM.K(region.G, region.A + RunLists.GrowStep);
+      JUE[] runs = (JUE[]) YY.K(region.G, region.A + RunLists.GrowStep);
       region.G = runs;
       region.A = region.A + RunLists.GrowStep;
     }
@@ -106,7 +106,7 @@ internal class RunLists {
 
   internal static int Add(ref LUE list, object item) {
     if (list.A >= list.B) {
-      list.C = (object[]) SM.K(list.C, list.B + RunLists.GrowStep);
+      list.C = (object[]) YY.K(list.C, list.B + RunLists.GrowStep);
       list.B = list.B + RunLists.GrowStep;
     }
     list.C[list.A] = item;

@@ -13,6 +13,7 @@ namespace ImageGear.Display
 	using ImGearPresentationDevice = A.CanvasSurface;
 	using ImGearPresentationBitmapImageDevice = A.JPE;
 	using OffscreenBitmapDevice = A.BitmapRenderTarget;
+	using ImGearVectorDisplayArguments = A.GPE;
 
 	/// <summary>
 	/// Represents a layered wrapper around the display settings options applied to the underlying page.

@@ -176,13 +176,14 @@ namespace ImageGear.Core
             return left <= other.Right && other.Left <= right && top <= other.Bottom && other.Top <= bottom;
         }
 
-        /// <summary>Cuts this rectangle down to the part that lies inside other.</summary>
-        public void Intersect(IImGearRectangle other)
+        /// <summary>Cuts this rectangle down to the part that lies inside other; whether any is left.</summary>
+        public bool Intersect(IImGearRectangle other)
         {
             left = Math.Max(left, other.Left);
             top = Math.Max(top, other.Top);
             right = Math.Min(right, other.Right);
             bottom = Math.Min(bottom, other.Bottom);
+            return !IsEmpty();
         }
 
         public object Clone()

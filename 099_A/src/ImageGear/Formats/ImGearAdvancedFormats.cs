@@ -27,6 +27,7 @@ namespace ImageGear.Formats
             filters.Add(new global::A.OEB());
             filters.Add(new global::A.DLB());
             filters.Add(new global::A.ELB());
+            filters.Add(new global::A.XLB());
         }
     }
 }

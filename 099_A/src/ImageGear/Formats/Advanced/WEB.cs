@@ -3,16 +3,20 @@ using System.IO;
 using ImageGear.Formats.Common;
 using ImageGear.Core;
 using ImageGear.Formats;
+using A;
 
 namespace ImageGear.Formats.Advanced
 {
   /// <summary>
   /// Block reader and writer like VEB, but reading also follows an outer record whose length is
   /// given separately. On write, every block gets a record header, and the first block also gets
-  /// the information block.
+  /// the information block. The image data stream of an MO:DCA page (XLB), as a stream over the
+  /// file's source for the fax codecs.
   /// </summary>
-  internal class WEB : RCB
+  internal class NLB : FH
 	{
+    private System.IO.Stream iStream;
+
     private ushort _DescribedLength;		// Length of the input buffer
     private int _ReadSpanInBuffer;			// Number of bytes read into input buffer
     private int _ReadSpanBetweenBlocks;     // Number of bytes read into input buffer
@@ -21,17 +25,18 @@ namespace ImageGear.Formats.Advanced
     private byte[] _Buffer;					// input buffer
     private long _NumPreviousBlocks;			// Number of blocks read
     private ImGearRasterPage _BufferedPage;
-    private XZ _StreamIO;
+    private FH _StreamIO;
     private ImGearCompressions _Compression;
 
     //-------------------------------------Constructors------------------------
 
 
-    public WEB(System.IO.Stream source, UCB uKernelCodec, bool revOrder, ushort controlLength, ushort totalSpan)
-      : base(source, uKernelCodec, revOrder)
+    public NLB(System.IO.Stream source, XY byteOrder, bool revOrder, int controlLength, ushort totalSpan)
+      : base(byteOrder)
     {
+      iStream = source;
       _ReadSpanInBuffer = 0;
-      _DescribedLength = controlLength;
+      _DescribedLength = (ushort)controlLength;
       _ReadSpanBetweenBlocks = 0;
       _ActualSpanLength = _DescribedLength;
       _TotalSpanLength = totalSpan;
@@ -39,12 +44,13 @@ namespace ImageGear.Formats.Advanced
       _NumPreviousBlocks = 0;
     }
 
-    public WEB(System.IO.Stream source, UCB uKernelCodec, bool revOrder, ushort controlLength, ImGearRasterPage describedPage, XZ streamIO, ImGearCompressions compression)
-      : base(source, uKernelCodec, revOrder)
+    public NLB(System.IO.Stream source, XY byteOrder, bool revOrder, int controlLength, ImGearRasterPage describedPage, FH streamIO, ImGearCompressions compression)
+      : base(byteOrder)
     {
+      iStream = source;
       _ReadSpanInBuffer = 0;
       _ReadSpanBetweenBlocks = 0;
-      _DescribedLength = controlLength;
+      _DescribedLength = (ushort)controlLength;
       _ActualSpanLength = _DescribedLength;
       _Buffer = new byte[_DescribedLength];
       _NumPreviousBlocks = 0;
@@ -79,7 +85,7 @@ namespace ImageGear.Formats.Advanced
     //		perform a read.  The first two bytes are the indication of erased
     //		block.  The next two bytes are the length of the buffer to read
 
-    public override byte ReadByte()
+    public byte ReadByte()
     {
       // The outer record boundary is checked before the block boundary, so a record header that
       // falls between data bytes is consumed first.
@@ -126,7 +132,7 @@ namespace ImageGear.Formats.Advanced
         if (nbyte != 0xfe || mbyte != 0x92)
         {
           //error no block header found before the end of the stream
-          ImGearException.ThrowError(ImGearErrorCodes.CannotReadFile, "No Write Block Descriptor found before the end of the file");
+          ImGearException.ThrowError(ImGearErrorCodes.FileReadError, "No Write Block Descriptor found before the end of the file");
         }
 
         byte upper, lower;
@@ -200,7 +206,7 @@ namespace ImageGear.Formats.Advanced
       // The information block goes only before the first block and lies inside the record length
       // counted above.
       if (_NumPreviousBlocks == 0)
-        AFB.WriteInformationBlock(_BufferedPage, _StreamIO, this._Compression);
+        RLB.WriteInformationBlock(_BufferedPage, _StreamIO, this._Compression);
 
       iStream.WriteByte(0xFE);
       iStream.WriteByte(0x92);
@@ -226,7 +232,7 @@ namespace ImageGear.Formats.Advanced
 
     /////////////////////////////////////////////////////////////////////////////
     // CWEB::Write
-    public override void WriteByte(byte[] buffer, int bufferOffset, int spanLength)
+    public void WriteByte(byte[] buffer, int bufferOffset, int spanLength)
     {
       // The buffer is flushed only when it is exactly full. Callers must not pass more than the
       // room left.
@@ -239,5 +245,73 @@ namespace ImageGear.Formats.Advanced
       _ReadSpanInBuffer += spanLength;
     }
 
+  
+
+    public override System.IO.Stream OB
+    {
+      get { return iStream; }
+    }
+
+    public override long PB
+    {
+      get { return iStream.Position; }
+      set { iStream.Position = value; }
+    }
+
+    public override long QB
+    {
+      get { return iStream.Length; }
+      set { iStream.SetLength(value); }
+    }
+
+    public override bool RB(long length)
+    {
+      return iStream.Length >= length;
+    }
+
+    public override void TB()
+    {
+      iStream.Flush();
+    }
+
+    public override byte UB()
+    {
+      return ReadByte();
+    }
+
+    public override void VB(byte[] buffer, int offset, int count)
+    {
+      for (int i = 0; i < count; i++)
+        buffer[offset + i] = ReadByte();
+    }
+
+    public override int WB(byte[] buffer, int offset, int count)
+    {
+      int read = 0;
+      try
+      {
+        for (; read < count; read++)
+          buffer[offset + read] = ReadByte();
+      }
+      catch (EndOfStreamException)
+      {
+      }
+      return read;
+    }
+
+    /// <summary>The codecs write a byte at a time, so a write never passes the room left in the block.</summary>
+    public override void XB(byte[] buffer, int offset, int count)
+    {
+      WriteByte(buffer, offset, count);
+    }
+
+    public override long SB(long offset, EZ origin)
+    {
+      return iStream.Seek(offset, origin == EZ.C ? SeekOrigin.End : origin == EZ.B ? SeekOrigin.Current : SeekOrigin.Begin);
+    }
+
+    internal override void NB()
+    {
+    }
   }
 }

@@ -31,9 +31,9 @@ namespace ImageGear.Formats.PDF {
         internal PDFUpdateDocStruct m_OwnerPassword;
 
         public PDFEncrypt(ImGearPDFBasObj imPermits, ImGearPDFBasObj impPassword, ImGearPDFBasObj impOwnerPassword) {
-            m_Permits = new PDFUpdateDocStruct(ImGearPDFUtilsSrc.GetString(869), imPermits);
-            m_Password = new PDFUpdateDocStruct(ImGearPDFUtilsSrc.GetString(890), impPassword);
-            m_OwnerPassword = new PDFUpdateDocStruct(ImGearPDFUtilsSrc.GetString(913), impOwnerPassword);
+            m_Permits = new PDFUpdateDocStruct(global::A.JRD.B(869), imPermits);
+            m_Password = new PDFUpdateDocStruct(global::A.JRD.B(890), impPassword);
+            m_OwnerPassword = new PDFUpdateDocStruct(global::A.JRD.B(913), impOwnerPassword);
         }
 
         /// <summary>

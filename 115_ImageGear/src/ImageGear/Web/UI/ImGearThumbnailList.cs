@@ -97,12 +97,12 @@ namespace ImageGear.Web.UI
             // that have a user agent.
             if (HttpContext.Current != null)
             {
-                if (TraceConstant.Instance != null)
+                if (Tracing.GetInstance() != null)
                 {
-                    if (TraceConstant.Instance.ShouldTrace(System.Diagnostics.SourceLevels.Information))
+                    if (Tracing.GetInstance().IsTracingEnabled(System.Diagnostics.SourceLevels.Information))
                     {
                         string logMessage = string.Format(CultureInfo.InvariantCulture, ConstantsWeb.StartTagsWithUAMsg, this.Context.Request.UserAgent);
-                        TraceConstant.Instance.Trace(logMessage);
+                        Tracing.GetInstance().TraceInformation(logMessage);
                     }
                 }
             }
@@ -775,12 +775,12 @@ namespace ImageGear.Web.UI
                 // DataBinder.GetPropertyValue below is called with that field name for every item.
                 if (string.IsNullOrEmpty(docIdField))
 				{
-                    if (TraceConstant.Instance != null)
+                    if (Tracing.GetInstance() != null)
                     {
-                        if (TraceConstant.Instance.ShouldTrace(System.Diagnostics.SourceLevels.Information))
+                        if (Tracing.GetInstance().IsTracingEnabled(System.Diagnostics.SourceLevels.Information))
                         {
                             string logMessage = string.Format(CultureInfo.InvariantCulture, Constants.DocIDPhysPathDynLog);
-                            TraceConstant.Instance.Trace(logMessage);
+                            Tracing.GetInstance().TraceInformation(logMessage);
                         }
                     }
 				}
@@ -802,12 +802,12 @@ namespace ImageGear.Web.UI
 						}
 						else
 						{
-						    if (TraceConstant.Instance != null)
+						    if (Tracing.GetInstance() != null)
                             {
-                                if (TraceConstant.Instance.ShouldTrace(System.Diagnostics.SourceLevels.Information))
+                                if (Tracing.GetInstance().IsTracingEnabled(System.Diagnostics.SourceLevels.Information))
                                 {
                                     string logMessage = string.Format(CultureInfo.InvariantCulture, Constants.DocIDIsNull);
-                                    TraceConstant.Instance.Trace(logMessage);
+                                    Tracing.GetInstance().TraceInformation(logMessage);
                                 }
                             }
 						}
@@ -1316,24 +1316,24 @@ namespace ImageGear.Web.UI
                                 }
                                 catch (Exception ex)
                                 {
-                                    if (TraceConstant.Instance != null)
+                                    if (Tracing.GetInstance() != null)
                                     {
-                                        if (TraceConstant.Instance.ShouldTrace(System.Diagnostics.SourceLevels.Information))
+                                        if (Tracing.GetInstance().IsTracingEnabled(System.Diagnostics.SourceLevels.Information))
                                         {
                                             string logMessage = string.Format(CultureInfo.InvariantCulture, "Exception raised" +ex.Message);
-                                            TraceConstant.Instance.Trace(logMessage);
+                                            Tracing.GetInstance().TraceInformation(logMessage);
                                         }
                                     }
                                 }
                             }
                             else
                             {
-                                if (TraceConstant.Instance != null)
+                                if (Tracing.GetInstance() != null)
                                 {
-                                    if (TraceConstant.Instance.ShouldTrace(System.Diagnostics.SourceLevels.Information))
+                                    if (Tracing.GetInstance().IsTracingEnabled(System.Diagnostics.SourceLevels.Information))
                                     {
                                         string logMessage = string.Format(CultureInfo.InvariantCulture, "Page Number is null -unreachable code");
-                                        TraceConstant.Instance.Trace(logMessage);
+                                        Tracing.GetInstance().TraceInformation(logMessage);
                                     }
                                 }
                             }
@@ -1394,12 +1394,12 @@ namespace ImageGear.Web.UI
                         }
                         else
                         {
-                            if (TraceConstant.Instance != null)
+                            if (Tracing.GetInstance() != null)
                             {
-                                if (TraceConstant.Instance.ShouldTrace(System.Diagnostics.SourceLevels.Information))
+                                if (Tracing.GetInstance().IsTracingEnabled(System.Diagnostics.SourceLevels.Information))
                                 {
                                     string logMessage = string.Format(CultureInfo.InvariantCulture, "Document Id is null unreachable code");
-                                    TraceConstant.Instance.Trace(logMessage);
+                                    Tracing.GetInstance().TraceInformation(logMessage);
                                 }
                             }
                         }

@@ -81,7 +81,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <param name="e">openxml element</param>
 		/// <param name="context">formula context</param>
 		/// <returns>vml formula</returns>
-		public static VmlFormulas GetFormulas(this OpenXmlElement e, FormulaContext context)
+		public static PDD GetFormulas(this OpenXmlElement e, EJD context)
 		{
 			if (e != null)
 			{
@@ -91,7 +91,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 					Formulas formulas = element as Formulas;
 					if (formulas != null)
 					{
-						return new VmlFormulas(formulas, context);
+						return new PDD(formulas, context);
 					}
 				}
 			}
