@@ -4,9 +4,6 @@ using ImageGear.Display;
 using ImageGear.Formats.DICOM;
 using ImageGear.Core;
 
-using ImageGear.UserInteractions;
-using ImageGear.UserInteractions.Mouse;
-using ImageGear.Windows.Utilities;
 
 namespace ImageGear.Windows.Controls
 {

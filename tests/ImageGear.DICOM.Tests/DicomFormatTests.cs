@@ -1,6 +1,7 @@
 using System.IO;
 using A;
 using ImageGear.ART;
+using ImageGear.Display;
 using ImageGear.Core;
 using ImageGear.Evaluation;
 using ImageGear.Formats;
@@ -221,6 +222,32 @@ namespace ImageGear.DICOM.Tests
                     Assert.Equal(GetSample(drawn, x, y) & 1, ((int[])bits.DIB.GetRaster(y).Content)[x]);
                 }
             }
+        }
+
+        [Fact]
+        public void PresentationStateSavesTheDisplaysFlipAndDisplayedArea()
+        {
+            ImGearLoadOptions options = new ImGearLoadOptions();
+            options.Format = ImGearFormats.DICOM;
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(MakeGreyPage(16, 8, 8), stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
+            ImGearRasterPage page = (ImGearRasterPage)ImGearFileFormats.LoadPage(DataSetOf(stream.ToArray()), 0, options);
+            ImGearPageDisplay display = new ImGearPageDisplay(page);
+            display.Orientation.Value = ImGearOrientationModes.TopRight;
+            display.Layout.ImageRect = new ImGearRectangle(2, 1, 10, 6);
+
+            ImGearMetadataHead presState = ImGearDICOM.PreparePresStateMetadata(page, display, null, ImGearPresStateOptions.None);
+            ImGearMetadataTree dataSet = (ImGearMetadataTree)((ImGearMetadataTree)presState.Child).Children.LookUp(7);
+            Assert.Equal("Y", ((ImGearMetadataLeaf)dataSet.Children.LookUp((int)ImGearDICOMTagsIDs.ImageHorizontalFlip)).Data);
+            ImGearMetadataTree area = (ImGearMetadataTree)((ImGearMetadataTree)dataSet.Children.LookUp((int)ImGearDICOMTagsIDs.DisplayedAreaSelectionSequence)).Children.LookUp((int)ImGearDICOMTagsIDs.Item);
+            Assert.Equal(new[] { 2, 1 }, (int[])((ImGearMetadataLeaf)area.Children.LookUp((int)ImGearDICOMTagsIDs.DisplayedAreaTopLeftHandCorner)).Data);
+
+            // Saved as an implicit-VR data set: (0070,0041), 2 bytes, "Y ". A data set this short
+            // can't be read back: the reader's transfer-syntax detection reads past its end.
+            stream = new MemoryStream();
+            ImGearDICOM.SavePresState(stream, presState);
+            string saved = System.BitConverter.ToString(stream.ToArray());
+            Assert.Contains("70-00-41-00-02-00-00-00-59-20", saved);
         }
     }
 }

@@ -74,14 +74,15 @@ namespace ImageGear.Formats.Tests
         [Fact]
         public void DngCfaImageLoadsAsTheDemosaicedRgbOfItsScene()
         {
-            // An 8x8 RGGB mosaic of a red scene, 12-bit samples with black level 64; the camera
-            // sees linear sRGB under D65 (its colour matrix is XYZ to sRGB, in ten-thousandths).
+            // An 8x8 RGGB mosaic of a red scene (linear sRGB 0.8, 0.1, 0.1), 12-bit samples with
+            // black level 64. The camera sees linear sRGB scaled by 0.5, 1 and 0.7 under D65: its
+            // colour matrix is XYZ to sRGB with those rows scaled, its neutral 0.5, 1, 0.7.
             byte[] raw = new byte[8 * 8 * 2];
             for (int y = 0; y < 8; y++)
             {
                 for (int x = 0; x < 8; x++)
                 {
-                    int sample = (y % 2 == 0 && x % 2 == 0) ? 3000 : 150;
+                    int sample = (y % 2 == 0 && x % 2 == 0) ? 1600 : (y % 2 == 1 && x % 2 == 1) ? 280 : 400;
                     BitConverter.GetBytes((short)(64 + sample)).CopyTo(raw, 2 * (8 * y + x));
                 }
             }
@@ -89,8 +90,8 @@ namespace ImageGear.Formats.Tests
                 Entry(254, 4, 1), Entry(256, 4, 1), Entry(257, 4, 1), Entry(258, 3, 8, 8, 8), Entry(259, 3, 1),
                 Entry(262, 3, 2), Entry(273, 4, strips), Entry(277, 3, 3), Entry(278, 4, 1), Entry(279, 4, 3),
                 Entry(330, 4, subIfd), Entry(50706, 1, 1, 4, 0, 0),
-                Entry(50721, 10, 32405, -15371, -4985, -9693, 18760, 416, 556, -2040, 10572),
-                Entry(50728, 5, 10000, 10000, 10000), Entry(50778, 3, 21));
+                Entry(50721, 10, 16202, -7686, -2493, -9693, 18760, 416, 389, -1428, 7400),
+                Entry(50728, 5, 5000, 10000, 7000), Entry(50778, 3, 21));
             int subStart = 8 + ifd0(0, 0).Length;
             Func<int, byte[]> rawIfd = strips => Ifd(subStart,
                 Entry(254, 4, 0), Entry(256, 4, 8), Entry(257, 4, 8), Entry(258, 3, 16), Entry(259, 3, 1),
@@ -123,7 +124,8 @@ namespace ImageGear.Formats.Tests
             Assert.Equal(8, page.DIB.Width);
             Assert.Equal(8, page.DIB.Height);
             Assert.Equal(3, page.DIB.ChannelCount);
-            // A green cell of the mosaic: its red comes from the neighbouring red cells.
+            // A green cell of the mosaic: its red comes from the neighbouring red cells; the white
+            // balance brings blue back level with green.
             ImGearPixel pixel = page.DIB.GetPixelCopy(3, 4);
             int red = pixel[0] & 0xFFFF, green = pixel[1] & 0xFFFF, blue = pixel[2] & 0xFFFF;
             Assert.True(red > 2 * green, "red " + red + " green " + green);

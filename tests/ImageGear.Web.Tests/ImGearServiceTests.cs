@@ -83,5 +83,18 @@ namespace ImageGear.Web.Tests
                 + "\"r\":{\"height\":40,\"width\":30,\"x\":10,\"y\":20},\"t\":600,\"v\":true,\"fc\":\"#00ff00\",\"fv\":true,\"lv\":true}]}",
                 new WebClient().DownloadString(art));
         }
+
+        /// <summary>The page view's own path: its marks as JSON, written and read through ArtConnection.</summary>
+        [Fact]
+        public void PageViewMarksSavedThroughArtConnectionReadBack()
+        {
+            string mark = "{\"c\":\"ImageGear.Web\",\"t\":601,\"mi\":\"0\",\"v\":true,\"lc\":\"#ff0000\",\"ls\":0,\"lw\":2,\"o\":128,"
+                + "\"r\":{\"x\":10,\"y\":20,\"width\":30,\"height\":40},\"lv\":true,\"fc\":\"#00ff00\",\"fv\":true}";
+            using (ImageGear.Web.UI.ArtConnection art = new ImageGear.Web.UI.ArtConnection())
+            {
+                art.Write("page.tif", 0, "{\"a\": [" + mark + "]}");
+                Assert.Equal("{\"a\": [\n  " + mark + "\n]}", art.Read("page.tif", 0));
+            }
+        }
     }
 }

@@ -1,5 +1,6 @@
 namespace A
 {
+    using ImageGear.Core;
     using ImageGear.Formats;
 
     /// <summary>
@@ -56,8 +57,8 @@ namespace A
         }
 
         /// <summary>The image data ids: X'FE92' holds image data, X'93' ends the image content.</summary>
-        public const int ImageDataId = 0x92;
-        public const int EndImageContentId = 0x93;
+        private const int ImageDataId = 0x92;
+        private const int EndImageContentId = 0x93;
 
         /// <summary>
         /// Reads the fields from the stream's position up to and with the header of the first
@@ -110,6 +111,41 @@ namespace A
                 }
                 stream.SB(next, EZ.A);
             }
+        }
+
+        /// <summary>
+        /// Writes the 23 bytes that open the image segment before the first image data field: the
+        /// begin segment and image content fields, the image size (unit base ten inches, the page's
+        /// resolution and size), the encoding (the compression id of the encoder XLB.BP picks for
+        /// the compression, recording algorithm 1) and a data element size of 1 bit.
+        /// </summary>
+        public static void WriteInformationBlock(ImGearRasterPage page, FH stream, ImGearCompressions compression)
+        {
+            byte compressionId;
+            switch (compression)
+            {
+                case (ImGearCompressions)4:
+                    compressionId = 130;
+                    break;
+                case (ImGearCompressions)14:
+                    compressionId = 1;
+                    break;
+                default:
+                    compressionId = 128;
+                    break;
+            }
+            ImGearResolution resolution = (ImGearResolution)page.DIB.ImageResolution;
+            int xResolution = resolution.Units == ImGearResolutionUnits.INCHES ? 10 * resolution.XNumerator / System.Math.Max(1, resolution.XDenominator) : 0;
+            int yResolution = resolution.Units == ImGearResolutionUnits.INCHES ? 10 * resolution.YNumerator / System.Math.Max(1, resolution.YDenominator) : 0;
+            stream.XB(new byte[]
+            {
+                0x70, 0,
+                0x91, 1, 0xFF,
+                0x94, 9, 0, (byte)(xResolution >> 8), (byte)xResolution, (byte)(yResolution >> 8), (byte)yResolution,
+                (byte)(page.DIB.Width >> 8), (byte)page.DIB.Width, (byte)(page.DIB.Height >> 8), (byte)page.DIB.Height,
+                0x95, 2, compressionId, 1,
+                0x96, 1, 1,
+            });
         }
 
         /// <summary>The largest payload of a structured field: 32767 bytes less its 8-byte header.</summary>

@@ -6,6 +6,7 @@ using ImageGear;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.Common;
+using ImageGear.Formats.Advanced;
 
 namespace A
 {
@@ -538,7 +539,7 @@ namespace A
                                 encoder.S(stream, pixels, page.DIB.Width, last);
                             }
                             encoder.R(true);
-                            output.WC(true);
+                            output.WriteDescribedBlock(true);
                         }
                         break;
                     case (ImGearCompressions)4:
@@ -559,7 +560,7 @@ namespace A
                                 ((PTB)encoder).S(stream, pixels, page.DIB.Width, last);
                             }
                             ((PTB)encoder).R();
-                            output.WC(true);
+                            output.WriteDescribedBlock(true);
                         }
                         break;
                     case (ImGearCompressions)14:
@@ -582,7 +583,7 @@ namespace A
                                 encoder.S(stream, pixels, page.DIB.Width, last);
                             }
                             encoder.R();
-                            output.WC(true);
+                            output.WriteDescribedBlock(true);
                         }
                         break;
                     case (ImGearCompressions)1:

@@ -42,6 +42,11 @@ namespace A
 		/// </summary>
 		protected virtual double Pixels(VIE unitType)
 		{
+			return UnitPixels(unitType);
+		}
+
+		internal static double UnitPixels(VIE unitType)
+		{
 			switch (unitType)
 			{
 			case VIE.B:

@@ -1449,7 +1449,6 @@ public override string EB
         }
     }
     
-#if SVG_WPF_RENDERER // the renderers' base LUD and their settings RJE are in no file (see the csproj)
     /// <summary>
     /// Converts every matching file in a folder tree into a file of the same base name in a
     /// mirrored target tree.
@@ -1662,8 +1661,8 @@ public string BC
             // exception it names the file that failed.
             this.errorFile = null;
             // A fresh converter is created for each directory, carrying the current converterFlag.
-            ZVD converter = new ZVD(this.Y, this.Z, this.BB);
-            converter.DB = this.converterFlag;
+            SvgToWpfConverter converter = new SvgToWpfConverter(this.Y, this.Z, this.BB);
+            converter.SaveXaml = this.converterFlag;
             string targetPath = target.ToString();
             string outputFile;
             System.Collections.Generic.IEnumerable<string> files = KUD.H(source, YOE.B(3085), System.IO.SearchOption.TopDirectoryOnly);
@@ -1694,7 +1693,7 @@ public string BC
                         // The output keeps the input's base name with a new extension, so two
                         // inputs that differ only in extension map to the same output path.
                         outputFile = System.IO.Path.Combine(targetPath, (System.IO.Path.GetFileNameWithoutExtension(file) + YOE.B(3916)));
-                        converter.JB(file, outputFile);
+                        converter.Convert(file, outputFile);
                         // Attributes, and access rules when requested, are copied only after the
                         // conversion has written the output file.
                         System.IO.File.SetAttributes(outputFile, attributes);
@@ -1703,7 +1702,7 @@ public string BC
                             System.IO.File.SetAccessControl(outputFile, System.IO.File.GetAccessControl(file));
                         }
                         this.convertedCount++;
-                        if (converter.CB)
+                        if (converter.WriterError)
                         {
                             this.hadWarnings = true;
                         }
@@ -1725,5 +1724,4 @@ public string BC
         }
     }
     
-#endif
 }

@@ -131,10 +131,10 @@ namespace A {
        stretch = resolved.J;
       }
     }
-   CLE fill = new CLE(G, element, YOE.B(866));
-   Brush brush = fill.XC();
-   CLE stroke = new CLE(G, element, YOE.B(875));
-   stroke.YC();
+   DrawingPaint fill = new DrawingPaint(G, element, YOE.B(866));
+   Brush brush = fill.GetBrush();
+   DrawingPaint stroke = new DrawingPaint(G, element, YOE.B(875));
+   stroke.GetPen();
    TextDecorationCollection decorations = IB(element);
    TextAlignment alignment = textInfo.D;
    builder.R = fontSize;

@@ -427,7 +427,6 @@ using System.Collections.Generic;
         }
     }
 }
-#if SVG_WPF_RENDERER // the renderers' drawing cache base BXD, context UCE and nodes GME are in no file (see the csproj)
 namespace A
 {
 using System;
@@ -459,7 +458,6 @@ using SharpVectors.Runtime;
         }
 	}
 }
-#endif
 namespace A
 {
 using System;
@@ -604,7 +602,6 @@ using SharpVectors.Dom.Svg;
         #endregion
     }
 }
-#if SVG_WPF_RENDERER // the renderers' drawing cache base BXD, context UCE and nodes GME are in no file (see the csproj)
 namespace A
 {
 using System;
@@ -802,8 +799,8 @@ using SharpVectors.Runtime;
                     geometry = geometriesGroup;
                 }
 
-                CLE engine = new CLE(context, this.ownerElement, YOE.B(866));
-                Brush brush = engine.XC(false);
+                DrawingPaint engine = new DrawingPaint(context, this.ownerElement, YOE.B(866));
+                Brush brush = engine.GetBrush(false);
 
                 // The brush Name is the element id plus a fixed suffix. GetElementId removes the
                 // characters that FrameworkElement names reject.
@@ -1061,4 +1058,3 @@ using SharpVectors.Runtime;
 	}
 
 }
-#endif

@@ -83,6 +83,12 @@ namespace A
 			}
 		}
 
+		public string L(string propertyName)
+		{
+			GZD value = this.K(propertyName);
+			return value == null ? string.Empty : value.EB;
+		}
+
 		public GZD K(string propertyName)
 		{
 			for (int i = this.declarations.Count - 1; i >= 0; i--)

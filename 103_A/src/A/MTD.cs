@@ -19,6 +19,12 @@ namespace A
 			}
 		}
 
+		public string L(string propertyName)
+		{
+			GZD value = this.K(propertyName);
+			return value == null ? string.Empty : value.EB;
+		}
+
 		public GZD K(string propertyName)
 		{
 			KeyValuePair<ZAE, int> present;

@@ -60,8 +60,58 @@ namespace A
 		/// </summary>
 		public string DQ(string name)
 		{
-			GZD value = this.WE(string.Empty).K(name);
-			return value == null ? this.GetAttribute(name) : value.EB;
+			string value = this.WE(string.Empty).L(name);
+			return value.Length == 0 ? this.GetAttribute(name) : value;
+		}
+
+		public string FF
+		{
+			get
+			{
+				return this.GetAttribute("id");
+			}
+		}
+
+		/// <summary>
+		/// The use element (AHE) this element is drawn for while it stands in for it, or null.
+		/// </summary>
+		public XmlElement HK { get; internal set; }
+
+		/// <summary>
+		/// Whether the element is drawn for a use element (HK).
+		/// </summary>
+		public bool YP
+		{
+			get
+			{
+				return this.HK != null;
+			}
+		}
+
+		/// <summary>
+		/// The document a use element brought the element in from, when the use element stands in
+		/// another document; null otherwise.
+		/// </summary>
+		public YEE ZP
+		{
+			get
+			{
+				return this.YP && this.HK.OwnerDocument != this.OwnerDocument ? this.OwnerDocument as YEE : null;
+			}
+		}
+
+		/// <summary>
+		/// A URI the element names, made absolute against the element's base URI when it has one.
+		/// </summary>
+		public string AQ(string uri)
+		{
+			System.Uri baseUri;
+			System.Uri absolute;
+			if (!string.IsNullOrEmpty(this.BaseURI) && System.Uri.TryCreate(this.BaseURI, System.UriKind.Absolute, out baseUri) && System.Uri.TryCreate(baseUri, uri, out absolute))
+			{
+				return absolute.AbsoluteUri;
+			}
+			return uri;
 		}
 
 		public LSD HF

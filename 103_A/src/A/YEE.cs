@@ -15,6 +15,8 @@ namespace A
 
 		private bool busy;
 
+		private XmlNamespaceManager namespaces;
+
 		public YEE()
 		{
 		}
@@ -28,6 +30,24 @@ namespace A
 			set
 			{
 				this.window = value;
+			}
+		}
+
+		/// <summary>
+		/// The namespace manager the engine's XPath queries run with: a prefix it does not know
+		/// stands for the SVG namespace.
+		/// </summary>
+		public XmlNamespaceManager GR
+		{
+			get
+			{
+				if (this.namespaces == null)
+				{
+					AXD manager = new AXD(this.NameTable);
+					manager.A += prefix => YOE.B(4821);
+					this.namespaces = manager;
+				}
+				return this.namespaces;
 			}
 		}
 

@@ -10,3 +10,6 @@ using System.Runtime.CompilerServices;
 
 // The WPF display part hit-tests popup marks by the size their icon is shown at.
 [assembly: InternalsVisibleTo("ImageGear.Display")]
+
+// The DICOM part's presentation states convert text marks' font sizes.
+[assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]

@@ -298,7 +298,7 @@ internal partial class EED
       }
     }
 
-    public void V(OID bullet)
+    public void V(BulletFormat bullet)
     {
       if (bullet == null)
         return;

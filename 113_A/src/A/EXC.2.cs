@@ -401,13 +401,13 @@ namespace A
 
         protected abstract void JE(GraphicData graphicData);
 
-        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
+        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, RZC theme)
             : base(document, context, resolver, theme)
         {
             graphicFrame = frame;
         }
 
-        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
+        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, RZC theme)
         {
             GraphicData graphicData = frame.Graphic != null ? frame.Graphic.GraphicData : null;
             if (graphicData == null)

@@ -6,13 +6,8 @@ namespace A
     internal class HIE : GIE
     {
         public HIE(double width, double height, object units)
+            : base(width, height)
         {
-            Width = width;
-            Height = height;
         }
-
-        public double Width { get; private set; }
-
-        public double Height { get; private set; }
     }
 }

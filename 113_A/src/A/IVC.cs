@@ -13,8 +13,8 @@ namespace A
     {
         List<CGD.BGD<Point?, Size?, Rect?>> transforms;
         CJD shapeTypes;
-        PDE context;
-        public IVC(CJD shapeTypes, OpenXmlElement element, PDE context)
+        GIE context;
+        public IVC(CJD shapeTypes, OpenXmlElement element, GIE context)
         {
             this.shapeTypes = shapeTypes;
             this.context = context;
@@ -65,7 +65,7 @@ namespace A
         /// positive value was found; values that are zero, negative or unmatched leave the inputs
         /// unchanged.
         /// </summary>
-        public static bool E(EJD attributes, PDE context, ref double width, ref double height, out bool widthRelative, out bool heightRelative)
+        public static bool E(EJD attributes, GIE context, ref double width, ref double height, out bool widthRelative, out bool heightRelative)
         {
             bool found = false;
             widthRelative = heightRelative = false;
@@ -156,7 +156,7 @@ namespace A
             }
             return a;
         }
-        static Rect? GetBounds(OpenXmlElement element, PDE context)
+        static Rect? GetBounds(OpenXmlElement element, GIE context)
         {
             OpenXmlSimpleType value = ZZC.A(element, "style");
             if (value != null)

@@ -25,7 +25,7 @@ namespace A
             Direction = System.Windows.FlowDirection.LeftToRight;
 
             RunStyle = new EED(this);
-            BulletStyle = new OID();
+            BulletStyle = new BulletFormat();
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace A
             SpacingAfterPercent = orig.SpacingAfterPercent;
             LineSpacingPoints = orig.LineSpacingPoints;
             LineSpacingPercent = orig.LineSpacingPercent;
-            BulletStyle = orig.BulletStyle.K();
+            BulletStyle = orig.BulletStyle.Clone();
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace A
 
         public double? LineSpacingPercent { get; private set; }
 
-        public OID BulletStyle { get; private set; }
+        public BulletFormat BulletStyle { get; private set; }
         #endregion
 
         #region Methods
@@ -196,7 +196,7 @@ namespace A
                 }
             }
 
-            BulletStyle.L(ppr);
+            BulletStyle.Apply(ppr);
         }
 
         /// <summary>

@@ -827,7 +827,7 @@ namespace A
          }
 
          // A level with no bullet resets its numbering.
-         if (!localStyle.BulletStyle.J)
+         if (!localStyle.BulletStyle.HasBullet)
          {
             bulletItem.Index = 0;
             bulletItem.IndexRoot = 0;
@@ -859,7 +859,7 @@ namespace A
          bulletItems[paragraphLevel + 1] = new JRC();
 
          // use display bullet if the bullet is not a text run (check if the main style is capable of causing a bullet)
-         if (!addTextRunWithDefaultText && localStyle.BulletStyle.J)
+         if (!addTextRunWithDefaultText && localStyle.BulletStyle.HasBullet)
          {
             // The bullet takes its run properties from the first text run in the paragraph.
             OpenXml.Drawing.Run textRun = ExtractTextRun(paragraph);

@@ -289,16 +289,15 @@ namespace A
                             {
                                 StringBuilder dummy2 = sb.Append("  ");
                                 mark.GetMarkJsonStrings(ref sb);
-                                // Every entry is followed by ",\n", so the last character is a
-                                // newline and not a comma. The trailing-comma check therefore does
-                                // not see it.
-                                StringBuilder dummy3 = sb.Append(",\n");
+                                // The mark opens its object and this closes it; every entry is
+                                // followed by ",\n".
+                                StringBuilder dummy3 = sb.Append("},\n");
                             }
                         }
                         // Remove trailing comma
-                        if (sb[sb.Length - 1] == ',')
+                        if (sb[sb.Length - 2] == ',')
                         {
-                            sb.Remove(sb.Length - 1, 1);
+                            sb.Remove(sb.Length - 2, 1);
                         }
                         sb.Append("]}");
                         return sb.ToString();

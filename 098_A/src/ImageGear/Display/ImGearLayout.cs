@@ -13,6 +13,7 @@ namespace ImageGear.Display
 		{
 			DeviceRect = new ImGearRectangle();
 			ClipRect = new ImGearRectangle();
+			ImageRect = new ImGearRectangle();
 			Alignment = new ImGearAlignment();
 			AspectRatio = new ImGearAspectRatio();
 			FitMode = ImGearFitModes.FIT_TO_WINDOW;
@@ -22,6 +23,9 @@ namespace ImageGear.Display
 		public ImGearRectangle DeviceRect { get; set; }
 
 		public ImGearRectangle ClipRect { get; set; }
+
+		/// <summary>The area of the image shown (a presentation state's displayed area).</summary>
+		public ImGearRectangle ImageRect { get; set; }
 
 		public ImGearAlignment Alignment { get; set; }
 

@@ -413,7 +413,7 @@ namespace Drarivan.ImageGearKnowledgebase {
             double offset = 0;
             XRC type = XRC.B;
             bool leftToRight = layout.EB(style) == System.Windows.FlowDirection.LeftToRight;
-            PDE sectionProperties = anchor.BindingElement.SP.TN;
+            GIE sectionProperties = anchor.BindingElement.SP.TN;
             switch (AnchorX) {
 			case W.HorizontalAnchorValues.Text: {
 				if (AlignX != YRC.HorizontalAlignment.Auto) {
@@ -516,7 +516,7 @@ namespace Drarivan.ImageGearKnowledgebase {
             double position = Y;
             double offset = 0;
             XRC type = XRC.B;
-            PDE sectionProperties = anchor.BindingElement.SP.TN;
+            GIE sectionProperties = anchor.BindingElement.SP.TN;
             NTD textArea = sectionProperties.O;
             switch (AnchorY) {
 			case W.VerticalAnchorValues.Text:

@@ -24,7 +24,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// End point of the most recently added segment; every new segment starts here, and Reset
         /// puts it back to the origin.
         /// </summary>
-        PointD mLastSegmentEnd = new PointD(0, 0);
+        KJE mLastSegmentEnd = new KJE(0, 0);
         bool mIsClosed;
 
         #endregion Fields
@@ -254,7 +254,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             iItems.Clear();
 
-            mLastSegmentEnd.X = mLastSegmentEnd.Y = 0;
+            mLastSegmentEnd.C = mLastSegmentEnd.D = 0;
         }
 
         /// <summary>
@@ -307,27 +307,27 @@ namespace Drarivan.ImageGearPresentationForWeb
 
         public void XC(double pTo_X, double pTo_Y, bool pRelative)
         {
-            AddPathElement(new QED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pTo_X, pTo_Y, pRelative));
+            AddPathElement(new QED(mLastSegmentEnd.C, mLastSegmentEnd.D, pTo_X, pTo_Y, pRelative));
         }
 
         public void XE(double pTo_X, double pTo_Y, bool pRelative)
         {
-            AddPathElement(new RED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pTo_X, pTo_Y, pRelative));
+            AddPathElement(new RED(mLastSegmentEnd.C, mLastSegmentEnd.D, pTo_X, pTo_Y, pRelative));
         }
 
         public void YE(double pControl1_X, double pControl1_Y, double pControl2_X, double pControl2_Y, double pTo_X, double pTo_Y, bool pRelative)
         {
-            AddPathElement(new TED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pControl1_X, pControl1_Y, pControl2_X, pControl2_Y, pTo_X, pTo_Y, pRelative));
+            AddPathElement(new TED(mLastSegmentEnd.C, mLastSegmentEnd.D, pControl1_X, pControl1_Y, pControl2_X, pControl2_Y, pTo_X, pTo_Y, pRelative));
         }
 
         public void ZE(double pControlPoint_X, double pControlPoint_Y, double pTo_X, double pTo_Y, bool pRelative)
         {
-            AddPathElement(new UED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pControlPoint_X, pControlPoint_Y, pTo_X, pTo_Y, pRelative));
+            AddPathElement(new UED(mLastSegmentEnd.C, mLastSegmentEnd.D, pControlPoint_X, pControlPoint_Y, pTo_X, pTo_Y, pRelative));
         }
 
         public void AF(double pElpseWidth, double pElpseHeight, double pRotationAngle, bool largeArc, bool pSweepFlag, double pTo_X, double pTo_Y, bool fixRedundantEndPoints)
         {
-            AddPathElement(new VED(mLastSegmentEnd.X, mLastSegmentEnd.Y, pElpseWidth, pElpseHeight, pRotationAngle, largeArc, pSweepFlag, pTo_X, pTo_Y, fixRedundantEndPoints));
+            AddPathElement(new VED(mLastSegmentEnd.C, mLastSegmentEnd.D, pElpseWidth, pElpseHeight, pRotationAngle, largeArc, pSweepFlag, pTo_X, pTo_Y, fixRedundantEndPoints));
         }
 
         /// <summary>
@@ -337,8 +337,8 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             iItems.Add(pElement);
 
-            mLastSegmentEnd.X = pElement.EndX;
-            mLastSegmentEnd.Y = pElement.EndY;
+            mLastSegmentEnd.C = pElement.EndX;
+            mLastSegmentEnd.D = pElement.EndY;
         }
 
         #endregion Methods

@@ -14,36 +14,49 @@ namespace ImageGear.Internal
 		public ChromaticAberrationOperator(ImGearRasterPage page, double[] scales, ImGearPoint center)
 		{
 			ImGearDIB dib = page.DIB;
-			ImGearDIB source = (ImGearDIB)dib.Clone();
+			int width = dib.Width;
+			int height = dib.Height;
 			int channels = Math.Min(Math.Min(scales.Length, dib.ColorSpace.ColorChannelCount), 3);
-
-			for (int y = 0; y < dib.Height; y++)
+			int[][] planes = new int[channels][];
+			for (int c = 0; c < channels; c++)
 			{
-				for (int x = 0; x < dib.Width; x++)
+				planes[c] = new int[width * height];
+			}
+			for (int y = 0; y < height; y++)
+			{
+				for (int x = 0; x < width; x++)
 				{
 					ImGearPixel pixel = dib.GetPixelCopy(x, y);
 					for (int c = 0; c < channels; c++)
 					{
-						double u = Clamp(center.X + (x - center.X) / scales[c], dib.Width - 1);
-						double v = Clamp(center.Y + (y - center.Y) / scales[c], dib.Height - 1);
+						planes[c][y * width + x] = pixel[c];
+					}
+				}
+			}
+
+			for (int y = 0; y < height; y++)
+			{
+				for (int x = 0; x < width; x++)
+				{
+					ImGearPixel pixel = dib.GetPixelCopy(x, y);
+					for (int c = 0; c < channels; c++)
+					{
+						double u = Math.Min(Math.Max(center.X + (x - center.X) / scales[c], 0), width - 1);
+						double v = Math.Min(Math.Max(center.Y + (y - center.Y) / scales[c], 0), height - 1);
 						int u0 = (int)u;
 						int v0 = (int)v;
-						int u1 = Math.Min(u0 + 1, dib.Width - 1);
-						int v1 = Math.Min(v0 + 1, dib.Height - 1);
+						int u1 = Math.Min(u0 + 1, width - 1);
+						int v1 = Math.Min(v0 + 1, height - 1);
 						double fu = u - u0;
 						double fv = v - v0;
-						double top = source.GetPixelCopy(u0, v0)[c] * (1 - fu) + source.GetPixelCopy(u1, v0)[c] * fu;
-						double bottom = source.GetPixelCopy(u0, v1)[c] * (1 - fu) + source.GetPixelCopy(u1, v1)[c] * fu;
+						int[] plane = planes[c];
+						double top = plane[v0 * width + u0] * (1 - fu) + plane[v0 * width + u1] * fu;
+						double bottom = plane[v1 * width + u0] * (1 - fu) + plane[v1 * width + u1] * fu;
 						pixel[c] = (int)(top * (1 - fv) + bottom * fv + 0.5);
 					}
 					dib.UpdatePixelFrom(x, y, pixel);
 				}
 			}
-		}
-
-		private static double Clamp(double value, int last)
-		{
-			return Math.Min(Math.Max(value, 0), last);
 		}
 	}
 }

@@ -371,7 +371,7 @@ namespace ImageGear.Processing
 		{
 			Internal.ProgressScope prg = new Internal.ProgressScope(page, Internal.StringResources.Get(149));
 			global::A.RowProcessor nightVisionOperator = null; // dedicated interation class
-			// An operator is created only for 8-bit grayscale pages. It receives the page itself
+			// An operator is created only for 8-bit RGB pages. It receives the page itself
 			// as well as each row.
 			if (page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB)
 			{
@@ -505,8 +505,8 @@ namespace ImageGear.Processing
 			ImGearPixel colorFill = fillColor.Clone();
 			ImGearRasterProcessing.ConvertPixelFormat(colorFill, pageColorSpace, pageDepths, null, page);
 
-			// The operator depends on color space and depth: 8 or 16-bit grayscale, or 8 or 16-bit
-			// grayscale with alpha.
+			// The operator depends on color space and depth: 8 or 16-bit RGB, or 8 or 16-bit
+			// RGB with alpha.
 			if ( page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB )
 			{
 				if ( page.DIB.ChannelDepths[0] == 8 )
@@ -674,7 +674,6 @@ namespace ImageGear.Processing
 			prg.Complete();
 		}
 
-#if IG_EFFECT_OPERATORS // the white balance presets (ImGearWhiteBalancePreset, ImGearWhiteBalance) are in no file
 		/// <summary>
 		/// Presets are turned into white-point xy coordinates, then the same operator as the other
 		/// overload is used.
@@ -688,10 +687,9 @@ namespace ImageGear.Processing
 			Internal.ProgressScope prg = new Internal.ProgressScope( page, Internal.StringResources.Get(149) );
 			ImGearWhiteBalance bal1 = new ImGearWhiteBalance( sourceWhite );
 			ImGearWhiteBalance bal2 = new ImGearWhiteBalance( destinationWhite );
-			new Internal.WhiteBalanceOperator( page, bal1.GetWhiteXY(), bal2.GetWhiteXY() );
+			new global::A.ChromaticAdaptation( page, bal1.GetWhiteXY(), bal2.GetWhiteXY() );
 			prg.Complete();
 		}
-#endif
 
 		public static void RoundCorners( ImGearRasterPage page, int radius, ImGearPixel fillColor )
 		{

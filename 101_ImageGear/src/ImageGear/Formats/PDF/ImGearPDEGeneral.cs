@@ -1,8 +1,5 @@
 using ImageGear.Core;
-using ImageGear.Evaluation;
-using ImageGear.Formats.Vector;
 using ImageGear.Processing;
-using ImageGear.Utilities;
 using System;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
@@ -16,7 +13,7 @@ namespace ImageGear.Formats.PDF
 	internal class ImGearPDEGeneral : ImGearPDFObject
 	{
 		[DllImport("igPDF21nu.dll", CallingConvention = CallingConvention.Winapi, CharSet = CharSet.Ansi)]
-		private static extern void CPDEGeneral_GetDefaultGState([In][Out] ImGearAdapterCPDEGraphicState state);
+		private static extern void CPDEGeneral_GetDefaultGState([In][Out] ImGearPDEGState state);
 
 		internal override void InternalDispose()
 		{
@@ -29,7 +26,7 @@ namespace ImageGear.Formats.PDF
 			// null result as "no default state".
 			try
 			{
-				ImGearAdapterCPDEGraphicState imGearAdapterCPDEGraphicState = new ImGearAdapterCPDEGraphicState();
+				ImGearPDEGState imGearAdapterCPDEGraphicState = new ImGearPDEGState();
 				ImGearPDEGeneral.CPDEGeneral_GetDefaultGState(imGearAdapterCPDEGraphicState);
 				result = new ImGearPDEGraphicState(imGearAdapterCPDEGraphicState);
 			}

@@ -149,6 +149,11 @@ namespace ImageGear.Formats.PDF
 
         internal virtual void destroyHandle()
         {
+            InternalDispose();
+        }
+
+        internal virtual void InternalDispose()
+        {
             NB();
         }
 

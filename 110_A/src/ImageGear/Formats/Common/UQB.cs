@@ -989,7 +989,7 @@ namespace ImageGear.Formats.Common
 				result = new GQ();
 				ImGearMetadataNode dimNode = ifd.Children.L(ImGearTIFTagIDs.TIF_BLACK_LEVEL_REPEAT_DIM);
 				ImGearMetadataNode levelNode = ifd.Children.L(ImGearTIFTagIDs.TIF_BLACK_LEVEL);
-				if ((dimNode != null) || (levelNode != null))
+				if ((dimNode != null) && (levelNode != null))
 				{
 					short[] repeatDim = (short[])((dimNode as ImGearMetadataLeaf).Data);
 					if (repeatDim.Length < 2)

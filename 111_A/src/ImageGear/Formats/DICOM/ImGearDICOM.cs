@@ -37,7 +37,6 @@ namespace ImageGear.Formats.DICOM
 			return new global::A.DicomFormat();
 		}
 
-#if DICOM_PRESSTATE
         #region Constants
 
         /// <summary>
@@ -224,7 +223,7 @@ namespace ImageGear.Formats.DICOM
         /// <param name="metadataDataNodes">The metadata list that contains the metadata tree node.</param>
         internal static void UpdateFlipAndAlign(ImGearPageDisplay pageDisplay, ImGearMetadataNodeList metadataDataNodes)
         {
-            String flipString = DefaultBString.vbEmptyBString;
+            String flipString = String.Empty;
             UInt16 alignValue = 0;
 
             ImGearOrientationModes imGearOrientationModes = pageDisplay.Orientation.Value;
@@ -329,13 +328,13 @@ namespace ImageGear.Formats.DICOM
         {
             Boolean inverted = page.DICOMDisplaySettings != null ? page.DICOMDisplaySettings.Inverted : false;
             page.DICOMDisplaySettings = new ImGearDICOMDisplaySettings();
-            page.DICOMDisplaySettings.Inverted = inverted;
+            ((ImGearDICOMDisplaySettings)page.DICOMDisplaySettings).Inverted = inverted;
             ImGearDICOMDisplaySettings displaySettings = page.DICOMDisplaySettings as ImGearDICOMDisplaySettings;
             if (displaySettings != null)
             {
-                displaySettings.UpdateDICOMDisplayScaleOperationINT(metadataDataNodeCurrent);
+                displaySettings.UpdateFromPresStateMetadataTree(metadataDataNodeCurrent);
             }
-            page.DICOMDisplaySettings.UpdateDisplaySummaryLUT(page.DIB);
+            ((ImGearDICOMDisplaySettings)page.DICOMDisplaySettings).UpdateDisplaySummaryLUT(page.DIB);
             if (inverted && displaySettings != null)
             {
                 if (displaySettings.DisplaySummaryLUT == null)
@@ -374,7 +373,7 @@ namespace ImageGear.Formats.DICOM
             }
             catch (System.IO.FileNotFoundException fnfException)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileDoesNotExist, "The path " + fnfException.FileName + " does not exist.");
+                ImGearException.ThrowError(ImGearErrorCodes.FILE_NOT_FOUND, "The path " + fnfException.FileName + " does not exist.");
                 return null;
             }
         }
@@ -397,11 +396,11 @@ namespace ImageGear.Formats.DICOM
         /// <returns>The presentation state information returned from the image.</returns>
         private static ImGearMetadataHead LoadPresState(System.IO.Stream stream, ImGearRasterPage page, ImGearPageDisplay pageDisplay, ImGearPresStateOptions options)
         {
-            ImGearPage imGearPage = ImGearFileFormats.LoadPageHeader(stream, 0);
+            ImGearPage imGearPage = ImGearFileFormats.LoadPage(stream, 0);
 
             if ((imGearPage.Metadata.Child == null) || (imGearPage.Metadata.Child is ImGearMetadataTree) == false)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidMetadata, "The picture does not contain a valid presentation state file");
+                ImGearException.ThrowError(ImGearErrorCodes.VP_CANNOT_LOAD_METADATA, "The picture does not contain a valid presentation state file");
             }
 
             ImGearMetadataTree imGearMetaTree = ((ImGearMetadataTree)imGearPage.Metadata.Child);
@@ -410,7 +409,7 @@ namespace ImageGear.Formats.DICOM
 
             if (imGearMetaNodePresStateInfo == null || (imGearMetaNodePresStateInfo is ImGearMetadataTree) == false)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.InvalidMetadata, "The picture does not contain a valid presentation state file");
+                ImGearException.ThrowError(ImGearErrorCodes.VP_CANNOT_LOAD_METADATA, "The picture does not contain a valid presentation state file");
             }
 
             ImGearMetadataTree imGearMetaPresStateInfo = ((ImGearMetadataTree)imGearMetaNodePresStateInfo);
@@ -459,7 +458,7 @@ namespace ImageGear.Formats.DICOM
             double incr;
             double luminance;
 
-            lutSize = (Int32)ImGearMath.ImGearLog2(inputDepth) + 1;
+            lutSize = (Int32)Math.Log(inputDepth, 2) + 1;
 
             ImGearFullLUT displayLUT = new ImGearFullLUT(inputDepth, false, outputDepth, false);
 
@@ -482,7 +481,6 @@ namespace ImageGear.Formats.DICOM
         }
 
         #endregion
-#endif
 
         #region Basic Math
 
@@ -1163,7 +1161,6 @@ namespace ImageGear.Formats.DICOM
             overlayPage.Transparency = new ImGearTransparency((Byte)0, (Byte)0, (Byte)0);
         }
 
-#if DICOM_PRESSTATE
         /// <summary>
         /// Builds an annotation page from the graphic annotation sequence of a presentation state.
         /// </summary>
@@ -1256,9 +1253,9 @@ namespace ImageGear.Formats.DICOM
                     Single[] anchor = (Single[])anchorLeaf.Data;
                     ImGearARTBorder calloutBorder = new ImGearARTBorder(ADC.GetGroupDataNodeColorINT(groupName, gImGearDICOM_ADCList), 2);
                     if (anchorInPixels || anchor[0] > 1f || anchor[1] > 1f)
-                        callout = new ImGearARTCallout(ImGearARTCalloutType.Line, (Int32)anchor[0], (Int32)anchor[1], calloutBorder);
+                        callout = new ImGearARTCallout(ImGearARTCalloutType.LINE, (Int32)anchor[0], (Int32)anchor[1], calloutBorder);
                     else
-                        callout = new ImGearARTCallout(ImGearARTCalloutType.Line, (Int32)(anchor[0] * dib.Width), (Int32)(anchor[1] * dib.Height), calloutBorder);
+                        callout = new ImGearARTCallout(ImGearARTCalloutType.LINE, (Int32)(anchor[0] * dib.Width), (Int32)(anchor[1] * dib.Height), calloutBorder);
                 }
             }
 
@@ -1332,13 +1329,13 @@ namespace ImageGear.Formats.DICOM
             ImGearResolution imageResolution = (ImGearResolution)dib.ImageResolution;
             ImGearResolution metricResolution = new ImGearResolution(imageResolution.XNumerator, imageResolution.XDenominator,
                 imageResolution.YNumerator, imageResolution.YDenominator, imageResolution.Units);
-            metricResolution.ConvertUnits(ImGearResolutionUnits.Meters);
+            metricResolution.ConvertUnits(ImGearResolutionUnits.METERS);
             Int32 pixelsPerMeter = (Int32)((double)metricResolution.YNumerator / (double)metricResolution.YDenominator + 0.5);
             Int32 dotsPerInch = pixelsPerMeter != 0 ? (Int32)(0.0254 * pixelsPerMeter + 0.5) : (Int32)ImGearDICOM.DefaultDpi;
             Single scale = dotsPerInch / ImGearDICOM.DisplayDpi;
             textHeight = -(Single)(textHeight * scale + 0.5);
             Int32 textExtent = (Int32)(Math.Abs(textHeight) * scale) + (Int32)(Math.Abs(textHeight) * 0.1f);
-            textHeight = ImGearART.GetFontPointSize(TextFontName, textHeight, ImGearDICOM.DefaultDpi, ImGearDICOM.DisplayDpi);
+            textHeight = ImGearART.WorldSizeToFont(TextFontName, textHeight, ImGearDICOM.DefaultDpi, ImGearDICOM.DisplayDpi);
 
             switch (rotation)
             {
@@ -1367,7 +1364,7 @@ namespace ImageGear.Formats.DICOM
             }
 
             ImGearARTText textMark = new ImGearARTText(bounds, text, ADC.GetGroupDataNodeColorINT(groupName, gImGearDICOM_ADCList),
-                ImGearARTTextType.Normal, 255, (IImGearRGBQuad)null, (ImGearARTBorder)null, false, 255, TextFontName, textHeight,
+                ImGearARTTextType.DIRECT_TEXT, 255, (IImGearRGBQuad)null, (ImGearARTBorder)null, false, 255, TextFontName, textHeight,
                 ImGearARTFontStyles.Regular, (ImGearARTPin)null, callout);
             artPage.AddMark(textMark, ImGearARTCoordinatesType.IMAGE_COORD, groupName);
         }
@@ -1502,10 +1499,8 @@ namespace ImageGear.Formats.DICOM
                 artPage.AddMark(mark, ImGearARTCoordinatesType.IMAGE_COORD, groupName);
         }
 
-#endif
         #endregion
 
-#if DICOM_PRESSTATE
         #region Pres State - Save methods
 
         /// <summary> 
@@ -1524,7 +1519,7 @@ namespace ImageGear.Formats.DICOM
             }
             catch (System.IO.FileNotFoundException fnfException)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileDoesNotExist, "The path " + fnfException.FileName + " does not exist.");
+                ImGearException.ThrowError(ImGearErrorCodes.FILE_NOT_FOUND, "The path " + fnfException.FileName + " does not exist.");
             }
         }
 
@@ -1535,10 +1530,10 @@ namespace ImageGear.Formats.DICOM
         /// <param name="metadata">The metadata head contains pres state</param>
         private static void SavePresStateINT(System.IO.Stream stream, ImGearMetadataHead metadata)
         {
-            ImGearRasterPage rasterPage = new ImGearRasterPage(0, 0, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new Int32[] { 8 }, false);
+            ImGearRasterPage rasterPage = new ImGearRasterPage(0, 0, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new Int32[] { 8, 8, 8 }, false);
             ImGearMetadataTree metaTree = ((ImGearMetadataTree)metadata.Child.Clone());
             rasterPage.Metadata.Child = metaTree;
-            ImGearFileFormats.SavePage(rasterPage, stream, 0, ImGearSavingModes.VerifyLicensing, ImGearSavingFormats.Dicom);
+            ImGearFileFormats.SavePage(rasterPage, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
         }
 
         #endregion
@@ -1575,7 +1570,7 @@ namespace ImageGear.Formats.DICOM
             }
             catch (System.IO.FileNotFoundException fnfException)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileDoesNotExist, "The path " + fnfException.FileName + " does not exist.");
+                ImGearException.ThrowError(ImGearErrorCodes.FILE_NOT_FOUND, "The path " + fnfException.FileName + " does not exist.");
                 return null;
             }
         }
@@ -1632,7 +1627,7 @@ namespace ImageGear.Formats.DICOM
             // DICOM Display Scale Operation
             if (page.DICOMDisplaySettings != null)
             {
-                ((ImGearDICOMDisplaySettings)page.DICOMDisplaySettings).PrepareDICOMDisplayScaleOperationINT(imGearMetaPresStateInfo);
+                ((ImGearDICOMDisplaySettings)page.DICOMDisplaySettings).UpdateMetadataFromPresState(imGearMetaPresStateInfo);
             }
 
             // === Graphic annotations and layers... ===
@@ -1790,7 +1785,7 @@ namespace ImageGear.Formats.DICOM
                     ImGearResolution currentImageRes = (ImGearResolution)page.DIB.ImageResolution;
                     newImageRes = new ImGearResolution(currentImageRes.XNumerator, currentImageRes.XDenominator,
                                     currentImageRes.YNumerator, currentImageRes.YDenominator, currentImageRes.Units);
-                    newImageRes.ConvertUnits(ImGearResolutionUnits.Meters);
+                    newImageRes.ConvertUnits(ImGearResolutionUnits.METERS);
                 }
             }
 
@@ -1932,7 +1927,7 @@ namespace ImageGear.Formats.DICOM
                             imgQuadColor = GetVisibleMarkString(imGearRectangle.FillColor);
                             break;
 
-                        case ImGearARTMarkType.FilledElliptic:
+                        case ImGearARTMarkType.FILLED_ELLIPSE:
                             ImGearARTFilledEllipse imGearFilledEllipse = (ImGearARTFilledEllipse)artGroup[i];
                             pointvalues = GetPointValues(imGearFilledEllipse.Bounds);
                             rgb = imGearFilledEllipse.FillColor;
@@ -1940,7 +1935,7 @@ namespace ImageGear.Formats.DICOM
                             imgQuadColor = "Y";
                             break;
 
-                        case ImGearARTMarkType.HollowElliptic:
+                        case ImGearARTMarkType.HOLLOW_ELLIPSE:
                             ImGearARTHollowEllipse imGearHollowEllipse = (ImGearARTHollowEllipse)artGroup[i];
                             pointvalues = GetPointValues(imGearHollowEllipse.Bounds);
                             rgb = imGearHollowEllipse.BorderColor;
@@ -1952,7 +1947,7 @@ namespace ImageGear.Formats.DICOM
                             ImGearARTText imGearArtText = (ImGearARTText)artGroup[i];
                             actualText = imGearArtText.Text;
                             refRect = imGearArtText.Bounds;
-                            textHeight = ImGearART.GetFontPixelSize(imGearArtText.FontName, imGearArtText.FontSize,
+                            textHeight = ImGearART.FontToWorldSize(imGearArtText.FontName, imGearArtText.FontSize,
                                                 ImGearDICOM.DefaultDpi, ImGearDICOM.DisplayDpi);
                             textpoints = new Single[2];
                             textpoints[0] = imGearArtText.Bounds.Left;
@@ -1974,7 +1969,7 @@ namespace ImageGear.Formats.DICOM
                             ImGearARTTypedText imGearString = (ImGearARTTypedText)artGroup[i];
                             actualText = imGearString.Text;
                             refRect = imGearString.Bounds;
-                            textHeight = ImGearART.GetFontPixelSize(imGearString.FontName, imGearString.FontSize,
+                            textHeight = ImGearART.FontToWorldSize(imGearString.FontName, imGearString.FontSize,
                                                 ImGearDICOM.DefaultDpi, ImGearDICOM.DisplayDpi);
                             textpoints = new Single[2];
                             textpoints[0] = imGearString.Bounds.Left;
@@ -1988,7 +1983,7 @@ namespace ImageGear.Formats.DICOM
                             ImGearARTTextCallout imGearLeaderLine = (ImGearARTTextCallout)artGroup[i];
                             actualText = imGearLeaderLine.Text;
                             refRect = imGearLeaderLine.Bounds;
-                            textHeight = ImGearART.GetFontPixelSize(imGearLeaderLine.FontName, imGearLeaderLine.FontSize,
+                            textHeight = ImGearART.FontToWorldSize(imGearLeaderLine.FontName, imGearLeaderLine.FontSize,
                                                 ImGearDICOM.DefaultDpi, ImGearDICOM.DisplayDpi);
                             textpoints = new Single[2];
                             textpoints[0] = imGearLeaderLine.Bounds.Left;
@@ -2057,7 +2052,6 @@ namespace ImageGear.Formats.DICOM
         }
 
         #endregion
-#endif
 
         #region Presentation States - Presentation States Load methods
 

@@ -96,6 +96,7 @@ namespace ImageGear.Formats.DICOM
                 Record(ImGearDICOMTagsIDs.WaveformSequence, ImGearDICOMValueRepresentations.SequenceOfItems, 1),
                 Record(ImGearDICOMTagsIDs.WaveformData, ImGearDICOMValueRepresentations.OtherWordString, 1),
                 Record(ImGearDICOMTagsIDs.PixelData, ImGearDICOMValueRepresentations.OtherWordString, 1),
+                Record(ImGearDICOMTagsIDs.Item, ImGearDICOMValueRepresentations.Unknown, 1),
             };
         }
 
