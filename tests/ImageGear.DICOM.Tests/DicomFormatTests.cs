@@ -73,14 +73,14 @@ namespace ImageGear.DICOM.Tests
         }
 
         /// <summary>
-        /// The data set that follows the file meta information: its group 0002 is written with the
-        /// value-representation codes of the hidden string table, which no reader can match, so
-        /// the data set (implicit VR little endian) is read on its own, the format named.
+        /// The data set that follows the file meta information, from the length of its first group:
+        /// group 0002 is written with the value-representation codes of the hidden string table,
+        /// which no reader can match, so the data set (implicit VR little endian) is read on its own.
         /// </summary>
-        private static MemoryStream DataSetOf(byte[] file)
+        private static MemoryStream DataSetOf(byte[] file, int firstGroup = 0x28)
         {
             int at = 132;
-            while (file[at] != 0x28 || file[at + 1] != 0 || file[at + 2] != 0 || file[at + 3] != 0)
+            while (file[at] != firstGroup || file[at + 1] != 0 || file[at + 2] != 0 || file[at + 3] != 0 || file[at + 4] != 4)
             {
                 at++;
             }
@@ -187,29 +187,22 @@ namespace ImageGear.DICOM.Tests
         }
 
         /// <summary>
-        /// An overlay plane stored in a page's data set (as ImGearDICOM.SaveOverlay stores each burned-in
-        /// annotation group, and the reader the overlay bits above the stored ones) is saved with the page
-        /// and loaded back as a one-bit page. The ART side of SaveOverlay and LoadOverlay adds marks,
-        /// which the annotation licence check guards.
+        /// An annotation group saved as an overlay plane of a page's data set (ImGearDICOM.SaveOverlay
+        /// burns it in) is saved with the page and loaded back as a one-bit page. The marks are added
+        /// the way AddMark adds them after the annotation licence check, which LoadOverlay's marks pass.
         /// </summary>
         [Fact]
-        public void OverlaySavedInTheDataSetLoadsBackAsItsBits()
+        public void ArtGroupSavedAsAnOverlayLoadsBackAsItsBits()
         {
             ImGearLoadOptions options = new ImGearLoadOptions();
             options.Format = ImGearFormats.DICOM;
             MemoryStream stream = new MemoryStream();
             ImGearFileFormats.SavePage(MakeGreyPage(16, 8, 8), stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
-            ImGearPage page = ImGearFileFormats.LoadPage(DataSetOf(stream.ToArray()), 0, options);
-            ImGearRasterPage drawn = new ImGearRasterPage(16, 8, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 8 }, true);
-            for (int y = 2; y < 5; y++)
-            {
-                for (int x = 4; x < 10; x++)
-                {
-                    SetSample(drawn, x, y, 255);
-                }
-            }
+            ImGearRasterPage page = (ImGearRasterPage)ImGearFileFormats.LoadPage(DataSetOf(stream.ToArray()), 0, options);
+            ImGearARTPage art = new ImGearARTPage();
+            art.AddToGroupByName(new AnnotationConversion.MarkEntry(new ImGearARTRectangle(new ImGearRectangle(4, 2, 6, 3), new ImGearRGBQuad(255, 255, 255)), ImGearARTCoordinatesType.IMAGE_COORD, art.NextMarkId()), "Overlay");
 
-            ImGearDICOM.Save_OverlayRasterPageINT(drawn, DataSetTreeOf(page), null, 0);
+            ImGearDICOM.SaveOverlay(art, page);
             stream = new MemoryStream();
             ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
             ImGearPage reloaded = ImGearFileFormats.LoadPage(DataSetOf(stream.ToArray()), 0, options);
@@ -219,13 +212,18 @@ namespace ImageGear.DICOM.Tests
             {
                 for (int x = 0; x < 16; x++)
                 {
-                    Assert.Equal(GetSample(drawn, x, y) & 1, ((int[])bits.DIB.GetRaster(y).Content)[x]);
+                    Assert.Equal(x >= 4 && x < 10 && y >= 2 && y < 5 ? 1 : 0, ((int[])bits.DIB.GetRaster(y).Content)[x]);
                 }
             }
         }
 
+        /// <summary>
+        /// A display's flip and displayed area saved as a presentation state, with a patient name
+        /// from the user's metadata (the reader detects a data set of 132 bytes or more), and
+        /// loaded into another display of the page.
+        /// </summary>
         [Fact]
-        public void PresentationStateSavesTheDisplaysFlipAndDisplayedArea()
+        public void PresentationStateSavedFromOneDisplayLoadsIntoAnother()
         {
             ImGearLoadOptions options = new ImGearLoadOptions();
             options.Format = ImGearFormats.DICOM;
@@ -235,19 +233,19 @@ namespace ImageGear.DICOM.Tests
             ImGearPageDisplay display = new ImGearPageDisplay(page);
             display.Orientation.Value = ImGearOrientationModes.TopRight;
             display.Layout.ImageRect = new ImGearRectangle(2, 1, 10, 6);
+            ImGearMetadataTree dataSet = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 7);
+            dataSet.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.DICOM, (int)ImGearDICOMTagsIDs.PatientName, "Presentation^State^Of^The^Grey^Test^Page", (ImGearNativeDataTypes)ImGearDICOMValueRepresentations.PersonName, true));
+            ImGearMetadataHead user = new ImGearMetadataHead(ImGearMetadataFormats.DICOM);
+            user.Child = new ImGearMetadataTree(ImGearMetadataFormats.DICOM, 48);
+            ((ImGearMetadataTree)user.Child).Children.Add(dataSet);
 
-            ImGearMetadataHead presState = ImGearDICOM.PreparePresStateMetadata(page, display, null, ImGearPresStateOptions.None);
-            ImGearMetadataTree dataSet = (ImGearMetadataTree)((ImGearMetadataTree)presState.Child).Children.LookUp(7);
-            Assert.Equal("Y", ((ImGearMetadataLeaf)dataSet.Children.LookUp((int)ImGearDICOMTagsIDs.ImageHorizontalFlip)).Data);
-            ImGearMetadataTree area = (ImGearMetadataTree)((ImGearMetadataTree)dataSet.Children.LookUp((int)ImGearDICOMTagsIDs.DisplayedAreaSelectionSequence)).Children.LookUp((int)ImGearDICOMTagsIDs.Item);
-            Assert.Equal(new[] { 2, 1 }, (int[])((ImGearMetadataLeaf)area.Children.LookUp((int)ImGearDICOMTagsIDs.DisplayedAreaTopLeftHandCorner)).Data);
-
-            // Saved as an implicit-VR data set: (0070,0041), 2 bytes, "Y ". A data set this short
-            // can't be read back: the reader's transfer-syntax detection reads past its end.
             stream = new MemoryStream();
-            ImGearDICOM.SavePresState(stream, presState);
-            string saved = System.BitConverter.ToString(stream.ToArray());
-            Assert.Contains("70-00-41-00-02-00-00-00-59-20", saved);
+            ImGearDICOM.SavePresState(stream, ImGearDICOM.PreparePresStateMetadata(page, display, user, ImGearPresStateOptions.None));
+            ImGearPageDisplay shown = new ImGearPageDisplay(page);
+            ImGearDICOM.LoadPresState(DataSetOf(stream.ToArray(), 0x10), page, shown, ImGearPresStateOptions.None);
+
+            Assert.Equal(ImGearOrientationModes.TopRight, shown.Orientation.Value);
+            Assert.Equal(new[] { 2, 1, 11, 6 }, new[] { shown.Layout.ImageRect.Left, shown.Layout.ImageRect.Top, shown.Layout.ImageRect.Right, shown.Layout.ImageRect.Bottom });
         }
     }
 }

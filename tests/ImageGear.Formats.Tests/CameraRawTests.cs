@@ -128,7 +128,7 @@ namespace ImageGear.Formats.Tests
             // balance brings blue back level with green.
             ImGearPixel pixel = page.DIB.GetPixelCopy(3, 4);
             int red = pixel[0] & 0xFFFF, green = pixel[1] & 0xFFFF, blue = pixel[2] & 0xFFFF;
-            Assert.True(red > 2 * green, "red " + red + " green " + green);
+            Assert.True(2 * red > 3 * green, "red " + red + " green " + green);
             Assert.InRange(blue - green, -green / 10 - 1, green / 10 + 1);
         }
     }

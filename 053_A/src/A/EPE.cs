@@ -380,8 +380,8 @@ namespace A
 			imGearPresentationPageDisplay.Layout.ClipRect.Top = iImGearRectangle.Top;
 			imGearPresentationPageDisplay.Layout.ClipRect.Right = iImGearRectangle.Right;
 			imGearPresentationPageDisplay.Layout.ClipRect.Bottom = iImGearRectangle.Bottom;
-			MB mB = new MB();
-			mB.D(C.P, A.FitMode, A.AlignmentH, A.AlignmentV);
+			AnnotationConversion.AlignmentSettings mB = new AnnotationConversion.AlignmentSettings();
+			mB.ApplyOrientation(C.P, A.FitMode, A.AlignmentH, A.AlignmentV);
 			imGearPresentationPageDisplay.Layout.Alignment.Horizontal = mB.HorizontalAlignment;
 			imGearPresentationPageDisplay.Layout.Alignment.Vertical = mB.VerticalAlignment;
 			imGearPresentationPageDisplay.Layout.FitMode = mB.FitMode;
@@ -433,7 +433,7 @@ namespace A
 							G = D.Page.Transparency.DisplayColor.Green,
 							B = D.Page.Transparency.DisplayColor.Blue
 						};
-						new ARE(image, whiteColor).C();
+						new ARE(image, whiteColor).RemoveBackground();
 					}
 				}
 
@@ -518,12 +518,12 @@ namespace A
 
 		public void H(ImGearARTPolygon A, ZC B, QC C)
 		{
-			new KQE(A, (KPE)B, C).I();
+			new ImageGear.Display.Wpf.XAMLPolygonVisual(A, (ImageGear.Display.Wpf.Parameters)B, new ImageGear.Display.Wpf.RenderShapeConverter(C)).I();
 		}
 
 		public void H(ImGearARTPolyline A, ZC B, QC C)
 		{
-			new OPE(A, (KPE)B, C).I();
+			new PolylineMarkRenderer(A, (KPE)B, C).I();
 		}
 
 		public void H(ImGearARTLine A, ZC B, QC C)
@@ -543,7 +543,7 @@ namespace A
 
 		public void H(ImGearARTPolyRuler A, ZC B, QC C)
 		{
-			new OQE(A, (KPE)B, C).I();
+			new ImageGear.Display.Wpf.XAMLPolyRulerVisual(A, (ImageGear.Display.Wpf.Parameters)B, new ImageGear.Display.Wpf.RenderShapeConverter(C)).I();
 		}
 
 		public void H(ImGearARTProtractor A, ZC B, QC C)
@@ -553,7 +553,7 @@ namespace A
 
 		public void H(ImGearARTPoint A, ZC B, QC C)
 		{
-			new MQE(A, (KPE)B, C).I();
+			new ImageGear.Display.Wpf.XAMLPointVisual(A, (ImageGear.Display.Wpf.Parameters)B, new ImageGear.Display.Wpf.RenderShapeConverter(C)).I();
 		}
 
 		public void H(ImGearARTCurve A, ZC B, QC C)
@@ -604,7 +604,7 @@ namespace A
 				imGearPresentationPageDisplay = null;
 			}
 
-			new QPE(A, (KPE)B, C, imGearPresentationPageDisplay).I();
+			new PopupTextMarkRenderer(A, (KPE)B, C, imGearPresentationPageDisplay).I();
 		}
 
 		/// <summary>
@@ -700,7 +700,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTPolygon A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new LQE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new ShapePolygon(B, A, (ImageGear.Display.Wpf.Parameters)C, new ImageGear.Display.Wpf.RenderShapeConverter(D)).Eval();
 			if (!E)
 			{
 				return result;
@@ -716,7 +716,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTPolyline A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new PPE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new PolylineMarkHitTester(B, A, C, D).HitTest();
 			if (!E)
 			{
 				return result;
@@ -732,7 +732,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTRectangle A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new CRE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new CRE(B, A, (KPE)C, D).HitTest();
 			if (!E)
 			{
 				return result;
@@ -764,7 +764,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTPolyRuler A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new PQE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new ShapePolyRuler(B, A, (ImageGear.Display.Wpf.Parameters)C, new ImageGear.Display.Wpf.RenderShapeConverter(D)).Eval();
 			if (!E)
 			{
 				return result;
@@ -796,7 +796,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTPoint A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new NQE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new ShapePoint(B, A, (ImageGear.Display.Wpf.Parameters)C, new ImageGear.Display.Wpf.RenderShapeConverter(D)).Eval();
 			if (!E)
 			{
 				return result;
@@ -812,7 +812,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTCurve A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new WQE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new WQE(B, A, (KPE)C, D).HitTest();
 			if (!E)
 			{
 				return result;
@@ -920,7 +920,7 @@ namespace A
 
 		public ImGearARTMarkHitTest I(ImGearARTPopupText A, ImGearDoublePoint B, ZC C, QC D, bool E)
 		{
-			ImGearARTMarkHitTest result = new RPE(B, A, (KPE)C, D).E();
+			ImGearARTMarkHitTest result = new PopupTextMarkHitTester(B, A, C, D).HitTest();
 			if (!E)
 			{
 				return result;
@@ -929,7 +929,7 @@ namespace A
 			// Handles are tested on the note's icon rectangle, not on Bounds. The icon is at
 			// A.X,A.Y and sized by IE(), converted to device space and back.
 			IImGearPoint iImGearPoint = D.K(new ImGearPoint(A.X, A.Y));
-			IImGearSize iImGearSize = A.IE();
+			IImGearSize iImGearSize = A.GetDisplaySize();
 			IImGearRectangle iImGearRectangle = D.L(new ImGearRectangle(iImGearPoint.X, iImGearPoint.Y, iImGearSize.cX, iImGearSize.cY));
 			if (C.IsMarkSelected && result == ImGearARTMarkHitTest.AMHT_INSIDE)
 			{

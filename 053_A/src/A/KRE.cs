@@ -1,12 +1,12 @@
 namespace A {
    /// <summary>
-   /// The accessor of the module's string table, as the renderers and helpers read it. The table is
-   /// encrypted and its resource is not part of this build, so an entry is known only by its number,
-   /// which is what B returns.
+   /// The accessor of the module's string table (StringTable) under the name the renderers and
+   /// helpers read it by. The table is not decoded in this build, so an entry is known only by its
+   /// number, which is what B returns.
    /// </summary>
    internal static class KRE {
       internal static string B (int offset) {
-         return offset.ToString (System.Globalization.CultureInfo.InvariantCulture);
+         return StringTable.Get (offset);
       }
    }
 }

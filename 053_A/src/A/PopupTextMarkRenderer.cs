@@ -34,13 +34,13 @@ namespace A
             }
             if (Mark.IsOpen && Mark.Visible)
             {
-                ImGearARTText text = Mark.JE();
+                ImGearARTText text = Mark.CreateTextMark();
                 if (text != null)
                 {
                     new XOE(text, Parameters, Converter).O(elements);
                     // The text's final position and size are written back to the mark after
                     // drawing.
-                    Mark.KE(text.X, text.Y, text.Width, text.Height);
+                    Mark.SetBoundsFromText(text.X, text.Y, text.Width, text.Height);
                 }
             }
             return null;
@@ -134,7 +134,7 @@ namespace A
                         G = pageDisplay.Page.Transparency.DisplayColor.Green,
                         B = pageDisplay.Page.Transparency.DisplayColor.Blue
                     };
-                    new ARE(image, color).C();
+                    new ARE(image, color).RemoveBackground();
                 }
                 displayCanvas.Visibility = Mark.Visible ? Visibility.Visible : Visibility.Collapsed;
             }

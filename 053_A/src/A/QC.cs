@@ -1,3 +1,4 @@
+using AnnotationConversion;
 using ImageGear.Core;
 
 namespace A
@@ -8,8 +9,30 @@ namespace A
     /// the orientation the page is shown with. A and B are the screen's dots and the points per inch
     /// a font size is measured in.
     /// </summary>
-    internal abstract class QC
+    internal abstract class QC : UnitConverter
     {
+        protected QC()
+            : base(null)
+        {
+        }
+
+        // The ART part's marks convert through the same mapping (UnitConverter's names).
+        public override IImGearPoint ToDevice(IImGearPoint value) { return K(value); }
+
+        public override IImGearPoint ToLogical(IImGearPoint value) { return L(value); }
+
+        public override IImGearDoublePoint ToDevice(IImGearDoublePoint value) { return K(value); }
+
+        public override IImGearDoublePoint ToLogical(IImGearDoublePoint value) { return L(value); }
+
+        public override IImGearRectangle ToDevice(IImGearRectangle value) { return K(value); }
+
+        public override IImGearRectangle ToLogical(IImGearRectangle value) { return L(value); }
+
+        public override double ToDevice(double value) { return K(value); }
+
+        public override double ToLogical(double value) { return L(value); }
+
         public const float A = 96f;
 
         public const float B = 72f;

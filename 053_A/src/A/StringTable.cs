@@ -8,7 +8,10 @@ namespace A {
    /// byte offset through Get.
    /// </summary>
    internal class StringTable {
+      // The table is encrypted and is not decoded in this build (its decoder ResourceDecoder is not
+      // built), so Data stays null: an entry is known only by its number.
       internal static readonly byte[] Data;
+#if STRING_TABLE_DECODER
       static StringTable () {
          if ( Data == null ) {
              string resourceName = "SW1hZ2VHZWFyMjEuUHJlc2VudGF0aW9uSW1hZ2VHZWFyMjEuUHJlc2VudGF0aW9u";
@@ -18,12 +21,16 @@ namespace A {
                      Data = ResourceDecoder.Decode (resource);
          }
       }
+#endif
       /// <summary>
       /// Each entry starts with a big-endian length prefix: one byte when the top bit is clear, two
       /// bytes with 0x7F masked when the next bit is clear, else four with 0x3F masked. For
       /// example, 0x85 0x10 gives length 0x0510 (1296) bytes.
       /// </summary>
       internal static string Get (int offset) {
+         if ( Data == null ) {
+            return offset.ToString ( System.Globalization.CultureInfo.InvariantCulture );
+         }
          int length = 0;
          if ((Data[offset] & 0x80) == 0) {
             length = (Data[offset] );

@@ -215,7 +215,7 @@ namespace A
                     // For physical units the deltas are divided by the resolution, then by 39.37
                     // (inches per metre). For example, 300 pixels at 3000 pixels per metre gives
                     // 0.1 m, which becomes about 3.94 inches.
-                    ImGearResolution imGearResolution = ImGearARTRuler.ZD(parameters.ImageResolution);
+                    ImGearResolution imGearResolution = ImGearARTRuler.GetResolutionOrDefault(parameters.ImageResolution);
                     x *= (double)imGearResolution.XDenominator / (double)imGearResolution.XNumerator;
                     y *= (double)imGearResolution.YDenominator / (double)imGearResolution.YNumerator;
                     x /= 39.37;
@@ -240,10 +240,11 @@ namespace A
 
             string text = length.ToString(precisionFormat);
             string label = ruler.Label;
-            // %A is removed from the label and %1 is replaced by ZQE.AB. The result follows the
-            // number after a single space.
+            // %A is removed from the label and %1 is replaced by the text the ART part's ruler puts
+            // there (its string table entry 1185). The result follows the number after a single
+            // space.
             label = label.Replace("%A", "");
-            label = label.Replace("%1", ZQE.AB);
+            label = label.Replace("%1", AnnotationConversion.StringTable.GetString(1185));
             text = string.Format("{0} {1}", text, label);
             return text;
         }

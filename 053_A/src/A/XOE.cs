@@ -7,6 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System;
+using ImGearARTFontStyle = ImageGear.ART.ImGearARTFontStyles;
 namespace A
 {
     class XOE : VOE<ImGearARTText, object>
@@ -52,7 +53,7 @@ namespace A
                 }
                 // Autosize writes the new size back to the mark. The mark keeps its top-left
                 // corner.
-                Mark.KE(((ImGearARTMark)Mark).Bounds.Left, ((ImGearARTMark)Mark).Bounds.Top, imGearRectangle.Width, imGearRectangle.Height);
+                Mark.SetBounds(((ImGearARTMark)Mark).Bounds.Left, ((ImGearARTMark)Mark).Bounds.Top, imGearRectangle.Width, imGearRectangle.Height);
             }
             System.Windows.Shapes.Shape shape = AddBackgroundShape(canvasChildren, rectangle1);
             // A background shape is always expected. A null here counts as a bad mark definition.
@@ -112,7 +113,7 @@ namespace A
                 if (Mark.Callout.Type == ImGearARTCalloutType.Triangle)
                 {
                     Point[] points = DQE.C(pointArray[1], pointArray[2], rectangle);
-                    System.Windows.Shapes.Polygon polygon = KQE.UB(Mark.Opacity, Mark.FillColor, new int?(), new System.Windows.Media.Color?(), points);
+                    System.Windows.Shapes.Polygon polygon = ImageGear.Display.Wpf.XAMLPolygonVisual.CreatePolygon(Mark.Opacity, Mark.FillColor, new int?(), new System.Windows.Media.Color?(), points);
                     // The callout tip is appended last. AddBorder depends on it being the final
                     // point.
                     polygon.Points.Add(point);
@@ -399,7 +400,7 @@ namespace A
         new Point((double) rectangle.Right, (double) rectangle.Bottom),
         new Point((double) rectangle.Left + 2.0 * num, (double) rectangle.Bottom)
             };
-            System.Windows.Shapes.Polygon polygon = KQE.UB(this.Mark.Opacity, this.Mark.Border.Color, new int?(), new System.Windows.Media.Color?(), shadingPoints);
+            System.Windows.Shapes.Polygon polygon = ImageGear.Display.Wpf.XAMLPolygonVisual.CreatePolygon(this.Mark.Opacity, this.Mark.Border.Color, new int?(), new System.Windows.Media.Color?(), shadingPoints);
             canvasChildren.Add((UIElement)polygon);
         }
         private static void ApplyFont(System.Windows.Controls.TextBlock textBlock, ImGearARTText mark, QC converter)

@@ -115,7 +115,7 @@ namespace A
 			{
 				// The callout position is an offset from the text rectangle's top-left corner.
 				// Adding Left/Top gives the absolute tip.
-				IImGearPoint tip = (IImGearPoint)AD.F(text.Callout.X, text.Callout.Y);
+				IImGearPoint tip = (IImGearPoint)new ImGearPoint(text.Callout.X, text.Callout.Y);
 				Point calloutPoint = default(Point);
 				calloutPoint.X = (double)(tip.X + rectangle.Left);
 				calloutPoint.Y = (double)(tip.Y + rectangle.Top);

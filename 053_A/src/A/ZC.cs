@@ -1,18 +1,20 @@
+using AnnotationConversion;
 using ImageGear.ART;
 using ImageGear.Core;
 
 namespace A
 {
     /// <summary>
-    /// What the mark renderers and hit testers draw with besides the marks: the surface, how the
-    /// annotation page measures (AspectKind), the resolution of the image under it and whether the mark drawn is
-    /// selected.
+    /// What the mark renderers and hit testers draw with besides the marks: the ART part's mark
+    /// state (MarkBase: how the annotation page measures, the resolution of the image under it,
+    /// whether the mark drawn is selected, the popup icon) with the surface it is drawn on.
     /// </summary>
-    internal abstract class ZC
+    internal abstract class ZC : MarkBase
     {
         private readonly IP component;
 
         protected ZC(IP component)
+            : base(null)
         {
             this.component = component;
         }
@@ -21,14 +23,5 @@ namespace A
         {
             get { return component; }
         }
-
-        public ImGearARTAspectKind AspectKind { get; set; }
-
-        public ImGearResolution ImageResolution { get; set; }
-
-        /// <summary>
-        /// Whether the mark being drawn is selected.
-        /// </summary>
-        public bool IsMarkSelected { get; set; }
     }
 }

@@ -273,10 +273,10 @@ namespace A
 				new ImGearPoint(mark.HeadPoint.X, mark.HeadPoint.Y),
 				new ImGearPoint(mark.StartPoint.X, mark.StartPoint.Y)
 			};
-			double startAngle = ImGearARTProtractor.QD((IImGearARTProtractor)mark, points);
+			double startAngle = ImGearARTProtractor.ComputeAngle((IImGearARTProtractor)mark, points);
 			points[0] = new ImGearPoint(mark.HeadPoint.X, mark.HeadPoint.Y);
 			points[1] = new ImGearPoint(mark.EndPoint.X, mark.EndPoint.Y);
-			double endAngle = ImGearARTProtractor.QD((IImGearARTProtractor)mark, points);
+			double endAngle = ImGearARTProtractor.ComputeAngle((IImGearARTProtractor)mark, points);
 			double angle = startAngle - endAngle;
 			if (angle < 0.0)
 			{

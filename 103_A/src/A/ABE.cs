@@ -45,7 +45,7 @@ namespace A
 			return UnitPixels(unitType);
 		}
 
-		internal static double UnitPixels(VIE unitType)
+		private static double UnitPixels(VIE unitType)
 		{
 			switch (unitType)
 			{
@@ -64,6 +64,19 @@ namespace A
 				return 16.0;
 			}
 			return double.NaN;
+		}
+
+		/// <summary>
+		/// The value in user units (pixels); a value in a unit that is not absolute keeps its
+		/// number.
+		/// </summary>
+		internal double UserUnits
+		{
+			get
+			{
+				double pixels = UnitPixels(this.SB);
+				return double.IsNaN(pixels) ? this.T : this.T * pixels;
+			}
 		}
 
 		public override double UB(VIE unitType)

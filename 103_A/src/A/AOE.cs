@@ -1,7 +1,8 @@
 namespace A
 {
 	/// <summary>
-	/// An animated enumeration of the SVG DOM whose value is read once from its element's attribute.
+	/// An animated enumeration of the SVG DOM whose value is read once from its element's attribute;
+	/// nothing animates it, so its base and animated values are the same.
 	/// </summary>
 	internal sealed class AOE : LGE
 	{
@@ -10,6 +11,14 @@ namespace A
 		public AOE(ushort value)
 		{
 			this.value = value;
+		}
+
+		public ushort C
+		{
+			get
+			{
+				return this.value;
+			}
 		}
 
 		public ushort D

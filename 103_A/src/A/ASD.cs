@@ -6,11 +6,12 @@ namespace A
 {
 	/// <summary>
 	/// The drawing renderer of the SVG engine, a plain one: it walks the document and draws each
-	/// element through the element renderers the engine has. Every element is a group
-	/// (ClipGroupRendering) that carries its transform; a shape (BC) is filled and stroked as its
-	/// paints (DrawingPaint) say; the link visitor (P) sees the root and every group element (GME).
-	/// N is the drawing of the last document or element drawn, O the context of the pass under way.
-	/// Text, images and the paint servers have no renderer in any file and are not drawn.
+	/// element through the element renderers the engine has. A text element is drawn by the text
+	/// renderer (IEE), every other element is a group (ClipGroupRendering) that carries its
+	/// transform; a shape (BC) is filled and stroked as its paints (DrawingPaint) say; the link
+	/// visitor (P) sees the root and every group element (GME). N is the drawing of the last
+	/// document or element drawn, O the context of the pass under way. Images and the paint servers
+	/// have no renderer in any file and are not drawn.
 	/// </summary>
 	internal sealed class ASD : ZRD
 	{
@@ -37,7 +38,7 @@ namespace A
 
 		public QXD P { get; set; }
 
-		public RFE Q { get; set; }
+		public KZD Q { get; set; }
 
 		public LZD R { get; set; }
 
@@ -68,7 +69,9 @@ namespace A
 
 		public void I(KSD node)
 		{
-			this.I(node, new UCE(false, this.settings));
+			UCE context = new UCE(false, this.settings);
+			context.KB(this.P, this.Q, this.R);
+			this.I(node, context);
 		}
 
 		public void I(KSD node, UCE context)
@@ -90,7 +93,7 @@ namespace A
 			{
 				return;
 			}
-			WRD renderer = new ClipGroupRendering(element);
+			WRD renderer = element is CAE ? (WRD)new IEE(element) : new ClipGroupRendering(element);
 			renderer.CB(this);
 			renderer.DB(this);
 			DrawingGroup group = this.context.FB();

@@ -1,9 +1,13 @@
 namespace A
 {
 	/// <summary>
-	/// An animated string of the SVG DOM: its base value (C) and animated value (D), as CNE gives them. No caller uses a member of it.
+	/// An animated transform list of the SVG DOM: its base value (C) and animated value (D), as CNE
+	/// gives them.
 	/// </summary>
 	internal interface BEE
 	{
+		QAE C { get; }
+
+		QAE D { get; }
 	}
 }

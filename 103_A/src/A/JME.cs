@@ -5,7 +5,6 @@ namespace A {
     using System.Windows.Media;
     using System.Xml;
 
-#if SVG_WPF_RENDERER // the renderers' bases (YRD, UCE, ASD, RJE) are in no file (see the csproj)
     /// <summary>
     /// Turns the pattern element into a tiled DrawingBrush.
     /// </summary>
@@ -34,7 +33,7 @@ namespace A {
             _tempBrush.ViewboxUnits = BrushMappingMode.Absolute;
             _tempBrush.ViewportUnits = BrushMappingMode.Absolute;
             _tempBrush.TileMode = TileMode.Tile;
-            MatrixTransform _matrix = GetPatternTransform(_drawing.Bounds);
+            System.Windows.Media.MatrixTransform _matrix = GetPatternTransform(_drawing.Bounds);
             // A transform is set only when one exists and is not the identity.
             if (_matrix != null) {
                 if (!_matrix.Matrix.IsIdentity) {
@@ -142,7 +141,7 @@ namespace A {
                 GetPatternTransform(System.Windows.Rect bounds) {
             // Matrix elements come from WN in the order I, J, K, L, M, N.
             VJE _tempMatrix = ((RAE) (_pattern.WN.D)).T;
-            MatrixTransform m = new MatrixTransform(_tempMatrix.I, _tempMatrix
+            System.Windows.Media.MatrixTransform m = new System.Windows.Media.MatrixTransform(_tempMatrix.I, _tempMatrix
                 .J, _tempMatrix.K, _tempMatrix.L, _tempMatrix.M, _tempMatrix.N);
             double num = ResolveLength(_pattern.FG.C as NDE, KDE.B, bounds);
             double num2 = ResolveLength(_pattern.GG.C as NDE, KDE.A, bounds);
@@ -150,7 +149,6 @@ namespace A {
             return m;
         }
     }
-#endif
 
     internal sealed class YME : YZD, QKE, XSD, PVD, KSD, JSD, ISD, CSD, BSD, RSD
         , SSD, TSD, MSD, DSD {

@@ -1,8 +1,8 @@
 namespace A
 {
 	/// <summary>
-	/// The third visitor the converters hand the drawing renderer (ASD.R). No caller uses a member
-	/// of it.
+	/// The third visitor the converters hand the drawing renderer (ASD.R), which the pass keeps
+	/// (UCE.KB). No caller uses a member of it.
 	/// </summary>
 	internal sealed class LZD
 	{

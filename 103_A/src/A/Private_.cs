@@ -158,7 +158,7 @@ namespace A {
 		}
 	}
 
-	internal sealed class CJE : NSD, JGE, KSD, JSD, ISD, CSD, BSD, RSD, SSD, TSD, MSD {
+	internal sealed class CJE : NSD, JGE, KSD, JSD, ISD, CSD, BSD, RSD, SSD, TSD, MSD, VFE {
 		private TYD x;
 
 		private TYD y;
@@ -222,6 +222,30 @@ namespace A {
 				}
 
 				return patternContentUnits;
+			}
+		}
+
+		public LGE UN {
+			get {
+				return BO;
+			}
+		}
+
+		public LGE VN {
+			get {
+				return CO;
+			}
+		}
+
+		public BEE WN {
+			get {
+				return new CNE(GetAttribute("patternTransform"));
+			}
+		}
+
+		public System.Xml.XmlNodeList SR {
+			get {
+				return ChildNodes;
 			}
 		}
 

@@ -1,10 +1,10 @@
 namespace A
 {
 	/// <summary>
-	/// The second visitor the converters hand the drawing renderer (ASD.Q). No caller uses a member
-	/// of it.
+	/// The font visitor the converters hand the drawing renderer (ASD.Q): it substitutes no font
+	/// until one is added.
 	/// </summary>
-	internal sealed class RFE
+	internal sealed class RFE : KZD
 	{
 	}
 }

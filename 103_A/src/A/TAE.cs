@@ -16,9 +16,7 @@ namespace A
 		{
 			public Item(string text)
 			{
-				ABE value = new ABE(text, true);
-				double pixels = ABE.UnitPixels(value.SB);
-				this.E = double.IsNaN(pixels) ? value.T : value.T * pixels;
+				this.E = new ABE(text, true).UserUnits;
 			}
 
 			public double E { get; private set; }

@@ -20,6 +20,10 @@ namespace A
 
 		private KZD fonts = new KZD();
 
+		private QXD links;
+
+		private LZD third;
+
 		public UCE(bool fragment, RJE settings)
 		{
 			this.fragment = fragment;
@@ -54,6 +58,20 @@ namespace A
 			{
 				return this.fonts;
 			}
+		}
+
+		/// <summary>
+		/// Takes the visitors of the pass: links (QXD), fonts (a null one keeps the current one) and
+		/// the third (LZD).
+		/// </summary>
+		public void KB(QXD links, KZD fonts, LZD third)
+		{
+			this.links = links;
+			if (fonts != null)
+			{
+				this.fonts = fonts;
+			}
+			this.third = third;
 		}
 
 		/// <summary>

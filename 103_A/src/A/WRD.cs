@@ -112,6 +112,11 @@ namespace A
 			}
 		}
 
+		public static Geometry BC(LSD element, bool optimize)
+		{
+			return BC(element as KSD, optimize);
+		}
+
 		/// <summary>
 		/// The geometry of a shape element in user units, or null for an element that is no shape.
 		/// </summary>

@@ -4,8 +4,9 @@ namespace A
 {
 	/// <summary>
 	/// The SVG document of the engine. Its element factory makes each element of the SVG namespace
-	/// an engine element. The namespace and the element names are string-table entries: of the
-	/// names only the svg element's (FTD) is known from the engine's callers, so every other element
+	/// an engine element. The namespace and the element names are string-table entries: the names
+	/// known from the engine's callers are those of the svg (FTD), use (AHE), textPath (YME), tref
+	/// (GLE) and altGlyph (YGE) elements, which the renderers create or cast to; every other element
 	/// is an NSD. QK is the window the document is shown in (none until a renderer sets it); WE
 	/// gives an element's computed style, the declarations of its style attribute.
 	/// </summary>
@@ -72,6 +73,22 @@ namespace A
 			if (localName == YOE.B(152))
 			{
 				return new FTD(prefix, localName, namespaceURI, this);
+			}
+			if (localName == YOE.B(165))
+			{
+				return new AHE(prefix, localName, namespaceURI, this);
+			}
+			if (localName == YOE.B(5043))
+			{
+				return new YME(prefix, localName, namespaceURI, this);
+			}
+			if (localName == YOE.B(5060))
+			{
+				return new GLE(prefix, localName, namespaceURI, this);
+			}
+			if (localName == YOE.B(5069))
+			{
+				return new YGE(prefix, localName, namespaceURI, this);
 			}
 			return new NSD(prefix, localName, namespaceURI, this);
 		}

@@ -4,9 +4,9 @@ using System.Windows.Media;
 namespace A
 {
 	/// <summary>
-	/// The base of the paint servers (gradients and patterns): D gives the brush that paints an
-	/// area. E finds the server a paint's URI names in a document; the paint server elements have
-	/// no classes in any file (the pattern brush XME waits for one), so it finds none.
+	/// The base of the paint servers: D gives the brush that paints an area. E finds the server a
+	/// paint's URI ("#id") names in a document: a pattern (XME); the gradients have no paint
+	/// server class in any file.
 	/// </summary>
 	internal abstract class YRD
 	{
@@ -14,7 +14,9 @@ namespace A
 
 		public static YRD E(YEE document, string uri)
 		{
-			return null;
+			int hash = uri == null ? -1 : uri.IndexOf('#');
+			VFE pattern = hash < 0 ? null : document.GetElementById(uri.Substring(hash + 1)) as VFE;
+			return pattern == null ? null : new XME(pattern);
 		}
 	}
 }

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 // The part's tests add marks the way AddMark does after its licence check.
 [assembly: InternalsVisibleTo("ImageGear.ART.Tests")]
 [assembly: InternalsVisibleTo("ImageGear.ART.Forms.Tests")]
+[assembly: InternalsVisibleTo("ImageGear.DICOM.Tests")]
 
 // The WPF display part hit-tests popup marks by the size their icon is shown at.
 [assembly: InternalsVisibleTo("ImageGear.Display")]

@@ -17,9 +17,9 @@ namespace A
 			#region Inicialización de campos
 
 			A = (global::ImageGear.Formats.ImGearFormats)51;
-			B = XRB.B(8117);
-			C = XRB.B(8124);
-			D = XRB.B(8175);
+			B = global::XRB.B(8117);
+			C = global::XRB.B(8124);
+			D = global::XRB.B(8175);
 			#endregion
 		}
 		private ANB.TMB[] GetCameraModels()
@@ -31,7 +31,7 @@ namespace A
 				// EOS Digital Rebel XTi
 
 				new ANB.TMB(
-					XRB.B(8186),
+					global::XRB.B(8186),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
@@ -50,7 +50,7 @@ namespace A
 				// EOS Digital Rebel XTi
 
 				new ANB.TMB(
-					XRB.B(8229),
+					global::XRB.B(8229),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
@@ -69,7 +69,7 @@ namespace A
 				// EOS Digital Rebel XTi
 
 				new ANB.TMB(
-					XRB.B(8262),
+					global::XRB.B(8262),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
@@ -88,7 +88,7 @@ namespace A
 				// EOS Digital Rebel XT
 
 				new ANB.TMB(
-					XRB.B(8299),
+					global::XRB.B(8299),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
 					12,
@@ -107,7 +107,7 @@ namespace A
 				// EOS Digital Rebel XT
 
 				new ANB.TMB(
-					XRB.B(8336),
+					global::XRB.B(8336),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
 					12,
@@ -126,7 +126,7 @@ namespace A
 				// EOS 350D
 
 				new ANB.TMB(
-					XRB.B(8377),
+					global::XRB.B(8377),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_350D_DIGITAL,
 					12,
@@ -145,7 +145,7 @@ namespace A
 				// EOS 5D Mark II
 
 				new ANB.TMB(
-					XRB.B(8410),
+					global::XRB.B(8410),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_5DMarkII,
 					12,
@@ -164,7 +164,7 @@ namespace A
 				// EOS 50D
 
 				new ANB.TMB(
-					XRB.B(8439),
+					global::XRB.B(8439),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_50D,
 					14,
@@ -183,7 +183,7 @@ namespace A
 				// EOS 550D
 
 				new ANB.TMB(
-					XRB.B(8454),
+					global::XRB.B(8454),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_550D,
 					14,
@@ -202,7 +202,7 @@ namespace A
 				// EOS 5D
 
 				new ANB.TMB(
-					XRB.B(8471),
+					global::XRB.B(8471),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_5D,
 					12,
@@ -221,7 +221,7 @@ namespace A
 				// EOS 7D
 
 				new ANB.TMB(
-					XRB.B(8484),
+					global::XRB.B(8484),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_7D,
 					14,
@@ -240,7 +240,7 @@ namespace A
 				// EOS 7D
 
 				new ANB.TMB(
-					XRB.B(8484),
+					global::XRB.B(8484),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_7D,
 					14,
@@ -259,7 +259,7 @@ namespace A
 				// EOS-1D Mark III
 
 				new ANB.TMB(
-					XRB.B(8497),
+					global::XRB.B(8497),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkIII,
 					16,
@@ -278,7 +278,7 @@ namespace A
 				// EOS-1D Mark IV
 
 				new ANB.TMB(
-					XRB.B(8528),
+					global::XRB.B(8528),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkIV,
 					14,
@@ -297,7 +297,7 @@ namespace A
 				// EOS-1Ds Mark III
 
 				new ANB.TMB(
-					XRB.B(8557),
+					global::XRB.B(8557),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DsMarkIII,
 					16,
@@ -316,7 +316,7 @@ namespace A
 				// EOS-1Ds Mark II
 
 				new ANB.TMB(
-					XRB.B(8590),
+					global::XRB.B(8590),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DsMarkII,
 					12,
@@ -335,7 +335,7 @@ namespace A
 				// EOS-1Ds
 
 				new ANB.TMB(
-					XRB.B(8621),
+					global::XRB.B(8621),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DS,
 					12,
@@ -354,7 +354,7 @@ namespace A
 				// EOS-1D Mark II N
 
 				new ANB.TMB(
-					XRB.B(8636),
+					global::XRB.B(8636),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkIIN,
 					12,
@@ -373,7 +373,7 @@ namespace A
 				// EOS-1D Mark II
 
 				new ANB.TMB(
-					XRB.B(8669),
+					global::XRB.B(8669),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkII,
 					12,
@@ -392,7 +392,7 @@ namespace A
 				// EOS 40D
 
 				new ANB.TMB(
-					XRB.B(8698),
+					global::XRB.B(8698),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_40D,
 					12,
@@ -411,7 +411,7 @@ namespace A
 				// EOS 30D
 
 				new ANB.TMB(
-					XRB.B(8713),
+					global::XRB.B(8713),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_30D,
 					12,
@@ -430,7 +430,7 @@ namespace A
 				// EOS 20D
 
 				new ANB.TMB(
-					XRB.B(8728),
+					global::XRB.B(8728),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_20D,
 					12,
@@ -449,7 +449,7 @@ namespace A
 				// EOS 20D
 
 				new ANB.TMB(
-					XRB.B(8743),
+					global::XRB.B(8743),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_20D,
 					12,
@@ -468,7 +468,7 @@ namespace A
 				// PowerShot G9
 
 				new ANB.TMB(
-					XRB.B(8760),
+					global::XRB.B(8760),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_G9,
 					12,
@@ -487,7 +487,7 @@ namespace A
 				// EOS 1D X
 
 				new ANB.TMB(
-					XRB.B(8785),
+					global::XRB.B(8785),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DX,
 					14,
@@ -506,7 +506,7 @@ namespace A
 				// EOS-1D
 
 				new ANB.TMB(
-					XRB.B(8802),
+					global::XRB.B(8802),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1D,
 					12,
@@ -525,7 +525,7 @@ namespace A
 				// EOS 450D
 
 				new ANB.TMB(
-					XRB.B(8815),
+					global::XRB.B(8815),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_450D,
 					14,
@@ -544,7 +544,7 @@ namespace A
 				// EOS 450D
 
 				new ANB.TMB(
-					XRB.B(8832),
+					global::XRB.B(8832),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_450D,
 					14,
@@ -563,7 +563,7 @@ namespace A
 				// EOS 450D
 
 				new ANB.TMB(
-					XRB.B(8875),
+					global::XRB.B(8875),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_450D,
 					14,
@@ -582,7 +582,7 @@ namespace A
 				// EOS 500D
 
 				new ANB.TMB(
-					XRB.B(8914),
+					global::XRB.B(8914),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_500D,
 					14,
@@ -601,7 +601,7 @@ namespace A
 				// EOS 500D
 
 				new ANB.TMB(
-					XRB.B(8931),
+					global::XRB.B(8931),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_500D,
 					14,
@@ -620,7 +620,7 @@ namespace A
 				// EOS 500D
 
 				new ANB.TMB(
-					XRB.B(8958),
+					global::XRB.B(8958),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_500D,
 					14,
@@ -639,7 +639,7 @@ namespace A
 				// EOS 1000D
 
 				new ANB.TMB(
-					XRB.B(8997),
+					global::XRB.B(8997),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1000D,
 					12,
@@ -658,7 +658,7 @@ namespace A
 				// EOS 1000D
 
 				new ANB.TMB(
-					XRB.B(9016),
+					global::XRB.B(9016),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1000D,
 					12,
@@ -677,7 +677,7 @@ namespace A
 				// EOS 1000D
 
 				new ANB.TMB(
-					XRB.B(9057),
+					global::XRB.B(9057),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1000D,
 					12,
@@ -696,7 +696,7 @@ namespace A
 				// EOS D2000C
 
 				new ANB.TMB(
-					XRB.B(9094),
+					global::XRB.B(9094),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_D2000C,
 					12,
@@ -715,7 +715,7 @@ namespace A
 				// EOS K215
 
 				new ANB.TMB(
-					XRB.B(9115),
+					global::XRB.B(9115),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_K215,
 					14,
@@ -734,7 +734,7 @@ namespace A
 				// EOS K236
 
 				new ANB.TMB(
-					XRB.B(9132),
+					global::XRB.B(9132),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_K236,
 					12,
@@ -753,7 +753,7 @@ namespace A
 				// PowerShot G10
 
 				new ANB.TMB(
-					XRB.B(9149),
+					global::XRB.B(9149),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_G10,
 					12,
@@ -772,7 +772,7 @@ namespace A
 				// PowerShot G11
 
 				new ANB.TMB(
-					XRB.B(9176),
+					global::XRB.B(9176),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_G11,
 					12,
@@ -791,7 +791,7 @@ namespace A
 				// PowerShot S90
 
 				new ANB.TMB(
-					XRB.B(9203),
+					global::XRB.B(9203),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_S90,
 					12,
@@ -810,7 +810,7 @@ namespace A
 				// PowerShot SX1 IS
 
 				new ANB.TMB(
-					XRB.B(9230),
+					global::XRB.B(9230),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_SX1_IS,
 					12,
@@ -868,13 +868,13 @@ namespace A
 			{
 				samplesPerPixel = BTB.AAB(leaf.Data);
 			}
-			if (modelName.IndexOf(XRB.B(5301)) == 0)
+			if (modelName.IndexOf(global::XRB.B(5301)) == 0)
 			{
-				modelName = modelName.Substring(XRB.B(5301).Length + 1, (modelName.Length - XRB.B(5301).Length) - 1);
+				modelName = modelName.Substring(global::XRB.B(5301).Length + 1, (modelName.Length - global::XRB.B(5301).Length) - 1);
 			}
 			else
 			{
-				if (make.IndexOf(XRB.B(5301)) != 0)
+				if (make.IndexOf(global::XRB.B(5301)) != 0)
 				{
 					return ANB.UMB.B;
 				}
@@ -891,7 +891,7 @@ namespace A
 			}
 			if ((int)cameraModel.C != 0)
 			{
-				if (make.IndexOf(XRB.B(5301)) == 0)
+				if (make.IndexOf(global::XRB.B(5301)) == 0)
 				{
 					switch (cameraModel.C)
 					{
@@ -978,7 +978,7 @@ namespace A
 			}
 			if (tiffTree == null)
 			{
-				ImageGear.Core.ImGearException.ThrowError((ImGearErrorCodes)10, XRB.B(9263));
+				ImageGear.Core.ImGearException.ThrowError((ImGearErrorCodes)10, global::XRB.B(9263));
 			}
 			OQB.MQB info = new OQB.MQB();
 			info.TE = this.DetectCameraModel(tiffTree);
@@ -1207,7 +1207,7 @@ namespace A
 			private void ReadCameraInfo(ImageGear.Core.ImGearMetadataTree tiffTree)
 			{
 				ANB.GX(this, tiffTree);
-				this.OE = XRB.B(5301) + XRB.B(1071) + this.TE.A;
+				this.OE = global::XRB.B(5301) + global::XRB.B(1071) + this.TE.A;
 				ImageGear.Core.ImGearMetadataLeaf orientationLeaf = tiffTree.Children.L((ImGearTIFTagIDs)274);
 				if (orientationLeaf != null)
 				{

@@ -1,4 +1,5 @@
 using UU = A.FH;
+using GK = AssemblyInfo.FormatPluginBase;
 using CK = A.CY;
 using KK = A.KY;
 using LS = A.FX;
@@ -178,13 +179,11 @@ namespace A
                             WriteRle ();
                             break;
 
-#if DICOM_JPEG2000
                     case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
                     case ImGearDICOMTransferSyntaxes.JPEG_2K:
                         WriteJpeg2k();
 						writer.FC = RL.A;
 						break;
-#endif
 						
                     case ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSLESS:
                     case ImGearDICOMTransferSyntaxes.JPEG_LS_LOSSY:
@@ -195,18 +194,16 @@ namespace A
 				}	
 			}
 
-#if DICOM_JPEG2000
 			private void WriteJpeg2k ()
 			{
 				ImGearSaveOptions csoStringSaveOptions = new ImGearSaveOptions ();
-				KK filter = (KK)ImGearFileFormats.Filters.Get (ImGearFormats.ImGearFormatJPEG2K);
+				GK filter = (GK)ImGearFileFormats.Filters.Get (ImGearFormats.JPEG2K);
 				CK ck = DEC.UOB (saveSettings.SaveTransferSyntax);
 
 				// The JPEG 2000 filter writes the page straight into this writer with default save
 				// options.
-				filter.BP (page, writer, 0, ImGearCompressions.JPEG_2000, ImGearSavingModes.OVERWRITE, csoStringSaveOptions, ck, layout);
+				filter.SavePageWithContext (page, writer, 0, ImGearCompressions.JPEG_2000, ImGearSavingModes.OVERWRITE, csoStringSaveOptions, ck, layout);
 			}
-#endif
 
 			private void WriteJpeg ()
 			{

@@ -674,7 +674,7 @@ finally
             {
                 ZE.SB((long)CS.J, QCB.A);
                 UU source = TR();
-                KK JP2F = (KK)ImGearFileFormats.Filters.Get((ImGearFormats)45);
+                KK JP2F = (KK)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG2K);
                 if (JP2F != null && BK != null)
                 {
                     JP2F.QO(page, source, BK);

@@ -1,4 +1,5 @@
 using UU = A.FH;
+using GK = AssemblyInfo.FormatPluginBase;
 using CK = A.CY;
 using KK = A.KY;
 using HK = A.HY;
@@ -61,21 +62,19 @@ namespace A
       protected static bool FO = false;
       #endregion //Generic TRACE
 
-#if DICOM_JPEG2000
       private static CK UOB(ImGearDICOMTransferSyntaxes transferSyntax)
       {
          GK jpeg2000Filter =
-             (GK)ImGearFileFormats.Filters.Get(ImGearFormats.JFIF_JP2_JPEG2000_DICOM);
-         GK.FK encoderOptions =
-             new GK.FK();
+             (GK)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG2K);
+         AssemblyInfo.FormatTypes.Jpeg2KOptionFlags encoderOptions =
+             new AssemblyInfo.FormatTypes.Jpeg2KOptionFlags();
          encoderOptions.A = true;
          // The encoder is set to lossless only when the JPEG 2000 lossless-only syntax is
          // requested.
          encoderOptions.B = transferSyntax == ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY;
 
-         return jpeg2000Filter.TP(encoderOptions);
+         return jpeg2000Filter.ApplyOptions(encoderOptions);
       }
-#endif
       private static PZB.BYB KT(PZB.CYB kind)
       {
          NVB.LVB jpegOptions = new NVB.LVB();
@@ -114,12 +113,10 @@ namespace A
       //Save Handlers
       //---------------------------------------------
 
-#if DICOM_JPEG2000
       private bool XOB()
       {
-         return ImGearFileFormats.Filters.Contains(ImGearFormats.JFIF_JP2_JPEG2000_DICOM);
+         return ImGearFileFormats.Filters.Contains(ImGearFormats.JPEG2K);
       }
-#endif
 
       //===========================================
       //  Save Handlers
@@ -304,7 +301,6 @@ namespace A
                       new SS(ImGearColorSpaceIDs.I, depth, 0, null));
                }
                break;
-#if DICOM_JPEG2000
             case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
             case ImGearDICOMTransferSyntaxes.JPEG_2K:
                // The JPEG 2000 layouts are offered only when that filter is registered and returns
@@ -330,7 +326,6 @@ namespace A
                   }
                }
                break;
-#endif
             case ImGearDICOMTransferSyntaxes.RLE:
                ImGearColorSpaceIDs planeColorSpace = ImGearColorSpaceIDs.RGB;
 
@@ -432,7 +427,6 @@ namespace A
             ImGearColorSpace decodedColorSpace;
             switch (decoderData.XJ.C)
             {
-#if DICOM_JPEG2000
                case ImGearDICOMTransferSyntaxes.JPEG_2K_LOSSLESS_ONLY:
                case ImGearDICOMTransferSyntaxes.JPEG_2K:
                   {
@@ -441,8 +435,8 @@ namespace A
                      RL savedByteOrder = decoderData.ZE.FC;
                      UU stream = decoderData.TR();
                      KK jpeg2000Filter = (KK)ImGearFileFormats.Filters.
-                         Get(ImGearFormats.JFIF_JP2_JPEG2000_DICOM);
-                     CK jpeg2000Options = ((GK)jpeg2000Filter).SP();
+                         Get(ImGearFormats.JPEG2K);
+                     CK jpeg2000Options = ((GK)jpeg2000Filter).CreateDefaultOptions();
                      // The page counts as created even if the filter is missing, which leaves
                      // decodedPage null.
                      if (jpeg2000Filter != null)
@@ -454,7 +448,6 @@ namespace A
                      decodedPageHasBeenCreated = true;
                      break;
                   }
-#endif
 
                case ImGearDICOMTransferSyntaxes.JPEG_BASELINE_PR_1:
                case ImGearDICOMTransferSyntaxes.JPEG_EXTENDED_PR_2_4:

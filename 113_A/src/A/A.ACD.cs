@@ -35,10 +35,10 @@ namespace A
 			WED path = WED.GE(Shape.BindingElement, WLD.B(27135));
 			path.IsClosed = true;
 			path.UE();
-			path.XC(left, top, fixRedundantEndPoints: true);
-			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, right, top, fixRedundantEndPoints: true);
-			path.XE(right, bottom, fixRedundantEndPoints: true);
-			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, left, bottom, fixRedundantEndPoints: true);
+			path.XC(left, top, true);
+			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, right, top, true);
+			path.XE(right, bottom, true);
+			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, left, bottom, true);
 			path.WE(ShapeTransform);
 			path.VE();
 			path.UC();
@@ -46,14 +46,14 @@ namespace A
 			// body so the top shows as a full ellipse.
 			WED topPath = WED.GE(Shape.BindingElement, WLD.B(27180));
 			topPath.UE();
-			topPath.XC(right, top, fixRedundantEndPoints: true);
-			topPath.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, left, top, fixRedundantEndPoints: true);
+			topPath.XC(right, top, true);
+			topPath.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, left, top, true);
 			topPath.WE(ShapeTransform);
 			topPath.VE();
 			topPath.UC();
-			OHD item = new OHD(path, fill: true, PathFillModeValues.Norm);
+			OHD item = new OHD(path, true, PathFillModeValues.Norm);
 			// The rim uses fill mode None, so it adds an outline without covering the body fill.
-			OHD item2 = new OHD(topPath, fill: true, PathFillModeValues.None);
+			OHD item2 = new OHD(topPath, true, PathFillModeValues.None);
 			List<OHD> list = new List<OHD>(2);
 			list.Add(item);
 			list.Add(item2);

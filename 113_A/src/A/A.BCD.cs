@@ -43,16 +43,16 @@ namespace A
 			double rotation = X();
 			// Starts at the left midpoint. Each arc covers a quarter with largeArc false, and the
 			// last arc returns to the start point.
-			path.XC(left, centerY, fixRedundantEndPoints: true);
-			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, centerX, top, fixRedundantEndPoints: true);
-			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, right, centerY, fixRedundantEndPoints: true);
-			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, centerX, bottom, fixRedundantEndPoints: true);
-			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, left, centerY, fixRedundantEndPoints: true);
+			path.XC(left, centerY, true);
+			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, centerX, top, true);
+			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, right, centerY, true);
+			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, centerX, bottom, true);
+			path.AF(radiusX, radiusY, rotation, largeArc: false, IsCounterClockWise, left, centerY, true);
 			path.WE(ShapeTransform);
 			path.VE();
 			path.UC();
 			// A single filled path in normal fill mode.
-			OHD item = new OHD(path, fill: true, PathFillModeValues.Norm);
+			OHD item = new OHD(path, true, PathFillModeValues.Norm);
 			List<OHD> list = new List<OHD>(1);
 			list.Add(item);
 			return list;

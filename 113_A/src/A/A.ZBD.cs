@@ -61,16 +61,16 @@ namespace A
 			path.IsClosed = true;
 			path.UE();
 			// Five points closed back to the start, tracing a five-sided outline.
-			path.XC(x2, y2, fixRedundantEndPoints: true);
-			path.XE(x1, y1, fixRedundantEndPoints: true);
-			path.XE(x5, y2, fixRedundantEndPoints: true);
-			path.XE(x4, y3, fixRedundantEndPoints: true);
-			path.XE(x3, y3, fixRedundantEndPoints: true);
+			path.XC(x2, y2, true);
+			path.XE(x1, y1, true);
+			path.XE(x5, y2, true);
+			path.XE(x4, y3, true);
+			path.XE(x3, y3, true);
 			path.WE(ShapeTransform);
 			path.VE();
 			path.UC();
 			// A single path filled in normal mode.
-			OHD item = new OHD(path, fill: true, PathFillModeValues.Norm);
+			OHD item = new OHD(path, true, PathFillModeValues.Norm);
 			List<OHD> list = new List<OHD>(1);
 			list.Add(item);
 			return list;

@@ -65,7 +65,7 @@ namespace A
 
 		#region Private Fields
 
-		KZC textFlags;
+		KYC textFlags;
 		#endregion
 		/// <summary>
 		/// Initializes a new instance of the <see cref="BWC"/> class.
@@ -74,7 +74,7 @@ namespace A
 		public BWC( JSD group )
 			: base( group )
 		{
-			TextFlags = KZC.A;
+			TextFlags = KYC.None;
 		}
 
 		#region Public Properties
@@ -82,7 +82,7 @@ namespace A
 		/// <summary>
 		/// Gets or sets the text flags applied to this text box.
 		/// </summary>
-		public KZC TextFlags
+		public KYC TextFlags
 		{
 			get
 			{
@@ -162,7 +162,7 @@ namespace A
 				String text;
 				if( fontFamily != null )
 				{
-					text = TSC.StringFromColor( fontFamily );
+					text = TSC.StringFromFontFamily( fontFamily );
 					if( text.Length > 0 )
 					{
 						result += WLD.B( 1334 ) + ':' + text;
@@ -183,7 +183,7 @@ namespace A
 				// found in the style that equals Normal adds nothing.
 				if( fontStretch != System.Windows.FontStretches.Normal )
 				{
-					text = WLD.B( 1387 ) + ':' + TSC.StringFromColor( fontStretch );
+					text = WLD.B( 1387 ) + ':' + TSC.StringFromFontStretch( fontStretch );
 					if( result.Length > 0 )
 					{
 						result += ';';
@@ -192,7 +192,7 @@ namespace A
 				}
 				if( fontStyle != System.Windows.FontStyles.Normal )
 				{
-					text = WLD.B( 1412 ) + ':' + TSC.StringFromColor( fontStyle );
+					text = WLD.B( 1412 ) + ':' + TSC.StringFromFontStyle( fontStyle );
 					if( result.Length > 0 )
 					{
 						result += ';';
@@ -201,7 +201,7 @@ namespace A
 				}
 				if( fontWeight != System.Windows.FontWeights.Normal )
 				{
-					text = WLD.B( 1433 ) + ':' + TSC.StringFromColor( fontWeight );
+					text = WLD.B( 1433 ) + ':' + TSC.StringFromFontWeight( fontWeight );
 					if( result.Length > 0 )
 					{
 						result += ';';
@@ -258,7 +258,7 @@ namespace A
 		/// <returns>
 		/// True if the specified flags is set for this box; otherwise, false.
 		/// </returns>
-		public bool HE( KZC flag )
+		public bool HE( KYC flag )
 		{
 			// Returns true when any bit of flag is set, not only when all of them are.
 			return ( ( TextFlags & flag ) != 0 );

@@ -344,11 +344,11 @@ internal partial class EED
     /// </summary>
     public Brush X()
     {
-      WSC wsc = this.Parent != null ? this.Parent.P : null;
+      WSC wsc = this.Parent != null ? this.Parent.Pres : null;
       XGD xgd = null;
       if (this.IsHyperlink && wsc != null)
       {
-        Color2Type color2Type = wsc.T(SchemeColorValues.Hyperlink);
+        Color2Type color2Type = wsc.GetColor(SchemeColorValues.Hyperlink);
         if (color2Type != null)
           xgd = new XGD(color2Type);
       }
@@ -372,11 +372,11 @@ internal partial class EED
     /// </summary>
     public Brush Y()
     {
-      WSC wsc = this.Parent != null ? this.Parent.P : null;
+      WSC wsc = this.Parent != null ? this.Parent.Pres : null;
 
       if (this.IsHyperlink && wsc != null)
       {
-          Color2Type color2Type = wsc.T(SchemeColorValues.Hyperlink);
+          Color2Type color2Type = wsc.GetColor(SchemeColorValues.Hyperlink);
           if (color2Type != null)
               return new XGD(color2Type).G(wsc);
       }
@@ -485,12 +485,12 @@ internal partial class EED
           {
               switch (b)
               {
-                  case 0: return this.Parent.P.MajorFont.LatinFont;
-                  case 1: return this.Parent.P.MajorFont.EastAsianFont;
-                  case 2: return this.Parent.P.MajorFont.ComplexScriptFont;
-                  case 3: return this.Parent.P.MinorFont.LatinFont;
-                  case 4: return this.Parent.P.MinorFont.EastAsianFont;
-                  case 5: return this.Parent.P.MinorFont.ComplexScriptFont;
+                  case 0: return this.Parent.Pres.MajorFont.LatinFont;
+                  case 1: return this.Parent.Pres.MajorFont.EastAsianFont;
+                  case 2: return this.Parent.Pres.MajorFont.ComplexScriptFont;
+                  case 3: return this.Parent.Pres.MinorFont.LatinFont;
+                  case 4: return this.Parent.Pres.MinorFont.EastAsianFont;
+                  case 5: return this.Parent.Pres.MinorFont.ComplexScriptFont;
               }
           }
       }

@@ -191,7 +191,7 @@ namespace A
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22329), sheetSize.Width));
                 if (value.Height < sheetSize.Height)
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22456), sheetSize.Height));
-                Settings.UserPageSize = new KPC.IPC<double, double>(value.Width, value.Height);
+                Settings.UserPageSize = new XXC.VXC<double, double>(value.Width, value.Height);
             }
         }
         /// <summary>

@@ -6,15 +6,15 @@ namespace A
     /// </summary>
     internal class JUC
     {
-        public HDD Left { get; set; }
+        public QAD Left { get; set; }
 
-        public HDD Right { get; set; }
+        public QAD Right { get; set; }
 
-        public HDD FirstLine { get; set; }
+        public QAD FirstLine { get; set; }
 
         /// <summary>
         /// If either side has no value, a copy of the other is returned. Otherwise Left, Right and
-        /// FirstLine are merged pairwise through HDD.ComputeResult.
+        /// FirstLine are merged pairwise as HDD.ComputeResult merges the spreadsheet indents.
         /// </summary>
         public static TWC D(TWC first, TWC second)
         {
@@ -26,10 +26,24 @@ namespace A
             JUC firstIndents = first.Value as JUC;
             JUC secondIndents = second.Value as JUC;
             JUC merged = new JUC();
-            merged.Left = HDD.ComputeResult(firstIndents.Left, secondIndents.Left);
-            merged.Right = HDD.ComputeResult(firstIndents.Right, secondIndents.Right);
-            merged.FirstLine = HDD.ComputeResult(firstIndents.FirstLine, secondIndents.FirstLine);
+            merged.Left = Merge(firstIndents.Left, secondIndents.Left);
+            merged.Right = Merge(firstIndents.Right, secondIndents.Right);
+            merged.FirstLine = Merge(firstIndents.FirstLine, secondIndents.FirstLine);
             return TWC.F(XHD.BC, merged);
+        }
+
+        /// <summary>
+        /// The first value survives only when it is direct formatting and the second is not.
+        /// </summary>
+        private static QAD Merge(QAD first, QAD second)
+        {
+            if (first == null)
+                return second;
+            if (second == null)
+                return first;
+            if (first.IsDirectFormatting && !second.IsDirectFormatting)
+                return first;
+            return second;
         }
     }
 }

@@ -84,16 +84,25 @@ namespace A
             get { return BoundingBox; }
         }
 
+        /// <summary>
+        /// The id of the element.
+        /// </summary>
+        public String FD
+        {
+            get { return ND<String>(WLD.B(680)); }
+            set { OD<String>(WLD.B(680), value); }
+        }
+
         public virtual double QC
         {
-            get { return GetValue<double>(WLD.B(674)); }
-            set { SetValue<double>(WLD.B(674), value); }
+            get { return ND<double>(WLD.B(674)); }
+            set { OD<double>(WLD.B(674), value); }
         }
 
         public virtual double RC
         {
-            get { return GetValue<double>(WLD.B(677)); }
-            set { SetValue<double>(WLD.B(677), value); }
+            get { return ND<double>(WLD.B(677)); }
+            set { OD<double>(WLD.B(677), value); }
         }
 
         /// <summary>
@@ -108,7 +117,7 @@ namespace A
 
             System.Windows.Markup.XmlLanguage language = null;
             if (Style.Z(KRC.A, ref language) && language != null)
-                SetValue<String>(WLD.B(833), language.IetfLanguageTag);
+                OD<String>(WLD.B(833), language.IetfLanguageTag);
         }
 
         /// <summary>
@@ -144,7 +153,7 @@ namespace A
         /// <summary>
         /// Takes the box, style, tag and attributes of source; a copy made by SC starts so.
         /// </summary>
-        public virtual void Init(KRC source)
+        public virtual void ZC(KRC source)
         {
             BoundingBox.F = source.BoundingBox.F;
             BoundingBox.G = source.BoundingBox.G;
@@ -155,14 +164,22 @@ namespace A
             Tag = source.Tag;
 
             foreach (XmlAttribute attribute in source.BindingElement.Attributes)
-                SetValue<String>(attribute.Name, attribute.Value);
+                OD<String>(attribute.Name, attribute.Value);
+        }
+
+        /// <summary>
+        /// Removes the transform of the element.
+        /// </summary>
+        public void VD()
+        {
+            OD<String>(WLD.B(850), (String)null);
         }
 
         /// <summary>
         /// Reads an attribute of the element as T; an absent attribute gives -1 for value types and
         /// null otherwise.
         /// </summary>
-        public T GetValue<T>(String name)
+        public T ND<T>(String name)
         {
             if (BindingElement == null)
                 return default(T);
@@ -177,7 +194,15 @@ namespace A
         /// <summary>
         /// Writes an attribute of the element; null removes it.
         /// </summary>
-        public void SetValue<T>(String name, T value)
+        public void OD<T>(String name, T value)
+        {
+            OD<T>(name, null, value);
+        }
+
+        /// <summary>
+        /// Writes an attribute of the element, made in namespaceUri when it is new; null removes it.
+        /// </summary>
+        public void OD<T>(String name, String namespaceUri, T value)
         {
             if (BindingElement == null)
                 return;
@@ -189,7 +214,7 @@ namespace A
                 if (remove)
                     return;
 
-                attribute = BindingElement.OwnerDocument.CreateAttribute(name);
+                attribute = String.IsNullOrEmpty(namespaceUri) ? BindingElement.OwnerDocument.CreateAttribute(name) : BindingElement.OwnerDocument.CreateAttribute(name, namespaceUri);
                 attribute.Value = Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
                 BindingElement.Attributes.Append(attribute);
             }

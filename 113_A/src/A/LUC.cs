@@ -11,13 +11,13 @@ namespace A
 
     /// <summary>
     /// Holds the settings of one list marker and turns a list number into marker text. A style of
-    /// KUC.A means no marker is drawn.
+    /// ListMarkerStyle.A means no marker is drawn.
     /// </summary>
     internal class LUC
     {
         public const string A = "nm";
         private const string Alphabet = "ABCDEFGHIJKLMNOPQRSTUVWXYZ";
-        private KUC numberingStyle;
+        private ListMarkerStyle numberingStyle;
         private TextAlignment alignment;
         private double offset;
         private string text;
@@ -32,13 +32,13 @@ namespace A
 
         public LUC()
         {
-            this.Style = KUC.A;
+            this.Style = ListMarkerStyle.A;
             this.Alignment = TextAlignment.Left;
             this.Offset = 0;
             this.Text = string.Empty;
         }
 
-        public KUC Style
+        public ListMarkerStyle Style
         {
             get
             {
@@ -91,30 +91,30 @@ namespace A
         }
 
         /// <summary>
-        /// Any scheme not listed here maps to KUC.K.
+        /// Any scheme not listed here maps to ListMarkerStyle.K.
         /// </summary>
-        public static KUC I(TextAutoNumberSchemeValues scheme)
+        public static ListMarkerStyle I(TextAutoNumberSchemeValues scheme)
         {
             switch (scheme)
             {
-                case TextAutoNumberSchemeValues.AlphaLowerCharacterPeriod: return KUC.D;
-                case TextAutoNumberSchemeValues.AlphaLowerCharacterParenR: return KUC.C;
-                case TextAutoNumberSchemeValues.AlphaLowerCharacterParenBoth: return KUC.B;
-                case TextAutoNumberSchemeValues.AlphaUpperCharacterPeriod: return KUC.G;
-                case TextAutoNumberSchemeValues.AlphaUpperCharacterParenR: return KUC.F;
-                case TextAutoNumberSchemeValues.AlphaUpperCharacterParenBoth: return KUC.E;
-                case TextAutoNumberSchemeValues.RomanLowerCharacterPeriod: return KUC.N;
-                case TextAutoNumberSchemeValues.RomanLowerCharacterParenR: return KUC.M;
-                case TextAutoNumberSchemeValues.RomanLowerCharacterParenBoth: return KUC.L;
-                case TextAutoNumberSchemeValues.RomanUpperCharacterPeriod: return KUC.Q;
-                case TextAutoNumberSchemeValues.RomanUpperCharacterParenR: return KUC.P;
-                case TextAutoNumberSchemeValues.RomanUpperCharacterParenBoth: return KUC.O;
-                case TextAutoNumberSchemeValues.ArabicPeriod: return KUC.J;
-                case TextAutoNumberSchemeValues.ArabicParenR: return KUC.I;
-                case TextAutoNumberSchemeValues.ArabicParenBoth: return KUC.H;
+                case TextAutoNumberSchemeValues.AlphaLowerCharacterPeriod: return ListMarkerStyle.D;
+                case TextAutoNumberSchemeValues.AlphaLowerCharacterParenR: return ListMarkerStyle.C;
+                case TextAutoNumberSchemeValues.AlphaLowerCharacterParenBoth: return ListMarkerStyle.B;
+                case TextAutoNumberSchemeValues.AlphaUpperCharacterPeriod: return ListMarkerStyle.G;
+                case TextAutoNumberSchemeValues.AlphaUpperCharacterParenR: return ListMarkerStyle.F;
+                case TextAutoNumberSchemeValues.AlphaUpperCharacterParenBoth: return ListMarkerStyle.E;
+                case TextAutoNumberSchemeValues.RomanLowerCharacterPeriod: return ListMarkerStyle.N;
+                case TextAutoNumberSchemeValues.RomanLowerCharacterParenR: return ListMarkerStyle.M;
+                case TextAutoNumberSchemeValues.RomanLowerCharacterParenBoth: return ListMarkerStyle.L;
+                case TextAutoNumberSchemeValues.RomanUpperCharacterPeriod: return ListMarkerStyle.Q;
+                case TextAutoNumberSchemeValues.RomanUpperCharacterParenR: return ListMarkerStyle.P;
+                case TextAutoNumberSchemeValues.RomanUpperCharacterParenBoth: return ListMarkerStyle.O;
+                case TextAutoNumberSchemeValues.ArabicPeriod: return ListMarkerStyle.J;
+                case TextAutoNumberSchemeValues.ArabicParenR: return ListMarkerStyle.I;
+                case TextAutoNumberSchemeValues.ArabicParenBoth: return ListMarkerStyle.H;
             }
 
-            return KUC.K;
+            return ListMarkerStyle.K;
         }
 
         /// <summary>
@@ -122,25 +122,25 @@ namespace A
         /// gives the first letter. Roman and arabic cases use the number as given. Within each
         /// family, the three variants differ only in the strings placed around the value.
         /// </summary>
-        public static string J(int number, KUC scheme)
+        public static string J(int number, ListMarkerStyle scheme)
         {
             switch (scheme)
             {
-                case KUC.D: return LUC.ToAlphabetic(number -= 1, true) + WLD.B(8327);
-                case KUC.C: return LUC.ToAlphabetic(number -= 1, true) + WLD.B(15578);
-                case KUC.B: return WLD.B(15581) + LUC.ToAlphabetic(number -= 1, true) + WLD.B(15578);
-                case KUC.G: return LUC.ToAlphabetic(number -= 1, false) + WLD.B(8327);
-                case KUC.F: return LUC.ToAlphabetic(number -= 1, false) + WLD.B(15578);
-                case KUC.E: return WLD.B(15581) + LUC.ToAlphabetic(number -= 1, false) + WLD.B(15578);
-                case KUC.N: return LUC.ToRoman(number, true) + WLD.B(8327);
-                case KUC.M: return LUC.ToRoman(number, true) + WLD.B(15578);
-                case KUC.L: return WLD.B(15581) + LUC.ToRoman(number, true) + WLD.B(15578);
-                case KUC.Q: return LUC.ToRoman(number, false) + WLD.B(8327);
-                case KUC.P: return LUC.ToRoman(number, false) + WLD.B(15578);
-                case KUC.O: return WLD.B(15581) + LUC.ToRoman(number, false) + WLD.B(15578);
-                case KUC.J: return number + WLD.B(8327);
-                case KUC.I: return number + WLD.B(15578);
-                case KUC.H: return WLD.B(15581) + number + WLD.B(15578);
+                case ListMarkerStyle.D: return LUC.ToAlphabetic(number -= 1, true) + WLD.B(8327);
+                case ListMarkerStyle.C: return LUC.ToAlphabetic(number -= 1, true) + WLD.B(15578);
+                case ListMarkerStyle.B: return WLD.B(15581) + LUC.ToAlphabetic(number -= 1, true) + WLD.B(15578);
+                case ListMarkerStyle.G: return LUC.ToAlphabetic(number -= 1, false) + WLD.B(8327);
+                case ListMarkerStyle.F: return LUC.ToAlphabetic(number -= 1, false) + WLD.B(15578);
+                case ListMarkerStyle.E: return WLD.B(15581) + LUC.ToAlphabetic(number -= 1, false) + WLD.B(15578);
+                case ListMarkerStyle.N: return LUC.ToRoman(number, true) + WLD.B(8327);
+                case ListMarkerStyle.M: return LUC.ToRoman(number, true) + WLD.B(15578);
+                case ListMarkerStyle.L: return WLD.B(15581) + LUC.ToRoman(number, true) + WLD.B(15578);
+                case ListMarkerStyle.Q: return LUC.ToRoman(number, false) + WLD.B(8327);
+                case ListMarkerStyle.P: return LUC.ToRoman(number, false) + WLD.B(15578);
+                case ListMarkerStyle.O: return WLD.B(15581) + LUC.ToRoman(number, false) + WLD.B(15578);
+                case ListMarkerStyle.J: return number + WLD.B(8327);
+                case ListMarkerStyle.I: return number + WLD.B(15578);
+                case ListMarkerStyle.H: return WLD.B(15581) + number + WLD.B(15578);
                 default: return number.ToString();
             }
         }
@@ -193,7 +193,7 @@ namespace A
         /// </summary>
         public void L(XHD paragraph, YXC style, EED properties, string bulletText, CUC context)
         {
-            if (KUC.A == this.Style)
+            if (ListMarkerStyle.A == this.Style)
             {
                 return;
             }
@@ -246,10 +246,10 @@ namespace A
                 markerStyle.W(markerStyle.Y(BWC.Q), false);
             }
 
-            // A KUC.R picture marker is a square whose side is the font size truncated to an int,
+            // A ListMarkerStyle.R picture marker is a square whose side is the font size truncated to an int,
             // centred vertically in the first line. For example, a line height of 20 and font size
             // 12.5 give a side of 12 and move top down by 4.
-            if (KUC.R == this.Style)
+            if (ListMarkerStyle.R == this.Style)
             {
                 ImagePart image = context.P(bulletText) as ImagePart;
                 int width = (int)properties.FontSize, height = (int)properties.FontSize;

@@ -74,7 +74,7 @@ namespace A
             paragraphStyles = styles;
             for (int index = 0; index < paragraphStyles.Length; ++index)
             {
-                paragraphStyles[index].U(this);
+                paragraphStyles[index].SetPres(this);
             }
             textSection = section;
         }
@@ -103,15 +103,15 @@ namespace A
 
             // Each level is taken through the source style's Q() rather than sharing the source
             // array, so this instance owns its own array.
-            paragraphStyles[0] = style.paragraphStyles[0].Q();
-            paragraphStyles[1] = style.paragraphStyles[1].Q();
-            paragraphStyles[2] = style.paragraphStyles[2].Q();
-            paragraphStyles[3] = style.paragraphStyles[3].Q();
-            paragraphStyles[4] = style.paragraphStyles[4].Q();
-            paragraphStyles[5] = style.paragraphStyles[5].Q();
-            paragraphStyles[6] = style.paragraphStyles[6].Q();
-            paragraphStyles[7] = style.paragraphStyles[7].Q();
-            paragraphStyles[8] = style.paragraphStyles[8].Q();
+            paragraphStyles[0] = style.paragraphStyles[0].Duplicate();
+            paragraphStyles[1] = style.paragraphStyles[1].Duplicate();
+            paragraphStyles[2] = style.paragraphStyles[2].Duplicate();
+            paragraphStyles[3] = style.paragraphStyles[3].Duplicate();
+            paragraphStyles[4] = style.paragraphStyles[4].Duplicate();
+            paragraphStyles[5] = style.paragraphStyles[5].Duplicate();
+            paragraphStyles[6] = style.paragraphStyles[6].Duplicate();
+            paragraphStyles[7] = style.paragraphStyles[7].Duplicate();
+            paragraphStyles[8] = style.paragraphStyles[8].Duplicate();
         }
 
         /// <summary>
@@ -153,15 +153,15 @@ namespace A
             // The combined levels go into a new array. This instance's styles are left unchanged,
             // and level i is merged with the matching Level(i+1) properties.
             UWC[] combined = new UWC[9];
-            combined[0] = paragraphStyles[0].S(textList.Level1ParagraphProperties);
-            combined[1] = paragraphStyles[1].S(textList.Level2ParagraphProperties);
-            combined[2] = paragraphStyles[2].S(textList.Level3ParagraphProperties);
-            combined[3] = paragraphStyles[3].S(textList.Level4ParagraphProperties);
-            combined[4] = paragraphStyles[4].S(textList.Level5ParagraphProperties);
-            combined[5] = paragraphStyles[5].S(textList.Level6ParagraphProperties);
-            combined[6] = paragraphStyles[6].S(textList.Level7ParagraphProperties);
-            combined[7] = paragraphStyles[7].S(textList.Level8ParagraphProperties);
-            combined[8] = paragraphStyles[8].S(textList.Level9ParagraphProperties);
+            combined[0] = paragraphStyles[0].UpdatedWith(textList.Level1ParagraphProperties);
+            combined[1] = paragraphStyles[1].UpdatedWith(textList.Level2ParagraphProperties);
+            combined[2] = paragraphStyles[2].UpdatedWith(textList.Level3ParagraphProperties);
+            combined[3] = paragraphStyles[3].UpdatedWith(textList.Level4ParagraphProperties);
+            combined[4] = paragraphStyles[4].UpdatedWith(textList.Level5ParagraphProperties);
+            combined[5] = paragraphStyles[5].UpdatedWith(textList.Level6ParagraphProperties);
+            combined[6] = paragraphStyles[6].UpdatedWith(textList.Level7ParagraphProperties);
+            combined[7] = paragraphStyles[7].UpdatedWith(textList.Level8ParagraphProperties);
+            combined[8] = paragraphStyles[8].UpdatedWith(textList.Level9ParagraphProperties);
 
             return new MJD(combined, section);
         }
@@ -189,15 +189,15 @@ namespace A
             // This overload keeps the current section, unlike the TextListStyleType overload,
             // which takes a new one.
             UWC[] combined = new UWC[9];
-            combined[0] = paragraphStyles[0].S(listStyle.Level1ParagraphProperties);
-            combined[1] = paragraphStyles[1].S(listStyle.Level2ParagraphProperties);
-            combined[2] = paragraphStyles[2].S(listStyle.Level3ParagraphProperties);
-            combined[3] = paragraphStyles[3].S(listStyle.Level4ParagraphProperties);
-            combined[4] = paragraphStyles[4].S(listStyle.Level5ParagraphProperties);
-            combined[5] = paragraphStyles[5].S(listStyle.Level6ParagraphProperties);
-            combined[6] = paragraphStyles[6].S(listStyle.Level7ParagraphProperties);
-            combined[7] = paragraphStyles[7].S(listStyle.Level8ParagraphProperties);
-            combined[8] = paragraphStyles[8].S(listStyle.Level9ParagraphProperties);
+            combined[0] = paragraphStyles[0].UpdatedWith(listStyle.Level1ParagraphProperties);
+            combined[1] = paragraphStyles[1].UpdatedWith(listStyle.Level2ParagraphProperties);
+            combined[2] = paragraphStyles[2].UpdatedWith(listStyle.Level3ParagraphProperties);
+            combined[3] = paragraphStyles[3].UpdatedWith(listStyle.Level4ParagraphProperties);
+            combined[4] = paragraphStyles[4].UpdatedWith(listStyle.Level5ParagraphProperties);
+            combined[5] = paragraphStyles[5].UpdatedWith(listStyle.Level6ParagraphProperties);
+            combined[6] = paragraphStyles[6].UpdatedWith(listStyle.Level7ParagraphProperties);
+            combined[7] = paragraphStyles[7].UpdatedWith(listStyle.Level8ParagraphProperties);
+            combined[8] = paragraphStyles[8].UpdatedWith(listStyle.Level9ParagraphProperties);
 
             return new MJD(combined, textSection);
         }
@@ -227,7 +227,7 @@ namespace A
             UWC[] combined = new UWC[paragraphStyles.Length];
             for (int styleIndex = 0; styleIndex < combined.Length; ++styleIndex)
             {
-                combined[styleIndex] = paragraphStyles[styleIndex].S(fontReference);
+                combined[styleIndex] = paragraphStyles[styleIndex].UpdatedWith(fontReference);
             }
 
             return new MJD(combined, textSection);
@@ -257,7 +257,7 @@ namespace A
             UWC[] combined = new UWC[paragraphStyles.Length];
             for (int styleIndex = 0; styleIndex < combined.Length; ++styleIndex)
             {
-                combined[styleIndex] = paragraphStyles[styleIndex].S(textStyle);
+                combined[styleIndex] = paragraphStyles[styleIndex].UpdatedWith(textStyle);
             }
 
             return new MJD(combined, textSection);

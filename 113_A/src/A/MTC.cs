@@ -87,7 +87,7 @@ namespace A
          YXC style = paragraph.Style;
          // Flow direction comes from the document's resolution of the style here, while G and H
          // read it from the style property instead.
-         FlowDirection flowDirection = document.AB(style);
+         FlowDirection flowDirection = document.GetEffectiveFlowDirection(style);
          double width = paragraph.BoundingBox.H;
          bool isLeftToRight = flowDirection == FlowDirection.LeftToRight;
 
@@ -251,7 +251,7 @@ namespace A
 
             // The text source must point at this paragraph before any FormatLine call, since every
             // line is pulled from it.
-            this.source.C = paragraph;
+            this.source.Formatter = paragraph;
 
             UJD paragraphProperties = new UJD(flowDirection, alignment, isFirstLine, false, new DCD(null, document), TextWrapping.Wrap, lineSpacing, firstLineIndent, 0.0);
 
@@ -479,7 +479,7 @@ namespace A
                               
                               double lineOrigin = (isLeftToRight ? (lineStart) : (lineStart + width));
 
-                              inlineRun.G(inlineStart, (hasFixedPosition ? paragraph.BoundingBox.G : lineTop), verticalOffset, lineOrigin,
+                              inlineRun.Draw(inlineStart, (hasFixedPosition ? paragraph.BoundingBox.G : lineTop), verticalOffset, lineOrigin,
                                  (isLeftToRight ? (lineStart + width - inlineStart) : (width - (lineStart - inlineStart))), flowDirection, tabs, document);
 
                               inlineRun.IsPositioned = true;
@@ -603,7 +603,7 @@ namespace A
          int position = 0;
          TextLineBreak lineBreak = null;
 
-         this.source.C = paragraph;
+         this.source.Formatter = paragraph;
 
          UJD paragraphProperties = new UJD(flowDirection, alignment, isFirstLine, false, new DCD(null, document), TextWrapping.Wrap, lineSpacing, 0.0, 0.0);
 
@@ -725,7 +725,7 @@ namespace A
          if (run == null)
          {
             // Empty model
-            run = VHD.GE(null, text, style);
+            run = VHD.GE((OIE)null, text, style);
             updateRun = false;
          }
 
@@ -735,9 +735,9 @@ namespace A
          LineSpacingRuleValues lineSpacingRule = document.Defaults.LineSpacingRule;
          double lineSpacing = 0.0;
          
-         // Measuring uses the width of document.U with NoWrap, so the text lays out as a single
+         // Measuring uses the width of document.EffectivePageSize with NoWrap, so the text lays out as a single
          // line whenever it fits.
-         double width = document.U.Width;
+         double width = document.EffectivePageSize.Width;
 
          // Aggregate properties input
          if (run.Style != null)
@@ -752,7 +752,7 @@ namespace A
          int position = 0;
          TextLineBreak lineBreak = null;
 
-         this.measureSource.C = run;
+         this.measureSource.TextBlock = run;
          
          UJD paragraphProperties = new UJD(flowDirection, alignment, false, false, new DCD(null, document), TextWrapping.NoWrap, lineSpacing, 0.0, 0.0);
 

@@ -76,7 +76,7 @@ namespace A
         /// </summary>
         public void BE(double offset, Color color)
         {
-            var style = string.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(3264), WLD.B(3295), TSC.M(color, false), WLD.B(3316), color.A / 255.0);
+            var style = string.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(3264), WLD.B(3295), TSC.StringFromColor(color, false), WLD.B(3316), color.A / 255.0);
             JSD stop = this.BindingElement.SP.CreateElement(string.Empty, WLD.B(3341), WLD.B(1738)) as JSD;
             stop.SetAttribute(WLD.B(3350), offset.ToString(System.Globalization.CultureInfo.InvariantCulture));
             stop.SetAttribute(WLD.B(3363), style);

@@ -103,7 +103,7 @@ namespace A
             OED copy = new OED(element);
             // The clone gets deep copies of its children; the handler list is copied, but the
             // handlers themselves are shared.
-            copy.textRun = textRun.F(copy);
+            copy.textRun = textRun.ForInline(copy);
             copy.ZC(this);
             foreach (KRC child in children)
                 copy.SE(child.SC(document));

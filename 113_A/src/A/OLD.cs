@@ -145,7 +145,7 @@ namespace A
         public static bool IsValid(Stream inputStream)
         {
             ITC reader = new ITC(inputStream);
-            return reader.J();
+            return reader.IsDocx();
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace A
                 // The assignment inside the call copies IsEditable and also passes it as the open
                 // mode.
                 newOfficeDocument.PresentationDocument = DocumentFormat.OpenXml.Packaging.PresentationDocument.Open(newOfficeDocument.stream.Stream, newOfficeDocument.IsEditable = this.IsEditable);
-                newOfficeDocument.FileInfo = this.FileInfo.C();
+                newOfficeDocument.FileInfo = this.FileInfo.Clone();
 
                 // Initialize must run before LoadTableStyles and before rendering, because it sets
                 // PageCount and SlideSize from the new package.

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 using DOC = DocumentFormat.OpenXml.Drawing;
+using Drarivan.ImageGearOfficeSdk;
 namespace A {
     // a wrapper for a color, where the color itself may not be fully defined
     // until after parsing is complete
@@ -40,20 +41,20 @@ namespace A {
                 if (f.SystemColor.LastColor != null) {
                     color = XAD.M(f.SystemColor.LastColor.Value);
                 } else {
-                    color = BBD.D(f.SystemColor.Val);
+                    color = ColorHelper.GetColor(f.SystemColor.Val);
                 }
                 ReadTransforms(f.SystemColor);
             } else if (f.PresetColor != null) {
-                color = BBD.F(f.PresetColor.Val);
+                color = ColorHelper.GetColor(f.PresetColor.Val);
                 ReadTransforms(f.PresetColor);
             } else if (f.RgbColorModelHex != null) {
-                color = BBD.G(f.RgbColorModelHex);
+                color = ColorHelper.GetColor(f.RgbColorModelHex);
                 ReadTransforms(f.RgbColorModelHex);
             } else if (f.RgbColorModelPercentage != null) {
-                color = BBD.G(f.RgbColorModelPercentage);
+                color = ColorHelper.GetColor(f.RgbColorModelPercentage);
                 ReadTransforms(f.RgbColorModelPercentage);
             } else if (f.HslColor != null) {
-                color = BBD.G(f.HslColor);
+                color = ColorHelper.GetColor(f.HslColor);
                 ReadTransforms(f.HslColor);
             }
         }
@@ -74,31 +75,31 @@ namespace A {
         }
         public ThemeColor(DOC.SystemColor s) {
             if (s != null) {
-                color = BBD.D(s.Val);
+                color = ColorHelper.GetColor(s.Val);
                 ReadTransforms(s);
             }
         }
         public ThemeColor(DOC.PresetColor p) {
             if (p != null) {
-                color = BBD.F(p.Val);
+                color = ColorHelper.GetColor(p.Val);
                 ReadTransforms(p);
             }
         }
         public ThemeColor(DOC.RgbColorModelHex rgb) {
             if (rgb != null) {
-                color = BBD.G(rgb);
+                color = ColorHelper.GetColor(rgb);
                 ReadTransforms(rgb);
             }
         }
         public ThemeColor(DOC.RgbColorModelPercentage rgbP) {
             if (rgbP != null) {
-                color = BBD.G(rgbP);
+                color = ColorHelper.GetColor(rgbP);
                 ReadTransforms(rgbP);
             }
         }
         public ThemeColor(DOC.HslColor hsl) {
             if (hsl != null) {
-                color = BBD.G(hsl);
+                color = ColorHelper.GetColor(hsl);
                 ReadTransforms(hsl);
             }
         }
@@ -113,20 +114,20 @@ namespace A {
                 if (fRef.SystemColor.LastColor != null) {
                     color = XAD.M(fRef.SystemColor.LastColor.Value);
                 } else {
-                    color = BBD.D(fRef.SystemColor.Val);
+                    color = ColorHelper.GetColor(fRef.SystemColor.Val);
                 }
                 ReadTransforms(fRef.SystemColor);
             } else if (fRef.PresetColor != null) {
-                color = BBD.F(fRef.PresetColor.Val);
+                color = ColorHelper.GetColor(fRef.PresetColor.Val);
                 ReadTransforms(fRef.PresetColor);
             } else if (fRef.RgbColorModelHex != null) {
-                color = BBD.G(fRef.RgbColorModelHex);
+                color = ColorHelper.GetColor(fRef.RgbColorModelHex);
                 ReadTransforms(fRef.RgbColorModelHex);
             } else if (fRef.RgbColorModelPercentage != null) {
-                color = BBD.G(fRef.RgbColorModelPercentage);
+                color = ColorHelper.GetColor(fRef.RgbColorModelPercentage);
                 ReadTransforms(fRef.RgbColorModelPercentage);
             } else if (fRef.HslColor != null) {
-                color = BBD.G(fRef.HslColor);
+                color = ColorHelper.GetColor(fRef.HslColor);
                 ReadTransforms(fRef.HslColor);
             }
         }
@@ -141,20 +142,20 @@ namespace A {
                 if (ct.SystemColor.LastColor != null) {
                     color = XAD.M(ct.SystemColor.LastColor.Value);
                 } else {
-                    color = BBD.D(ct.SystemColor.Val);
+                    color = ColorHelper.GetColor(ct.SystemColor.Val);
                 }
                 ReadTransforms(ct.SystemColor);
             } else if (ct.PresetColor != null) {
-                color = BBD.F(ct.PresetColor.Val);
+                color = ColorHelper.GetColor(ct.PresetColor.Val);
                 ReadTransforms(ct.PresetColor);
             } else if (ct.RgbColorModelHex != null) {
-                color = BBD.G(ct.RgbColorModelHex);
+                color = ColorHelper.GetColor(ct.RgbColorModelHex);
                 ReadTransforms(ct.RgbColorModelHex);
             } else if (ct.RgbColorModelPercentage != null) {
-                color = BBD.G(ct.RgbColorModelPercentage);
+                color = ColorHelper.GetColor(ct.RgbColorModelPercentage);
                 ReadTransforms(ct.RgbColorModelPercentage);
             } else if (ct.HslColor != null) {
-                color = BBD.G(ct.HslColor);
+                color = ColorHelper.GetColor(ct.HslColor);
                 ReadTransforms(ct.HslColor);
             }
         }
@@ -169,7 +170,7 @@ namespace A {
         }
 #endregion Declaration
         /// <summary>
-        /// Scheme colours are looked up through cp.Settings.U on a clone, so this instance keeps
+        /// Scheme colours are looked up through cp.Settings.GetSchemeColor on a clone, so this instance keeps
         /// its scheme reference and transforms and can be resolved again against other settings.
         /// The placeholder value phClr is never looked up; it resolves from whatever colour is
         /// already set here, or to null when none is.
@@ -178,7 +179,7 @@ namespace A {
             ThemeColor resolved;
             if (schemeColor != DOC.SchemeColorValues.PhColor) {
                 resolved = Clone();
-                resolved.Apply(cp.Settings.U(schemeColor));
+                resolved.Apply(cp.Settings.GetSchemeColor(schemeColor));
             } else {
                 resolved = this;
             }
@@ -235,20 +236,20 @@ namespace A {
                 if (styleRef.SystemColor.LastColor != null) {
                     color = XAD.M(styleRef.SystemColor.LastColor.Value);
                 } else {
-                    color = BBD.D(styleRef.SystemColor.Val);
+                    color = ColorHelper.GetColor(styleRef.SystemColor.Val);
                 }
                 ReadTransforms(styleRef.SystemColor);
             } else if (styleRef.PresetColor != null) {
-                color = BBD.F(styleRef.PresetColor.Val);
+                color = ColorHelper.GetColor(styleRef.PresetColor.Val);
                 ReadTransforms(styleRef.PresetColor);
             } else if (styleRef.RgbColorModelHex != null) {
-                color = BBD.G(styleRef.RgbColorModelHex);
+                color = ColorHelper.GetColor(styleRef.RgbColorModelHex);
                 ReadTransforms(styleRef.RgbColorModelHex);
             } else if (styleRef.RgbColorModelPercentage != null) {
-                color = BBD.G(styleRef.RgbColorModelPercentage);
+                color = ColorHelper.GetColor(styleRef.RgbColorModelPercentage);
                 ReadTransforms(styleRef.RgbColorModelPercentage);
             } else if (styleRef.HslColor != null) {
-                color = BBD.G(styleRef.HslColor);
+                color = ColorHelper.GetColor(styleRef.HslColor);
                 ReadTransforms(styleRef.HslColor);
             }
         }
@@ -268,20 +269,20 @@ namespace A {
                 if (gs.SystemColor.LastColor != null) {
                     color = XAD.M(gs.SystemColor.LastColor.Value);
                 } else {
-                    color = BBD.D(gs.SystemColor.Val);
+                    color = ColorHelper.GetColor(gs.SystemColor.Val);
                 }
                 ReadTransforms(gs.SystemColor);
             } else if (gs.PresetColor != null) {
-                color = BBD.F(gs.PresetColor.Val);
+                color = ColorHelper.GetColor(gs.PresetColor.Val);
                 ReadTransforms(gs.PresetColor);
             } else if (gs.RgbColorModelHex != null) {
-                color = BBD.G(gs.RgbColorModelHex);
+                color = ColorHelper.GetColor(gs.RgbColorModelHex);
                 ReadTransforms(gs.RgbColorModelHex);
             } else if (gs.RgbColorModelPercentage != null) {
-                color = BBD.G(gs.RgbColorModelPercentage);
+                color = ColorHelper.GetColor(gs.RgbColorModelPercentage);
                 ReadTransforms(gs.RgbColorModelPercentage);
             } else if (gs.HslColor != null) {
-                color = BBD.G(gs.HslColor);
+                color = ColorHelper.GetColor(gs.HslColor);
                 ReadTransforms(gs.HslColor);
             }
         }
@@ -682,19 +683,19 @@ namespace A {
                 return;
             }
             if (ct.SystemColor != null) {
-                color = BBD.D(ct.SystemColor.Val);
+                color = ColorHelper.GetColor(ct.SystemColor.Val);
                 ReadTransforms(ct.SystemColor);
             } else if (ct.PresetColor != null) {
-                color = BBD.F(ct.PresetColor.Val);
+                color = ColorHelper.GetColor(ct.PresetColor.Val);
                 ReadTransforms(ct.PresetColor);
             } else if (ct.RgbColorModelHex != null) {
-                color = BBD.G(ct.RgbColorModelHex);
+                color = ColorHelper.GetColor(ct.RgbColorModelHex);
                 ReadTransforms(ct.RgbColorModelHex);
             } else if (ct.RgbColorModelPercentage != null) {
-                color = BBD.G(ct.RgbColorModelPercentage);
+                color = ColorHelper.GetColor(ct.RgbColorModelPercentage);
                 ReadTransforms(ct.RgbColorModelPercentage);
             } else if (ct.HslColor != null) {
-                color = BBD.G(ct.HslColor);
+                color = ColorHelper.GetColor(ct.HslColor);
                 ReadTransforms(ct.HslColor);
             }
         }

@@ -399,7 +399,7 @@ namespace A
 			UGD clone = new UGD(bindingElement);
 			// The text run is copied for the clone so the inline run refers to the clone, not to
 			// this shape.
-			clone.textRun = textRun.F(clone);
+			clone.textRun = textRun.ForInline(clone);
 			clone.Position = this.Position;
 			clone.Metrics = Metrics;
 			clone.IsFormatted = IsFormatted;
@@ -458,7 +458,7 @@ namespace A
 		{
 			// A missing value gives def; otherwise the converted fraction of total is returned in
 			// the same units as total.
-			return (null != val) ? total * TSC.E((int)val) : def;
+			return (null != val) ? total * TSC.Pct((int)val) : def;
 		}
 
 		/// <summary>
@@ -482,17 +482,17 @@ namespace A
 			// positions clamped within the image. Example: 25% right inset on 200 pixels gives
 			// clipRight 150.
 			if (null != srcRect.Left)
-				clipLeft = Math.Max(0,(int)(origWidth * TSC.E((int)srcRect.Left)));
+				clipLeft = Math.Max(0,(int)(origWidth * TSC.Pct((int)srcRect.Left)));
 			if (null != srcRect.Top)
-				clipTop = Math.Max(0,(int)(origHeight * TSC.E((int)srcRect.Top)));
+				clipTop = Math.Max(0,(int)(origHeight * TSC.Pct((int)srcRect.Top)));
 			if (null != srcRect.Right)
 			{
-				clipRight = Math.Max(0, origWidth - (int)(origWidth * TSC.E((int)srcRect.Right)));
+				clipRight = Math.Max(0, origWidth - (int)(origWidth * TSC.Pct((int)srcRect.Right)));
 				clipRight = Math.Min(origWidth, clipRight);
 			}
 			if (null != srcRect.Bottom)
 			{
-				clipBottom = Math.Max(0, origHeight - (int)(origHeight * TSC.E((int)srcRect.Bottom)));
+				clipBottom = Math.Max(0, origHeight - (int)(origHeight * TSC.Pct((int)srcRect.Bottom)));
 				clipBottom = Math.Min(origHeight, clipBottom);
 			}
 

@@ -419,7 +419,7 @@ namespace A
 				string encodeAttr = string.Empty;
 				if( flowDirection != FlowDirection.LeftToRight )
 				{
-					encodeAttr = WLD.B( 24354 ) + ":" + TSC.StringFromColor( flowDirection );
+					encodeAttr = WLD.B( 24354 ) + ":" + TSC.StringFromFlowDirection( flowDirection );
 					if( styleDeclaration.Length > 0 )
 					{
 						styleDeclaration += ";";
@@ -428,7 +428,7 @@ namespace A
 				}
 				if( fontCapitals != FontCapitals.Normal )
 				{
-					encodeAttr = WLD.B( 24373 ) + ":" + TSC.StringFromColor( fontCapitals );
+					encodeAttr = WLD.B( 24373 ) + ":" + TSC.StringFromFontCapitals( fontCapitals );
 					if( styleDeclaration.Length > 0 )
 					{
 						styleDeclaration += ";";

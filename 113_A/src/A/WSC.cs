@@ -164,7 +164,7 @@ namespace A
             // throws.
             index = Math.Min(Math.Max(1, index), (uint)_lines.Count);
             // Returns a clone so callers may modify the style without altering the theme's copy.
-            return _lines[(int)index - 1].Clone();
+            return _lines[(int)index - 1].Q();
         }
 
         /// <summary>

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Packaging;
-using KPC;
 using Color = System.Windows.Media.Color;
 using Sheet = DocumentFormat.OpenXml.Spreadsheet.Sheet;
 
@@ -23,7 +22,7 @@ namespace A
         }
         public uint ActiveSheetIndex { get; set; }
         public UID BaseDateCompatibility { get; set; }
-        public List<IPC<ColorSchemeIndexValues, Color>> ColorSchemeMapping
+        public List<XXC.VXC<ColorSchemeIndexValues, Color>> ColorSchemeMapping
         {
             get
             {
@@ -242,7 +241,7 @@ namespace A
         private readonly BSC defaultFill = new BSC((BlipFill)null, (ImagePart)null);
         private readonly Dictionary<ColorSchemeIndexValues, Color2Type> indexedColors = new Dictionary<ColorSchemeIndexValues, Color2Type>(12);
         private readonly Dictionary<SchemeColorValues, Color2Type> schemeColors = new Dictionary<SchemeColorValues, Color2Type>(12);
-        private List<IPC<ColorSchemeIndexValues, Color>> colorSchemeMapping;
+        private List<XXC.VXC<ColorSchemeIndexValues, Color>> colorSchemeMapping;
         private List<Color> customColors;
         private double defaultColumnWidth;
         private double defaultRowHeight;

@@ -279,7 +279,7 @@ namespace A
             {
                 // H(Color) sets only the base color. The modifiers parsed from the source element
                 // stay in the list and are applied on top of the theme color.
-                resolved.H(theme.T(schemeColor));
+                resolved.H(theme.GetColor(schemeColor));
             }
             return resolved.ApplyModifiers();
         }

@@ -329,7 +329,7 @@ namespace A
             paragraphLevel = level;
          }
 
-         UWC localStyle = thisParagraphStyles.E(paragraphLevel).S(paragraphProperties);
+         UWC localStyle = thisParagraphStyles.E(paragraphLevel).UpdatedWith(paragraphProperties);
          YXC paragraphStyle = new YXC();
          // The flag tells the style whether this is the first paragraph of the frame.
          paragraphStyle.T(localStyle, thisParagraphBulletManager, previous == null, parseTablePreview);
@@ -387,7 +387,7 @@ namespace A
                // MS Office 2010 "enumeratedRunPropertiesEnd" can sometimes be used as a default style for a paragraph.
                // Changed so that if a paragraph has "run(s)" (eg. a+t+/a+r+), the tags "enumeratedRunPropertiesEnd" is ignored,
                // Otherwise, these tags are expected to be used for a default style!!! (See Floral 14.pptx, Slide 2).
-               runPropertiesEnumeratedEnd = localStyle.T(runPropertiesEnumerated);
+               runPropertiesEnumeratedEnd = localStyle.UpdatedWith(runPropertiesEnumerated);
             }
          }
 
@@ -432,7 +432,7 @@ namespace A
 
          // Inlines with this wrapping style are moved to the end before linking and formatting, so
          // they do not split the text flow.
-         if (paragraphFrame.HE(KZC.B))
+         if (paragraphFrame.HE(KYC.RightToLeft))
          {
             paragraphFrame.MoveWrappedInlinesToEnd();
          }
@@ -756,7 +756,7 @@ namespace A
       {
          if (bullet.BoundingBox.H > bulletDefinition.Offset && (Style != null))
          {
-            FlowDirection dir = contentSource.AB(Style);
+            FlowDirection dir = contentSource.GetEffectiveFlowDirection(Style);
             bool leftToRight = dir == FlowDirection.LeftToRight;
 
             double value = leftToRight ? bullet.BoundingBox.F + bullet.BoundingBox.H : bullet.BoundingBox.F;
@@ -869,14 +869,14 @@ namespace A
                bulletTextRunStyle.V(localStyle.BulletStyle);
 
                LUC bulletDefinition = new LUC();
-               bulletDefinition.Style = KUC.K;
+               bulletDefinition.Style = ListMarkerStyle.K;
                // The bullet offset is derived from the negated paragraph indent.
                bulletDefinition.Offset = TSC.EmuToDIPs(-localStyle.Indent);
 
                string bulletText;
                if (localStyle.BulletStyle.IsPicture)
                {
-                  bulletDefinition.Style = KUC.R;
+                  bulletDefinition.Style = ListMarkerStyle.R;
                   bulletText = localStyle.BulletStyle.PictureId;
                }
                else if (localStyle.BulletStyle.BulletChar != null)
@@ -887,7 +887,7 @@ namespace A
                {
                   OpenXml.Drawing.TextAutoNumberSchemeValues? autoNumbering = localStyle.BulletStyle.AutoScheme;
                   // Without an explicit scheme, plain arabic numbering is used.
-                  KUC marker = LUC.I(autoNumbering ?? OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicPlain);
+                  ListMarkerStyle marker = LUC.I(autoNumbering ?? OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicPlain);
                   bulletText = LUC.J(bulletItem.Index, marker);
                }
 

@@ -51,7 +51,7 @@ namespace A
                         {
                             // get value from theme
                             // w:themeColor -> line, fillcolor, strokecolor, color
-                            ThemeColorValues colorValue = o.IB(c.ThemeColor.Value);
+                            ThemeColorValues colorValue = o.GetMappedThemeColor(c.ThemeColor.Value);
 
                             // Only the first color scheme entry whose local name maps to the
                             // requested theme color is used. The break ends the search even when
@@ -93,7 +93,7 @@ namespace A
 
                 // The theme color, when one is found, wins over Val. Val is parsed only as a
                 // fallback.
-                color = TSC.L(c.Val.Value);
+                color = TSC.ColorFromString(c.Val.Value);
             }
 
             setters.Setters.Add(TWC.F(BWC.Q, brush = new SolidColorBrush(color)));
@@ -129,7 +129,7 @@ namespace A
                         {
                             if (thePart.Theme.ThemeElements.ColorScheme != null)
                             {
-                                ThemeColorValues colorValue = o.IB(c.ThemeFill.Value);
+                                ThemeColorValues colorValue = o.GetMappedThemeColor(c.ThemeFill.Value);
 
                                 foreach (DocumentFormat.OpenXml.OpenXmlElement colorMember in thePart.Theme.ThemeElements.ColorScheme.Elements())
                                 {
@@ -170,7 +170,7 @@ namespace A
                     // system color, and when there is none the background stays unset.
                     if (0 != string.CompareOrdinal(c.Fill.Value, AXC.A))
                     {
-                        backColor = TSC.L(c.Fill.Value);
+                        backColor = TSC.ColorFromString(c.Fill.Value);
                         valFromComplexFill = true;
                     }
                     else if (backSysColor != null)
@@ -200,7 +200,7 @@ namespace A
                         {
                             if (thePart.Theme.ThemeElements.ColorScheme != null)
                             {
-                                ThemeColorValues colorValue = o.IB(c.ThemeColor.Value);
+                                ThemeColorValues colorValue = o.GetMappedThemeColor(c.ThemeColor.Value);
 
                                 foreach (DocumentFormat.OpenXml.OpenXmlElement colorMember in thePart.Theme.ThemeElements.ColorScheme.Elements())
                                 {
@@ -242,7 +242,7 @@ namespace A
                     {
                         if (0 != string.CompareOrdinal(c.Color.Value, AXC.A))
                         {
-                            foreColor = TSC.L(c.Color.Value);
+                            foreColor = TSC.ColorFromString(c.Color.Value);
                             valFromComplexFillColor = true;
                         }
                         else if (foreSysColor != null)
@@ -475,7 +475,7 @@ namespace A
                             {
                                 // get value from theme
                                 // w:themeColor -> line, fillcolor, strokecolor
-                                themeColor = o.IB(themeColor);
+                                themeColor = o.GetMappedThemeColor(themeColor);
 
                                 foreach (DocumentFormat.OpenXml.OpenXmlElement colorMember in thePart.Theme.ThemeElements.ColorScheme.Elements())
                                 {
@@ -524,7 +524,7 @@ namespace A
                     }
                 }
 
-                color = TSC.L(val);
+                color = TSC.ColorFromString(val);
             }
 
             return new SolidColorBrush(color);
@@ -541,7 +541,7 @@ namespace A
         {
             // The theme RGB is parsed first, and shade and tint work only on the result of this
             // parse.
-            Color retVal = TSC.L(sourceColor.Value);
+            Color retVal = TSC.ColorFromString(sourceColor.Value);
 
             // Shade is applied before tint, so when both are present the tint works on the already
             // shaded color. Swapping the two blocks changes the result.
@@ -554,9 +554,9 @@ namespace A
                     // Convert.ToUInt32 throw a FormatException, and digits above FF give a factor
                     // above 1.
                     double shadeValInPercentage = Convert.ToUInt32(themeShade.Value, 16) / 255.0;
-                    TSC.SSC hslColor = TSC.N(retVal);
-                    hslColor.F = hslColor.F * shadeValInPercentage;
-                    retVal = TSC.O(hslColor);
+                    TSC.SSC hslColor = TSC.RGBToHSL(retVal);
+                    hslColor.V = hslColor.V * shadeValInPercentage;
+                    retVal = TSC.HSLToRGB(hslColor);
                 }
             }
 
@@ -567,16 +567,16 @@ namespace A
                     // The tint factor is read the same way as the shade, so "99" gives 153 / 255 =
                     // 0.6.
                     double tintValInPercentage = Convert.ToUInt32(themeTint.Value, 16) / 255.0;
-                    TSC.SSC hslColor = TSC.N(retVal);
+                    TSC.SSC hslColor = TSC.RGBToHSL(retVal);
                     // G(false) and G(true) enclose the tint step just as they do in F(Color,
                     // double), so both places must change together.
-                    hslColor.G(false);
+                    hslColor.Normalize(false);
                     // Tint pulls F toward 1 by the missing part of the factor. With a factor of
                     // 0.6, an F of 0.5 becomes 0.5 * 0.6 + 0.4 = 0.7. A factor of 1 leaves F
                     // unchanged and a factor of 0 gives 1.
-                    hslColor.F = hslColor.F * tintValInPercentage + (1.0 - tintValInPercentage);
-                    hslColor.G(true);
-                    retVal = TSC.O(hslColor);
+                    hslColor.V = hslColor.V * tintValInPercentage + (1.0 - tintValInPercentage);
+                    hslColor.Normalize(true);
+                    retVal = TSC.HSLToRGB(hslColor);
                 }
             }
 
@@ -589,9 +589,9 @@ namespace A
         /// </summary>
         public static Color E(Color sourseColor, double valInPercentage)
         {
-            TSC.SSC hslColor = TSC.N(sourseColor);
-            hslColor.F = hslColor.F * valInPercentage;
-            return TSC.O(hslColor);
+            TSC.SSC hslColor = TSC.RGBToHSL(sourseColor);
+            hslColor.V = hslColor.V * valInPercentage;
+            return TSC.HSLToRGB(hslColor);
         }
 
         /// <summary>
@@ -600,11 +600,11 @@ namespace A
         /// </summary>
         public static Color F(Color sourseColor, double valInPercentage)
         {
-            TSC.SSC hslColor = TSC.N(sourseColor);
-            hslColor.G(false);
-            hslColor.F = hslColor.F * valInPercentage + (1.0 - valInPercentage);
-            hslColor.G(true);
-            return TSC.O(hslColor);
+            TSC.SSC hslColor = TSC.RGBToHSL(sourseColor);
+            hslColor.Normalize(false);
+            hslColor.V = hslColor.V * valInPercentage + (1.0 - valInPercentage);
+            hslColor.Normalize(true);
+            return TSC.HSLToRGB(hslColor);
         }
 
         /// <summary>
@@ -845,7 +845,7 @@ namespace A
 
         public static Color J(ADW.RgbColorModelHex color)
         {
-            return TSC.L(color.Val);
+            return TSC.ColorFromString(color.Val);
         }
 
         /// <summary>
@@ -855,10 +855,10 @@ namespace A
         public static Color J(ADW.HslColor color)
         {
             TSC.SSC hsl = new TSC.SSC();
-            hsl.D = color.HueValue != null ? (int)color.HueValue.Value : 0;
-            hsl.E = color.SatValue != null ? (int)color.SatValue.Value : 0;
-            hsl.F = color.LumValue != null ? (int)color.LumValue.Value : 0;
-            return TSC.O(hsl);
+            hsl.H = color.HueValue != null ? (int)color.HueValue.Value : 0;
+            hsl.S = color.SatValue != null ? (int)color.SatValue.Value : 0;
+            hsl.V = color.LumValue != null ? (int)color.LumValue.Value : 0;
+            return TSC.HSLToRGB(hsl);
         }
     }
 }

@@ -8,6 +8,8 @@ using System.IO;
 using System.Data.SqlClient;
 using System.Web;
 using System.Web.Caching;
+using ImageGear.Web.DataProviders;
+using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace A
 {
@@ -66,7 +68,7 @@ namespace A
                 {
 
                     SqlCommand command = connection.CreateCommand();
-                    if (provider.EC == 2)
+                    if (provider.CatalogImageColumnType == 2)
 
                     {
                         command.CommandType = System.Data.CommandType.StoredProcedure;
@@ -77,7 +79,7 @@ namespace A
                         command.CommandType = System.Data.CommandType.Text;
                     }
 
-                    command.CommandText = provider.CC;
+                    command.CommandText = provider.BucketColumnName;
                     int docIdSize = documentIdentifier.Length;
 
                     try
@@ -85,25 +87,25 @@ namespace A
                         // When this flag is set the parameter is declared with an explicit size;
                         // otherwise SqlClient infers the size from the value. In both cases the
                         // identifier is converted to the configured column type first.
-                        if (provider.LC)
+                        if (provider.IsBucketConstrained)
                         {
-                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.PB,
-                                provider.RB, provider.QB);
+                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.BucketName,
+                                provider.BucketType, provider.BucketSize);
 
-                            command.Parameters[provider.PB].SqlValue = new VCF(provider.RB, documentIdentifier).F();
+                            command.Parameters[provider.BucketName].SqlValue = new VCF(provider.BucketType, documentIdentifier).F();
                         }
                         else
                         {
-                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.PB,
-                                 provider.RB);
+                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.BucketName,
+                                 provider.BucketType);
 
-                            command.Parameters[provider.PB].SqlValue = new VCF(provider.RB, documentIdentifier).F();
+                            command.Parameters[provider.BucketName].SqlValue = new VCF(provider.BucketType, documentIdentifier).F();
                         }
 
                     }
                     catch (Exception e)
                     {
-                        string message = string.Format(CultureInfo.InvariantCulture, "The DocumentIdentifierParameterName '" + provider.PB + "' was not declared with a valid type; please correct your configuration" + e.Message);
+                        string message = string.Format(CultureInfo.InvariantCulture, "The DocumentIdentifierParameterName '" + provider.BucketName + "' was not declared with a valid type; please correct your configuration" + e.Message);
                         throw new InvalidDataException(message);
                     }
 
@@ -123,7 +125,7 @@ namespace A
                         // Only the first row is read, and its first column is returned whatever
                         // column the ordinal check names. The text is re-encoded as UTF-8, so the
                         // stream holds the string form of the stored value, not its raw bytes.
-                        imageOut = reader.IsDBNull(reader.GetOrdinal(provider.FC)) ? null : reader[0].ToString();
+                        imageOut = reader.IsDBNull(reader.GetOrdinal(provider.PrimaryKeyColumn)) ? null : reader[0].ToString();
                         if (imageOut != null)
                         {
                             byte[] bytes = Encoding.UTF8.GetBytes(imageOut);
@@ -157,7 +159,7 @@ namespace A
                 catch (Exception e)
                 {
 
-                    string message = string.Format(CultureInfo.InvariantCulture, "Error occurred opening file data output stream for column: '" + provider.PB + "'." + " error:" + e.Message);
+                    string message = string.Format(CultureInfo.InvariantCulture, "Error occurred opening file data output stream for column: '" + provider.BucketName + "'." + " error:" + e.Message);
                     throw new InvalidOperationException(message);
                 }
 
@@ -182,7 +184,7 @@ namespace A
             {
                 SqlCommand command = connection.CreateCommand();
 
-                if (provider.KC == 2)
+                if (provider.CatalogBucketType == 2)
                 {
                     command.CommandType = System.Data.CommandType.StoredProcedure;
                 }
@@ -190,7 +192,7 @@ namespace A
                 {
                     command.CommandType = System.Data.CommandType.Text;
                 }
-                command.CommandText = provider.IC;
+                command.CommandText = provider.DeleteCatalogCmdText;
                 int docIdSize = documentIdentifier.Length;
                 string imageIn = ReadStreamAsString(stream);
                 // A null or empty stream content is written as an empty string, never as DBNull.
@@ -203,25 +205,25 @@ namespace A
                 try
                 {
                     SqlParameter imgData;
-                    if (provider.LC)
+                    if (provider.IsBucketConstrained)
                     {
-                        paramDocId = new SqlParameter(provider.PB, provider.RB, provider.QB);
+                        paramDocId = new SqlParameter(provider.BucketName, provider.BucketType, provider.BucketSize);
                         command.Parameters.Add(paramDocId);
-                        command.Parameters[provider.PB].SqlValue = new VCF(provider.RB, documentIdentifier).F();
+                        command.Parameters[provider.BucketName].SqlValue = new VCF(provider.BucketType, documentIdentifier).F();
 
                     }
                     else
                     {
-                        paramDocId = new SqlParameter(provider.PB, documentIdentifier);
+                        paramDocId = new SqlParameter(provider.BucketName, documentIdentifier);
                         command.Parameters.Add(paramDocId);
                     }
                     // attach the image data param
-                    imgData = new SqlParameter(provider.GC, imageIn);
+                    imgData = new SqlParameter(provider.InsertCatalogCommandName, imageIn);
                     command.Parameters.Add(imgData);
                 }
                 catch (Exception e)
                 {
-                    string message = string.Format(CultureInfo.InvariantCulture, "The File parameter name '" + provider.PB + "' was not declared with a valid type; please correct your configuration; error:" + e.Message);
+                    string message = string.Format(CultureInfo.InvariantCulture, "The File parameter name '" + provider.BucketName + "' was not declared with a valid type; please correct your configuration; error:" + e.Message);
                     throw new InvalidDataException(message);
 
                 }
@@ -232,7 +234,7 @@ namespace A
             catch (Exception e)
             {
 
-                string message = string.Format(CultureInfo.InvariantCulture, "Error occurred writing binary object as string for column: '" + provider.PB + "'." + " error: " + e.Message);
+                string message = string.Format(CultureInfo.InvariantCulture, "Error occurred writing binary object as string for column: '" + provider.BucketName + "'." + " error: " + e.Message);
                 throw new InvalidDataException(message);
             }
         }
@@ -263,7 +265,7 @@ namespace A
                 {
 
                     SqlCommand command = connection.CreateCommand();
-                    if (provider.XB == 2)
+                    if (provider.SelectType == 2)
                     {
                         command.CommandType = System.Data.CommandType.StoredProcedure;
                     }
@@ -271,30 +273,30 @@ namespace A
                     {
                         command.CommandType = System.Data.CommandType.Text;
                     }
-                    command.CommandText = provider.VB; //Setup so this just gets the annotations
+                    command.CommandText = provider.SelectCommandText; //Setup so this just gets the annotations
 
                     int docIdSize = documentIdentifier.Length;
                     try
                     {
-                        if (provider.TB)
+                        if (provider.IsBucketConstrained)
                         {
-                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.PB,
-                                provider.RB, provider.QB);
-                            command.Parameters[provider.PB].SqlValue = new VCF(provider.RB, documentIdentifier).F();
+                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.BucketName,
+                                provider.BucketType, provider.BucketSize);
+                            command.Parameters[provider.BucketName].SqlValue = new VCF(provider.BucketType, documentIdentifier).F();
 
                         }
                         else
                         {
-                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.PB,
-                                provider.RB);
-                            command.Parameters[provider.PB].SqlValue = new VCF(provider.RB, documentIdentifier).F();
+                            System.Data.SqlClient.SqlParameter parm = command.Parameters.Add(provider.BucketName,
+                                provider.BucketType);
+                            command.Parameters[provider.BucketName].SqlValue = new VCF(provider.BucketType, documentIdentifier).F();
 
                         }
 
                     }
                     catch (Exception e)
                     {
-                        string message = string.Format(CultureInfo.InvariantCulture, "The DocumentIdentifierParameterName '" + provider.PB + "' was not declared with a valid type; please correct your configuration" + e.Message);
+                        string message = string.Format(CultureInfo.InvariantCulture, "The DocumentIdentifierParameterName '" + provider.BucketName + "' was not declared with a valid type; please correct your configuration" + e.Message);
                         throw new InvalidDataException(message);
                     }
 
@@ -311,24 +313,24 @@ namespace A
                         // When this flag is set the annotations are stored as bytes in the column;
                         // otherwise the column holds a relative file path and the data is read
                         // from that file.
-                        if (provider.TC)
+                        if (provider.IsImageStoredInDatabase)
                         {
                             // The cast yields null for DBNull or a non-binary value, and the
                             // MemoryStream constructor then throws; the outer catch logs that and
                             // the method returns null.
-                            cache.B = reader.GetValue(reader.GetOrdinal(provider.NB)) as byte[];
+                            cache.B = reader.GetValue(reader.GetOrdinal(provider.ImageColumnName)) as byte[];
                             ms = new MemoryStream(cache.B);
-                            if (HttpContext.Current != null && provider.SC)
+                            if (HttpContext.Current != null && provider.IsCachingEnabled)
                             {
                                 // With this flag the cache entry is tied to a SQL dependency on
                                 // the same command and is inserted only when the data is no larger
                                 // than the size limit. Without it, database data is cached
                                 // whatever its size.
-                                if (provider.PC)
+                                if (provider.IsSqlAutoUpdateActive)
                                 {
                                     if (HttpContext.Current != null)
                                     {
-                                        if (cache.B.LongLength <= provider.QC)
+                                        if (cache.B.LongLength <= provider.CatalogBucketMaxSize)
                                         {
                                             // The dependency is created after the command has
                                             // already executed; the cache entry expires after the
@@ -339,7 +341,7 @@ namespace A
                                               cache,
                                               dependency,
                                               System.Web.Caching.Cache.NoAbsoluteExpiration,
-                                              TimeSpan.FromMinutes(provider.RC));
+                                              TimeSpan.FromMinutes(provider.CatalogCacheTime));
                                         }
                                     }
                                 }
@@ -350,7 +352,7 @@ namespace A
                                          cache,
                                          null,
                                          System.Web.Caching.Cache.NoAbsoluteExpiration,
-                                         TimeSpan.FromMinutes(provider.RC));
+                                         TimeSpan.FromMinutes(provider.CatalogCacheTime));
                                 }
                             }
 
@@ -361,19 +363,19 @@ namespace A
                             string path = string.Empty;
                             // As in the image read, the first column is read even though the null
                             // check uses the named column.
-                            imageOut = reader.IsDBNull(reader.GetOrdinal(provider.NB)) ? null : reader[0].ToString();
+                            imageOut = reader.IsDBNull(reader.GetOrdinal(provider.ImageColumnName)) ? null : reader[0].ToString();
                             path = string.Format(CultureInfo.InvariantCulture, "{0}",
                                           imageOut); // just concatenate the path needed for the file
                             if (!string.IsNullOrEmpty(path))
                             {
-                                YCF filedata = new YCF(path, this.readOnly, provider.UC, null);
-                                s = filedata.H();
-                                if (HttpContext.Current != null && provider.SC)
+                                FileArtDocumentWriter filedata = new FileArtDocumentWriter(path, this.readOnly, provider.ImageDirectory, null);
+                                s = filedata.ReadStream();
+                                if (HttpContext.Current != null && provider.IsCachingEnabled)
                                 {
                                     // Cached file data is copied into a buffer and the stream
                                     // rewound, so the caller still reads from the start. The Int32
                                     // conversion holds because the size limit bounds the length.
-                                    if (s.Length <= provider.QC)
+                                    if (s.Length <= provider.CatalogBucketMaxSize)
                                     {
                                         cache.B = new byte[s.Length];
                                         s.Read(cache.B, 0, Convert.ToInt32(s.Length));
@@ -383,7 +385,7 @@ namespace A
                                          cache,
                                          null,
                                          System.Web.Caching.Cache.NoAbsoluteExpiration,
-                                         TimeSpan.FromMinutes(provider.RC));
+                                         TimeSpan.FromMinutes(provider.CatalogCacheTime));
                                     }
                                 }
                             }
@@ -438,7 +440,7 @@ namespace A
             {
                 SqlCommand command = connection.CreateCommand();
 
-                if (provider.XB == 2)
+                if (provider.SelectType == 2)
                 {
                     command.CommandType = System.Data.CommandType.StoredProcedure;
                 }
@@ -446,31 +448,31 @@ namespace A
                 {
                     command.CommandType = System.Data.CommandType.Text;
                 }
-                command.CommandText = provider.YB; //Setup so this just gets the annotations
+                command.CommandText = provider.InsertCatalogCommandText; //Setup so this just gets the annotations
                 int docIdSize = documentIdentifier.Length;
                 try
                 {
-                    if (provider.TB)
+                    if (provider.IsBucketConstrained)
                     {
-                        SqlParameter paramDocIdAn = new SqlParameter(provider.PB, provider.RB, provider.QB);
+                        SqlParameter paramDocIdAn = new SqlParameter(provider.BucketName, provider.BucketType, provider.BucketSize);
                         command.Parameters.Add(paramDocIdAn);
-                        command.Parameters[provider.PB].SqlValue = new VCF(provider.RB, documentIdentifier).F();
+                        command.Parameters[provider.BucketName].SqlValue = new VCF(provider.BucketType, documentIdentifier).F();
 
                     }
                     else
                     {
-                        SqlParameter paramDocIdAn = new SqlParameter(provider.PB, documentIdentifier);
+                        SqlParameter paramDocIdAn = new SqlParameter(provider.BucketName, documentIdentifier);
                         command.Parameters.Add(paramDocIdAn);
                     }
 
                     // attach the AN data param
-                    if (provider.TC)
+                    if (provider.IsImageStoredInDatabase)
                     {
 
 
                         byte[] an = ReadStreamAsBytes(stream);
 
-                        SqlParameter imgData = new SqlParameter(provider.OB,
+                        SqlParameter imgData = new SqlParameter(provider.InsertCatalogCommandName,
                             an); //image is Name of Column created from a Command
                         command.Parameters.Add(imgData);
                     }
@@ -481,11 +483,11 @@ namespace A
                         {
                             throw new InvalidDataException("The document identifier does not denote a file inside the annotations folder.");
                         }
-                        YCF file = new YCF(documentIdentifier, this.readOnly, provider.UC, null);
-                        file.J(stream);
+                        FileArtDocumentWriter file = new FileArtDocumentWriter(documentIdentifier, this.readOnly, provider.ImageDirectory, null);
+                        file.SaveStream(stream);
                         // In file mode the column stores the identifier itself as the path, which
-                        // the read later passes back to YCF.
-                        SqlParameter imgData = new SqlParameter(provider.OB,
+                        // the read later passes back to the file writer.
+                        SqlParameter imgData = new SqlParameter(provider.InsertCatalogCommandName,
                              documentIdentifier); //image is Name of Column created from a Command
                         command.Parameters.Add(imgData);
 
@@ -494,7 +496,7 @@ namespace A
                 }
                 catch (Exception e)
                 {
-                    string message = string.Format(CultureInfo.InvariantCulture, "The AN parameter name '" + provider.PB + "' was not declared with a valid type; please correct your configuration; error:" + e.Message);
+                    string message = string.Format(CultureInfo.InvariantCulture, "The AN parameter name '" + provider.BucketName + "' was not declared with a valid type; please correct your configuration; error:" + e.Message);
                     throw new InvalidDataException(message);
 
                 }
@@ -503,7 +505,7 @@ namespace A
             }
             catch (Exception e)
             {
-                string message = string.Format(CultureInfo.InvariantCulture, "Error occurred writing annotations file as binary for column: '" + provider.PB + "'." + " error: " + e.Message);
+                string message = string.Format(CultureInfo.InvariantCulture, "Error occurred writing annotations file as binary for column: '" + provider.BucketName + "'." + " error: " + e.Message);
                 throw new InvalidDataException(message);
             }
 

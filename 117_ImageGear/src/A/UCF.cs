@@ -22,7 +22,7 @@ namespace A
         {            
             // The as-cast gives null, and so a NullReferenceException, if the base connection is
             // of another type; the constructor only accepts SqlImageDataConnection.
-            return (ImageDataConnection as SqlImageDataConnection).N(DocumentIdentifier);            
+            return (ImageDataConnection as SqlImageDataConnection).OpenStream(DocumentIdentifier);            
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace A
         /// <param name="stream">the image stream.</param>
         public override void Write(Stream stream)
         {
-            (ImageDataConnection as SqlImageDataConnection).O(DocumentIdentifier, stream);
+            (ImageDataConnection as SqlImageDataConnection).SaveStream(DocumentIdentifier, stream);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace A
         /// <param name="stream">the image stream.</param>
         public override void Create(Stream stream)
         { 
-            (ImageDataConnection as SqlImageDataConnection).P(DocumentIdentifier, stream);
+            (ImageDataConnection as SqlImageDataConnection).SaveStream(DocumentIdentifier, stream);
         }
 
         /// <summary>

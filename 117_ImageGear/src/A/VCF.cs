@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
+using ADF = ImageGear.Web.Services.TraceEx;
 
 namespace A
 {

@@ -13,7 +13,9 @@ namespace ImageGear.Display
 	/// <summary>
 	/// The annotation controller of the WPF presentation display: the annotation page draws and
 	/// hit-tests its marks (and their selection handles) on a GDI+ bitmap of the device's size,
-	/// which is laid on the WPF surface as the annotation layer.
+	/// which is laid on the WPF surface as the annotation layer. (The given WPF drawing of the
+	/// marks, ArtMarkRenderer over GI, goes through the mark dispatcher EPE and the converters RC
+	/// and HD, which are not built yet.)
 	/// </summary>
 	internal class ImGearPresentationAnnotationController : ImGearAnnotationController
 	{
@@ -31,7 +33,7 @@ namespace ImageGear.Display
 			using (Graphics graphics = Graphics.FromImage(bitmap))
 			{
 				ImGearPoint point = new ImGearPoint((int)Math.Round(devicePoint.X / deviceScaleFactor), (int)Math.Round(devicePoint.Y / deviceScaleFactor));
-				return artPage.HitTest(point, pageView, pageDisplay, graphics, offsetLeft, offsetTop);
+				return artPage.HitTest(point, ViewOf(pageView, device), pageDisplay, graphics, offsetLeft, offsetTop);
 			}
 		}
 
@@ -58,7 +60,8 @@ namespace ImageGear.Display
 					// The marks are drawn at the device's scale over a clear layer, so the page shows
 					// through.
 					graphics.ScaleTransform((float)(scaleFactor == 0 ? 1 : scaleFactor), (float)(scaleFactor == 0 ? 1 : scaleFactor));
-					artPage.RenderMarks(pageView, pageDisplay, new DrawContext(graphics, pageView), offsetLeft, offsetTop, area.Width, area.Height, false, null, -1);
+					IImGearScrollableView view = ViewOf(pageView, device);
+					artPage.RenderMarks(view, pageDisplay, new DrawContext(graphics, view), offsetLeft, offsetTop, area.Width, area.Height, false, null, -1);
 				}
 				BitmapImage layer = new BitmapImage();
 				using (MemoryStream stream = new MemoryStream())
@@ -72,6 +75,15 @@ namespace ImageGear.Display
 				}
 				surface.R(layer, null, scaleSettings, area, LayerName);
 			}
+		}
+
+		/// <summary>
+		/// The view the marks are placed in: the page view, or with none (an export), the
+		/// device's drawing area.
+		/// </summary>
+		private static IImGearScrollableView ViewOf(IImGearScrollableView pageView, ImGearRenderDevice device)
+		{
+			return pageView != null ? pageView : new ImGearPageDisplay.FixedView(device.BitmapRectangle);
 		}
 
 		/// <summary>

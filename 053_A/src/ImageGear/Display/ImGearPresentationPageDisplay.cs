@@ -105,6 +105,13 @@ namespace ImageGear.Display
 			SetupBindings();
 		}
 
+		internal ImGearPresentationPageDisplay(ImGearPage page, bool internalUse)
+		{
+			m_PageDisplay = new ImGearPageDisplay(page, internalUse);
+			m_PageDisplay.Background.Mode = ImGearBackgroundModes.Transparent;
+			SetupBindings();
+		}
+
 		/// <overloads>
 		/// <summary>
 		/// Initializes a new instance of the ImGearPresentationPageDisplay class.

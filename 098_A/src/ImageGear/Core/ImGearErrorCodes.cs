@@ -201,5 +201,7 @@ namespace ImageGear.Core
         /// <summary>The names the camera raw filter (110) raises these codes by.</summary>
         ImGearErrorBadFormatData = ERR_FILE_CORRUPTED,
         ImGearErrorFileOpen = ERR_FILE_OPERATION,
+        /// <summary>The name the WPF text renderer (053) raises a bad mark by.</summary>
+        InvalidARTMarkDefinition = IG_ERROR_INVALIDPARAM,
     }
 }

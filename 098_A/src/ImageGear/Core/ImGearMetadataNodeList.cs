@@ -180,6 +180,23 @@ namespace ImageGear.Core
             return tree;
         }
 
+        /// <summary>The node at the end of a path of tags, down the trees from here, or null when one is missing.</summary>
+        public ImGearMetadataNode LookUp(Enum[] path)
+        {
+            ImGearMetadataNode node = null;
+            ImGearMetadataNodeList list = this;
+            foreach (Enum tag in path)
+            {
+                node = list == null ? null : list.LookUp((object)tag);
+                if (node == null)
+                {
+                    return null;
+                }
+                list = node is ImGearMetadataTree ? ((ImGearMetadataTree)node).Children : null;
+            }
+            return node;
+        }
+
         /// <summary>The tree at the end of a path of tags from tag, or null when one is missing.</summary>
         public ImGearMetadataTree M(object tag, params object[] path)
         {

@@ -21,6 +21,8 @@ namespace ImageGear.Core
 
         bool IsEmpty();
 
+        bool IsWellFormed();
+
         /// <summary>Moves the rectangle by (dx, dy).</summary>
         void Offset(int dx, int dy);
 

@@ -12,6 +12,10 @@ namespace ImageGear.Display
 		RIGHT,
 		Left = LEFT,
 		Center = CENTER,
-		Right = RIGHT
+		Right = RIGHT,
+		// The names the WPF mark renderers (053) use.
+		AMAH_LEFT = LEFT,
+		alignH_CENTER = CENTER,
+		alignH_RIGHT = RIGHT
 	}
 }

@@ -9,6 +9,10 @@ namespace ImageGear.Display
 	{
 		TOP,
 		CENTER,
-		BOTTOM
+		BOTTOM,
+		// The names the WPF mark renderers (053) use. Text set on its baseline sits at the bottom of its line.
+		AMAV_BASELINE = BOTTOM,
+		alignV_CENTER = CENTER,
+		alignV_BOTTOM = BOTTOM
 	}
 }

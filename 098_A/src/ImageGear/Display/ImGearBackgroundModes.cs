@@ -13,6 +13,9 @@ namespace ImageGear.Display
 		// of the page's own rectangle.
 		Transparent = None,
 		Opaque = Solid,
-		Highlight = 2
+		Highlight = 2,
+		// The names the WPF mark renderers (053) use.
+		BM_NONE = None,
+		igbmSingleColor = Solid
 	}
 }

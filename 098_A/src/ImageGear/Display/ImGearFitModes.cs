@@ -12,6 +12,8 @@ namespace ImageGear.Display
 		FIT_TO_WIDTH,
 		FIT_TO_HEIGHT,
 		// The name the WPF display's export fits the page to its canvas by.
-		AlwaysFit = FIT_TO_WINDOW
+		AlwaysFit = FIT_TO_WINDOW,
+		// The name the WPF popup-text renderer fits its icon by.
+		igfmFitToViewIfSmaller = FIT_TO_WINDOW
 	}
 }

@@ -329,7 +329,7 @@ namespace ImageGear.Display
 		/// <summary>
 		/// A view of a given client area with no scroll bars, to lay the page out in.
 		/// </summary>
-		private class FixedView : IImGearScrollableView
+		internal class FixedView : IImGearScrollableView
 		{
 			private readonly ImGearRectangle client;
 

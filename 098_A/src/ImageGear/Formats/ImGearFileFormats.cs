@@ -62,6 +62,20 @@ namespace ImageGear.Formats
             return Load(filter, io, pageIndex);
         }
 
+        /// <summary>Page pageIndex of the stream with its metadata, its pixels not read.</summary>
+        public static ImGearPage LoadPageHeader(Stream stream, int pageIndex)
+        {
+            FH io = new StreamAdapter(stream, XY.A, false);
+            KY filter = Find(io, null);
+            io.SB(0, EZ.A);
+            GY pageFilter = filter as GY;
+            if (pageFilter != null)
+            {
+                return pageFilter.HO(io, pageIndex, IW.ONE_FILE, filter.MO());
+            }
+            return filter.RO(filter.OO(io, pageIndex, true, filter.MO(), new DY(), new ImGearLoadOptions()));
+        }
+
         /// <summary>Loads count pages from firstPage on; a count of -1 loads them all.</summary>
         public static ImGearDocument LoadDocument(Stream stream, int firstPage, int count)
         {

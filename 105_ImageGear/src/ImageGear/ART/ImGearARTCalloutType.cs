@@ -9,6 +9,9 @@ namespace ImageGear.ART
 		/// <summary>The WPF mark property grid's default callout; no outline is drawn for it.</summary>
 		Top = 2,
 		/// <summary>The name the other version's property grid (119) gives the same default callout.</summary>
-		Left = Top
+		Left = Top,
+		// The names the WPF mark renderers and hit testers (053) use.
+		Line = LINE,
+		Triangle = TRIANGLE
 	}
 }

@@ -10,6 +10,8 @@ namespace ImageGear.ART
 		ilcsFlat = Flat,
 		ImGearARTCapStyleButt = Flat,
 		ilcsRound = Round,
-		ImGearARTCapStyleRound = Round
+		ImGearARTCapStyleRound = Round,
+		// The names the WPF mark renderers and hit testers (053) use.
+		Butt = Flat
 	}
 }

@@ -12,6 +12,8 @@ namespace ImageGear.ART
 		Bold = 1,
 		Italic = 2,
 		Underline = 4,
-		Strikeout = 8
+		Strikeout = 8,
+		// The names the WPF mark renderers and hit testers (053) use.
+		StrikeOut = Strikeout
 	}
 }

@@ -16,6 +16,10 @@ namespace ImageGear.ART
 		ImGearARTMarkHitTestEdge = ONMARK,
 		ilhtFound = ONMARK,
 		Fill = ONMARK,
-		Interior = OUTSIDE
+		Interior = OUTSIDE,
+		// The names the WPF mark renderers and hit testers (053) use.
+		AMHT_INSIDE = ONMARK,
+		// A hit on a handle of a selected mark.
+		AMHT_MARKER = 2
 	}
 }

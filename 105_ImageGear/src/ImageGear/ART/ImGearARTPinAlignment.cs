@@ -9,6 +9,10 @@ namespace ImageGear.ART
 		RIGHT_BOTTON = 2,
 		RIGHT_TOP = 3,
 		LeftTop = LEFT_TOP,
-		TopLeft = LEFT_TOP
+		TopLeft = LEFT_TOP,
+		// The names the WPF mark renderers and hit testers (053) use.
+		BottomLeft = LEFT_BOTTOM,
+		BottomRight = RIGHT_BOTTON,
+		TopRight = RIGHT_TOP
 	}
 }

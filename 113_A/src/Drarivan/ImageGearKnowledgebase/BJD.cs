@@ -178,7 +178,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 			double originalWidth = box.BoundingBox.Width;
 			double x = box.BoundingBox.X;
 			double y = box.BoundingBox.Y;
-			NTD textArea = null;
+			OTD textArea = null;
 			// A width of 0 means auto width. The box is first formatted at the full text-area
 			// width so its content can be measured.
 			if (width == 0) {
@@ -517,7 +517,7 @@ namespace Drarivan.ImageGearKnowledgebase {
             double offset = 0;
             XRC type = XRC.B;
             GIE sectionProperties = anchor.BindingElement.SP.TN;
-            NTD textArea = sectionProperties.O;
+            OTD textArea = sectionProperties.O;
             switch (AnchorY) {
 			case W.VerticalAnchorValues.Text:
 				// Text-anchored frames follow the paragraph spacing and are moved up by the

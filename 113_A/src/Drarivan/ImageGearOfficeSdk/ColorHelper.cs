@@ -17,7 +17,7 @@ namespace Drarivan.ImageGearOfficeSdk
     internal static class ColorHelper
     {
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static Brush GetBrush(SpreadsheetColor color, Style orgResult, OpenXmlApi openXmlApi)
+        public static Brush GetBrush(SpreadsheetColor color, Style orgResult, FKD openXmlApi)
         {
             Brush brush = null;
 
@@ -40,7 +40,7 @@ namespace Drarivan.ImageGearOfficeSdk
         /// <summary>
         /// Only PatternFill is read. A Fill without one adds nothing to the style.
         /// </summary>
-        public static void GetBrush<T>(Fill fill, Style orgResult, OpenXmlApi openXmlApi) where T : Control
+        public static void GetBrush<T>(Fill fill, Style orgResult, FKD openXmlApi) where T : Control
         {
             PatternFill patternFill = fill.PatternFill;
 
@@ -202,7 +202,7 @@ namespace Drarivan.ImageGearOfficeSdk
         /// Only the first one present is used. foundColor is false for a null color or when no
         /// source resolves, and the result is then the default all-zero Color.
         /// </summary>
-        public static Color GetColor(ColorType color, OpenXmlApi openXmlApi, out bool foundColor)
+        public static Color GetColor(ColorType color, FKD openXmlApi, out bool foundColor)
         {
             foundColor = false;
             Color result = new Color();

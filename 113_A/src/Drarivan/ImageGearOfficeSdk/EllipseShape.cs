@@ -67,7 +67,7 @@ namespace Drarivan.ImageGearOfficeSdk
 			path.VE();
 			path.UC();
 
-			OHD pathFigure = new OHD(path, true, PathFillModeValues.Normal);
+			OHD pathFigure = new OHD(path, true, PathFillModeValues.Norm);
 			List<OHD> pathFigures = new List<OHD>(1);
 			pathFigures.Add(pathFigure);
 

@@ -92,7 +92,7 @@ namespace Drarivan.ImageGearOfficeSdk
 			figure.VE();
 			figure.UC();
 
-			OHD pathFigure = new OHD(figure, true, PathFillModeValues.Normal);
+			OHD pathFigure = new OHD(figure, true, PathFillModeValues.Norm);
 			List<OHD> pathFigures = new List<OHD>(1);
 			pathFigures.Add(pathFigure);
 

@@ -65,7 +65,7 @@ namespace Drarivan.ImageGearOfficeSdk
 			parallelogram.VE();
 			parallelogram.UC();
 
-			OHD pathFigure = new OHD(parallelogram, true, PathFillModeValues.Normal);
+			OHD pathFigure = new OHD(parallelogram, true, PathFillModeValues.Norm);
 			List<OHD> pathFigures = new List<OHD>(1);
 			pathFigures.Add(pathFigure);
 

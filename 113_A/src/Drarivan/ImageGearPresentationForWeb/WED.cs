@@ -76,11 +76,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<string>(WLD.B(761));
+                return ND<string>(WLD.B(761));
             }
             set
             {
-                SetValue<string>(WLD.B(761), value);
+                OD<string>(WLD.B(761), value);
             }
         }
 
@@ -99,7 +99,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             WED aWED = new WED(aBindingElement, pRelatedElement);
 
             if (!String.IsNullOrEmpty(pId))
-                aWED.Id = pId;
+                aWED.FD = pId;
 
             // Assignment inside the condition: stores the flag on the new instance and branches on
             // it in one step.
@@ -120,7 +120,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             JSD aBindingElement = pRelatedElement.Document.CreateElement(System.String.Empty, WLD.B(15618), WLD.B(1738)) as JSD;
             WED aWED = new WED(aBindingElement, null);
             if (!String.IsNullOrEmpty(pId))
-                aWED.Id = pId;
+                aWED.FD = pId;
 
             pRelatedElement.AppendChild(aWED.BindingElement);
             return aWED;
@@ -130,9 +130,9 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Shares the segment list with the source rather than copying it, so later segment changes
         /// on either instance are seen by both.
         /// </summary>
-        public override void Init(KRC pElement)
+        public override void ZC(KRC pElement)
         {
-            base.Init(pElement);
+            base.ZC(pElement);
 
             WED aWEDElement = pElement as WED;
             if (aWEDElement != null)
@@ -147,7 +147,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         public override KRC SC(OIE factory)
         {
             WED aWED = new WED(factory.CreateElement(String.Empty, WLD.B(15618), WLD.B(1738)) as JSD, null);
-            aWED.Init(this);
+            aWED.ZC(this);
             return aWED;
         }
 
@@ -197,7 +197,7 @@ namespace Drarivan.ImageGearPresentationForWeb
 
             // A stroke of 4 around a box from 10 to 30 gives left 8 and width 24, since the stroke
             // is centred on the path.
-            double aStrokeThiness = GetValue<double>(WLD.B(685));
+            double aStrokeThiness = ND<double>(WLD.B(685));
             if (aStrokeThiness > 0)
             {
                 BoundingBox.Left -= aStrokeThiness / 2;
@@ -280,7 +280,7 @@ namespace Drarivan.ImageGearPresentationForWeb
                 aData += WLD.B(15627);
             }
 
-            SetValue<string>(WLD.B(2413), aData);
+            OD<string>(WLD.B(2413), aData);
         }
 
         /// <summary>
@@ -325,9 +325,9 @@ namespace Drarivan.ImageGearPresentationForWeb
             AddPathElement(new UED(mLastSegmentEnd.C, mLastSegmentEnd.D, pControlPoint_X, pControlPoint_Y, pTo_X, pTo_Y, pRelative));
         }
 
-        public void AF(double pElpseWidth, double pElpseHeight, double pRotationAngle, bool largeArc, bool pSweepFlag, double pTo_X, double pTo_Y, bool fixRedundantEndPoints)
+        public void AF(double pElpseWidth, double pElpseHeight, double pRotationAngle, bool largeArc, bool pSweepFlag, double pTo_X, double pTo_Y, bool pRelative)
         {
-            AddPathElement(new VED(mLastSegmentEnd.C, mLastSegmentEnd.D, pElpseWidth, pElpseHeight, pRotationAngle, largeArc, pSweepFlag, pTo_X, pTo_Y, fixRedundantEndPoints));
+            AddPathElement(new VED(mLastSegmentEnd.C, mLastSegmentEnd.D, pElpseWidth, pElpseHeight, pRotationAngle, largeArc, pSweepFlag, pTo_X, pTo_Y, pRelative));
         }
 
         /// <summary>

@@ -21,9 +21,7 @@ using ImageGear.Formats.DWF;
 using ImageGear.Formats.Office;
 using ImageGear.Formats.PDF;
 using ImageGear.Formats.JPEG2K;
-#if IMGEAR_SVG
 using ImageGear.Formats.SVG;
-#endif
 using ImageGear.Formats.U3D;
 #if IMGEAR_HPGL
 using ImageGear.Formats.HPGL;
@@ -1485,7 +1483,6 @@ namespace ImageGear.Web
                             Div();
                         }
 
-#if IMGEAR_SVG
                         if (ImGearFileFormats.Filters.Contains(ImGearFormats.SVG) == false)
                         {
                             try
@@ -1499,7 +1496,6 @@ namespace ImageGear.Web
                                 m_log.F(level, A1);
                             }
                         }
-#endif
 
                         if (m_log != null)
                         {

@@ -335,6 +335,7 @@ namespace ImageGear.Web
                         return list;
                     }
 #if IMGEAR_WEB_POOL
+                    // The component pool master (KCF) is not in the build.
                     KCF.Z();
 #endif
                     ImGearARTPage artPage = ImGearART.LoadPage(annotationStream, pageNumber);

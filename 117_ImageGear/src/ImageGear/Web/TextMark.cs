@@ -275,7 +275,7 @@ namespace ImageGear.Web
 
 			O = Mark.Opacity;
 			V = Mark.Visible;
-			// Unlike the XML constructor, the Mi is formatted with the current culture.
+			// Unlike the XML constructor, the ID is formatted with the current culture.
 			Mi = Mark.Id.ToString();
 			UserData = Mark.UserData;
 			_TEXTVALUE = Mark.Text;
@@ -370,7 +370,7 @@ namespace ImageGear.Web
 			_FONTSTYLE = FontStyles.Regular;
 			_BORDERVISIBLE = true;
 
-			// Common fields such as bounds, opacity and Mi are read first; the text-specific keys
+			// Common fields such as bounds, opacity and ID are read first; the text-specific keys
 			// below may then override the defaults.
 			CommonMarkProperties(itemslist);
 

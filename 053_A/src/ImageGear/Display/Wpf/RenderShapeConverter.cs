@@ -21,6 +21,22 @@ namespace ImageGear.Display.Wpf
             get { return converter; }
         }
 
+        /// <summary>
+        /// The orientation the page is shown with.
+        /// </summary>
+        public ImGearOrientationModes Orientation
+        {
+            get { return converter.P; }
+        }
+
+        /// <summary>
+        /// Converts points in place, image to device.
+        /// </summary>
+        public void Points(ImGearPoint[] points)
+        {
+            converter.K(points);
+        }
+
         public int Int32(int length)
         {
             return converter.K(length);

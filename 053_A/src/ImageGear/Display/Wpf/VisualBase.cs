@@ -24,6 +24,11 @@ namespace ImageGear.Display.Wpf
             get { return converter; }
         }
 
+        protected new Parameters Parameters
+        {
+            get { return (Parameters)base.Parameters; }
+        }
+
         protected abstract T1 MakeUIElement(IList<UIElement> uiElements);
 
         protected override T1 I(IList<UIElement> elements)

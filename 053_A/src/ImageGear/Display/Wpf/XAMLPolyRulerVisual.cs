@@ -69,7 +69,7 @@ namespace ImageGear.Display.Wpf
             null,
             null);
 
-         Size size = XAMLTextVisual.ComputeTextSize(textMark, conv);
+         Size size = A.XOE.CB(textMark, conv.QC);
 
          double width = conv.Distance(size.Width);
          double height = conv.Distance(size.Height);
@@ -173,7 +173,7 @@ namespace ImageGear.Display.Wpf
             }
             else
             {
-               Line l1 = XAMLRulerVisual.CreateLine(formedPoints[i][0], formedPoints[i][1], width, 255, Mark.Color);
+               Line l1 = A.RQE.UB(formedPoints[i][0], formedPoints[i][1], width, 255, Mark.Color);
 
                SetDashPattern(l1.StrokeDashArray, Mark.Style);
 
@@ -211,7 +211,7 @@ namespace ImageGear.Display.Wpf
       private void Text(System.Collections.Generic.IList<UIElement> uiElements)
       {
          ImGearARTText points = Text(Mark, Converter, this.Parameters);
-         new XAMLTextVisual(points, Parameters, Converter).AddVisuals(uiElements);
+         new A.XOE(points, Parameters, Converter.QC).O(uiElements);
       }
       #endregion Visual members
 
@@ -321,7 +321,7 @@ namespace ImageGear.Display.Wpf
                   {
                      if (parameters.ImageResolution != null)
                      {
-                        ImGearResolution res = ImGearARTPolyRuler.ImageResolution(parameters.ImageResolution);
+                        ImGearResolution res = ImGearARTPolyRuler.NormalizeResolution(parameters.ImageResolution);
                         // The resolution fraction is inverted to turn pixels into units per inch.
                         // Dividing by 39.37 (inches per metre) then gives metres.
                         tX *= res.XDenominator / (double)res.XNumerator;

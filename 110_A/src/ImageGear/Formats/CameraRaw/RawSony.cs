@@ -7,7 +7,7 @@ using ImageGear.Formats;
 
 namespace ImageGear.Formats.CameraRaw
 {
-	internal class RawSony : global::A.ANB
+	internal class RawSony : CameraRawCodec
 	{
 		public RawSony()
 		{

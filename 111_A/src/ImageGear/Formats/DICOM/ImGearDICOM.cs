@@ -396,7 +396,7 @@ namespace ImageGear.Formats.DICOM
         /// <returns>The presentation state information returned from the image.</returns>
         private static ImGearMetadataHead LoadPresState(System.IO.Stream stream, ImGearRasterPage page, ImGearPageDisplay pageDisplay, ImGearPresStateOptions options)
         {
-            ImGearPage imGearPage = ImGearFileFormats.LoadPage(stream, 0);
+            ImGearPage imGearPage = ImGearFileFormats.LoadPageHeader(stream, 0);
 
             if ((imGearPage.Metadata.Child == null) || (imGearPage.Metadata.Child is ImGearMetadataTree) == false)
             {

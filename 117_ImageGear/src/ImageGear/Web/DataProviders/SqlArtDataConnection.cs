@@ -4,6 +4,7 @@ using System.Web.Configuration;
 using System.Data.SqlClient;
 using System.IO;
 using System.Transactions;
+using A;
 
 namespace ImageGear.Web.DataProviders
 {
@@ -18,7 +19,7 @@ namespace ImageGear.Web.DataProviders
         /// Keeps one command per document identifier while a transaction is active, so repeated
         /// reads and writes share one pending change.
         /// </summary>
-        Dictionary<string, SqlArtDataConnectionTransactionCommand> _transactedCache = new Dictionary<string, SqlArtDataConnectionTransactionCommand>();
+        Dictionary<string, TCF> _transactedCache = new Dictionary<string, TCF>();
         private bool _transactionActive = false;
 
         /// <summary>
@@ -31,7 +32,7 @@ namespace ImageGear.Web.DataProviders
             if (_artDataConnection == null)
             {
                 // Throws if the provider's key is missing from the connection strings section.
-                _artDataConnection = new SqlConnection(WebConfigurationManager.ConnectionStrings[_ownerDataProvider.ConnectionStringKey].ConnectionString);
+                _artDataConnection = new SqlConnection(WebConfigurationManager.ConnectionStrings[_ownerDataProvider.ConnectionName].ConnectionString);
                 _artDataConnection.Open();
             }
         }
@@ -56,9 +57,9 @@ namespace ImageGear.Web.DataProviders
         {                                 
             // Applies every cached change at commit, then clears the cache so the next transaction
             // starts empty.
-            foreach (KeyValuePair<string, SqlArtDataConnectionTransactionCommand> keyValue in this._transactedCache)
+            foreach (KeyValuePair<string, TCF> keyValue in this._transactedCache)
             {
-                keyValue.Value.Commit();
+                keyValue.Value.J();
             }
 
             this.EndTransaction();
@@ -73,9 +74,9 @@ namespace ImageGear.Web.DataProviders
         /// <param name="enlistment"></param>
         public void InDoubt(Enlistment enlistment)
         {
-            foreach (KeyValuePair<string, SqlArtDataConnectionTransactionCommand> keyValue in this._transactedCache)
+            foreach (KeyValuePair<string, TCF> keyValue in this._transactedCache)
             {
-                keyValue.Value.RolledBack();
+                keyValue.Value.K();
             }
 
             this.EndTransaction();
@@ -101,9 +102,9 @@ namespace ImageGear.Web.DataProviders
         /// <param name="enlistment"></param>
         public void Rollback(Enlistment enlistment)
         {
-            foreach (KeyValuePair<string, SqlArtDataConnectionTransactionCommand> keyValue in this._transactedCache)
+            foreach (KeyValuePair<string, TCF> keyValue in this._transactedCache)
             {
-                keyValue.Value.RolledBack();
+                keyValue.Value.K();
             }
 
             this.EndTransaction();
@@ -118,14 +119,14 @@ namespace ImageGear.Web.DataProviders
         {
             this.EnlistValateTransaction();
 
-            SqlArtDataConnectionTransactionCommand tranCommand;
+            TCF tranCommand;
 
             if (!_transactionActive)
             {
                 // not in a transaction
-                tranCommand = new SqlArtDataConnectionTransactionCommand(artDocumentIdentifier, false, _ownerDataProvider, _artDataConnection);                
+                tranCommand = new TCF(artDocumentIdentifier, false, _ownerDataProvider, _artDataConnection);                
                 
-                return tranCommand.GetDocumentData();
+                return tranCommand.E();
             }
             else
             {
@@ -137,11 +138,11 @@ namespace ImageGear.Web.DataProviders
                 // no we don't
                 if (!found)
                 {
-                    tranCommand = new SqlArtDataConnectionTransactionCommand(artDocumentIdentifier, true, _ownerDataProvider, _artDataConnection);
+                    tranCommand = new TCF(artDocumentIdentifier, true, _ownerDataProvider, _artDataConnection);
                     this._transactedCache.Add(artDocumentIdentifier, tranCommand);               
                 }
                 
-                return tranCommand.GetDocumentData();
+                return tranCommand.E();
             }
         }
 
@@ -150,13 +151,13 @@ namespace ImageGear.Web.DataProviders
             // Enlistment must come before the _transactionActive check, so the first call inside a
             // scope is already treated as transacted.
             this.EnlistValateTransaction();
-            SqlArtDataConnectionTransactionCommand tranCommand;
+            TCF tranCommand;
 
             if (!_transactionActive)
             {
                 // not in a transaction
-                tranCommand = new SqlArtDataConnectionTransactionCommand(artDocumentId, false, _ownerDataProvider, _artDataConnection);
-                tranCommand.PutDocumentData(data);
+                tranCommand = new TCF(artDocumentId, false, _ownerDataProvider, _artDataConnection);
+                tranCommand.F(data);
                 return;
             }
             
@@ -166,11 +167,11 @@ namespace ImageGear.Web.DataProviders
             // no we don't
             if (!found)
             {
-                tranCommand = new SqlArtDataConnectionTransactionCommand(artDocumentId, true, _ownerDataProvider, _artDataConnection);
+                tranCommand = new TCF(artDocumentId, true, _ownerDataProvider, _artDataConnection);
                 this._transactedCache.Add(artDocumentId, tranCommand);
             }
 
-            tranCommand.PutDocumentData(data);
+            tranCommand.F(data);
         }
 
         /// <summary>

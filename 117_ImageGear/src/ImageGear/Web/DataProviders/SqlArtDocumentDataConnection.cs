@@ -20,12 +20,12 @@ namespace ImageGear.Web.DataProviders
 
 		public override System.IO.Stream Read()
 		{
-			return (base.ArtDataConnection as SqlArtDataConnection).ReadRecord(base.DocumentIdentifier);
+			return (base.ArtDataConnection as SqlArtDataConnection).GetDocumentData(base.DocumentIdentifier);
 		}
 
 		public override void Write(System.IO.Stream stream)
 		{
-		    (base.ArtDataConnection as SqlArtDataConnection).WriteRecord(base.DocumentIdentifier, stream);
+		    (base.ArtDataConnection as SqlArtDataConnection).PutDocumentData(base.DocumentIdentifier, stream);
 		}
 
 		/// <summary>

@@ -6,6 +6,7 @@ using System.Web.Configuration;
 using System.IO;
 using System.Globalization;
 using System.Transactions;
+using A;
 
 namespace ImageGear.Web.DataProviders
 {
@@ -20,23 +21,23 @@ namespace ImageGear.Web.DataProviders
         private SqlImageDataProvider owner;
 
         private bool enlisted_in_transaction = false;
-        private Dictionary<String, SqlImageDocumentWriter> enlisted_writers = new Dictionary<string, SqlImageDocumentWriter>();
+        private Dictionary<String, TCF> enlisted_writers = new Dictionary<string, TCF>();
 
-        private Logger logger = Logger.GetInstance();
+        private ImagingLog logger = ImagingLog.GetInstance();
 
         internal SqlImageDataConnection(SqlImageDataProvider owner)
         {
             this.owner = owner;
             if (connection == null)
             {
-                connection = new SqlConnection(WebConfigurationManager.ConnectionStrings[owner.ConnectionStringName].ConnectionString);
+                connection = new SqlConnection(WebConfigurationManager.ConnectionStrings[owner.ConnectionName].ConnectionString);
                 connection.Open();
             }
         }
 
         public override ImageDocumentDataConnection OpenDocument(string documentIdentifier, string contextData)
         {
-            return new SqlImageDocumentDataConnection(this, documentIdentifier, contextData);
+            return new UCF(this, documentIdentifier, contextData);
         }
 
         #region IEnlistmentNotification Members
@@ -47,9 +48,9 @@ namespace ImageGear.Web.DataProviders
         /// </summary>
         public void Commit(Enlistment enlistment)
         {
-            foreach (KeyValuePair<string, SqlImageDocumentWriter> pair in enlisted_writers)
+            foreach (KeyValuePair<string, TCF> pair in enlisted_writers)
             {
-                pair.Value.Flush();
+                pair.Value.J();
             }
             clearEnlisted();
             enlistment.Done();
@@ -57,9 +58,9 @@ namespace ImageGear.Web.DataProviders
 
         public void InDoubt(Enlistment enlistment)
         {
-            foreach (KeyValuePair<string, SqlImageDocumentWriter> pair in enlisted_writers)
+            foreach (KeyValuePair<string, TCF> pair in enlisted_writers)
             {
-                pair.Value.Dispose();
+                pair.Value.K();
             }
             clearEnlisted();
             enlistment.Done();
@@ -75,9 +76,9 @@ namespace ImageGear.Web.DataProviders
 
         public void Rollback(Enlistment enlistment)
         {
-            foreach (KeyValuePair<string, SqlImageDocumentWriter> pair in enlisted_writers)
+            foreach (KeyValuePair<string, TCF> pair in enlisted_writers)
             {
-                pair.Value.Dispose();
+                pair.Value.K();
             }
             clearEnlisted();
             enlistment.Done();
@@ -95,29 +96,29 @@ namespace ImageGear.Web.DataProviders
             verifyEnlisted();
             if (!enlisted_in_transaction)
             {
-                CachedImageData cached = null;
-                if (HttpContext.Current != null && owner.CacheEnabled)
+                JCF cached = null;
+                if (HttpContext.Current != null && owner.IsCachingEnabled)
                 {
-                    cached = (CachedImageData)HttpContext.Current.Cache.Get(identifier);
+                    cached = (JCF)HttpContext.Current.Cache.Get(identifier);
                 }
                 if (cached != null)
                 {
-                    return new MemoryStream(cached.Data);
+                    return new MemoryStream(cached.B);
                 }
-                SqlImageDocumentWriter reader = new SqlImageDocumentWriter(identifier, false, owner, connection);
-                return reader.ReadStream();
+                TCF reader = new TCF(identifier, false, owner, connection);
+                return reader.G();
             }
             else
             {
 
-                SqlImageDocumentWriter writer = null;
+                TCF writer = null;
                 if (!enlisted_writers.TryGetValue(identifier, out writer))
                 {
-                    writer = new SqlImageDocumentWriter(identifier, true, owner, connection);
+                    writer = new TCF(identifier, true, owner, connection);
                     enlisted_writers.Add(identifier, writer);
                 }
 
-                return writer.ReadStream();
+                return writer.G();
             }
         }
 
@@ -134,18 +135,18 @@ namespace ImageGear.Web.DataProviders
             }
             if (!enlisted_in_transaction)
             {
-                SqlImageDocumentWriter writer = new SqlImageDocumentWriter(identifier, false, owner, connection);
-                writer.SaveStream(stream);
+                TCF writer = new TCF(identifier, false, owner, connection);
+                writer.I(stream);
             }
             else
             {
-                SqlImageDocumentWriter writer = null;
+                TCF writer = null;
                 if (!enlisted_writers.TryGetValue(identifier, out writer))
                 {
-                    writer = new SqlImageDocumentWriter(identifier, true, owner, connection);
+                    writer = new TCF(identifier, true, owner, connection);
                     enlisted_writers.Add(identifier, writer);
                 }
-                writer.SaveStream(stream);
+                writer.I(stream);
             }
         }
 

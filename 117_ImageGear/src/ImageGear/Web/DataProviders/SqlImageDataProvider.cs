@@ -11,6 +11,7 @@ namespace ImageGear.Web.DataProviders
     using System.Web;
     using System.Web.Caching;
     using System.Web.Configuration;
+    using A;
 
     /// <summary>
     /// Implements a provider class that retrieves images stored as VarBinary data in MS SQL Server database.
@@ -101,7 +102,7 @@ namespace ImageGear.Web.DataProviders
         /// </summary>
         private int cacheTime = 5;
 
-        private DiagnosticLog logger = DiagnosticLog.GetInstance();
+        private ImagingLog logger = ImagingLog.GetInstance();
 
         private bool isImageStoredInDatabase = true;
 
@@ -656,7 +657,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.connectionName))
             {
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] connectionName not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -665,7 +666,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.primaryKeyName))
             {
                 string msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] primaryKeyName not specified.");
-                this.logger.Write(-2, msg);
+                this.logger.LogError(-2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -676,7 +677,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.primaryKeyColumn))
             {
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] size not specified or zero. Using query timeout of 30 seconds.");
-                this.logger.Write(9, msg);
+                this.logger.LogError(9, msg);
             }
 
             // parameter name for the document identifier
@@ -686,7 +687,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.constraint))
             {
                 string msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] constraint not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -695,7 +696,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.primaryKeyNameColumn))
             {
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] primaryKeyNameColumn not specified. Assuming primary key column name of ImageName.");
-                this.logger.Write(8, msg);
+                this.logger.LogError(8, msg);
                 this.primaryKeyNameColumn = "ImageName";
             }
 
@@ -704,7 +705,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.catalogViewNameColumn))
             {
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] catalogViewNameColumn not specified. Assuming primary key column name of ImageBytes.");
-                this.logger.Write(8, msg);
+                this.logger.LogError(8, msg);
                 this.catalogViewNameColumn = "ImageName";
             }
 
@@ -722,7 +723,7 @@ namespace ImageGear.Web.DataProviders
                 // An unknown column name is not an error: it falls back to "ImageName" and
                 // plain-text selects.
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] Invalid primaryKeyNameColumn specified=" + "ImageName" + " . Assuming primary key column name of ImageName.");
-                this.logger.Write(8, msg);
+                this.logger.LogError(8, msg);
                 this.selectCommandType = 1;
                 this.primaryKeyNameColumn = "ImageName";
             }
@@ -739,7 +740,7 @@ namespace ImageGear.Web.DataProviders
             {
                 // An unknown catalog column name falls back to "ImageName" with type 1.
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] Invalid catalogViewNameColumn specified=" + "ImageBytes" + " . Assuming primary key column name of ImageName.");
-                this.logger.Write(8, msg);
+                this.logger.LogError(8, msg);
                 this.catalogViewNameColumnType = 1;
                 this.catalogViewNameColumn = "ImageName";
             }
@@ -750,7 +751,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.catalogViewName))
             {
                 string msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] catalogViewName not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -759,7 +760,7 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(this.selectCommandText))
             {
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] catalogViewNameColumn not specified.");
-                this.logger.Write(9, msg);
+                this.logger.LogError(9, msg);
                 // The same key is read for catalogViewNameColumn above. Empty here means the key
                 // is absent, even though that field has already been given a default.
                 if (!string.IsNullOrEmpty(this.primaryKeyColumn))
@@ -814,7 +815,7 @@ namespace ImageGear.Web.DataProviders
                         // initialization.
                         this.isSizeConstrained = false;
                         var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] unknown data type specified - assuming string");
-                        this.logger.Write(8, msg);
+                        this.logger.LogError(8, msg);
                         throw new ConfigurationErrorsException(msg);
                     }
                 }
@@ -904,7 +905,7 @@ namespace ImageGear.Web.DataProviders
                 catch (Exception)
                 {
                     var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] SQL dependency initialization error - ");
-                    this.logger.Write(8, msg);
+                    this.logger.LogError(8, msg);
                     this.isDataVarBinaryCached = false;
                     this.isCatalogUpdated = false;
                     this.isSqlAutoUpdateActive = false;
@@ -985,7 +986,7 @@ namespace ImageGear.Web.DataProviders
                 if (string.IsNullOrEmpty(connectionFileDirectory))
                 {
                     var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] connection file directory is not specified");
-                    this.logger.Write(2, msg);
+                    this.logger.LogError(2, msg);
                     throw new ConfigurationErrorsException(msg);
                 }
 
@@ -1001,7 +1002,7 @@ namespace ImageGear.Web.DataProviders
                     catch
                     {
                         var connectionFileDirectoryPath = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] connection file directory  is not specified");
-                        this.logger.Write(2, connectionFileDirectoryPath);
+                        this.logger.LogError(2, connectionFileDirectoryPath);
                         throw new ConfigurationErrorsException(connectionFileDirectoryPath);
                     }
                 }
@@ -1011,7 +1012,7 @@ namespace ImageGear.Web.DataProviders
                     if (string.IsNullOrEmpty(this.imageDirectory))
                     {
                         var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] connection file path is not specified");
-                        this.logger.Write(2, msg);
+                        this.logger.LogError(2, msg);
                         throw new ConfigurationErrorsException(msg);
                     }
 
@@ -1020,7 +1021,7 @@ namespace ImageGear.Web.DataProviders
                     if (!Directory.Exists(this.imageDirectory))
                     {
                         var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] connection file path does not exist");
-                        this.logger.Write(2, msg);
+                        this.logger.LogError(2, msg);
                         throw new ConfigurationErrorsException(msg);
                     }
                 }
@@ -1044,13 +1045,13 @@ namespace ImageGear.Web.DataProviders
             if (string.IsNullOrEmpty(documentIdentifier))
             {
                 var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.GetImage] document identifier has not been supplied]");
-                this.logger.Write(-1, msg);
+                this.logger.LogError(-1, msg);
                 return null;
             }
 
             string dbNameValue = string.Empty;
             MemoryStream ms = null;
-            CachedImageData cacheData = null;
+            JCF cacheData = null;
 
             // The cache is consulted only inside a web request and only when caching is on.
             // Otherwise every call queries the database.
@@ -1058,7 +1059,7 @@ namespace ImageGear.Web.DataProviders
             {
                 if (this.isCachingEnabled)
                 {
-                    cacheData = HttpContext.Current.Cache.Get(documentIdentifier) as CachedImageData;
+                    cacheData = HttpContext.Current.Cache.Get(documentIdentifier) as JCF;
                 }
             }
 
@@ -1066,7 +1067,7 @@ namespace ImageGear.Web.DataProviders
             {
                 // A cache hit returns a new stream over the cached bytes without opening a
                 // connection.
-                ms = new MemoryStream(cacheData.Data);
+                ms = new MemoryStream(cacheData.B);
                 return ms;
             }
 
@@ -1099,13 +1100,13 @@ namespace ImageGear.Web.DataProviders
                         // When constrained, the parameter is declared with an explicit type and
                         // size. Otherwise SqlParameter infers the type from the string value.
                         cmd.Parameters.Add(this.constraint, this.dataVarBinarySqlDbType, this.size);
-                        cmd.Parameters[this.constraint].SqlValue = new SqlParameterValue(this.dataVarBinarySqlDbType, documentIdentifier).ToSqlValue();
+                        cmd.Parameters[this.constraint].SqlValue = new VCF(this.dataVarBinarySqlDbType, documentIdentifier).F();
                     }
                     else
                     {
                         var newParameter = new SqlParameter(this.constraint, documentIdentifier);
                         cmd.Parameters.Add(newParameter);
-                        cmd.Parameters[this.constraint].SqlValue = new SqlParameterValue(this.dataVarBinarySqlDbType, documentIdentifier).ToSqlValue();
+                        cmd.Parameters[this.constraint].SqlValue = new VCF(this.dataVarBinarySqlDbType, documentIdentifier).F();
                     }
                 }
                 catch (Exception e)
@@ -1133,13 +1134,13 @@ namespace ImageGear.Web.DataProviders
                         if (reader.HasRows)
                         {
                             reader.Read();
-                            cacheData = new CachedImageData();
+                            cacheData = new JCF();
                             // ImageColumnName returns the catalogViewName setting. The "as" cast
                             // yields null for a column that is not binary, and the MemoryStream
                             // constructor then throws; the catch below turns that into a null
                             // return.
-                            cacheData.Data = reader.GetValue(reader.GetOrdinal(this.ImageColumnName)) as byte[];
-                            ms = new MemoryStream(cacheData.Data);
+                            cacheData.B = reader.GetValue(reader.GetOrdinal(this.ImageColumnName)) as byte[];
+                            ms = new MemoryStream(cacheData.B);
 
                             if (HttpContext.Current != null)
                             {
@@ -1153,7 +1154,7 @@ namespace ImageGear.Web.DataProviders
                                             // larger than maxCachedImageSize is still returned but
                                             // is not cached. The branch below caches images of any
                                             // size.
-                                            if (cacheData.Data.LongLength <= this.maxCachedImageSize)
+                                            if (cacheData.B.LongLength <= this.maxCachedImageSize)
                                             {
                                                 var cacheDependency = new SqlCacheDependency(cmd);
                                                 // DateTime.MaxValue is the cache's "no absolute
@@ -1178,7 +1179,7 @@ namespace ImageGear.Web.DataProviders
                         {
                             // An identifier with no matching row is logged and returns null.
                             var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.GetImage] invalid document identifier: " + documentIdentifier);
-                            DiagnosticLog.GetInstance().Write(2, msg);
+                            ImagingLog.GetInstance().LogError(2, msg);
                             return null;
                         }
 
@@ -1202,7 +1203,7 @@ namespace ImageGear.Web.DataProviders
                         // Any read or cache failure is logged and returns null to the caller
                         // instead of propagating.
                         var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.GetImage] unable to retrieve object with selected id: " + e.Message);
-                        this.logger.Write(2, msg);
+                        this.logger.LogError(2, msg);
                         return null;
                     }
                 }
@@ -1225,7 +1226,7 @@ namespace ImageGear.Web.DataProviders
                     else
                     {
                         var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.GetImage] No data - invalid select");
-                        DiagnosticLog.GetInstance().Write(0, msg);
+                        ImagingLog.GetInstance().LogError(0, msg);
                     }
 
                     // Close the connection
@@ -1253,10 +1254,10 @@ namespace ImageGear.Web.DataProviders
                             // length small.
                             if (filestream.Length <= this.maxCachedImageSize)
                             {
-                                cacheData = new CachedImageData();
-                                cacheData.Data = new byte[filestream.Length];
+                                cacheData = new JCF();
+                                cacheData.B = new byte[filestream.Length];
                                 filestream.Read(
-                                    cacheData.Data, 0, Convert.ToInt32(filestream.Length));
+                                    cacheData.B, 0, Convert.ToInt32(filestream.Length));
                                 // After the bytes are copied for the cache, the stream is rewound
                                 // so the caller reads the file from the start.
                                 filestream.Seek(0, SeekOrigin.Begin);
@@ -1274,7 +1275,7 @@ namespace ImageGear.Web.DataProviders
                         // No row, or a null name, leaves filestream null, which is what the method
                         // returns.
                         var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.GetImage] No filename exists");
-                        DiagnosticLog.GetInstance().Write(0, msg);
+                        ImagingLog.GetInstance().LogError(0, msg);
                     }
                 }
                 catch (Exception e)
@@ -1287,7 +1288,7 @@ namespace ImageGear.Web.DataProviders
 
                     // Failures to open or read the file are logged and return null.
                     var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.GetImage] Unable to create file from GetImage: " + e.Message);
-                    DiagnosticLog.GetInstance().Write(0, msg);
+                    ImagingLog.GetInstance().LogError(0, msg);
                     return null;
                 }
 
@@ -1335,7 +1336,7 @@ namespace ImageGear.Web.DataProviders
                     var msg = string.Format(
                         CultureInfo.InvariantCulture,
                         "[SqlImageDataProvider.Initialize] connectionName not specified.");
-                    this.logger.Write(2, msg);
+                    this.logger.LogError(2, msg);
                     throw new ConfigurationErrorsException("connectionName not specified");
                 }
             }
@@ -1346,7 +1347,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] catalogConnectionString not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -1356,7 +1357,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] catalogPrimaryKeyColumn not specified. Please specify the primary key column name for inserting to the catalog table.");
-                this.logger.Write(8, msg);
+                this.logger.LogError(8, msg);
                 // A missing column falls back to "ImageName" with a warning.
                 this.catalogPrimaryKeyColumn = "ImageName";
             }
@@ -1374,7 +1375,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] Invalid catalogPrimaryKeyColumn specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 // Unlike the read-side columns, an unknown catalog column name here is a hard
                 // configuration error rather than a fallback.
                 throw new ConfigurationErrorsException("catalogPrimaryKeyColumn must be ImageName or ImageBytes");
@@ -1386,7 +1387,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] catalogPrimaryKeyType not specified or is 0. Assuming a type of 1 = Name.");
-                this.logger.Write(8, msg);
+                this.logger.LogError(8, msg);
                 // A missing key type falls back to "ImageName", which maps to id 1.
                 this.catalogPrimaryKeyType = "ImageName";
             }
@@ -1404,7 +1405,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] Invalid catalogPrimaryKeyType specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 // Only "ImageName" or "ImageBytes" are accepted, after trimming. Anything else
                 // stops initialization.
                 throw new ConfigurationErrorsException("catalogPrimaryKeyType must be ImageName or ImageBytes");
@@ -1416,7 +1417,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] insertCatalogCommandText not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -1426,7 +1427,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] insertCatalogCommandName not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -1436,7 +1437,7 @@ namespace ImageGear.Web.DataProviders
                 var msg = string.Format(
                     CultureInfo.InvariantCulture,
                     "[SqlImageDataProvider.Initialize] deleteCatalogCommandText not specified.");
-                this.logger.Write(2, msg);
+                this.logger.LogError(2, msg);
                 throw new ConfigurationErrorsException(msg);
             }
 
@@ -1454,7 +1455,7 @@ namespace ImageGear.Web.DataProviders
                     var msg = string.Format(
                         CultureInfo.InvariantCulture,
                         "[SqlImageDataProvider.Initialize] unable to constrain writes with command specified timeout, will us only length parameter");
-                    this.logger.Write(-1, msg);
+                    this.logger.LogError(-1, msg);
                     this.isWriteSizeConstrained = false;
                 }
             }
@@ -1494,7 +1495,7 @@ namespace ImageGear.Web.DataProviders
 
                     this.isWriteSizeConstrained = false;
                     var msg = string.Format(CultureInfo.InvariantCulture, "[SqlImageDataProvider.Initialize] unknown data type specified - assuming string");
-                    this.logger.Write(-1, msg);
+                    this.logger.LogError(-1, msg);
                     throw new ConfigurationErrorsException(msg);
                 }
 

@@ -271,7 +271,7 @@ namespace ImageGear.Web.UI
             return annotationMarkList;
         }
         /// <summary>
-        /// Passes the stream straight to GetPageCount, without the empty-stream check that
+        /// Passes the stream straight to GetMarkCount, without the empty-stream check that
         /// ReadMarks makes.
         /// </summary>
         internal int ReadPageCount(string virtualPath, int pageNumber)

@@ -122,18 +122,18 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 return;
             }
 
-            TWC hireInd = hire.Get(XHD.Indentation);
+            TWC hireInd = hire.Y(XHD.BC);
             if (hireInd != null && ((JUC)hireInd.Value).FirstLine != null)
             {
                 if (((JUC)hireInd.Value).FirstLine.Value < 0)
                 {
-                    TWC ppInd = pp.Get(XHD.Indentation);
+                    TWC ppInd = pp.Y(XHD.BC);
                     if (ppInd != null)
                     {
                         JUC ci = ppInd.Value as JUC;
                         if (ci.FirstLine == null)
                         {
-                            ppInd = pp.Get(QID.LegacyIndent);
+                            ppInd = pp.Y(QID.LegacyIndent);
                             if (ppInd != null)
                             {
                                 if (((LUC)ppInd.Value).Offset != 0) // non-zero legacy indent 

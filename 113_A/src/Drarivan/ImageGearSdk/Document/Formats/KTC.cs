@@ -146,7 +146,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 }
             }
 
-            Inline.Draw(x, y, width, height, offset, flowDirection, tpro);
+            Inline.XC(x, y, width, height, offset, flowDirection, tpro);
         }
     }
 }
