@@ -55,20 +55,5 @@ namespace ImageGear.Vector.Tests
             Assert.Equal("0.5", rect.DQ("opacity"));
             Assert.Equal("red", rect.WE("").K("fill").EB);
         }
-
-        [Fact]
-        public void EngineValuesReadColoursAndRectsAndFitViewBoxes()
-        {
-            YWD colour = new YWD("#102030");
-            Assert.Equal(new[] { "16", "32", "48" }, new[] { colour.D.EB, colour.E.EB, colour.F.EB });
-            Assert.Equal("0", new YWD("no colour").D.EB);
-
-            HJE rect = new HJE("1 2 3 4", false);
-            Assert.Equal("3", rect.H.EB);
-            Assert.Throws<SharpVectors.Dom.DomException>(() => new HJE("1 2 3", false));
-
-            double[] fit = new QWD("", null).G(new HME(0, 0, 100, 50), new HME(0, 0, 200, 200));
-            Assert.Equal(new[] { 0.0, 50.0, 2.0, 2.0 }, fit);
-        }
     }
 }

@@ -96,5 +96,20 @@ namespace ImageGear.Web.Tests
                 Assert.Equal("{\"a\": [\n  " + mark + "\n]}", art.Read("page.tif", 0));
             }
         }
+
+        /// <summary>The delete route removes a saved mark, and refuses (304) one that is not there.</summary>
+        [Fact]
+        public void DeletedMarkIsGoneAndAnUnknownOneIsRefused()
+        {
+            string art = address + "Page/" + HttpServerUtility.UrlTokenEncode(Encoding.Unicode.GetBytes("page.tif")) + "/0/Art";
+            WebClient client = new WebClient();
+            client.Headers[HttpRequestHeader.ContentType] = "application/json";
+            client.UploadString(art, "{\"m\":[{\"__type\":\"LineMark:#ImageGear.Web\",\"t\":3,\"p\":[{\"x\":1,\"y\":2},{\"x\":3,\"y\":4}]}]}");
+
+            Assert.Equal("0", new WebClient().UploadString(art + "/0", "DELETE", ""));
+            WebException refused = Assert.Throws<WebException>(() => new WebClient().UploadString(art + "/5", "DELETE", ""));
+            Assert.Equal(HttpStatusCode.NotModified, ((HttpWebResponse)refused.Response).StatusCode);
+            Assert.Equal("{\"m\":[]}", new WebClient().DownloadString(art));
+        }
     }
 }

@@ -8,7 +8,9 @@ namespace A {
    using ImageGear.Display;
    using System.Windows.Media;
    using System.Windows.Media.Effects;
-   using ImageGear.Common;
+   using AnnotationConversion;
+   using ImageGear.Display.Wpf;
+   using GI = ImageGear.Display.ImGearAnnotationController;
    using YC = ImageGear.Display.ImGearDisplayScaleSettings;
    /// <summary>
    /// Draws the annotation marks of a page display and hit-tests them. A and C serve the public ART
@@ -21,7 +23,7 @@ namespace A {
          if (pageDisplay.ARTPage!=null) {
             QC imageScaling = new RC ( view, pageDisplay, pageDisplay.ARTPage as ImGearARTPage, surface, scrollX, scrollY, scale ) ;
             QC deviceScaling = new HD ( surface );
-            ZC renderProperties = new KPE (surface,view,scaleSettings as ImGearDisplayScaleSettings);
+            ZC renderProperties = new Parameters (surface,view,scaleSettings as ImGearDisplayScaleSettings);
             ImGearARTPage artPage = pageDisplay.ARTPage as ImGearARTPage;
             if (artPage!=null) {
                if (artPage.AccessController!=null) {
@@ -41,22 +43,22 @@ namespace A {
             }
             // Every E call on V has a matching F call after the loop, so both must stay on the
             // same path.
-            ImGearARTPage.V.E ( renderProperties );
+            ((EPE)ImGearARTPage.Defaults).E ( renderProperties );
             if ( artPage is ImGearARTPage ) {
                // The list comes back sorted, or null when no visible group is hidden, so binary
                // search applies below.
                List<int> hiddenIds = ((this).GetHiddenMarkIds ( ((ImGearARTPage)artPage).Groups ));
-               foreach ( Object item in ( pageDisplay.ARTPage as ImGearARTPage).K ) {
-                  JD entry = (JD)item;
+               foreach ( Object item in ( pageDisplay.ARTPage as ImGearARTPage).marks ) {
+                  MarkEntry entry = (MarkEntry)item;
                   if ( artPage.AccessController != null ) {
-                     if ( ! artPage.AccessController.IsAccessAllowed ( ImGearARTAccessRights.View , entry.B ) ) {
+                     if ( ! artPage.AccessController.IsAccessAllowed ( ImGearARTAccessRights.View , entry.Mark ) ) {
                          continue;
                      }
                   }
                   if ( ( hiddenIds != null ) && ( hiddenIds.Count > 0 ) ) {
                      // A matched id is removed, so the list shrinks as marks are drawn and each id
                      // hides only one entry.
-                     int index = hiddenIds.BinarySearch ( entry.D );
+                     int index = hiddenIds.BinarySearch ( entry.Id );
                      if ( index >= 0 ) {
                         hiddenIds.RemoveAt( index );
                         continue;
@@ -64,67 +66,67 @@ namespace A {
                   }
                   // Image and popup-text marks are still passed to EC when not visible, so they
                   // can render their own state.
-                  if ( ( entry.B.Visible ) || ( entry.B is ImGearARTImage ) || ( entry.B is ImGearARTPopupText ) ) {
+                  if ( ( entry.Mark.Visible ) || ( entry.Mark is ImGearARTImage ) || ( entry.Mark is ImGearARTPopupText ) ) {
                      QC scaling = deviceScaling;
                      // Marks in image coordinates follow page scrolling and zoom, but only when
                      // there is a page. Without one they fall back to device scaling.
-                     if ( entry.C == ImGearARTCoordinatesType.Image ) {
+                     if ( entry.CoordinatesType == ImGearARTCoordinatesType.Image ) {
                         if ( pageDisplay.Page != null ) {
                            scaling = imageScaling;
                         }
                      }
-                     renderProperties.MarkID = entry.D;
-                     renderProperties.IsMarkSelected= (entry.E);
-                     entry.B.EC ( renderProperties , scaling );
+                     renderProperties.MarkID = entry.Id;
+                     renderProperties.IsMarkSelected= (entry.Selected);
+                     entry.Mark.Draw ( renderProperties , scaling );
                      // The effect applies to the last child of the mark canvas, which is taken to
                      // be the element EC has just added.
-                     if ( QQE.G (entry.B) ) {
-                         QQE effect = new QQE ();
+                     if ( ColorShaderEffect.ForHighlighter (entry.Mark) ) {
+                         ColorShaderEffect effect = new ColorShaderEffect ();
                          Canvas surfaceCanvas = ( ( CanvasSurface ) surface ).FB;
                          Canvas templateCanvas = (view != null ) ? (Canvas) ((Control) view).Template.FindName ( StringTable.Get(199) , (Control) view ) : null;
                          Canvas markCanvas = ((KPE) renderProperties).K;
                          FrameworkElement markElement = (FrameworkElement) markCanvas.Children[markCanvas.Children.Count - 1];
                          // The page background colour is passed only when the surface canvas is
                          // the view's own template canvas; otherwise null is passed.
-                         effect.F =  new ImageBrush ( effect.H ( surfaceCanvas , markElement , ReferenceEquals ( templateCanvas , surfaceCanvas ) ? pageDisplay.Background.Color : null  ) );
+                         effect.Mask =  new ImageBrush ( effect.MaskSource ( surfaceCanvas , markElement , ReferenceEquals ( templateCanvas , surfaceCanvas ) ? pageDisplay.Background.Color : null  ) );
                          markElement.Effect =  effect;
                      }
-                     if ( entry.E ) {
-                        if ( entry.B.Visible ) {
-                           ImGearARTPage.V.G ( entry.B , renderProperties , scaling , handleSize , handleFlag );
+                     if ( entry.Selected ) {
+                        if ( entry.Mark.Visible ) {
+                           ((EPE)ImGearARTPage.Defaults).G ( entry.Mark , renderProperties , scaling , handleSize , handleFlag );
                         }
                      }
                   }
                }
             }
-            ImGearARTPage.V.F ( renderProperties );
+            ((EPE)ImGearARTPage.Defaults).F ( renderProperties );
          }
       }
       public virtual void B ( IImGearScrollableView view, ImGearPageDisplay pageDisplay, IP surface, int scrollX, int scrollY, bool reserved, Object scaleSettings, double handleSize, bool handleFlag , double scale) {
          if (pageDisplay.InternalARTPage!=null) {
             QC imageScaling = new RC (view,pageDisplay,pageDisplay.InternalARTPage as ImGearARTPage,surface,scrollX,scrollY,scale);
             QC deviceScaling = new HD (surface);
-            ZC renderProperties = new KPE (surface,view,scaleSettings as YC);
-            ImGearARTPage.V.E ( renderProperties );
-            foreach ( JD entry in ( pageDisplay.InternalARTPage as ImGearARTPage).K ) {
-               if ( ( entry.B.Visible ) || ( entry.B is ImGearARTImage ) ) {
+            ZC renderProperties = new Parameters (surface,view,scaleSettings as YC);
+            ((EPE)ImGearARTPage.Defaults).E ( renderProperties );
+            foreach ( MarkEntry entry in ( pageDisplay.InternalARTPage as ImGearARTPage).marks ) {
+               if ( ( entry.Mark.Visible ) || ( entry.Mark is ImGearARTImage ) ) {
                   QC scaling = deviceScaling;
-                  if ( entry.C == ImGearARTCoordinatesType.Image ) {
+                  if ( entry.CoordinatesType == ImGearARTCoordinatesType.Image ) {
                      if ( pageDisplay.Page != null ) {
                         scaling = imageScaling;
                      }
                   }
-                  renderProperties.MarkID = entry.D;
-                  renderProperties.IsMarkSelected= ( entry.E );
-                  entry.B.EC ( renderProperties , scaling );
-                  if ( entry.E )
-                     if (entry.B.Visible)
+                  renderProperties.MarkID = entry.Id;
+                  renderProperties.IsMarkSelected= ( entry.Selected );
+                  entry.Mark.Draw ( renderProperties , scaling );
+                  if ( entry.Selected )
+                     if (entry.Mark.Visible)
                         if ( handleSize > 0D ) {
-                           ImGearARTPage.V.G ( entry.B , renderProperties , scaling , handleSize , handleFlag );
+                           ((EPE)ImGearARTPage.Defaults).G ( entry.Mark , renderProperties , scaling , handleSize , handleFlag );
                         }
                }
             }
-            ImGearARTPage.V.F ( renderProperties );
+            ((EPE)ImGearARTPage.Defaults).F ( renderProperties );
          }
       }
       /// <summary>
@@ -134,7 +136,7 @@ namespace A {
       public virtual int C ( ImGearDoublePoint point, IImGearScrollableView view , ImGearPageDisplay pageDisplay , IP surface , int scrollX , int scrollY , bool hitTestFlag , double scale ) {
          QC imageScaling = new RC (view,pageDisplay,(ImGearARTPage) pageDisplay.ARTPage,surface,scrollX,scrollY,scale);
          QC deviceScaling = new HD (surface);
-         ZC renderProperties = new KPE ( surface );
+         ZC renderProperties = new Parameters ( surface );
          ImGearARTPage artPage = pageDisplay.ARTPage as ImGearARTPage;
          if (artPage!=null) {
             if (artPage.AccessController!=null) {
@@ -151,33 +153,33 @@ namespace A {
          if ( pageDisplay.ARTPage != null ) {
             List<int> hiddenIds = ( (this).GetHiddenMarkIds ( ( ( ImGearARTPage ) ( pageDisplay.ARTPage ) ).Groups ) );
             // Marks are walked from last to first, so the mark drawn on top wins the hit test.
-            for ( int position = ( ( ImGearARTPage ) ( pageDisplay.ARTPage ) ).K.J - 1 ; position >= 0 ; -- position ) {
-               JD entry = ( ( ImGearARTPage ) ( pageDisplay.ARTPage ) ).K.get_I ( position );
+            for ( int position = ( ( ImGearARTPage ) ( pageDisplay.ARTPage ) ).marks.Count - 1 ; position >= 0 ; -- position ) {
+               MarkEntry entry = ( ( ImGearARTPage ) ( pageDisplay.ARTPage ) ).marks[position];
                if(artPage.AccessController!=null)
                   {
-                  if(!artPage.AccessController.IsAccessAllowed(ImGearARTAccessRights.View,entry.B ))
+                  if(!artPage.AccessController.IsAccessAllowed(ImGearARTAccessRights.View,entry.Mark ))
                     {
                      continue;
                     }
                   }
                if ( ( hiddenIds != null ) && ( hiddenIds.Count > 0 ) ) {
-                  int index = hiddenIds.BinarySearch ( entry.D );
+                  int index = hiddenIds.BinarySearch ( entry.Id );
                   if ( index >= 0 ) {
                      hiddenIds.RemoveAt ( index );
                      continue;
                   }
                }
-               if ( entry.B.Visible ) {
+               if ( entry.Mark.Visible ) {
                   QC scaling = deviceScaling;
                   // Unlike drawing, image scaling is chosen here even when there is no page.
-                  if ( entry.C == ImGearARTCoordinatesType.Image ) {
+                  if ( entry.CoordinatesType == ImGearARTCoordinatesType.Image ) {
                       scaling = imageScaling;
                   }
-                  renderProperties.MarkID = entry.D;
-                  renderProperties.IsMarkSelected= ( entry.E );
-                  ImGearARTMarkHitTest hitTest = entry.B.GC ( point , renderProperties , scaling , hitTestFlag );
+                  renderProperties.MarkID = entry.Id;
+                  renderProperties.IsMarkSelected= ( entry.Selected );
+                  ImGearARTMarkHitTest hitTest = entry.Mark.HitTestPoint ( point , renderProperties , scaling , hitTestFlag );
                   if ( hitTest == ImGearARTMarkHitTest.Hit ) {
-                     return entry.D;
+                     return entry.Id;
                   }
                }
             }
@@ -202,8 +204,8 @@ namespace A {
                   hiddenIds = new List<int>();
                }
                for ( int index = 0 ; index < group.Count ; index++ ) {
-                  JD mark = group.MB ( index );
-                  hiddenIds.Add ( mark.D );
+                  MarkEntry mark = group.GetEntry ( index );
+                  hiddenIds.Add ( mark.Id );
                }
             }
          }
@@ -221,20 +223,20 @@ namespace A {
       public virtual int D ( ImGearDoublePoint point, IImGearScrollableView view , ImGearPageDisplay pageDisplay , IP surface , int scrollX , int scrollY , bool hitTestFlag , double scale ) {
          QC imageScaling = new RC (view,pageDisplay,(ImGearARTPage) pageDisplay.ARTPage,surface,scrollX,scrollY,scale);
          QC deviceScaling = new HD (surface);
-         ZC renderProperties = new KPE (surface);
+         ZC renderProperties = new Parameters (surface);
          if (pageDisplay.InternalARTPage!=null) {
-            for ( int position = ( ( ImGearARTPage ) ( pageDisplay.InternalARTPage ) ).K.J - 1 ; position >= 0 ; -- position ) {
-               JD entry = ( ( ImGearARTPage ) ( pageDisplay.InternalARTPage ) ).K.get_I ( position );
-               if ( entry.B.Visible ) {
+            for ( int position = ( ( ImGearARTPage ) ( pageDisplay.InternalARTPage ) ).marks.Count - 1 ; position >= 0 ; -- position ) {
+               MarkEntry entry = ( ( ImGearARTPage ) ( pageDisplay.InternalARTPage ) ).marks[position];
+               if ( entry.Mark.Visible ) {
                   QC scaling = deviceScaling;
-                  if ( entry.C == ImGearARTCoordinatesType.Image ) {
+                  if ( entry.CoordinatesType == ImGearARTCoordinatesType.Image ) {
                       scaling = imageScaling;
                   }
-                  renderProperties.MarkID = entry.D;
-                  renderProperties.IsMarkSelected= ( entry.E );
-                  ImGearARTMarkHitTest hitTest = entry.B.GC ( point , renderProperties , scaling , hitTestFlag );
+                  renderProperties.MarkID = entry.Id;
+                  renderProperties.IsMarkSelected= ( entry.Selected );
+                  ImGearARTMarkHitTest hitTest = entry.Mark.HitTestPoint ( point , renderProperties , scaling , hitTestFlag );
                   if ( hitTest == ImGearARTMarkHitTest.Hit ) {
-                     return entry.D;
+                     return entry.Id;
                   }
                }
             }

@@ -220,7 +220,7 @@ namespace A {
    /// Surface backed by a WPF canvas. Page images live in named child canvases ("layers") or
    /// directly on the canvas; elements without names are treated as transient.
    /// </summary>
-   internal class CanvasSurface :WpfSurfaceBase {
+   internal class CanvasSurface :WpfSurfaceBase, IPE {
       private Canvas canvas;
       private IImGearScrollableView scrollableView;
       public CanvasSurface ( IImGearScrollableView view , Canvas target) {

@@ -1,5 +1,6 @@
 using System;
 using System.Windows;
+using System.Windows.Media;
 using System.Xml;
 
 namespace A
@@ -18,6 +19,7 @@ namespace A
         KRC previous;
         KRC next;
         object tag;
+        Brush fillBrush;
 
         public static readonly DependencyProperty A = DependencyProperty.Register(WLD.B(1306), typeof(System.Windows.Markup.XmlLanguage), typeof(KRC), new System.Windows.PropertyMetadata((System.Windows.Markup.XmlLanguage)XAD.F(WLD.B(1323))));
 
@@ -91,6 +93,101 @@ namespace A
         {
             get { return ND<String>(WLD.B(680)); }
             set { OD<String>(WLD.B(680), value); }
+        }
+
+        /// <summary>
+        /// The stroke width.
+        /// </summary>
+        public virtual double GD
+        {
+            get { return ND<double>(WLD.B(685)); }
+            set { OD<double>(WLD.B(685), value); }
+        }
+
+        /// <summary>
+        /// The stroke colour; none is written as the no-colour keyword, and the alpha goes to its own
+        /// attribute as A/255.
+        /// </summary>
+        public Nullable<Color> HD
+        {
+            get
+            {
+                String text = ND<String>(WLD.B(710));
+                if (String.IsNullOrEmpty(text) || (String.Compare(text, WLD.B(723), StringComparison.OrdinalIgnoreCase) == 0))
+                    return new Nullable<Color>();
+
+                return XAD.M(text);
+            }
+
+            set
+            {
+                OD(WLD.B(710), value.HasValue ? XAD.N(value.Value, false) : WLD.B(723));
+                if (value.HasValue)
+                    OD<String>(WLD.B(732), (value.Value.A / 255.0).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>
+        /// The dash pattern of the stroke; null or empty removes it.
+        /// </summary>
+        public double[] ID
+        {
+            get
+            {
+                String text = ND<String>(WLD.B(761));
+                if (String.IsNullOrEmpty(text))
+                    return null;
+
+                String[] parts = text.Split(new Char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                Double[] values = new Double[parts.Length];
+                for (int i = 0; i < parts.Length; i++)
+                    values[i] = Convert.ToDouble(parts[i].Trim(), System.Globalization.CultureInfo.InvariantCulture);
+                return values;
+            }
+
+            set
+            {
+                if ((value == null) || (value.Length == 0))
+                {
+                    OD<String>(WLD.B(761), (String)null);
+                    return;
+                }
+
+                String text = String.Empty;
+                for (int i = 0; ; i++)
+                {
+                    text += Convert.ToString(value[i], System.Globalization.CultureInfo.InvariantCulture);
+                    if (i >= (value.Length - 1))
+                        break;
+                    text += WLD.B(794);
+                }
+                OD<String>(WLD.B(761), text);
+            }
+        }
+
+        /// <summary>
+        /// The fill brush; a solid brush is written as the fill colour and its alpha, null as no
+        /// fill. Other brushes are kept without being written.
+        /// </summary>
+        public Brush KD
+        {
+            get { return fillBrush; }
+            set
+            {
+                fillBrush = value;
+                if (value == null)
+                {
+                    OD<String>(WLD.B(799), WLD.B(723));
+                    return;
+                }
+
+                SolidColorBrush solid = value as SolidColorBrush;
+                if (solid != null)
+                {
+                    OD<String>(WLD.B(799), XAD.N(solid.Color, false));
+                    OD<String>(WLD.B(808), (solid.Color.A / 255.0).ToString(System.Globalization.CultureInfo.InvariantCulture));
+                }
+            }
         }
 
         public virtual double QC

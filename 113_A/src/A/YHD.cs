@@ -752,7 +752,7 @@ namespace A
                     return SystemColors.InactiveCaptionColor;
                 case DocumentFormat.OpenXml.Drawing.SystemColorValues.InactiveCaptionText:
                     return SystemColors.InactiveCaptionTextColor;
-                case DocumentFormat.OpenXml.Drawing.SystemColorValues.InfoBackground:
+                case DocumentFormat.OpenXml.Drawing.SystemColorValues.InfoBack:
                     return SystemColors.InfoColor;
                 case DocumentFormat.OpenXml.Drawing.SystemColorValues.InfoText:
                     return SystemColors.InfoTextColor;

@@ -36,6 +36,11 @@ namespace A
             toggledOffComplexScriptSetters = new SetterBaseCollection();
         }
 
+        /// <summary>
+        /// The tab stops of the paragraph, null when it sets none.
+        /// </summary>
+        public System.Collections.Generic.List<FWC.EWC> ParagraphTabs { get; set; }
+
         public YXC(DocumentFormat.OpenXml.OpenXmlCompositeElement style) : this()
         {
             OpenXmlStyle = style;
@@ -233,6 +238,7 @@ namespace A
             clone.Parent = Parent;
             clone.IsContextualSpacing = IsContextualSpacing;
             clone.Id = Id;
+            clone.ParagraphTabs = ParagraphTabs;
             clone.suppressedStyle = suppressedStyle;
             foreach (TWC setter in Setters)
                 clone.Setters.Add(setter.G());
@@ -257,6 +263,205 @@ namespace A
         /// toggled-off setter collected during merging is also suppressed. The index-- keeps the
         /// loop correct after RemoveAt shifts later items down.
         /// </summary>
+        public void T(UWC paragraph, NLD bodyProperties, bool ignoreSpacingBefore, bool ignoreIndent)
+        {
+            TextAlignment alignment;
+            // When the body anchors text at the centre, that overrides the paragraph's own
+            // alignment.
+            if (bodyProperties != null && bodyProperties.AnchorCenter)
+                alignment = TextAlignment.Center;
+            else
+                switch (paragraph.Alignment)
+                {
+                    case DocumentFormat.OpenXml.Drawing.TextAlignmentTypeValues.Center:
+                        alignment = TextAlignment.Center;
+                        break;
+                    case DocumentFormat.OpenXml.Drawing.TextAlignmentTypeValues.Right:
+                        alignment = TextAlignment.Right;
+                        break;
+                    case DocumentFormat.OpenXml.Drawing.TextAlignmentTypeValues.Justified:
+                    case DocumentFormat.OpenXml.Drawing.TextAlignmentTypeValues.JustifiedLow:
+                        alignment = TextAlignment.Justify;
+                        break;
+                    default:
+                        alignment = TextAlignment.Left;
+                        break;
+                }
+            Setters.Add(TWC.F(XHD.AC, alignment));
+            FlowDirection direction = paragraph.Direction == FlowDirection.RightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
+            Setters.Add(TWC.F(XHD.YB, direction));
+            if (!ignoreIndent)
+            {
+                JUC indent = new JUC();
+                indent.Left = new QAD(TSC.EmuToDIPs(paragraph.MarginLeft), true);
+                indent.Right = new QAD(TSC.EmuToDIPs(paragraph.MarginRight), true);
+                // A paragraph with a bullet style (HasBullet set) gets no first-line indent unless the
+                // indent is positive, so negative hanging indents are dropped for bulleted text.
+                if (!paragraph.BulletStyle.HasBullet || paragraph.Indent > 0)
+                    indent.FirstLine = new QAD(TSC.EmuToDIPs(paragraph.Indent), true);
+                Setters.Add(TWC.F(XHD.BC, indent));
+            }
+            // Line-space reduction is in percentage points. A percent spacing of 150 with a
+            // reduction of 20 gives a TC value of (150 - 20) / 100 = 1.3.
+            double lineSpaceReduction = bodyProperties != null ? bodyProperties.LineSpaceReduction : 0;
+            double fullPercent = 100;
+            if (paragraph.LineSpacingPoints.HasValue)
+            {
+                Setters.Add(TWC.F(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Exact));
+                Setters.Add(TWC.F(XHD.FC, paragraph.LineSpacingPoints.Value));
+            }
+            else if (paragraph.LineSpacingPercent.HasValue)
+            {
+                Setters.Add(TWC.F(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
+                Setters.Add(TWC.F(XHD.FC, (paragraph.LineSpacingPercent.Value - lineSpaceReduction) / 100));
+            }
+            else
+            {
+                Setters.Add(TWC.F(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
+                // With no explicit spacing, the base is 100%, reduced by the body's reduction
+                // taken as a percent of 100. For example, a reduction of 10 gives (100 - 10) / 100
+                // = 0.9.
+                Setters.Add(TWC.F(XHD.FC, (fullPercent - (lineSpaceReduction * fullPercent) / 100) / 100));
+            }
+            JZC spacing = new JZC();
+            // Only strictly positive values produce before or after spacing. Points take priority
+            // over percent, and a zero or missing value leaves that side at the JZC default.
+            if (!ignoreSpacingBefore)
+            {
+                if (paragraph.SpacingBeforePoints.HasValue && paragraph.SpacingBeforePoints.Value > 0)
+                {
+                    spacing.Top.SpacingType = ZGD.B;
+                    // Points are scaled by TSC.LeftRightRatio, the same factor used for font sizes. Percent
+                    // values are stored as fractions, so 50 becomes 0.5.
+                    spacing.Top.Value = TSC.LeftRightRatio * paragraph.SpacingBeforePoints.Value;
+                }
+                else if (paragraph.SpacingBeforePercent.HasValue && paragraph.SpacingBeforePercent.Value > 0)
+                {
+                    spacing.Top.SpacingType = ZGD.D;
+                    spacing.Top.Value = paragraph.SpacingBeforePercent.Value / 100;
+                }
+            }
+            if (paragraph.SpacingAfterPoints.HasValue && paragraph.SpacingAfterPoints.Value > 0)
+            {
+                spacing.Bottom.SpacingType = ZGD.B;
+                spacing.Bottom.Value = TSC.LeftRightRatio * paragraph.SpacingAfterPoints.Value;
+            }
+            else if (paragraph.SpacingAfterPercent.HasValue && paragraph.SpacingAfterPercent.Value > 0)
+            {
+                spacing.Bottom.SpacingType = ZGD.D;
+                spacing.Bottom.Value = paragraph.SpacingAfterPercent.Value / 100;
+            }
+            Setters.Add(TWC.F(XHD.DC, spacing));
+        }
+
+        public void T(EED run, NLD bodyProperties)
+        {
+            double fontSize = run.FontSize;
+            // FontScale is a percent that is applied only when positive. For example, an 18 pt run
+            // at a scale of 50 becomes 9 pt before scaling by TSC.LeftRightRatio.
+            if (bodyProperties != null && bodyProperties.FontScale > 0)
+                fontSize *= bodyProperties.FontScale / 100;
+            Setters.Add(TWC.F(BWC.M, fontSize * TSC.LeftRightRatio));
+            if (run.Kerning != 0)
+                Setters.Add(TWC.F(YAD.A, run.Kerning));
+            Setters.Add(TWC.F(BWC.Q, run.X()));
+            DocumentFormat.OpenXml.Drawing.TextFontType font = run.Z();
+            // The casts to object force reference null checks and avoid any overloaded equality on
+            // these types.
+            if ((object)font != null)
+                if ((object)font.Typeface != null)
+                {
+                    string typeface = font.Typeface.Value;
+                    if (!string.IsNullOrEmpty(typeface))
+                        Setters.Add(TWC.F(BWC.L, new System.Windows.Media.FontFamilyConverter().ConvertFromString(typeface)));
+                }
+            if (run.IsBold)
+                Setters.Add(TWC.F(true, BWC.P, FontWeights.Bold, false, true));
+            if (run.IsItalic)
+                Setters.Add(TWC.F(true, BWC.O, FontStyles.Italic, false, true));
+            if (run.Strike != DocumentFormat.OpenXml.Drawing.TextStrikeValues.NoStrike)
+                Setters.Add(TWC.F(true, DWC.U, TextDecorations.Strikethrough.Clone(), false, true));
+            System.Windows.Media.Brush underlineBrush = run.Y();
+            // An underline is added only when the run supplies an underline brush. The underline
+            // kind then picks the pen width: 1 for heavy variants, 0.5 otherwise. It also picks
+            // the dash pattern.
+            if ((object)underlineBrush != null)
+            {
+                TextDecorationCollection decorations = new TextDecorationCollection(TextDecorations.Underline);
+                if (decorations.Count > 0)
+                {
+                    // The shared TextDecorations.Underline entry is cloned before its Pen is
+                    // changed, because the shared instance must not be changed.
+                    TextDecoration underline = decorations[0].Clone();
+                    switch (run.Underline)
+                    {
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.Heavy:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, 1);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.Dotted:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, .5);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 2, 4 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.HeavyDotted:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, 1);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 1, 3 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.Dash:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, .5);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 12, 8 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DashHeavy:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, 1);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 6, 4 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DashLong:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, .5);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 24, 14 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DashLongHeavy:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, 1);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 20, 10 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DotDash:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, .5);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 2, 5, 12, 5 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DotDashHeavy:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, 1);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 1, 4, 6, 4 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DotDotDash:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, .5);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 2, 5, 2, 5, 12, 5 }, 0);
+                            break;
+                        case DocumentFormat.OpenXml.Drawing.TextUnderlineValues.DotDotDashHeavy:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, 1);
+                            underline.Pen.DashStyle = new System.Windows.Media.DashStyle(new double[] { 1, 4, 1, 4, 6, 4 }, 0);
+                            break;
+                        default:
+                            underline.Pen = new System.Windows.Media.Pen(underlineBrush, .5);
+                            break;
+                    }
+                    decorations.Remove(decorations[0]);
+                    decorations.Add(underline);
+                    Setters.Add(TWC.F(DWC.U, decorations));
+                }
+            }
+            BaselineAlignment baseline = BaselineAlignment.Baseline;
+            if (run.Baseline < 0)
+                baseline = BaselineAlignment.Subscript;
+            else if (run.Baseline > 0)
+                baseline = BaselineAlignment.Superscript;
+            Setters.Add(TWC.F(DWC.T, baseline));
+        }
+
+        /// <summary>
+        /// Moves switched-off settings out of this style and into the parent chain. Each setter
+        /// marked IsOff is removed here and suppressed in parentStyle and its Parents. Every
+        /// toggled-off setter collected during merging is also suppressed. The index-- keeps the
+        /// loop correct after RemoveAt shifts later items down.
+        /// </summary>
+
         public void U(YXC parentStyle)
         {
             for (int index = 0; index < Setters.Count; index++)

@@ -190,8 +190,9 @@ namespace A
         {
             List<AnnotationMark> ObRetVal = null;
             XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
-            // This throws on malformed XML, because there is no try here, unlike D.
-            ImGearARTDocumentXML doc = (ImGearARTDocumentXML)serializer.Deserialize(stream);
+            // This throws on malformed XML, because there is no try here, unlike ReadDocument. As
+            // there, characters are not checked, so the "\0" ZOrder of an empty page reads back.
+            ImGearARTDocumentXML doc = (ImGearARTDocumentXML)serializer.Deserialize(new XmlTextReader(stream) { Normalization = false });
 
             // Gives null when the document has no pages.
             if (doc.ARTPage.Length > 0)
@@ -464,7 +465,7 @@ namespace A
                     ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                     mark.CoordinatesType = 1;
-                    mark.ItemElementName = ItemChoiceType.ELLIPSE;
+                    mark.ItemElementName = ItemChoiceType.RESERVED;
                     mark.ID = 0;
                     mark.Item = new ImGearARTEllipseXML();
 
@@ -478,7 +479,7 @@ namespace A
                 ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                 mark.CoordinatesType = 1;
-                mark.ItemElementName = ItemChoiceType.ELLIPSE;
+                mark.ItemElementName = ItemChoiceType.RESERVED;
                 mark.ID = 0;
                 mark.Item = new ImGearARTEllipseXML();
 
@@ -529,7 +530,7 @@ namespace A
                     ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                     mark.CoordinatesType = 1;
-                    mark.ItemElementName = ItemChoiceType.ELLIPSE;
+                    mark.ItemElementName = ItemChoiceType.RESERVED;
                     mark.ID = 0;
                     mark.Item = new ImGearARTEllipseXML();
 
@@ -543,7 +544,7 @@ namespace A
                 ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();
 
                 mark.CoordinatesType = 1;
-                mark.ItemElementName = ItemChoiceType.ELLIPSE;
+                mark.ItemElementName = ItemChoiceType.RESERVED;
                 mark.ID = 0;
                 mark.Item = new ImGearARTEllipseXML();
 

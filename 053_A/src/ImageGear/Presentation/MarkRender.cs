@@ -5,6 +5,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using System.Windows.Media;
+using RenderParameters = ImageGear.Display.Wpf.Parameters;
+using RenderConverter = ImageGear.Display.Wpf.RenderShapeConverter;
 namespace ImageGear.Presentation
 {
     /// <summary>
@@ -124,7 +126,7 @@ namespace ImageGear.Presentation
 
         protected static void SetDashPattern(DoubleCollection dashArray, ImGearARTPenStyle style)
         {
-            double[] pattern = ART_Helper.GetPatternFromPenStyle(style);
+            double[] pattern = A.DQE.F(style);
 
             if ( null== pattern)
             {

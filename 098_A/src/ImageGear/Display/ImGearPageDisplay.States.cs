@@ -42,6 +42,11 @@ namespace ImageGear.Display
 		}
 
 		/// <summary>
+		/// The display's own annotations (a mark being drawn), shown over the page's.
+		/// </summary>
+		public ImGearAnnotationPage InternalARTPage { get; set; }
+
+		/// <summary>
 		/// The format the page's pixels are drawn in.
 		/// </summary>
 		public ImGearDisplayFormat Format

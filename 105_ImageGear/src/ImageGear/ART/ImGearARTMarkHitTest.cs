@@ -20,6 +20,8 @@ namespace ImageGear.ART
 		// The names the WPF mark renderers and hit testers (053) use.
 		AMHT_INSIDE = ONMARK,
 		// A hit on a handle of a selected mark.
-		AMHT_MARKER = 2
+		AMHT_MARKER = 2,
+		// The name the WPF annotation controller (053) tests a hit by.
+		Hit = ONMARK
 	}
 }

@@ -14,6 +14,11 @@ namespace ImageGear.Display.Wpf
         {
         }
 
+        public Parameters(IP component, ImageGear.Display.IImGearScrollableView view, ImGearDisplayScaleSettings scaleSettings)
+            : base(component, view, scaleSettings)
+        {
+        }
+
         public Canvas DrawCanvas
         {
             get { return K; }

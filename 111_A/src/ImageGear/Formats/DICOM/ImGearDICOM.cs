@@ -1533,6 +1533,8 @@ namespace ImageGear.Formats.DICOM
             ImGearRasterPage rasterPage = new ImGearRasterPage(0, 0, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new Int32[] { 8, 8, 8 }, false);
             ImGearMetadataTree metaTree = ((ImGearMetadataTree)metadata.Child.Clone());
             rasterPage.Metadata.Child = metaTree;
+            // The given save verified the licence through its saving mode; the core's save takes no such mode.
+            ImGearLicense.E(false);
             ImGearFileFormats.SavePage(rasterPage, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.DICOM);
         }
 
