@@ -153,9 +153,9 @@ namespace ImageGear.DICOM.Tests
         }
 
         [Fact]
-        public void JpegLosslessSaveHoldsTheSamplesInItsFragment()
+        public void JpegLosslessSaveHoldsTheSixteenBitSamplesInItsFragment()
         {
-            ImGearRasterPage page = MakeGreyPage(7, 5, 8);
+            ImGearRasterPage page = MakeGreyPage(7, 5, 16);
             MemoryStream stream = new MemoryStream();
             ImGearControlParameter syntax = ImGearFileFormats.Filters.Get(ImGearFormats.DICOM).Parameters.GetByName(StringTable.Get(208307));
             syntax.Value = ImGearDICOMTransferSyntaxes.JPEG_LOSSLESS;
@@ -169,10 +169,13 @@ namespace ImageGear.DICOM.Tests
             }
 
             byte[] fragment = FragmentOf(stream.ToArray());
+            int sof = 0; while (!(fragment[sof] == 0xFF && (fragment[sof+1] & 0xF0) == 0xC0 && fragment[sof+1] != 0xC4)) sof++;
+            Assert.Equal("x", System.BitConverter.ToString(fragment, sof, 12));
             MemoryStream jpegStream = new MemoryStream(fragment);
             ImGearLoadOptions options = new ImGearLoadOptions();
             options.Format = ImGearFormats.JPEG;
             ImGearPage loaded = ImGearFileFormats.LoadPage(jpegStream, 0, options);
+            Assert.Equal(16, loaded.DIB.BitDepth);
             for (int y = 0; y < 5; y++)
             {
                 for (int x = 0; x < 7; x++)

@@ -21,6 +21,9 @@ namespace A
 
         public RC(IImGearScrollableView view, ImGearPageDisplay pageDisplay, ImGearARTPage artPage, IP surface, int scrollX, int scrollY, double scale)
         {
+            // With no view (an export), the marks are placed in the surface's drawing area.
+            if (view == null && surface is ImGearRenderDevice)
+                view = new ImGearPageDisplay.FixedView(((ImGearRenderDevice)surface).BitmapRectangle);
             page = new PageCoordinateConverter(view, pageDisplay, artPage, Graphics.FromImage(measure), scrollX, scrollY);
         }
 

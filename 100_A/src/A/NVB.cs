@@ -55,8 +55,8 @@ namespace A
 
         public override HY OO(FH stream, int pageIndex, bool loadMetadata, CY parameters)
         {
+            // The image starts where the stream stands: at 0 for a file, at its frame for a DICOM data set.
             stream.FC = XY.B;
-            stream.SB(0, EZ.A);
             JpegImageInfo info = new JpegImageInfo();
             info.Header = new PZB.HZB();
             if (!info.Header.CB(stream))
@@ -80,7 +80,8 @@ namespace A
         }
 
         /// <summary>
-        /// One component makes a grey page, three an RGB page and four a CMYK page.
+        /// One component makes a grey page, three an RGB page and four a CMYK page, each channel
+        /// as deep as the frame's sample precision.
         /// </summary>
         public override ImGearRasterPage RO(HY info)
         {
@@ -89,7 +90,7 @@ namespace A
             int[] depths = new int[frame.G];
             for (int i = 0; i < depths.Length; i++)
             {
-                depths[i] = 8;
+                depths[i] = frame.D;
             }
             return new ImGearRasterPage(frame.F, frame.E, new ImGearColorSpace(colorSpace), depths, true);
         }
