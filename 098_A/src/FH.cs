@@ -192,6 +192,15 @@ namespace A
             }
         }
 
+        /// <summary>Reads count shorts into data from offset, each in the byte order FC.</summary>
+        public void VB(short[] data, int offset, int count)
+        {
+            for (int i = offset; i < offset + count; i++)
+            {
+                data[i] = HC();
+            }
+        }
+
         /// <summary>Writes count shorts of data from offset, each in the byte order FC.</summary>
         public void XB(short[] data, int offset, int count)
         {

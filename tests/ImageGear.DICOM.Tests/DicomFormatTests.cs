@@ -169,8 +169,6 @@ namespace ImageGear.DICOM.Tests
             }
 
             byte[] fragment = FragmentOf(stream.ToArray());
-            int sof = 0; while (!(fragment[sof] == 0xFF && (fragment[sof+1] & 0xF0) == 0xC0 && fragment[sof+1] != 0xC4)) sof++;
-            Assert.Equal("x", System.BitConverter.ToString(fragment, sof, 12));
             MemoryStream jpegStream = new MemoryStream(fragment);
             ImGearLoadOptions options = new ImGearLoadOptions();
             options.Format = ImGearFormats.JPEG;

@@ -112,7 +112,7 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
-        public void ModcaRoundTripKeepsEveryPixelInBothTwoDimensionalCodings()
+        public void ModcaRoundTripKeepsEveryPixelInEachFaxCoding()
         {
             ImGearRasterPage page = new ImGearRasterPage(40, 6, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);
             for (int y = 0; y < 6; y++)
@@ -123,8 +123,9 @@ namespace ImageGear.Formats.Tests
                 }
             }
             // The filter's id and compression numbers are another version's: 7 (the IMG filter's
-            // here), 4 for Group 4 and 14 for rows coded two-dimensionally after a first one-dimensional one.
-            foreach (ImGearCompressions compression in new[] { (ImGearCompressions)4, (ImGearCompressions)14 })
+            // here), 3 for Group 3 one-dimensional rows (after a leading end of line), 4 for Group 4 and
+            // 14 for rows coded two-dimensionally after a first one-dimensional one.
+            foreach (ImGearCompressions compression in new[] { (ImGearCompressions)3, (ImGearCompressions)4, (ImGearCompressions)14 })
             {
                 MemoryStream stream = new MemoryStream();
                 ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)(7 << 16 | (int)compression));

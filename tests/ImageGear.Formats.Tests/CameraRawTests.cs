@@ -131,5 +131,48 @@ namespace ImageGear.Formats.Tests
             Assert.True(2 * red > 3 * green, "red " + red + " green " + green);
             Assert.InRange(blue - green, -green / 10 - 1, green / 10 + 1);
         }
+        [Fact]
+        public void PentaxRawLoadsThroughTheCameraRawPipeline()
+        {
+            // The simplest layout the Pentax filter reads (the *ist D's): big-endian 16-bit rows
+            // from the data offset. The same red scene as above, RGGB, black level 64, white
+            // level 4095, with the camera's white balance levels 2, 1, 1/0.7. The camera is named
+            // by hidden strings, so the raw image is made here as the filter's OO makes it.
+            byte[] data = new byte[16 + 8 * 8 * 2];
+            for (int y = 0; y < 8; y++)
+            {
+                for (int x = 0; x < 8; x++)
+                {
+                    int sample = 64 + ((y % 2 == 0 && x % 2 == 0) ? 1600 : (y % 2 == 1 && x % 2 == 1) ? 280 : 400);
+                    data[16 + 2 * (8 * y + x)] = (byte)(sample >> 8);
+                    data[17 + 2 * (8 * y + x)] = (byte)sample;
+                }
+            }
+            HNB filter = new HNB();
+            HNB.PefImage image = new HNB.PefImage();
+            image.TE = new ANB.TMB("", "", ANB.CameraModelIDs.PENTAX_ISTD, 12, ANB.MMB.D, 8, 8, 0, 0, 0, 0, 0, 0, 4095, 0.0);
+            image.LE = 16;
+            image.QE = new int[] { 64, 64, 64, 64 };
+            image.PE = new double[] { 2.0, 1.0, 1.0 };
+            image.YM();
+            ImGearRasterPage page = filter.RO(image);
+            page.DIB.AllocateImage();
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            try
+            {
+                filter.QO(page, FH.CC(data, 0, data.Length, XY.B), image);
+            }
+            finally
+            {
+                ImGearLicense.D(null);
+            }
+            Assert.Equal(3, page.DIB.ChannelCount);
+            Assert.Equal(8, page.DIB.Width);
+            ImGearPixel pixel = page.DIB.GetPixelCopy(3, 4);
+            int red = pixel[0] & 0xFFFF, green = pixel[1] & 0xFFFF, blue = pixel[2] & 0xFFFF;
+            Assert.True(2 * red > 3 * green, "red " + red + " green " + green);
+            Assert.InRange(blue - green, -green / 10 - 1, green / 10 + 1);
+        }
     }
 }

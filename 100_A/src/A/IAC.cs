@@ -39,6 +39,12 @@ namespace A
 
 		private const string Eol = "000000000001";
 
+		/// <summary>
+		/// The zeros by which the decoders know an end of line (eight after a run, six after a mode,
+		/// where no code has as many): XZB reads the rest of it, with any fill, itself.
+		/// </summary>
+		private const string EolHead = "00000000";
+
 		private static readonly string[] WhiteCodes = new string[]
 		{
 			"00110101", "000111", "0111", "1000", "1011", "1100", "1110", "1111",
@@ -98,7 +104,7 @@ namespace A
 			modes["000010"] = 4;
 			modes["0000011"] = 9;
 			modes["0000010"] = 3;
-			modes[Eol] = 14;
+			modes[EolHead.Substring(2)] = 14;
 			A = Decoder(modes, true);
 		}
 
@@ -131,7 +137,7 @@ namespace A
 			{
 				for (int start = 0; start < 8; start++)
 				{
-					table[i, start] = (byte)((start + codes[i].Length) % 8);
+					table[i, start] = (byte)((start + (i == 104 ? EolHead.Length : codes[i].Length)) % 8);
 				}
 			}
 			return table;
@@ -144,7 +150,7 @@ namespace A
 			{
 				values[codes[i]] = i;
 			}
-			values[Eol] = 120;
+			values[EolHead] = 120;
 			return Decoder(values, false);
 		}
 

@@ -119,7 +119,8 @@ namespace A
         component.D = 8 * component.F;
         component.E = 8 * component.A;
         int length = component.F * (full ? frame.K : 8 * component.B);
-        component.H = frame.D > 8 ? (Array)new short[length] : new sbyte[length];
+        // Samples above 8 bits are kept as they are, so a lossless frame's first prediction, 1 << (P - 1), stands in each.
+        component.H = frame.D > 8 ? (Array)System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Repeat((short)(1 << (frame.D - 1)), length)) : new sbyte[length];
         component.J = (coefficients, target, offset, stride) =>
         {
           PZB.DZB.UB(coefficients);
@@ -189,7 +190,16 @@ namespace A
     public static void PC(int width, int height, int row, PZB.IZB[] components, Array destination, int destinationOffset, int maxHorizontalSampling, bool transformFlag)
     {
       int count = components.Length;
-      byte[] target = (byte[])destination;
+      byte[] target = destination as byte[];
+      if (destination is short[])
+      {
+        // A lossless frame deeper than 8 bits keeps its samples as they are, in a 16-bit DIB.
+        for (int x = 0; x < width * count; x++)
+        {
+          ((short[])destination)[destinationOffset + x] = ((short[])components[x % count].H)[components[x % count].G + x / count * components[x % count].A / maxHorizontalSampling];
+        }
+        return;
+      }
       for (int x = 0; x < width; x++)
       {
         int[] samples = new int[count];

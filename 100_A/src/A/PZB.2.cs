@@ -1201,14 +1201,6 @@ namespace A
                     H[p].C = A.UB();
                 }
 
-                if (this.A == AYB.C)
-                {
-                    if (D == 16)
-                    {
-                        D = 8;
-                    }
-                }
-
                 if (G == 1)
                 {
                     H[0].B = 17;

@@ -43,7 +43,7 @@ namespace A
 		private void Initialize()
 		{
 			// File Format Constants
-			base.A = ImGearFormats.HASSELBLAD_3FR;
+			base.A = ImGearFormats.CameraRaw;
 			base.B = XRB.B(893);
 			base.C = XRB.B(900);
 			base.D = XRB.B(953);
@@ -59,18 +59,18 @@ namespace A
 		/// <param name="D"></param>
 		/// <param name="E"></param>
 		/// <param name="F"></param>
-		public override YU KO(XZ A, int B, bool C, TU D, UU E,
+		public override HY OO(FH A, int B, bool C, CY D, DY E,
 			ImGearLoadOptions F)
 		{
 			ImGearMetadataTree metadataTree = null;
 
-			if (E != null && E.A != null)
+			if (E.A != null)
 				metadataTree = (ImGearMetadataTree)E.A.Child;
 
 			if (metadataTree == null)
 			{
-				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
-				metadataTree = (ImGearMetadataTree)tiffFilter.HAB(A, 0);
+				GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				metadataTree = (ImGearMetadataTree)tiffFilter.MAB(A, 0);
 			}
 
 			if (metadataTree == null)
@@ -115,23 +115,23 @@ namespace A
 		/// <param name="A"></param>
 		/// <param name="B"></param>
 		/// <returns></returns>
-		public override bool CO(XZ A, ref UU B)
+		public override bool GO(FH A, ref DY B)
 		{
 			// Same thing as TIFF
 			if (B.A != null)
 			{
-				if (B.A.Format == ImGearMetadataFormats.TIF)
+				if (B.A.Format == ImGearMetadataFormats.TIFF)
 				{
 					return IsSupported((ImGearMetadataTree)B.A.Child);
 				}
 			}
 
 			// Load from the image...
-			BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+			GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
 
-			if (tiffFilter.CO(A, ref B))
+			if (tiffFilter.GO(A, ref B))
 			{
-				BTB.RSB tiffImage = (BTB.RSB)tiffFilter.KO(A, 0, true, tiffFilter.IO(), new UU(),
+				GTB.WSB tiffImage = (GTB.WSB)tiffFilter.OO(A, 0, true, tiffFilter.MO(), new DY(),
 					new ImGearLoadOptions());
 
 				if (tiffImage.WL != null)
@@ -140,8 +140,8 @@ namespace A
 					if (tiffImage.WL.Children.Count > 0)
 					{
 						ImGearMetadataHead head = new ImGearMetadataHead(
-							ImGearMetadataFormats.TIF);
-						head.Child = tiffImage.WL.Clone();
+							ImGearMetadataFormats.TIFF);
+						head.Child = (ImGearMetadataNode)tiffImage.WL.Clone();
 
 						B.A = head;
 						ANB.EX(A, B, 0);
@@ -183,10 +183,10 @@ namespace A
 			leaf = ANB.CX(A, MakerNotesTag); // MAKER_NOTES
 			if (leaf != null && leaf.Data is byte[])
 			{
-				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
-				using (XZ makerNotesStream = XZ.CC((byte[])leaf.Data))
+				GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				using (FH makerNotesStream = FH.CC((byte[])leaf.Data, 0, ((byte[])leaf.Data).Length, XY.A))
 				{
-					BTB.RSB makerNotes = (BTB.RSB)tiffFilter.KO(makerNotesStream, 0, true, tiffFilter.IO(), new UU(),
+					GTB.WSB makerNotes = (GTB.WSB)tiffFilter.OO(makerNotesStream, 0, true, tiffFilter.MO(), new DY(),
 						new ImGearLoadOptions());
 
 					if (makerNotes.WL != null && makerNotes.WL.Children.Count > 0)
@@ -226,9 +226,9 @@ namespace A
 		/// </summary>
 		/// <returns>ImGearRasterPage object</returns>
 		// = Renders image to raster
-		public override ImGearRasterPage NO(YU A)
+		public override ImGearRasterPage RO(HY A)
 		{
-			ImGearRasterPage page = base.NO(A);
+			ImGearRasterPage page = base.RO(A);
 			page.Orientation = new ImGearOrientation((A as RawImage).OrientationMode);
 			return page;
 		}
@@ -241,22 +241,22 @@ namespace A
 		/// <param name="B"></param>
 		/// <param name="C"></param>
 		// = Loads raster
-		public override void MO(ImGearRasterPage A, XZ B, YU C)
+		public override void QO(ImGearRasterPage A, FH B, HY C)
 		{
 			RawImage image = C as RawImage;
 
 			if (image.PreviewData == null)
 			{
-				base.MO(A, B, C);
+				base.QO(A, B, C);
 				return;
 			}
 		   
 			// The preview is decoded from memory. FC is copied from the file stream so that the
 			// in-memory stream matches it.
-			using (XZ preview = XZ.CC(image.PreviewData))
+			using (FH preview = FH.CC(image.PreviewData, 0, image.PreviewData.Length, XY.A))
 			{
 				preview.FC = B.FC;
-				base.MO(A, preview, C);
+				base.QO(A, preview, C);
 			}
 		}
 		#endregion
@@ -271,7 +271,7 @@ namespace A
 		/// <param name="D"></param>
 		/// <returns></returns>
 		// = Prepares for partial raster loading
-		public override ZU SO(XZ A, int B, bool C, TU D)
+		public override IY WO(FH A, int B, bool C, CY D)
 		{
 			RawPage page = new RawPage(A);
 			return page;
@@ -283,10 +283,10 @@ namespace A
 		/// <param name="A"></param>
 		/// <returns></returns>
 		// = Renders image raster
-		public override ImGearRasterPage UO(ZU A)
+		public override ImGearRasterPage YO(IY A)
 		{
 			RawPage page = (RawPage)A;
-			return page.TiffFilter.NO(page.TiffImage);
+			return page.TiffFilter.RO(page.TiffImage);
 		}
 
 		/// <summary>
@@ -296,10 +296,10 @@ namespace A
 		/// <param name="B"></param>
 		/// <param name="C"></param>
 		// = Loads raster into conventional loaded structure
-		public override void TO(ImGearRasterPage A, XZ B, ZU C)
+		public override void XO(ImGearRasterPage A, FH B, IY C)
 		{
 			RawPage page = (RawPage)C;
-			page.TiffFilter.MO(A, B, page.TiffImage);
+			page.TiffFilter.QO(A, B, page.TiffImage);
 		}
 		#endregion
 		internal class RawImage : VMB
@@ -308,7 +308,7 @@ namespace A
 
 			public ImGearOrientationModes OrientationMode = ImGearOrientationModes.TOP_LEFT;
 
-			public RawImage(XZ A)
+			public RawImage(FH A)
 			{
 			}
 
@@ -328,28 +328,28 @@ namespace A
 
 				ImGearMetadataLeaf leaf = ANB.CX(rawIfd, 256); // ImageWidth
 				if (leaf != null)
-					GE = BTB.AAB(leaf.Data);
+					GE = GTB.FAB(leaf.Data);
 
 				leaf = ANB.CX(rawIfd, 257); // ImageLength
 				if (leaf != null)
-					FE = BTB.AAB(leaf.Data);
+					FE = GTB.FAB(leaf.Data);
 
 				leaf = ANB.CX(rawIfd, 258); // BitsPerSample
 				if (leaf != null)
-					JE = BTB.AAB(leaf.Data);
+					JE = GTB.FAB(leaf.Data);
 
 				leaf = ANB.CX(rawIfd, 277); // SamplesPerPixel
 				if (leaf != null)
-					KE = BTB.AAB(leaf.Data);
+					KE = GTB.FAB(leaf.Data);
 
 				leaf = ANB.CX(rawIfd, 273); // StripOffsets
 				if (leaf != null)
-					LE = BTB.AAB(leaf.Data);
+					LE = GTB.FAB(leaf.Data);
 
 
 			    leaf = A.Children.L(ImGearTIFTagIDs.ORIENTATION); // Orientation
 				if (leaf != null)
-					OrientationMode = (ImGearOrientationModes)BTB.AAB(leaf.Data);
+					OrientationMode = (ImGearOrientationModes)GTB.FAB(leaf.Data);
 
 				// White balance multipliers are the reciprocals of AsShotNeutral, so a neutral of
 				// 0.5 becomes a multiplier of 2.0. With fewer than three values the multipliers
@@ -381,21 +381,21 @@ namespace A
 			}
 		}
 
-		internal class RawPage : ZU
+		internal class RawPage : IY
 		{
-			public YU TiffImage;
-			public BV TiffFilter;
+			public HY TiffImage;
+			public KY TiffFilter;
 
 			/// <summary>
 			/// Rewinds the stream and loads it through the TIFF filter, and rendering then goes
 			/// through that filter.
 			/// </summary>
-			public RawPage(XZ A)
+			public RawPage(FH A)
 			{
-				A.SB(0, NCB.A);
-				TiffFilter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
+				A.SB(0, EZ.A);
+				TiffFilter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
 
-				TiffImage = TiffFilter.KO(A, 0, true, TiffFilter.IO(), new UU(), new ImGearLoadOptions());
+				TiffImage = TiffFilter.OO(A, 0, true, TiffFilter.MO(), new DY(), new ImGearLoadOptions());
 			}
 
 			public override ImGearCompressions VL { get { return TiffImage.VL; } }

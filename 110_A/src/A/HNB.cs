@@ -24,7 +24,7 @@ namespace A
 		private void Initialize()
 		{
 			// File Format Constants
-			base.A = ImGearFormats.PEF;
+			base.A = ImGearFormats.CameraRaw;
 			base.B = XRB.B(1074);
 			base.C = XRB.B(1081);
 			base.D = XRB.B(1142);
@@ -116,13 +116,13 @@ namespace A
 				model = (String)leaf.Data;
 			leaf = ANB.CX(A, 262);
 			if (leaf != null)
-				photometric = BTB.AAB(leaf.Data);
+				photometric = GTB.FAB(leaf.Data);
 			leaf = ANB.CX(A, 258);
 			if (leaf != null)
-				bitsPerSample = BTB.AAB(leaf.Data);
+				bitsPerSample = GTB.FAB(leaf.Data);
 			leaf = ANB.CX(A, 277);
 			if (leaf != null)
-				samplesPerPixel = BTB.AAB(leaf.Data);
+				samplesPerPixel = GTB.FAB(leaf.Data);
 
 			// With the first make prefix, the model also carries that prefix plus one separator,
 			// which is removed before lookup. A model with nothing after the prefix is rejected.
@@ -160,18 +160,18 @@ namespace A
 		/// <param name="D"></param>
 		/// <param name="E"></param>
 		/// <param name="F"></param>
-		public override YU KO(XZ A, int B, bool C, TU D, UU E,
+		public override HY OO(FH A, int B, bool C, CY D, DY E,
 			ImGearLoadOptions F)
 		{
 			ImGearMetadataTree metadataTree = null;
 
-			if (E != null && E.A != null)
+			if (E.A != null)
 				metadataTree = (ImGearMetadataTree)E.A.Child;
 
 			if (metadataTree == null)
 			{
-				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
-				metadataTree = (ImGearMetadataTree)tiffFilter.HAB(A, 0);
+				GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				metadataTree = (ImGearMetadataTree)tiffFilter.MAB(A, 0);
 			}
 
 			if (metadataTree == null)
@@ -200,9 +200,9 @@ namespace A
 
 		#region File format operations
 
-		public override ImGearRasterPage NO(YU A)
+		public override ImGearRasterPage RO(HY A)
 		{
-			ImGearRasterPage page = base.NO(A);
+			ImGearRasterPage page = base.RO(A);
 			return page;
 		}
 
@@ -218,12 +218,12 @@ namespace A
 		/// <param name="B"></param>
 		/// <returns></returns>
 		// = Checks for decoding support for file
-		public override bool CO(XZ A, ref UU B)
+		public override bool GO(FH A, ref DY B)
 		{
 			// Same thing as TIFF
 			if (B.A != null)
 			{
-				if (B.A.Format == ImGearMetadataFormats.TIF)
+				if (B.A.Format == ImGearMetadataFormats.TIFF)
 				{
 					return IsSupported((ImGearMetadataTree)B.A.Child);
 				}
@@ -249,7 +249,7 @@ namespace A
 		/// <param name="D"></param>
 		/// <returns></returns>
 		// = Prepares for partial raster loading
-		public override ZU SO(XZ A, int B, bool C, TU D)
+		public override IY WO(FH A, int B, bool C, CY D)
 		{
 			PefPage page = new PefPage(A);
 			return page;
@@ -261,10 +261,10 @@ namespace A
 		/// <param name="A"></param>
 		/// <returns></returns>
 		// = Renders image raster
-		public override ImGearRasterPage UO(ZU A)
+		public override ImGearRasterPage YO(IY A)
 		{
 			PefPage page = (PefPage)A;
-			return page.PreviewFilter.NO (page.PreviewImage);
+			return page.PreviewFilter.RO(page.PreviewImage);
 		}
 
 		/// <summary>
@@ -274,18 +274,18 @@ namespace A
 		/// <param name="B"></param>
 		/// <param name="C"></param>
 		// = Loads raster into conventional loaded structure
-		public override void TO(ImGearRasterPage A, XZ B, ZU C)
+		public override void XO(ImGearRasterPage A, FH B, IY C)
 		{
 			PefPage page = (PefPage)C;
 			// Seeks to the preview found in PefPage and decodes its raster from there.
-			long position = B.SB(page.PreviewOffset, NCB.A);
-			HAC.AB((OO)A.DIB, B, page.PreviewImage.ZI);
+			long position = B.SB(page.PreviewOffset, EZ.A);
+			page.PreviewFilter.QO(A, B, page.PreviewImage);
 		}
 
 		// Returns a new image structure.
-		public override TU IO()
+		public override CY MO()
 		{
-			WMB info = (WMB)base.IO();
+			WMB info = (WMB)base.MO();
 			return info;
 		}
 
@@ -299,7 +299,7 @@ namespace A
 		/// </summary>
 		/// <param name="A"></param>
 		/// <param name="B"></param>
-		public override int PN(XZ A, TU B)
+		public override int TN(FH A, CY B)
 		{
 			// Reports success without writing anything.
 			return 1;
@@ -313,9 +313,9 @@ namespace A
 		/// <param name="B"></param>
 		/// <param name="C"></param>
 		// = Loads raster
-		public override void MO(ImGearRasterPage A, XZ B, YU C)
+		public override void QO(ImGearRasterPage A, FH B, HY C)
 		{
-			base.MO(A, B, C);
+			base.QO(A, B, C);
 		}
 
 		#endregion New TIFF Load/Save
@@ -330,7 +330,7 @@ namespace A
 		/// <param name="E"></param>
 		/// <returns></returns>
 		// = Prepares for partial raster saving
-		public override RBB ZO(ImGearRasterPage A, TU B,
+		public override FX DP(ImGearRasterPage A, CY B,
 			ImGearCompressions C, ImGearSaveOptions D, bool E)
 		{
 			return null;
@@ -346,8 +346,8 @@ namespace A
 		/// <param name="E"></param>
 		/// <param name="F"></param>
 		/// <param name="G"></param>
-		public override void XO(ImGearRasterPage A, XZ B, int C, ImGearCompressions D,
-			ImGearSavingModes E, ImGearSaveOptions F, TU G)
+		public override void BP(ImGearRasterPage A, FH B, int C, ImGearCompressions D,
+			ImGearSavingModes E, ImGearSaveOptions F, CY G)
 		{
 		}
 		#endregion Page-based file format operations
@@ -372,13 +372,13 @@ namespace A
 				{
 					ImGearMetadataLeaf leaf = ANB.CX(makerNotes, 512);
 					if (leaf != null)
-						QE = BTB.CAB(leaf.Data);
+						QE = GTB.HAB(leaf.Data);
 
 					leaf = ANB.CX(makerNotes, 513);
 
 					if (leaf != null)
 					{
-						int[] levels = BTB.CAB(leaf.Data);
+						int[] levels = GTB.HAB(leaf.Data);
 						if (levels.Length == 4)
 						{
 							PE = new double[3];
@@ -396,11 +396,11 @@ namespace A
 
 				ImGearMetadataLeaf leaf = ANB.CX(A, 256);
 				if (leaf != null)
-					GE = BTB.AAB(leaf.Data);
+					GE = GTB.FAB(leaf.Data);
 
 				leaf = ANB.CX(A, 257);
 				if (leaf != null)
-					FE = BTB.AAB(leaf.Data);
+					FE = GTB.FAB(leaf.Data);
 
 				// A custom display name in the table overrides the name built from the prefix and
 				// the model.
@@ -459,24 +459,24 @@ namespace A
 		}
 
 
-		internal class PefPage : ZU
+		internal class PefPage : IY
 		{
 			public int PreviewOffset;
-			public PVB.MVB PreviewImage;
-			public BV PreviewFilter;
+			public HY PreviewImage;
+			public KY PreviewFilter;
 
 			/// <summary>
 			/// Reads page 1 metadata to find the preview offset in tag 513, then decodes a JPEG at
 			/// that offset. Without the tag the offset stays 0.
 			/// </summary>
-			public PefPage(XZ A)
+			public PefPage(FH A)
 			{
 				// Prepare for seek.
-				long position = A.SB(0, NCB.A);
+				long position = A.SB(0, EZ.A);
 
 				// Load only meta data.
-				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIF);
-				BTB.RSB tiffImage = (BTB.RSB)tiffFilter.KO(A, 1, true, tiffFilter.IO(), new UU(),
+				GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				GTB.WSB tiffImage = (GTB.WSB)tiffFilter.OO(A, 1, true, tiffFilter.MO(), new DY(),
 					new ImGearLoadOptions());
 
 				// Get preview image raw offset.
@@ -484,14 +484,14 @@ namespace A
 				ImGearMetadataLeaf offsetLeaf = ANB.CX(metadata, 513);
 
 				if (offsetLeaf != null)
-					PreviewOffset = BTB.AAB(offsetLeaf.Data);
+					PreviewOffset = GTB.FAB(offsetLeaf.Data);
 
 				// Move to preview image raw offset.
-				long previewPosition = A.SB(PreviewOffset, NCB.A);
+				long previewPosition = A.SB(PreviewOffset, EZ.A);
 
 				// Load the preview image.
-				PreviewFilter = (BV)ImGearFileFormats.Filters.Get(ImGearFormats.JPG);
-				PreviewImage = (PVB.MVB)PreviewFilter.KO(A, 0, false, PreviewFilter.IO());
+				PreviewFilter = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
+				PreviewImage = PreviewFilter.OO(A, 0, false, PreviewFilter.MO());
 			}
 
 			// Determines how image is compessed when saving to a file.

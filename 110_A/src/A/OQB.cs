@@ -16,10 +16,10 @@ namespace A
 		{
 			#region Inicialización de campos
 
-			A = (global::ImageGear.Formats.ImGearFormats)51;
-			B = global::XRB.B(8117);
-			C = global::XRB.B(8124);
-			D = global::XRB.B(8175);
+			A = ImGearFormats.CameraRaw;
+			B = XRB.B(8117);
+			C = XRB.B(8124);
+			D = XRB.B(8175);
 			#endregion
 		}
 		private ANB.TMB[] GetCameraModels()
@@ -31,7 +31,7 @@ namespace A
 				// EOS Digital Rebel XTi
 
 				new ANB.TMB(
-					global::XRB.B(8186),
+					XRB.B(8186),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
@@ -50,7 +50,7 @@ namespace A
 				// EOS Digital Rebel XTi
 
 				new ANB.TMB(
-					global::XRB.B(8229),
+					XRB.B(8229),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
@@ -69,7 +69,7 @@ namespace A
 				// EOS Digital Rebel XTi
 
 				new ANB.TMB(
-					global::XRB.B(8262),
+					XRB.B(8262),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
@@ -88,7 +88,7 @@ namespace A
 				// EOS Digital Rebel XT
 
 				new ANB.TMB(
-					global::XRB.B(8299),
+					XRB.B(8299),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
 					12,
@@ -107,7 +107,7 @@ namespace A
 				// EOS Digital Rebel XT
 
 				new ANB.TMB(
-					global::XRB.B(8336),
+					XRB.B(8336),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
 					12,
@@ -126,7 +126,7 @@ namespace A
 				// EOS 350D
 
 				new ANB.TMB(
-					global::XRB.B(8377),
+					XRB.B(8377),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_350D_DIGITAL,
 					12,
@@ -145,7 +145,7 @@ namespace A
 				// EOS 5D Mark II
 
 				new ANB.TMB(
-					global::XRB.B(8410),
+					XRB.B(8410),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_5DMarkII,
 					12,
@@ -164,7 +164,7 @@ namespace A
 				// EOS 50D
 
 				new ANB.TMB(
-					global::XRB.B(8439),
+					XRB.B(8439),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_50D,
 					14,
@@ -183,7 +183,7 @@ namespace A
 				// EOS 550D
 
 				new ANB.TMB(
-					global::XRB.B(8454),
+					XRB.B(8454),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_550D,
 					14,
@@ -202,7 +202,7 @@ namespace A
 				// EOS 5D
 
 				new ANB.TMB(
-					global::XRB.B(8471),
+					XRB.B(8471),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_5D,
 					12,
@@ -221,7 +221,7 @@ namespace A
 				// EOS 7D
 
 				new ANB.TMB(
-					global::XRB.B(8484),
+					XRB.B(8484),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_7D,
 					14,
@@ -240,7 +240,7 @@ namespace A
 				// EOS 7D
 
 				new ANB.TMB(
-					global::XRB.B(8484),
+					XRB.B(8484),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_7D,
 					14,
@@ -259,7 +259,7 @@ namespace A
 				// EOS-1D Mark III
 
 				new ANB.TMB(
-					global::XRB.B(8497),
+					XRB.B(8497),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkIII,
 					16,
@@ -278,7 +278,7 @@ namespace A
 				// EOS-1D Mark IV
 
 				new ANB.TMB(
-					global::XRB.B(8528),
+					XRB.B(8528),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkIV,
 					14,
@@ -297,7 +297,7 @@ namespace A
 				// EOS-1Ds Mark III
 
 				new ANB.TMB(
-					global::XRB.B(8557),
+					XRB.B(8557),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DsMarkIII,
 					16,
@@ -316,7 +316,7 @@ namespace A
 				// EOS-1Ds Mark II
 
 				new ANB.TMB(
-					global::XRB.B(8590),
+					XRB.B(8590),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DsMarkII,
 					12,
@@ -335,7 +335,7 @@ namespace A
 				// EOS-1Ds
 
 				new ANB.TMB(
-					global::XRB.B(8621),
+					XRB.B(8621),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DS,
 					12,
@@ -354,7 +354,7 @@ namespace A
 				// EOS-1D Mark II N
 
 				new ANB.TMB(
-					global::XRB.B(8636),
+					XRB.B(8636),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkIIN,
 					12,
@@ -373,7 +373,7 @@ namespace A
 				// EOS-1D Mark II
 
 				new ANB.TMB(
-					global::XRB.B(8669),
+					XRB.B(8669),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DMarkII,
 					12,
@@ -392,7 +392,7 @@ namespace A
 				// EOS 40D
 
 				new ANB.TMB(
-					global::XRB.B(8698),
+					XRB.B(8698),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_40D,
 					12,
@@ -411,7 +411,7 @@ namespace A
 				// EOS 30D
 
 				new ANB.TMB(
-					global::XRB.B(8713),
+					XRB.B(8713),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_30D,
 					12,
@@ -430,7 +430,7 @@ namespace A
 				// EOS 20D
 
 				new ANB.TMB(
-					global::XRB.B(8728),
+					XRB.B(8728),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_20D,
 					12,
@@ -449,7 +449,7 @@ namespace A
 				// EOS 20D
 
 				new ANB.TMB(
-					global::XRB.B(8743),
+					XRB.B(8743),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_20D,
 					12,
@@ -468,7 +468,7 @@ namespace A
 				// PowerShot G9
 
 				new ANB.TMB(
-					global::XRB.B(8760),
+					XRB.B(8760),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_G9,
 					12,
@@ -487,7 +487,7 @@ namespace A
 				// EOS 1D X
 
 				new ANB.TMB(
-					global::XRB.B(8785),
+					XRB.B(8785),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1DX,
 					14,
@@ -506,7 +506,7 @@ namespace A
 				// EOS-1D
 
 				new ANB.TMB(
-					global::XRB.B(8802),
+					XRB.B(8802),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1D,
 					12,
@@ -525,7 +525,7 @@ namespace A
 				// EOS 450D
 
 				new ANB.TMB(
-					global::XRB.B(8815),
+					XRB.B(8815),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_450D,
 					14,
@@ -544,7 +544,7 @@ namespace A
 				// EOS 450D
 
 				new ANB.TMB(
-					global::XRB.B(8832),
+					XRB.B(8832),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_450D,
 					14,
@@ -563,7 +563,7 @@ namespace A
 				// EOS 450D
 
 				new ANB.TMB(
-					global::XRB.B(8875),
+					XRB.B(8875),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_450D,
 					14,
@@ -582,7 +582,7 @@ namespace A
 				// EOS 500D
 
 				new ANB.TMB(
-					global::XRB.B(8914),
+					XRB.B(8914),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_500D,
 					14,
@@ -601,7 +601,7 @@ namespace A
 				// EOS 500D
 
 				new ANB.TMB(
-					global::XRB.B(8931),
+					XRB.B(8931),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_500D,
 					14,
@@ -620,7 +620,7 @@ namespace A
 				// EOS 500D
 
 				new ANB.TMB(
-					global::XRB.B(8958),
+					XRB.B(8958),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_500D,
 					14,
@@ -639,7 +639,7 @@ namespace A
 				// EOS 1000D
 
 				new ANB.TMB(
-					global::XRB.B(8997),
+					XRB.B(8997),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1000D,
 					12,
@@ -658,7 +658,7 @@ namespace A
 				// EOS 1000D
 
 				new ANB.TMB(
-					global::XRB.B(9016),
+					XRB.B(9016),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1000D,
 					12,
@@ -677,7 +677,7 @@ namespace A
 				// EOS 1000D
 
 				new ANB.TMB(
-					global::XRB.B(9057),
+					XRB.B(9057),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_1000D,
 					12,
@@ -696,7 +696,7 @@ namespace A
 				// EOS D2000C
 
 				new ANB.TMB(
-					global::XRB.B(9094),
+					XRB.B(9094),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_D2000C,
 					12,
@@ -715,7 +715,7 @@ namespace A
 				// EOS K215
 
 				new ANB.TMB(
-					global::XRB.B(9115),
+					XRB.B(9115),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_K215,
 					14,
@@ -734,7 +734,7 @@ namespace A
 				// EOS K236
 
 				new ANB.TMB(
-					global::XRB.B(9132),
+					XRB.B(9132),
 					"",
 					ANB.CameraModelIDs.CANON_EOS_K236,
 					12,
@@ -753,7 +753,7 @@ namespace A
 				// PowerShot G10
 
 				new ANB.TMB(
-					global::XRB.B(9149),
+					XRB.B(9149),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_G10,
 					12,
@@ -772,7 +772,7 @@ namespace A
 				// PowerShot G11
 
 				new ANB.TMB(
-					global::XRB.B(9176),
+					XRB.B(9176),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_G11,
 					12,
@@ -791,7 +791,7 @@ namespace A
 				// PowerShot S90
 
 				new ANB.TMB(
-					global::XRB.B(9203),
+					XRB.B(9203),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_S90,
 					12,
@@ -810,7 +810,7 @@ namespace A
 				// PowerShot SX1 IS
 
 				new ANB.TMB(
-					global::XRB.B(9230),
+					XRB.B(9230),
 					"",
 					ANB.CameraModelIDs.CANON_POWERSHOT_SX1_IS,
 					12,
@@ -861,20 +861,20 @@ namespace A
 			leaf = ANB.CX(tiffTree, 0x106);
 			if (leaf != null)
 			{
-				photometric = BTB.AAB(leaf.Data);
+				photometric = GTB.FAB(leaf.Data);
 			}
 			leaf = ANB.CX(tiffTree, 0x115);
 			if (leaf != null)
 			{
-				samplesPerPixel = BTB.AAB(leaf.Data);
+				samplesPerPixel = GTB.FAB(leaf.Data);
 			}
-			if (modelName.IndexOf(global::XRB.B(5301)) == 0)
+			if (modelName.IndexOf(XRB.B(5301)) == 0)
 			{
-				modelName = modelName.Substring(global::XRB.B(5301).Length + 1, (modelName.Length - global::XRB.B(5301).Length) - 1);
+				modelName = modelName.Substring(XRB.B(5301).Length + 1, (modelName.Length - XRB.B(5301).Length) - 1);
 			}
 			else
 			{
-				if (make.IndexOf(global::XRB.B(5301)) != 0)
+				if (make.IndexOf(XRB.B(5301)) != 0)
 				{
 					return ANB.UMB.B;
 				}
@@ -886,12 +886,12 @@ namespace A
 				leaf = ANB.CX(makerNotes, 0x81);
 				if (leaf != null)
 				{
-					rawOffset = BTB.AAB(leaf.Data);
+					rawOffset = GTB.FAB(leaf.Data);
 				}
 			}
 			if ((int)cameraModel.C != 0)
 			{
-				if (make.IndexOf(global::XRB.B(5301)) == 0)
+				if (make.IndexOf(XRB.B(5301)) == 0)
 				{
 					switch (cameraModel.C)
 					{
@@ -934,25 +934,23 @@ namespace A
 			}
 			return ANB.UMB.B;
 		}
-		internal static void EZ(XZ A, ref ImageGear.Core.ImGearMetadataTree B)
+		internal static void EZ(FH A, ref ImageGear.Core.ImGearMetadataTree B)
 		{
 			A.SB(0L, 0);
-			BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
-			BTB.QSB header = new BTB.QSB(0);
-			header.Q(A);
-			long firstOffset = A.JC();
-			long position = A.SB(firstOffset, 0);
-			BTB.TSB directory = new BTB.TSB(0, (ImageGear.Formats.ImGearMetadataFormats)20);
-			directory.M(A);
-			while (directory.I > 0)
+			GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get((ImGearFormats)2);
+			CY options = tiffFilter.MO();
+			int count = tiffFilter.TN(A, options);
+			for (int pageIndex = 1; pageIndex < count; pageIndex++)
 			{
-				long nextPosition = A.SB(directory.I, 0);
-				directory.M(A);
-				ImageGear.Core.ImGearMetadataTree directoryTree = directory.S(A);
-				B.Children.Add(directoryTree.Clone());
+				A.SB(0L, 0);
+				GTB.WSB directory = (GTB.WSB)tiffFilter.OO(A, pageIndex, true, options, new DY(), new ImGearLoadOptions());
+				if (directory.WL != null)
+				{
+					B.Children.Add((ImageGear.Core.ImGearMetadataNode)directory.WL.Clone());
+				}
 			}
 		}
-		public override YU KO(XZ A, int B, bool C, TU D, UU E, ImGearLoadOptions F)
+		public override HY OO(FH A, int B, bool C, CY D, DY E, ImGearLoadOptions F)
 		{
 			#region Inicialización de campos
 
@@ -966,8 +964,8 @@ namespace A
 			if (tiffTree == null)
 			{
 				long position = A.SB(0L, 0);
-				BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
-				BTB.RSB tiffInfo = (BTB.RSB)tiffFilter.KO(A, 0, true, tiffFilter.IO(), new UU(), F);
+				GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				GTB.WSB tiffInfo = (GTB.WSB)tiffFilter.OO(A, 0, true, tiffFilter.MO(), new DY(), F);
 				if (tiffInfo.WL != null)
 				{
 					if (tiffInfo.WL.Children.Count > 0)
@@ -978,7 +976,7 @@ namespace A
 			}
 			if (tiffTree == null)
 			{
-				ImageGear.Core.ImGearException.ThrowError((ImGearErrorCodes)10, global::XRB.B(9263));
+				ImageGear.Core.ImGearException.ThrowError((ImGearErrorCodes)10, XRB.B(9263));
 			}
 			OQB.MQB info = new OQB.MQB();
 			info.TE = this.DetectCameraModel(tiffTree);
@@ -1000,9 +998,9 @@ namespace A
 			info.HO(A);
 			return info;
 		}
-		public override ImageGear.Core.ImGearRasterPage NO(YU A)
+		public override ImageGear.Core.ImGearRasterPage RO(HY A)
 		{
-			ImageGear.Core.ImGearRasterPage page = base.NO(A);
+			ImageGear.Core.ImGearRasterPage page = base.RO(A);
 			page.Orientation = new ImageGear.Core.ImGearOrientation(((object)A is OQB.MQB) ? ((OQB.MQB)(object)A).XE : ImGearOrientationModes.TOP_LEFT);
 			return page;
 		}
@@ -1011,25 +1009,25 @@ namespace A
 			ANB.TMB cameraModel = this.DetectCameraModel(tiffTree);
 			return (cameraModel.C != ANB.CameraModelIDs.UNKNOWN);
 		}
-		public override bool CO(XZ A, ref UU B)
+		public override bool GO(FH A, ref DY B)
 		{
 			if (B.A != null)
 			{
-				if (B.A.Format == (ImGearMetadataFormats)20)
+				if (B.A.Format == ImGearMetadataFormats.TIFF)
 				{
 					return this.IsSupportedModel((ImageGear.Core.ImGearMetadataTree)(B.A.Child));
 				}
 			}
-			BTB tiffFilter = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
-			if (tiffFilter.CO(A, ref B))
+			GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+			if (tiffFilter.GO(A, ref B))
 			{
-				BTB.RSB tiffInfo = (BTB.RSB)tiffFilter.KO(A, 0, true, tiffFilter.IO(), new UU(), new ImGearLoadOptions());
+				GTB.WSB tiffInfo = (GTB.WSB)tiffFilter.OO(A, 0, true, tiffFilter.MO(), new DY(), new ImGearLoadOptions());
 				if (tiffInfo.WL != null)
 				{
 					if (tiffInfo.WL.Children.Count > 0)
 					{
-						ImageGear.Core.ImGearMetadataHead head = new ImageGear.Core.ImGearMetadataHead((ImGearMetadataFormats)0x14);
-						head.Child = tiffInfo.WL.Clone();
+						ImageGear.Core.ImGearMetadataHead head = new ImageGear.Core.ImGearMetadataHead(ImGearMetadataFormats.TIFF);
+						head.Child = (ImGearMetadataNode)tiffInfo.WL.Clone();
 						B.A = head;
 						ANB.EX(A, B, 0L);
 						return this.IsSupportedModel(tiffInfo.WL);
@@ -1038,30 +1036,30 @@ namespace A
 			}
 			return false;
 		}
-		public override ZU SO(XZ A, int B, bool C, TU D)
+		public override IY WO(FH A, int B, bool C, CY D)
 		{
 			OQB.NQB context = new OQB.NQB(A);
 			return context;
 		}
-		public override ImageGear.Core.ImGearRasterPage UO(ZU A)
+		public override ImageGear.Core.ImGearRasterPage YO(IY A)
 		{
 			OQB.NQB context = (OQB.NQB)A;
 			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
 			{
-				return context.AF.NO(context.ZE);
+				return context.AF.RO(context.ZE);
 			}
-			return context.DF.NO(context.CF);
+			return context.DF.RO(context.CF);
 		}
-		public override void TO(ImageGear.Core.ImGearRasterPage A, XZ B, ZU C)
+		public override void XO(ImageGear.Core.ImGearRasterPage A, FH B, IY C)
 		{
 			OQB.NQB context = (OQB.NQB)C;
 			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
 			{
-				context.AF.MO(A, B, context.ZE);
+				context.AF.QO(A, B, context.ZE);
 				return;
 			}
 			long position = B.SB(context.VG, 0);
-			HAC.AB((OO)A.DIB, B, ((PVB.MVB)context.CF).ZI);
+			context.DF.QO(A, B, context.CF);
 		}
 
 		#region Clases anidadas
@@ -1134,7 +1132,7 @@ namespace A
 									int[] whiteBalanceSlots = new int[] { 0, 1, 2, 3, 4, 7, 8, 0, 0, 0, 0, 0, 0, 0, 5, 8, 9, 6 };
 									int slot = ((whiteBalanceIndex >= 0) && (whiteBalanceIndex < 0x12)) ? whiteBalanceSlots[whiteBalanceIndex] : 0;
 									int offset = 8 + (0x20 * slot);
-									int[] levels = YY.E(4, whiteBalanceData, offset, (UCB)0);
+									int[] levels = global::A.BN.E(4, whiteBalanceData, offset, XY.A);
 									this.PE = new double[4];
 									for (channel = 0; channel < 4; channel++)
 									{
@@ -1149,20 +1147,20 @@ namespace A
 					{
 						if (leaf.Data is int)
 						{
-							this.TG = BTB.BAB(leaf.Data);
+							this.TG = GTB.GAB(leaf.Data);
 						}
 					}
 					leaf = ANB.CX(makerNotes, 0x81);
 					if (leaf != null)
 					{
-						this.LE = BTB.AAB(leaf.Data);
+						this.LE = GTB.FAB(leaf.Data);
 					}
 					leaf = ANB.CX(makerNotes, 0x4001);
 					if (leaf != null)
 					{
 						if (leaf.Data is System.Array)
 						{
-							int[] colorData = BTB.CAB(leaf.Data);
+							int[] colorData = GTB.HAB(leaf.Data);
 							if (colorData == null)
 							{
 								byte[] colorBytes = leaf.Data as byte[];
@@ -1186,7 +1184,7 @@ namespace A
 							{
 								this.PE[channel ^ (channel >> 1)] = (double)(colorData[position++]);
 							}
-							this.PE = (double[])(YY.K(this.PE, 3));
+							this.PE = (double[])(global::A.BN.K(this.PE, 3));
 							if ((this.TE.C == ANB.CameraModelIDs.CANON_EOS_1DMarkIII) && (this.PE[2] >= this.PE[1]))
 							{
 								if (this.PE[1] >= this.PE[0])
@@ -1207,11 +1205,11 @@ namespace A
 			private void ReadCameraInfo(ImageGear.Core.ImGearMetadataTree tiffTree)
 			{
 				ANB.GX(this, tiffTree);
-				this.OE = global::XRB.B(5301) + global::XRB.B(1071) + this.TE.A;
+				this.OE = XRB.B(5301) + XRB.B(1071) + this.TE.A;
 				ImageGear.Core.ImGearMetadataLeaf orientationLeaf = tiffTree.Children.L((ImGearTIFTagIDs)274);
 				if (orientationLeaf != null)
 				{
-					int orientation = BTB.AAB(orientationLeaf.Data);
+					int orientation = GTB.FAB(orientationLeaf.Data);
 					if (Enum.IsDefined(typeof(ImGearOrientationModes), orientation))
 					{
 						this.XE = (ImGearOrientationModes)orientation;
@@ -1250,12 +1248,12 @@ namespace A
 						ImageGear.Core.ImGearMetadataLeaf leaf = ANB.CX(rawTree, 0x111);
 						if (leaf != null)
 						{
-							this.LE = BTB.AAB(leaf.Data);
+							this.LE = GTB.FAB(leaf.Data);
 						}
 						leaf = ANB.CX(rawTree, 0xc640);
 						if (leaf != null)
 						{
-							int[] values = BTB.CAB(leaf.Data);
+							int[] values = GTB.HAB(leaf.Data);
 							if ((values != null) && (values.Length == 3))
 							{
 								this.OG = new OQB.LQB(values[0], values[1], values[2]);
@@ -1302,7 +1300,7 @@ namespace A
 				if ((this.TE.C == ANB.CameraModelIDs.CANON_EOS_1D) || (this.TE.C == ANB.CameraModelIDs.CANON_EOS_1DS))
 				{
 					this.PE = ANB.VMB.XM(this.TE);
-					this.PE = (double[])YY.K(this.PE, 3);
+					this.PE = (double[])global::A.BN.K(this.PE, 3);
 				}
 				else
 				{
@@ -1311,7 +1309,7 @@ namespace A
 			}
 			public void DN(ImageGear.Core.ImGearMetadataTree A)
 			{
-				this.B = new ImageGear.Core.ImGearMetadataTree((ImGearMetadataFormats)0x514, 0x514);
+				this.B = new ImageGear.Core.ImGearMetadataTree(ImGearMetadataFormats.CAMERA_RAW, 0x514);
 				this.B.Children.Add(this.BN(false));
 				int index = this.B.Children.Add(A);
 				ImageGear.Core.ImGearMetadataTree extraTree = this.VM(ref this.QE);
@@ -1320,12 +1318,12 @@ namespace A
 					this.B.Children.Add(extraTree);
 				}
 			}
-			public void HO(XZ A)
+			public void HO(FH A)
 			{
 				long savedPosition = A.PB;
 				long position = A.SB(this.LE, 0);
-				HAC decoder = new HAC();
-				HAC.ZZB frame = decoder.V(A, new HAC.TYB());
+				PZB decoder = new PZB();
+				PZB.HZB frame = decoder.V(A, new PZB.BYB());
 				this.QG = (frame.A.H.Length == 3) && (frame.A.H[0].F == 2);
 				if (this.QG)
 				{
@@ -1360,23 +1358,23 @@ namespace A
 				}
 			}
 		}
-		internal class NQB : ZU
+		internal class NQB : IY
 		{
 			#region Inicialización de campos
 
-			public YU ZE;
-			public BV AF;
+			public HY ZE;
+			public KY AF;
 			public ANB.CameraModelIDs UG;
-			public BV DF;
-			public YU CF;
+			public KY DF;
+			public HY CF;
 			public long VG;
 			#endregion
 
-			public NQB(XZ A) : base()
+			public NQB(FH A) : base()
 			{
 				OQB filter = new OQB();
 				long position = A.SB(0L, 0);
-				OQB.MQB info = (OQB.MQB)filter.KO(A, 0, true, filter.IO(), new UU(), new ImGearLoadOptions());
+				OQB.MQB info = (OQB.MQB)filter.OO(A, 0, true, filter.MO(), new DY(), new ImGearLoadOptions());
 				this.UG = info.TE.C;
 				if (this.UG != ANB.CameraModelIDs.CANON_EOS_1D)
 				{
@@ -1390,12 +1388,12 @@ namespace A
 					}
 				}
 				position = A.SB(0L, 0);
-				this.AF = (BTB)ImGearFileFormats.Filters.Get((ImGearFormats)20);
-				this.ZE = this.AF.KO(A, 0, true, this.AF.IO(), new UU(), new ImGearLoadOptions());
+				this.AF = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+				this.ZE = this.AF.OO(A, 0, true, this.AF.MO(), new DY(), new ImGearLoadOptions());
 			}
-			private void ReadRawImage(XZ stream)
+			private void ReadRawImage(FH stream)
 			{
-				ImageGear.Core.ImGearMetadataTree tiffTree = new ImageGear.Core.ImGearMetadataTree((ImGearMetadataFormats)20, 0x44c);
+				ImageGear.Core.ImGearMetadataTree tiffTree = new ImageGear.Core.ImGearMetadataTree(ImGearMetadataFormats.TIFF, 0x44c);
 				OQB.EZ(stream, ref tiffTree);
 				ImageGear.Core.ImGearMetadataNode node = OQB.MQB.FO(tiffTree, 20, 0);
 				if (node != null)
@@ -1404,10 +1402,10 @@ namespace A
 					ImageGear.Core.ImGearMetadataLeaf leaf = ANB.CX(directoryTree, 0x201);
 					if (leaf != null)
 					{
-						this.VG = BTB.AAB(leaf.Data);
-						this.DF = (BV)ImGearFileFormats.Filters.Get((ImGearFormats)46);
+						this.VG = GTB.FAB(leaf.Data);
+						this.DF = (KY)ImGearFileFormats.Filters.Get(ImGearFormats.JPEG);
 						long position = stream.SB(this.VG, 0);
-						this.CF = this.DF.KO(stream, 0, false, this.DF.IO());
+						this.CF = this.DF.OO(stream, 0, false, this.DF.MO());
 					}
 				}
 			}

@@ -2,13 +2,13 @@ namespace A
 {
     internal class WOB
     {
-        private XZ stream;
+        private FH stream;
         private ImageGear.Core.ImGearRasterPage page;
         private ANB.VMB rawInfo;
         public delegate void NOB();
         public WOB.NOB D;
 
-        public WOB(XZ stream, ANB.VMB info, ImageGear.Core.ImGearRasterPage page)
+        public WOB(FH stream, ANB.VMB info, ImageGear.Core.ImGearRasterPage page)
         {
             this.stream = stream;
             this.rawInfo = info;
@@ -32,11 +32,11 @@ namespace A
             }
         }
 
-        private OO Dib
+        private SK Dib
         {
             get
             {
-                return (OO)this.page.DIB;
+                return (SK)this.page.DIB;
             }
         }
 
@@ -48,7 +48,7 @@ namespace A
             }
         }
 
-        private XZ Stream
+        private FH Stream
         {
             get
             {
@@ -101,7 +101,7 @@ namespace A
             OQB.LQB slices = ((OQB.MQB)Info).OG;
             if (slices == null)
             {
-                ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.G, XRB.B(2093));
+                ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.ERR_UNSUPPORTED, XRB.B(2093));
             }
 
             int sourcePos = 0;
@@ -131,13 +131,13 @@ namespace A
             OQB.LQB slices = canon.OG;
             if (slices == null)
             {
-                ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.G, XRB.B(2093));
+                ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.ERR_UNSUPPORTED, XRB.B(2093));
             }
 
             int column = 0;
             int sliceCount = slices.A + 1;
             int sourceColumn = 0;
-            int sourceRowLength = ((object)((ImageGear.Core.ImGearPage)embedded).DIB as OO).P();
+            int sourceRowLength = ((object)((ImageGear.Core.ImGearPage)embedded).DIB as SK).P();
             int sourceRow = 0;
             for (int slice = 0; slice < sliceCount; slice++)
             {
@@ -222,7 +222,7 @@ namespace A
 
                     for (int channel = 0; channel < 3; channel++)
                     {
-                        data[pos + channel] = (short)((ushort)DK.E(0, ((rgb[channel] * whiteBalance[channel]) >> 10), 65535));
+                        data[pos + channel] = (short)((ushort)System.Math.Max(0, System.Math.Min((rgb[channel] * whiteBalance[channel]) >> 10, 65535)));
                     }
 
                     pos += 3;
@@ -286,13 +286,13 @@ namespace A
 
         private ImageGear.Core.ImGearRasterPage LoadEmbeddedPage()
         {
-            BV filter = (BV)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.CameraRaw);
-            Stream.SB((long)Info.LE, NCB.Begin);
-            YU header = filter.KO(Stream, 0, false, ((XU)filter).IO());
-            ImageGear.Core.ImGearRasterPage embedded = filter.NO(header);
-            Stream.SB((long)Info.LE, NCB.Begin);
+            KY filter = (KY)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.CameraRaw);
+            Stream.SB((long)Info.LE, EZ.A);
+            HY header = filter.OO(Stream, 0, false, ((KY)filter).MO());
+            ImageGear.Core.ImGearRasterPage embedded = filter.RO(header);
+            Stream.SB((long)Info.LE, EZ.A);
             ((ImageGear.Core.ImGearPage)embedded).DIB.AllocateImage();
-            filter.MO(embedded, Stream, header);
+            filter.QO(embedded, Stream, header);
             return embedded;
         }
 
@@ -316,7 +316,7 @@ namespace A
 
         public void U()
         {
-            Stream.SB((long)Info.LE, NCB.Begin);
+            Stream.SB((long)Info.LE, EZ.A);
             for (int row = 0; row < Info.FE; row++)
             {
                 ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)Dib).GetRaster(row);
@@ -335,8 +335,8 @@ namespace A
             short[] previous = new short[rowLength];
             short[] beforePrevious = new short[rowLength];
             WOB.SNB reader = new WOB.SNB(Stream);
-            YY.O(current, (short)0);
-            Stream.SB((long)(Info.LE + 7), NCB.Begin);
+            global::A.BN.O(current, (short)0);
+            Stream.SB((long)(Info.LE + 7), EZ.A);
             for (int row = 0; row < Info.FE; row++)
             {
                 if (row > 1)
@@ -479,7 +479,7 @@ namespace A
         {
             int rowBytes = Info.GE * 16 / 10;
             byte[] buffer = new byte[rowBytes];
-            Stream.SB((long)Info.LE, NCB.Begin);
+            Stream.SB((long)Info.LE, EZ.A);
             for (int row = 0; row < Info.FE; row++)
             {
                 Stream.VB(buffer, 0, rowBytes);
@@ -648,7 +648,7 @@ namespace A
 
         public void MB()
         {
-            Stream.SB((long)Info.LE, NCB.Begin);
+            Stream.SB((long)Info.LE, EZ.A);
             ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)Dib).GetRaster(0);
             FQB.CQB fuji = (FQB.CQB)Info;
             short[] data = (short[])target.Content;
@@ -656,19 +656,19 @@ namespace A
             int stride = Dib.P();
             int row = 0;
             int col = 0;
-            UCB byteOrder = UCB.LittleEndian;
+            XY byteOrder = XY.A;
             if (fuji.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S2PRO)
             {
-                byteOrder = UCB.BigEndian;
+                byteOrder = XY.B;
             }
 
-            Stream.SB((long)((fuji.JG * fuji.LG + fuji.IG) * 2), NCB.Current);
+            Stream.SB((long)((fuji.JG * fuji.LG + fuji.IG) * 2), EZ.B);
             for (int line = 0; line < fuji.KG; line++)
             {
                 if (Stream.RB(Stream.PB + rowBytes))
                 {
                     byte[] buffer = Stream.PC(rowBytes);
-                    short[] samples = YY.C(fuji.LG, buffer, 0, byteOrder);
+                    short[] samples = BN.C(fuji.LG, buffer, 0, byteOrder);
                     for (int index = 0; index < fuji.GG << fuji.ZN; index++)
                     {
                         if (fuji.HG > 0)
@@ -692,7 +692,7 @@ namespace A
 
             if (fuji.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S2PRO)
             {
-                ImageGear.Processing.ImGearProcessing.Rotate((ImageGear.Core.ImGearPage)Page, 90d, ImageGear.Processing.ImGearRotationModes.Clip, null);
+                ImageGear.Processing.ImGearProcessing.Rotate((ImageGear.Core.ImGearPage)Page, 90d, ImageGear.Processing.ImGearRotationModes.EXPAND, null);
             }
         }
 
@@ -704,7 +704,7 @@ namespace A
 
         public void OB()
         {
-            this.stream.SB(26L, NCB.Begin);
+            this.stream.SB(26L, EZ.A);
             byte[] buffer = new byte[1120];
             ushort[] samples = new ushort[896];
             int line = 0;
@@ -774,7 +774,7 @@ namespace A
                 }
 
                 Stream.VB(buffer, 0, buffer.Length);
-                words = YY.C(wordCount, buffer, 0, UCB.LittleEndian);
+                words = BN.C(wordCount, buffer, 0, XY.A);
                 wordIndex = 0;
                 ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)Dib).GetRaster(row);
                 short[] data = (short[])target.Content;
@@ -812,7 +812,7 @@ namespace A
                     }
 
                     Stream.VB(buffer, 0, buffer.Length);
-                    words = YY.C(wordCount, buffer, 0, UCB.LittleEndian);
+                    words = BN.C(wordCount, buffer, 0, XY.A);
                     wordIndex = 0;
                     ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)Dib).GetRaster(row);
                     short[] data = (short[])target.Content;
@@ -835,7 +835,7 @@ namespace A
 
         public void RB()
         {
-            Stream.SB(26L, NCB.Begin);
+            Stream.SB(26L, EZ.A);
             int rowBytes = rawInfo.GE * 10 / 8;
             byte[] buffer = new byte[rowBytes];
             ushort[] samples = new ushort[1552];
@@ -880,7 +880,7 @@ namespace A
             case ANB.CameraModelIDs.HASSELBLAD_CFV:
             case ANB.CameraModelIDs.HASSELBLAD_H3D:
             case ANB.CameraModelIDs.HASSELBLAD_H4D:
-                if (((DNB.BNB)Info).YE != null)
+                if (((DNB.RawImage)Info).PreviewData != null)
                 {
                     D = new WOB.NOB(EB);
                 }
@@ -1274,7 +1274,7 @@ namespace A
                 D = new WOB.NOB(GB);
                 return;
             case ANB.CameraModelIDs.CASIO_QV_4000:
-                this.stream.FC = UCB.BigEndian;
+                this.stream.FC = XY.B;
                 D = new WOB.NOB(EB);
                 return;
             case ANB.CameraModelIDs.IMACON:
@@ -1418,7 +1418,7 @@ namespace A
             private WOB.QNB tree;
             private WOB.SNB reader;
 
-            public RNB(XZ stream, byte[] table)
+            public RNB(FH stream, byte[] table)
             {
                 this.tree = new WOB.QNB(table);
                 this.reader = new WOB.SNB(stream);
@@ -1490,21 +1490,21 @@ namespace A
         {
             private const int BitWidth = 32;
             private const int ChunkSize = 4096;
-            private XZ source;
+            private FH source;
             private int position = -1;
             private byte[] chunk;
             private uint bitBuffer;
             private int bitCount;
             private bool skipStuffedBytes;
 
-            public SNB(XZ stream)
+            public SNB(FH stream)
             {
                 this.skipStuffedBytes = false;
                 this.source = stream;
                 this.Reset();
             }
 
-            public SNB(XZ stream, bool skipStuffedBytes)
+            public SNB(FH stream, bool skipStuffedBytes)
             {
                 this.skipStuffedBytes = skipStuffedBytes;
                 this.source = stream;
@@ -1538,7 +1538,7 @@ namespace A
                 }
                 else
                 {
-                    YY.O(chunk, (byte)0);
+                    global::A.BN.O(chunk, (byte)0);
                     length = source.QB - source.PB;
                     if (length == 0)
                     {
@@ -1602,11 +1602,11 @@ namespace A
 
         internal class WNB
         {
-            private delegate UCB ByteOrderProvider();
+            private delegate XY ByteOrderProvider();
             private delegate void PageProcessor(ImageGear.Core.ImGearRasterPage page);
-            private delegate void HeaderReader(XZ Stream);
-            private BV tiffFilter;
-            private YU header;
+            private delegate void HeaderReader(FH Stream);
+            private KY tiffFilter;
+            private HY header;
             private ANB.VMB rawInfo;
             private WOB.WNB.HeaderReader readHeader;
             private WOB.WNB.PageProcessor postProcess;
@@ -1615,7 +1615,7 @@ namespace A
             public WNB(ANB.VMB info)
             {
                 rawInfo = info;
-                this.tiffFilter = (BTB)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.Tiff);
+                this.tiffFilter = (GTB)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF);
                 ANB.CameraModelIDs model = rawInfo.TE.C;
                 switch (model)
                 {
@@ -1684,14 +1684,14 @@ namespace A
                 }
             }
 
-            private UCB BigEndian()
+            private XY BigEndian()
             {
-                return UCB.BigEndian;
+                return XY.B;
             }
 
-            private UCB LittleEndian()
+            private XY LittleEndian()
             {
-                return UCB.LittleEndian;
+                return XY.A;
             }
 
             private void ChangeDepthScaled(ImageGear.Core.ImGearRasterPage page)
@@ -1710,48 +1710,48 @@ namespace A
                 ImageGear.Processing.ImGearRasterProcessing.ChangeChannelDepths(target, depths, false);
             }
 
-            private void ReadLeafHeader(XZ stream)
+            private void ReadLeafHeader(FH stream)
             {
                 ImageGear.Core.ImGearMetadataNode node = rawInfo.WL.Children.LookUp(20);
                 if (node != null)
                 {
                     if (node is ImageGear.Core.ImGearMetadataTree)
                     {
-                        UU metadata = new UU((ImageGear.Core.ImGearMetadataTree)node, ImageGear.Formats.ImGearMetadataFormats.Tiff);
-                        header = this.tiffFilter.KO(stream, 0, false, ((XU)this.tiffFilter).IO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
-                        BTB.RSB tiffHeader = (BTB.RSB)header;
-                        tiffHeader.WH = false;
-                        tiffHeader.TH = (BTB.GSB)1;
+                        DY metadata = new DY { A = new ImageGear.Core.ImGearMetadataHead(ImageGear.Formats.ImGearMetadataFormats.TIFF) { Child = node } };
+                        header = this.tiffFilter.OO(stream, 0, false, ((KY)this.tiffFilter).MO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
+                        GTB.WSB tiffHeader = (GTB.WSB)header;
+                        tiffHeader.YH = false;
+                        tiffHeader.VH = (GTB.LSB)1;
                     }
                 }
             }
 
-            private void ReadTiffHeader(XZ stream)
+            private void ReadTiffHeader(FH stream)
             {
                 ImageGear.Core.ImGearMetadataNode node = rawInfo.WL.Children.LookUp(20);
                 if (node != null && node is ImageGear.Core.ImGearMetadataTree)
                 {
-                    UU metadata = new UU((ImageGear.Core.ImGearMetadataTree)node, ImageGear.Formats.ImGearMetadataFormats.Tiff);
-                    header = this.tiffFilter.KO(stream, 0, false, ((XU)this.tiffFilter).IO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
+                    DY metadata = new DY { A = new ImageGear.Core.ImGearMetadataHead(ImageGear.Formats.ImGearMetadataFormats.TIFF) { Child = node } };
+                    header = this.tiffFilter.OO(stream, 0, false, ((KY)this.tiffFilter).MO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
                 }
             }
 
-            private void ReadPentaxHeader(XZ stream)
+            private void ReadPentaxHeader(FH stream)
             {
                 ImageGear.Core.ImGearMetadataNode node = rawInfo.WL.Children.LookUp(20);
                 if (node != null)
                 {
                     if (node is ImageGear.Core.ImGearMetadataTree)
                     {
-                        UU metadata = new UU((ImageGear.Core.ImGearMetadataTree)node, ImageGear.Formats.ImGearMetadataFormats.Tiff);
-                        BTB.RSB tiffHeader = (BTB.RSB)this.tiffFilter.KO(stream, 0, false, ((XU)this.tiffFilter).IO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
+                        DY metadata = new DY { A = new ImageGear.Core.ImGearMetadataHead(ImageGear.Formats.ImGearMetadataFormats.TIFF) { Child = node } };
+                        GTB.WSB tiffHeader = (GTB.WSB)this.tiffFilter.OO(stream, 0, false, ((KY)this.tiffFilter).MO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
                         if (rawInfo.TE.C == ANB.CameraModelIDs.PENTAX_ISTD)
                         {
                             tiffHeader.JE[0] = 16;
                         }
                         else
                         {
-                            tiffHeader.GF = ImageGear.Formats.TIF.ImGearTIFFCompression.Uncompressed;
+                            tiffHeader.VG = ImageGear.Formats.TIF.ImGearTIFFCompression.Uncompressed;
                         }
 
                         header = tiffHeader;
@@ -1759,22 +1759,22 @@ namespace A
                 }
             }
 
-            private void CreateUncompressedHeader(XZ stream)
+            private void CreateUncompressedHeader(FH stream)
             {
-                BTB.RSB tiffHeader = new BTB.RSB();
-                tiffHeader.IB = rawInfo.FE;
-                tiffHeader.HB = rawInfo.GE;
-                tiffHeader.GF = ImageGear.Formats.TIF.ImGearTIFFCompression.Uncompressed;
-                BTB.RSB depthTarget = tiffHeader;
+                GTB.WSB tiffHeader = new GTB.WSB();
+                tiffHeader.L = rawInfo.FE;
+                tiffHeader.K = rawInfo.GE;
+                tiffHeader.VG = ImageGear.Formats.TIF.ImGearTIFFCompression.Uncompressed;
+                GTB.WSB depthTarget = tiffHeader;
                 int[] depths = new int[1];
                 depths[0] = 16;
                 depthTarget.JE = depths;
-                tiffHeader.OH = 1;
-                BTB.RSB offsetTarget = tiffHeader;
+                tiffHeader.QH = 1;
+                GTB.WSB offsetTarget = tiffHeader;
                 int[] offsets = new int[1];
                 offsets[0] = rawInfo.LE;
-                offsetTarget.PF = offsets;
-                tiffHeader.QH = tiffHeader.IB;
+                offsetTarget.GH = offsets;
+                tiffHeader.SH = tiffHeader.L;
                 if (rawInfo.TE.C == ANB.CameraModelIDs.MINOLTA_DIMAGE_5
             || rawInfo.TE.C == ANB.CameraModelIDs.MINOLTA_DIMAGE_7
             || rawInfo.TE.C == ANB.CameraModelIDs.MINOLTA_DIMAGE_7Hi
@@ -1782,13 +1782,13 @@ namespace A
             || rawInfo.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S5100
             || rawInfo.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S5500)
                 {
-                    tiffHeader.PH = ImageGear.Formats.TIF.ImGearPhotoInterpretations.BlackIsZero;
+                    tiffHeader.RH = ImageGear.Formats.ImGearPhotoInterpretations.MIN_IS_BLACK;
                 }
 
                 header = tiffHeader;
             }
 
-            public void O(XZ A, ImageGear.Core.ImGearRasterPage B)
+            public void O(FH A, ImageGear.Core.ImGearRasterPage B)
             {
                 readHeader(A);
                 if (byteOrder != null)
@@ -1798,11 +1798,11 @@ namespace A
 
                 if (this.header != null)
                 {
-                    this.tiffFilter.MO(B, A, this.header);
+                    this.tiffFilter.QO(B, A, this.header);
                 }
                 else
                 {
-                    ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.G, XRB.B(2170));
+                    ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.ERR_UNSUPPORTED, XRB.B(2170));
                 }
 
                 if (postProcess != null)
@@ -1814,16 +1814,16 @@ namespace A
 
         private class PlanarLoader
         {
-            private XZ stream;
+            private FH stream;
             private ImageGear.Core.ImGearRasterPage page;
-            private OO dib;
+            private SK dib;
             private HPB.FPB leaf;
 
-            public PlanarLoader(XZ stream, ImageGear.Core.ImGearRasterPage page, ANB.VMB info)
+            public PlanarLoader(FH stream, ImageGear.Core.ImGearRasterPage page, ANB.VMB info)
             {
                 this.stream = stream;
                 this.page = page;
-                this.dib = (OO)this.page.DIB;
+                this.dib = (SK)this.page.DIB;
                 leaf = (HPB.FPB)info;
             }
 
@@ -1835,7 +1835,7 @@ namespace A
                 int left = leaf.IE;
                 int height = leaf.DE;
                 int width = leaf.EE;
-                if (leaf.TE.E.A == ANB.UMB.A)
+                if (leaf.TE.E == ANB.MMB.A)
                 {
                     target = ImageGear.Core.ImGearDIB.M(width, height, ((ImageGear.Core.ImGearDIB)dib).ColorSpace, ((ImageGear.Core.ImGearDIB)dib).ChannelDepths, true);
                 }
@@ -1847,7 +1847,7 @@ namespace A
                     width = leaf.GE;
                     int newWidth = width;
                     int newHeight = height;
-                    ImageGear.Core.ImGearColorSpace colorSpace = new ImageGear.Core.ImGearColorSpace(ImageGear.Core.ImGearColorSpaceIDs.SignedPhotoYCC);
+                    ImageGear.Core.ImGearColorSpace colorSpace = new ImageGear.Core.ImGearColorSpace(ImageGear.Core.ImGearColorSpaceIDs.Gy);
                     int[] depths = new int[1];
                     depths[0] = 16;
                     target = ImageGear.Core.ImGearDIB.M(newWidth, newHeight, colorSpace, depths, true);
@@ -1861,7 +1861,7 @@ namespace A
                     {
                         if (row % leaf.QF == 0)
                         {
-                            this.stream.SB((long)leaf.PF[stripIndex++], NCB.Begin);
+                            this.stream.SB((long)leaf.PF[stripIndex++], EZ.A);
                         }
 
                         this.stream.VB(line, 0, line.Length);
@@ -1883,11 +1883,11 @@ namespace A
 
         private class BlockLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private ANB.VMB rawInfo;
 
-            public BlockLoader(XZ stream, OO dib, ANB.VMB info)
+            public BlockLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -1896,13 +1896,13 @@ namespace A
 
             public void Load()
             {
-                this.stream.SB((long)rawInfo.LE, NCB.Begin);
+                this.stream.SB((long)rawInfo.LE, EZ.A);
                 if (rawInfo.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S200EXR)
                 {
-                    this.stream.FC = UCB.LittleEndian;
+                    this.stream.FC = XY.A;
                 }
 
-                XZ source = this.stream;
+                FH source = this.stream;
                 ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)dib).GetRaster(0);
                 source.VB((short[])target.Content, 0, rawInfo.GE * rawInfo.FE);
             }
@@ -1910,11 +1910,11 @@ namespace A
 
         private class UnpackedLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private ANB.VMB rawInfo;
 
-            public UnpackedLoader(XZ stream, OO dib, ANB.VMB info)
+            public UnpackedLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -1923,8 +1923,8 @@ namespace A
 
             public void Load()
             {
-                this.stream.SB((long)rawInfo.LE, NCB.Begin);
-                this.stream.SB((long)(2 * (rawInfo.HE * rawInfo.GE + rawInfo.IE)), NCB.Current);
+                this.stream.SB((long)rawInfo.LE, EZ.A);
+                this.stream.SB((long)(2 * (rawInfo.HE * rawInfo.GE + rawInfo.IE)), EZ.B);
                 try
                 {
                     for (int row = 0; row < rawInfo.DE; row++)
@@ -1932,7 +1932,7 @@ namespace A
                         ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)dib).GetRaster(row);
                         short[] data = (short[])target.Content;
                         this.stream.VB(data, target.Offset, rawInfo.EE);
-                        this.stream.SB((long)((rawInfo.GE - rawInfo.EE) * 2), NCB.Current);
+                        this.stream.SB((long)((rawInfo.GE - rawInfo.EE) * 2), EZ.B);
                     }
                 }
                 catch (System.IO.IOException)
@@ -1943,11 +1943,11 @@ namespace A
 
         private class EightBitLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private ANB.VMB rawInfo;
 
-            public EightBitLoader(XZ stream, OO dib, ANB.VMB info)
+            public EightBitLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -1970,7 +1970,7 @@ namespace A
 
             public void Load()
             {
-                this.stream.SB((long)(rawInfo.HE * rawInfo.GE), NCB.Begin);
+                this.stream.SB((long)(rawInfo.HE * rawInfo.GE), EZ.A);
                 byte[] line = new byte[rawInfo.GE];
                 short[] curve = new short[256];
                 for (int index = 0; index < 256; index++)
@@ -2003,15 +2003,15 @@ namespace A
             public delegate void RowPreparer(int row);
             public delegate void RowFinisher();
             private int rowWidth;
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private ANB.VMB rawInfo;
             public WOB.PackedLoader.RowFinisher finishRow;
             public WOB.PackedLoader.RowPreparer prepareRow;
             public WOB.PackedLoader.RowMapper mapRow;
             public WOB.PackedLoader.BufferFilter filterBuffer;
 
-            public PackedLoader(XZ stream, OO dib, ANB.VMB info)
+            public PackedLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.dib = dib;
                 this.stream = stream;
@@ -2135,7 +2135,7 @@ namespace A
             {
                 if (row < 2)
                 {
-                    stream.SB((long)(rawInfo.LE - row * (-rawInfo.EE * rawInfo.DE * 3 / 4 & -2048)), NCB.Begin);
+                    stream.SB((long)(rawInfo.LE - row * (-rawInfo.EE * rawInfo.DE * 3 / 4 & -2048)), EZ.A);
                 }
             }
 
@@ -2144,7 +2144,7 @@ namespace A
                 long padding = (long)(rawInfo.GE - (rawInfo.EE + rawInfo.IE) * 3 / 2);
                 if (padding > 0)
                 {
-                    stream.SB(padding, NCB.Current);
+                    stream.SB(padding, EZ.B);
                 }
             }
 
@@ -2174,7 +2174,7 @@ namespace A
             public void Load()
             {
                 int row = 0;
-                stream.SB((long)rawInfo.LE, NCB.Begin);
+                stream.SB((long)rawInfo.LE, EZ.A);
                 int rowBytes = RowBytes();
                 try
                 {
@@ -2193,7 +2193,7 @@ namespace A
                     && rawInfo.TE.C != ANB.CameraModelIDs.FUJI_FINEPIX_HS10HS11
                     && rawInfo.TE.C != ANB.CameraModelIDs.OLYMPUS_C740UZ)
                         {
-                            QQ.BB(buffer, 0, (short[])target.Content, target.Offset, rowWidth);
+                            WN.BB(buffer, 0, (short[])target.Content, target.Offset, rowWidth);
                         }
                         else
                         {
@@ -2237,11 +2237,11 @@ namespace A
 
         private class BlockDiffLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private XPB.VPB kodak;
 
-            public BlockDiffLoader(XZ stream, OO dib, ANB.VMB info)
+            public BlockDiffLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.dib = dib;
                 this.stream = stream;
@@ -2263,7 +2263,7 @@ namespace A
                 short[] output = ((ImageGear.Core.ImGearDIB)dib).GetRaster(0).Content as short[];
                 int outputPos = 0;
                 ushort[] rawWords = new ushort[6];
-                this.stream.SB((long)kodak.LE, NCB.Begin);
+                this.stream.SB((long)kodak.LE, EZ.A);
                 try
                 {
                     for (; row < kodak.DE; row++)
@@ -2309,7 +2309,7 @@ namespace A
 
                                 if (raw != (uint)0)
                                 {
-                                    this.stream.SB(blockStart, NCB.Begin);
+                                    this.stream.SB(blockStart, EZ.A);
                                 }
                             }
 
@@ -2382,11 +2382,11 @@ namespace A
 
         private class BlockDiffColorLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private XPB.VPB kodak;
 
-            public BlockDiffColorLoader(XZ stream, OO dib, ANB.VMB info)
+            public BlockDiffColorLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.dib = dib;
                 this.stream = stream;
@@ -2411,7 +2411,7 @@ namespace A
                 int[] diffs = new int[6];
                 int[] luma = new int[4];
                 int[] rgb = new int[3];
-                this.stream.SB((long)kodak.LE, NCB.Begin);
+                this.stream.SB((long)kodak.LE, EZ.A);
                 int target;
                 int width = ((ImageGear.Core.ImGearDIB)dib).Width;
                 {
@@ -2527,8 +2527,8 @@ namespace A
         {
             private delegate uint DiffReader(int col, int row, ref ushort[] hpred);
             private delegate short SampleMapper(int col, short diff, ushort[] hpred);
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private ANB.VMB rawInfo;
             private WOB.RNB decoder;
             private WOB.HuffmanLoader.SampleMapper mapSample;
@@ -2536,7 +2536,7 @@ namespace A
             private WOB.HuffmanLoader.DiffReader readDiff;
             private ushort[] verticalPredictors = new ushort[4];
 
-            public HuffmanLoader(XZ stream, OO dib, ANB.VMB info, byte[] table)
+            public HuffmanLoader(FH stream, SK dib, ANB.VMB info, byte[] table)
             {
                 this.dib = dib;
                 this.stream = stream;
@@ -2619,7 +2619,7 @@ namespace A
                 uint diff = 0;
                 int col = 0;
                 int row = 0;
-                this.stream.SB((long)rawInfo.LE, NCB.Begin);
+                this.stream.SB((long)rawInfo.LE, EZ.A);
                 for (row = 0; row < rawInfo.DE; row++)
                 {
                     if (nikon != null && nikon.HF.A > 0 && nikon.HF.A == row)
@@ -2642,13 +2642,13 @@ namespace A
 
         private class LosslessJpegLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private ANB.VMB rawInfo;
             private ulong bitBuffer;
             private int bitCount;
 
-            public LosslessJpegLoader(XZ stream, OO dib, ANB.VMB info)
+            public LosslessJpegLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -2657,14 +2657,14 @@ namespace A
 
             public void Load()
             {
-                BV filter = (BV)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.CameraRaw);
-                this.stream.SB((long)rawInfo.LE, NCB.Begin);
-                PVB.MVB header = (PVB.MVB)filter.KO(this.stream, 0, false, ((XU)filter).IO());
+                KY filter = (KY)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.CameraRaw);
+                this.stream.SB((long)rawInfo.LE, EZ.A);
+                PZB.HZB header = new PZB().V(this.stream, new PZB.BYB());
                 int maxLength;
                 ushort[] lookup = BuildLookup(header, out maxLength);
                 int[] predictors = new int[2];
                 int[] lengths = new int[2];
-                this.stream.FC = UCB.LittleEndian;
+                this.stream.FC = XY.A;
                 {
                     int diff;
                     for (int row = -rawInfo.HE; row < rawInfo.DE; row++)
@@ -2731,10 +2731,10 @@ namespace A
                 return value;
             }
 
-            private ushort[] BuildLookup(PVB.MVB header, out int maxLength)
+            private ushort[] BuildLookup(PZB.HZB header, out int maxLength)
             {
-                byte[] counts = header.ZI.C.Q[0].B;
-                byte[][] symbols = header.ZI.C.Q[0].C;
+                int[] counts = header.C.Q[0].B;
+                byte[][] symbols = header.C.Q[0].C;
                 maxLength = counts.Length - 1;
                 while (maxLength > 0 && counts[maxLength] == 0)
                 {
@@ -2767,13 +2767,13 @@ namespace A
 
         private class PhaseOneLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private KPB.IPB phaseOne;
             private ulong bitBuffer;
             private int bitCount;
 
-            public PhaseOneLoader(XZ stream, OO dib, ANB.VMB info)
+            public PhaseOneLoader(FH stream, SK dib, ANB.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -2784,7 +2784,7 @@ namespace A
             {
                 int first, second;
                 ushort mask = (ushort)(phaseOne.JC == 1 ? 21845 : 4948);
-                this.stream.SB((long)(phaseOne.HE * phaseOne.GE * 2), NCB.Begin);
+                this.stream.SB((long)(phaseOne.HE * phaseOne.GE * 2), EZ.A);
                 short[] line = new short[phaseOne.GE];
                 for (int row = 0; row < phaseOne.DE; row++)
                 {
@@ -2825,7 +2825,7 @@ namespace A
                 {
                     ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)dib).GetRaster(row);
                     short[] data = (short[])target.Content;
-                    stream.SB((long)phaseOne.PF[row], NCB.Begin);
+                    stream.SB((long)phaseOne.PF[row], EZ.A);
                     this.ReadBits(-1);
                     predictors[0] = predictors[1] = 0;
                     int col, half, zeros;
@@ -2925,20 +2925,20 @@ namespace A
             private const int KeyLength = 40;
             private EPB.ZOB decryptor;
             private ANB.VMB rawInfo;
-            private XZ stream;
+            private FH stream;
 
-            public EncryptedLoader(XZ stream, ANB.VMB info)
+            public EncryptedLoader(FH stream, ANB.VMB info)
             {
                 this.stream = stream;
                 rawInfo = info;
                 int keyIndex = 0;
                 byte[] key = null;
-                this.stream.SB((long)KeyTableOffset, NCB.Begin);
+                this.stream.SB((long)KeyTableOffset, EZ.A);
                 keyIndex = this.stream.UB();
-                this.stream.SB((long)(keyIndex * 4 - 1), NCB.Current);
-                this.stream.FC = UCB.BigEndian;
+                this.stream.SB((long)(keyIndex * 4 - 1), EZ.B);
+                this.stream.FC = XY.B;
                 decryptor = new EPB.ZOB(this.stream.JC());
-                this.stream.SB((long)KeyOffset, NCB.Begin);
+                this.stream.SB((long)KeyOffset, EZ.A);
                 key = this.stream.PC(KeyLength);
                 decryptor.G(ref key, 10, true);
                 int index = 26;
@@ -2950,17 +2950,17 @@ namespace A
 
             public void Load(ImageGear.Core.ImGearRasterPage page)
             {
-                OO dib = (OO)page.DIB;
+                SK dib = (SK)page.DIB;
                 byte[] buffer = null;
                 short[] samples = null;
-                stream.SB((long)rawInfo.LE, NCB.Begin);
+                stream.SB((long)rawInfo.LE, EZ.A);
                 for (int row = 0; row < rawInfo.FE; row++)
                 {
                     ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)dib).GetRaster(row);
                     short[] data = (short[])target.Content;
                     buffer = stream.PC(rawInfo.GE * 2);
                     decryptor.G(ref buffer, rawInfo.GE / 2, row == 0);
-                    samples = YY.C(rawInfo.GE, buffer, 0, UCB.BigEndian);
+                    samples = BN.C(rawInfo.GE, buffer, 0, XY.B);
                     System.Array.Copy(samples, 0, data, target.Offset, rawInfo.GE);
                 }
             }
@@ -2968,17 +2968,17 @@ namespace A
 
         private class BitBufferReader
         {
-            private XZ stream;
+            private FH stream;
             private byte[] buffer;
             private byte position;
             private const int BufferSize = 16;
 
-            public BitBufferReader(XZ stream, int offset)
+            public BitBufferReader(FH stream, int offset)
             {
                 this.stream = stream;
                 this.buffer = new byte[WOB.BitBufferReader.BufferSize];
                 this.position = 0;
-                this.stream.SB((long)offset, NCB.Begin);
+                this.stream.SB((long)offset, EZ.A);
             }
 
             public int Read(int count)
@@ -2997,19 +2997,19 @@ namespace A
         private class CurveCompressedLoader
         {
             public delegate void RowDecoder(short[] Raster, int RasterOffset);
-            private OO dib;
+            private SK dib;
             private byte[] buffer;
             private int rowLength;
             private short[] curve;
             private EPB.BPB sonyInfo;
-            private XZ stream;
+            private FH stream;
             private WOB.CurveCompressedLoader.RowDecoder decodeRow;
 
-            public CurveCompressedLoader(XZ stream, ANB.VMB info, ImageGear.Core.ImGearPage page)
+            public CurveCompressedLoader(FH stream, ANB.VMB info, ImageGear.Core.ImGearPage page)
             {
                 sonyInfo = info as EPB.BPB;
                 this.stream = stream;
-                this.dib = (OO)page.DIB;
+                this.dib = (SK)page.DIB;
                 this.rowLength = sonyInfo.GE * sonyInfo.JE >> 3;
                 this.buffer = new byte[2 + this.rowLength];
                 if (sonyInfo.JE == 8)
@@ -3033,7 +3033,7 @@ namespace A
                 int col = 0;
                 while (col < sonyInfo.GE - 30)
                 {
-                    bits = WCB.G(this.buffer, bytePos, UCB.LittleEndian);
+                    bits = global::A.BN.E(1, this.buffer, bytePos, XY.A)[0];
                     max = 2047 & bits;
                     min = 2047 & (bits >> 11);
                     maxIndex = 15 & (bits >> 22);
@@ -3057,7 +3057,7 @@ namespace A
                         }
                         else
                         {
-                            short word = WCB.C(this.buffer, bytePos + (bitPos >> 3), UCB.LittleEndian);
+                            short word = global::A.BN.C(1, this.buffer, bytePos + (bitPos >> 3), XY.A)[0];
                             pixels[index] = (short)(((word >> (bitPos & 7) & 127) << shift) + min);
                             if (pixels[index] > 2047)
                             {
@@ -3105,11 +3105,11 @@ namespace A
 
             public void Load(ImageGear.Core.ImGearRasterPage page)
             {
-                this.stream.SB((long)sonyInfo.LE, NCB.Begin);
+                this.stream.SB((long)sonyInfo.LE, EZ.A);
                 for (int row = 0; row < sonyInfo.FE; row++)
                 {
                     this.stream.VB(this.buffer, 0, this.rowLength);
-                    YY.O(buffer, rowLength - 1, rowLength - buffer.Length, (byte)0);
+                    global::A.BN.O(buffer, rowLength - 1, rowLength - buffer.Length, (byte)0);
                     ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)this.dib).GetRaster(row);
                     short[] data = (short[])target.Content;
                     decodeRow(data, target.Offset);
@@ -3122,20 +3122,20 @@ namespace A
             private WOB.SNB reader;
             private ANB.VMB rawInfo;
 
-            public ColumnDiffLoader(XZ stream, ANB.VMB info)
+            public ColumnDiffLoader(FH stream, ANB.VMB info)
             {
                 this.rawInfo = info;
                 this.reader = new WOB.SNB(stream);
             }
 
-            public void Load(XZ stream, ImageGear.Core.ImGearRasterPage page)
+            public void Load(FH stream, ImageGear.Core.ImGearRasterPage page)
             {
-                OO dib = (OO)page.DIB;
+                SK dib = (SK)page.DIB;
                 int length, diff;
                 int value = 0;
                 ImageGear.Core.ImGearPixelArray column = new ImageGear.Core.ImGearPixelArray(this.rawInfo.FE, 1, this.rawInfo.JE);
                 short[] samples = (short[])column.A;
-                stream.SB((long)this.rawInfo.LE, NCB.Begin);
+                stream.SB((long)this.rawInfo.LE, EZ.A);
                 for (int col = this.rawInfo.GE - 1; col >= 0; col--)
                 {
                     for (int row = 0; row < this.rawInfo.FE + 1; row += 2)
@@ -3196,16 +3196,16 @@ namespace A
         {
             private const int BufferSize = 16384;
             private const int SplitOffset = 8200;
-            private XZ stream;
+            private FH stream;
             private byte[] buffer;
             private int bitPosition;
 
-            public RingBitReader(XZ stream, int offset)
+            public RingBitReader(FH stream, int offset)
             {
                 this.stream = stream;
                 buffer = new byte[WOB.RingBitReader.BufferSize];
                 bitPosition = 0;
-                this.stream.SB((long)offset, NCB.Begin);
+                this.stream.SB((long)offset, EZ.A);
             }
 
             public int Read(int count)
@@ -3226,17 +3226,17 @@ namespace A
 
         private class BlockHuffmanLoader
         {
-            private XZ stream;
-            private OO dib;
+            private FH stream;
+            private SK dib;
             private GRB.ARB crwInfo;
             private WOB.QNB firstTree;
             private WOB.QNB secondTree;
             private int lowBits = 1;
 
-            public BlockHuffmanLoader(XZ stream, ImageGear.Core.ImGearRasterPage page, ANB.VMB info)
+            public BlockHuffmanLoader(FH stream, ImageGear.Core.ImGearRasterPage page, ANB.VMB info)
             {
                 this.stream = stream;
-                this.dib = (OO)page.DIB;
+                this.dib = (SK)page.DIB;
                 this.crwInfo = (GRB.ARB)info;
                 this.lowBits = this.DetectLowBits();
                 this.BuildTrees();
@@ -3245,7 +3245,7 @@ namespace A
             private int DetectLowBits()
             {
                 int result = 1;
-                this.stream.SB(0, NCB.Begin);
+                this.stream.SB(0, EZ.A);
                 byte[] header = this.stream.PC(16384);
                 for (int index = 540; index < 16383; index++)
                 {
@@ -3344,14 +3344,14 @@ namespace A
                 int index, column, bit;
                 int pixelCount = 0;
                 int[] bases = new int[2];
-                this.stream.SB((long)(540 + lowBits * crwInfo.FE * crwInfo.GE / 4), NCB.Begin);
+                this.stream.SB((long)(540 + lowBits * crwInfo.FE * crwInfo.GE / 4), EZ.A);
                 WOB.SNB reader = new WOB.SNB(this.stream, true);
                 for (int row = 0; row < crwInfo.FE; row += 8)
                 {
                     WOB.QNB node;
                     for (column = 0; column < (crwInfo.GE >> 3); column++)
                     {
-                        YY.O(coefficients, 0);
+                        global::A.BN.O(coefficients, 0);
                         node = firstTree;
                         index = 0;
                         while (index < 64)
@@ -3422,7 +3422,7 @@ namespace A
                     if (lowBits > 0)
                     {
                         savedPosition = this.stream.PB;
-                        this.stream.SB((long)(26 + row * crwInfo.GE / 4), NCB.Begin);
+                        this.stream.SB((long)(26 + row * crwInfo.GE / 4), EZ.A);
                         position = 0;
                         index = 0;
                         while (index < crwInfo.GE * 2)
@@ -3445,7 +3445,7 @@ namespace A
                             index++;
                         }
 
-                        this.stream.SB(savedPosition, NCB.Begin);
+                        this.stream.SB(savedPosition, EZ.A);
                     }
 
                     int targetRow;

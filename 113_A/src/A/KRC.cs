@@ -273,6 +273,24 @@ namespace A
         }
 
         /// <summary>
+        /// Keeps the transform of the element in place after the element has moved by dx, dy: the
+        /// transform is taken about the moved origin.
+        /// </summary>
+        public void WD(double dx, double dy)
+        {
+            if (dx == 0 && dy == 0)
+                return;
+
+            String current = ND<String>(WLD.B(850));
+            if (String.IsNullOrEmpty(current))
+                return;
+
+            String before = String.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), WLD.B(894), dx, dy);
+            String after = String.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), WLD.B(894), -dx, -dy);
+            OD<String>(WLD.B(850), before + WLD.B(1303) + current + WLD.B(1303) + after);
+        }
+
+        /// <summary>
         /// Reads an attribute of the element as T; an absent attribute gives -1 for value types and
         /// null otherwise.
         /// </summary>

@@ -12,7 +12,7 @@ namespace A
 
         double marginY;
 
-        NED wrappingStyle;
+        ShapeWrapping wrappingStyle;
 
         OED(JSD element) : this(element, null)
         {
@@ -23,7 +23,7 @@ namespace A
             if (properties != null)
                 textRun = new KTC(this, properties);
             children = new System.Collections.Generic.List<KRC>();
-            WrappingStyle = NED.A;
+            WrappingStyle = ShapeWrapping.A;
         }
 
         public override int CD
@@ -60,7 +60,7 @@ namespace A
             }
         }
 
-        public NED WrappingStyle
+        public ShapeWrapping WrappingStyle
         {
             get
             {

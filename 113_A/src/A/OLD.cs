@@ -233,7 +233,7 @@ namespace A
             if (style == null)
                 return null;
 
-            return style.J(objType) as JTC; // a deep-copy
+            return style.ForLevel(objType) as JTC; // a deep-copy
         }
 
         /// <summary>

@@ -342,12 +342,12 @@ namespace A
         /// <param name="styles">The OOXML text styles container [in].</param>
         private void LoadStyles(TextStyles styles)
         {
-            _titleStyle = _drawing.TextParserValidator.GetListStyle(styles.TitleStyle, this);
-            _bodyStyle = _drawing.PowerPointValidator.GetListStyle(styles.BodyStyle, this);
-            _otherStyle = _drawing.TextParserValidator.GetListStyle(styles.OtherStyle, this);
+            _titleStyle = _drawing.InheritListStyle.D(styles.TitleStyle, this);
+            _bodyStyle = _drawing.DefaultListStyle.D(styles.BodyStyle, this);
+            _otherStyle = _drawing.InheritListStyle.D(styles.OtherStyle, this);
             // Passing null builds the fallback style that GetListStyle returns for unrecognised
             // types.
-            _muteStyle = _drawing.TextParserValidator.GetListStyle(null, this);
+            _muteStyle = _drawing.InheritListStyle.D(null, this);
         }
 
         /// <summary>

@@ -120,25 +120,25 @@ namespace A
         /// picks a background fill by index minus 1000. With three background fills, 1002 gives the
         /// second one and 1007 is clamped to the third.
         /// </summary>
-        public BSC GetFillStyle(uint index)
+        public DZC GetFillStyle(uint index)
         {
             if (index == 0U || index == 1000U)
             {
-                return this.defaultFill.Q();
+                return this.defaultFill.Clone();
             }
             if (index < 1000U)
             {
                 // Only the upper bound needs clamping here because index 0 was handled above. An
                 // empty fill list still throws.
                 index = Math.Min(index, (uint)this.fillStyles.Count);
-                return this.fillStyles[(int)index - 1].Q();
+                return this.fillStyles[(int)index - 1].Clone();
             }
             index = Math.Min(index - 1000U, (uint)this.backgroundFillStyles.Count);
-            return this.backgroundFillStyles[(int)index - 1].Q();
+            return this.backgroundFillStyles[(int)index - 1].Clone();
         }
-        public BSC GetDefaultFill()
+        public DZC GetDefaultFill()
         {
-            return this.defaultFill.Q();
+            return this.defaultFill.Clone();
         }
         /// <summary>
         /// Returns null for a scheme colour the loaded scheme does not define, including before any
@@ -173,7 +173,7 @@ namespace A
                 while (enumerator2.MoveNext())
                 {
                     OpenXmlElement openXmlElement2 = enumerator2.Current;
-                    this.fillStyles.Add(new BSC(openXmlElement2, themePart));
+                    this.fillStyles.Add(new DZC(openXmlElement2, themePart));
                 }
             }
             using (IEnumerator<OpenXmlElement> enumerator3 = formatScheme.BackgroundFillStyleList.Elements().GetEnumerator())
@@ -181,7 +181,7 @@ namespace A
                 while (enumerator3.MoveNext())
                 {
                     OpenXmlElement openXmlElement3 = enumerator3.Current;
-                    this.backgroundFillStyles.Add(new BSC(openXmlElement3, themePart));
+                    this.backgroundFillStyles.Add(new DZC(openXmlElement3, themePart));
                 }
             }
         }
@@ -233,12 +233,12 @@ namespace A
             return result;
         }
         private readonly List<SDD> lineStyles = new List<SDD>(3);
-        private readonly List<BSC> fillStyles = new List<BSC>(3);
-        private readonly List<BSC> backgroundFillStyles = new List<BSC>(3);
+        private readonly List<DZC> fillStyles = new List<DZC>(3);
+        private readonly List<DZC> backgroundFillStyles = new List<DZC>(3);
         /// <summary>
         /// Built with no blip fill or image part, and used for fill indexes 0 and 1000.
         /// </summary>
-        private readonly BSC defaultFill = new BSC((BlipFill)null, (ImagePart)null);
+        private readonly DZC defaultFill = new DZC((BlipFill)null, (ImagePart)null);
         private readonly Dictionary<ColorSchemeIndexValues, Color2Type> indexedColors = new Dictionary<ColorSchemeIndexValues, Color2Type>(12);
         private readonly Dictionary<SchemeColorValues, Color2Type> schemeColors = new Dictionary<SchemeColorValues, Color2Type>(12);
         private List<XXC.VXC<ColorSchemeIndexValues, Color>> colorSchemeMapping;

@@ -8,6 +8,7 @@ using global::System.Globalization;
 using global::System.Windows;
 using global::System.Windows.Media;
 using global::System.Windows.Media.TextFormatting;
+using global::Drarivan.ImageGearOfficeSdk;
 
 using Inlines = global::System.Collections.Generic.List<A.DWC>;
 using OpenXml = global::DocumentFormat.OpenXml;
@@ -369,7 +370,7 @@ namespace A
             var runBreak = run as OpenXml.Drawing.Break;
             if (runBreak != null)
             {
-               paragraphFrame.Inlines.Add(new GYC());
+               paragraphFrame.Inlines.Add(new EndOfLineElement());
                createDefaultTextRun = false;
                continue;
             }
@@ -456,7 +457,7 @@ namespace A
          docSource.K.Formatter.F(paragraphFrame, docSource.K);
 
          // just a little finesse -- on  aline where there is only an EOLChar, it won't have changed the height of the containing line. So do that here as a special case
-         if (paragraphFrame.Inlines.Count > 1 && paragraphFrame.Inlines[paragraphFrame.Inlines.Count-1] is GYC)
+         if (paragraphFrame.Inlines.Count > 1 && paragraphFrame.Inlines[paragraphFrame.Inlines.Count-1] is EndOfLineElement)
          {
             paragraphFrame.BoundingBox.I += paragraphFrame.LastLineHeight;
 }
@@ -974,8 +975,8 @@ namespace A
             var item = Inlines[i] as OED;
             if (item != null)
             {
-               NED ws = item.WrappingStyle;
-               if (ws == NED.D)
+               ShapeWrapping ws = item.WrappingStyle;
+               if (ws == ShapeWrapping.D)
                {
                   if (runsToFront == null)
                   {

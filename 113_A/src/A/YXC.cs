@@ -41,6 +41,12 @@ namespace A
         /// </summary>
         public System.Collections.Generic.List<FWC.EWC> ParagraphTabs { get; set; }
 
+        /// <summary>
+        /// The character formatting that the text itself takes rather than a setter: C hides the
+        /// run, D sets it in capitals.
+        /// </summary>
+        public TextFormatting DirectFormatting { get; private set; } = new TextFormatting();
+
         public YXC(DocumentFormat.OpenXml.OpenXmlCompositeElement style) : this()
         {
             OpenXmlStyle = style;
@@ -239,6 +245,8 @@ namespace A
             clone.IsContextualSpacing = IsContextualSpacing;
             clone.Id = Id;
             clone.ParagraphTabs = ParagraphTabs;
+            clone.DirectFormatting.C = DirectFormatting.C;
+            clone.DirectFormatting.D = DirectFormatting.D;
             clone.suppressedStyle = suppressedStyle;
             foreach (TWC setter in Setters)
                 clone.Setters.Add(setter.G());
@@ -356,6 +364,10 @@ namespace A
 
         public void T(EED run, NLD bodyProperties)
         {
+            // All capitals change the text itself, so they are kept apart from the setters.
+            if (run.Cap == DocumentFormat.OpenXml.Drawing.TextCapsValues.All)
+                DirectFormatting.D = true;
+
             double fontSize = run.FontSize;
             // FontScale is a percent that is applied only when positive. For example, an 18 pt run
             // at a scale of 50 becomes 9 pt before scaling by TSC.LeftRightRatio.
@@ -710,6 +722,16 @@ namespace A
                         }
             if (Parent != null)
                 Parent.SuppressSetter(setter, complexScript);
+        }
+    
+        /// <summary>
+        /// Flags of the formatting a run's text takes itself; null when not set.
+        /// </summary>
+        internal class TextFormatting
+        {
+            public bool? C { get; set; }
+
+            public bool? D { get; set; }
         }
     }
 }

@@ -80,6 +80,9 @@ namespace ImageGear.Formats
         Unknown = UNKNOWN,
         Undefined = UNKNOWN,
         ChromographRle = 20,
+        None = NONE,
+        // The page's own data written as it is, as a document page (XPS) is saved.
+        Copy = 21,
     }
 
     /// <summary>
@@ -117,6 +120,10 @@ namespace ImageGear.Formats
         APPEND = 1,
         INSERT = 2,
         REPLACE = 3,
+        Overwrite = OVERWRITE,
+        Append = APPEND,
+        Insert = INSERT,
+        Replace = REPLACE,
     }
 
     /// <summary>How far a page's pixels may be converted to fit the format it is saved in.</summary>

@@ -71,5 +71,10 @@ namespace ImageGear.Formats
         IptcRecord1C = IPTCEnvelopeRecord,
         IptcRecord2C = IPTCApplicationRecord,
         IptcRecord3C = IPTCPhotoRecord,
+        Unknown = UNKNOWN,
+        IPTCNewsPhotoRecord = IPTCPhotoRecord,
+        IPTCPreObjectDataRecord = IptcRecord7C,
+        IPTCObjectDataRecord = IptcRecord8C,
+        IPTCPostObjectDataRecord = IptcRecord9C,
     }
 }

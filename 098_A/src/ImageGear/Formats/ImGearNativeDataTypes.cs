@@ -36,6 +36,13 @@ namespace ImageGear.Formats
         Text = ASCII,
         NChar = ASCII,
         UInt64 = UnsignedInt64,
+        Char8 = ASCII,
+        U16 = SHORT,
+        U32 = LONG,
+        S16 = SSHORT,
+        S32 = SLONG,
+        Undefined = UNDEFINED,
+        Unknown = UNDEFINED_TYPE,
     }
 
     /// <summary>Sizes of the native data types.</summary>

@@ -19,14 +19,13 @@ namespace ImageGear.Formats
 
         private static void AddFilters(ImGearFileFilters filters)
         {
-            // The camera raw (DNG) filter reads through the TIFF filter of the common formats.
-            // Work in progress (issue 13): the camera filters on the camera raw base (the Canon
-            // OQB, the Hasselblad DNB, the Pentax HNB, RawSony, ImGearPhaseOneFilter) are not built
-            // yet; they are registered here as they compile.
+            // The camera raw (DNG) filter reads through the TIFF filter of the common formats; the
+            // Canon, Hasselblad and Pentax filters on the camera raw base follow. RawSony and
+            // ImGearPhaseOneFilter (another version's filter API) are not built yet.
             filters.Add(new global::ImageGear.Formats.Common.UQB());
-            //filters.Add(new global::A.OQB());
-            //filters.Add(new global::A.DNB());
-            //filters.Add(new global::A.HNB());
+            filters.Add(new global::A.OQB());
+            filters.Add(new global::A.DNB());
+            filters.Add(new global::A.HNB());
             //filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());
             //filters.Add(new global::ImageGear.Formats.ImGearPhaseOneFilter());
         }

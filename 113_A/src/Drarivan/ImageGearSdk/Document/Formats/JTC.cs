@@ -133,7 +133,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                         JUC ci = ppInd.Value as JUC;
                         if (ci.FirstLine == null)
                         {
-                            ppInd = pp.Y(QID.LegacyIndent);
+                            ppInd = pp.Y(QID.B);
                             if (ppInd != null)
                             {
                                 if (((LUC)ppInd.Value).Offset != 0) // non-zero legacy indent 
