@@ -153,7 +153,7 @@ namespace ImageGear.Formats.Tests
             image.TE = new ANB.TMB("", "", ANB.CameraModelIDs.PENTAX_ISTD, 12, ANB.MMB.D, 8, 8, 0, 0, 0, 0, 0, 0, 4095, 0.0);
             image.LE = 16;
             image.QE = new int[] { 64, 64, 64, 64 };
-            image.PE = new double[] { 2.0, 1.0, 1.0 };
+            image.PE = new double[] { 2.0, 1.0, 1.0 / 0.7 };
             image.YM();
             ImGearRasterPage page = filter.RO(image);
             page.DIB.AllocateImage();

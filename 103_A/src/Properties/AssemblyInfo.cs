@@ -5,3 +5,4 @@ using System.Runtime.CompilerServices;
 
 // The tests register the internal filters directly, as the factories do after their licence checks.
 [assembly: InternalsVisibleTo("ImageGear.Vector.Tests")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]

@@ -18,7 +18,7 @@ using ImageGear.WPF;
 using ImageGear.WPF.XPS;
 namespace A
 {
-    internal class TDF : XU
+    internal class TDF : GY
     {
         public TDF()
         {
@@ -38,7 +38,7 @@ namespace A
             this.G.B(secondParameter);
         }
 
-        public override TU IO()
+        public override CY MO()
         {
             SDF options = SDF.IF(this.G);
             return options;
@@ -69,7 +69,7 @@ namespace A
         /// Detects XPS by the "PK" ZIP signature in the first two bytes. The stream is always
         /// rewound to 0 afterwards, so callers read from the start.
         /// </summary>
-        public override bool CO(XZ stream)
+        public override bool GO(FH stream)
         {
             bool result = true;
             byte firstByte;
@@ -90,26 +90,26 @@ namespace A
             return result;
         }
 
-        public override int PN(XZ stream, TU options)
+        public override int TN(FH stream, CY options)
         {
             int pageCount = 0;
-            pageCount = ImGearXPSDocument.TB((stream.OB));
+            pageCount = ImGearXPSDocument.countPagesInStream((stream.OB));
             return pageCount;
         }
 
-        public override ImGearRasterPage EO(XZ stream, int pageIndex, WX loadOptions, TU options)
+        public override ImGearRasterPage IO(FH stream, int pageIndex, IW loadOptions, CY options)
         {
-            return ImGearXPSDocument.VB(stream.OB, pageIndex);
+            return ImGearXPSDocument.getThumbnailFromStream(stream.OB, pageIndex);
         }
 
         /// <summary>
         /// Loads only the requested page and returns it. The owning document is disposed when the
         /// using block ends.
         /// </summary>
-        public override ImGearPage DO(XZ stream, int pageIndex, WX loadOptions, TU options)
+        public override ImGearPage HO(FH stream, int pageIndex, IW loadOptions, CY options)
         {
             {
-                using (ImGearXPSDocument document = (ImGearXPSDocument)FO(stream, pageIndex, 1, loadOptions, options))
+                using (ImGearXPSDocument document = (ImGearXPSDocument)JO(stream, pageIndex, 1, loadOptions, options))
                 {
                     ImGearXPSPage page = (ImGearXPSPage)document.Pages[0];
                     return page;
@@ -120,16 +120,16 @@ namespace A
         /// <summary>
         /// Wraps one raster page in a new XPS document at its pixel size and saves it through HO.
         /// </summary>
-        public override void GO(ImGearPage page, XZ stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU options)
+        public override void KO(ImGearPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY options)
         {
             ImGearXPSDocument document = new ImGearXPSDocument();
             {
                 document.InsertPage(0, page, page.DIB.Width, page.DIB.Height);
             }
-            this.HO(document, stream, pageIndex, compression, savingMode, saveOptions, options);
+            this.LO(document, stream, pageIndex, compression, savingMode, saveOptions, options);
         }
 
-        public override ImGearDocument FO(XZ stream, int firstPage, int pageCount, WX loadOptions, TU options)
+        public override ImGearDocument JO(FH stream, int firstPage, int pageCount, IW loadOptions, CY options)
         {
             ImGearXPSDocument document = null;
             {
@@ -142,7 +142,7 @@ namespace A
         /// XPS pages can only be saved with Copy compression. Other non-vector pages are always
         /// accepted. Null and vector pages are refused, and any exception also yields false.
         /// </summary>
-        public override bool VN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
+        public override bool ZN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
         {
             bool canSave = false;
             {
@@ -168,7 +168,7 @@ namespace A
         /// loaded and the source pages are merged into it. The whole result is then written from
         /// offset 0.
         /// </summary>
-        public override void HO(ImGearDocument document, XZ stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU options)
+        public override void LO(ImGearDocument document, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY options)
         {
             {
                 // XPS has no Copy compression, so Copy is saved as None.
@@ -179,7 +179,7 @@ namespace A
                 // If the stream is not an existing XPS package, the target stays null and Append,
                 // Insert and Replace would throw.
                 if (savingMode != ImGearSavingModes.Overwrite)
-                    if (this.CO((stream)))
+                    if (this.GO((stream)))
                     {
                         targetDocument = new ImGearXPSDocument(stream.OB);
                     }
@@ -190,7 +190,7 @@ namespace A
                 }
                 else if (document != null)
                 {
-                    sourceDocument = ImGearXPSDocument.YB();
+                    sourceDocument = ImGearXPSDocument.getBlankDocument();
                     // Pages are inserted at 0 from last to first, so they end up in their original
                     // order.
                     for (int page = document.Pages.Count; page > 0; page--)
@@ -200,7 +200,7 @@ namespace A
                 }
                 else
                 {
-                    sourceDocument = ImGearXPSDocument.YB();
+                    sourceDocument = ImGearXPSDocument.getBlankDocument();
                 }
                 {
                     switch (savingMode)
@@ -247,13 +247,29 @@ namespace A
                     }
                 }
                 stream.SB(0, 0);
-                targetDocument.BC(stream);
+                targetDocument.saveDocument(stream.OB);
             }
+        }
+
+        /// <summary>
+        /// The document properties of the XPS package, as the document loaded with no pages holds them.
+        /// </summary>
+        public override ImGearMetadataHead CO(FH stream, ImGearLoadOptions loadOptions)
+        {
+            using (ImGearXPSDocument document = new ImGearXPSDocument(stream.OB, 0, 0))
+            {
+                return document.Metadata;
+            }
+        }
+
+        public override void EO(FH source, FH target, ImGearMetadataHead metadata)
+        {
+            ImGearException.ThrowError(ImGearErrorCodes.NOT_SUPPORTED, YEF.B(1));
         }
         #endregion
 
         #region Nested Types
-        internal class SDF : TU
+        internal class SDF : CY
         {
             public int RD;
             public int SD;
@@ -263,7 +279,7 @@ namespace A
             /// Reads the two parameters back from the format's parameter set. The cast throws if
             /// either is missing or is not an int.
             /// </summary>
-            internal static SDF IF(ImGearFormatParameters parameters)
+            internal static SDF IF(ImGearControlParameters parameters)
             {
                 SDF options = new SDF();
                 {
@@ -469,7 +485,7 @@ namespace A
                         }
                     }
                     // Clones are added because the originals are cleared from the tree afterwards.
-                    record.Children.Add(node.Clone());
+                    record.Children.Add((ImGearMetadataNode)node.Clone());
                 }
                 tree.Children.Clear();
                 // The count is captured first because each pass removes index 0. This moves every
@@ -532,7 +548,7 @@ namespace A
                                             ((ImGearMetadataLeaf)dataset).Data = versionBytes;
                                         }
                                     }
-                                datasets.Children.Add(dataset.Clone());
+                                datasets.Children.Add((ImGearMetadataNode)dataset.Clone());
                             }
                 }
                 tree.Children.Clear();

@@ -6,7 +6,7 @@ namespace A
    /// Maps XPS metadata tags to PackageProperties members by looking the property name up through
    /// reflection.
    /// </summary>
-   class ImGearPackagePropertiesTagTable : AHF
+   class ImGearPackagePropertiesTagTable : WDF
    {
       public ImGearPackagePropertiesTagTable() : base()
       {
@@ -19,7 +19,7 @@ namespace A
       public void getFromPackageProperties( System.IO.Packaging.PackageProperties properties, ImageGear.Core.ImGearMetadataTree tree )
       {
          Type packageProperties = typeof( System.IO.Packaging.PackageProperties );
-         foreach ( ZGF tagInfo in this.A )
+         foreach ( VDF tagInfo in this.A )
          {
             if ( tagInfo.H == ImageGear.Formats.ImGearMetadataFormats.XPS )
             {
@@ -54,7 +54,7 @@ namespace A
          {
             if ( leaf.Format == ImageGear.Formats.ImGearMetadataFormats.XPS )
             {
-               ZGF tagInfo = H( "", leaf.Format, leaf.Tag );
+               VDF tagInfo = H( "", leaf.Format, leaf.Tag );
                if ( tagInfo != null )
                {
                   Object value = leaf.Data;

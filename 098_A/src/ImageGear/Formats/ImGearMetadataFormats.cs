@@ -76,5 +76,7 @@ namespace ImageGear.Formats
         IPTCPreObjectDataRecord = IptcRecord7C,
         IPTCObjectDataRecord = IptcRecord8C,
         IPTCPostObjectDataRecord = IptcRecord9C,
+        // The core properties of an Office Open XML package.
+        OfficeOpenXML = IptcRecord9C + 1,
     }
 }

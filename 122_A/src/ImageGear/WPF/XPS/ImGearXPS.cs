@@ -19,9 +19,9 @@ namespace ImageGear.WPF.XPS
         /// </summary>
         public static IImGearFormat CreateXPSFormat()
         {
-            ImGearLicense.VerifyComponent(ImGearLicenseComponents.XPS, "zqZaqaBamqGwVd1nxLJ@1Rg");
+            ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, "zqZaqaBamqGwVd1nxLJ@1Rg");
 
-            return ImGearXPSFormat.Create();
+            return A.TDF.MNB();
         }
 
     }

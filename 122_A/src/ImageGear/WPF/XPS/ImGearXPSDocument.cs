@@ -14,7 +14,7 @@ using System.IO.Packaging;
 using System.Collections.Generic;
 using ImageGear.Core;
 using ImageGear.Formats;
-using ImageGear.WPF.Imaging;
+using ImageGear.WPF.BitmapSourceConversion;
 using A;
 
 namespace ImageGear.WPF.XPS
@@ -188,7 +188,7 @@ namespace ImageGear.WPF.XPS
             }
 
             //setting default PropertyBag with this document properties
-            m_Metadata = new ImGearMetadataHead(ImGearMetadataFormats.XPS);
+            Metadata = new ImGearMetadataHead(ImGearMetadataFormats.XPS);
             // The document properties are copied into the document metadata and, below, into each
             // page's own metadata.
             getPropertiesFromXPSDocument(m_doc, this.Metadata);
@@ -206,13 +206,13 @@ namespace ImageGear.WPF.XPS
             // loading all pages of a document
             for (int i = startPage; i < startPage + endIndex; ++i)
             {
-                ImGearXPSPage page = (ImGearXPSPage)ImGearXPSPage.getPageFromFDS(fds, i);
+                ImGearXPSPage page = (ImGearXPSPage)ImGearXPSPage.FromDocument(fds, i);
                 if (page == null)
                     return;
 
                 getPropertiesFromXPSDocument(m_doc, page.Metadata);
 
-                int index = m_Pages.Add(page);
+                m_Pages.Add(page);
             }
         }
 
@@ -256,7 +256,7 @@ namespace ImageGear.WPF.XPS
         /// Cloning is not supported for this document.
         /// </summary>
         /// <returns>Always null.</returns>
-        public override ImGearDocument Clone()
+        public ImGearDocument Clone()
         {
            // Always returns null; callers of Clone must handle a null document.
            ImGearXPSDocument doc = null;
@@ -267,7 +267,7 @@ namespace ImageGear.WPF.XPS
         /// Disposes resources taken by this document.
         /// </summary>
         /// <param name="disposing">Indicates whether the method call comes from the ImGearXPSDocument.Dispose method (its value is true) or from the destructor (its value is false)</param>
-        protected override void Dispose(bool disposing)
+        public override void Dispose()
         {
             // base.Dispose runs in finally so the base class is disposed even if closing the
             // package throws.
@@ -275,7 +275,6 @@ namespace ImageGear.WPF.XPS
             {
                 if (!this.Disposed)
                 {
-                    if (disposing)
                     {
                         if (m_doc != null)
                         {
@@ -289,7 +288,7 @@ namespace ImageGear.WPF.XPS
             }
             finally
             {
-                base.Dispose(disposing);
+                base.Dispose();
             }
         }
 
@@ -330,11 +329,11 @@ namespace ImageGear.WPF.XPS
         /// <summary>
         /// Gets a document page collection.
         /// </summary>
-        public override ImGearDocumentPageArray Pages
+        private List<ImGearPage> m_Pages
         {
             get
             {
-                return this.m_Pages;
+                return this.Pages;
             }
         }
 
@@ -373,9 +372,9 @@ namespace ImageGear.WPF.XPS
                     ContainerVisual pageSink = new ContainerVisual();
 
                     // The page's FixedPage is sized to the page size before it is written.
-                    FixedPage fp = (FixedPage)(pg.DB.Visual);
-                    fp.Width = pg.DB.Size.Width;
-                    fp.Height = pg.DB.Size.Height;
+                    FixedPage fp = (FixedPage)(pg.documentPage.Visual);
+                    fp.Width = pg.documentPage.Size.Width;
+                    fp.Height = pg.documentPage.Size.Height;
                     pageSink.Children.Add(fp);
 
                     try
@@ -399,10 +398,10 @@ namespace ImageGear.WPF.XPS
         /// document has no metadata of its own, it uses the first page's metadata for the core
         /// properties.
         /// </summary>
-        internal void saveDocument(XPS.ImGearXPSSaveOptions options)
+        internal void saveDocument(Stream stream)
         {
             //package pointing to desired file. Must use FileMode.Create or else Open will always fail
-            Package pkgXps = Package.Open(options.FileName, FileMode.Create);
+            Package pkgXps = Package.Open(stream, FileMode.Create, FileAccess.ReadWrite);
             XpsDocument doc = null;
 
             //Create new XpsDocument by using the overload with the pre-loaded 
@@ -467,7 +466,7 @@ namespace ImageGear.WPF.XPS
                         rasterPage = ((ImGearVectorPage)page).Rasterize();
                     
                     {
-                        ImGearBitmapConverter bmpConv = new ImGearBitmapConverter();
+                        ImGearBitmapSourceConverter bmpConv = new ImGearBitmapSourceConverter();
                         bs = bmpConv.BitmapSourceFromImGearPage(rasterPage);
                     }
                 }
@@ -488,7 +487,10 @@ namespace ImageGear.WPF.XPS
 
                 int insIndex = index;
                 if (index >= this.Pages.Count || this.Pages.Count <= 0 || index < 0)
-                    insIndex = this.Pages.Add(xpsPage);
+                    {
+                    this.Pages.Add(xpsPage);
+                    insIndex = this.Pages.Count - 1;
+                }
                 else
                     this.Pages.Insert(insIndex, xpsPage);
 

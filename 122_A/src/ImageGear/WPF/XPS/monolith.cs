@@ -26,8 +26,8 @@ namespace ImageGear.WPF.XPS {
         /// Crops by shifting the page content so the crop corner becomes the origin, then rebuilds
         /// the page with the crop size and a new DIB matching it.
         /// </summary>
-        internal override void KB(A.BP crop) {
-            System.Windows.Rect cropRect = ToRect(crop.B, 1d, 1d);
+        internal override void KB(A.OY crop) {
+            System.Windows.Rect cropRect = ToRect(new ImageGear.Core.ImGearRectangle(crop.B.Left, crop.B.Top, crop.B.Width, crop.B.Height), 1d, 1d);
             ApplyCropOffset(cropRect);
             // A new document page is built because the page size is fixed when it is constructed;
             // the same FixedPage visual is reused, now with the translate applied.
@@ -43,7 +43,7 @@ namespace ImageGear.WPF.XPS {
             // 817.
             int width = (int)(documentPage.Size.Width + 0.5);
             int height = (int)(documentPage.Size.Height + 0.5);
-            base.ZB = ImageGear.Core.ImGearDIB.M(width, height, new ImageGear.Core.ImGearColorSpace((ImageGear.Core.ImGearColorSpaceIDs)1), channelDepths, false);
+            base.YB = ImageGear.Core.ImGearDIB.M(width, height, new ImageGear.Core.ImGearColorSpace((ImageGear.Core.ImGearColorSpaceIDs)1), channelDepths, false);
             base.DIB.ImageResolution.Units = ImageGear.Core.ImGearResolutionUnits.INCHES;
             base.DIB.ImageResolution.XNumerator = 96;
             base.DIB.ImageResolution.XDenominator = 1;
@@ -139,7 +139,7 @@ namespace ImageGear.WPF.XPS {
             fixedPage.RenderTransform = group;
         }
 
-        internal override void LB(A.YO renderParams) {
+        internal override void LB(A.ZX renderParams) {
             if (renderParams.X != null) {
                 RenderToBuffer(renderParams);
                 return;
@@ -201,7 +201,7 @@ namespace ImageGear.WPF.XPS {
             return rect;
         }
 
-        private void RenderToBuffer(A.YO renderParams) {
+        private void RenderToBuffer(A.ZX renderParams) {
             System.Windows.Size size = new System.Windows.Size(renderParams.P.Width, renderParams.P.Height);
             size = GetOrientedSize(renderParams.R, size);
             System.Windows.Rect bounds = new System.Windows.Rect(new System.Windows.Point(0d, 0d), size);
@@ -354,7 +354,7 @@ namespace ImageGear.WPF.XPS {
             return RenderPage(scaleX, scaleY, (int)(scaleX * 96d), (int)(scaleY * 96d));
         }
 
-        internal override void MB(A.DP rotation) {
+        internal override void MB(A.QY rotation) {
             System.Windows.Size size = documentPage.Size;
             // A turn that is not a multiple of 180 degrees swaps width and height; 90 and 270 swap
             // them, while 180 and 0 do not.
@@ -370,9 +370,9 @@ namespace ImageGear.WPF.XPS {
             InitializeDIB();
         }
 
-        internal override A.FP UB {
+        internal override A.SY UB {
             get {
-                return (A.FP)783;
+                return (A.SY)783;
             }
         }
 
