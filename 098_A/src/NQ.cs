@@ -7,7 +7,7 @@ namespace A
     /// <summary>
     /// Text helpers of the format filters: strings to one byte a character (A), to UTF-16 in a
     /// byte order (B) and to UTF-8 (C); numbers to their decimal digits (D); bytes back to a
-    /// string (E); and a copy of a byte run (F).
+    /// string (E); and a TIFF ASCII value as a string (F).
     /// </summary>
     internal static class NQ
     {
@@ -45,11 +45,10 @@ namespace A
             return Latin1.GetString(data, offset, (end < 0 ? offset + count : end) - offset);
         }
 
-        public static byte[] F(int count, byte[] data, int offset)
+        /// <summary>A TIFF ASCII value: the count bytes from offset as a string, up to the first zero byte.</summary>
+        public static string F(int count, byte[] data, int offset)
         {
-            byte[] result = new byte[count];
-            Array.Copy(data, offset, result, 0, count);
-            return result;
+            return E(count, data, offset);
         }
     }
 }

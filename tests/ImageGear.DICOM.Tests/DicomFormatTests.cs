@@ -116,6 +116,14 @@ namespace ImageGear.DICOM.Tests
         /// </summary>
         private static byte[] FragmentOf(byte[] file)
         {
+            int at = FragmentAt(file);
+            byte[] fragment = new byte[System.BitConverter.ToInt32(file, at - 4)];
+            System.Array.Copy(file, at, fragment, 0, fragment.Length);
+            return fragment;
+        }
+
+        private static int FragmentAt(byte[] file)
+        {
             int at = file.Length - 8;
             while (file[at] != 0xE0 || file[at + 1] != 0x7F || file[at + 2] != 0x10 || file[at + 3] != 0)
             {
@@ -126,9 +134,7 @@ namespace ImageGear.DICOM.Tests
                 at++;
             }
             at += 8 + System.BitConverter.ToInt32(file, at + 4);
-            byte[] fragment = new byte[System.BitConverter.ToInt32(file, at + 4)];
-            System.Array.Copy(file, at + 8, fragment, 0, fragment.Length);
-            return fragment;
+            return at + 8;
         }
 
         [Fact]
@@ -153,7 +159,7 @@ namespace ImageGear.DICOM.Tests
         }
 
         [Fact]
-        public void JpegLosslessSaveHoldsTheSixteenBitSamplesInItsFragment()
+        public void JpegLosslessFrameReadsBackItsSixteenBitSamplesWhereItStands()
         {
             ImGearRasterPage page = MakeGreyPage(7, 5, 16);
             MemoryStream stream = new MemoryStream();
@@ -168,11 +174,14 @@ namespace ImageGear.DICOM.Tests
                 syntax.Value = ImGearDICOMTransferSyntaxes.DEFAULT;
             }
 
-            byte[] fragment = FragmentOf(stream.ToArray());
-            MemoryStream jpegStream = new MemoryStream(fragment);
-            ImGearLoadOptions options = new ImGearLoadOptions();
-            options.Format = ImGearFormats.JPEG;
-            ImGearPage loaded = ImGearFileFormats.LoadPage(jpegStream, 0, options);
+            // The reader hands the JPEG filter the data set's stream standing at the frame.
+            byte[] file = stream.ToArray();
+            FH source = FH.CC(file, 0, file.Length, XY.A);
+            source.SB(FragmentAt(file), EZ.A);
+            NVB jpeg = new NVB();
+            HY info = jpeg.OO(source, 0, false, jpeg.MO());
+            ImGearRasterPage loaded = jpeg.RO(info);
+            jpeg.QO(loaded, source, info);
             Assert.Equal(16, loaded.DIB.BitDepth);
             for (int y = 0; y < 5; y++)
             {

@@ -151,6 +151,8 @@ namespace ImageGear.Formats.Tests
             HNB filter = new HNB();
             HNB.PefImage image = new HNB.PefImage();
             image.TE = new ANB.TMB("", "", ANB.CameraModelIDs.PENTAX_ISTD, 12, ANB.MMB.D, 8, 8, 0, 0, 0, 0, 0, 0, 4095, 0.0);
+            image.GE = 8;
+            image.FE = 8;
             image.LE = 16;
             image.QE = new int[] { 64, 64, 64, 64 };
             image.PE = new double[] { 2.0, 1.0, 1.0 / 0.7 };
@@ -173,6 +175,57 @@ namespace ImageGear.Formats.Tests
             int red = pixel[0] & 0xFFFF, green = pixel[1] & 0xFFFF, blue = pixel[2] & 0xFFFF;
             Assert.True(2 * red > 3 * green, "red " + red + " green " + green);
             Assert.InRange(blue - green, -green / 10 - 1, green / 10 + 1);
+        }
+        [Fact]
+        public void SonyRawIsDetectedAndLoadsAsItsNeutralScene()
+        {
+            // A grey scene as the Sony filter reads an A700 file: make and model in the first
+            // directory, the raw data (8x8, 12-bit samples packed in pairs into three bytes) in
+            // its SubIFD, the file ending with them. The camera's table gives black level 256 and
+            // white level 8192, halved for 12-bit data.
+            byte[] raw = new byte[8 * 12];
+            for (int i = 0; i < raw.Length; i += 3)
+            {
+                int sample = 128 + 2000;
+                raw[i] = (byte)sample;
+                raw[i + 1] = (byte)((sample >> 8) | (sample & 15) << 4);
+                raw[i + 2] = (byte)(sample >> 4);
+            }
+            Func<int, byte[]> ifd0 = subIfd => Ifd(8, Entry(256, 4, 8), Entry(257, 4, 8),
+                new object[] { 271, 2, 5, System.Text.Encoding.ASCII.GetBytes("SONY\0") },
+                new object[] { 272, 2, 10, System.Text.Encoding.ASCII.GetBytes("DSLR-A700\0") },
+                Entry(330, 4, subIfd));
+            int subStart = 8 + ifd0(0).Length;
+            Func<int, byte[]> rawIfd = strips => Ifd(subStart, Entry(256, 4, 8), Entry(257, 4, 8), Entry(258, 3, 12),
+                Entry(259, 3, 1), Entry(262, 3, 32803), Entry(273, 4, strips), Entry(277, 3, 1), Entry(279, 4, raw.Length));
+            int pixels = subStart + rawIfd(0).Length;
+            MemoryStream file = new MemoryStream();
+            file.Write(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 }, 0, 8);
+            foreach (byte[] part in new[] { ifd0(subStart), rawIfd(pixels), raw })
+            {
+                file.Write(part, 0, part.Length);
+            }
+
+            ImGearFileFormats.Filters.Insert(0, new ImageGear.Formats.CameraRaw.RawSony());
+            file.Position = 0;
+            Assert.IsType<ImageGear.Formats.CameraRaw.RawSony>(ImGearFileFormats.Detect(file));
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            ImGearPage page;
+            try
+            {
+                page = ImGearFileFormats.LoadPage(file, 0);
+            }
+            finally
+            {
+                ImGearLicense.D(null);
+            }
+            Assert.Equal(3, page.DIB.ChannelCount);
+            ImGearPixel pixel = page.DIB.GetPixelCopy(3, 4);
+            int red = pixel[0] & 0xFFFF, green = pixel[1] & 0xFFFF, blue = pixel[2] & 0xFFFF;
+            Assert.InRange(green, 20000, 65000);
+            Assert.Equal(green, red);
+            Assert.Equal(green, blue);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace A
 		/// A camera raw image: the camera (TE), the raw height and width (FE, GE), the height and
 		/// width of the image inside the margins (DE, EE), the top and left margins (HE, IE), bits
 		/// and samples (JE, KE), where the raw data starts (LE), the camera's name (OE), the white
-		/// balance multipliers (PE), the black levels (QE), the area kept (RE), the processing
+		/// balance multipliers (PE), the black levels (QE), the area kept (RE), the white level (SE), the processing
 		/// options (UE, VE, WE) and the camera raw metadata tree (B).
 		/// </summary>
 		internal abstract class VMB : HY
@@ -43,6 +43,7 @@ namespace A
 			public int KE;
 			public int LE;
 			public string OE = String.Empty;
+			public int SE;
 			public double[] PE;
 			public int[] QE;
 			public ImGearRectangle RE;
@@ -52,19 +53,20 @@ namespace A
 			public ImGearMetadataTree B;
 
 			/// <summary>
-			/// Completes the sizes from the camera's table entry where the file gave none: raw size
-			/// (F, G), size inside the margins (H, I), margins (J, K) and bits (D).
+			/// Completes from the camera's table entry what the file gave none of: the size inside
+			/// the margins (F, G), the raw size (H, I), the margins (J, K), bits (D), the white
+			/// level (L) and the black level (M).
 			/// </summary>
 			public void YM()
 			{
-				if (FE == 0)
-					FE = TE.F;
-				if (GE == 0)
-					GE = TE.G;
 				if (DE == 0)
-					DE = TE.H;
+					DE = TE.F;
 				if (EE == 0)
-					EE = TE.I;
+					EE = TE.G;
+				if (FE == 0)
+					FE = TE.H;
+				if (GE == 0)
+					GE = TE.I;
 				if (HE == 0)
 					HE = TE.J;
 				if (IE == 0)
@@ -73,6 +75,10 @@ namespace A
 					JE = TE.D;
 				if (KE == 0)
 					KE = 1;
+				if (SE == 0)
+					SE = (int)TE.L;
+				if (QE == null)
+					QE = new int[] { TE.M };
 			}
 
 			/// <summary>The camera's node: its name and, when B is set, that its data are compressed.</summary>
@@ -200,7 +206,7 @@ namespace A
 			else if (info.QE != null && info.QE.Length > 0)
 				levels.A = new int[,] { { info.QE[0] } };
 			ImGearCameraRawProcessing.C(A, levels, area);
-			double white = info.TE.L > 0 ? info.TE.L : (1 << (info.JE > 0 ? info.JE : 16)) - 1;
+			double white = info.SE > 0 ? info.SE : (1 << (info.JE > 0 ? info.JE : 16)) - 1;
 			int black = levels.A == null ? 0 : levels.A[0, 0];
 			ImGearRasterProcessing.AdjustContrast(A, 65535.0 / (white - black), 0.0, 1.0);
 			// The Bayer pattern from the area's corner: red, green / green, blue.

@@ -281,8 +281,9 @@ namespace A
 		/// <summary>
 		/// One camera: its model name as the file names it (A), the full name that replaces the
 		/// make prefix (B, empty when there is none), its ID (C), bits per sample (D), the load
-		/// method (E), the sizes and margins of the raw area (F to K, M, N), the white level (L,
-		/// which a filter may replace by the value the file holds) and the exposure shift (O).
+		/// method (E), the size inside the margins (F, G), the raw size (H, I), the top and left
+		/// margins (J, K), the black level (M), N, the white level (L, which a filter may replace
+		/// by the value the file holds) and the exposure shift (O).
 		/// </summary>
 		internal class TMB
 		{

@@ -2923,7 +2923,7 @@ namespace A
             private const int KeyTableOffset = 200896;
             private const int KeyOffset = 164600;
             private const int KeyLength = 40;
-            private EPB.ZOB decryptor;
+            private ImageGear.Formats.CameraRaw.RawSony.Sr2Decryptor decryptor;
             private ANB.VMB rawInfo;
             private FH stream;
 
@@ -2937,14 +2937,14 @@ namespace A
                 keyIndex = this.stream.UB();
                 this.stream.SB((long)(keyIndex * 4 - 1), EZ.B);
                 this.stream.FC = XY.B;
-                decryptor = new EPB.ZOB(this.stream.JC());
+                decryptor = new ImageGear.Formats.CameraRaw.RawSony.Sr2Decryptor(this.stream.JC());
                 this.stream.SB((long)KeyOffset, EZ.A);
                 key = this.stream.PC(KeyLength);
-                decryptor.G(ref key, 10, true);
+                decryptor.Decrypt(ref key, 10, true);
                 int index = 26;
                 while (index-- > 22)
                 {
-                    decryptor.E = (decryptor.E << 8) | key[index];
+                    decryptor.Key = (decryptor.Key << 8) | key[index];
                 }
             }
 
@@ -2959,7 +2959,7 @@ namespace A
                     ImageGear.Core.ImGearArrayRef target = ((ImageGear.Core.ImGearDIB)dib).GetRaster(row);
                     short[] data = (short[])target.Content;
                     buffer = stream.PC(rawInfo.GE * 2);
-                    decryptor.G(ref buffer, rawInfo.GE / 2, row == 0);
+                    decryptor.Decrypt(ref buffer, rawInfo.GE / 2, row == 0);
                     samples = BN.C(rawInfo.GE, buffer, 0, XY.B);
                     System.Array.Copy(samples, 0, data, target.Offset, rawInfo.GE);
                 }
@@ -3001,20 +3001,20 @@ namespace A
             private byte[] buffer;
             private int rowLength;
             private short[] curve;
-            private EPB.BPB sonyInfo;
+            private ImageGear.Formats.CameraRaw.RawSony.SonyReadPage sonyInfo;
             private FH stream;
             private WOB.CurveCompressedLoader.RowDecoder decodeRow;
 
             public CurveCompressedLoader(FH stream, ANB.VMB info, ImageGear.Core.ImGearPage page)
             {
-                sonyInfo = info as EPB.BPB;
+                sonyInfo = info as ImageGear.Formats.CameraRaw.RawSony.SonyReadPage;
                 this.stream = stream;
                 this.dib = (SK)page.DIB;
                 this.rowLength = sonyInfo.GE * sonyInfo.JE >> 3;
                 this.buffer = new byte[2 + this.rowLength];
                 if (sonyInfo.JE == 8)
                 {
-                    if (sonyInfo.NF != null)
+                    if (sonyInfo.Curve != null)
                     {
                         this.BuildCurve();
                         decodeRow = new WOB.CurveCompressedLoader.RowDecoder(this.DecodeCompressedRow);
@@ -3096,7 +3096,7 @@ namespace A
                 this.curve = new short[16384];
                 for (int segment = 0; segment < 5; segment++)
                 {
-                    for (int index = System.Math.Max(1, sonyInfo.NF[segment] + 1); index <= sonyInfo.NF[segment + 1] && index < curve.Length; index++)
+                    for (int index = System.Math.Max(1, sonyInfo.Curve[segment] + 1); index <= sonyInfo.Curve[segment + 1] && index < curve.Length; index++)
                     {
                         curve[index] = (short)(curve[index - 1] + (1 << segment));
                     }

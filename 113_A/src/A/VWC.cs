@@ -236,7 +236,7 @@ namespace A
             ReadShapeProperties(sp.ShapeProperties, isPlaceholder);
 
             OTD alteredBody = null;
-            YQC tgFixed = null;
+            Insets tgFixed = null;
             if (!isPlaceholder)
             {
                 tgFixed = CreatePrimitives(out alteredBody);
@@ -255,7 +255,7 @@ namespace A
 
             if (!isPlaceholder)
             {
-                YQC tgFixed = CreatePrimitives();
+                Insets tgFixed = CreatePrimitives();
             }
         }
 
@@ -341,7 +341,7 @@ namespace A
 #endregion
 
 #region getting primitives
-        protected YQC CreatePrimitives()
+        protected Insets CreatePrimitives()
         {
             OTD tgAltered;
             return CreatePrimitives(out tgAltered);
@@ -351,7 +351,7 @@ namespace A
         /// Builds the shape geometry as primitives. tgAltered receives the box that text should
         /// use, or null when there is no geometry.
         /// </summary>
-        protected YQC CreatePrimitives(out OTD tgAltered)
+        protected Insets CreatePrimitives(out OTD tgAltered)
         {
             tgAltered = null;
 
@@ -389,7 +389,7 @@ namespace A
             }
             // Without any geometry an empty result is returned, and tgAltered stays null.
             if (cf == null)
-                return new YQC();
+                return new Insets();
 
             double thickness = 0.0;
             System.Windows.Media.Color? pixColor = null;
@@ -479,7 +479,7 @@ namespace A
         /// <summary>
         /// aedAdjust, when not null, replaces the shape box as the text frame.
         /// </summary>
-        private void ReadTextBody(Pml.TextBody txBody, YQC parent, bool isPlaceholder, OTD aedAdjust)
+        private void ReadTextBody(Pml.TextBody txBody, Insets parent, bool isPlaceholder, OTD aedAdjust)
         {
             if (txBody == null)
                 return;
@@ -496,7 +496,7 @@ namespace A
             }
 
             // calculate effective box and vertical size
-            m_appShapeInfo.Inset.E(parent);
+            m_appShapeInfo.Inset.Apply(parent);
             MJD inheritedPs = ParaStyles.D(txBody.ListStyle);
 
             OTD rcBound = aedAdjust;

@@ -19,7 +19,7 @@ namespace A
     /// HD Photo format handler. It recognises the header, reads frames through WIC's
     /// WmpBitmapDecoder and writes through WmpBitmapEncoder.
     /// </summary>
-    internal class REF : BV
+    internal class REF : KY
     {
         /// <summary>
         /// The header is read big-endian, so this matches file bytes 49 49 BC 01.
@@ -45,7 +45,7 @@ namespace A
 
         private void InitializeFormatInfo()
         {
-            base.A = ImGearFormats.WMP;
+            base.A = ImGearFormats.HDPHOTO;
             base.B = YEF.B(0x1765);
             base.C = YEF.B(0x1774);
             base.D = YEF.B(0x1785);
@@ -75,7 +75,7 @@ namespace A
             base.G.B(new ImGearControlParameter(YEF.B(0x19fa), encoder.IgnoreOverlap));
         }
 
-        public override TU IO()
+        public override CY MO()
         {
             WmpOptions options = WmpOptions.FromParameters(base.G);
             return options;
@@ -85,7 +85,7 @@ namespace A
         /// Any exception while reading counts as "not this format" and is never passed on. A stream
         /// shorter than 4 bytes also returns false.
         /// </summary>
-        public override bool CO(XZ stream)
+        public override bool GO(FH stream)
         {
             bool isWmp = false;
             try
@@ -94,7 +94,7 @@ namespace A
                 int bytesRead = stream.WB(header, 0, 4);
                 if (bytesRead == 4)
                 {
-                    int value = WCB.G(header, 0, UCB.BigEndian);
+                    int value = (int)ImGearUtils.ByteArrayToUInt32(header, 0, ImGearByteOrder.BigEndian);
                     if (value == Signature)
                     {
                         isWmp = true;
@@ -107,7 +107,7 @@ namespace A
             return isWmp;
         }
 
-        public override int PN(XZ stream, TU options)
+        public override int TN(FH stream, CY options)
         {
             // Builds a full decoder only to count frames, with nothing cached between this call
             // and later loads.
@@ -119,7 +119,7 @@ namespace A
         /// Only ImGearException is caught and rethrown here. Decoder errors and an out-of-range
         /// pageIndex propagate unchanged.
         /// </summary>
-        public override YU KO(XZ stream, int pageIndex, bool loadMetadata, TU options)
+        public override HY OO(FH stream, int pageIndex, bool loadMetadata, CY options)
         {
             WmpOptions wmpOptions = (WmpOptions)options;
             WmpReadContext context = new WmpReadContext();
@@ -166,12 +166,12 @@ namespace A
         private static WDF CreateMetadataMapper()
         {
             WDF mapper = new WDF();
-            mapper.A.AddRange(FEF.A);
-            mapper.A.AddRange(FEF.B);
-            mapper.A.AddRange(FEF.C);
-            mapper.A.AddRange(FEF.D);
-            mapper.A.AddRange(FEF.E);
-            mapper.A.AddRange(FEF.F);
+            mapper.A.AddRange(MetadataTagTables.RootTags);
+            mapper.A.AddRange(MetadataTagTables.ExifTags);
+            mapper.A.AddRange(MetadataTagTables.InteropTags);
+            mapper.A.AddRange(MetadataTagTables.GpsTags);
+            mapper.A.AddRange(MetadataTagTables.IptcTags);
+            mapper.A.AddRange(MetadataTagTables.ResourceTags);
             return mapper;
         }
 
@@ -180,33 +180,35 @@ namespace A
             return new WmpBitmapSourceConverter();
         }
 
-        public override ImGearRasterPage NO(YU readContext)
+        public override ImGearRasterPage RO(HY readContext)
         {
             WmpReadContext context = (WmpReadContext)readContext;
             BitmapSource source = this.GetFrameSource(readContext);
-            ImGearRasterPage page = this.CreateConverter().C(source);
+            ImGearRasterPage page = (ImGearRasterPage)this.CreateConverter().C(source);
             page.Metadata.Child = context.WL;
             return page;
         }
 
-        public override void MO(ImGearRasterPage page, XZ stream, YU readContext)
+        public override void QO(ImGearRasterPage page, FH stream, HY readContext)
         {
             BitmapSource source = this.GetFrameSource(readContext);
             this.CreateConverter().F(source, page);
+            // The page's colour profile comes from its metadata once the pixels are read.
+            this.WO(page, readContext);
         }
 
         /// <summary>
         /// Copies the ICC profile out of the metadata tag onto the page. With no metadata or no
         /// tag, the page's profile is left unchanged.
         /// </summary>
-        public override void WO(ImGearRasterPage page, YU readContext)
+        internal void WO(ImGearRasterPage page, HY readContext)
         {
             if (page.Metadata != null)
             {
                 if (page.Metadata.Child != null)
                 {
                     byte[] data = null;
-                    ImGearMetadataNode node = ((ImGearMetadataTree)page.Metadata.Child).Children.LookUp(ImGearTIFTagIDs.TagInterColorProfile);
+                    ImGearMetadataNode node = ((ImGearMetadataTree)page.Metadata.Child).Children.LookUp(ImGearTIFTagIDs.ICC_PROFILE);
                     if (node != null)
                     {
                         data = (byte[])((ImGearMetadataLeaf)node).Data;
@@ -216,17 +218,17 @@ namespace A
             }
         }
 
-        private BitmapSource GetFrameSource(YU readContext)
+        private BitmapSource GetFrameSource(HY readContext)
         {
             WmpReadContext context = (WmpReadContext)readContext;
             BitmapSource source = context.Decoder.Frames[context.FrameIndex];
             return this.CreateConverter().I(source);
         }
 
-        public override RBB ZO(ImGearRasterPage page, TU options, ImGearCompressions compression, ImGearSaveOptions saveOptions, bool flag)
+        public override FX DP(ImGearRasterPage page, CY options, ImGearCompressions compression, ImGearSaveOptions saveOptions, bool flag)
         {
             WmpPixelFormats formats = new WmpPixelFormats();
-            ArrayList list = formats.F();
+            ArrayList list = formats.GetSupportedTypes();
             return ACB.U(page, list, saveOptions, flag);
         }
 
@@ -234,22 +236,22 @@ namespace A
         /// Works out the save info from the base class first, then delegates to the overload that
         /// takes it.
         /// </summary>
-        public override void XO(ImGearRasterPage page, XZ stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, TU options)
+        public override void BP(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CY options)
         {
-            RBB info = base.ZO(page, options, compression, saveOptions);
+            FX info = base.DP(page, options, compression, saveOptions);
             this.XO(page, stream, pageIndex, compression, mode, saveOptions, options, info);
         }
 
-        public override void XO(ImGearRasterPage page, XZ stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, TU options, RBB info)
+        public void XO(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CY options, FX info)
         {
             if (info == null)
             {
-                ImGearException.ThrowError(ImGearErrorCodes.FileNotOpen, YEF.B(0x1a3f), 50, (int)compression);
+                ImGearException.ThrowError(ImGearErrorCodes.ImGearErrorFileOpen, YEF.B(0x1a3f), 50, (int)compression);
             }
             WmpOptions wmpOptions = (WmpOptions)options;
             WmpBitmapEncoder encoder = new WmpBitmapEncoder();
             BitmapSource source = this.CreateConverter().BitmapSourceFromImGearPage(page);
-            // With null options the encoder keeps its own defaults. A non-null TU of another type
+            // With null options the encoder keeps its own defaults. A non-null CY of another type
             // fails the cast above.
             if (options != null)
             {
@@ -267,7 +269,7 @@ namespace A
             BitmapFrame item = BitmapFrame.Create(source, null, this.CreateMetadata(page), colorContexts);
             // Rewinds before re-reading the existing file, because the existing frames must be
             // decoded before the stream is overwritten.
-            stream.SB(0L, NCB.Begin);
+            stream.SB(0L, EZ.A);
             int frameCount = 0;
             if (mode != ImGearSavingModes.OVERWRITE)
             {
@@ -293,7 +295,7 @@ namespace A
                 // index 3 throws.
                 if ((pos >= frameCount) || (pos < 0))
                 {
-                    ImGearException.ThrowError(ImGearErrorCodes.ErrorMessageWithDetails);
+                    ImGearException.ThrowError(ImGearErrorCodes.VALUE_OUT_OF_RANGE);
                 }
                 encoder.Frames[pos] = item;
             }
@@ -319,7 +321,7 @@ namespace A
             }
             // Rewinds again because decoding moved the stream position. The encoder then rewrites
             // every frame from the start.
-            long offset = stream.SB(0L, NCB.Begin);
+            long offset = stream.SB(0L, EZ.A);
             encoder.Save(stream.OB);
         }
 
@@ -363,16 +365,16 @@ namespace A
             return null;
         }
 
-        internal class WmpPixelFormats : EEF
+        internal class WmpPixelFormats : PixelFormatMap
         {
             public WmpPixelFormats()
             {
                 // Pixel formats the encoder accepts directly, paired with toolkit format
                 // descriptors. BlackWhite appears twice, with two descriptors.
-                this.A = new EEF.CEF[] { new EEF.CEF(PixelFormats.BlackWhite, BEF.A), new EEF.CEF(PixelFormats.BlackWhite, BEF.E), new EEF.CEF(PixelFormats.Gray8, BEF.H), new EEF.CEF(PixelFormats.Gray16, BEF.I), new EEF.CEF(PixelFormats.Bgr24, BEF.J), new EEF.CEF(PixelFormats.Rgb24, BEF.J), new EEF.CEF(PixelFormats.Bgra32, BEF.L), new EEF.CEF(PixelFormats.Pbgra32, BEF.N), new EEF.CEF(PixelFormats.Rgb48, BEF.K), new EEF.CEF(PixelFormats.Rgba64, BEF.M), new EEF.CEF(PixelFormats.Prgba64, BEF.O), new EEF.CEF(PixelFormats.Cmyk32, BEF.P) };
+                this.entries = new FormatEntry[] { new FormatEntry(PixelFormats.BlackWhite, PixelImageTypes.Binary1), new FormatEntry(PixelFormats.BlackWhite, PixelImageTypes.Gray1), new FormatEntry(PixelFormats.Gray8, PixelImageTypes.Gray8), new FormatEntry(PixelFormats.Gray16, PixelImageTypes.Gray16), new FormatEntry(PixelFormats.Bgr24, PixelImageTypes.Rgb8), new FormatEntry(PixelFormats.Rgb24, PixelImageTypes.Rgb8), new FormatEntry(PixelFormats.Bgra32, PixelImageTypes.Bgra8), new FormatEntry(PixelFormats.Pbgra32, PixelImageTypes.Pbgra8), new FormatEntry(PixelFormats.Rgb48, PixelImageTypes.Rgb16), new FormatEntry(PixelFormats.Rgba64, PixelImageTypes.Bgra16), new FormatEntry(PixelFormats.Prgba64, PixelImageTypes.Pbgra16), new FormatEntry(PixelFormats.Cmyk32, PixelImageTypes.Cmyk8) };
                 // Pairs each unsupported source format with the WPF format it is converted to
                 // before encoding, for example Indexed4 to Rgb24 and Gray32Float to Gray16.
-                this.B = new EEF.DEF[] { new EEF.DEF(PixelFormats.Indexed1, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Indexed2, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Indexed4, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Indexed8, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Gray2, PixelFormats.Gray8), new EEF.DEF(PixelFormats.Gray4, PixelFormats.Gray8), new EEF.DEF(PixelFormats.Bgr555, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Bgr565, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Bgr32, PixelFormats.Rgb24), new EEF.DEF(PixelFormats.Bgr101010, PixelFormats.Rgb48), new EEF.DEF(PixelFormats.Rgb128Float, PixelFormats.Rgb48), new EEF.DEF(PixelFormats.Gray32Float, PixelFormats.Gray16), new EEF.DEF(PixelFormats.Rgba128Float, PixelFormats.Rgba64), new EEF.DEF(PixelFormats.Prgba128Float, PixelFormats.Prgba64) };
+                this.substitutes = new FormatSubstitute[] { new FormatSubstitute(PixelFormats.Indexed1, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Indexed2, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Indexed4, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Indexed8, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Gray2, PixelFormats.Gray8), new FormatSubstitute(PixelFormats.Gray4, PixelFormats.Gray8), new FormatSubstitute(PixelFormats.Bgr555, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Bgr565, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Bgr32, PixelFormats.Rgb24), new FormatSubstitute(PixelFormats.Bgr101010, PixelFormats.Rgb48), new FormatSubstitute(PixelFormats.Rgb128Float, PixelFormats.Rgb48), new FormatSubstitute(PixelFormats.Gray32Float, PixelFormats.Gray16), new FormatSubstitute(PixelFormats.Rgba128Float, PixelFormats.Rgba64), new FormatSubstitute(PixelFormats.Prgba128Float, PixelFormats.Prgba64) };
             }
         }
 
@@ -384,7 +386,7 @@ namespace A
             }
         }
 
-        internal class WmpOptions : TU
+        internal class WmpOptions : CY
         {
             public bool Lossless;
             public float ImageQualityLevel;
@@ -406,7 +408,7 @@ namespace A
             {
             }
 
-            internal static REF.WmpOptions FromParameters(ImGearFormatParameters parameters)
+            internal static REF.WmpOptions FromParameters(ImGearControlParameters parameters)
             {
                 // Each cast must match the boxed type stored in InitializeControlParameters. A
                 // parameter whose value has a different type fails here with InvalidCastException.
@@ -433,7 +435,7 @@ namespace A
             }
         }
 
-        internal class WmpReadContext : YU
+        internal class WmpReadContext : HY
         {
             private WmpBitmapDecoder decoder;
             public int Index;
@@ -442,7 +444,7 @@ namespace A
             {
             }
 
-            public void PrepareSave(ImGearRasterPage page, REF.WmpOptions options, XZ stream, RBB info)
+            public void PrepareSave(ImGearRasterPage page, REF.WmpOptions options, FH stream, FX info)
             {
             }
 

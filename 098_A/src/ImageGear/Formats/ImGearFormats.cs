@@ -83,6 +83,8 @@ namespace ImageGear.Formats
         None = NONE,
         // The page's own data written as it is, as a document page (XPS) is saved.
         Copy = 21,
+        // HD Photo's own coding (YCoCg colour transform), as its filter reports it.
+        WMP_Ycocg = 22,
     }
 
     /// <summary>

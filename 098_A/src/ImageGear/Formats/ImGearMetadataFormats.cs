@@ -78,5 +78,7 @@ namespace ImageGear.Formats
         IPTCPostObjectDataRecord = IptcRecord9C,
         // The core properties of an Office Open XML package.
         OfficeOpenXML = IptcRecord9C + 1,
+        // The metadata of an HD Photo (Windows Media Photo) file.
+        WMP = OfficeOpenXML + 1,
     }
 }

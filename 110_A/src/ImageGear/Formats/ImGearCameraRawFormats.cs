@@ -20,13 +20,13 @@ namespace ImageGear.Formats
         private static void AddFilters(ImGearFileFilters filters)
         {
             // The camera raw (DNG) filter reads through the TIFF filter of the common formats; the
-            // Canon, Hasselblad and Pentax filters on the camera raw base follow. RawSony and
-            // ImGearPhaseOneFilter (another version's filter API) are not built yet.
+            // Canon, Hasselblad, Pentax and Sony filters on the camera raw base follow.
+            // ImGearPhaseOneFilter (another version's filter API) is not built yet.
             filters.Add(new global::ImageGear.Formats.Common.UQB());
             filters.Add(new global::A.OQB());
             filters.Add(new global::A.DNB());
             filters.Add(new global::A.HNB());
-            //filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());
+            filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());
             //filters.Add(new global::ImageGear.Formats.ImGearPhaseOneFilter());
         }
     }

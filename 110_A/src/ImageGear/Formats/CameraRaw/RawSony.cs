@@ -2,12 +2,12 @@ using System;
 using IG = ImageGear.Core;
 using System.Collections.Generic;
 using ImageGear.Core;
-using ImageGear.Codecs;
+using A;
 using ImageGear.Formats;
 
 namespace ImageGear.Formats.CameraRaw
 {
-	internal class RawSony : CameraRawCodec
+	internal partial class RawSony : ANB
 	{
 		public RawSony()
 		{
@@ -16,10 +16,10 @@ namespace ImageGear.Formats.CameraRaw
 
 		private void InitializeFormat()
 		{
-            _Format      = ImGearFormats.CameraRaw;
-            _Name        = "Sony";
-			_Description = ImGearConstantStrings.FormatSonyRAW;
-			_Extensions  = ImGearConstantStrings.ExtensionsSonyRAW;
+            A = ImGearFormats.CameraRaw;
+            B = "Sony";
+			C = ImGearConstantStrings.FormatSonyRAW;
+			D = ImGearConstantStrings.ExtensionsSonyRAW;
 		}
 
 		/// <summary>
@@ -143,13 +143,13 @@ namespace ImageGear.Formats.CameraRaw
 			UMB models = new UMB(GetSupportedCameras());
 
 			leaf = CX(tree, 256);
-			if (leaf != null) { width = BTB.AAB(leaf.Data); }
+			if (leaf != null) { width = GTB.FAB(leaf.Data); }
 
 			leaf = CX(tree, 257);
-			if (leaf != null) { height = BTB.AAB(leaf.Data); }
+			if (leaf != null) { height = GTB.FAB(leaf.Data); }
 
 			leaf = CX(tree, 279);
-			if (leaf != null) { byteCount = BTB.AAB(leaf.Data); }
+			if (leaf != null) { byteCount = GTB.FAB(leaf.Data); }
 
 			leaf = CX(tree, 271);
 			if (leaf != null && leaf.Data is string) { make = (string)leaf.Data; }
@@ -158,13 +158,13 @@ namespace ImageGear.Formats.CameraRaw
 			if (leaf != null && leaf.Data is string) { model = (string)leaf.Data; }
 
 			leaf = CX(tree, 262);
-			if (leaf != null) { photometric = BTB.AAB(leaf.Data); }
+			if (leaf != null) { photometric = GTB.FAB(leaf.Data); }
 
 			leaf = CX(tree, 258);
-			if (leaf != null && leaf.Data is Array) { bitsPerSample = BTB.CAB(leaf.Data); }
+			if (leaf != null && leaf.Data is Array) { bitsPerSample = GTB.HAB(leaf.Data); }
 
 			leaf = CX(tree, 277);
-			if (leaf != null) { samplesPerPixel = BTB.AAB(leaf.Data); }
+			if (leaf != null) { samplesPerPixel = GTB.FAB(leaf.Data); }
 
 			TMB camera = models.C(model);
 			linkedTree = DX(tree);
@@ -182,16 +182,16 @@ namespace ImageGear.Formats.CameraRaw
 					IG.ImGearMetadataTree subIfd = subNode as IG.ImGearMetadataTree;
 					
 					leaf = CX(subIfd, 256);
-					if (leaf != null) { width = BTB.AAB(leaf.Data); }
+					if (leaf != null) { width = GTB.FAB(leaf.Data); }
 
 					leaf = CX(subIfd, 257);
-					if (leaf != null) { height = BTB.AAB(leaf.Data); }
+					if (leaf != null) { height = GTB.FAB(leaf.Data); }
 
 					leaf = CX(subIfd, 262);
-					if (leaf != null) { photometric = BTB.AAB(leaf.Data); }
+					if (leaf != null) { photometric = GTB.FAB(leaf.Data); }
 
 					leaf = CX(subIfd, 277);
-					if (leaf != null) { samplesPerPixel = BTB.AAB(leaf.Data); }
+					if (leaf != null) { samplesPerPixel = GTB.FAB(leaf.Data); }
 				}
 			}
 
@@ -241,24 +241,24 @@ namespace ImageGear.Formats.CameraRaw
 
 		}
 
-		override public YU KO(
-            XZ stream,
+		override public HY OO(
+            FH stream,
 			int pageIndex,
             bool loadMetadata,
-			TU options, UU info, ImGearLoadOptions loadOptions)
+			CY options, DY info, ImGearLoadOptions loadOptions)
 		{
 			ImGearMetadataTree tree = null;
 
-			if (info != null  &&  info.A != null) { tree = (ImGearMetadataTree)info.A.Child; }
+			if (info.A != null) { tree = (ImGearMetadataTree)info.A.Child; }
 			if (tree == null)
 			{
-				BTB tiffFilter =
-					(BTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
-                tree = tiffFilter.HAB(stream, 0);
+				GTB tiffFilter =
+					(GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+                tree = tiffFilter.MAB(stream, 0);
 			}
 
 			if (tree == null) { ImGearException.ThrowError(
-							 ImGearErrorCodes.UnsupportedFile, "TIFF"); }
+							 ImGearErrorCodes.UNSUPPORTED_FORMAT, "TIFF"); }
 
 			SonyReadPage page = new SonyReadPage();
 
@@ -306,7 +306,7 @@ namespace ImageGear.Formats.CameraRaw
 			return page;
 		}
 
-		override public ImGearRasterPage NO(YU readPage)
+		override public ImGearRasterPage RO(HY readPage)
 		{
 			SonyReadPage page = (SonyReadPage)readPage;
 			int bitDepth = page.JE;
@@ -317,7 +317,7 @@ namespace ImageGear.Formats.CameraRaw
 				page.TE.C == CameraModelIDs.SONY_NEX_3 ||
 				page.TE.C == CameraModelIDs.SONY_NEX_5) { page.JE = 12; }
 
-			ImGearRasterPage rasterPage = (ImGearRasterPage)base.NO(page);
+			ImGearRasterPage rasterPage = (ImGearRasterPage)base.RO(page);
 			page.JE = bitDepth;
 
 			rasterPage.Orientation = new ImGearOrientation(
@@ -333,7 +333,7 @@ namespace ImageGear.Formats.CameraRaw
 
 		}
 
-		override public bool CO(XZ stream, ref UU info)
+		override public bool GO(FH stream, ref DY info)
 		{
 			if (info.A != null &&
 				info.A.Format == ImGearMetadataFormats.TIFF)
@@ -348,47 +348,47 @@ namespace ImageGear.Formats.CameraRaw
 			return false;
 		}
 
-		override public ZU SO(XZ stream, int pageIndex, bool saveMetadata, TU options)
+		override public IY WO(FH stream, int pageIndex, bool saveMetadata, CY options)
 		{
 			TiffPageContext context = new TiffPageContext(stream);
 			return context;
 		}
 
-		override public ImGearRasterPage UO(ZU pageContext)
+		override public ImGearRasterPage YO(IY pageContext)
 		{
 			TiffPageContext context = (TiffPageContext)pageContext;
-			return context.TiffFilter.NO(context.TiffPage);
+			return context.TiffFilter.RO(context.TiffPage);
 		}
 
-		override public void TO(ImGearRasterPage page, XZ stream, ZU pageContext)
+		override public void XO(ImGearRasterPage page, FH stream, IY pageContext)
 		{
 			TiffPageContext context = (TiffPageContext)pageContext;
-			context.TiffFilter.MO(page, stream, context.TiffPage);
+			context.TiffFilter.QO(page, stream, context.TiffPage);
 		}
 
-		override public TU IO()
+		override public CY MO()
 		{
-			WMB options = (WMB)base.IO();
+			WMB options = (WMB)base.MO();
 
 			return options;
 		}
 
-		override public int PN(XZ stream, TU options)
+		override public int TN(FH stream, CY options)
 		{
 			return 1;
 		}
 
-		override public void MO(ImGearRasterPage page, XZ stream, YU readPage)
+		override public void QO(ImGearRasterPage page, FH stream, HY readPage)
 		{
-			base.MO(page, stream, readPage);
+			base.QO(page, stream, readPage);
 		}
 
-		override public RBB ZO(ImGearRasterPage page, TU options,
+		override public FX DP(ImGearRasterPage page, CY options,
 			ImGearCompressions compression, ImGearSaveOptions saveOptions, bool flag) { return null; }
 
-		override public void XO(ImGearRasterPage page, XZ stream, int pageIndex,
+		override public void BP(ImGearRasterPage page, FH stream, int pageIndex,
 			ImGearCompressions compression, ImGearSavingModes savingMode,
-			ImGearSaveOptions saveOptions, TU options) { }
+			ImGearSaveOptions saveOptions, CY options) { }
 
 		// INTERNAL CLASSES
 
@@ -400,96 +400,6 @@ namespace ImageGear.Formats.CameraRaw
 			SubIfdKey          = 0x7221,
 			WhiteBalanceLevels = 0x7303
 
-		}
-
-		/// <summary>
-		/// Decryption dispatcher for SR2SubIFD only (other blocks are stored as is)
-		/// </summary>
-		internal class Sr2Decryptor
-		{
-			private const int	PadSize = 128;
-
-			private uint[]		_pad;
-			private int         _index;
-			private int         _key;
-
-			public Sr2Decryptor(int	key)
-			{
-				_pad = new uint[Sr2Decryptor.PadSize];
-				_key  = key;
-			}
-
-			public int Key
-			{
-				get { return _key; }
-				set { _key = value; }
-			}
-
-			private static uint SwapBytes(uint	value)
-			{
-				return value << 24 | (0xff00 & value) << 8 | (0xff0000 & value) >> 8 | value >> 24;
-			}
-
-			public void Decrypt(ref byte[]	data,
-						  int			count,
-						  bool			start)
-			{
-				int offset = 0;
-
-				if (data == null)
-				{
-					return;
-				}
-
-				count = Math.Min(count, data.Length / 4);
-
-				if (start)
-				{
-					_index = 0;
-
-					while (_index < 4)
-					{
-						_key = _key * 48828125 + 1;
-						_pad[_index] = (uint)_key;
-						_index++;
-					}
-
-					_pad[3] = _pad[3] << 1 | (_pad[0] ^ _pad[2]) >> 31;
-					_index = 4;
-
-					while (_index < 127)
-					{
-						_pad[_index] =
-							(_pad[(_index - 4)] ^ _pad[(_index - 2)]) << 1 |
-							(_pad[(_index - 3)] ^ _pad[(_index - 1)]) >> 31;
-
-						_index++;
-					}
-
-					_index = 0;
-
-					while (_index < 127)
-					{
-						_pad[_index] = SwapBytes(_pad[_index]);
-						_index++;
-					}
-				}
-
-				while (count-- > 0)
-				{
-					_pad[(_index & (Sr2Decryptor.PadSize - 1))] =
-						_pad[((_index + 1) & (Sr2Decryptor.PadSize - 1))] ^
-						_pad[((_index + Sr2Decryptor.PadSize / 2 + 1) & (Sr2Decryptor.PadSize - 1))];
-
-					data[offset++] ^= (byte)(_pad[(_index & (Sr2Decryptor.PadSize - 1))] & 0xff);
-					data[offset++] ^= (byte)(_pad[(_index & (Sr2Decryptor.PadSize - 1))] >> 8);
-					data[offset++] ^= (byte)(_pad[(_index & (Sr2Decryptor.PadSize - 1))] >> 16);
-					data[offset++] ^= (byte)(_pad[(_index & (Sr2Decryptor.PadSize - 1))] >> 24);
-
-
-					_index++;
-				}
-			}
 		}
 
 		internal class SonyReadPage : VMB
@@ -505,11 +415,11 @@ namespace ImageGear.Formats.CameraRaw
 
 			#region Old IFD
 
-			private ImGearMetadataTree ReadSr2Tree(XZ stream)
+			private ImGearMetadataTree ReadSr2Tree(FH stream)
 			{
 				int offset = (int)stream.PB;
 
-				BTB.TSB reader = new BTB.TSB(offset, ImGearMetadataFormats.TIFF);
+				GTB.YSB reader = new GTB.YSB(offset, ImGearMetadataFormats.TIFF);
 
 				reader.M(stream);
 				ImGearMetadataTree tree = reader.S(stream);
@@ -517,35 +427,35 @@ namespace ImageGear.Formats.CameraRaw
 				ImGearMetadataLeaf leaf = CX(tree, (int)Sr2TagIds.SubIfdKey);
 				if (leaf != null)
 				{
-					Decryptor = new Sr2Decryptor(WCB.G((byte[])leaf.Data, 0, UCB.A));
+					Decryptor = new Sr2Decryptor(global::A.BN.E(1, (byte[])leaf.Data, 0, XY.A)[0]);
 				}
 
 				int subIfdOffset = 0;
 				int subIfdLength = 0;
 				leaf = CX(tree, (int)Sr2TagIds.SubIfdOffset);
-				if (leaf != null)	{ subIfdOffset = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ subIfdOffset = GTB.FAB(leaf.Data); }
 
 				leaf = CX(tree, (int)Sr2TagIds.SubIfdLength);
-				if (leaf != null)	{ subIfdLength = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ subIfdLength = GTB.FAB(leaf.Data); }
 
 				if (subIfdOffset > 0 && subIfdLength > 0)
 				{
-					long position = stream.SB(subIfdOffset, NCB.A);
+					long position = stream.SB(subIfdOffset, EZ.A);
 
 					byte[] data = stream.PC(subIfdLength);
 					Decryptor.Decrypt(ref data, subIfdLength / 4, true);
 
-					XZ subStream = XZ.CC(data, 0, subIfdLength, PCB.A);
+					FH subStream = FH.CC(data, 0, subIfdLength, XY.A);
 					subStream.FC = stream.FC;
 
-					BTB.TSB subReader = new BTB.TSB(-subIfdOffset, ImGearMetadataFormats.TIFF);
+					GTB.YSB subReader = new GTB.YSB(-subIfdOffset, ImGearMetadataFormats.TIFF);
 
 					subReader.M(subStream);
 					ImGearMetadataTree subTree = subReader.S(subStream);
 
 					leaf = CX(subTree, (int)Sr2TagIds.WhiteBalanceLevels);
 
-					int[] levels = leaf != null ? BTB.CAB(leaf.Data) : null;
+					int[] levels = leaf != null ? GTB.HAB(leaf.Data) : null;
 
 					if (levels != null && levels.Length >= 4)
 					{
@@ -556,26 +466,26 @@ namespace ImageGear.Formats.CameraRaw
 							PE[i ^ (i < 2 ? 1 : 0)] = levels[i];
 						}
 
-						PE = (double[])YY.K(PE, 3);
+						PE = (double[])global::A.BN.K(PE, 3);
 
 					}
 
 					int index = tree.Children.Add(
-						((ImGearMetadataNode)subTree).Clone());
+						(ImGearMetadataNode)((ImGearMetadataNode)subTree).Clone());
 				}
 
 				return tree.Children.Count > 0 ? tree : null;
 			}
 
 
-			private void ReadPrivateData(ImGearMetadataTree tree, XZ stream)
+			private void ReadPrivateData(ImGearMetadataTree tree, FH stream)
 			{
 				ImGearMetadataLeaf leaf = CX(tree, 0xC634);
 
 				if (leaf != null)
 				{
-					int offset = WCB.G((byte[])leaf.Data, 0, UCB.A);
-					long position = stream.SB(offset, NCB.A);
+					int offset = global::A.BN.E(1, (byte[])leaf.Data, 0, XY.A)[0];
+					long position = stream.SB(offset, EZ.A);
 
 					if (this.TE.C == CameraModelIDs.SONY_DSLR_A100)
 					{
@@ -604,7 +514,7 @@ namespace ImageGear.Formats.CameraRaw
 								tree.Children.Remove((ImGearMetadataNode)leaf);
 
 								int index = tree.Children.Add(
-									((ImGearMetadataNode)sr2Tree).Clone());
+									(ImGearMetadataNode)((ImGearMetadataNode)sr2Tree).Clone());
 
 								leaf = CX(sr2Tree, 0x7250);
 
@@ -615,8 +525,8 @@ namespace ImageGear.Formats.CameraRaw
 									{
 										// Decipher IFD
 
-										byte[] bytes = YY.A(values.Length * 2, (short[])values, 0, stream.FC);
-										XZ valueStream = XZ.CC(bytes, 0, bytes.Length, PCB.A);
+										byte[] bytes = global::A.BN.A(values.Length * 2, (short[])values, 0, stream.FC);
+										FH valueStream = FH.CC(bytes, 0, bytes.Length, XY.A);
 										valueStream.FC = stream.FC;
 
 										KQB.HQB  makerNote = new KQB.HQB();
@@ -659,20 +569,20 @@ namespace ImageGear.Formats.CameraRaw
 			/// Reads interested tags from TagDB in IFD0
 			/// </summary>
 			/// <param name="tree"></param>
-			public void ReadTags(ImGearMetadataTree tree, XZ stream)	
+			public void ReadTags(ImGearMetadataTree tree, FH stream)	
 			{
-				CameraRawCodec.GX(this, tree);
+				ANB.GX(this, tree);
 
 				ImGearMetadataLeaf leaf;
 
-				leaf = tree.Children.L(ImGearTIFTagIDs.Orientation);
-				if (leaf != null) {OrientationMode = (ImGearOrientationModes)BTB.AAB(leaf.Data);}
+				leaf = tree.Children.L(ImGearTIFTagIDs.ORIENTATION);
+				if (leaf != null) {OrientationMode = (ImGearOrientationModes)GTB.FAB(leaf.Data);}
 
 				leaf = CX(tree, 256);
-				if (leaf != null) {this.GE = BTB.AAB(leaf.Data);}
+				if (leaf != null) {this.GE = GTB.FAB(leaf.Data);}
 
 				leaf = CX(tree, 257);
-				if (leaf != null) {this.FE  = BTB.AAB(leaf.Data);}
+				if (leaf != null) {this.FE  = GTB.FAB(leaf.Data);}
 
 				if (this.TE.C != CameraModelIDs.SONY_DSC_F828 &&
 					this.TE.C != CameraModelIDs.SONY_DSC_V3)
@@ -687,37 +597,37 @@ namespace ImageGear.Formats.CameraRaw
 					else if (subNode != null && subNode is ImGearMetadataLeaf)
 					{
 						ImGearMetadataLeaf offsetLeaf = (ImGearMetadataLeaf)subNode;
-						this.LE = BTB.AAB(offsetLeaf.Data);
+						this.LE = GTB.FAB(offsetLeaf.Data);
 					}
 
 					ReadPrivateData(tree, stream);
 				}
 
-				this.OE = APC.GA + APC.YF + this.TE.A;
+				this.OE = "SONY" + XRB.B(1071) + this.TE.A;
 
 			}
 
 			void ReadSubIfd(ImGearMetadataTree tree)
 			{
 				ImGearMetadataLeaf leaf = CX(tree, 257);
-				if (leaf != null)	{ DE = FE = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ DE = FE = GTB.FAB(leaf.Data); }
 
 				leaf = CX(tree, 256);
-				if (leaf != null)	{ EE = GE = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ EE = GE = GTB.FAB(leaf.Data); }
 
 				leaf = CX(tree, 277);
-				if (leaf != null)	{ this.KE = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ this.KE = GTB.FAB(leaf.Data); }
 
 				leaf = CX(tree, 258);
-				if (leaf != null)	{ this.JE = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ this.JE = GTB.FAB(leaf.Data); }
 
 				leaf = CX(tree, 273);
-				if (leaf != null)	{ this.LE = BTB.AAB(leaf.Data); }
+				if (leaf != null)	{ this.LE = GTB.FAB(leaf.Data); }
 
 				leaf = CX(tree, 0x7010);
 				if (leaf != null)
 				{
-					int[] points = BTB.CAB(leaf.Data);
+					int[] points = GTB.HAB(leaf.Data);
 					this.Curve = new short[6];
 
 					for (int i = 0; i < points.Length && i < this.Curve.Length - 2; i++)
@@ -733,7 +643,7 @@ namespace ImageGear.Formats.CameraRaw
 			public void CreateDngTree(ImGearMetadataTree tree)
 			{
 				base.B = new ImGearMetadataTree(
-					ImGearMetadataFormats.DNG, 1300);
+					ImGearMetadataFormats.CAMERA_RAW, 1300);
 
 				base.B.Children.Add((ImGearMetadataNode) base.BN(false));
 
@@ -755,18 +665,18 @@ namespace ImageGear.Formats.CameraRaw
 		}    
 
 
-		internal class TiffPageContext : ZU
+		internal class TiffPageContext : IY
 		{
-			public YU	TiffPage;
-			public BV	TiffFilter;
+			public HY	TiffPage;
+			public KY	TiffFilter;
 
-			public TiffPageContext(XZ stream)
+			public TiffPageContext(FH stream)
 			{
-				TiffFilter  = (BV)
+				TiffFilter  = (KY)
 					ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
 
-				TiffPage = TiffFilter.KO(stream, 0, false,
-					((XU)TiffFilter).IO(), new UU(),
+				TiffPage = TiffFilter.OO(stream, 0, false,
+					((KY)TiffFilter).MO(), new DY(),
 					new ImGearLoadOptions());
 			}
 

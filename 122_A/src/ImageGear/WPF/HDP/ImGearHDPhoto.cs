@@ -14,9 +14,9 @@ namespace ImageGear.WPF.HDP
       /// </summary>
       public static IImGearFormat CreateHDPhotoFormat()
       {
-         ImGearLicense.I(A.VN.WD, A.VHF.B(6089));
+         ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, A.VHF.B(6089));
 
-         return A.MHF.TPB();
+         return A.REF.MNB();
       }
    }
 }

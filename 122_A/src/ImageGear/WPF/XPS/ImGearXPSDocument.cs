@@ -266,7 +266,6 @@ namespace ImageGear.WPF.XPS
         /// <summary>
         /// Disposes resources taken by this document.
         /// </summary>
-        /// <param name="disposing">Indicates whether the method call comes from the ImGearXPSDocument.Dispose method (its value is true) or from the destructor (its value is false)</param>
         public override void Dispose()
         {
             // base.Dispose runs in finally so the base class is disposed even if closing the

@@ -1,0 +1,166 @@
+using DocumentFormat.OpenXml.Packaging;
+using Drarivan.ImagXpressSdk;
+using Pml = DocumentFormat.OpenXml.Presentation;
+
+namespace A
+{
+    /// <summary>
+    /// The slide renderer: holds what the shapes of one slide are loaded with (the document K, the
+    /// theme and colour map L, the master M and layout N, the root element O) and loads the master,
+    /// layout and slide shape trees into the output page.
+    /// </summary>
+    internal class CUC
+    {
+        private readonly Pml.Slide slide;
+
+        private readonly SlidePart slidePart;
+
+        /// <summary>
+        /// Stays true unless the slide explicitly sets ShowMasterShapes to false.
+        /// </summary>
+        private readonly bool showMasterShapes = true;
+
+        private CUC(SlidePart slidePart, WSC theme, FFD layout, FFD master, JSD root, OLD document)
+        {
+            this.slidePart = slidePart;
+            this.slide = slidePart.Slide;
+            this.L = theme;
+            this.N = layout;
+            this.M = master;
+            this.O = root;
+            this.K = document;
+
+            if (this.slide.ShowMasterShapes != null && !this.slide.ShowMasterShapes.Value)
+                this.showMasterShapes = false;
+        }
+
+        /// <summary>
+        /// Gets the document the slide belongs to.
+        /// </summary>
+        public OLD K { get; private set; }
+
+        /// <summary>
+        /// Gets the theme and colour map of the slide.
+        /// </summary>
+        public WSC L { get; private set; }
+
+        /// <summary>
+        /// Gets the slide master.
+        /// </summary>
+        public FFD M { get; private set; }
+
+        /// <summary>
+        /// Gets the slide layout.
+        /// </summary>
+        public FFD N { get; private set; }
+
+        /// <summary>
+        /// Gets the root element of the output page.
+        /// </summary>
+        public JSD O { get; private set; }
+
+        /// <summary>
+        /// True while the master or layout shape trees load.
+        /// </summary>
+        public bool IsLayoutLoading { get; private set; }
+
+        /// <summary>
+        /// True while the master shape tree loads.
+        /// </summary>
+        public bool IsMasterLayoutLoading { get; private set; }
+
+        /// <summary>
+        /// Resolves a relationship id against the part whose shapes are being loaded, because ids
+        /// are only unique within one part.
+        /// </summary>
+        public OpenXmlPart P(string relationshipId)
+        {
+            if (this.IsLayoutLoading)
+                return this.IsMasterLayoutLoading ? this.M.GetPartById(relationshipId) : this.N.GetPartById(relationshipId);
+
+            // For slide content the slide part is tried first, then the layout, then the master.
+            try
+            {
+                return this.slidePart.GetPartById(relationshipId);
+            }
+            catch (System.Exception)
+            {
+                try
+                {
+                    return this.N.GetPartById(relationshipId);
+                }
+                catch (System.Exception)
+                {
+                    return this.M.GetPartById(relationshipId);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Loads the shapes of a slide (with those of its master and layout, when shown) into the
+        /// root element of the output page.
+        /// </summary>
+        public static void Q(SlidePart slidePart, JSD root, OLD document)
+        {
+            SlideMasterPart masterPart = slidePart.SlideLayoutPart.SlideMasterPart;
+
+            // The master always shows its shapes; only the layout and the slide can hide them.
+            FFD master = FFD.Create(true, masterPart.SlideMaster.CommonSlideData, masterPart);
+
+            // Colour mapping is applied master first, then the layout override, then the slide
+            // override, so each later call wins.
+            WSC theme = new WSC(document);
+            theme.LoadFromSlideMaterPart(masterPart);
+
+            Pml.SlideLayout layout = slidePart.SlideLayoutPart.SlideLayout;
+            FFD layoutData = FFD.Create(layout.ShowMasterShapes != null ? layout.ShowMasterShapes.Value : true, layout.CommonSlideData, slidePart.SlideLayoutPart);
+            if (layout.ColorMapOverride != null)
+                theme.LoadColorOverride(layout.ColorMapOverride.OverrideColorMapping);
+
+            if (slidePart.Slide.ColorMapOverride != null)
+                theme.LoadColorOverride(slidePart.Slide.ColorMapOverride.OverrideColorMapping);
+
+            CUC context = new CUC(slidePart, theme, layoutData, master, root, document);
+            if (context.slide.CommonSlideData != null)
+                context.LoadShapeTrees(context.slide.CommonSlideData);
+        }
+
+        private void LoadShapeTrees(Pml.CommonSlideData slideData)
+        {
+            Pml.ShapeTree shapeTree;
+
+            // Master shapes need both the layout and the slide to allow them.
+            if (this.N.ShowMasterShapes && this.showMasterShapes)
+            {
+                shapeTree = this.M.ShapeTree;
+                if (shapeTree != null)
+                {
+                    // Both flags set route P to the master part while its shapes are built.
+                    this.IsLayoutLoading = true;
+                    this.IsMasterLayoutLoading = true;
+                    this.O.AppendChild(GED.PE(shapeTree, this, null).BindingElement);
+                }
+            }
+
+            if (this.showMasterShapes)
+            {
+                shapeTree = this.N.ShapeTree;
+                if (shapeTree != null)
+                {
+                    this.IsLayoutLoading = true;
+                    this.IsMasterLayoutLoading = false;
+                    this.O.AppendChild(GED.PE(shapeTree, this, null).BindingElement);
+                }
+            }
+
+            // The flags are cleared before the slide's own tree loads, otherwise its relationship
+            // ids would resolve against the layout or master.
+            this.IsLayoutLoading = false;
+            this.IsMasterLayoutLoading = false;
+
+            shapeTree = slideData.ShapeTree;
+            if (shapeTree != null)
+                this.O.AppendChild(GED.PE(shapeTree, this, null).BindingElement);
+        }
+    }
+}
