@@ -937,17 +937,20 @@ namespace A
 		internal static void EZ(FH A, ref ImageGear.Core.ImGearMetadataTree B)
 		{
 			A.SB(0L, 0);
-			GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get((ImGearFormats)2);
-			CY options = tiffFilter.MO();
-			int count = tiffFilter.TN(A, options);
-			for (int pageIndex = 1; pageIndex < count; pageIndex++)
+			GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+			// The TIFF header: its byte order mark and version.
+			A.FC = A.HC() == 0x4949 ? XY.A : XY.B;
+			A.HC();
+			long firstOffset = A.JC();
+			long position = A.SB(firstOffset, 0);
+			GTB.YSB directory = new GTB.YSB(0, ImGearMetadataFormats.TIFF);
+			directory.M(A);
+			while (directory.I > 0)
 			{
-				A.SB(0L, 0);
-				GTB.WSB directory = (GTB.WSB)tiffFilter.OO(A, pageIndex, true, options, new DY(), new ImGearLoadOptions());
-				if (directory.WL != null)
-				{
-					B.Children.Add((ImageGear.Core.ImGearMetadataNode)directory.WL.Clone());
-				}
+				long nextPosition = A.SB(directory.I, 0);
+				directory.M(A);
+				ImageGear.Core.ImGearMetadataTree directoryTree = directory.S(A);
+				B.Children.Add((ImageGear.Core.ImGearMetadataNode)directoryTree.Clone());
 			}
 		}
 		public override HY OO(FH A, int B, bool C, CY D, DY E, ImGearLoadOptions F)

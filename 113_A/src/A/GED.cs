@@ -104,10 +104,10 @@ internal class GED : VWC
       // The group's bounding box is taken from its own transform.
       this.groupTransform = DUC.H(transformGroup);
       this.MF(this.groupTransform);
-      this.WE.BoundingBox.F = this.groupTransform.BoundingBox.F;
-      this.WE.BoundingBox.G = this.groupTransform.BoundingBox.G;
-      this.WE.BoundingBox.H = this.groupTransform.BoundingBox.H;
-      this.WE.BoundingBox.I = this.groupTransform.BoundingBox.I;
+      this.WE.BoundingBox.F = this.groupTransform.BoundingBox.X;
+      this.WE.BoundingBox.G = this.groupTransform.BoundingBox.Y;
+      this.WE.BoundingBox.H = this.groupTransform.BoundingBox.Width;
+      this.WE.BoundingBox.I = this.groupTransform.BoundingBox.Height;
     }
   }
 }

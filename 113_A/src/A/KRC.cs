@@ -166,6 +166,28 @@ namespace A
         }
 
         /// <summary>
+        /// The fill colour; an empty value or the no-colour keyword reads back as no colour.
+        /// </summary>
+        public Nullable<Color> JD
+        {
+            get
+            {
+                String text = ND<String>(WLD.B(799));
+                if (String.IsNullOrEmpty(text) || (String.Compare(text, WLD.B(723), StringComparison.OrdinalIgnoreCase) == 0))
+                    return new Nullable<Color>();
+
+                return XAD.M(text);
+            }
+
+            set
+            {
+                OD(WLD.B(799), value.HasValue ? XAD.N(value.Value, false) : WLD.B(723));
+                if (value.HasValue)
+                    OD<String>(WLD.B(808), (value.Value.A / 255.0).ToString(System.Globalization.CultureInfo.InvariantCulture));
+            }
+        }
+
+        /// <summary>
         /// The fill brush; a solid brush is written as the fill colour and its alpha, null as no
         /// fill. Other brushes are kept without being written.
         /// </summary>
@@ -288,6 +310,20 @@ namespace A
             String before = String.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), WLD.B(894), dx, dy);
             String after = String.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), WLD.B(894), -dx, -dy);
             OD<String>(WLD.B(850), before + WLD.B(1303) + current + WLD.B(1303) + after);
+        }
+
+        /// <summary>
+        /// Adds a rotation to the transform of the element; the center is used only when both
+        /// coordinates are given.
+        /// </summary>
+        public void RD(double angle, Nullable<double> centerX, Nullable<double> centerY)
+        {
+            String current = ND<String>(WLD.B(850));
+            current = String.IsNullOrEmpty(current) ? String.Empty : current + WLD.B(1303);
+            if (centerX.HasValue && centerY.HasValue)
+                OD<String>(WLD.B(850), current + String.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(924), WLD.B(957), angle, centerX.Value, centerY.Value));
+            else
+                OD<String>(WLD.B(850), current + String.Format(System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), WLD.B(957), angle));
         }
 
         /// <summary>

@@ -231,7 +231,7 @@ namespace A
                 markerStyle.X(paragraph, BWC.Q, true);
             }
 
-            FlowDirection direction = context.K.AB(markerStyle);
+            FlowDirection direction = context.K.GetEffectiveFlowDirection(markerStyle);
 
             bool isLeftToRight = FlowDirection.LeftToRight == direction;
             // The marker sits Offset away from the first line's start, on the side before the

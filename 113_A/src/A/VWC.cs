@@ -26,8 +26,8 @@ namespace A
             m_framework = fr;
             m_parentGroup = par;
             m_shapeType = null;
-            FillStyle = Framework.L.S();
-            m_appShapeInfo = NLD.H(null);
+            FillStyle = Framework.L.GetNoFillStyle();
+            m_appShapeInfo = NLD.Create(null);
         }
         #endregion
 
@@ -188,17 +188,17 @@ namespace A
         protected void UpdateTransform(Dml.Transform2D transform)
         {
             if (ShapeTransform == null)
-                ShapeTransform = XSC.H(transform);
+                ShapeTransform = XSC.LoadFromTransform(transform);
             else
-                ShapeTransform.I(transform);
+                ShapeTransform.LoadTransform(transform);
         }
 
         protected void UpdateTransform(Pml.Transform transform)
         {
             if (ShapeTransform == null)
-                ShapeTransform = XSC.H(transform);
+                ShapeTransform = XSC.LoadFromTransform(transform);
             else
-                ShapeTransform.I(transform);
+                ShapeTransform.LoadTransform(transform);
         }
 
         protected void ApplyParentGroup(DUC parentGroup)
@@ -267,7 +267,7 @@ namespace A
             if (styleRef.FillReference != null)
             {
                 if (((Dml.StyleMatrixReferenceType)(styleRef.FillReference)).Index != null)
-                    FillStyle = Framework.L.R(((Dml.StyleMatrixReferenceType) styleRef.FillReference).Index.Value);
+                    FillStyle = Framework.L.GetBackgroundOrFillStyle(((Dml.StyleMatrixReferenceType) styleRef.FillReference).Index.Value);
 
                 if (FillStyle != null)
                     FillStyle.N(styleRef.FillReference);
@@ -276,7 +276,7 @@ namespace A
             if (styleRef.LineReference != null)
             {
                 if (((Dml.StyleMatrixReferenceType)(styleRef.LineReference)).Index != null)
-                    LineStyle = Framework.L.Q(((Dml.StyleMatrixReferenceType)styleRef.LineReference).Index.Value);
+                    LineStyle = Framework.L.GetLineStyle(((Dml.StyleMatrixReferenceType)styleRef.LineReference).Index.Value);
 
                 if (LineStyle != null)
                     ((CZC)LineStyle).N(styleRef.LineReference);
@@ -304,10 +304,10 @@ namespace A
             if (m_parentGroup != null)
                 m_parentGroup.K(ShapeTransform);
 
-            WE.BoundingBox.F = ShapeTransform.BoundingBox.F;
-            WE.BoundingBox.G = ShapeTransform.BoundingBox.G;
-            WE.BoundingBox.H = ShapeTransform.BoundingBox.H;
-            WE.BoundingBox.I = ShapeTransform.BoundingBox.I;
+            WE.BoundingBox.F = ShapeTransform.BoundingBox.X;
+            WE.BoundingBox.G = ShapeTransform.BoundingBox.Y;
+            WE.BoundingBox.H = ShapeTransform.BoundingBox.Width;
+            WE.BoundingBox.I = ShapeTransform.BoundingBox.Height;
 
             foreach (var child in shapeProps.Elements())
             {
@@ -356,12 +356,12 @@ namespace A
             tgAltered = null;
 
             // create the outer (first) part of the transform for the shape
-            System.Windows.Media.TransformGroup ttg = ShapeTransform.J();
+            System.Windows.Media.TransformGroup ttg = ShapeTransform.CreateTransformForDeviceContext();
 
             // insert the internal (last) transform from parent group (if exists)
             if (m_parentGroup != null)
             {
-                System.Windows.Media.TransformGroup gt = m_parentGroup.J();
+                System.Windows.Media.TransformGroup gt = m_parentGroup.CreateTransformForDeviceContext();
                 foreach (System.Windows.Media.Transform t in gt.Children)
                     ttg.Children.Add(t);
             }
@@ -370,7 +370,7 @@ namespace A
             OED initialbb = WE;
             ZQC cf;
             if (m_geomDef != null)
-                cf = MAD.A(initialbb, m_geomDef, ttg, LineStyle);
+                cf = Drarivan.ImagXpressOfficeSdk.ShapeTransform.A(initialbb, m_geomDef, ttg, LineStyle);
             else
             {
                 // Callouts are built in a separate fixed-position box with the same bounds, which
@@ -379,13 +379,13 @@ namespace A
                 {
                     m_effectiveShapeInfo = OED.GE(m_framework.O.SP, m_framework.K);
                     m_effectiveShapeInfo.HasFixedPosition = true;
-                    m_effectiveShapeInfo.BoundingBox.F = ShapeTransform.BoundingBox.F;
-                    m_effectiveShapeInfo.BoundingBox.G = ShapeTransform.BoundingBox.G;
-                    m_effectiveShapeInfo.BoundingBox.H = ShapeTransform.BoundingBox.H;
-                    m_effectiveShapeInfo.BoundingBox.I = ShapeTransform.BoundingBox.I;
+                    m_effectiveShapeInfo.BoundingBox.F = ShapeTransform.BoundingBox.X;
+                    m_effectiveShapeInfo.BoundingBox.G = ShapeTransform.BoundingBox.Y;
+                    m_effectiveShapeInfo.BoundingBox.H = ShapeTransform.BoundingBox.Width;
+                    m_effectiveShapeInfo.BoundingBox.I = ShapeTransform.BoundingBox.Height;
                     initialbb = m_effectiveShapeInfo;
                 }
-                cf = MAD.A(initialbb, m_shapeType, m_shapeAdj, ttg, LineStyle);
+                cf = Drarivan.ImagXpressOfficeSdk.ShapeTransform.A(initialbb, m_shapeType, m_shapeAdj, ttg, LineStyle);
             }
             // Without any geometry an empty result is returned, and tgAltered stays null.
             if (cf == null)
@@ -398,7 +398,7 @@ namespace A
             ICollection<OHD> holder = cf.U(postProcess);
             if (LineStyle != null)
             {
-                thickness = LineStyle.Width * TSC.B;
+                thickness = LineStyle.Width * TSC.LeftRightRatio;
                 System.Windows.Media.Color? rgb = LineStyle.L(Framework.L);
                 pixColor = rgb;
                 pixDash = LineStyle.T();
@@ -484,7 +484,7 @@ namespace A
             if (txBody == null)
                 return;
 
-            m_appShapeInfo.I(txBody.BodyProperties);
+            m_appShapeInfo.LoadInstance(txBody.BodyProperties);
 
             // For placeholder bases only the list style is merged into ParaStyles; no paragraphs
             // are laid out.
@@ -507,7 +507,7 @@ namespace A
             double RectHeight = rcBound.I;
             // A zero-height frame falls back to the transform height for vertical anchoring.
             if (RectHeight <= 0.0)
-                RectHeight = ShapeTransform.BoundingBox.I;
+                RectHeight = ShapeTransform.BoundingBox.Height;
 
             // create paragraphs
             m_wordMap.Clear();
@@ -570,8 +570,8 @@ namespace A
                 double tRx = 0.0, tRy = 0.0;
                 if (textAngle != 0.0)
                 {
-                    tRx = m_parentGroup.BoundingBox.F + m_parentGroup.BoundingBox.H / 2.0;
-                    tRy = m_parentGroup.BoundingBox.G + m_parentGroup.BoundingBox.I / 2.0;
+                    tRx = m_parentGroup.BoundingBox.X + m_parentGroup.BoundingBox.Width / 2.0;
+                    tRy = m_parentGroup.BoundingBox.Y + m_parentGroup.BoundingBox.Height / 2.0;
                 }
 
                 double shapeAngle = (ShapeTransform != null) ? ShapeTransform.RotationAngle : 0.0;
@@ -609,7 +609,7 @@ namespace A
         {
             if (!HasPlaceholder)
             {
-                ParaStyles = Framework.L.P(VSC.D);
+                ParaStyles = Framework.L.GetListStyle(VSC.None);
                 return;
             }
 
@@ -620,24 +620,24 @@ namespace A
                 case Pml.PlaceholderValues.Title:
                 case Pml.PlaceholderValues.CenteredTitle:
                     // Centered titles share the Title base and its title styles.
-                    inherPsType = VSC.A;
-                    baseShape = Framework.N.J(Pml.PlaceholderValues.Title);
+                    inherPsType = VSC.Title;
+                    baseShape = Framework.N.GetShape(Pml.PlaceholderValues.Title);
                     break;
 
                 case Pml.PlaceholderValues.DateAndTime:
                 case Pml.PlaceholderValues.SlideNumber:
                 case Pml.PlaceholderValues.Footer:
-                    inherPsType = VSC.C;
-                    baseShape = Framework.N.J(PlaceholderType);
+                    inherPsType = VSC.Other;
+                    baseShape = Framework.N.GetShape(PlaceholderType);
                     break;
 
                 // Any other placeholder type inherits from the Body base shape.
                 default:
-                    inherPsType = VSC.B;
-                    baseShape = Framework.N.J(Pml.PlaceholderValues.Body);
+                    inherPsType = VSC.Body;
+                    baseShape = Framework.N.GetShape(Pml.PlaceholderValues.Body);
                     break;
             }
-            ParaStyles = Framework.L.P(inherPsType);
+            ParaStyles = Framework.L.GetListStyle(inherPsType);
 
             ReadShape(baseShape, true);
 
@@ -648,12 +648,12 @@ namespace A
             if (msterIdx != 0)
             {
                 // by the master's matching index
-                master = Framework.M.J(msterIdx);
+                master = Framework.M.GetShape(msterIdx);
             }
             else if (m_placehld.Type != null)
             {
                 // or by the placeholder type
-                master = Framework.M.J(m_placehld.Type.Value);
+                master = Framework.M.GetShape(m_placehld.Type.Value);
             }
 
             if (master != null)
