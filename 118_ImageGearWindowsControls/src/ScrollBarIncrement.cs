@@ -72,5 +72,11 @@ namespace ImageGear.Windows.Controls
             // viewport and not one percent.
             return Value * viewportSize;
         }
+
+        // The name the page view's scroll bars (PageView.6.cs) ask for the step by.
+        internal double C(double viewportSize)
+        {
+            return GetIncrement(viewportSize);
+        }
     }
 }

@@ -1,18 +1,23 @@
 using System.IO;
-using A;
+using ImageGear.Core;
+using ImageGear.Evaluation;
 using ImageGear.Formats;
+using ImageGear.WPF.XPS;
 using Xunit;
 
 namespace ImageGear.WPF.Tests
 {
-	// The XPS filter as ImGearXPS.CreateXPSFormat makes it after its licence check: the registry
-	// finds it by the ZIP signature of an XPS package (its loading needs WPF, which Mono lacks).
+	// The XPS filter that ImGearXPS.CreateXPSFormat makes behind its licence check, here in
+	// evaluation: the registry finds it by the ZIP signature of an XPS package (its loading needs
+	// WPF, which Mono lacks).
 	public class XpsFormatTests
 	{
 		[Fact]
 		public void RegistryDetectsAnXpsPackageByItsZipSignature()
 		{
-			IImGearFormat xps = TDF.MNB();
+			ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+			ImGearEvaluationManager.Initialize();
+			IImGearFormat xps = ImGearXPS.CreateXPSFormat();
 			ImGearFileFormats.Filters.Add(xps);
 			try
 			{
@@ -22,6 +27,7 @@ namespace ImageGear.WPF.Tests
 			finally
 			{
 				ImGearFileFormats.Filters.Remove(xps);
+				ImGearLicense.D(null);
 			}
 		}
 	}

@@ -56,21 +56,21 @@ namespace A
 		/// </summary>
 		private void InitControlParameters()
 		{
-			this.G.B(new ImageGear.Formats.ImGearControlParameter(StringTable.Get(3196), 512));
-			this.G.B(new ImageGear.Formats.ImGearControlParameter(StringTable.Get(3207), ""));
-			this.G.B(new ImageGear.Formats.ImGearControlParameter(StringTable.Get(3224), false));
-			this.G.B(new ImageGear.Formats.ImGearControlParameter(StringTable.Get(3245), 0));
-			this.G.B(new ImageGear.Formats.ImGearControlParameter(StringTable.Get(3264), ""));
+			this.G.B(new ImageGear.Formats.ImGearControlParameter(JFC.B(3196), 512));
+			this.G.B(new ImageGear.Formats.ImGearControlParameter(JFC.B(3207), ""));
+			this.G.B(new ImageGear.Formats.ImGearControlParameter(JFC.B(3224), false));
+			this.G.B(new ImageGear.Formats.ImGearControlParameter(JFC.B(3245), 0));
+			this.G.B(new ImageGear.Formats.ImGearControlParameter(JFC.B(3264), ""));
 		}
 		public override CK MO()
 		{
 			return new IDC
 			{
-				RC = (int)this.G.GetByName(StringTable.Get(3196)).Value,
-				SC = (bool)this.G.GetByName(StringTable.Get(3224)).Value,
-				UC = (string)this.G.GetByName(StringTable.Get(3207)).Value,
-				TC = (int)this.G.GetByName(StringTable.Get(3245)).Value,
-				VC = (string)this.G.GetByName(StringTable.Get(3264)).Value
+				RC = (int)this.G.GetByName(JFC.B(3196)).Value,
+				SC = (bool)this.G.GetByName(JFC.B(3224)).Value,
+				UC = (string)this.G.GetByName(JFC.B(3207)).Value,
+				TC = (int)this.G.GetByName(JFC.B(3245)).Value,
+				VC = (string)this.G.GetByName(JFC.B(3264)).Value
 			};
 		}
 		/// <summary>
@@ -175,108 +175,108 @@ namespace A
 			// missing from this table falls back to the observed sample range.
 			return new LDC.ChannelRange[]
 			{
-				new LDC.ChannelRange(StringTable.Get(3281), StringTable.Get(3302), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3315), StringTable.Get(3336), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3385), StringTable.Get(3406), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3477), StringTable.Get(3498), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3569), StringTable.Get(3590), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3661), StringTable.Get(3682), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3753), StringTable.Get(3774), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3795), StringTable.Get(3816), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3889), StringTable.Get(3910), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3927), StringTable.Get(3948), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(3965), StringTable.Get(3986), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4003), StringTable.Get(4024), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4043), StringTable.Get(4064), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4077), StringTable.Get(4098), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4115), StringTable.Get(4136), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4161), StringTable.Get(4182), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4203), StringTable.Get(4224), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4241), StringTable.Get(4262), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4287), StringTable.Get(4308), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4353), StringTable.Get(4374), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4443), StringTable.Get(4464), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4477), StringTable.Get(4498), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4519), StringTable.Get(4540), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4553), StringTable.Get(4574), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4595), StringTable.Get(4616), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4629), StringTable.Get(4650), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4671), StringTable.Get(4690), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4727), StringTable.Get(4748), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4777), StringTable.Get(4798), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4843), StringTable.Get(4864), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4901), StringTable.Get(4920), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4935), StringTable.Get(4956), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(4979), StringTable.Get(5000), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5017), StringTable.Get(5038), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5087), StringTable.Get(5108), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5181), StringTable.Get(5202), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5229), StringTable.Get(5250), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5285), StringTable.Get(5306), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5333), StringTable.Get(5354), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5389), StringTable.Get(5410), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5423), StringTable.Get(5444), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5465), StringTable.Get(5486), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5515), StringTable.Get(5536), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5573), StringTable.Get(5592), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5607), StringTable.Get(5628), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5651), StringTable.Get(5670), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5685), StringTable.Get(5706), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5729), StringTable.Get(5750), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5767), StringTable.Get(5788), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5813), StringTable.Get(5832), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5847), StringTable.Get(5868), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5891), StringTable.Get(5912), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5929), StringTable.Get(5950), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(5975), StringTable.Get(5994), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6009), StringTable.Get(6030), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6053), StringTable.Get(6074), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6091), StringTable.Get(6112), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6137), StringTable.Get(6156), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6171), StringTable.Get(6192), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6215), StringTable.Get(6236), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6253), StringTable.Get(6274), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6299), StringTable.Get(6318), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6333), StringTable.Get(6354), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6377), StringTable.Get(6398), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6415), StringTable.Get(6436), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6461), StringTable.Get(6480), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6495), StringTable.Get(6516), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6539), StringTable.Get(6560), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6577), StringTable.Get(6598), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6623), StringTable.Get(6644), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6659), StringTable.Get(6680), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6703), StringTable.Get(6724), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6741), StringTable.Get(6762), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6787), StringTable.Get(6808), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6823), StringTable.Get(6844), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6867), StringTable.Get(6888), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6905), StringTable.Get(6926), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6951), StringTable.Get(6972), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(6985), StringTable.Get(7006), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(7027), StringTable.Get(7048), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(7061), StringTable.Get(7082), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(7103), StringTable.Get(7124), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(7137), StringTable.Get(7158), -1.0, 2.0),
-				new LDC.ChannelRange(StringTable.Get(7179), StringTable.Get(7192), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7241), StringTable.Get(7254), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7333), StringTable.Get(7346), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7399), StringTable.Get(7412), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7477), StringTable.Get(7490), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7563), StringTable.Get(7576), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7641), StringTable.Get(7654), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7715), StringTable.Get(7728), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7787), StringTable.Get(7800), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7865), StringTable.Get(7878), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(7957), StringTable.Get(7970), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8057), StringTable.Get(8070), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8139), StringTable.Get(8152), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8233), StringTable.Get(8246), 0.0, 40.0),
-				new LDC.ChannelRange(StringTable.Get(8333), StringTable.Get(8346), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8431), StringTable.Get(8444), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8505), StringTable.Get(8518), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8585), StringTable.Get(8598), 0.0, 200.0),
-				new LDC.ChannelRange(StringTable.Get(8661), StringTable.Get(8674), 0.0, 200.0)
+				new LDC.ChannelRange(JFC.B(3281), JFC.B(3302), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3315), JFC.B(3336), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3385), JFC.B(3406), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3477), JFC.B(3498), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3569), JFC.B(3590), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3661), JFC.B(3682), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3753), JFC.B(3774), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3795), JFC.B(3816), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3889), JFC.B(3910), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3927), JFC.B(3948), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(3965), JFC.B(3986), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4003), JFC.B(4024), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4043), JFC.B(4064), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4077), JFC.B(4098), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4115), JFC.B(4136), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4161), JFC.B(4182), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4203), JFC.B(4224), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4241), JFC.B(4262), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4287), JFC.B(4308), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4353), JFC.B(4374), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4443), JFC.B(4464), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4477), JFC.B(4498), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4519), JFC.B(4540), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4553), JFC.B(4574), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4595), JFC.B(4616), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4629), JFC.B(4650), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4671), JFC.B(4690), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4727), JFC.B(4748), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4777), JFC.B(4798), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4843), JFC.B(4864), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4901), JFC.B(4920), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4935), JFC.B(4956), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(4979), JFC.B(5000), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5017), JFC.B(5038), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5087), JFC.B(5108), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5181), JFC.B(5202), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5229), JFC.B(5250), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5285), JFC.B(5306), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5333), JFC.B(5354), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5389), JFC.B(5410), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5423), JFC.B(5444), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5465), JFC.B(5486), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5515), JFC.B(5536), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5573), JFC.B(5592), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5607), JFC.B(5628), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5651), JFC.B(5670), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5685), JFC.B(5706), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5729), JFC.B(5750), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5767), JFC.B(5788), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5813), JFC.B(5832), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5847), JFC.B(5868), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5891), JFC.B(5912), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5929), JFC.B(5950), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(5975), JFC.B(5994), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6009), JFC.B(6030), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6053), JFC.B(6074), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6091), JFC.B(6112), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6137), JFC.B(6156), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6171), JFC.B(6192), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6215), JFC.B(6236), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6253), JFC.B(6274), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6299), JFC.B(6318), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6333), JFC.B(6354), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6377), JFC.B(6398), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6415), JFC.B(6436), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6461), JFC.B(6480), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6495), JFC.B(6516), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6539), JFC.B(6560), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6577), JFC.B(6598), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6623), JFC.B(6644), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6659), JFC.B(6680), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6703), JFC.B(6724), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6741), JFC.B(6762), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6787), JFC.B(6808), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6823), JFC.B(6844), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6867), JFC.B(6888), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6905), JFC.B(6926), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6951), JFC.B(6972), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(6985), JFC.B(7006), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(7027), JFC.B(7048), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(7061), JFC.B(7082), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(7103), JFC.B(7124), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(7137), JFC.B(7158), -1.0, 2.0),
+				new LDC.ChannelRange(JFC.B(7179), JFC.B(7192), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7241), JFC.B(7254), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7333), JFC.B(7346), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7399), JFC.B(7412), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7477), JFC.B(7490), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7563), JFC.B(7576), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7641), JFC.B(7654), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7715), JFC.B(7728), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7787), JFC.B(7800), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7865), JFC.B(7878), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(7957), JFC.B(7970), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8057), JFC.B(8070), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8139), JFC.B(8152), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8233), JFC.B(8246), 0.0, 40.0),
+				new LDC.ChannelRange(JFC.B(8333), JFC.B(8346), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8431), JFC.B(8444), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8505), JFC.B(8518), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8585), JFC.B(8598), 0.0, 200.0),
+				new LDC.ChannelRange(JFC.B(8661), JFC.B(8674), 0.0, 200.0)
 			};
 		}
 		private LDC.RangeLookup FindChannelRange(LDC.ChannelRange[] ranges, string code)
@@ -312,7 +312,7 @@ namespace A
 			// item count throws here rather than indexing past the list.
 			if (((ImageGear.Core.ImGearMetadataTree)waveformSequence).Children.Count <= pageIndex)
 			{
-				ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.IG_ERROR_FALSE_VALUE, StringTable.Get(8759), ((ImageGear.Core.ImGearMetadataTree)waveformSequence).Children.Count, pageIndex);
+				ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.IG_ERROR_FALSE_VALUE, JFC.B(8759), ((ImageGear.Core.ImGearMetadataTree)waveformSequence).Children.Count, pageIndex);
 			}
 			ImageGear.Core.ImGearMetadataNode waveformItem = (ImageGear.Core.ImGearMetadataTree)((ImageGear.Core.ImGearMetadataTree)waveformSequence).Children[pageIndex];
 			children = ((ImageGear.Core.ImGearMetadataTree)waveformItem).Children;
@@ -424,7 +424,7 @@ namespace A
 			imGearVectorView.Move(x, y, z + 2f * imGearVectorView.Focus);
 			// The header line joins the patient name and ID with a separator, at the top left of
 			// the page.
-			this.AddText(result, entityCont, 0f, 0f, string.Concat(patName, StringTable.Get(8842), patID), drawColorEx, 20, 40);
+			this.AddText(result, entityCont, 0f, 0f, string.Concat(patName, JFC.B(8842), patID), drawColorEx, 20, 40);
 			LDC.ChannelRange[] channelRanges = this.GetChannelRanges();
 			// Each channel needs its own definition item. Without this check, Children[j] below
 			// would fail partway through drawing.
@@ -474,7 +474,7 @@ namespace A
 				float unitFactor = 1f;
 				// One units code selects a factor of 1000. All other units leave the values as
 				// they are.
-				if (unitsCode.Equals(StringTable.Get(8851)))
+				if (unitsCode.Equals(JFC.B(8851)))
 				{
 					unitFactor = 1000f;
 				}

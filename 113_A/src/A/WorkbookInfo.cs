@@ -110,7 +110,7 @@ namespace A
         /// Clamps the 1-based index into range: 0 gives the first style and anything past the end
         /// gives the last one. With three styles, index 5 gives style 3. An empty list throws.
         /// </summary>
-        public SDD GetLineStyle(uint index)
+        public SCD GetLineStyle(uint index)
         {
             index = Math.Min(Math.Max(1U, index), (uint)this.lineStyles.Count);
             return this.lineStyles[(int)index - 1].Q();
@@ -165,7 +165,7 @@ namespace A
                     // Only outline elements count as line styles, so other children are skipped
                     // and the 1-based numbering counts outlines alone.
                     if (outline != null)
-                        this.lineStyles.Add(new SDD(outline));
+                        this.lineStyles.Add(new SCD(outline));
                 }
             }
             using (IEnumerator<DocumentFormat.OpenXml.OpenXmlElement> enumerator2 = formatScheme.FillStyleList.Elements().GetEnumerator())
@@ -232,7 +232,7 @@ namespace A
             this.indexedColors.TryGetValue(index, out result);
             return result;
         }
-        private readonly List<SDD> lineStyles = new List<SDD>(3);
+        private readonly List<SCD> lineStyles = new List<SCD>(3);
         private readonly List<DZC> fillStyles = new List<DZC>(3);
         private readonly List<DZC> backgroundFillStyles = new List<DZC>(3);
         /// <summary>

@@ -459,7 +459,7 @@ namespace A
                 }
                 else
                 {
-                    // An empty or null list still writes one empty ellipse object with ID 0 and
+                    // An empty or null list still writes one reserved object (an empty ellipse item) with ID 0 and
                     // ZOrder "\0", so the group is never empty.
                     group.Objects = new ImGearARTMarkObjectXML[1];
                     ImGearARTMarkObjectXML mark = new ImGearARTMarkObjectXML();

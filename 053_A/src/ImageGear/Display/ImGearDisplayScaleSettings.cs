@@ -170,6 +170,16 @@ namespace ImageGear.Display
         /// </summary>
         public double RenderingScaleFactor { get; set; } = 1.0;
 
+        /// <summary>
+        /// Whether the marks being drawn with the mouse are redrawn too (the WPF page view sets it).
+        /// </summary>
+        public bool UpdateInProgressMarks { get; set; }
+
+        /// <summary>
+        /// The size of the handles of the selected marks, as the page view's mouse tool sets it.
+        /// </summary>
+        public int ActiveHandleSize { get; set; }
+
         internal double Dpi
         {
             get { return dpiValue; }

@@ -9,6 +9,9 @@ namespace ImageGear.Core
         /// <summary>The lookup table the page's grey levels are shown through.</summary>
         ImGearLUT DisplaySummaryLUT { get; }
 
+        /// <summary>Raised when the lookup table the page is shown through changes.</summary>
+        event System.EventHandler DisplaySummaryLUTUpdated;
+
         /// <summary>A copy of the settings.</summary>
         IImGearDICOMDisplaySettings Clone();
     }

@@ -32,6 +32,8 @@ namespace ImageGear.Core
         MirrorVertical = BOTTOM_LEFT,
         // The names the vector page renderer uses.
         IG_ORIENTATION_TOP_LEFT = TOP_LEFT,
+        // The name the WPF page view (118) starts its orientation with.
+        IG_ORIENT_TOP = TOP_LEFT,
         IG_ORIENTATION_TOP_RIGHT = TOP_RIGHT,
         IG_ORIENTATION_BOTTOM_RIGHT = BOTTOM_RIGHT,
         IG_ORIENTATION_BOTTOM_LEFT = BOTTOM_LEFT,

@@ -12,6 +12,8 @@ namespace ImageGear.Display
 
 		ImGearRectangle ClipRect { get; set; }
 
+		ImGearRectangle ImageRect { get; set; }
+
 		ImGearAlignment Alignment { get; set; }
 
 		ImGearAspectRatio AspectRatio { get; set; }

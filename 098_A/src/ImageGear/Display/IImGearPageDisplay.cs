@@ -19,5 +19,16 @@ namespace ImageGear.Display
 		IImGearBackground Background { get; }
 
 		object InternalUseOnly();
+
+		// What the WPF page view (118) copies from its display to its magnifier.
+		ImGearMultichannelLUT LUT { get; set; }
+
+		IImGearResample Resampling { get; }
+
+		IImGearAntiAlias AntiAliasing { get; }
+
+		IImGearColorAntiAlias ColorAntiAliasing { get; }
+
+		void UpdateScrollFrom(IImGearScrollableView view, ImGearScrollInfo scrollInfo);
 	}
 }

@@ -6,6 +6,9 @@ namespace ImageGear.Display
 	public enum ImGearAliasModes
 	{
 		ImGearAliasNone,
-		ImGearAliasAuto
+		ImGearAliasAuto,
+		// The names the WPF page view (118) uses.
+		IG_AA_QUALITY_NORMAL = ImGearAliasAuto,
+		UseAntialiasing = ImGearAliasAuto
 	}
 }

@@ -16,6 +16,8 @@ namespace ImageGear.Display
 		// The names the WPF mark renderers (053) use.
 		AMAH_LEFT = LEFT,
 		alignH_CENTER = CENTER,
-		alignH_RIGHT = RIGHT
+		alignH_RIGHT = RIGHT,
+		// The name the WPF page view (118) uses.
+		IG_ALNHVIEW_CENTER = CENTER
 	}
 }

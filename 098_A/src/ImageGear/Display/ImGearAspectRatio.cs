@@ -14,5 +14,8 @@ namespace ImageGear.Display
 		}
 
 		public double Value { get; set; }
+
+		// Whether the ratio is kept (the WPF page view copies it between displays).
+		public bool Fixed { get; set; } = true;
 	}
 }

@@ -6,6 +6,9 @@ namespace ImageGear.Display
 	public enum ImGearColorAliasModes
 	{
 		ImGearColorAliasNone,
-		ImGearColorAliasColorConversion
+		ImGearColorAliasColorConversion,
+		// The names the WPF page view (118) uses.
+		IG_COLOR_AA_NONE = ImGearColorAliasNone,
+		UseOptimalColorWithAntialiasing = ImGearColorAliasColorConversion
 	}
 }

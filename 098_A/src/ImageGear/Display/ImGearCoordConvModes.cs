@@ -17,6 +17,9 @@ namespace ImageGear.Display
 		CoordToPixMap = IMAGE_TO_DEVICE,
 		CoordFromPixMap = DEVICE_TO_IMAGE,
 		ImageToDevice = IMAGE_TO_DEVICE,
-		DeviceToImage = DEVICE_TO_IMAGE
+		DeviceToImage = DEVICE_TO_IMAGE,
+		// The names the WPF page view (118) uses: its display is the device.
+		ImageToDisplay = IMAGE_TO_DEVICE,
+		DisplayToImage = DEVICE_TO_IMAGE
 	}
 }

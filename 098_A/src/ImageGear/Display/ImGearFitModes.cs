@@ -14,6 +14,14 @@ namespace ImageGear.Display
 		// The name the WPF display's export fits the page to its canvas by.
 		AlwaysFit = FIT_TO_WINDOW,
 		// The name the WPF popup-text renderer fits its icon by.
-		igfmFitToViewIfSmaller = FIT_TO_WINDOW
+		igfmFitToViewIfSmaller = FIT_TO_WINDOW,
+		// The names the WPF page view (118) uses: no fit keeps the actual size, overage fits the
+		// width, shortage the height.
+		ImGearNone = ActualSize,
+		NoFit = ActualSize,
+		ImGearBestFit = FIT_TO_WINDOW,
+		IG_FIT_ALLREGION = FIT_TO_WINDOW,
+		ImGearFitToOverage = FIT_TO_WIDTH,
+		ImGearFitToShortage = FIT_TO_HEIGHT
 	}
 }

@@ -8,6 +8,9 @@ namespace ImageGear.Display
 	public enum ImGearScrollBarType
 	{
 		Horizontal,
-		Vertical
+		Vertical,
+		// The names the WPF page view (118) uses.
+		ImGearScrollBarHorizontal = Horizontal,
+		ImGearScrollBarVertical = Vertical
 	}
 }

@@ -160,6 +160,9 @@ namespace ImageGear.ART
 		ImGearARTMarkSelect = SELECT,
 		FreeLine = Freeline,
 		ImGearARTMarkFreeHand = Freeline,
+		// The names the WPF page view (118) uses.
+		Freehand = Freeline,
+		Custom = CUSTOM,
 		PointMark = Point,
 		ImGearARTMarkPoint = Point,
 		ImGearARTMarkText = Text,

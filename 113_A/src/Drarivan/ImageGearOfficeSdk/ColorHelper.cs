@@ -7,6 +7,7 @@ using SpreadsheetColor = DocumentFormat.OpenXml.Spreadsheet.Color;
 using Color = System.Windows.Media.Color;
 using Colors = System.Windows.Media.Colors;
 using System.Diagnostics.CodeAnalysis;
+using Control = System.Windows.Controls.Control;
 
 namespace Drarivan.ImageGearOfficeSdk
 {
@@ -31,7 +32,7 @@ namespace Drarivan.ImageGearOfficeSdk
             // Set the background color.
             if (foundColor)
             {
-                orgResult.Setters.Add(SetterHelper.CreateSetter(Control.ForegroundProperty, brush = new SolidColorBrush(convertedColor)));
+                orgResult.Setters.Add(TWC.F(Control.ForegroundProperty, brush = new SolidColorBrush(convertedColor)));
             }
 
             return brush;
@@ -118,7 +119,7 @@ namespace Drarivan.ImageGearOfficeSdk
                 }
 
                 if (brush != null)
-                    orgResult.Setters.Add(SetterHelper.CreateSetter<T>(Control.BackgroundProperty, brush));
+                    orgResult.Setters.Add(TWC.F(Control.BackgroundProperty, brush));
             }
         }
 
@@ -128,19 +129,19 @@ namespace Drarivan.ImageGearOfficeSdk
         /// </summary>
         public static Color GetColor(HexBinaryValue color, StringValue alpha1, StringValue alpha2)
         {
-            Color result = WPFhelper.ParseColor(color.Value);
+            Color result = TSC.ColorFromString(color.Value);
 
             if (alpha1 != null && alpha1.HasValue)
             {
                 double applyAlpha = Convert.ToUInt32(alpha1.Value, 16) / (double)255;
 
-                WPFhelper.HSL_Structure cvt = WPFhelper.ToHsl(result);
+                TSC.SSC cvt = TSC.RGBToHSL(result);
 
                 // Scales lightness down by the factor. For example, L 0.6 with factor 0.5 gives
                 // 0.3.
-                cvt.L = cvt.L * applyAlpha;
+                cvt.V = cvt.V * applyAlpha;
 
-                result = WPFhelper.FromHsl(cvt);
+                result = TSC.HSLToRGB(cvt);
             }
 
             if (alpha2 != null)
@@ -149,7 +150,7 @@ namespace Drarivan.ImageGearOfficeSdk
                 {
                     double applyAlpha = Convert.ToUInt32(alpha2.Value, 16) / (double)255;
 
-                    WPFhelper.HSL_Structure cvt = WPFhelper.ToHsl(result);
+                    TSC.SSC cvt = TSC.RGBToHSL(result);
 
                     // This Normalize(false)/Normalize(true) pair brackets the blend, so the
                     // formula works on the scale Normalize(false) yields.
@@ -157,11 +158,11 @@ namespace Drarivan.ImageGearOfficeSdk
 
                     // Blends lightness toward 1 by (1 - factor). For example, L 0.4 with factor
                     // 0.502 gives 0.2008 + 0.498 ≈ 0.699, and factor 1 leaves L unchanged.
-                    cvt.L = cvt.L * applyAlpha + (1 - applyAlpha);
+                    cvt.V = cvt.V * applyAlpha + (1 - applyAlpha);
 
                     cvt.Normalize(true);
 
-                    result = WPFhelper.FromHsl(cvt);
+                    result = TSC.HSLToRGB(cvt);
                 }                
             }
 
@@ -174,7 +175,7 @@ namespace Drarivan.ImageGearOfficeSdk
         /// </summary>
         public static Color GetColor(HexBinaryValue color, DoubleValue alpha)
         {
-            Color result = WPFhelper.ParseColor(color.Value);
+            Color result = TSC.ColorFromString(color.Value);
 
             if (alpha != null)
             {
@@ -182,15 +183,15 @@ namespace Drarivan.ImageGearOfficeSdk
                 {
                     double applyAlpha = alpha.Value / (double)255;
 
-                    WPFhelper.HSL_Structure cvt = WPFhelper.ToHsl(result);
+                    TSC.SSC cvt = TSC.RGBToHSL(result);
 
                     cvt.Normalize(false);
 
-                    cvt.L = cvt.L * applyAlpha + (1 - applyAlpha);
+                    cvt.V = cvt.V * applyAlpha + (1 - applyAlpha);
 
                     cvt.Normalize(true);
 
-                    result = WPFhelper.FromHsl(cvt);
+                    result = TSC.HSLToRGB(cvt);
                 }
             }
 
@@ -216,7 +217,7 @@ namespace Drarivan.ImageGearOfficeSdk
                 }
                 else if (color.Rgb != null && color.Rgb.HasValue)
                 {
-                    result = WPFhelper.ParseColor(color.Rgb.Value);
+                    result = TSC.ColorFromString(color.Rgb.Value);
                     foundColor = true;
                 }
                 else if (color.Indexed != null && color.Indexed.HasValue)
@@ -252,23 +253,23 @@ namespace Drarivan.ImageGearOfficeSdk
 
                         if (tint != 0)
                         {
-                            var cvt = WPFhelper.ToHsl(result);
+                            var cvt = TSC.RGBToHSL(result);
 
                             // Negative tint darkens by scaling. For example, L 200 with tint -0.25
                             // gives 150.
                             if (tint < 0)
                             {
-                                cvt.L = cvt.L * (1 + tint);
+                                cvt.V = cvt.V * (1 + tint);
                             }
                             else if (tint > 0)
                             {
                                 // Positive tint moves lightness toward 255 by the tint fraction,
                                 // since the term reduces to 255 * tint. For example, L 100 with
                                 // tint 0.5 gives 50 + 127.5 = 177.5.
-                                cvt.L = cvt.L * (1 - tint) + (255 - 255 * (1 - tint));
+                                cvt.V = cvt.V * (1 - tint) + (255 - 255 * (1 - tint));
                             }
 
-                            result = WPFhelper.FromHsl(cvt);
+                            result = TSC.HSLToRGB(cvt);
                         }
                     }
                 }                
@@ -378,133 +379,133 @@ namespace Drarivan.ImageGearOfficeSdk
             switch (index)
             {
                 case 0:
-                    return WPFhelper.ParseColor("FF000000");
+                    return TSC.ColorFromString("FF000000");
                 case 1:
-                    return WPFhelper.ParseColor("FFFFFFFF");
+                    return TSC.ColorFromString("FFFFFFFF");
                 case 2:
-                    return WPFhelper.ParseColor("FFFF0000");
+                    return TSC.ColorFromString("FFFF0000");
                 case 3:
-                    return WPFhelper.ParseColor("FF00FF00");
+                    return TSC.ColorFromString("FF00FF00");
                 case 4:
-                    return WPFhelper.ParseColor("FF0000FF");
+                    return TSC.ColorFromString("FF0000FF");
                 case 5:
-                    return WPFhelper.ParseColor("FFFFFF00");
+                    return TSC.ColorFromString("FFFFFF00");
                 case 6:
-                    return WPFhelper.ParseColor("FFFF00FF");
+                    return TSC.ColorFromString("FFFF00FF");
                 case 7:
-                    return WPFhelper.ParseColor("FF00FFFF");
+                    return TSC.ColorFromString("FF00FFFF");
                 case 8:
-                    return WPFhelper.ParseColor("FF000000");
+                    return TSC.ColorFromString("FF000000");
                 case 9:
-                    return WPFhelper.ParseColor("FFFFFFFF");
+                    return TSC.ColorFromString("FFFFFFFF");
                 case 10:
-                    return WPFhelper.ParseColor("FFFF0000");
+                    return TSC.ColorFromString("FFFF0000");
                 case 11:
-                    return WPFhelper.ParseColor("FF00FF00");
+                    return TSC.ColorFromString("FF00FF00");
                 case 12:
-                    return WPFhelper.ParseColor("FF0000FF");
+                    return TSC.ColorFromString("FF0000FF");
                 case 13:
-                    return WPFhelper.ParseColor("FFFFFF00");
+                    return TSC.ColorFromString("FFFFFF00");
                 case 14:
-                    return WPFhelper.ParseColor("FFFF00FF");
+                    return TSC.ColorFromString("FFFF00FF");
                 case 15:
-                    return WPFhelper.ParseColor("FF00FFFF");
+                    return TSC.ColorFromString("FF00FFFF");
                 case 16:
-                    return WPFhelper.ParseColor("FF800000");
+                    return TSC.ColorFromString("FF800000");
                 case 17:
-                    return WPFhelper.ParseColor("FF008000");
+                    return TSC.ColorFromString("FF008000");
                 case 18:
-                    return WPFhelper.ParseColor("FF000080");
+                    return TSC.ColorFromString("FF000080");
                 case 19:
-                    return WPFhelper.ParseColor("FF808000");
+                    return TSC.ColorFromString("FF808000");
                 case 20:
-                    return WPFhelper.ParseColor("FF800080");
+                    return TSC.ColorFromString("FF800080");
                 case 21:
-                    return WPFhelper.ParseColor("FF008080");
+                    return TSC.ColorFromString("FF008080");
                 case 22:
-                    return WPFhelper.ParseColor("FFC0C0C0");
+                    return TSC.ColorFromString("FFC0C0C0");
                 case 23:
-                    return WPFhelper.ParseColor("FF808080");
+                    return TSC.ColorFromString("FF808080");
                 case 24:
-                    return WPFhelper.ParseColor("FF9999FF");
+                    return TSC.ColorFromString("FF9999FF");
                 case 25:
-                    return WPFhelper.ParseColor("FF993366");
+                    return TSC.ColorFromString("FF993366");
                 case 26:
-                    return WPFhelper.ParseColor("FFFFFFCC");
+                    return TSC.ColorFromString("FFFFFFCC");
                 case 27:
-                    return WPFhelper.ParseColor("FFCCFFFF");
+                    return TSC.ColorFromString("FFCCFFFF");
                 case 28:
-                    return WPFhelper.ParseColor("FF660066");
+                    return TSC.ColorFromString("FF660066");
                 case 29:
-                    return WPFhelper.ParseColor("FFFF8080");
+                    return TSC.ColorFromString("FFFF8080");
                 case 30:
-                    return WPFhelper.ParseColor("FF0066CC");
+                    return TSC.ColorFromString("FF0066CC");
                 case 31:
-                    return WPFhelper.ParseColor("FFCCCCFF");
+                    return TSC.ColorFromString("FFCCCCFF");
                 case 32:
-                    return WPFhelper.ParseColor("FF000080");
+                    return TSC.ColorFromString("FF000080");
                 case 33:
-                    return WPFhelper.ParseColor("FFFF00FF");
+                    return TSC.ColorFromString("FFFF00FF");
                 case 34:
-                    return WPFhelper.ParseColor("FFFFFF00");
+                    return TSC.ColorFromString("FFFFFF00");
                 case 35:
-                    return WPFhelper.ParseColor("FF00FFFF");
+                    return TSC.ColorFromString("FF00FFFF");
                 case 36:
-                    return WPFhelper.ParseColor("FF800080");
+                    return TSC.ColorFromString("FF800080");
                 case 37:
-                    return WPFhelper.ParseColor("FF800000");
+                    return TSC.ColorFromString("FF800000");
                 case 38:
-                    return WPFhelper.ParseColor("FF008080");
+                    return TSC.ColorFromString("FF008080");
                 case 39:
-                    return WPFhelper.ParseColor("FF0000FF");
+                    return TSC.ColorFromString("FF0000FF");
                 case 40:
-                    return WPFhelper.ParseColor("FF00CCFF");
+                    return TSC.ColorFromString("FF00CCFF");
                 case 41:
-                    return WPFhelper.ParseColor("FFCCFFFF");
+                    return TSC.ColorFromString("FFCCFFFF");
                 case 42:
-                    return WPFhelper.ParseColor("FFCCFFCC");
+                    return TSC.ColorFromString("FFCCFFCC");
                 case 43:
-                    return WPFhelper.ParseColor("FFFFFF99");
+                    return TSC.ColorFromString("FFFFFF99");
                 case 44:
-                    return WPFhelper.ParseColor("FF99CCFF");
+                    return TSC.ColorFromString("FF99CCFF");
                 case 45:
-                    return WPFhelper.ParseColor("FFFF99CC");
+                    return TSC.ColorFromString("FFFF99CC");
                 case 46:
-                    return WPFhelper.ParseColor("FFCC99FF");
+                    return TSC.ColorFromString("FFCC99FF");
                 case 47:
-                    return WPFhelper.ParseColor("FFFFCC99");
+                    return TSC.ColorFromString("FFFFCC99");
                 case 48:
-                    return WPFhelper.ParseColor("FF3366FF");
+                    return TSC.ColorFromString("FF3366FF");
                 case 49:
-                    return WPFhelper.ParseColor("FF33CCCC");
+                    return TSC.ColorFromString("FF33CCCC");
                 case 50:
-                    return WPFhelper.ParseColor("FF99CC00");
+                    return TSC.ColorFromString("FF99CC00");
                 case 51:
-                    return WPFhelper.ParseColor("FFFFCC00");
+                    return TSC.ColorFromString("FFFFCC00");
                 case 52:
-                    return WPFhelper.ParseColor("FFFF9900");
+                    return TSC.ColorFromString("FFFF9900");
                 case 53:
-                    return WPFhelper.ParseColor("FFFF6600");
+                    return TSC.ColorFromString("FFFF6600");
                 case 54:
-                    return WPFhelper.ParseColor("FF666699");
+                    return TSC.ColorFromString("FF666699");
                 case 55:
-                    return WPFhelper.ParseColor("FF969696");
+                    return TSC.ColorFromString("FF969696");
                 case 56:
-                    return WPFhelper.ParseColor("FF003366");
+                    return TSC.ColorFromString("FF003366");
                 case 57:
-                    return WPFhelper.ParseColor("FF339966");
+                    return TSC.ColorFromString("FF339966");
                 case 58:
-                    return WPFhelper.ParseColor("FF003300");
+                    return TSC.ColorFromString("FF003300");
                 case 59:
-                    return WPFhelper.ParseColor("FF333300");
+                    return TSC.ColorFromString("FF333300");
                 case 60:
-                    return WPFhelper.ParseColor("FF993300");
+                    return TSC.ColorFromString("FF993300");
                 case 61:
-                    return WPFhelper.ParseColor("FF993366");
+                    return TSC.ColorFromString("FF993366");
                 case 62:
-                    return WPFhelper.ParseColor("FF333399");
+                    return TSC.ColorFromString("FF333399");
                 case 63:
-                    return WPFhelper.ParseColor("FF333333");
+                    return TSC.ColorFromString("FF333333");
                 case 64:
                     return SystemColors.WindowTextColor;
                 case 65:
@@ -556,21 +557,21 @@ namespace Drarivan.ImageGearOfficeSdk
 
         public static Color GetColor(DocumentFormat.OpenXml.Drawing.RgbColorModelHex color)
         {
-            return WPFhelper.ParseColor(color.Val);
+            return TSC.ColorFromString(color.Val);
         }
 
         /// <summary>
-        /// Missing hue, saturation or luminance each default to 0. The values pass to FromHsl
+        /// Missing hue, saturation or luminance each default to 0. The values pass to HSLToRGB
         /// unchanged, with no rescaling here.
         /// </summary>
         public static Color GetColor(DocumentFormat.OpenXml.Drawing.HslColor color)
         {
-            WPFhelper.HSL_Structure colorHSL = new WPFhelper.HSL_Structure();
+            TSC.SSC colorHSL = new TSC.SSC();
             colorHSL.H = color.HueValue == null ? 0 : color.HueValue.Value;
             colorHSL.S = color.SatValue == null ? 0 : color.SatValue.Value;
-            colorHSL.L = color.LumValue == null ? 0 : color.LumValue.Value;
+            colorHSL.V = color.LumValue == null ? 0 : color.LumValue.Value;
 
-            return WPFhelper.FromHsl(colorHSL);
+            return TSC.HSLToRGB(colorHSL);
         }
     }
 }
