@@ -83,9 +83,9 @@ namespace ImageGear.Windows.Controls
 
         // The view's face to the annotation helpers, the mark controller, and the menu handler of
         // the mark under the context menu.
-        private global::A.VDF L = null;
+        private global::A.LEF L = null;
         private global::A.KEF M = null;
-        private global::A.SFF U = null;
+        private global::A.MarkMenuHandler U = null;
 
         #endregion
 
@@ -206,7 +206,7 @@ namespace ImageGear.Windows.Controls
         /// <summary>
         /// Redraws the marks after a mark event; layout only for changes that keep the marks.
         /// </summary>
-        private void UI(bool updateLayoutOnly)
+        internal void UI(bool updateLayoutOnly)
         {
             UpdateAnnotations(updateLayoutOnly);
         }
@@ -250,7 +250,7 @@ namespace ImageGear.Windows.Controls
         /// <summary>
         /// Sets a copied context menu item's check from the display state.
         /// </summary>
-        private void RF(ref MenuItem item)
+        internal void RF(ref MenuItem item)
         {
             SetMenuItemState(ref item);
         }
@@ -279,7 +279,7 @@ namespace ImageGear.Windows.Controls
             if (width < 0)
                 return;
             if (this.AnnotationsAreAvailable() && U != null)
-                U.L(width);
+                U.SetWidth(width);
         }
 
         bool PK(object obj)

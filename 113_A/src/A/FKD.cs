@@ -116,13 +116,14 @@ namespace A
         /// </summary>
         private void LoadTheme()
         {
+            // The style lists only grow as schemes load, so each load starts from new settings.
+            Settings = new WorkbookInfo();
             ThemePart themePart = SpreadsheetDocument.WorkbookPart != null ? SpreadsheetDocument.WorkbookPart.ThemePart : null;
             if (themePart == null || themePart.Theme == null || themePart.Theme.ThemeElements == null)
             {
                 return;
             }
 
-            Settings = new WorkbookInfo();
             DocumentFormat.OpenXml.Drawing.ThemeElements elements = themePart.Theme.ThemeElements;
             if (elements.ColorScheme != null)
             {
