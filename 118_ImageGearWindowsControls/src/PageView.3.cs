@@ -293,8 +293,8 @@ namespace ImageGear.Windows.Controls
                 new ImGearZoomInfo(
                 zoomFactorHorizontalMagnifierPV,
                 zoomFactorVerticalMagnifierPV,
-                true,
-                true)
+                fixedHorizontal: true,
+                fixedVertical: true)
                 );
 
             S.Update(true);
@@ -729,8 +729,10 @@ namespace ImageGear.Windows.Controls
             magDisplay.AntiAliasing.Threshold = mainDisplay.AntiAliasing.Threshold;
             magDisplay.ColorAntiAliasing.Method = mainDisplay.ColorAntiAliasing.Method;
 
-            // The colour is a value: it is copied whole.
-            magDisplay.Background.Color = mainDisplay.Background.Color;
+            magDisplay.Background.Color.Red = mainDisplay.Background.Color.Red;
+            magDisplay.Background.Color.Green = mainDisplay.Background.Color.Green;
+            magDisplay.Background.Color.Blue = mainDisplay.Background.Color.Blue;
+            magDisplay.Background.Color.Reserved = mainDisplay.Background.Color.Reserved;
             magDisplay.Background.Mode = mainDisplay.Background.Mode;
         }
 

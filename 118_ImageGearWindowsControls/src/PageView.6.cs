@@ -943,7 +943,7 @@ namespace ImageGear.Windows.Controls
             if (mark == null)
             {
                 if (this.U != null)
-                    mark = U.GetMark();
+                    mark = U.D();
             }
 
             if (mark == null)
@@ -985,7 +985,7 @@ namespace ImageGear.Windows.Controls
         private void CutMark()
         {
             if (this.U != null)
-                U.Cut();
+                U.E();
         }
 
         private bool CanCutMark(object parameter)
@@ -1019,7 +1019,7 @@ namespace ImageGear.Windows.Controls
         private void CopyMark()
         {
             if (this.U != null)
-                U.Copy();
+                U.F();
         }
 
         private bool CanCopyMark(object parameter)
@@ -1053,7 +1053,7 @@ namespace ImageGear.Windows.Controls
         private void PasteMark()
         {
             if (this.U != null)
-                U.Paste();
+                U.G();
         }
 
         private bool CanPasteMark(object parameter)
@@ -1091,7 +1091,7 @@ namespace ImageGear.Windows.Controls
         private void DeleteMark()
         {
             if (this.U != null)
-                U.Delete();
+                U.H();
         }
 
         private bool CanDeleteMark(object parameter)
@@ -1125,7 +1125,7 @@ namespace ImageGear.Windows.Controls
         private void BringMarkToFront()
         {
             if (this.U != null)
-                this.U.BringToFront();
+                this.U.I();
         }
 
         private bool CanBringMarkToFront(object parameter)
@@ -1163,7 +1163,7 @@ namespace ImageGear.Windows.Controls
         private void SendMarkToBack()
         {
             if (this.U != null)
-                this.U.SendToBack();
+                this.U.J();
         }
 
         private bool CanSendMarkToBack(object parameter)

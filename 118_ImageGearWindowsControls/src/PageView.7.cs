@@ -94,7 +94,7 @@ namespace ImageGear.Windows.Controls
 
 		private void InitializeDisplay()
 		{
-			L = new global::A.LEF(this);
+			L = new global::A.VDF(this);
 			M = new global::A.KEF(L);
 
 			J = new ImGearPresentationPageDisplay();
