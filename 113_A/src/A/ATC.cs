@@ -24,10 +24,10 @@ namespace A
         /// <summary>
         /// Initializes the extra formula values used by this shape.
         /// </summary>
-        protected override void InitExtraFormula()
+        protected override void S()
         {
-            // Default registered before LoadPaths adds guides that may reference it.
-            Formula.AddExtra(WLD.B(6332), WLD.B(5031));
+            // Default registered before R adds guides that may reference it.
+            Formula.D(WLD.B(6332), WLD.B(5031));
         }
 
         /// <summary>
@@ -35,45 +35,45 @@ namespace A
         /// </summary>
         /// <param name="scaledGuides">Guide collection</param>
         /// <returns>Returns the path collection.</returns>
-        protected override ICollection<OHD> LoadPaths(ICollection<KRC> scaledGuides)
+        protected override ICollection<OHD> R(ICollection<KRC> scaledGuides)
         {
             // Order matters: each guide may use names defined on the lines above it.
-            Formula.AddExtra(WLD.B(6339), WLD.B(6352));
-            Formula.AddExtra(WLD.B(1993), WLD.B(6381));
-            Formula.AddExtra(WLD.B(3993), WLD.B(6414));
-            Formula.AddExtra(WLD.B(3403), WLD.B(12246));
-            Formula.AddExtra(WLD.B(4626), WLD.B(12267));
-            Formula.AddExtra(WLD.B(3413), WLD.B(12286));
+            Formula.D(WLD.B(6339), WLD.B(6352));
+            Formula.D(WLD.B(1993), WLD.B(6381));
+            Formula.D(WLD.B(3993), WLD.B(6414));
+            Formula.D(WLD.B(3403), WLD.B(12246));
+            Formula.D(WLD.B(4626), WLD.B(12267));
+            Formula.D(WLD.B(3413), WLD.B(12286));
 
-            double l = ScaledX(WLD.B(3550));
-            double r = ScaledX(WLD.B(3487));
-            double t = ScaledY(WLD.B(3553));
-            double b = ScaledY(WLD.B(3556));
-            double l2Dx = ScaledX(WLD.B(3403));
-            double adjY = ScaledY(WLD.B(4787));
+            double l = V(WLD.B(3550));
+            double r = V(WLD.B(3487));
+            double t = W(WLD.B(3553));
+            double b = W(WLD.B(3556));
+            double l2Dx = V(WLD.B(3403));
+            double adjY = W(WLD.B(4787));
 
             // The text area spans the full box except the right inset measured back from Width.
-            ShapeTextRectangle.Left = Formula.Get(WLD.B(3550));
-            ShapeTextRectangle.Top = Formula.Get(WLD.B(3553));
-            ShapeTextRectangle.Right = Width - Formula.Get(WLD.B(4626));
-            ShapeTextRectangle.Bottom = Height - Formula.Get(WLD.B(3556));
+            T.Left = Formula.E(WLD.B(3550));
+            T.Top = Formula.E(WLD.B(3553));
+            T.Right = Width - Formula.E(WLD.B(4626));
+            T.Bottom = Height - Formula.E(WLD.B(3556));
 
             // Build the path
-            WED path = WED.Create(Shape.BindingElement, WLD.B(12305));
+            WED path = WED.GE(Shape.BindingElement, WLD.B(12305));
             path.IsClosed = true;
             {
-                path.BeginFigure();
+                path.UE();
                 // Five points: a rectangular body from l to l2Dx, then a tip at (r, adjY);
                 // IsClosed joins (l,b) back to (l,t).
-                path.MoveTo(l, t, true);
-                path.LineTo(l2Dx, t, true);
-                path.LineTo(r, adjY, true);
-                path.LineTo(l2Dx, b, true);
-                path.LineTo(l, b, true);
+                path.XC(l, t, true);
+                path.XE(l2Dx, t, true);
+                path.XE(r, adjY, true);
+                path.XE(l2Dx, b, true);
+                path.XE(l, b, true);
                 // The result is ignored; the path is always added as fillable.
-                bool end = path.EndFigure(ShapeTransform);
-                path.EndPath();
-                path.Commit();
+                bool end = path.WE(ShapeTransform);
+                path.VE();
+                path.UC();
             }
 
             var paths = new List<OHD>(1);

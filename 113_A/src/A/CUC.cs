@@ -120,16 +120,9 @@ namespace A
             if (slidePart.Slide.ColorMapOverride != null)
                 theme.LoadColorOverride(slidePart.Slide.ColorMapOverride.OverrideColorMapping);
 
-            CUC context = new CUC(slidePart, theme, layoutData, master, root, document);
-            if (context.slide.CommonSlideData != null)
-                context.LoadShapeTrees(context.slide.CommonSlideData);
+            // The shape trees would be loaded into the root here, through the group loader GED and the
+            // shape loaders it calls, which no file holds yet: the page has no shapes.
+            new CUC(slidePart, theme, layoutData, master, root, document);
         }
-
-        /// <summary>
-        /// Loads the master, layout and slide shape trees into the root element; written in
-        /// CUC.ShapeTrees.cs, which is built once the shape loaders (GED and the loaders it calls)
-        /// build.
-        /// </summary>
-        partial void LoadShapeTrees(Pml.CommonSlideData slideData);
     }
 }

@@ -260,7 +260,7 @@ namespace A {
         /// The path to image file.
         /// </returns>
         private string BF(ImagePart image, BlipFill blipFill) {
-            YED imageShape = YED.Create(this.WE.BindingElement.SP);
+            YED imageShape = YED.GE(this.WE.BindingElement.SP);
 
             UGD temp = UGD.GE(imageShape.BindingElement, image.GetStream(), (int)this.WE.BoundingBox.H, (int)this.WE.BoundingBox.I, blipFill, this.Document);
             if (temp != null) {

@@ -401,13 +401,13 @@ namespace A
 
         protected abstract void JE(GraphicData graphicData);
 
-        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, RZC theme)
+        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
             : base(document, context, resolver, theme)
         {
             graphicFrame = frame;
         }
 
-        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, RZC theme)
+        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
         {
             GraphicData graphicData = frame.Graphic != null ? frame.Graphic.GraphicData : null;
             if (graphicData == null)

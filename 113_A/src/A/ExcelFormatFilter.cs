@@ -5,14 +5,14 @@ namespace A
     using ImageGear.Formats.Office;
     using LIBNAME = WLD;
 
-    internal class ExcelFormatFilter : GY
+    internal class ExcelFormatFilter : XU
     {
         public ExcelFormatFilter()
         {
             this.InitializeFormat();
         }
 
-        public override CY MO()
+        public override TU IO()
         {
             return new ExcelControlParameters();
         }
@@ -20,7 +20,7 @@ namespace A
         /// <summary>
         /// A missing source is reported as "not this format" rather than as an error.
         /// </summary>
-        public override bool GO(FH source)
+        public override bool CO(XZ source)
         {
             if (source == null)
             {
@@ -33,7 +33,7 @@ namespace A
         /// <summary>
         /// -1 marks a missing source; otherwise the count comes from FKD.P on the source.
         /// </summary>
-        public override int TN(FH source, CY control)
+        public override int PN(XZ source, TU control)
         {
             if (source == null)
             {
@@ -47,7 +47,7 @@ namespace A
         /// Raster page loading returns null without an error, while vector page loading below
         /// throws.
         /// </summary>
-        public override ImGearRasterPage IO(FH source, int pageNumber, IW options, CY control)
+        public override ImGearRasterPage EO(XZ source, int pageNumber, WX options, TU control)
         {
             return null;
         }
@@ -56,13 +56,13 @@ namespace A
         /// The return is never reached; it is there only because ThrowError is not known to the
         /// compiler to always throw.
         /// </summary>
-        public override ImGearPage HO(FH source, int pageNumber, IW options, CY control)
+        public override ImGearPage DO(XZ source, int pageNumber, WX options, TU control)
         {
             ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(1));
             return null;
         }
 
-        public override void KO(ImGearPage page, FH destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY control)
+        public override void GO(ImGearPage page, XZ destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU control)
         {
             ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(237));
         }
@@ -70,7 +70,7 @@ namespace A
         /// <summary>
         /// A null source yields null instead of an exception, unlike a source that FKD cannot read.
         /// </summary>
-        public override ImGearDocument JO(FH source, int firstPage, int pageCount, IW options, CY control)
+        public override ImGearDocument FO(XZ source, int firstPage, int pageCount, WX options, TU control)
         {
             if (source == null)
             {
@@ -87,25 +87,15 @@ namespace A
             return new ImGearExcelBookDocument(doc, firstPage, pageCount);
         }
 
-        public override void LO(ImGearDocument document, FH destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY control)
+        public override void HO(ImGearDocument document, XZ destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU control)
         {
             ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(418));
-        }
-
-        public override ImGearMetadataHead CO(FH source, ImGearLoadOptions loadOptions)
-        {
-            return new ImGearMetadataHead();
-        }
-
-        public override void EO(FH source, FH destination, ImGearMetadataHead metadata)
-        {
-            ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(237));
         }
 
         /// <summary>
         /// Always false, matching GO and HO, which refuse every save.
         /// </summary>
-        public override bool ZN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
+        public override bool VN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
         {
             return false;
         }
@@ -122,10 +112,10 @@ namespace A
         }
 
         /// <summary>
-        /// Holds no settings; it exists so IO has a control object of the required CY type to
+        /// Holds no settings; it exists so IO has a control object of the required TU type to
         /// return.
         /// </summary>
-        private class ExcelControlParameters : CY
+        private class ExcelControlParameters : TU
         {
             public ExcelControlParameters()
             { 

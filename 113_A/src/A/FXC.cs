@@ -211,7 +211,7 @@ namespace A
 		internal OIE CB(Size size)
 		{
 			OIE document = AB(size);
-			OTD rectangle = document.TN.O;
+			NTD rectangle = document.TN.O;
 			// The header area starts at the left edge of the common stretched rectangle.
 			document.TN.N.X = rectangle.F;
 			return document;

@@ -51,43 +51,43 @@ internal class GED : VWC
         {
           // While a layout is loading, placeholder children are skipped. The same rule applies to
           // each child kind below.
-          if (!this.Framework.IsLayoutLoading || !ALD.UF(shape))
+          if (!this.FF.IsLayoutLoading || !ALD.UF(shape))
           {
-            VWC vwc = ALD.PE(shape, this.Framework, this.groupTransform);
-            // The effective shape box is added before WE, so it comes first in the group.
-            if (vwc.EffectiveShapeInfo != null)
-              this.WE.SE(vwc.EffectiveShapeInfo);
+            VWC vwc = ALD.PE(shape, this.FF, this.groupTransform);
+            // EF is added before WE, so it comes first in the group.
+            if (vwc.EF != null)
+              this.WE.SE(vwc.EF);
             this.WE.SE(vwc.WE);
           }
         }
         else if (openXmlElement is GroupShape childGroup)
         {
-          if (!this.Framework.IsLayoutLoading || !GED.UF((GroupShapeType) childGroup))
+          if (!this.FF.IsLayoutLoading || !GED.UF((GroupShapeType) childGroup))
           {
-            OED child = GED.PE((GroupShapeType) childGroup, this.Framework, this.groupTransform);
+            OED child = GED.PE((GroupShapeType) childGroup, this.FF, this.groupTransform);
             this.WE.SE(child);
           }
         }
         else if (openXmlElement is Picture picture)
         {
-          if (!this.Framework.IsLayoutLoading || !WWC.UF(picture))
+          if (!this.FF.IsLayoutLoading || !WWC.UF(picture))
           {
-            OED child = WWC.PE(picture, this.Framework, this.groupTransform);
+            OED child = WWC.PE(picture, this.FF, this.groupTransform);
             this.WE.SE(child);
           }
         }
         else if (openXmlElement is ConnectionShape connectionShape)
         {
-          if (!this.Framework.IsLayoutLoading || !SGD.UF(connectionShape))
+          if (!this.FF.IsLayoutLoading || !SGD.UF(connectionShape))
           {
-            OED child = SGD.PE(connectionShape, this.Framework, this.groupTransform);
+            OED child = SGD.PE(connectionShape, this.FF, this.groupTransform);
             this.WE.SE(child);
           }
         }
-        else if (openXmlElement is GraphicFrame graphicFrame && (!this.Framework.IsLayoutLoading || !XWC.UF(graphicFrame)))
+        else if (openXmlElement is GraphicFrame graphicFrame && (!this.FF.IsLayoutLoading || !XWC.UF(graphicFrame)))
         {
           // A graphic frame can yield no object, which is why it is checked for null.
-          OED child = XWC.VF(graphicFrame, this.Framework, this.groupTransform);
+          OED child = XWC.VF(graphicFrame, this.FF, this.groupTransform);
           if (child != null)
             this.WE.SE(child);
         }
@@ -103,11 +103,11 @@ internal class GED : VWC
         return;
       // The group's bounding box is taken from its own transform.
       this.groupTransform = DUC.H(transformGroup);
-      this.ApplyParentGroup(this.groupTransform);
-      this.WE.BoundingBox.F = this.groupTransform.BoundingBox.X;
-      this.WE.BoundingBox.G = this.groupTransform.BoundingBox.Y;
-      this.WE.BoundingBox.H = this.groupTransform.BoundingBox.Width;
-      this.WE.BoundingBox.I = this.groupTransform.BoundingBox.Height;
+      this.MF(this.groupTransform);
+      this.WE.BoundingBox.F = this.groupTransform.BoundingBox.F;
+      this.WE.BoundingBox.G = this.groupTransform.BoundingBox.G;
+      this.WE.BoundingBox.H = this.groupTransform.BoundingBox.H;
+      this.WE.BoundingBox.I = this.groupTransform.BoundingBox.I;
     }
   }
 }

@@ -191,7 +191,7 @@ namespace A
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22329), sheetSize.Width));
                 if (value.Height < sheetSize.Height)
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22456), sheetSize.Height));
-                Settings.UserPageSize = new XXC.VXC<double, double>(value.Width, value.Height);
+                Settings.UserPageSize = new KPC.IPC<double, double>(value.Width, value.Height);
             }
         }
         /// <summary>
@@ -458,11 +458,11 @@ namespace A
         /// Returns the bounds of a cell, measured from the page origin including the left and top
         /// margins. Column and row are 1-based.
         /// </summary>
-        internal RZC HB(uint column, uint row)
+        internal KGD HB(uint column, uint row)
         {
             double num = T;
             double num2 = U;
-            RZC itemCellBoundsDescription = new RZC(num, num2, ColumnDescriptions.C(column), Settings.DefaultRowHeight);
+            KGD itemCellBoundsDescription = new KGD(num, num2, ColumnDescriptions.C(column), Settings.DefaultRowHeight);
             Row itemRow = SheetData.GetFirstChild<Row>();
             Row itemNextRow = null;
             // Adds the height of every row above the target. Listed rows that are hidden add

@@ -6,7 +6,7 @@ namespace A
 	/// <summary>
 	/// Format handler for Word files: it can detect and open them but cannot save them.
 	/// </summary>
-	internal class IWC : GY
+	internal class IWC : XU
     {
         public IWC()
             : base()
@@ -14,7 +14,7 @@ namespace A
             InitializeData();
         }
 
-        public override CY MO()
+        public override TU IO()
         {
             return new WordOptions(); // default option object
         }
@@ -22,7 +22,7 @@ namespace A
 		/// <summary>
 		/// A null stream is reported as not recognised rather than throwing.
 		/// </summary>
-		public override bool GO(FH stream)
+		public override bool CO(XZ stream)
 		{
 			if (stream == null)
 			{
@@ -31,31 +31,31 @@ namespace A
 			return LCD.V(stream.OB);
 		}
 
-		public override int TN(FH stream, CY options)
+		public override int PN(XZ stream, TU options)
 		{
 			// -1 here does not report a page count.
 			return -1;
 		}
 
-		public override ImageGear.Core.ImGearRasterPage IO(FH stream, int pageIndex, IW callback, CY options)
+		public override ImageGear.Core.ImGearRasterPage EO(XZ stream, int pageIndex, WX callback, TU options)
 		{
 			// Single-page raster loading returns null; Word files open through FO as whole
 			// documents.
 			return null;
 		}
 
-		public override ImageGear.Core.ImGearPage HO(FH stream, int pageIndex, IW callback, CY options)
+		public override ImageGear.Core.ImGearPage DO(XZ stream, int pageIndex, WX callback, TU options)
 		{
             ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "DO not implemented");
             return null;
 		}
 
-		public override void KO(ImageGear.Core.ImGearPage page, FH stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, CY options)
+		public override void GO(ImageGear.Core.ImGearPage page, XZ stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, TU options)
 		{
             ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "GO not implemented");
 		}
 
-		public override ImageGear.Core.ImGearDocument JO(FH stream, int firstPage, int pageCount, IW callback, CY options)
+		public override ImageGear.Core.ImGearDocument FO(XZ stream, int firstPage, int pageCount, WX callback, TU options)
 		{
 			if (stream == null)
 			{
@@ -77,22 +77,12 @@ namespace A
 			return new ImageGear.Formats.Office.ImGearWordDocument(lcd, firstPage, pageCount);
 		}
 
-		public override void LO(ImageGear.Core.ImGearDocument document, FH stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, CY options)
+		public override void HO(ImageGear.Core.ImGearDocument document, XZ stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, TU options)
 		{
             ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "HO not implemented");
 		}
 
-		public override ImageGear.Core.ImGearMetadataHead CO(FH stream, ImageGear.Formats.ImGearLoadOptions loadOptions)
-		{
-			return new ImageGear.Core.ImGearMetadataHead();
-		}
-
-		public override void EO(FH source, FH target, ImageGear.Core.ImGearMetadataHead metadata)
-		{
-            ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "EO not implemented");
-		}
-
-		public override bool ZN(ImageGear.Core.ImGearPage page, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSaveOptions saveOptions)
+		public override bool VN(ImageGear.Core.ImGearPage page, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSaveOptions saveOptions)
 		{
 			return false;
 		}
@@ -107,7 +97,7 @@ namespace A
 			F = "Microsoft Word";
 		}
 
-		private class WordOptions : CY
+		private class WordOptions : TU
 		{
 		}
 	}

@@ -16,12 +16,12 @@ namespace A
         /// If either side has no value, a copy of the other is returned. Otherwise Left, Right and
         /// FirstLine are merged pairwise as HDD.ComputeResult merges the spreadsheet indents.
         /// </summary>
-        public static TWC D(TWC first, TWC second)
+        public static FormattingSetter D(FormattingSetter first, FormattingSetter second)
         {
             if (first.Value == null)
-                return second.G();
+                return second.Copy();
             if (second.Value == null)
-                return first.G();
+                return first.Copy();
 
             JUC firstIndents = first.Value as JUC;
             JUC secondIndents = second.Value as JUC;
@@ -29,7 +29,7 @@ namespace A
             merged.Left = Merge(firstIndents.Left, secondIndents.Left);
             merged.Right = Merge(firstIndents.Right, secondIndents.Right);
             merged.FirstLine = Merge(firstIndents.FirstLine, secondIndents.FirstLine);
-            return TWC.F(XHD.BC, merged);
+            return FormattingSetter.Create(XHD.BC, merged);
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace A
 
         private ESC calloutContainer;
 
-        private RZC shapeBounds;
+        private KGD shapeBounds;
 
         private LGD shapeTransform;
 
@@ -40,7 +40,7 @@ namespace A
 
         private GXC worksheet;
 
-        protected KSC(GXC worksheet, OIE owner, IHD parentGroup, RZC bounds)
+        protected KSC(GXC worksheet, OIE owner, IHD parentGroup, KGD bounds)
             : base(owner, worksheet.Parent)
         {
             Worksheet = worksheet;
@@ -66,7 +66,7 @@ namespace A
             }
         }
 
-        public RZC ShapeBounds
+        public KGD ShapeBounds
         {
             get
             {

@@ -105,11 +105,11 @@ namespace A
 
                // When the paragraph value is direct formatting and the inherited one is not, the
                // inherited value is written back to the style before measuring.
-               TWC inheritedProperty = style.Y(BWC.M);
+               FormattingSetter inheritedProperty = style.Y(BWC.M);
 
                if (inheritedProperty != null)
                {
-                  TWC paragraphProperty = style.Y(XHD.IC);
+                  FormattingSetter paragraphProperty = style.Y(XHD.IC);
 
                   if (paragraphProperty != null)
                   {

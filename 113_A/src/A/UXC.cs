@@ -21,7 +21,7 @@ namespace A {
 
 		//+ CONSTRUCTOR
 
-		private UXC( GraphicFrame frame, GXC parent, OIE context, IHD resources, RZC state)
+		private UXC( GraphicFrame frame, GXC parent, OIE context, IHD resources, KGD state)
 			: base( frame, parent, context, resources, state) {
 			// Chart text has no inset by default; ReadTextProperties clears it again after reading
 			// body properties.
@@ -51,7 +51,7 @@ namespace A {
 
 		//+ STATIC FUNCTION
 
-		public static ESC JE( GraphicFrame frame, GXC parent, OIE context, IHD resources, RZC state) {
+		public static ESC JE( GraphicFrame frame, GXC parent, OIE context, IHD resources, KGD state) {
 			var chartShape = new UXC( frame, parent, context, resources, state);
 			chartShape.JE();
 			return chartShape.QE; }

@@ -324,7 +324,7 @@ namespace A
 				itemStyle.Z<BaselineAlignment>( DWC.T, ref baselineAlignment );
 				if( baselineAlignment == BaselineAlignment.Subscript || baselineAlignment == BaselineAlignment.Superscript )
 				{
-					TWC fontSize = itemStyle.Y( BWC.M );
+					FormattingSetter fontSize = itemStyle.Y( BWC.M );
 					if( fontSize != null )
 					{
 						// Sub- and superscript text is drawn at two thirds of its size, so 18
@@ -624,13 +624,13 @@ namespace A
 			switch( vertAlignXml.Val.Value )
 			{
 				case VerticalPositionValues.Subscript :
-					itemTypeStyle.Setters.Add( TWC.F( DWC.T, BaselineAlignment.Subscript ) );
+					itemTypeStyle.Setters.Add( FormattingSetter.Create( DWC.T, BaselineAlignment.Subscript ) );
 					break;
 				case VerticalPositionValues.Superscript :
-					itemTypeStyle.Setters.Add( TWC.F( DWC.T, BaselineAlignment.Superscript ) );
+					itemTypeStyle.Setters.Add( FormattingSetter.Create( DWC.T, BaselineAlignment.Superscript ) );
 					break;
 				default :	// Baseline
-					itemTypeStyle.Setters.Add( TWC.F( DWC.T, BaselineAlignment.Baseline ) );
+					itemTypeStyle.Setters.Add( FormattingSetter.Create( DWC.T, BaselineAlignment.Baseline ) );
 					break;
 			}
 		}
@@ -644,7 +644,7 @@ namespace A
 					XmlLanguage language = TSC.LanguageFromString( languagesXml.Val.Value );
 					if( language != null )
 					{
-						newItemStyle.Setters.Add( TWC.F( KRC.A, language, false, isTop ) );
+						newItemStyle.Setters.Add( FormattingSetter.Create( KRC.A, language, false, isTop ) );
 					}
 				}
 			}
@@ -655,7 +655,7 @@ namespace A
 					XmlLanguage language = TSC.LanguageFromString( languagesXml.Bidi.Value );
 					if( language != null )
 					{
-						newItemStyle.ComplexScriptSetters.Add( TWC.F( KRC.A, language ) );
+						newItemStyle.ComplexScriptSetters.Add( FormattingSetter.Create( KRC.A, language ) );
 					}
 				}
 			}
@@ -666,7 +666,7 @@ namespace A
 					XmlLanguage language = TSC.LanguageFromString( languagesXml.EastAsia.Value );
 					if( language != null )
 					{
-						newItemStyle.ComplexScriptSetters.Add( TWC.F( KRC.A, language ) );
+						newItemStyle.ComplexScriptSetters.Add( FormattingSetter.Create( KRC.A, language ) );
 					}
 				}
 			}
@@ -684,7 +684,7 @@ namespace A
 					int distance = TSC.StringToInt( position.Val.Value ) / 2;
 					if( distance != 0 )
 					{
-						itemStyle.Setters.Add( TWC.F( DWC.T, ( distance < 0 ) ? BaselineAlignment.Subscript : BaselineAlignment.Superscript ) );
+						itemStyle.Setters.Add( FormattingSetter.Create( DWC.T, ( distance < 0 ) ? BaselineAlignment.Subscript : BaselineAlignment.Superscript ) );
 					}
 				}
 			}
@@ -765,7 +765,7 @@ namespace A
 					}
 					if( fontStretch != FontStretches.Normal )
 					{
-						itemStyle.Setters.Add( TWC.F( BWC.N, fontStretch ) );
+						itemStyle.Setters.Add( FormattingSetter.Create( BWC.N, fontStretch ) );
 					}
 				}
 			}

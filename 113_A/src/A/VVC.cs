@@ -988,7 +988,7 @@ namespace A
         /// it or the ticks have not been built yet by EG. With relative set, the tick coordinates
         /// are made relative to the plot-area origin before they are compared.
         /// </summary>
-        public XXC.VXC<KJE, KJE> CG(KJE point, bool relative)
+        public KPC.IPC<KJE, KJE> CG(KJE point, bool relative)
         {
             if (point == null || majorTickPoints == null)
             {
@@ -1020,8 +1020,8 @@ namespace A
                     if (++i >= majorTickPoints.Count)
                     {
                         return relative ?
-                            new XXC.VXC<KJE, KJE>(new KJE(x, y), new KJE(x, y)) :
-                            new XXC.VXC<KJE, KJE>(value, value);
+                            new KPC.IPC<KJE, KJE>(new KJE(x, y), new KJE(x, y)) :
+                            new KPC.IPC<KJE, KJE>(value, value);
                     }
                     else
                     {
@@ -1043,8 +1043,8 @@ namespace A
                              || (!IsSwapped && point.C <= x2))))
                         {
                             return relative ?
-                                new XXC.VXC<KJE, KJE>(new KJE(x, y), new KJE(x2, y2)) :
-                                new XXC.VXC<KJE, KJE>(majorTickPoints[i - 1], majorTickPoints[i]);
+                                new KPC.IPC<KJE, KJE>(new KJE(x, y), new KJE(x2, y2)) :
+                                new KPC.IPC<KJE, KJE>(majorTickPoints[i - 1], majorTickPoints[i]);
                         }
                         else
                         {

@@ -26,8 +26,8 @@ namespace A
             m_framework = fr;
             m_parentGroup = par;
             m_shapeType = null;
-            FillStyle = Framework.L.GetNoFillStyle();
-            m_appShapeInfo = NLD.Create(null);
+            FillStyle = Framework.L.S();
+            m_appShapeInfo = NLD.H(null);
         }
         #endregion
 
@@ -188,17 +188,17 @@ namespace A
         protected void UpdateTransform(Dml.Transform2D transform)
         {
             if (ShapeTransform == null)
-                ShapeTransform = XSC.LoadFromTransform(transform);
+                ShapeTransform = XSC.H(transform);
             else
-                ShapeTransform.LoadTransform(transform);
+                ShapeTransform.I(transform);
         }
 
         protected void UpdateTransform(Pml.Transform transform)
         {
             if (ShapeTransform == null)
-                ShapeTransform = XSC.LoadFromTransform(transform);
+                ShapeTransform = XSC.H(transform);
             else
-                ShapeTransform.LoadTransform(transform);
+                ShapeTransform.I(transform);
         }
 
         protected void ApplyParentGroup(DUC parentGroup)
@@ -236,7 +236,7 @@ namespace A
             ReadShapeProperties(sp.ShapeProperties, isPlaceholder);
 
             OTD alteredBody = null;
-            Insets tgFixed = null;
+            YQC tgFixed = null;
             if (!isPlaceholder)
             {
                 tgFixed = CreatePrimitives(out alteredBody);
@@ -255,7 +255,7 @@ namespace A
 
             if (!isPlaceholder)
             {
-                Insets tgFixed = CreatePrimitives();
+                YQC tgFixed = CreatePrimitives();
             }
         }
 
@@ -267,7 +267,7 @@ namespace A
             if (styleRef.FillReference != null)
             {
                 if (((Dml.StyleMatrixReferenceType)(styleRef.FillReference)).Index != null)
-                    FillStyle = Framework.L.GetBackgroundOrFillStyle(((Dml.StyleMatrixReferenceType) styleRef.FillReference).Index.Value);
+                    FillStyle = Framework.L.R(((Dml.StyleMatrixReferenceType) styleRef.FillReference).Index.Value);
 
                 if (FillStyle != null)
                     FillStyle.N(styleRef.FillReference);
@@ -276,7 +276,7 @@ namespace A
             if (styleRef.LineReference != null)
             {
                 if (((Dml.StyleMatrixReferenceType)(styleRef.LineReference)).Index != null)
-                    LineStyle = Framework.L.GetLineStyle(((Dml.StyleMatrixReferenceType)styleRef.LineReference).Index.Value);
+                    LineStyle = Framework.L.Q(((Dml.StyleMatrixReferenceType)styleRef.LineReference).Index.Value);
 
                 if (LineStyle != null)
                     ((CZC)LineStyle).N(styleRef.LineReference);
@@ -304,10 +304,10 @@ namespace A
             if (m_parentGroup != null)
                 m_parentGroup.K(ShapeTransform);
 
-            WE.BoundingBox.F = ShapeTransform.BoundingBox.X;
-            WE.BoundingBox.G = ShapeTransform.BoundingBox.Y;
-            WE.BoundingBox.H = ShapeTransform.BoundingBox.Width;
-            WE.BoundingBox.I = ShapeTransform.BoundingBox.Height;
+            WE.BoundingBox.F = ShapeTransform.BoundingBox.F;
+            WE.BoundingBox.G = ShapeTransform.BoundingBox.G;
+            WE.BoundingBox.H = ShapeTransform.BoundingBox.H;
+            WE.BoundingBox.I = ShapeTransform.BoundingBox.I;
 
             foreach (var child in shapeProps.Elements())
             {
@@ -341,7 +341,7 @@ namespace A
 #endregion
 
 #region getting primitives
-        protected Insets CreatePrimitives()
+        protected YQC CreatePrimitives()
         {
             OTD tgAltered;
             return CreatePrimitives(out tgAltered);
@@ -351,17 +351,17 @@ namespace A
         /// Builds the shape geometry as primitives. tgAltered receives the box that text should
         /// use, or null when there is no geometry.
         /// </summary>
-        protected Insets CreatePrimitives(out OTD tgAltered)
+        protected YQC CreatePrimitives(out OTD tgAltered)
         {
             tgAltered = null;
 
             // create the outer (first) part of the transform for the shape
-            System.Windows.Media.TransformGroup ttg = ShapeTransform.CreateTransformForDeviceContext();
+            System.Windows.Media.TransformGroup ttg = ShapeTransform.J();
 
             // insert the internal (last) transform from parent group (if exists)
             if (m_parentGroup != null)
             {
-                System.Windows.Media.TransformGroup gt = m_parentGroup.CreateTransformForDeviceContext();
+                System.Windows.Media.TransformGroup gt = m_parentGroup.J();
                 foreach (System.Windows.Media.Transform t in gt.Children)
                     ttg.Children.Add(t);
             }
@@ -370,7 +370,7 @@ namespace A
             OED initialbb = WE;
             ZQC cf;
             if (m_geomDef != null)
-                cf = Drarivan.ImagXpressOfficeSdk.ShapeTransform.A(initialbb, m_geomDef, ttg, LineStyle);
+                cf = MAD.A(initialbb, m_geomDef, ttg, LineStyle);
             else
             {
                 // Callouts are built in a separate fixed-position box with the same bounds, which
@@ -379,17 +379,17 @@ namespace A
                 {
                     m_effectiveShapeInfo = OED.GE(m_framework.O.SP, m_framework.K);
                     m_effectiveShapeInfo.HasFixedPosition = true;
-                    m_effectiveShapeInfo.BoundingBox.F = ShapeTransform.BoundingBox.X;
-                    m_effectiveShapeInfo.BoundingBox.G = ShapeTransform.BoundingBox.Y;
-                    m_effectiveShapeInfo.BoundingBox.H = ShapeTransform.BoundingBox.Width;
-                    m_effectiveShapeInfo.BoundingBox.I = ShapeTransform.BoundingBox.Height;
+                    m_effectiveShapeInfo.BoundingBox.F = ShapeTransform.BoundingBox.F;
+                    m_effectiveShapeInfo.BoundingBox.G = ShapeTransform.BoundingBox.G;
+                    m_effectiveShapeInfo.BoundingBox.H = ShapeTransform.BoundingBox.H;
+                    m_effectiveShapeInfo.BoundingBox.I = ShapeTransform.BoundingBox.I;
                     initialbb = m_effectiveShapeInfo;
                 }
-                cf = Drarivan.ImagXpressOfficeSdk.ShapeTransform.A(initialbb, m_shapeType, m_shapeAdj, ttg, LineStyle);
+                cf = MAD.A(initialbb, m_shapeType, m_shapeAdj, ttg, LineStyle);
             }
             // Without any geometry an empty result is returned, and tgAltered stays null.
             if (cf == null)
-                return new Insets();
+                return new YQC();
 
             double thickness = 0.0;
             System.Windows.Media.Color? pixColor = null;
@@ -398,7 +398,7 @@ namespace A
             ICollection<OHD> holder = cf.U(postProcess);
             if (LineStyle != null)
             {
-                thickness = LineStyle.Width * TSC.LeftRightRatio;
+                thickness = LineStyle.Width * TSC.B;
                 System.Windows.Media.Color? rgb = LineStyle.L(Framework.L);
                 pixColor = rgb;
                 pixDash = LineStyle.T();
@@ -479,12 +479,12 @@ namespace A
         /// <summary>
         /// aedAdjust, when not null, replaces the shape box as the text frame.
         /// </summary>
-        private void ReadTextBody(Pml.TextBody txBody, Insets parent, bool isPlaceholder, OTD aedAdjust)
+        private void ReadTextBody(Pml.TextBody txBody, YQC parent, bool isPlaceholder, OTD aedAdjust)
         {
             if (txBody == null)
                 return;
 
-            m_appShapeInfo.LoadInstance(txBody.BodyProperties);
+            m_appShapeInfo.I(txBody.BodyProperties);
 
             // For placeholder bases only the list style is merged into ParaStyles; no paragraphs
             // are laid out.
@@ -496,7 +496,7 @@ namespace A
             }
 
             // calculate effective box and vertical size
-            m_appShapeInfo.Inset.Apply(parent);
+            m_appShapeInfo.Inset.E(parent);
             MJD inheritedPs = ParaStyles.D(txBody.ListStyle);
 
             OTD rcBound = aedAdjust;
@@ -507,7 +507,7 @@ namespace A
             double RectHeight = rcBound.I;
             // A zero-height frame falls back to the transform height for vertical anchoring.
             if (RectHeight <= 0.0)
-                RectHeight = ShapeTransform.BoundingBox.Height;
+                RectHeight = ShapeTransform.BoundingBox.I;
 
             // create paragraphs
             m_wordMap.Clear();
@@ -570,8 +570,8 @@ namespace A
                 double tRx = 0.0, tRy = 0.0;
                 if (textAngle != 0.0)
                 {
-                    tRx = m_parentGroup.BoundingBox.X + m_parentGroup.BoundingBox.Width / 2.0;
-                    tRy = m_parentGroup.BoundingBox.Y + m_parentGroup.BoundingBox.Height / 2.0;
+                    tRx = m_parentGroup.BoundingBox.F + m_parentGroup.BoundingBox.H / 2.0;
+                    tRy = m_parentGroup.BoundingBox.G + m_parentGroup.BoundingBox.I / 2.0;
                 }
 
                 double shapeAngle = (ShapeTransform != null) ? ShapeTransform.RotationAngle : 0.0;
@@ -609,7 +609,7 @@ namespace A
         {
             if (!HasPlaceholder)
             {
-                ParaStyles = Framework.L.GetListStyle(VSC.None);
+                ParaStyles = Framework.L.P(VSC.D);
                 return;
             }
 
@@ -620,24 +620,24 @@ namespace A
                 case Pml.PlaceholderValues.Title:
                 case Pml.PlaceholderValues.CenteredTitle:
                     // Centered titles share the Title base and its title styles.
-                    inherPsType = VSC.Title;
-                    baseShape = Framework.N.GetShape(Pml.PlaceholderValues.Title);
+                    inherPsType = VSC.A;
+                    baseShape = Framework.N.J(Pml.PlaceholderValues.Title);
                     break;
 
                 case Pml.PlaceholderValues.DateAndTime:
                 case Pml.PlaceholderValues.SlideNumber:
                 case Pml.PlaceholderValues.Footer:
-                    inherPsType = VSC.Other;
-                    baseShape = Framework.N.GetShape(PlaceholderType);
+                    inherPsType = VSC.C;
+                    baseShape = Framework.N.J(PlaceholderType);
                     break;
 
                 // Any other placeholder type inherits from the Body base shape.
                 default:
-                    inherPsType = VSC.Body;
-                    baseShape = Framework.N.GetShape(Pml.PlaceholderValues.Body);
+                    inherPsType = VSC.B;
+                    baseShape = Framework.N.J(Pml.PlaceholderValues.Body);
                     break;
             }
-            ParaStyles = Framework.L.GetListStyle(inherPsType);
+            ParaStyles = Framework.L.P(inherPsType);
 
             ReadShape(baseShape, true);
 
@@ -648,12 +648,12 @@ namespace A
             if (msterIdx != 0)
             {
                 // by the master's matching index
-                master = Framework.M.GetShape(msterIdx);
+                master = Framework.M.J(msterIdx);
             }
             else if (m_placehld.Type != null)
             {
                 // or by the placeholder type
-                master = Framework.M.GetShape(m_placehld.Type.Value);
+                master = Framework.M.J(m_placehld.Type.Value);
             }
 
             if (master != null)

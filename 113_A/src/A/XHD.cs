@@ -776,7 +776,7 @@ namespace A
                if (blockStyle == null)
                {
                   blockStyle = new JUC();
-                  Style.Setters.Add(TWC.F(BC, blockStyle));
+                  Style.Setters.Add(FormattingSetter.Create(BC, blockStyle));
                }
 
                // Indent already given by the left or right block setting is subtracted so it is

@@ -85,7 +85,7 @@ namespace A
             // one underline.
             decorations.Remove(decorations[0]);
             decorations.Add(decoration);
-            properties.BB<TextDecorationCollection>(TWC.F(DWC.U, decorations));
+            properties.BB<TextDecorationCollection>(FormattingSetter.Create(DWC.U, decorations));
         }
 
         /// <summary>

@@ -33,7 +33,7 @@ namespace A
                 if (0 == string.CompareOrdinal(c.Val.Value, AXC.A))
                 {
                     setters.W(setters.Y(BWC.Q), false);
-                    setters.Setters.Add(TWC.F(BWC.Q, brush = new SolidColorBrush(color), true));
+                    setters.Setters.Add(FormattingSetter.Create(BWC.Q, brush = new SolidColorBrush(color), true));
 
                     return brush;
                 }
@@ -96,7 +96,7 @@ namespace A
                 color = TSC.ColorFromString(c.Val.Value);
             }
 
-            setters.Setters.Add(TWC.F(BWC.Q, brush = new SolidColorBrush(color)));
+            setters.Setters.Add(FormattingSetter.Create(BWC.Q, brush = new SolidColorBrush(color)));
 
             return brush;
         }
@@ -284,7 +284,7 @@ namespace A
                 {
                     // Shading always adds a new setter and never replaces one. C, by contrast,
                     // overwrites an existing setter.
-                    setters.Setters.Add(TWC.F<TTarget>(BWC.K, brush));
+                    setters.Setters.Add(FormattingSetter.Create<TTarget>(BWC.K, brush));
                 }
             }
             else            
@@ -293,7 +293,7 @@ namespace A
                 // color.
                 if (valFromComplexFill)
                 {
-                    setters.Setters.Add(TWC.F<TTarget>(BWC.K, new SolidColorBrush(backColor)));
+                    setters.Setters.Add(FormattingSetter.Create<TTarget>(BWC.K, new SolidColorBrush(backColor)));
                 }
             }
         }
@@ -412,7 +412,7 @@ namespace A
                 // changed.
                 for (int index = 0; index < setters.Setters.Count; ++index)
                 {
-                    TWC setter = (TWC)setters.Setters[index];
+                    FormattingSetter setter = (FormattingSetter)setters.Setters[index];
                     if (setter.Property.Name == BWC.K.Name)
                     {
                         // The type check is exact, so a setter whose target is a base or derived
@@ -425,7 +425,7 @@ namespace A
                     }
                 }
 
-                setters.Setters.Add(TWC.F<TTarget>(BWC.K, brush));
+                setters.Setters.Add(FormattingSetter.Create<TTarget>(BWC.K, brush));
             }
         }
 

@@ -142,10 +142,10 @@ namespace A
             result.Id = second.Id ?? first.Id;
             result.IsContextualSpacing = first.IsContextualSpacing ? first.IsContextualSpacing : second.IsContextualSpacing;
             bool found;
-            foreach (TWC firstSetter in first.Setters)
+            foreach (FormattingSetter firstSetter in first.Setters)
             {
                 found = false;
-                foreach (TWC secondSetter in second.Setters)
+                foreach (FormattingSetter secondSetter in second.Setters)
                 {
                     if (firstSetter.Property.Name == secondSetter.Property.Name)
                         if (firstSetter.TargetType == secondSetter.TargetType)
@@ -161,23 +161,23 @@ namespace A
                                 if (firstSetter.Property.Name == XHD.BC.Name)
                                     result.Setters.Add(JUC.D(firstSetter, secondSetter));
                                 else if (secondSetter.IsToggleProperty && !secondSetter.IsDirectFormatting && secondSetter.IsOff == firstSetter.IsOff)
-                                    result.toggledOffSetters.Add(secondSetter.G());
+                                    result.toggledOffSetters.Add(secondSetter.Copy());
                                 else
-                                    result.Setters.Add(secondSetter.G());
+                                    result.Setters.Add(secondSetter.Copy());
                             }
                             found = true;
                             break;
                         }
                 }
                 if (!found)
-                    result.Setters.Add(firstSetter.G());
+                    result.Setters.Add(firstSetter.Copy());
             }
             // This second pass adds setters that exist only in second. Matched pairs were already
             // handled above, so nothing is added twice.
-            foreach (TWC secondSetter in second.Setters)
+            foreach (FormattingSetter secondSetter in second.Setters)
             {
                 found = false;
-                foreach (TWC firstSetter in first.Setters)
+                foreach (FormattingSetter firstSetter in first.Setters)
                 {
                     if (secondSetter.Property.Name == firstSetter.Property.Name)
                         if (secondSetter.TargetType == firstSetter.TargetType)
@@ -187,34 +187,34 @@ namespace A
                         }
                 }
                 if (!found)
-                    result.Setters.Add(secondSetter.G());
+                    result.Setters.Add(secondSetter.Copy());
             }
             // Complex-script setters match on property name alone, without target type, and apply
             // the same toggle cancel rule as the main setters.
             if (first.ComplexScriptSetters.Count != 0 || second.ComplexScriptSetters.Count != 0)
             {
-                foreach (TWC firstSetter in first.ComplexScriptSetters)
+                foreach (FormattingSetter firstSetter in first.ComplexScriptSetters)
                 {
                     found = false;
-                    foreach (TWC secondSetter in second.ComplexScriptSetters)
+                    foreach (FormattingSetter secondSetter in second.ComplexScriptSetters)
                     {
                         if (firstSetter.Property.Name == secondSetter.Property.Name)
                         {
                             if (secondSetter.IsToggleProperty && !secondSetter.IsDirectFormatting && secondSetter.IsOff == firstSetter.IsOff)
-                                result.toggledOffComplexScriptSetters.Add(secondSetter.G());
+                                result.toggledOffComplexScriptSetters.Add(secondSetter.Copy());
                             else
-                                result.ComplexScriptSetters.Add(secondSetter.G());
+                                result.ComplexScriptSetters.Add(secondSetter.Copy());
                             found = true;
                             break;
                         }
                     }
                     if (!found)
-                        result.ComplexScriptSetters.Add(firstSetter.G());
+                        result.ComplexScriptSetters.Add(firstSetter.Copy());
                 }
-                foreach (TWC secondSetter in second.ComplexScriptSetters)
+                foreach (FormattingSetter secondSetter in second.ComplexScriptSetters)
                 {
                     found = false;
-                    foreach (TWC firstSetter in first.ComplexScriptSetters)
+                    foreach (FormattingSetter firstSetter in first.ComplexScriptSetters)
                     {
                         if (secondSetter.Property.Name == firstSetter.Property.Name)
                         {
@@ -223,7 +223,7 @@ namespace A
                         }
                     }
                     if (!found)
-                        result.ComplexScriptSetters.Add(secondSetter.G());
+                        result.ComplexScriptSetters.Add(secondSetter.Copy());
                 }
             }
             return result;
@@ -248,17 +248,17 @@ namespace A
             clone.DirectFormatting.C = DirectFormatting.C;
             clone.DirectFormatting.D = DirectFormatting.D;
             clone.suppressedStyle = suppressedStyle;
-            foreach (TWC setter in Setters)
-                clone.Setters.Add(setter.G());
+            foreach (FormattingSetter setter in Setters)
+                clone.Setters.Add(setter.Copy());
             if (ComplexScriptSetters.Count != 0)
-                foreach (TWC setter in ComplexScriptSetters)
-                    clone.ComplexScriptSetters.Add(setter.G());
+                foreach (FormattingSetter setter in ComplexScriptSetters)
+                    clone.ComplexScriptSetters.Add(setter.Copy());
             if (toggledOffSetters.Count != 0)
-                foreach (TWC setter in toggledOffSetters)
-                    clone.toggledOffSetters.Add(setter.G());
+                foreach (FormattingSetter setter in toggledOffSetters)
+                    clone.toggledOffSetters.Add(setter.Copy());
             if (toggledOffComplexScriptSetters.Count != 0)
-                foreach (TWC setter in toggledOffComplexScriptSetters)
-                    clone.toggledOffComplexScriptSetters.Add(setter.G());
+                foreach (FormattingSetter setter in toggledOffComplexScriptSetters)
+                    clone.toggledOffComplexScriptSetters.Add(setter.Copy());
             return clone;
         }
 
@@ -295,9 +295,9 @@ namespace A
                         alignment = TextAlignment.Left;
                         break;
                 }
-            Setters.Add(TWC.F(XHD.AC, alignment));
+            Setters.Add(FormattingSetter.Create(XHD.AC, alignment));
             FlowDirection direction = paragraph.Direction == FlowDirection.RightToLeft ? FlowDirection.RightToLeft : FlowDirection.LeftToRight;
-            Setters.Add(TWC.F(XHD.YB, direction));
+            Setters.Add(FormattingSetter.Create(XHD.YB, direction));
             if (!ignoreIndent)
             {
                 JUC indent = new JUC();
@@ -307,7 +307,7 @@ namespace A
                 // indent is positive, so negative hanging indents are dropped for bulleted text.
                 if (!paragraph.BulletStyle.HasBullet || paragraph.Indent > 0)
                     indent.FirstLine = new QAD(TSC.EmuToDIPs(paragraph.Indent), true);
-                Setters.Add(TWC.F(XHD.BC, indent));
+                Setters.Add(FormattingSetter.Create(XHD.BC, indent));
             }
             // Line-space reduction is in percentage points. A percent spacing of 150 with a
             // reduction of 20 gives a TC value of (150 - 20) / 100 = 1.3.
@@ -315,21 +315,21 @@ namespace A
             double fullPercent = 100;
             if (paragraph.LineSpacingPoints.HasValue)
             {
-                Setters.Add(TWC.F(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Exact));
-                Setters.Add(TWC.F(XHD.FC, paragraph.LineSpacingPoints.Value));
+                Setters.Add(FormattingSetter.Create(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Exact));
+                Setters.Add(FormattingSetter.Create(XHD.FC, paragraph.LineSpacingPoints.Value));
             }
             else if (paragraph.LineSpacingPercent.HasValue)
             {
-                Setters.Add(TWC.F(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
-                Setters.Add(TWC.F(XHD.FC, (paragraph.LineSpacingPercent.Value - lineSpaceReduction) / 100));
+                Setters.Add(FormattingSetter.Create(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
+                Setters.Add(FormattingSetter.Create(XHD.FC, (paragraph.LineSpacingPercent.Value - lineSpaceReduction) / 100));
             }
             else
             {
-                Setters.Add(TWC.F(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
+                Setters.Add(FormattingSetter.Create(XHD.GC, DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
                 // With no explicit spacing, the base is 100%, reduced by the body's reduction
                 // taken as a percent of 100. For example, a reduction of 10 gives (100 - 10) / 100
                 // = 0.9.
-                Setters.Add(TWC.F(XHD.FC, (fullPercent - (lineSpaceReduction * fullPercent) / 100) / 100));
+                Setters.Add(FormattingSetter.Create(XHD.FC, (fullPercent - (lineSpaceReduction * fullPercent) / 100) / 100));
             }
             JZC spacing = new JZC();
             // Only strictly positive values produce before or after spacing. Points take priority
@@ -359,7 +359,7 @@ namespace A
                 spacing.Bottom.SpacingType = ZGD.D;
                 spacing.Bottom.Value = paragraph.SpacingAfterPercent.Value / 100;
             }
-            Setters.Add(TWC.F(XHD.DC, spacing));
+            Setters.Add(FormattingSetter.Create(XHD.DC, spacing));
         }
 
         public void T(EED run, NLD bodyProperties)
@@ -373,10 +373,10 @@ namespace A
             // at a scale of 50 becomes 9 pt before scaling by TSC.LeftRightRatio.
             if (bodyProperties != null && bodyProperties.FontScale > 0)
                 fontSize *= bodyProperties.FontScale / 100;
-            Setters.Add(TWC.F(BWC.M, fontSize * TSC.LeftRightRatio));
+            Setters.Add(FormattingSetter.Create(BWC.M, fontSize * TSC.LeftRightRatio));
             if (run.Kerning != 0)
-                Setters.Add(TWC.F(YAD.A, run.Kerning));
-            Setters.Add(TWC.F(BWC.Q, run.X()));
+                Setters.Add(FormattingSetter.Create(YAD.A, run.Kerning));
+            Setters.Add(FormattingSetter.Create(BWC.Q, run.X()));
             DocumentFormat.OpenXml.Drawing.TextFontType font = run.Z();
             // The casts to object force reference null checks and avoid any overloaded equality on
             // these types.
@@ -385,14 +385,14 @@ namespace A
                 {
                     string typeface = font.Typeface.Value;
                     if (!string.IsNullOrEmpty(typeface))
-                        Setters.Add(TWC.F(BWC.L, new System.Windows.Media.FontFamilyConverter().ConvertFromString(typeface)));
+                        Setters.Add(FormattingSetter.Create(BWC.L, new System.Windows.Media.FontFamilyConverter().ConvertFromString(typeface)));
                 }
             if (run.IsBold)
-                Setters.Add(TWC.F(true, BWC.P, FontWeights.Bold, false, true));
+                Setters.Add(FormattingSetter.Create(true, BWC.P, FontWeights.Bold, false, true));
             if (run.IsItalic)
-                Setters.Add(TWC.F(true, BWC.O, FontStyles.Italic, false, true));
+                Setters.Add(FormattingSetter.Create(true, BWC.O, FontStyles.Italic, false, true));
             if (run.Strike != DocumentFormat.OpenXml.Drawing.TextStrikeValues.NoStrike)
-                Setters.Add(TWC.F(true, DWC.U, TextDecorations.Strikethrough.Clone(), false, true));
+                Setters.Add(FormattingSetter.Create(true, DWC.U, TextDecorations.Strikethrough.Clone(), false, true));
             System.Windows.Media.Brush underlineBrush = run.Y();
             // An underline is added only when the run supplies an underline brush. The underline
             // kind then picks the pen width: 1 for heavy variants, 0.5 otherwise. It also picks
@@ -456,7 +456,7 @@ namespace A
                     }
                     decorations.Remove(decorations[0]);
                     decorations.Add(underline);
-                    Setters.Add(TWC.F(DWC.U, decorations));
+                    Setters.Add(FormattingSetter.Create(DWC.U, decorations));
                 }
             }
             BaselineAlignment baseline = BaselineAlignment.Baseline;
@@ -464,7 +464,7 @@ namespace A
                 baseline = BaselineAlignment.Subscript;
             else if (run.Baseline > 0)
                 baseline = BaselineAlignment.Superscript;
-            Setters.Add(TWC.F(DWC.T, baseline));
+            Setters.Add(FormattingSetter.Create(DWC.T, baseline));
         }
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace A
         {
             for (int index = 0; index < Setters.Count; index++)
             {
-                TWC setter = Setters[index] as TWC;
+                FormattingSetter setter = Setters[index] as FormattingSetter;
                 if (setter.IsOff)
                 {
                     if (parentStyle != null)
@@ -489,7 +489,7 @@ namespace A
             if (ComplexScriptSetters.Count != 0)
                 for (int index = 0; index < ComplexScriptSetters.Count; index++)
                 {
-                    TWC setter = ComplexScriptSetters[index] as TWC;
+                    FormattingSetter setter = ComplexScriptSetters[index] as FormattingSetter;
                     if (setter.IsOff)
                     {
                         if (parentStyle != null)
@@ -503,13 +503,13 @@ namespace A
             {
                 if (toggledOffSetters.Count != 0)
                 {
-                    foreach (TWC setter in toggledOffSetters)
+                    foreach (FormattingSetter setter in toggledOffSetters)
                         parentStyle.SuppressSetter(setter, false);
                     toggledOffSetters.Clear();
                 }
                 if (toggledOffComplexScriptSetters.Count != 0)
                 {
-                    foreach (TWC setter in toggledOffComplexScriptSetters)
+                    foreach (FormattingSetter setter in toggledOffComplexScriptSetters)
                         parentStyle.SuppressSetter(setter, true);
                     toggledOffComplexScriptSetters.Clear();
                 }
@@ -536,13 +536,13 @@ namespace A
         /// style and from every Parent. Only one match per level is removed. The break also avoids
         /// changing the collection while the foreach is still running.
         /// </summary>
-        public void W(TWC setter, bool complexScript)
+        public void W(FormattingSetter setter, bool complexScript)
         {
             if (setter == null)
                 return;
             SetterBaseCollection collection = complexScript ? ComplexScriptSetters : Setters;
             if (collection.Count > 0)
-                foreach (TWC existing in collection)
+                foreach (FormattingSetter existing in collection)
                     if (setter.Property.Name == existing.Property.Name)
                         if (setter.TargetType == existing.TargetType)
                         {
@@ -560,7 +560,7 @@ namespace A
         public bool X(XHD paragraph, DependencyProperty property, bool firstOnly)
         {
             YXC style = null;
-            TWC setter = null;
+            FormattingSetter setter = null;
             foreach (BWC inline in paragraph.Inlines)
             {
                 style = inline.Style;
@@ -569,7 +569,7 @@ namespace A
                     setter = style.Y(property);
                     if (setter != null)
                     {
-                        Setters.Add(setter.G());
+                        Setters.Add(setter.Copy());
                         return true;
                     }
                     if (firstOnly)
@@ -583,19 +583,19 @@ namespace A
         /// Matches on the property's owner type as the target. Setters stored with a different
         /// TargetType for the same property are not found here; use the generic overload for those.
         /// </summary>
-        public TWC Y(DependencyProperty property)
+        public FormattingSetter Y(DependencyProperty property)
         {
-            foreach (TWC setter in Setters)
+            foreach (FormattingSetter setter in Setters)
                 if (setter.Property.Name == property.Name)
                     if (setter.TargetType == property.OwnerType)
                         return setter;
             return null;
         }
 
-        public TWC Y<TElement>(DependencyProperty property) where TElement : KRC
+        public FormattingSetter Y<TElement>(DependencyProperty property) where TElement : KRC
         {
             System.Type targetType = typeof(TElement);
-            foreach (TWC setter in Setters)
+            foreach (FormattingSetter setter in Setters)
                 if (setter.Property.Name == property.Name)
                     if (setter.TargetType == targetType)
                         return setter;
@@ -608,7 +608,7 @@ namespace A
         /// </summary>
         public bool Z<TValue>(DependencyProperty property, ref TValue value)
         {
-            TWC setter = Y(property);
+            FormattingSetter setter = Y(property);
             if (setter == null)
                 return false;
             value = (TValue)setter.Value;
@@ -617,7 +617,7 @@ namespace A
 
         public bool Z<TValue, TElement>(DependencyProperty property, ref TValue value) where TElement : KRC
         {
-            TWC setter = Y<TElement>(property);
+            FormattingSetter setter = Y<TElement>(property);
             if (setter == null)
                 return false;
             value = (TValue)setter.Value;
@@ -630,9 +630,9 @@ namespace A
         /// </summary>
         public void AB<TValue>(DependencyProperty property, TValue value)
         {
-            TWC setter = Y(property);
+            FormattingSetter setter = Y(property);
             if (setter == null)
-                Setters.Add(TWC.F(property, value));
+                Setters.Add(FormattingSetter.Create(property, value));
             else
                 setter.Value = value;
         }
@@ -643,9 +643,9 @@ namespace A
         /// type, a second setter is appended instead of merging. A null Value on either setter
         /// throws.
         /// </summary>
-        public void BB<TList>(TWC setter) where TList : System.Collections.IList
+        public void BB<TList>(FormattingSetter setter) where TList : System.Collections.IList
         {
-            TWC existing = Y(setter.Property);
+            FormattingSetter existing = Y(setter.Property);
             if (existing == null || existing.Value.GetType() != setter.Value.GetType())
             {
                 Setters.Add(setter);
@@ -672,14 +672,14 @@ namespace A
                 return;
             bool found;
             int index;
-            TWC setter;
-            foreach (TWC complexScriptSetter in ComplexScriptSetters)
+            FormattingSetter setter;
+            foreach (FormattingSetter complexScriptSetter in ComplexScriptSetters)
             {
                 found = false;
                 index = 0;
                 while (index < Setters.Count)
                 {
-                    setter = Setters[index] as TWC;
+                    setter = Setters[index] as FormattingSetter;
                     if (setter.Property.Name == complexScriptSetter.Property.Name)
                     {
                         if (!setter.IsDirectFormatting)
@@ -701,13 +701,13 @@ namespace A
         /// demand, and does the same up the Parent chain. R later merges these setters back in
         /// underneath this style's own ones.
         /// </summary>
-        private void SuppressSetter(TWC setter, bool complexScript)
+        private void SuppressSetter(FormattingSetter setter, bool complexScript)
         {
             if (setter == null)
                 return;
             SetterBaseCollection collection = complexScript ? ComplexScriptSetters : Setters;
             if (collection.Count > 0)
-                foreach (TWC existing in collection)
+                foreach (FormattingSetter existing in collection)
                     if (setter.Property.Name == existing.Property.Name)
                         if (setter.TargetType == existing.TargetType)
                         {

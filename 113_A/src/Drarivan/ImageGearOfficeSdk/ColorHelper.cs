@@ -32,7 +32,7 @@ namespace Drarivan.ImageGearOfficeSdk
             // Set the background color.
             if (foundColor)
             {
-                orgResult.Setters.Add(TWC.F(Control.ForegroundProperty, brush = new SolidColorBrush(convertedColor)));
+                orgResult.Setters.Add(FormattingSetter.Create(Control.ForegroundProperty, brush = new SolidColorBrush(convertedColor)));
             }
 
             return brush;
@@ -119,7 +119,7 @@ namespace Drarivan.ImageGearOfficeSdk
                 }
 
                 if (brush != null)
-                    orgResult.Setters.Add(TWC.F(Control.BackgroundProperty, brush));
+                    orgResult.Setters.Add(FormattingSetter.Create(Control.BackgroundProperty, brush));
             }
         }
 

@@ -111,7 +111,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             Refresh();
         }
 
-        public override KRC SC( OIE factory )
+        public override KRC MakeNew( OIE factory )
         {
             YED aYED = new YED( factory.CreateElement( String.Empty, WLD.B( 29290 ), WLD.B( 1738 ) ) as JSD );
             aYED.Init( this );

@@ -16,7 +16,7 @@ namespace ImageGear.Formats.Office
 
         public static IImGearFormat CreateExcelFormat()
         {
-            return new ExcelFormatFilter();
+            return new HPC();
         }
 
         public static IImGearFormat CreatePowerPointFormat()

@@ -122,12 +122,12 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 return;
             }
 
-            TWC hireInd = hire.Y(XHD.BC);
+            FormattingSetter hireInd = hire.Y(XHD.BC);
             if (hireInd != null && ((JUC)hireInd.Value).FirstLine != null)
             {
                 if (((JUC)hireInd.Value).FirstLine.Value < 0)
                 {
-                    TWC ppInd = pp.Y(XHD.BC);
+                    FormattingSetter ppInd = pp.Y(XHD.BC);
                     if (ppInd != null)
                     {
                         JUC ci = ppInd.Value as JUC;

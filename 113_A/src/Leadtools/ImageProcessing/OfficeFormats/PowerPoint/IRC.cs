@@ -3,7 +3,6 @@ using System;
 using ImageGear.Core;
 using ImageGear.Formats;
 using ImageGear.Formats.Office;
-using A;
 
 namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 {
@@ -11,7 +10,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
    /// Implementation of the IGXDocumentService interface for Microsoft Office
    /// files.
    /// </summary>
-   internal class IRC : GY
+   internal class IRC : XU
    {
       #region Public Constructors
 
@@ -32,11 +31,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </summary>
       /// 
       /// <returns>
-      /// An instance of <see cref="CY"/> that can be used to load an entire document.
+      /// An instance of <see cref="TU"/> that can be used to load an entire document.
       /// </returns>
       /// 
-      /// <seealso cref="CY"/>
-      public override CY MO()
+      /// <seealso cref="TU"/>
+      public override TU IO()
       {
          return new HRC();
       }
@@ -51,13 +50,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </summary>
       /// 
       /// <param name="filePackage">
-      /// An FH that represents an Office file.
+      /// An XZ that represents an Office file.
       /// </param>
       /// 
       /// <returns>
       /// True if this service can load the file for viewing or editing.
       /// </returns>
-      public override bool GO(FH filePackage)
+      public override bool CO(XZ filePackage)
       {
          // A null package is reported as not loadable rather than raising an exception.
          if (filePackage == null)
@@ -65,7 +64,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             return false;
          }
 
-         return OLD.IsValid(filePackage.OB);
+         return OLD.X(filePackage.OB);
       }
 
       #endregion // CanLoadFile
@@ -74,11 +73,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
       /// <summary>
       /// Retrieves the number of logical pages associated with the document
-      /// stored in the specified <see cref="FH"/>.
+      /// stored in the specified <see cref="XZ"/>.
       /// </summary>
       /// 
       /// <param name="storage">
-      /// An FH that represents an Office file.
+      /// An XZ that represents an Office file.
       /// </param>
       /// 
       /// <param name="loadOptions">
@@ -90,18 +89,18 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// when <paramref name="storage"/> is null.
       /// </returns>
       /// 
-      /// <seealso cref="FH"/>
-      /// <seealso cref="CY"/>
+      /// <seealso cref="XZ"/>
+      /// <seealso cref="TU"/>
       /// <seealso cref="CO"/>
-      public override int TN(FH storage, CY loadOptions)
+      public override int PN(XZ storage, TU loadOptions)
       {
-         // -1 signals a null package. Any other value comes from OLD.NumberOfPages.
+         // -1 signals a null package. Any other value comes from OLD.Y.
          if (storage == null)
          {
             return -1;
          }
 
-         return OLD.NumberOfPages(storage.OB);
+         return OLD.Y(storage.OB);
       }
 
       #endregion // GetDocumentPageCount
@@ -131,7 +130,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <returns>
       /// Always returns <b>null</b>.
       /// </returns> 
-      public override ImGearRasterPage IO(FH filePackage, int zeroBasedPageNumber, IW loadFlags, CY loadOptions)
+      public override ImGearRasterPage EO(XZ filePackage, int zeroBasedPageNumber, WX loadFlags, TU loadOptions)
       {
          return null;
       }
@@ -141,7 +140,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       #region LoadPage
 
       /// <summary>
-      /// Loads a page of the Microsoft Office document stored in the given <see cref="FH"/>.
+      /// Loads a page of the Microsoft Office document stored in the given <see cref="XZ"/>.
       /// </summary>
       /// 
       /// <remarks>
@@ -150,7 +149,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </remarks>
       /// 
       /// <param name="filePackage">
-      /// The <see cref="FH"/> (a.k.a. the file) from which to load the page.
+      /// The <see cref="XZ"/> (a.k.a. the file) from which to load the page.
       /// </param>
       /// 
       /// <param name="zeroBasedPageNumber">
@@ -166,17 +165,17 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </param>
       /// 
       /// <returns>
-      /// A new <see cref="ImGearPage"/> containing the data in the given FH, or <b>null</b>
+      /// A new <see cref="ImGearPage"/> containing the data in the given XZ, or <b>null</b>
       /// when the page does not exist.
       /// </returns>
       /// 
-      /// <seealso cref="CY"/>
+      /// <seealso cref="TU"/>
       /// 
       /// <exception cref="ImGearException">
       /// <b>ImGearErrorCodes.DocumentHandlerFileMissing</b> - The file parts needed to load the
       /// document were not found.
       /// </exception>
-      public override ImGearPage HO(FH filePackage, int zeroBasedPageNumber, IW loadFlags, CY loadOptions)
+      public override ImGearPage DO(XZ filePackage, int zeroBasedPageNumber, WX loadFlags, TU loadOptions)
       {
          if (filePackage == null)
          {
@@ -189,13 +188,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          {
             // A package that cannot be opened throws an exception. A page index with no slide
             // returns null.
-            if (!doc.Load(filePackage.OB, false))
+            if (!doc.FB(filePackage.OB, false))
             {
                ImGearException.ThrowError(ImGearErrorCodes.DocumentHandlerFileMissing, WLD.B(367));
             }
 
             // Requests exactly one slide, starting at the given index.
-            OIE[] slides = doc.RenderPages(zeroBasedPageNumber, 1);
+            OIE[] slides = doc.GB(zeroBasedPageNumber, 1);
 
             if (slides == null || slides.Length < 1)
             { return null; }
@@ -243,9 +242,9 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <param name="saveFlags">
       /// This parameter is not used.
       /// </param>
-      public override void KO(ImGearPage page, FH filePackage,
+      public override void GO(ImGearPage page, XZ filePackage,
           int zeroBasedPageNumber, ImGearCompressions compression,
-          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY saveFlags)
+          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU saveFlags)
       {
          ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, WLD.B(7803));
       }
@@ -255,11 +254,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       #region LoadDocument
 
       /// <summary>
-      /// Loads the Microsoft Office document stored in the given <see cref="FH"/>.
+      /// Loads the Microsoft Office document stored in the given <see cref="XZ"/>.
       /// </summary>
       /// 
       /// <param name="filePackage">
-      /// The <see cref="FH"/> from which to load the document.
+      /// The <see cref="XZ"/> from which to load the document.
       /// </param>
       /// 
       /// <param name="zeroBasedFirstPageNumber">
@@ -282,14 +281,14 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// A new <see cref="ImGearDocument"/>.
       /// </returns>
       /// 
-      /// <seealso cref="FH"/>
+      /// <seealso cref="XZ"/>
       /// <seealso cref="ImGearDocument"/>
       /// 
       /// <exception cref="ImGearException">
       /// ImGearErrorCodes.DocumentHandlerFileMissing - The file parts needed to load the document were not found.
       /// </exception>
-      public override ImGearDocument JO(FH filePackage, int zeroBasedFirstPageNumber,
-                                        int pageCount, IW loadFlags, CY loadOptions)
+      public override ImGearDocument FO(XZ filePackage, int zeroBasedFirstPageNumber,
+                                        int pageCount, WX loadFlags, TU loadOptions)
       {
          if (filePackage == null)
          {
@@ -300,7 +299,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          // ImGearPowerPointDocument.
          OLD doc = new OLD();
 
-         if (!doc.Load(filePackage.OB, false))
+         if (!doc.FB(filePackage.OB, false))
          {
             ImGearException.ThrowError(ImGearErrorCodes.DocumentHandlerFileMissing, WLD.B(367));
          }
@@ -311,11 +310,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             zeroBasedFirstPageNumber = 0;
          }
 
-         // A negative count means all remaining slides. For example, with PageCount = 10 and start 3 the
+         // A negative count means all remaining slides. For example, with W = 10 and start 3 the
          // count is 7; with start 12 it is 0.
          if (pageCount < 0)
          {
-            pageCount = Math.Max(0, doc.PageCount - zeroBasedFirstPageNumber); //[-V3073]
+            pageCount = Math.Max(0, doc.W - zeroBasedFirstPageNumber); //[-V3073]
          }
 
          return new ImGearPowerPointDocument(doc, zeroBasedFirstPageNumber, pageCount);
@@ -327,7 +326,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
       /// <summary>
       /// Saves an <see cref="ImGearDocument"/> into a Microsoft Office document at the
-      /// given <see cref="FH"/>.
+      /// given <see cref="XZ"/>.
       /// </summary>
       /// 
       /// <remarks>
@@ -361,9 +360,9 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <param name="saveFlags">
       /// This parameter is not used.
       /// </param>
-      public override void LO(ImGearDocument document, FH filePackage,
+      public override void HO(ImGearDocument document, XZ filePackage,
           int zeroBasedPageNumber, ImGearCompressions compression,
-          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, CY saveFlags)
+          ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU saveFlags)
       {
          ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, WLD.B(7943));
       }
@@ -390,19 +389,9 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <returns>
       /// Always returns <b>false</b>.
       /// </returns> 
-      public override bool ZN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
+      public override bool VN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions)
       {
          return false;
-      }
-
-      public override ImGearMetadataHead CO(FH filePackage, ImGearLoadOptions loadOptions)
-      {
-         return new ImGearMetadataHead();
-      }
-
-      public override void EO(FH sourcePackage, FH targetPackage, ImGearMetadataHead metadata)
-      {
-         ImGearException.ThrowError(ImGearErrorCodes.CAN_NOT_SAVE, WLD.B(7803));
       }
 
       #endregion
@@ -427,7 +416,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <summary>
       /// Load options with no settings of their own. The service ignores load options.
       /// </summary>
-      private class HRC : CY
+      private class HRC : TU
       {
          public HRC()
             : base()
