@@ -309,8 +309,9 @@ namespace GalraNo.ServiceManager.Console.Dialogs
         private void SetText(Label label, String text)
         {
             // Called from the worker thread; Invoke marshals back to the UI thread and blocks
-            // until the label is set.
-            if (label.InvokeRequired)
+            // until the label is set. The form, whose thread Invoke runs on, decides: a label whose
+            // handle the worker made first would send each call back through Invoke without end.
+            if (this.InvokeRequired)
             {
                 SetTextCallback callback = new SetTextCallback(SetText);
                 this.Invoke(callback, new Object[] { label, text });
@@ -323,7 +324,7 @@ namespace GalraNo.ServiceManager.Console.Dialogs
 
         private void SetProgressBar(Int32 value)
         {
-            if (pbrProgress.InvokeRequired)
+            if (this.InvokeRequired)
             {
                 SetProgressBarCallback callback = new SetProgressBarCallback(SetProgressBar);
                 this.Invoke(callback, new Object[] { value });
