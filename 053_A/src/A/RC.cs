@@ -17,14 +17,16 @@ namespace A
     {
         private readonly PageCoordinateConverter page;
 
-        private readonly Bitmap measure = new Bitmap(1, 1);
+        // The device the page converter measures text against, one for every converter: a
+        // converter is made for each draw and hit test.
+        private static readonly Graphics measure = Graphics.FromImage(new Bitmap(1, 1));
 
         public RC(IImGearScrollableView view, ImGearPageDisplay pageDisplay, ImGearARTPage artPage, IP surface, int scrollX, int scrollY, double scale)
         {
             // With no view (an export), the marks are placed in the surface's drawing area.
             if (view == null && surface is ImGearRenderDevice)
                 view = new ImGearPageDisplay.FixedView(((ImGearRenderDevice)surface).BitmapRectangle);
-            page = new PageCoordinateConverter(view, pageDisplay, artPage, Graphics.FromImage(measure), scrollX, scrollY);
+            page = new PageCoordinateConverter(view, pageDisplay, artPage, measure, scrollX, scrollY);
         }
 
         public override ImGearOrientationModes P

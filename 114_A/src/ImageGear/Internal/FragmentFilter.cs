@@ -17,12 +17,14 @@ namespace ImageGear.Internal
 			int channels = dib.ChannelCount;
 			int[] dx = { -displacement, displacement, 0, 0 };
 			int[] dy = { 0, 0, -displacement, displacement };
+			int[] sums = new int[channels];
+			ImGearPixel result = new ImGearPixel(channels, dib.BitsPerChannel);
 
 			for (int y = area.Top; y <= area.Bottom; y++)
 			{
 				for (int x = area.Left; x <= area.Right; x++)
 				{
-					int[] sums = new int[channels];
+					Array.Clear(sums, 0, channels);
 					for (int copy = 0; copy < 4; copy++)
 					{
 						ImGearPixel pixel = source.GetPixelCopy(
@@ -33,7 +35,6 @@ namespace ImageGear.Internal
 							sums[c] += pixel[c];
 						}
 					}
-					ImGearPixel result = new ImGearPixel(channels, dib.BitsPerChannel);
 					for (int c = 0; c < channels; c++)
 					{
 						result[c] = (sums[c] + 2) / 4;
