@@ -95,29 +95,23 @@ namespace ImageGear.Core
                 return;
             }
             ImGearLUT lut = dicomDisplaySettings.DisplaySummaryLUT;
-            int max = (1 << lut.OutputDepth) - 1;
-            int channels = dib.ChannelCount;
-            int[] depths = new int[channels];
-            for (int c = 0; c < channels; c++)
+            if (dicomDisplaySettings.Inverted)
             {
-                depths[c] = lut.OutputDepth;
-            }
-            ImGearDIB result = ImGearDIB.M(dib.Width, dib.Height, dib.ColorSpace, depths, true);
-            for (int y = 0; y < dib.Height; y++)
-            {
-                for (int x = 0; x < dib.Width; x++)
+                ImGearFullLUT inverted = new ImGearFullLUT(lut.InputDepth, lut.InputIsSigned, lut.OutputDepth, lut.OutputIsSigned);
+                int max = (1 << lut.OutputDepth) - 1;
+                int low = lut.InputIsSigned ? -(1 << (lut.InputDepth - 1)) : 0;
+                for (int input = low; input < low + (1 << lut.InputDepth); input++)
                 {
-                    ImGearPixel source = dib.GetPixelCopy(x, y);
-                    ImGearPixel target = new ImGearPixel(channels, lut.OutputDepth);
-                    for (int c = 0; c < channels; c++)
-                    {
-                        int value = lut[source[c]];
-                        target[c] = dicomDisplaySettings.Inverted ? max - value : value;
-                    }
-                    result.UpdatePixelFrom(x, y, target);
+                    inverted[input] = max - lut[input];
                 }
+                lut = inverted;
             }
-            dib = result;
+            ImGearMultichannelLUT luts = new ImGearMultichannelLUT(dib.ChannelCount);
+            for (int c = 0; c < dib.ChannelCount; c++)
+            {
+                luts[c] = lut;
+            }
+            ImageGear.Processing.ImGearRasterProcessing.TransformWithLUT(this, luts);
             dicomDisplaySettings = null;
         }
 

@@ -19,7 +19,6 @@ namespace ImageGear.Processing
             get { return verifier; }
         }
 
-        /// <summary>A new one-channel (gray) page holding channel channelIndex of page's pixels.</summary>
         /// <summary>
         /// Passes each sample of channel c of the page through lut[c] (a channel without a LUT is
         /// copied); the page's DIB is replaced by one of the LUTs' output depths.
@@ -72,6 +71,7 @@ namespace ImageGear.Processing
             page.ProcessingResult = target;
         }
 
+        /// <summary>A new one-channel (gray) page holding channel channelIndex of page's pixels.</summary>
         public static ImGearRasterPage CreateChannelCopy(ImGearRasterPage page, int channelIndex)
         {
             int width = page.DIB.Width;
