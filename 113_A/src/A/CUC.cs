@@ -102,27 +102,10 @@ namespace A
         /// </summary>
         public static void Q(SlidePart slidePart, JSD root, OLD document)
         {
-            SlideMasterPart masterPart = slidePart.SlideLayoutPart.SlideMasterPart;
-
-            // The master always shows its shapes; only the layout and the slide can hide them.
-            FFD master = FFD.Create(true, masterPart.SlideMaster.CommonSlideData, masterPart);
-
-            // Colour mapping is applied master first, then the layout override, then the slide
-            // override, so each later call wins.
-            WSC theme = new WSC(document);
-            theme.LoadFromSlideMaterPart(masterPart);
-
-            Pml.SlideLayout layout = slidePart.SlideLayoutPart.SlideLayout;
-            FFD layoutData = FFD.Create(layout.ShowMasterShapes != null ? layout.ShowMasterShapes.Value : true, layout.CommonSlideData, slidePart.SlideLayoutPart);
-            if (layout.ColorMapOverride != null)
-                theme.LoadColorOverride(layout.ColorMapOverride.OverrideColorMapping);
-
-            if (slidePart.Slide.ColorMapOverride != null)
-                theme.LoadColorOverride(slidePart.Slide.ColorMapOverride.OverrideColorMapping);
-
-            // The shape trees would be loaded into the root here, through the group loader GED and the
-            // shape loaders it calls, which no file holds yet: the page has no shapes.
-            new CUC(slidePart, theme, layoutData, master, root, document);
+            // The shape trees of the master, layout and slide load into the root through the group
+            // loader GED and the shape loaders it calls, with the master and layout (FFD.Create)
+            // and the theme with the colour maps of the master, layout and slide (WSC) held by a
+            // CUC. No file holds those loaders yet, so nothing is set up and the page has no shapes.
         }
     }
 }

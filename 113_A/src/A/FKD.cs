@@ -41,28 +41,13 @@ namespace A
         /// </summary>
         public static bool O(Stream stream)
         {
-            if (stream == null || !stream.CanSeek)
+            return LCD.HoldsPackage(stream, probe =>
             {
-                return false;
-            }
-
-            long position = stream.Position;
-            try
-            {
-                using (SpreadsheetDocument document = SpreadsheetDocument.Open(stream, false))
+                using (SpreadsheetDocument document = SpreadsheetDocument.Open(probe, false))
                 {
                     return document.WorkbookPart != null && document.WorkbookPart.Workbook != null;
                 }
-            }
-            catch (Exception)
-            {
-                // Anything that can't be opened as a package is not a workbook.
-                return false;
-            }
-            finally
-            {
-                stream.Position = position;
-            }
+            });
         }
 
         /// <summary>

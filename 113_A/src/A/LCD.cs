@@ -84,6 +84,22 @@ namespace A
         /// </summary>
         public static bool V(Stream stream)
         {
+            return HoldsPackage(stream, probe =>
+            {
+                using (WordprocessingDocument document = WordprocessingDocument.Open(probe, false))
+                {
+                    return document.MainDocumentPart != null && document.MainDocumentPart.Document != null &&
+                        document.MainDocumentPart.Document.Body != null;
+                }
+            });
+        }
+
+        /// <summary>
+        /// The package probe of the Word and Excel cores (V, FKD.O): whether holds, which opens the
+        /// stream as its kind of package, accepts it. The stream is left at the position it had.
+        /// </summary>
+        internal static bool HoldsPackage(Stream stream, Func<Stream, bool> holds)
+        {
             if (stream == null || !stream.CanSeek)
             {
                 return false;
@@ -92,15 +108,11 @@ namespace A
             long position = stream.Position;
             try
             {
-                using (WordprocessingDocument document = WordprocessingDocument.Open(stream, false))
-                {
-                    return document.MainDocumentPart != null && document.MainDocumentPart.Document != null &&
-                        document.MainDocumentPart.Document.Body != null;
-                }
+                return holds(stream);
             }
             catch (Exception)
             {
-                // Anything that can't be opened as a package is not a Word document.
+                // Anything that can't be opened as such a package is not of its kind.
                 return false;
             }
             finally

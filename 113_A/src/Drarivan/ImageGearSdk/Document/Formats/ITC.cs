@@ -12,11 +12,11 @@ namespace Drarivan.ImageGearSdk.Document.Formats
     internal class ITC
     {
         private readonly static string officeDocumentRelationshipType = "http://schemas.openxmlformats.org/officeDocument/2006/relationships/officeDocument";
-        private readonly static string presentationMLType = "application/vnd.openxmlformats-officedocument.presentationml.presentation";
+        private readonly static string presentationMLType = "application/vnd.openxmlformats-officedocument.presentationml.presentation.main+xml";
         private readonly static string presentationMLMacroType = "application/vnd.ms-powerpoint.presentation.macroEnabled.main+xml";
-        private readonly static string presentationMLTemplateType = "application/vnd.openxmlformats-officedocument.presentationml.template";
+        private readonly static string presentationMLTemplateType = "application/vnd.openxmlformats-officedocument.presentationml.template.main+xml";
         private readonly static string presentationMLTemplateMacroType = "application/vnd.ms-powerpoint.template.macroEnabled.main+xml";
-        private readonly static string presentationMLSlideShowType = "application/vnd.openxmlformats-officedocument.presentationml.slideshow";
+        private readonly static string presentationMLSlideShowType = "application/vnd.openxmlformats-officedocument.presentationml.slideshow.main+xml";
         private readonly static string presentationMLSlideShowMacroType = "application/vnd.ms-powerpoint.slideshow.macroEnabled.main+xml";
 
 
