@@ -263,8 +263,8 @@ namespace ImageGear.Formats.DICOM
             {
                 x1 = Math.Max(0, inter.Left);
                 y1 = Math.Max(0, inter.Top);
-                x2 = Math.Max(0, inter.Right);
-                y2 = Math.Max(0, inter.Bottom);
+                x2 = Math.Max(0, inter.Left + inter.Width);
+                y2 = Math.Max(0, inter.Top + inter.Height);
                 return;
             }
 
