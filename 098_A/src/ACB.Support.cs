@@ -196,7 +196,8 @@ namespace A
         /// <summary>A buffer of width pixels of the given depths.</summary>
         public static ImGearArrayRef L(int[] depths, int width)
         {
-            return new ImGearArrayRef(SK.Q(OP.M(depths) > 0 ? OP.M(depths) : depths[0], depths.Length * width), 0);
+            // Rounded up as a DIB row is, as the writers of padded rows copy it whole.
+            return new ImGearArrayRef(SK.Q(OP.M(depths) > 0 ? OP.M(depths) : depths[0], (depths.Length * width + 3) & ~3), 0);
         }
 
         /// <summary>Copies width bitonal pixels from column start of a row.</summary>

@@ -1074,10 +1074,11 @@ namespace A
 		                ? page.DIB.Palette
 		                : GP.J(depth));
 		        }
-		        // Direct indexed output keeps the page's own palette.
+		        // Direct indexed output keeps the page's own palette; a gray page has none, so it
+		        // takes GP.J's for the depth.
 		        else if (ImGearColorSpaceIDs.I == result.A.Color)
 		        {
-		            result.B.B = page.DIB.Palette;
+		            result.B.B = page.DIB.Palette ?? GP.J(result.C[0]);
 		        }
 		    }
 		    else

@@ -141,6 +141,29 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void InitialisersUnderTheEvaluationModuleRegisterTheirFilters()
+        {
+            // As the image processor's InitFormats runs them, behind the licence check that the
+            // evaluation module answers.
+            ImageGear.Evaluation.ImGearEvaluationManager.Mode = ImageGear.Evaluation.ImGearEvaluationMode.Watermark;
+            ImageGear.Evaluation.ImGearEvaluationManager.Initialize();
+            int before = ImGearFileFormats.Filters.Count;
+            try
+            {
+                ImGearCameraRawFormats.Initialize();
+                ImGearCommonFormats.Initialize();
+                ImGearAdvancedFormats.Initialize();
+            }
+            finally
+            {
+                ImGearLicense.D(null);
+            }
+            // Five camera raw filters, eight common and nine advanced ones.
+            Assert.Equal(before + 22, ImGearFileFormats.Filters.Count);
+            Assert.Equal(ImGearFormats.PNG, ImGearFileFormats.Filters[before + 7].ID);
+        }
+
+        [Fact]
         public void InitializeWithoutLicenceOrEvaluationIsRefused()
         {
             ImGearException refused = Assert.Throws<ImGearException>(() => ImGearAdvancedFormats.Initialize());

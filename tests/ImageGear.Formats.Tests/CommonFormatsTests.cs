@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.IO.Compression;
 using A;
 using ImageGear.Core;
@@ -62,6 +63,40 @@ namespace ImageGear.Formats.Tests
                     Assert.Equal(((byte[])expected.Content)[expected.Offset + i], ((byte[])actual.Content)[actual.Offset + i]);
                 }
             }
+        }
+
+        [Fact]
+        public void GreyPageIsSavedAsBmpIndicesOverAGreyPalette()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(6, 2, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 8 }, true);
+            for (int i = 0; i < 6; i++)
+            {
+                ((byte[])page.DIB.GetRaster(1).Content)[page.DIB.GetRaster(1).Offset + i] = (byte)(40 * i + 3);
+            }
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
+
+            stream.Position = 0;
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            Assert.Equal(203, ((byte[])loaded.DIB.GetRaster(1).Content)[loaded.DIB.GetRaster(1).Offset + 5]);
+            Assert.Equal(203, loaded.DIB.Palette[203].Red);
+            Assert.Equal(203, loaded.DIB.Palette[203].Blue);
+        }
+
+        [Fact]
+        public void CmykPageIsConvertedToRgbRowsForBmp()
+        {
+            // Ten pixels: the converted rows are padded to whole four bytes as the BMP rows are.
+            ImGearRasterPage page = new ImGearRasterPage(10, 1, new ImGearColorSpace(ImGearColorSpaceIDs.CMYK), new[] { 8, 8, 8, 8 }, true);
+            byte[] cmyk = { 74, 104, 134, 164 };
+            System.Array.Copy(cmyk, 0, (byte[])page.DIB.GetRaster(0).Content, page.DIB.GetRaster(0).Offset + 36, 4);
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
+
+            stream.Position = 0;
+            ImGearArrayRef row = ImGearFileFormats.LoadPage(stream, 0).DIB.GetRaster(0);
+            // Each colour is its ink and the black taken off white: (255 - 74) * (255 - 164) / 255 for red.
+            Assert.Equal(new byte[] { 65, 54, 43 }, ((byte[])row.Content).Skip(row.Offset + 27).Take(3).ToArray());
         }
 
         [Fact]

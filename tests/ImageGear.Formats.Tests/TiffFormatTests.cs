@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using A;
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -86,6 +87,124 @@ namespace ImageGear.Formats.Tests
                 {
                     Assert.InRange(((byte[])actual.Content)[actual.Offset + i] - ((byte[])expected.Content)[expected.Offset + i], -24, 24);
                 }
+            }
+        }
+
+        [Fact]
+        public void TagsOfThePageMetadataAreWrittenAndReadBackButNotItsTileLayout()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(9, 4, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+            byte[] artist = System.Text.Encoding.ASCII.GetBytes("Dr. Ames\0");
+            ImGearMetadataTree tiff = new ImGearMetadataTree(ImGearMetadataFormats.TIFF, 0);
+            tiff.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.ARTIST, artist, ImGearNativeDataTypes.BYTE, false));
+            tiff.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.TILE_WIDTH, 16, ImGearNativeDataTypes.LONG, false));
+            page.Metadata.Child = tiff;
+            ImGearPage loaded = RoundTrip(page, ImGearSavingFormats.TIF_LZW);
+            ImGearMetadataTree read = (ImGearMetadataTree)loaded.Metadata.Child;
+            Assert.Equal(ImGearMetadataFormats.TIFF, read.Format);
+            Assert.Equal(artist, read.Children.L(ImGearTIFTagIDs.ARTIST).Data);
+            Assert.Equal(9, System.Convert.ToInt32(read.Children.L(ImGearTIFTagIDs.IMAGE_WIDTH).Data));
+            // The strips are the encoder's own layout: an old tile width is not copied.
+            Assert.Null(read.Children.L(ImGearTIFTagIDs.TILE_WIDTH));
+        }
+
+        /// <summary>
+        /// A file of a 2x2 grey page whose pixels are at pixels: the directories one after another
+        /// from offset 8 (the first is IFD0, given its entries beyond the page's own), then data.
+        /// </summary>
+        private static Stream GreyFile(int pixels, byte[] data, int[][] ifd0, params int[][][] directories)
+        {
+            BinaryWriter file = new BinaryWriter(new MemoryStream());
+            file.Write(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 });
+            int[][] page = { new[] { 256, 3, 1, 2 }, new[] { 257, 3, 1, 2 }, new[] { 258, 3, 1, 8 }, new[] { 259, 3, 1, 1 },
+                new[] { 262, 3, 1, 1 }, new[] { 273, 4, 1, pixels }, new[] { 279, 4, 1, 4 } };
+            foreach (int[][] directory in new[] { page.Concat(ifd0).ToArray() }.Concat(directories))
+            {
+                file.Write((short)directory.Length);
+                foreach (int[] entry in directory)
+                {
+                    file.Write((short)entry[0]);
+                    file.Write((short)entry[1]);
+                    file.Write(entry[2]);
+                    file.Write(entry[3]);
+                }
+                file.Write(0);
+            }
+            file.Write(data);
+            file.BaseStream.Position = 0;
+            return file.BaseStream;
+        }
+
+        [Fact]
+        public void ExifGpsAndIptcOfAFileAreReadAsTheirTreesAndWrittenBack()
+        {
+            // IFD0 at 8 points to an EXIF directory at 134 and a GPS directory at 152, each with
+            // one entry held in place; the pixels follow at 170, then the IPTC records (big-endian
+            // lengths: record version 4, object name "Test").
+            Stream file = GreyFile(170, new byte[] { 1, 2, 3, 4, 0x1C, 2, 0, 0, 2, 0, 4, 0x1C, 2, 5, 0, 4, (byte)'T', (byte)'e', (byte)'s', (byte)'t' },
+                new[] { new[] { 33723, 7, 16, 174 }, new[] { 34665, 4, 1, 134 }, new[] { 34853, 4, 1, 152 } },
+                new[] { new[] { 36867, 2, 4, 0x333231 } }, new[] { new[] { 1, 2, 2, 'S' } });
+            ImGearPage page = ImGearFileFormats.LoadPage(file, 0);
+            Assert.Equal(ImGearMetadataFormats.EXIF, ((ImGearMetadataTree)page.Metadata.Child).Children.M(ImGearEXIFTagIDs.EXIF_IFD).Format);
+            // Saved again, the page keeps them: the EXIF directory is brought up to the page.
+            for (int pass = 0; pass < 2; pass++)
+            {
+                ImGearMetadataTree tiff = (ImGearMetadataTree)page.Metadata.Child;
+                Assert.Equal("123", tiff.Children.M(ImGearEXIFTagIDs.EXIF_IFD).Children.L(36867).Data);
+                Assert.Equal("S", tiff.Children.M(ImGearEXIFGPSTagIDs.GPS_IFD).Children.L(ImGearEXIFGPSTagIDs.LatitudeReference).Data);
+                Assert.Equal("Test", tiff.Children.M(ImGearTIFTagIDs.IPTC, 2).Children.L(5).Data);
+                page = RoundTrip((ImGearRasterPage)page, ImGearSavingFormats.TIF_LZW);
+            }
+        }
+
+        [Fact]
+        public void XmpPacketIsParsedWhenTheLoadOptionsAskAndWrittenBack()
+        {
+            byte[] packet = System.Text.Encoding.UTF8.GetBytes("<x:xmpmeta xmlns:x='adobe:ns:meta/'><rdf:RDF xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#'>"
+                + "<rdf:Description rdf:about='' xmlns:dc='http://purl.org/dc/elements/1.1/'><dc:format>image/tiff</dc:format></rdf:Description></rdf:RDF></x:xmpmeta>");
+            Stream file = GreyFile(110, new byte[] { 1, 2, 3, 4 }.Concat(packet).ToArray(),
+                new[] { new[] { 700, 1, packet.Length, 114 } });
+            ImGearLoadOptions parse = new ImGearLoadOptions { ParseXMP = true };
+            Assert.IsType<ImGearMetadataLeaf>(((ImGearMetadataTree)ImGearFileFormats.LoadPage(file, 0).Metadata.Child).Children.LookUp(700));
+            ImGearPage page = ImGearFileFormats.LoadPage(file, 0, parse);
+            for (int pass = 0; pass < 2; pass++)
+            {
+                ImGearMetadataTree xmp = ((ImGearMetadataTree)page.Metadata.Child).Children.M(ImGearTIFTagIDs.XMP);
+                Assert.Equal("dc:format", xmp.Children.M(1, 5, 6).Name);
+                MemoryStream saved = new MemoryStream();
+                ImGearFileFormats.SavePage(page, saved, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW);
+                page = ImGearFileFormats.LoadPage(saved, 0, parse);
+            }
+        }
+
+        [Fact]
+        public void DocumentSavedPageByPageReadsBackInOrderWithItsPageNumbers()
+        {
+            ImGearDocument document = new ImGearDocument();
+            for (int i = 0; i < 3; i++)
+            {
+                ImGearRasterPage page = new ImGearRasterPage(5 + i, 3, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 8 }, true);
+                ImGearArrayRef row = page.DIB.GetRaster(1);
+                ((byte[])row.Content)[row.Offset + 2] = (byte)(10 * i + 1);
+                document.Pages.Add(page);
+            }
+            // Each page after the first is appended to the file the stream holds.
+            MemoryStream stream = new MemoryStream();
+            ImGearFileFormats.SaveDocument(document, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW, null);
+            stream.Position = 0;
+            Assert.Equal(3, ImGearFileFormats.GetPageCount(stream, ImGearFormats.UNKNOWN));
+            ImGearDocument loaded = ImGearFileFormats.LoadDocument(stream, 0, -1);
+            Assert.Equal(3, loaded.Pages.Count);
+            for (int i = 0; i < 3; i++)
+            {
+                Assert.Equal(5 + i, loaded.Pages[i].DIB.Width);
+                ImGearArrayRef row = loaded.Pages[i].DIB.GetRaster(1);
+                Assert.Equal(10 * i + 1, ((byte[])row.Content)[row.Offset + 2]);
+                // Every page's PageNumber is rewritten to (index, total) as the file grows.
+                ImGearMetadataTree tags = (ImGearMetadataTree)loaded.Pages[i].Metadata.Child;
+                System.Array numbers = (System.Array)tags.Children.L(ImGearTIFTagIDs.PAGE_NUMBER).Data;
+                Assert.Equal(i, System.Convert.ToInt32(numbers.GetValue(0)));
+                Assert.Equal(3, System.Convert.ToInt32(numbers.GetValue(1)));
             }
         }
 

@@ -296,7 +296,7 @@ namespace A {
 					int i = 0;
 					int j = 0;
 					while (j < data.Length / 2) {
-						shorts[j] = ZY.C(data, i, XY.A);
+						shorts[j] = ZY.C(data, i, XY.B);
 						j++;
 						i += 2;
 					}
@@ -312,7 +312,7 @@ namespace A {
 					i = 0;
 					int k = 0;
 					while (k < data.Length / 4) {
-						longs[k] = ZY.G(data, i, XY.A);
+						longs[k] = ZY.G(data, i, XY.B);
 						k++;
 						i += 4;
 					}
@@ -323,7 +323,7 @@ namespace A {
 							tail[l] = data[i];
 							l++;
 						}
-						longs[longs.Length - 1] = ZY.G(tail, 0, XY.A);
+						longs[longs.Length - 1] = ZY.G(tail, 0, XY.B);
 					}
 					result = longs;
 					break;
@@ -358,9 +358,9 @@ namespace A {
 			ImGearMetadataTree root = null;
 			XTB.TextEncoding encoding = TextEncoding.Default;
 			XY savedByteOrder = reader.FC;
-			// Multi-byte values here are read little-endian; the caller's byte order is restored
-			// in the finally block even when reading throws.
-			reader.FC = XY.A;
+			// Multi-byte values here are read big-endian, as the IPTC records store them; the
+			// caller's byte order is restored in the finally block even when reading throws.
+			reader.FC = XY.B;
 			XTB.DataSetEntry entry = new XTB.DataSetEntry();
 			try {
 				ImGearMetadataTree recordTree = null;
@@ -467,7 +467,7 @@ namespace A {
 								// written again.
 								entry.Data = new byte[0];
 								// Output grows one leaf at a time: the marker byte, then record,
-								// dataset and a little-endian two-byte length, then the data
+								// dataset and a big-endian two-byte length, then the data
 								// bytes.
 								result = (byte[])BN.K(result, result.Length + 1);
 								result[result.Length - 1] = XTB.TagMarker;
@@ -479,7 +479,7 @@ namespace A {
 								result[result.Length - 3] = entry.DataSet;
 								short[] lengths = new short[1];
 								lengths[0] = (short)entry.Length;
-								byte[] lengthBytes = BN.A(2, lengths, 0, XY.A);
+								byte[] lengthBytes = BN.A(2, lengths, 0, XY.B);
 								result[result.Length - 2] = lengthBytes[0];
 								result[result.Length - 1] = lengthBytes[1];
 								result = (byte[])BN.K(result, result.Length + entry.Data.Length);
@@ -519,7 +519,7 @@ namespace A {
 
 		private static void EncodeEntry(XTB.DataSetEntry entry, ImageGear.Formats.ImGearNativeDataTypes dataType, int maxLength, object value, XTB.TextEncoding encoding) {
 			byte[] encoded = new byte[10];
-			XY byteOrder = XY.A;
+			XY byteOrder = XY.B;
 			int i, j;
 
 			switch (dataType) {

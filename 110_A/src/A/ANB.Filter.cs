@@ -220,14 +220,7 @@ namespace A
 					ApplyWhiteBalance(A, multipliers);
 			}
 			if (info.WE)
-			{
-				ImGearLUT curve = ImGearCameraRawProcessing.BuildToneLUT(16, 1.0, info.TE.O)
-					.Concatenate(ImGearCameraRawProcessing.BuildSRGBGammaLUT(16));
-				ImGearMultichannelLUT lut = new ImGearMultichannelLUT(3);
-				for (int i = 0; i < 3; i++)
-					lut[i] = curve;
-				ImGearRasterProcessing.TransformWithLUT(A, lut);
-			}
+				ImGearCameraRawProcessing.ApplyToneCurve(A, 1.0, info.TE.O);
 			ANB.JX(A);
 		}
 

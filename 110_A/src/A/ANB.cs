@@ -414,7 +414,7 @@ namespace A
 		{
 			if (A == null)
 				return null;
-			ImGearMetadataTree exif = A.Children.M((int)ImGearTIFTagIDs.EXIF_IFD);
+			ImGearMetadataTree exif = A.Children.M(ImGearEXIFTagIDs.EXIF_IFD);
 			return exif == null ? null : exif.Children.M(37500);
 		}
 	}

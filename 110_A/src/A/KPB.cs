@@ -1,8 +1,9 @@
 namespace A
 {
 	/// <summary>
-	/// The Phase One camera filter, which no file holds: only its raw image, which the loader WOB reads,
-	/// is here, with the members WOB reads.
+	/// The Phase One camera filter, which only another version's filter API holds (ImGearPhaseOneFilter,
+	/// left out: its PhaseOneData is this raw image): only the raw image, which the loader WOB reads, is
+	/// here, with the members WOB reads.
 	/// </summary>
 	internal partial class KPB
 	{

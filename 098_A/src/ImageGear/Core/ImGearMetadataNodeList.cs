@@ -183,9 +183,20 @@ namespace ImageGear.Core
         /// <summary>The node at the end of a path of tags, down the trees from here, or null when one is missing.</summary>
         public ImGearMetadataNode LookUp(Enum[] path)
         {
+            return LookUpPath(path);
+        }
+
+        /// <summary>The leaf at the end of a path of names, down the trees from here, or null when one is missing.</summary>
+        public ImGearMetadataLeaf LookUpLeaf(string[] path)
+        {
+            return LookUpPath(path) as ImGearMetadataLeaf;
+        }
+
+        private ImGearMetadataNode LookUpPath(IEnumerable path)
+        {
             ImGearMetadataNode node = null;
             ImGearMetadataNodeList list = this;
-            foreach (Enum tag in path)
+            foreach (object tag in path)
             {
                 node = list == null ? null : list.LookUp((object)tag);
                 if (node == null)

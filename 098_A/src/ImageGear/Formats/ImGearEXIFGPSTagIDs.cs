@@ -1,6 +1,6 @@
 namespace ImageGear.Formats
 {
-    /// <summary>The numbers of the EXIF GPS tags, as the EXIF specification gives them; GPS_IFD is the tag of the GPS directory itself.</summary>
+    /// <summary>The numbers of the EXIF GPS tags, as the EXIF specification gives them; GPS_IFD is the tag of the GPS directory's tree.</summary>
     public enum ImGearEXIFGPSTagIDs
     {
         ContainsGPSInfo = 0,
@@ -34,7 +34,8 @@ namespace ImageGear.Formats
         AreaInformation = 28,
         DateStamp = 29,
         Differential = 30,
-        GPS_IFD = 34853,
+        // The GPS directory's tree under IFD0 (its pointer tag is ImGearTIFTagIDs.GPS_IFD).
+        GPS_IFD = 1101,
         GPSStart = GPS_IFD,
     }
 }

@@ -7,7 +7,8 @@ namespace ImageGear.Formats
         ColorSpace = 40961,
         PixelXDimension = 40962,
         PixelYDimension = 40963,
-        EXIF_IFD = 34665,
+        // The EXIF directory's tree under IFD0 (its pointer tag is ImGearTIFTagIDs.EXIF_IFD).
+        EXIF_IFD = 1100,
         MAKER_NOTE = 37500,
     }
 }

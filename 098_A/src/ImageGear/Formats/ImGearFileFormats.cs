@@ -59,7 +59,7 @@ namespace ImageGear.Formats
         {
             FH io = new StreamAdapter(stream, XY.A, false);
             KY filter = Find(io, loadOptions);
-            return Load(filter, io, pageIndex);
+            return Load(filter, io, pageIndex, loadOptions);
         }
 
         /// <summary>Page pageIndex of the stream with its metadata, its pixels not read.</summary>
@@ -86,7 +86,7 @@ namespace ImageGear.Formats
             ImGearDocument document = new ImGearDocument();
             for (int i = firstPage; i < last; i++)
             {
-                ImGearPage page = Load(filter, io, i);
+                ImGearPage page = Load(filter, io, i, null);
                 page.Document = document;
                 document.Pages.Add(page);
             }
@@ -171,6 +171,11 @@ namespace ImageGear.Formats
             {
                 io.NB();
             }
+            else
+            {
+                // The filter reads the file it adds to from its start, wherever the last save left the stream.
+                io.SB(0, EZ.A);
+            }
             filter.BP(raster, io, pageIndex, (ImGearCompressions)((int)savingFormat & 0xFFFF), savingMode, saveOptions ?? new ImGearSaveOptions(), filter.MO());
             io.TB();
         }
@@ -184,7 +189,7 @@ namespace ImageGear.Formats
             }
         }
 
-        private static ImGearPage Load(KY filter, FH io, int pageIndex)
+        private static ImGearPage Load(KY filter, FH io, int pageIndex, ImGearLoadOptions loadOptions)
         {
             // A page is read from the start of the file, wherever an earlier page count left it.
             io.SB(0, EZ.A);
@@ -194,7 +199,7 @@ namespace ImageGear.Formats
                 return pageFilter.HO(io, pageIndex, IW.ONE_FILE, filter.MO());
             }
             // The overload with the file's info and load options: filters that need them (TIFF) throw from the plain one.
-            HY info = filter.OO(io, pageIndex, true, filter.MO(), new DY(), new ImGearLoadOptions());
+            HY info = filter.OO(io, pageIndex, true, filter.MO(), new DY(), loadOptions ?? new ImGearLoadOptions());
             ImGearRasterPage page = filter.RO(info);
             // The palette read with the header goes to the page's DIB.
             if (info.YL != null)

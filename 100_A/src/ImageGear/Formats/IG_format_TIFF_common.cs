@@ -650,7 +650,7 @@ namespace A
 				short[] page_numbers = new short[2];
 				page_numbers[0] = (short)page_number;
 				page_numbers[1] = (short)page_count;
-				Set_Tag_and_Value(ImGearTIFTagIDs.PAGE_NUMBER, page_numbers, ImGearNativeDataTypes.Int16);
+				Set_Tag_and_Value(ImGearTIFTagIDs.PAGE_NUMBER, page_numbers, ImGearNativeDataTypes.SHORT);
 			}
 
 			string software = KBC.B(5765);

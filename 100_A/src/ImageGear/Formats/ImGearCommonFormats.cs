@@ -17,8 +17,8 @@ namespace ImageGear.Formats{
         /// The order of registration here sets each handler's index in the list.
         /// </summary>
         private static void AddFilters(ImGearFileFilters filters){
-            // Work in progress (issue 13): the JPEG decoder HAC is registered here when it joins the
-            // build.
+            // HAC, another version's JPEG codec and filter in one class, is in no file: here they are
+            // PZB and NVB, registered below.
             //int index1 = filters.Add(new global::A.HAC());
             filters.Add(new global::A.GTB());
             int index2 = filters.Add(new global::A.NVB());

@@ -163,6 +163,20 @@ namespace ImageGear.Processing
             return lut;
         }
 
+        /// <summary>The tone curve, then the sRGB gamma, applied to the three colour channels of raster.</summary>
+        internal static void ApplyToneCurve(ImGearRasterPage raster, double toneFactor, double baselineExposure)
+        {
+            ImGearLUT toneLUT = ImGearCameraRawProcessing.BuildToneLUT(16, toneFactor, baselineExposure);
+            ImGearLUT gammaLUT = ImGearCameraRawProcessing.BuildSRGBGammaLUT(16);
+            ImGearLUT curveLUT = toneLUT.Concatenate(gammaLUT);
+            ImGearMultichannelLUT multipleLUT = new ImGearMultichannelLUT(3);
+            for (int i = 0; i < 3; i++)
+            {
+                multipleLUT[i] = curveLUT;
+            }
+            ImGearRasterProcessing.TransformWithLUT(raster, multipleLUT);
+        }
+
         /// <summary>
         /// The colour matrix for white: the first alone when there is no second, else the mix of
         /// both by the inverse colour temperature of white between those of their illuminants.

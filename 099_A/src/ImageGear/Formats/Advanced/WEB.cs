@@ -13,9 +13,9 @@ namespace ImageGear.Formats.Advanced
   /// the information block. The image data stream of an MO:DCA page (XLB), as a stream over the
   /// file's source for the fax codecs.
   /// </summary>
-  internal class NLB : FH
+  internal class NLB : StreamAdapter
 	{
-    private System.IO.Stream iStream;
+    private System.IO.Stream iStream { get { return OB; } }
 
     private ushort _DescribedLength;		// Length of the input buffer
     private int _ReadSpanInBuffer;			// Number of bytes read into input buffer
@@ -32,9 +32,8 @@ namespace ImageGear.Formats.Advanced
 
 
     public NLB(System.IO.Stream source, XY byteOrder, bool revOrder, int controlLength, ushort totalSpan)
-      : base(byteOrder)
+      : base(source, byteOrder, false)
     {
-      iStream = source;
       _ReadSpanInBuffer = 0;
       _DescribedLength = (ushort)controlLength;
       _ReadSpanBetweenBlocks = 0;
@@ -45,9 +44,8 @@ namespace ImageGear.Formats.Advanced
     }
 
     public NLB(System.IO.Stream source, XY byteOrder, bool revOrder, int controlLength, ImGearRasterPage describedPage, FH streamIO, ImGearCompressions compression)
-      : base(byteOrder)
+      : base(source, byteOrder, false)
     {
-      iStream = source;
       _ReadSpanInBuffer = 0;
       _ReadSpanBetweenBlocks = 0;
       _DescribedLength = (ushort)controlLength;
@@ -245,44 +243,9 @@ namespace ImageGear.Formats.Advanced
       _ReadSpanInBuffer += spanLength;
     }
 
-  
-
-    public override System.IO.Stream OB
-    {
-      get { return iStream; }
-    }
-
-    public override long PB
-    {
-      get { return iStream.Position; }
-      set { iStream.Position = value; }
-    }
-
-    public override long QB
-    {
-      get { return iStream.Length; }
-      set { iStream.SetLength(value); }
-    }
-
-    public override bool RB(long length)
-    {
-      return iStream.Length >= length;
-    }
-
-    public override void TB()
-    {
-      iStream.Flush();
-    }
-
     public override byte UB()
     {
       return ReadByte();
-    }
-
-    public override void VB(byte[] buffer, int offset, int count)
-    {
-      for (int i = 0; i < count; i++)
-        buffer[offset + i] = ReadByte();
     }
 
     public override int WB(byte[] buffer, int offset, int count)
@@ -303,15 +266,6 @@ namespace ImageGear.Formats.Advanced
     public override void XB(byte[] buffer, int offset, int count)
     {
       WriteByte(buffer, offset, count);
-    }
-
-    public override long SB(long offset, EZ origin)
-    {
-      return iStream.Seek(offset, origin == EZ.C ? SeekOrigin.End : origin == EZ.B ? SeekOrigin.Current : SeekOrigin.Begin);
-    }
-
-    internal override void NB()
-    {
     }
   }
 }

@@ -787,17 +787,9 @@ namespace ImageGear.Formats.Common
 				if (raster.DIB.ChannelCount > 1)
 				{
 					UQB.ToneParameters parameter = (info as UQB.RawPageInfo).Tone;
-					ImGearLUT toneLUT = ImGearCameraRawProcessing.BuildToneLUT(16,
+					ImGearCameraRawProcessing.ApplyToneCurve(raster,
 						parameter.ToneFactor * parameter.ShadowScale,
 						parameter.BaselineExposure);
-					ImGearLUT gammaLUT = ImGearCameraRawProcessing.BuildSRGBGammaLUT(16);
-					ImGearLUT curveLUT = toneLUT.Concatenate(gammaLUT);
-					ImGearMultichannelLUT multipleLUT = new ImGearMultichannelLUT(3);
-					for (int i = 0; i < 3; i++)
-					{
-						multipleLUT[i] = curveLUT;
-					}
-					ImGearRasterProcessing.TransformWithLUT(raster, multipleLUT);
 				}
 				#endregion
 			}
