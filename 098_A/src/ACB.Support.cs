@@ -59,7 +59,6 @@ namespace A
 
     /// <summary>
     /// A lookup a page's samples go through before they are written; A when it changes them.
-    /// Pages carry no lookups here, so D gives the identity.
     /// </summary>
     public sealed class VBB
     {
@@ -70,10 +69,36 @@ namespace A
             A = active;
         }
 
-        /// <summary>The lookup of the page.</summary>
+        /// <summary>
+        /// The lookup of the page: active when the rows of a bitonal page are converted, as it
+        /// narrows their ints to the byte samples the converters take, and when G finds that
+        /// WBB.B's table brings the samples to the context's depth.
+        /// </summary>
         public static VBB D(ImGearPage page, FX context)
         {
-            return MX.A;
+            bool bitonal = !context.D && WN.H(page.DIB.ChannelDepths) == WN.UN.A;
+            return bitonal || G(page, context) ? new VBB(true) : MX.A;
+        }
+
+        /// <summary>
+        /// True when the values the page keeps on their way into the context (A) change depth
+        /// (C, up to 16 bits): grey or colour samples written in their own colour space, as grey
+        /// or indexed, and indices over a grey palette written indexed, as grey levels.
+        /// </summary>
+        internal static bool G(ImGearPage page, FX context)
+        {
+            ImGearDIB dib = page.DIB;
+            int depth = OP.M(dib.ChannelDepths);
+            if (context.C == null || context.C.Length == 0 || context.C[0] == depth || depth < 1 || depth > 16 || context.C[0] > 16)
+            {
+                return false;
+            }
+            ImGearColorSpaceIDs target = context.A.Color;
+            if (dib.ColorSpace.Color == ImGearColorSpaceIDs.I)
+            {
+                return target == ImGearColorSpaceIDs.I && GP.G(dib.Palette);
+            }
+            return target == dib.ColorSpace.Color || target == ImGearColorSpaceIDs.Gy || target == ImGearColorSpaceIDs.I;
         }
 
         /// <summary>The lookup as a lookup that can follow another.</summary>
@@ -100,9 +125,36 @@ namespace A
     {
         public object A;
 
+        /// <summary>
+        /// The table of the page's lookup, indexed by the stored sample: its value at the
+        /// context's depth, shifted down (keeping the high bits) or spread up over the range, a
+        /// signed page's samples first offset to unsigned; for indices, the grey level of their
+        /// palette entry. None (the samples are copied) when VBB.G finds no change of depth.
+        /// </summary>
         public static WBB B(ImGearPage page, FX context)
         {
-            return new WBB();
+            WBB result = new WBB();
+            if (!VBB.G(page, context))
+            {
+                return result;
+            }
+            ImGearDIB dib = page.DIB;
+            int depth = OP.M(dib.ChannelDepths);
+            int target = context.C[0];
+            int max = (1 << target) - 1;
+            int[] table = new int[1 << depth];
+            for (int i = 0; i < table.Length; i++)
+            {
+                if (dib.ColorSpace.Color == ImGearColorSpaceIDs.I)
+                {
+                    table[i] = i < dib.Palette.Length ? (dib.Palette[i].Red * max + 127) / 255 : 0;
+                    continue;
+                }
+                int sample = dib.Signed ? i ^ (1 << (depth - 1)) : i;
+                table[i] = target < depth ? sample >> (depth - target) : (int)((long)sample * max / (table.Length - 1));
+            }
+            result.A = table;
+            return result;
         }
     }
 
@@ -135,7 +187,9 @@ namespace A
 
         /// <summary>
         /// The converter from the page's pixels into target of the given depths; for a grey or
-        /// indexed target O holds the grey palette the converted values index.
+        /// indexed target O holds the grey palette the converted values index, or, when an
+        /// indexed page keeps its indices (over a palette that is no grey ramp, which VBB's
+        /// lookup turns into grey levels), the page's palette filled up with black to the depth.
         /// </summary>
         public static RM D(ImGearRasterPage page, ImGearColorSpace target, int[] depths, AR kind, FR.DR settings)
         {
@@ -144,6 +198,10 @@ namespace A
             if (target.Color == ImGearColorSpaceIDs.I || target.Color == ImGearColorSpaceIDs.Gy)
             {
                 converter.O = GP.J(depths[0]);
+            }
+            if (target.Color == ImGearColorSpaceIDs.I && dib.ColorSpace.Color == ImGearColorSpaceIDs.I && dib.Palette != null && !GP.G(dib.Palette))
+            {
+                converter.O = YY.K(dib.Palette, 1 << Math.Min(depths[0], 8));
             }
             return converter;
         }

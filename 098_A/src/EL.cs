@@ -20,10 +20,10 @@ namespace A
             return IsRamp(palette, false);
         }
 
-        /// <summary>The palette size of a bit count: 2 for 1, 16 for 4, 256 for 8, else 0.</summary>
+        /// <summary>The palette size of a bit count: 2 to its power for 1 to 8 bits (2 for 1, 256 for 8), else 0.</summary>
         public static int C(int bitCount)
         {
-            return bitCount == 1 || bitCount == 4 || bitCount == 8 ? 1 << bitCount : 0;
+            return bitCount >= 1 && bitCount <= 8 ? 1 << bitCount : 0;
         }
 
         private static bool IsRamp(ImGearRGBQuad[] palette, bool rising)

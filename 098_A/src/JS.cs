@@ -658,9 +658,18 @@ namespace A
             while (count-- != 0)
             {
                 IG.IImGearRGBQuad entry = palette[numArray[num]];
-                numArray2[num2] = entry.Red;
-                numArray2[num2 + 1] = entry.Green;
-                numArray2[num2 + 2] = entry.Blue;
+                if (targetStride == 1)
+                {
+                    // A grey target (IndexedToGrayConverterFactory) takes the entry's grey level,
+                    // weighted as in RgbToGrayByteConverter.
+                    numArray2[num2] = (byte)((entry.Red * 0x4d + entry.Green * 0x97 + entry.Blue * 0x1c) >> 8);
+                }
+                else
+                {
+                    numArray2[num2] = entry.Red;
+                    numArray2[num2 + 1] = entry.Green;
+                    numArray2[num2 + 2] = entry.Blue;
+                }
                 num += sourceStride;
                 num2 += targetStride;
             }

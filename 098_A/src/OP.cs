@@ -21,6 +21,12 @@ namespace A
             return 0;
         }
 
+        /// <summary>The storage width of channels of these depths, which they share: 8, 16 or 32, else 0.</summary>
+        public static int G(int[] channelDepths)
+        {
+            return G(M(channelDepths));
+        }
+
         /// <summary>The bits of a pixel: the sum of the channel depths.</summary>
         public static int N(int[] channelDepths)
         {

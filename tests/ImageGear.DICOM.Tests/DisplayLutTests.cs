@@ -44,6 +44,29 @@ namespace ImageGear.DICOM.Tests
         }
 
         [Fact]
+        public void InvertedDisplayIsTakenIntoTheSamplesOnceAndLeavesThemUnsigned()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(2, 1, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 12 }, true);
+            page.DIB.Signed = true;
+            ImGearPixel pixel = new ImGearPixel(1, 12);
+            pixel[0] = -100;
+            page.DIB.UpdatePixelFrom(0, 0, pixel);
+            ImGearDICOMDisplaySettings settings = new ImGearDICOMDisplaySettings();
+            settings.VOI = new ImGearVOITransform();
+            settings.VOI.Window = new ImGearVOIWindow(0, 400);
+            settings.Inverted = true;
+            settings.UpdateDisplaySummaryLUT(page.DIB);
+            int expected = settings.DisplaySummaryLUT[-100];
+            page.DICOMDisplaySettings = settings;
+
+            page.ApplyDICOMDisplaySettings();
+
+            Assert.Equal(expected, page.DIB.GetPixelCopy(0, 0)[0]);
+            Assert.False(page.DIB.Signed);
+            Assert.Null(page.DICOMDisplaySettings);
+        }
+
+        [Fact]
         public void PseudocolorLutTakesOnlyEightBitTables()
         {
             ImGearRGBLUT lut = new ImGearRGBLUT(new ImGearFullLUT(8, false, 8, false), new ImGearFullLUT(8, false, 8, false), new ImGearFullLUT(8, false, 8, false));

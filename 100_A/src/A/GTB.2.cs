@@ -395,7 +395,7 @@ namespace A
 
             int count = System.Math.Min(width*metadata.II.C.Length, buffer.Length);
 
-            if (OP.M(metadata.II.C) == metadata.JE[0])
+            if (OP.G(metadata.II.C) == metadata.JE[0])
             {
                 System.Array.Copy(raster.Content, raster.Offset, buffer, 0, count);
 

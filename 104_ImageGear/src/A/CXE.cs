@@ -295,7 +295,7 @@ namespace A
 				// converted in place.
 				if (bitsPerPixel == 1 || bitsPerPixel == 4)
 				{
-					pixelBytes = new byte[width * rasterPage.DIB.ChannelCount * ((rasterPage.DIB.BitsPerChannel + 7) / 8)];
+					pixelBytes = new byte[width * rasterPage.DIB.ChannelCount * (rasterPage.DIB.BitsPerChannel / 8)];
 				}
 				ImageGear.Core.ImGearPixelArray pixelArray = new ImageGear.Core.ImGearPixelArray(rasterPage.DIB.Width, rasterPage.DIB.ChannelCount, rasterPage.DIB.BitsPerChannel);
 				for (int row = 0; row < height; row++)

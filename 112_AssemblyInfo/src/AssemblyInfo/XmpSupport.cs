@@ -195,7 +195,7 @@ namespace AssemblyInfo
         {
             SetProperty(xmp, "tiff:ImageWidth", page.DIB.Width.ToString());
             SetProperty(xmp, "tiff:ImageLength", page.DIB.Height.ToString());
-            SetProperty(xmp, "tiff:BitsPerSample", page.DIB.BitsPerChannel.ToString());
+            SetProperty(xmp, "tiff:BitsPerSample", page.DIB.ChannelDepths[0].ToString());
         }
 
         /// <summary>Sets a property of the first rdf:Description as an attribute of that name.</summary>

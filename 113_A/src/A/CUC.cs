@@ -6,8 +6,9 @@ namespace A
 {
     /// <summary>
     /// The slide renderer: holds what the shapes of one slide are loaded with (the document K, the
-    /// theme and colour map L, the master M and layout N, the root element O) and loads the master,
-    /// layout and slide shape trees into the output page.
+    /// theme and colour map L, the master M and layout N, the root element O). Loading the master,
+    /// layout and slide shape trees into the output page waits on the shape loaders, which no file
+    /// holds, so nothing makes a CUC yet.
     /// </summary>
     internal partial class CUC
     {
@@ -97,8 +98,9 @@ namespace A
         }
 
         /// <summary>
-        /// Loads the shapes of a slide (with those of its master and layout, when shown) into the
-        /// root element of the output page.
+        /// Where the shapes of a slide (with those of its master and layout, when shown) are to
+        /// load into the root element of the output page; until the shape loaders exist it loads
+        /// nothing.
         /// </summary>
         public static void Q(SlidePart slidePart, JSD root, OLD document)
         {

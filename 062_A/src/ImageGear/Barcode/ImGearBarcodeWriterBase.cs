@@ -71,7 +71,7 @@ namespace ImageGear.Barcode
         ImGearPixel dark = new ImGearPixel(dib.ChannelCount, dib.BitsPerChannel);
         ImGearPixel light = new ImGearPixel(dib.ChannelCount, dib.BitsPerChannel);
         for (int c = 0; c < dib.ChannelCount; c++)
-          light[c] = (1 << dib.BitsPerChannel) - 1;
+          light[c] = (1 << dib.ChannelDepths[0]) - 1;
         for (int y = Math.Max(this.area.Top, 0); y <= Math.Min(this.area.Bottom, dib.Height - 1); y++)
           for (int x = Math.Max(this.area.Left, 0); x <= Math.Min(this.area.Right, dib.Width - 1); x++)
             dib.UpdatePixelFrom(x, y, image[y * dib.Width + x] == 0 ? dark : light);

@@ -66,10 +66,13 @@ namespace ImageGear.Core
             get { return channelDepths.Length; }
         }
 
-        /// <summary>The depth of the first channel; all channels of a DIB have one depth.</summary>
+        /// <summary>
+        /// The width each sample is stored in (8 for depths of 1 to 8 bits, 16 up to 16, 32 up to
+        /// 32); all channels of a DIB have one depth, which ChannelDepths gives.
+        /// </summary>
         public int BitsPerChannel
         {
-            get { return channelDepths.Length == 0 ? 0 : channelDepths[0]; }
+            get { return channelDepths.Length == 0 ? 0 : OP.G(channelDepths[0]); }
         }
 
         public int BitDepth

@@ -85,8 +85,8 @@ namespace ImageGear.Core
 
         /// <summary>
         /// Takes a DICOM page's display settings into its pixels: each sample through the display
-        /// LUT (turned round when the settings are inverted), at the LUT's output depth; the page
-        /// then has no display settings. Other pages stay as they are.
+        /// LUT (which is already turned round when the settings are inverted), at the LUT's output
+        /// depth and signedness; the page then has no display settings. Other pages stay as they are.
         /// </summary>
         public void ApplyDICOMDisplaySettings()
         {
@@ -95,23 +95,13 @@ namespace ImageGear.Core
                 return;
             }
             ImGearLUT lut = dicomDisplaySettings.DisplaySummaryLUT;
-            if (dicomDisplaySettings.Inverted)
-            {
-                ImGearFullLUT inverted = new ImGearFullLUT(lut.InputDepth, lut.InputIsSigned, lut.OutputDepth, lut.OutputIsSigned);
-                int max = (1 << lut.OutputDepth) - 1;
-                int low = lut.InputIsSigned ? -(1 << (lut.InputDepth - 1)) : 0;
-                for (int input = low; input < low + (1 << lut.InputDepth); input++)
-                {
-                    inverted[input] = max - lut[input];
-                }
-                lut = inverted;
-            }
             ImGearMultichannelLUT luts = new ImGearMultichannelLUT(dib.ChannelCount);
             for (int c = 0; c < dib.ChannelCount; c++)
             {
                 luts[c] = lut;
             }
             ImageGear.Processing.ImGearRasterProcessing.TransformWithLUT(this, luts);
+            dib.Signed = lut.OutputIsSigned;
             dicomDisplaySettings = null;
         }
 

@@ -501,8 +501,8 @@ namespace ImageGear.Display
 		{
 			Bitmap bitmap = new Bitmap(dib.Width, dib.Height, PixelFormat.Format24bppRgb);
 			ImGearRGBQuad[] palette = dib.Palette;
-			int shift = Math.Max(0, dib.BitsPerChannel - 8);
-			int max = (1 << Math.Min(dib.BitsPerChannel, 8)) - 1;
+			int shift = Math.Max(0, dib.ChannelDepths[0] - 8);
+			int max = (1 << Math.Min(dib.ChannelDepths[0], 8)) - 1;
 			for (int y = 0; y < dib.Height; y++)
 			{
 				for (int x = 0; x < dib.Width; x++)

@@ -1,6 +1,6 @@
 namespace ImageGear.Formats
 {
-    /// <summary>The numbers of the EXIF Interoperability tags, as the EXIF specification gives them; InterOpStart is the tag of the Interoperability directory itself.</summary>
+    /// <summary>The numbers of the EXIF Interoperability tags, as the EXIF specification gives them; InterOpStart is the tag of the Interoperability directory's tree (its pointer tag is 40965).</summary>
     public enum ImGearEXIFInterOpTagIDs
     {
         InteroperabilityIndex = 1,
@@ -8,6 +8,6 @@ namespace ImageGear.Formats
         RelatedImageFileFormat = 4096,
         RelatedImageWidth = 4097,
         RelatedImageLength = 4098,
-        InterOpStart = 40965,
+        InterOpStart = 1102,
     }
 }

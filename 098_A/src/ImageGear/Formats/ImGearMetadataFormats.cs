@@ -29,8 +29,9 @@ namespace ImageGear.Formats
         IPTCPhotoRecord,
         // Off 20, which is TIFF's number.
         Photoshop = 61,
-        JPEG = 21,
-        JPEG_JPEG_COMP,
+        // Numbered as the TIFF writer names a JPEG page's trees (46).
+        JPEG = 46,
+        JPEG_JPEG_COMP = 22,
         JFIF,
         SPIFF,
         PNG,
@@ -55,8 +56,9 @@ namespace ImageGear.Formats
         // Numbered as the camera raw filters' trees name it (1300).
         CAMERA_RAW = 1300,
         IG_MDF_SCI_CT = 45,
-        GRFormatsSGIMagic,
-        Options,
+        // Off 46, which is JPEG's number.
+        GRFormatsSGIMagic = 21,
+        Options = 47,
         ART,
         // The formats of the IPTC record trees and of the Pre-ObjectData Descriptor datasets
         // (ImageGear.Formats.IPTC).

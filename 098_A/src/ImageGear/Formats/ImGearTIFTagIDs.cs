@@ -4,7 +4,7 @@ namespace ImageGear.Formats
     public enum ImGearTIFTagIDs
     {
         /// <summary>Not a TIFF tag: the tag of a TIFF tree held in another format's metadata, the number of ImGearMetadataFormats.TIFF.</summary>
-        TIFF_IFD = 2,
+        TIFF_IFD = 20,
         NEW_SUBFILE_TYPE = 254,
         SUBFILE_TYPE = 255,
         IMAGE_WIDTH = 256,

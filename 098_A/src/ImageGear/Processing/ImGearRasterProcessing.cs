@@ -91,7 +91,8 @@ namespace ImageGear.Processing
 
         /// <summary>
         /// Converts the page's pixels into colorSpace, keeping the channel depth; indexed pixels
-        /// are converted through the palette.
+        /// are converted through the palette, whose 8-bit levels they become outside an indexed
+        /// space. A bitonal page's rows (an int a pixel) are narrowed to bytes for the converter.
         /// </summary>
         public static void ConvertColorSpace(ImGearRasterPage page, ImGearColorSpace colorSpace)
         {
@@ -100,19 +101,28 @@ namespace ImageGear.Processing
                 ImGearException.ThrowError(ImGearErrorCodes.IP_FUNCTION_NOT_APPLICABLE_TO_DIB, QDB.B(48063));
             }
             ImGearDIB source = page.DIB;
-            int bits = source.BitsPerChannel;
+            int bits = source.ChannelDepths[0];
+            bool indexed = source.ColorSpace.Color == ImGearColorSpaceIDs.I && colorSpace.Color != ImGearColorSpaceIDs.I;
             int[] depths = new int[colorSpace.ColorChannelCount + colorSpace.AlphaChannelCount];
             for (int i = 0; i < depths.Length; i++)
             {
-                depths[i] = bits;
+                depths[i] = indexed ? 8 : bits;
             }
             ImGearDIB target = ImGearDIB.M(source.Width, source.Height, colorSpace, depths, true);
             ImGearDIB.N(target, source);
-            RM.QM options = new RM.QM(WN.J(source.GetRaster(0).Content), bits);
+            bool bitonal = source is WY;
+            ImGearArrayRef narrowed = bitonal ? QQ.L(source.ChannelDepths, source.Width) : default(ImGearArrayRef);
+            RM.QM options = new RM.QM(bitonal ? WN.VN.B : WN.J(source.GetRaster(0).Content), bits);
             PixelConverter converter = PixelConverter.Create(options, source.ColorSpace, source.Palette, colorSpace);
             for (int y = 0; y < source.Height; y++)
             {
-                converter.Convert(source.GetRaster(y), source.ChannelCount, target.GetRaster(y), target.ChannelCount, source.Width);
+                ImGearArrayRef row = source.GetRaster(y);
+                if (bitonal)
+                {
+                    L(row, narrowed, source.Width, 1, null);
+                    row = narrowed;
+                }
+                converter.Convert(row, source.ChannelCount, target.GetRaster(y), target.ChannelCount, source.Width);
             }
             page.ProcessingResult = target;
         }
@@ -197,7 +207,9 @@ namespace ImageGear.Processing
 
         /// <summary>
         /// Puts width pixels of channels samples from source through a lookup table (an int
-        /// array indexed by sample) into target; without a table the samples are copied.
+        /// array of 2^depth entries indexed by the sample's bits, so a 16-bit sample read back
+        /// from a short as negative finds its entry) into target; without a table the samples
+        /// are copied.
         /// </summary>
         internal static void L(ImGearArrayRef source, ImGearArrayRef target, int width, int channels, object table)
         {
@@ -206,7 +218,7 @@ namespace ImageGear.Processing
             for (int i = 0; i < count; i++)
             {
                 int value = Convert.ToInt32(source.Content.GetValue(source.Offset + i));
-                SK.R(target.Content, target.Offset + i, lookup == null ? value : lookup[value]);
+                SK.R(target.Content, target.Offset + i, lookup == null ? value : lookup[value & (lookup.Length - 1)]);
             }
         }
 

@@ -13,7 +13,7 @@ namespace ImageGear.Internal
 		{
 			ImGearDIB dib = page.DIB;
 			int channels = dib.ColorSpace.ColorChannelCount;
-			double full = (1 << dib.BitsPerChannel) - 1;
+			double full = (1 << dib.ChannelDepths[0]) - 1;
 
 			for (int y = 0; y < dib.Height; y++)
 			{

@@ -36,6 +36,8 @@ namespace ImageGear.Formats.TIF
 		/// <param name="isMsbFirst">How the codes are packed into the bytes, as for NTB.</param>
 		public ZXB(int initBits, bool isMsbFirst)
 		{
+			// Codes start at two bits at least: a 1-bit GIF is written with code size 2.
+			initBits = System.Math.Max(initBits, 2);
 			m_InitialCodeSize = initBits + 1;
 			m_IsMsbFirst = isMsbFirst;
 			m_ClearCode = 1 << initBits;
