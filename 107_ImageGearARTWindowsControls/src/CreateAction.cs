@@ -4,7 +4,6 @@ using System.IO;
 using ImageGear.ART.Windows.Controls;
 using ImageGear.Core;
 using ImageGear.Formats;
-using ImageGear.Presentation.Annotation;
 using ImageGear.Windows.Controls;
 using Microsoft.Win32;
 

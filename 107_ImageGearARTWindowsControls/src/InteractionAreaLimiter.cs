@@ -1,7 +1,6 @@
 using System;
 using ImageGear.Core;
 using ImageGear.Display;
-using ImageGear.Imaging;
 
 namespace ImageGear.ART.Windows.Controls
 {

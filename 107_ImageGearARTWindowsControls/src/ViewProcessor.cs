@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using ImageGear.Core;
-using ImageGear.Presentation.Annotation;
 using ImageGear.Windows.Controls;
 
 namespace ImageGear.ART.Windows.Controls

@@ -60,7 +60,7 @@ namespace ImageGear.Windows.Controls
           // Marks are positioned from the scroll offsets, so they are redrawn after the new scroll
           // parameters are set.
           if (e.Redraw && AnnotationsAreAvailable())
-            GJ();
+            UpdateAnnotations(true);
           break;
 
         case ImGearScrollChangeType.EnableScrollBar:
@@ -561,7 +561,7 @@ namespace ImageGear.Windows.Controls
     /// checks are inclusive at both ends, so X equal to width still counts as inside. For example,
     /// on a 100 px wide image, X = 100 passes and X = 101 fails.
     /// </summary>
-    private bool IsPointInImage(Point point)
+    private bool IsPointWithinImage(Point point)
     {
       // With no page or no pixel data loaded, no point is inside the image.
       if (Display == null || Display.Page == null || Display.Page.DIB == null)

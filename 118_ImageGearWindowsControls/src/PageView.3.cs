@@ -729,10 +729,8 @@ namespace ImageGear.Windows.Controls
             magDisplay.AntiAliasing.Threshold = mainDisplay.AntiAliasing.Threshold;
             magDisplay.ColorAntiAliasing.Method = mainDisplay.ColorAntiAliasing.Method;
 
-            magDisplay.Background.Color.Red = mainDisplay.Background.Color.Red;
-            magDisplay.Background.Color.Green = mainDisplay.Background.Color.Green;
-            magDisplay.Background.Color.Blue = mainDisplay.Background.Color.Blue;
-            magDisplay.Background.Color.Reserved = mainDisplay.Background.Color.Reserved;
+            // The colour is a value: it is copied whole.
+            magDisplay.Background.Color = mainDisplay.Background.Color;
             magDisplay.Background.Mode = mainDisplay.Background.Mode;
         }
 

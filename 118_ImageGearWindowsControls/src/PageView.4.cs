@@ -84,13 +84,13 @@ namespace ImageGear.Windows.Controls
 						// handle shift keys
 						if ((Key.LeftShift == e.Key) || (Key.RightShift == e.Key))
 						{
-							SetShiftIsDown(true);
+							SetShiftKeyPressed(true);
 						}
 
 						// handle ctrl keys
 						if ((Key.LeftCtrl == e.Key) || (Key.RightCtrl == e.Key))
 						{
-							SetCtrlIsDown(true);
+							SetControlKeyPressed(true);
 						}
 					}
 					catch (ImageGear.ART.ImGearARTAccessDeniedException)
@@ -189,12 +189,12 @@ namespace ImageGear.Windows.Controls
 					// handle shift keys
 					if ((Key.LeftShift == e.Key) || (Key.RightShift == e.Key))
 					{
-						SetShiftIsDown(false);
+						SetShiftKeyPressed(false);
 					}
 					// handle ctrl keys
 					if ((Key.LeftCtrl == e.Key) || (Key.RightCtrl == e.Key))
 					{
-						SetCtrlIsDown(false);
+						SetControlKeyPressed(false);
 					}
 				}
 			}
@@ -307,14 +307,14 @@ namespace ImageGear.Windows.Controls
 		/// Only Automatic mode redraws on request. In Manual mode nothing happens until Update is
 		/// called.
 		/// </summary>
-		void UpdateRequested()
+		void TI()
 		{
 			if (ImGearUpdateMode.Automatic == UpdateMode)
 			{
 				Update();
 			}
 		}
-		void UpdateAnnotationsRequested(bool updateLayoutOnly)
+		void UI(bool updateLayoutOnly)
 		{
 			if (ImGearUpdateMode.Automatic == UpdateMode)
 			{

@@ -482,7 +482,7 @@ namespace ImageGear.Windows.Controls
 
             // The view is synchronised only after every binding and notifier exists. Calling it
             // earlier would read values that are still cleared to their defaults by ClearValue.
-            pageView.UpdateViewFromDisplay();
+            pageView.Update();
         }
 
         /// <summary>

@@ -157,7 +157,7 @@ namespace ImageGear.Windows.Controls
             // CanExecute is requeried. After that the annotation state is refreshed and the view
             // redrawn.
             OnRequerySuggested(EventArgs.Empty);
-            AJ();
+            BindDisplayEvents();
             TI();
         }
 
@@ -943,7 +943,7 @@ namespace ImageGear.Windows.Controls
             if (mark == null)
             {
                 if (this.U != null)
-                    mark = U.D();
+                    mark = U.GetMark();
             }
 
             if (mark == null)
@@ -985,7 +985,7 @@ namespace ImageGear.Windows.Controls
         private void CutMark()
         {
             if (this.U != null)
-                U.E();
+                U.Cut();
         }
 
         private bool CanCutMark(object parameter)
@@ -1019,7 +1019,7 @@ namespace ImageGear.Windows.Controls
         private void CopyMark()
         {
             if (this.U != null)
-                U.F();
+                U.Copy();
         }
 
         private bool CanCopyMark(object parameter)
@@ -1053,7 +1053,7 @@ namespace ImageGear.Windows.Controls
         private void PasteMark()
         {
             if (this.U != null)
-                U.G();
+                U.Paste();
         }
 
         private bool CanPasteMark(object parameter)
@@ -1091,7 +1091,7 @@ namespace ImageGear.Windows.Controls
         private void DeleteMark()
         {
             if (this.U != null)
-                U.H();
+                U.Delete();
         }
 
         private bool CanDeleteMark(object parameter)
@@ -1125,7 +1125,7 @@ namespace ImageGear.Windows.Controls
         private void BringMarkToFront()
         {
             if (this.U != null)
-                this.U.I();
+                this.U.BringToFront();
         }
 
         private bool CanBringMarkToFront(object parameter)
@@ -1163,7 +1163,7 @@ namespace ImageGear.Windows.Controls
         private void SendMarkToBack()
         {
             if (this.U != null)
-                this.U.J();
+                this.U.SendToBack();
         }
 
         private bool CanSendMarkToBack(object parameter)
@@ -1209,7 +1209,7 @@ namespace ImageGear.Windows.Controls
         private void SelectMarkByIndex(int index)
         {
             if (this.U != null)
-                U.L(index);
+                U.SetWidth(index);
         }
 
         private bool CanSelectMarkByIndex(object parameter)

@@ -40,7 +40,7 @@ namespace ImageGear.Windows.Controls
         private Boolean                                     isDragging = false;
         private Boolean                                     dragAndDropOperationStarted = false;
         private ImGearPresentationPageDisplay               display = null;
-        private ImGearMarkController                        markController = null;
+        private global::A.KEF                               markController = null;
         private ImGearAnnotationsController                annotationsController = null;
         private Boolean                                     updatingLayout = true;
         private Boolean                                     updatingView = true;

@@ -25,7 +25,7 @@ namespace ImageGear.Windows.Controls
             {
                 if (JB == null)
                 {
-                    JB = new ImGearDelegateCommand(NK, PK, this);
+                    JB = new ImGearDelegateCommand(SelectMarkByIndex, CanSelectMarkByIndex, this);
                 }
                 return JB;
             }
@@ -73,7 +73,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.M(headType);
+                U.SetStartHeadType(headType);
             }
         }
 
@@ -122,7 +122,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.N(headType);
+                U.SetEndHeadType(headType);
             }
         }
 
@@ -167,7 +167,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.O(markStyle);
+                U.SetPenStyle(markStyle);
             }
         }
 
@@ -215,7 +215,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.P(precision);
+                U.SetNumericOption(precision);
             }
         }
 
@@ -265,7 +265,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.Q(mode);
+                U.SetOrientation(mode);
             }
         }
 
@@ -311,7 +311,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.R(mode);
+                U.SetFitMode(mode);
             }
         }
 
@@ -358,7 +358,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.S(isClosed);
+                U.SetToggleOption(isClosed);
             }
         }
 
@@ -405,7 +405,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.T(length);
+                U.SetSecondNumericOption(length);
             }
         }
 
@@ -451,7 +451,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.U(length);
+                U.SetThirdNumericOption(length);
             }
         }
 
@@ -497,7 +497,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.V(backgroundIsTransparent);
+                U.SetSecondToggleOption(backgroundIsTransparent);
             }
         }
 
@@ -542,7 +542,7 @@ namespace ImageGear.Windows.Controls
         {
             if (U != null)
             {
-                U.W(pinAlignment);
+                U.SetPinAlignment(pinAlignment);
             }
         }
 
@@ -574,95 +574,95 @@ namespace ImageGear.Windows.Controls
                 {
                     case ImGearARTMarkType.Line:
                         {
-                            U = new global::A.WFF(L, (ImGearARTLine)mark);
+                            U = new global::A.LineMenuHandler(L, (ImGearARTLine)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Line.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Line[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Line[i]));
                         }
                         break;
                     case ImGearARTMarkType.Polyline:
                         {
                             U = new global::A.YFF(L, (ImGearARTPolyline)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Polyline.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Polyline[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Polyline[i]));
                         }
                         break;
                     case ImGearARTMarkType.Protractor:
                         {
                             U = new global::A.AGF(L, (ImGearARTProtractor)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Protractor.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Protractor[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Protractor[i]));
                         }
                         break;
                     case ImGearARTMarkType.Ruler:
                         {
                             U = new global::A.CGF(L, (ImGearARTRuler)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Ruler.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Ruler[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Ruler[i]));
                         }
                         break;
                     case ImGearARTMarkType.Curve:
                         {
-                            U = new global::A.TFF(L, (ImGearARTCurve)mark);
+                            U = new global::A.CurveMenuHandler(L, (ImGearARTCurve)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Curve.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Curve[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Curve[i]));
                         }
                         break;
                     case ImGearARTMarkType.Ellipse:
                         {
-                            U = new global::A.UFF(L, (ImGearARTEllipse)mark);
+                            U = new global::A.EllipseMenuHandler(L, (ImGearARTEllipse)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Ellipse.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Ellipse[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Ellipse[i]));
                         }
                         break;
                     case ImGearARTMarkType.Image:
                         {
-                            U = new global::A.VFF(L, (ImGearARTImage)mark);
+                            U = new global::A.ImageMenuHandler(L, (ImGearARTImage)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Image.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Image[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Image[i]));
                         }
                         break;
                     case ImGearARTMarkType.Point:
                         {
                             // Point marks go through SFF with the mark itself, with no cast to a
                             // more specific type.
-                            U = new global::A.SFF(L, mark);
+                            U = new global::A.MarkMenuHandler(L, mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Point.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Point[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Point[i]));
                         }
                         break;
                     case ImGearARTMarkType.Polygon:
                         {
                             U = new global::A.XFF(L, (ImGearARTPolygon)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Polygon.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Polygon[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Polygon[i]));
                         }
                         break;
                     case ImGearARTMarkType.PolyRuler:
                         {
                             U = new global::A.ZFF(L, (ImGearARTPolyRuler)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.PolyRuler.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.PolyRuler[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.PolyRuler[i]));
                         }
                         break;
                     case ImGearARTMarkType.Rectangle:
                         {
                             U = new global::A.BGF(L, (ImGearARTRectangle)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Rectangle.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Rectangle[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Rectangle[i]));
                         }
                         break;
                     case ImGearARTMarkType.Text:
                         {
                             U = new global::A.DGF(L, (ImGearARTText)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Text.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Text[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Text[i]));
                         }
                         break;
                     case ImGearARTMarkType.PopupText:
                         {
                             U = new global::A.EGF(L, (ImGearARTPopupText)mark);
                             for (int i = 0; i < imGearPageContextMenu.AnnotationItems.PopupText.Count; i++)
-                                T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.PopupText[i]));
+                                T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.PopupText[i]));
                         }
                         break;
                     // For a custom mark, items are looked up by the mark's runtime type name; a
@@ -670,7 +670,7 @@ namespace ImageGear.Windows.Controls
                     // items.
                     case ImGearARTMarkType.Custom:
                         {
-                            U = new global::A.SFF(L, mark);
+                            U = new global::A.MarkMenuHandler(L, mark);
                             if ( imGearPageContextMenu.AnnotationItems.Custom != null )
                             {
                                 if (imGearPageContextMenu.AnnotationItems.Custom.ContainsKey(mark.GetType().Name))
@@ -678,7 +678,7 @@ namespace ImageGear.Windows.Controls
                                     ImGearCustomMarkMenuItemCollection customMarkCollection = null;
                                     if (imGearPageContextMenu.AnnotationItems.Custom.TryGetValue(mark.GetType().Name, out customMarkCollection))
                                         for (int i = 0; i < customMarkCollection.Count; i++)
-                                            T.Items.Add(U.Z(customMarkCollection[i]));
+                                            T.Items.Add(U.BuildMenuObject(customMarkCollection[i]));
                                 }
                             }
                         }
@@ -692,12 +692,12 @@ namespace ImageGear.Windows.Controls
                 // items can still be added.
                 if (U == null)
                 {
-                    U = new global::A.SFF(L);
+                    U = new global::A.MarkMenuHandler(L);
                 }
 
                 // Common items are added for every mark type, after the type's own items.
                 for (int i = 0; i < imGearPageContextMenu.AnnotationItems.Common.Count; i++)
-                    T.Items.Add(U.Z(imGearPageContextMenu.AnnotationItems.Common[i]));
+                    T.Items.Add(U.BuildMenuObject(imGearPageContextMenu.AnnotationItems.Common[i]));
             }
         }
 
@@ -711,7 +711,7 @@ namespace ImageGear.Windows.Controls
             get
             {
                 if (U != null)
-                    return U.D();
+                    return U.GetMark();
                 return null;
             }
         }

@@ -4,7 +4,6 @@ using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Formats.DICOM;
 using ImageGear.ART;
-using ImageGear.Utility;
 using mprViewType = ImageGear.Windows.Controls.IGMprViewType;
 
 namespace ImageGear.Windows.Controls
@@ -38,7 +37,7 @@ namespace ImageGear.Windows.Controls
         static ImGearMprAxialController()
         {
             // No change callback is registered. Setting a display does not add or remove its line
-            // by itself, so updateXxxLine or removeXxxLine has to be called afterwards.
+            // by itself, so InitXxxLine or ResetXxxLine has to be called afterwards.
             SagittalDisplayProperty = DependencyProperty.Register("SagittalDisplay", typeof(ImGearPresentationPageDisplay), typeof(ImGearMprAxialController), new PropertyMetadata((PropertyChangedCallback)null));
             CoronalDisplayProperty = DependencyProperty.Register("CoronalDisplay", typeof(ImGearPresentationPageDisplay), typeof(ImGearMprAxialController), new PropertyMetadata((PropertyChangedCallback)null));
             ObliqueDisplayProperty = DependencyProperty.Register("ObliqueDisplay", typeof(ImGearPresentationPageDisplay), typeof(ImGearMprAxialController), new PropertyMetadata((PropertyChangedCallback)null));
@@ -50,7 +49,7 @@ namespace ImageGear.Windows.Controls
 
         /// <summary>
         /// Each index is -1 while no marker for that view sits on the axial ART page. Otherwise it
-        /// holds the value addMarker returned, which is later passed to MarkGet and MarkRemove.
+        /// holds the value AddToDisplayArtPage returned, which is later passed to MarkGet and MarkRemove.
         /// </summary>
         private int _iCoronalLineIndex = -1;
         private int _iObliqueLineIndex = -1;
@@ -128,7 +127,7 @@ namespace ImageGear.Windows.Controls
         /// Gets the line that represents the location of the specified view type.
         /// </summary>
         /// <param name="viewType">The view type</param>
-        internal override ImGearLineMarker getSelectedLine(mprViewType viewType)
+        internal override ImGearMprLineMark FindLine(mprViewType viewType)
         {
             // Axial and any other view type fall through to -1. The axial controller draws no line
             // for its own plane, so null comes back for them.
@@ -153,14 +152,14 @@ namespace ImageGear.Windows.Controls
             if (selectedLineIndex < 0)
                 return null;
 
-            return getLineMarker(selectedLineIndex);
+            return GetMark(selectedLineIndex);
         }
 
         /// <summary>
         /// Gets the display on which the line of the specified view type is drawn.
         /// </summary>
         /// <param name="viewType">The view type.</param>
-        internal override ImGearPresentationPageDisplay getLineDisplay(mprViewType viewType)
+        internal override ImGearPresentationPageDisplay FindPageDisplay(mprViewType viewType)
         {
             // Axial has no display of its own here, so it yields null.
             switch (viewType)
@@ -180,7 +179,7 @@ namespace ImageGear.Windows.Controls
         /// This method should be called when either the page, CoronalDisplay, or the Settings.CoronalLineBrush have changed, or when PageDisplay
         /// is about to be processed.
         /// </summary>
-        internal void updateCoronalLine()
+        internal void InitCoronalLine()
         {
             // A marker can only be placed once a page is displayed. Before that, the call does
             // nothing and the index stays -1.
@@ -195,9 +194,9 @@ namespace ImageGear.Windows.Controls
                 // can still add it.
                 if (CoronalDisplay != null)
                 {
-                     var lineMarker = getCoronalLineInstance(Settings.CoronalLineBrush);
+                     var lineMarker = CreateHorizontalMarkLine(Settings.CoronalLineBrush);
                      lineMarker.ViewType = mprViewType.Coronal;
-                     _iCoronalLineIndex = addMarker(lineMarker);
+                     _iCoronalLineIndex = AddToDisplayArtPage(lineMarker);
                 }
             }
         }
@@ -205,7 +204,7 @@ namespace ImageGear.Windows.Controls
         /// <summary>
         /// This method should be called when either the page, CoronalDisplay, or the Settings.CoronalLineBrush have changed.
         /// </summary>
-        internal void removeCoronalLine()
+        internal void ResetCoronalLine()
         {
             if ((PageDisplay == null) || (PageDisplay.Page == null))
                 return;
@@ -228,7 +227,7 @@ namespace ImageGear.Windows.Controls
         /// This method should be called when either the page, SagittalDisplay, or the Settings.SagittalLineBrush have changed, or when PageDisplay
         /// is about to be processed.
         /// </summary>
-        internal void updateSagittalLine()
+        internal void InitSagittalLine()
         {
             if ((PageDisplay == null) || (PageDisplay.Page == null))
                 return;
@@ -239,9 +238,9 @@ namespace ImageGear.Windows.Controls
             {
                 if (SagittalDisplay != null)
                 {
-                    var lineMarker = getSagittalLineInstance(Settings.SagittalLineBrush);
+                    var lineMarker = CreateVerticalMarkLine(Settings.SagittalLineBrush);
                     lineMarker.ViewType = mprViewType.Sagittal;
-                    _iSagittalLineIndex = addMarker(lineMarker);
+                    _iSagittalLineIndex = AddToDisplayArtPage(lineMarker);
                 }
             }
         }
@@ -249,7 +248,7 @@ namespace ImageGear.Windows.Controls
         /// <summary>
         /// This method should be called when either the page, SagittalDisplay, or the Settings.SagittalLineBrush have changed.
         /// </summary>
-        internal void removeSagittalLine()
+        internal void ResetSagittalLine()
         {
             if ((PageDisplay == null) || (PageDisplay.Page == null))
                 return;
@@ -271,7 +270,7 @@ namespace ImageGear.Windows.Controls
         /// This method should be called when either the page, ObliqueDisplay, or the Settings.ObliqueLineBrush have changed, or when PageDisplay
         /// is about to be processed.
         /// </summary>
-        internal void updateObliqueLine()
+        internal void InitObliqueLine()
         {
             if ((PageDisplay == null) || (PageDisplay.Page == null))
                 return;
@@ -282,9 +281,9 @@ namespace ImageGear.Windows.Controls
             {
                 if (ObliqueDisplay != null)
                 {
-                    var lineMarker = getObliqueLineInstance(Settings.ObliqueLineBrush);
+                    var lineMarker = CreateMarkLine(Settings.ObliqueLineBrush);
                     lineMarker.ViewType = mprViewType.Oblique;
-                    _iObliqueLineIndex = addMarker(lineMarker);
+                    _iObliqueLineIndex = AddToDisplayArtPage(lineMarker);
                 }
             }
         }
@@ -292,7 +291,7 @@ namespace ImageGear.Windows.Controls
         /// <summary>
         /// This method should be called when either the page, ObliqueDisplay, or the Settings.ObliqueLineBrush have changed.
         /// </summary>
-        internal void removeObliqueLine()
+        internal void ResetObliqueLine()
         {
             if ((PageDisplay == null) || (PageDisplay.Page == null))
                 return;
@@ -370,19 +369,19 @@ namespace ImageGear.Windows.Controls
                     // Only lines that have been added are recoloured. An index of -1 is skipped.
                     if (_iCoronalLineIndex >= 0)
                     {
-                        var lineMarker = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(_iCoronalLineIndex) as ImGearLineMarker;
+                        var lineMarker = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(_iCoronalLineIndex) as ImGearMprLineMark;
                         // Only R, G and B are copied from the brush colour, so the brush's alpha
                         // has no effect on the marker.
                         lineMarker.Color = new ImGearRGBQuad((int)Settings.CoronalLineBrush.Color.R, (int)Settings.CoronalLineBrush.Color.G, (int)Settings.CoronalLineBrush.Color.B);
                     }
                     if (_iSagittalLineIndex >= 0)
                     {
-                        var lineMarker = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(_iSagittalLineIndex) as ImGearLineMarker;
+                        var lineMarker = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(_iSagittalLineIndex) as ImGearMprLineMark;
                         lineMarker.Color = new ImGearRGBQuad((int)Settings.SagittalLineBrush.Color.R, (int)Settings.SagittalLineBrush.Color.G, (int)Settings.SagittalLineBrush.Color.B);
                     } 
                     if (_iObliqueLineIndex >= 0)
                     {
-                        var lineMarker = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(_iObliqueLineIndex) as ImGearLineMarker;
+                        var lineMarker = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(_iObliqueLineIndex) as ImGearMprLineMark;
                         lineMarker.Color = new ImGearRGBQuad((int)Settings.ObliqueLineBrush.Color.R, (int)Settings.ObliqueLineBrush.Color.G, (int)Settings.ObliqueLineBrush.Color.B);
                     }
                 }

@@ -10,6 +10,9 @@ namespace ImageGear.Windows.Controls {
     using ImageGear.ART;
     using ImageGear.Formats.DICOM;
     using System.Threading;
+    using ART_MPRLine_Mark = ImageGear.Windows.Controls.ImGearMprLineMark;
+    using ART_MPRLine_Mark_Controller = ImageGear.Windows.Controls.ImGearMprLineCustomController;
+    using ART_MPRLine_Mark_AnnotatorController = ImageGear.Windows.Controls.ImGearMprLineResizeController;
 
     public abstract class ImGearMprController
         : Control
@@ -353,7 +356,7 @@ namespace ImageGear.Windows.Controls {
 
             this.SetValue(PageCountProperty, pageCount);
 
-            this.ResetDisplay();
+            this.SetStartEndPointsAndTrims();
 
             _processor = new ImGearMprProcessor(pages, pagesViewType);
             // If PageNumber is already 0, setting it raises no change callback. The explicit
@@ -363,7 +366,7 @@ namespace ImageGear.Windows.Controls {
             this.GenerateViewPage(0);
         }
 
-        internal void ResetDisplay()
+        internal void SetStartEndPointsAndTrims()
         {
             this.Left = 0;
             this.Right = this.InitialSize.cX;
@@ -393,7 +396,18 @@ namespace ImageGear.Windows.Controls {
             // The oblique view is 180 degrees rotated version of the original mark.
             // If 180 degrees rotated version is requested,  we have to modify it.
 
-            if (mark.ResizeMode == IGMprLineResizeMode.Both)
+            if (mark.ResizeMode == IGMprLineResizeMode.None)
+            {
+                // The controller's own plane, a line across the source slices (see
+                // GenerateViewPage), shown as the slices stand; a sagittal view of coronal slices
+                // is turned, as the visualizer reads its lines (Left..Right down, Top..Bottom
+                // across).
+                page = _processor.GetPlane(
+                    mark.StartPoint.X, mark.StartPoint.Y, mark.EndPoint.X, mark.EndPoint.Y,
+                    mark.Z1, mark.Z2,
+                    _viewType, _viewType == ImGearMprViewType.Coronal && this.ControllerType == ImGearMprViewType.Sagittal, true);
+            }
+            else if (mark.ResizeMode == IGMprLineResizeMode.Both)
             {
                 inverted = false;
 
@@ -420,7 +434,7 @@ namespace ImageGear.Windows.Controls {
             }
             else // Resize Horizontal/Vertical
             {
-                // Non-Both marks are in display coordinates, so the current Left/Top offsets are
+                // These marks are in display coordinates, so the current Left/Top offsets are
                 // added to map them into volume coordinates.
                 int xShift = this.Left;
                 int yShift = this.Top;
@@ -479,26 +493,60 @@ namespace ImageGear.Windows.Controls {
         internal ART_MPRLine_Mark GetMark(int index)
         {
             // Returns null when the mark at that index is not an MPR line.
-            return ((ImGearARTPage)this.PageDisplay.InternalUseOnly().InternalARTPage).MarkGet(index) as ART_MPRLine_Mark;
+            return ((ImGearARTPage)((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(index) as ART_MPRLine_Mark;
+        }
+
+        /// <summary>
+        /// Rebuilds the view for the page even when PageNumber did not change, as setting a new
+        /// PageNumber does.
+        /// </summary>
+        internal void NotifyPageChanged(int pageNumber)
+        {
+            this.GenerateViewPage(pageNumber);
+        }
+
+        /// <summary>
+        /// Shows the plane under each of this controller's lines in the display linked to it, as
+        /// a moved line does; used once the lines of a new main view are made.
+        /// </summary>
+        internal void PrepareViews()
+        {
+            foreach (IGMprViewType viewType in Enum.GetValues(typeof(IGMprViewType)))
+            {
+                this.GetMprPage(this.FindLine(viewType), true);
+            }
+        }
+
+        /// <summary>
+        /// Selects (or clears) a line on this controller's ART page, so the annotator shows its
+        /// handles and resize cursors over it. A null line (no linked view) is skipped.
+        /// </summary>
+        internal void SetLineCursor(ART_MPRLine_Mark line, bool state)
+        {
+            if (line != null)
+            {
+                ((ImGearARTPage)((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage).MarkSelect(line, state);
+            }
         }
 
         internal void EnsureAnnotationPage()
         {
-            if (this.PageDisplay.InternalUseOnly().InternalARTPage == null)
+            if (((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage == null)
             {
-                this.PageDisplay.InternalUseOnly().InternalARTPage = new ImGearARTPage();
+                ((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage = new ImGearARTPage();
 
                 // One (only) way of handling MarkChanged event.
                 // Otherwise if this method is called many times,
                 // many event handlers will be registered and executed.
-                ((ImGearARTPage)this.PageDisplay.InternalUseOnly().InternalARTPage).MarkChanged -= ArtPage_MarkChanged;
-                ((ImGearARTPage)this.PageDisplay.InternalUseOnly().InternalARTPage).MarkChanged += ArtPage_MarkChanged;
+                ((ImGearARTPage)((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage).MarkChanged -= ArtPage_MarkChanged;
+                ((ImGearARTPage)((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage).MarkChanged += ArtPage_MarkChanged;
             }
         }
 
         internal int AddToDisplayArtPage(ART_MPRLine_Mark mark)
         {
-            return ((ImGearARTPage)this.PageDisplay.InternalUseOnly().InternalARTPage).AddMark(mark, ImGearARTCoordinatesType.Page, ART_MPRLine_Mark_Controller_Name);
+            this.EnsureAnnotationPage();
+            return ((ImGearARTPage)((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage).AddMark(mark, ImGearARTCoordinatesType.Page, ART_MPRLine_Mark_Controller_Name);
         }
 
         internal ART_MPRLine_Mark CreateHorizontalMarkLine(SolidColorBrush lineBrush)
@@ -568,10 +616,8 @@ namespace ImageGear.Windows.Controls {
                 if (this.PageDisplay == null)
                 {
                     this.PageDisplay = new ImGearPresentationPageDisplay();
-                    this.PageDisplay.Background.Mode = ImGearBackgroundModes.Color;
-                    this.PageDisplay.Background.Color.Red
-                        = this.PageDisplay.Background.Color.Green
-                        = this.PageDisplay.Background.Color.Blue = 0;
+                    this.PageDisplay.Background.Mode = ImGearBackgroundModes.Solid;
+                    this.PageDisplay.Background.Color = new ImGearRGBQuad(0, 0, 0);
                 }
                 this.PageDisplay.Page = this.Pages[_pageNumber];
 
@@ -579,7 +625,7 @@ namespace ImageGear.Windows.Controls {
             else
             {
                 // we work with controller's view, but return, if necessary, projected view.
-                if (this.PageDisplay != null && this.PageDisplay.InternalUseOnly().InternalARTPage != null)
+                if (this.PageDisplay != null && ((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage != null)
                 {
                     x1 = 0;
                     y1 = 0;
@@ -593,13 +639,13 @@ namespace ImageGear.Windows.Controls {
                         case ImGearMprViewType.Coronal:
                             if (this._viewType == ImGearMprViewType.Axial)
                             {
-                                y1 = this.Left;
-                                y2 = this.Right;
+                                x1 = this.Left;
+                                x2 = this.Right;
                                 // The plane is fixed at the slice index on one axis and spans the
                                 // current Left..Right and Top..Bottom bounds on the others. For
-                                // example, page 40 with bounds 0..512 gives a line from (40,0) to
-                                // (40,512).
-                                x1 = x2 = _pageNumber;
+                                // example, page 40 with bounds 0..512 gives a line from (0,40) to
+                                // (512,40): the source slices' row 40.
+                                y1 = y2 = _pageNumber;
                                 z1 = this.Top;
                                 z2 = this.Bottom;
                             }
@@ -616,19 +662,19 @@ namespace ImageGear.Windows.Controls {
                         case ImGearMprViewType.Sagittal:
                             if (this._viewType == ImGearMprViewType.Axial)
                             {
-                                x1 = this.Left;
-                                x2 = this.Right;
-                                y1 = y2 = _pageNumber;
+                                y1 = this.Left;
+                                y2 = this.Right;
+                                x1 = x2 = _pageNumber;
                                 z1 = this.Top;
                                 z2 = this.Bottom;
                             }
                             else if (this._viewType == ImGearMprViewType.Coronal)
                             {
-                                y1 = this.Top;
-                                y2 = this.Bottom;
+                                y1 = this.Left;
+                                y2 = this.Right;
                                 x1 = x2 = _pageNumber;
-                                z1 = this.Left;
-                                z2 = this.Right;
+                                z1 = this.Top;
+                                z2 = this.Bottom;
                             }
                             break;
 
@@ -644,13 +690,11 @@ namespace ImageGear.Windows.Controls {
                             }
                             else if (this._viewType == ImGearMprViewType.Coronal)
                             {
-                                // For this pairing the horizontal and vertical bounds swap roles.
-                                // Top..Bottom becomes x and Left..Right becomes z.
-                                x1 = this.Top;
-                                x2 = this.Bottom;
+                                x1 = this.Left;
+                                x2 = this.Right;
                                 y1 = y2 = _pageNumber;
-                                z1 = this.Left;
-                                z2 = this.Right;
+                                z1 = this.Top;
+                                z2 = this.Bottom;
                             }
                             break;
                     }
@@ -661,8 +705,8 @@ namespace ImageGear.Windows.Controls {
                         new ImGearRGBQuad(0, 0, 0),
                         IGMprLineResizeMode.None
                         );
-                    // Marked oblique with resize mode None, so GetMprPage takes the shifted branch
-                    // and UpdateDisplay routes by ViewType.
+                    // Resize mode None marks the controller's own plane: GetMprPage cuts it from the
+                    // source slices between Z1 and Z2, and UpdateDisplay shows it in PageDisplay.
                     mark.ViewType = IGMprViewType.Oblique;
                     mark.Z1 = z1;
                     mark.Z2 = z2;
@@ -704,7 +748,7 @@ namespace ImageGear.Windows.Controls {
 
         protected internal abstract int CalculatePageCount();
 
-        internal abstract ART_MPRLine_Mark FindMprLineController(IGMprViewType viewType);
+        internal abstract ART_MPRLine_Mark FindLine(IGMprViewType viewType);
 
         internal abstract ImGearPresentationPageDisplay FindPageDisplay(IGMprViewType viewType);
 
@@ -808,11 +852,11 @@ namespace ImageGear.Windows.Controls {
         {
             if (mark == null) { return; }
 
-            if (mark.ResizeMode == IGMprLineResizeMode.Both)
+            if (mark.ResizeMode == IGMprLineResizeMode.None)
             {
-                // Both-mode marks belong to this controller's own view. Other marks update
-                // whichever view FindPageDisplay returns for their ViewType; if none is found,
-                // nothing changes.
+                // The controller's own plane (GenerateViewPage) goes to its own view. Lines update
+                // whichever view FindPageDisplay returns for their ViewType (the oblique line the
+                // oblique view); if none is found, nothing changes.
                 this.PageDisplay.Page = markImage;
             }
             else
@@ -829,7 +873,7 @@ namespace ImageGear.Windows.Controls {
 
         private void ArtPage_MarkChanged(object sender, ImGearARTMarkEventArgs e)
         {
-            foreach (ImGearARTMark mark in ((ImGearARTPage)this.PageDisplay.InternalUseOnly().InternalARTPage))
+            foreach (ImGearARTMark mark in ((ImGearARTPage)((ImGearPageDisplay)this.PageDisplay.InternalUseOnly()).InternalARTPage))
             {
                 var lineMark = mark as ART_MPRLine_Mark;
                 if (lineMark != null)

@@ -127,7 +127,7 @@ namespace ImageGear.Windows.Controls
         /// Returns null when no mark exists for the view type, and for Coronal or any type not
         /// listed.
         /// </summary>
-        internal override ImGearMprLineMark GetControllerMark(IGMprViewType viewType)
+        internal override ImGearMprLineMark FindLine(IGMprViewType viewType)
         {
             int index = -1;
             switch (viewType)
@@ -153,7 +153,7 @@ namespace ImageGear.Windows.Controls
         /// The default branch also covers Coronal, since this controller holds no display for its
         /// own view.
         /// </summary>
-        internal override ImGearPresentationPageDisplay GetDisplay(IGMprViewType viewType)
+        internal override ImGearPresentationPageDisplay FindPageDisplay(IGMprViewType viewType)
         {
             switch (viewType)
             {
@@ -168,7 +168,7 @@ namespace ImageGear.Windows.Controls
             }        
         }
         
-		internal void EnableSagittalLine()
+		internal void InitSagittalLine()
         {
             // Without a page the call does nothing and the index stays -1.
             if (PageDisplay == null || PageDisplay.Page == null)
@@ -178,14 +178,14 @@ namespace ImageGear.Windows.Controls
 			{
 				if (SagittalDisplay != null)
 				{
-					ImGearMprLineMark mark = GetLineMark(Settings.SagittalLineBrush);
+					ImGearMprLineMark mark = CreateVerticalMarkLine(Settings.SagittalLineBrush);
 	                mark.ViewType = IGMprViewType.Sagittal;
-					sagittalIndex = AddMark(mark);
+					sagittalIndex = AddToDisplayArtPage(mark);
 				}
             }
         }
 
-        internal void DisableSagittalLine()
+        internal void ResetSagittalLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
@@ -195,16 +195,16 @@ namespace ImageGear.Windows.Controls
 			{
 				if (SagittalDisplay == null)
 				{
-					if (PageDisplay.InternalUseOnly().InternalARTPage != null)
+					if (((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
 					{
-						PageDisplay.InternalUseOnly().InternalARTPage.MarkRemove(this.sagittalIndex);
+						((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkRemove(this.sagittalIndex);
 						sagittalIndex = -1;
 					}
 				}
             }
         }
 
-		internal void EnableObliqueLine()
+		internal void InitObliqueLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
@@ -213,14 +213,14 @@ namespace ImageGear.Windows.Controls
 				if (ObliqueDisplay != null)
 				{
 					// The oblique position is drawn as a segment mark.
-					ImGearMprLineMark mark = GetSegmentMark(Settings.ObliqueLineBrush);
+					ImGearMprLineMark mark = CreateMarkLine(Settings.ObliqueLineBrush);
 	                mark.ViewType = IGMprViewType.Oblique;
-					obliqueIndex = AddMark(mark);
+					obliqueIndex = AddToDisplayArtPage(mark);
 				}
             }
         }
 
-        internal void DisableObliqueLine()
+        internal void ResetObliqueLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
@@ -228,9 +228,9 @@ namespace ImageGear.Windows.Controls
 			{
 				if (ObliqueDisplay == null)
 				{
-					if (PageDisplay.InternalUseOnly().InternalARTPage != null)
+					if (((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
 					{
-						PageDisplay.InternalUseOnly().InternalARTPage.MarkRemove(this.obliqueIndex);
+						((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkRemove(this.obliqueIndex);
 						obliqueIndex = -1;
 					}
 				}
@@ -238,7 +238,7 @@ namespace ImageGear.Windows.Controls
         }
 
 
-		internal void EnableAxialLine()
+		internal void InitAxialLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
@@ -247,14 +247,14 @@ namespace ImageGear.Windows.Controls
 				if (AxialDisplay != null)
 				{
 					// The axial line has its own mark factory.
-					ImGearMprLineMark mark = GetAxialLineMark(Settings.AxialLineBrush);
+					ImGearMprLineMark mark = CreateHorizontalMarkLine(Settings.AxialLineBrush);
 	                mark.ViewType = IGMprViewType.Axial;
-					axialIndex = AddMark(mark);
+					axialIndex = AddToDisplayArtPage(mark);
 				}
             }
         }
 
-        internal void DisableAxialLine()
+        internal void ResetAxialLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
@@ -262,9 +262,9 @@ namespace ImageGear.Windows.Controls
 			{
 				if (AxialDisplay == null)
 				{
-					if (PageDisplay.InternalUseOnly().InternalARTPage != null)
+					if (((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
 					{
-						PageDisplay.InternalUseOnly().InternalARTPage.MarkRemove(this.axialIndex);
+						((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkRemove(this.axialIndex);
 						axialIndex = -1;
 					}
 				}
@@ -328,21 +328,21 @@ namespace ImageGear.Windows.Controls
 		void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (PageDisplay != null)
-				if (PageDisplay.InternalUseOnly().InternalARTPage != null)
+				if (((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
 				{
 					if (axialIndex >= 0)
 					{
-				        ImGearMprLineMark mark = PageDisplay.InternalUseOnly().InternalARTPage.MarkGet(this.axialIndex) as ImGearMprLineMark;
+				        ImGearMprLineMark mark = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(this.axialIndex) as ImGearMprLineMark;
 						mark.Color = new ImGearRGBQuad(Settings.AxialLineBrush.Color.R, Settings.AxialLineBrush.Color.G, Settings.AxialLineBrush.Color.B);
 		            }
 					if (sagittalIndex >= 0)
 					{
-				        ImGearMprLineMark mark = PageDisplay.InternalUseOnly().InternalARTPage.MarkGet(this.sagittalIndex) as ImGearMprLineMark;
+				        ImGearMprLineMark mark = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(this.sagittalIndex) as ImGearMprLineMark;
 						mark.Color = new ImGearRGBQuad(Settings.SagittalLineBrush.Color.R, Settings.SagittalLineBrush.Color.G, Settings.SagittalLineBrush.Color.B);
 		            }
 					if (obliqueIndex >= 0)
 					{
-				        ImGearMprLineMark mark = PageDisplay.InternalUseOnly().InternalARTPage.MarkGet(this.obliqueIndex) as ImGearMprLineMark;
+				        ImGearMprLineMark mark = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(this.obliqueIndex) as ImGearMprLineMark;
 						mark.Color = new ImGearRGBQuad(Settings.ObliqueLineBrush.Color.R, Settings.ObliqueLineBrush.Color.G, Settings.ObliqueLineBrush.Color.B);
 		            }
 				}

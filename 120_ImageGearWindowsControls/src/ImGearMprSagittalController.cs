@@ -57,7 +57,7 @@ namespace ImageGear.Windows.Controls
 
 		/// <summary>
 		/// Each index is where AddMark placed this controller's mark on the page; -1 means no mark
-		/// exists for that view. The Enable and Disable methods keep at most one mark per view.
+		/// exists for that view. The Init and Reset methods keep at most one mark per view.
 		/// </summary>
 		private int axialIndex = -1;
 		private int coronalIndex = -1;
@@ -127,7 +127,7 @@ namespace ImageGear.Windows.Controls
         /// Returns null when no mark exists for the view type, and for Sagittal or any type not
         /// listed.
         /// </summary>
-        internal override ImGearMprLineMark GetControllerMark(IGMprViewType viewType)
+        internal override ImGearMprLineMark FindLine(IGMprViewType viewType)
         {
             int index = -1;
             switch (viewType)
@@ -153,7 +153,7 @@ namespace ImageGear.Windows.Controls
         /// The default branch also covers Sagittal, since this controller holds no display for its
         /// own view.
         /// </summary>
-        internal override ImGearPresentationPageDisplay GetDisplay(IGMprViewType viewType)
+        internal override ImGearPresentationPageDisplay FindPageDisplay(IGMprViewType viewType)
         {
             switch (viewType)
             {
@@ -168,7 +168,7 @@ namespace ImageGear.Windows.Controls
             }        
         }
         
-		internal void EnableCoronalLine()
+		internal void InitCoronalLine()
         {
             // Without a page there is nothing to draw on, so the call does nothing and the index
             // stays -1.
@@ -178,69 +178,69 @@ namespace ImageGear.Windows.Controls
 			// coronal display is assigned.
 			if (coronalIndex < 0 && CoronalDisplay != null)
 			{
-				ImGearMprLineMark mark = GetLineMark(Settings.CoronalLineBrush);
+				ImGearMprLineMark mark = CreateVerticalMarkLine(Settings.CoronalLineBrush);
                 mark.ViewType = IGMprViewType.Coronal;
-				coronalIndex = AddMark(mark);
+				coronalIndex = AddToDisplayArtPage(mark);
             }
         }
 
-        internal void DisableCoronalLine()
+        internal void ResetCoronalLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
 			// The line is removed only after CoronalDisplay has been cleared. If the ART page is
 			// missing, the index is kept so that a later call can still remove the mark.
-			if (coronalIndex >= 0 && CoronalDisplay == null && PageDisplay.InternalUseOnly().InternalARTPage != null)
+			if (coronalIndex >= 0 && CoronalDisplay == null && ((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
             {
-				PageDisplay.InternalUseOnly().InternalARTPage.MarkRemove(this.coronalIndex);
+				((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkRemove(this.coronalIndex);
 				coronalIndex = -1;
             }
         }
 
-		internal void EnableObliqueLine()
+		internal void InitObliqueLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
 			if (obliqueIndex < 0 && ObliqueDisplay != null)
 			{
 				// The oblique position is drawn as a segment mark, not as a full line mark.
-				ImGearMprLineMark mark = GetSegmentMark(Settings.ObliqueLineBrush);
+				ImGearMprLineMark mark = CreateMarkLine(Settings.ObliqueLineBrush);
                 mark.ViewType = IGMprViewType.Oblique;
-				obliqueIndex = AddMark(mark);
+				obliqueIndex = AddToDisplayArtPage(mark);
             }
         }
 
-        internal void DisableObliqueLine()
+        internal void ResetObliqueLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
-			if (obliqueIndex >= 0 && ObliqueDisplay == null && PageDisplay.InternalUseOnly().InternalARTPage != null)
+			if (obliqueIndex >= 0 && ObliqueDisplay == null && ((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
             {
-				PageDisplay.InternalUseOnly().InternalARTPage.MarkRemove(this.obliqueIndex);
+				((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkRemove(this.obliqueIndex);
 				obliqueIndex = -1;
             }
         }
 
-		internal void EnableAxialLine()
+		internal void InitAxialLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
 			if (axialIndex < 0 && AxialDisplay != null)
 			{
 				// The axial line has its own mark factory, unlike the coronal line.
-				ImGearMprLineMark mark = GetAxialLineMark(Settings.AxialLineBrush);
+				ImGearMprLineMark mark = CreateHorizontalMarkLine(Settings.AxialLineBrush);
                 mark.ViewType = IGMprViewType.Axial;
-				axialIndex = AddMark(mark);
+				axialIndex = AddToDisplayArtPage(mark);
             }
         }
 
-        internal void DisableAxialLine()
+        internal void ResetAxialLine()
         {
             if (PageDisplay == null || PageDisplay.Page == null)
                 return;
-			if (axialIndex >= 0 && AxialDisplay == null && PageDisplay.InternalUseOnly().InternalARTPage != null)
+			if (axialIndex >= 0 && AxialDisplay == null && ((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
             {
-				PageDisplay.InternalUseOnly().InternalARTPage.MarkRemove(this.axialIndex);
+				((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkRemove(this.axialIndex);
 				axialIndex = -1;
             }        
 		}
@@ -300,21 +300,21 @@ namespace ImageGear.Windows.Controls
 		void Settings_PropertyChanged(object sender, PropertyChangedEventArgs e)
 		{
 			if (PageDisplay != null)
-				if (PageDisplay.InternalUseOnly().InternalARTPage != null)
+				if (((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage != null)
 				{
 					if (coronalIndex >= 0)
 					{
-				        ImGearMprLineMark mark = PageDisplay.InternalUseOnly().InternalARTPage.MarkGet(this.coronalIndex) as ImGearMprLineMark;
+				        ImGearMprLineMark mark = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(this.coronalIndex) as ImGearMprLineMark;
 						mark.Color = new ImGearRGBQuad(Settings.CoronalLineBrush.Color.R, Settings.CoronalLineBrush.Color.G, Settings.CoronalLineBrush.Color.B);
 		            }
 					if (axialIndex >= 0)
 					{
-				        ImGearMprLineMark mark = PageDisplay.InternalUseOnly().InternalARTPage.MarkGet(this.axialIndex) as ImGearMprLineMark;
+				        ImGearMprLineMark mark = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(this.axialIndex) as ImGearMprLineMark;
 						mark.Color = new ImGearRGBQuad(Settings.AxialLineBrush.Color.R, Settings.AxialLineBrush.Color.G, Settings.AxialLineBrush.Color.B);
 		            }
 					if (obliqueIndex >= 0)
 					{
-				        ImGearMprLineMark mark = PageDisplay.InternalUseOnly().InternalARTPage.MarkGet(this.obliqueIndex) as ImGearMprLineMark;
+				        ImGearMprLineMark mark = ((ImGearARTPage)((ImGearPageDisplay)PageDisplay.InternalUseOnly()).InternalARTPage).MarkGet(this.obliqueIndex) as ImGearMprLineMark;
 						mark.Color = new ImGearRGBQuad(Settings.ObliqueLineBrush.Color.R, Settings.ObliqueLineBrush.Color.G, Settings.ObliqueLineBrush.Color.B);
 		            }
 				}

@@ -11,6 +11,7 @@ using System.Windows.Media;
 using ImageGear.Formats.DICOM;
 using ImageGear.Core;
 using ImageGear.Display;
+using MimGearMprLinePair = ImageGear.Windows.Controls.ImGearMprLineMark;
 
 namespace ImageGear.Windows.Controls
 {
@@ -712,10 +713,10 @@ namespace ImageGear.Windows.Controls
                 if (AxialController.PageDisplay == null)
                 {
                     display = new ImGearPresentationPageDisplay();
-                    display.Background.Mode = ImGearBackgroundModes.CustomBackground;
+                    display.Background.Mode = ImGearBackgroundModes.Solid;
                     // The background is set to zero in all three channels, the same for every
                     // display.
-                    display.Background.Color.Red = display.Background.Color.Green = display.Background.Color.Blue = 0;
+                    display.Background.Color = new ImGearRGBQuad(0, 0, 0);
 
                     AxialController.SetValue(ImGearMprAxialController.PageDisplayProperty, display);
                 }
@@ -726,8 +727,8 @@ namespace ImageGear.Windows.Controls
                 if (CoronalController.PageDisplay == null)
                 {
                     display = new ImGearPresentationPageDisplay();
-                    display.Background.Mode = ImGearBackgroundModes.CustomBackground;
-                    display.Background.Color.Red = display.Background.Color.Green = display.Background.Color.Blue = 0;
+                    display.Background.Mode = ImGearBackgroundModes.Solid;
+                    display.Background.Color = new ImGearRGBQuad(0, 0, 0);
 
                     CoronalController.SetValue(ImGearMprAxialController.PageDisplayProperty, display);
                 }
@@ -738,8 +739,8 @@ namespace ImageGear.Windows.Controls
                 if (SagittalController.PageDisplay == null)
                 {
                     display = new ImGearPresentationPageDisplay();
-                    display.Background.Mode = ImGearBackgroundModes.CustomBackground;
-                    display.Background.Color.Red = display.Background.Color.Green = display.Background.Color.Blue = 0;
+                    display.Background.Mode = ImGearBackgroundModes.Solid;
+                    display.Background.Color = new ImGearRGBQuad(0, 0, 0);
 
                     SagittalController.SetValue(ImGearMprAxialController.PageDisplayProperty, display);
                 }
@@ -750,8 +751,8 @@ namespace ImageGear.Windows.Controls
             if (ObliqueDisplay == null)
             {
                 display = new ImGearPresentationPageDisplay();
-                display.Background.Mode = ImGearBackgroundModes.CustomBackground;
-                display.Background.Color.Red = display.Background.Color.Green = display.Background.Color.Blue = 0;
+                display.Background.Mode = ImGearBackgroundModes.Solid;
+                display.Background.Color = new ImGearRGBQuad(0, 0, 0);
 
                 this.SetValue(ObliqueDisplayProperty, display);
             }
@@ -810,7 +811,7 @@ namespace ImageGear.Windows.Controls
                     AxialController.InitCoronalLine();
                     AxialController.InitSagittalLine();
                     AxialController.InitObliqueLine();
-                    AxialController.SetNormalAxialLine();
+                    AxialController.PrepareViews();
 
                     // Setting ActiveController here does not switch again, because m_fullyLoaded
                     // is still false.
@@ -832,7 +833,7 @@ namespace ImageGear.Windows.Controls
                     CoronalController.InitAxialLine();
                     CoronalController.InitSagittalLine();
                     CoronalController.InitObliqueLine();
-                    CoronalController.SetNormalCoronalLine();
+                    CoronalController.PrepareViews();
 
                     ActiveController = CoronalController;
 
@@ -852,7 +853,7 @@ namespace ImageGear.Windows.Controls
                     SagittalController.InitAxialLine();
                     SagittalController.InitCoronalLine();
                     SagittalController.InitObliqueLine();
-                    SagittalController.SetNormalSagittalLine();
+                    SagittalController.PrepareViews();
 
                     ActiveController = SagittalController;
 

@@ -8,6 +8,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.ART.Tests")]
 [assembly: InternalsVisibleTo("ImageGear.ART.Forms.Tests")]
 [assembly: InternalsVisibleTo("ImageGear.DICOM.Tests")]
+[assembly: InternalsVisibleTo("ImageGear.ART.Windows.Controls.Tests")]
 
 // The WPF display part hit-tests popup marks by the size their icon is shown at.
 [assembly: InternalsVisibleTo("ImageGear.Display")]

@@ -40,8 +40,8 @@ namespace A {
 		/// default protractor's appearance so the swap later looks seamless.
 		/// </summary>
 		public override ImGearARTMark CreateInProgressMark(ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData) {
-			ImGearARTProtractor protractor = E.AH();
-			ImGearARTLine line = new ImGearARTLine((IImGearPoint)protractor.StartPoint, (IImGearPoint)protractor.HeadPoint, protractor.Color);
+			ImGearARTProtractor protractor = View.AH();
+			ImGearARTLine line = new ImGearARTLine(protractor.StartPoint, protractor.HeadPoint, protractor.Color);
 			line.UserData = protractor.UserData;
 			line.Visible = protractor.Visible;
 			line.Opacity = protractor.Opacity;
@@ -53,7 +53,7 @@ namespace A {
 		public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData) {
 			// With two points both line ends follow the pointer. Over two points the line becomes
 			// a protractor whose end starts at the head point.
-			ImGearPoint[] temPts = ImGearAnnotatorMarkController.G(points);
+			ImGearPoint[] temPts = CreatePointsArray(points);
 			if (temPts.Length == 2) {
 				((ImGearARTLine)mark).StartPoint = new ImGearPoint(temPts[0].X, temPts[0].Y);
 
@@ -61,7 +61,7 @@ namespace A {
 
 			}
 			else if (temPts.Length > 2 && mark.Type == ImGearARTMarkType.ImAnnLine) {
-				ImGearARTProtractor protractor = E.AH();
+				ImGearARTProtractor protractor = View.AH();
 				protractor.StartPoint = new ImGearPoint(temPts[0].X, temPts[0].Y);
 				protractor.HeadPoint = new ImGearPoint(temPts[1].X, temPts[1].Y);
 				protractor.EndPoint = new ImGearPoint(temPts[1].X, temPts[1].Y);
@@ -71,11 +71,11 @@ namespace A {
 				protractor.Opacity = ((ImGearARTLine)mark).Opacity;
 				protractor.Style = ((ImGearARTLine)mark).Style;
 				protractor.Width = ((ImGearARTLine)mark).Width;
-				// The page returned by E.EH() is emptied before the protractor is added. The
+				// The page returned by View.EH() is emptied before the protractor is added. The
 				// returned mark is read back from it, so later calls edit that stored instance.
-				E.EH().RemoveMarks();
-				int num = E.EH().AddMark(protractor, ImGearARTCoordinatesType.ImAnnPixels);
-				return E.EH().MarkGet(num);
+				View.EH().RemoveMarks();
+				int num = View.EH().AddMark(protractor, ImGearARTCoordinatesType.ImAnnPixels);
+				return View.EH().MarkGet(num);
 			}
 			else if (temPts.Length > 2) {
 				if (mark.Type == ImGearARTMarkType.ImAnnProtractor) {
@@ -89,7 +89,7 @@ namespace A {
 		/// Needs at least four points, so three clicks are not enough to finish.
 		/// </summary>
 		public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData) {
-			ImGearPoint[] temPts = ImGearAnnotatorMarkController.G(points);
+			ImGearPoint[] temPts = CreatePointsArray(points);
 			if (temPts.Length <= 3) {
 				return false;
 			}

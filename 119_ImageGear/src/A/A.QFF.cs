@@ -68,8 +68,8 @@ namespace A {
 
 		/// <summary>
 		/// Shrinks the offsets so that moving the bounds keeps them on the page. The bounds object
-		/// is shifted by minus the offset as a side effect. Sign is tested per axis, and a zero
-		/// offset takes the Left/Top branch.
+		/// is shifted by the offset as a side effect. Sign is tested per axis, and a zero offset
+		/// takes the Left/Top branch.
 		/// </summary>
 		public void Clamp(IImGearRectangle bounds, ref int offsetX, ref int offsetY) {
 			if (bounds == null) {
@@ -81,7 +81,7 @@ namespace A {
 				int right = bounds.Right;
 				int bottom = bounds.Bottom;
 
-				bounds.Offset(-offsetX, -offsetY);
+				bounds.Offset(offsetX, offsetY);
 				IImGearRectangle rectangle = this.Clamp(bounds);
 				// Example: right=90 on a width of 100 with offsetX=20 clamps to 100, giving an
 				// offset of 10.

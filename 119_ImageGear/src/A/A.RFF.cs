@@ -23,11 +23,11 @@ namespace A {
 			return new NEF();
 		}
 		public override ImGearARTMark CreateInProgressMark(ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData) {
-			return E.SG();
+			return View.SG();
 		}
 
 		public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData) {
-			ImGearPoint[] array = ImGearAnnotatorMarkController.G(points);
+			ImGearPoint[] array = CreatePointsArray(points);
 			// A new pointer point appends a vertex. Otherwise the last two vertices are moved to
 			// follow the last two pointer points.
 			if (((ImGearARTPolygon)mark).SelectionPoints.Count < array.Length) {
@@ -44,7 +44,7 @@ namespace A {
 		}
 
 		public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData) {
-			ImGearPoint[] array = ImGearAnnotatorMarkController.G(points);
+			ImGearPoint[] array = CreatePointsArray(points);
 			// Needs a double-click and at least three points.
 			if (!createMarkData.IsDoubleClick || array.Length < 3) {
 				return false;

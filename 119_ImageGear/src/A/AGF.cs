@@ -9,7 +9,7 @@ namespace A
     /// Context-menu handler for a protractor mark: width, pen style and precision; it has no
     /// line-length items.
     /// </summary>
-    internal class AGF : SFF
+    internal class AGF : MarkMenuHandler
     {
         ImGearARTProtractor protractor;
 
@@ -19,11 +19,11 @@ namespace A
             this.protractor = protractor;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     // Only values of 0 or more can be checked, since a negative parsed value is
@@ -35,7 +35,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -47,9 +47,9 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.VH)
+            else if (item.Command == this.owner.VH)
             {
-                int precision = this.A.SF(item.CommandParameter);
+                int precision = this.owner.SF(item.CommandParameter);
                 if (precision >= 0)
                 {
                     if (this.protractor.Precision == precision)
@@ -61,39 +61,39 @@ namespace A
             }
             else
             {
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
             }
         }
 
         #region Methods overridden from Protractor Tool
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             // Negative widths are ignored.
             if (width >= 0)
             {
                 protractor.Width = width;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             protractor.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void P(int precision)
+        public override void SetNumericOption(int precision)
         {
             // Negative precision is ignored, so the mark keeps its current value.
             if (precision >= 0)
             {
                 protractor.Precision = precision;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return protractor;
         }

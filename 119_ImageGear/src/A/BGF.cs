@@ -8,7 +8,7 @@ namespace A
     /// <summary>
     /// Context-menu handler for a rectangle, whose width and style live on an optional border.
     /// </summary>
-    internal class BGF : SFF
+    internal class BGF : MarkMenuHandler
     {
         ImGearARTRectangle rectangle;
 
@@ -18,11 +18,11 @@ namespace A
             this.rectangle = rectangle;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     // A rectangle with no border is shown as width 0.
@@ -41,7 +41,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -58,10 +58,10 @@ namespace A
                 }
             }
             else
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
         }
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             if (width < 0)
                 return;
@@ -71,20 +71,20 @@ namespace A
                 rectangle.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 0);
 
             rectangle.Border.Width = width;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             // A missing border gets width 1 so that the chosen style can be seen.
             if (rectangle.Border == null)
                 rectangle.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 1);
 
             rectangle.Border.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return rectangle;
         }

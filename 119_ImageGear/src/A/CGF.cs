@@ -9,7 +9,7 @@ namespace A
     /// Context-menu handler for a ruler: width, pen style, precision and the start and end line
     /// lengths.
     /// </summary>
-    internal class CGF : SFF
+    internal class CGF : MarkMenuHandler
     {
         ImGearARTRuler ruler;
 
@@ -19,11 +19,11 @@ namespace A
             this.ruler = ruler;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     if (ruler.Width == width)
@@ -33,7 +33,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -45,11 +45,11 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.VH)
+            else if (item.Command == this.owner.VH)
             {
                 // VH handles precision; the ZH and AI branches below compare the start and end
                 // line lengths.
-                int precision = this.A.SF(item.CommandParameter);
+                int precision = this.owner.SF(item.CommandParameter);
                 if (precision >= 0)
                 {
                     if (this.ruler.Precision == precision)
@@ -59,9 +59,9 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.ZH)
+            else if (item.Command == this.owner.ZH)
             {
-                int length = this.A.SF(item.CommandParameter);
+                int length = this.owner.SF(item.CommandParameter);
                 if (length >= 0)
                 {
                     if (this.ruler.StartLineLength == length)
@@ -71,9 +71,9 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.AI)
+            else if (item.Command == this.owner.AI)
             {
-                int length = this.A.SF(item.CommandParameter);
+                int length = this.owner.SF(item.CommandParameter);
                 if (length >= 0)
                 {
                     if (this.ruler.EndLineLength == length)
@@ -84,53 +84,53 @@ namespace A
                 }
             }
             else
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
         }
 
         #region Methods overridden from Ruler Tool
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             // Negative widths are ignored.
             if (width >= 0)
             {
                 ruler.Width = width;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             ruler.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void P(int precision)
+        public override void SetNumericOption(int precision)
         {
             // Negative precision is ignored.
             if (precision >= 0)
             {
                 ruler.Precision = precision;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
         /// <summary>
         /// Line lengths are set as given, with no range check.
         /// </summary>
-        public override void T(int length)
+        public override void SetSecondNumericOption(int length)
         {
             ruler.StartLineLength = length;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void U(int length)
+        public override void SetThirdNumericOption(int length)
         {
             ruler.EndLineLength = length;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return ruler;
         }

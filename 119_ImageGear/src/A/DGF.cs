@@ -10,7 +10,7 @@ namespace A
     /// Context-menu handler for a text mark: border width and style, orientation, border shading
     /// and pin alignment.
     /// </summary>
-    internal class DGF : SFF
+    internal class DGF : MarkMenuHandler
     {
         ImGearARTText text;
 
@@ -20,11 +20,11 @@ namespace A
             this.text = text;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     // A text mark with no border matches only the width 0 item.
@@ -43,7 +43,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -56,7 +56,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.WH)
+            else if (item.Command == this.owner.WH)
             {
                 if (item.CommandParameter is ImGearOrientationModes)
                 {
@@ -68,14 +68,14 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.BI)
+            else if (item.Command == this.owner.BI)
             {
                 // The shading item's check state mirrors BorderShading.
-                Y(ref item);
+                PrepareMenuItem(ref item);
                 item.IsChecked = text.BorderShading;
                 return;
             }
-            else if (item.Command == this.A.CI)
+            else if (item.Command == this.owner.CI)
             {
                 if (item.CommandParameter is ImGearARTPinAlignment)
                 {
@@ -92,10 +92,10 @@ namespace A
                 }
             }
             else
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
         }
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             if (width < 0)
                 return;
@@ -105,10 +105,10 @@ namespace A
                 text.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 0);
 
             text.Border.Width = width;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             // A missing border is created with width 1 before the style is applied, so the style
             // shows.
@@ -116,32 +116,32 @@ namespace A
                 text.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 1);
 
             text.Border.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void Q(ImGearOrientationModes orientation)
+        public override void SetOrientation(ImGearOrientationModes orientation)
         {
             text.Orientation = orientation;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void V(bool shading)
+        public override void SetSecondToggleOption(bool shading)
         {
             text.BorderShading = shading;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void W(ImGearARTPinAlignment alignment)
+        public override void SetPinAlignment(ImGearARTPinAlignment alignment)
         {
             // A pin is created on first use, with its own colour, before its alignment is set.
             if (text.Pin == null)
                 text.Pin = new ImGearARTPin(new ImageGear.Core.ImGearRGBQuad(200, 200, 0));
 
             text.Pin.Alignment = alignment;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return text;
         }

@@ -9,7 +9,7 @@ namespace A
     /// <summary>
     /// Context-menu handler for a popup text mark: border width, border style and orientation.
     /// </summary>
-    internal class EGF : SFF
+    internal class EGF : MarkMenuHandler
     {
         ImGearARTPopupText popupText;
 
@@ -19,11 +19,11 @@ namespace A
             this.popupText = popupText;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     // No border counts as width 0.
@@ -42,7 +42,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -58,7 +58,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.WH)
+            else if (item.Command == this.owner.WH)
             {
                 if (item.CommandParameter is ImGearOrientationModes)
                 {
@@ -71,10 +71,10 @@ namespace A
                 }
             }
             else
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
         }
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             // Negative widths are ignored.
             if (width < 0)
@@ -85,26 +85,26 @@ namespace A
                 popupText.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 0);
 
             popupText.Border.Width = width;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             // A missing border is created with width 1 so that the style is visible.
             if (popupText.Border == null)
                 popupText.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 1);
 
             popupText.Border.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void Q(ImGearOrientationModes orientation)
+        public override void SetOrientation(ImGearOrientationModes orientation)
         {
             popupText.Orientation = orientation;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return popupText;
         }

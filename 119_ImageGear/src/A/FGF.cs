@@ -36,7 +36,7 @@ namespace A
         /// </summary>
         public override void L(double x, double y)
         {
-            this.B.K(x, y);
+            this.B.SetLastPoint(x, y);
         }
 
         internal override void M(Object sender, System.EventArgs e)

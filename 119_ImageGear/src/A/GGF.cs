@@ -6,6 +6,8 @@ using ImageGear.Display;
 using ImageGear.Windows.Controls;
 using ImageGear.ART;
 using ImageGear.Core;
+using ImageGear.Windows.Controls.MarkPropertyGrid;
+using TestControllers;
 
 namespace A
 {
@@ -15,8 +17,8 @@ namespace A
     /// </summary>
     internal sealed class GGF : XEF
     {
-        EEF currentOperation = null;
-        IFF textEditor = null;
+        AnnotatorMarkState currentOperation = null;
+        TextInPlaceEditor textEditor = null;
         /// <summary>
         /// Static guard, shared by all instances, that stops M from re-entering EndOperation when
         /// ending an operation raises the event again.
@@ -43,12 +45,12 @@ namespace A
 
         private void StartSelection(ImGearARTPage page)
         {
-            currentOperation = new CFF(this.O, page);
+            currentOperation = new Drarivan.ImagineXpressSharePointKit.Web.SelectionLimiterStateController(this.O, page);
         }
 
         private void StartMove(ImGearARTPage page, ImGearARTMark mark)
         {
-            currentOperation = new QEF(this.O, page, mark);
+            currentOperation = new BlockMarkInteraction(this.O, page, mark);
         }
 
         private bool StartResize(ImGearARTMark mark, ImGearResizeType resizeType, int pointId, ImGearARTPage page)
@@ -65,7 +67,7 @@ namespace A
                 ImGearAnnotatorMarkControllerData data = new ImGearAnnotatorMarkControllerData(controller);
                 data.ResizeType = resizeType;
                 data.PointId = pointId;
-                currentOperation = new FEF(this.O, page, mark, controller, data);
+                currentOperation = new AnnotatorMarkStateResize(this.O, page, mark, controller, data);
             }
         
             // True is returned even when no controller exists and no operation starts.
@@ -99,8 +101,8 @@ namespace A
 
             if (controller != null)
             {
-                controller.E = this.Q;
-                controller.F = this.Q.MF;
+                controller.View = this.Q;
+                controller.Display = this.Q.MF;
                 currentOperation = new VEF(this.O, this.H, markType, startPoint, controller);
 
                 VEF createOperation = (VEF)currentOperation;
@@ -113,11 +115,11 @@ namespace A
         {
             if (e.Mark is ImGearARTText)
             {
-                textEditor = new IFF(this.O, (ImGearARTText)e.Mark, this.Q, this.H);
+                textEditor = new TextInPlaceEditor(this.O, (ImGearARTText)e.Mark, this.Q, this.H);
             }
             else if (e.Mark is ImGearARTPopupText)
             {
-                textEditor = new IFF(this.O, (ImGearARTPopupText)e.Mark, this.Q, this.H);
+                textEditor = new TextInPlaceEditor(this.O, (ImGearARTPopupText)e.Mark, this.Q, this.H);
             }
         }
 
@@ -127,11 +129,11 @@ namespace A
             {
                 // The pending operation is finished with the tracked points before they are
                 // cleared.
-                currentOperation.T(this.B.G, this.B.H);
+                currentOperation.Cancel(this.B.Points, this.B.IsDoubleClick);
                 currentOperation = null;
             }
 
-            this.B.I();
+            this.B.Reset();
 
             if (resetMarkType)
             {
@@ -194,12 +196,12 @@ namespace A
                         if (controller == null)
                             return;
 
-                        controller.E = this.Q;
-                        controller.F = this.Q.MF;
-                        ImGearAnnotationPage previousPage = controller.F.ARTPage;
+                        controller.View = this.Q;
+                        controller.Display = this.Q.MF;
+                        ImGearAnnotationPage previousPage = controller.Display.ARTPage;
                         // The controller is pointed at the hit page for ManageCursor only, and the
                         // previous page is restored afterwards.
-                        controller.F.ARTPage = page;
+                        controller.Display.ARTPage = page;
 
                         ImGearAnnotatorMarkControllerData data = new ImGearAnnotatorMarkControllerData(controller);
                         // The click tolerance grows with DG: for example 4 gives 4/2+3 = 5.
@@ -210,7 +212,7 @@ namespace A
                         this.currentPointId = data.PointId;
                         this.currentResizeType = data.ResizeType;
 
-                        controller.F.ARTPage = previousPage;
+                        controller.Display.ARTPage = previousPage;
                     }
                     else
                     {
@@ -236,13 +238,13 @@ namespace A
             {
                 // A finished text edit is committed and closed before the click is handled, and a
                 // new point track starts.
-                if (textEditor.I == true)
+                if (textEditor.IsActive == true)
                 {
-                    textEditor.R();
+                    textEditor.FinishEditing();
                     textEditor = null;
 
                     EndOperation(true);
-                    this.B.J(x, y);
+                    this.B.SetFirstPoint(x, y);
                 }
             }
 
@@ -261,23 +263,23 @@ namespace A
                     {
                         // The point track is closed before the completing point is added and
                         // passed to the operation.
-                        this.B.Q();
-                        this.B.P(x, y, true);
-                        currentOperation.S(this.B.G, this.B.H);
+                        this.B.RemoveLastPoint();
+                        this.B.AddPoint(x, y, true);
+                        currentOperation.Finish(this.B.Points, this.B.IsDoubleClick);
                     }
                     else
                     {
-                        this.B.P(x, y, true);
+                        this.B.AddPoint(x, y, true);
                     }
                 }
                 else
                 {
-                    this.B.P(x, y, true);
+                    this.B.AddPoint(x, y, true);
                 }
             }
             else
             {
-                this.B.P(x, y, true);
+                this.B.AddPoint(x, y, true);
             }
 
             bool onSelectionPage = true;
@@ -290,9 +292,9 @@ namespace A
                 onSelectionPage = false;
             }
 
-            // H on B is taken as a double-click; with no mark type active it opens the editor on
+            // B.IsDoubleClick marks a double-click; with no mark type active it opens the editor on
             // an existing text or popup text mark.
-            if (this.B.H == true)
+            if (this.B.IsDoubleClick == true)
             {
                 if (this.Q.CH == ImGearARTMarkType.Empty &&
                     onSelectionPage == false && markIndex != -1)
@@ -308,7 +310,7 @@ namespace A
                         {
                             EndOperation(true);
                             textEditor =
-                                new IFF(this.O, text, this.Q, this.H);
+                                new TextInPlaceEditor(this.O, text, this.Q, this.H);
 
                             return;
                         }
@@ -316,7 +318,7 @@ namespace A
                         {
                             EndOperation(true);
                             textEditor =
-                                new IFF(this.O, popupText, this.Q, this.H);
+                                new TextInPlaceEditor(this.O, popupText, this.Q, this.H);
 
                             return;
                         }
@@ -370,11 +372,11 @@ namespace A
                                 // A mark on the annotation page moves with the selection, so no
                                 // single mark is passed then.
                                 StartMove(page, onSelectionPage ? selectedMark : null);
-                                this.B.J(x, y);
+                                this.B.SetFirstPoint(x, y);
                             }
                             else if (StartResize(selectedMark, this.currentResizeType, this.currentPointId, page) == false)
                             {
-                                this.B.I();
+                                this.B.Reset();
                             }
 
                             T();
@@ -407,8 +409,9 @@ namespace A
                                     {
                                         this.O.P(this.Q.MF.ARTPage as ImGearARTPage, null, false);
                                         // A click on empty space clears the selection and starts
-                                        // rubber-band selection.
+                                        // rubber-band selection from the press point.
                                         StartSelection(this.H);
+                                        this.B.SetFirstPoint(x, y);
                                     }
                                 }
                             }
@@ -416,7 +419,7 @@ namespace A
                     }
                     catch (ImGearARTAccessDeniedException)
                     {
-                        this.B.I();
+                        this.B.Reset();
                     }
 
                     this.Q.JF(true);
@@ -459,21 +462,21 @@ namespace A
 
                 // If DB returns false the create operation stays active, for marks built from
                 // several clicks.
-                if (createOperation.DB(this.B.G, this.B.H) == false)
+                if (createOperation.DB(this.B.Points, this.B.IsDoubleClick) == false)
                     return;
 
                 if (createOperation.Z == true)
                 {
                     // A finished double-click with 3 or more points closes the point track.
-                    if (this.B.H == true && this.B.G.Length >= 3)
+                    if (this.B.IsDoubleClick == true && this.B.Points.Length >= 3)
                     {
-                        this.B.Q();
+                        this.B.RemoveLastPoint();
                     }
                 }
 
                 if (createOperation.AB == true)
                 {
-                    this.B.Q();
+                    this.B.RemoveLastPoint();
                 }
 
                 if (createOperation.CB == true)
@@ -529,25 +532,25 @@ namespace A
 
             // A move to the same point as the last tracked one is ignored, so duplicate points are
             // never added.
-            if (this.B.G.Length > 0)
+            if (this.B.Points.Length > 0)
             {
-                if (this.B.G[this.B.G.Length - 1].X == x)
+                if (this.B.Points[this.B.Points.Length - 1].X == x)
                 {
-                    if (this.B.G[this.B.G.Length - 1].Y == y)
+                    if (this.B.Points[this.B.Points.Length - 1].Y == y)
                     {
                         return;
                     }
                 }
             }
 
-            this.B.K(x, y);
+            this.B.SetLastPoint(x, y);
 
             if (currentOperation != null)
             {
-                // A resize first receives M and L from O before the new points.
-                if (currentOperation is FEF)
-                    ((FEF)currentOperation).W(this.O.M, this.O.L);
-                currentOperation.S(this.B.G, false); 
+                // A resize first receives the held Ctrl (L) and Shift (M) keys before the new points.
+                if (currentOperation is AnnotatorMarkStateResize)
+                    ((AnnotatorMarkStateResize)currentOperation).SetControlShift(this.O.L, this.O.M);
+                currentOperation.Finish(this.B.Points, false); 
                 
                 if (currentOperation is VEF)
                 {
@@ -559,14 +562,14 @@ namespace A
                     {
                         if (IsMarkCompleted(x, y) == false)
                         {
-                            this.B.P(x, y, false);
+                            this.B.AddPoint(x, y, false);
                         }
                     }
                 }
 
-                if (currentOperation is QEF)
+                if (currentOperation is BlockMarkInteraction)
                 {
-                    this.B.J(x, y);
+                    this.B.SetFirstPoint(x, y);
                 }
             }
         }
@@ -584,7 +587,7 @@ namespace A
                     mark = this.Q.EH().MarkGet(0);
                 }
 
-                completed = this.B.L(x, y, this.Q.IG(), this.Q.JG(), ref mark, this.Q.CH);
+                completed = this.B.RemoveLoop(x, y, this.Q.IG(), this.Q.JG(), ref mark, this.Q.CH);
             }
 
             return completed;
@@ -608,7 +611,7 @@ namespace A
                 createOperation.HB();
                 currentOperation = null;
 
-                this.B.I();
+                this.B.Reset();
 
                 if (this.O.J.LG())
                 {
@@ -639,7 +642,7 @@ namespace A
                 // creation is left as it is.
                 if (createOperation.Z == true || createOperation.BB == true)
                 {
-                    this.B.Q();
+                    this.B.RemoveLastPoint();
                     EndOperation(true);
                     this.Q.JF(true);
                 }

@@ -9,7 +9,7 @@ namespace A
     /// Context-menu handler for a polygon mark: checks the width and pen-style items that match the
     /// polygon's border and applies new values to it.
     /// </summary>
-    internal class XFF : SFF
+    internal class XFF : MarkMenuHandler
     {
         ImGearARTPolygon polygon;
 
@@ -19,11 +19,11 @@ namespace A
             this.polygon = polygon;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     // A polygon with no border counts as width 0, so only the 0 item is checked
@@ -43,7 +43,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -60,10 +60,10 @@ namespace A
                 }
             }
             else
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
         }
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             // Negative values from the menu are ignored rather than applied.
             if (width < 0)
@@ -74,20 +74,20 @@ namespace A
                 polygon.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 0);
 
             polygon.Border.Width = width;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             // A missing border is created with width 1 so that the new style is visible at once.
             if (polygon.Border == null)
                 polygon.Border = new ImGearARTBorder(new ImageGear.Core.ImGearRGBQuad(0, 0, 0), 1);
 
             polygon.Border.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return polygon;
         }

@@ -9,7 +9,7 @@ namespace A
     /// Context-menu handler for a polyline mark: width, pen style, start and end heads, and closed
     /// state.
     /// </summary>
-    internal class YFF : SFF
+    internal class YFF : MarkMenuHandler
     {
         ImGearARTPolyline polyline;
 
@@ -19,11 +19,11 @@ namespace A
             this.polyline = polyline;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     // A negative parameter never matches, since the check runs only for width 0 or
@@ -35,7 +35,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -47,7 +47,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.SH)
+            else if (item.Command == this.owner.SH)
             {
                 if (item.CommandParameter is ImGearARTLineHeadType)
                 {
@@ -59,7 +59,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.TH)
+            else if (item.Command == this.owner.TH)
             {
                 if (item.CommandParameter is ImGearARTLineHeadType)
                 {
@@ -71,58 +71,58 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.YH)
+            else if (item.Command == this.owner.YH)
             {
                 // The closed item's check state mirrors IsClosed and is set directly, bypassing
                 // the base handler.
-                Y(ref item);
+                PrepareMenuItem(ref item);
                 item.IsChecked = polyline.IsClosed;
                 return;
             }
             else
             {
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
             }
         }
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             // Negative widths are dropped; the mark is left as it was.
             if (width >= 0)
             {
                 polyline.Width = width;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
         /// <summary>
         /// M sets the start head and N sets the end head, matching the SH and TH menu checks.
         /// </summary>
-        public override void M(ImGearARTLineHeadType headType)
+        public override void SetStartHeadType(ImGearARTLineHeadType headType)
         {
             polyline.StartHeadType = headType;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void N(ImGearARTLineHeadType headType)
+        public override void SetEndHeadType(ImGearARTLineHeadType headType)
         {
             polyline.EndHeadType = headType;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             polyline.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void S(bool closed)
+        public override void SetToggleOption(bool closed)
         {
             polyline.IsClosed = closed;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return polyline;
         }

@@ -9,7 +9,7 @@ namespace A
     /// Context-menu handler for a poly ruler: width, pen style, measuring precision, and the start
     /// and end line lengths.
     /// </summary>
-    internal class ZFF : SFF
+    internal class ZFF : MarkMenuHandler
     {
         ImGearARTPolyRuler polyRuler;
 
@@ -19,11 +19,11 @@ namespace A
             this.polyRuler = polyRuler;
         }
 
-        protected override void K(ref MenuItem item)
+        protected override void UpdateMenuItemState(ref MenuItem item)
         {
-            if (item.Command == this.A.RH)
+            if (item.Command == this.owner.RH)
             {
-                int width = this.A.SF(item.CommandParameter);
+                int width = this.owner.SF(item.CommandParameter);
                 if (width >= 0)
                 {
                     if (polyRuler.Width == width)
@@ -33,7 +33,7 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.UH)
+            else if (item.Command == this.owner.UH)
             {
                 if (item.CommandParameter is ImGearARTPenStyle)
                 {
@@ -45,9 +45,9 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.VH)
+            else if (item.Command == this.owner.VH)
             {
-                int precision = this.A.SF(item.CommandParameter);
+                int precision = this.owner.SF(item.CommandParameter);
                 if (precision >= 0)
                 {
                     if (this.polyRuler.Precision == precision)
@@ -57,11 +57,11 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.ZH)
+            else if (item.Command == this.owner.ZH)
             {
                 // ZH checks against the start line length and AI against the end line length,
                 // matching T and U below.
-                int length = this.A.SF(item.CommandParameter);
+                int length = this.owner.SF(item.CommandParameter);
                 if (length >= 0)
                 {
                     if (this.polyRuler.StartLineLength == length)
@@ -71,9 +71,9 @@ namespace A
                     }
                 }
             }
-            else if (item.Command == this.A.AI)
+            else if (item.Command == this.owner.AI)
             {
-                int length = this.A.SF(item.CommandParameter);
+                int length = this.owner.SF(item.CommandParameter);
                 if (length >= 0)
                 {
                     if (this.polyRuler.EndLineLength == length)
@@ -85,53 +85,53 @@ namespace A
             }
             else
             {
-                base.K(ref item);
+                base.UpdateMenuItemState(ref item);
             }
         }
 
         #region Methods overridden from Ruler Tool
 
-        public override void L(int width)
+        public override void SetWidth(int width)
         {
             if (width >= 0)
             {
                 polyRuler.Width = width;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
-        public override void O(ImGearARTPenStyle style)
+        public override void SetPenStyle(ImGearARTPenStyle style)
         {
             polyRuler.Style = style;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void P(int precision)
+        public override void SetNumericOption(int precision)
         {
             // Negative precision is ignored, as in the menu check.
             if (precision >= 0)
             {
                 polyRuler.Precision = precision;
-                this.A.JF(true);
+                this.owner.JF(true);
             }
         }
 
         /// <summary>
         /// Unlike width and precision, line lengths are applied without a sign check.
         /// </summary>
-        public override void T(int length)
+        public override void SetSecondNumericOption(int length)
         {
             polyRuler.StartLineLength = length;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override void U(int length)
+        public override void SetThirdNumericOption(int length)
         {
             polyRuler.EndLineLength = length;
-            this.A.JF(true);
+            this.owner.JF(true);
         }
 
-        public override ImGearARTMark D()
+        public override ImGearARTMark GetMark()
         {
             return polyRuler;
         }

@@ -3,6 +3,7 @@ using ImageGear.Core;
 using ImageGear.Display;
 using System.Linq;
 using ImageGear.Windows.Controls;
+using A;
 
 namespace TestControllers
 {
@@ -20,7 +21,7 @@ namespace TestControllers
         /// The annotator.
         /// </summary>
         protected KEF mAnnotator;
-        private QFF mInteractionLimiter;
+        private PageBoundsHelper mInteractionLimiter;
 
         /// <summary>
         /// Finishes the annotation mark state.
@@ -42,7 +43,7 @@ namespace TestControllers
         {
             mAnnotator = mMarkup;
             mPage = page;
-            InteractionLimiter = new QFF(mAnnotator, mPage);
+            InteractionLimiter = new PageBoundsHelper(mAnnotator, mPage);
         }
 
         /// <summary>
@@ -69,7 +70,7 @@ namespace TestControllers
         /// Gets the InteractionLimiter_property.
         /// <para>Instance of the ImGearAnnotatorMarkStateInteractionLimiterclass.</para>
         /// </summary>
-        protected QFF InteractionLimiter
+        protected PageBoundsHelper InteractionLimiter
         {
             get
             {

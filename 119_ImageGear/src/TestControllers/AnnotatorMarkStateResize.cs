@@ -3,6 +3,7 @@ namespace TestControllers
     using ImageGear.ART;
     using ImageGear.Core;
     using ImageGear.Windows.Controls;
+    using A;
 
     /// <summary>
     /// Represents the annotator resize mark state.
@@ -92,7 +93,7 @@ namespace TestControllers
             // Points are converted before limiting and resizing, because the mark uses image
             // coordinates.
             points = ConvertPoint(points);                 
-            InteractionLimiter.C(points);
+            InteractionLimiter.Clamp(points);
             mController.Resize(mMark, points[1], mControllerData);
             // Refreshes the display after the mark has changed.
             mAnnotator.J.JF(true);

@@ -4,6 +4,7 @@ using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Windows.Controls;
+using A;
 
 namespace TestControllers
 {
@@ -87,7 +88,7 @@ namespace TestControllers
         /// </remarks>
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
         {
-            return E.YG();
+            return View.YG();
         }
 
         /// <summary>
@@ -101,7 +102,7 @@ namespace TestControllers
         public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData)
         {
             // At least two points are needed. The base CanCreateMark makes sure of this.
-            ImGearPoint[] pts = ImGearAnnotatorMarkController.G(points);
+            ImGearPoint[] pts = CreatePointsArray(points);
             (mark as ImGearARTImage).X = Math.Min(pts[0].X, pts[1].X);
             (mark as ImGearARTImage).Y = Math.Min(pts[0].Y, pts[1].Y);
             (mark as ImGearARTImage).Width = Math.Abs(pts[1].X - pts[0].X) + 1;

@@ -2,6 +2,7 @@ namespace TestControllers {
     using ImageGear.ART;
     using ImageGear.Core;
     using ImageGear.Windows.Controls;
+    using A;
 
     using System.Collections.Generic;
     using System.Windows;
@@ -59,7 +60,7 @@ namespace TestControllers {
         /// returns true.
         /// </remarks>
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData) {
-            return E.RG();
+            return View.RG();
         }
 
         /// <summary>
@@ -73,14 +74,14 @@ namespace TestControllers {
         public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData) {
             // A third point turns the line into a protractor. Its vertex and end both start at the
             // second point.
-            ImGearPoint[] imGearPoints = ImGearAnnotatorMarkController.G(points);
+            ImGearPoint[] imGearPoints = CreatePointsArray(points);
             if(imGearPoints.Length > 2) {
                 mark = new ImGearARTProtractor(new ImGearPoint(imGearPoints[0].X, imGearPoints[0].Y), new ImGearPoint(imGearPoints[1].X, imGearPoints[1].Y), new ImGearPoint(imGearPoints[1].X, imGearPoints[1].Y), ((ImGearARTLine) mark).Color);
                 // Every mark is cleared from the holder before the protractor is added, and the
                 // stored instance is returned.
-                E.EH().RemoveMarks();
-                int index = E.EH().AddMark(mark, (ImGearARTCoordinatesType) 1);
-                mark = E.EH().MarkGet(index);
+                View.EH().RemoveMarks();
+                int index = View.EH().AddMark(mark, (ImGearARTCoordinatesType) 1);
+                mark = View.EH().MarkGet(index);
             }
             else
             {

@@ -58,6 +58,7 @@ namespace ImageGear.Core
                 {
                     ((int[])table)[index] = value;
                 }
+                OnPropertyChanged("Item[]");
             }
         }
 

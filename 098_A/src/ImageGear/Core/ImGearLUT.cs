@@ -1,14 +1,19 @@
 using System;
+using System.ComponentModel;
 
 namespace ImageGear.Core
 {
     /// <summary>
     /// A look-up table: it maps each input value of InputDepth bits to an output value of
     /// OutputDepth bits. Signed inputs index the table in two's complement, so -1 is the last entry.
+    /// It tells when an entry of its table changes.
     /// </summary>
     [Serializable]
-    public abstract class ImGearLUT
+    public abstract class ImGearLUT : INotifyPropertyChanged
     {
+        [field: NonSerialized]
+        public event PropertyChangedEventHandler PropertyChanged;
+
         private readonly int inputDepth;
         private readonly bool inputIsSigned;
         private readonly int outputDepth;
@@ -40,6 +45,15 @@ namespace ImageGear.Core
         public bool OutputIsSigned
         {
             get { return outputIsSigned; }
+        }
+
+        protected void OnPropertyChanged(string name)
+        {
+            PropertyChangedEventHandler handler = PropertyChanged;
+            if (handler != null)
+            {
+                handler(this, new PropertyChangedEventArgs(name));
+            }
         }
 
         /// <summary>The output values, one an input value.</summary>

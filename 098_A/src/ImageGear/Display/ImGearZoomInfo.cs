@@ -16,12 +16,12 @@ namespace ImageGear.Display
 		{
 		}
 
-		public ImGearZoomInfo(double horizontal, double vertical, bool horizontalFixed, bool verticalFixed)
+		public ImGearZoomInfo(double horizontal, double vertical, bool fixedHorizontal, bool fixedVertical)
 		{
 			Horizontal.Value = horizontal;
-			Horizontal.Fixed = horizontalFixed;
+			Horizontal.Fixed = fixedHorizontal;
 			Vertical.Value = vertical;
-			Vertical.Fixed = verticalFixed;
+			Vertical.Fixed = fixedVertical;
 		}
 	}
 }

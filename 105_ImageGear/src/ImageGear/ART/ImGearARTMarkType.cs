@@ -175,6 +175,17 @@ namespace ImageGear.ART
 		ImGearARTMarkPolyLine = Polyline,
 		ImGearARTMarkPolyRuler = PolyRuler,
 		ImGearARTMarkImage = Image,
-		ImGearARTCurve = Curve
+		ImGearARTCurve = Curve,
+		// The names the WPF annotator (119) uses: Empty is no mark type (select and edit marks);
+		// the single-click types it finishes (Static ... OleObject) are none of this part's marks.
+		Empty = SELECT,
+		FreeHand = Freeline,
+		ImAnnLine = Line,
+		ImAnnProtractor = Protractor,
+		Static = 152,
+		Symbol = 153,
+		Timestamp = 154,
+		Frame = 155,
+		OleObject = 156
 	}
 }

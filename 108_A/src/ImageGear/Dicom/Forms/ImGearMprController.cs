@@ -202,7 +202,7 @@ namespace ImageGear.Dicom.Forms
         internal int CreateMark(TDB lineData)
         {
             lineData.CoordChanged = false;
-            return this.artForms.Page.AddMark(lineData, ImGearARTCoordinatesType.CT_PAGE, ImGearMprController.markName);
+            return this.artForms.Page.AddMark(lineData, ImGearARTCoordinatesType.IMAGE_COORD, ImGearMprController.markName);
         }
 
         internal TDB CreateHorizontalLineData(ImGearRGBQuad color)

@@ -4,6 +4,7 @@ using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Windows;
 using ImageGear.Windows.Controls;
+using TestControllers;
 using sysMath = System.Math;
 
 namespace Drarivan.ImagineXpressSharePointKit.Web {
@@ -11,11 +12,11 @@ namespace Drarivan.ImagineXpressSharePointKit.Web {
     /// Selects every mark of the page that lies fully inside the rectangle dragged by the user, and
     /// paints that rectangle while the drag goes on.
     /// </summary>
-    internal class SelectionLimiterStateController : SelectArtInteractionLimiter {
+    internal class SelectionLimiterStateController : AnnotatorMarkState {
         private SelectionRectanglePainter rectanglePainter;
 
-        public SelectionLimiterStateController(AnnotatorManager annotatorManager, ImGearARTPage artPage) : base(annotatorManager, artPage) {
-            rectanglePainter = new SelectionRectanglePainter(annotatorManager.AnnotatorControl.GetSelectionStyle());
+        public SelectionLimiterStateController(global::A.KEF annotatorManager, ImGearARTPage artPage) : base(annotatorManager, artPage) {
+            rectanglePainter = new SelectionRectanglePainter(annotatorManager.J.GetSelectionStyle());
         }
 
         /// <summary>
@@ -23,13 +24,13 @@ namespace Drarivan.ImagineXpressSharePointKit.Web {
         /// </summary>
         /// <param name="points">Points coordinates</param>
         /// <param name="zoomState">Flag to distingush zooming</param>
-        public override void PerformSingleLeftMouseUp(ImGearPoint[] points, bool zoomState) {
-            ImGearPoint[] point = GetPoints(points);
+        public override void Finish(ImGearPoint[] points, bool zoomState) {
+            ImGearPoint[] point = ConvertPoint(points);
 
-            if (!InteractionLimiter.IsInvalidPoint(point[0])) {
+            if (!InteractionLimiter.IsOutsideImage(point[0])) {
                 // The raw points are painted, while only the converted points are used for the
                 // validity check.
-                rectanglePainter.Paint(this.annotatorManager.AnnotatorControl, points);
+                rectanglePainter.Paint(mAnnotator.J, points);
             }
         }
         /// <summary>
@@ -37,23 +38,23 @@ namespace Drarivan.ImagineXpressSharePointKit.Web {
         /// </summary>
         /// <param name="points">Array of click points</param>
         /// <param name="zoomState"> Flag to distingush zooming</param>
-        public override void PerformDoubleLeftMouseUp(ImGearPoint[] points, bool zoomState) {
+        public override void Cancel(ImGearPoint[] points, bool zoomState) {
 
-            ImGearPoint[] point = GetPoints(points);
+            ImGearPoint[] point = ConvertPoint(points);
             try {
-                if (!InteractionLimiter.IsInvalidPoint(point[0])) {
+                if (!InteractionLimiter.IsOutsideImage(point[0])) {
                     // A mark is selected only if its whole bounds lie inside the rectangle; marks
                     // that are only partly covered are skipped. The corner order does not matter
                     // because of Min and Max.
-                    foreach (ImGearARTMark mark in this.artPage) {
+                    foreach (ImGearARTMark mark in mPage) {
                         if (point.Length > 1) {
                             if (mark.Bounds.Left >= sysMath.Min(point[0].X, point[1].X) &&
                                 mark.Bounds.Top >= sysMath.Min(point[0].Y, point[1].Y) &&
                                 mark.Bounds.Right <= sysMath.Max(point[0].X, point[1].X) &&
                                 mark.Bounds.Bottom <= sysMath.Max(point[0].Y, point[1].Y)) {
-                                if (annotatorManager.AnnotatorControl != null) {
-                                    if (annotatorManager.AnnotatorControl.Presentation != null && this.artPage != null) {
-                                        this.annotatorManager.SelectMark(this.artPage, mark, true);
+                                if (mAnnotator.J != null) {
+                                    if (mAnnotator.J.MF != null && mPage != null) {
+                                        mAnnotator.P(mPage, mark, false);
                                     }
                                 }
                             }
@@ -66,7 +67,7 @@ namespace Drarivan.ImagineXpressSharePointKit.Web {
             }
             // Runs after the try block, so the rectangle is removed even when selection was
             // denied.
-            rectanglePainter.ClearRectangle(this.annotatorManager.AnnotatorControl);
+            rectanglePainter.ClearRectangle(mAnnotator.J);
         }
     }
 }

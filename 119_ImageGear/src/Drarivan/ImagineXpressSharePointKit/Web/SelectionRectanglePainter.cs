@@ -19,7 +19,7 @@ namespace Drarivan.ImagineXpressSharePointKit.Web {
             this.rectStyle = rectStyle;
         }
 
-        public void Paint(AnnotatorControl annotatorControl, ImGearPoint[] points) {
+        public void Paint(global::A.LEF annotatorControl, ImGearPoint[] points) {
             if (annotatorControl == null || annotatorControl.Viewer == null) {
                 return;
             }
@@ -32,7 +32,7 @@ namespace Drarivan.ImagineXpressSharePointKit.Web {
             DrawRectangle(points);
         }
 
-        public void ClearRectangle(AnnotatorControl annotatorControl) {
+        public void ClearRectangle(global::A.LEF annotatorControl) {
             if (annotatorControl == null || annotatorControl.Viewer == null) {
                 return;
             }

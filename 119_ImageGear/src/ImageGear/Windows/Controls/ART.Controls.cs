@@ -75,14 +75,14 @@ namespace ImageGear.Windows.Controls
 
 		public override IImGearMarkEditorWindow GetPropertiesWindow()
 		{
-			return new MarkPropertiesWindow();
+			return new global::A.NEF();
 		}
  
 	 	public override ImageGear.ART.ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
 		{
 			// The default rectangle supplies the styling; DrawInProgressMark replaces its geometry
 			// as the user drags.
-			return ImGearARTCreationHelper.CreateDefaultRectangle();
+			return View.CreateDefaultRectangle();
 		}
  
 		public override ImageGear.ART.ImGearARTMark DrawInProgressMark(
@@ -94,7 +94,7 @@ namespace ImageGear.Windows.Controls
 			// Only the first two points are used, and at least two are required. Min and Abs give
 			// the same rectangle whichever way the drag goes. The +1 counts both end pixels:
 			// (10,5) to (13,9) gives X 10, Y 5, Width 4, Height 5.
-			ImGearPoint[] arrayPoints = ImGearAnnotatorMarkController.ConvertToArrayOfSinglePoints(points);
+			ImGearPoint[] arrayPoints = CreatePointsArray(points);
 
 			((ART.ImGearARTRectangle)mark).X = Math.Min(arrayPoints[0].X, arrayPoints[1].X);
 			((ART.ImGearARTRectangle)mark).Y = Math.Min(arrayPoints[0].Y, arrayPoints[1].Y);
@@ -167,7 +167,7 @@ namespace ImageGear.Windows.Controls
             {
                 // let the base class handle the resize of the mark bounds.
                 ImGearRectangle origRect = mark.Bounds;
-                ImGearRectangle rect = Resize(point, origRect, markControllerData);
+                ImGearRectangle rect = GenerateRectangle(point, origRect, markControllerData);
                 // UpdateBounds swaps edges if the drag crossed the opposite side.
                 UpdateBounds(mark, rect);
             }
@@ -186,7 +186,7 @@ namespace ImageGear.Windows.Controls
 
 		public override IImGearMarkEditorWindow GetPropertiesWindow()
 		{
-			return new MarkPropertiesWindow();
+			return new global::A.NEF();
 		}
 
 		public override void ManageCursor(ART.ImGearARTMark mark, ImGearDoublePoint mousePoint, ImGearAnnotatorMarkControllerData markControllerData)
@@ -214,7 +214,7 @@ namespace ImageGear.Windows.Controls
 
 		public override ImageGear.ART.ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
 		{
-			return ImGearARTCreationHelper.CreateDefaultText();
+			return View.CreateDefaultText();
 		}
 
 		public override ImageGear.ART.ImGearARTMark DrawInProgressMark(
@@ -223,7 +223,7 @@ namespace ImageGear.Windows.Controls
 			ART.ImGearARTPresentationState presentationState,
 			ImageGear.Windows.Controls.ImGearAnnotatorCreateMarkData createMarkData)
 		{
-			ImGearPoint[] arrayPoints = ImGearAnnotatorMarkController.ConvertToArrayOfSinglePoints(points);
+			ImGearPoint[] arrayPoints = CreatePointsArray(points);
 
 			((ART.ImGearARTText)mark).X = Math.Min(arrayPoints[0].X, arrayPoints[1].X);
 			((ART.ImGearARTText)mark).Y = Math.Min(arrayPoints[0].Y, arrayPoints[1].Y);
@@ -254,7 +254,7 @@ namespace ImageGear.Windows.Controls
 
 		public override IImGearMarkEditorWindow GetPropertiesWindow()
 		{
-			return new MarkPropertiesWindow();
+			return new global::A.NEF();
 		}
 
  
@@ -265,10 +265,10 @@ namespace ImageGear.Windows.Controls
 			// with just one zero numerator is kept.
 			ImageGear.Core.ImGearResolution markResolution = new ImageGear.Core.ImGearResolution();
 			// Try to set resolution to the resolution of the image we are drawing on
-			if (ImGearARTCreationHelper.ViewWindow != null)
+			if (View.MF.Page != null)
 			{
-				markResolution = new ImGearResolution(ImGearARTCreationHelper.ViewWindow.DIB.ImageResolution.XNumerator, ImGearARTCreationHelper.ViewWindow.DIB.ImageResolution.XDenominator,
-					                                   ImGearARTCreationHelper.ViewWindow.DIB.ImageResolution.YNumerator, ImGearARTCreationHelper.ViewWindow.DIB.ImageResolution.YDenominator, ImGearARTCreationHelper.ViewWindow.DIB.ImageResolution.Units);
+				markResolution = new ImGearResolution(View.MF.Page.DIB.ImageResolution.XNumerator, View.MF.Page.DIB.ImageResolution.XDenominator,
+					                                   View.MF.Page.DIB.ImageResolution.YNumerator, View.MF.Page.DIB.ImageResolution.YDenominator, View.MF.Page.DIB.ImageResolution.Units);
 			}
 			// If for any reasons we still dont have the resolution use the default 300 DPI
 			if (markResolution.XNumerator == 0 && markResolution.YNumerator == 0)
@@ -282,7 +282,7 @@ namespace ImageGear.Windows.Controls
             // Undefined units keep only the X:Y ratio. Y is fixed at 300 per inch and X is scaled
             // by the ratio. For example, X 200/1 and Y 100/1 give X 600 and Y 300 per inch. A
             // ratio above about 7.15 makes 3.0E+8 times the ratio exceed the int range.
-            if (markResolution.Units == ImageGear.Core.ImGearResolutionUnits.Undefined)
+            if (markResolution.Units == ImageGear.Core.ImGearResolutionUnits.NO_ABS)
             {
                 markResolution.XNumerator = (int)(3.0E+8 * ((double)markResolution.XNumerator / markResolution.XDenominator) / ((double)markResolution.YNumerator / markResolution.YDenominator));
                 markResolution.XDenominator = 1000000;
@@ -291,7 +291,7 @@ namespace ImageGear.Windows.Controls
                 markResolution.Units = ImageGear.Core.ImGearResolutionUnits.Inch;
             }
 
-			ImageGear.ART.ImGearARTPolyRuler markForProperties = ImGearARTCreationHelper.CreateDefaultPolyRuler();
+			ImageGear.ART.ImGearARTPolyRuler markForProperties = View.CreateDefaultPolyRuler();
 
 			// The constructor takes a point array, so the default ruler's read-only points are
 			// copied.
@@ -304,9 +304,9 @@ namespace ImageGear.Windows.Controls
 
 			// In the Real aspect branch the resolution computed above is not passed; the
 			// millimeter aspect is used instead.
-			if (ImGearARTCreationHelper.ARTViewWindow != null && ImGearARTCreationHelper.ARTViewWindow.ARTPage != null
-				&& ImGearARTCreationHelper.ARTViewWindow.ARTPage is ImageGear.ART.ImGearARTPage
-				&& ((ART.ImGearARTPage) ImGearARTCreationHelper.ARTViewWindow.ARTPage).AspectKind == ImageGear.ART.ImGearARTAspectKind.Real)
+			if (View.MF != null && View.MF.ARTPage != null
+				&& View.MF.ARTPage is ImageGear.ART.ImGearARTPage
+				&& ((ART.ImGearARTPage) View.MF.ARTPage).AspectKind == ImageGear.ART.ImGearARTAspectKind.Real)
 			{
 				oMark = new ImageGear.ART.ImGearARTPolyRuler(pointsArrayMarkProperties,
 															markForProperties.Color);
@@ -349,7 +349,7 @@ namespace ImageGear.Windows.Controls
 			// Both arrays need at least two points. When the input has more points than the mark,
 			// the newest point is appended. Otherwise the mark's last two points follow the
 			// input's last two.
-			ImGearPoint[] arrayPoints = ImGearAnnotatorMarkController.ConvertToArrayOfSinglePoints(points);
+			ImGearPoint[] arrayPoints = CreatePointsArray(points);
 
 			System.Collections.ObjectModel.ReadOnlyCollection<ImGearPoint> collection = ((ImageGear.ART.ImGearARTSelection)mark).SelectionPoints;
 
@@ -375,7 +375,7 @@ namespace ImageGear.Windows.Controls
 
 		public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData)
 		{
-			ImGearPoint[] arrayPoints = ImGearAnnotatorMarkController.ConvertToArrayOfSinglePoints(points);
+			ImGearPoint[] arrayPoints = CreatePointsArray(points);
 
 			// A ruler is finished only by a double-click once at least three input points exist.
 			return createMarkData.IsDoubleClick && arrayPoints.Length >= 3;

@@ -23,18 +23,18 @@ namespace ImageGear.Windows.Controls
         }
 
 
-        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new PopupTextEditorWindow(); }
+        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new global::A.NEF(); }
 
 
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
         {
-            return this.annotatorScrollableView.CreateMarkCurve();
+            return this.View.CreateMarkCurve();
         }
 
 
         public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData)
         {
-            ImGearPoint[] sortedPoints = Windows.Controls.ImGearAnnotatorMarkController.GetSortedArrayFromPoints(points);
+            ImGearPoint[] sortedPoints = CreatePointsArray(points);
             ImGearARTCurve curve = (ImGearARTCurve)mark;
 
             // Adds the new point when a click has appeared. Otherwise it tracks the mouse by
@@ -61,7 +61,7 @@ namespace ImageGear.Windows.Controls
 
         public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData)
         {
-            ImGearPoint[] sortedPoints = Windows.Controls.ImGearAnnotatorMarkController.GetSortedArrayFromPoints(points);
+            ImGearPoint[] sortedPoints = CreatePointsArray(points);
 
             // A curve finishes only on a double-click and needs at least three points.
             return createMarkData.IsDoubleClick && sortedPoints.Length >= 3;

@@ -1,7 +1,6 @@
 using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Windows.Controls.MarkPropertyGrid;
-using ImageGear.Windows.Controls.MarkPropertyGrid.Localization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -59,19 +58,19 @@ namespace ImageGear.Windows.Controls
             ellipse.Height = bounds.Height;
         }
 
-        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new PopupTextEditorWindow(); }
+        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new global::A.NEF(); }
 
 
 
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
         {
-            return this.annotatorScrollableView.CreateMarkEllipse();
+            return this.View.CreateMarkEllipse();
         }
 
 
         public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData)
         {
-            ImGearPoint[] points1 = Windows.Controls.ImGearAnnotatorMarkController.GetSortedArrayFromPoints(points);
+            ImGearPoint[] points1 = CreatePointsArray(points);
             (mark as ImGearARTEllipse).X = Math.Min(points1[0].X, points1[1].X);
             (mark as ImGearARTEllipse).Y = Math.Min(points1[0].Y, points1[1].Y);
             (mark as ImGearARTEllipse).Width = Math.Abs(points1[1].X - points1[0].X) + 1;

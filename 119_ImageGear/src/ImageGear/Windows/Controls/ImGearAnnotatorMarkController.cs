@@ -5,12 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
-using ImageGear.Controls.MarkPropertyGrid;
 using ImageGear.ART;
-using ImageGear.ART.Marks.Types;
 using ImageGear.Core;
 using ImageGear.Display;
-using ImageGear.Resources.Cultures;
 
 namespace ImageGear.Windows.Controls
 {
@@ -20,7 +17,7 @@ namespace ImageGear.Windows.Controls
    /// </summary>
    public abstract class ImGearAnnotatorMarkController
    {
-      ImGearAnnotatorView view;
+      global::A.LEF view;
       IImGearPageDisplay display;
 
       private static Dictionary<string, ImGearAnnotatorMarkController> CustomControllersDictionary = new Dictionary<string, ImGearAnnotatorMarkController>();
@@ -66,7 +63,7 @@ namespace ImageGear.Windows.Controls
       }
 
       
-      internal ImGearAnnotatorView View
+      internal global::A.LEF View
       {
          get { return this.view; }
          set { this.view = value; }
@@ -111,7 +108,7 @@ namespace ImageGear.Windows.Controls
         rects[3].X = points[0].X + markControllerData.ClickPrecision;
         rects[3].Y = points[0].Y + markControllerData.ClickPrecision;
 
-        System.Collections.IComparer comparerObj = new ImGearDoublePointCompare();
+        System.Collections.IComparer comparerObj = new ImageGear.ART.Windows.Controls.ImGearDoublePointComparer();
         // The bounds test below takes rects[0] as the smallest corner and rects[3] as the largest,
         // so it relies on this sort ordering them that way.
         System.Array.Sort(rects, comparerObj);

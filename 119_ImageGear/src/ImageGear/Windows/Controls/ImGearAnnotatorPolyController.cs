@@ -3,10 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using ImageGear.ART;
-using ImageGear.ART.Marks.Basic;
-using ImageGear.ART.Marks.Common;
 using ImageGear.Core;
-using ImageGear.Drawing;
 
 namespace ImageGear.Windows.Controls
 {

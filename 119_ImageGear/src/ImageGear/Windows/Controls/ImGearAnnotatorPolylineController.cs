@@ -24,21 +24,21 @@ namespace ImageGear.Windows.Controls
 
 
 
-        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new PopupTextEditorWindow(); }
+        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new global::A.NEF(); }
 
 
 
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
         {
 
-            return this.annotatorScrollableView.CreateMarkPolylineController();
+            return this.View.CreateMarkPolylineController();
         }
 
 
         public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData)
         {
 
-            ImGearPoint[] points1 = Windows.Controls.ImGearAnnotatorMarkController.GetSortedArrayFromPoints(points);
+            ImGearPoint[] points1 = CreatePointsArray(points);
 
             ReadOnlyCollection<ImGearPoint> pointsArray = (mark as ImGearARTPolyline).SelectionPoints;
             // The mark gains a point each time the input gains one. Otherwise the last two points
@@ -57,9 +57,9 @@ namespace ImageGear.Windows.Controls
                 (mark as ImGearARTPolyline).SetPoint(pointsArray.Count - 1, new ImGearPoint(points1[points1.Length - 1].X, points1[points1.Length - 1].Y));
             }
 
-            (mark as ImGearARTPolyline).IsClosed = this.annotatorScrollableView.CreateMarkPolylineController().IsClosed;
+            (mark as ImGearARTPolyline).IsClosed = this.View.CreateMarkPolylineController().IsClosed;
 
-            if (this.annotatorScrollableView.IsAutoCloseEnabled())
+            if (this.View.HG())
             {
 
                 // Auto-close needs more than three points, so the first clicks, which sit near the
@@ -71,7 +71,7 @@ namespace ImageGear.Windows.Controls
                     double distance = Math.Sqrt(distance1DX * distance1DX + distance1DY * distance1DY);
                     // Closes when the last point is within GetMinDistance of the first point,
                     // measured as a straight-line distance in image units.
-                    if (distance <= this.annotatorScrollableView.GetMinDistance())
+                    if (distance <= this.View.IG())
                     {
                         (mark as ImGearARTPolyline).IsClosed = true;
                     }
@@ -89,7 +89,7 @@ namespace ImageGear.Windows.Controls
         public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData)
         {
 
-            ImGearPoint[] points1 = Windows.Controls.ImGearAnnotatorMarkController.GetSortedArrayFromPoints(points);
+            ImGearPoint[] points1 = CreatePointsArray(points);
 
 
             // A polyline finishes only on a double-click and needs at least three points.

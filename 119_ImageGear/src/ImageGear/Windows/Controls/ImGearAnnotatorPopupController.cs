@@ -2,7 +2,6 @@ using ImageGear.ART;
 using ImageGear.Core;
 using ImageGear.Display;
 using ImageGear.Windows.Controls.MarkPropertyGrid;
-using ImageGear.Windows.Controls.MarkPropertyGrid.Localization;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -79,14 +78,14 @@ namespace ImageGear.Windows.Controls
             if (markControllerData.PointId == -1)
             { // move
                 ImGearRectangle tmprect = mark.Bounds;
-                ImGearRectangle resultRect = TransformRectangle(point, tmprect, markControllerData);
+                ImGearRectangle resultRect = GenerateRectangle(point, tmprect, markControllerData);
                 this.UpdateBounds(mark, resultRect);
             }
         }
 
 
 
-        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new PopupTextEditorWindow(); }
+        public override IImGearMarkEditorWindow GetPropertiesWindow() { return new global::A.NEF(); }
 
 
         public override void ManageCursor(ImGearARTMark mark, ImGearDoublePoint mousePoint, ImGearAnnotatorMarkControllerData markControllerData)
@@ -97,7 +96,7 @@ namespace ImageGear.Windows.Controls
 
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
         {
-            return this.annotatorScrollableView.CreateMarkPopupText();
+            return this.View.CreateMarkPopupText();
         }
 
 
@@ -124,20 +123,20 @@ namespace ImageGear.Windows.Controls
 
         private ImGearARTMark DrawInProgressRectControllerMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData)
         {
-            ImGearPoint[] points1 = Windows.Controls.ImGearAnnotatorMarkController.GetSortedArrayFromPoints(points);
+            ImGearPoint[] points1 = CreatePointsArray(points);
 
             ImGearPoint[] viewPoints = new ImGearPoint[2];
             viewPoints[0] = new ImGearPoint(0, 0);
             // A new note gets a fixed 150 by 100 view-pixel size, converted to image units,
             // whatever the drag distance.
             viewPoints[1] = new ImGearPoint(150, 100);
-            if (this.pageDisplay != null)
+            if (this.View.MF != null)
             {
-                if (this.pageDisplay.Page != null)
+                if (this.View.MF.Page != null)
                 {
-                    if (this.pageDisplay.Page.DIB != null)
+                    if (this.View.MF.Page.DIB != null)
                     {
-                        this.pageDisplay.ConvertCoordinates(this.annotatorScrollableView, ImGearCoordConvModes.DEVICE_TO_IMAGE, viewPoints);
+                        this.View.MF.ConvertCoordinates(this.View, ImGearCoordConvModes.DEVICE_TO_IMAGE, viewPoints);
                         ImGearARTPopupText popup = mark as ImGearARTPopupText;
 
                         if (popup != null)

@@ -452,7 +452,7 @@ namespace ImageGear.Windows.Controls
         public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData)
         {
             // A rectangle needs two points before it can be created.
-            ImGearPoint[] imGearPoints = ImGearAnnotatorMarkController.G(points);
+            ImGearPoint[] imGearPoints = CreatePointsArray(points);
             if (imGearPoints.Length < 2)
             {
                 return false;

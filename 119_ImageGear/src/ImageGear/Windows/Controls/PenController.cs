@@ -18,7 +18,6 @@ using System.Windows.Shapes;
 using IOPath = System.IO.Path;
 using ImageGear.ART;
 using ImageGear.Core;
-using ImageGear.Annotations;
 using ImageGear.Formats;
 using Microsoft.Win32;
 
@@ -41,11 +40,11 @@ namespace ImageGear.Windows.Controls
     }
     public override IImGearMarkEditorWindow GetPropertiesWindow()
     {
-      return new ImGearARTPolylineEditorWindow();
+      return new global::A.NEF();
     }
     public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData)
     {
-      return AnnotatorsControl.GetInProgressPolyline();
+      return View.GetInProgressPolyline();
     }
     /// <summary>
     /// Updates the preview polyline from the pointer points. When there are more pointer points
@@ -55,7 +54,7 @@ namespace ImageGear.Windows.Controls
     /// </summary>
     public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData)
     {
-      ImGearPoint[] currentPolyPoints = ImGearAnnotatorMarkController.ToWindowsPointsArray(points);
+      ImGearPoint[] currentPolyPoints = CreatePointsArray(points);
       ReadOnlyCollection<ImGearPoint> markSelectionPoints = (mark as ImGearARTPolyline).SelectionPoints;
       if (markSelectionPoints.Count < currentPolyPoints.Length)
       {
@@ -68,18 +67,18 @@ namespace ImageGear.Windows.Controls
         (mark as ImGearARTPolyline).SetPoint(markSelectionPoints.Count - 2, new ImGearPoint(currentPolyPoints[currentPolyPoints.Length - 2].X, currentPolyPoints[currentPolyPoints.Length - 2].Y));
         (mark as ImGearARTPolyline).SetPoint(markSelectionPoints.Count - 1, new ImGearPoint(currentPolyPoints[currentPolyPoints.Length - 1].X, currentPolyPoints[currentPolyPoints.Length - 1].Y));
       }
-      (mark as ImGearARTPolyline).IsClosed = AnnotatorsControl.GetInProgressPolyline().IsClosed;
+      (mark as ImGearARTPolyline).IsClosed = View.GetInProgressPolyline().IsClosed;
       // Auto-close needs more than three points and the last point within GetAutoCloseDistance of
       // the first. For example, first (0,0) and last (3,4) are 5 apart, so they close at a
       // distance setting of 5 or more.
-      if (AnnotatorsControl.IsAutoCloseEnabled())
+      if (View.HG())
       {
         if (currentPolyPoints.Length > 3)
         {
           double dx = currentPolyPoints[currentPolyPoints.Length - 1].X - currentPolyPoints[0].X;
           double dy = currentPolyPoints[currentPolyPoints.Length - 1].Y - currentPolyPoints[0].Y;
           double dist = Math.Sqrt(dx * dx + dy * dy);
-          if (dist <= AnnotatorsControl.GetAutoCloseDistance())
+          if (dist <= View.IG())
           {
             (mark as ImGearARTPolyline).IsClosed = true;
           }

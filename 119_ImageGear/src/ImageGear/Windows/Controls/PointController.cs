@@ -28,17 +28,17 @@ namespace ImageGear.Windows.Controls {
         /// </summary>
         /// <returns>PointMarkPropertyWindow object</returns>
         public override IImGearMarkEditorWindow GetPropertiesWindow() {
-            return new PointMarkPropertyWindow();
+            return new global::A.NEF();
         }
 
         public override ImGearARTMark CreateInProgressMark(ImGearAnnotatorCreateMarkData createMarkData) {
-            return CreateRubberBandMark();
+            return View.CreateRubberBandMark();
         }
 
         public override ImGearARTMark DrawInProgressMark(ImGearARTMark mark, IEnumerable<ImGearPoint> points, ImGearARTPresentationState presentationState, ImGearAnnotatorCreateMarkData createMarkData) {
             // The last point wins, so during a drag the mark follows the pointer. An empty point
             // list would throw on indexing.
-            ImGearPoint[] list = GetPoints(points);
+            ImGearPoint[] list = CreatePointsArray(points);
 
             ((ImGearARTPoint)mark).X = list[list.Length - 1].X;
             ((ImGearARTPoint)mark).Y = list[list.Length - 1].Y;
@@ -52,7 +52,7 @@ namespace ImageGear.Windows.Controls {
         }
 
         public override ImGearARTMark CreateMark(ImGearARTMark mark, System.Collections.Generic.IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData) {
-            ImGearPoint[] list = GetPoints(points);
+            ImGearPoint[] list = CreatePointsArray(points);
 
             ((ImGearARTPoint)mark).X = list[list.Length - 1].X;
             ((ImGearARTPoint)mark).Y = list[list.Length - 1].Y;

@@ -40,7 +40,7 @@ namespace  ImageGear.Windows.Controls
         #endregion
 
 
-        public TextInPlaceEditor(TicketEditor ticketEditor, ImGearARTText text, ImGearAnnotatorScrollableView annotatorScrollableView, ImGearARTPage page)
+        public TextInPlaceEditor(global::A.KEF ticketEditor, ImGearARTText text, global::A.LEF annotatorScrollableView, ImGearARTPage page)
         {
             this.popup = new Popup();
             this.popup.PlacementTarget = annotatorScrollableView.ScrollableView;
@@ -114,9 +114,8 @@ namespace  ImageGear.Windows.Controls
             this.popup.VerticalOffset = windowPointForTransform.Y - MARGIN_FOR_GRIP;
             this.popup.Margin = new Thickness(-1);
 
-            bool mul = ticketEditor.Settings.IsMultiline();
 
-            this.editControl = new DoubleClickTextBox(mul);
+            this.editControl = new TextBox();
             this.editControl.Text = text.ActualText;
             this.editControl.Foreground = BrushFromRGBQuad(text.TextColor);
             this.editControl.AcceptsReturn = true;
@@ -172,10 +171,10 @@ namespace  ImageGear.Windows.Controls
             
             this.editControl.FontFamily = new System.Windows.Media.FontFamily(text.FontName);
 
-            if ((text.FontStyleART & ImGearARTFont.ART_BOLD) == ImGearARTFont.ART_BOLD)
+            if ((text.FontStyleART & ImGearARTFontStyles.Bold) == ImGearARTFontStyles.Bold)
                 this.editControl.FontWeight = System.Windows.FontWeights.Bold;
 
-            if ((text.FontStyleART & ImGearARTFont.ART_ITALIC) == ImGearARTFont.ART_ITALIC)
+            if ((text.FontStyleART & ImGearARTFontStyles.Italic) == ImGearARTFontStyles.Italic)
                 this.editControl.FontStyle = FontStyles.Italic;
 
             this.popup.Closed += new EventHandler(OnPopupClosed);
@@ -187,7 +186,7 @@ namespace  ImageGear.Windows.Controls
             this.editControl.Focus();
         }
 
-        public TextInPlaceEditor(TicketEditor ticketEditor, ImGearARTPopupText popupText, ImGearAnnotatorScrollableView annotatorScrollableView, ImGearARTPage page)
+        public TextInPlaceEditor(global::A.KEF ticketEditor, ImGearARTPopupText popupText, global::A.LEF annotatorScrollableView, ImGearARTPage page)
         {
             this.popup = new Popup();
             this.popup.PlacementTarget = annotatorScrollableView.ScrollableView;
@@ -248,7 +247,7 @@ namespace  ImageGear.Windows.Controls
             this.popup.VerticalOffset = origin.Y - MARGIN_FOR_GRIP;
             this.popup.Margin = new Thickness(-1);
 
-            this.editControl = new DoubleClickTextBox(ticketEditor.Settings.IsMultiline());
+            this.editControl = new TextBox();
             this.editControl.Text = popupText.ActualText;
             this.editControl.Foreground = BrushFromRGBQuad(popupText.TextColor);
             this.editControl.AcceptsReturn = true;
@@ -271,10 +270,10 @@ namespace  ImageGear.Windows.Controls
             this.editControl.FontSize = FontSizeConversion(popupText.FontSize, dpiForART);
             this.editControl.FontFamily = new System.Windows.Media.FontFamily(popupText.FontName);
 
-            if ((popupText.FontStyleART & ImGearARTFont.ART_BOLD) == ImGearARTFont.ART_BOLD)
+            if ((popupText.FontStyleART & ImGearARTFontStyles.Bold) == ImGearARTFontStyles.Bold)
                 this.editControl.FontWeight = System.Windows.FontWeights.Bold;
 
-            if ((popupText.FontStyleART & ImGearARTFont.ART_ITALIC) == ImGearARTFont.ART_ITALIC)
+            if ((popupText.FontStyleART & ImGearARTFontStyles.Italic) == ImGearARTFontStyles.Italic)
                 this.editControl.FontStyle = FontStyles.Italic;
 
             this.popup.Closed += new EventHandler(OnPopupClosed);
@@ -314,8 +313,8 @@ namespace  ImageGear.Windows.Controls
                 // With popup null, later calls do nothing, so the text is applied only once.
                 this.popup = null;
                 this.editControl = null;
-                this.annotatorScrollableView.UpdateView();
-                this.annotatorScrollableView.MarkSelected(true);
+                this.annotatorScrollableView.JF(false);
+                this.annotatorScrollableView.OF();
             }
         }
 
@@ -476,11 +475,11 @@ namespace  ImageGear.Windows.Controls
         }
         #endregion
     
-        TicketEditor ticketEditor;
-        ImGearAnnotatorScrollableView annotatorScrollableView;
+        global::A.KEF ticketEditor;
+        global::A.LEF annotatorScrollableView;
         Popup popup;
         Grid grid;
-        DoubleClickTextBox editControl;
+        TextBox editControl;
         bool isFirstLeave;
 
         Action<string> textSetterAction;

@@ -2,27 +2,28 @@ using System;
 using System.Linq;
 using ImageGear.Core;
 using ImageGear.ART;
+using TestControllers;
 
 namespace ImageGear.Windows.Controls.MarkPropertyGrid
 {
     /// <summary>
     /// Moves either one given mark or all selected marks by the drag offset.
     /// </summary>
-    internal class BlockMarkInteraction : ACInteraction
+    internal class BlockMarkInteraction : AnnotatorMarkState
     {
         ImGearARTMark block;
 
-        public BlockMarkInteraction(METhumbnailViewer view, ImGearARTPage markList, ImGearARTMark blockMark)
+        public BlockMarkInteraction(global::A.KEF view, ImGearARTPage markList, ImGearARTMark blockMark)
             : base(view, markList)
         {
             block = blockMark;
         }
 
-        public override void Start(ImGearPoint[] points, Boolean useShift)
+        public override void Finish(ImGearPoint[] points, Boolean useShift)
         {
             // The offset comes from the first two limited points; with fewer than two it stays
             // zero and nothing moves.
-            ImGearPoint[] limitedPoints = LimitPoints(points);
+            ImGearPoint[] limitedPoints = ConvertPoint(points);
             int dx = 0;
             int dy = 0;
             if (limitedPoints.Length > 1) {
@@ -34,7 +35,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
                 if (block == null)
                 {
                     IImGearRectangle r = LimitInteractionArea();
-                    InteractionLimiter.ApplyRectangle(r, ref dx, ref dy);
+                    InteractionLimiter.Clamp(r, ref dx, ref dy);
                 }
             }
             // Example: points (10,10) then (15,8) give dx 5, dy -2.
@@ -42,7 +43,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
             {
                 if (block != null)
                 {
-                    if (CanModify(ImGearARTAccessRights.View | ImGearARTAccessRights.Move, block))
+                    if (AnnotationIsAccessAllowed(ImGearARTAccessRights.View | ImGearARTAccessRights.Move, block))
                     {
                         block.Move(dx, dy);
                     }
@@ -50,13 +51,13 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
                 else
                 {
                     // Move all the selected marks using the same offset
-                    foreach (ImGearARTMark m in markList)
+                    foreach (ImGearARTMark m in mPage)
                     {
                         // Needs both View and Move rights; marks without them stay put while the
                         // others move.
-                        if (CanModify(ImGearARTAccessRights.View | ImGearARTAccessRights.Move, m))
+                        if (AnnotationIsAccessAllowed(ImGearARTAccessRights.View | ImGearARTAccessRights.Move, m))
                         {
-                            if (markList.MarkIsSelected(m))
+                            if (mPage.MarkIsSelected(m))
                             {
                                 m.Move(dx, dy);
                             }
@@ -64,7 +65,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
                     }
                 }
                 // Runs only after an actual move.
-                view.MarkCollectionPanel.SyncMarkCollection(true);
+                mAnnotator.J.JF(true);
             }
         }
 
@@ -75,12 +76,12 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
         private IImGearRectangle LimitInteractionArea()
         {
             // Stays null when no mark is both viewable and selected.
-            IImGearRectangle rect = null;
-            foreach (ImGearARTMark m in markList)
+            ImGearRectangle rect = null;
+            foreach (ImGearARTMark m in mPage)
             {
-                if (CanModify(ImGearARTAccessRights.View, m))
+                if (AnnotationIsAccessAllowed(ImGearARTAccessRights.View, m))
                 {
-                    if (markList.MarkIsSelected(m))
+                    if (mPage.MarkIsSelected(m))
                     {
                         if (rect != null)
                         {
@@ -89,7 +90,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
                         }
                         else
                         {
-                            rect = (IImGearRectangle)new ImGearRectangle(m.Bounds);
+                            rect = new ImGearRectangle(m.Bounds);
                         }
                     }
                 }
@@ -101,7 +102,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
         /// <summary>
         /// All moving happens in Start; nothing is left to finish here.
         /// </summary>
-        public override void Stop(ImGearPoint[] points, Boolean useShift)
+        public override void Cancel(ImGearPoint[] points, Boolean useShift)
         {
         }
 

@@ -1,0 +1,7 @@
+using System.Runtime.CompilerServices;
+
+// The page view (118) hands its face LEF to the mark controller KEF and builds the menu handlers.
+[assembly: InternalsVisibleTo("ImageGear.Windows.Controls")]
+
+// The tests call the mark controller's selection behind the licence check.
+[assembly: InternalsVisibleTo("ImageGear.ART.Windows.Controls.Tests")]
