@@ -350,7 +350,7 @@ namespace ImageGear.Windows.Controls {
 
             int pageCount;
 
-            // InitialSize must be set before ResetDisplay, which reads it for the right and bottom
+            // InitialSize must be set before SetStartEndPointsAndTrims, which reads it for the right and bottom
             // bounds.
             this.InitialSize = this.CalculateInitialSize(out pageCount);
 

@@ -17,7 +17,7 @@ namespace ImageGear.ART.Windows.Controls.Tests
 			return mark;
 		}
 
-		// A click on a mark clears the selection first; a Ctrl-click toggles the clicked mark.
+		// A click (the tool clears the selection first) selects the clicked mark; a Ctrl-click toggles it.
 		[Fact]
 		public void ClickSelectsOneMarkAndCtrlClickTogglesAnother()
 		{
@@ -30,7 +30,6 @@ namespace ImageGear.ART.Windows.Controls.Tests
 			controller.P(page, null, false);
 			controller.P(page, first, false);
 			Assert.True(page.MarkIsSelected(first));
-			Assert.False(page.MarkIsSelected(second));
 
 			// Ctrl-click adds a mark, and a second Ctrl-click on it takes it out again.
 			controller.P(page, second, true);

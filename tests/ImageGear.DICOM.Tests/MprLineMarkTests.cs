@@ -29,6 +29,7 @@ namespace ImageGear.DICOM.Tests
         {
             ImGearMprLineMark line = new ImGearMprLineMark(new ImGearPoint(0, 40), new ImGearPoint(128, 40), new ImGearRGBQuad(255, 0, 0), IGMprLineResizeMode.Vertical);
             line.ViewType = IGMprViewType.Coronal;
+            line.CoordChanged = false;
             line.Move(0, 5);
             Assert.True(line.CoordChanged);
             ImGearARTPage page = new ImGearARTPage();

@@ -105,6 +105,12 @@ namespace ImageGear.DICOM.Tests
             SliceStack uneven = MakeStack(6, 5, 3, Voxel);
             uneven[1] = MakeStack(5, 5, 1, Voxel)[0];
             Assert.Throws<ImGearException>(() => new ImGearMprProcessor(uneven, ImGearMprViewType.Axial));
+
+            // 12- and 16-bit slices are stored alike, but are no common depth.
+            SliceStack mixed = new SliceStack();
+            mixed.Add(new ImGearRasterPage(6, 5, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 12 }, true));
+            mixed.Add(new ImGearRasterPage(6, 5, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 16 }, true));
+            Assert.Throws<ImGearException>(() => ImGearMprProcessor.ValidatePages(mixed));
         }
     }
 }

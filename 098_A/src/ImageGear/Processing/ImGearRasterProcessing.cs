@@ -106,7 +106,7 @@ namespace ImageGear.Processing
             int[] depths = new int[colorSpace.ColorChannelCount + colorSpace.AlphaChannelCount];
             for (int i = 0; i < depths.Length; i++)
             {
-                depths[i] = indexed ? 8 : bits;
+                depths[i] = indexed && bits <= 8 ? 8 : bits;
             }
             ImGearDIB target = ImGearDIB.M(source.Width, source.Height, colorSpace, depths, true);
             ImGearDIB.N(target, source);

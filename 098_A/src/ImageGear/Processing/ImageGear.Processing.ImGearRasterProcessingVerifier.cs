@@ -110,7 +110,7 @@ namespace ImageGear.Processing
 
             // Pages with one bit per channel or less are already at the lowest depth and are not
             // reduced.
-            if (page.DIB.BitsPerChannel <= 1)
+            if (page.DIB.ChannelDepths[0] <= 1)
             {
                 return false;
             }

@@ -407,7 +407,7 @@ namespace ImageGear.Formats.DICOM
                     m_TotalGearPixelHeight = paradigm.DIB.Height;
                     ImGearColorSpace cspace = paradigm.DIB.ColorSpace;
                     m_coloring = cspace.Value;
-                    bits = paradigm.DIB.BitsPerChannel;
+                    bits = paradigm.DIB.ChannelDepths[0];
                 }
                 else
                 {
@@ -422,7 +422,7 @@ namespace ImageGear.Formats.DICOM
                     if (page.DIB.ColorSpace.Value != m_coloring)
                         ImGearException.ThrowError(ImGearErrorCodes.IMG_ERR_UNSUPPORTED, "ImGearMprProcessor::UpdateHeader() Images not of common coloring");
 
-                    if (page.DIB.BitsPerChannel != bits)
+                    if (page.DIB.ChannelDepths[0] != bits)
                         ImGearException.ThrowError(ImGearErrorCodes.IMG_ERR_UNSUPPORTED, "ImGearMprProcessor::UpdateHeader() Images not of common bits per channel");
                 }
             }
