@@ -1096,7 +1096,8 @@ namespace GalraNo.Engine.ImageProcessor
                 }
                 tempFileName = System.IO.Path.Combine(tempFolderPath, Guid.NewGuid().ToString());
 
-                using (FileStream fs = new FileStream(tempFileName, FileMode.CreateNew, FileAccess.Write))
+                // Read/write: the pages after the first are appended, and the filter reads back what it adds to.
+                using (FileStream fs = new FileStream(tempFileName, FileMode.CreateNew, FileAccess.ReadWrite))
                 {
                     // Only PDF and JPEG are supported as outputs; any other requested format
                     // throws before content is written, which leaves an empty temp file behind.

@@ -2,8 +2,8 @@
  * Stand-in for the CAD library igcad21nu.dll that ImageGear.Vector (103) imports through OZD for
  * its DWG and DXF formats. The library (a CAD file engine) can't be had here. This stand-in
  * detects DWG by its "AC10" version mark and DXF by its opening SECTION; it reads the LINE
- * entities of an ASCII DXF into a drawing of the vector kernel stand-in (stubs/VectorKernelNative,
- * which it links), and writes a drawing's lines back as an ASCII DXF. DWG content is not read.
+ * entities of an ASCII DXF, with their colours, into a drawing of the vector kernel stand-in
+ * (stubs/VectorKernelNative, which it links), and writes a drawing's lines back as an ASCII DXF. DWG content is not read.
  * The licence information it is handed is refused, as no key is made. Reading a file of another
  * kind, or a DXF without lines, fails with an error the caller reads through CAD_get_error.
  * ImageGear.Vector.dll.config maps the DLL name to this library.
@@ -17,6 +17,8 @@
 #include <ctype.h>
 
 typedef struct point3d { float x, y, z; } point3d;
+typedef struct color { unsigned char r, g, b, a; } color;
+typedef struct colorex { color c; int flags; } colorex;
 typedef struct minmax { float xmin, xmax, ymin, ymax, zmin, zmax; } minmax;
 
 /* The render request of ImageGear.Vector's GEE: page size, colour space, palette, drawing. */
@@ -44,6 +46,7 @@ extern int CF(void *content, void *e);
 extern int FN(void *d, int type, const char *name, void **result);
 extern int EQ(void *e, point3d *p);
 extern int GQ(void *e, point3d *p);
+extern int WO(void *e, colorex *c);
 extern int VO(void *d);
 extern int XL(void *block, minmax *m);
 extern int get_entitycont_count(void *content, int *count);
@@ -139,12 +142,23 @@ int DXF_detect(void *stream, const unsigned char *buf, unsigned int size)
         && code == 0 && strcmp(value, "SECTION") == 0;
 }
 
-static void add_line(void *d, void *content, point3d *start, point3d *end)
+/* The first colours of the DXF colour index (group 62, negative for a layer that is off): red,
+   yellow, green, cyan, blue, magenta, white. BYBLOCK (0), any other number, BYLAYER (256) or none
+   draws in the default, 7. */
+static const unsigned char index_colours[8][3] = {
+    {255, 255, 255}, {255, 0, 0}, {255, 255, 0}, {0, 255, 0}, {0, 255, 255}, {0, 0, 255}, {255, 0, 255}, {255, 255, 255}
+};
+
+static void add_line(void *d, void *content, point3d *start, point3d *end, int colour)
 {
     void *line = NULL;
+    colorex c = {{0, 0, 0, 255}, 0};
+    const unsigned char *rgb = index_colours[colour <= 7 ? colour : 7];
+    c.c.r = rgb[0]; c.c.g = rgb[1]; c.c.b = rgb[2];
     FN(d, EASYLINE, "", &line);
     EQ(line, start);
     GQ(line, end);
+    WO(line, &c);
     CF(content, line);
 }
 
@@ -152,7 +166,7 @@ int CAD_read_memory_dotnet(const unsigned char *data, int length, int width, con
                            int read_options, int read_opt, const char *background, page_data *out)
 {
     const char *pos = (const char *)data, *end = (const char *)data + length;
-    int code, in_line = 0, lines = 0;
+    int code, in_line = 0, lines = 0, colour = 7;
     char value[256];
     point3d start = {0, 0, 0}, stop = {0, 0, 0};
     void *d = NULL, *root = NULL, *content = NULL;
@@ -166,12 +180,13 @@ int CAD_read_memory_dotnet(const unsigned char *data, int length, int width, con
     while (next_group(&pos, end, &code, value, sizeof(value))) {
         if (code == 0) {
             if (in_line) {
-                add_line(d, content, &start, &stop);
+                add_line(d, content, &start, &stop, colour);
                 lines++;
             }
             in_line = strcmp(value, "LINE") == 0;
             memset(&start, 0, sizeof(start));
             memset(&stop, 0, sizeof(stop));
+            colour = 7;
         } else if (in_line) {
             float v = (float)atof(value);
             switch (code) {
@@ -181,6 +196,7 @@ int CAD_read_memory_dotnet(const unsigned char *data, int length, int width, con
             case 11: stop.x = v; break;
             case 21: stop.y = v; break;
             case 31: stop.z = v; break;
+            case 62: colour = abs((int)v); break;
             }
         }
     }

@@ -90,15 +90,19 @@ namespace GalraNo.Engine.ImageProcessor.Tests
         }
 
         [Fact]
-        public void ConvertFormatTurnsATiffIntoAPdfFile()
+        public void ConvertFormatTurnsATwoPageTiffIntoATwoPagePdfFile()
         {
-            ConversionOutput output = new ImageProcessor().ConvertFormat(new ConversionInfo { InputFormat = FileFormat.TIF, OutputFormat = FileFormat.PDF, InputFileStream = MakeTiff(40, 30) });
+            MemoryStream tiff = MakeTiff(200, 150);
+            ImGearFileFormats.SavePage(ImGearFileFormats.LoadPage(MakeTiff(120, 90), 0), tiff, 1, ImGearSavingModes.APPEND, ImGearSavingFormats.TIF_LZW);
+            tiff.Position = 0;
+            ConversionOutput output = new ImageProcessor().ConvertFormat(new ConversionInfo { InputFormat = FileFormat.TIF, OutputFormat = FileFormat.PDF, InputFileStream = tiff });
             try
             {
                 Assert.Equal(FileFormat.PDF, output.OutputFormat);
                 using (FileStream file = File.OpenRead(output.OutputFilePath))
                 {
                     Assert.True(StartsWith(file, "%PDF"));
+                    Assert.Equal(2, ImGearFileFormats.GetPageCount(file, ImGearFormats.UNKNOWN));
                 }
             }
             finally

@@ -177,7 +177,7 @@ namespace ImageGear.Formats.Tests
             Assert.InRange(blue - green, -green / 10 - 1, green / 10 + 1);
         }
         [Fact]
-        public void SonyRawIsDetectedAndLoadsAsItsNeutralScene()
+        public void SonyRawIsDetectedBehindTheCanonFilterAndLoadsAsItsNeutralScene()
         {
             // A grey scene as the Sony filter reads an A700 file: make and model in the first
             // directory, the raw data (8x8, 12-bit samples packed in pairs into three bytes) in
@@ -206,7 +206,10 @@ namespace ImageGear.Formats.Tests
                 file.Write(part, 0, part.Length);
             }
 
+            // Behind the Canon filter, as the library registers them: it reads the file as TIFF, finds
+            // no image in its first directory and throws, which is its "not mine".
             ImGearFileFormats.Filters.Insert(0, new ImageGear.Formats.CameraRaw.RawSony());
+            ImGearFileFormats.Filters.Insert(0, new OQB());
             file.Position = 0;
             Assert.IsType<ImageGear.Formats.CameraRaw.RawSony>(ImGearFileFormats.Detect(file));
             ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;

@@ -113,6 +113,29 @@ namespace ImageGear.Vector.Tests
             Assert.Equal(256, page.DIB.Height);
         }
 
+        [Fact]
+        public void DxfPageRasterizesItsLinesInTheirColours()
+        {
+            // A red line (colour 1) up the diagonal, and one in no named colour down the other.
+            string dxf = "0\nSECTION\n2\nENTITIES\n0\nLINE\n8\n0\n62\n1\n10\n0\n20\n0\n11\n6\n21\n3\n"
+                + "0\nLINE\n8\n0\n10\n0\n20\n3\n11\n6\n21\n0\n0\nENDSEC\n0\nEOF\n";
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(new MemoryStream(System.Text.Encoding.ASCII.GetBytes(dxf)), 0);
+            ImGearRasterPage raster = page.Rasterize();
+
+            Assert.Equal(512, raster.DIB.Width);
+            Assert.Equal(256, raster.DIB.Height);
+            Assert.Equal(new byte[] { 255, 0, 0 }, Rgb(raster, 0, 255));
+            Assert.Equal(new byte[] { 255, 255, 255 }, Rgb(raster, 0, 0));
+            Assert.Equal(new byte[] { 0, 0, 0 }, Rgb(raster, 256, 10));
+        }
+
+        private static byte[] Rgb(ImGearRasterPage raster, int x, int y)
+        {
+            ImGearArrayRef row = raster.DIB.GetRaster(y);
+            byte[] content = (byte[])row.Content;
+            return new[] { content[row.Offset + 3 * x], content[row.Offset + 3 * x + 1], content[row.Offset + 3 * x + 2] };
+        }
+
 
         [Fact]
         public void VectorPageSavesAsU3DAndItsSceneLoadFailsWithTheLibrarysReason()

@@ -226,9 +226,10 @@ namespace ImageGear.Formats
                         DY info = new DY();
                         found = filter.GO(io, ref info);
                     }
-                    catch (EndOfStreamException)
+                    catch (Exception)
                     {
-                        // A stream shorter than the header a filter reads is not of its format.
+                        // A stream the filter can't read as its format (too short for its header, or
+                        // refused by its reader) is not of its format; the search goes on.
                         found = false;
                     }
                     io.SB(0, EZ.A);
