@@ -47,6 +47,26 @@ namespace GalraNo.Services.Erx.Tests
         }
 
         [Fact]
+        public void DatabaseVersion81EAnswersTheRefillIn81ELayout()
+        {
+            GalraNo.Tests.Shared.TestDatabase.Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "8.1E", "N", DateTime.Now);
+            Guid requestId = ErxHost.NewRefillRequest();
+            var manager = ErxHost.SignedIn(new ApiErxRefillManager());
+
+            Assert.Equal("Main Street Pharmacy", manager.GetDetailedRefillRequest(ErxHost.PersonId, requestId).PharmacyName);
+            var result = manager.Approve(new ApprovedRefillRequest { PersonId = ErxHost.PersonId, RequestId = requestId, Refills = 3, Note = "ok" });
+
+            Assert.True(result.Succeeded, string.Join("; ", result.Errors ?? new string[0]));
+            string response = ErxHost.Scalar("SELECT message_text FROM surescripts_msg_export WHERE message_type = 'RefillResponse'").GetString();
+            Assert.Contains("version=\"8.1E\"", response);
+            Assert.Matches("<MessageID>[0-9a-f]{32}</MessageID>", response);
+            Assert.Contains("<RelatesToMessageID>" + requestId.ToString("N") + "</RelatesToMessageID>", response);
+            Assert.Contains("<ApprovedWithChanges>", response);
+            Assert.Contains("<MedicationDispensed>", response);
+            Assert.Contains("<Refills><Qualifier>R</Qualifier><Quantity>3</Quantity></Refills>", response);
+        }
+
+        [Fact]
         public void DeniedRefillQueuesTheReasonAndClosesTheRequest()
         {
             Guid requestId = ErxHost.NewRefillRequest();

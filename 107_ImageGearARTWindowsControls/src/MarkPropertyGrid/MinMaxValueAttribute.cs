@@ -1,21 +1,14 @@
-using System;
-
 namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 {
 	/// <summary>
-	/// Gives the range that the slider editors allow for a numeric property.
+	/// Gives the range that the slider editors allow for a numeric property: 119's attribute, which
+	/// the row (PropertyItem) reads, under this part's name.
 	/// </summary>
-	[AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-	internal sealed class MinMaxValueAttribute : Attribute
+	internal sealed class MinMaxValueAttribute : ImageGear.Windows.Controls.MarkPropertyGrid.ArtMarkPropertyWrapper.MinMaxValueAttribute
 	{
 		public MinMaxValueAttribute(double min, double max)
+			: base(min, max)
 		{
-			Min = min;
-			Max = max;
 		}
-
-		public double Min { get; private set; }
-
-		public double Max { get; private set; }
 	}
 }

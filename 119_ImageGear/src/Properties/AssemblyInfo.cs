@@ -5,3 +5,6 @@ using System.Runtime.CompilerServices;
 
 // The tests call the mark controller's selection behind the licence check.
 [assembly: InternalsVisibleTo("ImageGear.ART.Windows.Controls.Tests")]
+
+// 107's mark property grid uses this part's row (PropertyItem) and its range attribute.
+[assembly: InternalsVisibleTo("ImageGear.ART.Windows.Controls")]

@@ -6,10 +6,15 @@ using System.Text;
 namespace GalraNo.Engine.Erx.SureScripts._4_20
 {
     /// <summary>
-    /// Conversions shared by the readers, writers and engines of this version.
+    /// Conversions shared by the readers, writers and engines of this version. Not static, so that
+    /// 8.1E's Utility can stand on it.
     /// </summary>
-    public static class Utility
+    public class Utility
     {
+        protected Utility()
+        {
+        }
+
         private static readonly string[] DateFormats = { "yyyy-MM-dd", "yyyyMMdd", "yyyy-MM-ddTHH:mm:ss.fZ", "yyyy-MM-ddTHH:mm:ssZ", "yyyy-MM-ddTHH:mm:ss" };
 
         /// <summary>The date that stands for "not given" in a message.</summary>

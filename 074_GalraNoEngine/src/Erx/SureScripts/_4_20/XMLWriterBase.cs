@@ -78,7 +78,19 @@ namespace GalraNo.Engine.Erx.SureScripts._4_20
         public void StartScript()
         {
             Start("Message");
-            _xml.WriteAttributeString("version", "4.2");
+            _xml.WriteAttributeString("version", Version);
+        }
+
+        /// <summary>The version the message element names; 8.1E's writer names its own.</summary>
+        protected virtual string Version
+        {
+            get { return "4.2"; }
+        }
+
+        /// <summary>The header's message id as written; 8.1E's header holds it as text.</summary>
+        protected virtual string MessageId(RoutingInfo header)
+        {
+            return Utility.ToSSGuid(header.MessageId);
         }
 
         public void EndScript()
@@ -93,7 +105,7 @@ namespace GalraNo.Engine.Erx.SureScripts._4_20
             Start("Header");
             Element("To", header.To);
             Element("From", header.From);
-            Element("MessageID", Utility.ToSSGuid(header.MessageId));
+            Element("MessageID", MessageId(header));
             Element("RelatesToMessageID", header.RelatesToMessageId);
             Element("SentTime", writeSentTime ? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fZ") : null);
             if (_provider == enumEnrollmentType.SureScripts || _provider == enumEnrollmentType.ERxNet)
@@ -211,7 +223,12 @@ namespace GalraNo.Engine.Erx.SureScripts._4_20
 
         public void WriteMedication(Medication medication)
         {
-            Start("MedicationPrescribed");
+            WriteMedication("MedicationPrescribed", medication);
+        }
+
+        public void WriteMedication(string element, Medication medication)
+        {
+            Start(element);
             Element("DrugDescription", medication.DrugDescription);
             Start("DrugCoded");
             Element("ProductCode", medication.DrugCoded.ProductCode);

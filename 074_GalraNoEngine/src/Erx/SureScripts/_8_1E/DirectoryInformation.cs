@@ -1,26 +1,9 @@
-using System;
-
 namespace GalraNo.Engine.Erx.SureScripts._8_1E
 {
     /// <summary>
-    /// Directory entry with string fields empty and active dates at the utility default until
-    /// filled.
+    /// The 4.20 directory entry, under this version's name for the 8.1E reader.
     /// </summary>
-    public class DirectoryInformation
+    public class DirectoryInformation : _4_20.DirectoryInformation
     {
-        public DateTime ActiveEndTime { get; set; }
-        public DateTime ActiveStartTime { get; set; }
-        public string ServiceLevel { get; set; }
-        public string AccountID { get; set; }
-        public string PortalID { get; set; }
-
-        public DirectoryInformation()
-        {
-            PortalID = string.Empty;
-            AccountID = string.Empty;
-            ServiceLevel = string.Empty;
-            ActiveStartTime = Utility.DefaultDate();
-            ActiveEndTime = Utility.DefaultDate();
-        }
     }
 }

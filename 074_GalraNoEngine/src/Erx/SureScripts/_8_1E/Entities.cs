@@ -1,174 +1,51 @@
-using System;
-using System.Collections;
-using System.Linq;
-
 namespace GalraNo.Engine.Erx.SureScripts._8_1E
 {
-    /// <summary>
-    /// Message entities of this version. Each constructor fills every string and child object, so
-    /// writers can read them without null checks.
-    /// </summary>
-    public class Name
-    {
-        public string FirstName { get; set; } = string.Empty;
-        public string LastName { get; set; } = string.Empty;
-        public string MiddleName { get; set; } = string.Empty;
-        public string PrefixName { get; set; } = string.Empty;
-        public string SuffixName { get; set; } = string.Empty;
+    // The entities of 8.1E are those of 4.20 under this version's names, so that the 8.1E reader
+    // builds them and the 4.20 writer writes them. A member typed by one of this version's enums
+    // (the reader and RefillEngine assign its values) stands again here and keeps its value in the
+    // 4.20 member, the enums having the same members; what 8.1E alone carries is below.
 
-        /// <summary>"Last, First Middle", or empty when no name is set.</summary>
-        public override string ToString()
-        {
-            string given = string.Join(" ", new[] { FirstName, MiddleName }.Where(s => !string.IsNullOrEmpty(s)));
-            return string.IsNullOrEmpty(LastName) ? given : (string.IsNullOrEmpty(given) ? LastName : LastName + ", " + given);
-        }
+    public class Name : _4_20.Name { }
+
+    public class Address : _4_20.Address { }
+
+    public class ContactNumber : _4_20.ContactNumber
+    {
+        public new enumSureScriptsCNType Type { get { return (enumSureScriptsCNType)base.Type; } set { base.Type = (_4_20.enumSureScriptsCNType)value; } }
     }
 
-    public class Address
-    {
-        public string AddressLine1 { get; set; } = string.Empty;
-        public string AddressLine2 { get; set; } = string.Empty;
-        public string City { get; set; } = string.Empty;
-        public string State { get; set; } = string.Empty;
-        public string Zip { get; set; } = string.Empty;
-        public string PlaceLocationQualifier { get; set; } = string.Empty;
+    public class ContactNumberCollection : _4_20.ContactNumberCollection { }
 
-        public override string ToString()
-        {
-            return string.Join(", ", new[] { AddressLine1, AddressLine2, City, (State + " " + Zip).Trim() }.Where(s => !string.IsNullOrEmpty(s)));
-        }
+    public class Identification : _4_20.Identification
+    {
+        public new enumSureScriptsIDType IdType { get { return (enumSureScriptsIDType)base.IdType; } set { base.IdType = (_4_20.enumSureScriptsIDType)value; } }
     }
 
-    public class ContactNumber
+    public class IdentificationCollection : _4_20.IdentificationCollection { }
+
+    public class erxPatient : _4_20.erxPatient
     {
-        public ContactNumber()
-        {
-        }
-
-        public ContactNumber(string number, enumSureScriptsCNType type)
-        {
-            Number = number ?? string.Empty;
-            Type = type;
-        }
-
-        public string Number { get; set; } = string.Empty;
-        public enumSureScriptsCNType Type { get; set; }
+        public new enumSureScriptsGender Gender { get { return (enumSureScriptsGender)base.Gender; } set { base.Gender = (_4_20.enumSureScriptsGender)value; } }
     }
 
-    public class ContactNumberCollection : CollectionBase
-    {
-        public void Add(ContactNumber number)
-        {
-            List.Add(number);
-        }
+    public class Pharmacy : _4_20.Pharmacy { }
 
-        public ContactNumber this[int index]
-        {
-            get { return (ContactNumber)List[index]; }
-        }
+    public class CodedDrug : _4_20.CodedDrug { }
+
+    public class MedicationRefills : _4_20.MedicationRefills
+    {
+        public new enumSureScriptRefillType RefillType { get { return (enumSureScriptRefillType)base.RefillType; } set { base.RefillType = (_4_20.enumSureScriptRefillType)value; } }
     }
 
-    public class Identification
+    public class Medication : _4_20.Medication
     {
-        public Identification()
+        public Medication()
         {
+            Refills = new MedicationRefills();
         }
 
-        public Identification(string id, enumSureScriptsIDType idType)
-        {
-            Id = id ?? string.Empty;
-            IdType = idType;
-        }
+        public new MedicationRefills Refills { get { return (MedicationRefills)base.Refills; } set { base.Refills = value; } }
 
-        public string Id { get; set; } = string.Empty;
-        public enumSureScriptsIDType IdType { get; set; }
-    }
-
-    public class IdentificationCollection : CollectionBase
-    {
-        public void Add(Identification id)
-        {
-            List.Add(id);
-        }
-
-        public Identification this[int index]
-        {
-            get { return (Identification)List[index]; }
-        }
-    }
-
-    public class erxPatient
-    {
-        public enum enumPatientRelationship
-        {
-            eUNKNOWN = 0,
-            eCARDHOLDER = 1,
-            eSPOUSE = 2,
-            eCHILD = 3,
-            eOTHER = 4
-        }
-
-        public Name Name { get; set; } = new Name();
-        public Address Address { get; set; } = new Address();
-        public ContactNumberCollection ContactNumbers { get; set; } = new ContactNumberCollection();
-        public IdentificationCollection PatientIds { get; set; } = new IdentificationCollection();
-        public DateTime DateOfBirth { get; set; } = Utility.DefaultDate();
-        public enumSureScriptsGender Gender { get; set; } = enumSureScriptsGender.eUNKNOWN;
-        public string EMailAddress { get; set; } = string.Empty;
-        public enumPatientRelationship PatientRelationship { get; set; }
-    }
-
-    public class Pharmacy
-    {
-        public string StoreName { get; set; } = string.Empty;
-        public Name Pharmacist { get; set; } = new Name();
-        public Name PharmacistAgent { get; set; } = new Name();
-        public Address Address { get; set; } = new Address();
-        public ContactNumberCollection ContactNumbers { get; set; } = new ContactNumberCollection();
-        public IdentificationCollection PharmacyIDs { get; set; } = new IdentificationCollection();
-        public string EmailAddress { get; set; } = string.Empty;
-        public string ServiceLevel { get; set; } = "0";
-        public string Status { get; set; } = string.Empty;
-        public DateTime LastUpdate { get; set; } = Utility.DefaultDate();
-    }
-
-    public class CodedDrug
-    {
-        public string ProductCode { get; set; } = string.Empty;
-        public string ProductCodeQualifier { get; set; } = string.Empty;
-        public string Strength { get; set; } = string.Empty;
-        public string StrengthUnits { get; set; } = string.Empty;
-        public string DosageForm { get; set; } = string.Empty;
-        public string DrugDBCode { get; set; } = string.Empty;
-        public string DrugDBCodeQualifier { get; set; } = string.Empty;
-    }
-
-    public class MedicationRefills
-    {
-        public string Quantity { get; set; } = string.Empty;
-        public enumSureScriptRefillType RefillType { get; set; } = enumSureScriptRefillType.None;
-    }
-
-    public class Medication
-    {
-        public string DrugDescription { get; set; } = string.Empty;
-        public CodedDrug DrugCoded { get; set; } = new CodedDrug();
-        public string MedName { get; set; } = string.Empty;
-        public string FormText { get; set; } = string.Empty;
-        public string Quantity { get; set; } = string.Empty;
-        public string QuantityQualifier { get; set; } = string.Empty;
-        public string CodeListQualifier { get; set; } = string.Empty;
-        public string DaysSupplied { get; set; } = string.Empty;
-        public string Directions { get; set; } = string.Empty;
-        public string Note { get; set; } = string.Empty;
-        public MedicationRefills Refills { get; set; } = new MedicationRefills();
-        public bool SubstitutionAllowed { get; set; }
-        public DateTime WrittenDate { get; set; } = Utility.DefaultDate();
-        public DateTime LastFillDate { get; set; } = Utility.DefaultDate();
-        public DateTime EffectiveDate { get; set; } = Utility.DefaultDate();
-        public enumSureScriptsMedType MedType { get; set; }
-        public string UniqID { get; set; } = string.Empty;
-        public string HashValue { get; set; } = string.Empty;
         public DiagnosisCollection Diagnoses { get; set; } = new DiagnosisCollection();
         public PriorAuthorization PriorAuthorization { get; set; } = new PriorAuthorization();
         public DrugCoverageStatus DrugCoverageStatusCode { get; set; } = new DrugCoverageStatus();
@@ -188,41 +65,16 @@ namespace GalraNo.Engine.Erx.SureScripts._8_1E
         public string X509Data { get; set; } = string.Empty;
     }
 
-    public class BenefitsCoordination
+    public class BenefitsCoordination : _4_20.BenefitsCoordination { }
+
+    public class ApprovalStatus : _4_20.ApprovalStatus
     {
-        public IdentificationCollection PayerIDs { get; set; } = new IdentificationCollection();
-        public string PayerName { get; set; } = string.Empty;
-        public string CardholderID { get; set; } = string.Empty;
-        public string CardholderName { get; set; } = string.Empty;
-        public string GroupID { get; set; } = string.Empty;
-        public string PBMMemberID { get; set; } = string.Empty;
-        public string Consent { get; set; } = string.Empty;
-        public DateTime EffectiveDate { get; set; } = Utility.DefaultDate();
-        public DateTime ExpirationDate { get; set; } = Utility.DefaultDate();
+        public new enumSureScriptsRefillStatus Response { get { return (enumSureScriptsRefillStatus)base.Response; } set { base.Response = (_4_20.enumSureScriptsRefillStatus)value; } }
     }
 
-    public class ApprovalStatus
-    {
-        public bool Approved { get; set; }
-        public enumSureScriptsRefillStatus Response { get; set; }
-        public GalraNo.Contract.ErxRefills.DenyReason DenyReason { get; set; }
-        public string ReasonCode { get; set; } = string.Empty;
-        public string Note { get; set; } = string.Empty;
-    }
+    public class MailBox : _4_20.MailBox { }
 
-    public class MailBox
-    {
-        public string MailboxID { get; set; } = string.Empty;
-        public string AcknowledgementID { get; set; } = string.Empty;
-        public string DeliveredID { get; set; } = string.Empty;
-    }
-
-    public class AppVersion
-    {
-        public string VendorName { get; set; } = string.Empty;
-        public string AppName { get; set; } = string.Empty;
-        public string ApplicationVersion { get; set; } = string.Empty;
-    }
+    public class AppVersion : _4_20.AppVersion { }
 
     public enum enumSureScriptsGender { eUNKNOWN, eMALE, eFEMALE }
 

@@ -6,7 +6,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid {
         /// Gives the range that the slider editors allow for a numeric property.
         /// </summary>
         [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-        internal sealed class MinMaxValueAttribute : Attribute {
+        internal class MinMaxValueAttribute : Attribute {
             public MinMaxValueAttribute(double min, double max) {
                 Min = min;
                 Max = max;
