@@ -78,19 +78,6 @@ namespace GalraNo.Engine.Erx.SureScripts._4_20
         public void StartScript()
         {
             Start("Message");
-            _xml.WriteAttributeString("version", Version);
-        }
-
-        /// <summary>The version the message element names; 8.1E's writer names its own.</summary>
-        protected virtual string Version
-        {
-            get { return "4.2"; }
-        }
-
-        /// <summary>The header's message id as written; 8.1E's header holds it as text.</summary>
-        protected virtual string MessageId(RoutingInfo header)
-        {
-            return Utility.ToSSGuid(header.MessageId);
         }
 
         public void EndScript()
@@ -100,12 +87,18 @@ namespace GalraNo.Engine.Erx.SureScripts._4_20
             XmlString = _text.ToString();
         }
 
+        /// <summary>
+        /// Writes the version the message names, then the header. An 8.1E header names that version
+        /// and holds its message id as text.
+        /// </summary>
         public void WriteHeader(RoutingInfo header, bool writeSentTime)
         {
+            _8_1E.RoutingInfo header81E = header as _8_1E.RoutingInfo;
+            _xml.WriteAttributeString("version", header81E == null ? "4.2" : "8.1E");
             Start("Header");
             Element("To", header.To);
             Element("From", header.From);
-            Element("MessageID", MessageId(header));
+            Element("MessageID", header81E == null ? Utility.ToSSGuid(header.MessageId) : _8_1E.Utility.ToSSGuid(header81E.MessageId));
             Element("RelatesToMessageID", header.RelatesToMessageId);
             Element("SentTime", writeSentTime ? DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ss.fZ") : null);
             if (_provider == enumEnrollmentType.SureScripts || _provider == enumEnrollmentType.ERxNet)
@@ -221,12 +214,20 @@ namespace GalraNo.Engine.Erx.SureScripts._4_20
             End();
         }
 
+        /// <summary>Writes the prescribed medication; handed both of an 8.1E refill response, the dispensed after it.</summary>
         public void WriteMedication(Medication medication)
         {
-            WriteMedication("MedicationPrescribed", medication);
+            _8_1E.RefillMedications both = medication as _8_1E.RefillMedications;
+            if (both == null)
+            {
+                WriteMedication("MedicationPrescribed", medication);
+                return;
+            }
+            WriteMedication("MedicationPrescribed", both.Prescribed);
+            WriteMedication("MedicationDispensed", both.Dispensed);
         }
 
-        public void WriteMedication(string element, Medication medication)
+        private void WriteMedication(string element, Medication medication)
         {
             Start(element);
             Element("DrugDescription", medication.DrugDescription);

@@ -87,8 +87,6 @@ namespace GalraNo.Engine.Erx.SureScripts._8_1E
 
     public enum enumSureScriptsMessageType { NewRx, RefillRequest, RefillResponse, Status, Error, Verify, GetMessage, DirectoryDownload, Unknown }
 
-    public enum enumSureScriptsMedType { ePRESCRIBED, eDISPENSED }
-
     public enum enumSureScriptsCNType { eUNKNOWN, eTELEPHONE, eWORK_PHONE, eHOME_PHONE, eCELL, eFAX, ePAGER, eNIGHT_PHONE, eEMAIL, ePRIMARY_CONTACT }
 
     public enum enumSureScriptsIDType

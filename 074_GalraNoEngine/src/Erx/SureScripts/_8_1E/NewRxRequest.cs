@@ -26,14 +26,8 @@ namespace GalraNo.Engine.Erx.SureScripts._8_1E
         {
             Guid rxId;
             Guid.TryParse(MessageID, out rxId);
-            RxId = rxId;
-            Header.To = To;
-            Header.From = From;
+            base.SetTransactionData(To, From, rxId, RelatedMessageID);
             Header.MessageId = MessageID;
-            Header.RelatesToMessageId = RelatedMessageID;
-            // 10/8/2010 - 18495 Production now sends request with type P 
-            Header.TestMessageInd = false;
-            Header.AuthenticateInd = false;
         }
     }
 }
