@@ -1096,8 +1096,7 @@ namespace GalraNo.Engine.ImageProcessor
                 }
                 tempFileName = System.IO.Path.Combine(tempFolderPath, Guid.NewGuid().ToString());
 
-                // Read/write: the pages after the first are appended, and the filter reads back what it adds to.
-                using (FileStream fs = new FileStream(tempFileName, FileMode.CreateNew, FileAccess.ReadWrite))
+                using (FileStream fs = new FileStream(tempFileName, FileMode.CreateNew, FileAccess.Write))
                 {
                     // Only PDF and JPEG are supported as outputs; any other requested format
                     // throws before content is written, which leaves an empty temp file behind.

@@ -183,6 +183,16 @@ namespace ImageGear.Formats
         /// <summary>Saves the pages one after another from pageIndex on.</summary>
         public static void SaveDocument(ImGearDocument document, Stream stream, int pageIndex, ImGearSavingModes savingMode, ImGearSavingFormats savingFormat, ImGearSaveOptions saveOptions)
         {
+            if (!stream.CanRead && document.Pages.Count > 1)
+            {
+                // A filter reads back the file it appends to: a stream it can't read gets the whole file at once.
+                using (MemoryStream file = new MemoryStream())
+                {
+                    SaveDocument(document, file, pageIndex, savingMode, savingFormat, saveOptions);
+                    file.WriteTo(stream);
+                }
+                return;
+            }
             for (int i = 0; i < document.Pages.Count; i++)
             {
                 SavePage(document.Pages[i], stream, pageIndex + i, i == 0 ? savingMode : ImGearSavingModes.APPEND, savingFormat, saveOptions);
