@@ -109,13 +109,14 @@ namespace GalraNo.iFX.AutoUpgrade
     }
 
     /// <summary>
-    /// Reads a source folder, a local or network path.
+    /// Reads a source folder, a local or network path. Its paths are full ones: the Remote Manager
+    /// that is handed a release's folder would resolve a relative one against its own folder.
     /// </summary>
     internal class FolderTransport : Transport
     {
         protected override string Combine(string path, string name)
         {
-            return Path.Combine(path, name.Replace('\\', Path.DirectorySeparatorChar));
+            return Path.GetFullPath(Path.Combine(path, name.Replace('\\', Path.DirectorySeparatorChar)));
         }
 
         protected override IEnumerable<string> ListFolders(string path)

@@ -11,7 +11,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// A Remote Manager stand-in (its own process) on 127.0.0.1 whose machine runs one service (its process is this
+/// A Remote Manager stand-in (its own process, in its own folder) on 127.0.0.1 whose machine runs one service (its process is this
 /// test's mono) and one stopped site, each with a log of 45 events and one archived log; and the
 /// console's repository (TestRepository, as the test config says) listing it as server srv1.
 /// </summary>
@@ -36,8 +36,9 @@ public class ConsoleFixture : IDisposable
             File.WriteAllText(Path.Combine(AgentFolder, "Logs", "Archive", name + ".old.log"), Event(1, "Warn", "Archived warning"));
         }
         WriteManifest(AgentFolder, "1.0.0.0");
-        _agent = Process.Start(new ProcessStartInfo("mono", "GalraNo.ServiceManager.Service.RemoteHost.exe \"" + AgentFolder + "\"")
+        _agent = Process.Start(new ProcessStartInfo("mono", "\"" + Path.GetFullPath("GalraNo.ServiceManager.Service.RemoteHost.exe") + "\" \"" + AgentFolder + "\"")
         {
+            WorkingDirectory = AgentFolder,
             UseShellExecute = false,
             RedirectStandardInput = true,
             RedirectStandardOutput = true

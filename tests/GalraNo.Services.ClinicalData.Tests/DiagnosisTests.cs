@@ -32,6 +32,22 @@ namespace GalraNo.Services.ClinicalData.Tests
         }
 
         [Fact]
+        public void DiagnosisInTheUsersOwnWordsIsAddedBesideTheCodesText()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId), diagnosisId = Guid.NewGuid();
+            TestDatabase.Insert("preference_groups (pref_group, practice_id, pref_key, pref_value)", "Practice", "0001", "InternalCodeLibraryId", Guid.NewGuid().ToString());
+            GalraNo.iFX.Cache.PreferenceCache.Refresh();
+            TestDatabase.Insert("icd9cm_code_mstr (icd9cm_code_id, description)", "E11.9", "Type 2 diabetes");
+
+            ClinicalHost.SignedIn(new PatientDiagnosisManager(), new Permission(PermissionType.Add, PermissionTokenType.Normal, (long)PermPos.Diagnoses))
+                .Add(new PatientDiagnosisAddRequest { PatientDiagnosis = new PatientDiagnosisMobile { UniqueId = diagnosisId, PersonId = personId, EncounterId = encounterId, IcdCodeId = "E11.9", DiagnosisCodeId = "E11.9", Description = "Type 2 diabetes", UserDescription = "Diabetes type 2, diet controlled" } });
+
+            var saved = ClinicalHost.SignedIn(new PatientDiagnosisManager(), new Permission(PermissionType.View, PermissionTokenType.Normal, (long)PermPos.Diagnoses)).GetDetail(personId, diagnosisId).PatientDiagnosisMobile;
+            Assert.Equal("Type 2 diabetes", saved.Description);
+            Assert.Equal("Diabetes type 2, diet controlled", saved.UserDescription);
+        }
+
+        [Fact]
         public void FavoriteDiagnosesArePickedFromTheirCategory()
         {
             Guid favoriteId = Guid.NewGuid();

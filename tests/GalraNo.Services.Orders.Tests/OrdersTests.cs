@@ -41,7 +41,7 @@ namespace GalraNo.Services.Orders.Tests
         }
 
         [Fact]
-        public void MedicalQuestionAssignedToAUserPutsATaskOnHisToDoList()
+        public void HighPriorityMedicalQuestionAssignedToAUserPutsATaskOnHisToDoList()
         {
             Guid personId = Guid.NewGuid(), encounterId = Guid.NewGuid();
             TestDatabase.Insert("person (person_id, last_name)", personId, "Doe");
@@ -49,7 +49,7 @@ namespace GalraNo.Services.Orders.Tests
             TestDatabase.Insert("telephone_med_quest_ (enc_id)", encounterId);
             var manager = OrdersHost.SignedIn(new TelephoneCallManager(), new Permission(PermissionType.Action, PermissionTokenType.Default, 60));
 
-            manager.UpdateMedicalQuestion(new MedicalQuestion { EncounterId = encounterId, PersonId = personId, AssignedUsers = new List<int> { 7 },
+            manager.UpdateMedicalQuestion(new MedicalQuestion { EncounterId = encounterId, PersonId = personId, AssignedUsers = new List<int> { 7 }, TaskPriority = "High",
                 ChkSchedAppt = "N", ChkReferral = "N", ChkNewMed = "N", ChkAdjustMed = "N", ChkSendResults = "N", ChkCounselPt = "N", ChkOtherAction = "N",
                 ChkComAppt = "N", ChkComReferral = "N", ChkComNewMed = "N", ChkComAdjust = "N", ChkComSendRes = "N", ChkComCounsel = "N", ChkComOther = "N" });
 

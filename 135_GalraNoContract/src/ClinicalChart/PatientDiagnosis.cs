@@ -39,7 +39,7 @@ namespace GalraNo.Contract.ClinicalChart
         public DateTime DateResolved { get; set; }
 
         [DataMember]
-        [Column("description")]
+        [Column("icd9cm_description")]
         public string Description { get; set; }
 
         [DataMember]

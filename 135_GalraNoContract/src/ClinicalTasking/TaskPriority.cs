@@ -9,6 +9,12 @@ namespace GalraNo.Contract.ClinicalTasking
     public enum TaskPriority
     {
         [EnumMember]
-        Normal
+        Normal,
+
+        [EnumMember]
+        Low,
+
+        [EnumMember]
+        High
     }
 }
