@@ -3,6 +3,7 @@ using System.ServiceModel;
 using GalraNo.Audit.Client;
 using GalraNo.Core;
 using GalraNo.Data;
+using GalraNo.iFX.Contract;
 using GalraNo.iFX.Core;
 using GalraNo.iFX.Server.Core;
 using GalraNo.iFX.Server.SessionManagement;
@@ -55,9 +56,14 @@ namespace GalraNo.Manager.Api.Login.Tests
             SessionManager.SessionAddedEvent -= OnSessionAdded;
         }
 
-        public static T Channel<T>(int port, string name)
+        public static T Channel<T>(int port, string name, ClientSessionBehavior session = null)
         {
-            return new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/GalraNo/" + name).CreateChannel();
+            var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/GalraNo/" + name);
+            if (session != null)
+            {
+                factory.Endpoint.Behaviors.Add(session);
+            }
+            return factory.CreateChannel();
         }
 
         private static void OnSessionAdded(object sender, SessionEventArgs e)

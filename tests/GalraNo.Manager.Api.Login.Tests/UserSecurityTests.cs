@@ -1,6 +1,10 @@
 using System;
+using System.Linq;
 using System.ServiceModel;
+using GalraNo.Contract.Api.Organization;
+using GalraNo.Contract.Api.PersonLookup;
 using GalraNo.Contract.Api.UserSecurity;
+using GalraNo.iFX.Contract;
 using Xunit;
 
 namespace GalraNo.Manager.Api.Login.Tests
@@ -49,6 +53,20 @@ namespace GalraNo.Manager.Api.Login.Tests
             Assert.False(security.Login("bob", "pw-2"));
             Assert.True(security.Login("bob", "pw-3"));
             Assert.Throws<FaultException>(() => security.UpdatePassword("pw-2", "pw-4"));
+        }
+
+        [Fact]
+        public void LoginCarriesToAnotherServiceInTheClientsSessionOnly()
+        {
+            var session = new ClientSessionBehavior();
+            var lookup = LoginHost.Channel<IPersonLookupManager>(8714, "PersonLookupManager", session);
+            Assert.True(LoginHost.Channel<IUserSecurityManager>(8711, "UserSecurityManager", session).Login("ada", "pw-1", "00001", "0001", LoginHost.LocationId, Guid.Empty, "America/Chicago"));
+            Assert.Equal(new[] { "Smith", "Smithers" }, lookup.Find(new LookupFilter { LastName = "Smith", PageSize = 10 }).Select(p => p.LastName));
+
+            var other = LoginHost.Channel<IPersonLookupManager>(8714, "PersonLookupManager", new ClientSessionBehavior());
+            Assert.Throws<FaultException>(() => other.Find(new LookupFilter { LastName = "Smith", PageSize = 10 }));
+            // Refused before it runs: the reply's lazy query would read the missing user.
+            Assert.Throws<FaultException>(() => LoginHost.Channel<IOrganizationManager>(8713, "OrganizationManager").GetEnterprises());
         }
 
         [Fact]

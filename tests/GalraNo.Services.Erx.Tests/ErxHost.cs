@@ -106,6 +106,10 @@ namespace GalraNo.Services.Erx.Tests
                     try
                     {
                         var factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), address);
+                        // The client carries a session signed in as the log-in leaves it.
+                        var session = new GalraNo.iFX.Contract.ClientSessionBehavior();
+                        GalraNo.iFX.Server.SessionManagement.SessionManager.GetSession(session.SessionId).User = new User(7, "00001", "0001");
+                        factory.Endpoint.Behaviors.Add(session);
                         try
                         {
                             calls(factory.CreateChannel());

@@ -28,6 +28,11 @@ namespace GalraNo.iFX.Server.Core
             {
                 description.Behaviors.Add(new ServiceBehaviorAttribute());
             }
+            // Mono's description takes no behaviour from the service's attributes.
+            if (_serviceType.IsDefined(typeof(IntranetServiceBehaviorAttribute), true) && description.Behaviors.Find<IntranetServiceBehaviorAttribute>() == null)
+            {
+                description.Behaviors.Add(new IntranetServiceBehaviorAttribute());
+            }
 
             implementedContracts = new Dictionary<string, ContractDescription>();
             foreach (var contractType in _serviceType.GetInterfaces().Where(i => i.IsDefined(typeof(ServiceContractAttribute), false)))

@@ -19,10 +19,20 @@ namespace GalraNo.iFX.Server.SessionManagement
         /// </summary>
         public static Session GetSession(string sessionId)
         {
+            bool added;
+            return GetSession(sessionId, out added);
+        }
+
+        /// <summary>
+        /// The open session with this id; added tells whether this call opened it.
+        /// </summary>
+        internal static Session GetSession(string sessionId, out bool added)
+        {
             Session session;
             lock (_sessions)
             {
-                if (_sessions.TryGetValue(sessionId, out session))
+                added = !_sessions.TryGetValue(sessionId, out session);
+                if (!added)
                 {
                     return session;
                 }
