@@ -3,6 +3,9 @@ using ImageGear.ART.Windows.Controls.MarkPropertyGrid;
 using ImageGear.Core;
 using Xunit;
 
+// Mono's type loader can deadlock when two test classes load the WPF parts at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace ImageGear.ART.Windows.Controls.Tests
 {
 	// A row of 107's mark property grid is 119's row: it reads the range this part's wrappers give
