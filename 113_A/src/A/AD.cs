@@ -436,33 +436,4 @@ namespace A
             return new KGD(center.X - bounds.Height * 0.5, center.Y - bounds.Width * 0.5, bounds.Height, bounds.Width);
         }
     }
-
-    /// <summary>
-    /// Text-run element that yields a single-character end-of-line run. It has no size to lay out,
-    /// so positioning does nothing and resolving it returns the element itself.
-    /// </summary>
-    internal class AJD : FQC
-    {
-        public AJD() : base(null)
-        {
-        }
-
-        public override int UE => 1;
-
-        public override bool WE => true;
-
-        public override CQC GE(OIE context)
-        {
-            return this;
-        }
-
-        public override void LE(double x, double y)
-        {
-        }
-
-        public override TextRun VE()
-        {
-            return new TextEndOfLine(1);
-        }
-    }
 }
