@@ -706,10 +706,10 @@ namespace A
             {
                double excess = result.BoundingBox.Height - F.Height.Value;
 
-               // Under rule HKD.B the row keeps its height. The content beyond it is cut off, and
+               // Under rule RowHeightRule.Exact the row keeps its height. The content beyond it is cut off, and
                // the cell receives a spacer of exactly the excess height at the new cursor
                // position.
-               if (F.Height.Rule == HKD.B)
+               if (F.Height.Rule == RowHeightRule.Exact)
                {
                   document.TN.N.Y -= excess;
                   RZC strut = new RZC(result.BoundingBox.X, document.TN.N.Y, result.BoundingBox.Width, excess);

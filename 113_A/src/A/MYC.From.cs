@@ -8,12 +8,12 @@ namespace A
     /// Pairs one numbering instance with its abstract numbering definition and tracks which level a
     /// paragraph is on; a level index of -1 means no level has been chosen yet.
     /// </summary>
-    internal class LogicalFileChart
+    internal class MYC
     {
         private NumberingInstance numberingInstance;
         private AbstractNum abstractNum;
 
-        public LogicalFileChart(NumberingInstance numberingInstance, AbstractNum abstractNum)
+        public MYC(NumberingInstance numberingInstance, AbstractNum abstractNum)
         {
             this.numberingInstance = numberingInstance;
             this.abstractNum = abstractNum;
@@ -92,7 +92,7 @@ namespace A
         /// the second argument. Over the same definition the deeper level wins and a tie keeps the
         /// first, so merging level 1 into level 2 keeps level 2.
         /// </summary>
-        public static LogicalFileChart Merge(LogicalFileChart original, LogicalFileChart merged)
+        public static MYC Merge(MYC original, MYC merged)
         {
             if (null == original)
             {
@@ -293,7 +293,7 @@ namespace A
         {
             DGD numberingStyle = this.NumberingStyle(paragraph, hintingSize);
 
-            LogicalFileChart.RemoveFirstLineIfShiftedOnLeftForSelectedText(paragraph, numberingStyle);
+            MYC.RemoveFirstLineIfShiftedOnLeftForSelectedText(paragraph, numberingStyle);
 
             return DGD.Q(paragraph, numberingStyle, hintingSize);
         }
@@ -303,9 +303,9 @@ namespace A
         /// FirstLevelIndex becomes the lowest level index present, or int.MaxValue when no level
         /// has an index.
         /// </summary>
-        public LogicalFileChart ChangeLevelIndex(int value)
+        public MYC ChangeLevelIndex(int value)
         {
-            LogicalFileChart chart = new LogicalFileChart(this.numberingInstance, this.abstractNum);
+            MYC chart = new MYC(this.numberingInstance, this.abstractNum);
             chart.CurrentLevelIndex = value;
 
             int minLevel = int.MaxValue;

@@ -94,7 +94,7 @@ namespace A
       /// True only when the bound XML element's direct parent has the anchor's local name; an
       /// unbound or detached element is never reported as inside a hyperlink.
       /// </summary>
-      public static bool IsInHyperlink(BoundElement element)
+      public static bool IsInHyperlink(CQC element)
       {
         if ((object) element.BindingElement == null || element.BindingElement.ParentNode == null)
           return false;
@@ -142,7 +142,7 @@ namespace A
                   if (alternateContent != null)
                   {
                     // When alternate content has no fallback branch, nothing from it is converted.
-                    DocumentFormat.OpenXml.OpenXmlCompositeElement fallback = BoundElement.GetFallback(alternateContent);
+                    DocumentFormat.OpenXml.OpenXmlCompositeElement fallback = CQC.GetFallback(alternateContent);
                     if (fallback != null)
                     {
                       HyperlinkConverter.ConvertChildren(fallback.Elements(), container, style, context);

@@ -699,10 +699,10 @@ namespace ImageGear.Formats.Office.Wordprocessing
           }// End of if clause.
         }// End of if clause.
 
-        // When the height rule is not HKD.A, the bottom is pushed down to the lowest SI of the
+        // When the height rule is not RowHeightRule.Auto, the bottom is pushed down to the lowest SI of the
         // non-continuation cells. It never goes past bottomMostElement, and the extra distance
         // builds up in deltaY.
-        if (Height.Rule != HKD.A && newTop < bottomMostElement)
+        if (Height.Rule != RowHeightRule.Auto && newTop < bottomMostElement)
         {
           foreach (KWC otherCell in Cells)
           {
@@ -902,7 +902,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
 
       // Exact-height rows never grow. Other rows grow to the limit only if some cell reported a
       // change, and the new height is added to every cell except continuations.
-      if (Height.Rule != HKD.B && deltaHeight != 0)
+      if (Height.Rule != RowHeightRule.Exact && deltaHeight != 0)
       {
         if (oldHeight < value)
         {
@@ -989,11 +989,11 @@ namespace ImageGear.Formats.Office.Wordprocessing
             switch (rowHeight.HeightType.Value)
             {
               case DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues.AtLeast:
-                h.Rule = HKD.C;
+                h.Rule = RowHeightRule.AtLeast;
                 break;
 
               case DocumentFormat.OpenXml.Wordprocessing.HeightRuleValues.Exact:
-                h.Rule = HKD.B;
+                h.Rule = RowHeightRule.Exact;
                 break;
             }// End of switch clause.
           }// End of if clause.

@@ -1,31 +1,31 @@
 namespace A {
     /// <summary>
-    /// Holds a numeric value together with a rule of type HKD; a new instance starts at zero with
-    /// HKD.A.
+    /// Holds a numeric value together with a rule of type RowHeightRule; a new instance starts at zero with
+    /// RowHeightRule.Auto.
     /// </summary>
-    internal class RuledValue {
+    internal class KKD {
         //---------------------------------------------------------------------
         #region Fields
 
         private double value;
-        private HKD rule;
+        private RowHeightRule rule;
 
         #endregion // Fields
 
         //---------------------------------------------------------------------
         #region Construction
 
-        public RuledValue() {
+        public KKD() {
             Reset();
         }
 
         /// <summary>
-        /// Only the value is taken from the caller; the rule is always set to HKD.A, the same rule
+        /// Only the value is taken from the caller; the rule is always set to RowHeightRule.Auto, the same rule
         /// Reset uses.
         /// </summary>
-        public RuledValue(double value) {
+        public KKD(double value) {
             Value = value;
-            Rule = HKD.A;
+            Rule = RowHeightRule.Auto;
         }
 
         #endregion // Construction
@@ -42,7 +42,7 @@ namespace A {
             }
         }
 
-        public HKD Rule {
+        public RowHeightRule Rule {
             get {
                 return rule;
             }
@@ -52,12 +52,12 @@ namespace A {
         }
 
         /// <summary>
-        /// Restores the state of a new instance, zero and HKD.A, so a reused instance keeps nothing
+        /// Restores the state of a new instance, zero and RowHeightRule.Auto, so a reused instance keeps nothing
         /// from before.
         /// </summary>
         public void Reset() {
             Value = 0;
-            Rule = HKD.A;
+            Rule = RowHeightRule.Auto;
         }
 
         #endregion // Properties
