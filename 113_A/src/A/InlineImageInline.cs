@@ -10,7 +10,7 @@ namespace A
         public static readonly System.Windows.DependencyProperty T = System.Windows.DependencyProperty.Register(WLD.B(1672), typeof(System.Windows.TextDecorationCollection), typeof(FQC), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
         private int position;
         private int line;
-        private VRC metrics;
+        private YID metrics;
         private System.Collections.Generic.List<CQC> decorations;
         private YZC wrapping;
         private bool isFormatted;
@@ -46,7 +46,7 @@ namespace A
                 line = value;
             }
         }
-        public VRC Metrics
+        public YID Metrics
         {
             get
             {

@@ -98,7 +98,7 @@ namespace A
 
         private List<CQC> ownContent;
 
-        private CBD firstLineMetrics;
+        private EDD firstLineMetrics;
 
         private double lastLineHeight;
 
@@ -284,7 +284,7 @@ namespace A
         /// <summary>
         /// Gets or sets the line metrics of the line this paragraph shall be placed on.
         /// </summary>
-        public CBD FirstLineMetrics
+        public EDD FirstLineMetrics
         {
             get { return this.firstLineMetrics; }
             set { this.firstLineMetrics = value; }

@@ -10,7 +10,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// <summary>
 	/// Base class for coordinate transformations.
 	/// </summary>
-	internal abstract class ModifyCoordTransform
+	internal abstract class AAD
 	{
 		/// <summary>
 		/// Each regex match is one transform call in the attribute, and the calls are kept in
@@ -23,15 +23,15 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// Use this method to transform the SVG descendant.
 		/// </summary>
 		/// <param name="descendant">SVG needed to be transformed.</param>
-		public abstract void TransformSvgDescendant(SvgCommonNode descendant);
+		public abstract void Q(CQC descendant);
 
 		/// <summary>
 		/// Use this method to convert outline dimension. This method is needed because
-		/// only mirror and flip transforms should convert path data (and use <see cref="TransformSvgDescendant"/>).
+		/// only mirror and flip transforms should convert path data (and use <see cref="Q"/>).
 		/// Outline dimension need to be converted as it is used for other calculations.
 		/// </summary>
 		/// <param name="dim">Outline dimension.</param>
-		public abstract void TransformOutlineDimension(LayoutRect dim);
+		public abstract void TransformOutlineDimension(RZC dim);
 
 		/// <summary>
 		/// Use this to reverse transform. Whenever positioning element is reverse transformed
@@ -51,27 +51,27 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// transform setting so that it transforms from new position (a + delta) to original un-modified
 		/// position a.
 		/// </param>
-		public abstract void MoveInverseAdditional(double xDelta, double yDelta);
+		public abstract void S(double xDelta, double yDelta);
 
 		/// <summary>
 		/// Reads the list of transforms of the element.
 		/// </summary>
 		/// <param name="element">Element holding the transform attribute.</param>
 		/// <returns>Parsed transforms or null if the element has no transform.</returns>
-		public static List<ModifyCoordTransform> GetTransforms(SvgCommonNode element)
+		public static List<AAD> GetTransforms(CQC element)
 		{
 			// Returns null when there is no transform attribute. Entries that cannot be parsed, or
 			// have the wrong number of arguments, are dropped, so the list can come back empty.
-			string transformList = element.GetAttributeValue<string>(StaticStrings.Transform);
+			string transformList = element.GetAttribute<string>(StaticStrings.Transform);
 			if (string.IsNullOrEmpty(transformList))
 			{
 				return null;
 			}
 
-			List<ModifyCoordTransform> transforms = new List<ModifyCoordTransform>();
+			List<AAD> transforms = new List<AAD>();
 			for (Match match = TransformRegex.Match(transformList); match.Success; match = match.NextMatch())
 			{
-				ModifyCoordTransform transform = ParseTransform(match.Value);
+				AAD transform = ParseTransform(match.Value);
 				if (transform != null)
 				{
 					transforms.Add(transform);
@@ -81,7 +81,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			return transforms;
 		}
 
-		private static ModifyCoordTransform ParseTransform(string transform)
+		private static AAD ParseTransform(string transform)
 		{
 			int argumentsStart = transform.IndexOf(StaticStrings.TransformArgumentsStart, StringComparison.Ordinal);
 			// The match must contain the arguments-start token, because a missing one gives -1 and
@@ -190,7 +190,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// </para>
 	/// </remarks>
 	[SuppressMessage("Microsoft.StyleCop.CSharp.MaintainabilityRules", "SA1402:FileMayOnlyContainASingleClass", Justification = "This is logical groupping.")]
-	internal class TranslateCoordTransform : ModifyCoordTransform
+	internal class TranslateCoordTransform : AAD
 	{
 		private double xDelta;
 		private double yDelta;
@@ -201,19 +201,19 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			this.yDelta = y;
 		}
 
-		public override void TransformSvgDescendant(SvgCommonNode ele)
+		public override void Q(CQC ele)
 		{
 			// Translate moves the coordinates themselves and offsets the outline by the same
 			// deltas.
-			ele.TranslateCoord(this.xDelta, this.yDelta);
+			ele.Translate(this.xDelta, this.yDelta);
 		}
 
-		public override void TransformOutlineDimension(LayoutRect dim)
+		public override void TransformOutlineDimension(RZC dim)
 		{
-			dim.Offset(this.xDelta, this.yDelta);
+			dim.L(this.xDelta, this.yDelta);
 		}
 
-		public override void MoveInverseAdditional(double xDelta, double yDelta)
+		public override void S(double xDelta, double yDelta)
 		{
 		}
 	}
@@ -226,7 +226,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// Implement a scale coord transformation.
 	/// </para>
 	/// </remarks>
-	internal class ScaleCoordTransform : ModifyCoordTransform
+	internal class ScaleCoordTransform : AAD
 	{
 		private double xScale;
 		private double yScale;
@@ -237,19 +237,19 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			this.yScale = y;
 		}
 
-		public override void TransformSvgDescendant(SvgCommonNode ele)
+		public override void Q(CQC ele)
 		{
-			ele.ScaleCoord(this.xScale, this.yScale);
+			ele.Scale(this.xScale, this.yScale);
 		}
 
-		public override void TransformOutlineDimension(LayoutRect dim)
+		public override void TransformOutlineDimension(RZC dim)
 		{
 			// Only the size is scaled. The outline's X and Y are left unchanged.
 			dim.Width *= this.xScale;
 			dim.Height *= this.yScale;
 		}
 
-		public override void MoveInverseAdditional(double xDelta, double yDelta)
+		public override void S(double xDelta, double yDelta)
 		{
 		}
 	}
@@ -262,7 +262,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// Implement a rotating coordinate transformation.
 	/// </para>
 	/// </remarks>
-	internal class RotateCoordTransform : ModifyCoordTransform
+	internal class RotateCoordTransform : AAD
 	{
 		private double angle;
 		private double? x;
@@ -275,7 +275,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			this.y = y;
 		}
 
-		public override void TransformSvgDescendant(SvgCommonNode ele)
+		public override void Q(CQC ele)
 		{
 			// A missing centre is filled from the first element's bounding box and kept in the
 			// field, so later elements rotate about that same point.
@@ -289,7 +289,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				this.y = ele.BoundingBox.Y + ele.BoundingBox.Height / 2.0;
 			}
 
-			ele.RotateCoord(this.angle, this.x, this.y);
+			ele.Rotate(this.angle, this.x, this.y);
 		}
 
 		/// <summary>
@@ -297,21 +297,21 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// are not multiples of 90 it grows. For example, a 10x10 square at 45 degrees becomes
 		/// about 14.14 x 14.14.
 		/// </summary>
-		public override void TransformOutlineDimension(LayoutRect dim)
+		public override void TransformOutlineDimension(RZC dim)
 		{
 			Rect layoutRect = new Rect(dim.X, dim.Y, dim.Width, dim.Height);
 			double centerX = this.x != null ? this.x.Value : dim.X + dim.Width / 2.0;
 			double centerY = this.y != null ? this.y.Value : dim.Y + dim.Height / 2.0;
 			RotateTransform rotation = new RotateTransform(this.angle, centerX, centerY);
 			layoutRect = rotation.TransformBounds(layoutRect);
-			dim.SetRect(layoutRect);
+			dim.K(layoutRect);
 		}
 
 		/// <summary>
 		/// Only an explicit or already resolved centre is shifted. A centre that has not been
 		/// resolved yet will come from the moved bounding box anyway.
 		/// </summary>
-		public override void MoveInverseAdditional(double xDelta, double yDelta)
+		public override void S(double xDelta, double yDelta)
 		{
 			if (this.x != null)
 			{
@@ -334,7 +334,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// bounding box, either horizontally or vertically.
 	/// </para>
 	/// </remarks>
-	internal class MirrorCoordTransform : ModifyCoordTransform
+	internal class MirrorCoordTransform : AAD
 	{
 		private bool horizontal;
 
@@ -347,21 +347,21 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// Mirroring is about the centre of each element's own bounding box, recomputed on every
 		/// call.
 		/// </summary>
-		public override void TransformSvgDescendant(SvgCommonNode ele)
+		public override void Q(CQC ele)
 		{
 			double centerX = ele.BoundingBox.X + ele.BoundingBox.Width / 2.0;
 			double centerY = ele.BoundingBox.Y + ele.BoundingBox.Height / 2.0;
-			ele.MirrorCoord(this.horizontal, centerX, centerY, true);
+			ele.Flip(!this.horizontal, centerX, centerY, true);
 		}
 
 		/// <summary>
 		/// Left empty because mirroring about the centre does not change the outline's bounds.
 		/// </summary>
-		public override void TransformOutlineDimension(LayoutRect dim)
+		public override void TransformOutlineDimension(RZC dim)
 		{
 		}
 
-		public override void MoveInverseAdditional(double xDelta, double yDelta)
+		public override void S(double xDelta, double yDelta)
 		{
 		}
 	}
@@ -374,7 +374,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// Implement a skewing coordinate transformation.
 	/// </para>
 	/// </remarks>
-	internal class SkewCoordTransform : ModifyCoordTransform
+	internal class SkewCoordTransform : AAD
 	{
 		private double xAngle;
 		private double yAngle;
@@ -385,24 +385,24 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			this.yAngle = yAngle;
 		}
 
-		public override void TransformSvgDescendant(SvgCommonNode ele)
+		public override void Q(CQC ele)
 		{
-			ele.SkewCoord(this.xAngle, this.yAngle);
+			ele.Skew(this.xAngle, this.yAngle);
 		}
 
 		/// <summary>
 		/// The skew is applied about the origin, so the resulting bounds can shift as well as
 		/// widen.
 		/// </summary>
-		public override void TransformOutlineDimension(LayoutRect dim)
+		public override void TransformOutlineDimension(RZC dim)
 		{
 			Rect layoutRect = new Rect(dim.X, dim.Y, dim.Width, dim.Height);
 			SkewTransform skew = new SkewTransform(this.xAngle, this.yAngle);
 			layoutRect = skew.TransformBounds(layoutRect);
-			dim.SetRect(layoutRect);
+			dim.K(layoutRect);
 		}
 
-		public override void MoveInverseAdditional(double xDelta, double yDelta)
+		public override void S(double xDelta, double yDelta)
 		{
 		}
 	}
@@ -415,7 +415,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 	/// Implement a matrix coord transformation.
 	/// </para>
 	/// </remarks>
-	internal class MatrixCoordTransform : ModifyCoordTransform
+	internal class MatrixCoordTransform : AAD
 	{
 		private double m11;
 		private double m12;
@@ -434,20 +434,20 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			this.offsetY = offsetY;
 		}
 
-		public override void TransformSvgDescendant(SvgCommonNode ele)
+		public override void Q(CQC ele)
 		{
-			ele.MatrixTransformCoord(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
+			ele.ApplyMatrix(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
 		}
 
-		public override void TransformOutlineDimension(LayoutRect dim)
+		public override void TransformOutlineDimension(RZC dim)
 		{
 			Rect layoutRect = new Rect(dim.X, dim.Y, dim.Width, dim.Height);
 			MatrixTransform matrix = new MatrixTransform(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
 			layoutRect = matrix.TransformBounds(layoutRect);
-			dim.SetRect(layoutRect);
+			dim.K(layoutRect);
 		}
 
-		public override void MoveInverseAdditional(double xDelta, double yDelta)
+		public override void S(double xDelta, double yDelta)
 		{
 		}
 	}
