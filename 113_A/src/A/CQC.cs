@@ -154,11 +154,11 @@ namespace A
     {
       get
       {
-        return this.GetAttribute<double>(WLD.B(674));
+        return this.AG<double>(WLD.B(674));
       }
       set
       {
-        this.SetAttribute<double>(WLD.B(674), value);
+        this.BG<double>(WLD.B(674), value);
       }
     }
 
@@ -166,27 +166,27 @@ namespace A
     {
       get
       {
-        return this.GetAttribute<double>(WLD.B(677));
+        return this.AG<double>(WLD.B(677));
       }
       set
       {
-        this.SetAttribute<double>(WLD.B(677), value);
+        this.BG<double>(WLD.B(677), value);
       }
     }
 
-    public string Id
+    public string OF
     {
       get
       {
-        return this.GetAttribute<string>(WLD.B(680));
+        return this.AG<string>(WLD.B(680));
       }
       set
       {
-        this.SetAttribute<string>(WLD.B(680), value);
+        this.BG<string>(WLD.B(680), value);
       }
     }
 
-    public string ElementName
+    public string PF
     {
       get
       {
@@ -196,23 +196,23 @@ namespace A
       }
     }
 
-    public double StrokeWidth
+    public double QF
     {
       get
       {
-        return this.GetAttribute<double>(WLD.B(685));
+        return this.AG<double>(WLD.B(685));
       }
       set
       {
-        this.SetAttribute<double>(WLD.B(685), value);
+        this.BG<double>(WLD.B(685), value);
       }
     }
 
-    public System.Nullable<System.Windows.Media.Color> StrokeColor
+    public System.Nullable<System.Windows.Media.Color> RF
     {
       get
       {
-        string value = this.GetAttribute<string>(WLD.B(710));
+        string value = this.AG<string>(WLD.B(710));
         // An empty value or the keyword used for "no color" both read back as null.
         if (string.IsNullOrEmpty(value) || 0 == string.Compare(value, WLD.B(723), System.StringComparison.OrdinalIgnoreCase))
           return new System.Nullable<System.Windows.Media.Color>();
@@ -223,29 +223,29 @@ namespace A
         // Setting null writes that keyword rather than removing the attribute. Opacity is written
         // only for partial alpha: 0 and 255 leave any earlier opacity untouched. Alpha 128 gives
         // 128/255 ≈ 0.502.
-        this.SetAttribute<string>(WLD.B(710), value.HasValue ? JDD.J(value.Value, false) : WLD.B(723));
+        this.BG<string>(WLD.B(710), value.HasValue ? JDD.J(value.Value, false) : WLD.B(723));
         if (value.HasValue && value.Value.A > 0 && value.Value.A < byte.MaxValue)
-          this.SetAttribute<string>(WLD.B(732), ((double) value.Value.A / 255.0).ToString((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture));
+          this.BG<string>(WLD.B(732), ((double) value.Value.A / 255.0).ToString((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture));
       }
     }
 
-    public double StrokeOpacity
+    public double SF
     {
       get
       {
-        return this.GetAttribute<double>(WLD.B(732));
+        return this.AG<double>(WLD.B(732));
       }
       set
       {
-        this.SetAttribute<double>(WLD.B(732), value);
+        this.BG<double>(WLD.B(732), value);
       }
     }
 
-    public double[] StrokeDashArray
+    public double[] TF
     {
       get
       {
-        string value = this.GetAttribute<string>(WLD.B(761));
+        string value = this.AG<string>(WLD.B(761));
         if (string.IsNullOrEmpty(value))
           return (double[]) null;
         // Values are comma-separated and parsed with invariant culture, so "4, 2" reads as [4, 2];
@@ -264,7 +264,7 @@ namespace A
         // A null or empty array removes the attribute, so it reads back as null.
         if (value == null || value.Length == 0)
         {
-          this.SetAttribute<string>(WLD.B(761), (string) null);
+          this.BG<string>(WLD.B(761), (string) null);
         }
         else
         {
@@ -275,48 +275,48 @@ namespace A
             if (index < value.Length - 1)
               dashes += WLD.B(794);
           }
-          this.SetAttribute<string>(WLD.B(761), dashes);
+          this.BG<string>(WLD.B(761), dashes);
         }
       }
     }
 
-    public System.Nullable<System.Windows.Media.Color> ColorValue
+    public System.Nullable<System.Windows.Media.Color> UF
     {
       get
       {
-        string value = this.GetAttribute<string>(WLD.B(799));
+        string value = this.AG<string>(WLD.B(799));
         if (string.IsNullOrEmpty(value) || 0 == string.Compare(value, WLD.B(723), System.StringComparison.OrdinalIgnoreCase))
           return new System.Nullable<System.Windows.Media.Color>();
         return new System.Nullable<System.Windows.Media.Color>(JDD.I(value));
       }
       set
       {
-        this.SetAttribute<string>(WLD.B(799), value.HasValue ? JDD.J(value.Value, false) : WLD.B(723));
+        this.BG<string>(WLD.B(799), value.HasValue ? JDD.J(value.Value, false) : WLD.B(723));
         // Same partial-alpha rule as the stroke color, but the opacity is stored as a double
         // instead of a preformatted string.
         if (value.HasValue && value.Value.A > 0 && value.Value.A < byte.MaxValue)
-          this.SetAttribute<double>(WLD.B(808), (double) value.Value.A / 255.0);
+          this.BG<double>(WLD.B(808), (double) value.Value.A / 255.0);
       }
     }
 
-    public double ColorOpacity
+    public double VF
     {
       get
       {
-        return this.GetAttribute<double>(WLD.B(808));
+        return this.AG<double>(WLD.B(808));
       }
       set
       {
-        this.SetAttribute<double>(WLD.B(808), value);
+        this.BG<double>(WLD.B(808), value);
       }
     }
 
-    public System.Nullable<System.Windows.Media.FillRule> FillRule
+    public System.Nullable<System.Windows.Media.FillRule> WF
     {
       get
       {
         // Unrecognised text reads as null, just as a missing value does.
-        string value = this.GetAttribute<string>(WLD.B(2074));
+        string value = this.AG<string>(WLD.B(2074));
         if (string.IsNullOrEmpty(value))
           return new System.Nullable<System.Windows.Media.FillRule>();
         if (0 == string.Compare(value, WLD.B(2093), System.StringComparison.OrdinalIgnoreCase))
@@ -329,31 +329,31 @@ namespace A
       {
         if (!value.HasValue)
         {
-          this.SetAttribute<string>(WLD.B(2074), (string) null);
+          this.BG<string>(WLD.B(2074), (string) null);
           return;
         }
         // Enum values outside the two handled cases leave the attribute as it was.
         switch (value.Value)
         {
           case System.Windows.Media.FillRule.EvenOdd:
-            this.SetAttribute<string>(WLD.B(2074), WLD.B(2093));
+            this.BG<string>(WLD.B(2074), WLD.B(2093));
             break;
           case System.Windows.Media.FillRule.Nonzero:
-            this.SetAttribute<string>(WLD.B(2074), WLD.B(2108));
+            this.BG<string>(WLD.B(2074), WLD.B(2108));
             break;
         }
       }
     }
 
-    public double FillOpacity
+    public double XF
     {
       get
       {
-        return this.GetAttribute<double>(WLD.B(2123));
+        return this.AG<double>(WLD.B(2123));
       }
       set
       {
-        this.SetAttribute<double>(WLD.B(2123), value);
+        this.BG<double>(WLD.B(2123), value);
       }
     }
 
@@ -361,7 +361,7 @@ namespace A
     /// Returns the first direct child whose wrapper is of type T and whose named attribute matches
     /// exactly; it does not search deeper than direct children.
     /// </summary>
-    public static T FindChild<T>(JSD parent, string attributeName, string attributeValue) where T : CQC
+    public static T YF<T>(JSD parent, string attributeName, string attributeValue) where T : CQC
     {
       foreach (System.Xml.XmlNode node in parent.ChildNodes)
       {
@@ -380,7 +380,7 @@ namespace A
       return default (T);
     }
 
-    public static DocumentFormat.OpenXml.OpenXmlCompositeElement GetFallback(DocumentFormat.OpenXml.AlternateContent alternateContent)
+    public static DocumentFormat.OpenXml.OpenXmlCompositeElement ZF(DocumentFormat.OpenXml.AlternateContent alternateContent)
     {
       foreach (DocumentFormat.OpenXml.OpenXmlElement element in alternateContent.Elements())
       {
@@ -401,7 +401,7 @@ namespace A
       if (setter != null)
       {
         System.Windows.Markup.XmlLanguage language = setter.Value as System.Windows.Markup.XmlLanguage;
-        this.SetAttribute<string>(WLD.B(833), language.IetfLanguageTag);
+        this.BG<string>(WLD.B(833), language.IetfLanguageTag);
       }
     }
 
@@ -441,7 +441,7 @@ namespace A
     /// reference types, so -1 means "unset" for numeric properties. With no bound element the
     /// result is default(T), i.e. 0 for double.
     /// </summary>
-    public T GetAttribute<T>(string name)
+    public T AG<T>(string name)
     {
       if (this.BindingElement == null)
         return default (T);
@@ -451,12 +451,12 @@ namespace A
       return (T) System.Convert.ChangeType((object) attribute.Value, typeof (T), (System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    public void SetAttribute<T>(string name, T value)
+    public void BG<T>(string name, T value)
     {
-      this.SetAttribute<T>(name, (string) null, value);
+      this.BG<T>(name, (string) null, value);
     }
 
-    public void SetAttribute<T>(string name, string namespaceUri, T value)
+    public void BG<T>(string name, string namespaceUri, T value)
     {
       if (this.BindingElement == null)
         return;
@@ -479,7 +479,7 @@ namespace A
         attribute.Value = System.Convert.ToString((object) value, (System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    public void CopyFrom(CQC source)
+    public void CG(CQC source)
     {
       this.BoundingBox.X = source.BoundingBox.X;
       this.BoundingBox.Y = source.BoundingBox.Y;
@@ -487,21 +487,21 @@ namespace A
       this.BoundingBox.Height = source.BoundingBox.Height;
       this.Style = source.Style;
       this.Tag = source.Tag;
-      this.CopyAttributes(source);
+      this.DG(source);
     }
 
-    public void CopyAttributes(CQC source)
+    public void DG(CQC source)
     {
       // The source must be bound, since its attribute collection is read directly.
       foreach (XmlAttribute attribute in (XmlNamedNodeMap) source.BindingElement.Attributes)
-        this.SetAttribute<string>(attribute.Name, attribute.NamespaceURI, attribute.Value);
+        this.BG<string>(attribute.Name, attribute.NamespaceURI, attribute.Value);
     }
 
-    public void Translate(double dx, double dy)
+    public void EG(double dx, double dy)
     {
       // Each transform method appends to the existing transform list, separated from it, so calls
       // compose in call order, e.g. Translate then Scale yields both entries, translate first.
-      this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), new object[3]
+      this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), new object[3]
       {
         (object) WLD.B(894),
         (object) dx,
@@ -509,9 +509,9 @@ namespace A
       }));
     }
 
-    public void Scale(double sx, double sy)
+    public void FG(double sx, double sy)
     {
-      this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), new object[3]
+      this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(869), new object[3]
       {
         (object) WLD.B(913),
         (object) sx,
@@ -519,10 +519,10 @@ namespace A
       }));
     }
 
-    public void Rotate(double angle, double? centerX, double? centerY)
+    public void GG(double angle, double? centerX, double? centerY)
     {
       if (centerX.HasValue && centerY.HasValue)
-        this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(924), new object[4]
+        this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(924), new object[4]
         {
           (object) WLD.B(957),
           (object) angle,
@@ -530,14 +530,14 @@ namespace A
           (object) centerY.Value
         }));
       else
-        this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), new object[2]
+        this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), new object[2]
         {
           (object) WLD.B(957),
           (object) angle
         }));
     }
 
-    public void Flip(bool vertical, double x, double y, bool mirror)
+    public void HG(bool vertical, double x, double y, bool mirror)
     {
       // Non-mirror flips compose translate, scale and translate back around the point (x, y);
       // mirror flips use a matrix whose offset is twice the coordinate, e.g. y = 5 gives offset
@@ -573,30 +573,30 @@ namespace A
           (object) -x,
           (object) -y
         });
-      this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + transform);
+      this.BG<string>(WLD.B(850), this.MG() + transform);
     }
 
-    public void Skew(double angleX, double angleY)
+    public void IG(double angleX, double angleY)
     {
       // A zero angle adds no entry, so Skew(0, 0) leaves the transform unchanged.
       if (angleX != 0.0)
-        this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), new object[2]
+        this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), new object[2]
         {
           (object) WLD.B(1224),
           (object) angleX
         }));
       if (angleY == 0.0)
         return;
-      this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), new object[2]
+      this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(970), new object[2]
         {
           (object) WLD.B(1235),
           (object) angleY
         }));
     }
 
-    public void ApplyMatrix(double m11, double m12, double m21, double m22, double offsetX, double offsetY)
+    public void JG(double m11, double m12, double m21, double m22, double offsetX, double offsetY)
     {
-      this.SetAttribute<string>(WLD.B(850), this.GetTransformPrefix() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(1246), new object[7]
+      this.BG<string>(WLD.B(850), this.MG() + string.Format((System.IFormatProvider) System.Globalization.CultureInfo.InvariantCulture, WLD.B(1246), new object[7]
       {
         (object) WLD.B(1026),
         (object) m11,
@@ -608,12 +608,12 @@ namespace A
       }));
     }
 
-    public void ClearTransform()
+    public void KG()
     {
-      this.SetAttribute<string>(WLD.B(850), (string) null);
+      this.BG<string>(WLD.B(850), (string) null);
     }
 
-    public void OffsetTransforms(double dx, double dy)
+    public void LG(double dx, double dy)
     {
       // Transforms are parsed, the attribute cleared, and each one shifted and re-applied in its
       // original order so they are appended back in the same sequence.
@@ -622,7 +622,7 @@ namespace A
       List<AAD> transforms = AAD.GetTransforms(this);
       if (transforms == null || transforms.Count == 0)
         return;
-      this.ClearTransform();
+      this.KG();
       foreach (AAD transform in transforms)
       {
         transform.S(dx, dy);
@@ -630,9 +630,9 @@ namespace A
       }
     }
 
-    private string GetTransformPrefix()
+    private string MG()
     {
-      string transform = this.GetAttribute<string>(WLD.B(850));
+      string transform = this.AG<string>(WLD.B(850));
       if (!string.IsNullOrEmpty(transform))
         return transform + WLD.B(1303);
       return string.Empty;

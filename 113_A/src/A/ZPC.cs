@@ -142,7 +142,7 @@ namespace A
                   if (alternateContent != null)
                   {
                     // When alternate content has no fallback branch, nothing from it is converted.
-                    DocumentFormat.OpenXml.OpenXmlCompositeElement fallback = CQC.GetFallback(alternateContent);
+                    DocumentFormat.OpenXml.OpenXmlCompositeElement fallback = CQC.ZF(alternateContent);
                     if (fallback != null)
                     {
                       HyperlinkConverter.ConvertChildren(fallback.Elements(), container, style, context);

@@ -176,11 +176,11 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public CultureInfo CultureInfoFromRunStyle
+        public CultureInfo P
         {
             get
             {
-                BHD language = GetSetter(CQC.LanguageProperty);
+                BHD language = X(CQC.LanguageProperty);
                 if (language == null)
                     return CultureInfo.CurrentUICulture;
 
@@ -197,7 +197,7 @@ namespace ImageGear.Formats.Office
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD MergeStyles(DGD derivedStyle, DGD baseStyle, LCD documentConverter)
+        public static DGD Q(DGD derivedStyle, DGD baseStyle, LCD documentConverter)
         {
             // A null on either side returns the other argument itself, not a copy, so callers may
             // end up sharing and later mutating that instance.
@@ -222,7 +222,7 @@ namespace ImageGear.Formats.Office
                 // Clearing BasedOn before recursing stops the recursive call from walking the same
                 // link again, and it permanently changes the caller's object.
                 derivedStyle.BasedOn = null;
-                derivedStyle = MergeStyles(baseStyleBasedOn, derivedStyle, documentConverter);
+                derivedStyle = Q(baseStyleBasedOn, derivedStyle, documentConverter);
             }
 
             baseStyleBasedOn = baseStyle.BasedOn;
@@ -234,7 +234,7 @@ namespace ImageGear.Formats.Office
                     baseStyle.OpenXmlStyleType = baseStyleBasedOn.OpenXmlStyleType;
                 }
                 baseStyle.BasedOn = null;
-                baseStyle = MergeStyles(baseStyleBasedOn, baseStyle, documentConverter);
+                baseStyle = Q(baseStyleBasedOn, baseStyle, documentConverter);
             }
 
             // The result takes its XML element, type and Id from the base side, falling back to
@@ -273,14 +273,14 @@ namespace ImageGear.Formats.Office
                     {
                         if (!QRC.ShouldIgnoreFontChange(derivedStyle, baseStyle, result, documentConverter))
                         {
-                            result.Setters.Add(baseSetterTemp.Clone());
+                            result.Setters.Add(baseSetterTemp.G());
                         }
                     }
                     else if (derivedSetter.Property.Name == LXC.LineHeightProperty.Name)
                     {
                         if (!EID.ShouldIgnoreLineHeightChange(derivedStyle, baseStyle, result))
                         {
-                            result.Setters.Add(baseSetterTemp.Clone());
+                            result.Setters.Add(baseSetterTemp.G());
                         }
                     }
                     else if (derivedSetter.Property.Name == LXC.TabsProperty.Name)
@@ -299,12 +299,12 @@ namespace ImageGear.Formats.Office
                     }
                     else if (!(baseSetterTemp.IsToggleProperty && !baseSetterTemp.IsDirectFormatting && (baseSetterTemp.IsOff == derivedSetter.IsOff)))
                     {
-                        result.Setters.Add(baseSetterTemp.Clone());
+                        result.Setters.Add(baseSetterTemp.G());
                         result.TransferParentFormatting(baseSetterTemp, baseStyle);
                     }
                     else
                     {
-                        result.paragraphSetters.Add(baseSetterTemp.Clone());
+                        result.paragraphSetters.Add(baseSetterTemp.G());
                     }
                     // Only the first matching base setter is used, so a duplicate property in the
                     // base list is ignored here.
@@ -314,7 +314,7 @@ namespace ImageGear.Formats.Office
 
                 if (matches == false)
                 {
-                    result.Setters.Add(derivedSetter.Clone());
+                    result.Setters.Add(derivedSetter.G());
                     result.TransferParentFormatting(derivedSetter, derivedStyle);
                 }
             }
@@ -340,7 +340,7 @@ namespace ImageGear.Formats.Office
 
                 if (matches == false)
                 {
-                    result.Setters.Add(baseSetter.Clone());
+                    result.Setters.Add(baseSetter.G());
                     result.TransferParentFormatting(baseSetter, baseStyle);
                 }
             }
@@ -363,11 +363,11 @@ namespace ImageGear.Formats.Office
 
                         if (!(baseSetter.IsToggleProperty && !baseSetter.IsDirectFormatting && (baseSetter.IsOff == derivedSetter.IsOff)))
                         {
-                            result.ComplexScriptSetters.Add(baseSetter.Clone());
+                            result.ComplexScriptSetters.Add(baseSetter.G());
                         }
                         else
                         {
-                            result.paragraphComplexScriptSetters.Add(baseSetter.Clone());
+                            result.paragraphComplexScriptSetters.Add(baseSetter.G());
                         }
                         matches = true;
                         break;
@@ -375,7 +375,7 @@ namespace ImageGear.Formats.Office
 
                     if (matches == false)
                     {
-                        result.ComplexScriptSetters.Add(derivedSetter.Clone());
+                        result.ComplexScriptSetters.Add(derivedSetter.G());
                     }
                 }
 
@@ -396,7 +396,7 @@ namespace ImageGear.Formats.Office
 
                     if (matches == false)
                     {
-                        result.ComplexScriptSetters.Add(baseSetter.Clone());
+                        result.ComplexScriptSetters.Add(baseSetter.G());
                     }
                 }
             }
@@ -404,7 +404,7 @@ namespace ImageGear.Formats.Office
             return result;
         }
 
-        public static BHD GetSetterInInlines<T>(LXC paragraph, DependencyProperty property, bool fromFirstRunOnly) where T : CQC
+        public static BHD R<T>(LXC paragraph, DependencyProperty property, bool fromFirstRunOnly) where T : CQC
         {
             BHD style = null;
             // Inlines are scanned in order and the first styled inline that holds the setter wins.
@@ -415,7 +415,7 @@ namespace ImageGear.Formats.Office
                 FQC inline = child;
                 if (inline.Style != null)
                 {
-                    style = inline.Style.GetSetter<T>(property);
+                    style = inline.Style.X<T>(property);
                     if (style != null)
                         return style;
                     if (fromFirstRunOnly)
@@ -429,7 +429,7 @@ namespace ImageGear.Formats.Office
         /// The copy shares OpenXmlStyle, BasedOn, RunFonts, ParagraphSpacing, NumberingStyle and
         /// parentStyle with the source object. Only the tabs and every setter list are cloned.
         /// </summary>
-        public DGD Clone()
+        public DGD S()
         {
             DGD result = new DGD(this.OpenXmlStyle);
             result.BasedOn = this.BasedOn;
@@ -444,14 +444,14 @@ namespace ImageGear.Formats.Office
 
             foreach (BHD setter in this.Setters)
             {
-                result.Setters.Add(setter.Clone());
+                result.Setters.Add(setter.G());
             }
 
             if (this.ComplexScriptSetters.Count > 0)
             {
                 foreach (BHD setter in this.ComplexScriptSetters)
                 {
-                    result.ComplexScriptSetters.Add(setter.Clone());
+                    result.ComplexScriptSetters.Add(setter.G());
                 }
             }
 
@@ -459,7 +459,7 @@ namespace ImageGear.Formats.Office
             {
                 foreach (BHD setter in this.paragraphSetters)
                 {
-                    result.paragraphSetters.Add(setter.Clone());
+                    result.paragraphSetters.Add(setter.G());
                 }
             }
 
@@ -467,7 +467,7 @@ namespace ImageGear.Formats.Office
             {
                 foreach (BHD setter in this.paragraphComplexScriptSetters)
                 {
-                    result.paragraphComplexScriptSetters.Add(setter.Clone());
+                    result.paragraphComplexScriptSetters.Add(setter.G());
                 }
             }
 
@@ -476,7 +476,7 @@ namespace ImageGear.Formats.Office
 
         object ICloneable.Clone()
         {
-            return this.Clone();
+            return this.S();
         }
 
         /// <summary>
@@ -484,7 +484,7 @@ namespace ImageGear.Formats.Office
         /// moves its own setter for the same property into its parentStyle. The cancelled toggles
         /// collected during merging are handed over the same way.
         /// </summary>
-        public void MergeParagraphMarkFormattingIntoRunFormatting(DGD runStyle)
+        public void T(DGD runStyle)
         {
             // The i-- after RemoveAt makes the loop test the element that shifted into the removed
             // slot. Without it, the setter that follows each removed one would be skipped.
@@ -546,16 +546,16 @@ namespace ImageGear.Formats.Office
         /// Setters pushed into parentStyle by TransferParentFormatting are merged back in here, and
         /// this style takes the base role so its values override the parent's.
         /// </summary>
-        public DGD Cascade(LCD documentConverter)
+        public DGD U(LCD documentConverter)
         {
             if (this.parentStyle != null)
             {
-                return MergeStyles(this.parentStyle, this, documentConverter);
+                return Q(this.parentStyle, this, documentConverter);
             }
             return this;
         }
 
-        public void ResetStyleSetter(BHD setter, bool isComplexScript)
+        public void V(BHD setter, bool isComplexScript)
         {
             if (setter == null)
                 return;
@@ -583,7 +583,7 @@ namespace ImageGear.Formats.Office
         /// On success a clone of the inherited setter is appended without looking for an existing
         /// setter for the same property, so calling this twice can create a duplicate.
         /// </summary>
-        public bool TryInheritValue<T>(LXC paragraph, DependencyProperty property, bool fromFirstRunOnly) where T : CQC
+        public bool W<T>(LXC paragraph, DependencyProperty property, bool fromFirstRunOnly) where T : CQC
         {
             DGD style = null;
             BHD resultSetter = null;
@@ -593,10 +593,10 @@ namespace ImageGear.Formats.Office
                 style = inline.Style;
                 if (style != null)
                 {
-                    resultSetter = style.GetSetter<T>(property);
+                    resultSetter = style.X<T>(property);
                     if (resultSetter != null)
                     {
-                        this.Setters.Add(resultSetter.Clone());
+                        this.Setters.Add(resultSetter.G());
                         return true;
                     }
                     if (fromFirstRunOnly)
@@ -610,7 +610,7 @@ namespace ImageGear.Formats.Office
         /// A match needs the setter's target type to equal the property's owner type. A setter
         /// registered under a subtype is not found here, so use GetSetter&lt;T&gt; for that case.
         /// </summary>
-        public BHD GetSetter(DependencyProperty property)
+        public BHD X(DependencyProperty property)
         {
             foreach (SetterBase setterBase in this.Setters)
             {
@@ -625,7 +625,7 @@ namespace ImageGear.Formats.Office
             return null;
         }
 
-        public BHD GetSetter<T>(DependencyProperty property) where T : CQC
+        public BHD X<T>(DependencyProperty property) where T : CQC
         {
             Type ownerType = typeof(T);
             foreach (SetterBase setterBase in this.Setters)
@@ -641,9 +641,9 @@ namespace ImageGear.Formats.Office
             return null;
         }
 
-        public bool TryGetValue<T>(DependencyProperty property, ref T value)
+        public bool Y<T>(DependencyProperty property, ref T value)
         {
-            BHD styleSetter = this.GetSetter(property);
+            BHD styleSetter = this.X(property);
             if (styleSetter == null)
             {
                 return false;
@@ -655,9 +655,9 @@ namespace ImageGear.Formats.Office
             return true;
         }
 
-        public bool TryGetValue<SetterValueType, WordType>(DependencyProperty property, ref SetterValueType value) where WordType : CQC
+        public bool Y<SetterValueType, WordType>(DependencyProperty property, ref SetterValueType value) where WordType : CQC
         {
-            BHD styleSetter = this.GetSetter<WordType>(property);
+            BHD styleSetter = this.X<WordType>(property);
             if (styleSetter == null)
             {
                 return false;
@@ -667,9 +667,9 @@ namespace ImageGear.Formats.Office
             return true;
         }
 
-        public void SetValue(DependencyProperty property, Object value)
+        public void Z(DependencyProperty property, Object value)
         {
-            BHD setter = this.GetSetter(property);
+            BHD setter = this.X(property);
             if (setter == null)
             {
                 this.Setters.Add(BHD.Create(property, value));
@@ -684,9 +684,9 @@ namespace ImageGear.Formats.Office
         /// When the existing value has a different runtime type, the new setter is appended next to
         /// it. GetSetter then keeps returning the older one.
         /// </summary>
-        public void AddValues<T>(BHD setter) where T : System.Collections.IList
+        public void AB<T>(BHD setter) where T : System.Collections.IList
         {
-            BHD existingSetter = this.GetSetter(setter.Property);
+            BHD existingSetter = this.X(setter.Property);
             if (existingSetter == null || existingSetter.Value.GetType() != setter.Value.GetType())
             {
                 this.Setters.Add(setter);
@@ -710,7 +710,7 @@ namespace ImageGear.Formats.Office
         /// formatting. Setters with no match are moved across as they are, and afterwards the
         /// complex-script list is empty.
         /// </summary>
-        public void MoveComplexScriptSetters()
+        public void BB()
         {
             if (this.ComplexScriptSetters.Count == 0)
                 return;
@@ -745,57 +745,57 @@ namespace ImageGear.Formats.Office
             this.ComplexScriptSetters.Clear();
         }
 
-        public void SetFontSize()
+        public void CB()
         {
             double fontSize = 0;
-            if (!this.TryGetValue<double>(DQC.FontSizeProperty, ref fontSize))
+            if (!this.Y<double>(DQC.FontSizeProperty, ref fontSize))
             {
                 fontSize = OYC.GetDefaultFontSize(this);
                 this.Setters.Add(BHD.Create(DQC.FontSizeProperty, fontSize));
             }
         }
 
-        public bool ConvertRunFonts(RunFonts fonts, LCD documentConverter)
+        public bool DB(RunFonts fonts, LCD documentConverter)
         {
             return QRC.Convert(fonts, this, documentConverter);
         }
 
-        public void ConvertLineSpacing(SpacingBetweenLines spacing)
+        public void EB(SpacingBetweenLines spacing)
         {
             EID.Convert(spacing, this);
         }
 
-        public System.Windows.Media.Brush ConvertColor(Color color, LCD documentConverter)
+        public System.Windows.Media.Brush FB(Color color, LCD documentConverter)
         {
             return JVC.Convert(color, this, documentConverter);
         }
 
-        public void ConvertShading<T>(Shading shading, LCD documentConverter) where T : DQC
+        public void GB<T>(Shading shading, LCD documentConverter) where T : DQC
         {
             JVC.ConvertStyleShading<T>(shading, this, documentConverter);
         }
 
-        public void ConvertHighlight(Highlight highlight)
+        public void HB(Highlight highlight)
         {
             JVC.ConvertHighlight<MKD>(highlight, this);
         }
 
-        public void ConvertTableBorders(TableBorders borders, FlowDirection flowDirection, LCD documentConverter)
+        public void IB(TableBorders borders, FlowDirection flowDirection, LCD documentConverter)
         {
             AFD.Convert(borders, this, flowDirection, documentConverter);
         }
 
-        public void ConvertTableCellBorders(TableCellBorders borders, FlowDirection flowDirection, LCD documentConverter)
+        public void IB(TableCellBorders borders, FlowDirection flowDirection, LCD documentConverter)
         {
             DID.Convert(borders, this, flowDirection, documentConverter);
         }
 
-        public void ConvertParagraphBorders(ParagraphBorders borders, LCD documentConverter)
+        public void IB(ParagraphBorders borders, LCD documentConverter)
         {
             WZC.Convert(borders, this, documentConverter);
         }
 
-        public void ConvertNumberingProperties(NumberingProperties numberingProperties, LCD documentConverter)
+        public void JB(NumberingProperties numberingProperties, LCD documentConverter)
         {
             if (numberingProperties.NumberingId != null && numberingProperties.NumberingId.Val != null)
             {
@@ -815,7 +815,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public void SetParagraphTabs(Tabs tabs)
+        public void KB(Tabs tabs)
         {
             this.ParagraphTabs = TZC.Convert(tabs);
         }

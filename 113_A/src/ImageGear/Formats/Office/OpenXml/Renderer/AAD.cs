@@ -62,7 +62,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		{
 			// Returns null when there is no transform attribute. Entries that cannot be parsed, or
 			// have the wrong number of arguments, are dropped, so the list can come back empty.
-			string transformList = element.GetAttribute<string>(StaticStrings.Transform);
+			string transformList = element.AG<string>(StaticStrings.Transform);
 			if (string.IsNullOrEmpty(transformList))
 			{
 				return null;
@@ -205,7 +205,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		{
 			// Translate moves the coordinates themselves and offsets the outline by the same
 			// deltas.
-			ele.Translate(this.xDelta, this.yDelta);
+			ele.EG(this.xDelta, this.yDelta);
 		}
 
 		public override void TransformOutlineDimension(RZC dim)
@@ -239,7 +239,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 
 		public override void Q(CQC ele)
 		{
-			ele.Scale(this.xScale, this.yScale);
+			ele.FG(this.xScale, this.yScale);
 		}
 
 		public override void TransformOutlineDimension(RZC dim)
@@ -289,7 +289,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				this.y = ele.BoundingBox.Y + ele.BoundingBox.Height / 2.0;
 			}
 
-			ele.Rotate(this.angle, this.x, this.y);
+			ele.GG(this.angle, this.x, this.y);
 		}
 
 		/// <summary>
@@ -351,7 +351,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		{
 			double centerX = ele.BoundingBox.X + ele.BoundingBox.Width / 2.0;
 			double centerY = ele.BoundingBox.Y + ele.BoundingBox.Height / 2.0;
-			ele.Flip(!this.horizontal, centerX, centerY, true);
+			ele.HG(!this.horizontal, centerX, centerY, true);
 		}
 
 		/// <summary>
@@ -387,7 +387,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 
 		public override void Q(CQC ele)
 		{
-			ele.Skew(this.xAngle, this.yAngle);
+			ele.IG(this.xAngle, this.yAngle);
 		}
 
 		/// <summary>
@@ -436,7 +436,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 
 		public override void Q(CQC ele)
 		{
-			ele.ApplyMatrix(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
+			ele.JG(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
 		}
 
 		public override void TransformOutlineDimension(RZC dim)
