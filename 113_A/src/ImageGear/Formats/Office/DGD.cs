@@ -269,7 +269,7 @@ namespace ImageGear.Formats.Office
                     // A font family or line height from the base is dropped when the helper says
                     // the change should be ignored, and in that case neither side's setter reaches
                     // the result for this property.
-                    if (derivedSetter.Property.Name == DQC.FontFamilyProperty.Name)
+                    if (derivedSetter.Property.Name == DQC.J.Name)
                     {
                         if (!QRC.ShouldIgnoreFontChange(derivedStyle, baseStyle, result, documentConverter))
                         {
@@ -289,11 +289,11 @@ namespace ImageGear.Formats.Office
                         // rather than replaced.
                         result.Setters.Add(MWC.Merge(derivedSetter, baseSetterTemp));
                     }
-                    else if (derivedSetter.Property.Name == KWC.TextDecorationsProperty.Name)
+                    else if (derivedSetter.Property.Name == KWC.VB.Name)
                     {
                         result.Setters.Add(DID.Merge(derivedSetter, baseSetterTemp));
                     }
-                    else if (derivedSetter.Property.Name == ZUC.TextDecorationsProperty.Name)
+                    else if (derivedSetter.Property.Name == ZUC.VB.Name)
                     {
                         result.Setters.Add(AFD.Merge(derivedSetter, baseSetterTemp));
                     }
@@ -436,7 +436,7 @@ namespace ImageGear.Formats.Office
             result.OpenXmlStyleType = this.OpenXmlStyleType;
             result.RunFonts = this.RunFonts;
             result.ParagraphSpacing = this.ParagraphSpacing;
-            result.ParagraphTabs = this.ParagraphTabs == null ? null : this.ParagraphTabs.Clone();
+            result.ParagraphTabs = this.ParagraphTabs == null ? null : this.ParagraphTabs.D();
             result.IsContextualSpacing = this.IsContextualSpacing;
             result.NumberingStyle = this.NumberingStyle;
             result.Id = this.Id;
@@ -672,7 +672,7 @@ namespace ImageGear.Formats.Office
             BHD setter = this.X(property);
             if (setter == null)
             {
-                this.Setters.Add(BHD.Create(property, value));
+                this.Setters.Add(BHD.F(property, value));
             }
             else
             {
@@ -748,10 +748,10 @@ namespace ImageGear.Formats.Office
         public void CB()
         {
             double fontSize = 0;
-            if (!this.Y<double>(DQC.FontSizeProperty, ref fontSize))
+            if (!this.Y<double>(DQC.K, ref fontSize))
             {
                 fontSize = OYC.GetDefaultFontSize(this);
-                this.Setters.Add(BHD.Create(DQC.FontSizeProperty, fontSize));
+                this.Setters.Add(BHD.F(DQC.K, fontSize));
             }
         }
 
@@ -829,7 +829,7 @@ namespace ImageGear.Formats.Office
             if (parentFormatting == null)
                 return;
 
-            if (setter.Property.Name == DQC.FontFamilyProperty.Name)
+            if (setter.Property.Name == DQC.J.Name)
             {
                 this.RunFonts = parentFormatting.RunFonts;
             }
