@@ -12,10 +12,10 @@ namespace A
         private uint beginRow;
         private uint endColumn;
         private uint endRow;
-        private KGD boundingBox;
+        private OTD boundingBox;
         private ESC content;
 
-        private ZID(uint beginColumn, uint beginRow, uint endColumn, uint endRow, ESC content, KGD boundingBox)
+        private ZID(uint beginColumn, uint beginRow, uint endColumn, uint endRow, ESC content, OTD boundingBox)
         {
             BeginColumn = beginColumn;
             BeginRow = beginRow;
@@ -75,7 +75,7 @@ namespace A
             }
         }
 
-        public KGD BoundingBox
+        public OTD BoundingBox
         {
             get
             {
@@ -116,7 +116,7 @@ namespace A
             {
                 return;
             }
-            KGD endCell = sheet.HB(page.EndColumn, page.EndRow);
+            OTD endCell = sheet.HB(page.EndColumn, page.EndRow);
             // Size of the cells to the left of and above the page's first cell. Subtracting it
             // moves sheet coordinates into page coordinates, so page BeginColumn and BeginRow must
             // be at least 1 or the unsigned subtraction wraps.
@@ -218,12 +218,12 @@ namespace A
             // positions without the origin.
             topLeft.X += sheet.T;
             topLeft.Y += sheet.U;
-            ESC content = HID.JE(anchor, sheet, context, null, new KGD(topLeft.X, topLeft.Y, width, height));
+            ESC content = HID.JE(anchor, sheet, context, null, new OTD(topLeft.X, topLeft.Y, width, height));
             if (content == null)
             {
                 return;
             }
-            KGD bounds = new KGD(topLeft.X, topLeft.Y, width, height);
+            OTD bounds = new OTD(topLeft.X, topLeft.Y, width, height);
             sheet.EB(new ZID(beginColumn, beginRow, endColumn, endRow, content, bounds));
         }
 
@@ -248,19 +248,19 @@ namespace A
             // The marker fills in whatever it can parse; any field that is missing or unparsable
             // keeps the default of cell 1 with offset 0.
             ReadMarker(fromMarker, ref beginColumn, ref columnOffset, ref beginRow, ref rowOffset);
-            KGD cell = sheet.HB(beginColumn, beginRow);
+            OTD cell = sheet.HB(beginColumn, beginRow);
             cell.X += columnOffset;
             cell.Y += rowOffset;
             Point bottomRight = new Point(cell.X + width, cell.Y + height);
             // The end cell is derived from the given extent, since a one-cell anchor has no end
             // marker.
             sheet.IB(bottomRight.X, bottomRight.Y, out endColumn, out endColumnOffset, out endRow, out endRowOffset);
-            ESC content = HID.JE(anchor, sheet, context, null, new KGD(cell.X, cell.Y, width, height));
+            ESC content = HID.JE(anchor, sheet, context, null, new OTD(cell.X, cell.Y, width, height));
             if (content == null)
             {
                 return;
             }
-            KGD bounds = new KGD(cell.X, cell.Y, width, height);
+            OTD bounds = new OTD(cell.X, cell.Y, width, height);
             sheet.EB(new ZID(beginColumn, beginRow, endColumn, endRow, content, bounds));
         }
 
@@ -283,8 +283,8 @@ namespace A
             double endRowOffset = 0;
             ReadMarker(fromMarker, ref beginColumn, ref beginColumnOffset, ref beginRow, ref beginRowOffset);
             ReadMarker(toMarker, ref endColumn, ref endColumnOffset, ref endRow, ref endRowOffset);
-            KGD beginCell = sheet.HB(beginColumn, beginRow);
-            KGD endCell = sheet.HB(endColumn, endRow);
+            OTD beginCell = sheet.HB(beginColumn, beginRow);
+            OTD endCell = sheet.HB(endColumn, endRow);
             // For twoCell editing, an offset is applied only when its column or row passes the
             // check. For oneCell and absolute editing, all offsets are always applied.
             if (anchor.EditAs == null || !anchor.EditAs.HasValue || anchor.EditAs.Value == DocumentFormat.OpenXml.Drawing.Spreadsheet.EditAsValues.TwoCell)
@@ -318,7 +318,7 @@ namespace A
             // from-marker.
             double width = Math.Abs(endCell.X - beginCell.X);
             double height = Math.Abs(endCell.Y - beginCell.Y);
-            KGD contentBounds = new KGD(beginCell.X, beginCell.Y, width, height);
+            OTD contentBounds = new OTD(beginCell.X, beginCell.Y, width, height);
             double rotation = GetRotation(anchor);
             // With a turn near 90 or 270 degrees, the shape's own width and height lie across the
             // anchor box. The box is swapped about its centre so the content is built unrotated.
@@ -333,13 +333,13 @@ namespace A
             }
             uint lastColumn = endColumn;
             uint lastRow = endRow;
-            KGD bounds = new KGD(beginCell.X, beginCell.Y, width, height);
+            OTD bounds = new OTD(beginCell.X, beginCell.Y, width, height);
             // A rotated drawing can reach past its to-marker. The far corner of the rotated bounds
             // sets the last cell passed to the sheet, while the stored EndColumn and EndRow stay
             // as anchored.
             if (Math.Abs(rotation) > 0.1)
             {
-                KGD rotatedBounds = bounds.O();
+                OTD rotatedBounds = bounds.O();
                 new WDD(rotation, null, null).R(rotatedBounds);
                 sheet.IB(rotatedBounds.X + rotatedBounds.Width, rotatedBounds.Y + rotatedBounds.Height, out lastColumn, out endColumnOffset, out lastRow, out endRowOffset);
             }
@@ -425,7 +425,7 @@ namespace A
         /// Keeps the centre and swaps width and height. For example, the box (0, 0, 100, 40)
         /// becomes (30, -30, 40, 100).
         /// </summary>
-        private static KGD SwapDimensions(KGD bounds)
+        private static OTD SwapDimensions(OTD bounds)
         {
             if (bounds == null)
             {
@@ -433,7 +433,7 @@ namespace A
             }
 
             Point center = new Point(bounds.X + bounds.Width * 0.5, bounds.Y + bounds.Height * 0.5);
-            return new KGD(center.X - bounds.Height * 0.5, center.Y - bounds.Width * 0.5, bounds.Height, bounds.Width);
+            return new OTD(center.X - bounds.Height * 0.5, center.Y - bounds.Width * 0.5, bounds.Height, bounds.Width);
         }
     }
 

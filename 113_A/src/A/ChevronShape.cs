@@ -10,7 +10,7 @@ namespace A
     /// </summary>
     internal class ChevronShape : OQC
     {
-        public ChevronShape(ESC parent, Media.Transform shapeTransform, O::AdjustValueList avList, SDD autoShapeAdjustments) : base(parent, shapeTransform, avList, autoShapeAdjustments)
+        public ChevronShape(ESC parent, Media.Transform shapeTransform, O::AdjustValueList avList, SCD autoShapeAdjustments) : base(parent, shapeTransform, avList, autoShapeAdjustments)
         {
         }
 

@@ -9,7 +9,7 @@ namespace A
     /// </summary>
     internal class CurvedArrowShape : OQC
     {
-        public CurvedArrowShape(ESC parent, Media.Transform shapeTransform, O::AdjustValueList avList, SDD autoShapeAdjustments) : base(parent, shapeTransform, avList, autoShapeAdjustments)
+        public CurvedArrowShape(ESC parent, Media.Transform shapeTransform, O::AdjustValueList avList, SCD autoShapeAdjustments) : base(parent, shapeTransform, avList, autoShapeAdjustments)
         {
         }
         /// <summary>

@@ -74,7 +74,7 @@ namespace A
     // NXC - vector shape drawing implementation
     internal class NXC : OQC
     {
-        public NXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public NXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -138,7 +138,7 @@ namespace A
     // OXC - vector shape drawing implementation
     internal class OXC : OQC
     {
-        public OXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public OXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -187,7 +187,7 @@ namespace A
     // PXC - vector shape drawing implementation
     internal class PXC : OQC
     {
-        public PXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public PXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -228,7 +228,7 @@ namespace A
     // QXC - vector shape drawing implementation
     internal class QXC : OQC
     {
-        public QXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public QXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -401,13 +401,13 @@ namespace A
 
         protected abstract void JE(GraphicData graphicData);
 
-        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
+        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, OTD theme)
             : base(document, context, resolver, theme)
         {
             graphicFrame = frame;
         }
 
-        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
+        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, OTD theme)
         {
             GraphicData graphicData = frame.Graphic != null ? frame.Graphic.GraphicData : null;
             if (graphicData == null)

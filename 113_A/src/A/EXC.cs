@@ -1,7 +1,6 @@
 #define TRACE
 using DocumentFormat.OpenXml.Spreadsheet;
 using ImageGear.Formats.Office.Spreadsheets;
-using ImageGear.Formats.Vector;
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Xml;

@@ -2,7 +2,6 @@
 using A;
 using ImageGear.Formats.Office;
 using ImageGear.Formats.Office.Spreadsheets;
-using ImageGear.Formats.Vector;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows;

@@ -19,7 +19,7 @@ namespace A
         /// <param name="transform">Shape's geometric transformation matrix.</param>
         /// <param name="adjustValues">The adjustment values from an Open XML Office presentationml document.</param>
         /// <param name="drawingInfo">Object that contains drawing information relevant to shapes.</param>
-        public FlowChartPreparationShape(ESC owner, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SDD drawingInfo) :
+        public FlowChartPreparationShape(ESC owner, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SCD drawingInfo) :
             base(owner, transform, adjustValues, drawingInfo)
         {
         }

@@ -3,12 +3,8 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Collections.Generic;
 using System.Windows;
-using Ab;
 using System.Windows.Media;
-using Av;
-using ImageGear.Formats.Vector;
 using System.Windows.Media.TextFormatting;
-using Aa;
 
 namespace A
 

@@ -10,7 +10,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Xml;
-using IGBTypes;
 namespace A
 {
     /// <summary>
@@ -458,11 +457,11 @@ namespace A
         /// Returns the bounds of a cell, measured from the page origin including the left and top
         /// margins. Column and row are 1-based.
         /// </summary>
-        internal KGD HB(uint column, uint row)
+        internal OTD HB(uint column, uint row)
         {
             double num = T;
             double num2 = U;
-            KGD itemCellBoundsDescription = new KGD(num, num2, ColumnDescriptions.C(column), Settings.DefaultRowHeight);
+            OTD itemCellBoundsDescription = new OTD(num, num2, ColumnDescriptions.C(column), Settings.DefaultRowHeight);
             Row itemRow = SheetData.GetFirstChild<Row>();
             Row itemNextRow = null;
             // Adds the height of every row above the target. Listed rows that are hidden add

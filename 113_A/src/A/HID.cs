@@ -16,11 +16,11 @@ namespace A
         /// </summary>
         private IHD groupTransform;
 
-        private HID(GroupShape A, GXC B, OIE C, IHD D, KGD E) : base(B, C, D, E)
+        private HID(GroupShape A, GXC B, OIE C, IHD D, OTD E) : base(B, C, D, E)
         {
             groupShape = A;
         }
-        private HID(OpenXmlCompositeElement A, GXC B, OIE C, IHD D, KGD E) : base(B, C, D, E)
+        private HID(OpenXmlCompositeElement A, GXC B, OIE C, IHD D, OTD E) : base(B, C, D, E)
         {
             anchorElement = A;
         }
@@ -34,7 +34,7 @@ namespace A
         /// <param name="D">The transformation applied on the containing group, if any.</param>
         /// <param name="E">The Bounds of the parent container, if any.</param>
         /// <returns>The ShapeDocument object corresponding to the parsed GroupShape.</returns>
-        public static ESC JE(GroupShape A, GXC B, OIE C, IHD D, KGD E)
+        public static ESC JE(GroupShape A, GXC B, OIE C, IHD D, OTD E)
         {
             HID a = new HID(A, B, C, D, E);
             a.Parse(C);
@@ -50,7 +50,7 @@ namespace A
         /// <param name="D">The transformation applied on the containing group, if any.</param>
         /// <param name="E">The Bounds of the parent container, if any.</param>
         /// <returns>The ShapeDocument object corresponding to the parsed anchor.</returns>
-        public static ESC JE(AbsoluteAnchor A, GXC B, OIE C, IHD D, KGD E)
+        public static ESC JE(AbsoluteAnchor A, GXC B, OIE C, IHD D, OTD E)
         {
             HID a = new HID(A, B, C, D, E);
             a.Parse(C);
@@ -66,7 +66,7 @@ namespace A
         /// <param name="D">The transformation applied on the containing group, if any.</param>
         /// <param name="E">The Bounds of the parent container, if any.</param>
         /// <returns>The ShapeDocument object corresponding to the parsed anchor.</returns>
-        public static ESC JE(OneCellAnchor A, GXC B, OIE C, IHD D, KGD E)
+        public static ESC JE(OneCellAnchor A, GXC B, OIE C, IHD D, OTD E)
         {
             HID a = new HID(A, B, C, D, E);
             a.Parse(C);
@@ -82,7 +82,7 @@ namespace A
         /// <param name="D">The transformation applied on the containing group, if any.</param>
         /// <param name="E">The Bounds of the parent container, if any.</param>
         /// <returns>The ShapeDocument object corresponding to the parsed anchor.</returns>
-        public static ESC JE(TwoCellAnchor A, GXC B, OIE C, IHD D, KGD E)
+        public static ESC JE(TwoCellAnchor A, GXC B, OIE C, IHD D, OTD E)
         {
             HID a = new HID(A, B, C, D, E);
             a.Parse(C);

@@ -11,7 +11,7 @@ namespace A
 	/// </summary>
 	internal class HalfFramePresetGeometry : OQC
 	{
-		public HalfFramePresetGeometry ( ESC container, Transform transform, DrawingXml.AdjustValueList avList, SDD canvasPainter)
+		public HalfFramePresetGeometry ( ESC container, Transform transform, DrawingXml.AdjustValueList avList, SCD canvasPainter)
 			: base(container, transform, avList, canvasPainter)
 		{
 		}

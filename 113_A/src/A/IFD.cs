@@ -6,7 +6,7 @@ namespace A
 {
 	internal class IFD : OQC
 	{
-		public IFD(ESC shape, Transform transform, AdjustValueList adjustValues, SDD options)
+		public IFD(ESC shape, Transform transform, AdjustValueList adjustValues, SCD options)
 			: base(shape, transform, adjustValues, options)
 		{
 		}

@@ -12,7 +12,7 @@ namespace A
    /// </summary>
    internal class NVC : OQC
 		{
-			public NVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD settings)
+			public NVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD settings)
 				: base(element, transform, adjustValues, settings)
          {
          }
@@ -70,7 +70,7 @@ namespace A
    /// </summary>
    internal class OVC : OQC
 		{
-			public OVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD settings)
+			public OVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD settings)
 				: base(element, transform, adjustValues, settings)
          {
          }
@@ -122,7 +122,7 @@ namespace A
    /// </summary>
    internal class PVC : OQC
 		{
-			public PVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD settings)
+			public PVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD settings)
 				: base(element, transform, adjustValues, settings)
          {
          }
@@ -222,7 +222,7 @@ namespace A
    /// </summary>
    internal class QVC : OQC
 		{
-			public QVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD settings)
+			public QVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD settings)
 				: base(element, transform, adjustValues, settings)
          {
          }
@@ -358,7 +358,7 @@ namespace A
    /// </summary>
    internal class RVC : QVC
 		{
-			public RVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD settings)
+			public RVC(ESC element, Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD settings)
 				: base(element, transform, adjustValues, settings)
          {
          }

@@ -19,7 +19,7 @@ namespace A
         /// group, if any.</param>
         /// <param name="C">The collection of shape adjustments.
         /// </param>
-        public IID(ESC A, Transform B, XAttribute C, SDD D) : base(A, B, C, D) { }
+        public IID(ESC A, Transform B, XAttribute C, SCD D) : base(A, B, C, D) { }
 
         /// <inheritdoc />
         protected override ICollection<VKD> R(ICollection<OPC> A)

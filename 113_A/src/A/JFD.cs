@@ -6,7 +6,7 @@ namespace A
 {
 	internal class JFD : OQC
 	{
-		public JFD(ESC shape, Transform transform, AdjustValueList adjustValues, SDD options)
+		public JFD(ESC shape, Transform transform, AdjustValueList adjustValues, SCD options)
 			: base(shape, transform, adjustValues, options)
 		{
 		}

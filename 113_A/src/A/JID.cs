@@ -17,7 +17,7 @@ namespace A
         /// <summary>
         /// Constructor.
         /// </summary>
-        public JID(ESC A, Transform B, XAttribute C, SDD D) : base(A, B, C, D) { }
+        public JID(ESC A, Transform B, XAttribute C, SCD D) : base(A, B, C, D) { }
 
         /// <inheritdoc />
         protected override ICollection<VKD> R(ICollection<OPC> A)

@@ -21,14 +21,14 @@ namespace A
         private readonly ESC groupShape;
         private OIE ownerDocument;
         private FKD document;
-        private BSC fillStyle;
-        private SDD lineStyle;
+        private DZC fillStyle;
+        private SCD lineStyle;
 
         protected JSC(OIE ownerDocument, FKD document)
         {
             this.document = document;
             this.ownerDocument = ownerDocument;
-            this.FillStyle = new BSC(null, null);
+            this.FillStyle = new DZC(null, null);
             // The group is created last so it gets the owner document and document set just above.
             this.groupShape = this.RE();  
         }
@@ -55,13 +55,13 @@ namespace A
             get { return this.groupShape; }
         }
 
-        public BSC FillStyle
+        public DZC FillStyle
         {
             get { return this.fillStyle; }
             set { this.fillStyle = value; }
         }
 
-        public SDD LineStyle
+        public SCD LineStyle
         {
             get { return this.lineStyle; }
             set { this.lineStyle = value; }
@@ -104,7 +104,7 @@ namespace A
         {
             if (this.LineStyle == null)
             {
-                this.LineStyle = new SDD(outline);
+                this.LineStyle = new SCD(outline);
             }
             else
             {
@@ -153,7 +153,7 @@ namespace A
                 if (p != null)
                 {
                     this.EnsureFillStyle();
-                    this.FillStyle = new BSC(blipFill, p);
+                    this.FillStyle = new DZC(blipFill, p);
                 }
 
                 return true;
@@ -266,7 +266,7 @@ namespace A
         {
             if (this.FillStyle == null)
             {
-                this.FillStyle = new BSC(null, null);
+                this.FillStyle = new DZC(null, null);
             }
         }
     }

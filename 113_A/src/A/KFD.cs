@@ -6,7 +6,7 @@ namespace A
 {
 	internal class KFD : OQC
 	{
-		public KFD(ESC shape, Transform transform, AdjustValueList adjustValues, SDD options)
+		public KFD(ESC shape, Transform transform, AdjustValueList adjustValues, SCD options)
 			: base(shape, transform, adjustValues, options)
 		{
 		}

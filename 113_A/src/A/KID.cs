@@ -7,12 +7,12 @@ namespace A
     {
         private DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape connectionShape;
 
-        private KID(DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape A, GXC B, OIE C, IHD D, KGD E) : base(B, C, D, E)
+        private KID(DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape A, GXC B, OIE C, IHD D, OTD E) : base(B, C, D, E)
         {
             connectionShape = A;
         }
 
-        public static ESC JE(DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape A, GXC B, OIE C, IHD D, KGD E)
+        public static ESC JE(DocumentFormat.OpenXml.Drawing.Spreadsheet.ConnectionShape A, GXC B, OIE C, IHD D, OTD E)
         {
             // Parsing runs inside the factory, so callers only ever receive the fully built shape
             // document and never this wrapper.

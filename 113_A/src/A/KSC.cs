@@ -32,7 +32,7 @@ namespace A
 
         private ESC calloutContainer;
 
-        private KGD shapeBounds;
+        private OTD shapeBounds;
 
         private LGD shapeTransform;
 
@@ -40,7 +40,7 @@ namespace A
 
         private GXC worksheet;
 
-        protected KSC(GXC worksheet, OIE owner, IHD parentGroup, KGD bounds)
+        protected KSC(GXC worksheet, OIE owner, IHD parentGroup, OTD bounds)
             : base(owner, worksheet.Parent)
         {
             Worksheet = worksheet;
@@ -66,7 +66,7 @@ namespace A
             }
         }
 
-        public KGD ShapeBounds
+        public OTD ShapeBounds
         {
             get
             {

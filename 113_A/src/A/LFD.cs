@@ -6,7 +6,7 @@ namespace A
 {
 	internal class LFD : OQC
 	{
-		public LFD(ESC shape, Transform transform, AdjustValueList adjustValues, SDD options)
+		public LFD(ESC shape, Transform transform, AdjustValueList adjustValues, SCD options)
 			: base(shape, transform, adjustValues, options)
 		{
 		}

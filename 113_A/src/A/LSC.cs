@@ -7,7 +7,7 @@ namespace A
     {
         private readonly global::DocumentFormat.OpenXml.Drawing.Spreadsheet.Shape shape;
 
-        private LSC(global::DocumentFormat.OpenXml.Drawing.Spreadsheet.Shape shape, GXC worksheet, OIE owner, IHD parentGroup, KGD bounds)
+        private LSC(global::DocumentFormat.OpenXml.Drawing.Spreadsheet.Shape shape, GXC worksheet, OIE owner, IHD parentGroup, OTD bounds)
             : base(worksheet, owner, parentGroup, bounds)
         {
             this.shape = shape;
@@ -16,7 +16,7 @@ namespace A
         /// <summary>
         /// Factory method. The shape is fully built, styled and laid out before it is returned.
         /// </summary>
-        public static KSC JE(global::DocumentFormat.OpenXml.Drawing.Spreadsheet.Shape shape, GXC worksheet, OIE owner, IHD parentGroup, KGD bounds)
+        public static KSC JE(global::DocumentFormat.OpenXml.Drawing.Spreadsheet.Shape shape, GXC worksheet, OIE owner, IHD parentGroup, OTD bounds)
         {
             LSC result = new LSC(shape, worksheet, owner, parentGroup, bounds);
             result.JE();

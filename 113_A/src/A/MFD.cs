@@ -6,7 +6,7 @@ namespace A
 {
 	internal class MFD : OQC
 	{
-		public MFD(ESC shape, Transform transform, AdjustValueList adjustValues, SDD options)
+		public MFD(ESC shape, Transform transform, AdjustValueList adjustValues, SCD options)
 			: base(shape, transform, adjustValues, options)
 		{
 		}

@@ -127,7 +127,7 @@ namespace A
 
     internal class TKD : OQC
     {
-        public TKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public TKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -184,7 +184,7 @@ namespace A
 
     internal class UKD : OQC
     {
-        public UKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public UKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -280,7 +280,7 @@ namespace A
 
     internal class WKD : OQC
     {
-        public WKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public WKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -325,7 +325,7 @@ namespace A
 
     internal class XKD : OQC
     {
-        public XKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public XKD(ESC shape, System.Windows.Media.Transform transform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 

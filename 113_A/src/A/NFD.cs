@@ -19,7 +19,7 @@ namespace A
 		/// Custom geometry is handled here: guide formulas are registered as soon as the shape is
 		/// built, in document order, so a guide may refer only to guides defined before it.
 		/// </summary>
-		public NFD(ESC shape, Transform transform, ShapeGuideList guides, AdjustValueList adjustValues, Rectangle rectangle, PathList paths, SDD options)
+		public NFD(ESC shape, Transform transform, ShapeGuideList guides, AdjustValueList adjustValues, Rectangle rectangle, PathList paths, SCD options)
 			: base(shape, transform, adjustValues, options)
 		{
 			textRectangle = rectangle;

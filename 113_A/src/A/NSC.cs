@@ -6,7 +6,7 @@ namespace A
 
     internal class NSC : OQC
     {
-        public NSC(ESC shape, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SDD lineStyle)
+        public NSC(ESC shape, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SCD lineStyle)
             : base(shape, transform, adjustValues, lineStyle)
         {
         }

@@ -11,7 +11,7 @@ namespace A
 	/// </summary>
 	internal class PlaqueTabsPresetGeometry : OQC
 	{
-		public PlaqueTabsPresetGeometry ( ESC container, Transform transform, DrawingXml.AdjustValueList avList, SDD canvasPainter)
+		public PlaqueTabsPresetGeometry ( ESC container, Transform transform, DrawingXml.AdjustValueList avList, SCD canvasPainter)
 			: base(container, transform, avList, canvasPainter)
 		{
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Windows.Media.TextFormatting;
 using System.Windows;
 
 namespace A

@@ -4,7 +4,6 @@ namespace A
   using System.Collections.Generic;
   using System.Windows;
   using DocumentFormat.OpenXml.Spreadsheet;
-  using ImageGear.Formats.Vector;
 
   /// <summary>
   /// Represents class that stores info about single spreadsheet row.

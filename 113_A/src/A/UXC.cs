@@ -21,7 +21,7 @@ namespace A {
 
 		//+ CONSTRUCTOR
 
-		private UXC( GraphicFrame frame, GXC parent, OIE context, IHD resources, KGD state)
+		private UXC( GraphicFrame frame, GXC parent, OIE context, IHD resources, OTD state)
 			: base( frame, parent, context, resources, state) {
 			// Chart text has no inset by default; ReadTextProperties clears it again after reading
 			// body properties.
@@ -31,7 +31,7 @@ namespace A {
 			XE.Inset.Bottom = 0.0;
 			Defaults = new TBD();
 			// Default outline when the chart space gives none: gray, 0.75 wide.
-			LineStyle = new SDD( (LinePropertiesType) null);
+			LineStyle = new SCD( (LinePropertiesType) null);
 			LineStyle.K.H(Colors.Gray);
 			LineStyle.Width = 0.75; }
 
@@ -51,7 +51,7 @@ namespace A {
 
 		//+ STATIC FUNCTION
 
-		public static ESC JE( GraphicFrame frame, GXC parent, OIE context, IHD resources, KGD state) {
+		public static ESC JE( GraphicFrame frame, GXC parent, OIE context, IHD resources, OTD state) {
 			var chartShape = new UXC( frame, parent, context, resources, state);
 			chartShape.JE();
 			return chartShape.QE; }
@@ -93,7 +93,7 @@ namespace A {
 			return group; }
 
 		// FUNCTION: SG
-		public void SG( ESC target, SDD lineStyle, bool collectExtra) {
+		public void SG( ESC target, SCD lineStyle, bool collectExtra) {
 			Color? color;
 			color = null;
 			var width = 0.0;

@@ -16,7 +16,7 @@ namespace Drarivan.ImageGearSdk
 		/// <param name="transform">The transform.</param>
 		/// <param name="adjustValues">The adjustment values.</param>
 		/// <param name="restrictions">The restrictions.</param>
-		public IJD(ESC shape, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SDD restrictions)
+		public IJD(ESC shape, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SCD restrictions)
 			: base(shape, transform, adjustValues, restrictions)
 		{
 		}

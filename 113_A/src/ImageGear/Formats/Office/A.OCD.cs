@@ -9,7 +9,7 @@ namespace ImageGear.Formats.Office
     /// </summary>
     internal class OCD : OQC
     {
-        public OCD(ESC owner, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SDD settings) : base(owner, transform, adjustValues, settings)
+        public OCD(ESC owner, System.Windows.Media.Transform transform, AdjustValueList adjustValues, SCD settings) : base(owner, transform, adjustValues, settings)
         {
         }
 

@@ -93,8 +93,9 @@ namespace ImageGear.Formats.Office
             underlinePosition = _mostSignificantUnderline != double.NegativeInfinity ? _mostSignificantUnderline : 0;
         }
 
-        public void FormatBlock(GWC element)
+        public void H(OPC block)
         {
+            GWC element = (GWC)block;
             LPC style = element.Style;
             FlowDirection flow = this.file.AB(style);
 
@@ -138,7 +139,7 @@ namespace ImageGear.Formats.Office
                 // An empty paragraph still needs a height. It is measured from a one-character
                 // string with the paragraph style, so the empty line gets the same height as a
                 // line holding text in that style.
-                element.FirstLineMetrics = Format(null, WLD.B(8257), style);
+                element.FirstLineMetrics = J(null, WLD.B(8257), style);
 
                 // Indentation: flow direction, margin mode does not matter
 
@@ -275,7 +276,7 @@ namespace ImageGear.Formats.Office
                 for (int t = 0; t < padding; t++)
                     spacer += WLD.B(1303);
 
-                JYC fmt = this.Format(null, spacer, style);
+                JYC fmt = this.J(null, spacer, style);
 
                 if (justification == TextAlignment.Left)
                     currentPenInPage += fmt.WidthIncludingTrailingWhitespace;
@@ -615,7 +616,7 @@ namespace ImageGear.Formats.Office
                 // An empty paragraph still needs a height. It is measured from a one-character
                 // string with the paragraph style, so the empty line gets the same height as a
                 // line holding text in that style.
-                element.FirstLineMetrics = Format(null, WLD.B(8257), style);
+                element.FirstLineMetrics = J(null, WLD.B(8257), style);
 
                 // Indentation: flow direction, margin mode does not matter
 
@@ -1030,7 +1031,7 @@ namespace ImageGear.Formats.Office
         }
 
 
-        public void AdjustBlockLayout(GWC element, UPC metadata)
+        public void I(GWC element, UPC metadata)
         {
             double fontSize = 0;
             int count = element.RH;
@@ -1039,7 +1040,7 @@ namespace ImageGear.Formats.Office
             {
                 // An empty paragraph reports the height of one styled line as its max, first and
                 // last line height, and zero as its min and max width.
-                fontSize = this.Format(null, WLD.B(8257), element.Style).Height;
+                fontSize = this.J(null, WLD.B(8257), element.Style).Height;
 
                 if (metadata.MinWidth != null)
                     metadata.MinWidth = 0;
@@ -1153,7 +1154,7 @@ namespace ImageGear.Formats.Office
         /// bounding box and metrics are also updated; when only a string is given, a temporary run
         /// is built and only the metrics are returned.
         /// </summary>
-        public JYC Format(OZC text, string value, LPC style)
+        public JYC J(OZC text, string value, LPC style)
         {
             // False when the caller passed only a string. Then no run bounds or metrics are
             // written back, because the run is temporary.

@@ -11,7 +11,7 @@ namespace ImageGear.Formats.Office
   /// </summary>
   internal class WTC : OQC
   {
-    public WTC( ESC model, Transform modelTransform, D.AdjustValueList adjustments, SDD shadow ) : base( model, modelTransform, adjustments, shadow ) { }
+    public WTC( ESC model, Transform modelTransform, D.AdjustValueList adjustments, SCD shadow ) : base( model, modelTransform, adjustments, shadow ) { }
 
     protected override void S()
     {

@@ -10,7 +10,7 @@ namespace ImageGear.Formats.Office
   /// </summary>
   internal class XTC : OQC
   {
-    public XTC( ESC model, Transform modelTransform, D.AdjustValueList adjustments, SDD shadow ) : base( model, modelTransform, adjustments, shadow ) { }
+    public XTC( ESC model, Transform modelTransform, D.AdjustValueList adjustments, SCD shadow ) : base( model, modelTransform, adjustments, shadow ) { }
 
     protected override void S()
     {

@@ -11,7 +11,7 @@ namespace ImageGear.Formats.Office
   /// </summary>
   internal class YTC : OQC
   {
-    public YTC( ESC model, Transform modelTransform, D.AdjustValueList adjustments, SDD shadow ) : base( model, modelTransform, adjustments, shadow ) { }
+    public YTC( ESC model, Transform modelTransform, D.AdjustValueList adjustments, SCD shadow ) : base( model, modelTransform, adjustments, shadow ) { }
 
     protected override void S()
     {

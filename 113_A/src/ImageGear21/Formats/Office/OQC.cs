@@ -36,13 +36,13 @@ namespace ImageGear21.Formats.Office
 
         private double endY;
 
-        private SDD lineStyle;
+        private SCD lineStyle;
 
         private RXC computedValues;
 
         private readonly SKD m_side = new SKD();
 
-        protected OQC(ESC shape, Transform shapeTransform, AdjustValueList adjustList, SDD lineStyle)
+        protected OQC(ESC shape, Transform shapeTransform, AdjustValueList adjustList, SCD lineStyle)
         {
             Shape = shape;
             ShapeTransform = shapeTransform;
@@ -72,7 +72,7 @@ namespace ImageGear21.Formats.Office
             IsCounterClockWise = transformScale >= 0;
         }
 
-        public SDD LineStyle
+        public SCD LineStyle
         {
             get
             {

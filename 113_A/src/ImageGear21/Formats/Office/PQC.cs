@@ -9,7 +9,7 @@ namespace ImageGear21.Formats.Office
     /// </summary>
     internal class PQC : OQC
     {
-        public PQC(ESC shape, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustList, SDD lineStyle)
+        public PQC(ESC shape, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustList, SCD lineStyle)
             : base(shape, shapeTransform, adjustList, lineStyle)
         {
         }

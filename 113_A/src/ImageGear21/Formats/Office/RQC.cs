@@ -9,7 +9,7 @@ namespace ImageGear21.Formats.Office
     /// </summary>
     internal class RQC : OQC
     {
-        public RQC(ESC shape, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustList, SDD lineStyle)
+        public RQC(ESC shape, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustList, SCD lineStyle)
             : base(shape, shapeTransform, adjustList, lineStyle)
         {
         }

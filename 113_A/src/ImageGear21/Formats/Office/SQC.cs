@@ -9,7 +9,7 @@ namespace ImageGear21.Formats.Office
     /// </summary>
     internal class SQC : OQC
     {
-        public SQC(ESC shape, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustList, SDD lineStyle)
+        public SQC(ESC shape, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustList, SCD lineStyle)
             : base(shape, shapeTransform, adjustList, lineStyle)
         {
         }
