@@ -673,78 +673,14 @@ namespace A
         }
     }
 
-    class WLD
-    {
-        static internal readonly byte[] A;
-
-        /// <summary>
-        /// The table is loaded once per AppDomain, before the first call to B. The resource name is
-        /// kept Base64-encoded and is decoded to UTF-8 here before the lookup.
-        /// </summary>
-        static WLD()
-        {
-            if (A == null)
-            {
-                String resourceName = "SW1hZ2VHZWFyMjEuRm9ybWF0cy5PZmZpY2VJbWFnZUdlYXIyMS5Gb3JtYXRzLk9mZmljZQ==";
-                Byte[] bytes = Convert.FromBase64String(resourceName);
-                resourceName = System.Text.Encoding.UTF8.GetString(bytes, 0, bytes.Length);
-
-                System.IO.Stream stream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName);
-                A = VLD.H(stream);
-            }
-        }
-
-        /// <summary>
-        /// Reads one string from the embedded table at the given byte offset. The first byte sets
-        /// the width of the length prefix. If its top bit is clear, that byte alone holds a length
-        /// of 0 to 127. If the top two bits are 10, two bytes hold a 14-bit length, so 0x81 0x02
-        /// gives 0x102 = 258. If the top two bits are 11, four bytes hold a 30-bit length. The
-        /// length counts bytes, not characters.
-        /// </summary>
-        internal static String B(int offset)
-        {
-            int length = 0;
-            if ((WLD.A[offset] & 0x80) == 0)
-            {
-                length = WLD.A[offset];
-                offset++;
-            }
-            else if ((WLD.A[offset] & 0x40) == 0)
-            {
-                length = (WLD.A[offset] & ~0x80) << 8;
-                length |= WLD.A[offset + 1];
-                offset += 2;
-            }
-            else
-            {
-                length = (WLD.A[offset] & ~0xc0) << 24;
-                length |= WLD.A[offset + 1] << 16;
-                length |= WLD.A[offset + 2] << 8;
-                length |= WLD.A[offset + 3];
-                offset += 4;
-            }
-
-            // A zero-length entry returns String.Empty without reading any payload bytes.
-            if (length < 1)
-                return String.Empty;
-
-            // The payload is decoded as UTF-16 little-endian, so 258 bytes give 129 characters. An
-            // odd length leaves its last byte unused.
-            String text = System.Text.Encoding.Unicode.GetString(WLD.A, offset, length);
-
-            // Interning means repeated reads of one offset return the same string instance.
-            return String.Intern(text);
-        }
-    }
-
     abstract class PPC : OPC
     {
-        KYC textFlags;
+        TextElementFlags textFlags;
 
         /// <summary>
-        /// New text elements start with the KYC.A flag value.
+        /// New text elements start with the TextElementFlags.A flag value.
         /// </summary>
-        public PPC(JSD element) : base(element) { TextFlags = KYC.A; }
+        public PPC(JSD element) : base(element) { TextFlags = TextElementFlags.A; }
 
 		////////////////////////////////////////////////////////////////////////////////
 		//
@@ -767,7 +703,7 @@ namespace A
         //
         ////////////////////////////////////////////////////////////////////////////////
 
-        public KYC TextFlags
+        public TextElementFlags TextFlags
         {
             get { return textFlags; }
             set { textFlags = value; }
@@ -916,7 +852,7 @@ namespace A
             return result;
         }
 
-        public bool TF(KYC flag)
+        public bool TF(TextElementFlags flag)
         {
             return ((TextFlags & flag) != 0);
         }
@@ -924,7 +860,7 @@ namespace A
         /// <summary>
         /// Sets or clears the given bits, leaving the other flags unchanged.
         /// </summary>
-        public void UF(KYC flag, bool enabled)
+        public void UF(TextElementFlags flag, bool enabled)
         {
             if (enabled)
                 TextFlags |= flag;

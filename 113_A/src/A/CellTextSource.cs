@@ -33,7 +33,7 @@ namespace A
             // end.
             if (textSourceCharacterIndex < this.content.Text.Length)
             {
-                return new GKD(this.content.Text, textSourceCharacterIndex, this.content.Text.Length - textSourceCharacterIndex, new QUC(this.content.Style, this.context), this.content);
+                return new ExcelCharacters(this.content.Text, textSourceCharacterIndex, this.content.Text.Length - textSourceCharacterIndex, new QUC(this.content.Style, this.context), this.content);
             }
             return new TextEndOfParagraph(1);
         }

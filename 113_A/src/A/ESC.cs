@@ -17,7 +17,7 @@ namespace A
         private List<OPC> children;
         private List<OPC> definitions;
         private XID textRun;
-        private JXC wrappingStyle;
+        private ShapeWrapping wrappingStyle;
         private List<TDD> layoutRules;
         private OPC overlay;
         private WPC overlayContainer;
@@ -34,7 +34,7 @@ namespace A
             }                
 
             this.children = new List<OPC>();
-            this.WrappingStyle = JXC.A;
+            this.WrappingStyle = ShapeWrapping.A;
         }
 
         private ESC(JSD e) : this(e, null)
@@ -58,7 +58,7 @@ namespace A
             set { this.marginY = value; }
         }
 
-        public JXC WrappingStyle
+        public ShapeWrapping WrappingStyle
         {
             get { return this.wrappingStyle; }
             set { this.wrappingStyle = value; }

@@ -33,7 +33,7 @@ namespace A
 			// example, a 0.7 inch left margin gives 67.2.
 			double leftMargin = layout.Title.AlignWithMargins ? (layout.Settings.PageMargins.Left.HasValue ? (layout.Settings.PageMargins.Left.Value * 96.0) : 72.0) : 72.0;
 			double rightMargin = layout.Title.AlignWithMargins ? (layout.Settings.PageMargins.Right.HasValue ? (layout.Settings.PageMargins.Right.Value * 96.0) : 72.0) : 72.0;
-			NTD commonStretchedRectangle = page.SvgDocument.TN.O;
+			OTD commonStretchedRectangle = page.SvgDocument.TN.O;
 			header.BoundingBox.F = leftMargin;
 			header.BoundingBox.G = (double)layout.Settings.PageMargins.Header * 96.0;
 			// The width is divided by the worksheet scale factor, so it is in sheet units rather

@@ -10,10 +10,10 @@ namespace A
 
     /// <summary>
     /// The Excel document core that the Excel filter (ExcelFormatFilter) and workbook document
-    /// work on: it detects and opens a SpreadsheetML package. (The settings, formatter, shared
-    /// strings and sheets that the layout reads come with the engine's layout classes.)
+    /// work on: it detects and opens a SpreadsheetML package and reads its theme. (Its layout, in
+    /// FKD.Layout.cs, reads the settings, cell formats and shared strings and lays out the sheets.)
     /// </summary>
-    internal class FKD : IDisposable
+    internal partial class FKD : WSC, IDisposable
     {
         private bool disposed;
         private MemoryStream memoryStream;
@@ -22,6 +22,7 @@ namespace A
         {
             Defaults = new GDD();
             Settings = new WorkbookInfo();
+            InitializeLayout();
         }
 
         public GDD Defaults { get; private set; }
@@ -93,6 +94,7 @@ namespace A
                 return false;
             }
 
+            ReadLayoutSettings(stream);
             return true;
         }
 
@@ -118,6 +120,8 @@ namespace A
             if (elements.FontScheme != null)
             {
                 Settings.LoadFontScheme(elements.FontScheme);
+                MajorFont = Settings.MajorFont;
+                MinorFont = Settings.MinorFont;
             }
 
             if (elements.FormatScheme != null)
@@ -204,6 +208,24 @@ namespace A
         }
 
         /// <summary>
+        /// The workbook theme's colour of a scheme name, for the text and shape styles.
+        /// </summary>
+        public override DocumentFormat.OpenXml.Drawing.Color2Type GetColor(DocumentFormat.OpenXml.Drawing.SchemeColorValues index)
+        {
+            return Settings.GetSchemeColor(index);
+        }
+
+        public override SCD GetLineStyle(uint index)
+        {
+            return Settings.GetLineStyle(index);
+        }
+
+        public override DZC GetBackgroundOrFillStyle(uint index)
+        {
+            return Settings.GetFillStyle(index);
+        }
+
+        /// <summary>
         /// The theme colour of a cell's theme index; black past the theme's colours.
         /// </summary>
         public Color GetColor(uint colorItem)
@@ -215,6 +237,18 @@ namespace A
 
             return Settings.ColorSchemeMapping[(int)colorItem].Second;
         }
+
+        /// <summary>
+        /// The layout's formatter, sheets, shared strings and cell formats (FKD.Layout.cs).
+        /// </summary>
+        partial void InitializeLayout();
+
+        /// <summary>
+        /// Reads what the layout needs of a workbook just opened from the stream.
+        /// </summary>
+        partial void ReadLayoutSettings(Stream stream);
+
+        partial void DisposeLayout();
 
         public void Dispose()
         {
@@ -235,6 +269,8 @@ namespace A
                 memoryStream.Dispose();
                 memoryStream = null;
             }
+
+            DisposeLayout();
         }
     }
 }

@@ -3,6 +3,7 @@ using A;
 using ImageGear.Formats.Office;
 using ImageGear.Formats.Office.Spreadsheets;
 using System.Collections.Generic;
+using Drarivan.ImageGearOfficeSdk;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
@@ -108,7 +109,7 @@ namespace A
 					// The minimum printable size is the formatter's measure of one sample text
 					// plus the four margins. A page smaller than that in either direction is
 					// rejected before it is stored.
-					JYC minimumSize = Parent.Formatter.J(null, WLD.B(8696), null);
+					LineMetrics minimumSize = Parent.Formatter.J(null, WLD.B(8696), null);
 					minimumSize.Width += T + V;
 					minimumSize.Height += U + W;
 					if (value.Width < minimumSize.Width)
@@ -210,7 +211,7 @@ namespace A
 		internal OIE CB(Size size)
 		{
 			OIE document = AB(size);
-			NTD rectangle = document.TN.O;
+			OTD rectangle = document.TN.O;
 			// The header area starts at the left edge of the common stretched rectangle.
 			document.TN.N.X = rectangle.F;
 			return document;
@@ -234,18 +235,18 @@ namespace A
 				margins.Right = V;
 				margins.Bottom = W;
 			}
-			HIE settings = new HIE(size.Width, size.Height, (GHE)null);
+			HIE settings = new HIE(size.Width, size.Height, null);
 			((GIE)settings).M = margins;
 			OIE document = new OIE((GIE)settings);
-			((SVD)document).UQ = true;
+			document.UQ = true;
 			((XmlNode)document).AppendChild((XmlNode)((XmlDocument)document).CreateXmlDeclaration(WLD.B(22586), (string)null, WLD.B(22593)));
 			UME root = (object)((XmlDocument)document).CreateElement(string.Empty, WLD.B(22600), WLD.B(1738)) as UME;
-			STD widthLength = new STD(WLD.B(14107), (LSD)root, (PTD)1, WLD.B(22607));
+			STD widthLength = new STD(WLD.B(14107), root, (PTD)1, WLD.B(22607));
 			widthLength.I = size.Width;
 			XmlAttribute widthAttribute = ((XmlDocument)document).CreateAttribute(widthLength.N);
 			widthAttribute.Value = widthLength.K;
 			((XmlNode)root).Attributes.Append(widthAttribute);
-			STD heightLength = new STD(WLD.B(14118), (LSD)root, (PTD)0, WLD.B(22607));
+			STD heightLength = new STD(WLD.B(14118), root, (PTD)0, WLD.B(22607));
 			heightLength.I = size.Height;
 			XmlAttribute heightAttribute = ((XmlDocument)document).CreateAttribute(heightLength.N);
 			heightAttribute.Value = heightLength.K;

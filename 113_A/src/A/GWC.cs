@@ -1,4 +1,6 @@
 using System;
+using ImageGear.Formats.Office;
+using Drarivan.ImageGearOfficeSdk;
 using System.Xml;
 using System.Xml.Schema;
 using System.Collections.Generic;
@@ -19,7 +21,7 @@ namespace A
       public static readonly DependencyProperty KB = DependencyProperty.Register(WLD.B(8492), typeof(ZAD), typeof(GWC), new PropertyMetadata(null));
       public static readonly DependencyProperty RC = DependencyProperty.Register(WLD.B(19514), typeof(bool), typeof(GWC), new PropertyMetadata(false));
       public static readonly DependencyProperty SC = DependencyProperty.Register(WLD.B(19545), typeof(ZFD), typeof(GWC), new PropertyMetadata(null));
-      public static readonly DependencyProperty HB = DependencyProperty.Register(WLD.B(19560), typeof(PZC), typeof(GWC), new PropertyMetadata(null));
+      public static readonly DependencyProperty HB = DependencyProperty.Register(WLD.B(19560), typeof(MsoBorder), typeof(GWC), new PropertyMetadata(null));
       public static readonly DependencyProperty TC = DependencyProperty.Register(WLD.B(19573), typeof(double), typeof(GWC), new PropertyMetadata(double.NaN));
       public static readonly DependencyProperty UC = DependencyProperty.Register(WLD.B(19594), typeof(DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues), typeof(GWC), new PropertyMetadata(DocumentFormat.OpenXml.Wordprocessing.LineSpacingRuleValues.Auto));
       public static readonly DependencyProperty VC = DependencyProperty.Register(WLD.B(19625), typeof(FontFamily), typeof(GWC), new PropertyMetadata(new FontFamily(WLD.B(1498))));
@@ -30,7 +32,7 @@ namespace A
       private static int paragraphCounter;
       private JSD bindingElementSubstitution;
       private List<RPC> inlines;
-      private JYC firstLineMetrics;
+      private LineMetrics firstLineMetrics;
       private double lastLineHeight;
       private List<OPC> ownContent;
       private static LPC defaultStyle;
@@ -150,14 +152,14 @@ namespace A
             bounds.F -= result.Offset;
           bounds.H += result.Offset;
         }
-        PZC result1 = (PZC) null;
-        if (this.Style.V<PZC>(HB, ref result1))
-          result1.N(bounds);
+        MsoBorder result1 = (MsoBorder) null;
+        if (this.Style.V<MsoBorder>(HB, ref result1))
+          result1.ApplyOffsets(bounds);
         return bounds;
       }
     }
 
-    public JYC FirstLineMetrics
+    public LineMetrics FirstLineMetrics
     {
       get
       {
@@ -222,8 +224,8 @@ namespace A
       GWC B,
       JSD C,
       double D,
-      MBD E,
-      DED F,
+      UWC E,
+      NLD F,
       GXC G,
       IDictionary<int, RKD> H)
     {
@@ -235,8 +237,8 @@ namespace A
       GWC B,
       JSD C,
       double D,
-      MBD E,
-      DED F,
+      UWC E,
+      NLD F,
       GXC G,
       IDictionary<int, RKD> H,
       bool I)
@@ -247,7 +249,7 @@ namespace A
       // counters are keyed by this level.
       if (paragraphProperties != null)
         result = (int) (paragraphProperties.Level ?? result);
-      E.R(paragraphProperties);
+      E.UpdateAttributes(paragraphProperties);
       LPC A1 = new LPC();
       A1.P(E, F, B == null, I);
       OIE sp = C.SP;
@@ -257,7 +259,7 @@ namespace A
       // Stays true only when the paragraph has no runs, breaks or fields. A placeholder run is
       // then added so that the empty paragraph still gets a line height.
       bool flag = true;
-      QDD A2 = (QDD) null;
+      EED A2 = (EED) null;
       List<OZC> ozcList = new List<OZC>();
       foreach (DocumentFormat.OpenXml.OpenXmlElement element in A.Elements())
       {
@@ -281,7 +283,7 @@ namespace A
           else if (element is DocumentFormat.OpenXml.Drawing.Field)
             flag = false;
           else if (element is DocumentFormat.OpenXml.Drawing.EndParagraphRunProperties)
-            A2 = E.T(element as DocumentFormat.OpenXml.Drawing.EndParagraphRunProperties);
+            A2 = E.UpdatedWith(element as DocumentFormat.OpenXml.Drawing.EndParagraphRunProperties);
         }
       }
       OZC ozc1 = (OZC) null;
@@ -316,7 +318,7 @@ namespace A
       }
       // Anchored inlines of this wrapping kind are moved after the others before the inlines are
       // linked, so the Next and Previous chain follows the new order.
-      if (gwc.TF(KYC.B))
+      if (gwc.TF(TextElementFlags.B))
         gwc.MoveAnchoredInlinesToEnd();
       gwc.LinkInlines();
       double num = sp.TN.N.Y;
@@ -389,7 +391,7 @@ namespace A
 
     public void TH(IDD A)
     {
-      IDD.E(A, this, BoundingBox, OwnContent);
+      IDD.AddViewClip(A, this, BoundingBox, OwnContent);
     }
 
     public override void BE(double A, double B)
@@ -592,9 +594,9 @@ namespace A
       }
     }
 
-    public void YH(PZC A)
+    public void YH(MsoBorder A)
     {
-      PZC.K(A, this, UD, OwnContent);
+      MsoBorder.Render(A, this, UD, OwnContent);
     }
 
     public void ZH(OPC A, MVC B, FKD C)
@@ -649,8 +651,8 @@ namespace A
       int C,
       GWC D,
       bool E,
-      MBD F,
-      DED G,
+      UWC F,
+      NLD G,
       GXC H)
     {
       RKD rkd1;
@@ -663,7 +665,7 @@ namespace A
       }
       // A paragraph without a bullet resets the counter of its level. Empty paragraphs leave the
       // count unchanged.
-      if (!F.BulletStyle.J)
+      if (!F.BulletStyle.HasBullet)
       {
         rkd1.Index = 0;
         rkd1.IndexRoot = 0;
@@ -686,21 +688,21 @@ namespace A
       B[C + 1] = new RKD();
       // Empty paragraphs and paragraphs without a bullet get no bullet glyph, although the
       // counters above are still updated.
-      if (E || !F.BulletStyle.J)
+      if (E || !F.BulletStyle.HasBullet)
         return;
       DocumentFormat.OpenXml.Drawing.Run eqA = FindFirstRun(A);
       if (eqA == null)
         return;
-      QDD A1 = F.RunStyle.W(eqA.RunProperties);
+      EED A1 = F.RunStyle.W(eqA.RunProperties);
       A1.V(F.BulletStyle);
       MVC D1 = new MVC();
-      D1.Style = LVC.K;
+      D1.Style = ListMarkerStyle.K;
       // The bullet sits in the hanging area, offset by the negated indent.
       D1.Offset = XAD.C(-F.Indent);
       string text;
       if (F.BulletStyle.IsPicture)
       {
-        D1.Style = LVC.R;
+        D1.Style = ListMarkerStyle.R;
         text = F.BulletStyle.PictureId;
       }
       else if (F.BulletStyle.BulletChar != null)
@@ -709,7 +711,7 @@ namespace A
       }
       else
       {
-        LVC A2 = MVC.I(F.BulletStyle.AutoScheme ?? DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicPlain);
+        ListMarkerStyle A2 = MVC.I(F.BulletStyle.AutoScheme ?? DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicPlain);
         text = MVC.J(rkd1.Index, A2);
       }
       LPC B1 = new LPC();
@@ -734,8 +736,8 @@ namespace A
       System.Windows.Media.Brush result1 = (System.Windows.Media.Brush) null;
       if (A.V<System.Windows.Media.Brush, GWC>(PPC.I, ref result1))
         return true;
-      PZC result2 = (PZC) null;
-      return A.V<PZC>(HB, ref result2);
+      MsoBorder result2 = (MsoBorder) null;
+      return A.V<MsoBorder>(HB, ref result2);
     }
 
     private void LinkInlines()
@@ -769,7 +771,7 @@ namespace A
       for (int index = 0; index < Inlines.Count; ++index)
       {
         ESC esc = Inlines[index] as ESC;
-        if (esc != null && esc.WrappingStyle == JXC.D)
+        if (esc != null && esc.WrappingStyle == ShapeWrapping.D)
         {
           if (rpcList == null)
             rpcList = new List<RPC>();
@@ -828,10 +830,10 @@ namespace A
         // the style.
         if (A != 0)
         {
-          PZC result = (PZC) null;
-          if (Style.V<PZC>(GWC.HB, ref result))
-            result.Bottom = new double?();
-          if (C.Style.V<PZC>(GWC.HB, ref result))
+          MsoBorder result = (MsoBorder) null;
+          if (Style.V<MsoBorder>(GWC.HB, ref result))
+            result.Bottom = null;
+          if (C.Style.V<MsoBorder>(GWC.HB, ref result))
             result.Top = null;
         }
       }

@@ -1,4 +1,5 @@
 using System;
+using Drarivan.ImageGearOfficeSdk;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -167,7 +168,7 @@ namespace A
         {
             get
             {
-                if (Settings.UserPageSize != null) return new Size(Settings.UserPageSize.C, Settings.UserPageSize.D);
+                if (Settings.UserPageSize != null) return new Size(Settings.UserPageSize.First, Settings.UserPageSize.Second);
                 Size itemSize = Parent.Defaults.PageSize;
                 if (Settings.PageSetup != null && Settings.PageSetup.PaperSize != null&& Settings.PageSetup.PaperSize.HasValue)
                     itemSize = FKD.W(Settings.PageSetup.PaperSize.Value);
@@ -183,14 +184,14 @@ namespace A
                 if (value.Height == 0) return;
                 // A page must hold at least a measured sample plus all four margins. A smaller
                 // page throws instead of producing pages with no room for content.
-                JYC sheetSize = Parent.Formatter.J(null, WLD.B(8696), null);
+                LineMetrics sheetSize = Parent.Formatter.J(null, WLD.B(8696), null);
                 sheetSize.Width += T + V;
                 sheetSize.Height += U + W;
                 if (value.Width < sheetSize.Width)
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22329), sheetSize.Width));
                 if (value.Height < sheetSize.Height)
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22456), sheetSize.Height));
-                Settings.UserPageSize = new KPC.IPC<double, double>(value.Width, value.Height);
+                Settings.UserPageSize = new XXC.VXC<double, double>(value.Width, value.Height);
             }
         }
         /// <summary>
@@ -814,7 +815,7 @@ namespace A
                         Settings.DefaultColumnWidth = XAD.G(itemSheetFormatProperties.DefaultColumnWidth.Value, false);
                     else if (itemSheetFormatProperties.BaseColumnWidth != null && itemSheetFormatProperties.BaseColumnWidth.HasValue)
                     {
-                        JYC itemCell = Parent.Formatter.J(null, WLD.B(8257), null);
+                        LineMetrics itemCell = Parent.Formatter.J(null, WLD.B(8257), null);
                         Settings.DefaultColumnWidth = XAD.G(itemSheetFormatProperties.BaseColumnWidth.Value, itemCell.Width, true);
                     }
                     else

@@ -308,10 +308,10 @@ namespace A
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static OZC IG(DocumentFormat.OpenXml.Drawing.Run run, GWC paragraph, QDD baseProperties, DED defaults, FKD context)
+        public static OZC IG(DocumentFormat.OpenXml.Drawing.Run run, GWC paragraph, EED baseProperties, NLD defaults, FKD context)
         {
             DocumentFormat.OpenXml.Drawing.RunProperties runProperties = run.RunProperties;
-            QDD qdd = baseProperties.W(runProperties);
+            EED qdd = baseProperties.W(runProperties);
             bool flag = false;
             OIE sp = paragraph.BindingElement.SP;
             JSD element1 = sp.CreateElement(string.Empty, WLD.B(24334), WLD.B(1738)) as JSD;

@@ -23,7 +23,7 @@ namespace A
 
         private readonly IHD parentGroup;
 
-        private readonly DED textBodySettings;
+        private readonly NLD textBodySettings;
 
         private ShapeTypeValues? presetShape;
         private AdjustValueList adjustValues;
@@ -36,7 +36,7 @@ namespace A
 
         private LGD shapeTransform;
 
-        private MBD paragraphStyle;
+        private UWC paragraphStyle;
 
         private GXC worksheet;
 
@@ -46,11 +46,11 @@ namespace A
             Worksheet = worksheet;
             this.parentGroup = parentGroup;
             ShapeBounds = bounds;
-            ParagraphStyle = new MBD(worksheet.Parent);
-            textBodySettings = DED.H(null);
+            ParagraphStyle = new UWC(worksheet.Parent);
+            textBodySettings = NLD.Create(null);
         }
 
-        public DED XE
+        public NLD XE
         {
             get
             {
@@ -92,7 +92,7 @@ namespace A
             }
         }
 
-        public MBD ParagraphStyle
+        public UWC ParagraphStyle
         {
             get
             {
@@ -205,7 +205,7 @@ namespace A
             {
                 if (style.FillReference.Index != null)
                 {
-                    FillStyle = Document.Settings.S(style.FillReference.Index.Value);
+                    FillStyle = Document.Settings.GetFillStyle(style.FillReference.Index.Value);
                 }
 
                 if (FillStyle != null)
@@ -218,7 +218,7 @@ namespace A
             {
                 if (style.LineReference.Index != null)
                 {
-                    LineStyle = Document.Settings.R(style.LineReference.Index.Value);
+                    LineStyle = Document.Settings.GetLineStyle(style.LineReference.Index.Value);
                 }
 
                 if (LineStyle != null)
@@ -229,7 +229,7 @@ namespace A
 
             if (style.FontReference != null)
             {
-                ParagraphStyle = ParagraphStyle.S(style.FontReference);
+                ParagraphStyle = ParagraphStyle.UpdatedWith(style.FontReference);
             }
         }
 
@@ -349,7 +349,7 @@ namespace A
                 return;
             }
 
-            textBodySettings.I(textBody.BodyProperties);
+            textBodySettings.LoadInstance(textBody.BodyProperties);
             textBodySettings.Inset.E(textRectangle);
             var bounds = (textBounds != null) ? textBounds : QE.BoundingBox;
             var left = bounds.F;

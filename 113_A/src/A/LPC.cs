@@ -123,7 +123,7 @@ namespace A
                             // value.
                             if (firstSetter.Property.Name == GWC.HB.Name)
                             {
-                                PZC border = PZC.L((PZC)firstSetter.Value, (PZC)secondSetter.Value);
+                                MsoBorder border = MsoBorder.Merge((MsoBorder)firstSetter.Value, (MsoBorder)secondSetter.Value);
                                 result.S(result.U(GWC.HB), false);
                                 result.Setters.Add(XFD.G(GWC.HB, border));
                             }
@@ -316,7 +316,7 @@ namespace A
         /// Fills this style from a presentation paragraph. Setters are appended without checking
         /// for existing ones, so calling it twice leaves duplicate setters.
         /// </summary>
-        public void P(MBD paragraph, DED bodyProperties, bool ignoreSpacingBefore, bool ignoreIndent)
+        public void P(UWC paragraph, NLD bodyProperties, bool ignoreSpacingBefore, bool ignoreIndent)
         {
             TextAlignment alignment;
             // When the body anchors text at the centre, that overrides the paragraph's own
@@ -350,7 +350,7 @@ namespace A
                 indent.Right = new HDD(XAD.C(paragraph.MarginRight), true);
                 // A paragraph with a bullet style (J set) gets no first-line indent unless the
                 // indent is positive, so negative hanging indents are dropped for bulleted text.
-                if (!paragraph.BulletStyle.J || paragraph.Indent > 0)
+                if (!paragraph.BulletStyle.HasBullet || paragraph.Indent > 0)
                     indent.FirstLine = new HDD(XAD.C(paragraph.Indent), true);
                 Setters.Add(XFD.G(GWC.KB, indent));
             }
@@ -407,7 +407,7 @@ namespace A
             Setters.Add(XFD.G(GWC.SC, spacing));
         }
 
-        public void P(QDD run, DED bodyProperties)
+        public void P(EED run, NLD bodyProperties)
         {
             double fontSize = run.FontSize;
             // FontScale is a percent that is applied only when positive. For example, an 18 pt run
@@ -833,7 +833,7 @@ namespace A
 
         public void GB()
         {
-            IDD.D(this);
+            IDD.AddClipEffect(this);
         }
 
         private void ApplyVerticalTextAlignment(DocumentFormat.OpenXml.Spreadsheet.VerticalTextAlignment alignment)

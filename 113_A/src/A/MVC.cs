@@ -19,7 +19,7 @@ namespace A
       {
          // Starts with style A, which makes L return without drawing a label until a style is
          // assigned.
-         Style = LVC.A;
+         Style = ListMarkerStyle.A;
          Alignment = TextAlignment.Left;
          Offset = 0.0;
          Text = string.Empty;
@@ -57,11 +57,11 @@ namespace A
 			"",
 			"",
 			""};
-      private LVC style;
+      private ListMarkerStyle style;
       private TextAlignment alignment;
       private double offset;
       private string text;
-      public LVC Style
+      public ListMarkerStyle Style
       {
          get { return style; }
          set { style = value; }
@@ -83,83 +83,83 @@ namespace A
       }
       /// <summary>
       /// Maps an Open XML auto-number scheme to a label style; any scheme not listed falls back to
-      /// LVC.K, which J formats as a plain number.
+      /// ListMarkerStyle.K, which J formats as a plain number.
       /// </summary>
-      public static LVC I(DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues scheme)
+      public static ListMarkerStyle I(DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues scheme)
       {
          switch (scheme)
          {
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.AlphaLowerCharacterPeriod:
-               return LVC.D;
+               return ListMarkerStyle.D;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.AlphaLowerCharacterParenR:
-               return LVC.C;
+               return ListMarkerStyle.C;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.AlphaLowerCharacterParenBoth:
-               return LVC.B;
+               return ListMarkerStyle.B;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.AlphaUpperCharacterPeriod:
-               return LVC.G;
+               return ListMarkerStyle.G;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.AlphaUpperCharacterParenR:
-               return LVC.F;
+               return ListMarkerStyle.F;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.AlphaUpperCharacterParenBoth:
-               return LVC.E;
+               return ListMarkerStyle.E;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.RomanLowerCharacterPeriod:
-               return LVC.N;
+               return ListMarkerStyle.N;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.RomanLowerCharacterParenR:
-               return LVC.M;
+               return ListMarkerStyle.M;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.RomanLowerCharacterParenBoth:
-               return LVC.L;
+               return ListMarkerStyle.L;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.RomanUpperCharacterPeriod:
-               return LVC.Q;
+               return ListMarkerStyle.Q;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.RomanUpperCharacterParenR:
-               return LVC.P;
+               return ListMarkerStyle.P;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.RomanUpperCharacterParenBoth:
-               return LVC.O;
+               return ListMarkerStyle.O;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicPeriod:
-               return LVC.J;
+               return ListMarkerStyle.J;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicParenR:
-               return LVC.I;
+               return ListMarkerStyle.I;
             case DocumentFormat.OpenXml.Drawing.TextAutoNumberSchemeValues.ArabicParenBoth:
-               return LVC.H;
+               return ListMarkerStyle.H;
             default:
-               return LVC.K;
+               return ListMarkerStyle.K;
          }
       }
       /// <summary>
       /// Letter styles decrement the number first because ToLetters is zero-based (1 becomes the
       /// first letter); Roman and Arabic styles use the number as given.
       /// </summary>
-      public static string J(int number, LVC numberStyle)
+      public static string J(int number, ListMarkerStyle numberStyle)
       {
          switch (numberStyle)
          {
-            case LVC.D:
+            case ListMarkerStyle.D:
                return ToLetters(--number, true) + "";
-            case LVC.C:
+            case ListMarkerStyle.C:
                return ToLetters(--number, true) + "";
-            case LVC.B:
+            case ListMarkerStyle.B:
                return "" + ToLetters(--number, true) + "";
-            case LVC.G:
+            case ListMarkerStyle.G:
                return ToLetters(--number, false) + "";
-            case LVC.F:
+            case ListMarkerStyle.F:
                return ToLetters(--number, false) + "";
-            case LVC.E:
+            case ListMarkerStyle.E:
                return "" + ToLetters(--number, false) + "";
-            case LVC.N:
+            case ListMarkerStyle.N:
                return ToRoman(number, true) + "";
-            case LVC.M:
+            case ListMarkerStyle.M:
                return ToRoman(number, true) + "";
-            case LVC.L:
+            case ListMarkerStyle.L:
                return "" + ToRoman(number, true) + "";
-            case LVC.Q:
+            case ListMarkerStyle.Q:
                return ToRoman(number, false) + "";
-            case LVC.P:
+            case ListMarkerStyle.P:
                return ToRoman(number, false) + "";
-            case LVC.O:
+            case ListMarkerStyle.O:
                return "" + ToRoman(number, false) + "";
-            case LVC.J:
+            case ListMarkerStyle.J:
                return number + "";
-            case LVC.I:
+            case ListMarkerStyle.I:
                return number + "";
-            case LVC.H:
+            case ListMarkerStyle.H:
                return "" + number + "";
             default:
                return number.ToString();
@@ -200,9 +200,9 @@ namespace A
       /// Builds the bullet or number label for the paragraph's first line and attaches it to the
       /// paragraph; does nothing when Style is A.
       /// </summary>
-      public void L(GWC paragraph, LPC properties, QDD bulletFont, string bulletText, GXC context)
+      public void L(GWC paragraph, LPC properties, EED bulletFont, string bulletText, GXC context)
       {
-         if (Style == LVC.A)
+         if (Style == ListMarkerStyle.A)
             return;
          ESC label = ESC.AG(paragraph.BindingElement.SP, "txt_lbl", context.Parent);
          LPC labelProperties;
@@ -239,7 +239,7 @@ namespace A
          OPC labelContent;
          // Picture bullets treat bulletText as a key for the image part and draw a square image
          // sized to the bullet font size.
-         if (Style == LVC.R)
+         if (Style == ListMarkerStyle.R)
          {
             DocumentFormat.OpenXml.Packaging.ImagePart imagePart = context.GB(bulletText) as DocumentFormat.OpenXml.Packaging.ImagePart;
             int size = (int)bulletFont.FontSize;

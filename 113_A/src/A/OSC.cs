@@ -67,7 +67,7 @@ namespace A
             path.KH(ShapeTransform);
             path.JH();
             path.ZD();
-            VKD item = new VKD(path, true, PathFillModeValues.Normal);
+            VKD item = new VKD(path, true, PathFillModeValues.Norm);
             List<VKD> result=new List<VKD>(1); result.Add(item);
             return result;
         }

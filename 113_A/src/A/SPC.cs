@@ -123,7 +123,7 @@ namespace A
 				OZC textElement = previous as OZC;
 				if (textElement != null && !string.IsNullOrEmpty(textElement.Text) && !char.IsWhiteSpace(textElement.Text[textElement.Text.Length - 1]))
 				{
-					this.UF(KYC.C, true);
+					this.UF(TextElementFlags.C, true);
 				}
 				width = Math.Max(0.0, availableWidth + 0.5);
 				break;

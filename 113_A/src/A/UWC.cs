@@ -32,9 +32,20 @@ namespace A
         /// Copy constructor. The run style and bullet style are copied through their own copy
         /// methods, so the result can be updated without changing orig.
         /// </summary>
+        /// <summary>
+        /// A style drawing on a theme that is not a slide master's (a workbook's), with no list
+        /// style.
+        /// </summary>
+        public UWC(WSC theme)
+            : this((MJD)null)
+        {
+            m_theme = theme;
+        }
+
         public UWC(UWC orig)
         {
             m_pres = orig.m_pres;
+            m_theme = orig.m_theme;
             Alignment = orig.Alignment;
             DefaultTabSize = orig.DefaultTabSize;
             Indent = orig.Indent;
@@ -77,7 +88,7 @@ namespace A
             get
             {
                 if (m_pres == null)
-                    return null;
+                    return m_theme;
 
                 return m_pres.C;
             }
@@ -257,6 +268,7 @@ namespace A
 
         #region Internals
         private MJD m_pres;
+        private WSC m_theme;
         #endregion
     }
 }

@@ -178,7 +178,7 @@ namespace A {
 				runProperties.FontSize = 1000;
 				paragraphProperties.AppendChild( runProperties);
 				Paragraph.AppendChild( paragraphProperties);
-				ParagraphStyle.R( paragraphProperties); }
+				ParagraphStyle.UpdateAttributes( paragraphProperties); }
 			OPC border;
 			// RoundedCorners only counts when present and true; otherwise a square border is
 			// drawn.
@@ -211,7 +211,7 @@ namespace A {
 					if ( bodyProperties != null) {
 						// Body properties from the chart overwrite the text frame, but the inset
 						// is forced back to zero afterwards.
-						XE.I( properties.BodyProperties);
+						XE.LoadInstance( properties.BodyProperties);
 						XE.Inset.Left = 0.0;
 						XE.Inset.Top = 0.0;
 						XE.Inset.Right = 0.0;

@@ -61,12 +61,20 @@ namespace A
         }
 
         /// <summary>
+        /// A theme that is not a slide's: the workbook (FKD) gives its own theme's fonts, colours
+        /// and styles to the text and shape styles that draw on it.
+        /// </summary>
+        protected WSC()
+        {
+        }
+
+        /// <summary>
         /// Gets the major fonts of the theme.
         /// </summary>
         public MajorFont MajorFont
         { 
             get; 
-            private set;
+            protected set;
         }
 
         /// <summary>
@@ -75,7 +83,7 @@ namespace A
         public MinorFont MinorFont
         { 
             get; 
-            private set;
+            protected set;
         }
 
         /// <summary>
@@ -157,7 +165,7 @@ namespace A
         /// </summary>
         /// <param name="index">Index of the particular line style desired [in].</param>
         /// <returns>Returns a particular line style.</returns>
-        public SCD GetLineStyle(uint index)
+        public virtual SCD GetLineStyle(uint index)
         {
             // Clamps the index into 1..Count, so 0 selects the first style and anything past the
             // end selects the last. Example: with 3 styles, index 7 becomes 3. An empty list still
@@ -172,7 +180,7 @@ namespace A
         /// </summary>
         /// <param name="index">Index of the particular background style desired [in].</param>
         /// <returns>Returns a particular background style.</returns>
-        public DZC GetBackgroundOrFillStyle(uint index)
+        public virtual DZC GetBackgroundOrFillStyle(uint index)
         {
             // 0 and 1000 both mean "no fill"; indices 1..999 select fill styles and values above
             // 1000 select background styles.
@@ -210,7 +218,7 @@ namespace A
         /// </summary>
         /// <param name="index">Index of the particular color desired [in].</param>
         /// <returns>Returns a particular color.</returns>
-        public Color2Type GetColor(SchemeColorValues index)
+        public virtual Color2Type GetColor(SchemeColorValues index)
         {
             Color2Type result;
             // An unmapped name yields null rather than throwing.

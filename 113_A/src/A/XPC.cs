@@ -316,7 +316,7 @@ namespace A
         /// </summary>
         public XPC Y()
         {
-            return new XPC(LineBrush, N, Spacing, Style, IsGridline);
+            return new XPC(LineBrush, N, M, Style, IsGridline);
         }
 
         object ICloneable.Clone()
@@ -963,7 +963,7 @@ namespace A
             }
         }
 
-        public double Spacing
+        public double M
         {
             get
             {

@@ -32,7 +32,7 @@ namespace A
             // aligned or a side is unset, 72 units is used instead.
             double leftMargin = (sheet.Title.AlignWithMargins && sheet.Settings.PageMargins.Left.HasValue) ? sheet.Settings.PageMargins.Left.Value * 96 : 72;
             double rightMargin = (sheet.Title.AlignWithMargins && sheet.Settings.PageMargins.Right.HasValue) ? sheet.Settings.PageMargins.Right.Value * 96 : 72;
-            NTD area = page.SvgDocument.TN.O;
+            OTD area = page.SvgDocument.TN.O;
 
             footer.BoundingBox.F = leftMargin;
             // The top edge sits at the bottom of area O, divided by the worksheet scale factor so

@@ -30,9 +30,9 @@ namespace A
             var secondIndents = second.Value as ZAD;
             var merged = new ZAD();
 
-            merged.Left = HDD.C(firstIndents.Left, secondIndents.Left);
-            merged.Right = HDD.C(firstIndents.Right, secondIndents.Right);
-            merged.FirstLine = HDD.C(firstIndents.FirstLine, secondIndents.FirstLine);
+            merged.Left = HDD.ComputeResult(firstIndents.Left, secondIndents.Left);
+            merged.Right = HDD.ComputeResult(firstIndents.Right, secondIndents.Right);
+            merged.FirstLine = HDD.ComputeResult(firstIndents.FirstLine, secondIndents.FirstLine);
 
             var result = XFD.G(GWC.KB, merged);
             return result;

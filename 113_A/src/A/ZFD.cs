@@ -22,8 +22,8 @@ namespace A
         {
             ZFD currentSpacing = null;
             ZFD nextSpacing = null;
-            PZC currentBorders = null;
-            PZC nextBorders = null;
+            MsoBorder currentBorders = null;
+            MsoBorder nextBorders = null;
             LPC currentStyle = null;
             LPC nextStyle = null;
             if (currentParagraph != null)
@@ -32,14 +32,14 @@ namespace A
                 {
                     currentStyle = currentParagraph.Style;
                     currentStyle.V<ZFD>(GWC.SC, ref currentSpacing);
-                    currentStyle.V<PZC>(GWC.HB, ref currentBorders);
+                    currentStyle.V<MsoBorder>(GWC.HB, ref currentBorders);
                 }
             }
             if (nextParagraph.Style != null)
             {
                 nextStyle = nextParagraph.Style;
                 nextStyle.V<ZFD>(GWC.SC, ref nextSpacing);
-                nextStyle.V<PZC>(GWC.HB, ref nextBorders);
+                nextStyle.V<MsoBorder>(GWC.HB, ref nextBorders);
             }
             double spacing = 0.0;
             // Borders of the current paragraph count only when it has inlines.
@@ -48,7 +48,7 @@ namespace A
                 // When both paragraphs share a style and their borders match, the line between
                 // them is drawn once. The next paragraph's top and the current paragraph's bottom
                 // are dropped.
-                if (currentStyle != null && nextStyle != null && currentStyle.Id == nextStyle.Id && PZC.M(currentBorders, nextBorders))
+                if (currentStyle != null && nextStyle != null && currentStyle.Id == nextStyle.Id && MsoBorder.HasDifferences(currentBorders, nextBorders))
                 {
                     if (currentBorders.Top != null && nextBorders.Top != null)
                     {

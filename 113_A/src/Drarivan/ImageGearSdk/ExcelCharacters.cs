@@ -11,7 +11,7 @@ namespace Drarivan.ImageGearSdk
         /// <summary>
         /// This is the run that produced this characters.
         /// </summary>
-        private ExcelRun run;
+        private OZC run;
 
         /// <summary>
         /// Main constructor that takes an Excel run and intializes reference.
@@ -21,7 +21,7 @@ namespace Drarivan.ImageGearSdk
         /// <param name="length">number of characters</param>
         /// <param name="textRunProperties">run properties</param>
         /// <param name="run">The Excel run that was parsed to create this text run.</param>
-        public ExcelCharacters(string textString, int firstCharacterIndex, int length, TextRunProperties textRunProperties, ExcelRun run) : base(textString, firstCharacterIndex, length, textRunProperties)
+        public ExcelCharacters(string textString, int firstCharacterIndex, int length, TextRunProperties textRunProperties, OZC run) : base(textString, firstCharacterIndex, length, textRunProperties)
         {
             // Keeping the run lets hit testing and formatting map the characters back to the Excel
             // run that produced them.
@@ -31,7 +31,7 @@ namespace Drarivan.ImageGearSdk
         /// <summary>
         /// Return the run that produced these characters.
         /// </summary>
-        public ExcelRun Run
+        public OZC Run
         {
             get
             {

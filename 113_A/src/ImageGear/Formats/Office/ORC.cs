@@ -1,4 +1,5 @@
 using System;
+using Drarivan.ImageGearOfficeSdk;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
@@ -13,7 +14,7 @@ namespace ImageGear.Formats.Office
     {
         FKD file;
         ABD documentSource;
-        IXC emptyInlineSource;
+        CellTextSource emptyInlineSource;
         TextFormatter _textFormatter;
         TextFormatter _dateFormatter;
 
@@ -24,7 +25,7 @@ namespace ImageGear.Formats.Office
         {
             this.file = file;
             this.documentSource = new ABD(file);
-            this.emptyInlineSource = new IXC(file);
+            this.emptyInlineSource = new CellTextSource(file);
         }
 
         public void InitializeTextFormatters()
@@ -78,7 +79,7 @@ namespace ImageGear.Formats.Office
                 }
 
                 if (textBounds != null) continue;
-                GKD subspan = runSpan.Value as GKD;
+                ExcelCharacters subspan = runSpan.Value as ExcelCharacters;
                 if (subspan == null) continue;
                 if (subspan.Properties.BaselineAlignment != BaselineAlignment.Baseline) continue;
 
@@ -276,7 +277,7 @@ namespace ImageGear.Formats.Office
                 for (int t = 0; t < padding; t++)
                     spacer += WLD.B(1303);
 
-                JYC fmt = this.J(null, spacer, style);
+                LineMetrics fmt = this.J(null, spacer, style);
 
                 if (justification == TextAlignment.Left)
                     currentPenInPage += fmt.WidthIncludingTrailingWhitespace;
@@ -303,7 +304,7 @@ namespace ImageGear.Formats.Office
             TextLineBreak prevLineBreak = null;
             this.documentSource.C = element;
 
-            IYC properties = new IYC(
+            SimpleTextParagraphProperties properties = new SimpleTextParagraphProperties(
                 flow, justification, isFirstLine, false,
                 new QUC(null, this.file),
                 wrapping,
@@ -316,7 +317,7 @@ namespace ImageGear.Formats.Office
             {
                 // The line height is reset to 0 before each line, so the trial line below is
                 // measured at its natural height, not the height left over from the previous line.
-                properties.J(0);
+                properties.SetLineHeight(0);
 
                 //
                 // pre-process line before formatting
@@ -327,7 +328,7 @@ namespace ImageGear.Formats.Office
                     // FormatLine call then uses that height scaled by the multiplier. For example,
                     // 20 × 1.1 gives 22.
                     using (TextLine adjustment = _textFormatter.FormatLine(this.documentSource, i, width, properties, prevLineBreak))
-                        properties.J(adjustment.Height * lineSpacingMultiplier);
+                        properties.SetLineHeight(adjustment.Height * lineSpacingMultiplier);
                 }
 
                 // Only the first line of the paragraph gets the first-line indent. After that, the
@@ -336,11 +337,11 @@ namespace ImageGear.Formats.Office
                 {
                     if (properties.FirstLineInParagraph)
                     {
-                        properties.L(false);
+                        properties.SetFirstLineInParagraph(false);
 
                         // Indentation: flow direction, margin mode
 
-                        properties.K(0);
+                        properties.SetIndent(0);
                     }
                 }
 
@@ -397,9 +398,9 @@ namespace ImageGear.Formats.Office
 
                 foreach (System.Windows.Media.TextFormatting.TextSpan<System.Windows.Media.TextFormatting.TextRun> span in runSpans)
                 {
-                    if (span.Value is GKD)
+                    if (span.Value is ExcelCharacters)
                     {
-                        GKD subspan = span.Value as GKD;
+                        ExcelCharacters subspan = span.Value as ExcelCharacters;
 
                         if (subspan.Run.IsFormatted == false)
                         {
@@ -488,7 +489,7 @@ namespace ImageGear.Formats.Office
 
                             if (isFirstLine && element.FirstLineMetrics == null)
                             {
-                                element.FirstLineMetrics = new JYC(line, _lineHt, isLeftToRight ? currentPenInPage + leftIndent : currentPenInPage - leftIndent);
+                                element.FirstLineMetrics = new LineMetrics(line, _lineHt, isLeftToRight ? currentPenInPage + leftIndent : currentPenInPage - leftIndent);
                             }
 
                             subspan.Run.BoundingBox.I = brB.Height;
@@ -543,7 +544,7 @@ namespace ImageGear.Formats.Office
 
                                 if (isFirstLine && element.FirstLineMetrics == null)
                                 {
-                                    element.FirstLineMetrics = new JYC(line, _lineHt, isLeftToRight ? custom.Inline.BoundingBox.F : custom.Inline.BoundingBox.F + custom.Inline.BoundingBox.H);
+                                    element.FirstLineMetrics = new LineMetrics(line, _lineHt, isLeftToRight ? custom.Inline.BoundingBox.F : custom.Inline.BoundingBox.F + custom.Inline.BoundingBox.H);
                                 }
 
                                 custom.Inline.Metrics = new YID(0, currentPenInBlock, underlinePosition, underlineThickness, line, custom.Properties);
@@ -748,7 +749,7 @@ namespace ImageGear.Formats.Office
 
             this.documentSource.C = element;
 
-            IYC properties = new IYC(
+            SimpleTextParagraphProperties properties = new SimpleTextParagraphProperties(
                 flow, justification, isFirstLine, false,
                 new QUC(null, this.file),
                 TextWrapping.Wrap,
@@ -767,7 +768,7 @@ namespace ImageGear.Formats.Office
                             {
                                 // assume point measurements
 
-                                properties.J(0);
+                                properties.SetLineHeight(0);
 
                                 using (TextLine formatLine = _textFormatter.FormatLine(this.documentSource, i, width, properties, prevLineBreak))
                                 {
@@ -775,7 +776,7 @@ namespace ImageGear.Formats.Office
                                     // For example, a 14-point line with a value of 18 becomes 18,
                                     // and a 20-point line stays at 20.
                                     if (formatLine.Height < lineSpacingMultiplier)
-                                        properties.J(lineSpacingMultiplier);
+                                        properties.SetLineHeight(lineSpacingMultiplier);
                                 }
 
                                 break;
@@ -785,13 +786,13 @@ namespace ImageGear.Formats.Office
                             {
                                 // line spacing multiple
 
-                                properties.J(0);
+                                properties.SetLineHeight(0);
 
                                 if (lineSpacingMultiplier != 1)
                                 {
                                     using (TextLine formatLine = _textFormatter.FormatLine(this.documentSource, i, width, properties, prevLineBreak))
                                     {
-                                        properties.J(formatLine.Height * lineSpacingMultiplier);
+                                        properties.SetLineHeight(formatLine.Height * lineSpacingMultiplier);
                                     }
                                 }
                             }
@@ -804,11 +805,11 @@ namespace ImageGear.Formats.Office
                 {
                     if (properties.FirstLineInParagraph)
                     {
-                        properties.L(false);
+                        properties.SetFirstLineInParagraph(false);
 
                         // Indentation: flow direction, margin mode
 
-                        properties.K(0);
+                        properties.SetIndent(0);
                     }
                 }
 
@@ -850,9 +851,9 @@ namespace ImageGear.Formats.Office
 
                     foreach (System.Windows.Media.TextFormatting.TextSpan<System.Windows.Media.TextFormatting.TextRun> span in runSpans)
                     {
-                        if (span.Value is GKD)
+                        if (span.Value is ExcelCharacters)
                         {
-                            GKD subspan = span.Value as GKD;
+                            ExcelCharacters subspan = span.Value as ExcelCharacters;
 
                             if (subspan.Run.IsFormatted == false)
                             {
@@ -919,7 +920,7 @@ namespace ImageGear.Formats.Office
                                 }
 
                                 if (isFirstLine && element.FirstLineMetrics == null)
-                                    element.FirstLineMetrics = new JYC(line, _lineHt, isLeftToRight ? currentPenInPage + indent : currentPenInPage - indent);
+                                    element.FirstLineMetrics = new LineMetrics(line, _lineHt, isLeftToRight ? currentPenInPage + indent : currentPenInPage - indent);
 
                                 subspan.Run.BoundingBox.I = brB.Height;
 
@@ -956,14 +957,14 @@ namespace ImageGear.Formats.Office
                                         // Repeat current line to wrap text behind the dynamically positioned shape if necessary
                                         hasLinesPlotted = true;
 
-                                        // When KYC.C is set on the shape, it is cleared, and a
+                                        // When TextElementFlags.C is set on the shape, it is cleared, and a
                                         // space run is inserted before the last inline. count
                                         // grows by the run's length so that the new text gets
                                         // formatted. The run is handed to VH after formatting
                                         // (929).
-                                        if (custom.Inline.TF(KYC.C))
+                                        if (custom.Inline.TF(TextElementFlags.C))
                                         {
-                                            custom.Inline.UF(KYC.C, false);
+                                            custom.Inline.UF(TextElementFlags.C, false);
 
                                             element.XH(element.Inlines.Count - 1, marker = OZC.AG(element, WLD.B(1303), custom.Inline.Style));
                                             if (markers == null)
@@ -990,7 +991,7 @@ namespace ImageGear.Formats.Office
 
                                     if (isFirstLine && element.FirstLineMetrics == null)
                                     {
-                                        element.FirstLineMetrics = new JYC(line, _lineHt, isLeftToRight ? custom.Inline.BoundingBox.F : custom.Inline.BoundingBox.F + custom.Inline.BoundingBox.H);
+                                        element.FirstLineMetrics = new LineMetrics(line, _lineHt, isLeftToRight ? custom.Inline.BoundingBox.F : custom.Inline.BoundingBox.F + custom.Inline.BoundingBox.H);
                                     }
 
                                     custom.Inline.Metrics = new YID(0, currentPenInBlock, underlinePosition, underlineThickness, line, custom.Properties);
@@ -1080,7 +1081,7 @@ namespace ImageGear.Formats.Office
 
             this.documentSource.C = element; 
 
-            IYC properties = new IYC(
+            SimpleTextParagraphProperties properties = new SimpleTextParagraphProperties(
                 flowDirection, justification, isFirstLine, false,
                 new QUC(null, this.file),
                 TextWrapping.Wrap,
@@ -1091,14 +1092,14 @@ namespace ImageGear.Formats.Office
             // (1037).
             while (i < count)
             {
-                properties.J(0);
+                properties.SetLineHeight(0);
 
                 // The style's spacing value is used as a line height multiplier, in the same way
                 // as in FormatBlock.
                 if (fontSize != 1)
                 {
                     using (TextLine adjustment = _textFormatter.FormatLine(this.documentSource, i, width, properties, prevLineBreak))
-                        properties.J(adjustment.Height * fontSize);
+                        properties.SetLineHeight(adjustment.Height * fontSize);
                 }
 
                 if (hasMaxWidthCalculated == false)
@@ -1154,7 +1155,7 @@ namespace ImageGear.Formats.Office
         /// bounding box and metrics are also updated; when only a string is given, a temporary run
         /// is built and only the metrics are returned.
         /// </summary>
-        public JYC J(OZC text, string value, LPC style)
+        public LineMetrics J(OZC text, string value, LPC style)
         {
             // False when the caller passed only a string. Then no run bounds or metrics are
             // written back, because the run is temporary.
@@ -1162,7 +1163,7 @@ namespace ImageGear.Formats.Office
 
             if (text == null)
             {
-                text = OZC.AG(null, value, style);
+                text = OZC.AG((OIE)null, value, style);
                 singleTextRun = false;
             }
 
@@ -1179,16 +1180,16 @@ namespace ImageGear.Formats.Office
                 bool hasMetrics = text.Style.V<double>(GWC.TC, ref metrics);
             }
 
-            JYC changedMetrics = null;
+            LineMetrics changedMetrics = null;
 
             int j = 0;
             TextLineBreak prevLine = null;
 
             // The source is repointed to this text on every call, so the last call decides what
             // emptyInlineSource reads.
-            this.emptyInlineSource.C = text; // reset text
+            this.emptyInlineSource.Content = text; // reset text
 
-            IYC properties = new IYC(
+            SimpleTextParagraphProperties properties = new SimpleTextParagraphProperties(
                     flow, align, false, false,
                     new QUC(null, this.file),
                     TextWrapping.NoWrap,
@@ -1204,7 +1205,7 @@ namespace ImageGear.Formats.Office
                 // with the block being laid out by _textFormatter.
                 using (TextLine line = _dateFormatter.FormatLine(this.emptyInlineSource, j, width, properties, prevLine))
                 {
-                    changedMetrics = new JYC(line, line.Height, 0);
+                    changedMetrics = new LineMetrics(line, line.Height, 0);
                     j += line.Length;
 
                     if (singleTextRun)
@@ -1224,9 +1225,9 @@ namespace ImageGear.Formats.Office
 
                         foreach (System.Windows.Media.TextFormatting.TextSpan<System.Windows.Media.TextFormatting.TextRun> span in runSpans)
                         {
-                            if (span.Value is GKD)
+                            if (span.Value is ExcelCharacters)
                             {
-                                    GKD subspan = span.Value as GKD;
+                                    ExcelCharacters subspan = span.Value as ExcelCharacters;
 
                                     // Only the spans belonging to the passed run are measured.
                                     // Other spans on the line are skipped, and the first match
