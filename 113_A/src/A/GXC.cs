@@ -1,4 +1,5 @@
 using System;
+using Drarivan.ImageGearOfficeSdk;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -10,7 +11,6 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
 using System.Xml;
-using IGBTypes;
 namespace A
 {
     /// <summary>
@@ -168,7 +168,7 @@ namespace A
         {
             get
             {
-                if (Settings.UserPageSize != null) return new Size(Settings.UserPageSize.C, Settings.UserPageSize.D);
+                if (Settings.UserPageSize != null) return new Size(Settings.UserPageSize.First, Settings.UserPageSize.Second);
                 Size itemSize = Parent.Defaults.PageSize;
                 if (Settings.PageSetup != null && Settings.PageSetup.PaperSize != null&& Settings.PageSetup.PaperSize.HasValue)
                     itemSize = FKD.W(Settings.PageSetup.PaperSize.Value);
@@ -184,14 +184,14 @@ namespace A
                 if (value.Height == 0) return;
                 // A page must hold at least a measured sample plus all four margins. A smaller
                 // page throws instead of producing pages with no room for content.
-                JYC sheetSize = Parent.Formatter.J(null, WLD.B(8696), null);
+                LineMetrics sheetSize = Parent.Formatter.J(null, WLD.B(8696), null);
                 sheetSize.Width += T + V;
                 sheetSize.Height += U + W;
                 if (value.Width < sheetSize.Width)
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22329), sheetSize.Width));
                 if (value.Height < sheetSize.Height)
                     throw new KVC.IGExcelPaginationException(string.Format(WLD.B(22456), sheetSize.Height));
-                Settings.UserPageSize = new KPC.IPC<double, double>(value.Width, value.Height);
+                Settings.UserPageSize = new XXC.VXC<double, double>(value.Width, value.Height);
             }
         }
         /// <summary>
@@ -458,11 +458,11 @@ namespace A
         /// Returns the bounds of a cell, measured from the page origin including the left and top
         /// margins. Column and row are 1-based.
         /// </summary>
-        internal KGD HB(uint column, uint row)
+        internal OTD HB(uint column, uint row)
         {
             double num = T;
             double num2 = U;
-            KGD itemCellBoundsDescription = new KGD(num, num2, ColumnDescriptions.C(column), Settings.DefaultRowHeight);
+            OTD itemCellBoundsDescription = new OTD(num, num2, ColumnDescriptions.C(column), Settings.DefaultRowHeight);
             Row itemRow = SheetData.GetFirstChild<Row>();
             Row itemNextRow = null;
             // Adds the height of every row above the target. Listed rows that are hidden add
@@ -815,7 +815,7 @@ namespace A
                         Settings.DefaultColumnWidth = XAD.G(itemSheetFormatProperties.DefaultColumnWidth.Value, false);
                     else if (itemSheetFormatProperties.BaseColumnWidth != null && itemSheetFormatProperties.BaseColumnWidth.HasValue)
                     {
-                        JYC itemCell = Parent.Formatter.J(null, WLD.B(8257), null);
+                        LineMetrics itemCell = Parent.Formatter.J(null, WLD.B(8257), null);
                         Settings.DefaultColumnWidth = XAD.G(itemSheetFormatProperties.BaseColumnWidth.Value, itemCell.Width, true);
                     }
                     else

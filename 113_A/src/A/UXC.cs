@@ -21,7 +21,7 @@ namespace A {
 
 		//+ CONSTRUCTOR
 
-		private UXC( GraphicFrame frame, GXC parent, OIE context, IHD resources, KGD state)
+		private UXC( GraphicFrame frame, GXC parent, OIE context, IHD resources, OTD state)
 			: base( frame, parent, context, resources, state) {
 			// Chart text has no inset by default; ReadTextProperties clears it again after reading
 			// body properties.
@@ -31,7 +31,7 @@ namespace A {
 			XE.Inset.Bottom = 0.0;
 			Defaults = new TBD();
 			// Default outline when the chart space gives none: gray, 0.75 wide.
-			LineStyle = new SDD( (LinePropertiesType) null);
+			LineStyle = new SCD( (LinePropertiesType) null);
 			LineStyle.K.H(Colors.Gray);
 			LineStyle.Width = 0.75; }
 
@@ -51,7 +51,7 @@ namespace A {
 
 		//+ STATIC FUNCTION
 
-		public static ESC JE( GraphicFrame frame, GXC parent, OIE context, IHD resources, KGD state) {
+		public static ESC JE( GraphicFrame frame, GXC parent, OIE context, IHD resources, OTD state) {
 			var chartShape = new UXC( frame, parent, context, resources, state);
 			chartShape.JE();
 			return chartShape.QE; }
@@ -93,7 +93,7 @@ namespace A {
 			return group; }
 
 		// FUNCTION: SG
-		public void SG( ESC target, SDD lineStyle, bool collectExtra) {
+		public void SG( ESC target, SCD lineStyle, bool collectExtra) {
 			Color? color;
 			color = null;
 			var width = 0.0;
@@ -178,7 +178,7 @@ namespace A {
 				runProperties.FontSize = 1000;
 				paragraphProperties.AppendChild( runProperties);
 				Paragraph.AppendChild( paragraphProperties);
-				ParagraphStyle.R( paragraphProperties); }
+				ParagraphStyle.UpdateAttributes( paragraphProperties); }
 			OPC border;
 			// RoundedCorners only counts when present and true; otherwise a square border is
 			// drawn.
@@ -211,7 +211,7 @@ namespace A {
 					if ( bodyProperties != null) {
 						// Body properties from the chart overwrite the text frame, but the inset
 						// is forced back to zero afterwards.
-						XE.I( properties.BodyProperties);
+						XE.LoadInstance( properties.BodyProperties);
 						XE.Inset.Left = 0.0;
 						XE.Inset.Top = 0.0;
 						XE.Inset.Right = 0.0;
