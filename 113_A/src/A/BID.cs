@@ -5,20 +5,20 @@ using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace A {
     internal class EID {
-        private DHD top;
-        private DHD bottom;
+        private AHD top;
+        private AHD bottom;
 
         private EID() {
-            Top = new DHD();
-            Bottom = new DHD();
+            Top = new AHD();
+            Bottom = new AHD();
         }
 
-        public DHD Top {
+        public AHD Top {
             get { return top; }
             private set { top = value; }
         }
 
-        public DHD Bottom {
+        public AHD Bottom {
             get { return bottom; }
             private set { bottom = value; }
         }
@@ -38,19 +38,19 @@ namespace A {
                 if (spacing.AfterLines != null && spacing.AfterLines.HasValue) {
                     // Line counts are stored in hundredths of a line, so 150 becomes 1.5 lines.
                     paragraphSpacing.Bottom.Value = Convert.ToDouble(spacing.AfterLines.Value) / (double) 100;
-                    paragraphSpacing.Bottom.SpacingType = CHD.C;
+                    paragraphSpacing.Bottom.SpacingType = ZGD.C;
                 } else if (spacing.After != null && spacing.After.HasValue) {
                     // The value is in twentieths of a point: dividing by 20 gives points, and
                     // multiplying by JDD.B scales that to layout units. Example: 240 gives 12
                     // points.
                     paragraphSpacing.Bottom.Value = JDD.E(spacing.After.Value) / 20 * JDD.B;
-                    paragraphSpacing.Bottom.SpacingType = CHD.B;
+                    paragraphSpacing.Bottom.SpacingType = ZGD.B;
                 }
             } else if (!style.IsContextualSpacing) {
                 if (style.NumberingStyle == null) {
                     // Auto spacing is first set to one line height; when no line value is present,
                     // the value is left at zero.
-                    paragraphSpacing.Bottom.SpacingType = CHD.D;
+                    paragraphSpacing.Bottom.SpacingType = ZGD.D;
                     if (spacing.Line != null)
                         if (spacing.Line.HasValue)
                             paragraphSpacing.Bottom.Value = JDD.E(spacing.Line.Value) / 20 * JDD.B;
@@ -60,14 +60,14 @@ namespace A {
             if (spacing.BeforeAutoSpacing == null || !spacing.BeforeAutoSpacing.Value) {
                 if (spacing.BeforeLines != null && spacing.BeforeLines.HasValue) {
                     paragraphSpacing.Top.Value = Convert.ToDouble(spacing.BeforeLines.Value) / 100;
-                    paragraphSpacing.Top.SpacingType = CHD.C;
+                    paragraphSpacing.Top.SpacingType = ZGD.C;
                 } else if (spacing.Before != null && spacing.Before.HasValue) {
                     paragraphSpacing.Top.Value = JDD.E(spacing.Before.Value) / 20 * JDD.B;
-                    paragraphSpacing.Top.SpacingType = CHD.B;
+                    paragraphSpacing.Top.SpacingType = ZGD.B;
                 }
             } else if (!style.IsContextualSpacing) {
                 if (style.NumberingStyle == null) {
-                    paragraphSpacing.Top.SpacingType = CHD.D;
+                    paragraphSpacing.Top.SpacingType = ZGD.D;
                     if (spacing.Line != null)
                         if (spacing.Line.HasValue)
                             paragraphSpacing.Top.Value = JDD.E(spacing.Line.Value) / 20 * JDD.B;
@@ -137,54 +137,54 @@ namespace A {
             if (directSpacing.AfterAutoSpacing != null && directSpacing.AfterAutoSpacing.HasValue) {
                 newSpace.AfterAutoSpacing = directSpacing.AfterAutoSpacing;
                 if (directSpacing.AfterAutoSpacing.Value)
-                    spacing.Bottom.SpacingType = CHD.D;
+                    spacing.Bottom.SpacingType = ZGD.D;
                 else {
                     if (directSpacing.AfterLines != null && directSpacing.AfterLines.HasValue) {
                         spacing.Bottom.Value =
                             Convert.ToDouble(directSpacing.AfterLines.Value) / 100;
-                        spacing.Bottom.SpacingType = CHD.C;
+                        spacing.Bottom.SpacingType = ZGD.C;
                         newSpace.AfterLines = directSpacing.AfterLines;
                     } else if (baseSpacing.AfterLines != null && baseSpacing.AfterLines.HasValue) {
                         spacing.Bottom.Value =
                             Convert.ToDouble(baseSpacing.AfterLines.Value) / 100;
-                        spacing.Bottom.SpacingType = CHD.C;
+                        spacing.Bottom.SpacingType = ZGD.C;
                         newSpace.AfterLines = baseSpacing.AfterLines;
                     } else if (directSpacing.After != null && directSpacing.After.HasValue) {
                         spacing.Bottom.Value =
                             JDD.E(directSpacing.After.Value) / 20 * JDD.B;
-                        spacing.Bottom.SpacingType = CHD.B;
+                        spacing.Bottom.SpacingType = ZGD.B;
                         newSpace.After = directSpacing.After;
                     } else if (baseSpacing.After != null && baseSpacing.After.HasValue) {
                         spacing.Bottom.Value =
                             JDD.E(baseSpacing.After.Value) / 20 * JDD.B;
-                        spacing.Bottom.SpacingType = CHD.B;
+                        spacing.Bottom.SpacingType = ZGD.B;
                         newSpace.After = baseSpacing.After;
                     }
                 }
             } else if (baseSpacing.AfterAutoSpacing != null && baseSpacing.AfterAutoSpacing.HasValue) {
                 newSpace.AfterAutoSpacing = baseSpacing.AfterAutoSpacing;
                 if (baseSpacing.AfterAutoSpacing.Value)
-                    spacing.Bottom.SpacingType = CHD.D;
+                    spacing.Bottom.SpacingType = ZGD.D;
                 else {
                     if (directSpacing.AfterLines != null && directSpacing.AfterLines.HasValue) {
                         spacing.Bottom.Value =
                             Convert.ToDouble(directSpacing.AfterLines.Value) / 100;
-                        spacing.Bottom.SpacingType = CHD.C;
+                        spacing.Bottom.SpacingType = ZGD.C;
                         newSpace.AfterLines = directSpacing.AfterLines;
                     } else if (baseSpacing.AfterLines != null && baseSpacing.AfterLines.HasValue) {
                         spacing.Bottom.Value =
                             Convert.ToDouble(baseSpacing.AfterLines.Value) / 100;
-                        spacing.Bottom.SpacingType = CHD.C;
+                        spacing.Bottom.SpacingType = ZGD.C;
                         newSpace.AfterLines = baseSpacing.AfterLines;
                     } else if (directSpacing.After != null && directSpacing.After.HasValue) {
                         spacing.Bottom.Value =
                             JDD.E(directSpacing.After.Value) / 20 * JDD.B;
-                        spacing.Bottom.SpacingType = CHD.B;
+                        spacing.Bottom.SpacingType = ZGD.B;
                         newSpace.After = directSpacing.After;
                     } else if (baseSpacing.After != null && baseSpacing.After.HasValue) {
                         spacing.Bottom.Value =
                             JDD.E(baseSpacing.After.Value) / 20 * JDD.B;
-                        spacing.Bottom.SpacingType = CHD.B;
+                        spacing.Bottom.SpacingType = ZGD.B;
                         newSpace.After = baseSpacing.After;
                     }
                 }
@@ -192,22 +192,22 @@ namespace A {
                 if (directSpacing.AfterLines != null && directSpacing.AfterLines.HasValue) {
                     spacing.Bottom.Value =
                         Convert.ToDouble(directSpacing.AfterLines.Value) / 100;
-                    spacing.Bottom.SpacingType = CHD.C;
+                    spacing.Bottom.SpacingType = ZGD.C;
                     newSpace.AfterLines = directSpacing.AfterLines;
                 } else if (baseSpacing.AfterLines != null && baseSpacing.AfterLines.HasValue) {
                     spacing.Bottom.Value =
                         Convert.ToDouble(baseSpacing.AfterLines.Value) / 100;
-                    spacing.Bottom.SpacingType = CHD.C;
+                    spacing.Bottom.SpacingType = ZGD.C;
                     newSpace.AfterLines = baseSpacing.AfterLines;
                 } else if (directSpacing.After != null && directSpacing.After.HasValue) {
                     spacing.Bottom.Value =
                         JDD.E(directSpacing.After.Value) / 20 * JDD.B;
-                    spacing.Bottom.SpacingType = CHD.B;
+                    spacing.Bottom.SpacingType = ZGD.B;
                     newSpace.After = directSpacing.After;
                 } else if (baseSpacing.After != null && baseSpacing.After.HasValue) {
                     spacing.Bottom.Value =
                         JDD.E(baseSpacing.After.Value) / 20 * JDD.B;
-                    spacing.Bottom.SpacingType = CHD.B;
+                    spacing.Bottom.SpacingType = ZGD.B;
                     newSpace.After = baseSpacing.After;
                 }
             }
@@ -215,54 +215,54 @@ namespace A {
             if (directSpacing.BeforeAutoSpacing != null && directSpacing.BeforeAutoSpacing.HasValue) {
                 newSpace.BeforeAutoSpacing = directSpacing.BeforeAutoSpacing;
                 if (directSpacing.BeforeAutoSpacing.Value) {
-                    spacing.Top.SpacingType = CHD.D;
+                    spacing.Top.SpacingType = ZGD.D;
                 } else {
                     if (directSpacing.BeforeLines != null && directSpacing.BeforeLines.HasValue) {
                         spacing.Top.Value =
                             Convert.ToDouble(directSpacing.BeforeLines.Value) / 100;
-                        spacing.Top.SpacingType = CHD.C;
+                        spacing.Top.SpacingType = ZGD.C;
                         newSpace.BeforeLines = directSpacing.BeforeLines;
                     } else if (baseSpacing.BeforeLines != null && baseSpacing.BeforeLines.HasValue) {
                         spacing.Top.Value =
                             Convert.ToDouble(baseSpacing.BeforeLines.Value) / 100;
-                        spacing.Top.SpacingType = CHD.C;
+                        spacing.Top.SpacingType = ZGD.C;
                         newSpace.BeforeLines = baseSpacing.BeforeLines;
                     } else if (directSpacing.Before != null && directSpacing.Before.HasValue) {
                         spacing.Top.Value =
                             JDD.E(directSpacing.Before.Value) / 20 * JDD.B;
-                        spacing.Top.SpacingType = CHD.B;
+                        spacing.Top.SpacingType = ZGD.B;
                         newSpace.Before = directSpacing.Before;
                     } else if (baseSpacing.Before != null && baseSpacing.Before.HasValue) {
                         spacing.Top.Value =
                             JDD.E(baseSpacing.Before.Value) / 20 * JDD.B;
-                        spacing.Top.SpacingType = CHD.B;
+                        spacing.Top.SpacingType = ZGD.B;
                         newSpace.Before = baseSpacing.Before;
                     }
                 }
             } else if (baseSpacing.BeforeAutoSpacing != null && baseSpacing.BeforeAutoSpacing.HasValue) {
                 newSpace.BeforeAutoSpacing = baseSpacing.BeforeAutoSpacing;
                 if (baseSpacing.BeforeAutoSpacing.Value)
-                    spacing.Top.SpacingType = CHD.D;
+                    spacing.Top.SpacingType = ZGD.D;
                 else {
                     if (directSpacing.BeforeLines != null && directSpacing.BeforeLines.HasValue) {
                         spacing.Top.Value =
                             Convert.ToDouble(directSpacing.BeforeLines.Value) / 100;
-                        spacing.Top.SpacingType = CHD.C;
+                        spacing.Top.SpacingType = ZGD.C;
                         newSpace.BeforeLines = directSpacing.BeforeLines;
                     } else if (baseSpacing.BeforeLines != null && baseSpacing.BeforeLines.HasValue) {
                         spacing.Top.Value =
                             Convert.ToDouble(baseSpacing.BeforeLines.Value) / 100;
-                        spacing.Top.SpacingType = CHD.C;
+                        spacing.Top.SpacingType = ZGD.C;
                         newSpace.BeforeLines = baseSpacing.BeforeLines;
                     } else if (directSpacing.Before != null && directSpacing.Before.HasValue) {
                         spacing.Top.Value =
                             JDD.E(directSpacing.Before.Value) / 20 * JDD.B;
-                        spacing.Top.SpacingType = CHD.B;
+                        spacing.Top.SpacingType = ZGD.B;
                         newSpace.Before = directSpacing.Before;
                     } else if (baseSpacing.Before != null && baseSpacing.Before.HasValue) {
                         spacing.Top.Value =
                             JDD.E(baseSpacing.Before.Value) / 20 * JDD.B;
-                        spacing.Top.SpacingType = CHD.B;
+                        spacing.Top.SpacingType = ZGD.B;
                         newSpace.Before = baseSpacing.Before;
                     }
                 }
@@ -270,22 +270,22 @@ namespace A {
                 if (directSpacing.BeforeLines != null && directSpacing.BeforeLines.HasValue) {
                     spacing.Top.Value =
                         Convert.ToDouble(directSpacing.BeforeLines.Value) / 100;
-                    spacing.Top.SpacingType = CHD.C;
+                    spacing.Top.SpacingType = ZGD.C;
                     newSpace.BeforeLines = directSpacing.BeforeLines;
                 } else if (baseSpacing.BeforeLines != null && baseSpacing.BeforeLines.HasValue) {
                     spacing.Top.Value =
                         Convert.ToDouble(baseSpacing.BeforeLines.Value) / 100;
-                    spacing.Top.SpacingType = CHD.C;
+                    spacing.Top.SpacingType = ZGD.C;
                     newSpace.BeforeLines = baseSpacing.BeforeLines;
                 } else if (directSpacing.Before != null && directSpacing.Before.HasValue) {
                     spacing.Top.Value =
                         JDD.E(directSpacing.Before.Value) / 20 * JDD.B;
-                    spacing.Top.SpacingType = CHD.B;
+                    spacing.Top.SpacingType = ZGD.B;
                     newSpace.Before = directSpacing.Before;
                 } else if (baseSpacing.Before != null && baseSpacing.Before.HasValue) {
                     spacing.Top.Value =
                         JDD.E(baseSpacing.Before.Value) / 20 * JDD.B;
-                    spacing.Top.SpacingType = CHD.B;
+                    spacing.Top.SpacingType = ZGD.B;
                     newSpace.Before = baseSpacing.Before;
                 }
             }
@@ -298,9 +298,9 @@ namespace A {
                     ? (JDD.E(directSpacing.Line.Value) / 20) * JDD.B
                     : JDD.E(directSpacing.Line.Value) / 240;
                 // Auto sides take the resolved line spacing as their value.
-                if (spacing.Top.SpacingType == CHD.D)
+                if (spacing.Top.SpacingType == ZGD.D)
                     spacing.Top.Value = value;
-                if (spacing.Bottom.SpacingType == CHD.D)
+                if (spacing.Bottom.SpacingType == ZGD.D)
                     spacing.Bottom.Value = value;
                 // Setters left from earlier are removed before new ones are added, so each key
                 // holds just one setter.
@@ -317,9 +317,9 @@ namespace A {
                 var value = lineRule == LineSpacingRuleValues.Exact || lineRule == LineSpacingRuleValues.AtLeast
                     ? (JDD.E(baseSpacing.Line.Value) / 20) * JDD.B
                     : JDD.E(baseSpacing.Line.Value) / 240;
-                if (spacing.Top.SpacingType == CHD.D)
+                if (spacing.Top.SpacingType == ZGD.D)
                     spacing.Top.Value = value;
-                if (spacing.Bottom.SpacingType == CHD.D)
+                if (spacing.Bottom.SpacingType == ZGD.D)
                     spacing.Bottom.Value = value;
                 targetStyle.V(targetStyle.X(LXC.WC), false);
                 targetStyle.V(targetStyle.X(LXC.VC), false);
@@ -394,10 +394,10 @@ namespace A {
 
             // With no "after" on the previous paragraph, only the next paragraph's "before"
             // counts; an auto "before" adds nothing here.
-            if (previousSpacing == null || previousSpacing.Bottom.SpacingType == CHD.A) {
-                if (nextSpacing == null || nextSpacing.Top.SpacingType == CHD.A || nextSpacing.Top.SpacingType == CHD.D)
+            if (previousSpacing == null || previousSpacing.Bottom.SpacingType == ZGD.A) {
+                if (nextSpacing == null || nextSpacing.Top.SpacingType == ZGD.A || nextSpacing.Top.SpacingType == ZGD.D)
                     return result;
-                if (nextSpacing.Top.SpacingType == CHD.B)
+                if (nextSpacing.Top.SpacingType == ZGD.B)
                     return result + nextSpacing.Top.Value;
                 var metrics = new STC();
                 metrics.FirstLineHeight = 0;
@@ -419,8 +419,8 @@ namespace A {
                 }
             }
 
-            if (previousSpacing.Bottom.SpacingType == CHD.D) {
-                if (nextSpacing == null || nextSpacing.Top.SpacingType == CHD.A) {
+            if (previousSpacing.Bottom.SpacingType == ZGD.D) {
+                if (nextSpacing == null || nextSpacing.Top.SpacingType == ZGD.A) {
                     if (!contextualSpacing && previousStyle != null && nextStyle != null) {
                         // Auto "after" is dropped between paragraphs that share the same
                         // numbering, so list items stay tight.
@@ -436,7 +436,7 @@ namespace A {
                 // When both sides are auto, they are suppressed if the paragraphs are contextual
                 // or share a style and numbering; otherwise a single previous line height is used,
                 // not the two added together.
-                if (nextSpacing.Top.SpacingType == CHD.D) {
+                if (nextSpacing.Top.SpacingType == ZGD.D) {
                     if (!contextualSpacing && previousStyle != null && nextStyle != null) {
                         if (previousStyle.Id == nextStyle.Id)
                             if (previousStyle.NumberingStyle != null)
@@ -450,7 +450,7 @@ namespace A {
                     return result + previous.LastLineHeight;
                 }
 
-                if (nextSpacing.Top.SpacingType == CHD.B && nextSpacing.Top.Value != 0)
+                if (nextSpacing.Top.SpacingType == ZGD.B && nextSpacing.Top.Value != 0)
                     return result + nextSpacing.Top.Value;
                 var metrics = new STC();
                 metrics.FirstLineHeight = 0;
@@ -460,14 +460,14 @@ namespace A {
                 return result + (double) metrics.FirstLineHeight;
             }
 
-            if (previousSpacing.Bottom.SpacingType == CHD.B) {
-                if (nextSpacing == null || nextSpacing.Top.SpacingType == CHD.A) {
+            if (previousSpacing.Bottom.SpacingType == ZGD.B) {
+                if (nextSpacing == null || nextSpacing.Top.SpacingType == ZGD.A) {
                     if (contextualSpacing)
                         return result;
                     return result + previousSpacing.Bottom.Value;
                 }
 
-                if (nextSpacing.Top.SpacingType == CHD.D) {
+                if (nextSpacing.Top.SpacingType == ZGD.D) {
                     // A nonzero fixed "after" value wins outright over the next paragraph's auto
                     // "before"; only a zero "after" falls through to compare against the next
                     // paragraph's first line height.
@@ -491,7 +491,7 @@ namespace A {
                         : Math.Max(previousSpacing.Bottom.Value, (double) metrics.FirstLineHeight));
                 }
 
-                if (nextSpacing.Top.SpacingType == CHD.B)
+                if (nextSpacing.Top.SpacingType == ZGD.B)
                     return result + (contextualSpacing ? Math.Abs(previousSpacing.Bottom.Value - nextSpacing.Top.Value) : Math.Max(previousSpacing.Bottom.Value, nextSpacing.Top.Value));
                 var lineMetrics = new STC();
                 lineMetrics.FirstLineHeight = 0;
@@ -505,7 +505,7 @@ namespace A {
 
             // The previous "after" is a line count here, so it is multiplied by the previous
             // paragraph's last line height; example: 1.5 lines of a 14-unit line gives 21.
-            if (nextSpacing == null || nextSpacing.Top.SpacingType == CHD.A || nextSpacing.Top.SpacingType == CHD.D) {
+            if (nextSpacing == null || nextSpacing.Top.SpacingType == ZGD.A || nextSpacing.Top.SpacingType == ZGD.D) {
                 if (contextualSpacing)
                     return result;
                 return result + previousSpacing.Bottom.Value * previous.LastLineHeight;
@@ -513,7 +513,7 @@ namespace A {
 
             // This compares the previous last line height against the next fixed "before"; the
             // "after" line count itself is not used in this branch.
-            if (nextSpacing.Top.SpacingType == CHD.B)
+            if (nextSpacing.Top.SpacingType == ZGD.B)
                 return result + (contextualSpacing
                     ? Math.Abs(previous.LastLineHeight - nextSpacing.Top.Value)
                     : Math.Max(previous.LastLineHeight, nextSpacing.Top.Value));
@@ -539,28 +539,28 @@ namespace A {
                 previousStyle.Y(LXC.UC, ref previousSpacing);
             style.Y(LXC.UC, ref spacing);
 
-            if (previousSpacing == null || previousSpacing.Bottom.SpacingType == CHD.A) {
-                if (spacing == null || spacing.Top.SpacingType == CHD.A || spacing.Top.SpacingType == CHD.D)
+            if (previousSpacing == null || previousSpacing.Bottom.SpacingType == ZGD.A) {
+                if (spacing == null || spacing.Top.SpacingType == ZGD.A || spacing.Top.SpacingType == ZGD.D)
                     return 0;
-                if (spacing.Top.SpacingType == CHD.B)
+                if (spacing.Top.SpacingType == ZGD.B)
                     return spacing.Top.Value;
                 return spacing.Top.Value * layout.Formatter.J(null, WLD.B(8257), style).Height;
             }
 
-            if (previousSpacing.Bottom.SpacingType == CHD.D) {
-                if (spacing == null || spacing.Top.SpacingType == CHD.A)
+            if (previousSpacing.Bottom.SpacingType == ZGD.D) {
+                if (spacing == null || spacing.Top.SpacingType == ZGD.A)
                     return 0;
-                if (spacing.Top.SpacingType == CHD.D)
+                if (spacing.Top.SpacingType == ZGD.D)
                     return 0;
-                if (spacing.Top.SpacingType == CHD.B)
+                if (spacing.Top.SpacingType == ZGD.B)
                     return spacing.Top.Value;
                 return layout.Formatter.J(null, WLD.B(8257), style).Height;
             }
 
-            if (previousSpacing.Bottom.SpacingType == CHD.B) {
-                if (spacing == null || spacing.Top.SpacingType == CHD.A)
+            if (previousSpacing.Bottom.SpacingType == ZGD.B) {
+                if (spacing == null || spacing.Top.SpacingType == ZGD.A)
                     return 0;
-                if (spacing.Top.SpacingType == CHD.D) {
+                if (spacing.Top.SpacingType == ZGD.D) {
                     // A nonzero previous "after" already covers an auto "before", so no extra
                     // space is added.
                     if (previousSpacing.Bottom.Value != 0)
@@ -574,16 +574,16 @@ namespace A {
                            previousSpacing.Bottom.Value;
                 }
 
-                if (spacing.Top.SpacingType == CHD.B)
+                if (spacing.Top.SpacingType == ZGD.B)
                     return Math.Max(previousSpacing.Bottom.Value, spacing.Top.Value) - previousSpacing.Bottom.Value;
                 return Math.Max(previousSpacing.Bottom.Value, spacing.Top.Value *
                                                   layout.Formatter.J(null, WLD.B(8257), style).Height) -
                        previousSpacing.Bottom.Value;
             }
 
-            if (spacing == null || spacing.Top.SpacingType == CHD.A || spacing.Top.SpacingType == CHD.D)
+            if (spacing == null || spacing.Top.SpacingType == ZGD.A || spacing.Top.SpacingType == ZGD.D)
                 return 0;
-            if (spacing.Top.SpacingType == CHD.B)
+            if (spacing.Top.SpacingType == ZGD.B)
                 return spacing.Top.Value;
             // A line-based previous "after" adds no extra space except for a fixed "before".
             return 0;

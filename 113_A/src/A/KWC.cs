@@ -582,15 +582,15 @@ namespace A
             if (!PKD.P(result.Border.Top))
             {
                // A top border's spacing K plus its width J pushes the content down. The row height
-               // grows only for the first cell that has a top border. The JKD.B flag keeps cells
+               // grows only for the first cell that has a top border. The RowFlags.B flag keeps cells
                // in the same row from adding it again.
                vert = result.Border.Top.K + result.Border.Top.J;
                document.TN.N.Y += vert;
 
-               if ((F.Flags & JKD.B) == 0)
+               if ((F.Flags & RowFlags.B) == 0)
                {
                   F.Height.Value += vert;
-                  F.Flags |= JKD.B;
+                  F.Flags |= RowFlags.B;
                }
             }
 
@@ -638,7 +638,7 @@ namespace A
                      // The bottom border spacing of the last paragraph is not included in the
                      // paragraph's own box, so the cursor is moved by that amount before the cell
                      // height is measured.
-                     if (paragraphBorder.Bottom.SpacingType == CHD.B)
+                     if (paragraphBorder.Bottom.SpacingType == ZGD.B)
                      {
                         document.TN.N.Y += EID.E(element, null, I);
                      }
@@ -671,15 +671,15 @@ namespace A
          {
             if (!PKD.P(result.Border.Bottom))
             {
-               // A bottom border adds to the row height only once, guarded by the JKD.C flag. This
+               // A bottom border adds to the row height only once, guarded by the RowFlags.C flag. This
                // mirrors the top-border rule.
                double vert = result.Border.Bottom.K + result.Border.Bottom.J;
                result.BoundingBox.Height += vert;
 
-               if ((F.Flags & JKD.C) == 0)
+               if ((F.Flags & RowFlags.C) == 0)
                {
                   F.Height.Value += vert;
-                  F.Flags |= JKD.C;
+                  F.Flags |= RowFlags.C;
                }
             }
 
@@ -694,7 +694,7 @@ namespace A
          }
 
          // Only unmerged cells are reconciled with the row height. A merged cell marks the row
-         // with JKD.D instead, and its height is settled elsewhere.
+         // with RowFlags.D instead, and its height is settled elsewhere.
          if (result.QI == IGTableCellVerticalMergeType.None)
          {
             if (result.BoundingBox.Height < F.Height.Value)
@@ -739,7 +739,7 @@ namespace A
          }
          else
          {
-            F.Flags |= JKD.D;
+            F.Flags |= RowFlags.D;
          }
 
          // The cursor moves past the cell so the next cell starts at its right edge. IE then
@@ -1789,12 +1789,12 @@ namespace A
                // Update table height if necessary
                if (!PKD.P(B))
                {
-                  if ((this.Parent.Flags & JKD.C) == 0)
+                  if ((this.Parent.Flags & RowFlags.C) == 0)
                   {
                      result = B.J + B.K;
                      this.Parent.Height.Value += result;
                      this.Parent.BoundingBox.Height += result;
-                     this.Parent.Flags |= JKD.C;
+                     this.Parent.Flags |= RowFlags.C;
 
                      // Adjust everyone in the row's height to be the same now
                      foreach (KWC cell in this.Parent.Cells)
@@ -1851,7 +1851,7 @@ namespace A
          this.AJ(IGBorderEdgeType.Right, border);
 
          // Update bottom
-         JKD oldFlags;
+         RowFlags oldFlags;
 
          if (this.Parent.Next == null)
          {
@@ -1865,9 +1865,9 @@ namespace A
          }
 
          oldFlags = this.Parent.Flags;
-         // The row flags are set to JKD.C only for the bottom update, so AJ does not grow the row.
+         // The row flags are set to RowFlags.C only for the bottom update, so AJ does not grow the row.
          // The original flags are then restored.
-         this.Parent.Flags = JKD.C;
+         this.Parent.Flags = RowFlags.C;
 
          double ignored = this.AJ(IGBorderEdgeType.Bottom, border);
 

@@ -201,9 +201,9 @@ namespace Drarivan.ImageGearKnowledgebase {
 			if (box.Style != null) {
 				EID paragraphSpacing = null;
 				if (box.Style.Y<EID>(LXC.UC, ref paragraphSpacing)) {
-					// Only a bottom spacing of type CHD.B that is greater than 0 adds to the box
+					// Only a bottom spacing of type ZGD.B that is greater than 0 adds to the box
 					// height.
-					if (paragraphSpacing.Bottom.SpacingType == CHD.B) {
+					if (paragraphSpacing.Bottom.SpacingType == ZGD.B) {
 						if (paragraphSpacing.Bottom.Value > 0) {
 							box.BoundingBox.Height += paragraphSpacing.Bottom.Value;
 						}

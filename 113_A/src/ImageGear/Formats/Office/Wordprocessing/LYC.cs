@@ -20,7 +20,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     private KKD height;
     private List<KWC> cells;
     private ZUC parent;
-    private JKD flags;
+    private RowFlags flags;
 
     /// <summary>
     /// Creates a table row bound to the given element.
@@ -31,7 +31,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
       Height = new KKD();
       Cells = new List<KWC>();
       Parent = null;
-      Flags = JKD.A;
+      Flags = RowFlags.A;
     }// End of constructor.
 
     /// <summary>
@@ -90,7 +90,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <summary>
     /// Character flags of this row.
     /// </summary>
-    public JKD Flags
+    public RowFlags Flags
     {
       get
       {
@@ -113,7 +113,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
       {
         // Without flag D the row's own bottom is used. Otherwise restart cells are skipped,
         // because their content extends into later rows.
-        if ((Flags & JKD.D) == 0)
+        if ((Flags & RowFlags.D) == 0)
         {
           return OE;
         }// End of if clause.
@@ -318,8 +318,8 @@ namespace ImageGear.Formats.Office.Wordprocessing
       // The cursor is left at the row bottom so the next row starts below this one.
       document.TN.N.Y = ret.BoundingBox.Y + ret.BoundingBox.Height;
 
-      ret.Flags &= ~JKD.A;
-      ret.Flags &= ~JKD.B;
+      ret.Flags &= ~RowFlags.A;
+      ret.Flags &= ~RowFlags.B;
 
       return ret;
     }// End of UG method
@@ -644,7 +644,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
         }// End of if clause.
 
         TextFlags |= OWC.E;
-        if (previousRow.Next == null && (previousRow.Flags & JKD.D) != 0)
+        if (previousRow.Next == null && (previousRow.Flags & RowFlags.D) != 0)
         {
           if (prevTallestCellIndex != -1)
           {
