@@ -6,28 +6,31 @@ using System.Diagnostics.CodeAnalysis;
 using DocumentFormat.OpenXml.Wordprocessing;
 using IGBorderEdgeType = ImageGear.Formats.Office.Wordprocessing.IGBorderEdgeType;
 
-namespace ImageGear.Formats.Office.OpenXml.Renderer
+namespace A
 {
 	/// <summary>
 	/// Holds the parsed border edges of one paragraph together with the source border element,
-	/// which is kept so equality can be judged on the raw attributes.
+	/// which is kept so equality can be judged on the raw attributes. (WZC under another
+	/// version's names: SetOnSpec is Convert, the two InitializeForEdge K and L, AreBorderEqual M,
+	/// GetPBdrmetrics N, ApplySize O; its edges are the Word map's borders PKD, its spec the style
+	/// DGD, its layout node the paragraph LXC and its rectangle RZC.)
 	/// </summary>
-	internal class BorderState : ICloneable
+	internal class WZC : ICloneable
 	{
 		private const string BorderBindingProp = "pBdr";
 
 		private ParagraphBorders openXmlBorders;
-		private BorderEdge left;
-		private BorderEdge top;
-		private BorderEdge right;
-		private BorderEdge bottom;
-		private BorderEdge between;
-		private BorderEdge bar;
+		private PKD left;
+		private PKD top;
+		private PKD right;
+		private PKD bottom;
+		private PKD between;
+		private PKD bar;
 
 		/// <summary>
 		/// Any edge may be null, meaning the source element had no border of that kind.
 		/// </summary>
-		private BorderState(ParagraphBorders borders, BorderEdge left, BorderEdge top, BorderEdge right, BorderEdge bottom, BorderEdge between, BorderEdge bar)
+		private WZC(ParagraphBorders borders, PKD left, PKD top, PKD right, PKD bottom, PKD between, PKD bar)
 		{
 			this.OpenXmlBorders = borders;
 			this.Left = left;
@@ -50,7 +53,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <summary>
 		/// Left paragraph border
 		/// </summary>
-		public BorderEdge Left
+		public PKD Left
 		{
 			get { return this.left; }
 			set { this.left = value; }
@@ -59,7 +62,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <summary>
 		/// Top paragraph border
 		/// </summary>
-		public BorderEdge Top
+		public PKD Top
 		{
 			get { return this.top; }
 			set { this.top = value; }
@@ -68,7 +71,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <summary>
 		/// Right paragraph border
 		/// </summary>
-		public BorderEdge Right
+		public PKD Right
 		{
 			get { return this.right; }
 			set { this.right = value; }
@@ -77,7 +80,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <summary>
 		/// Bottom paragraph border
 		/// </summary>
-		public BorderEdge Bottom
+		public PKD Bottom
 		{
 			get { return this.bottom; }
 			set { this.bottom = value; }
@@ -86,7 +89,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <summary>
 		/// Between-paragraph border
 		/// </summary>
-		public BorderEdge Between
+		public PKD Between
 		{
 			get { return this.between; }
 			set { this.between = value; }
@@ -95,7 +98,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <summary>
 		/// Bar (vertical line) border
 		/// </summary>
-		public BorderEdge Bar
+		public PKD Bar
 		{
 			get { return this.bar; }
 			set { this.bar = value; }
@@ -106,32 +109,32 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// </summary>
 		/// <param name="state">Layout rectangle to which the size should be applied.</param>
 		/// <param name="inset">Whether border sizes are applied in addition to border spaces.</param>
-		public void ApplySize(LayoutRect state, bool inset)
+		public void O(RZC state, bool inset)
 		{
 			// Left and top grow the rectangle outward, so the origin moves back by the same amount
 			// that the size grows. For example, X=100 and Width=200 with a left space of 4 becomes
 			// X=96 and Width=204.
 			if (Left != null)
 			{
-				state.X -= Left.SpaceSize;
-				state.Width += Left.SpaceSize;
+				state.X -= Left.K;
+				state.Width += Left.K;
 
 				if (inset)
 				{
-					state.X -= Left.BorderSize;
-					state.Width += Left.BorderSize;
+					state.X -= Left.J;
+					state.Width += Left.J;
 				}
 			}
 
 			if (Top != null)
 			{
-				state.Y -= Top.SpaceSize;
-				state.Height += Top.SpaceSize;
+				state.Y -= Top.K;
+				state.Height += Top.K;
 
 				if (inset)
 				{
-					state.Y -= Top.BorderSize;
-					state.Height += Top.BorderSize;
+					state.Y -= Top.J;
+					state.Height += Top.J;
 				}
 			}
 
@@ -139,20 +142,20 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			// top edges already put it.
 			if (Right != null)
 			{
-				state.Width += Right.SpaceSize;
+				state.Width += Right.K;
 				if (inset)
 				{
-					state.Width += Right.BorderSize;
+					state.Width += Right.J;
 				}
 			}
 
 			if (Bottom != null)
 			{
-				state.Height += Bottom.SpaceSize;
+				state.Height += Bottom.K;
 
 				if (inset)
 				{
-					state.Height += Bottom.BorderSize;
+					state.Height += Bottom.J;
 				}
 			}
 		}
@@ -161,9 +164,9 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// Shallow copy: the edges and the border element are shared with the original, so changing
 		/// an edge object in place affects both states.
 		/// </summary>
-		public BorderState Clone()
+		public WZC Clone()
 		{
-			return new BorderState(this.OpenXmlBorders, this.Left, this.Top, this.Right, this.Bottom, this.Between, this.Bar);
+			return new WZC(this.OpenXmlBorders, this.Left, this.Top, this.Right, this.Bottom, this.Between, this.Bar);
 		}
 
 		object ICloneable.Clone()
@@ -175,53 +178,53 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// Builds a state from the paragraph border element and stores it on the spec under the
 		/// layout node's border-state property. Only edges present in the source are created.
 		/// </summary>
-		public static void SetOnSpec(ParagraphBorders paragraphBorders, RendererSpec spec, RendererContext context)
+		public static void Convert(ParagraphBorders paragraphBorders, DGD spec, LCD context)
 		{
 			// paragraphBorders must be non-null; it is dereferenced for every edge and kept for
 			// later comparisons.
-			BorderState borderState = new BorderState(paragraphBorders, null, null, null, null, null, null);
+			WZC borderState = new WZC(paragraphBorders, null, null, null, null, null, null);
 			if (paragraphBorders.LeftBorder != null)
-				borderState.Left = BorderEdge.CreateFromOpenXml(paragraphBorders.LeftBorder, context);
+				borderState.Left = PKD.Q(paragraphBorders.LeftBorder, context);
 			if (paragraphBorders.TopBorder != null)
-				borderState.Top = BorderEdge.CreateFromOpenXml(paragraphBorders.TopBorder, context);
+				borderState.Top = PKD.Q(paragraphBorders.TopBorder, context);
 			if (paragraphBorders.RightBorder != null)
-				borderState.Right = BorderEdge.CreateFromOpenXml(paragraphBorders.RightBorder, context);
+				borderState.Right = PKD.Q(paragraphBorders.RightBorder, context);
 			if (paragraphBorders.BottomBorder != null)
-				borderState.Bottom = BorderEdge.CreateFromOpenXml(paragraphBorders.BottomBorder, context);
+				borderState.Bottom = PKD.Q(paragraphBorders.BottomBorder, context);
 			if (paragraphBorders.BetweenBorder != null)
-				borderState.Between = BorderEdge.CreateFromOpenXml(paragraphBorders.BetweenBorder, context);
+				borderState.Between = PKD.Q(paragraphBorders.BetweenBorder, context);
 			if (paragraphBorders.BarBorder != null)
-				borderState.Bar = BorderEdge.CreateFromOpenXml(paragraphBorders.BarBorder, context);
+				borderState.Bar = PKD.Q(paragraphBorders.BarBorder, context);
 
-			spec.Setters.Add(Helpers.CreateSetter(LayoutNode.BorderStateProperty, borderState));
+			spec.Setters.Add(BHD.F(LXC.VB, borderState));
 		}
 
 		/// <summary>
 		/// Sets up all four drawn edges on the layout node. Between and bar borders are not
 		/// initialised here.
 		/// </summary>
-		public static void InitializeForEdge(BorderState borders, LayoutNode layoutNode, LayoutRect layoutRect, List<SvgCommonNode> descendants)
+		public static void K(WZC borders, LXC layoutNode, RZC layoutRect, List<CQC> descendants)
 		{
 			// The first inline's binding supplies paragraph properties. It is null when the node
 			// has no inlines.
-			ElementBinding paraProps = layoutNode.Inlines.Count > 0 ? layoutNode.Inlines[0].BindingElement : null;
+			JSD paraProps = layoutNode.Inlines.Count > 0 ? layoutNode.Inlines[0].BindingElement : null;
 			if (borders == null)
 			{
 				// With no border state, each edge is still initialised with a null edge, so the
 				// call always happens once per side.
-				BorderEdge.InitBorderOnLayoutNode(null, IGBorderEdgeType.Left, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
-				BorderEdge.InitBorderOnLayoutNode(null, IGBorderEdgeType.Top, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
-				BorderEdge.InitBorderOnLayoutNode(null, IGBorderEdgeType.Right, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
-				BorderEdge.InitBorderOnLayoutNode(null, IGBorderEdgeType.Bottom, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
+				PKD.R(null, IGBorderEdgeType.Left, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
+				PKD.R(null, IGBorderEdgeType.Top, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
+				PKD.R(null, IGBorderEdgeType.Right, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
+				PKD.R(null, IGBorderEdgeType.Bottom, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
 			}
 			else
 			{
-				BorderEdge.InitBorderOnLayoutNode(borders.Left, IGBorderEdgeType.Left, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
+				PKD.R(borders.Left, IGBorderEdgeType.Left, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
 				// Top and bottom receive the left and right edges, so the horizontal edges can
 				// take the side borders into account where they meet.
-				BorderEdge.InitBorderOnLayoutNode(borders.Top, IGBorderEdgeType.Top, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, borders.Left, borders.Right);
-				BorderEdge.InitBorderOnLayoutNode(borders.Right, IGBorderEdgeType.Right, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
-				BorderEdge.InitBorderOnLayoutNode(borders.Bottom, IGBorderEdgeType.Bottom, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, borders.Left, borders.Right);
+				PKD.R(borders.Top, IGBorderEdgeType.Top, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, borders.Left, borders.Right);
+				PKD.R(borders.Right, IGBorderEdgeType.Right, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
+				PKD.R(borders.Bottom, IGBorderEdgeType.Bottom, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, borders.Left, borders.Right);
 			}
 		}
 
@@ -229,28 +232,28 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// Single-edge variant of the method above. It passes the same neighbour edges per side,
 		/// and does nothing for edge types other than the four sides.
 		/// </summary>
-		public static void InitializeForEdge(BorderState borders, IGBorderEdgeType edge, LayoutNode layoutNode, LayoutRect layoutRect, List<SvgCommonNode> descendants)
+		public static void L(WZC borders, IGBorderEdgeType edge, LXC layoutNode, RZC layoutRect, List<CQC> descendants)
 		{
-			ElementBinding paraProps = layoutNode.Inlines.Count > 0 ? layoutNode.Inlines[0].BindingElement : null;
+			JSD paraProps = layoutNode.Inlines.Count > 0 ? layoutNode.Inlines[0].BindingElement : null;
 			if (borders == null)
 			{
-				BorderEdge.InitBorderOnLayoutNode(null, edge, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
+				PKD.R(null, edge, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
 				return;
 			}
 
 			switch (edge)
 			{
 				case IGBorderEdgeType.Left:
-					BorderEdge.InitBorderOnLayoutNode(borders.Left, edge, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
+					PKD.R(borders.Left, edge, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
 					break;
 				case IGBorderEdgeType.Top:
-					BorderEdge.InitBorderOnLayoutNode(borders.Top, edge, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, borders.Left, borders.Right);
+					PKD.R(borders.Top, edge, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, borders.Left, borders.Right);
 					break;
 				case IGBorderEdgeType.Right:
-					BorderEdge.InitBorderOnLayoutNode(borders.Right, edge, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, null, null);
+					PKD.R(borders.Right, edge, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, null, null);
 					break;
 				case IGBorderEdgeType.Bottom:
-					BorderEdge.InitBorderOnLayoutNode(borders.Bottom, edge, layoutNode.BindingElement, paraProps, layoutRect, StaticStrings.ParagraphBorder, descendants, borders.Left, borders.Right);
+					PKD.R(borders.Bottom, edge, layoutNode.BindingElement, paraProps, layoutRect, WLD.B(24501), descendants, borders.Left, borders.Right);
 					break;
 			}
 		}
@@ -260,7 +263,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// absent in both or equal attribute by attribute. A null state is never equal, not even to
 		/// another null. The bar border is not compared.
 		/// </summary>
-		public static bool AreBorderEqual(BorderState b1, BorderState b2)
+		public static bool M(WZC b1, WZC b2)
 		{
 			// OpenXmlBorders is dereferenced below without a check, so both states must have been
 			// built with a border element.
@@ -273,7 +276,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				if (b2.OpenXmlBorders.LeftBorder == null)
 					return false;
 
-				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.LeftBorder, b2.OpenXmlBorders.LeftBorder))
+				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.LeftBorder, b2.OpenXmlBorders.LeftBorder))
 					return false;
 			}
 			else
@@ -287,7 +290,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				if (b2.OpenXmlBorders.TopBorder == null)
 					return false;
 
-				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.TopBorder, b2.OpenXmlBorders.TopBorder))
+				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.TopBorder, b2.OpenXmlBorders.TopBorder))
 					return false;
 			}
 			else
@@ -301,7 +304,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				if (b2.OpenXmlBorders.RightBorder == null)
 					return false;
 
-				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.RightBorder, b2.OpenXmlBorders.RightBorder))
+				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.RightBorder, b2.OpenXmlBorders.RightBorder))
 					return false;
 			}
 			else
@@ -315,7 +318,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				if (b2.OpenXmlBorders.BottomBorder == null)
 					return false;
 
-				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.BottomBorder, b2.OpenXmlBorders.BottomBorder))
+				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.BottomBorder, b2.OpenXmlBorders.BottomBorder))
 					return false;
 			}
 			else
@@ -329,7 +332,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				if (b2.OpenXmlBorders.BetweenBorder == null)
 					return false;
 
-				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.BetweenBorder, b2.OpenXmlBorders.BetweenBorder))
+				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.BetweenBorder, b2.OpenXmlBorders.BetweenBorder))
 					return false;
 			}
 			else
@@ -348,14 +351,14 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		/// <param name="horizontal">Top and bottom borders are summed if <c>true</c>, otherwise left and right borders.</param>
 		/// <param name="calculateBordSz">Whether border size should be added as well, if <c>false</c> then only border space would be added.</param>
 		/// <returns>Accumulated border space (and size)</returns>
-		public static double GetPBdrmetrics(RendererSpec spec, bool horizontal, bool calculateBordSz)
+		public static double N(DGD spec, bool horizontal, bool calculateBordSz)
 		{
 			// Returns 0 when there is no spec or the spec carries no border state.
 			if (spec == null)
 				return 0;
 
-			BorderState borderState = null;
-			if (!spec.GetProperty(LayoutNode.BorderStateProperty, ref borderState))
+			WZC borderState = null;
+			if (!spec.Y(LXC.VB, ref borderState))
 				return 0;
 
 			// An edge adds nothing when IsNoBorder reports it as absent. For example, a top edge
@@ -364,41 +367,41 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 			double lastInset = 0;
 			if (horizontal)
 			{
-				if (!BorderEdge.IsNoBorder(borderState.Top))
+				if (!PKD.P(borderState.Top))
 				{
-					lastInset += borderState.Top.SpaceSize;
+					lastInset += borderState.Top.K;
 					if (calculateBordSz)
 					{
-						lastInset += borderState.Top.BorderSize;
+						lastInset += borderState.Top.J;
 					}
 				}
 
-				if (!BorderEdge.IsNoBorder(borderState.Bottom))
+				if (!PKD.P(borderState.Bottom))
 				{
-					lastInset += borderState.Bottom.SpaceSize;
+					lastInset += borderState.Bottom.K;
 					if (calculateBordSz)
 					{
-						lastInset += borderState.Bottom.BorderSize;
+						lastInset += borderState.Bottom.J;
 					}
 				}
 			}
 			else
 			{
-				if (!BorderEdge.IsNoBorder(borderState.Left))
+				if (!PKD.P(borderState.Left))
 				{
-					lastInset += borderState.Left.SpaceSize;
+					lastInset += borderState.Left.K;
 					if (calculateBordSz)
 					{
-						lastInset += borderState.Left.BorderSize;
+						lastInset += borderState.Left.J;
 					}
 				}
 
-				if (!BorderEdge.IsNoBorder(borderState.Right))
+				if (!PKD.P(borderState.Right))
 				{
-					lastInset += borderState.Right.SpaceSize;
+					lastInset += borderState.Right.K;
 					if (calculateBordSz)
 					{
-						lastInset += borderState.Right.BorderSize;
+						lastInset += borderState.Right.J;
 					}
 				}
 			}
