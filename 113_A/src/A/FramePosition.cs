@@ -152,7 +152,7 @@ namespace A
             {
                 // Only fetched once a RelativeFrom value is present. The Character case never
                 // reads it, but the fetch still happens before the switch.
-                PDE isPagePr = ieFramePr.BindingElement.SP.TN;
+                GIE isPagePr = ieFramePr.BindingElement.SP.TN;
 
                 switch (isPosition.RelativeFrom.Value)
                 {
@@ -469,7 +469,7 @@ namespace A
                 // condition. Otherwise the computed offset is returned as it is.
                 if (ieFramePr.NG(OWC.J))
                 {
-                    PDE isState2 = ieFramePr.BindingElement.SP.TN;
+                    GIE isState2 = ieFramePr.BindingElement.SP.TN;
 
                     if (IsAbsolute(ieKind))
                     {
@@ -583,8 +583,8 @@ namespace A
             {
                 // Fetched before the switch for every RelativeFrom value. Its K is used as the
                 // page height, and isStatePr.I is used as the height between the margins.
-                PDE isState2 = ieFramePr.BindingElement.SP.TN;
-                NTD isStatePr = isState2.O;
+                GIE isState2 = ieFramePr.BindingElement.SP.TN;
+                OTD isStatePr = isState2.O;
 
                 switch (isPosition.RelativeFrom.Value)
                 {
@@ -829,7 +829,7 @@ namespace A
             // OWC.J condition.
             if (isOverlap && ieFramePr.NG(OWC.J))
             {
-                PDE isState2 = ieFramePr.BindingElement.SP.TN;
+                GIE isState2 = ieFramePr.BindingElement.SP.TN;
 
                 if (IsAbsolute(ieKind))
                 {

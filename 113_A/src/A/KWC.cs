@@ -2323,7 +2323,7 @@ namespace A
                      // of 600 and maxWidth of 480, each cell is scaled by 0.8.
                      if ((tableWidth > maxWidth) && (tableRight <= table.BindingElement.SP.TN.L))
                      {
-                        NTD pageInformation = table.BindingElement.SP.TN.O;
+                        OTD pageInformation = table.BindingElement.SP.TN.O;
 
                         if (tableRight > (pageInformation.F + pageInformation.H))
                         {

@@ -413,7 +413,7 @@ namespace A
             MKD listItem = null;
             DGD listItemStyle = null;
             double l = doc.TN.N.Y;
-            NTD layout = doc.TN.O;
+            OTD layout = doc.TN.O;
             BJD frame = null;
 
             if (p != null)
@@ -2440,7 +2440,7 @@ namespace A
 
                             // This can be the case if the paragraph is empty and the worst case happens to us (i.e. we are
                             // at minimum height, no further to footer, and split like any text otherwise would = infinite loop).
-                            NTD layout = doc.TN.O;
+                            OTD layout = doc.TN.O;
                             if (c.BoundingBox.Y <= layout.G)
                             {
                                 if (c.BoundingBox.Height > layout.I)

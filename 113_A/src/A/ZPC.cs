@@ -4,9 +4,13 @@ using System.Xml;
 
 namespace A
 {
-   internal static class HyperlinkConverter
+   /// <summary>
+   /// Converts a Word hyperlink into an anchor element around its converted children
+   /// (HyperlinkConverter under another version's names; its Convert is A, as its callers name it).
+   /// </summary>
+   internal static class ZPC
     {
-      public static void Convert(DocumentFormat.OpenXml.Wordprocessing.Hyperlink hyperlink, LXC container, DGD style, LCD context)
+      public static void A(DocumentFormat.OpenXml.Wordprocessing.Hyperlink hyperlink, LXC container, DGD style, LCD context)
       {
         // Children are converted into a new anchor element by temporarily making it the
         // container's binding-element substitution, so whatever the child converters emit lands
@@ -18,7 +22,7 @@ namespace A
         // re-enter this method, each redirect output to their own anchor and then hand control
         // back to the enclosing one.
         container.BindingElementSubstitution = anchorElement;
-        HyperlinkConverter.ConvertChildren(hyperlink.Elements(), container, style, context);
+        ZPC.ConvertChildren(hyperlink.Elements(), container, style, context);
         container.BindingElementSubstitution = previousSubstitution;
         // An anchor that received no children is dropped entirely, so a hyperlink with no
         // convertible content leaves nothing in the output.
@@ -69,7 +73,7 @@ namespace A
             // If no source knows the id, the anchor keeps its content but gets no reference
             // attribute.
             if (target != null)
-              HyperlinkConverter.SetReference(anchorElement, target);
+              ZPC.SetReference(anchorElement, target);
           }
           container.BindingElement.AppendChild((XmlNode) anchorElement);
         }
@@ -127,7 +131,7 @@ namespace A
               DocumentFormat.OpenXml.Wordprocessing.Hyperlink hyperlink = element as DocumentFormat.OpenXml.Wordprocessing.Hyperlink;
               if (hyperlink != null)
               {
-                HyperlinkConverter.Convert(hyperlink, container, style, context);
+                ZPC.A(hyperlink, container, style, context);
               }
               else
               {
@@ -145,7 +149,7 @@ namespace A
                     DocumentFormat.OpenXml.OpenXmlCompositeElement fallback = CQC.ZF(alternateContent);
                     if (fallback != null)
                     {
-                      HyperlinkConverter.ConvertChildren(fallback.Elements(), container, style, context);
+                      ZPC.ConvertChildren(fallback.Elements(), container, style, context);
                     }
                   }
                 }

@@ -178,7 +178,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 			double originalWidth = box.BoundingBox.Width;
 			double x = box.BoundingBox.X;
 			double y = box.BoundingBox.Y;
-			NTD textArea = null;
+			OTD textArea = null;
 			// A width of 0 means auto width. The box is first formatted at the full text-area
 			// width so its content can be measured.
 			if (width == 0) {
@@ -413,7 +413,7 @@ namespace Drarivan.ImageGearKnowledgebase {
             double offset = 0;
             XRC type = XRC.B;
             bool leftToRight = layout.EB(style) == System.Windows.FlowDirection.LeftToRight;
-            PDE sectionProperties = anchor.BindingElement.SP.TN;
+            GIE sectionProperties = anchor.BindingElement.SP.TN;
             switch (AnchorX) {
 			case W.HorizontalAnchorValues.Text: {
 				if (AlignX != YRC.HorizontalAlignment.Auto) {
@@ -516,8 +516,8 @@ namespace Drarivan.ImageGearKnowledgebase {
             double position = Y;
             double offset = 0;
             XRC type = XRC.B;
-            PDE sectionProperties = anchor.BindingElement.SP.TN;
-            NTD textArea = sectionProperties.O;
+            GIE sectionProperties = anchor.BindingElement.SP.TN;
+            OTD textArea = sectionProperties.O;
             switch (AnchorY) {
 			case W.VerticalAnchorValues.Text:
 				// Text-anchored frames follow the paragraph spacing and are moved up by the

@@ -102,7 +102,7 @@ namespace ImageGear.Formats.Office
             // their enclosing block.
             if (parent as UME != null)
             {
-                NTD page = document.TN.O;
+                OTD page = document.TN.O;
                 // Bottom of the usable page area: page origin G plus extent I.
                 double limit = page.G + page.I;
 

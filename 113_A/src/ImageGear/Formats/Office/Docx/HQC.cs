@@ -31,7 +31,7 @@ namespace ImageGear.Formats.Office.Docx {
     /// <summary>
     /// Applies all Z-order contexts stored for the specified package.
     /// </summary>
-    public static void F(WHE docxPackage) {
+    public static void F(System.Xml.XmlElement docxPackage) {
       // Only the lookup is used here; H uses IGD.B for storing, so nothing is created when the
       // package has no stored contexts.
       var pkgInfo = IGD.C(docxPackage);
@@ -81,7 +81,7 @@ namespace ImageGear.Formats.Office.Docx {
       }
     }
 
-    public void H(WHE docxPackage) {
+    public void H(System.Xml.XmlElement docxPackage) {
       if (this.wrap1 == null && this.wrap0 == null) {
         return;
       }

@@ -609,7 +609,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
         {
           if (mergesChecked == 0)
           {
-            NTD mainDoc = BindingElement.SP.TN.O;
+            OTD mainDoc = BindingElement.SP.TN.O;
             if (NG(OWC.F) || (BoundingBox.Y == mainDoc.G && BoundingBox.Height > mainDoc.I))
             {
               previousRow.TextFlags |= OWC.E;
@@ -775,7 +775,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
         // this row's bottom border.
         if (prevEmptyContinues == previousRow.Cells.Count)
         {
-          NTD doc = BindingElement.SP.TN.O;
+          OTD doc = BindingElement.SP.TN.O;
           if (NG(OWC.F) || (BoundingBox.Y == doc.G && BoundingBox.Height > doc.I))
           {
             previousRow.TextFlags |= OWC.E;

@@ -1,17 +1,19 @@
 using System.Collections.Generic;
+using System.Xml;
 
-namespace Atalasoft.ImageGear.Formats.Office
+namespace A
 {
 	/// <summary>
-	/// Member data attached to an element.
+	/// Member data attached to an element (Helpers under another version's names: CreateHelpers is
+	/// B and FetchFrom C, as HQC calls them; the node is the page's root XmlElement).
 	/// </summary>
-	internal class Helpers
+	internal class IGD
 	{
 		/// <summary>
-		/// The constructor is private, so instances come only from CreateHelpers, which attaches
+		/// The constructor is private, so instances come only from B, which attaches
 		/// each one to its node.
 		/// </summary>
-		private Helpers()
+		private IGD()
 		{
 		}
 
@@ -22,7 +24,7 @@ namespace Atalasoft.ImageGear.Formats.Office
 		/// </summary>
 		/// <param name="node">The node to attach the Helpers instance to.</param>
 		/// <returns>Helpers instance</returns>
-		public static Helpers CreateHelpers(WHE node)
+		public static IGD B(XmlElement node)
 		{
 			// A node that is not a JSD cannot carry helpers, so null is returned and nothing is
 			// created.
@@ -32,11 +34,11 @@ namespace Atalasoft.ImageGear.Formats.Office
 				return null;
 			}
 
-			// If CQ already holds some other object that is not a Helpers, it is replaced here.
-			Helpers helpers = te.CQ as Helpers;
+			// If CQ already holds some other object that is not an IGD, it is replaced here.
+			IGD helpers = te.CQ as IGD;
 			if (helpers == null)
 			{
-				helpers = new Helpers();
+				helpers = new IGD();
 				te.CQ = helpers;
 			}
 			return helpers;
@@ -47,14 +49,14 @@ namespace Atalasoft.ImageGear.Formats.Office
 		/// </summary>
 		/// <param name="node">node to retrieve Helpers instance from.</param>
 		/// <returns>The attached Helpers instance, or null.</returns>
-		public static Helpers FetchFrom(WHE node)
+		public static IGD C(XmlElement node)
 		{
 			JSD te = node as JSD;
 			if (te != null)
 			{
-				// FetchFrom never creates or attaches anything; it returns null when no Helpers
+				// C never creates or attaches anything; it returns null when no IGD
 				// instance is present.
-				return te.CQ as Helpers;
+				return te.CQ as IGD;
 			}
 			return null;
 		}

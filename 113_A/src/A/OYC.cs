@@ -7,17 +7,18 @@ namespace A
 
     /// <summary>
     /// Text run properties built from a style overlay. Every value starts at a default, and the
-    /// overlay replaces only the entries it contains.
+    /// overlay replaces only the entries it contains. (SpecificTextProperties under another
+    /// version's names: A is A, B B and FontSize GetDefaultFontSize.)
     /// </summary>
-    internal class SpecificTextProperties : TextRunProperties
+    internal class OYC : TextRunProperties
     {
-        public static readonly Typeface DefaultTypeface = new Typeface(
+        public static readonly Typeface A = new Typeface(
                 new FontFamily(WLD.B(1498)),
             FontStyles.Normal,
             FontWeights.Normal,
             FontStretches.Normal);
 
-        public static readonly double DefaultFontSize = 10d * JDD.B;
+        public static readonly double B = 10d * JDD.B;
         private Brush backgroundBrush;
         private BaselineAlignment baseLineAlignment;
         private CultureInfo culture;
@@ -28,15 +29,15 @@ namespace A
         private CFD textTypography;
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1805:DoNotInitializeUnnecessarily", Justification = "Initialization is needed to avoid a warning treated as error.")]
-        public SpecificTextProperties(DGD styleOverlay)
+        public OYC(DGD styleOverlay)
         {
             this.backgroundBrush = null;
             this.baseLineAlignment = BaselineAlignment.Baseline;
             this.culture = CultureInfo.CurrentUICulture;
-            this.fontRenderingEmSize = DefaultFontSize;
+            this.fontRenderingEmSize = B;
             this.foregroundBrush = Brushes.Black;
             this.textDecorations = new TextDecorationCollection();
-            this.typeface = DefaultTypeface;
+            this.typeface = A;
 
             // [MC-45] Add support for typography feature
             this.textTypography = null;
@@ -53,7 +54,7 @@ namespace A
             // or the default.
             if (!styleOverlay.Y<double>(DQC.K, ref this.fontRenderingEmSize))
             {
-                this.fontRenderingEmSize = FontSize(styleOverlay);
+                this.fontRenderingEmSize = GetDefaultFontSize(styleOverlay);
             }
 
             bool hasBaseLine = styleOverlay.Y<BaselineAlignment>(FQC.S, ref this.baseLineAlignment);
@@ -200,9 +201,9 @@ namespace A
         /// Only overlays built from paragraph properties can give a size here. Every other overlay
         /// returns the default size.
         /// </summary>
-        public static double FontSize(DGD styleOverlay)
+        public static double GetDefaultFontSize(DGD styleOverlay)
         {
-            double value = DefaultFontSize;
+            double value = B;
             if (styleOverlay.OpenXmlStyle != null)
             {
                 if (styleOverlay.OpenXmlStyle.GetType() == typeof(DocumentFormat.OpenXml.Wordprocessing.ParagraphProperties))
