@@ -319,7 +319,7 @@ namespace A
     internal abstract class DQC : CQC
     {
         public static readonly System.Windows.DependencyProperty H = System.Windows.DependencyProperty.Register(WLD.B(1456), typeof(System.Windows.Media.Brush), typeof(DQC), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
-        public static readonly System.Windows.DependencyProperty I = System.Windows.DependencyProperty.Register(WLD.B(2138), typeof(GGD), typeof(DQC), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
+        public static readonly System.Windows.DependencyProperty I = System.Windows.DependencyProperty.Register(WLD.B(2138), typeof(CachedColorsShading), typeof(DQC), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
         public static readonly System.Windows.DependencyProperty J = System.Windows.DependencyProperty.Register(WLD.B(1477), typeof(System.Windows.Media.FontFamily), typeof(DQC), new System.Windows.PropertyMetadata((object)OYC.A.FontFamily));
         /// <summary>
         /// Font size defaults to OYC.B. TE uses negative infinity as its own marker for "not set",

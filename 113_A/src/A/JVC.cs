@@ -60,7 +60,7 @@ namespace A {
                                     if (encoding.RgbColorModelHex == null || encoding.RgbColorModelHex.Val == null || !encoding.RgbColorModelHex.Val.HasValue)
                                         break;
                                     themeColorFound = true;
-                                    col = GHD.H(encoding.RgbColorModelHex.Val, color.ThemeShade, color.ThemeTint);
+                                    col = YHD.D(encoding.RgbColorModelHex.Val, color.ThemeShade, color.ThemeTint);
                                     break;
                                 }
                             }
@@ -119,7 +119,7 @@ namespace A {
                                             if (encoding.RgbColorModelHex != null && encoding.RgbColorModelHex.Val != null) {
                                                 if (encoding.RgbColorModelHex.Val.HasValue) {
                                                     fillFound = true;
-                                                    backCol = GHD.H(encoding.RgbColorModelHex.Val, shading.ThemeFillShade, shading.ThemeFillTint);
+                                                    backCol = YHD.D(encoding.RgbColorModelHex.Val, shading.ThemeFillShade, shading.ThemeFillTint);
                                                 }
                                             }
 
@@ -178,7 +178,7 @@ namespace A {
                                         if (encoding.RgbColorModelHex != null && encoding.RgbColorModelHex.Val != null) {
                                             if (encoding.RgbColorModelHex.Val.HasValue) {
                                                 colorFound = true;
-                                                col = GHD.H(encoding.RgbColorModelHex.Val, shading.ThemeShade, shading.ThemeTint);
+                                                col = YHD.D(encoding.RgbColorModelHex.Val, shading.ThemeShade, shading.ThemeTint);
                                             }
                                         }
 
@@ -311,9 +311,9 @@ namespace A {
                     }
                     else {
                         // Non-percentage patterns, and percentage patterns whose colours are not
-                        // the plain white/black pair, get an HGD built from both colours and the
+                        // the plain white/black pair, get a CachedColors built from both colours and the
                         // pattern kind. It is set through DQC.I, not DQC.H.
-                        style.Setters.Add(BHD.F<T>(DQC.I, new HGD(backCol, col, valEnum)));
+                        style.Setters.Add(BHD.F<T>(DQC.I, new CachedColors(backCol, col, valEnum)));
                     }
                 }
             }
@@ -492,7 +492,7 @@ namespace A {
                                         if (encoding.RgbColorModelHex == null || encoding.RgbColorModelHex.Val == null || !encoding.RgbColorModelHex.Val.HasValue)
                                             break;
                                         themeColorFound = true;
-                                        col = GHD.H(encoding.RgbColorModelHex.Val, themeShade, themeTint);
+                                        col = YHD.D(encoding.RgbColorModelHex.Val, themeShade, themeTint);
                                         break;
                                     }
                                 }

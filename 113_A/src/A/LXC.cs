@@ -1236,10 +1236,10 @@ namespace A
                 this.OwnContent.Add(fR);
             }
 
-            GGD borderSettings = null;
-            if (this.Style.Y<GGD, LXC>(DQC.I, ref borderSettings))
+            CachedColorsShading borderSettings = null;
+            if (this.Style.Y<CachedColorsShading, LXC>(DQC.I, ref borderSettings))
             {
-                JQC borders = FGD.GH(this.BindingElement.SP, borderSettings, false);
+                JQC borders = Background.Create(this.BindingElement.SP, borderSettings, false);
                 if (borders != null)
                 {
                     this.DK<FJD>(LXC.shadingIdPrefix);

@@ -114,7 +114,7 @@ namespace A {
     /// <returns>Created value.</returns>
     public static BHD F(BHD up, BHD down) {
       // If either side is not an MWC, the other side is returned unmerged. When both are MWC, each
-      // side is combined separately through BFD.D.
+      // side is combined separately through BFD.Update.
       MWC upIndentation = up.Value as MWC;
       if (upIndentation == null) {
         return down.G();
@@ -126,9 +126,9 @@ namespace A {
       }
 
       MWC indentation = new MWC();
-      indentation.Left = BFD.D(upIndentation.Left, downIndentation.Left);
-      indentation.Right = BFD.D(upIndentation.Right, downIndentation.Right);
-      indentation.FirstLine = BFD.D(upIndentation.FirstLine, downIndentation.FirstLine);
+      indentation.Left = BFD.Update(upIndentation.Left, downIndentation.Left);
+      indentation.Right = BFD.Update(upIndentation.Right, downIndentation.Right);
+      indentation.FirstLine = BFD.Update(upIndentation.FirstLine, downIndentation.FirstLine);
 
       return BHD.F(LXC.SC, indentation);
     }
@@ -138,20 +138,20 @@ namespace A {
     /// </summary>
     /// <returns>Copy of the indentation.</returns>
     public MWC G() {
-      // Each BFD is copied through E, so editing the clone does not affect this instance. Null
+      // Each BFD is copied through Clone, so editing the clone does not affect this instance. Null
       // sides stay null.
       MWC indentation = new MWC();
 
       if (Left != null) {
-        indentation.Left = Left.E();
+        indentation.Left = Left.Clone();
       }
 
       if (Right != null) {
-        indentation.Right = Right.E();
+        indentation.Right = Right.Clone();
       }
 
       if (FirstLine != null) {
-        indentation.FirstLine = FirstLine.E();
+        indentation.FirstLine = FirstLine.Clone();
       }
 
       return indentation;

@@ -430,7 +430,7 @@ namespace A
 
                                         b = true;
 
-                                        c = GHD.H(g.RgbColorModelHex.Val, A.ThemeShade, A.ThemeTint);
+                                        c = YHD.D(g.RgbColorModelHex.Val, A.ThemeShade, A.ThemeTint);
 
                                         break;
                                     }

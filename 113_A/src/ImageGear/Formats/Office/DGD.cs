@@ -246,7 +246,7 @@ namespace ImageGear.Formats.Office
             // side cannot turn it off.
             result.IsContextualSpacing = derivedStyle.IsContextualSpacing ? derivedStyle.IsContextualSpacing : baseStyle.IsContextualSpacing;
             result.NumberingStyle = MYC.Merge(derivedStyle.NumberingStyle, baseStyle.NumberingStyle);
-            result.ParagraphTabs = TZC.Merge(derivedStyle.ParagraphTabs, baseStyle.ParagraphTabs);
+            result.ParagraphTabs = TZC.LK(derivedStyle.ParagraphTabs, baseStyle.ParagraphTabs);
 
             BHD derivedSetter;
             BHD baseSetter;
@@ -271,23 +271,22 @@ namespace ImageGear.Formats.Office
                     // the result for this property.
                     if (derivedSetter.Property.Name == DQC.J.Name)
                     {
-                        if (!QRC.ShouldIgnoreFontChange(derivedStyle, baseStyle, result, documentConverter))
+                        if (!RunFontsHelper.MergeRunFonts(derivedStyle, baseStyle, result, documentConverter))
                         {
                             result.Setters.Add(baseSetterTemp.G());
                         }
                     }
-                    else if (derivedSetter.Property.Name == LXC.LineHeightProperty.Name)
+                    else if (derivedSetter.Property.Name == LXC.UC.Name)
                     {
-                        if (!EID.ShouldIgnoreLineHeightChange(derivedStyle, baseStyle, result))
+                        if (!EID.D(derivedStyle, baseStyle, result))
                         {
                             result.Setters.Add(baseSetterTemp.G());
                         }
                     }
-                    else if (derivedSetter.Property.Name == LXC.TabsProperty.Name)
+                    else if (derivedSetter.Property.Name == LXC.SC.Name)
                     {
-                        // Tabs and the two text-decoration properties are combined from both sides
-                        // rather than replaced.
-                        result.Setters.Add(MWC.Merge(derivedSetter, baseSetterTemp));
+                        // Indentation (MWC) is combined from both sides rather than replaced.
+                        result.Setters.Add(MWC.F(derivedSetter, baseSetterTemp));
                     }
                     else if (derivedSetter.Property.Name == KWC.VB.Name)
                     {
@@ -295,7 +294,7 @@ namespace ImageGear.Formats.Office
                     }
                     else if (derivedSetter.Property.Name == ZUC.VB.Name)
                     {
-                        result.Setters.Add(AFD.Merge(derivedSetter, baseSetterTemp));
+                        result.Setters.Add(AFD.CreateTableBorder(derivedSetter, baseSetterTemp));
                     }
                     else if (!(baseSetterTemp.IsToggleProperty && !baseSetterTemp.IsDirectFormatting && (baseSetterTemp.IsOff == derivedSetter.IsOff)))
                     {
@@ -757,32 +756,32 @@ namespace ImageGear.Formats.Office
 
         public bool DB(RunFonts fonts, LCD documentConverter)
         {
-            return QRC.Convert(fonts, this, documentConverter);
+            return RunFontsHelper.ApplyRunFonts(fonts, this, documentConverter);
         }
 
         public void EB(SpacingBetweenLines spacing)
         {
-            EID.Convert(spacing, this);
+            EID.C(spacing, this);
         }
 
         public System.Windows.Media.Brush FB(Color color, LCD documentConverter)
         {
-            return JVC.Convert(color, this, documentConverter);
+            return JVC.A(color, this, documentConverter);
         }
 
         public void GB<T>(Shading shading, LCD documentConverter) where T : DQC
         {
-            JVC.ConvertStyleShading<T>(shading, this, documentConverter);
+            JVC.B<T>(shading, this, documentConverter);
         }
 
         public void HB(Highlight highlight)
         {
-            JVC.ConvertHighlight<MKD>(highlight, this);
+            JVC.C<MKD>(highlight, this);
         }
 
         public void IB(TableBorders borders, FlowDirection flowDirection, LCD documentConverter)
         {
-            AFD.Convert(borders, this, flowDirection, documentConverter);
+            AFD.Init(borders, this, flowDirection, documentConverter);
         }
 
         public void IB(TableCellBorders borders, FlowDirection flowDirection, LCD documentConverter)
@@ -817,7 +816,7 @@ namespace ImageGear.Formats.Office
 
         public void KB(Tabs tabs)
         {
-            this.ParagraphTabs = TZC.Convert(tabs);
+            this.ParagraphTabs = TZC.UG(tabs);
         }
 
         /// <summary>
@@ -833,7 +832,7 @@ namespace ImageGear.Formats.Office
             {
                 this.RunFonts = parentFormatting.RunFonts;
             }
-            else if (setter.Property.Name == LXC.LineHeightProperty.Name)
+            else if (setter.Property.Name == LXC.UC.Name)
             {
                 this.ParagraphSpacing = parentFormatting.ParagraphSpacing;
             }

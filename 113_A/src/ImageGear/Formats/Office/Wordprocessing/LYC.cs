@@ -280,7 +280,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
                   firstCell = true;
                 }// End of if clause.
 
-                prevCell = JGD.A(cellIndex++, cntCell, table, prevCell, parent, ret, tableStyle, tableLook, documentDefaults);
+                prevCell = SdtCellReader.ReadCell(cellIndex++, cntCell, table, prevCell, parent, ret, tableStyle, tableLook, documentDefaults);
                 // The content-control cell builder can return null. Such elements are skipped but
                 // still use up a cell index.
                 if (prevCell != null)
