@@ -425,7 +425,7 @@ namespace A {
                         // Auto "after" is dropped between paragraphs that share the same
                         // numbering, so list items stay tight.
                         if ((previousStyle.NumberingStyle != null) && (nextStyle.NumberingStyle != null))
-                            if (previousStyle.NumberingStyle.E == nextStyle.NumberingStyle.E)
+                            if (previousStyle.NumberingStyle.NumberID == nextStyle.NumberingStyle.NumberID)
                                 return result;
                     }
 
@@ -441,7 +441,7 @@ namespace A {
                         if (previousStyle.Id == nextStyle.Id)
                             if (previousStyle.NumberingStyle != null)
                                 if (nextStyle.NumberingStyle != null)
-                                    if (previousStyle.NumberingStyle.E == nextStyle.NumberingStyle.E)
+                                    if (previousStyle.NumberingStyle.NumberID == nextStyle.NumberingStyle.NumberID)
                                         contextualSpacing = true;
                     }
 

@@ -221,7 +221,7 @@ namespace A
 
                             if (ieNextStyle.NumberingStyle != null)
                             {
-                                ieNextStyle = ieNextStyle.NumberingStyle.K(isStylePr.S(), isState);
+                                ieNextStyle = ieNextStyle.NumberingStyle.NumberingStyleWithSelectedFix(isStylePr.S(), isState);
                             }
 
                             MWC isMarginPr = null;

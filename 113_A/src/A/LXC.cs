@@ -451,8 +451,8 @@ namespace A
 
                 if (null != p.NumberingStyle)
                 {
-                    listItemStyle = p.NumberingStyle.J(p, d);
-                    MYC.I(p, listItemStyle);
+                    listItemStyle = p.NumberingStyle.NumberingStyle(p, d);
+                    MYC.RemoveFirstLineIfShiftedOnLeftForSelectedText(p, listItemStyle);
                     p = DGD.Q(p, listItemStyle, d);
                 }
 

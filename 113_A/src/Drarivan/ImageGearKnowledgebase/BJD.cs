@@ -440,7 +440,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 					if (style != null) {
 						DGD effectiveStyle = style;
 						if (effectiveStyle.NumberingStyle != null) {
-							effectiveStyle = effectiveStyle.NumberingStyle.K(style.S(), layout);
+							effectiveStyle = effectiveStyle.NumberingStyle.NumberingStyleWithSelectedFix(style.S(), layout);
 						}
 						MWC indentation = null;
 						if (effectiveStyle.Y<MWC>(LXC.SC, ref indentation)) {

@@ -112,49 +112,49 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             AFD aBorsers = new AFD();
             if (pTableBorders.LeftBorder != null)
-                aBorsers.Left = PKD.Create(pTableBorders.LeftBorder, pRect);
+                aBorsers.Left = PKD.Q(pTableBorders.LeftBorder, pRect);
 
             if (pTableBorders.TopBorder != null)
-                aBorsers.Top = PKD.Create(pTableBorders.TopBorder, pRect);
+                aBorsers.Top = PKD.Q(pTableBorders.TopBorder, pRect);
 
             if (pTableBorders.RightBorder != null)
-                aBorsers.Right = PKD.Create(pTableBorders.RightBorder, pRect);
+                aBorsers.Right = PKD.Q(pTableBorders.RightBorder, pRect);
 
             if (pTableBorders.BottomBorder != null)
-                aBorsers.Bottom = PKD.Create(pTableBorders.BottomBorder, pRect);
+                aBorsers.Bottom = PKD.Q(pTableBorders.BottomBorder, pRect);
 
             if (pTableBorders.InsideHorizontalBorder != null)
-                aBorsers.InsideH = PKD.Create(pTableBorders.InsideHorizontalBorder, pRect);
+                aBorsers.InsideH = PKD.Q(pTableBorders.InsideHorizontalBorder, pRect);
 
             if (pTableBorders.InsideVerticalBorder != null)
-                aBorsers.InsideV = PKD.Create(pTableBorders.InsideVerticalBorder, pRect);
+                aBorsers.InsideV = PKD.Q(pTableBorders.InsideVerticalBorder, pRect);
 
             if (pTableBorders.StartBorder != null)
             {
                 if (pDirection == FlowDirection.LeftToRight)
-                    aBorsers.Left = PKD.Create(pTableBorders.StartBorder, pRect);
+                    aBorsers.Left = PKD.Q(pTableBorders.StartBorder, pRect);
                 else
-                    aBorsers.Right = PKD.Create(pTableBorders.StartBorder, pRect);
+                    aBorsers.Right = PKD.Q(pTableBorders.StartBorder, pRect);
             }
 
             if (pTableBorders.EndBorder != null)
             {
                 if (pDirection == FlowDirection.LeftToRight)
-                    aBorsers.Right = PKD.Create(pTableBorders.EndBorder, pRect);
+                    aBorsers.Right = PKD.Q(pTableBorders.EndBorder, pRect);
                 else
-                    aBorsers.Left = PKD.Create(pTableBorders.EndBorder, pRect);
+                    aBorsers.Left = PKD.Q(pTableBorders.EndBorder, pRect);
             }
 
             // If no table border setter exists yet one is added; otherwise its value is replaced
             // by the merge result.
-            BHD aStyle = pMaker.FindResource(ZUC.VB);
+            BHD aStyle = pMaker.X(ZUC.VB);
             if (aStyle == null)
             {
-                pMaker.Setters.Add(BHD.SettersFactory(ZUC.VB, aBorsers));
+                pMaker.Setters.Add(BHD.F(ZUC.VB, aBorsers));
                 return;
             }
 
-            aStyle.Value = CreateTableBorder(aStyle, BHD.SettersFactory(ZUC.VB, aBorsers)).Value;
+            aStyle.Value = CreateTableBorder(aStyle, BHD.F(ZUC.VB, aBorsers)).Value;
         }
 
         /// <summary>
@@ -165,13 +165,13 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             AFD aParent = pParent.Value as AFD;
             if ( aParent == null )
-                return pCurrent.Clone();
+                return pCurrent.G();
 
             AFD aCurrent = pCurrent.Value as AFD;
             if ( aCurrent == null )
-                return pParent.Clone();
+                return pParent.G();
 
-            return BHD.SettersFactory( ZUC.VB, aCurrent.Clone() );
+            return BHD.F(ZUC.VB, aCurrent.Clone() );
         }
 
         /// <summary>

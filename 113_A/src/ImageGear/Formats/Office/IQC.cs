@@ -246,13 +246,13 @@ namespace ImageGear.Formats.Office {
       if (this.IsFloater) {
         // A floater whose own position applies and which is already positioned does not shift
         // along that axis.
-        if (YRC.E(this.positionX)) {
+        if (YRC.IsAbsolute(this.positionX)) {
           if (this.formatStart.IsPositioned) {
             originX = 0;
           }
         }
 
-        if (YRC.E(this.positionY)) {
+        if (YRC.IsAbsolute(this.positionY)) {
           if (this.formatStart.IsPositioned) {
             originY = 0;
           }
@@ -295,11 +295,11 @@ namespace ImageGear.Formats.Office {
         flow = FlowDirection.LeftToRight;
       }
 
-      if (YRC.E(this.positionX)) {
+      if (YRC.IsAbsolute(this.positionX)) {
         originX = this.positionX.Value;
       }
 
-      if (YRC.E(this.positionY)) {
+      if (YRC.IsAbsolute(this.positionY)) {
         originY = this.positionY.Value;
       }
 
@@ -309,11 +309,11 @@ namespace ImageGear.Formats.Office {
       double ofsX = originX - this.BoundingBox.X;
       double ofsY = originY - this.BoundingBox.Y;
 
-      if (YRC.D(this.positionX)) {
+      if (YRC.IsMargin(this.positionX)) {
         ofsX += this.positionX.Value;
       }
 
-      if (YRC.D(this.positionY)) {
+      if (YRC.IsMargin(this.positionY)) {
         ofsY += this.positionY.Value;
       }
 
