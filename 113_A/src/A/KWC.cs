@@ -24,7 +24,7 @@ namespace A
       private List<DQC> contentList;
       // This is the parent table row for this table cell.
       private LYC parentRow;
-      private IKD cellFlags;
+      private CellFlags cellFlags;
       private List<CQC> ownContentList;
 
       // This constructor is used to create a table cell out of nothing.
@@ -35,7 +35,7 @@ namespace A
          // A new cell starts with no parent, no flags and empty lists. UG then fills it in.
          this.Content = new List<DQC>();
          this.Parent = null;
-         this.Flags = IKD.A;
+         this.Flags = CellFlags.A;
          this.OwnContent = new List<CQC>();
       }
 
@@ -310,7 +310,7 @@ namespace A
          }
       }
 
-      public IKD Flags
+      public CellFlags Flags
       {
          get
          {
@@ -1140,10 +1140,10 @@ namespace A
       public override void HE()
       {
          // Own content, such as the border strokes, is drawn first within the inner bounds. Nested
-         // tables are re-laid out only when IKD.B marks that the cell holds one.
+         // tables are re-laid out only when CellFlags.B marks that the cell holds one.
          DID.K(this.Border, this, this.InnerBounds, this.OwnContent);
 
-         if ((this.Flags & IKD.B) != 0)
+         if ((this.Flags & CellFlags.B) != 0)
          {
             foreach (DQC element in this.Content)
             {
@@ -2041,7 +2041,7 @@ namespace A
                   if (table != null)
                   {
                      cell.Content.Add(table);
-                     cell.Flags |= IKD.B;
+                     cell.Flags |= CellFlags.B;
                   }
 
                   // This ensures that if a paragraph follows this table, it will be treated as a new paragraph.
