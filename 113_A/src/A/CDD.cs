@@ -64,6 +64,10 @@ namespace A
             // The implicit conversion wraps the enum in an EnumValue, so this property is never
             // null after construction.
             TableCellAlignment = TableVerticalAlignmentValues.Top;
+            // Headers and footers are drawn half transparent unless the options ask for them to be
+            // opaque (as in the converter context, this class's twin under other names).
+            HeaderOpacity = 0.5;
+            FooterOpacity = 0.5;
         }
         #endregion //Initialization
 
@@ -187,6 +191,16 @@ namespace A
                 tableCellAlignment = value;
             }
         }
+
+		/// <summary>
+		/// Gets the opacity of the page headers (PTC).
+		/// </summary>
+		public double HeaderOpacity { get; private set; }
+
+		/// <summary>
+		/// Gets the opacity of the page footers (EGD).
+		/// </summary>
+		public double FooterOpacity { get; private set; }
         #endregion //Public Properties
     }
 }

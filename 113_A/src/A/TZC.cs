@@ -232,7 +232,7 @@ namespace A {
 			}
 
 			TextDecorationCollection textDecorations = null;
-			if (Style.Y<TextDecorationCollection>(FQC.T, out textDecorations)) {
+			if (Style.Y<TextDecorationCollection>(FQC.T, ref textDecorations)) {
 				// If no leader block exists, a temporary "\t" block is appended only for the
 				// decoration calls and then removed. An existing leader block is kept.
 				bool requiresVMLElement = leaderBlock == null;

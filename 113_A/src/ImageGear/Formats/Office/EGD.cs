@@ -5,6 +5,11 @@ using DocumentFormat.OpenXml.Wordprocessing;
 
 namespace ImageGear.Formats.Office
 {
+    /// <summary>
+    /// Footer block placed at the bottom of a page, the header PTC's counterpart; it owns its child
+    /// blocks in Content, mirrored as child XML elements. (Its members took another version's
+    /// names, now those the Word map gives the header: PE, GE, LE, and UG for Convert.)
+    /// </summary>
     internal class EGD : DQC
     {
         private const string ftr = "ftr";
@@ -16,7 +21,7 @@ namespace ImageGear.Formats.Office
             this.Content = new List<DQC>();
         }
 
-        public override bool IsEmpty
+        public override bool PE
         {
             get
             {
@@ -36,7 +41,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public static EGD Convert(OIE pageView, LCD documentConverter)
+        public static EGD UG(OIE pageView, LCD documentConverter)
         {
             double pageNumberVerticalPosition;
             Footer footer = documentConverter.GetFooter(out pageNumberVerticalPosition);
@@ -46,69 +51,70 @@ namespace ImageGear.Formats.Office
             // The page size is saved and the height set to zero because footer conversion lays
             // content out by growing the page height. The height gained afterwards gives the
             // footer's height, and then the page size is restored.
-            double originalPageH = pageView.ImageViewer.Size.Height;
-            double originalPageW = pageView.ImageViewer.Size.Width;
-            double originalMarginW = pageView.ImageViewer.Margin.Width;
-            pageView.ImageViewer.Size.Height = 0;
+            double originalPageH = pageView.TN.N.Y;
+            double originalPageW = pageView.TN.N.X;
+            double originalMarginW = pageView.TN.O.H;
+            pageView.TN.N.Y = 0;
 
             EGD footerXML = new EGD((pageView as System.Xml.XmlDocument).CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
             footerXML.BoundingBox.Width = originalMarginW;
-            footerXML.BoundingBox.X = pageView.ImageViewer.Size.Width;
-            footerXML.BoundingBox.Y = pageView.ImageViewer.Size.Height;
-            footerXML.SetStateTo(OWC.DropCap, true);
-            footerXML.SetStateTo(OWC.IgnoreFootnoteDeclarations, true);
+            footerXML.BoundingBox.X = pageView.TN.N.X;
+            footerXML.BoundingBox.Y = pageView.TN.N.Y;
+            footerXML.OG(OWC.J, true);
+            footerXML.OG(OWC.K, true);
             Convert(footer.Elements(), footerXML, originalMarginW, documentConverter);
             // The footer's height is the page height reached during conversion minus its start Y.
             // For example, a start of 0 and a final height of 40 give 40.
-            footerXML.BoundingBox.Height = pageView.ImageViewer.Size.Height - footerXML.BoundingBox.Y;
-            pageView.ImageViewer.Size.Width = originalPageW;
-            pageView.ImageViewer.Size.Height = originalPageH;
+            footerXML.BoundingBox.Height = pageView.TN.N.Y - footerXML.BoundingBox.Y;
+            pageView.TN.N.X = originalPageW;
+            pageView.TN.N.Y = originalPageH;
 
             // A footer with no converted content is not attached to the page.
             if (footerXML.Content.Count == 0)
                 return null;
 
             // The footer's bottom edge sits pageNumberVerticalPosition above the page bottom.
-            double footerPosition = pageView.ImageViewer.Bottom - pageNumberVerticalPosition - footerXML.BoundingBox.Height;
+            double footerPosition = pageView.TN.K - pageNumberVerticalPosition - footerXML.BoundingBox.Height;
 
-            footerXML.MoveBy(0, footerPosition - footerXML.BoundingBox.Y);
+            footerXML.LE(0, footerPosition - footerXML.BoundingBox.Y);
 
             // Ensure no overlap with deadzone + padding
-            double minimumBottom = pageView.ImageViewer.Margin.Top + pageView.ImageViewer.Margin.Height;
+            double minimumBottom = pageView.TN.O.G + pageView.TN.O.I;
             footerPosition -= 1; // padding
 
             // If the footer would rise above the bottom of the content area, the bottom padding
             // grows by the overlap. For example, a minimum of 700 and a position of 680 add 20.
             if (footerPosition < minimumBottom)
             {
-                NDE padding = pageView.ImageViewer.Padding;
+                NDE padding = pageView.TN.M;
                 padding.Bottom += minimumBottom - footerPosition;
-                pageView.ImageViewer.Padding = padding;
-                // When the header-found state is set, the footer is built again against the new
-                // padding. The EGD built on this pass is neither attached nor returned.
-                if (footerXML.IsStateSet(OWC.FoundHeader))
+                pageView.TN.M = padding;
+                // When the footer holds a floater (OWC.I, which its paragraphs pass up), the footer
+                // is built again against the new margins. The EGD built on this pass is neither
+                // attached nor returned.
+                if (footerXML.NG(OWC.I))
                 {
-                    return EGD.Convert(pageView, documentConverter);
+                    return EGD.UG(pageView, documentConverter);
                 }
             }
 
             // The tag name is given its final value only after layout and the possible rebuild.
-            footerXML.XmlTagName = WLD.B(29414);
+            footerXML.OF = WLD.B(29414);
 
-            if (!documentConverter.IsFlagSet(ImGearWordRenderOptions.OpaqueHeadersFooters))
-                footerXML.Opacity = documentConverter.Defaults.FooterOpacity;
+            if (!documentConverter.IB(ImGearWordRenderOptions.OpaqueHeadersFooters))
+                footerXML.XF = documentConverter.Defaults.FooterOpacity;
 
-            pageView.BindingElement.AppendChild(footerXML.BindingElement);
+            pageView.SN.AppendChild(footerXML.BindingElement);
 
             return footerXML;
         }
 
-        public override CQC CreateClone(OIE pageView)
+        public override CQC GE(OIE pageView)
         {
             EGD result = new EGD((pageView as System.Xml.XmlDocument).CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
             foreach (DQC child in this.Content)
             {
-                DQC childTemp = child.CreateClone(pageView) as DQC;
+                DQC childTemp = child.GE(pageView) as DQC;
                 if (childTemp == null)
                     continue;
 
@@ -117,9 +123,9 @@ namespace ImageGear.Formats.Office
             }
             if (this.Style != null)
             {
-                result.Style = this.Style.Clone();
+                result.Style = this.Style.S();
             }
-            result.XmlTagName = this.XmlTagName;
+            result.OF = this.OF;
 
             // Bounding box values are copied one by one so that the clone does not share the
             // source's box.
@@ -130,12 +136,12 @@ namespace ImageGear.Formats.Office
             return result;
         }
 
-        public override void MoveBy(double xDiff, double yDiff)
+        public override void LE(double xDiff, double yDiff)
         {
-            base.MoveBy(xDiff, yDiff);
+            base.LE(xDiff, yDiff);
             foreach (DQC element in this.Content)
             {
-                element.MoveBy(xDiff, yDiff);
+                element.LE(xDiff, yDiff);
             }
         }
 
@@ -147,7 +153,7 @@ namespace ImageGear.Formats.Office
                 Paragraph paragraph = element as Paragraph;
                 if (paragraph != null)
                 {
-                    lastParagraph = LXC.Convert(paragraph, lastParagraph, footerElement.BindingElement, maxWidth, null, documentConverter);
+                    lastParagraph = LXC.UG(paragraph, lastParagraph, footerElement.BindingElement, maxWidth, null, documentConverter);
                     if (lastParagraph != null)
                     {
                         footerElement.Content.Add(lastParagraph);
@@ -159,7 +165,7 @@ namespace ImageGear.Formats.Office
                 Table table = element as Table;
                 if (table != null)
                 {
-                    ZUC tempTable = ZUC.Convert(table, lastParagraph, maxWidth, footerElement.BindingElement, null, documentConverter);
+                    ZUC tempTable = ZUC.UG(table, lastParagraph, maxWidth, footerElement.BindingElement, null, documentConverter);
                     if (tempTable != null)
                     {
                         footerElement.Content.Add(tempTable);
@@ -174,12 +180,12 @@ namespace ImageGear.Formats.Office
                 SdtBlock sdt = element as SdtBlock;
                 if (sdt != null)
                 {
-                    MCD result = MCD.Convert(sdt, lastParagraph, footerElement.BindingElement, maxWidth, null, documentConverter);
+                    MCD result = MCD.UG(sdt, lastParagraph, footerElement.BindingElement, maxWidth, null, documentConverter);
                     if (result != null)
                     {
                         footerElement.Content.Add(result);
                         footerElement.TextFlags |= result.TextFlags;
-                        lastParagraph = result.LastParagraph;
+                        lastParagraph = result.BL;
                     }
                     continue;
                 }
@@ -190,7 +196,7 @@ namespace ImageGear.Formats.Office
                     // Only the fallback branch of alternate content is converted. Its elements are
                     // added to the same footer, but the paragraph chain does not continue into
                     // them or back out of them.
-                    OpenXmlCompositeElement fallback = CQC.GetFallback(alternateContent);
+                    OpenXmlCompositeElement fallback = CQC.ZF(alternateContent);
                     if (fallback != null)
                     {
                         Convert(fallback.Elements(), footerElement, maxWidth, documentConverter);
