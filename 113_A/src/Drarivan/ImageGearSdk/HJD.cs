@@ -83,9 +83,9 @@ namespace Drarivan.ImageGearSdk
 		/// <param name="parent">The parent node element is being assigned to.</param>
 		public override void EF(JWC frame, CQC parent)
 		{
-			// Each call takes the next number from RB and increments it, so every group gets a
-			// distinct name.
-			OF = String.Format(CultureInfo.InvariantCulture, WLD.B(3163), BF, RB++);
+			// Each call takes the next number from the shape counter JQC keeps (RB in this map) and
+			// increments it, so every group gets a distinct name.
+			OF = String.Format(CultureInfo.InvariantCulture, WLD.B(3163), BF, showDifferenceX++);
 
 			// The default behavior is to assign the grouping shape as a frame.
 			frame.KF(this, false);
