@@ -2294,7 +2294,7 @@ namespace A
                      {
                         BoundingBox.Width = table.ColumnGrid[column];
                      }
-                     else if (table.XH == IGTableLayoutType.Autofit)
+                     else if (table.XH == IGTableLayoutType.Auto)
                      {
                         if (table.ColumnGrid.IgnoreCellWidth)
                         {

@@ -2081,7 +2081,7 @@ namespace A
         /// <param name="direct">The direct format to append setting to.</param>
         /// <param name="just">The justification element.</param>
         /// <param name="dir">The flowing direction setting.</param>
-        internal static void DI(DGD direct, Justification just, FlowDirection dir)
+        private static void DI(DGD direct, Justification just, FlowDirection dir)
         {
             if (null == just.Val)
             {
