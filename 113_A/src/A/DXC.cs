@@ -1,5 +1,6 @@
 using A;using System;
 using System.Collections.Generic;
+using Drarivan.ImageGearOfficeSdk;
 using System.Xml;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -368,7 +369,7 @@ namespace A
                             {
                                 color.Rgb = HexBinaryValue.FromString(colorCode);
                             }
-                            System.Windows.Media.Color textColor = BBD.C(color, document, out resolved);
+                            System.Windows.Media.Color textColor = ColorHelper.GetColor(color, document, out resolved);
                             // The brush changes only if BBD.C reports that the colour was
                             // resolved. The text after the code is emitted either way.
                             if (resolved)
@@ -592,7 +593,7 @@ namespace A
                             // and height are rounded to whole units.
                             double offsetX = 0;
                             double offsetY = 0;
-                            runs.Add(QZC.AG(document, element.SP, headerImage.ImgPart.GetStream(),
+                            runs.Add(MsoPicture.Create(document, element.SP, headerImage.ImgPart.GetStream(),
                                 (int)Math.Round(headerImage.ImgWidth), (int)Math.Round(headerImage.ImgHeight),
                                 offsetX, offsetY, crop));
                             if (segment.Length > 1)

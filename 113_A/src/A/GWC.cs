@@ -291,7 +291,7 @@ namespace A
       {
         DocumentFormat.OpenXml.Drawing.Run A3 = new DocumentFormat.OpenXml.Drawing.Run();
         A3.Text = new DocumentFormat.OpenXml.Drawing.Text(WLD.B(8327));
-        ozc1 = OZC.IG(A3, gwc, A2 ?? E.RunStyle, (LPC) null, G.Parent);
+        ozc1 = OZC.IG(A3, gwc, A2 ?? E.RunStyle, (NLD) null, G.Parent);
       }
       OZC ozc2 = (OZC) null;
       if (A1 != null)

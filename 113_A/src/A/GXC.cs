@@ -680,7 +680,7 @@ namespace A
         /// </summary>
         protected override void Z()
         {
-            foreach (FPC itemMergedCellDescriptor in MergedCellDescriptions) itemMergedCellDescriptor.I();
+            foreach (CellRangeReference itemMergedCellDescriptor in MergedCellDescriptions) itemMergedCellDescriptor.ClearResult();
             base.Z();
         }
         /// <summary>
@@ -724,7 +724,7 @@ namespace A
                 foreach (MergeCell item in mergeCells.Elements<MergeCell>())
                 {
                     if (item.Reference != null && item.Reference.HasValue)
-                        MergedCellDescriptions.Add(new FPC(item.Reference.Value));
+                        MergedCellDescriptions.Add(new CellRangeReference(item.Reference.Value));
                     continue;
                 }
         }

@@ -209,13 +209,13 @@ namespace A
         {
             var r = GID.AG(this.QE.BindingElement.SP);
             // The group size is truncated to whole units before it is passed on.
-            var image2 = QZC.AG(r.BindingElement, image.GetStream(), (int)this.QE.BoundingBox.H, (int)this.QE.BoundingBox.I, blipFill, this.Document);
+            var image2 = MsoPicture.Create(r.BindingElement, image.GetStream(), (int)this.QE.BoundingBox.H, (int)this.QE.BoundingBox.I, blipFill, this.Document);
 
             if (image2 != null)
             {
                 double ix = 0.0, iy = 0.0;
 
-                if (QZC.TI(blipFill) != null)
+                if (MsoPicture.GetFillRectangle(blipFill) != null)
                 {
                     r.AH = this.QE.BoundingBox.H;
                     r.BH = this.QE.BoundingBox.I;
@@ -223,7 +223,7 @@ namespace A
                 else
                 {
                     double sx = 1.0, sy = 1.0;
-                    DrawingML.Tile tile = QZC.UI(blipFill);
+                    DrawingML.Tile tile = MsoPicture.GetTile(blipFill);
 
                     if (tile != null)
                     {

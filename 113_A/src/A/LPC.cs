@@ -1,6 +1,7 @@
 #define CODE_ANALYSIS
 
 using System.Diagnostics.CodeAnalysis;
+using Drarivan.ImageGearOfficeSdk;
 using System.Windows;
 
 namespace A
@@ -772,12 +773,12 @@ namespace A
 
         public System.Windows.Media.Brush AB(DocumentFormat.OpenXml.Spreadsheet.Color color, FKD context)
         {
-            return BBD.A(color, this, context);
+            return ColorHelper.GetBrush(color, this, context);
         }
 
         public void BB(DocumentFormat.OpenXml.Spreadsheet.Fill fill, FKD context)
         {
-            BBD.B<NRC>(fill, this, context);
+            ColorHelper.GetBrush<NRC>(fill, this, context);
         }
 
         public void CB(DocumentFormat.OpenXml.Spreadsheet.Font font, FKD context)

@@ -247,7 +247,7 @@ namespace A
             // picture, y moves down by 4.
             y += (paragraph.FirstLineMetrics.Height - size) / 2.0;
             // Assumes GB resolved an ImagePart; a different part type gives a null imagePart here.
-            QZC picture = QZC.AG(paragraph.BindingElement, imagePart.GetStream(), size, size, context.Parent);
+            MsoPicture picture = MsoPicture.Create(paragraph.BindingElement, imagePart.GetStream(), size, size, context.Parent);
             labelContent = picture;
          }
          else

@@ -689,7 +689,7 @@ namespace A
             TextDecorationCollection decorations = null;
             // Only strikethrough and underline decorations have an effect. Other locations are
             // ignored.
-            if (this.Style.V(RPC.S, out decorations))
+            if (this.Style.V(RPC.S, ref decorations))
             {
                 foreach (TextDecoration decoration in decorations)
                 {

@@ -232,11 +232,13 @@ namespace A
                 cell.BoundingBox.H = output.SP.TN.O.H;
             }
 
-            FPC range = sheet.MergedCellDescriptions.A(cell);
+            CellRangeReference range = sheet.MergedCellDescriptions.A(cell);
             if (range != null)
             {
-                PUC master;
-                bool isMaster = range.J(cell, output.SP, sheet, out master);
+                // The range's first cell on the page makes its master, which every cell of the
+                // range then joins.
+                PUC master = range.UpdateResult(cell, output.SP, sheet);
+                bool isMaster = master.OpenXmlCell == cell.OpenXmlCell;
                 // The master's content is built once: when the master is made, or at the last
                 // column of the range or page on the range's (or page's) last row.
                 if (isMaster || cell.Reference.G == page.EndColumn && (cell.Reference.H == range.EndCell.H || cell.Reference.H == page.EndRow))

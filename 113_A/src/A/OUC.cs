@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace A
 {
-    internal class OUC : List<FPC>
+    internal class OUC : List<CellRangeReference>
     {
         public OUC()
         {
@@ -13,15 +13,15 @@ namespace A
         /// Returns the first range whose H accepts the cell's reference, or null if none does. When
         /// ranges overlap, list order decides which one wins.
         /// </summary>
-        internal FPC A(NRC cell)
+        internal CellRangeReference A(NRC cell)
         {
-            FPC match = null;
+            CellRangeReference match = null;
 
-            foreach (FPC candidate in this)
+            foreach (CellRangeReference candidate in this)
             {
-                FPC range = candidate;
+                CellRangeReference range = candidate;
 
-                if (range.H(cell.Reference.I))
+                if (range.Contains(cell.Reference.I))
                 {
                     match = range;
                     break;

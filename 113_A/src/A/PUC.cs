@@ -18,11 +18,11 @@ namespace A
         private const string ElementPrefix = "mc";
 
         private static int counter = 0;
-        private FPC range;
+        private CellRangeReference range;
         private List<NRC> cells;
         private bool complete;
 
-        internal PUC(NRC cell, OIE document, FPC range)
+        internal PUC(NRC cell, OIE document, CellRangeReference range)
             : base(document.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD)
         {
             this.range = range;
@@ -54,7 +54,7 @@ namespace A
             }
         }
 
-        internal FPC DH
+        internal CellRangeReference DH
         {
             get
             {

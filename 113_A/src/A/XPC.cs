@@ -1,6 +1,7 @@
 using DocumentFormat.OpenXml.Spreadsheet;
 using ImageGear.Formats.Office.Spreadsheets;
 using System;
+using Drarivan.ImageGearOfficeSdk;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Windows.Media;
@@ -374,7 +375,7 @@ namespace A
             bool flag = false;
             Color c;
             c = default(Color);
-            c = BBD.C(properties.Color, context, out flag);
+            c = ColorHelper.GetColor(properties.Color, context, out flag);
             if (flag)
             {
                 a = new SolidColorBrush(c);

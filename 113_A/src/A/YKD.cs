@@ -194,7 +194,7 @@ namespace A
             // 7, so a 14 by 7 image becomes 7 by 3.5.
             if (this.markerStyle == DocumentFormat.OpenXml.Drawing.Charts.MarkerStyleValues.Picture && base.FillStyle != null && base.FillStyle.P)
             {
-                QZC picture = QZC.AG(this.QE.BindingElement, base.FillStyle.Image.GetStream(), 0, 0, base.FillStyle.BlipFill, base.Document);
+                MsoPicture picture = MsoPicture.Create(this.QE.BindingElement, base.FillStyle.Image.GetStream(), 0, 0, base.FillStyle.BlipFill, base.Document);
                 double scale = 1.0;
                 if (this.fixedSize)
                 {
