@@ -6,9 +6,8 @@ namespace A
 {
     /// <summary>
     /// The slide renderer: holds what the shapes of one slide are loaded with (the document K, the
-    /// theme and colour map L, the master M and layout N, the root element O). Loading the master,
-    /// layout and slide shape trees into the output page waits on the shape loaders, which no file
-    /// holds, so nothing makes a CUC yet.
+    /// theme and colour map L, the master M and layout N, the root element O, the background), and
+    /// Q loads the background and the master, layout and slide shape trees into the output page.
     /// </summary>
     internal partial class CUC
     {
@@ -61,6 +60,12 @@ namespace A
         public JSD O { get; private set; }
 
         /// <summary>
+        /// Gets the background of the slide (its own, else its layout's, else its master's); null
+        /// when none of them has one.
+        /// </summary>
+        public FED Background { get; private set; }
+
+        /// <summary>
         /// True while the master or layout shape trees load.
         /// </summary>
         public bool IsLayoutLoading { get; private set; }
@@ -98,16 +103,74 @@ namespace A
         }
 
         /// <summary>
-        /// Where the shapes of a slide (with those of its master and layout, when shown) are to
-        /// load into the root element of the output page; until the shape loaders exist it loads
-        /// nothing.
+        /// Loads the shapes of a slide, with those of its master and layout when shown, into the
+        /// root element of the output page.
         /// </summary>
         public static void Q(SlidePart slidePart, JSD root, OLD document)
         {
-            // The shape trees of the master, layout and slide load into the root through the group
-            // loader GED and the shape loaders it calls, with the master and layout (FFD.Create)
-            // and the theme with the colour maps of the master, layout and slide (WSC) held by a
-            // CUC. No file holds those loaders yet, so nothing is set up and the page has no shapes.
+            SlideMasterPart masterPart = slidePart.SlideLayoutPart.SlideMasterPart;
+            Pml.SlideMaster master = masterPart.SlideMaster;
+            Pml.SlideLayout layout = slidePart.SlideLayoutPart.SlideLayout;
+
+            // The master layer always shows its shapes; only the layout and the slide can hide
+            // them. A missing ShowMasterShapes on the layout means true.
+            FFD masterLayer = FFD.Create(true, master.CommonSlideData, masterPart);
+            FFD layoutLayer = FFD.Create(layout.ShowMasterShapes != null ? layout.ShowMasterShapes.Value : true, layout.CommonSlideData, slidePart.SlideLayoutPart);
+
+            // The colour map is taken from the master, then the layout's override, then the
+            // slide's, each later one winning.
+            WSC theme = new WSC(document);
+            theme.LoadFromSlideMaterPart(masterPart);
+            if (layout.ColorMapOverride != null)
+                theme.LoadColorOverride(layout.ColorMapOverride.OverrideColorMapping);
+            if (slidePart.Slide.ColorMapOverride != null)
+                theme.LoadColorOverride(slidePart.Slide.ColorMapOverride.OverrideColorMapping);
+
+            CUC cuc = new CUC(slidePart, theme, layoutLayer, masterLayer, root, document);
+            if (cuc.slide.CommonSlideData != null)
+                cuc.Load(cuc.slide.CommonSlideData);
+        }
+
+        private void Load(Pml.CommonSlideData commonSlideData)
+        {
+            // The background falls back from the slide to the layout to the master.
+            BackgroundSource source = BackgroundSource.SlideElement;
+            Pml.Background background = commonSlideData.Background;
+            if (background == null)
+            {
+                background = this.N.Background;
+                source = BackgroundSource.LayoutElement;
+            }
+            if (background == null)
+            {
+                background = this.M.Background;
+                source = BackgroundSource.MasterElement;
+            }
+            if (background != null)
+            {
+                this.Background = FED.PE(background, this, source, null);
+                this.O.AppendChild(this.Background.WE.BindingElement);
+            }
+
+            // Master shapes need both the layout and the slide to allow them; while the master or
+            // layout trees load, relationship ids resolve against their parts (P).
+            if (this.N.ShowMasterShapes && this.showMasterShapes && this.M.ShapeTree != null)
+            {
+                this.IsLayoutLoading = true;
+                this.IsMasterLayoutLoading = true;
+                this.O.AppendChild(GED.PE(this.M.ShapeTree, this, null).BindingElement);
+            }
+            if (this.showMasterShapes && this.N.ShapeTree != null)
+            {
+                this.IsLayoutLoading = true;
+                this.IsMasterLayoutLoading = false;
+                this.O.AppendChild(GED.PE(this.N.ShapeTree, this, null).BindingElement);
+            }
+            this.IsLayoutLoading = false;
+            this.IsMasterLayoutLoading = false;
+
+            if (commonSlideData.ShapeTree != null)
+                this.O.AppendChild(GED.PE(commonSlideData.ShapeTree, this, null).BindingElement);
         }
     }
 }

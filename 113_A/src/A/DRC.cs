@@ -260,7 +260,7 @@ namespace A {
         /// The path to image file.
         /// </returns>
         private string BF(ImagePart image, BlipFill blipFill) {
-            YED imageShape = YED.GE(this.WE.BindingElement.SP);
+            YED imageShape = YED.Create(this.WE.BindingElement.SP);
 
             UGD temp = UGD.GE(imageShape.BindingElement, image.GetStream(), (int)this.WE.BoundingBox.H, (int)this.WE.BoundingBox.I, blipFill, this.Document);
             if (temp != null) {
@@ -269,8 +269,8 @@ namespace A {
                 // A stretched image is sized to the full shape bounds; otherwise the image keeps
                 // its own size, scaled by the tile ratios.
                 if (UGD.DF(blipFill) != null) {
-                    imageShape.OE = this.WE.BoundingBox.H;
-                    imageShape.PE = this.WE.BoundingBox.I;
+                    imageShape.ShapeWidth = this.WE.BoundingBox.H;
+                    imageShape.ShapeHeight = this.WE.BoundingBox.I;
                 } else {
                     // Tile ratios default to 1 and offsets to 0 when the tile element or any
                     // attribute is missing.
@@ -279,28 +279,28 @@ namespace A {
                     Tile tile = UGD.EF(blipFill);
                     if (tile != null) {
                         if (tile.HorizontalRatio != null) {
-                            ratioHorz = TSC.E(tile.HorizontalRatio.Value);
+                            ratioHorz = TSC.Pct(tile.HorizontalRatio.Value);
                         }
 
                         if (tile.VerticalRatio != null) {
-                            ratioVert = TSC.E(tile.VerticalRatio.Value);
+                            ratioVert = TSC.Pct(tile.VerticalRatio.Value);
                         }
 
                         if (tile.HorizontalOffset != null) {
-                            offsetX = TSC.C(tile.HorizontalOffset.Value);
+                            offsetX = TSC.EmuToDIPs(tile.HorizontalOffset.Value);
                         }
 
                         if (tile.VerticalOffset != null) {
-                            offsetY = TSC.C(tile.VerticalOffset.Value);
+                            offsetY = TSC.EmuToDIPs(tile.VerticalOffset.Value);
                         }
                     }
 
                     // Both dimensions are scaled by the product of the two ratios, so horizontal
                     // 0.5 and vertical 2 keep a 100 by 50 image at 100 by 50.
-                    imageShape.OE = temp.OrigWidth * ratioHorz * ratioVert;
-                    imageShape.PE = temp.OrigHeight * ratioVert * ratioHorz;
+                    imageShape.ShapeWidth = temp.OrigWidth * ratioHorz * ratioVert;
+                    imageShape.ShapeHeight = temp.OrigHeight * ratioVert * ratioHorz;
 
-                    imageShape.CF = string.Format(
+                    imageShape.BoundaryMode = string.Format(
                         System.Globalization.CultureInfo.InvariantCulture,
                         WLD.B(7780),
                         temp.OrigWidth,
@@ -312,7 +312,7 @@ namespace A {
                 imageShape.QC = this.WE.BoundingBox.F + offsetX;
                 imageShape.RC = this.WE.BoundingBox.G + offsetY;
 
-                imageShape.SE(temp);
+                imageShape.Add(temp);
 
                 return imageShape.FD;
             }

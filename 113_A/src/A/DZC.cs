@@ -40,6 +40,26 @@ namespace A
 
         public BlipFill BlipFill { get; private set; }
 
+        /// <summary>
+        /// True when the fill is a picture (its image part was found).
+        /// </summary>
+        public bool P
+        {
+            get { return Image != null; }
+        }
+
+        /// <summary>
+        /// The opacity of the picture: the blip's fixed alpha (alphaModFix), 1 when it has none.
+        /// </summary>
+        public double R()
+        {
+            AlphaModulationFixed alpha = BlipFill != null && BlipFill.Blip != null ? BlipFill.Blip.GetFirstChild<AlphaModulationFixed>() : null;
+            if (alpha == null || alpha.Amount == null)
+                return 1.0;
+
+            return TSC.Pct(alpha.Amount.Value);
+        }
+
         public DZC Clone()
         {
             return new DZC(this);

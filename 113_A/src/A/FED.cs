@@ -21,7 +21,7 @@ internal class FED : VWC
       this.WE.FD = WLD.B(1456);
     }
 
-    internal static FED PE(Background background, CUC context, BUC source, DUC transform)
+    internal static FED PE(Background background, CUC context, BackgroundSource source, DUC transform)
     {
       FED fed = new FED(background, context, transform);
       fed.Load(source);
@@ -31,12 +31,12 @@ internal class FED : VWC
     /// <summary>
     /// The background covers the full slide size, with its origin at 0,0.
     /// </summary>
-    private void Load(BUC source)
+    private void Load(BackgroundSource source)
     {
       this.WE.BoundingBox.F = 0.0;
       this.WE.BoundingBox.G = 0.0;
-      this.WE.BoundingBox.H = this.FF.K.V.Width;
-      this.WE.BoundingBox.I = this.FF.K.V.Height;
+      this.WE.BoundingBox.H = this.Framework.K.SlideSize.Width;
+      this.WE.BoundingBox.I = this.Framework.K.SlideSize.Height;
       if (this.background.BackgroundProperties != null)
       {
         // When several fill elements are present, the later one replaces the earlier one.
@@ -54,7 +54,7 @@ internal class FED : VWC
       if (this.background.BackgroundStyleReference != null)
       {
         uint style = (uint) (this.background.BackgroundStyleReference.Index ?? (UInt32Value) 0U);
-        this.FillStyle = this.FF.L.R(style);
+        this.FillStyle = this.Framework.L.GetBackgroundOrFillStyle(style);
         this.FillStyle.N(this.background.BackgroundStyleReference);
       }
       OTD oTd = new OTD(0.0, 0.0, this.WE.BoundingBox.H, this.WE.BoundingBox.I);
@@ -64,7 +64,7 @@ internal class FED : VWC
         // A fill flagged P gets no brush here. Instead it is applied through BF to the created
         // shape.
         if (!this.FillStyle.P)
-          foreground = this.FillStyle.M(this.FF.L, new Rect(this.WE.BoundingBox.F, this.WE.BoundingBox.G, this.WE.BoundingBox.H, this.WE.BoundingBox.I), this.ShapeTransform != null ? this.ShapeTransform.RotationAngle : 0.0);
+          foreground = this.FillStyle.M(this.Framework.L, new Rect(this.WE.BoundingBox.F, this.WE.BoundingBox.G, this.WE.BoundingBox.H, this.WE.BoundingBox.I), this.ShapeTransform != null ? this.ShapeTransform.RotationAngle : 0.0);
       }
       RAD backgroundShape = RAD.GE(this.WE.BindingElement.SP, null, oTd, foreground);
       if (this.FillStyle != null && this.FillStyle.P)
@@ -75,16 +75,16 @@ internal class FED : VWC
     /// <summary>
     /// Which container resolves the relationship id depends on where the background came from.
     /// </summary>
-    private ImagePart GetImagePart(BlipFill blipFill, BUC source)
+    private ImagePart GetImagePart(BlipFill blipFill, BackgroundSource source)
     {
       switch (source)
       {
-        case BUC.B:
-          return this.FF.M.K((string) blipFill.Blip.Embed) as ImagePart;
-        case BUC.C:
-          return this.FF.N.K((string) blipFill.Blip.Embed) as ImagePart;
+        case BackgroundSource.MasterElement:
+          return this.Framework.M.GetPartById((string) blipFill.Blip.Embed) as ImagePart;
+        case BackgroundSource.LayoutElement:
+          return this.Framework.N.GetPartById((string) blipFill.Blip.Embed) as ImagePart;
         default:
-          return this.FF.P((string) blipFill.Blip.Embed) as ImagePart;
+          return this.Framework.P((string) blipFill.Blip.Embed) as ImagePart;
       }
     }
   }

@@ -51,43 +51,43 @@ internal class GED : VWC
         {
           // While a layout is loading, placeholder children are skipped. The same rule applies to
           // each child kind below.
-          if (!this.FF.IsLayoutLoading || !ALD.UF(shape))
+          if (!this.Framework.IsLayoutLoading || !ALD.UF(shape))
           {
-            VWC vwc = ALD.PE(shape, this.FF, this.groupTransform);
+            VWC vwc = ALD.PE(shape, this.Framework, this.groupTransform);
             // EF is added before WE, so it comes first in the group.
-            if (vwc.EF != null)
-              this.WE.SE(vwc.EF);
+            if (vwc.EffectiveShapeInfo != null)
+              this.WE.SE(vwc.EffectiveShapeInfo);
             this.WE.SE(vwc.WE);
           }
         }
         else if (openXmlElement is GroupShape childGroup)
         {
-          if (!this.FF.IsLayoutLoading || !GED.UF((GroupShapeType) childGroup))
+          if (!this.Framework.IsLayoutLoading || !GED.UF((GroupShapeType) childGroup))
           {
-            OED child = GED.PE((GroupShapeType) childGroup, this.FF, this.groupTransform);
+            OED child = GED.PE((GroupShapeType) childGroup, this.Framework, this.groupTransform);
             this.WE.SE(child);
           }
         }
         else if (openXmlElement is Picture picture)
         {
-          if (!this.FF.IsLayoutLoading || !WWC.UF(picture))
+          if (!this.Framework.IsLayoutLoading || !WWC.UF(picture))
           {
-            OED child = WWC.PE(picture, this.FF, this.groupTransform);
+            OED child = WWC.PE(picture, this.Framework, this.groupTransform);
             this.WE.SE(child);
           }
         }
         else if (openXmlElement is ConnectionShape connectionShape)
         {
-          if (!this.FF.IsLayoutLoading || !SGD.UF(connectionShape))
+          if (!this.Framework.IsLayoutLoading || !SGD.UF(connectionShape))
           {
-            OED child = SGD.PE(connectionShape, this.FF, this.groupTransform);
+            OED child = SGD.PE(connectionShape, this.Framework, this.groupTransform);
             this.WE.SE(child);
           }
         }
-        else if (openXmlElement is GraphicFrame graphicFrame && (!this.FF.IsLayoutLoading || !XWC.UF(graphicFrame)))
+        else if (openXmlElement is GraphicFrame graphicFrame && (!this.Framework.IsLayoutLoading || !XWC.UF(graphicFrame)))
         {
           // A graphic frame can yield no object, which is why it is checked for null.
-          OED child = XWC.VF(graphicFrame, this.FF, this.groupTransform);
+          OED child = XWC.VF(graphicFrame, this.Framework, this.groupTransform);
           if (child != null)
             this.WE.SE(child);
         }
@@ -103,7 +103,7 @@ internal class GED : VWC
         return;
       // The group's bounding box is taken from its own transform.
       this.groupTransform = DUC.H(transformGroup);
-      this.MF(this.groupTransform);
+      this.ApplyParentGroup(this.groupTransform);
       this.WE.BoundingBox.F = this.groupTransform.BoundingBox.F;
       this.WE.BoundingBox.G = this.groupTransform.BoundingBox.G;
       this.WE.BoundingBox.H = this.groupTransform.BoundingBox.H;

@@ -26,8 +26,8 @@ namespace A
             m_framework = fr;
             m_parentGroup = par;
             m_shapeType = null;
-            FillStyle = Framework.L.S();
-            m_appShapeInfo = NLD.H(null);
+            FillStyle = Framework.L.GetNoFillStyle();
+            m_appShapeInfo = NLD.Create(null);
         }
         #endregion
 
@@ -188,17 +188,17 @@ namespace A
         protected void UpdateTransform(Dml.Transform2D transform)
         {
             if (ShapeTransform == null)
-                ShapeTransform = XSC.H(transform);
+                ShapeTransform = XSC.LoadFromTransform(transform);
             else
-                ShapeTransform.I(transform);
+                ShapeTransform.LoadTransform(transform);
         }
 
         protected void UpdateTransform(Pml.Transform transform)
         {
             if (ShapeTransform == null)
-                ShapeTransform = XSC.H(transform);
+                ShapeTransform = XSC.LoadFromTransform(transform);
             else
-                ShapeTransform.I(transform);
+                ShapeTransform.LoadTransform(transform);
         }
 
         protected void ApplyParentGroup(DUC parentGroup)
@@ -236,7 +236,7 @@ namespace A
             ReadShapeProperties(sp.ShapeProperties, isPlaceholder);
 
             OTD alteredBody = null;
-            YQC tgFixed = null;
+            Insets tgFixed = null;
             if (!isPlaceholder)
             {
                 tgFixed = CreatePrimitives(out alteredBody);
@@ -255,7 +255,7 @@ namespace A
 
             if (!isPlaceholder)
             {
-                YQC tgFixed = CreatePrimitives();
+                Insets tgFixed = CreatePrimitives();
             }
         }
 
@@ -267,7 +267,7 @@ namespace A
             if (styleRef.FillReference != null)
             {
                 if (((Dml.StyleMatrixReferenceType)(styleRef.FillReference)).Index != null)
-                    FillStyle = Framework.L.R(((Dml.StyleMatrixReferenceType) styleRef.FillReference).Index.Value);
+                    FillStyle = Framework.L.GetBackgroundOrFillStyle(((Dml.StyleMatrixReferenceType) styleRef.FillReference).Index.Value);
 
                 if (FillStyle != null)
                     FillStyle.N(styleRef.FillReference);
@@ -276,7 +276,7 @@ namespace A
             if (styleRef.LineReference != null)
             {
                 if (((Dml.StyleMatrixReferenceType)(styleRef.LineReference)).Index != null)
-                    LineStyle = Framework.L.Q(((Dml.StyleMatrixReferenceType)styleRef.LineReference).Index.Value);
+                    LineStyle = Framework.L.GetLineStyle(((Dml.StyleMatrixReferenceType)styleRef.LineReference).Index.Value);
 
                 if (LineStyle != null)
                     ((CZC)LineStyle).N(styleRef.LineReference);
@@ -341,7 +341,7 @@ namespace A
 #endregion
 
 #region getting primitives
-        protected YQC CreatePrimitives()
+        protected Insets CreatePrimitives()
         {
             OTD tgAltered;
             return CreatePrimitives(out tgAltered);
@@ -351,17 +351,17 @@ namespace A
         /// Builds the shape geometry as primitives. tgAltered receives the box that text should
         /// use, or null when there is no geometry.
         /// </summary>
-        protected YQC CreatePrimitives(out OTD tgAltered)
+        protected Insets CreatePrimitives(out OTD tgAltered)
         {
             tgAltered = null;
 
             // create the outer (first) part of the transform for the shape
-            System.Windows.Media.TransformGroup ttg = ShapeTransform.J();
+            System.Windows.Media.TransformGroup ttg = ShapeTransform.CreateTransformForDeviceContext();
 
             // insert the internal (last) transform from parent group (if exists)
             if (m_parentGroup != null)
             {
-                System.Windows.Media.TransformGroup gt = m_parentGroup.J();
+                System.Windows.Media.TransformGroup gt = m_parentGroup.CreateTransformForDeviceContext();
                 foreach (System.Windows.Media.Transform t in gt.Children)
                     ttg.Children.Add(t);
             }
@@ -389,7 +389,7 @@ namespace A
             }
             // Without any geometry an empty result is returned, and tgAltered stays null.
             if (cf == null)
-                return new YQC();
+                return new Insets();
 
             double thickness = 0.0;
             System.Windows.Media.Color? pixColor = null;
@@ -398,7 +398,7 @@ namespace A
             ICollection<OHD> holder = cf.U(postProcess);
             if (LineStyle != null)
             {
-                thickness = LineStyle.Width * TSC.B;
+                thickness = LineStyle.Width * TSC.LeftRightRatio;
                 System.Windows.Media.Color? rgb = LineStyle.L(Framework.L);
                 pixColor = rgb;
                 pixDash = LineStyle.T();
@@ -479,12 +479,12 @@ namespace A
         /// <summary>
         /// aedAdjust, when not null, replaces the shape box as the text frame.
         /// </summary>
-        private void ReadTextBody(Pml.TextBody txBody, YQC parent, bool isPlaceholder, OTD aedAdjust)
+        private void ReadTextBody(Pml.TextBody txBody, Insets parent, bool isPlaceholder, OTD aedAdjust)
         {
             if (txBody == null)
                 return;
 
-            m_appShapeInfo.I(txBody.BodyProperties);
+            m_appShapeInfo.LoadInstance(txBody.BodyProperties);
 
             // For placeholder bases only the list style is merged into ParaStyles; no paragraphs
             // are laid out.
@@ -496,7 +496,7 @@ namespace A
             }
 
             // calculate effective box and vertical size
-            m_appShapeInfo.Inset.E(parent);
+            m_appShapeInfo.Inset.Apply(parent);
             MJD inheritedPs = ParaStyles.D(txBody.ListStyle);
 
             OTD rcBound = aedAdjust;
@@ -609,7 +609,7 @@ namespace A
         {
             if (!HasPlaceholder)
             {
-                ParaStyles = Framework.L.P(VSC.D);
+                ParaStyles = Framework.L.GetListStyle(VSC.None);
                 return;
             }
 
@@ -620,24 +620,24 @@ namespace A
                 case Pml.PlaceholderValues.Title:
                 case Pml.PlaceholderValues.CenteredTitle:
                     // Centered titles share the Title base and its title styles.
-                    inherPsType = VSC.A;
-                    baseShape = Framework.N.J(Pml.PlaceholderValues.Title);
+                    inherPsType = VSC.Title;
+                    baseShape = Framework.N.GetShape(Pml.PlaceholderValues.Title);
                     break;
 
                 case Pml.PlaceholderValues.DateAndTime:
                 case Pml.PlaceholderValues.SlideNumber:
                 case Pml.PlaceholderValues.Footer:
-                    inherPsType = VSC.C;
-                    baseShape = Framework.N.J(PlaceholderType);
+                    inherPsType = VSC.Other;
+                    baseShape = Framework.N.GetShape(PlaceholderType);
                     break;
 
                 // Any other placeholder type inherits from the Body base shape.
                 default:
-                    inherPsType = VSC.B;
-                    baseShape = Framework.N.J(Pml.PlaceholderValues.Body);
+                    inherPsType = VSC.Body;
+                    baseShape = Framework.N.GetShape(Pml.PlaceholderValues.Body);
                     break;
             }
-            ParaStyles = Framework.L.P(inherPsType);
+            ParaStyles = Framework.L.GetListStyle(inherPsType);
 
             ReadShape(baseShape, true);
 
@@ -648,12 +648,12 @@ namespace A
             if (msterIdx != 0)
             {
                 // by the master's matching index
-                master = Framework.M.J(msterIdx);
+                master = Framework.M.GetShape(msterIdx);
             }
             else if (m_placehld.Type != null)
             {
                 // or by the placeholder type
-                master = Framework.M.J(m_placehld.Type.Value);
+                master = Framework.M.GetShape(m_placehld.Type.Value);
             }
 
             if (master != null)

@@ -25,13 +25,13 @@ namespace A
         /// </summary>
         protected XSC()
         {
-            this.BoundingBox = new BoundingBox(0, 0, 0, 0);
+            this.BoundingBox = new OTD(0, 0, 0, 0);
         }
 
         /// <summary>
         /// Gets the bounding box.
         /// </summary>
-        public BoundingBox BoundingBox
+        public OTD BoundingBox
         { 
             get; 
             private set;
@@ -101,18 +101,18 @@ namespace A
             if (offset != null)
             {
                 if (offset.X != null)
-                    this.BoundingBox.X = TSC.Emu((int)(long)offset.X);
+                    this.BoundingBox.X = TSC.EmuToDIPs((long)offset.X);
                 if (offset.Y != null)
-                    this.BoundingBox.Y = TSC.Emu((int)(long)offset.Y);
+                    this.BoundingBox.Y = TSC.EmuToDIPs((long)offset.Y);
             }
 
             PositiveSize2DType size = transform.Extents;
             if (size != null)
             {
                 if (size.Cx != null)
-                    this.BoundingBox.Width = TSC.Emu((int)(long)size.Cx);
+                    this.BoundingBox.Width = TSC.EmuToDIPs((long)size.Cx);
                 if (size.Cy != null)
-                    this.BoundingBox.Height = TSC.Emu((int)(long)size.Cy);
+                    this.BoundingBox.Height = TSC.EmuToDIPs((long)size.Cy);
             }
 
             if (transform.Rotation != null)
@@ -139,18 +139,18 @@ namespace A
             if (offset != null)
             {
                 if (offset.X != null)
-                    this.BoundingBox.X = TSC.Emu((int)(long)offset.X);
+                    this.BoundingBox.X = TSC.EmuToDIPs((long)offset.X);
                 if (offset.Y != null)
-                    this.BoundingBox.Y = TSC.Emu((int)(long)offset.Y);
+                    this.BoundingBox.Y = TSC.EmuToDIPs((long)offset.Y);
             }
 
             PositiveSize2DType size = transform.Extents;
             if (size != null)
             {
                 if (size.Cx != null)
-                    this.BoundingBox.Width = TSC.Emu((int)(long)size.Cx);
+                    this.BoundingBox.Width = TSC.EmuToDIPs((long)size.Cx);
                 if (size.Cy != null)
-                    this.BoundingBox.Height = TSC.Emu((int)(long)size.Cy);
+                    this.BoundingBox.Height = TSC.EmuToDIPs((long)size.Cy);
             }
 
             if (transform.Rotation != null)

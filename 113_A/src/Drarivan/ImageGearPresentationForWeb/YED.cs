@@ -20,11 +20,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<string>( WLD.B( 29265 ) );
+                return ND<string>( WLD.B( 29265 ) );
             }
             set
             {
-                SetValue<string>( WLD.B( 29265 ), value );
+                OD<string>( WLD.B( 29265 ), value );
             }
         }
 
@@ -32,11 +32,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<double>( WLD.B( 14107 ) );
+                return ND<double>( WLD.B( 14107 ) );
             }
             set
             {
-                SetValue<double>( WLD.B( 14107 ), value );
+                OD<double>( WLD.B( 14107 ), value );
             }
         }
 
@@ -44,11 +44,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<double>( WLD.B( 14118 ) );
+                return ND<double>( WLD.B( 14118 ) );
             }
             set
             {
-                SetValue<double>( WLD.B( 14118 ), value );
+                OD<double>( WLD.B( 14118 ), value );
             }
         }
 
@@ -56,11 +56,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<string>( WLD.B( 22614 ) );
+                return ND<string>( WLD.B( 22614 ) );
             }
             set
             {
-                SetValue<string>( WLD.B( 22614 ), value );
+                OD<string>( WLD.B( 22614 ), value );
             }
         }
 
@@ -78,11 +78,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             YED aYED = new YED( pDocument.CreateElement( String.Empty, WLD.B( 29290 ), WLD.B( 1738 ) ) as JSD );
 
-            aYED.Id = String.Format( WLD.B( 29305 ), gShapeId++ );
+            aYED.FD = String.Format( WLD.B( 29305 ), gShapeId++ );
 
             aYED.Description = WLD.B( 15584 );
 
-            aYED.Left = aYED.Top = 0;
+            aYED.QC = aYED.RC = 0;
 
             // Reuses the first canvas element in the document, or creates one right after the
             // root's first child.
@@ -93,7 +93,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             else
             {
                 aCanvasElement = pDocument.CreateElement( String.Empty, WLD.B( 3255 ), WLD.B( 1738 ) ) as JSD;
-                JSD aRootElement = pDocument.MainDocumentPart as JSD;
+                JSD aRootElement = pDocument.SN as JSD;
                 XmlNode aInserted = aRootElement.InsertAfter( aCanvasElement, aRootElement.FirstChild );
             }
 
@@ -108,13 +108,13 @@ namespace Drarivan.ImageGearPresentationForWeb
         public void Add( KRC pShape )
         {
             BindingElement.AppendChild( pShape.BindingElement );
-            Refresh();
+            TC();
         }
 
-        public override KRC MakeNew( OIE factory )
+        public override KRC SC( OIE factory )
         {
             YED aYED = new YED( factory.CreateElement( String.Empty, WLD.B( 29290 ), WLD.B( 1738 ) ) as JSD );
-            aYED.Init( this );
+            aYED.ZC( this );
 
             return aYED;
         }
