@@ -47,6 +47,9 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new RFD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.Parallelogram:
+                    result = new VCD(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
                 case vA.ShapeTypeValues.Pentagon:
@@ -69,6 +72,9 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new SFD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.Dodecagon:
+                    result = new ARC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 // Each rectangle variant with rounded or snipped corners maps to its own class and
                 // receives the adjust values for its corner sizes.
@@ -94,21 +100,33 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new UFD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.RightArrow:
+                    result = new UCD(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
                 case vA.ShapeTypeValues.UpArrow:
                     result = new YVC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.DownArrow:
+                    result = new XCD(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
                 case vA.ShapeTypeValues.LeftRightArrow:
                     result = new FZC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.UpDownArrow:
+                    result = new YSC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
 
+                case vA.ShapeTypeValues.CurvedLeftArrow:
+                    result = new BRC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
 
@@ -120,6 +138,9 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new CanShape(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.FoldedCorner:
+                    result = new IED(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
                 case vA.ShapeTypeValues.CurvedConnector3:
@@ -140,7 +161,13 @@ namespace Drarivan.ImagXpressOfficeSdk
                     break;
 
 
+                case vA.ShapeTypeValues.FlowChartPredefinedProcess:
+                    result = new WCD(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
+                case vA.ShapeTypeValues.FlowChartInternalStorage:
+                    result = new QFD(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.FlowChartDocument:
                     result = new AWC(graphicElement, mt, adjustValueList, documentInfo);
