@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
+using Pegasus.Office.Presentation;
 
 namespace A
 {
@@ -61,7 +62,7 @@ namespace A
 			this.context = context;
 			this.columnCount = columnCount;
 			this.rowCount = rowCount;
-			FillStyle = this.context.L.S();
+			FillStyle = this.context.L.GetNoFillStyle();
 		}
 
 		public static TableStyleResolver Create(TableProperties properties, CUC context, int columnCount, int rowCount)
@@ -76,9 +77,9 @@ namespace A
 		/// Parts are applied in order: whole table, then bands, then first and last row or column,
 		/// then corners. A part applied later comes after, and so can override, earlier ones.
 		/// </summary>
-		public BZC GetCellStyle(int column, int row)
+		public CellStyle GetCellStyle(int column, int row)
 		{
-			BZC cellStyle = new BZC(context);
+			CellStyle cellStyle = new CellStyle(context);
 			ApplyPart(XBD.A, cellStyle);
 			if (HasOption(WBD.B))
 			{
@@ -190,7 +191,7 @@ namespace A
 			{
 				if (item is TableStyleId tableStyleId)
 				{
-					TableStyleType tableStyleType = context.K.DB(tableStyleId.Text);
+					TableStyleType tableStyleType = context.K.GetTableStyle(tableStyleId.Text);
 					if (tableStyleType != null)
 					{
 						SetPartStyles(tableStyleType);
@@ -245,7 +246,7 @@ namespace A
 			partStyles[XBD.M] = style.SouthwestCell;
 		}
 
-		private void ApplyPart(XBD part, BZC cellStyle)
+		private void ApplyPart(XBD part, CellStyle cellStyle)
 		{
 			if (partStyles.TryGetValue(part, out var value))
 			{
@@ -256,12 +257,12 @@ namespace A
 		/// <summary>
 		/// A null part contributes nothing. The cell style is applied before the text style.
 		/// </summary>
-		private void ApplyPart(TablePartStyleType partStyle, BZC cellStyle)
+		private void ApplyPart(TablePartStyleType partStyle, CellStyle cellStyle)
 		{
 			if (partStyle != null)
 			{
-				cellStyle.H(partStyle.TableCellStyle);
-				cellStyle.H(partStyle.TableCellTextStyle);
+				cellStyle.Apply(partStyle.TableCellStyle);
+				cellStyle.Apply(partStyle.TableCellTextStyle);
 			}
 		}
 	}

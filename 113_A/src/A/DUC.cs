@@ -54,6 +54,14 @@ namespace A
             return value * this.scaleX;
         }
 
+        /// <summary>
+        /// Scales a height of the children's space by the vertical scale of the last mapping.
+        /// </summary>
+        public double ScaleShapeDimensionY(double value)
+        {
+            return value * this.scaleY;
+        }
+
         private void Load(TransformGroup transformGroup)
         {
             // A missing element or attribute keeps its zero (or false) value.

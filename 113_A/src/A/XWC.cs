@@ -7,9 +7,10 @@ namespace A
     /// <summary>
     /// Base of the loaders of a graphic frame (p:graphicFrame): reads its name, placeholder and
     /// transform, then hands its graphic data to the loader of that kind (PE). Written from its
-    /// callers GED and LLD and its twin GraphicFramePowerPointReader (PowerPointReader.GraphicFrame.cs,
-    /// another version's). No loader of this map for a table or a chart is built (LLD, the chart,
-    /// stands on the chart engine), so VF hands back no object for a frame.
+    /// callers GED, OwnedTable (which names it OwnedGraphicData) and LLD, and its twin
+    /// GraphicFramePowerPointReader (PowerPointReader.GraphicFrame.cs, another version's). A table
+    /// loads through OwnedTable; the chart loader LLD stands on the chart engine, which is not
+    /// built, so a chart frame gives no object.
     /// </summary>
     internal abstract class XWC : VWC
     {
@@ -51,6 +52,10 @@ namespace A
             if (data == null)
                 return null;
 
+            // A table is known by its a:tbl child; no loader of this map reads a chart.
+            if (data.GetFirstChild<Table>() != null)
+                return OwnedTable.CreateTable(frame, context, transform);
+
             return null;
         }
 
@@ -80,6 +85,23 @@ namespace A
             GraphicData data = this.frame.Graphic == null ? null : this.frame.Graphic.GraphicData;
             if (data != null)
                 this.PE(data);
+        }
+
+        /// <summary>
+        /// A width of the frame's content (a table column) in the slide's space: scaled as the
+        /// group the frame stands in scales its children.
+        /// </summary>
+        protected double PixelFromEMU(double length)
+        {
+            return this.parentGroup != null ? this.parentGroup.L(length) : length;
+        }
+
+        /// <summary>
+        /// A height of the frame's content (a table row) in the slide's space.
+        /// </summary>
+        protected double PixelHeightFromEMU(double length)
+        {
+            return this.parentGroup != null ? this.parentGroup.ScaleShapeDimensionY(length) : length;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ namespace Drarivan.ImagXpressOfficeSdk
     using System;
     using System.Collections.Generic;
     using System.Windows;
+    using Drarivan.ImageGearOfficeSdk;
     using vD = DocumentFormat.OpenXml.Drawing;
     using vDT = DocumentFormat.OpenXml.Drawing.Table;
     using vN = DocumentFormat.OpenXml.Packaging;
@@ -12,9 +13,9 @@ namespace Drarivan.ImagXpressOfficeSdk
     /// Draws a table graphic frame: it collects column widths and row heights in document order,
     /// then lays out the cells against those lists.
     /// </summary>
-    internal class OwnedTable : OwnedGraphicData
+    internal class OwnedTable : XWC
     {
-        private YBD myTableProperties;
+        private TableStyleResolver myTableProperties;
 
         /// <summary>
         /// Both lists use zero-based indexes, while GetSectionWidth and GetSectionHeight take
@@ -31,7 +32,7 @@ namespace Drarivan.ImagXpressOfficeSdk
         public static OED CreateTable(vP.GraphicFrame graphicFrame, CUC parent, DUC documentInfo)
         {
             OwnedTable table = new OwnedTable(graphicFrame, parent, documentInfo);
-            table.SetupDrawingData();
+            table.PE();
             return table.WE;
         }
         /// <summary>
@@ -84,7 +85,7 @@ namespace Drarivan.ImagXpressOfficeSdk
         /// Every table child goes through the same setup, so several tables would append to the
         /// same width and height lists.
         /// </summary>
-        protected override void SetupDrawingData(vD.GraphicData gd)
+        protected override void PE(vD.GraphicData gd)
         {
             foreach (var element in gd.Elements())
             {
@@ -97,19 +98,19 @@ namespace Drarivan.ImagXpressOfficeSdk
         }
         private void SetupDrawingData(vDT openXmlTable)
         {
-            // Columns and rows must be filled before YBD.H receives their counts and before cells
+            // Columns and rows must be filled before TableStyleResolver.H receives their counts and before cells
             // use GetSectionWidth and GetSectionHeight.
             SetupColumns(openXmlTable.TableGrid);
             SetupRows(openXmlTable);
 
-            myTableProperties = YBD.H(openXmlTable.TableProperties, FF, colWidths.Count, rowHeights.Count);
+            myTableProperties = TableStyleResolver.Create(openXmlTable.TableProperties, Framework, colWidths.Count, rowHeights.Count);
 
             vN.ImagePart backImagePart = null;
             // If the embed does not resolve to an ImagePart, backImagePart stays null and the
             // solid fill branch is used instead.
             if (myTableProperties.Blip != null)
             {
-                backImagePart = FF.P((string)myTableProperties.Blip.Blip.Embed) as vN.ImagePart;
+                backImagePart = Framework.P((string)myTableProperties.Blip.Blip.Embed) as vN.ImagePart;
             }
 
             // Setup background using a ImagePart 
@@ -122,7 +123,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                     (int)ShapeTransform.BoundingBox.H,
                     (int)ShapeTransform.BoundingBox.I,
                     myTableProperties.Blip,
-                    FF.K
+                    Framework.K
                     );
 
                 // A null result draws no background at all; there is no fallback to the solid fill
@@ -148,7 +149,7 @@ namespace Drarivan.ImagXpressOfficeSdk
 
                 var rect = new Rect(ShapeTransform.BoundingBox.F, ShapeTransform.BoundingBox.G, ShapeTransform.BoundingBox.H, ShapeTransform.BoundingBox.I);
 
-                backgroundRect.KD = myTableProperties.FillStyle.M(FF.L, rect, 0);
+                backgroundRect.KD = myTableProperties.FillStyle.M(Framework.L, rect, 0);
 
                 WE.SE(backgroundRect);
             }
@@ -167,7 +168,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                 var gridColumn = element as vD.GridColumn;
                 if (gridColumn != null)
                 {
-                    double length = TSC.C(gridColumn.Width);
+                    double length = TSC.EmuToDIPs(gridColumn.Width);
 
                     length = PixelFromEMU(length);
                     colWidths.Add(length);
@@ -183,7 +184,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                 {
                     // A row without a height starts at 0 and gets its real height from cell
                     // measurement in SetupCells.
-                    var height = TSC.C(row.Height ?? 0);
+                    var height = TSC.EmuToDIPs(row.Height ?? 0);
 
                     height = PixelHeightFromEMU(height);
 
@@ -206,7 +207,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                 {
                     // Each row gets a fresh scratch element. Its BoundingBox.I after measuring is
                     // the height this row needs.
-                    OED cell = OED.GE(FF.O.SP, FF.K);
+                    OED cell = OED.GE(Framework.O.SP, Framework.K);
 
                     CreateCellsForRow(tr, ++row, cell, true);
                     //height of cell would be the max tableRow height
@@ -272,7 +273,7 @@ namespace Drarivan.ImagXpressOfficeSdk
             }
 
 
-            OED tableCell = AYC.H(cell, ordinalRow, ordinalCol, myTableProperties, this, FF, merge);
+            OED tableCell = TableCellPresenter.Create(cell, ordinalRow, ordinalCol, myTableProperties, this, Framework, merge);
 
 
             parent.SE(tableCell);

@@ -5,6 +5,7 @@ using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using DocumentFormat.OpenXml.Packaging;
 using System.Windows;
+using Pegasus.Office.Presentation;
 
 namespace Drarivan.ImageGearOfficeSdk
 {
@@ -14,9 +15,9 @@ namespace Drarivan.ImageGearOfficeSdk
 	/// </summary>
 	class TableCellPresenter
 	{
-		LAD _tableElement;
+		OwnedTable _tableElement;
 		CUC _context;
-		YBD _tablePresenter;
+		TableStyleResolver _tablePresenter;
 		OED _cellElement;
 		OTD _gridSize;
 		IDictionary<int, JRC> _columnWidths = new Dictionary<int, JRC>(10);
@@ -24,19 +25,19 @@ namespace Drarivan.ImageGearOfficeSdk
 
 		/***********************************************************************/
 
-		protected TableCellPresenter(LAD tableElement, CUC context, YBD tablePresenter)
+		protected TableCellPresenter(OwnedTable tableElement, CUC context, TableStyleResolver tablePresenter)
 		{
 			_tableElement = tableElement;
 			_context = context;
 			_tablePresenter = tablePresenter;
 			_cellElement = OED.GE(_context.O.SP, _context.K);
 			_cellElement.HasFixedPosition = true;
-			_bodyProperties = NLD.H(null);
+			_bodyProperties = NLD.Create(null);
 		}
 		/// <summary>
 		/// The presenter is used once per cell; only the built element outlives this call.
 		/// </summary>
-		public static OED Create(TableCell cell, int rowIndex, int columnIndex, YBD tablePresenter, LAD tableElement, CUC context, bool isBackgroundCell)
+		public static OED Create(TableCell cell, int rowIndex, int columnIndex, TableStyleResolver tablePresenter, OwnedTable tableElement, CUC context, bool isBackgroundCell)
 		{
 			TableCellPresenter presenter = new TableCellPresenter(tableElement, context, tablePresenter);
 			presenter.Layout(cell, rowIndex, columnIndex, isBackgroundCell);
@@ -55,9 +56,9 @@ namespace Drarivan.ImageGearOfficeSdk
 			int span = (cell.GridSpan != null) ? cell.GridSpan.Value : 1;
 			int rowSpan = (cell.RowSpan != null) ? cell.RowSpan.Value : 1;
 			double cellX;
-			double cellWidth = _tableElement.WF(columnIndex, span, out cellX);
+			double cellWidth = _tableElement.GetSectionWidth(columnIndex, span, out cellX);
 			double cellY;
-			double cellHeight = _tableElement.XF(rowIndex, rowSpan, out cellY);
+			double cellHeight = _tableElement.GetSectionHeight(rowIndex, rowSpan, out cellY);
 
 			_cellElement.BoundingBox.F = cellX;
 			_cellElement.BoundingBox.G = cellY;
@@ -67,7 +68,7 @@ namespace Drarivan.ImageGearOfficeSdk
 			// computed from the cell's grid position.
 			_gridSize = new OTD(cellX, cellY, cellWidth, cellHeight);
 
-			BZC tablePresenter = _tablePresenter.I(columnIndex, rowIndex);
+			CellStyle tablePresenter = _tablePresenter.GetCellStyle(columnIndex, rowIndex);
 
 			// Cell properties go in before the fill and borders are drawn, because both read the
 			// style that this step updates.
@@ -84,20 +85,20 @@ namespace Drarivan.ImageGearOfficeSdk
 			// the text body's own properties are applied over them.
 			LayoutText(cell.TextBody, tablePresenter);
 		}
-		private void ApplyCellProperties(TableCellProperties properties, BZC tablePresenter)
+		private void ApplyCellProperties(TableCellProperties properties, CellStyle tablePresenter)
 		{
 			if (properties == null)
 				return;
 
-			_bodyProperties.I(properties);
-			tablePresenter.H(properties);
+			_bodyProperties.LoadInstance(properties);
+			tablePresenter.Apply(properties);
 		}
-		private void LayoutText(TextBody textBody, BZC tablePresenter)
+		private void LayoutText(TextBody textBody, CellStyle tablePresenter)
 		{
 			if (textBody == null)
 				return;
 
-			_bodyProperties.I(textBody.BodyProperties);
+			_bodyProperties.LoadInstance(textBody.BodyProperties);
 
 			MJD styles = tablePresenter.ParaStyles.D(textBody.ListStyle);
 
@@ -169,7 +170,7 @@ namespace Drarivan.ImageGearOfficeSdk
 				}
 			}
 		}
-		private void FillBackground(BZC tablePresenter)
+		private void FillBackground(CellStyle tablePresenter)
 		{
 			// An image fill is used only when its blip resolves to an image part; in every other
 			// case the cell is filled with its fill style.
@@ -201,15 +202,15 @@ namespace Drarivan.ImageGearOfficeSdk
 				_cellElement.SE(rectElement);
 			}
 		}
-		private void DrawEdges(BZC tablePresenter)
+		private void DrawEdges(CellStyle tablePresenter)
 		{
-			foreach (KeyValuePair<ZXC, SCD> edge in tablePresenter.F)
+			foreach (KeyValuePair<ZXC, SCD> edge in tablePresenter.Borders)
 				DrawEdge(edge.Value, edge.Key, tablePresenter);
 		}
-		private void DrawEdge(SCD edgeStyle, ZXC edge, BZC tablePresenter)
+		private void DrawEdge(SCD edgeStyle, ZXC edge, CellStyle tablePresenter)
 		{
 			// Border widths from the style are scaled by this factor before drawing.
-			double width = TSC.B * edgeStyle.Width;
+			double width = TSC.LeftRightRatio * edgeStyle.Width;
 
 			double edgeStartX, edgeStartY, edgeEndX, edgeEndY;
 			GetEdgeLine(edge, width, tablePresenter, out edgeStartX, out edgeStartY, out edgeEndX, out edgeEndY);
@@ -231,12 +232,12 @@ namespace Drarivan.ImageGearOfficeSdk
 		/// this line is as wide as that border or wider, the end reaches out to cover the corner.
 		/// Otherwise it stops short, inside the cell.
 		/// </summary>
-		private void GetEdgeLine(ZXC edge, double lineWidth, BZC tablePresenter, out double edgeStartX, out double edgeStartY, out double edgeEndX, out double edgeEndY)
+		private void GetEdgeLine(ZXC edge, double lineWidth, CellStyle tablePresenter, out double edgeStartX, out double edgeStartY, out double edgeEndX, out double edgeEndY)
 		{
-			double left = tablePresenter.G(ZXC.A) / 2.0;
-			double right = tablePresenter.G(ZXC.B) / 2.0;
-			double top = tablePresenter.G(ZXC.C) / 2.0;
-			double bottom = tablePresenter.G(ZXC.D) / 2.0;
+			double left = tablePresenter.GetBorderWidth(ZXC.A) / 2.0;
+			double right = tablePresenter.GetBorderWidth(ZXC.B) / 2.0;
+			double top = tablePresenter.GetBorderWidth(ZXC.C) / 2.0;
+			double bottom = tablePresenter.GetBorderWidth(ZXC.D) / 2.0;
 			double halfLineWidth = lineWidth / 2.0;
 
 			switch (edge)

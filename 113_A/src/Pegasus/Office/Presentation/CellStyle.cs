@@ -9,13 +9,13 @@ namespace Pegasus.Office.Presentation
     {
         #region Data
 
-        private readonly PresentationContext _context;
+        private readonly CUC _context;
 
         /// <summary>
         /// Holds at most one line style per border; later styles replace or merge with earlier
         /// ones.
         /// </summary>
-        private readonly Dictionary<CellBorder, LineStyle> _borders = new Dictionary<CellBorder, LineStyle>(6);
+        private readonly Dictionary<ZXC, SCD> _borders = new Dictionary<ZXC, SCD>(6);
 
         #endregion //Data
 
@@ -23,12 +23,12 @@ namespace Pegasus.Office.Presentation
 
         /// <summary> Constructs a cell style with the theme defaults. </summary>
         /// <param name="context">  The presentation context. </param>
-        public CellStyle(PresentationContext context)
+        public CellStyle(CUC context)
         {
             _context = context;
             // The fill starts from the theme default, and later Apply calls change it in place.
-            this.FillStyle = _context.Theme.GetDefaultFillStyle();
-            this.ParaStyles = _context.Theme.GetTextStyles(TextStyleType.Other);
+            this.FillStyle = _context.L.GetNoFillStyle();
+            this.ParaStyles = _context.L.GetListStyle(VSC.Other);
         }
 
         #endregion //Ctors
@@ -37,7 +37,7 @@ namespace Pegasus.Office.Presentation
 
         /// <summary> Gets the fill style. </summary>
         /// <value> The fill style. </value>
-        public ImageFill FillStyle { get; private set; }
+        public DZC FillStyle { get; private set; }
 
         /// <summary> Gets the image fill of the cell. </summary>
         /// <value> The image fill. </value>
@@ -45,11 +45,11 @@ namespace Pegasus.Office.Presentation
 
         /// <summary> Gets the paragraph styles. </summary>
         /// <value> The paragraph styles. </value>
-        public ParagraphStyles ParaStyles { get; private set; }
+        public MJD ParaStyles { get; private set; }
 
         /// <summary> Gets the cell borders. </summary>
         /// <value> The cell borders. </value>
-        public IDictionary<CellBorder, LineStyle> Borders
+        public IDictionary<ZXC, SCD> Borders
         {
             get
             {
@@ -64,11 +64,11 @@ namespace Pegasus.Office.Presentation
         /// <summary> Gets the width of a border. </summary>
         /// <param name="border">   The border. </param>
         /// <returns> The border width, or 0 if the border is not set. </returns>
-        public double GetBorderWidth(CellBorder border)
+        public double GetBorderWidth(ZXC border)
         {
-            LineStyle line;
+            SCD line;
             if (_borders.TryGetValue(border, out line))
-                return UnitConverter.EmuToPixels * line.Width;
+                return TSC.LeftRightRatio * line.Width;
 
             return 0;
         }
@@ -81,7 +81,7 @@ namespace Pegasus.Office.Presentation
                 return;
 
             // Merging keeps the earlier paragraph styles and layers this text style on top.
-            this.ParaStyles = this.ParaStyles.Merge(style);
+            this.ParaStyles = this.ParaStyles.D(style);
         }
 
         /// <summary> Applies a cell style. </summary>
@@ -103,11 +103,11 @@ namespace Pegasus.Office.Presentation
                     // Each fill present is applied in order, so if several are given, gradient
                     // beats solid and solid beats no fill.
                     if (fillProperties.NoFill != null)
-                        this.FillStyle.SetFillProperty(fillProperties.NoFill);
+                        this.FillStyle.N(fillProperties.NoFill);
                     if (fillProperties.SolidFill != null)
-                        this.FillStyle.SetFillProperty(fillProperties.SolidFill);
+                        this.FillStyle.N(fillProperties.SolidFill);
                     if (fillProperties.GradientFill != null)
-                        this.FillStyle.SetFillProperty(fillProperties.GradientFill);
+                        this.FillStyle.N(fillProperties.GradientFill);
                     // An image fill is only stored in Blip; FillStyle is left as it is.
                     if (fillProperties.BlipFill != null)
                         this.Blip = fillProperties.BlipFill;
@@ -120,9 +120,9 @@ namespace Pegasus.Office.Presentation
                     // A reference index replaces the whole fill style with the theme entry before
                     // the reference color is applied.
                     if (fillReference.Index != null)
-                        this.FillStyle = _context.Theme.GetFillStyle(fillReference.Index.Value);
+                        this.FillStyle = _context.L.GetBackgroundOrFillStyle(fillReference.Index.Value);
 
-                    this.FillStyle.SetFillProperty(fillReference);
+                    this.FillStyle.N(fillReference);
                 }
             }
         }
@@ -142,21 +142,21 @@ namespace Pegasus.Office.Presentation
                 NoFill noFill = element as NoFill;
                 if (noFill != null)
                 {
-                    this.FillStyle.SetFillProperty(noFill);
+                    this.FillStyle.N(noFill);
                     continue;
                 }
 
                 SolidFill solidFill = element as SolidFill;
                 if (solidFill != null)
                 {
-                    this.FillStyle.SetFillProperty(solidFill);
+                    this.FillStyle.N(solidFill);
                     continue;
                 }
 
                 GradientFill gradientFill = element as GradientFill;
                 if (gradientFill != null)
                 {
-                    this.FillStyle.SetFillProperty(gradientFill);
+                    this.FillStyle.N(gradientFill);
                     continue;
                 }
 
@@ -174,19 +174,19 @@ namespace Pegasus.Office.Presentation
                 return;
 
             if (borders.LeftBorder != null)
-                _borders[CellBorder.Left] = CreateLineStyle(borders.LeftBorder);
+                _borders[ZXC.A] = CreateLineStyle(borders.LeftBorder);
             if (borders.RightBorder != null)
-                _borders[CellBorder.Right] = CreateLineStyle(borders.RightBorder);
+                _borders[ZXC.B] = CreateLineStyle(borders.RightBorder);
             if (borders.TopBorder != null)
-                _borders[CellBorder.Top] = CreateLineStyle(borders.TopBorder);
+                _borders[ZXC.C] = CreateLineStyle(borders.TopBorder);
             if (borders.BottomBorder != null)
-                _borders[CellBorder.Bottom] = CreateLineStyle(borders.BottomBorder);
+                _borders[ZXC.D] = CreateLineStyle(borders.BottomBorder);
             if (borders.TopLeftToBottomRightBorder != null)
-                _borders[CellBorder.TopLeftToBottomRight] = CreateLineStyle(borders.TopLeftToBottomRightBorder);
+                _borders[ZXC.E] = CreateLineStyle(borders.TopLeftToBottomRightBorder);
             // The top-right to bottom-left diagonal is kept under the BottomLeftToTopRight key,
             // the same key the cell properties update.
             if (borders.TopRightToBottomLeftBorder != null)
-                _borders[CellBorder.BottomLeftToTopRight] = CreateLineStyle(borders.TopRightToBottomLeftBorder);
+                _borders[ZXC.F] = CreateLineStyle(borders.TopRightToBottomLeftBorder);
         }
 
         /// <summary> Updates the borders from the line properties of a cell. </summary>
@@ -198,69 +198,69 @@ namespace Pegasus.Office.Presentation
 
             if (properties.LeftBorderLineProperties != null)
             {
-                if (_borders.ContainsKey(CellBorder.Left))
-                    _borders[CellBorder.Left].SetLineProperty(properties.LeftBorderLineProperties);
+                if (_borders.ContainsKey(ZXC.A))
+                    _borders[ZXC.A].N(properties.LeftBorderLineProperties);
                 else
-                    _borders[CellBorder.Left] = new LineStyle(properties.LeftBorderLineProperties);
+                    _borders[ZXC.A] = new SCD(properties.LeftBorderLineProperties);
             }
 
             if (properties.RightBorderLineProperties != null)
             {
-                if (_borders.ContainsKey(CellBorder.Right))
-                    _borders[CellBorder.Right].SetLineProperty(properties.RightBorderLineProperties);
+                if (_borders.ContainsKey(ZXC.B))
+                    _borders[ZXC.B].N(properties.RightBorderLineProperties);
                 else
-                    _borders[CellBorder.Right] = new LineStyle(properties.RightBorderLineProperties);
+                    _borders[ZXC.B] = new SCD(properties.RightBorderLineProperties);
             }
 
             if (properties.TopBorderLineProperties != null)
             {
-                if (_borders.ContainsKey(CellBorder.Top))
-                    _borders[CellBorder.Top].SetLineProperty(properties.TopBorderLineProperties);
+                if (_borders.ContainsKey(ZXC.C))
+                    _borders[ZXC.C].N(properties.TopBorderLineProperties);
                 else
-                    _borders[CellBorder.Top] = new LineStyle(properties.TopBorderLineProperties);
+                    _borders[ZXC.C] = new SCD(properties.TopBorderLineProperties);
             }
 
             if (properties.BottomBorderLineProperties != null)
             {
-                if (_borders.ContainsKey(CellBorder.Bottom))
-                    _borders[CellBorder.Bottom].SetLineProperty(properties.BottomBorderLineProperties);
+                if (_borders.ContainsKey(ZXC.D))
+                    _borders[ZXC.D].N(properties.BottomBorderLineProperties);
                 else
-                    _borders[CellBorder.Bottom] = new LineStyle(properties.BottomBorderLineProperties);
+                    _borders[ZXC.D] = new SCD(properties.BottomBorderLineProperties);
             }
 
             if (properties.TopLeftToBottomRightBorderLineProperties != null)
             {
-                if (_borders.ContainsKey(CellBorder.TopLeftToBottomRight))
-                    _borders[CellBorder.TopLeftToBottomRight].SetLineProperty(properties.TopLeftToBottomRightBorderLineProperties);
+                if (_borders.ContainsKey(ZXC.E))
+                    _borders[ZXC.E].N(properties.TopLeftToBottomRightBorderLineProperties);
                 else
-                    _borders[CellBorder.TopLeftToBottomRight] = new LineStyle(properties.TopLeftToBottomRightBorderLineProperties);
+                    _borders[ZXC.E] = new SCD(properties.TopLeftToBottomRightBorderLineProperties);
             }
 
             if (properties.BottomLeftToTopRightBorderLineProperties != null)
             {
-                if (_borders.ContainsKey(CellBorder.BottomLeftToTopRight))
-                    _borders[CellBorder.BottomLeftToTopRight].SetLineProperty(properties.BottomLeftToTopRightBorderLineProperties);
+                if (_borders.ContainsKey(ZXC.F))
+                    _borders[ZXC.F].N(properties.BottomLeftToTopRightBorderLineProperties);
                 else
-                    _borders[CellBorder.BottomLeftToTopRight] = new LineStyle(properties.BottomLeftToTopRightBorderLineProperties);
+                    _borders[ZXC.F] = new SCD(properties.BottomLeftToTopRightBorderLineProperties);
             }
         }
 
         /// <summary> Creates a line style for a border. </summary>
         /// <param name="style">    The border style. </param>
         /// <returns> The line style. </returns>
-        private LineStyle CreateLineStyle(ThemeableLineStyleType style)
+        private SCD CreateLineStyle(ThemeableLineStyleType style)
         {
-            LineStyle line;
+            SCD line;
             if (style.LineReference != null && style.LineReference.Index != null)
             {
                 // A theme line style is used as the base and the border's own outline is laid over
                 // it.
-                line = _context.Theme.GetLineStyle(style.LineReference.Index.Value);
-                line.SetLineProperty(style.Outline);
+                line = _context.L.GetLineStyle(style.LineReference.Index.Value);
+                line.N(style.Outline);
             }
             else
             {
-                line = new LineStyle(style.Outline);
+                line = new SCD(style.Outline);
             }
 
             return line;
