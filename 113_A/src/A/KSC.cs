@@ -34,7 +34,7 @@ namespace A
 
         private OTD shapeBounds;
 
-        private LGD shapeTransform;
+        private ImageGear.Formats.Conversion.ShapeTransform shapeTransform;
 
         private UWC paragraphStyle;
 
@@ -79,7 +79,7 @@ namespace A
             }
         }
 
-        public LGD ShapeTransform
+        public ImageGear.Formats.Conversion.ShapeTransform ShapeTransform
         {
             get
             {
@@ -169,11 +169,11 @@ namespace A
         {
             if (ShapeTransform == null)
             {
-                ShapeTransform = LGD.H(transform);
+                ShapeTransform = ImageGear.Formats.Conversion.ShapeTransform.Create(transform);
             }
             else
             {
-                ShapeTransform.I(transform);
+                ShapeTransform.Load(transform);
             }
         }
 
@@ -181,11 +181,11 @@ namespace A
         {
             if (ShapeTransform == null)
             {
-                ShapeTransform = LGD.H(transform);
+                ShapeTransform = ImageGear.Formats.Conversion.ShapeTransform.Create(transform);
             }
             else
             {
-                ShapeTransform.I(transform);
+                ShapeTransform.Load(transform);
             }
         }
 
@@ -480,7 +480,7 @@ namespace A
         protected SKD GF(out OTD textBounds)
         {
             textBounds = null;
-            var transform = ShapeTransform.J();
+            var transform = ShapeTransform.GetTransform();
             // Group transforms are appended after the shape's own, so the shape is transformed
             // within the group first.
             if (parentGroup != null)

@@ -3,6 +3,8 @@ using System.Linq;
 using DocumentFormat.OpenXml.Drawing;
 using System.Windows.Media;
 using System.Windows;
+using A;
+using Drarivan.ImagXpressSDK;
 
 namespace ImageGear.Formats.Conversion
 {
@@ -14,7 +16,7 @@ namespace ImageGear.Formats.Conversion
     /// <summary>
     /// Bounding box of the shape.
     /// </summary>
-    public BoundingBox BoundingBox { get; private set; }
+    public OTD BoundingBox { get; private set; }
 
     /// <summary>
     /// Rotation angle of the transform.
@@ -38,7 +40,7 @@ namespace ImageGear.Formats.Conversion
     {
       // Starts at zero size so that a missing or partly given transform element leaves zeros in
       // place of the absent parts.
-      BoundingBox = new BoundingBox(0, 0, 0, 0);
+      BoundingBox = new OTD(0, 0, 0, 0);
     }
 
     /// <summary>
@@ -81,20 +83,20 @@ namespace ImageGear.Formats.Conversion
       {
         // Offsets and extents are EMU values cast to long before conversion to pixels.
         if (null != xfrm.Offset.X)
-          BoundingBox.X = PPTConvertHelpers.EMUToPixels((long)xfrm.Offset.X);
+          BoundingBox.X = TSC.EmuToDIPs((long)xfrm.Offset.X);
         if (null != xfrm.Offset.Y)
-          BoundingBox.Y = PPTConvertHelpers.EMUToPixels((long)xfrm.Offset.Y);
+          BoundingBox.Y = TSC.EmuToDIPs((long)xfrm.Offset.Y);
       }
       if (null != xfrm.Extents)
       {
         if (null != xfrm.Extents.Cx)
-          BoundingBox.Width = PPTConvertHelpers.EMUToPixels((long)xfrm.Extents.Cx);
+          BoundingBox.Width = TSC.EmuToDIPs((long)xfrm.Extents.Cx);
         if (null != xfrm.Extents.Cy)
-          BoundingBox.Height = PPTConvertHelpers.EMUToPixels((long)xfrm.Extents.Cy);
+          BoundingBox.Height = TSC.EmuToDIPs((long)xfrm.Extents.Cy);
       }
       if (null != xfrm.Rotation)
       {
-        RotationAngle = PPTConvertHelpers.RotationValueToAngle(xfrm.Rotation.Value);
+        RotationAngle = TSC.Deg(xfrm.Rotation.Value);
       }
       if (null != xfrm.HorizontalFlip)
       {
@@ -118,20 +120,20 @@ namespace ImageGear.Formats.Conversion
       if (null != xfrm.Offset)
       {
         if (null != xfrm.Offset.X)
-          BoundingBox.X = PPTConvertHelpers.EMUToPixels((long)xfrm.Offset.X);
+          BoundingBox.X = TSC.EmuToDIPs((long)xfrm.Offset.X);
         if (null != xfrm.Offset.Y)
-          BoundingBox.Y = PPTConvertHelpers.EMUToPixels((long)xfrm.Offset.Y);
+          BoundingBox.Y = TSC.EmuToDIPs((long)xfrm.Offset.Y);
       }
       if (null != xfrm.Extents)
       {
         if (null != xfrm.Extents.Cx)
-          BoundingBox.Width = PPTConvertHelpers.EMUToPixels((long)xfrm.Extents.Cx);
+          BoundingBox.Width = TSC.EmuToDIPs((long)xfrm.Extents.Cx);
         if (null != xfrm.Extents.Cy)
-          BoundingBox.Height = PPTConvertHelpers.EMUToPixels((long)xfrm.Extents.Cy);
+          BoundingBox.Height = TSC.EmuToDIPs((long)xfrm.Extents.Cy);
       }
       if (null != xfrm.Rotation)
       {
-        RotationAngle = PPTConvertHelpers.RotationValueToAngle(xfrm.Rotation.Value);
+        RotationAngle = TSC.Deg(xfrm.Rotation.Value);
       }
       if (null != xfrm.HorizontalFlip)
       {
