@@ -496,7 +496,7 @@ namespace A
             OQC geometry;
             if (customGeometry != null)
             {
-                geometry = QWC.A(container, customGeometry, transform, LineStyle);
+                geometry = SimpleShapeFactory.Create(container, customGeometry, transform, LineStyle);
             }
             else
             {
@@ -511,7 +511,7 @@ namespace A
                     container = calloutContainer;
                 }
 
-                geometry = QWC.A(container, presetShape, adjustValues, transform, LineStyle);
+                geometry = SimpleShapeFactory.Create(container, presetShape, adjustValues, transform, LineStyle);
             }
 
             // An unknown preset yields no geometry. The empty rectangle lets FF fall back to the

@@ -1,4 +1,5 @@
 using System;
+using ImageGear.Formats.Office;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
@@ -37,7 +38,7 @@ namespace A
         /// <returns>
         /// The new instance of the appropriate simple shape class representing a shape, or null if the shape type is not supported.
         /// </returns>
-        public static OQC Create(ESC owner, DocumentFormat.OpenXml.Drawing.ShapeTypeValues? shapeType, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, System.Windows.Media.Transform transform, SDD drawingInfo)
+        public static OQC Create(ESC owner, DocumentFormat.OpenXml.Drawing.ShapeTypeValues? shapeType, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, System.Windows.Media.Transform transform, SCD drawingInfo)
         {
             // A preset geometry element with no shape type attribute yields no shape, so callers
             // can fall back to custom geometry or skip drawing.
@@ -54,14 +55,6 @@ namespace A
                 // the same way as a plain line.
                 case ShapeTypeValues.Line:
                     arc = new UKD(owner, transform, adjustValues, drawingInfo);
-                    break;
-                // LineInverse has its own builder, JHD, rather than reusing the plain line
-                // builder.
-                case ShapeTypeValues.LineInverse:
-                    arc = new JHD(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.Triangle:
-                    arc = new OBD(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.RightTriangle:
                     arc = new NSC(owner, transform, adjustValues, drawingInfo);
@@ -87,9 +80,6 @@ namespace A
                 case ShapeTypeValues.Heptagon:
                     arc = new PSC(owner, transform, adjustValues, drawingInfo);
                     break;
-                case ShapeTypeValues.Octagon:
-                    arc = new NGD(owner, transform, adjustValues, drawingInfo);
-                    break;
                 case ShapeTypeValues.Decagon:
                     arc = new SQC(owner, transform, adjustValues, drawingInfo);
                     break;
@@ -98,14 +88,8 @@ namespace A
                 case ShapeTypeValues.Dodecagon:
                     arc = new DodecagonShape(owner, transform, adjustValues, drawingInfo);
                     break;
-                case ShapeTypeValues.RoundRectangle:
-                    arc = new PBD(owner, transform, adjustValues, drawingInfo);
-                    break;
                 case ShapeTypeValues.Snip1Rectangle:
                     arc = new TKD(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.Snip2SameRectangle:
-                    arc = new MGD(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.Snip2DiagonalRectangle:
                     arc = new MSC(owner, transform, adjustValues, drawingInfo);
@@ -117,7 +101,7 @@ namespace A
                     arc = new OXC(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.Chevron:
-                    arc = new UQC(owner, transform, adjustValues, drawingInfo);
+                    arc = new ChevronShape(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.RightArrow:
                     arc = new VYC(owner, transform, adjustValues, drawingInfo);
@@ -127,9 +111,6 @@ namespace A
                     break;
                 case ShapeTypeValues.UpArrow:
                     arc = new NCD(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.DownArrow:
-                    arc = new LHD(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.BentUpArrow:
                     arc = new XKD(owner, transform, adjustValues, drawingInfo);
@@ -143,23 +124,8 @@ namespace A
                 case ShapeTypeValues.LeftUpArrow:
                     arc = new WTC(owner, transform, adjustValues, drawingInfo);
                     break;
-                case ShapeTypeValues.CurvedRightArrow:
-                    arc = new HAD(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.CurvedLeftArrow:
-                    arc = new TQC(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.CurvedUpArrow:
-                    arc = new OGD(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.CurvedDownArrow:
-                    arc = new PGD(owner, transform, adjustValues, drawingInfo);
-                    break;
                 case ShapeTypeValues.Cube:
                     arc = new PVC(owner, transform, adjustValues, drawingInfo);
-                    break;
-                case ShapeTypeValues.Can:
-                    arc = new IAD(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.FoldedCorner:
                     arc = new YTC(owner, transform, adjustValues, drawingInfo);
@@ -177,26 +143,14 @@ namespace A
                         case ShapeTypeValues.Cloud:
                             arc = new QVC(owner, transform, adjustValues, drawingInfo);
                             break;
-                        case ShapeTypeValues.BentConnector3:
-                            arc = new BED(owner, transform, adjustValues, drawingInfo);
-                            break;
-                        case ShapeTypeValues.CurvedConnector3:
-                            arc = new MHD(owner, transform, adjustValues, drawingInfo);
-                            break;
                         case ShapeTypeValues.FlowChartProcess:
                             arc = new QSC(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartAlternateProcess:
                             arc = new OVC(owner, transform, adjustValues, drawingInfo);
                             break;
-                        case ShapeTypeValues.FlowChartDecision:
-                            arc = new AUC(owner, transform, adjustValues, drawingInfo);
-                            break;
                         case ShapeTypeValues.FlowChartInputOutput:
                             arc = new PQC(owner, transform, adjustValues, drawingInfo);
-                            break;
-                        case ShapeTypeValues.FlowChartPredefinedProcess:
-                            arc = new AED(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartInternalStorage:
                             arc = new QXC(owner, transform, adjustValues, drawingInfo);
@@ -207,16 +161,10 @@ namespace A
                         case ShapeTypeValues.FlowChartMultidocument:
                             arc = new PCD(owner, transform, adjustValues, drawingInfo);
                             break;
-                        case ShapeTypeValues.FlowChartTerminator:
-                            arc = new RBD(owner, transform, adjustValues, drawingInfo);
-                            break;
                         // The preparation symbol is drawn as a hexagon by
                         // FlowChartPreparationShape, not by the Hexagon builder JFD.
                         case ShapeTypeValues.FlowChartPreparation:
                             arc = new FlowChartPreparationShape(owner, transform, adjustValues, drawingInfo);
-                            break;
-                        case ShapeTypeValues.FlowChartManualInput:
-                            arc = new KHD(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartManualOperation:
                             arc = new JID(owner, transform, adjustValues, drawingInfo);
@@ -235,12 +183,6 @@ namespace A
                             break;
                         case ShapeTypeValues.FlowChartMagneticDisk:
                             arc = new KFD(owner, transform, adjustValues, drawingInfo);
-                            break;
-                        case ShapeTypeValues.FlowChartMagneticDrum:
-                            arc = new ZTC(owner, transform, adjustValues, drawingInfo);
-                            break;
-                        case ShapeTypeValues.WedgeRectangleCallout:
-                            arc = new QBD(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.WedgeRoundRectangleCallout:
                             arc = new OCD(owner, transform, adjustValues, drawingInfo);
@@ -281,7 +223,7 @@ namespace A
         /// <returns>
         /// The new instance of the ImageGear custom geometry shape, or null if no geometry is given.
         /// </returns>
-        public static OQC Create(ESC owner, DocumentFormat.OpenXml.Drawing.CustomGeometry geometry, System.Windows.Media.Transform transform, SDD drawingInfo)
+        public static OQC Create(ESC owner, DocumentFormat.OpenXml.Drawing.CustomGeometry geometry, System.Windows.Media.Transform transform, SCD drawingInfo)
         {
             // A null custom geometry returns null instead of building an empty shape.
             if (geometry == null)

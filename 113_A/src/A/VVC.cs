@@ -24,8 +24,8 @@ namespace A
         OTD axisRect;
         List<KJE> majorTickPoints;
         List<KJE> minorTickPoints;
-        SDD majorGridlineStyle;
-        SDD minorGridlineStyle;
+        SCD majorGridlineStyle;
+        SCD minorGridlineStyle;
 
         TVC type;
         uint id;
@@ -182,7 +182,7 @@ namespace A
 
             SE(x, y, w, h);
 
-            LineStyle = new SDD(null);
+            LineStyle = new SCD(null);
             LineStyle.K.H(Colors.Gray);
             LineStyle.Width = 0.75;
         }
@@ -988,7 +988,7 @@ namespace A
         /// it or the ticks have not been built yet by EG. With relative set, the tick coordinates
         /// are made relative to the plot-area origin before they are compared.
         /// </summary>
-        public KPC.IPC<KJE, KJE> CG(KJE point, bool relative)
+        public XXC.VXC<KJE, KJE> CG(KJE point, bool relative)
         {
             if (point == null || majorTickPoints == null)
             {
@@ -1020,8 +1020,8 @@ namespace A
                     if (++i >= majorTickPoints.Count)
                     {
                         return relative ?
-                            new KPC.IPC<KJE, KJE>(new KJE(x, y), new KJE(x, y)) :
-                            new KPC.IPC<KJE, KJE>(value, value);
+                            new XXC.VXC<KJE, KJE>(new KJE(x, y), new KJE(x, y)) :
+                            new XXC.VXC<KJE, KJE>(value, value);
                     }
                     else
                     {
@@ -1043,8 +1043,8 @@ namespace A
                              || (!IsSwapped && point.C <= x2))))
                         {
                             return relative ?
-                                new KPC.IPC<KJE, KJE>(new KJE(x, y), new KJE(x2, y2)) :
-                                new KPC.IPC<KJE, KJE>(majorTickPoints[i - 1], majorTickPoints[i]);
+                                new XXC.VXC<KJE, KJE>(new KJE(x, y), new KJE(x2, y2)) :
+                                new XXC.VXC<KJE, KJE>(majorTickPoints[i - 1], majorTickPoints[i]);
                         }
                         else
                         {
@@ -1377,9 +1377,9 @@ namespace A
         /// The gray 0.75-point line is the default. Only the first Outline inside the gridline's
         /// shape properties overrides it.
         /// </summary>
-        static SDD CreateGridlineStyle(ChartLinesType lines, Color color)
+        static SCD CreateGridlineStyle(ChartLinesType lines, Color color)
         {
-            var result = new SDD(null);
+            var result = new SCD(null);
 
             result.K.H(color);
             result.Width = 0.75;
