@@ -83,6 +83,17 @@ namespace A
         /// <summary>
         /// Adds another set of insets side by side; a null argument leaves these values unchanged.
         /// </summary>
+        /// <summary>
+        /// Adds a shape geometry's text rectangle insets (KSC's text body); null adds nothing.
+        /// </summary>
+        public void E(SKD other)
+        {
+            if (other == null) { return; }
+            Left += other.Left;
+            Top += other.Top;
+            Right += other.Right;
+            Bottom += other.Bottom;
+        }
         public void Apply(Insets other)
         {
             if (other == null) { return; }

@@ -89,8 +89,8 @@ namespace A
         private static void DrawLine(YUC path, RPC run, double y)
         {
             path.IH();
-            path.CE(run.BoundingBox.F, y, false);
-            path.LH(run.BoundingBox.F + run.BoundingBox.H, y, false);
+            path.CE(run.BoundingBox.F, y, true);
+            path.LH(run.BoundingBox.F + run.BoundingBox.H, y, true);
             path.JH();
             run.VF(path);
         }

@@ -46,5 +46,13 @@ namespace A
             get { return Height; }
             set { Height = value; }
         }
+
+        /// <summary>
+        /// A copy of the box.
+        /// </summary>
+        public OTD O()
+        {
+            return new OTD(X, Y, Width, Height);
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace A
     /// Holds one line's outline settings (width, dash, cap, head and tail ends) and turns them into
     /// dash patterns and end markers.
     /// </summary>
-    internal class SCD : CZC
+    internal partial class SCD : CZC
     {
         #region Constants
 

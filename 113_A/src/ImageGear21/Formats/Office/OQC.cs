@@ -356,7 +356,7 @@ namespace ImageGear21.Formats.Office
                 return null;
             }
 
-            return LineStyle.V(startPoint, endPoint, LineStyle.Width, Shape.BindingElement, ShapeTransform);
+            return LineStyle.HeadEndShape(startPoint, endPoint, LineStyle.Width, Shape.BindingElement, ShapeTransform);
         }
 
         protected OPC CB(Point startPoint, Point endPoint)
@@ -366,7 +366,7 @@ namespace ImageGear21.Formats.Office
                 return null;
             }
 
-            return LineStyle.W(startPoint, endPoint, LineStyle.Width, Shape.BindingElement, ShapeTransform);
+            return LineStyle.TailEndShape(startPoint, endPoint, LineStyle.Width, Shape.BindingElement, ShapeTransform);
         }
 
         protected abstract ICollection<VKD> R(ICollection<OPC> pathCollection);
