@@ -98,7 +98,7 @@ namespace A
 
         private List<CQC> ownContent;
 
-        private CBD firstLineMetrics;
+        private EDD firstLineMetrics;
 
         private double lastLineHeight;
 
@@ -284,7 +284,7 @@ namespace A
         /// <summary>
         /// Gets or sets the line metrics of the line this paragraph shall be placed on.
         /// </summary>
-        public CBD FirstLineMetrics
+        public EDD FirstLineMetrics
         {
             get { return this.firstLineMetrics; }
             set { this.firstLineMetrics = value; }
@@ -413,7 +413,7 @@ namespace A
             MKD listItem = null;
             DGD listItemStyle = null;
             double l = doc.TN.N.Y;
-            NTD layout = doc.TN.O;
+            OTD layout = doc.TN.O;
             BJD frame = null;
 
             if (p != null)
@@ -2440,7 +2440,7 @@ namespace A
 
                             // This can be the case if the paragraph is empty and the worst case happens to us (i.e. we are
                             // at minimum height, no further to footer, and split like any text otherwise would = infinite loop).
-                            NTD layout = doc.TN.O;
+                            OTD layout = doc.TN.O;
                             if (c.BoundingBox.Y <= layout.G)
                             {
                                 if (c.BoundingBox.Height > layout.I)
