@@ -109,7 +109,7 @@ namespace A
 
             int lastIndex = -1;
             bool hasOtherSeries = false;
-            XQC currentGroup = null;
+            ChartGroup currentGroup = null;
             int groupStart = 0;
             List<SVC> entries = new List<SVC>();
             foreach (var series in Parent.F)

@@ -10,7 +10,7 @@ namespace A
     /// <summary>
     /// Represents a line chart.
     /// </summary>
-    internal class LJD : XQC
+    internal class LJD : ChartGroup
     {
         /// <summary>
         /// Offset from a value to its data label when the data label position
@@ -47,7 +47,7 @@ namespace A
         /// <summary>
         /// Gets the chart type of this chart.
         /// </summary>
-        public override LID O
+        public override LID ChartKind
         {
             get
             {
@@ -58,7 +58,7 @@ namespace A
         /// <summary>
         /// Gets the default position of the data labels for this chart.
         /// </summary>
-        public override DataLabelPositionValues P
+        public override DataLabelPositionValues LabelPosition
         {
             get
             {
@@ -79,24 +79,24 @@ namespace A
         /// that contains this line chart.
         /// </param>
         /// <returns>
-        /// Instance of a <see cref="XQC"/> derived class
+        /// Instance of a <see cref="ChartGroup"/> derived class
         /// that represents the specified chart type.
         /// </returns>
-        public static XQC AB(LineChart chart, AZC parent)
+        public static ChartGroup AB(LineChart chart, AZC parent)
         {
             // The constructor only stores its arguments. AB() is called here, after lineChart has
             // been set, so whatever AB reaches can rely on the field.
             LJD result = new LJD(chart, parent);
-            result.AB();
+            result.Initialize();
             return result;
         }
 
         /// <summary>
         /// Creates shapes in the current chart group.
         /// </summary>
-        public override void Q()
+        public override void Prepare()
         {
-            foreach (SVC series in U)
+            foreach (SVC series in Series)
             {
                 int pointCount = series.JF;
 
@@ -161,7 +161,7 @@ namespace A
 
                 if (null != markerPositions)
                 {
-                    DB(series, markerPositions);
+                    PlotPoints(series, markerPositions);
                 }
             }
         }
@@ -170,9 +170,9 @@ namespace A
         /// Positions any data labels created by <see cref="Q"/> in the
         /// current chart group.
         /// </summary>
-        public override void R()
+        public override void Render()
         {
-            foreach (SVC series in U)
+            foreach (SVC series in Series)
             {
                 // Series whose data labels are turned off get no label positioning.
                 if (!series.KF)
@@ -235,7 +235,7 @@ namespace A
         /// <summary>
         /// Parses the data set for this chart.
         /// </summary>
-        protected override void S()
+        protected override void ReadSeries()
         {
             // Series, axis ids, grouping and showMarker are read in document order. Any other
             // child element is ignored.
@@ -245,7 +245,7 @@ namespace A
 
                 if (null != seriesElement)
                 {
-                    BB(seriesElement);
+                    AddSeries(seriesElement);
                     continue;
                 }
 
@@ -253,7 +253,7 @@ namespace A
 
                 if (null != idElement)
                 {
-                    CB(idElement);
+                    AddAxis(idElement);
                     continue;
                 }
 
@@ -298,7 +298,7 @@ namespace A
             // several axes of one kind match, the last one wins.
             foreach (VVC axis in Parent.PlotArea.EH)
             {
-                if (Y(axis.Id))
+                if (UsesAxis(axis.Id))
                 {
                     switch (axis.Type)
                     {

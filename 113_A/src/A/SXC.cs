@@ -9,20 +9,20 @@ namespace A
         {
             if (source.NumberReference != null)
             {
-                base.L(source.NumberReference);
+                SetValue(source.NumberReference);
                 return;
             }
 
             L(source.StringReference);
         }
 
-        public override int F
+        public override int ValuesCount
         {
             get
             {
                 if (StringValues == null)
                 {
-                    return base.F;
+                    return base.ValuesCount;
                 }
 
                 return StringValues.Length;
@@ -70,11 +70,11 @@ namespace A
             return result;
         }
 
-        public override double? G(int index)
+        public override double? GetValue(int index)
         {
             if (StringValues == null)
             {
-                return base.G(index);
+                return base.GetValue(index);
             }
 
             if (index >= 0 && index < StringValues.Length)
@@ -85,11 +85,11 @@ namespace A
             return null;
         }
 
-        public override string H(int index)
+        public override string GetText(int index)
         {
             if (StringValues == null)
             {
-                return base.H(index);
+                return base.GetText(index);
             }
 
             if (index >= 0 && index < StringValues.Length)

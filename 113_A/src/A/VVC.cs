@@ -15,10 +15,10 @@ namespace A
         #region Private Members
 #pragma warning disable 169
 
-        readonly List<XQC> axisLines = new List<XQC>(2);
+        readonly List<ChartGroup> axisLines = new List<ChartGroup>(2);
 
         readonly Scaling scaling;
-        readonly MBD paragraphStyle;
+        readonly UWC paragraphStyle;
 
         ESC axisShape;
         OTD axisRect;
@@ -74,7 +74,7 @@ namespace A
             {
                 foreach (var axisLine in axisLines)
                 {
-                    foreach (var axisElement in axisLine.U)
+                    foreach (var axisElement in axisLine.Series)
                     {
                         yield return axisElement;
                     }
@@ -218,7 +218,7 @@ namespace A
             {
                 foreach (var element in axisLines)
                 {
-                    if (element.W)
+                    if (element.IsPercentStacked)
                     {
                         return true;
                     }
@@ -1059,7 +1059,7 @@ namespace A
             return null;
         }
 
-        public void DG(XQC axisLine)
+        public void DG(ChartGroup axisLine)
         {
             axisLines.Add(axisLine);
         }

@@ -9,7 +9,7 @@ using UnderlineValues = DocumentFormat.OpenXml.Wordprocessing.UnderlineValues;
 
 namespace A
 {
-    internal class WVC : XQC
+    internal class WVC : ChartGroup
     {
         private readonly BarChart barChart;
         private double gapWidth = 1.5;
@@ -23,15 +23,15 @@ namespace A
             barChart = chart;
         }
 
-        public static XQC AB(BarChart chart, AZC chartSpace)
+        public static ChartGroup AB(BarChart chart, AZC chartSpace)
         {
             WVC result = new WVC(chart, chartSpace);
-            result.AB();
+            result.Initialize();
             return result;
         }
         #endregion
 
-        public override LID O
+        public override LID ChartKind
         {
             get
             {
@@ -43,7 +43,7 @@ namespace A
         /// Stacked bars have no room outside their ends, so their labels go in the centre by
         /// default.
         /// </summary>
-        public override DataLabelPositionValues P
+        public override DataLabelPositionValues LabelPosition
         {
             get
             {
@@ -53,10 +53,10 @@ namespace A
             }
         }
 
-        public override void Q()
+        public override void Prepare()
         {
             uint seriesIndex = 0;
-            foreach (SVC series in U)
+            foreach (SVC series in Series)
             {
                 int pointCount = series.JF;
                 for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
@@ -86,10 +86,10 @@ namespace A
             }
         }
 
-        public override void R()
+        public override void Render()
         {
             uint seriesIndex = 0;
-            foreach (SVC series in U)
+            foreach (SVC series in Series)
             {
                 if (series.KF)
                 {
@@ -208,7 +208,7 @@ namespace A
         /// Reads series, axis ids, grouping, gap width and overlap from the chart's child elements
         /// in document order.
         /// </summary>
-        protected override void S()
+        protected override void ReadSeries()
         {
             foreach (OpenXmlElement element in barChart.Elements())
             {
@@ -281,7 +281,7 @@ namespace A
             VVC valueAxis = null;
             foreach (VVC axis in Parent.PlotArea.EH)
             {
-                if (!Y(axis.Id))
+                if (!UsesAxis(axis.Id))
                     continue;
                 if (axis.Type == TVC.A)
                 {
@@ -308,11 +308,11 @@ namespace A
             var segment = categoryAxis.CG(point, true);
             if (segment == null)
                 return null;
-            double length = System.Math.Abs(categoryAxis.IsVertical ? segment.D.D - segment.C.D : segment.D.C - segment.C.C);
+            double length = System.Math.Abs(categoryAxis.IsVertical ? segment.Second.D - segment.First.D : segment.Second.C - segment.First.C);
             // Each bar takes one width and the category gap takes gapWidth widths. Adjacent bars
             // share overlap of a width, so V bars plus the gap fill the category. Example: length
             // 100, V 3, gapWidth 1.5, overlap 0 gives a bar width of 100 / 4.5, about 22.2.
-            double barWidth = length / (V + gapWidth - overlap * (V - 1));
+            double barWidth = length / (SeriesCount + gapWidth - overlap * (SeriesCount - 1));
             // Half the gap goes before the first bar, so the group is centred in its category
             // slot.
             double gapOffset = barWidth * gapWidth / 2.0;
@@ -325,51 +325,51 @@ namespace A
             {
                 if (categoryAxis.IsSwapped)
                 {
-                    x = segment.D.C;
+                    x = segment.Second.C;
                     // On a swapped axis the series order is reversed, so series 0 ends up at the
                     // far end of the category.
-                    y = segment.D.D + gapOffset + (V - 1 - seriesIndex) * barWidth - (V - 1 - seriesIndex) * overlapWidth;
-                    width = point.C - segment.D.C;
+                    y = segment.Second.D + gapOffset + (SeriesCount - 1 - seriesIndex) * barWidth - (SeriesCount - 1 - seriesIndex) * overlapWidth;
+                    width = point.C - segment.Second.C;
                     height = barWidth;
                 }
                 else
                 {
-                    x = segment.C.C;
+                    x = segment.First.C;
                     // Each later series moves one bar width along, less the overlapped part. With
                     // overlap 1 all series sit at the same place.
-                    y = segment.C.D + gapOffset + seriesIndex * barWidth - seriesIndex * overlapWidth;
-                    width = point.C - segment.D.C;
+                    y = segment.First.D + gapOffset + seriesIndex * barWidth - seriesIndex * overlapWidth;
+                    width = point.C - segment.Second.C;
                     height = barWidth;
                 }
                 if (basePoint != null)
                 {
                     // A stacked bar starts where the base series ends, so the start moves to the
                     // base value and the length shrinks by the same amount.
-                    x += basePoint.C - segment.C.C;
-                    width -= basePoint.C - segment.C.C;
+                    x += basePoint.C - segment.First.C;
+                    width -= basePoint.C - segment.First.C;
                 }
             }
             else
             {
                 if (categoryAxis.IsSwapped)
                 {
-                    x = segment.D.C + gapOffset + (V - 1 - seriesIndex) * barWidth - (V - 1 - seriesIndex) * overlapWidth;
+                    x = segment.Second.C + gapOffset + (SeriesCount - 1 - seriesIndex) * barWidth - (SeriesCount - 1 - seriesIndex) * overlapWidth;
                     y = point.D;
                     width = barWidth;
-                    height = segment.C.D - point.D;
+                    height = segment.First.D - point.D;
                 }
                 else
                 {
-                    x = segment.C.C + gapOffset + seriesIndex * barWidth - seriesIndex * overlapWidth;
+                    x = segment.First.C + gapOffset + seriesIndex * barWidth - seriesIndex * overlapWidth;
                     y = point.D;
                     width = barWidth;
-                    height = segment.C.D - point.D;
+                    height = segment.First.D - point.D;
                 }
                 if (basePoint != null)
                 {
                     // The bar is shortened by the base series height, so only the part above the
                     // series below it is drawn.
-                    height -= segment.C.D - basePoint.D;
+                    height -= segment.First.D - basePoint.D;
                 }
             }
             return new OTD(x, y, width, height);
@@ -379,7 +379,7 @@ namespace A
         {
             foreach (VVC axis in Parent.PlotArea.EH)
             {
-                if (Y(axis.Id) && (axis.Type == TVC.B))
+                if (UsesAxis(axis.Id) && (axis.Type == TVC.B))
                 {
                     double? value = baseSeries.VerticalValues.G(pointIndex);
                     if (value.HasValue)
@@ -404,7 +404,7 @@ namespace A
             uint index = series.Index;
             for (uint previous = GetPreviousSeriesIndex(index); previous != uint.MaxValue; previous = GetPreviousSeriesIndex(previous))
             {
-                SVC previousSeries = Z(previous);
+                SVC previousSeries = FindSeries(previous);
                 double? previousValue = previousSeries.ValueAxisValues.G(pointIndex);
                 // An earlier series with no value here is skipped, and the search goes on further
                 // back.
@@ -426,7 +426,7 @@ namespace A
         private uint GetPreviousSeriesIndex(uint index)
         {
             uint previous = uint.MaxValue;
-            foreach (uint current in X)
+            foreach (uint current in SeriesIndices)
             {
                 if (current == index)
                     break;
