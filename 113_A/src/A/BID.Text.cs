@@ -6,8 +6,8 @@ namespace A
     /// <summary>
     /// One text node of a text run (OZC): the element that holds the run's text, or one character
     /// of it once the run is split into characters. Made with its run, it joins the run's
-    /// Content and takes the run's text; HE gives the text formatter its characters in the run's
-    /// style.
+    /// Content, takes the run's text and is placed under the run's element; HE gives the text
+    /// formatter its characters in the run's style.
     /// </summary>
     internal class BID : OPC, QPC
     {
@@ -25,6 +25,10 @@ namespace A
                 }
 
                 owner.Content.Add(this);
+                if (owner.BindingElement != null && BindingElement != null)
+                {
+                    owner.BindingElement.AppendChild(BindingElement);
+                }
             }
         }
 
@@ -42,15 +46,12 @@ namespace A
         }
 
         /// <summary>
-        /// The node is placed under the parent after the run's element.
+        /// A node already under its run stays there; one without a place goes last under the
+        /// parent.
         /// </summary>
         public override void AE(XmlNode parent, XmlNode sibling)
         {
-            if (sibling != null && sibling.ParentNode == parent)
-            {
-                parent.InsertAfter(BindingElement, sibling);
-            }
-            else
+            if (BindingElement.ParentNode == null)
             {
                 parent.AppendChild(BindingElement);
             }
