@@ -451,8 +451,8 @@ namespace A
 
                 if (null != p.NumberingStyle)
                 {
-                    listItemStyle = p.NumberingStyle.J(p, d);
-                    MYC.I(p, listItemStyle);
+                    listItemStyle = p.NumberingStyle.NumberingStyle(p, d);
+                    MYC.RemoveFirstLineIfShiftedOnLeftForSelectedText(p, listItemStyle);
                     p = DGD.Q(p, listItemStyle, d);
                 }
 
@@ -1236,10 +1236,10 @@ namespace A
                 this.OwnContent.Add(fR);
             }
 
-            GGD borderSettings = null;
-            if (this.Style.Y<GGD, LXC>(DQC.I, ref borderSettings))
+            CachedColorsShading borderSettings = null;
+            if (this.Style.Y<CachedColorsShading, LXC>(DQC.I, ref borderSettings))
             {
-                JQC borders = FGD.GH(this.BindingElement.SP, borderSettings, false);
+                JQC borders = Background.Create(this.BindingElement.SP, borderSettings, false);
                 if (borders != null)
                 {
                     this.DK<FJD>(LXC.shadingIdPrefix);
