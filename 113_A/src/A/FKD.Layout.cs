@@ -205,6 +205,24 @@ namespace A
         }
 
         /// <summary>
+        /// A copy that reads the workbook again from a copy of its stream, so it shares no parsed
+        /// state with this one (the book document's Clone); a workbook never read gives an empty
+        /// copy.
+        /// </summary>
+        public FKD Clone()
+        {
+            FKD copy = new FKD();
+            if (SpreadsheetDocument != null && memoryStream != null)
+            {
+                memoryStream.Position = 0;
+                copy.R(memoryStream, IsEditable);
+                copy.FileInfo = FileInfo != null ? FileInfo.Copy() : null;
+            }
+
+            return copy;
+        }
+
+        /// <summary>
         /// Whether the sheet's state is other than visible.
         /// </summary>
         public bool IsSheetHidden(int sheetIndex)
