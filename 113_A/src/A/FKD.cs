@@ -215,16 +215,6 @@ namespace A
             return Settings.GetSchemeColor(index);
         }
 
-        public override SCD GetLineStyle(uint index)
-        {
-            return Settings.GetLineStyle(index);
-        }
-
-        public override DZC GetBackgroundOrFillStyle(uint index)
-        {
-            return Settings.GetFillStyle(index);
-        }
-
         /// <summary>
         /// The theme colour of a cell's theme index; black past the theme's colours.
         /// </summary>

@@ -165,7 +165,7 @@ namespace A
         /// </summary>
         /// <param name="index">Index of the particular line style desired [in].</param>
         /// <returns>Returns a particular line style.</returns>
-        public virtual SCD GetLineStyle(uint index)
+        public SCD GetLineStyle(uint index)
         {
             // Clamps the index into 1..Count, so 0 selects the first style and anything past the
             // end selects the last. Example: with 3 styles, index 7 becomes 3. An empty list still
@@ -180,7 +180,7 @@ namespace A
         /// </summary>
         /// <param name="index">Index of the particular background style desired [in].</param>
         /// <returns>Returns a particular background style.</returns>
-        public virtual DZC GetBackgroundOrFillStyle(uint index)
+        public DZC GetBackgroundOrFillStyle(uint index)
         {
             // 0 and 1000 both mean "no fill"; indices 1..999 select fill styles and values above
             // 1000 select background styles.
