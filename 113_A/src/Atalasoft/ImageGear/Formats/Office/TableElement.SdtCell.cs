@@ -1,5 +1,6 @@
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Wordprocessing;
+using ImageGear.Formats.Office.Wordprocessing;
 
 namespace Atalasoft.ImageGear.Formats.Office
 {
