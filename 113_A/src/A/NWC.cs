@@ -74,7 +74,7 @@ namespace A {
         // Without a matching switch, the size is shown as raw bytes with the default numeric
         // format. With a unit switch, it is divided by 1024 or 1024², rounded to nearest: 1536
         // bytes at 1024 gives 2.
-        Match fileSizeMatch = GQC.EB.Match(instructionCode);
+        Match fileSizeMatch = FieldSwitches.EB.Match(instructionCode);
         if (fileSizeMatch.Success) {
           formatValue = fileSizeMatch.Groups[WLD.B(2331)].Value.Trim(new char[] { '"' });
           string unitValue = fileSizeMatch.Groups[WLD.B(2416)].Value.TrimStart(new char[] { '\\' });
@@ -98,7 +98,7 @@ namespace A {
         // When the pattern does not match, the whole switch text is used as the .NET format string
         // as it stands. When it matches, the captured pattern has several tokens rewritten to one
         // common replacement before formatting.
-        Match dateTimeMatch = GQC.DB.Match(dateTimeFormatValue);
+        Match dateTimeMatch = FieldSwitches.DB.Match(dateTimeFormatValue);
         if (dateTimeMatch.Success) {
           dateTimeFormatValue = dateTimeMatch.Groups[WLD.B(2331)].Value.Trim(new char[] { '"' });
           dateTimeFormatValue = dateTimeFormatValue.Replace(WLD.B(2344), WLD.B(2355));
@@ -129,7 +129,7 @@ namespace A {
         int documentPageNumber = documentDefinitions.CurrentPageNumber;
 
         string pageNumberFormat = String.Empty;
-        Match pageNumberMatch = GQC.FB.Match(instructionCode);
+        Match pageNumberMatch = FieldSwitches.FB.Match(instructionCode);
         if (pageNumberMatch.Success) {
           pageNumberFormat = pageNumberMatch.Groups[WLD.B(2473)].Value.Trim(new char[] { '"' });
         }
