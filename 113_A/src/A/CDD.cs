@@ -9,7 +9,7 @@ namespace A
     /// <summary>
     /// Represents properties used when rendering word processing content.
     /// </summary>
-    internal class CDD
+    internal partial class CDD
     {
         /// <summary>
 		/// Backing field for RegularTypeface.

@@ -14,7 +14,7 @@ namespace A
     /// on: it detects and opens a WordprocessingML package and reads the page size of its body
     /// section. (The layout members that the engine calls come with the engine's layout classes.)
     /// </summary>
-    internal class LCD : IDisposable
+    internal partial class LCD : IDisposable
     {
         private bool disposed;
         private MemoryStream memoryStream;
@@ -156,6 +156,7 @@ namespace A
             }
 
             SetExternalProperties(properties);
+            LoadStyles();
             return true;
         }
 
@@ -171,6 +172,7 @@ namespace A
                 clone.memoryStream = new MemoryStream(memoryStream.ToArray());
                 clone.WordDocument = WordprocessingDocument.Open(clone.memoryStream, false);
                 clone.SetExternalProperties(documentProperties);
+                clone.LoadStyles();
             }
 
             return clone;
@@ -308,6 +310,12 @@ namespace A
         /// Takes the properties passed in and reads the page size of the body's section: its last
         /// child, or else the first section found in the body.
         /// </summary>
+        /// <summary>
+        /// Reads the document's numbering definitions and styles, which the layout uses (in
+        /// LCD.Layout.cs, with the layout engine).
+        /// </summary>
+        partial void LoadStyles();
+
         private void SetExternalProperties(EFD properties)
         {
             if (properties != null)
