@@ -41,6 +41,12 @@ namespace A
         public CJD ShapeTypeStorage { get; private set; }
 
         /// <summary>
+        /// The size (and, for a file, the path and name) of the stream the document was loaded
+        /// from, which the file size field shows.
+        /// </summary>
+        public Drarivan.ImageGearOfficeSdk.StreamInfo FileInfo { get; private set; }
+
+        /// <summary>
         /// The part whose relationships the content being laid out resolves against: the header or
         /// footer part while those are laid out.
         /// </summary>
@@ -149,6 +155,7 @@ namespace A
                 stream.CopyTo(memoryStream);
                 memoryStream.Position = 0;
                 WordDocument = WordprocessingDocument.Open(memoryStream, editable);
+                FileInfo = new Drarivan.ImageGearOfficeSdk.StreamInfo(stream);
             }
             catch (Exception)
             {
@@ -171,6 +178,7 @@ namespace A
             {
                 clone.memoryStream = new MemoryStream(memoryStream.ToArray());
                 clone.WordDocument = WordprocessingDocument.Open(clone.memoryStream, false);
+                clone.FileInfo = FileInfo != null ? FileInfo.Copy() : null;
                 clone.SetExternalProperties(documentProperties);
                 clone.LoadStyles();
             }
