@@ -1,7 +1,6 @@
 namespace ImageGear.Formats.Office.Vml
 {
     using Core;
-    using Formats.Vector;
     using System.Windows;
     using System.Windows.Media;
     using DocumentFormat.OpenXml.Vml;
