@@ -74,7 +74,7 @@ namespace A
     // NXC - vector shape drawing implementation
     internal class NXC : OQC
     {
-        public NXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public NXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -138,7 +138,7 @@ namespace A
     // OXC - vector shape drawing implementation
     internal class OXC : OQC
     {
-        public OXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public OXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -187,7 +187,7 @@ namespace A
     // PXC - vector shape drawing implementation
     internal class PXC : OQC
     {
-        public PXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public PXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -228,7 +228,7 @@ namespace A
     // QXC - vector shape drawing implementation
     internal class QXC : OQC
     {
-        public QXC(ESC shape, Transform transform, AdjustValueList adjustValues, SDD context) : base(shape, transform, adjustValues, context)
+        public QXC(ESC shape, Transform transform, AdjustValueList adjustValues, SCD context) : base(shape, transform, adjustValues, context)
         {
         }
 
@@ -277,122 +277,6 @@ namespace A
         }
     }
 
-    // SXC - chart category axis data source
-    internal class SXC : RSC
-    {
-        public SXC(DocumentFormat.OpenXml.Drawing.Charts.AxisDataSourceType source)
-        {
-            if (source.NumberReference != null)
-            {
-                base.L(source.NumberReference);
-                return;
-            }
-
-            L(source.StringReference);
-        }
-
-        public override int F
-        {
-            get
-            {
-                if (StringValues == null)
-                {
-                    return base.F;
-                }
-
-                return StringValues.Length;
-            }
-        }
-
-        public string[] StringValues { get; private set; }
-
-        public int O
-        {
-            get
-            {
-                if (StringValues == null)
-                {
-                    return 0;
-                }
-
-                return StringValues.Length;
-            }
-        }
-
-        public static string[] P(DocumentFormat.OpenXml.Drawing.Charts.StringCache cache)
-        {
-            if (cache == null || cache.PointCount == null)
-            {
-                return null;
-            }
-
-            string[] result = new string[(uint)cache.PointCount.Val];
-            foreach (var item in cache.Elements())
-            {
-                DocumentFormat.OpenXml.Drawing.Charts.StringPoint point = item as DocumentFormat.OpenXml.Drawing.Charts.StringPoint;
-                if (point != null)
-                {
-                    uint index = point.Index ?? 0U;
-                    if (index >= (uint)result.Length)
-                    {
-                        continue;
-                    }
-
-                    result[index] = point.NumericValue != null ? point.NumericValue.Text : string.Empty;
-                }
-            }
-
-            return result;
-        }
-
-        public override double? G(int index)
-        {
-            if (StringValues == null)
-            {
-                return base.G(index);
-            }
-
-            if (index >= 0 && index < StringValues.Length)
-            {
-                return index + 1;
-            }
-
-            return null;
-        }
-
-        public override string H(int index)
-        {
-            if (StringValues == null)
-            {
-                return base.H(index);
-            }
-
-            if (index >= 0 && index < StringValues.Length)
-            {
-                return StringValues[index] ?? string.Empty;
-            }
-
-            return string.Empty;
-        }
-
-        protected void L(DocumentFormat.OpenXml.Drawing.Charts.StringReference reference)
-        {
-            if (reference != null)
-            {
-                StringValues = P(reference.StringCache);
-            }
-
-            UpdateRange();
-        }
-
-        private void UpdateRange()
-        {
-            MinPositiveValue = 1.0;
-            MinValue = 1.0;
-            MaxValue = System.Math.Max(1, O);
-        }
-    }
-
     // TXC - base for charts held in spreadsheet graphic frames
     internal abstract class TXC : KSC
     {
@@ -401,13 +285,13 @@ namespace A
 
         protected abstract void JE(GraphicData graphicData);
 
-        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
+        protected TXC(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, OTD theme)
             : base(document, context, resolver, theme)
         {
             graphicFrame = frame;
         }
 
-        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, KGD theme)
+        public static ESC PG(DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame frame, GXC document, OIE context, IHD resolver, OTD theme)
         {
             GraphicData graphicData = frame.Graphic != null ? frame.Graphic.GraphicData : null;
             if (graphicData == null)

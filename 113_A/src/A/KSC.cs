@@ -23,7 +23,7 @@ namespace A
 
         private readonly IHD parentGroup;
 
-        private readonly DED textBodySettings;
+        private readonly NLD textBodySettings;
 
         private ShapeTypeValues? presetShape;
         private AdjustValueList adjustValues;
@@ -32,25 +32,25 @@ namespace A
 
         private ESC calloutContainer;
 
-        private KGD shapeBounds;
+        private OTD shapeBounds;
 
-        private LGD shapeTransform;
+        private ImageGear.Formats.Conversion.ShapeTransform shapeTransform;
 
-        private MBD paragraphStyle;
+        private UWC paragraphStyle;
 
         private GXC worksheet;
 
-        protected KSC(GXC worksheet, OIE owner, IHD parentGroup, KGD bounds)
+        protected KSC(GXC worksheet, OIE owner, IHD parentGroup, OTD bounds)
             : base(owner, worksheet.Parent)
         {
             Worksheet = worksheet;
             this.parentGroup = parentGroup;
             ShapeBounds = bounds;
-            ParagraphStyle = new MBD(worksheet.Parent);
-            textBodySettings = DED.H(null);
+            ParagraphStyle = new UWC(worksheet.Parent);
+            textBodySettings = NLD.Create(null);
         }
 
-        public DED XE
+        public NLD XE
         {
             get
             {
@@ -66,7 +66,7 @@ namespace A
             }
         }
 
-        public KGD ShapeBounds
+        public OTD ShapeBounds
         {
             get
             {
@@ -79,7 +79,7 @@ namespace A
             }
         }
 
-        public LGD ShapeTransform
+        public ImageGear.Formats.Conversion.ShapeTransform ShapeTransform
         {
             get
             {
@@ -92,7 +92,7 @@ namespace A
             }
         }
 
-        public MBD ParagraphStyle
+        public UWC ParagraphStyle
         {
             get
             {
@@ -169,11 +169,11 @@ namespace A
         {
             if (ShapeTransform == null)
             {
-                ShapeTransform = LGD.H(transform);
+                ShapeTransform = ImageGear.Formats.Conversion.ShapeTransform.Create(transform);
             }
             else
             {
-                ShapeTransform.I(transform);
+                ShapeTransform.Load(transform);
             }
         }
 
@@ -181,11 +181,11 @@ namespace A
         {
             if (ShapeTransform == null)
             {
-                ShapeTransform = LGD.H(transform);
+                ShapeTransform = ImageGear.Formats.Conversion.ShapeTransform.Create(transform);
             }
             else
             {
-                ShapeTransform.I(transform);
+                ShapeTransform.Load(transform);
             }
         }
 
@@ -205,7 +205,7 @@ namespace A
             {
                 if (style.FillReference.Index != null)
                 {
-                    FillStyle = Document.Settings.S(style.FillReference.Index.Value);
+                    FillStyle = Document.Settings.GetFillStyle(style.FillReference.Index.Value);
                 }
 
                 if (FillStyle != null)
@@ -218,7 +218,7 @@ namespace A
             {
                 if (style.LineReference.Index != null)
                 {
-                    LineStyle = Document.Settings.R(style.LineReference.Index.Value);
+                    LineStyle = Document.Settings.GetLineStyle(style.LineReference.Index.Value);
                 }
 
                 if (LineStyle != null)
@@ -229,7 +229,7 @@ namespace A
 
             if (style.FontReference != null)
             {
-                ParagraphStyle = ParagraphStyle.S(style.FontReference);
+                ParagraphStyle = ParagraphStyle.UpdatedWith(style.FontReference);
             }
         }
 
@@ -349,7 +349,7 @@ namespace A
                 return;
             }
 
-            textBodySettings.I(textBody.BodyProperties);
+            textBodySettings.LoadInstance(textBody.BodyProperties);
             textBodySettings.Inset.E(textRectangle);
             var bounds = (textBounds != null) ? textBounds : QE.BoundingBox;
             var left = bounds.F;
@@ -480,7 +480,7 @@ namespace A
         protected SKD GF(out OTD textBounds)
         {
             textBounds = null;
-            var transform = ShapeTransform.J();
+            var transform = ShapeTransform.GetTransform();
             // Group transforms are appended after the shape's own, so the shape is transformed
             // within the group first.
             if (parentGroup != null)
@@ -496,7 +496,7 @@ namespace A
             OQC geometry;
             if (customGeometry != null)
             {
-                geometry = QWC.A(container, customGeometry, transform, LineStyle);
+                geometry = SimpleShapeFactory.Create(container, customGeometry, transform, LineStyle);
             }
             else
             {
@@ -511,7 +511,7 @@ namespace A
                     container = calloutContainer;
                 }
 
-                geometry = QWC.A(container, presetShape, adjustValues, transform, LineStyle);
+                geometry = SimpleShapeFactory.Create(container, presetShape, adjustValues, transform, LineStyle);
             }
 
             // An unknown preset yields no geometry. The empty rectangle lets FF fall back to the

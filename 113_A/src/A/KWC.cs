@@ -24,7 +24,7 @@ namespace A
       private List<DQC> contentList;
       // This is the parent table row for this table cell.
       private LYC parentRow;
-      private IKD cellFlags;
+      private CellFlags cellFlags;
       private List<CQC> ownContentList;
 
       // This constructor is used to create a table cell out of nothing.
@@ -35,7 +35,7 @@ namespace A
          // A new cell starts with no parent, no flags and empty lists. UG then fills it in.
          this.Content = new List<DQC>();
          this.Parent = null;
-         this.Flags = IKD.A;
+         this.Flags = CellFlags.A;
          this.OwnContent = new List<CQC>();
       }
 
@@ -310,7 +310,7 @@ namespace A
          }
       }
 
-      public IKD Flags
+      public CellFlags Flags
       {
          get
          {
@@ -582,15 +582,15 @@ namespace A
             if (!PKD.P(result.Border.Top))
             {
                // A top border's spacing K plus its width J pushes the content down. The row height
-               // grows only for the first cell that has a top border. The JKD.B flag keeps cells
+               // grows only for the first cell that has a top border. The RowFlags.B flag keeps cells
                // in the same row from adding it again.
                vert = result.Border.Top.K + result.Border.Top.J;
                document.TN.N.Y += vert;
 
-               if ((F.Flags & JKD.B) == 0)
+               if ((F.Flags & RowFlags.B) == 0)
                {
                   F.Height.Value += vert;
-                  F.Flags |= JKD.B;
+                  F.Flags |= RowFlags.B;
                }
             }
 
@@ -638,7 +638,7 @@ namespace A
                      // The bottom border spacing of the last paragraph is not included in the
                      // paragraph's own box, so the cursor is moved by that amount before the cell
                      // height is measured.
-                     if (paragraphBorder.Bottom.SpacingType == CHD.B)
+                     if (paragraphBorder.Bottom.SpacingType == ZGD.B)
                      {
                         document.TN.N.Y += EID.E(element, null, I);
                      }
@@ -671,15 +671,15 @@ namespace A
          {
             if (!PKD.P(result.Border.Bottom))
             {
-               // A bottom border adds to the row height only once, guarded by the JKD.C flag. This
+               // A bottom border adds to the row height only once, guarded by the RowFlags.C flag. This
                // mirrors the top-border rule.
                double vert = result.Border.Bottom.K + result.Border.Bottom.J;
                result.BoundingBox.Height += vert;
 
-               if ((F.Flags & JKD.C) == 0)
+               if ((F.Flags & RowFlags.C) == 0)
                {
                   F.Height.Value += vert;
-                  F.Flags |= JKD.C;
+                  F.Flags |= RowFlags.C;
                }
             }
 
@@ -694,7 +694,7 @@ namespace A
          }
 
          // Only unmerged cells are reconciled with the row height. A merged cell marks the row
-         // with JKD.D instead, and its height is settled elsewhere.
+         // with RowFlags.D instead, and its height is settled elsewhere.
          if (result.QI == IGTableCellVerticalMergeType.None)
          {
             if (result.BoundingBox.Height < F.Height.Value)
@@ -706,10 +706,10 @@ namespace A
             {
                double excess = result.BoundingBox.Height - F.Height.Value;
 
-               // Under rule HKD.B the row keeps its height. The content beyond it is cut off, and
+               // Under rule RowHeightRule.Exact the row keeps its height. The content beyond it is cut off, and
                // the cell receives a spacer of exactly the excess height at the new cursor
                // position.
-               if (F.Height.Rule == HKD.B)
+               if (F.Height.Rule == RowHeightRule.Exact)
                {
                   document.TN.N.Y -= excess;
                   RZC strut = new RZC(result.BoundingBox.X, document.TN.N.Y, result.BoundingBox.Width, excess);
@@ -739,7 +739,7 @@ namespace A
          }
          else
          {
-            F.Flags |= JKD.D;
+            F.Flags |= RowFlags.D;
          }
 
          // The cursor moves past the cell so the next cell starts at its right edge. IE then
@@ -1140,10 +1140,10 @@ namespace A
       public override void HE()
       {
          // Own content, such as the border strokes, is drawn first within the inner bounds. Nested
-         // tables are re-laid out only when IKD.B marks that the cell holds one.
+         // tables are re-laid out only when CellFlags.B marks that the cell holds one.
          DID.K(this.Border, this, this.InnerBounds, this.OwnContent);
 
-         if ((this.Flags & IKD.B) != 0)
+         if ((this.Flags & CellFlags.B) != 0)
          {
             foreach (DQC element in this.Content)
             {
@@ -1789,12 +1789,12 @@ namespace A
                // Update table height if necessary
                if (!PKD.P(B))
                {
-                  if ((this.Parent.Flags & JKD.C) == 0)
+                  if ((this.Parent.Flags & RowFlags.C) == 0)
                   {
                      result = B.J + B.K;
                      this.Parent.Height.Value += result;
                      this.Parent.BoundingBox.Height += result;
-                     this.Parent.Flags |= JKD.C;
+                     this.Parent.Flags |= RowFlags.C;
 
                      // Adjust everyone in the row's height to be the same now
                      foreach (KWC cell in this.Parent.Cells)
@@ -1851,7 +1851,7 @@ namespace A
          this.AJ(IGBorderEdgeType.Right, border);
 
          // Update bottom
-         JKD oldFlags;
+         RowFlags oldFlags;
 
          if (this.Parent.Next == null)
          {
@@ -1865,9 +1865,9 @@ namespace A
          }
 
          oldFlags = this.Parent.Flags;
-         // The row flags are set to JKD.C only for the bottom update, so AJ does not grow the row.
+         // The row flags are set to RowFlags.C only for the bottom update, so AJ does not grow the row.
          // The original flags are then restored.
-         this.Parent.Flags = JKD.C;
+         this.Parent.Flags = RowFlags.C;
 
          double ignored = this.AJ(IGBorderEdgeType.Bottom, border);
 
@@ -2041,7 +2041,7 @@ namespace A
                   if (table != null)
                   {
                      cell.Content.Add(table);
-                     cell.Flags |= IKD.B;
+                     cell.Flags |= CellFlags.B;
                   }
 
                   // This ensures that if a paragraph follows this table, it will be treated as a new paragraph.
@@ -2294,7 +2294,7 @@ namespace A
                      {
                         BoundingBox.Width = table.ColumnGrid[column];
                      }
-                     else if (table.XH == IGTableLayoutType.Autofit)
+                     else if (table.XH == IGTableLayoutType.Auto)
                      {
                         if (table.ColumnGrid.IgnoreCellWidth)
                         {
@@ -2323,7 +2323,7 @@ namespace A
                      // of 600 and maxWidth of 480, each cell is scaled by 0.8.
                      if ((tableWidth > maxWidth) && (tableRight <= table.BindingElement.SP.TN.L))
                      {
-                        NTD pageInformation = table.BindingElement.SP.TN.O;
+                        OTD pageInformation = table.BindingElement.SP.TN.O;
 
                         if (tableRight > (pageInformation.F + pageInformation.H))
                         {

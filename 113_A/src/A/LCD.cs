@@ -14,7 +14,7 @@ namespace A
     /// on: it detects and opens a WordprocessingML package and reads the page size of its body
     /// section. (The layout members that the engine calls come with the engine's layout classes.)
     /// </summary>
-    internal class LCD : IDisposable
+    internal partial class LCD : IDisposable
     {
         private bool disposed;
         private MemoryStream memoryStream;
@@ -39,6 +39,12 @@ namespace A
         public CDD Defaults { get; private set; }
 
         public CJD ShapeTypeStorage { get; private set; }
+
+        /// <summary>
+        /// The size (and, for a file, the path and name) of the stream the document was loaded
+        /// from, which the file size field shows.
+        /// </summary>
+        public Drarivan.ImageGearOfficeSdk.StreamInfo FileInfo { get; private set; }
 
         /// <summary>
         /// The part whose relationships the content being laid out resolves against: the header or
@@ -149,6 +155,7 @@ namespace A
                 stream.CopyTo(memoryStream);
                 memoryStream.Position = 0;
                 WordDocument = WordprocessingDocument.Open(memoryStream, editable);
+                FileInfo = new Drarivan.ImageGearOfficeSdk.StreamInfo(stream);
             }
             catch (Exception)
             {
@@ -156,6 +163,7 @@ namespace A
             }
 
             SetExternalProperties(properties);
+            LoadStyles();
             return true;
         }
 
@@ -170,7 +178,9 @@ namespace A
             {
                 clone.memoryStream = new MemoryStream(memoryStream.ToArray());
                 clone.WordDocument = WordprocessingDocument.Open(clone.memoryStream, false);
+                clone.FileInfo = FileInfo != null ? FileInfo.Copy() : null;
                 clone.SetExternalProperties(documentProperties);
+                clone.LoadStyles();
             }
 
             return clone;
@@ -308,6 +318,12 @@ namespace A
         /// Takes the properties passed in and reads the page size of the body's section: its last
         /// child, or else the first section found in the body.
         /// </summary>
+        /// <summary>
+        /// Reads the document's numbering definitions and styles, which the layout uses (in
+        /// LCD.Layout.cs, with the layout engine).
+        /// </summary>
+        partial void LoadStyles();
+
         private void SetExternalProperties(EFD properties)
         {
             if (properties != null)

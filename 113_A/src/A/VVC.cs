@@ -15,17 +15,17 @@ namespace A
         #region Private Members
 #pragma warning disable 169
 
-        readonly List<XQC> axisLines = new List<XQC>(2);
+        readonly List<ChartGroup> axisLines = new List<ChartGroup>(2);
 
         readonly Scaling scaling;
-        readonly MBD paragraphStyle;
+        readonly UWC paragraphStyle;
 
         ESC axisShape;
         OTD axisRect;
         List<KJE> majorTickPoints;
         List<KJE> minorTickPoints;
-        SDD majorGridlineStyle;
-        SDD minorGridlineStyle;
+        SCD majorGridlineStyle;
+        SCD minorGridlineStyle;
 
         TVC type;
         uint id;
@@ -74,7 +74,7 @@ namespace A
             {
                 foreach (var axisLine in axisLines)
                 {
-                    foreach (var axisElement in axisLine.U)
+                    foreach (var axisElement in axisLine.Series)
                     {
                         yield return axisElement;
                     }
@@ -182,7 +182,7 @@ namespace A
 
             SE(x, y, w, h);
 
-            LineStyle = new SDD(null);
+            LineStyle = new SCD(null);
             LineStyle.K.H(Colors.Gray);
             LineStyle.Width = 0.75;
         }
@@ -218,7 +218,7 @@ namespace A
             {
                 foreach (var element in axisLines)
                 {
-                    if (element.W)
+                    if (element.IsPercentStacked)
                     {
                         return true;
                     }
@@ -988,7 +988,7 @@ namespace A
         /// it or the ticks have not been built yet by EG. With relative set, the tick coordinates
         /// are made relative to the plot-area origin before they are compared.
         /// </summary>
-        public KPC.IPC<KJE, KJE> CG(KJE point, bool relative)
+        public XXC.VXC<KJE, KJE> CG(KJE point, bool relative)
         {
             if (point == null || majorTickPoints == null)
             {
@@ -1020,8 +1020,8 @@ namespace A
                     if (++i >= majorTickPoints.Count)
                     {
                         return relative ?
-                            new KPC.IPC<KJE, KJE>(new KJE(x, y), new KJE(x, y)) :
-                            new KPC.IPC<KJE, KJE>(value, value);
+                            new XXC.VXC<KJE, KJE>(new KJE(x, y), new KJE(x, y)) :
+                            new XXC.VXC<KJE, KJE>(value, value);
                     }
                     else
                     {
@@ -1043,8 +1043,8 @@ namespace A
                              || (!IsSwapped && point.C <= x2))))
                         {
                             return relative ?
-                                new KPC.IPC<KJE, KJE>(new KJE(x, y), new KJE(x2, y2)) :
-                                new KPC.IPC<KJE, KJE>(majorTickPoints[i - 1], majorTickPoints[i]);
+                                new XXC.VXC<KJE, KJE>(new KJE(x, y), new KJE(x2, y2)) :
+                                new XXC.VXC<KJE, KJE>(majorTickPoints[i - 1], majorTickPoints[i]);
                         }
                         else
                         {
@@ -1059,7 +1059,7 @@ namespace A
             return null;
         }
 
-        public void DG(XQC axisLine)
+        public void DG(ChartGroup axisLine)
         {
             axisLines.Add(axisLine);
         }
@@ -1377,9 +1377,9 @@ namespace A
         /// The gray 0.75-point line is the default. Only the first Outline inside the gridline's
         /// shape properties overrides it.
         /// </summary>
-        static SDD CreateGridlineStyle(ChartLinesType lines, Color color)
+        static SCD CreateGridlineStyle(ChartLinesType lines, Color color)
         {
-            var result = new SDD(null);
+            var result = new SCD(null);
 
             result.K.H(color);
             result.Width = 0.75;

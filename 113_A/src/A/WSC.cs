@@ -61,12 +61,20 @@ namespace A
         }
 
         /// <summary>
+        /// A theme that is not a slide's: the workbook (FKD) gives its own theme's fonts, colours
+        /// and styles to the text and shape styles that draw on it.
+        /// </summary>
+        protected WSC()
+        {
+        }
+
+        /// <summary>
         /// Gets the major fonts of the theme.
         /// </summary>
         public MajorFont MajorFont
         { 
             get; 
-            private set;
+            protected set;
         }
 
         /// <summary>
@@ -75,7 +83,7 @@ namespace A
         public MinorFont MinorFont
         { 
             get; 
-            private set;
+            protected set;
         }
 
         /// <summary>
@@ -210,7 +218,7 @@ namespace A
         /// </summary>
         /// <param name="index">Index of the particular color desired [in].</param>
         /// <returns>Returns a particular color.</returns>
-        public Color2Type GetColor(SchemeColorValues index)
+        public virtual Color2Type GetColor(SchemeColorValues index)
         {
             Color2Type result;
             // An unmapped name yields null rather than throwing.
