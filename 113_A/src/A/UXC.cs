@@ -6,6 +6,7 @@ namespace A {
 	using DocumentFormat.OpenXml.Packaging;
 	using System.Collections.Generic;
 	using System.Windows.Media;
+	using Drarivan.VectorPack.Office.OpenXml;
 	using GraphicFrame = DocumentFormat.OpenXml.Drawing.Spreadsheet.GraphicFrame;
 	using Chart = DocumentFormat.OpenXml.Drawing.Charts.Chart;
 	using Style = DocumentFormat.OpenXml.Drawing.Charts.Style;
@@ -17,7 +18,7 @@ namespace A {
 
 		private ChartPart chartPart;
 		private Paragraph paragraph;
-		private TBD defaults;
+		private ChartStyleInfo defaults;
 
 		//+ CONSTRUCTOR
 
@@ -29,7 +30,7 @@ namespace A {
 			XE.Inset.Top = 0.0;
 			XE.Inset.Right = 0.0;
 			XE.Inset.Bottom = 0.0;
-			Defaults = new TBD();
+			Defaults = new ChartStyleInfo();
 			// Default outline when the chart space gives none: gray, 0.75 wide.
 			LineStyle = new SCD( (LinePropertiesType) null);
 			LineStyle.K.H(Colors.Gray);
@@ -43,7 +44,7 @@ namespace A {
 			private set {
 				paragraph = value; } }
 
-		public TBD Defaults {
+		public ChartStyleInfo Defaults {
 			get {
 				return defaults; }
 			private set {
@@ -239,5 +240,5 @@ namespace A {
 					var style = element as Style;
 					if ( style != null) {
 						// Style elements feed the default text settings.
-						Defaults.B( style); break; }
+						Defaults.SetStyle( style); break; }
 					break; }}}}}
