@@ -19,7 +19,7 @@ namespace A
         private readonly HashSet<uint> axisIds = new HashSet<uint>();
 
         private readonly ESC container;
-        public abstract LID ChartKind { get; }
+        public abstract ChartGroupKind ChartKind { get; }
         private AZC parent;
         private bool showMarker;
         private GroupingValues seriesGrouping;
@@ -217,7 +217,7 @@ namespace A
             }
             // For kind B, each series accumulates onto the values of the previous non-null series
             // in turn.
-            if (this.ChartKind == LID.B)
+            if (this.ChartKind == ChartGroupKind.B)
             {
                 System.Nullable<double>[] previous = null;
                 foreach (uint index in this.SeriesIndices)
@@ -227,7 +227,7 @@ namespace A
                     if (series.VerticalValues != null) { previous = series.VerticalValues.Values; }
                 }
             }
-            else if (LID.C == this.ChartKind)
+            else if (ChartGroupKind.C == this.ChartKind)
             {
                 if (SeriesGrouping == GroupingValues.Stacked || SeriesGrouping == GroupingValues.PercentStacked)
                 {

@@ -93,11 +93,11 @@ namespace A
             double width = QE.BoundingBox.H;
             bool isVertical = false;
             bool isSwapped = false;
-            // Only the first bar plot decides the direction and swap flags. If there is no bar
-            // plot, both stay false.
+            // Only the first category axis decides the direction and swap flags, as the bars take
+            // them from it. If there is none, both stay false.
             foreach (VVC plot in Parent.PlotArea.EH)
             {
-                if (plot.Type != WUC.Bar)
+                if (plot.Type != TVC.A)
                 {
                     continue;
                 }
@@ -125,9 +125,9 @@ namespace A
                 // Bar series in a non-standard grouping are reversed when the bar is not vertical.
                 // Standard vertical swapped bars are also reversed. All other bar series keep
                 // their order. Series of any other kind are appended at the end.
-                switch (series.Parent.O)
+                switch (series.Parent.ChartKind)
                 {
-                    case LID.C:
+                    case ChartGroupKind.C:
                         if (series.Parent.SeriesGrouping != GroupingValues.Standard)
                         {
                             if (isVertical)
@@ -244,9 +244,9 @@ namespace A
                 paragraph = ChartSpace.Paragraph;
             entryText.JE(series.Name, paragraph);
             QE.QG(entryText.QE);
-            switch (series.Parent.O)
+            switch (series.Parent.ChartKind)
             {
-                case LID.B:
+                case ChartGroupKind.B:
                 {
                     // Line-type series get a horizontal stroke through the middle of the entry.
                     var line = series.MF(QE.BindingElement);
@@ -261,7 +261,7 @@ namespace A
                     break;
                 }
 
-                case LID.C:
+                case ChartGroupKind.C:
                 {
                     var box = series.MF(QE.BindingElement, false);
                     box.IsClosed = true;
@@ -575,7 +575,7 @@ namespace A
             bool allBars = true;
             foreach (var series in Parent.F)
             {
-                if (series.Parent.O != LID.C)
+                if (series.Parent.ChartKind != ChartGroupKind.C)
                 {
                     allBars = false;
                     break;

@@ -47,11 +47,11 @@ namespace A
         /// <summary>
         /// Gets the chart type of this chart.
         /// </summary>
-        public override LID ChartKind
+        public override ChartGroupKind ChartKind
         {
             get
             {
-                return LID.B;
+                return ChartGroupKind.B;
             }
         }
 
@@ -302,7 +302,7 @@ namespace A
                 {
                     switch (axis.Type)
                     {
-                        case ChartElementType.Category:
+                        case TVC.A:
                             basePosition = axis.BG(dataIndex, true);
                             break;
 

@@ -111,7 +111,7 @@ namespace A
 
             IsVertical = Position == AxisPositionValues.Left || Position == AxisPositionValues.Right;
 
-            paragraphStyle = SF.ParagraphStyle.S(null);
+            paragraphStyle = SF.ParagraphStyle.Duplicate();
 
             CrossType = CrossBetweenValues.Between;
             Orientation = OrientationValues.MinMax;
@@ -794,7 +794,7 @@ namespace A
 
                     if (FillStyle != null)
                     {
-                        label.FillStyle = FillStyle.Q();
+                        label.FillStyle = FillStyle.Clone();
                     }
 
                     label.JE(labelText, Paragraph ?? SF.Paragraph, paragraphStyle);
@@ -824,9 +824,9 @@ namespace A
 
         public void ZF()
         {
-            // When ASC.L returns a value for the crossing axis's line style, a gridline lying
+            // When the crossing axis's line style has a colour, a gridline lying
             // exactly on that axis line is skipped, so the two are not drawn on top of each other.
-            var isCrossingOver = ASC.L(CrossingAxis.LineStyle as ASC, Document) != null ? true : false;
+            var isCrossingOver = CrossingAxis.LineStyle != null && CrossingAxis.LineStyle.L(Document) != null;
 
             if (majorGridlineStyle != null)
             {
@@ -1134,7 +1134,7 @@ namespace A
                 tav = TextAlignmentTypeValues.Right;
             }
 
-            paragraphStyle.R(new ParagraphProperties { Alignment = tav });
+            paragraphStyle.UpdateAttributes(new ParagraphProperties { Alignment = tav });
         }
 
         public override void JE(ChartShapeProperties properties)
@@ -1296,7 +1296,7 @@ namespace A
 
         private void DrawMinorGridlines()
         {
-            var isCrossingOver = ASC.L(CrossingAxis.LineStyle as ASC, Document) != null ? true : false;
+            var isCrossingOver = CrossingAxis.LineStyle != null && CrossingAxis.LineStyle.L(Document) != null;
 
             if (minorGridlineStyle != null && minorTickPoints != null)
             {

@@ -31,11 +31,11 @@ namespace A
         }
         #endregion
 
-        public override LID ChartKind
+        public override ChartGroupKind ChartKind
         {
             get
             {
-                return LID.C;
+                return ChartGroupKind.C;
             }
         }
 
@@ -214,12 +214,12 @@ namespace A
             {
                 BarChartSeries series = element as BarChartSeries;
                 if (series != null)
-                    this.BB(series);
+                    this.AddSeries(series);
                 else
                 {
                     AxisId axisId = element as AxisId;
                     if (axisId != null)
-                        this.CB(axisId);
+                        this.AddAxis(axisId);
                     else
                     {
                         BarGrouping grouping = element as BarGrouping;

@@ -38,22 +38,21 @@ namespace A
         }
 
         /// <summary>
-        /// Line, Marker, Smooth and None map to LID.B, which makes Q build a connecting path. Every
-        /// other style, including the default LineMarker, maps to LID.A and builds no path.
+        /// Line, Marker and Smooth map to ChartGroupKind.B, which makes Prepare build a connecting path. Every
+        /// other style, including the default LineMarker, maps to ChartGroupKind.A and builds no path.
         /// </summary>
-        public override LID ChartKind
+        public override ChartGroupKind ChartKind
         {
             get
             {
                 switch (Style)
                 {
-                    case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.None:
                     case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Line:
                     case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Marker:
                     case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Smooth:
-                        return LID.B;
+                        return ChartGroupKind.B;
                     default:
-                        return LID.A;
+                        return ChartGroupKind.A;
                 }
             }
         }
@@ -91,7 +90,7 @@ namespace A
                 }
 
                 YUC path = null;
-                if (O == LID.B)
+                if (ChartKind == ChartGroupKind.B)
                 {
                     path = series.MF(Parent.PlotArea.QE.BindingElement);
                     path.IsClosed = false;
@@ -263,7 +262,7 @@ namespace A
                 // for that direction. With values present, a category axis is read through the
                 // value lists like any other axis.
                 bool hasValues = (axis.IsVertical && series.VerticalValues.Values != null) || (!axis.IsVertical && series.HorizontalValues.Values != null);
-                if (axis.Type == DocumentFormat.OpenXml.Drawing.Charts.AxisValues.CategoryAxis && !hasValues)
+                if (axis.Type == TVC.A && !hasValues)
                 {
                     KJE position = axis.BG((double)index, true);
                     if (axis.IsVertical)

@@ -427,8 +427,8 @@ namespace A
         {
             if (base.LineStyle != null)
             {
-                this.AddLineEnd(base.LineStyle.V(start, end, width, parent, null), color, target);
-                this.AddLineEnd(base.LineStyle.W(start, end, width, parent, null), color, target);
+                this.AddLineEnd(base.LineStyle.HeadEndShape(start, end, width, parent, null), color, target);
+                this.AddLineEnd(base.LineStyle.TailEndShape(start, end, width, parent, null), color, target);
             }
         }
 
