@@ -6,8 +6,8 @@ namespace A
     using ImageGear.Formats.Office.OpenXml.Renderer;
 
     /// <summary>
-    /// Helpers for VML attributes. Colours are parsed by the renderer's Extensions, which holds the
-    /// same VML parsing under readable names.
+    /// Helpers for VML attributes. Shape types, formulas, dash patterns, fractions and colours are
+    /// read by the renderer's Extensions, which holds the same VML parsing under readable names.
     /// </summary>
     internal static class ZZC
     {
@@ -33,6 +33,47 @@ namespace A
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// The shape type the element's type attribute names among its siblings; null when none.
+        /// </summary>
+        public static DocumentFormat.OpenXml.Vml.Shapetype B(OpenXmlElement element)
+        {
+            return element.GetShapeType();
+        }
+
+        /// <summary>
+        /// The formulas of the element's first formulas child, evaluated in the given attributes'
+        /// context; null when it has none.
+        /// </summary>
+        public static PDD C(OpenXmlElement element, EJD context)
+        {
+            return element.GetFormulas(context);
+        }
+
+        /// <summary>
+        /// Scales a dash pattern by the stroke width, in place.
+        /// </summary>
+        public static double[] E(double[] dashes, double width)
+        {
+            return Extensions.ScaleCoordinates(dashes, width);
+        }
+
+        /// <summary>
+        /// Parses a VML fraction (a percentage, a fixed-point value or a plain number) into [-1, 1].
+        /// </summary>
+        public static double G(string value, double defaultValue)
+        {
+            return Extensions.ParseFixed(value, defaultValue);
+        }
+
+        /// <summary>
+        /// Parses a VML fraction that can't be negative, such as an opacity; 1 when it is unset.
+        /// </summary>
+        public static double H(string value)
+        {
+            return Extensions.ParseFixedPositiveOnly(value);
         }
 
         /// <summary>

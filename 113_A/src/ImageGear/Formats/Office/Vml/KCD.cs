@@ -6,6 +6,7 @@ namespace ImageGear.Formats.Office.Vml
     using DocumentFormat.OpenXml.Drawing;
     using DocumentFormat.OpenXml.Drawing.Pictures;
     using DocumentFormat.OpenXml.Packaging;
+    using Picture = DocumentFormat.OpenXml.Drawing.Pictures.Picture;
 
     /// <summary>
     /// Builds an image vector object from a DrawingML picture.
