@@ -118,7 +118,7 @@ namespace ImageGear21.Formats.Office
             }
 
             IDictionary<double, Color> colors = PH(fill, style, isInverted);
-            MQC result = new MQC(context.BindingElement.SP.CreateElement(string.Empty, "linearGradient", IDC.NamespaceURI) as JSD);
+            MQC result = new MQC(context.BindingElement.SP.CreateElement(string.Empty, "linearGradient", WLD.B(1738)) as JSD);
 
             result.BG("x1", startX);
             result.BG("y1", startY);
@@ -187,7 +187,7 @@ namespace ImageGear21.Formats.Office
             }
 
             IDictionary<double, Color> colors = PH(fill, style, isInverted);
-            MQC gradient = new MQC(context.BindingElement.SP.CreateElement(string.Empty, "radialGradient", IDC.NamespaceURI) as JSD);
+            MQC gradient = new MQC(context.BindingElement.SP.CreateElement(string.Empty, "radialGradient", WLD.B(1738)) as JSD);
 
             gradient.BG("cx", focusPositionX);
             gradient.BG("cy", focusPositionY);
@@ -325,12 +325,12 @@ namespace ImageGear21.Formats.Office
 
         protected override JQC IF(OIE element)
         {
-            return new MQC((element.CreateElement(string.Empty, CF, IDC.NamespaceURI)) as JSD) { IsRoot = true };
+            return new MQC((element.CreateElement(string.Empty, CF, WLD.B(1738))) as JSD) { IsRoot = true };
         }
 
         protected override JQC JF(OIE element)
         {
-            return new MQC(element.CreateElement(string.Empty, PF, IDC.NamespaceURI) as JSD);
+            return new MQC(element.CreateElement(string.Empty, PF, WLD.B(1738)) as JSD);
         }
     }
 }

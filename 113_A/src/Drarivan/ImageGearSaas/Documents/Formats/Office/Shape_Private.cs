@@ -564,3 +564,4 @@ namespace Drarivan.ImageGearSaas.Documents.Formats.Office
 
     #endregion
 
+}
