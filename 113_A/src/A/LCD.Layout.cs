@@ -1,7 +1,10 @@
 namespace A
 {
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Windows;
+    using System.Windows.Media;
+    using System.Xml;
     using DocumentFormat.OpenXml;
     using DocumentFormat.OpenXml.Packaging;
     using DocumentFormat.OpenXml.Wordprocessing;
@@ -10,16 +13,103 @@ namespace A
 
     /// <summary>
     /// The layout part of the Word core: the styles and numbering definitions the layout engine
-    /// looks up (BB, GetNumberingStyle) and the flow direction a style gives (EB). Written after
-    /// DocumentCore, another version's LCD (Initialize, InitializeNumberingDefinitionsPart,
-    /// GetStyle, GetNumberingInstanceRef, EvaluateFlowDirection), on this map's style DGD, whose
-    /// builders are the AI methods of the table ZUC, row LYC, cell KWC, paragraph LXC and run MKD,
-    /// and its numbering MYC.
+    /// looks up (BB, GetNumberingStyle), the flow direction a style gives (EB), the pages (Z lays
+    /// the body out, HB starts a new page, W gives a page's background) and the render options
+    /// (IB). Written after DocumentCore, another version's LCD (Initialize,
+    /// InitializeNumberingDefinitionsPart, GetStyle, GetNumberingInstanceRef,
+    /// EvaluateFlowDirection, Layout, LoadDocumentContent, NewPage, NewEmptyPage,
+    /// GetDocumentBackground), on this map's style DGD, whose builders are the AI methods of the
+    /// table ZUC, row LYC, cell KWC, paragraph LXC and run MKD, its numbering MYC and its page OIE,
+    /// made as the PowerPoint core OLD makes a slide's page (CreateEmptySlide, GetBackgroundColor).
+    /// Each new page takes its header PTC and footer EGD, which nothing else builds. Z neither
+    /// starts nor ends the text formatter (LCD.Formatter, which no file holds), and a page size
+    /// below the formatter's measured minimum (DocumentCore's IGWordPaginationException) is not
+    /// checked for the same reason.
     /// </summary>
     internal partial class LCD
     {
         private readonly Dictionary<string, DGD> styles = new Dictionary<string, DGD>();
         private readonly Dictionary<int, MYC> numberings = new Dictionary<int, MYC>();
+        private readonly List<OIE> pages = new List<OIE>();
+        private Size layoutSize;
+        private ImGearWordRenderOptions renderOptions;
+
+        /// <summary>
+        /// The background brush of a page: the fill of the first element under its root, white
+        /// when there is none.
+        /// </summary>
+        public static Brush W(OIE page)
+        {
+            return new SolidColorBrush(OLD.GetBackgroundColor(page));
+        }
+
+        /// <summary>
+        /// Lays the body out on pages of the given size (the document's own when it is empty),
+        /// with the given render options; null when no document is loaded.
+        /// </summary>
+        public OIE[] Z(Size size, ImGearWordRenderOptions options)
+        {
+            if (WordDocument == null)
+            {
+                return null;
+            }
+
+            renderOptions = options;
+            pages.Clear();
+            pages.Add(NewPage(size, true));
+
+            LXC previous = null;
+            foreach (OpenXmlElement element in WordDocument.MainDocumentPart.Document.Body.Elements())
+            {
+                // Content always goes onto the newest page; the layout appends pages through HB.
+                OIE page = pages[pages.Count - 1];
+                JSD root = page.SN as JSD;
+                double width = page.TN.O.H;
+
+                Paragraph paragraph = element as Paragraph;
+                if (paragraph != null)
+                {
+                    previous = LXC.UG(paragraph, previous, root, width, null, this);
+                    continue;
+                }
+
+                Table table = element as Table;
+                if (table != null)
+                {
+                    ZUC.UG(table, previous, width, root, null, this);
+                    // A table breaks the chain: the element after it has no previous paragraph.
+                    previous = null;
+                    continue;
+                }
+
+                SdtBlock block = element as SdtBlock;
+                if (block != null)
+                {
+                    MCD content = MCD.UG(block, previous, root, width, null, this);
+                    previous = content != null ? content.BL : null;
+                }
+            }
+
+            return pages.ToArray();
+        }
+
+        /// <summary>
+        /// Starts a new page of the layout's size and makes it the page content goes on.
+        /// </summary>
+        public OIE HB()
+        {
+            OIE page = NewPage(layoutSize, false);
+            pages.Add(page);
+            return page;
+        }
+
+        /// <summary>
+        /// Whether the layout was asked for the given render option.
+        /// </summary>
+        public bool IB(ImGearWordRenderOptions option)
+        {
+            return (renderOptions & option) == option;
+        }
 
         /// <summary>
         /// A copy of the style of the given id, so changes made while laying out one paragraph do
@@ -197,6 +287,95 @@ namespace A
                     link.Key.BasedOn = parent;
                 }
             }
+        }
+
+        /// <summary>
+        /// A page with the section's margins: the first of a layout takes the size asked for (the
+        /// document's own when it is empty, which then stays the document's page size), the others
+        /// the first one's. The page is an svg root with a background rectangle of the document's
+        /// background colour (the system window colour when it has none), as OLD makes a slide's
+        /// page; its header and footer are laid out on it.
+        /// </summary>
+        private OIE NewPage(Size size, bool setDocPageSize)
+        {
+            NDE margins = null;
+            if (sectionPageMargin != null)
+            {
+                margins = new NDE();
+                margins.Left = MarginToPixels(sectionPageMargin.Left);
+                margins.Top = sectionPageMargin.Top != null && sectionPageMargin.Top.HasValue ? System.Math.Max(0, sectionPageMargin.Top.Value / 20d * TSC.LeftRightRatio) : 0;
+                margins.Right = MarginToPixels(sectionPageMargin.Right);
+                margins.Bottom = sectionPageMargin.Bottom != null && sectionPageMargin.Bottom.HasValue ? System.Math.Max(0, sectionPageMargin.Bottom.Value / 20d * TSC.LeftRightRatio) : 0;
+                margins.Gutter = MarginToPixels(sectionPageMargin.Gutter);
+            }
+
+            if (setDocPageSize)
+            {
+                if (size.IsEmpty || size.Width == 0 || size.Height == 0)
+                {
+                    documentProperties.PageSize = null;
+                    size = U;
+                }
+                else
+                {
+                    documentProperties.PageSize = new CGD.AGD<double, double>(size.Width, size.Height);
+                }
+
+                layoutSize = size;
+            }
+
+            GIE settings = new HIE(size.Width, size.Height, null);
+            settings.M = margins;
+            OIE page = new OIE(settings);
+            page.AppendChild(page.CreateXmlDeclaration(WLD.B(22586), null, WLD.B(22593)));
+            UME root = page.CreateElement(string.Empty, WLD.B(22600), WLD.B(1738)) as UME;
+            STD width = new STD(WLD.B(14107), root, PTD.PageWidth, WLD.B(22607));
+            width.I = size.Width;
+            XmlAttribute widthAttribute = page.CreateAttribute(width.N);
+            widthAttribute.Value = width.K;
+            root.Attributes.Append(widthAttribute);
+            STD height = new STD(WLD.B(14118), root, PTD.PageHeight, WLD.B(22607));
+            height.I = size.Height;
+            XmlAttribute heightAttribute = page.CreateAttribute(height.N);
+            heightAttribute.Value = height.K;
+            root.Attributes.Append(heightAttribute);
+            XmlAttribute viewBox = page.CreateAttribute(WLD.B(22614));
+            viewBox.Value = string.Format(CultureInfo.InvariantCulture, WLD.B(7780), size.Width, size.Height);
+            root.Attributes.Append(viewBox);
+
+            // The background must be the root's first child, as W reads only that one.
+            JSD background = page.CreateElement(string.Empty, WLD.B(14131), WLD.B(1738)) as JSD;
+            XmlAttribute attribute = page.CreateAttribute(WLD.B(674));
+            attribute.Value = WLD.B(22607);
+            background.Attributes.Append(attribute);
+            attribute = page.CreateAttribute(WLD.B(677));
+            attribute.Value = WLD.B(22607);
+            background.Attributes.Append(attribute);
+            attribute = page.CreateAttribute(WLD.B(14107));
+            attribute.Value = widthAttribute.Value;
+            background.Attributes.Append(attribute);
+            attribute = page.CreateAttribute(WLD.B(14118));
+            attribute.Value = heightAttribute.Value;
+            background.Attributes.Append(attribute);
+            attribute = page.CreateAttribute(WLD.B(799));
+            attribute.Value = TSC.StringFromColor(documentProperties.Background.HasValue ? documentProperties.Background.Value : SystemColors.WindowColor, false);
+            background.Attributes.Append(attribute);
+            attribute = page.CreateAttribute(WLD.B(710));
+            attribute.Value = WLD.B(723);
+            background.Attributes.Append(attribute);
+            root.AppendChild(background);
+            page.AppendChild(root);
+
+            // The page number is set before the header and footer are laid out, so they and their
+            // fields see the number of the page being built; the page is not yet in the list.
+            CurrentPageNumber = pages.Count + 1;
+            PTC.UG(page, this);
+            EGD.UG(page, this);
+
+            // The header and footer made their parts active; body content resolves relationships
+            // against the main document part again.
+            ActivePart = WordDocument.MainDocumentPart;
+            return page;
         }
 
         private DGD Join(DGD first, DGD second)
