@@ -14,8 +14,8 @@ namespace A
     /// <summary>
     /// The layout part of the Word core: the styles and numbering definitions the layout engine
     /// looks up (BB, GetNumberingStyle), the flow direction a style gives (EB), the pages (Z lays
-    /// the body out, HB starts a new page, W gives a page's background) and the render options
-    /// (IB). Written after DocumentCore, another version's LCD (Initialize,
+    /// the body out, HB starts a new page, W gives a page's background), the list numbering
+    /// (Numberer) and the render options (IB). Written after DocumentCore, another version's LCD (Initialize,
     /// InitializeNumberingDefinitionsPart, GetStyle, GetNumberingInstanceRef,
     /// EvaluateFlowDirection, Layout, LoadDocumentContent, NewPage, NewEmptyPage,
     /// GetDocumentBackground), on this map's style DGD, whose builders are the AI methods of the
@@ -33,6 +33,23 @@ namespace A
         private readonly List<OIE> pages = new List<OIE>();
         private Size layoutSize;
         private ImGearWordRenderOptions renderOptions;
+        private DocumentNumberer numberer;
+
+        /// <summary>
+        /// Numbers the list paragraphs of the layout.
+        /// </summary>
+        public DocumentNumberer Numberer
+        {
+            get
+            {
+                if (numberer == null)
+                {
+                    numberer = new DocumentNumberer();
+                }
+
+                return numberer;
+            }
+        }
 
         /// <summary>
         /// The background brush of a page: the fill of the first element under its root, white
@@ -56,6 +73,7 @@ namespace A
 
             renderOptions = options;
             pages.Clear();
+            Numberer.Clear();
             pages.Add(NewPage(size, true));
 
             LXC previous = null;

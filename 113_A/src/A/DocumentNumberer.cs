@@ -1,0 +1,60 @@
+namespace A
+{
+    using System.Collections.Generic;
+
+    /// <summary>
+    /// Numbers the list paragraphs of a Word layout (LCD.Numberer): H gives a laid-out paragraph its
+    /// list marker. The items of one numbering instance at one level are counted in one list node
+    /// TRC from the level's start value; an item of a lower level starts the deeper levels again,
+    /// and a new node hangs under the last item of the level above it. No file holds this class
+    /// (DocumentCore, another version's LCD, calls it DocumentNumberer); written from its callers,
+    /// the list node TRC, the marker ParagraphMarker and the numbering style MYC.NumberingStyle
+    /// gives (its TRC.A start value, TRC.B marker and its numbering MYC).
+    /// </summary>
+    internal class DocumentNumberer
+    {
+        private readonly Dictionary<int, SortedList<int, TRC>> lists = new Dictionary<int, SortedList<int, TRC>>();
+
+        public void H(LXC paragraph, DGD listStyle, LCD document)
+        {
+            MYC numbering = listStyle.NumberingStyle;
+            if (numbering == null)
+            {
+                return;
+            }
+
+            int level = numbering.CurrentLevelIndex < 0 ? 0 : numbering.CurrentLevelIndex;
+            SortedList<int, TRC> levels;
+            if (!lists.TryGetValue(numbering.NumberID, out levels))
+            {
+                levels = new SortedList<int, TRC>();
+                lists.Add(numbering.NumberID, levels);
+            }
+
+            // Deeper levels start again after an item of this level.
+            while (levels.Count > 0 && levels.Keys[levels.Count - 1] > level)
+            {
+                levels.RemoveAt(levels.Count - 1);
+            }
+
+            TRC node;
+            if (!levels.TryGetValue(level, out node))
+            {
+                TRC parent = levels.Count > 0 ? levels.Values[levels.Count - 1] : null;
+                node = new TRC(level, parent != null ? parent.LastItem : null);
+                node.ParagraphStyle = listStyle;
+                levels.Add(level, node);
+            }
+
+            ParagraphMarker.Create(node, paragraph, document);
+        }
+
+        /// <summary>
+        /// Forgets the lists, so a new layout numbers from the start.
+        /// </summary>
+        public void Clear()
+        {
+            lists.Clear();
+        }
+    }
+}
