@@ -6,7 +6,8 @@ namespace A
     /// Colour arithmetic of a Word shading pattern (JVC.B): the automatic foreground J that stands
     /// out against a background, and K, the solid colour a percentage pattern gives when its
     /// foreground covers that fraction of the background. (The theme shade and tint, GHD.H in the
-    /// callers, is the PowerPoint map's YHD.D.)
+    /// callers, is the PowerPoint map's YHD.D, and the gradient stop colour reader, a GHD made on a
+    /// gradient fill in RYC, is its XGD: N and M are XGD's H and F.)
     /// </summary>
     internal static class GHD
     {

@@ -218,9 +218,9 @@ namespace Drarivan.ImageGearSaas.Documents.Formats.Office
                 foreach (OpenXmlElement child in gradientFill.GradientStopList)
                 {
                     DocumentFormat.OpenXml.Drawing.GradientStop gradientStop = (DocumentFormat.OpenXml.Drawing.GradientStop)child;
-                    GHD colorReader = new GHD(gradientFill);
-                    colorReader.N(gradientStop);
-                    Color? color = colorReader.M();
+                    XGD colorReader = new XGD(gradientFill);
+                    colorReader.H(gradientStop);
+                    Color? color = colorReader.F(null);
                     if (color.HasValue)
                     {
                         System.Windows.Media.GradientStop stop = new System.Windows.Media.GradientStop
