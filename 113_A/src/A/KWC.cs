@@ -2298,7 +2298,7 @@ namespace A
                      {
                         if (table.ColumnGrid.IgnoreCellWidth)
                         {
-                           double suggestedWidth = table.ColumnGrid.C(column, RI);
+                           double suggestedWidth = table.ColumnGrid.GetColumnSum(column, RI);
 
                            if (suggestedWidth > 0)
                            {
@@ -2315,7 +2315,7 @@ namespace A
                   {
                      // For a fixed layout whose columns are wider than the available width and end within the page,
                      // but past the region available for text, proportionally reduce the width of the cell.
-                     double tableWidth = table.ColumnGrid.B;
+                     double tableWidth = table.ColumnGrid.Sum;
                      double tableRight = table.BoundingBox.X + tableWidth;
 
                      // A fixed-layout table wider than the available width is scaled down, but

@@ -104,11 +104,11 @@ namespace ImageGear.Formats.Office.Wordprocessing
                             // By the spec a cell width with no type is in dxa, twentieths of a
                             // point, like an explicit Dxa type.
                             if (cellProperties.TableCellWidth.Type == null || !cellProperties.TableCellWidth.Type.HasValue)
-                                widths.Add(UnitConverter.TwentyTh2Mm(cellProperties.TableCellWidth.Width.Value) / 20 * UnitConverter.mmToLogicUnit);// By spec. the default type of a cell width is dxa
+                                widths.Add(JDD.E(cellProperties.TableCellWidth.Width.Value) / 20 * JDD.B);// By spec. the default type of a cell width is dxa
                             else
                             {
                                 if (cellProperties.TableCellWidth.Type.Value == TableWidthUnitValues.Dxa)
-                                    widths.Add(UnitConverter.TwentyTh2Mm(cellProperties.TableCellWidth.Width.Value) / 20 * UnitConverter.mmToLogicUnit);
+                                    widths.Add(JDD.E(cellProperties.TableCellWidth.Width.Value) / 20 * JDD.B);
                                 else
                                     widths.Add(-1);
                             }

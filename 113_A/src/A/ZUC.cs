@@ -12,10 +12,10 @@ using ImageGear.Formats.Office.Wordprocessing;
 using Style = DocumentFormat.OpenXml.Wordprocessing.Style;
 using TextAlignment = System.Windows.TextAlignment;
 
-namespace ImageGear.Formats.Office
+namespace A
 {
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-    internal class TableView : BlockParentView
+    internal class ZUC : DQC
     {
         #region Fields
 
@@ -25,33 +25,33 @@ namespace ImageGear.Formats.Office
         [ThreadStatic]
         private static int TableIndex;
 
-        private TableBorders border;
-        private List<RowView> rows;
-        private ColumnGrid columnGrid;
+        private AFD border;
+        private List<LYC> rows;
+        private CellList columnGrid;
 
         #endregion Fields
 
         #region Dependency Properties
 
-        public static readonly DependencyProperty BorderProperty = DependencyProperty.Register(WPFX.Border, typeof(TableBorders), typeof(TableView), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty VB = DependencyProperty.Register("Border", typeof(AFD), typeof(ZUC), new PropertyMetadata((PropertyChangedCallback)null));
 
-        public static readonly DependencyProperty CellSpacingProperty = DependencyProperty.Register(WPFX.CellSpacing, typeof(double), typeof(TableView), new PropertyMetadata(0.0));
+        public static readonly DependencyProperty CellSpacingProperty = DependencyProperty.Register("CellSpacing", typeof(double), typeof(ZUC), new PropertyMetadata(0.0));
 
-        public static readonly DependencyProperty HorizontalAlignmentProperty = DependencyProperty.Register(WPFX.HorizontalAlignment, typeof(TextAlignment), typeof(TableView), new PropertyMetadata(TextAlignment.Left));
+        public static readonly DependencyProperty HorizontalAlignmentProperty = DependencyProperty.Register("HorizontalAlignment", typeof(TextAlignment), typeof(ZUC), new PropertyMetadata(TextAlignment.Left));
 
-        public static readonly DependencyProperty IndentationProperty = DependencyProperty.Register(WPFX.Indentation, typeof(Thickness), typeof(TableView), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty IndentationProperty = DependencyProperty.Register("Indentation", typeof(ZED), typeof(ZUC), new PropertyMetadata((PropertyChangedCallback)null));
 
-        public static readonly DependencyProperty TableConditionalFormattingProperty = DependencyProperty.Register(WPFX.TableConditionalFormatting, typeof(TableConditionalFormatting), typeof(TableView), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty ZB = DependencyProperty.Register("TableConditionalFormatting", typeof(PRC), typeof(ZUC), new PropertyMetadata((PropertyChangedCallback)null));
 
-        public static readonly DependencyProperty LayoutTypeProperty = DependencyProperty.Register(WPFX.LayoutType, typeof(IGTableLayoutType), typeof(TableView), new PropertyMetadata(IGTableLayoutType.Auto));
+        public static readonly DependencyProperty LayoutTypeProperty = DependencyProperty.Register("LayoutType", typeof(IGTableLayoutType), typeof(ZUC), new PropertyMetadata(IGTableLayoutType.Auto));
 
-        public static readonly DependencyProperty WidthProperty = DependencyProperty.Register(WPFX.Width, typeof(double), typeof(TableView), new PropertyMetadata(0.0));
+        public static readonly DependencyProperty WidthProperty = DependencyProperty.Register("Width", typeof(double), typeof(ZUC), new PropertyMetadata(0.0));
 
         #endregion Dependency Properties
 
         #region Properties
 
-        public TableBorders Border
+        public AFD Border
         {
             get
             {
@@ -64,16 +64,16 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public double CellSpacing
+        public double UH
         {
             get
             {
-                return (double)this.GetValue(TableView.CellSpacingProperty);
+                return (double)this.GetValue(ZUC.CellSpacingProperty);
             }
 
             private set
             {
-                this.SetValue(TableView.CellSpacingProperty, value);
+                this.SetValue(ZUC.CellSpacingProperty, value);
             }
         }
 
@@ -81,38 +81,38 @@ namespace ImageGear.Formats.Office
         {
             get
             {
-                return (TextAlignment)this.GetValue(TableView.HorizontalAlignmentProperty);
+                return (TextAlignment)this.GetValue(ZUC.HorizontalAlignmentProperty);
             }
 
             private set
             {
-                this.SetValue(TableView.HorizontalAlignmentProperty, value);
+                this.SetValue(ZUC.HorizontalAlignmentProperty, value);
             }
         }
 
-        public Thickness Indentation
+        public ZED Indentation
         {
             get
             {
-                return (Thickness)this.GetValue(TableView.IndentationProperty);
+                return (ZED)this.GetValue(ZUC.IndentationProperty);
             }
 
             private set
             {
-                this.SetValue(TableView.IndentationProperty, value);
+                this.SetValue(ZUC.IndentationProperty, value);
             }
         }
 
-        public IGTableLayoutType LayoutType
+        public IGTableLayoutType XH
         {
             get
             {
-                return (IGTableLayoutType)this.GetValue(TableView.LayoutTypeProperty);
+                return (IGTableLayoutType)this.GetValue(ZUC.LayoutTypeProperty);
             }
 
             private set
             {
-                this.SetValue(TableView.LayoutTypeProperty, value);
+                this.SetValue(ZUC.LayoutTypeProperty, value);
             }
         }
 
@@ -120,17 +120,17 @@ namespace ImageGear.Formats.Office
         {
             get
             {
-                return (double)this.GetValue(TableView.WidthProperty);
+                return (double)this.GetValue(ZUC.WidthProperty);
             }
 
             private set
             {
-                this.SetValue(TableView.WidthProperty, value);
+                this.SetValue(ZUC.WidthProperty, value);
             }
         }
 
         /// <inheritdoc/>
-        public override DocumentStyle Style
+        public override DGD Style
         {
             // Only properties the style actually resolves overwrite the current values. Unresolved
             // ones keep what they had. Border is a plain field and not the dependency property.
@@ -140,29 +140,29 @@ namespace ImageGear.Formats.Office
                 if (this.Style == null)
                     return;
 
-                TableBorders border = null;
-                if (this.Style.ResolveProperty(TableView.BorderProperty, ref border))
+                AFD border = null;
+                if (this.Style.Y(ZUC.VB, ref border))
                     this.Border = border;
                 double cellSpacing = 0.0;
-                if (this.Style.ResolveProperty(TableView.CellSpacingProperty, ref cellSpacing))
-                    this.CellSpacing = cellSpacing;
+                if (this.Style.Y(ZUC.CellSpacingProperty, ref cellSpacing))
+                    this.UH = cellSpacing;
                 TextAlignment horizontalAlignment = TextAlignment.Left;
-                if (this.Style.ResolveProperty(TableView.HorizontalAlignmentProperty, ref horizontalAlignment))
+                if (this.Style.Y(ZUC.HorizontalAlignmentProperty, ref horizontalAlignment))
                     this.HorizontalAlignment = horizontalAlignment;
-                Thickness indentation = null;
-                if (this.Style.ResolveProperty(TableView.IndentationProperty, ref indentation))
+                ZED indentation = null;
+                if (this.Style.Y(ZUC.IndentationProperty, ref indentation))
                     this.Indentation = indentation;
                 IGTableLayoutType layoutType = IGTableLayoutType.Auto;
-                if (this.Style.ResolveProperty(TableView.LayoutTypeProperty, ref layoutType))
-                    this.LayoutType = layoutType;
+                if (this.Style.Y(ZUC.LayoutTypeProperty, ref layoutType))
+                    this.XH = layoutType;
                 double width = 0.0;
-                if (this.Style.ResolveProperty(TableView.WidthProperty, ref width))
+                if (this.Style.Y(ZUC.WidthProperty, ref width))
                     this.Width = width;
             }
         }
 
         /// <inheritdoc/>
-        public override bool IsEmpty
+        public override bool PE
         {
             get
             {
@@ -170,7 +170,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public List<RowView> Rows
+        public List<LYC> Rows
         {
             get
             {
@@ -183,7 +183,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public ColumnGrid ColumnGrid
+        public CellList ColumnGrid
         {
             get
             {
@@ -200,78 +200,61 @@ namespace ImageGear.Formats.Office
 
         #region Constructors
 
-        private TableView(BindingElementBase element)
+        private ZUC(JSD element)
             : base(element)
         {
-            this.Rows = new List<RowView>();
-            this.ColumnGrid = new ColumnGrid();
+            this.Rows = new List<LYC>();
+            this.ColumnGrid = new CellList();
         }
 
         #endregion Constructors
 
-        /// <summary>
-        /// Restarts the table id counter for the calling thread only.
-        /// </summary>
-        public static void Reset()
-        {
-            TableView.TableIndex = 0;
-        }
-
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static TableView Process(Table element, LayoutView previousView, double width, BindingElementBase parentElement, DocumentStyle style, ProcessData data)
+        public static ZUC UG(Table element, LXC previousView, double width, JSD parentElement, DGD style, LCD data)
         {
             // The document's default table style is the base. A style passed in by the caller is
             // merged over it, and the table's own properties are merged over both.
-            DocumentStyle tableStyle = data.Defaults.TableStyleId != null ? data.GetStyle(data.Defaults.TableStyleId) : null;
+            DGD tableStyle = data.Defaults.TableStyleId != null ? data.BB(data.Defaults.TableStyleId) : null;
             if (style != null)
-                tableStyle = DocumentStyle.Merge(style, tableStyle, data);
+                tableStyle = DGD.Q(style, tableStyle, data);
 
-            OpenXmlPage page = parentElement.Page;
+            OIE page = parentElement.SP;
             // A table laid out inside a cell moves to a new page when its start is already at or
-            // below the bottom of the placement box. Only such tables, or those whose parent holds
-            // a floating table in a cell, take row-margin compensation and grid sizing from the
-            // first row.
-            bool addNewTable = parentElement is TableCellView;
-            bool pageIsLimitedByBoundingBox = false;
-            if (!addNewTable)
-            {
-                BlockParentView parentView = parentElement.View as BlockParentView;
-                if (parentView != null)
-                    pageIsLimitedByBoundingBox = parentView.HasFlag(ViewFlags.FloatingTableInCell);
-            }
+            // below the bottom of the placement box. Only such tables take row-margin compensation
+            // and grid sizing from the first row.
+            bool addNewTable = parentElement.CQ is KWC;
 
-            double spacingBefore = SpacingHelper.GetSpaceAfter(previousView, null, data);
+            double spacingBefore = EID.E(previousView, null, data);
 
-            IGRectangle boundingBox = page.Placement.BoundingBox;
+            OTD boundingBox = page.TN.O;
             if (addNewTable)
             {
-                if (page.Placement.Position.Y + spacingBefore >= boundingBox.Y + boundingBox.Height)
+                if (page.TN.N.Y + spacingBefore >= boundingBox.G + boundingBox.I)
                 {
-                    page = data.GetNewPage();
-                    parentElement = page.RootElement as BindingElementBase;
+                    page = data.HB();
+                    parentElement = page.SN as JSD;
                     // Spacing before is dropped at the top of a new page.
                     spacingBefore = 0.0;
                 }
             }
-            page.Placement.Position.Y += spacingBefore;
+            page.TN.N.Y += spacingBefore;
 
-            double leftX = page.Placement.Position.X;
+            double leftX = page.TN.N.X;
 
-            TableView tableBindingView = new TableView(page.CreateElement(string.Empty, IGPTagName.Table, OpenXmlMainSchema.Wordprocessing) as BindingElementBase);
-            // TableIndex is per thread and only grows until Reset is called, so ids stay unique
-            // within one layout run on a thread.
-            tableBindingView.Uuid = WPFX.T + TableView.TableIndex++.ToString(CultureInfo.InvariantCulture);
+            ZUC tableBindingView = new ZUC(page.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
+            // TableIndex is per thread and only grows, so ids stay unique on a thread.
+            tableBindingView.OF = TableName + ZUC.TableIndex++.ToString(CultureInfo.InvariantCulture);
             // NegativeInfinity marks that no row has been laid out yet. The first TableRow
             // replaces it, so properties and the grid are applied before X is fixed.
             tableBindingView.BoundingBox.X = double.NegativeInfinity; // temporary
-            tableBindingView.BoundingBox.Y = page.Placement.Position.Y;
+            tableBindingView.BoundingBox.Y = page.TN.N.Y;
 
             FlowDirection align = FlowDirection.LeftToRight;
 
-            RowView lastRow = null;
-            CellSpacing cellSpacing = null;
+            LYC lastRow = null;
+            LKD cellSpacing = null;
             XmlNode n = parentElement.AppendChild(tableBindingView.BindingElement);
             foreach (OpenXmlElement row in element.Elements())
             {
@@ -279,11 +262,11 @@ namespace ImageGear.Formats.Office
                 if (tableProperties != null)
                 {
                     ushort tableLook;
-                    tableStyle = DocumentStyle.Merge(tableStyle, TableView.Process(tableProperties, out tableLook, data), data);
+                    tableStyle = DGD.Q(tableStyle, ZUC.AI(tableProperties, out tableLook, data), data);
                     // The table look from the properties sets which conditional formats the rows
-                    // may apply. A CellSpacing stays null if no properties element comes before
+                    // may apply. The look (LKD) stays null if no properties element comes before
                     // the rows.
-                    cellSpacing = new CellSpacing(tableLook);
+                    cellSpacing = new LKD(tableLook);
                     continue;
                 }
 
@@ -302,8 +285,8 @@ namespace ImageGear.Formats.Office
                 {
                     tableBindingView.Style = tableStyle;
 
-                    align = data.GetFlowDirection(tableStyle);
-                    Thickness indentation = tableBindingView.Indentation;
+                    align = data.EB(tableStyle);
+                    ZED indentation = tableBindingView.Indentation;
                     if (indentation != null)
                     {
                         if ((align == FlowDirection.LeftToRight))
@@ -316,7 +299,7 @@ namespace ImageGear.Formats.Office
                                     // narrows the width. For right-to-left, the right indentation
                                     // widens the width, which moves the right-hand anchor used
                                     // just below.
-                                    page.Placement.Position.X += indentation.Left.Value;
+                                    page.TN.N.X += indentation.Left.Value;
                                     width -= indentation.Left.Value;
                                 }
                             }
@@ -330,17 +313,17 @@ namespace ImageGear.Formats.Office
                             }
                         }
                     }
-                    tableBindingView.BoundingBox.X = align == FlowDirection.LeftToRight ? page.Placement.Position.X : (page.Placement.Position.X + width);
+                    tableBindingView.BoundingBox.X = align == FlowDirection.LeftToRight ? page.TN.N.X : (page.TN.N.X + width);
 
-                    if (addNewTable || pageIsLimitedByBoundingBox)
+                    if (addNewTable)
                     {
                         // The first row's outer cell margins are pulled outside the text column.
                         // Its left margin moves the table left and widens it, and its right margin
                         // widens it. For example, margins of 5.4 on both sides widen 400 to 410.8.
-                        Thickness thickness = TableView.ProcessRowMargins(tableRow, tableStyle, cellSpacing, data);
+                        ZED thickness = ZUC.ProcessRowMargins(tableRow, tableStyle, cellSpacing, data);
                         if (thickness.Left != null)
                         {
-                            page.Placement.Position.X -= thickness.Left.Value;
+                            page.TN.N.X -= thickness.Left.Value;
                             tableBindingView.BoundingBox.X -= thickness.Left.Value;
                             width += thickness.Left.Value;
                         }
@@ -349,25 +332,25 @@ namespace ImageGear.Formats.Office
                             width += thickness.Right.Value;
                         }
 
-                        if (tableBindingView.LayoutType == IGTableLayoutType.Auto)
-                            tableBindingView.ColumnGrid.SetColumnWidths(tableRow, ref width, tableBindingView.Width, tableBindingView.BoundingBox.X, boundingBox.X + boundingBox.Width, page.Placement.Top);
+                        if (tableBindingView.XH == IGTableLayoutType.Auto)
+                            tableBindingView.ColumnGrid.ValidateCellWidth(tableRow, ref width, tableBindingView.Width, tableBindingView.BoundingBox.X, boundingBox.F + boundingBox.H, page.TN.L);
                     }
                 }
 
                 // Rows still need a style when there were neither defaults nor table properties,
                 // so an empty one is built for the element.
                 if (tableStyle == null)
-                    tableStyle = new DocumentStyle(element);
+                    tableStyle = new DGD(element);
 
-                lastRow = RowView.Process(tableRow, width, lastRow, tableBindingView, tableStyle, cellSpacing, data);
+                lastRow = LYC.UG(tableRow, width, lastRow, tableBindingView, tableStyle, cellSpacing, data);
                 // Each row advances the position only vertically. X is reset to the table's left
                 // edge before the next row, and restored to leftX after the loop.
-                page.Placement.Position.X = tableBindingView.BoundingBox.X;
+                page.TN.N.X = tableBindingView.BoundingBox.X;
                 tableBindingView.BoundingBox.Height += lastRow.BoundingBox.Height;
                 if (lastRow.BoundingBox.Width > tableBindingView.BoundingBox.Width)
                     tableBindingView.BoundingBox.Width = lastRow.BoundingBox.Width;
             }
-            page.Placement.Position.X = leftX;
+            page.TN.N.X = leftX;
 
             if (tableBindingView.Rows.Count == 0)
             {
@@ -378,9 +361,9 @@ namespace ImageGear.Formats.Office
 
             // Top-level auto tables that came out too wide are narrowed by shrinking only their
             // empty columns.
-            if (!pageIsLimitedByBoundingBox && !addNewTable)
+            if (!addNewTable)
             {
-                if (tableBindingView.LayoutType == IGTableLayoutType.Auto)
+                if (tableBindingView.XH == IGTableLayoutType.Auto)
                 {
                     if (tableBindingView.BoundingBox.Width > width)
                         tableBindingView.SetColumnWidths(width);
@@ -392,8 +375,8 @@ namespace ImageGear.Formats.Office
             // Only tables inside a cell are split here, against the placement box bottom.
             if (addNewTable)
             {
-                double boundingBoxBottom = boundingBox.Y + boundingBox.Height;
-                if (tableBindingView.ExtentBottom > boundingBoxBottom)
+                double boundingBoxBottom = boundingBox.G + boundingBox.I;
+                if (tableBindingView.OE > boundingBoxBottom)
                 {
                     tableBindingView = tableBindingView.SplitVertical(page, boundingBoxBottom, data, false);
                 }
@@ -401,73 +384,73 @@ namespace ImageGear.Formats.Office
 
             // Wrapping is redone after alignment and splitting, so merged cells use the final row
             // geometry.
-            tableBindingView.CleanTextWrapping();
+            tableBindingView.IE();
 
             return tableBindingView;
         }
 
-        public static DocumentStyle Process(StyleTableProperties properties, ProcessData data)
+        public static DGD AI(StyleTableProperties properties, LCD data)
         {
-            DocumentStyle style = new DocumentStyle(properties);
+            DGD style = new DGD(properties);
             FlowDirection align = data.Defaults.FlowDirection;
 
             if (properties.Shading != null)
-                style.SetPropertyFromType<LayoutView>(properties.Shading, data);
+                style.GB<LXC>(properties.Shading, data);
 
             if (properties.TableBorders != null)
-                style.ProcessTableBorders(properties.TableBorders, align, data);
+                style.IB(properties.TableBorders, align, data);
 
             if (properties.TableCellMarginDefault != null)
-                TableView.ProcessCellMargins(style, properties.TableCellMarginDefault, align);
+                ZUC.CI(style, properties.TableCellMarginDefault, align);
 
             if (properties.TableCellSpacing != null)
-                TableView.ProcessCellSpacing(style, properties.TableCellSpacing);
+                ZUC.BI(style, properties.TableCellSpacing);
 
             if (properties.TableIndentation != null)
-                TableView.ProcessIndentation(style, properties.TableIndentation, align);
+                ZUC.EI(style, properties.TableIndentation, align);
 
             if (properties.TableJustification != null)
-                TableView.ProcessHorizontalAlignment(style, properties.TableJustification);
+                ZUC.DI(style, properties.TableJustification);
 
             return style;
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DocumentStyle Process(TableProperties properties, out ushort tableLook, ProcessData data)
+        public static DGD AI(TableProperties properties, out ushort tableLook, LCD data)
         {
-            DocumentStyle resultingStyle = new DocumentStyle(properties);
+            DGD resultingStyle = new DGD(properties);
             resultingStyle.OpenXmlStyleType = StyleValues.Table;
             FlowDirection align = data.Defaults.FlowDirection;
             tableLook = 0;
 
             if (properties.Shading != null)
-                resultingStyle.SetPropertyFromType<LayoutView>(properties.Shading, data);
+                resultingStyle.GB<LXC>(properties.Shading, data);
 
             if (properties.TableBorders != null)
-                resultingStyle.ProcessTableBorders(properties.TableBorders, align, data);
+                resultingStyle.IB(properties.TableBorders, align, data);
 
             if (properties.TableCellMarginDefault != null)
-                TableView.ProcessCellMargins(resultingStyle, properties.TableCellMarginDefault, align);
+                ZUC.CI(resultingStyle, properties.TableCellMarginDefault, align);
 
             if (properties.TableCellSpacing != null)
-                TableView.ProcessCellSpacing(resultingStyle, properties.TableCellSpacing);
+                ZUC.BI(resultingStyle, properties.TableCellSpacing);
 
             if (properties.TableIndentation != null)
-                TableView.ProcessIndentation(resultingStyle, properties.TableIndentation, align);
+                ZUC.EI(resultingStyle, properties.TableIndentation, align);
             if (properties.TableJustification != null)
-                TableView.ProcessHorizontalAlignment(resultingStyle, properties.TableJustification);
+                ZUC.DI(resultingStyle, properties.TableJustification);
             if (properties.TableLayout != null)
             {
                 if ((properties.TableLayout.Type != null) && (properties.TableLayout.Type.Value == TableLayoutValues.Fixed))
-                    resultingStyle.Setters.Add(SetterHelper.Create(LayoutTypeProperty, IGTableLayoutType.Fixed));
+                    resultingStyle.Setters.Add(BHD.F(LayoutTypeProperty, IGTableLayoutType.Fixed));
             }
             if (properties.TableLook != null)
-                tableLook = TableView.Process(properties.TableLook);
+                tableLook = ZUC.FI(properties.TableLook);
             if (properties.TableStyle != null)
             {
                 if (properties.TableStyle.Val != null)
                 {
-                    DocumentStyle baseStyle = data.GetStyle(properties.TableStyle.Val.Value);
+                    DGD baseStyle = data.BB(properties.TableStyle.Val.Value);
                     if (baseStyle != null)
                     {
                         resultingStyle.Id = properties.TableStyle.Val.Value;
@@ -486,7 +469,7 @@ namespace ImageGear.Formats.Office
                         if (type == TableWidthUnitValues.Dxa && (properties.TableWidth.Width != null))
                         {
                             if (properties.TableWidth.Width.HasValue)
-                                resultingStyle.Setters.Add(SetterHelper.Create(WidthProperty, Unit.ParseInt(properties.TableWidth.Width) / 20.0 * Unit.Point));
+                                resultingStyle.Setters.Add(BHD.F(WidthProperty, JDD.E(properties.TableWidth.Width) / 20.0 * JDD.B));
                         }
                     }
                 }
@@ -496,9 +479,9 @@ namespace ImageGear.Formats.Office
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DocumentStyle Process(ConditionalFormatStyle properties, string id, CellSpacing mask, TableConditionalFormatting match, ProcessData data)
+        public static DGD AI(ConditionalFormatStyle properties, string id, LKD mask, PRC match, LCD data)
         {
-            DocumentStyle baseStyle = data.GetStyle(id);
+            DGD baseStyle = data.BB(id);
             if (baseStyle == null || baseStyle.OpenXmlStyle == null)
                 return null;
 
@@ -506,19 +489,19 @@ namespace ImageGear.Formats.Office
             if (baseStyleElement == null)
                 return null;
 
-            DocumentStyle resultingStyle = null;  // this variable will hold resulting style.
+            DGD resultingStyle = null;  // this variable will hold resulting style.
 
-            TableConditionalFormatting conditionalFormatting = new TableConditionalFormatting(properties);
+            PRC conditionalFormatting = new PRC(properties);
             if (conditionalFormatting.FirstRow && mask.FirstRow)
             {
-                resultingStyle = TableView.Process(baseStyleElement, TableStyleOverrideValues.FirstRow, data);
+                resultingStyle = ZUC.AI(baseStyleElement, TableStyleOverrideValues.FirstRow, data);
             }
 
             if (conditionalFormatting.LastRow)
             {
                 if (mask.LastRow)
                 {
-                    resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.LastRow, data), data);
+                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.LastRow, data), data);
                 }
             }
 
@@ -526,13 +509,13 @@ namespace ImageGear.Formats.Office
             {
                 if (mask.FirstColumn)
                 {
-                    resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.FirstColumn, data), data);
+                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.FirstColumn, data), data);
                 }
             }
 
             if (conditionalFormatting.LastColumn && mask.LastColumn)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.LastColumn, data), data);
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.LastColumn, data), data);
             }
 
             // When horizontal banding is off, a vertical band that carries top or bottom borders
@@ -540,31 +523,31 @@ namespace ImageGear.Formats.Office
             // and right borders.
             if (conditionalFormatting.OddVerticalBand && !mask.NoVerticalBand)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.Band1Vertical, data), data);
-                CellBorders borders = null;
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band1Vertical, data), data);
+                DID borders = null;
                 // resultingStyle is never null here, because the Merge just above produced it.
-                resultingStyle.ResolveProperty(CellView.BorderProperty, ref borders);
+                resultingStyle.Y(KWC.VB, ref borders);
                 if (borders != null)
                 {
                     if (mask.NoHorizontalBand)
                     {
                         if ((borders.Top != null) || (borders.Bottom != null))
-                            borders.ClearInnerEdges(false);
+                            borders.M(false);
                     }
                 }
             }
 
             if (conditionalFormatting.EvenVerticalBand && !mask.NoVerticalBand)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.Band2Vertical, data), data);
-                CellBorders borders = null;
-                resultingStyle.ResolveProperty(CellView.BorderProperty, ref borders);
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band2Vertical, data), data);
+                DID borders = null;
+                resultingStyle.Y(KWC.VB, ref borders);
                 if (borders != null)
                 {
                     if (mask.NoHorizontalBand)
                     {
                         if ((borders.Top != null) || (borders.Bottom != null))
-                            borders.ClearInnerEdges(false);
+                            borders.M(false);
                     }
                 }
             }
@@ -573,13 +556,13 @@ namespace ImageGear.Formats.Office
             {
                 if (!mask.NoHorizontalBand)
                 {
-                    resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.Band1Horizontal, data), data);
-                    CellBorders borders = null;
-                    resultingStyle.ResolveProperty(CellView.BorderProperty, ref borders);
+                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band1Horizontal, data), data);
+                    DID borders = null;
+                    resultingStyle.Y(KWC.VB, ref borders);
                     if (borders != null && mask.NoVerticalBand)
                     {
                         if ((borders.Left != null) || (borders.Right != null))
-                            borders.ClearInnerEdges(true);
+                            borders.M(true);
                     }
                 }
             }
@@ -588,35 +571,35 @@ namespace ImageGear.Formats.Office
             {
                 if (!mask.NoHorizontalBand)
                 {
-                    resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.Band2Horizontal, data), data);
-                    CellBorders borders = null;
-                    resultingStyle.ResolveProperty(CellView.BorderProperty, ref borders);
+                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band2Horizontal, data), data);
+                    DID borders = null;
+                    resultingStyle.Y(KWC.VB, ref borders);
                     if (borders != null && mask.NoVerticalBand)
                     {
                         if ((borders.Left != null) || (borders.Right != null))
-                            borders.ClearInnerEdges(true);
+                            borders.M(true);
                     }
                 }
             }
 
             if (conditionalFormatting.NorthEastCell)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.NorthEastCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.NorthEastCell, data), data);
             }
 
             if (conditionalFormatting.NorthWestCell)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.NorthWestCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.NorthWestCell, data), data);
             }
 
             if (conditionalFormatting.SouthEastCell)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.SouthEastCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.SouthEastCell, data), data);
             }
 
             if (conditionalFormatting.SouthWestCell)
             {
-                resultingStyle = DocumentStyle.Merge(resultingStyle, TableView.Process(baseStyleElement, TableStyleOverrideValues.SouthWestCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.SouthWestCell, data), data);
             }
 
             if (resultingStyle != null)
@@ -625,8 +608,8 @@ namespace ImageGear.Formats.Office
                 // edges are cleared the same way, depending on which band kinds are disabled.
                 if (match != null)
                 {
-                    CellBorders tableBorders = null;
-                    resultingStyle.ResolveProperty(CellView.BorderProperty, ref tableBorders);
+                    DID tableBorders = null;
+                    resultingStyle.Y(KWC.VB, ref tableBorders);
                     if (tableBorders != null)
                     {
                         if (mask.NoVerticalBand)
@@ -634,7 +617,7 @@ namespace ImageGear.Formats.Office
                             if (match.FirstRow || match.LastRow)
                             {
                                 if ((tableBorders.Left != null) || (tableBorders.Right != null))
-                                    tableBorders.ClearInnerEdges(true);
+                                    tableBorders.M(true);
                             }
                         }
                         if (mask.NoHorizontalBand)
@@ -642,14 +625,14 @@ namespace ImageGear.Formats.Office
                             if (match.FirstColumn || match.LastColumn)
                             {
                                 if ((tableBorders.Top != null) || (tableBorders.Bottom != null))
-                                    tableBorders.ClearInnerEdges(false);
+                                    tableBorders.M(false);
                             }
                         }
                     }
                 }
                 // The matched formats are stored on the style, so later cells can read them as
                 // parentMask.
-                resultingStyle.Setters.Add(SetterHelper.Create(TableConditionalFormattingProperty, conditionalFormatting));
+                resultingStyle.Setters.Add(BHD.F(ZB, conditionalFormatting));
             }
 
             return resultingStyle;
@@ -659,15 +642,15 @@ namespace ImageGear.Formats.Office
         /// Spacing is kept only when it is in twentieths of a point, or untyped, and is positive.
         /// For example, 40 becomes 2 points.
         /// </summary>
-        public static void ProcessCellSpacing(DocumentStyle resultingStyle, TableCellSpacing info)
+        public static void BI(DGD resultingStyle, TableCellSpacing info)
         {
             if (info.Width != null)
             {
                 if ((info.Width.HasValue) && (info.Type == null || info.Type.Value == TableWidthUnitValues.Dxa))
                 {
-                    double cellSpacing = Unit.ParseInt(info.Width) / 20.0 * Unit.Point;
+                    double cellSpacing = JDD.E(info.Width) / 20.0 * JDD.B;
                     if (cellSpacing > 0)
-                        resultingStyle.Setters.Add(SetterHelper.Create(CellSpacingProperty, cellSpacing));
+                        resultingStyle.Setters.Add(BHD.F(CellSpacingProperty, cellSpacing));
                 }
             }
         }
@@ -676,17 +659,17 @@ namespace ImageGear.Formats.Office
         // The only difference is the set of the properties - style supports start and end
         // margins while cell supports left and right margins only.
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static void ProcessCellMargins(DocumentStyle resultingStyle, TableCellMarginDefault margins, FlowDirection direction)
+        public static void CI(DGD resultingStyle, TableCellMarginDefault margins, FlowDirection direction)
         {
             int marginsCount = 0;
-            Thickness padding = new Thickness(0);// holder for new setter value
+            ZED padding = new ZED(0);// holder for new setter value
 
             if (margins.TableCellLeftMargin != null)
                 if (margins.TableCellLeftMargin.Width != null)
                     if (margins.TableCellLeftMargin.Width.HasValue)
                         if ((margins.TableCellLeftMargin.Type == null) || (margins.TableCellLeftMargin.Type.Value == TableWidthValues.Dxa))
                         {
-                            padding.Left = (((short)margins.TableCellLeftMargin.Width) / 20) * Unit.Point;
+                            padding.Left = (((short)margins.TableCellLeftMargin.Width) / 20) * JDD.B;
                             ++marginsCount;
                         }
 
@@ -697,9 +680,9 @@ namespace ImageGear.Formats.Office
                         {
                             ++marginsCount;
                             if (direction == FlowDirection.LeftToRight)
-                                padding.Left = ((double)Unit.ParseInt(margins.StartMargin.Width) / 20) * Unit.Point;
+                                padding.Left = ((double)JDD.E(margins.StartMargin.Width) / 20) * JDD.B;
                             else
-                                padding.Right = ((double)Unit.ParseInt(margins.StartMargin.Width) / 20) * Unit.Point;
+                                padding.Right = ((double)JDD.E(margins.StartMargin.Width) / 20) * JDD.B;
                         }
 
             if (margins.TopMargin != null)
@@ -707,7 +690,7 @@ namespace ImageGear.Formats.Office
                     if (margins.TopMargin.Width.HasValue)
                         if ((margins.TopMargin.Type == null) || (margins.TopMargin.Type.Value == TableWidthUnitValues.Dxa))
                         {
-                            padding.Top = ((double)Unit.ParseInt(margins.TopMargin.Width) / 20) * Unit.Point;
+                            padding.Top = ((double)JDD.E(margins.TopMargin.Width) / 20) * JDD.B;
                             ++marginsCount;
                         }
 
@@ -716,7 +699,7 @@ namespace ImageGear.Formats.Office
                     if (margins.TableCellRightMargin.Width.HasValue)
                         if ((margins.TableCellRightMargin.Type == null) || (margins.TableCellRightMargin.Type.Value == TableWidthValues.Dxa))
                         {
-                            padding.Right = (((short)margins.TableCellRightMargin.Width) / 20) * Unit.Point;
+                            padding.Right = (((short)margins.TableCellRightMargin.Width) / 20) * JDD.B;
                             ++marginsCount;
                         }
 
@@ -727,9 +710,9 @@ namespace ImageGear.Formats.Office
                         {
                             ++marginsCount;
                             if (direction == FlowDirection.LeftToRight)
-                                padding.Right = ((double)Unit.ParseInt(margins.EndMargin.Width) / 20) * Unit.Point;
+                                padding.Right = ((double)JDD.E(margins.EndMargin.Width) / 20) * JDD.B;
                             else
-                                padding.Left = ((double)Unit.ParseInt(margins.EndMargin.Width) / 20) * Unit.Point;
+                                padding.Left = ((double)JDD.E(margins.EndMargin.Width) / 20) * JDD.B;
                         }
 
             if (margins.BottomMargin != null)
@@ -737,15 +720,15 @@ namespace ImageGear.Formats.Office
                     if (margins.BottomMargin.Width.HasValue)
                         if ((margins.BottomMargin.Type == null) || (margins.BottomMargin.Type.Value == TableWidthUnitValues.Dxa))
                         {
-                            padding.Bottom = ((double)Unit.ParseInt(margins.BottomMargin.Width) / 20) * Unit.Point;
+                            padding.Bottom = ((double)JDD.E(margins.BottomMargin.Width) / 20) * JDD.B;
                             ++marginsCount;
                         }
 
             if (marginsCount != 0)
-                resultingStyle.Setters.Add(SetterHelper.Create(CellView.PaddingProperty, padding));
+                resultingStyle.Setters.Add(BHD.F(KWC.GC, padding));
         }
 
-        public static void ProcessHorizontalAlignment(DocumentStyle resultingStyle, TableJustification justification)
+        public static void DI(DGD resultingStyle, TableJustification justification)
         {
             if (justification.Val == null)
                 return;
@@ -763,11 +746,11 @@ namespace ImageGear.Formats.Office
                     break;
             }
 
-            resultingStyle.Setters.Add(SetterHelper.Create(HorizontalAlignmentProperty, align));
+            resultingStyle.Setters.Add(BHD.F(HorizontalAlignmentProperty, align));
         }
 
         // Works for styles and for table cells in the same way: converts indentation by display direction.
-        public static void ProcessIndentation(DocumentStyle resultingStyle, TableIndentation indentation, FlowDirection direction)
+        public static void EI(DGD resultingStyle, TableIndentation indentation, FlowDirection direction)
         {
             if (indentation.Width != null)
             {
@@ -778,21 +761,21 @@ namespace ImageGear.Formats.Office
                         if (indentation.Type.Value != TableWidthUnitValues.Dxa)
                             return;
                     }
-                    Thickness indent = new Thickness(0);
+                    ZED indent = new ZED(0);
                     switch (direction)
                     {
                         case FlowDirection.LeftToRight:
-                            indent.Left = ((int)indentation.Width / 20) * Unit.Point;
+                            indent.Left = ((int)indentation.Width / 20) * JDD.B;
                             break;
 
                         case FlowDirection.RightToLeft:
-                            indent.Right = ((int)indentation.Width / 20) * Unit.Point;
+                            indent.Right = ((int)indentation.Width / 20) * JDD.B;
                             break;
 
                         default:
                             return;
                     }
-                    resultingStyle.Setters.Add(SetterHelper.Create(IndentationProperty, indent));
+                    resultingStyle.Setters.Add(BHD.F(IndentationProperty, indent));
                 }
             }
         }
@@ -802,7 +785,7 @@ namespace ImageGear.Formats.Office
         /// as is, even when parsing fails. In that case the result is 0. Without Val, each flag set
         /// to true adds its bit.
         /// </summary>
-        public static ushort Process(TableLook tableLook)
+        public static ushort FI(TableLook tableLook)
         {
             ushort look = 0;
 
@@ -857,26 +840,26 @@ namespace ImageGear.Formats.Office
         }
 
         /// <inheritdoc/>
-        public override OpenXmlViewPart Clone(OpenXmlPage page)
+        public override CQC GE(OIE page)
         {
-            TableView newTable = new TableView(page.CreateElement(string.Empty, IGPTagName.Table, OpenXmlMainSchema.Wordprocessing) as BindingElementBase);
+            ZUC newTable = new ZUC(page.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
 
-            RowView lastRow = null;
-            foreach (RowView row in rows)
+            LYC lastRow = null;
+            foreach (LYC row in rows)
             {
-                RowView newRow = row.Clone(page) as RowView;
+                LYC newRow = row.GE(page) as LYC;
                 if (newRow != null)
                 {
-                    newRow.Prepare(lastRow, newTable);
-                    newTable.AddRow(newRow);
+                    newRow.ZI(lastRow, newTable);
+                    newTable.GI(newRow);
                     lastRow = newRow;
                 }
             }
-            newTable.ColumnGrid = new ColumnGrid(this.ColumnGrid);
+            newTable.ColumnGrid = new CellList(this.ColumnGrid);
             if (Style != null)
-                newTable.Style = Style.Clone();
+                newTable.Style = Style.S();
 
-            newTable.Uuid = this.Uuid;
+            newTable.OF = this.OF;
             newTable.BoundingBox.X = this.BoundingBox.X;
             newTable.BoundingBox.Y = this.BoundingBox.Y;
             newTable.BoundingBox.Width = this.BoundingBox.Width;
@@ -886,50 +869,50 @@ namespace ImageGear.Formats.Office
 
         /// <inheritdoc/>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public override void CleanTextWrapping()
+        public override void IE()
         {
-            foreach (RowView row in rows)
+            foreach (LYC row in rows)
             {
-                foreach (CellView cell in row.Cells)
+                foreach (KWC cell in row.Cells)
                 {
-                    switch (cell.VerticalMergeType)
+                    switch (cell.QI)
                     {
                         case IGTableCellVerticalMergeType.None:
-                            cell.ArrangeContent();
+                            cell.HE();
                             break;
 
                         case IGTableCellVerticalMergeType.Restart:
                             // A restart cell in the last row that is taller than its row is also
                             // padded. The difference is negative there, so the padding reduces it.
                             if ((cell.BoundingBox.Height < row.BoundingBox.Height) || ((row.Next == null) && (cell.BoundingBox.Height > row.BoundingBox.Height)))
-                                cell.AppendMargins(0, 0, 0, row.BoundingBox.Height - cell.BoundingBox.Height);
-                            cell.ArrangeContent();
+                                cell.XI(0, 0, 0, row.BoundingBox.Height - cell.BoundingBox.Height);
+                            cell.HE();
                             break;
 
                         case IGTableCellVerticalMergeType.Continue:
                         default:
-                            cell.ExtendPlacement();
-                            RowView previousRow = row.Previous as RowView;
+                            cell.HE();
+                            LYC previousRow = row.Previous as LYC;
                             if (previousRow != null)
                             {
-                                int column = cell.Column;
+                                int column = cell.TI;
                                 // height sums the rows covered so far, from this row up through
                                 // the row where the restart is found.
                                 double height = row.BoundingBox.Height + previousRow.BoundingBox.Height;
-                                CellView restart = previousRow.GetCellAt(column);
+                                KWC restart = previousRow.FK(column);
                                 // Walks up through continue cells until a restart cell is found.
                                 // Reaching the first row without one leaves restart null, so the
                                 // column is not adjusted.
-                                while (restart != null && restart.VerticalMergeType != IGTableCellVerticalMergeType.Restart)
+                                while (restart != null && restart.QI != IGTableCellVerticalMergeType.Restart)
                                 {
-                                    previousRow = restart.Parent.Previous as RowView;
+                                    previousRow = restart.Parent.Previous as LYC;
                                     if (previousRow == null)
                                     {
                                         restart = null;
                                         break;
                                     }
                                     height += previousRow.BoundingBox.Height;
-                                    restart = previousRow.GetCellAt(column);
+                                    restart = previousRow.FK(column);
                                 }
                                 if (restart != null)
                                 {
@@ -937,18 +920,18 @@ namespace ImageGear.Formats.Office
                                     double rowBottom = row.BoundingBox.Y + row.BoundingBox.Height;
                                     if (rowBottom > cellBottom)
                                     {
-                                        restart.AppendMargins(0, 0, 0, rowBottom - cellBottom);
+                                        restart.XI(0, 0, 0, rowBottom - cellBottom);
                                     }
                                     else if (restart.BoundingBox.Height > height)
                                     {
-                                        RowView nextRow = row.Next as RowView;
+                                        LYC nextRow = row.Next as LYC;
                                         if (nextRow != null)
                                         {
-                                            CellView nextCell = nextRow.GetCellAt(column);
+                                            KWC nextCell = nextRow.FK(column);
                                             // The growth is applied only at the last continue cell
                                             // of the merge, so that a span of several rows grows
                                             // once and not once per row.
-                                            if (nextCell == null || nextCell.VerticalMergeType != IGTableCellVerticalMergeType.Continue)
+                                            if (nextCell == null || nextCell.QI != IGTableCellVerticalMergeType.Continue)
                                                 nextRow = null;
                                         }
                                         if (nextRow == null)
@@ -960,50 +943,50 @@ namespace ImageGear.Formats.Office
                                             row.Height.Value += delta;
                                             row.BoundingBox.Height += delta;
                                             BoundingBox.Height += delta;
-                                            this.BindingElement.Page.Placement.Position.Y += delta;
+                                            this.BindingElement.SP.TN.N.Y += delta;
                                             // Cells to the left in this row are padded by delta.
                                             // For a continue cell there, the padding goes onto its
                                             // own restart cell, found by walking up the rows as
                                             // above.
-                                            for (CellView previousCell = cell.Previous as CellView; previousCell != null; previousCell = previousCell.Previous as CellView)
+                                            for (KWC previousCell = cell.Previous as KWC; previousCell != null; previousCell = previousCell.Previous as KWC)
                                             {
-                                                if (previousCell.VerticalMergeType != IGTableCellVerticalMergeType.Continue)
+                                                if (previousCell.QI != IGTableCellVerticalMergeType.Continue)
                                                 {
-                                                    previousCell.AppendMargins(0, 0, 0, delta);
-                                                    previousCell.ArrangeContent();
+                                                    previousCell.XI(0, 0, 0, delta);
+                                                    previousCell.HE();
                                                 }
                                                 else
                                                 {
-                                                    RowView ownerRow = row.Previous as RowView;
-                                                    int previousColumn = previousCell.Column;
-                                                    CellView previousRestart = ownerRow.GetCellAt(previousColumn);
-                                                    while (previousRestart != null && previousRestart.VerticalMergeType != IGTableCellVerticalMergeType.Restart)
+                                                    LYC ownerRow = row.Previous as LYC;
+                                                    int previousColumn = previousCell.TI;
+                                                    KWC previousRestart = ownerRow.FK(previousColumn);
+                                                    while (previousRestart != null && previousRestart.QI != IGTableCellVerticalMergeType.Restart)
                                                     {
-                                                        ownerRow = previousRestart.Parent.Previous as RowView;
+                                                        ownerRow = previousRestart.Parent.Previous as LYC;
                                                         if (ownerRow == null)
                                                         {
                                                             previousRestart = null;
                                                             break;
                                                         }
-                                                        previousRestart = ownerRow.GetCellAt(previousColumn);
+                                                        previousRestart = ownerRow.FK(previousColumn);
                                                     }
                                                     if (previousRestart != null)
                                                     {
-                                                        previousRestart.AppendMargins(0, 0, 0, delta);
-                                                        previousRestart.ArrangeContent();
+                                                        previousRestart.XI(0, 0, 0, delta);
+                                                        previousRestart.HE();
                                                     }
                                                 }
                                             }
                                             // Cells to the right are padded but not re-arranged
                                             // here. They are arranged when the outer loop reaches
                                             // them.
-                                            for (CellView followingCell = cell.Next as CellView; followingCell != null; followingCell = followingCell.Next as CellView)
+                                            for (KWC followingCell = cell.Next as KWC; followingCell != null; followingCell = followingCell.Next as KWC)
                                             {
-                                                followingCell.AppendMargins(0, 0, 0, delta);
+                                                followingCell.XI(0, 0, 0, delta);
                                             }
-                                            for (RowView followingRow = row.Next as RowView; followingRow != null; followingRow = followingRow.Next as RowView)
+                                            for (LYC followingRow = row.Next as LYC; followingRow != null; followingRow = followingRow.Next as LYC)
                                             {
-                                                followingRow.Translate(0, delta);
+                                                followingRow.LE(0, delta);
                                             }
                                         }
                                     }
@@ -1013,14 +996,14 @@ namespace ImageGear.Formats.Office
                                     // bottom edge is drawn in the lower row.
                                     if (restart.Border != null && cell.Border != null)
                                     {
-                                        if (BorderHelper.IsEmpty(restart.Border.Bottom))
+                                        if (PKD.P(restart.Border.Bottom))
                                         {
-                                            if (!BorderHelper.IsEmpty(cell.Border.Bottom))
+                                            if (!PKD.P(cell.Border.Bottom))
                                                 restart.Border.Bottom = cell.Border.Bottom;
                                         }
                                     }
 
-                                    restart.ArrangeContent();
+                                    restart.HE();
                                 }
                             }
                             break;
@@ -1030,17 +1013,17 @@ namespace ImageGear.Formats.Office
         }
 
         /// <inheritdoc/>
-        public override void Translate(double dx, double dy)
+        public override void LE(double dx, double dy)
         {
-            base.Translate(dx, dy);
-            foreach (RowView row in rows)
+            base.LE(dx, dy);
+            foreach (LYC row in rows)
             {
-                row.Translate(dx, dy);
+                row.LE(dx, dy);
             }
         }
 
         /// <inheritdoc/>
-        public override void Translate(double x, double y, double absoluteX, double absoluteY, double width, FlowDirection direction, ProcessData data)
+        public override void ME(double x, double y, double absoluteX, double absoluteY, double width, FlowDirection direction, LCD data)
         {
             if (direction == FlowDirection.RightToLeft)
             {
@@ -1051,17 +1034,17 @@ namespace ImageGear.Formats.Office
             double deltaY = y - BoundingBox.Y;
             BoundingBox.X = x;
             BoundingBox.Y = y;
-            foreach (RowView row in rows)
+            foreach (LYC row in rows)
             {
-                row.Translate(deltaX, deltaY);
+                row.LE(deltaX, deltaY);
             }
         }
 
         /// <inheritdoc/>
-        public override bool MergeNext(BlockParentView nextView, double parentBottom, out double move)
+        public override bool RE(DQC nextView, double parentBottom, out double move)
         {
             move = 0.0;
-            TableView nextPart = nextView as TableView;
+            ZUC nextPart = nextView as ZUC;
             if (nextPart == null)
                 return false;
 
@@ -1069,34 +1052,28 @@ namespace ImageGear.Formats.Office
             if ((Rows.Count != nextPart.Rows.Count) || (BoundingBox.X != nextPart.BoundingBox.X) || (BoundingBox.Y != nextPart.BoundingBox.Y))
                 return false;
 
-            List<Tuples.Pair<int, int>> cellsWithMergeCandidatesRows = null;
+            List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows = null;
 
             for (int rowIndex = 0; rowIndex < Rows.Count; rowIndex++)
             {
-                RowView row = Rows[rowIndex];
+                LYC row = Rows[rowIndex];
 
-                if ((row.Flags & RowViewFlags.HasMergeCandidates) != 0)
-                    TableView.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, parentBottom, row);
+                if ((row.Flags & RowFlags.D) != 0)
+                    ZUC.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, parentBottom, row);
 
-                double bottom = row.ContentBottom;
-                if (bottom <= parentBottom && !row.HasFlag(ViewFlags.RepeatedRow))
+                double bottom = row.SI;
+                if (bottom <= parentBottom)
                     continue;
 
-                RowView nextRow = nextPart.Rows[rowIndex];
+                LYC nextRow = nextPart.Rows[rowIndex];
 
-                row.MergeNext(nextRow, parentBottom, out move);
+                row.RE(nextRow, parentBottom, out move);
                 row.Next = null;
 
                 if (cellsWithMergeCandidatesRows != null)
                     this.ProcessMergeCandidates(cellsWithMergeCandidatesRows, row, rowIndex, parentBottom, nextRow, nextPart);
 
                 int nextRowIndex = rowIndex + 1;
-                if (row.HasFlag(ViewFlags.HeaderRow))
-                {
-                    nextRowIndex--;
-                    if (row.Previous != null)
-                        row.Previous.Next = null;
-                }
 
                 while (nextRowIndex < Rows.Count)
                 {
@@ -1107,13 +1084,8 @@ namespace ImageGear.Formats.Office
                 }
 
                 OptimizeRow(parentBottom);
-                CleanTextWrapping();
+                IE();
                 move = -BoundingBox.Height;
-
-                // Mirrors SplitVertical: a header continuation row means one more leading row is
-                // dropped from the next part.
-                if (nextRow.HasFlag(ViewFlags.HeaderRow))
-                    rowIndex++;
 
                 int remove = 0;
                 for (; rowIndex > 0; rowIndex--)
@@ -1138,15 +1110,15 @@ namespace ImageGear.Formats.Office
         }
 
         /// <inheritdoc/>
-        public override bool SupportsFlag(ViewFlags flag)
+        public override bool SE(OWC flag)
         {
-            return HasFlag(flag);
+            return NG(flag);
         }
 
         /// <inheritdoc/>
-        public override bool StretchVertically(double bottomLimit, out double stretching)
+        public override bool SE(double bottomLimit, out double stretching)
         {
-            double bottom = ExtentBottom;
+            double bottom = OE;
             if (bottom <= bottomLimit)
             {
                 stretching = 0.0;
@@ -1154,10 +1126,10 @@ namespace ImageGear.Formats.Office
             }
 
             stretching = bottom - bottomLimit;
-            return !MergeNext(Clone(this.BindingElement.Page) as TableView, bottomLimit, out bottom);
+            return !RE(GE(this.BindingElement.SP) as ZUC, bottomLimit, out bottom);
         }
 
-        public void AddRow(RowView row)
+        public void GI(LYC row)
         {
             Rows.Add(row);
             XmlNode n = this.BindingElement.AppendChild(row.BindingElement);
@@ -1168,7 +1140,7 @@ namespace ImageGear.Formats.Office
         /// paragraph, run, table, row and cell settings in that order. The result is null if the
         /// style has no such block.
         /// </summary>
-        private static DocumentStyle Process(Style extendsStyle, TableStyleOverrideValues overrideType, ProcessData context)
+        private static DGD AI(Style extendsStyle, TableStyleOverrideValues overrideType, LCD context)
         {
             TableStyleProperties properties = null;
 
@@ -1181,40 +1153,40 @@ namespace ImageGear.Formats.Office
                     {
                         if (properties.Type.Value == overrideType)
                         {
-                            DocumentStyle result = new DocumentStyle(properties);
+                            DGD result = new DGD(properties);
                             if (properties.StyleParagraphProperties != null)
-                                result = DocumentStyle.Merge(result, LayoutView.GetStyle(properties.StyleParagraphProperties, context), context);
+                                result = DGD.Q(result, LXC.AI(properties.StyleParagraphProperties, context), context);
                             if (properties.RunPropertiesBaseStyle != null)
-                                result = DocumentStyle.Merge(result, TextView.GetStyle(properties.RunPropertiesBaseStyle, context), context);
+                                result = DGD.Q(result, MKD.AI(properties.RunPropertiesBaseStyle, context), context);
 
                             if (properties.TableStyleConditionalFormattingTableProperties != null)
                             {
                                 TableStyleConditionalFormattingTableProperties tsProperties = properties.TableStyleConditionalFormattingTableProperties;
                                 FlowDirection direction = context.Defaults.FlowDirection;
                                 if (tsProperties.Shading != null)
-                                    result.SetPropertyFromType<LayoutView>(tsProperties.Shading, context);
+                                    result.GB<LXC>(tsProperties.Shading, context);
 
                                 if (tsProperties.TableBorders != null)
-                                    result.ProcessTableBorders(tsProperties.TableBorders, direction, context);
+                                    result.IB(tsProperties.TableBorders, direction, context);
 
                                 if (tsProperties.TableCellMarginDefault != null)
-                                    TableView.ProcessCellMargins(result, tsProperties.TableCellMarginDefault, direction);
+                                    ZUC.CI(result, tsProperties.TableCellMarginDefault, direction);
 
                                 if (tsProperties.TableCellSpacing != null)
-                                    TableView.ProcessCellSpacing(result, tsProperties.TableCellSpacing);
+                                    ZUC.BI(result, tsProperties.TableCellSpacing);
 
                                 if (tsProperties.TableIndentation != null)
-                                    TableView.ProcessIndentation(result, tsProperties.TableIndentation, direction);
+                                    ZUC.EI(result, tsProperties.TableIndentation, direction);
 
                                 if (tsProperties.TableJustification != null)
-                                    TableView.ProcessHorizontalAlignment(result, tsProperties.TableJustification);
+                                    ZUC.DI(result, tsProperties.TableJustification);
                             }
 
                             if (properties.TableStyleConditionalFormattingTableRowProperties != null)
-                                result = DocumentStyle.Merge(result, RowView.Process(properties.TableStyleConditionalFormattingTableRowProperties), context);
+                                result = DGD.Q(result, LYC.AI(properties.TableStyleConditionalFormattingTableRowProperties), context);
 
                             if (properties.TableStyleConditionalFormattingTableCellProperties != null)
-                                result = DocumentStyle.Merge(result, CellView.Process(properties.TableStyleConditionalFormattingTableCellProperties, context), context);
+                                result = DGD.Q(result, KWC.AI(properties.TableStyleConditionalFormattingTableCellProperties, context), context);
 
                             result.OpenXmlStyleType = StyleValues.Table;
                             return result;
@@ -1232,10 +1204,10 @@ namespace ImageGear.Formats.Office
         /// null when the row has no cells or no padding resolves. A non-zero table look in the
         /// exceptions replaces the mask for the cells that follow.
         /// </summary>
-        private static Thickness ProcessRowMargins(TableRow element, DocumentStyle mapStyle, CellSpacing mask, ProcessData data)
+        private static ZED ProcessRowMargins(TableRow element, DGD mapStyle, LKD mask, LCD data)
         {
-            Thickness margins = new Thickness(null);
-            DocumentStyle resultStyle = mapStyle != null ? mapStyle.Clone() : new DocumentStyle(element);
+            ZED margins = new ZED(null);
+            DGD resultStyle = mapStyle != null ? mapStyle.S() : new DGD(element);
             bool firstRow = true;
 
             foreach (OpenXmlElement e in element.Elements())
@@ -1243,7 +1215,7 @@ namespace ImageGear.Formats.Office
                 TableRowProperties rowProperties = e as TableRowProperties;
                 if (rowProperties != null)
                 {
-                    resultStyle = DocumentStyle.Merge(resultStyle, RowView.Process(rowProperties, mapStyle, mask, data), data);
+                    resultStyle = DGD.Q(resultStyle, LYC.AI(rowProperties, mapStyle, mask, data), data);
 
                     continue;
                 }
@@ -1252,9 +1224,9 @@ namespace ImageGear.Formats.Office
                 if (e2 != null)
                 {
                     ushort tableLook;
-                    resultStyle = DocumentStyle.Merge(resultStyle, RowView.Process(e2, out tableLook, data), data);
+                    resultStyle = DGD.Q(resultStyle, LYC.AI(e2, out tableLook, data), data);
                     if (tableLook != 0)
-                        mask = new CellSpacing(tableLook);
+                        mask = new LKD(tableLook);
 
                     continue;
                 }
@@ -1263,18 +1235,18 @@ namespace ImageGear.Formats.Office
                 if (cell != null)
                 {
                     if (resultStyle == null)
-                        resultStyle = new DocumentStyle(element);
+                        resultStyle = new DGD(element);
 
                     if (cell.TableCellProperties != null)
                     {
-                        TableConditionalFormatting parentMask = null;
-                        resultStyle.ResolveProperty(TableView.TableConditionalFormattingProperty, ref parentMask);
+                        PRC parentMask = null;
+                        resultStyle.Y(ZUC.ZB, ref parentMask);
 
-                        resultStyle = DocumentStyle.Merge(resultStyle, CellView.Process(cell.TableCellProperties, mapStyle != null ? mapStyle.Id : null, mask, parentMask, data), data);
+                        resultStyle = DGD.Q(resultStyle, KWC.AI(cell.TableCellProperties, mapStyle != null ? mapStyle.Id : null, mask, parentMask, data), data);
                     }
 
-                    Thickness cellMargins = null;
-                    resultStyle.ResolveProperty(CellView.PaddingProperty, ref cellMargins);
+                    ZED cellMargins = null;
+                    resultStyle.Y(KWC.GC, ref cellMargins);
                     if (firstRow)
                     {
                         firstRow = false;
@@ -1295,72 +1267,65 @@ namespace ImageGear.Formats.Office
         /// parentBottom. The list is created lazily, so null means no candidates. Callers test for
         /// null before processing.
         /// </summary>
-        private static void AppendCellsWithMergeCandidate(ref List<Tuples.Pair<int, int>> cellsWithMergeCandidatesRows, int rowIndex, double parentBottom, RowView row)
+        private static void AppendCellsWithMergeCandidate(ref List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows, int rowIndex, double parentBottom, LYC row)
         {
             double cellBottom;
-            CellView cell;
+            KWC cell;
             for (int columnIndex = 0; columnIndex < row.Cells.Count; ++columnIndex)
             {
                 cell = row.Cells[columnIndex];
 
-                if (cell.VerticalMergeType != IGTableCellVerticalMergeType.Restart || cell.IsEmpty)
+                if (cell.QI != IGTableCellVerticalMergeType.Restart || cell.PE)
                     continue;
 
-                cellBottom = cell.ContentBounds.Y + cell.ContentBounds.Height;
+                cellBottom = cell.CE.Y + cell.CE.Height;
 
                 if (cellBottom <= parentBottom)
                     continue;
 
                 if (cellsWithMergeCandidatesRows == null)
-                    cellsWithMergeCandidatesRows = new List<Tuples.Pair<int, int>>();
-                cellsWithMergeCandidatesRows.Add(new Tuples.Pair<int, int>(rowIndex, columnIndex));
+                    cellsWithMergeCandidatesRows = new List<ValueTuples.Pair<int, int>>();
+                cellsWithMergeCandidatesRows.Add(new ValueTuples.Pair<int, int>(rowIndex, columnIndex));
             }
         }
 
         // Split a table that does not fit to the page vertically.
-        private TableView SplitVertical(OpenXmlPage page, double bottom, ProcessData data, bool isContinuation)
+        private ZUC SplitVertical(OIE page, double bottom, LCD data, bool isContinuation)
         {
-            List<Tuples.Pair<int, int>> cellsWithMergeCandidatesRows = null;
+            List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows = null;
             for (int rowIndex = 0; rowIndex < this.Rows.Count; rowIndex++)
             {
-                RowView row = this.Rows[rowIndex];
-                if ((row.Flags & RowViewFlags.HasMergeCandidates) != 0)
-                    TableView.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, bottom, row);
+                LYC row = this.Rows[rowIndex];
+                if ((row.Flags & RowFlags.D) != 0)
+                    ZUC.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, bottom, row);
 
                 // Rows that fit keep scanning. A repeated row forces a split even if it fits, so
                 // its content can be carried onto the continuation part.
-                if (row.ContentBottom <= bottom && !row.HasFlag(ViewFlags.RepeatedRow))
+                if (row.SI <= bottom)
                     continue;
 
-                page = data.GetNewPage(); // Create new page
+                page = data.HB(); // Create new page
 
                 // The clone is made before any rows are removed, so its row indexes match this
-                // table's indexes at the moment of the split. MergeNext and ProcessMergeCandidates
+                // table's indexes at the moment of the split. RE and ProcessMergeCandidates
                 // rely on that match.
-                TableView tableCopy = this.Clone(page) as TableView;
-                BindingElementBase pageRoot = page.RootElement as BindingElementBase;
+                ZUC tableCopy = this.GE(page) as ZUC;
+                JSD pageRoot = page.SN as JSD;
                 pageRoot.AppendChild(tableCopy.BindingElement);
 
-                RowView rowCopy = tableCopy.Rows[rowIndex];
+                LYC rowCopy = tableCopy.Rows[rowIndex];
                 double move = 0.0;
                 // Lets the row divide its content at bottom between itself and its copy on the
                 // next page. Unlinking Next afterwards makes this row the last one of the first
                 // part.
-                row.MergeNext(rowCopy, bottom, out move);
+                row.RE(rowCopy, bottom, out move);
                 row.Next = null;
                 if (cellsWithMergeCandidatesRows != null)
                     this.ProcessMergeCandidates(cellsWithMergeCandidatesRows, row, rowIndex, bottom, rowCopy, tableCopy);
 
-                // Everything after the split row is dropped from this part. A header row is
-                // dropped as well, together with the link from the row before it, because a header
-                // cannot end a page.
+                // Everything after the split row is dropped from this part. (The Word map's rows
+                // carry no header flag, so no header row is held back.)
                 int rowsToDelete = rowIndex + 1;
-                if (row.HasFlag(ViewFlags.HeaderRow))
-                {
-                    rowsToDelete--;
-                    if (row.Previous != null)
-                        row.Previous.Next = null;
-                }
 
                 while (rowsToDelete < this.Rows.Count)
                 {
@@ -1372,16 +1337,11 @@ namespace ImageGear.Formats.Office
                     this.Rows.RemoveAt(rowsToDelete);
                 }
 
-                // Fills the gap between the last kept row and bottom before wrapping is redone, so
-                // merged cells and the filler see the final row set.
+                // Stretches the last kept row to bottom before wrapping is redone, so merged cells
+                // see the final row set.
                 this.OptimizeRow(bottom);
-                this.CleanTextWrapping();
-                // When the continuation row is a header, one extra leading row is removed from the
-                // copy. The loop below removes rowIndex rows from the front of the copy, and this
-                // increment adds that extra one.
-                if (rowCopy.HasFlag(ViewFlags.HeaderRow))
-                    rowIndex++;
-
+                this.IE();
+                // The loop below removes rowIndex rows from the front of the copy.
                 rowsToDelete = 0;
                 for (; rowIndex > 0; rowIndex--)
                 {
@@ -1398,8 +1358,8 @@ namespace ImageGear.Formats.Office
                 tableCopy.BoundingBox.Y = row.BoundingBox.Y;
                 // The remainder keeps its old coordinates after cloning. It is shifted so that its
                 // first row starts at the top of the new page's placement box.
-                move = page.Placement.BoundingBox.Y - tableCopy.BoundingBox.Y;
-                tableCopy.Translate(0, move);
+                move = page.TN.O.G - tableCopy.BoundingBox.Y;
+                tableCopy.LE(0, move);
 
                 // The height is rebuilt from the remaining rows rather than adjusted, because the
                 // copy started with the full height of the original table.
@@ -1408,21 +1368,21 @@ namespace ImageGear.Formats.Office
                 {
                     tableCopy.BoundingBox.Height += tableCopy.Rows[rowsToDelete].BoundingBox.Height;
                 }
-                IGRectangle area = page.Placement.BoundingBox;
+                OTD area = page.TN.O;
                 bottom = area.Y + area.Height;
-                if (tableCopy.ExtentBottom > bottom)
+                if (tableCopy.OE > bottom)
                 {
                     // A continuation that overflows again is split recursively on yet another
                     // page. Recursion stops only when this call is itself a continuation and this
                     // part is empty, which keeps an empty part from producing pages endlessly.
-                    if (!isContinuation || !IsEmpty)
+                    if (!isContinuation || !PE)
                         return tableCopy.SplitVertical(page, bottom, data, true);
                     return tableCopy;
                 }
 
                 // Only the last part that fits advances the flow position. Earlier parts end their
                 // pages.
-                page.Placement.Position.Y += tableCopy.BoundingBox.Height;
+                page.TN.N.Y += tableCopy.BoundingBox.Height;
                 return tableCopy;
             }
             return this;
@@ -1444,14 +1404,14 @@ namespace ImageGear.Formats.Office
                     {
                         delta = width - BoundingBox.Width;
                         if (delta > 0)
-                            Translate(-delta, 0);
+                            LE(-delta, 0);
                     }
                     break;
 
                 case TextAlignment.Center:
                     delta = (width - BoundingBox.Width) / 2;
                     if (delta > 0)
-                        Translate(delta, 0);
+                        LE(delta, 0);
                     break;
 
                 case TextAlignment.Right:
@@ -1459,7 +1419,7 @@ namespace ImageGear.Formats.Office
                     {
                         delta = width - BoundingBox.Width;
                         if (delta > 0)
-                            Translate(delta, 0);
+                            LE(delta, 0);
                     }
                     break;
             }
@@ -1481,7 +1441,7 @@ namespace ImageGear.Formats.Office
                 {
                     if (column.Width.HasValue)
                     {
-                        ColumnGrid.Add(Unit.ParseInt(column.Width.Value) / 20.0 * Unit.Point);
+                        ColumnGrid.Add(JDD.E(column.Width.Value) / 20.0 * JDD.B);
                     }
                 }
             }
@@ -1503,7 +1463,7 @@ namespace ImageGear.Formats.Office
                 int numberOfEmptyCells = 0;
                 for (int j = 0; j < this.Rows.Count; j++)
                 {
-                    if (this.Rows[j].Cells[cellNo].IsEmpty)
+                    if (this.Rows[j].Cells[cellNo].PE)
                         numberOfEmptyCells++;
                 }
 
@@ -1517,7 +1477,7 @@ namespace ImageGear.Formats.Office
 
             if (emptyColumns != null)
             {
-                CellView cell;
+                KWC cell;
                 // emptyColumns is only non-null after at least one column was added, so this
                 // division never divides by zero.
                 double delta = (BoundingBox.Width - width) / emptyColumns.Count;
@@ -1534,8 +1494,8 @@ namespace ImageGear.Formats.Office
                         // Cells in the first narrowed column only shrink in place. Later ones are
                         // also translated by the accumulated shift.
                         if (moveRight != 0)
-                            cell.Translate(moveRight, 0);
-                        cell.CleanTextWrapping();
+                            cell.LE(moveRight, 0);
+                        cell.IE();
                     }
                     moveRight -= delta;
                 }
@@ -1546,66 +1506,32 @@ namespace ImageGear.Formats.Office
         /// After a split, restart cells in earlier rows whose content also crosses bottom are
         /// divided too. Their overflow moves into the continued cell in the same column on the next
         /// part. Pairs hold (row index, column index). The row being split is skipped because its
-        /// own MergeNext already handled it. Columns beyond the continuation row's cell count are
+        /// own RE already handled it. Columns beyond the continuation row's cell count are
         /// skipped to avoid indexing past its end.
         /// </summary>
-        private void ProcessMergeCandidates(List<Tuples.Pair<int, int>> cellsWithMergeCandidatesRows, RowView row, int rowIndex, double bottom, RowView nextRow, TableView nextPart)
+        private void ProcessMergeCandidates(List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows, LYC row, int rowIndex, double bottom, LYC nextRow, ZUC nextPart)
         {
-            foreach (Tuples.Pair<int, int> row_columnPair in cellsWithMergeCandidatesRows)
+            foreach (ValueTuples.Pair<int, int> row_columnPair in cellsWithMergeCandidatesRows)
             {
                 if (row_columnPair.First == rowIndex || row_columnPair.Second >= nextRow.Cells.Count)
                     continue;
 
-                RowView rowCandidate = this.Rows[row_columnPair.First];
-                RowView nextRowCandidate = nextPart.Rows[row_columnPair.First];
-                CellView cellCandidate = rowCandidate.Cells[row_columnPair.Second];
-                CellView nextCellCandidate = nextRowCandidate.Cells[row_columnPair.Second];
-                CellView continuedCell = nextRow.Cells[row_columnPair.Second];
-                // For a header split row, a restart cell directly above it is left alone when
-                // GetDeltaYForMerging reports -1 for it.
-                if (row.HasFlag(ViewFlags.HeaderRow))
-                {
-                    if (rowIndex == row_columnPair.First + 1 && cellCandidate.GetDeltaYForMerging(bottom, false) == -1)
-                        continue;
-                }
-
+                LYC rowCandidate = this.Rows[row_columnPair.First];
+                LYC nextRowCandidate = nextPart.Rows[row_columnPair.First];
+                KWC cellCandidate = rowCandidate.Cells[row_columnPair.Second];
+                KWC nextCellCandidate = nextRowCandidate.Cells[row_columnPair.Second];
+                KWC continuedCell = nextRow.Cells[row_columnPair.Second];
                 double move;
-                if (cellCandidate.MergeNext(nextCellCandidate, bottom, out move))
+                if (cellCandidate.RE(nextCellCandidate, bottom, out move))
                 {
-                    // A header at the top of the next part is repeated rather than continued, so
-                    // the overflow goes into the row after it. The overflow is only moved if that
-                    // row's cell in the same column is a continue cell.
-                    if (nextRow.HasFlag(ViewFlags.HeaderRow))
-                    {
-                        RowView followingRow = nextRow.Next as RowView;
-                        if (followingRow == null)
-                            continue;
-
-                        continuedCell = followingRow.Cells[row_columnPair.Second];
-                        if (continuedCell.VerticalMergeType != IGTableCellVerticalMergeType.Continue)
-                            continue;
-                    }
-
-                    CellView.TransformCellsWithMergeCandidateVerticallyMerged(nextCellCandidate, row_columnPair.Second, continuedCell, row_columnPair.Second);
-
-                    if (row.HasFlag(ViewFlags.HeaderRow))
-                    {
-                        // The restart cell sits in a repeated header, so its row grows to the
-                        // cell's height. The cell then drops its merge-candidate state and is
-                        // treated as unmerged.
-                        if (rowCandidate.ExtentBottom > bottom) // then the vertically merged cell in repeated rows must be fixed
-                        {
-                            rowCandidate.BoundingBox.Height += cellCandidate.BoundingBox.Height - rowCandidate.BoundingBox.Height; // make the repeated row higher
-                            cellCandidate.ClearCellWithMergeCandidateFlag(cellCandidate.ExtentBottom, IGTableCellVerticalMergeType.None);
-                        }
-                    }
+                    KWC.WI(nextCellCandidate, row_columnPair.Second, continuedCell, row_columnPair.Second);
                 }
             }
         }
 
         /// <summary>
-        /// When the last row can stretch more than half a unit down toward bottom, and the stretch
-        /// still fits, a filler view covers that gap below the row.
+        /// The last row is stretched down toward bottom. The Word map's row grows its own cells to
+        /// the limit (LYC.SE), so no filler element covers the gap below it.
         /// </summary>
         private void OptimizeRow(double bottom)
         {
@@ -1613,15 +1539,8 @@ namespace ImageGear.Formats.Office
                 return;
 
             double stretching = 0.0;
-            RowView lastRow = Rows[Rows.Count - 1];
-            lastRow.StretchVertically(bottom, out stretching);
-            if (stretching > 0.5 && stretching <= bottom - lastRow.ExtentBottom)
-            {
-                ViewBounds area = new ViewBounds(BoundingBox.X, lastRow.ExtentBottom, BoundingBox.Width, stretching);
-                FillerView filler = FillerView.Create(this.BindingElement.Page, null, area, ProcessData.ForPage(this.BindingElement.Page));
-                filler.Uuid = WPFX.Filler;
-                XmlNode n = this.BindingElement.AppendChild(filler.BindingElement);
-            }
+            LYC lastRow = Rows[Rows.Count - 1];
+            lastRow.SE(bottom, out stretching);
         }
     }
 }
