@@ -1062,7 +1062,7 @@ namespace A
                     ZUC.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, parentBottom, row);
 
                 double bottom = row.SI;
-                if (bottom <= parentBottom)
+                if (bottom <= parentBottom && !row.NG(OWC.B))
                     continue;
 
                 LYC nextRow = nextPart.Rows[rowIndex];
@@ -1074,6 +1074,12 @@ namespace A
                     this.ProcessMergeCandidates(cellsWithMergeCandidatesRows, row, rowIndex, parentBottom, nextRow, nextPart);
 
                 int nextRowIndex = rowIndex + 1;
+                if (row.NG(OWC.E))
+                {
+                    nextRowIndex--;
+                    if (row.Previous != null)
+                        row.Previous.Next = null;
+                }
 
                 while (nextRowIndex < Rows.Count)
                 {
@@ -1086,6 +1092,11 @@ namespace A
                 OptimizeRow(parentBottom);
                 IE();
                 move = -BoundingBox.Height;
+
+                // Mirrors SplitVertical: a header continuation row means one more leading row is
+                // dropped from the next part.
+                if (nextRow.NG(OWC.E))
+                    rowIndex++;
 
                 int remove = 0;
                 for (; rowIndex > 0; rowIndex--)
@@ -1301,7 +1312,7 @@ namespace A
 
                 // Rows that fit keep scanning. A repeated row forces a split even if it fits, so
                 // its content can be carried onto the continuation part.
-                if (row.SI <= bottom)
+                if (row.SI <= bottom && !row.NG(OWC.B))
                     continue;
 
                 page = data.HB(); // Create new page
@@ -1323,9 +1334,16 @@ namespace A
                 if (cellsWithMergeCandidatesRows != null)
                     this.ProcessMergeCandidates(cellsWithMergeCandidatesRows, row, rowIndex, bottom, rowCopy, tableCopy);
 
-                // Everything after the split row is dropped from this part. (The Word map's rows
-                // carry no header flag, so no header row is held back.)
+                // Everything after the split row is dropped from this part. A header row is
+                // dropped as well, together with the link from the row before it, because a header
+                // cannot end a page.
                 int rowsToDelete = rowIndex + 1;
+                if (row.NG(OWC.E))
+                {
+                    rowsToDelete--;
+                    if (row.Previous != null)
+                        row.Previous.Next = null;
+                }
 
                 while (rowsToDelete < this.Rows.Count)
                 {
@@ -1341,7 +1359,12 @@ namespace A
                 // see the final row set.
                 this.OptimizeRow(bottom);
                 this.IE();
-                // The loop below removes rowIndex rows from the front of the copy.
+                // When the continuation row is a header, one extra leading row is removed from the
+                // copy. The loop below removes rowIndex rows from the front of the copy, and this
+                // increment adds that extra one.
+                if (rowCopy.NG(OWC.E))
+                    rowIndex++;
+
                 rowsToDelete = 0;
                 for (; rowIndex > 0; rowIndex--)
                 {
@@ -1521,10 +1544,44 @@ namespace A
                 KWC cellCandidate = rowCandidate.Cells[row_columnPair.Second];
                 KWC nextCellCandidate = nextRowCandidate.Cells[row_columnPair.Second];
                 KWC continuedCell = nextRow.Cells[row_columnPair.Second];
+                // For a header split row, a restart cell directly above it is left alone when
+                // QE reports -1 for it.
+                if (row.NG(OWC.E))
+                {
+                    if (rowIndex == row_columnPair.First + 1 && cellCandidate.QE(bottom, false) == -1)
+                        continue;
+                }
+
                 double move;
                 if (cellCandidate.RE(nextCellCandidate, bottom, out move))
                 {
+                    // A header at the top of the next part is repeated rather than continued, so
+                    // the overflow goes into the row after it. The overflow is only moved if that
+                    // row's cell in the same column is a continue cell.
+                    if (nextRow.NG(OWC.E))
+                    {
+                        LYC followingRow = nextRow.Next as LYC;
+                        if (followingRow == null)
+                            continue;
+
+                        continuedCell = followingRow.Cells[row_columnPair.Second];
+                        if (continuedCell.QI != IGTableCellVerticalMergeType.Continue)
+                            continue;
+                    }
+
                     KWC.WI(nextCellCandidate, row_columnPair.Second, continuedCell, row_columnPair.Second);
+
+                    if (row.NG(OWC.E))
+                    {
+                        // The restart cell sits in a repeated header, so its row grows to the
+                        // cell's height. The cell then drops its merge-candidate state and is
+                        // treated as unmerged.
+                        if (rowCandidate.OE > bottom) // then the vertically merged cell in repeated rows must be fixed
+                        {
+                            rowCandidate.BoundingBox.Height += cellCandidate.BoundingBox.Height - rowCandidate.BoundingBox.Height; // make the repeated row higher
+                            cellCandidate.CJ(cellCandidate.OE, IGTableCellVerticalMergeType.None);
+                        }
+                    }
                 }
             }
         }
