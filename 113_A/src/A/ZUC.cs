@@ -1023,7 +1023,7 @@ namespace A
         }
 
         /// <inheritdoc/>
-        public override void ME(double x, double y, double absoluteX, double absoluteY, double width, FlowDirection direction, LCD data)
+        public override void ME(double x, double y, double width, double height, double baseline, FlowDirection direction, LCD data)
         {
             if (direction == FlowDirection.RightToLeft)
             {
