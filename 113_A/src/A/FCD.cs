@@ -8,10 +8,78 @@ namespace A
     /// Draws a Word run's underline (D) and strikethrough (E) as paths the run keeps among its
     /// decorations; the tab TZC and TTC call them for their decorations. Written from these callers
     /// after the PowerPoint map's XVC (B and C), which does the same for a slide's text run, on this
-    /// map's run FQC, its metrics YID and its path KBD.
+    /// map's run FQC, its metrics YID and its path KBD. C, after XVC's A, reads a run's underline
+    /// into its style for the run MKD.
     /// </summary>
     internal static class FCD
     {
+        /// <summary>
+        /// Builds an underline decoration from the Word underline settings and merges it into the
+        /// style. Dashed styles get a dash pattern, and heavy styles use a 1.0 pen instead of 0.5;
+        /// an explicit none adds nothing.
+        /// </summary>
+        public static void C(DGD style, DocumentFormat.OpenXml.Wordprocessing.Underline underline, Brush defaultBrush, LCD context)
+        {
+            TextDecoration decoration = TextDecorations.Underline[0].Clone();
+            Brush brush = JVC.A(underline.Color, underline.ThemeColor, underline.ThemeShade, underline.ThemeTint, defaultBrush as SolidColorBrush, context);
+            double[] dashes = null;
+            double thickness = 0.5;
+            if (underline.Val != null && underline.Val.HasValue)
+            {
+                switch (underline.Val.Value)
+                {
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.None:
+                        return;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Thick:
+                        thickness = 1.0;
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Dotted:
+                        dashes = new double[] { 2, 4 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DottedHeavy:
+                        thickness = 1.0;
+                        dashes = new double[] { 1, 3 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.Dash:
+                        dashes = new double[] { 12, 8 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DashedHeavy:
+                        thickness = 1.0;
+                        dashes = new double[] { 6, 4 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DashLong:
+                        dashes = new double[] { 24, 14 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DashLongHeavy:
+                        thickness = 1.0;
+                        dashes = new double[] { 20, 10 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DotDash:
+                        dashes = new double[] { 2, 5, 12, 5 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DashDotHeavy:
+                        thickness = 1.0;
+                        dashes = new double[] { 1, 4, 6, 4 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DotDotDash:
+                        dashes = new double[] { 2, 5, 2, 5, 12, 5 };
+                        break;
+                    case DocumentFormat.OpenXml.Wordprocessing.UnderlineValues.DashDotDotHeavy:
+                        thickness = 1.0;
+                        dashes = new double[] { 1, 4, 1, 4, 6, 4 };
+                        break;
+                }
+            }
+
+            decoration.Pen = new Pen(brush, thickness);
+            if (dashes != null)
+            {
+                decoration.Pen.DashStyle = new DashStyle(dashes, 0);
+            }
+
+            style.AB<TextDecorationCollection>(BHD.F(FQC.T, new TextDecorationCollection(new TextDecoration[] { decoration })));
+        }
+
         /// <summary>
         /// Draws an underline for a run. Decorations without a pen are ignored.
         /// </summary>

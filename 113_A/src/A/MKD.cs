@@ -9,20 +9,17 @@ using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.TextFormatting;
 using System.Xml;
-using Documents.Logical.FixedLayout;
-using Documents.Logical.Flow;
-using Documents.Vectors;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Wordprocessing;
 using Markup = System.Windows.Markup;
 
-namespace Documents.Formats.OpenXml.Logical.Flow
+namespace A
 {
     /// <summary>
     /// Implements a text run: text that is fully contained in a single element.
     /// </summary>
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-    internal class TextRun : InlineElement
+    internal class MKD : FQC
     {
         /// <summary>
         /// The XML name of this element.
@@ -37,12 +34,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <summary>
         /// Text elements within the text run.
         /// </summary>
-        private List<RunContent> content;
+        private List<SZC> content;
 
         /// <summary>
         /// Extension decorations owned by this run.
         /// </summary>
-        private List<LogicalElement> ownContent;
+        private List<CQC> ownContent;
 
         /// <summary>
         /// Flag that is set when this run is disintegrated.
@@ -50,14 +47,14 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         private bool isDisintegrated;
  
         /// <summary>
-        /// Initializes a new instance of the TextRun class.
+        /// Initializes a new instance of the MKD class.
         /// </summary>
         /// <param name="element">Specifies the XML element to bind with.</param>
-        private TextRun(MarkupElement element) : base(element)
+        private MKD(JSD element) : base(element)
         {
             this.text = null;
-            this.content = new List<RunContent>();
-            this.ownContent = new List<LogicalElement>();
+            this.content = new List<SZC>();
+            this.ownContent = new List<CQC>();
             this.IsDisintegrated = false;
         }
 
@@ -80,7 +77,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <summary>
         /// Gets a list of the text content within this run.
         /// </summary>
-        public List<RunContent> Content
+        public List<SZC> Content
         {
             get
             {
@@ -112,7 +109,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
                 #endregion
 
-                foreach (RunContent item in this.Content)
+                foreach (SZC item in this.Content)
                 {
                     string text = item.BindingElement.InnerText;
                     for (int i = 0; i < text.Length; i++)
@@ -131,7 +128,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <summary>
         /// Gets or sets the X coordinate of this object.
         /// </summary>
-        public override double X
+        public override double EE
         {
             get
             {
@@ -142,12 +139,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 // returns what was written.
                 if ((this.Text == null) || (this.Content.Count == 0))
                 {
-                    return this.GetAttribute<double>(StringTable.Get(674));
+                    return this.AG<double>(WLD.B(674));
                 }
 
                 #endregion
 
-                return this.Content[0].X;
+                return this.Content[0].EE;
             }
 
             set
@@ -156,20 +153,20 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
                 if ((this.Text == null) || (this.Content.Count == 0))
                 {
-                    this.SetAttribute<double>(StringTable.Get(674), value);
+                    this.BG<double>(WLD.B(674), value);
                     return;
                 }
 
                 #endregion
 
-                this.Content[0].X = value;
+                this.Content[0].EE = value;
             }
         }
 
         /// <summary>
         /// Gets or sets the Y coordinate of this object.
         /// </summary>
-        public override double Y
+        public override double FE
         {
             get
             {
@@ -178,12 +175,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 // Same rule as for X: the first content holds the position once content exists.
                 if ((this.Text == null) || (this.Content.Count == 0))
                 {
-                    return this.GetAttribute<double>(StringTable.Get(677));
+                    return this.AG<double>(WLD.B(677));
                 }
 
                 #endregion
 
-                return this.Content[0].Y;
+                return this.Content[0].FE;
             }
 
             set
@@ -192,25 +189,25 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
                 if ((this.Text == null) || (this.Content.Count == 0))
                 {
-                    this.SetAttribute<double>(StringTable.Get(677), value);
+                    this.BG<double>(WLD.B(677), value);
                     return;
                 }
 
                 #endregion
 
-                this.Content[0].Y = value;
+                this.Content[0].FE = value;
             }
         }
 
         /// <summary>
         /// Gets the bounding box of the text, without leading and training white spaces.
         /// </summary>
-        public override BoundingRect TextBoundingBox
+        public override RZC CE
         {
             get
             {
                 // This bounding box has to include ascent/descent ratio typical of the font.
-                BoundingRect box = new BoundingRect(this.BoundingBox.X, this.BoundingBox.Y, this.BoundingBox.Width, this.BoundingBox.Height);
+                RZC box = new RZC(this.BoundingBox.X, this.BoundingBox.Y, this.BoundingBox.Width, this.BoundingBox.Height);
 
                 #region Input validation
 
@@ -257,12 +254,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 // RegisterStyle.
                 if (!value)
                 {
-                    this.ClearLayout();
+                    this.TG();
 
                     // Remove all the content that has been created previously.
                     if (this.OwnContent.Count > 0)
                     {
-                        foreach (LogicalElement item in this.OwnContent)
+                        foreach (CQC item in this.OwnContent)
                         {
                             if (item.BindingElement.ParentNode != null)
                             {
@@ -282,14 +279,14 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// Gets the length of this element in UTF-16 code units.
         /// This value is one for runs without text.
         /// </summary>
-        public override int Length
+        public override int UE
         {
             get
             {
                 #region Input validation
 
                 // A run without text still takes one position, which matches the one-character
-                // hidden run that CreateTextRun returns for a run with no content.
+                // hidden run that CreateMKD returns for a run with no content.
                 if (this.Text == null)
                 {
                     return 1;
@@ -304,7 +301,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <summary>
         /// Gets decorations that are owned by this text run.
         /// </summary>
-        private List<LogicalElement> OwnContent
+        private List<CQC> OwnContent
         {
             get
             {
@@ -339,11 +336,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <param name="table">The parent paragraph.</param>
         /// <param name="text">The text of the run.</param>
         /// <param name="style">The run style.</param>
-        /// <returns>The initialized TextRun.</returns>
+        /// <returns>The initialized MKD.</returns>
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
-        public static TextRun Logical(FlowParagraph table, string text, FlowStyle style)
+        public static MKD GH(LXC table, string text, DGD style)
         {
-            TextRun run = null;
+            MKD run = null;
             #region Input validation
 
             // Without a paragraph, the run has no binding element and no content. Position and
@@ -351,7 +348,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             // and style.
             if (table == null)
             {
-                run = new TextRun(null);
+                run = new MKD(null);
                 run.Text = text;
                 run.Style = style;
                 return run;
@@ -360,26 +357,26 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
              // Create an element to bind the output run.
-            MarkupDocument document = table.BindingElement.DocumentOwner;
+            OIE document = table.BindingElement.SP;
             // Each run is bound to an element of the paragraph's document, which is why a
             // paragraph is required for a bound run.
-            MarkupElement element = document.CreateElement(string.Empty, StringTable.Get(24334), StringTable.Get(1738)) as MarkupElement;
+            JSD element = document.CreateElement(string.Empty, WLD.B(24334), WLD.B(1738)) as JSD;
 
             // Create the output run.
-            run = new TextRun(element);
+            run = new MKD(element);
             run.Style = style;
             // Null or empty text produces a run with no content, so Length returns the length of
-            // the text (0 for empty, 1 for null) and CreateTextRun yields a one-character hidden
+            // the text (0 for empty, 1 for null) and CreateMKD yields a one-character hidden
             // run.
             if (!string.IsNullOrEmpty(text))
             {
                 run.Text = text;
 
                 // Create an element to bind the output run content.
-                MarkupElement content = document.CreateElement(string.Empty, StringTable.Get(24343), StringTable.Get(1738)) as MarkupElement;
+                JSD content = document.CreateElement(string.Empty, WLD.B(24343), WLD.B(1738)) as JSD;
 
                 // Create the run content.
-                new RunContent(content, run);
+                new SZC(content, run);
             }
 
             return run;
@@ -392,10 +389,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <param name="table">Specifies the parent paragraph.</param>
         /// <param name="previousStyle">Previous run properties.</param>
         /// <param name="styleCollection">Specifies the source style collection.</param>
-        /// <returns>The initialized TextRun.</returns>
+        /// <returns>The initialized MKD.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static TextRun Logical(DocumentFormat.OpenXml.Wordprocessing.Run run, FlowParagraph table, FlowStyle previousStyle, StyleCollection styleCollection)
+        public static MKD UG(DocumentFormat.OpenXml.Wordprocessing.Run run, LXC table, DGD previousStyle, LCD styleCollection)
         {
             #region Input validation
 
@@ -419,7 +416,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 if (textElement != null)
                 {
                     count++;
-                    containsText = TextRun.ContainsComplexScriptText(textElement.Text);
+                    containsText = MKD.ContainsComplexScriptText(textElement.Text);
                 }
 
                 if (count == 2)
@@ -431,46 +428,46 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Build the style of the new word character.
-            FlowStyle style = styleCollection.Defaults.Style;
+            DGD style = styleCollection.Defaults.P;
 
             // Check for the builtin style.
             if (styleCollection.Defaults.RunStyleId != null)
             {
-                style = FlowStyle.Inherit(style, styleCollection.GetStyle(styleCollection.Defaults.RunStyleId), styleCollection);
+                style = DGD.Q(style, styleCollection.BB(styleCollection.Defaults.RunStyleId), styleCollection);
             }
 
             // Check for the style.
-            style = FlowStyle.Inherit(style, previousStyle != null ? previousStyle.Clone(styleCollection) : previousStyle, styleCollection);
+            style = DGD.Q(style, previousStyle != null ? previousStyle.S() : previousStyle, styleCollection);
 
             // Check for the direct formatting.
             if (properties != null)
             {
-                style = FlowStyle.Inherit(style, TextRun.CreateStyle(properties, styleCollection, containsText), styleCollection);
+                style = DGD.Q(style, MKD.AI(properties, styleCollection, containsText), styleCollection);
             }
 
             if (style != null)
             {
                 // Register the style to be used within the parent paragraph.
-                style.SetParentStyle(previousStyle);
+                style.T(previousStyle);
 
                 // Register and decoration registration run only for runs with complex-script text.
                 if (containsText)
                 {
                     // Add any vector decoration that could affect the size of the paragraph.
-                    style.Register();
-                    FontHelper.RegisterDecorations(style, styleCollection);
+                    style.BB();
+                    RunFontsHelper.ApplyComplexAndEastAsiaFonts(style, styleCollection);
                 }
             }
 
             // Create an element to bind the output run.
-            MarkupDocument document = table.BindingElement.DocumentOwner;
-            MarkupElement element = document.CreateElement(string.Empty, StringTable.Get(24334), StringTable.Get(1738)) as MarkupElement;
+            OIE document = table.BindingElement.SP;
+            JSD element = document.CreateElement(string.Empty, WLD.B(24334), WLD.B(1738)) as JSD;
 
             // Create the output run.
-            TextRun text = new TextRun(element);
+            MKD text = new MKD(element);
 
             // Create the run content.
-            if (TextRun.Compose(run.Elements(), text, table, style, document, styleCollection))
+            if (MKD.Compose(run.Elements(), text, table, style, document, styleCollection))
             {
                 if (style != null)
                 {
@@ -478,17 +475,17 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     // A hidden run marks the paragraph and is returned without being added to it,
                     // and without caps, cleanup or a style. Its text stays in the returned object
                     // only.
-                    if (style.Get<bool>(TextElementProperties.IsHiddenProperty, ref isHidden))
+                    if (style.Y<bool>(DQC.Q, ref isHidden))
                     {
                         if (isHidden)
                         {
-                            table.TextFlags |= ParagraphFlags.Hidden;
+                            table.TextFlags |= OWC.H;
                             return text;
                         }
                     }
 
                     bool isCaps = false;
-                    if (style.Get<bool>(TypographyProperties.IsCapsProperty, ref isCaps))
+                    if (style.Y<bool>(CFD.IsCapsProperty, ref isCaps))
                     {
                         if (isCaps)
                         {
@@ -498,14 +495,14 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                         }
                     }
 
-                    style.Cleanup();
+                    style.T(null);
 
                     // Replace super/sub script with built-in decoration.
                     BaselineAlignment verticalAlign = styleCollection.Defaults.BaselineAlignment;
-                    bool isExplicitVerticalAlign = style.Get<BaselineAlignment>(InlineElement.BaselineAlignmentProperty, ref verticalAlign);
+                    bool isExplicitVerticalAlign = style.Y<BaselineAlignment>(FQC.S, ref verticalAlign);
                     if ((verticalAlign == BaselineAlignment.Subscript) || (verticalAlign == BaselineAlignment.Superscript))
                     {
-                        StyleSetter fontSize = style.Find(TextElementProperties.FontSizeProperty);
+                        BHD fontSize = style.X(DQC.K);
                         if (fontSize != null)
                         {
                             // Font size with super/sub script is reduced to 2/3.
@@ -517,7 +514,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 }
 
                 // Add contents to the document.
-                table.AddInline(text);
+                table.QJ(text);
             }
             else
             {
@@ -538,7 +535,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static FlowStyle CreateStyle(RunPropertiesBaseStyle styleProperties, StyleCollection styleCollection)
+        public static DGD AI(RunPropertiesBaseStyle styleProperties, LCD styleCollection)
         {
             #region Input Validation
 
@@ -547,24 +544,24 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Assign the properties corresponding to the text style.
-            FlowStyle style = new FlowStyle(styleProperties);
+            DGD style = new DGD(styleProperties);
 
             // Check for the style options.
             if (styleProperties.Bold != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (styleProperties.Bold.Val != null) && !styleProperties.Bold.Val.Value, true));
+                style.Setters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (styleProperties.Bold.Val != null) && !styleProperties.Bold.Val.Value, true));
             }
 
             // Check for the style options.
             if (styleProperties.BoldComplexScript != null)
             {
-                style.ComplexScriptSetters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (styleProperties.BoldComplexScript.Val != null) && !styleProperties.BoldComplexScript.Val.Value, true));
+                style.ComplexScriptSetters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (styleProperties.BoldComplexScript.Val != null) && !styleProperties.BoldComplexScript.Val.Value, true));
             }
 
             // Check for the style options.
             if (styleProperties.Color != null)
             {
-                brush = style.GetColor(styleProperties.Color, styleCollection);
+                brush = style.FB(styleProperties.Color, styleCollection);
             }
 
             // Check for the style options.
@@ -574,10 +571,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.FontSize.Val.HasValue)
                     {
-                        double size = UnitConverter.FromHalfPoints(styleProperties.FontSize.Val.Value);
+                        double size = JDD.C(styleProperties.FontSize.Val.Value);
                         if (size > 0)
                         {
-                            style.Setters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size));
+                            style.Setters.Add(BHD.F(DQC.K, size));
                         }
                     }
                 }
@@ -590,10 +587,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.FontSizeComplexScript.Val.HasValue)
                     {
-                        double size = UnitConverter.FromHalfPoints(styleProperties.FontSizeComplexScript.Val.Value);
+                        double size = JDD.C(styleProperties.FontSizeComplexScript.Val.Value);
                         if (size > 0)
                         {
-                            style.ComplexScriptSetters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size));
+                            style.ComplexScriptSetters.Add(BHD.F(DQC.K, size));
                         }
                     }
                 }
@@ -601,12 +598,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
             if (styleProperties.Italic != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (styleProperties.Italic.Val != null) && !styleProperties.Italic.Val.Value, true));
+                style.Setters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (styleProperties.Italic.Val != null) && !styleProperties.Italic.Val.Value, true));
             }
 
             if (styleProperties.ItalicComplexScript != null)
             {
-                style.ComplexScriptSetters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (styleProperties.ItalicComplexScript.Val != null) && !styleProperties.ItalicComplexScript.Val.Value, true));
+                style.ComplexScriptSetters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (styleProperties.ItalicComplexScript.Val != null) && !styleProperties.ItalicComplexScript.Val.Value, true));
             }
 
             // Check for the style options.
@@ -616,7 +613,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.Kern.Val.HasValue)
                     {
-                        style.Setters.Add(StyleSetter.Create(TypographyProperties.KerningProperty, styleProperties.Kern.Val.Value));
+                        style.Setters.Add(BHD.F(CFD.KerningProperty, styleProperties.Kern.Val.Value));
                     }
                 }
             }
@@ -624,72 +621,72 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             // Check for the style options.
             if (styleProperties.Languages != null)
             {
-                TextRun.SetLanguages(style, styleProperties.Languages, false);
+                MKD.SetLanguages(style, styleProperties.Languages, false);
             }
 
             // Check for the style options.
             if (styleProperties.RunFonts != null)
             {
-                style.SetTypeface(styleProperties.RunFonts, styleCollection);
+                style.DB(styleProperties.RunFonts, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Shading != null)
             {
-                style.SetBackground<FlowParagraph>(styleProperties.Shading, styleCollection);
+                style.GB<LXC>(styleProperties.Shading, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Caps != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TypographyProperties.IsCapsProperty, (styleProperties.Caps.Val == null) || styleProperties.Caps.Val.Value, (styleProperties.Caps.Val != null) && !styleProperties.Caps.Val.Value, true));
+                style.Setters.Add(BHD.F(true, CFD.IsCapsProperty, (styleProperties.Caps.Val == null) || styleProperties.Caps.Val.Value, (styleProperties.Caps.Val != null) && !styleProperties.Caps.Val.Value, true));
             }
             else if (styleProperties.SmallCaps != null)
             {
                 if ((styleProperties.SmallCaps.Val == null) || styleProperties.SmallCaps.Val.Value)
                 {
-                    style.Setters.Add(StyleSetter.Create(true, TypographyProperties.CapitalsProperty, FontCapitals.SmallCaps, false, true));
+                    style.Setters.Add(BHD.F(true, CFD.CapitalsProperty, FontCapitals.SmallCaps, false, true));
                 }
             }
 
             // Check for the style options.
             if (styleProperties.Strike != null)
             {
-                style.MergeSetter<TextDecorationCollection>(StyleSetter.Create(true, InlineElement.TextDecorationsProperty, TextDecorations.Strikethrough.Clone(), (styleProperties.Strike.Val != null) && !styleProperties.Strike.Val.Value, true));
+                style.AB<TextDecorationCollection>(BHD.F(true, FQC.T, TextDecorations.Strikethrough.Clone(), (styleProperties.Strike.Val != null) && !styleProperties.Strike.Val.Value, true));
             }
 
             // Check for the style options.
             if (styleProperties.TextEffect != null)
             {
-                TextRun.SetTextEffect(style, styleProperties.TextEffect);
+                MKD.SetTextEffect(style, styleProperties.TextEffect);
             }
 
             // Check for the style options.
             if (styleProperties.Underline != null)
             {
-                TextDecorationHelper.SetProperties(style, styleProperties.Underline, brush, styleCollection);
+                FCD.C(style, styleProperties.Underline, brush, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Vanish != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.IsHiddenProperty, (styleProperties.Vanish.Val == null) || styleProperties.Vanish.Val.Value, (styleProperties.Vanish.Val != null) && !styleProperties.Vanish.Val.Value, true));
+                style.Setters.Add(BHD.F(true, DQC.Q, (styleProperties.Vanish.Val == null) || styleProperties.Vanish.Val.Value, (styleProperties.Vanish.Val != null) && !styleProperties.Vanish.Val.Value, true));
             }
 
             // Check for the style options.
             if (styleProperties.VerticalTextAlignment != null)
             {
-                TextRun.SetVerticalAlignment(style, styleProperties.VerticalTextAlignment);
+                MKD.SetVerticalAlignment(style, styleProperties.VerticalTextAlignment);
             }
             else if (styleProperties.Position != null)
             {
-                TextRun.SetPosition(style, styleProperties.Position);
+                MKD.SetPosition(style, styleProperties.Position);
             }
 
             // Check for the style options.
             if (styleProperties.CharacterScale != null)
             {
-                TextRun.SetCharacterScale(style, styleProperties.CharacterScale);
+                MKD.SetCharacterScale(style, styleProperties.CharacterScale);
             }
 
             return style;
@@ -703,7 +700,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static FlowStyle CreateStyle(StyleRunProperties styleProperties, StyleCollection styleCollection)
+        public static DGD AI(StyleRunProperties styleProperties, LCD styleCollection)
         {
             #region Input Validation
 
@@ -712,33 +709,33 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Assign the properties corresponding to the text style.
-            FlowStyle style = new FlowStyle(styleProperties);
+            DGD style = new DGD(styleProperties);
 
             // Check for the style options.
             if (styleProperties.Bold != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (styleProperties.Bold.Val != null) && !styleProperties.Bold.Val.Value));
+                style.Setters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (styleProperties.Bold.Val != null) && !styleProperties.Bold.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.BoldComplexScript != null)
             {
-                style.ComplexScriptSetters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (styleProperties.BoldComplexScript.Val != null) && !styleProperties.BoldComplexScript.Val.Value));
+                style.ComplexScriptSetters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (styleProperties.BoldComplexScript.Val != null) && !styleProperties.BoldComplexScript.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.Color != null)
             {
-                brush = style.GetColor(styleProperties.Color, styleCollection);
+                brush = style.FB(styleProperties.Color, styleCollection);
             }
 
             // Check for the style options.
             if ((styleProperties.FontSize != null) && (styleProperties.FontSize.Val != null) && styleProperties.FontSize.Val.HasValue)
             {
-                double size = UnitConverter.FromHalfPoints(styleProperties.FontSize.Val.Value);
+                double size = JDD.C(styleProperties.FontSize.Val.Value);
                 if (size > 0)
                 {
-                    style.Setters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size));
+                    style.Setters.Add(BHD.F(DQC.K, size));
                 }
             }
 
@@ -749,10 +746,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.FontSizeComplexScript.Val.HasValue)
                     {
-                        double size = UnitConverter.FromHalfPoints(styleProperties.FontSizeComplexScript.Val.Value);
+                        double size = JDD.C(styleProperties.FontSizeComplexScript.Val.Value);
                         if (size > 0)
                         {
-                            style.ComplexScriptSetters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size));
+                            style.ComplexScriptSetters.Add(BHD.F(DQC.K, size));
                         }
                     }
                 }
@@ -760,12 +757,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
             if (styleProperties.Italic != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (styleProperties.Italic.Val != null) && !styleProperties.Italic.Val.Value));
+                style.Setters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (styleProperties.Italic.Val != null) && !styleProperties.Italic.Val.Value));
             }
 
             if (styleProperties.ItalicComplexScript != null)
             {
-                style.ComplexScriptSetters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (styleProperties.ItalicComplexScript.Val != null) && !styleProperties.ItalicComplexScript.Val.Value));
+                style.ComplexScriptSetters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (styleProperties.ItalicComplexScript.Val != null) && !styleProperties.ItalicComplexScript.Val.Value));
             }
 
             // Check for the style options.
@@ -775,7 +772,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.Kern.Val.HasValue)
                     {
-                        style.Setters.Add(StyleSetter.Create(TypographyProperties.KerningProperty, styleProperties.Kern.Val.Value));
+                        style.Setters.Add(BHD.F(CFD.KerningProperty, styleProperties.Kern.Val.Value));
                     }
                 }
             }
@@ -783,72 +780,72 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             // Check for the style options.
             if (styleProperties.Languages != null)
             {
-                TextRun.SetLanguages(style, styleProperties.Languages, false);
+                MKD.SetLanguages(style, styleProperties.Languages, false);
             }
 
             // Check for the style options.
             if (styleProperties.RunFonts != null)
             {
-                bool isRooted = style.SetTypeface(styleProperties.RunFonts, styleCollection);
+                bool isRooted = style.DB(styleProperties.RunFonts, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Shading != null)
             {
-                style.SetBackground<TextRun>(styleProperties.Shading, styleCollection);
+                style.GB<MKD>(styleProperties.Shading, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Caps != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TypographyProperties.IsCapsProperty, (styleProperties.Caps.Val == null) || styleProperties.Caps.Val.Value, (styleProperties.Caps.Val != null) && !styleProperties.Caps.Val.Value));
+                style.Setters.Add(BHD.F(true, CFD.IsCapsProperty, (styleProperties.Caps.Val == null) || styleProperties.Caps.Val.Value, (styleProperties.Caps.Val != null) && !styleProperties.Caps.Val.Value));
             }
             else if (styleProperties.SmallCaps != null)
             {
                 if ((styleProperties.SmallCaps.Val == null) || styleProperties.SmallCaps.Val.Value)
                 {
-                    style.Setters.Add(StyleSetter.Create(true, TypographyProperties.CapitalsProperty, FontCapitals.SmallCaps, false));
+                    style.Setters.Add(BHD.F(true, CFD.CapitalsProperty, FontCapitals.SmallCaps, false));
                 }
             }
 
             // Check for the style options.
             if (styleProperties.Strike != null)
             {
-                style.MergeSetter<TextDecorationCollection>(StyleSetter.Create(true, InlineElement.TextDecorationsProperty, TextDecorations.Strikethrough.Clone(), (styleProperties.Strike.Val != null) && !styleProperties.Strike.Val.Value));
+                style.AB<TextDecorationCollection>(BHD.F(true, FQC.T, TextDecorations.Strikethrough.Clone(), (styleProperties.Strike.Val != null) && !styleProperties.Strike.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.TextEffect != null)
             {
-                TextRun.SetTextEffect(style, styleProperties.TextEffect);
+                MKD.SetTextEffect(style, styleProperties.TextEffect);
             }
 
             // Check for the style options.
             if (styleProperties.Underline != null)
             {
-                TextDecorationHelper.SetProperties(style, styleProperties.Underline, brush, styleCollection);
+                FCD.C(style, styleProperties.Underline, brush, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Vanish != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.IsHiddenProperty, (styleProperties.Vanish.Val == null) || styleProperties.Vanish.Val.Value, (styleProperties.Vanish.Val != null) && !styleProperties.Vanish.Val.Value));
+                style.Setters.Add(BHD.F(true, DQC.Q, (styleProperties.Vanish.Val == null) || styleProperties.Vanish.Val.Value, (styleProperties.Vanish.Val != null) && !styleProperties.Vanish.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.VerticalTextAlignment != null)
             {
-                TextRun.SetVerticalAlignment(style, styleProperties.VerticalTextAlignment);
+                MKD.SetVerticalAlignment(style, styleProperties.VerticalTextAlignment);
             }
             else if (styleProperties.Position != null)
             {
-                TextRun.SetPosition(style, styleProperties.Position);
+                MKD.SetPosition(style, styleProperties.Position);
             }
 
             // Check for the style options.
             if (styleProperties.CharacterScale != null)
             {
-                TextRun.SetCharacterScale(style, styleProperties.CharacterScale);
+                MKD.SetCharacterScale(style, styleProperties.CharacterScale);
             }
 
             return style;
@@ -863,7 +860,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static FlowStyle CreateStyle(RunProperties styleProperties, StyleCollection styleCollection, bool containsText)
+        public static DGD AI(RunProperties styleProperties, LCD styleCollection, bool containsText)
         {
             #region Input Validation
 
@@ -874,7 +871,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Assign the properties corresponding to the text style.
-            FlowStyle style = new FlowStyle(styleProperties);
+            DGD style = new DGD(styleProperties);
 
             // Traverse the builtin markers and extension decorations
             foreach (OpenXmlElement item in styleProperties.Elements())
@@ -899,7 +896,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 Bold bold = item as Bold;
                 if (bold != null)
                 {
-                    style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (bold.Val != null) && !bold.Val.Value, true));
+                    style.Setters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (bold.Val != null) && !bold.Val.Value, true));
                     continue;
                 }
 
@@ -911,7 +908,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     // cs element has enabled it.
                     if (containsText)
                     {
-                        style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (boldComplexScript.Val != null) && !boldComplexScript.Val.Value, true));
+                        style.Setters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (boldComplexScript.Val != null) && !boldComplexScript.Val.Value, true));
                     }
 
                     continue;
@@ -920,7 +917,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 DocumentFormat.OpenXml.Wordprocessing.Color color = item as DocumentFormat.OpenXml.Wordprocessing.Color;
                 if (color != null)
                 {
-                    brush = style.GetColor(color, styleCollection);
+                    brush = style.FB(color, styleCollection);
                     continue;
                 }
 
@@ -934,10 +931,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                             // Font sizes are stored in half-points. For example, a value of 24
                             // becomes 12. Zero or negative results are dropped so the inherited
                             // size stays in force.
-                            double size = UnitConverter.FromHalfPoints(fontSize.Val.Value);
+                            double size = JDD.C(fontSize.Val.Value);
                             if (size > 0)
                             {
-                                style.Setters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size, false, true));
+                                style.Setters.Add(BHD.F(DQC.K, size, false, true));
                             }
                         }
                     }
@@ -957,10 +954,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                         {
                             if (fontSizeComplexScript.Val.HasValue)
                             {
-                                double size = UnitConverter.FromHalfPoints(fontSizeComplexScript.Val.Value);
+                                double size = JDD.C(fontSizeComplexScript.Val.Value);
                                 if (size > 0)
                                 {
-                                    style.Setters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size, false, true));
+                                    style.Setters.Add(BHD.F(DQC.K, size, false, true));
                                 }
                             }
                         }
@@ -972,14 +969,14 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 Highlight highlight = item as Highlight;
                 if (highlight != null)
                 {
-                    style.SetHighlight(highlight);
+                    style.HB(highlight);
                     continue;
                 }
 
                 Italic italic = item as Italic;
                 if (italic != null)
                 {
-                    style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (italic.Val != null) && !italic.Val.Value, true));
+                    style.Setters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (italic.Val != null) && !italic.Val.Value, true));
                     continue;
                 }
 
@@ -988,7 +985,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (containsText)
                     {
-                        style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (italicComplexScript.Val != null) && !italicComplexScript.Val.Value, true));
+                        style.Setters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (italicComplexScript.Val != null) && !italicComplexScript.Val.Value, true));
                     }
 
                     continue;
@@ -1001,7 +998,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     {
                         if (kern.Val.HasValue)
                         {
-                            style.Setters.Add(StyleSetter.Create(TypographyProperties.KerningProperty, kern.Val.Value));
+                            style.Setters.Add(BHD.F(CFD.KerningProperty, kern.Val.Value));
                         }
                     }
 
@@ -1011,7 +1008,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 Languages languages = item as Languages;
                 if (languages != null)
                 {
-                    TextRun.SetLanguages(style, languages, true);
+                    MKD.SetLanguages(style, languages, true);
                     continue;
                 }
 
@@ -1020,7 +1017,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if ((rightToLeftText.Val == null) || rightToLeftText.Val.Value)
                     {
-                        style.Setters.Add(StyleSetter.Create(FlowParagraph.FlowDirectionProperty, FlowDirection.RightToLeft));
+                        style.Setters.Add(BHD.F(LXC.QC, FlowDirection.RightToLeft));
                     }
 
                     continue;
@@ -1029,7 +1026,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 RunFonts runFonts = item as RunFonts;
                 if (runFonts != null)
                 {
-                    bool isRooted = style.SetTypeface(runFonts, styleCollection);
+                    bool isRooted = style.DB(runFonts, styleCollection);
                     continue;
                 }
 
@@ -1043,7 +1040,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                             // An rStyle inside direct formatting makes the referenced style the
                             // base of this style. The lookup result is assigned as is, even when
                             // it is null.
-                            style.BasedOn = styleCollection.GetStyle(builtin.Val.Value);
+                            style.BasedOn = styleCollection.BB(builtin.Val.Value);
                         }
                     }
 
@@ -1053,7 +1050,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 Shading shading = item as Shading;
                 if (shading != null)
                 {
-                    style.SetBackground<TextRun>(shading, styleCollection);
+                    style.GB<MKD>(shading, styleCollection);
                     continue;
                 }
 
@@ -1065,7 +1062,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     Caps caps = item as Caps;
                     if (caps != null)
                     {
-                        style.Setters.Add(StyleSetter.Create(true, TypographyProperties.IsCapsProperty, (caps.Val == null) || caps.Val.Value, (caps.Val != null) && !caps.Val.Value, true));
+                        style.Setters.Add(BHD.F(true, CFD.IsCapsProperty, (caps.Val == null) || caps.Val.Value, (caps.Val != null) && !caps.Val.Value, true));
                         containsCaps = true;
                         continue;
                     }
@@ -1076,7 +1073,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     SmallCaps smallCaps = item as SmallCaps;
                     if (smallCaps != null)
                     {
-                        style.Setters.Add(StyleSetter.Create(true, TypographyProperties.CapitalsProperty, FontCapitals.SmallCaps, (smallCaps.Val != null) && !smallCaps.Val.Value, true));
+                        style.Setters.Add(BHD.F(true, CFD.CapitalsProperty, FontCapitals.SmallCaps, (smallCaps.Val != null) && !smallCaps.Val.Value, true));
                         containsSmallCaps = true;
                         continue;
                     }
@@ -1085,49 +1082,49 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 Strike strike = item as Strike;
                 if (strike != null)
                 {
-                    style.MergeSetter<TextDecorationCollection>(StyleSetter.Create(true, InlineElement.TextDecorationsProperty, TextDecorations.Strikethrough.Clone(), (strike.Val != null) && !strike.Val.Value, true));
+                    style.AB<TextDecorationCollection>(BHD.F(true, FQC.T, TextDecorations.Strikethrough.Clone(), (strike.Val != null) && !strike.Val.Value, true));
                     continue;
                 }
 
                 DocumentFormat.OpenXml.Wordprocessing.TextEffect textEffect = item as DocumentFormat.OpenXml.Wordprocessing.TextEffect;
                 if (textEffect != null)
                 {
-                    TextRun.SetTextEffect(style, textEffect);
+                    MKD.SetTextEffect(style, textEffect);
                     continue;
                 }
 
                 Underline underline = item as Underline;
                 if (underline != null)
                 {
-                    TextDecorationHelper.SetProperties(style, underline, brush, styleCollection);
+                    FCD.C(style, underline, brush, styleCollection);
                     continue;
                 }
 
                 Vanish vanish = item as Vanish;
                 if (vanish != null)
                 {
-                    style.Setters.Add(StyleSetter.Create(true, TextElementProperties.IsHiddenProperty, (vanish.Val == null) || vanish.Val.Value, (vanish.Val != null) && !vanish.Val.Value, true));
+                    style.Setters.Add(BHD.F(true, DQC.Q, (vanish.Val == null) || vanish.Val.Value, (vanish.Val != null) && !vanish.Val.Value, true));
                     continue;
                 }
 
                 VerticalTextAlignment verticalTextAlignment = item as VerticalTextAlignment;
                 if (verticalTextAlignment != null)
                 {
-                    TextRun.SetVerticalAlignment(style, verticalTextAlignment);
+                    MKD.SetVerticalAlignment(style, verticalTextAlignment);
                     continue;
                 }
 
                 Position position = item as Position;
                 if (position != null)
                 {
-                    TextRun.SetPosition(style, position);
+                    MKD.SetPosition(style, position);
                     continue;
                 }
 
                 CharacterScale characterScale = item as CharacterScale;
                 if (characterScale != null)
                 {
-                    TextRun.SetCharacterScale(style, characterScale);
+                    MKD.SetCharacterScale(style, characterScale);
                     continue;
                 }
             }
@@ -1143,7 +1140,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static FlowStyle CreateStyle(NumberingSymbolRunProperties styleProperties, StyleCollection styleCollection)
+        public static DGD AI(NumberingSymbolRunProperties styleProperties, LCD styleCollection)
         {
             #region Input Validation
 
@@ -1152,24 +1149,24 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Assign the properties corresponding to the text style.
-            FlowStyle style = new FlowStyle(styleProperties);
+            DGD style = new DGD(styleProperties);
 
             // Check for the style options.
             if (styleProperties.Bold != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (styleProperties.Bold.Val != null) && !styleProperties.Bold.Val.Value));
+                style.Setters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (styleProperties.Bold.Val != null) && !styleProperties.Bold.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.BoldComplexScript != null)
             {
-                style.ComplexScriptSetters.Add(StyleSetter.Create(true, TextElementProperties.FontWeightProperty, FontWeights.Bold, (styleProperties.BoldComplexScript.Val != null) && !styleProperties.BoldComplexScript.Val.Value));
+                style.ComplexScriptSetters.Add(BHD.F(true, DQC.N, FontWeights.Bold, (styleProperties.BoldComplexScript.Val != null) && !styleProperties.BoldComplexScript.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.Color != null)
             {
-                brush = style.GetColor(styleProperties.Color, styleCollection);
+                brush = style.FB(styleProperties.Color, styleCollection);
             }
 
             // Check for the style options.
@@ -1179,10 +1176,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.FontSize.Val.HasValue)
                     {
-                        double size = UnitConverter.FromHalfPoints(styleProperties.FontSize.Val.Value);
+                        double size = JDD.C(styleProperties.FontSize.Val.Value);
                         if (size > 0)
                         {
-                            style.Setters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size));
+                            style.Setters.Add(BHD.F(DQC.K, size));
                         }
                     }
                 }
@@ -1191,21 +1188,21 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             // Check for the style options.
             if ((styleProperties.FontSizeComplexScript != null) && (styleProperties.FontSizeComplexScript.Val != null) && styleProperties.FontSizeComplexScript.Val.HasValue)
             {
-                double size = UnitConverter.FromHalfPoints(styleProperties.FontSizeComplexScript.Val.Value);
+                double size = JDD.C(styleProperties.FontSizeComplexScript.Val.Value);
                 if (size > 0)
                 {
-                    style.ComplexScriptSetters.Add(StyleSetter.Create(TextElementProperties.FontSizeProperty, size));
+                    style.ComplexScriptSetters.Add(BHD.F(DQC.K, size));
                 }
             }
 
             if (styleProperties.Italic != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (styleProperties.Italic.Val != null) && !styleProperties.Italic.Val.Value));
+                style.Setters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (styleProperties.Italic.Val != null) && !styleProperties.Italic.Val.Value));
             }
 
             if (styleProperties.ItalicComplexScript != null)
             {
-                style.ComplexScriptSetters.Add(StyleSetter.Create(true, TextElementProperties.FontStyleProperty, FontStyles.Italic, (styleProperties.ItalicComplexScript.Val != null) && !styleProperties.ItalicComplexScript.Val.Value));
+                style.ComplexScriptSetters.Add(BHD.F(true, DQC.M, FontStyles.Italic, (styleProperties.ItalicComplexScript.Val != null) && !styleProperties.ItalicComplexScript.Val.Value));
             }
 
             // Check for the style options.
@@ -1215,7 +1212,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     if (styleProperties.Kern.Val.HasValue)
                     {
-                        style.Setters.Add(StyleSetter.Create(TypographyProperties.KerningProperty, styleProperties.Kern.Val.Value));
+                        style.Setters.Add(BHD.F(CFD.KerningProperty, styleProperties.Kern.Val.Value));
                     }
                 }
             }
@@ -1223,7 +1220,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             // Check for the style options.
             if (styleProperties.Languages != null)
             {
-                TextRun.SetLanguages(style, styleProperties.Languages, false);
+                MKD.SetLanguages(style, styleProperties.Languages, false);
             }
 
             // Check for the style options.
@@ -1231,73 +1228,73 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             {
                 if ((styleProperties.RightToLeftText.Val == null) || styleProperties.RightToLeftText.Val.Value)
                 {
-                    style.Setters.Add(StyleSetter.Create(FlowParagraph.FlowDirectionProperty, FlowDirection.RightToLeft));
+                    style.Setters.Add(BHD.F(LXC.QC, FlowDirection.RightToLeft));
                 }
             }
 
             // Check for the style options.
             if (styleProperties.RunFonts != null)
             {
-                bool isRooted = style.SetTypeface(styleProperties.RunFonts, styleCollection);
+                bool isRooted = style.DB(styleProperties.RunFonts, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Shading != null)
             {
-                style.SetBackground<FlowParagraph>(styleProperties.Shading, styleCollection);
+                style.GB<LXC>(styleProperties.Shading, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Caps != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TypographyProperties.IsCapsProperty, (styleProperties.Caps.Val == null) || styleProperties.Caps.Val.Value, (styleProperties.Caps.Val != null) && !styleProperties.Caps.Val.Value));
+                style.Setters.Add(BHD.F(true, CFD.IsCapsProperty, (styleProperties.Caps.Val == null) || styleProperties.Caps.Val.Value, (styleProperties.Caps.Val != null) && !styleProperties.Caps.Val.Value));
             }
             else if (styleProperties.SmallCaps != null)
             {
                 if ((styleProperties.SmallCaps.Val == null) || styleProperties.SmallCaps.Val.Value)
                 {
-                    style.Setters.Add(StyleSetter.Create(true, TypographyProperties.CapitalsProperty, FontCapitals.SmallCaps, false));
+                    style.Setters.Add(BHD.F(true, CFD.CapitalsProperty, FontCapitals.SmallCaps, false));
                 }
             }
 
             // Check for the style options.
             if (styleProperties.Strike != null)
             {
-                style.MergeSetter<TextDecorationCollection>(StyleSetter.Create(true, InlineElement.TextDecorationsProperty, TextDecorations.Strikethrough.Clone(), (styleProperties.Strike.Val != null) && !styleProperties.Strike.Val.Value));
+                style.AB<TextDecorationCollection>(BHD.F(true, FQC.T, TextDecorations.Strikethrough.Clone(), (styleProperties.Strike.Val != null) && !styleProperties.Strike.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.TextEffect != null)
             {
-                TextRun.SetTextEffect(style, styleProperties.TextEffect);
+                MKD.SetTextEffect(style, styleProperties.TextEffect);
             }
 
             // Check for the style options.
             if (styleProperties.Underline != null)
             {
-                TextDecorationHelper.SetProperties(style, styleProperties.Underline, brush, styleCollection);
+                FCD.C(style, styleProperties.Underline, brush, styleCollection);
             }
 
             // Check for the style options.
             if (styleProperties.Vanish != null)
             {
-                style.Setters.Add(StyleSetter.Create(true, TextElementProperties.IsHiddenProperty, (styleProperties.Vanish.Val == null) || styleProperties.Vanish.Val.Value, (styleProperties.Vanish.Val != null) && !styleProperties.Vanish.Val.Value));
+                style.Setters.Add(BHD.F(true, DQC.Q, (styleProperties.Vanish.Val == null) || styleProperties.Vanish.Val.Value, (styleProperties.Vanish.Val != null) && !styleProperties.Vanish.Val.Value));
             }
 
             // Check for the style options.
             if (styleProperties.VerticalTextAlignment != null)
             {
-                TextRun.SetVerticalAlignment(style, styleProperties.VerticalTextAlignment);
+                MKD.SetVerticalAlignment(style, styleProperties.VerticalTextAlignment);
             }
             else if (styleProperties.Position != null)
             {
-                TextRun.SetPosition(style, styleProperties.Position);
+                MKD.SetPosition(style, styleProperties.Position);
             }
 
             // Check for the style options.
             if (styleProperties.CharacterScale != null)
             {
-                TextRun.SetCharacterScale(style, styleProperties.CharacterScale);
+                MKD.SetCharacterScale(style, styleProperties.CharacterScale);
             }
 
             return style;
@@ -1308,13 +1305,13 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="parent">The object that will contain the object being created.</param>
         /// <returns>The corresponding page content.</returns>
-        public override LogicalElement Duplicate(MarkupDocument parent)
+        public override CQC GE(OIE parent)
         {
             // Create a duplicate of the binding element.
-            MarkupElement element = parent.CreateElement(string.Empty, StringTable.Get(24334), StringTable.Get(1738)) as MarkupElement;
+            JSD element = parent.CreateElement(string.Empty, WLD.B(24334), WLD.B(1738)) as JSD;
 
             // Create a duplicate of this object.
-            TextRun text = new TextRun(element);
+            MKD text = new MKD(element);
 
             // Initialize the duplicate of this object.
             text.Position = this.Position;
@@ -1322,19 +1319,19 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             text.IsFormatted = this.IsFormatted;
             text.Text = this.Text;
             text.IsDisintegrated = this.IsDisintegrated;
-            text.SetAttributes(this);
+            text.CG(this);
 
             // Traverse the inlines.
-            foreach (RunContent item in this.Content)
+            foreach (SZC item in this.Content)
             {
                 // Create a duplicate of the binding element.
-                MarkupElement content = parent.CreateElement(string.Empty, StringTable.Get(24343), StringTable.Get(1738)) as MarkupElement;
+                JSD content = parent.CreateElement(string.Empty, WLD.B(24343), WLD.B(1738)) as JSD;
 
                 // Create a duplicate of this inline object.
-                RunContent logicalText = new RunContent(content, text);
+                SZC logicalText = new SZC(content, text);
 
                 // Initialize the duplicate of this inline object.
-                logicalText.SetAttributes(item);
+                logicalText.CG(item);
 
                 // Undo disintegration in the sense of text contents.
                 if (this.IsDisintegrated)
@@ -1343,11 +1340,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 }
             }
 
-            foreach (LogicalElement item in this.OwnContent)
+            foreach (CQC item in this.OwnContent)
             {
                 // Owned decorations are duplicated into the new document so the copy never shares
                 // nodes with the original.
-                text.OwnContent.Add(item.Duplicate(parent));
+                text.OwnContent.Add(item.GE(parent));
             }
 
             #region Input Validation
@@ -1355,10 +1352,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             if (this.Decorations != null)
             {
                 // Traverse the extension decorations.
-                foreach (LogicalElement item in this.Decorations)
+                foreach (CQC item in this.Decorations)
                 {
                     // Create a duplicate of the decoration and add it to the mark.
-                    text.AddDecoration(item.Duplicate(parent));
+                    text.QG(item.GE(parent));
                 }
             }
 
@@ -1370,7 +1367,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <summary>
         /// Applies the style specified by layout to this element.
         /// </summary>
-        public override void RegisterStyle()
+        public override void HE()
         {
             #region Input Validation
 
@@ -1381,54 +1378,54 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
             #endregion
 
-            base.RegisterStyle();
+            base.HE();
 
             // Get the markings for individual run.
             Brush highlight = null;
-            if (this.Style.Get<Brush, TextRun>(TextElementProperties.HighlightProperty, ref highlight))
+            if (this.Style.Y<Brush, MKD>(DQC.H, ref highlight))
             {
                 // The highlight region is sized from TextBoundingBox, so metrics must already be
                 // set for it to line up with the glyphs.
-                RegionMark mark = RegionMark.CreateRegion(this.BindingElement.DocumentOwner, this.BindingElement, this.TextBoundingBox, highlight);
-                mark.Location = StringTable.Get(32526);
+                FJD mark = FJD.GH(this.BindingElement.SP, this.BindingElement, this.CE, highlight);
+                mark.OF = WLD.B(32526);
                 // The highlight is kept in OwnContent so that clearing the format, Release and
                 // Transform all handle it together with the run.
                 this.OwnContent.Add(mark);
             }
 
             // Get the decorations for individual run.
-            DecorationInfo decoration = null;
-            if (this.Style.Get<DecorationInfo, TextRun>(TextElementProperties.BorderProperty, ref decoration))
+            CachedColorsShading decoration = null;
+            if (this.Style.Y<CachedColorsShading, MKD>(DQC.I, ref decoration))
             {
                 // Create the box that draws the decoration.
-                DecorationBox box = BoxFactory.CreateBox(this.BindingElement.DocumentOwner, decoration, true);
+                JQC box = Background.Create(this.BindingElement.SP, decoration, true);
                 // The border mark is handed to the paragraph, not kept in OwnContent, so it is
                 // released and moved by the paragraph.
                 if (box != null)
                 {
-                    FlowParagraph paragraph = this.ParentParagraph;
+                    LXC paragraph = this.Container;
                     if (paragraph != null)
                     {
-                        RegionMark mark = RegionMark.CreateRegion(this.BindingElement.DocumentOwner, this.BindingElement, this.TextBoundingBox, null);
-                        mark.Location = StringTable.Get(32526);
-                        box.SetParagraphMark(paragraph, mark);
+                        FJD mark = FJD.GH(this.BindingElement.SP, this.BindingElement, this.CE, null);
+                        mark.OF = WLD.B(32526);
+                        box.EF(paragraph, mark);
                     }
                 }
             }
 
             // Check for the text styles.
-            string styles = this.GetStyleAttribute();
+            string styles = this.TE();
             // Direction and capitals are added to the existing style attribute. The attribute is
             // rewritten only when one of the three sources contributes something.
             bool hasStyle = styles.Length > 0;
             FlowDirection flags = FlowDirection.LeftToRight;
-            if (this.Style.Get<FlowDirection>(FlowParagraph.FlowDirectionProperty, ref flags))
+            if (this.Style.Y<FlowDirection>(LXC.QC, ref flags))
             {
                 hasStyle = true;
             }
 
             FontCapitals caps = FontCapitals.Normal;
-            if (this.Style.Get<FontCapitals>(TypographyProperties.CapitalsProperty, ref caps))
+            if (this.Style.Y<FontCapitals>(CFD.CapitalsProperty, ref caps))
             {
                 hasStyle = true;
             }
@@ -1441,7 +1438,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 // Check for the text flow direction.
                 if (flags != FlowDirection.LeftToRight)
                 {
-                    style = StringTable.Get(24354) + ':' + UnitConverter.ToCssValue(flags);
+                    style = WLD.B(24354) + ':' + JDD.J(flags);
 
                     // Add the style separator.
                     if (styles.Length > 0)
@@ -1458,7 +1455,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 // Check for the text caps settings.
                 if (caps != FontCapitals.Normal)
                 {
-                    style = StringTable.Get(24373) + ':' + UnitConverter.ToCssValue(caps);
+                    style = WLD.B(24373) + ':' + JDD.J(caps);
 
                     // Add the style separator.
                     if (styles.Length > 0)
@@ -1471,24 +1468,24 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 }
 
                 // Set the styles.
-                this.SetAttribute<string>(StringTable.Get(3363), styles);
+                this.BG<string>(WLD.B(3363), styles);
             }
 
             // Check if the text is shifted regarding its contining line.
             BaselineAlignment verticalAlign = BaselineAlignment.Baseline;
-            if (this.Style.Get<BaselineAlignment>(InlineElement.BaselineAlignmentProperty, ref verticalAlign))
+            if (this.Style.Y<BaselineAlignment>(FQC.S, ref verticalAlign))
             {
                 if (verticalAlign != BaselineAlignment.Baseline)
                 {
                     // Any alignment other than baseline and subscript is written as the
                     // superscript value.
-                    this.SetStyle<string>(StringTable.Get(24398), verticalAlign == BaselineAlignment.Subscript ? StringTable.Get(24438) : StringTable.Get(24427));
+                    this.SetStyle<string>(WLD.B(24398), verticalAlign == BaselineAlignment.Subscript ? WLD.B(24438) : WLD.B(24427));
                 }
             }
 
             // Check for the markings.
             TextDecorationCollection markings = null;
-            if (this.Style.Get<TextDecorationCollection>(InlineElement.TextDecorationsProperty, ref markings))
+            if (this.Style.Y<TextDecorationCollection>(FQC.T, ref markings))
             {
                 // Traverse the markings.
                 foreach (TextDecoration marking in markings)
@@ -1496,7 +1493,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     // Check for the marking location.
                     if (marking.Location == TextDecorationLocation.Strikethrough)
                     {
-                        this.SetStyle<string>(StringTable.Get(24445), StringTable.Get(24476));
+                        this.SetStyle<string>(WLD.B(24445), WLD.B(24476));
                     }
                     else
                     {
@@ -1505,7 +1502,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                         if (marking.Location == TextDecorationLocation.Underline)
                         {
                             // Set the format as underlined.
-                            TextDecorationHelper.SetTextDecoration(this, marking);
+                            FCD.D(this, marking);
                         }
                     }
                 }
@@ -1517,20 +1514,20 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="element">The element to restore from.</param>
         /// <param name="owner">The new owner of this element.</param>
-        public override void RestoreFrom(XmlNode element, XmlNode owner)
+        public override void JE(XmlNode element, XmlNode owner)
         {
             // Restore the content.
-            foreach (RunContent item in this.Content)
+            foreach (SZC item in this.Content)
             {
                 // Children are restored against this run's binding element, not the owner passed
                 // in, so they stay attached to the run.
-                item.RestoreFrom(element, this.BindingElement);
+                item.JE(element, this.BindingElement);
             }
 
             // Restore decorations that are owned by this text run.
-            foreach (LogicalElement item in this.OwnContent)
+            foreach (CQC item in this.OwnContent)
             {
-                item.RestoreFrom(element, this.BindingElement);
+                item.JE(element, this.BindingElement);
             }
 
             // Restore decorations that are apart from this text run.
@@ -1544,20 +1541,20 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
             #endregion
 
-            foreach (LogicalElement item in this.Decorations)
+            foreach (CQC item in this.Decorations)
             {
-                item.RestoreFrom(element, this.BindingElement);
+                item.JE(element, this.BindingElement);
             }
         }
 
         /// <summary>
         /// Removes the associated secondary binding elements from the document.
         /// </summary>
-        public override void Release()
+        public override void KE()
         {
             // Owned decorations are detached but left in the list, so a later Duplicate or
             // Transform still sees them.
-            base.Release();
+            base.KE();
 
             #region Input Validation
 
@@ -1568,7 +1565,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
             #endregion
 
-            foreach (LogicalElement item in this.OwnContent)
+            foreach (CQC item in this.OwnContent)
             {
                 if (item.BindingElement.ParentNode != null)
                 {
@@ -1582,24 +1579,24 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="dx">The relative offset on X.</param>
         /// <param name="dy">The relative offset on Y.</param>
-        public override void Transform(double dx, double dy)
+        public override void LE(double dx, double dy)
         {
-            base.Transform(dx, dy);
+            base.LE(dx, dy);
 
             // Traverse contents of this inline to transform it.
-            foreach (RunContent item in this.Content)
+            foreach (SZC item in this.Content)
             {
                 // Contents are moved by changing their coordinates directly. Extension decorations
                 // are moved through their own Transform so that their children follow.
-                item.X += dx;
-                item.Y += dy;
+                item.EE += dx;
+                item.FE += dy;
             }
 
             // Traverse extension decorations to transform it.
-            foreach (LogicalElement item in this.OwnContent)
+            foreach (CQC item in this.OwnContent)
             {
-                item.X += dx;
-                item.Y += dy;
+                item.EE += dx;
+                item.FE += dy;
             }
 
             #region Input Validation
@@ -1612,9 +1609,9 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Traverse extension decorations to transform it.
-            foreach (LogicalElement item in this.Decorations)
+            foreach (CQC item in this.Decorations)
             {
-                item.Transform(dx, dy);
+                item.LE(dx, dy);
             }
         }
 
@@ -1628,13 +1625,13 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <param name="lineHeight">Ignored for a single line.</param>
         /// <param name="flow">Specifies the designated flow direction to use w/o the line formatter.</param>
         /// <param name="formatter">The formatter to use with this item.</param>
-        public override void Format(double left, double top, double below, double width, double lineHeight, FlowDirection flow, StyleCollection formatter)
+        public override void ME(double left, double top, double below, double width, double lineHeight, FlowDirection flow, LCD formatter)
         {
             // Restore formatting if necessary.
             if (!this.IsFormatted)
             {
                 // Create the decorations to localize the content.
-                formatter.Formatter.FormatVectorContent(this, null, this.Style);
+                formatter.Formatter.J(this, null, this.Style);
                 this.IsFormatted = true;
             }
 
@@ -1647,22 +1644,22 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             }
 
             // Evaluate the difference between the target of the output run.
-            double dx = left - this.X;
-            double dy = (top - this.Y) + below;
+            double dx = left - this.EE;
+            double dy = (top - this.FE) + below;
 
             // Transform the reference contents.
-            foreach (RunContent item in this.Content)
+            foreach (SZC item in this.Content)
             {
-                item.X += dx;
-                item.Y += dy;
+                item.EE += dx;
+                item.FE += dy;
             }
 
             // Transform the owned decorations.
-            foreach (LogicalElement item in this.OwnContent)
+            foreach (CQC item in this.OwnContent)
             {
                 // Owned decorations are formatted again at their shifted position rather than just
                 // moved, so their layout matches the new place.
-                item.Format(item.BoundingBox.X + dx, item.BoundingBox.Y + dy, 0, width, lineHeight, flow, formatter);
+                item.ME(item.BoundingBox.X + dx, item.BoundingBox.Y + dy, 0, width, lineHeight, flow, formatter);
             }
 
             #region Input Validation
@@ -1670,9 +1667,9 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             if (this.Decorations != null)
             {
                 // Transform the extended decorations.
-                foreach (LogicalElement item in this.Decorations)
+                foreach (CQC item in this.Decorations)
                 {
-                    item.Format(item.BoundingBox.X + dx, item.BoundingBox.Y + dy, 0, width, lineHeight, flow, formatter);
+                    item.ME(item.BoundingBox.X + dx, item.BoundingBox.Y + dy, 0, width, lineHeight, flow, formatter);
                 }
             }
 
@@ -1687,7 +1684,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// Creates the text formatting run that represents the content of this run.
         /// </summary>
         /// <returns>A text formatting run representing the content.</returns>
-        public override System.Windows.Media.TextFormatting.TextRun CreateTextRun()
+        public override System.Windows.Media.TextFormatting.TextRun VE()
         {
             #region Input validation
 
@@ -1702,7 +1699,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Retrieve the content and create its representation.
-            ContentElement logicalText = this.Content[0];
+            SZC logicalText = this.Content[0];
             if (logicalText == null)
             {
                 return null;
@@ -1710,7 +1707,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
 
             // Only the first content is turned into a formatter run, so the formatter sees a
             // disintegrated run as a single piece.
-            return logicalText.CreateTextRun();
+            return logicalText.VE();
         }
         #region Auxiliary methods
 
@@ -1720,29 +1717,29 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <param name="where">Offset in UTF-16  characters where the split occurs.</param>
         /// <returns>The right part of this run, which is removed from the line.</returns>
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
-        public TextRun SplitOnText(int where)
+        public MKD JI(int where)
         {
             // Get the binding element and create the new markup element.
-            MarkupDocument document = this.BindingElement.DocumentOwner;
-            MarkupElement element = document.CreateElement(string.Empty, StringTable.Get(24334), StringTable.Get(1738)) as MarkupElement;
+            OIE document = this.BindingElement.SP;
+            JSD element = document.CreateElement(string.Empty, WLD.B(24334), WLD.B(1738)) as JSD;
 
             // Create the new run as a copy of the current content.
-            TextRun run = new TextRun(element);
+            MKD run = new MKD(element);
             // Where is a UTF-16 offset into Text, ranging from 0 to Text.Length. The new run
             // always gets exactly one content, and its style is cloned so later changes do not
             // leak between the two halves.
             run.Text = this.Text.Substring(where);
 
             // Create an element to bind the output run content.
-            MarkupElement content = document.CreateElement(string.Empty, StringTable.Get(24343), StringTable.Get(1738)) as MarkupElement;
+            JSD content = document.CreateElement(string.Empty, WLD.B(24343), WLD.B(1738)) as JSD;
 
             // Create the run content.
-            new RunContent(content, run);
+            new SZC(content, run);
 
             // Copy the styling settings.
             if (this.Style != null)
             {
-                run.Style = this.Style.Clone();
+                run.Style = this.Style.S();
             }
 
             // Remove the right part of the run.
@@ -1785,7 +1782,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             }
 
             // Get the binding element.
-            MarkupDocument document = this.BindingElement.DocumentOwner;
+            OIE document = this.BindingElement.SP;
 
             // Move to the break end.
             int pos = this.Text.IndexOf(' ');
@@ -1817,10 +1814,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             for (int i = pos; i < this.Text.Length; )
             {
                 // Create an element to bind the output run content.
-                MarkupElement content = document.CreateElement(string.Empty, StringTable.Get(24343), StringTable.Get(1738)) as MarkupElement;
+                JSD content = document.CreateElement(string.Empty, WLD.B(24343), WLD.B(1738)) as JSD;
 
                 // Create the run content.
-                RunContent run = new RunContent(content, this);
+                SZC run = new SZC(content, this);
 
                 // Locate space of individual word.
                 pos = this.Text.IndexOf(' ', i);
@@ -1880,13 +1877,13 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 }
 
                 // Take the backup.
-                remainder += this.Content[i].Length;
+                remainder += this.Content[i].JK;
 
                 // Check for the split where it is about to split
                 if (remainder > where)
                 {
                     // Split the current character.
-                    this.Content[i].BindingElement.InnerText = this.Content[i].BindingElement.InnerText.Substring(0, this.Content[i].Length - remainder + where);
+                    this.Content[i].BindingElement.InnerText = this.Content[i].BindingElement.InnerText.Substring(0, this.Content[i].JK - remainder + where);
 
                     // Remove the subsequent content.
                     where = (i = i + 1);
@@ -1910,7 +1907,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             this.Text = this.Text.ToUpper(CultureInfo.InvariantCulture);
 
             // Update the text content.
-            foreach (RunContent item in this.Content)
+            foreach (SZC item in this.Content)
             {
                 item.BindingElement.InnerText = item.BindingElement.InnerText.ToUpper(CultureInfo.InvariantCulture);
             }
@@ -1977,7 +1974,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
-        private static bool Compose(IEnumerable<OpenXmlElement> content, TextRun text, FlowParagraph table, FlowStyle style, MarkupDocument binding, StyleCollection styleCollection)
+        private static bool Compose(IEnumerable<OpenXmlElement> content, MKD text, LXC table, DGD style, OIE binding, LCD styleCollection)
         {
             // Initialize the run content.
             bool isFormatted = false;
@@ -1994,7 +1991,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     // Tabs, breaks, pictures, drawings and fields are added to the paragraph
                     // directly, not to this run, so they appear before the run, which the caller
                     // adds only after composition.
-                    table.Inlines.Add(new TabInline(style));
+                    table.Inlines.Add(new TZC(style));
                     continue;
                 }
                 
@@ -2009,8 +2006,8 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     // Initialize the text run with the specified content.
                     text.Text = txt.Text;
-                    MarkupElement element = binding.CreateElement(string.Empty, StringTable.Get(24343), StringTable.Get(1738)) as MarkupElement;
-                    new RunContent(element, text);
+                    JSD element = binding.CreateElement(string.Empty, WLD.B(24343), WLD.B(1738)) as JSD;
+                    new SZC(element, text);
                     isFormatted = true;
                     continue;
                 }
@@ -2023,14 +2020,14 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     if ((br.Type == null) || !br.Type.HasValue || (br.Type.Value == BreakValues.TextWrapping))
                     {
                         // Begin a new line within the paragraph.
-                        table.Inlines.Add(new LineBreakInline());
+                        table.Inlines.Add(new AJD());
                     }
                     else if (br.Type.Value == BreakValues.Page)
                     {
-                        table.Inlines.Add(new PageBreakInline());
+                        table.Inlines.Add(new LDD());
                         // The paragraph is flagged so that page breaking can find it without
                         // scanning the inlines.
-                        table.TextFlags |= ParagraphFlags.PageBreak;
+                        table.TextFlags |= OWC.C;
                     }
 
                     continue;
@@ -2049,7 +2046,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     // Notify that this paragraph contains inline run
                     if (table.Inlines.Count > before)
                     {
-                        table.TextFlags |= ParagraphFlags.InlineObject;
+                        table.TextFlags |= OWC.G;
                     }
 
                     continue;
@@ -2083,7 +2080,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 if (symbol != null)
                 {
                     // Compose the symbol character.
-                    isFormatted = TextRun.ComposeSymbol(symbol, text, binding, ref style);
+                    isFormatted = MKD.ComposeSymbol(symbol, text, binding, ref style);
                     continue;
                 }
 
@@ -2092,11 +2089,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 if (alternate != null)
                 {
                     // Get a manipulable reference to the alternate content.
-                    OpenXmlCompositeElement manipulable = LogicalElement.SelectAlternateContent(alternate);
+                    OpenXmlCompositeElement manipulable = CQC.ZF(alternate);
                     if (manipulable != null)
                     { 
                         // Recompose now the altered content.
-                        isFormatted = TextRun.Compose(manipulable.Elements(), text, table, style, binding, styleCollection);
+                        isFormatted = MKD.Compose(manipulable.Elements(), text, table, style, binding, styleCollection);
                     }
                 }
             }
@@ -2109,19 +2106,19 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="style">The style to initialize.</param>
         /// <param name="vertical">The vertical alignment to parse.</param>
-        private static void SetVerticalAlignment(FlowStyle style, VerticalTextAlignment vertical)
+        private static void SetVerticalAlignment(DGD style, VerticalTextAlignment vertical)
         {
             // Change the alignment character.
             switch (vertical.Val.Value)
             {
                 case VerticalPositionValues.Subscript:
                     // Lower the text below the baseline.
-                    style.Setters.Add(StyleSetter.Create(InlineElement.BaselineAlignmentProperty, BaselineAlignment.Subscript));
+                    style.Setters.Add(BHD.F(FQC.S, BaselineAlignment.Subscript));
                     break;
 
                 case VerticalPositionValues.Superscript:
                     // Raise the text above the baseline.
-                    style.Setters.Add(StyleSetter.Create(InlineElement.BaselineAlignmentProperty, BaselineAlignment.Superscript));
+                    style.Setters.Add(BHD.F(FQC.S, BaselineAlignment.Superscript));
                     break;
 
                 case VerticalPositionValues.Baseline:
@@ -2129,7 +2126,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 // vtAlign of baseline overrides an inherited sub/superscript.
                 default:
                     // Keep the text on the baseline.
-                    style.Setters.Add(StyleSetter.Create(InlineElement.BaselineAlignmentProperty, BaselineAlignment.Baseline));
+                    style.Setters.Add(BHD.F(FQC.S, BaselineAlignment.Baseline));
                     break;
             }
         }
@@ -2140,7 +2137,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <param name="styles">Specifies a list of character format to change.</param>
         /// <param name="language">A language element to process.</param>
         /// <param name="suppress">Suppression value if true.</param>
-        private static void SetLanguages(FlowStyle styles, Languages language, bool suppress)
+        private static void SetLanguages(DGD styles, Languages language, bool suppress)
         {
             if (language.Val != null)
             {
@@ -2148,11 +2145,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                 {
                     // A language code that cannot be converted yields null and is skipped, leaving
                     // the inherited language in place.
-                    XmlLanguage XmlLanguage = UnitConverter.ToXmlLanguage(language.Val.Value);
+                    XmlLanguage XmlLanguage = JDD.D(language.Val.Value);
                     if (XmlLanguage != null)
                     {
                         // Change the general language tag.
-                        styles.Setters.Add(StyleSetter.Create(LogicalElement.LanguageProperty, XmlLanguage, false, suppress));
+                        styles.Setters.Add(BHD.F(CQC.LanguageProperty, XmlLanguage, false, suppress));
                     }
                 }
             }
@@ -2161,11 +2158,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             {
                 if (language.Bidi.HasValue)
                 {
-                    XmlLanguage XmlLanguage = UnitConverter.ToXmlLanguage(language.Bidi.Value);
+                    XmlLanguage XmlLanguage = JDD.D(language.Bidi.Value);
                     if (XmlLanguage != null)
                     {
                         // Change the bidirectional language tag.
-                        styles.ComplexScriptSetters.Add(StyleSetter.Create(LogicalElement.LanguageProperty, XmlLanguage));
+                        styles.ComplexScriptSetters.Add(BHD.F(CQC.LanguageProperty, XmlLanguage));
                     }
                 }
             }
@@ -2174,11 +2171,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             {
                 if (language.EastAsia.HasValue)
                 {
-                    XmlLanguage XmlLanguage = UnitConverter.ToXmlLanguage(language.EastAsia.Value);
+                    XmlLanguage XmlLanguage = JDD.D(language.EastAsia.Value);
                     if (XmlLanguage != null)
                     {
                         // Change the East Asian language tag.
-                        styles.ComplexScriptSetters.Add(StyleSetter.Create(LogicalElement.LanguageProperty, XmlLanguage));
+                        styles.ComplexScriptSetters.Add(BHD.F(CQC.LanguageProperty, XmlLanguage));
                     }
                 }
             }
@@ -2189,7 +2186,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="style">The style to initialize.</param>
         /// <param name="position">Position to parse.</param>
-        private static void SetPosition(FlowStyle style, Position position)
+        private static void SetPosition(DGD style, Position position)
         {
             #region Input Validation
 
@@ -2207,11 +2204,11 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Convert to integer 
-            int level = UnitConverter.ParseInteger(position.Val.Value) / 2;
+            int level = JDD.F(position.Val.Value) / 2;
             if (level != 0)
             {
                 // Check the level for the format.
-                style.Setters.Add(StyleSetter.Create(InlineElement.BaselineAlignmentProperty, (level < 0) ? BaselineAlignment.Subscript : BaselineAlignment.Superscript));
+                style.Setters.Add(BHD.F(FQC.S, (level < 0) ? BaselineAlignment.Subscript : BaselineAlignment.Superscript));
             }
         }
 
@@ -2220,7 +2217,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="styles">Specifies a list of character format to change.</param>
         /// <param name="text">A text effect element to process.</param>
-        private static void SetTextEffect(FlowStyle styles, DocumentFormat.OpenXml.Wordprocessing.TextEffect text)
+        private static void SetTextEffect(DGD styles, DocumentFormat.OpenXml.Wordprocessing.TextEffect text)
         {
             #region Input Validation
 
@@ -2276,7 +2273,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// </summary>
         /// <param name="styles">The style to initialize.</param>
         /// <param name="spacing">The horizontal scale of the characters, in percent.</param>
-        private static void SetCharacterScale(FlowStyle styles, CharacterScale spacing)
+        private static void SetCharacterScale(DGD styles, CharacterScale spacing)
         {
             #region Input validation
 
@@ -2288,7 +2285,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             #endregion
 
             // Convert the percentage of the original size to a ratio.
-            double ratio = UnitConverter.Clamp(1.0, Convert.ToDouble(spacing.Val.Value), 600.0) / 100.0;
+            double ratio = JDD.L(1.0, Convert.ToDouble(spacing.Val.Value), 600.0) / 100.0;
 
             // Check these boundary values
             FontStretch stretch = FontStretches.Normal;
@@ -2331,7 +2328,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             if (stretch != FontStretches.Normal)
             {
                 // Set the stretch.
-                styles.Setters.Add(StyleSetter.Create(TextElementProperties.FontStretchProperty, stretch));
+                styles.Setters.Add(BHD.F(DQC.L, stretch));
             }
         }
         /// <summary>
@@ -2344,7 +2341,7 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         /// <returns>A value indicating whether the symbol has been successfully parsed.</returns>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "It is by design, any thrown exception means unsupported character.")]
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
-        private static bool ComposeSymbol(SymbolChar symbol, TextRun text, MarkupDocument binding, ref FlowStyle style)
+        private static bool ComposeSymbol(SymbolChar symbol, MKD text, OIE binding, ref DGD style)
         {
             #region Input Validation
 
@@ -2365,12 +2362,12 @@ namespace Documents.Formats.OpenXml.Logical.Flow
                     // style is passed by reference, the caller then continues with this new style.
                     if (style == null)
                     {
-                        style = new FlowStyle(null);
+                        style = new DGD(null);
                     }
 
                     // If the symbol font cannot be applied, the method returns before any text or
                     // content is created, so the run stays without text.
-                    if (!FontHelper.SetSymbolTypeface(style, symbol.Font.Value))
+                    if (!RunFontsHelper.SetFontFamily(style, symbol.Font.Value))
                     {
                         return false;
                     }
@@ -2395,10 +2392,10 @@ namespace Documents.Formats.OpenXml.Logical.Flow
             text.Text += character;
 
             // Create an element to bind the output run content.
-            MarkupElement element = binding.CreateElement(string.Empty, StringTable.Get(24343), StringTable.Get(1738)) as MarkupElement;
+            JSD element = binding.CreateElement(string.Empty, WLD.B(24343), WLD.B(1738)) as JSD;
 
             // Create the run content.
-            new RunContent(element, text);
+            new SZC(element, text);
             return true;
         }
         /// <summary>
@@ -2440,9 +2437,9 @@ namespace Documents.Formats.OpenXml.Logical.Flow
         private void SetStyle<T>(string name, T value)
         {
             // Set an attribute for each content.
-            foreach (RunContent item in this.Content)
+            foreach (SZC item in this.Content)
             {
-                item.SetAttribute<T>(name, value);
+                item.BG<T>(name, value);
             }
         }
         #endregion
