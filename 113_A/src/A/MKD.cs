@@ -251,7 +251,7 @@ namespace A
                 base.IsFormatted = value;
                 // Clearing the format drops the layout and detaches every owned decoration from
                 // its parent, so the next Format call rebuilds them from scratch through
-                // RegisterStyle.
+                // HE.
                 if (!value)
                 {
                     this.TG();
@@ -268,7 +268,7 @@ namespace A
                         }
 
                         // The list is emptied after the nodes are detached so decorations are not
-                        // duplicated when RegisterStyle adds new ones.
+                        // duplicated when HE adds new ones.
                         this.OwnContent.Clear();
                     }
                 }
@@ -286,7 +286,7 @@ namespace A
                 #region Input validation
 
                 // A run without text still takes one position, which matches the one-character
-                // hidden run that CreateMKD returns for a run with no content.
+                // hidden run that VE returns for a run with no content.
                 if (this.Text == null)
                 {
                     return 1;
@@ -366,7 +366,7 @@ namespace A
             run = new MKD(element);
             run.Style = style;
             // Null or empty text produces a run with no content, so Length returns the length of
-            // the text (0 for empty, 1 for null) and CreateMKD yields a one-character hidden
+            // the text (0 for empty, 1 for null) and VE yields a one-character hidden
             // run.
             if (!string.IsNullOrEmpty(text))
             {
@@ -427,8 +427,9 @@ namespace A
 
             #endregion
 
-            // Build the style of the new word character.
-            DGD style = styleCollection.Defaults.P;
+            // Build the style of the new word character, on a copy of the document's run
+            // defaults, which the steps below change.
+            DGD style = (styleCollection.Defaults.P != null) ? styleCollection.Defaults.P.S() : null;
 
             // Check for the builtin style.
             if (styleCollection.Defaults.RunStyleId != null)
@@ -1384,7 +1385,7 @@ namespace A
             Brush highlight = null;
             if (this.Style.Y<Brush, MKD>(DQC.H, ref highlight))
             {
-                // The highlight region is sized from TextBoundingBox, so metrics must already be
+                // The highlight region is sized from CE, so metrics must already be
                 // set for it to line up with the glyphs.
                 FJD mark = FJD.GH(this.BindingElement.SP, this.BindingElement, this.CE, highlight);
                 mark.OF = WLD.B(32526);
@@ -1552,7 +1553,7 @@ namespace A
         /// </summary>
         public override void KE()
         {
-            // Owned decorations are detached but left in the list, so a later Duplicate or
+            // Owned decorations are detached but left in the list, so a later GE or
             // Transform still sees them.
             base.KE();
 
@@ -2041,7 +2042,7 @@ namespace A
                     int before = table.Inlines.Count;
 
                     // Create the inline content of the picture.
-                    FontVisual.Picture(picture, table, style, styleCollection);
+                    MKD.ComposePicture(picture, table, style, styleCollection);
 
                     // Notify that this paragraph contains inline run
                     if (table.Inlines.Count > before)
@@ -2056,23 +2057,7 @@ namespace A
                 if (drawing != null)
                 {
                     // Create an image from inline drawing.
-                    ClipArt.Instance(drawing, table, style, styleCollection);
-                    continue;
-                }
-
-                FieldChar fieldType = item as FieldChar;
-                if (fieldType != null)
-                {
-                    // Consume a very first context to create a particular field.
-                    Field.Instance(fieldType, table, styleCollection, style);
-                    continue;
-                }
-
-                FieldCode fieldCode = item as FieldCode;
-                if (fieldCode != null)
-                {
-                    // Read the instruction of the current field.
-                    Field.ReadContext(fieldCode, styleCollection);
+                    MKD.ComposeDrawing(drawing, table, style, styleCollection);
                     continue;
                 }
 
@@ -2099,6 +2084,81 @@ namespace A
             }
 
             return isFormatted;
+        }
+
+        /// <summary>
+        /// Creates the inline content of a VML picture: its shapetypes are stored for the shapes
+        /// that name them, and each shape is built into the paragraph by its own class. Other
+        /// children are skipped.
+        /// </summary>
+        /// <param name="picture">The picture to parse.</param>
+        /// <param name="table">Specifies the source paragraph.</param>
+        /// <param name="style">Specifies the style of the run.</param>
+        /// <param name="styleCollection">Specifies the style factory.</param>
+        private static void ComposePicture(Picture picture, LXC table, DGD style, LCD styleCollection)
+        {
+            styleCollection.ShapeTypeStorage.B(picture);
+            foreach (OpenXmlElement item in picture.Elements())
+            {
+                if (item is DocumentFormat.OpenXml.Vml.Shape)
+                {
+                    DFD.Z((DocumentFormat.OpenXml.Vml.Shape)item, table, style, styleCollection);
+                }
+                else if (item is DocumentFormat.OpenXml.Vml.RoundRectangle)
+                {
+                    EVC.Z((DocumentFormat.OpenXml.Vml.RoundRectangle)item, table, style, styleCollection);
+                }
+                else if (item is DocumentFormat.OpenXml.Vml.Group)
+                {
+                    NDD.Z((DocumentFormat.OpenXml.Vml.Group)item, table, style, styleCollection);
+                }
+                else if (item is DocumentFormat.OpenXml.Vml.Oval)
+                {
+                    HCD.Z((DocumentFormat.OpenXml.Vml.Oval)item, table, style, styleCollection);
+                }
+                else if (item is DocumentFormat.OpenXml.Vml.Line)
+                {
+                    QYC.Z((DocumentFormat.OpenXml.Vml.Line)item, table, style, styleCollection);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the image of an inline DrawingML picture, sized by the drawing's extent unless
+        /// the picture gives its own; anchored (floating) drawings and other graphics give nothing.
+        /// </summary>
+        /// <param name="drawing">The drawing to parse.</param>
+        /// <param name="table">Specifies the source paragraph.</param>
+        /// <param name="style">Specifies the style of the run.</param>
+        /// <param name="styleCollection">Specifies the style factory.</param>
+        private static void ComposeDrawing(DocumentFormat.OpenXml.Wordprocessing.Drawing drawing, LXC table, DGD style, LCD styleCollection)
+        {
+            DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline inline = drawing.Inline;
+            if ((inline == null) || (inline.Graphic == null) || (inline.Graphic.GraphicData == null))
+            {
+                return;
+            }
+
+            DocumentFormat.OpenXml.Drawing.Pictures.Picture picture = inline.Graphic.GraphicData.GetFirstChild<DocumentFormat.OpenXml.Drawing.Pictures.Picture>();
+            if (picture == null)
+            {
+                return;
+            }
+
+            // The extent is in EMU, 9525 to a pixel at 96 DPI.
+            int width = 0;
+            int height = 0;
+            if ((inline.Extent != null) && (inline.Extent.Cx != null) && (inline.Extent.Cy != null))
+            {
+                width = (int)(inline.Extent.Cx.Value / JDD.A);
+                height = (int)(inline.Extent.Cy.Value / JDD.A);
+            }
+
+            FQC image = KCD.A(picture, width, height, table.BindingElement.SP, style, styleCollection);
+            if (image != null)
+            {
+                table.QJ(image);
+            }
         }
 
         /// <summary>
