@@ -53,6 +53,46 @@ namespace A
         }
 
         /// <summary>
+        /// The dash pattern of a VML stroke in stroke widths, from its dashstyle: one of VML's named
+        /// styles or a list of numbers. Null for a solid, unset or unreadable style.
+        /// </summary>
+        public static double[] D(DocumentFormat.OpenXml.Vml.Stroke stroke)
+        {
+            string style = stroke.DashStyle != null ? stroke.DashStyle.Value : null;
+            if (string.IsNullOrEmpty(style))
+            {
+                return null;
+            }
+
+            switch (style.Trim().ToLowerInvariant())
+            {
+                case "solid": return null;
+                case "shortdash": return new double[] { 3, 1 };
+                case "shortdot": return new double[] { 1, 1 };
+                case "shortdashdot": return new double[] { 3, 1, 1, 1 };
+                case "shortdashdotdot": return new double[] { 3, 1, 1, 1, 1, 1 };
+                case "dot": return new double[] { 1, 3 };
+                case "dash": return new double[] { 4, 3 };
+                case "longdash": return new double[] { 8, 3 };
+                case "dashdot": return new double[] { 4, 3, 1, 3 };
+                case "longdashdot": return new double[] { 8, 3, 1, 3 };
+                case "longdashdotdot": return new double[] { 8, 3, 1, 3, 1, 3 };
+            }
+
+            string[] parts = style.Split(new char[] { ' ', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            double[] dashes = new double[parts.Length];
+            for (int i = 0; i < parts.Length; i++)
+            {
+                if (!double.TryParse(parts[i], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out dashes[i]))
+                {
+                    return null;
+                }
+            }
+
+            return dashes;
+        }
+
+        /// <summary>
         /// Scales a dash pattern by the stroke width, in place.
         /// </summary>
         public static double[] E(double[] dashes, double width)

@@ -8,13 +8,18 @@ using DocumentFormat.OpenXml.Vml;
 using DocumentFormat.OpenXml.Vml.Wordprocessing;
 using DocumentFormat.OpenXml.Wordprocessing;
 
-namespace ImageGear.Formats.OpenXml
+namespace A
 {
 	//*!CreateM::ObjectRenderer:DDD
 	/// <summary>
-	/// Base object renderer.
+	/// Base object renderer: the VML shape base of the Word map's shapes (DFD, EVC, NDD, NKD, HCD,
+	/// QYC). Its attributes are read through the style reader EJD, as the shapes read them: N and O
+	/// are the left and top, P and Q the margins, E and F the size, I whether they are in points, M
+	/// the position (C floats, A is none), V the z-index, R, S, T, U the wrap distances, BB the
+	/// flip, EB the rotation and FB the text box inset (the attribute key FB reads). The container
+	/// is a group IQC whose adjustments (HH) are the renderer's coordinate transforms.
 	/// </summary>
-	internal abstract class ObjectRenderer
+	internal abstract class DVC
 	{
 		#region members
 
@@ -28,7 +33,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets container of item.
 		/// </summary>
-		private OOXMLFrameworkElement container;
+		private IQC container;
 
 		//*!CreateP::ObjectRenderer.Size
 		/// <summary>
@@ -58,31 +63,31 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or set base element of item to represent.
 		/// </summary>
-		private ObjectRenderer baseElement;
+		private DVC baseElement;
 
 		//*!CreateP::ObjectRenderer.Document
 		/// <summary>
 		/// Gets or sets <see cref="Document"/> instance.
 		/// </summary>
-		private Document document;
+		private LCD document;
 
 		//*!CreateP::ObjectRenderer.Style
 		/// <summary>
 		/// Gets or set style of item.
 		/// </summary>
-		private DocumentStyle style;
+		private DGD style;
 
 		//*!CreateP::ObjectRenderer.ParentParagraph
 		/// <summary>
 		/// Gets or sets parent paragraph of item.
 		/// </summary>
-		private Paragraph parentParagraph;
+		private LXC parentParagraph;
 
 		//*!CreateP::ObjectRenderer.Attributes
 		/// <summary>
 		/// Gets or sets parsed attributes of item.
 		/// </summary>
-		private OOXMLAttributes attributes;
+		private EJD attributes;
 
 		//*!CreateP::ObjectRenderer.StrokeDashArray
 		/// <summary>
@@ -106,7 +111,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets image.
 		/// </summary>
-		private OOXMLImage image;
+		private TTC image;
 
 		#endregion
 
@@ -114,14 +119,14 @@ namespace ImageGear.Formats.OpenXml
 
 		//*!CreateM::ObjectRenderer.ObjectRenderer(OpenXmlElement,Paragraph,DocumentStyle,Document,ObjectRenderer)
 		/// <summary>
-		/// Initializes a new instance of the <see cref="ObjectRenderer"/> class.
+		/// Initializes a new instance of the <see cref="DVC"/> class.
 		/// </summary>
 		/// <param name="element">Element which define shape.</param>
 		/// <param name="paragraph"><see cref="Paragraph"/> element which refers to the specified element.</param>
-		/// <param name="params"><see cref="DocumentStyle"/> of element.</param>
+		/// <param name="params"><see cref="DGD"/> of element.</param>
 		/// <param name="document"><see cref="Document"/> element.</param>
 		/// <param name="baseElement">Base element.</param>
-		protected ObjectRenderer(OpenXmlElement element, Paragraph paragraph, DocumentStyle @params, Document document, ObjectRenderer baseElement)
+		protected DVC(OpenXmlElement element, LXC paragraph, DGD @params, LCD document, DVC baseElement)
 		{
 			this.element = element;
 			this.ParentParagraph = paragraph;
@@ -133,7 +138,7 @@ namespace ImageGear.Formats.OpenXml
 			this.endArrow = StrokeArrowValues.None;
 
 			// The container comes from the paragraph's node style and always has a fixed size.
-			this.Container = OOXMLFrameworkElement.Create(this.ParentParagraph.BindingElement.NodeStyle);
+			this.Container = IQC.GH(this.ParentParagraph.BindingElement.SP);
 			this.Container.Style = this.Style;
 			this.Container.HasFixedSize = true;
 		}
@@ -146,7 +151,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets container of item.
 		/// </summary>
-		public OOXMLFrameworkElement Container
+		public IQC Container
 		{
 			get
 			{
@@ -226,7 +231,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or set base element of item to represent.
 		/// </summary>
-		protected ObjectRenderer BaseElement
+		protected DVC BaseElement
 		{
 			get
 			{
@@ -242,7 +247,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets <see cref="Document"/> instance.
 		/// </summary>
-		protected Document Document
+		protected LCD Document
 		{
 			get
 			{
@@ -258,7 +263,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or set style of item.
 		/// </summary>
-		protected DocumentStyle Style
+		protected DGD Style
 		{
 			get
 			{
@@ -274,7 +279,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets parent paragraph of item.
 		/// </summary>
-		protected Paragraph ParentParagraph
+		protected LXC ParentParagraph
 		{
 			get
 			{
@@ -290,7 +295,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets parsed attributes of item.
 		/// </summary>
-		protected OOXMLAttributes Attributes
+		protected EJD Attributes
 		{
 			get
 			{
@@ -354,7 +359,7 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Gets or sets image.
 		/// </summary>
-		protected OOXMLImage Image
+		protected TTC Image
 		{
 			get
 			{
@@ -374,43 +379,43 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Parses attributes of the element.
 		/// </summary>
-		/// <returns><see cref="OOXMLAttributes"/> of the element.</returns>
-		protected abstract OOXMLAttributes ParseElement();
+		/// <returns><see cref="EJD"/> of the element.</returns>
+		protected abstract EJD AB();
 
 		//*!CreateM::ObjectRenderer.DetermineProperties
 		/// <summary>
 		/// Determines item properties.
 		/// </summary>
-		public virtual void DetermineProperties()
+		public virtual void Z()
 		{
-			this.Attributes = this.ParseElement();
+			this.Attributes = this.AB();
 
 			double x, y;
 			// Left and Top are used when a relative horizontal position is given; otherwise the
 			// margins are used.
-			if (this.Attributes.Style.ContainsKey("mso-position-horizontal-relative"))
+			if (this.Attributes.D.ContainsKey("mso-position-horizontal-relative"))
 			{
-				x = this.Attributes.Left;
-				y = this.Attributes.Top;
+				x = this.Attributes.N;
+				y = this.Attributes.O;
 			}
 			else
 			{
-				x = this.Attributes.MarginLeft;
-				y = this.Attributes.MarginTop;
+				x = this.Attributes.P;
+				y = this.Attributes.Q;
 			}
 			// Size is set before positions are converted, because the conversion below scales Size
 			// as well.
 			this.DetermineSize();
 			this.Pos = new Point(x, y);
 
-			if (!this.Attributes.IsInPoints)
+			if (!this.Attributes.I)
 			{
 				// For a VML shape the lookup uses the parent element rather than the shape.
 				OpenXmlElement current = this.element is DocumentFormat.OpenXml.Vml.Shape ? this.element.Parent : this.element;
 
-				ShapeTypeLookup lookup = new ShapeTypeLookup(this.Document.ShapeTypeStorage, current, this.ParentParagraph.BindingElement.NodeStyle.CurrentProperties);
-				this.Size = lookup.ConvertToPoints(this.Size);
-				this.Pos = lookup.ConvertToPoints(this.Pos);
+				IVC lookup = new IVC(this.Document.ShapeTypeStorage, current, this.ParentParagraph.BindingElement.SP.TN);
+				this.Size = lookup.D(this.Size);
+				this.Pos = lookup.D(this.Pos);
 			}
 
 			if (this.BaseElement != null)
@@ -419,14 +424,14 @@ namespace ImageGear.Formats.OpenXml
 				this.Pos = new Point(this.Pos.X + this.BaseElement.Pos.X, this.Pos.Y + this.BaseElement.Pos.Y);
 			}
 
-			if (this.Attributes.Position == OOXMLAttributes.PositionType.Paragraph)
+			if (this.Attributes.M == EJD.DJD.C)
 			{
 				// Only top-level paragraph-anchored items move their offset to the container; Pos
 				// is then zeroed so the offset is not applied twice.
 				if (this.BaseElement == null)
 				{
-					this.Container.PositionX = new RelativeLength(this.Pos.X);
-					this.Container.PositionY = new RelativeLength(this.Pos.Y);
+					this.Container.PositionX = new YRC(this.Pos.X);
+					this.Container.PositionY = new YRC(this.Pos.Y);
 
 					this.CorrectMargin();
 
@@ -441,13 +446,13 @@ namespace ImageGear.Formats.OpenXml
 		/// </summary>
 		protected virtual void DetermineSize()
 		{
-			double width = this.Attributes.Width;
-			double height = this.Attributes.Height;
+			double width = this.Attributes.E;
+			double height = this.Attributes.F;
 
 			bool isFixedWidth, isFixedHeight;
 			// Fixed flags change only when size correction reports success; otherwise earlier
 			// values stay.
-			if (ShapeTypeLookup.SizeCorrection(this.Attributes, this.ParentParagraph.BindingElement.NodeStyle.CurrentProperties, ref width, ref height, out isFixedWidth, out isFixedHeight))
+			if (IVC.E(this.Attributes, this.ParentParagraph.BindingElement.SP.TN, ref width, ref height, out isFixedWidth, out isFixedHeight))
 			{
 				this.IsFixedWidth = isFixedWidth;
 				this.IsFixedHeight = isFixedHeight;
@@ -460,32 +465,32 @@ namespace ImageGear.Formats.OpenXml
 		/// <summary>
 		/// Determines wrap mode.
 		/// </summary>
-		protected virtual void DetermineMode()
+		protected virtual void CB()
 		{
-			string adjust = this.Attributes.ModeAdjust;
+			string adjust = this.Attributes.BB;
 			if (!string.IsNullOrEmpty(adjust))
 			{
 				switch (adjust)
 				{
 					case "left":
-						this.Container.AddAdjust(new NoWrapAdjust(false));
+						this.Container.HH(new MirrorCoordTransform(false));
 						break;
 					case "right":
-						this.Container.AddAdjust(new NoWrapAdjust(true));
+						this.Container.HH(new MirrorCoordTransform(true));
 						break;
 					case "largest":
 					case "square":
 						// Square and largest block wrapping on both sides.
-						this.Container.AddAdjust(new NoWrapAdjust(true));
-						this.Container.AddAdjust(new NoWrapAdjust(false));
+						this.Container.HH(new MirrorCoordTransform(true));
+						this.Container.HH(new MirrorCoordTransform(false));
 						break;
 				}
 			}
 
-			double textRotation = this.Attributes.TextRotation;
+			double textRotation = this.Attributes.EB;
 			if (textRotation != 0)
 			{
-				this.Container.AddAdjust(new RotateAdjust(textRotation, null, null));
+				this.Container.HH(new RotateCoordTransform(textRotation, null, null));
 			}
 		}
 
@@ -496,19 +501,19 @@ namespace ImageGear.Formats.OpenXml
 		/// <param name="width">Width of text box.</param>
 		/// <param name="offsetX">X offset relative to the paragraph.</param>
 		/// <param name="offsetY">Y offset relative to the paragraph.</param>
-		protected void DetermineTextBox(double width, double offsetX, double offsetY)
+		protected void DB(double width, double offsetX, double offsetY)
 		{
 			TextBoxContent textBoxContent = this.DetermineArrows();
 			if (textBoxContent != null)
 			{
 				// The current layout position is saved and restored at the end, since text box
 				// content is laid out at the box's own position.
-				double x = this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.X;
-				double y = this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.Y;
-				this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.X = this.Pos.X + offsetX;
-				this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.Y = this.Pos.Y + offsetY;
+				double x = this.Container.BindingElement.SP.TN.N.X;
+				double y = this.Container.BindingElement.SP.TN.N.Y;
+				this.Container.BindingElement.SP.TN.N.X = this.Pos.X + offsetX;
+				this.Container.BindingElement.SP.TN.N.Y = this.Pos.Y + offsetY;
 
-				Thickness padding = this.Attributes.Padding;
+				ZED padding = this.Attributes.FB;
 				if (padding != null)
 				{
 					// The padding is reduced by the offset already applied, and never goes below
@@ -522,29 +527,24 @@ namespace ImageGear.Formats.OpenXml
 					else
 						padding.Top = 0;
 
-					this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.X += padding.Left.Value;
-					this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.Y += padding.Top.Value;
+					this.Container.BindingElement.SP.TN.N.X += padding.Left.Value;
+					this.Container.BindingElement.SP.TN.N.Y += padding.Top.Value;
 					// Width left for content is the box width less the left and right padding.
 					width -= padding.Left.Value;
 					width -= padding.Right.Value;
 				}
 
-				DocumentStyle current = this.Style != null ? this.Style.FindParent() : null;
-				if (current != null)
-				{
-					// The parent style's paragraph and container properties are copied so text box
-					// content inherits them.
-					current.CopyProperty(current.SetProperty(Paragraph.ParagraphProperty), false);
-					current.CopyProperty(current.SetProperty(Paragraph.ContainerProperty), false);
-				}
+				// The style with its parent's formatting merged back in, so text box content
+				// inherits it.
+				DGD current = this.Style != null ? this.Style.U(this.Document) : null;
 
-				Paragraph previous = null;
+				LXC previous = null;
 				foreach (OpenXmlElement item in textBoxContent.Elements())
 				{
 					DocumentFormat.OpenXml.Wordprocessing.Paragraph paragraph = item as DocumentFormat.OpenXml.Wordprocessing.Paragraph;
 					if (paragraph != null)
 					{
-						previous = Paragraph.Copy(paragraph, previous, this.Container.BindingElement, width, current, this.Document);
+						previous = LXC.UG(paragraph, previous, this.Container.BindingElement, width, current, this.Document);
 						this.Container.Add(previous);
 					}
 					else
@@ -552,7 +552,7 @@ namespace ImageGear.Formats.OpenXml
 						Table table = item as Table;
 						if (table != null)
 						{
-							OOXMLTable item1 = OOXMLTable.Copy(table, previous, width, this.Container.BindingElement, current, this.Document);
+							ZUC item1 = ZUC.UG(table, previous, width, this.Container.BindingElement, current, this.Document);
 							if (item1 != null)
 								this.Container.Add(item1);
 							// A table breaks the chain, so the next paragraph does not continue
@@ -564,11 +564,11 @@ namespace ImageGear.Formats.OpenXml
 							SdtBlock sdtBlock = item as SdtBlock;
 							if (sdtBlock != null)
 							{
-								SdtContent item1 = SdtContent.Copy(sdtBlock, previous, this.Container.BindingElement, width, current, this.Document);
+								MCD item1 = MCD.UG(sdtBlock, previous, this.Container.BindingElement, width, current, this.Document);
 								if (item1 != null)
 								{
 									this.Container.Add(item1);
-									previous = item1.LastItem;
+									previous = item1.BL;
 								}
 							}
 						}
@@ -579,15 +579,15 @@ namespace ImageGear.Formats.OpenXml
 				{
 					// A trailing extra break on the last item is removed so it adds no empty line
 					// at the end of the box.
-					if (previous.ExtraBreak)
+					if (previous.NG(OWC.D))
 					{
 						if (this.Container.IndexOf(previous) == this.Container.Count - 1)
 							this.Container.Remove(previous);
 					}
 				}
 
-				this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.X = x;
-				this.Container.BindingElement.NodeStyle.CurrentProperties.CurrentPosition.Y = y;
+				this.Container.BindingElement.SP.TN.N.X = x;
+				this.Container.BindingElement.SP.TN.N.Y = y;
 			}
 		}
 
@@ -601,29 +601,29 @@ namespace ImageGear.Formats.OpenXml
 			double margin = 0;
 
 			// A percent offset has priority; margin-left is used only when no percent is given.
-			if (this.Attributes.Style.ContainsKey("mso-left-percent"))
+			if (this.Attributes.D.ContainsKey("mso-left-percent"))
 			{
-				value = this.Attributes.Style["mso-left-percent"];
+				value = this.Attributes.D["mso-left-percent"];
 			}
 			if (string.IsNullOrEmpty(value))
 			{
-				if (this.Attributes.Style.ContainsKey("margin-left"))
+				if (this.Attributes.D.ContainsKey("margin-left"))
 				{
-					value = this.Attributes.Style["margin-left"];
+					value = this.Attributes.D["margin-left"];
 					if (!string.IsNullOrEmpty(value))
 					{
 						// The parsed unit is divided by 1000; with a plain margin, value is
 						// cleared and only the margin number is passed on.
-						margin = CssValueParser.ParseUnit(value) / 1000;
+						margin = JDD.E(value) / 1000;
 						value = null;
 					}
 				}
 			}
 
 			string relative = null;
-			if (this.Attributes.Style.ContainsKey("mso-left-percent-position-horizontal-relative"))
+			if (this.Attributes.D.ContainsKey("mso-left-percent-position-horizontal-relative"))
 			{
-				relative = this.Attributes.Style["mso-left-percent-position-horizontal-relative"];
+				relative = this.Attributes.D["mso-left-percent-position-horizontal-relative"];
 			}
 
 			// The horizontal position is only recalculated when a percent or relative anchor
@@ -636,46 +636,46 @@ namespace ImageGear.Formats.OpenXml
 				{
 					TextWrap wrap = this.element.GetFirstChild<TextWrap>();
 					if (wrap != null)
-						this.SetWrapping(wrap);
+						this.FB(wrap);
 				}
 
-				this.Container.PositionX = RelativeLength.CreatePosition(RelativeLength.CreateMarginLeft(this.Container.PositionX.Value, margin, value, relative, this.ParentParagraph), this.Size.Width, this.Container.Wrapping != null && this.Container.Wrapping.Flow, this.ParentParagraph, this.Style, this.Document);
+				this.Container.PositionX = YRC.CalculateX(YRC.SetFramePositionX(this.Container.PositionX.Value, margin, value, relative, this.ParentParagraph), this.Size.Width, this.Container.Wrapping != null && this.Container.Wrapping.C, this.ParentParagraph, this.Style, this.Document);
 			}
 
 			value = null;
 			margin = 0;
 
-			if (this.Attributes.Style.ContainsKey("mso-top-percent"))
+			if (this.Attributes.D.ContainsKey("mso-top-percent"))
 			{
-				value = this.Attributes.Style["mso-top-percent"];
+				value = this.Attributes.D["mso-top-percent"];
 			}
 			if (string.IsNullOrEmpty(value))
 			{
-				if (this.Attributes.Style.ContainsKey("margin-top"))
+				if (this.Attributes.D.ContainsKey("margin-top"))
 				{
-					value = this.Attributes.Style["margin-top"];
+					value = this.Attributes.D["margin-top"];
 					if (!string.IsNullOrEmpty(value))
 					{
-						margin = CssValueParser.ParseUnit(value) / 1000;
+						margin = JDD.E(value) / 1000;
 						value = null;
 					}
 				}
 			}
 
 			relative = null;
-			if (this.Attributes.Style.ContainsKey("mso-top-percent-position-vertical-relative"))
+			if (this.Attributes.D.ContainsKey("mso-top-percent-position-vertical-relative"))
 			{
-				relative = this.Attributes.Style["mso-top-percent-position-vertical-relative"];
+				relative = this.Attributes.D["mso-top-percent-position-vertical-relative"];
 			}
 
 			if (this.Container.Wrapping == null)
 			{
 				var wrap = this.element.GetFirstChild<TextWrap>();
 				if (wrap != null)
-					this.SetWrapping(wrap);
+					this.FB(wrap);
 			}
 
-			this.Container.PositionY = RelativeLength.CreateVerticalPosition(RelativeLength.CreateMarginTop(this.Container.PositionY.Value, margin, value, relative, this.ParentParagraph), this.Size.Height, this.Container.Wrapping != null && this.Container.Wrapping.Flow, this.ParentParagraph, this.Style, this.Document);
+			this.Container.PositionY = YRC.CalculateY(YRC.SetFramePositionY(this.Container.PositionY.Value, margin, value, relative, this.ParentParagraph), this.Size.Height, this.Container.Wrapping != null && this.Container.Wrapping.C, this.ParentParagraph, this.Style, this.Document);
 		}
 
 		//*!CreateM::ObjectRenderer.SetWrapping(W::TextWrap)
@@ -683,13 +683,13 @@ namespace ImageGear.Formats.OpenXml
 		/// Sets wrap style.
 		/// </summary>
 		/// <param name="wrap"><see cref="TextWrap"/> to retrieve.</param>
-		protected void SetWrapping(TextWrap wrap)
+		protected void FB(TextWrap wrap)
 		{
 			if (this.Container.Wrapping == null)
 			{
 				// The default wrapping sits behind text for a negative z-index and in front
 				// otherwise.
-				this.Container.Wrapping = new OOXMLWrapping(this.Attributes.ZIndex < 0 ? WrapStyle.Behind : WrapStyle.InFront, 0, 0, 0, 0);
+				this.Container.Wrapping = new YZC(this.Attributes.V < 0 ? XZC.D : XZC.E, 0, 0, 0, 0);
 			}
 
 			if (wrap.Type == null || !wrap.Type.HasValue)
@@ -699,7 +699,7 @@ namespace ImageGear.Formats.OpenXml
 			{
 				case WrapValues.None:
 					{
-						this.Container.Wrapping.Style = WrapStyle.Inline;
+						this.Container.Wrapping.Style = XZC.A;
 						break;
 					}
 
@@ -709,30 +709,30 @@ namespace ImageGear.Formats.OpenXml
 					{
 						// In a paragraph that is empty apart from shapes, square, tight, through
 						// and top-and-bottom wrapping are ignored.
-						if (this.ParentParagraph.IsContentEmpty(LineMode2.Shape))
+						if (IsContentEmpty(this.ParentParagraph))
 							break;
 
-						this.Container.Wrapping.Style = WrapStyle.Floating;
-						this.Container.Wrapping.Margin.Left = this.Attributes.DistanceFromLeft;
-						this.Container.Wrapping.Margin.Top = this.Attributes.DistanceFromTop;
-						this.Container.Wrapping.Margin.Right = this.Attributes.DistanceFromRight;
-						this.Container.Wrapping.Margin.Bottom = this.Attributes.DistanceFromBottom;
+						this.Container.Wrapping.Style = XZC.B;
+						this.Container.Wrapping.Margin.Left = this.Attributes.R;
+						this.Container.Wrapping.Margin.Top = this.Attributes.S;
+						this.Container.Wrapping.Margin.Right = this.Attributes.T;
+						this.Container.Wrapping.Margin.Bottom = this.Attributes.U;
 						break;
 					}
 
 				case WrapValues.TopAndBottom:
 					{
-						if (this.ParentParagraph.IsContentEmpty(LineMode2.Shape))
+						if (IsContentEmpty(this.ParentParagraph))
 							break;
 
-						this.Container.Wrapping.Style = WrapStyle.Topmost;
+						this.Container.Wrapping.Style = XZC.C;
 
-						var formatting = this.Container.BindingElement.NodeStyle.CurrentProperties.ParagraphFormatting;
-						this.Container.Wrapping.Margin.Left = formatting.MarginLeft;
-						this.Container.Wrapping.Margin.Top = this.Attributes.DistanceFromTop;
+						var formatting = this.Container.BindingElement.SP.TN.M;
+						this.Container.Wrapping.Margin.Left = formatting.Left;
+						this.Container.Wrapping.Margin.Top = this.Attributes.S;
 						// Left and right margins both take the paragraph's left margin.
-						this.Container.Wrapping.Margin.Right = formatting.MarginLeft;
-						this.Container.Wrapping.Margin.Bottom = this.Attributes.DistanceFromBottom;
+						this.Container.Wrapping.Margin.Right = formatting.Left;
+						this.Container.Wrapping.Margin.Bottom = this.Attributes.U;
 						break;
 					}
 			}
@@ -743,7 +743,7 @@ namespace ImageGear.Formats.OpenXml
 		/// Sets opacity.
 		/// </summary>
 		/// <param name="image">Image</param>
-		protected void SetOpacity(ImageSource image)
+		protected void GB(CQC image)
 		{
 			if (image == null)
 				return;
@@ -752,15 +752,15 @@ namespace ImageGear.Formats.OpenXml
 
 			// A gradient fill takes the place of plain opacity; opacity is set only when there is
 			// no brush.
-			Brush brush = this.GetFill(out opacity);
+			JQC brush = this.GetFill(out opacity);
 			if (brush != null)
 			{
-				bool result = brush.SetValue(image);
+				bool result = brush.FF(image);
 				return;
 			}
 
 			if (opacity != 1.0f)
-				image.Opacity = opacity;
+				image.VF = opacity;
 		}
 
 		//*!CreateM::ObjectRenderer.GetFill(Double)
@@ -768,8 +768,8 @@ namespace ImageGear.Formats.OpenXml
 		/// Gets fill of element.
 		/// </summary>
 		/// <param name="result">Opacity</param>
-		/// <returns><see cref="Brush"/> to retrieve.</returns>
-		protected Brush GetFill(out double result)
+		/// <returns><see cref="JQC"/> to retrieve.</returns>
+		protected JQC GetFill(out double result)
 		{
 			result = 1.0f;
 			foreach (OpenXmlElement element in this.element.Elements())
@@ -779,15 +779,15 @@ namespace ImageGear.Formats.OpenXml
 				{
 					// When several fill elements exist, the opacity of the last one is kept unless
 					// an earlier gradient returns first.
-					result = PrimitiveParser.ToOpacity(fill.Opacity);
+					result = ZZC.H((string)fill.Opacity);
 					if (fill.Type != null)
 					{
 						switch (fill.Type.Value)
 						{
 							case FillTypeValues.Gradient:
-								return OOXMLGradient.Parse(fill, this.Attributes.RotateAngle, this.Size, this.ParentParagraph);
+								return MQC.NH(fill, this.Attributes.X, this.Size, this.ParentParagraph);
 							case FillTypeValues.GradientRadial:
-								return OOXMLGradient.ParseRadial(fill, this.Attributes.RotateAngle, this.ParentParagraph);
+								return MQC.OH(fill, this.Attributes.X, this.ParentParagraph);
 						}
 					}
 				}
@@ -811,9 +811,9 @@ namespace ImageGear.Formats.OpenXml
 
 			// An item with any position definition is given a default wrapping before its wrap
 			// child is read.
-			if (this.Attributes.Position != OOXMLAttributes.PositionType.NoDefinition)
+			if (this.Attributes.M != EJD.DJD.A)
 			{
-				this.Container.Wrapping = new OOXMLWrapping(this.Attributes.ZIndex < 0 ? WrapStyle.Behind : WrapStyle.InFront, 0, 0, 0, 0);
+				this.Container.Wrapping = new YZC(this.Attributes.V < 0 ? XZC.D : XZC.E, 0, 0, 0, 0);
 			}
 
 			TextBoxContent textBoxContent = null;
@@ -836,7 +836,7 @@ namespace ImageGear.Formats.OpenXml
 						{
 							// The inset is stored under the "margin" style key; Add would throw if
 							// that key is already present.
-							this.Attributes.Style.Add("margin", textBox.Inset.Value);
+							this.Attributes.D.Add(WLD.B(16234), textBox.Inset.Value);
 						}
 					}
 				}
@@ -845,7 +845,7 @@ namespace ImageGear.Formats.OpenXml
 					Stroke stroke = element as Stroke;
 					if (stroke != null)
 					{
-						this.StrokeDashArray = PrimitiveParser.ParseStrokeDashArray(stroke);
+						this.StrokeDashArray = ZZC.D(stroke);
 						if (stroke.StartArrow != null)
 						{
 							this.StartArrow = stroke.StartArrow.Value;
@@ -868,7 +868,7 @@ namespace ImageGear.Formats.OpenXml
 							{
 								// Image size comes from the attribute width and height, cut to
 								// whole numbers.
-								this.Image = OOXMLImage.Parse(this.ParentParagraph.BindingElement.NodeStyle, part.GetStream(), (int)this.Attributes.Width, (int)this.Attributes.Height, 0, 0, null);
+								this.Image = TTC.GH(this.ParentParagraph.BindingElement.SP, part.GetStream(), (int)this.Attributes.E, (int)this.Attributes.F, 0, 0, null);
 								if (this.Image != null)
 									this.Image.Style = this.Style;
 							}
@@ -880,12 +880,29 @@ namespace ImageGear.Formats.OpenXml
 					TextWrap textWrap = element as TextWrap;
 					if (textWrap != null)
 					{
-						this.SetWrapping(textWrap);
+						this.FB(textWrap);
 					}
 				}
 			}
 
 			return textBoxContent;
+		}
+
+		/// <summary>
+		/// Whether the paragraph holds nothing but shapes so far, as the shape mode of the twin's
+		/// paragraph reports; the Word map's paragraph has no such member.
+		/// </summary>
+		/// <param name="paragraph">Paragraph to check.</param>
+		/// <returns>True when every inline of the paragraph is a shape container.</returns>
+		private static bool IsContentEmpty(LXC paragraph)
+		{
+			foreach (FQC inline in paragraph.Inlines)
+			{
+				if (!(inline is IQC))
+					return false;
+			}
+
+			return true;
 		}
 		#endregion
 	}
