@@ -24,6 +24,12 @@ namespace A
 		#region members
 
 		/// <summary>
+		/// The prefix EJD puts before each key of the style attribute it parses, so style entries
+		/// are looked up under it.
+		/// </summary>
+		private static readonly string StyleKeyPrefix = WLD.B(32427);
+
+		/// <summary>
 		/// Source element; its children supply the fill, stroke, image data, text box and wrap
 		/// settings.
 		/// </summary>
@@ -393,7 +399,7 @@ namespace A
 			double x, y;
 			// Left and Top are used when a relative horizontal position is given; otherwise the
 			// margins are used.
-			if (this.Attributes.D.ContainsKey("mso-position-horizontal-relative"))
+			if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "mso-position-horizontal-relative"))
 			{
 				x = this.Attributes.N;
 				y = this.Attributes.O;
@@ -601,15 +607,15 @@ namespace A
 			double margin = 0;
 
 			// A percent offset has priority; margin-left is used only when no percent is given.
-			if (this.Attributes.D.ContainsKey("mso-left-percent"))
+			if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "mso-left-percent"))
 			{
-				value = this.Attributes.D["mso-left-percent"];
+				value = this.Attributes.D[StyleKeyPrefix + "mso-left-percent"];
 			}
 			if (string.IsNullOrEmpty(value))
 			{
-				if (this.Attributes.D.ContainsKey("margin-left"))
+				if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "margin-left"))
 				{
-					value = this.Attributes.D["margin-left"];
+					value = this.Attributes.D[StyleKeyPrefix + "margin-left"];
 					if (!string.IsNullOrEmpty(value))
 					{
 						// The parsed unit is divided by 1000; with a plain margin, value is
@@ -621,9 +627,9 @@ namespace A
 			}
 
 			string relative = null;
-			if (this.Attributes.D.ContainsKey("mso-left-percent-position-horizontal-relative"))
+			if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "mso-left-percent-position-horizontal-relative"))
 			{
-				relative = this.Attributes.D["mso-left-percent-position-horizontal-relative"];
+				relative = this.Attributes.D[StyleKeyPrefix + "mso-left-percent-position-horizontal-relative"];
 			}
 
 			// The horizontal position is only recalculated when a percent or relative anchor
@@ -645,15 +651,15 @@ namespace A
 			value = null;
 			margin = 0;
 
-			if (this.Attributes.D.ContainsKey("mso-top-percent"))
+			if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "mso-top-percent"))
 			{
-				value = this.Attributes.D["mso-top-percent"];
+				value = this.Attributes.D[StyleKeyPrefix + "mso-top-percent"];
 			}
 			if (string.IsNullOrEmpty(value))
 			{
-				if (this.Attributes.D.ContainsKey("margin-top"))
+				if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "margin-top"))
 				{
-					value = this.Attributes.D["margin-top"];
+					value = this.Attributes.D[StyleKeyPrefix + "margin-top"];
 					if (!string.IsNullOrEmpty(value))
 					{
 						margin = JDD.E(value) / 1000;
@@ -663,9 +669,9 @@ namespace A
 			}
 
 			relative = null;
-			if (this.Attributes.D.ContainsKey("mso-top-percent-position-vertical-relative"))
+			if (this.Attributes.D.ContainsKey(StyleKeyPrefix + "mso-top-percent-position-vertical-relative"))
 			{
-				relative = this.Attributes.D["mso-top-percent-position-vertical-relative"];
+				relative = this.Attributes.D[StyleKeyPrefix + "mso-top-percent-position-vertical-relative"];
 			}
 
 			if (this.Container.Wrapping == null)
