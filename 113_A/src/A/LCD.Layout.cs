@@ -21,10 +21,9 @@ namespace A
     /// GetDocumentBackground), on this map's style DGD, whose builders are the AI methods of the
     /// table ZUC, row LYC, cell KWC, paragraph LXC and run MKD, its numbering MYC and its page OIE,
     /// made as the PowerPoint core OLD makes a slide's page (CreateEmptySlide, GetBackgroundColor).
-    /// Each new page takes its header PTC and footer EGD, which nothing else builds. Z neither
-    /// starts nor ends the text formatter (LCD.Formatter, which no file holds), and a page size
-    /// below the formatter's measured minimum (DocumentCore's IGWordPaginationException) is not
-    /// checked for the same reason.
+    /// Each new page takes its header PTC and footer EGD, which nothing else builds. Z starts and
+    /// ends the text formatter (Formatter) as DocumentCore's Layout does; a page size below the
+    /// formatter's measured minimum (DocumentCore's IGWordPaginationException) is not checked.
     /// </summary>
     internal partial class LCD
     {
@@ -34,6 +33,23 @@ namespace A
         private Size layoutSize;
         private ImGearWordRenderOptions renderOptions;
         private DocumentNumberer numberer;
+        private DocumentFormatter formatter;
+
+        /// <summary>
+        /// Formats and measures the paragraphs of the layout.
+        /// </summary>
+        public DocumentFormatter Formatter
+        {
+            get
+            {
+                if (formatter == null)
+                {
+                    formatter = new DocumentFormatter(this);
+                }
+
+                return formatter;
+            }
+        }
 
         /// <summary>
         /// Numbers the list paragraphs of the layout.
@@ -74,6 +90,7 @@ namespace A
             renderOptions = options;
             pages.Clear();
             Numberer.Clear();
+            Formatter.BeginLayout();
             pages.Add(NewPage(size, true));
 
             LXC previous = null;
@@ -107,6 +124,10 @@ namespace A
                     previous = content != null ? content.BL : null;
                 }
             }
+
+            // The formatter is disposed after each layout, and BeginLayout is called again on the
+            // next one.
+            Formatter.Dispose();
 
             return pages.ToArray();
         }

@@ -13,11 +13,16 @@ namespace A
     /// Gives the cell's text to the WPF text formatter. Item must be set before any call, or
     /// GetTextRun fails on the null item.
     /// </summary>
-    internal class CellTextSource : TextSource
+    /// <remarks>
+    /// The Word map's measure source of a single run (PLD under the PowerPoint map), which the
+    /// formatter DocumentFormatter's J formats; it stood as a second CellTextSource (the built one
+    /// is the Excel map's) and is renamed so both build.
+    /// </remarks>
+    internal class RunTextSource : TextSource
     {
         // Methods
 
-        public CellTextSource()
+        public RunTextSource()
             : base()
         {
         }
