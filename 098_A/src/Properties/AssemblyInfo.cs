@@ -14,6 +14,7 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("ImageGear.Formats.DICOM")]
 [assembly: InternalsVisibleTo("ImageGear.Vector")]
 [assembly: InternalsVisibleTo("ImageGear.Recognition")]
+[assembly: InternalsVisibleTo("ImageGear.Formats.Office")]
 
 // The annotation part draws and burns its marks with the core's internal page, DIB and display members.
 [assembly: InternalsVisibleTo("ImageGear.ART")]

@@ -22,7 +22,7 @@ namespace A
 		/// <summary>
 		/// A null stream is reported as not recognised rather than throwing.
 		/// </summary>
-		public override bool CO(XZ stream)
+		public override bool CO(FH stream)
 		{
 			if (stream == null)
 			{
@@ -31,31 +31,31 @@ namespace A
 			return LCD.V(stream.OB);
 		}
 
-		public override int PN(XZ stream, TU options)
+		public override int PN(FH stream, TU options)
 		{
 			// -1 here does not report a page count.
 			return -1;
 		}
 
-		public override ImageGear.Core.ImGearRasterPage EO(XZ stream, int pageIndex, WX callback, TU options)
+		public override ImageGear.Core.ImGearRasterPage EO(FH stream, int pageIndex, IW callback, TU options)
 		{
 			// Single-page raster loading returns null; Word files open through FO as whole
 			// documents.
 			return null;
 		}
 
-		public override ImageGear.Core.ImGearPage DO(XZ stream, int pageIndex, WX callback, TU options)
+		public override ImageGear.Core.ImGearPage DO(FH stream, int pageIndex, IW callback, TU options)
 		{
             ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "DO not implemented");
             return null;
 		}
 
-		public override void GO(ImageGear.Core.ImGearPage page, XZ stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, TU options)
+		public override void GO(ImageGear.Core.ImGearPage page, FH stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, TU options)
 		{
             ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "GO not implemented");
 		}
 
-		public override ImageGear.Core.ImGearDocument FO(XZ stream, int firstPage, int pageCount, WX callback, TU options)
+		public override ImageGear.Core.ImGearDocument FO(FH stream, int firstPage, int pageCount, IW callback, TU options)
 		{
 			if (stream == null)
 			{
@@ -77,7 +77,7 @@ namespace A
 			return new ImageGear.Formats.Office.ImGearWordDocument(lcd, firstPage, pageCount);
 		}
 
-		public override void HO(ImageGear.Core.ImGearDocument document, XZ stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, TU options)
+		public override void HO(ImageGear.Core.ImGearDocument document, FH stream, int pageIndex, ImageGear.Formats.ImGearCompressions compression, ImageGear.Formats.ImGearSavingModes savingMode, ImageGear.Formats.ImGearSaveOptions saveOptions, TU options)
 		{
             ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.InvalidOperation, "HO not implemented");
 		}

@@ -219,7 +219,7 @@ namespace A
 
             public override void R(OTD bounds)
             {
-                SetBounds(bounds, new MatrixTransform(m11, m12, m21, m22, offsetX, offsetY));
+                SetBounds(bounds, new System.Windows.Media.MatrixTransform(m11, m12, m21, m22, offsetX, offsetY));
             }
 
             public override void S(double xDelta, double yDelta)

@@ -7,7 +7,7 @@ namespace ImageGear.Core
     [Serializable]
     public class ImGearDocument : IDisposable
     {
-        private readonly List<ImGearPage> pages;
+        private List<ImGearPage> pages;
         private ImGearMetadataHead metadata = new ImGearMetadataHead();
         private bool disposed;
 
@@ -27,6 +27,13 @@ namespace ImageGear.Core
             get { return pages; }
         }
 
+        /// <summary>The pages, for a document that builds its list after it is made.</summary>
+        protected List<ImGearPage> m_Pages
+        {
+            get { return pages; }
+            set { pages = value; }
+        }
+
         public ImGearMetadataHead Metadata
         {
             get { return metadata; }
@@ -39,6 +46,12 @@ namespace ImageGear.Core
         }
 
         public virtual void Dispose()
+        {
+            Dispose(true);
+        }
+
+        /// <summary>Releases the pages; a document that holds more releases it first.</summary>
+        protected virtual void Dispose(bool disposing)
         {
             pages.Clear();
             disposed = true;

@@ -203,5 +203,13 @@ namespace ImageGear.Core
         ImGearErrorFileOpen = ERR_FILE_OPERATION,
         /// <summary>The name the WPF text renderer (053) raises a bad mark by.</summary>
         InvalidARTMarkDefinition = IG_ERROR_INVALIDPARAM,
+        /// <summary>The names the Office filters, documents and pages (113) raise these codes by.</summary>
+        InvalidOperation = FAILED_OPERATION,
+        DocumentHandlerFileMissing = FILE_READ_ERROR,
+        BadPageFunction = ERROR_CODE_PAGE_IS_NOT_SUPPORTED_FOR_OPERATION,
+        GeneralError = INTERNAL_ERROR,
+        FileIsCorrupted = ERR_FILE_CORRUPTED,
+        RenderingFailure = FAILED_OPERATION,
+        UnsupportedByFilter = UNSUPPORTED_OPERATION,
     }
 }

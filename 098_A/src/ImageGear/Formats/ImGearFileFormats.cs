@@ -81,6 +81,14 @@ namespace ImageGear.Formats
         {
             FH io = new StreamAdapter(stream, XY.A, false);
             KY filter = Find(io, null);
+            // A filter of whole pages loads the document itself (an Office document lays out its
+            // pages together).
+            GY documentFilter = filter as GY;
+            if (documentFilter != null)
+            {
+                io.SB(0, EZ.A);
+                return documentFilter.JO(io, firstPage, count, IW.ONE_FILE, filter.MO());
+            }
             int pages = filter.TN(io, filter.MO());
             int last = count < 0 ? pages : Math.Min(pages, firstPage + count);
             ImGearDocument document = new ImGearDocument();

@@ -36,6 +36,10 @@ namespace ImageGear.Formats
         DOCX = 27,
         XLSX = 28,
         PPTX = 29,
+        /// <summary>The names the Office filters (113) give their formats.</summary>
+        Word = DOCX,
+        Excel = XLSX,
+        OfficeOpenXmlPowerPoint = PPTX,
         WMF = 30,
         HDPHOTO = 31,
         JBIG = 32,

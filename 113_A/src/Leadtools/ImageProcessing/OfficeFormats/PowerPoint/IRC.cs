@@ -50,13 +50,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </summary>
       /// 
       /// <param name="filePackage">
-      /// An XZ that represents an Office file.
+      /// An FH that represents an Office file.
       /// </param>
       /// 
       /// <returns>
       /// True if this service can load the file for viewing or editing.
       /// </returns>
-      public override bool CO(XZ filePackage)
+      public override bool CO(FH filePackage)
       {
          // A null package is reported as not loadable rather than raising an exception.
          if (filePackage == null)
@@ -73,11 +73,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
       /// <summary>
       /// Retrieves the number of logical pages associated with the document
-      /// stored in the specified <see cref="XZ"/>.
+      /// stored in the specified <see cref="FH"/>.
       /// </summary>
       /// 
       /// <param name="storage">
-      /// An XZ that represents an Office file.
+      /// An FH that represents an Office file.
       /// </param>
       /// 
       /// <param name="loadOptions">
@@ -89,10 +89,10 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// when <paramref name="storage"/> is null.
       /// </returns>
       /// 
-      /// <seealso cref="XZ"/>
+      /// <seealso cref="FH"/>
       /// <seealso cref="TU"/>
       /// <seealso cref="CO"/>
-      public override int PN(XZ storage, TU loadOptions)
+      public override int PN(FH storage, TU loadOptions)
       {
          // -1 signals a null package. Any other value comes from OLD.Y.
          if (storage == null)
@@ -130,7 +130,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <returns>
       /// Always returns <b>null</b>.
       /// </returns> 
-      public override ImGearRasterPage EO(XZ filePackage, int zeroBasedPageNumber, WX loadFlags, TU loadOptions)
+      public override ImGearRasterPage EO(FH filePackage, int zeroBasedPageNumber, IW loadFlags, TU loadOptions)
       {
          return null;
       }
@@ -140,7 +140,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       #region LoadPage
 
       /// <summary>
-      /// Loads a page of the Microsoft Office document stored in the given <see cref="XZ"/>.
+      /// Loads a page of the Microsoft Office document stored in the given <see cref="FH"/>.
       /// </summary>
       /// 
       /// <remarks>
@@ -149,7 +149,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </remarks>
       /// 
       /// <param name="filePackage">
-      /// The <see cref="XZ"/> (a.k.a. the file) from which to load the page.
+      /// The <see cref="FH"/> (a.k.a. the file) from which to load the page.
       /// </param>
       /// 
       /// <param name="zeroBasedPageNumber">
@@ -165,7 +165,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// </param>
       /// 
       /// <returns>
-      /// A new <see cref="ImGearPage"/> containing the data in the given XZ, or <b>null</b>
+      /// A new <see cref="ImGearPage"/> containing the data in the given FH, or <b>null</b>
       /// when the page does not exist.
       /// </returns>
       /// 
@@ -175,7 +175,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <b>ImGearErrorCodes.DocumentHandlerFileMissing</b> - The file parts needed to load the
       /// document were not found.
       /// </exception>
-      public override ImGearPage DO(XZ filePackage, int zeroBasedPageNumber, WX loadFlags, TU loadOptions)
+      public override ImGearPage DO(FH filePackage, int zeroBasedPageNumber, IW loadFlags, TU loadOptions)
       {
          if (filePackage == null)
          {
@@ -242,7 +242,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <param name="saveFlags">
       /// This parameter is not used.
       /// </param>
-      public override void GO(ImGearPage page, XZ filePackage,
+      public override void GO(ImGearPage page, FH filePackage,
           int zeroBasedPageNumber, ImGearCompressions compression,
           ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU saveFlags)
       {
@@ -254,11 +254,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       #region LoadDocument
 
       /// <summary>
-      /// Loads the Microsoft Office document stored in the given <see cref="XZ"/>.
+      /// Loads the Microsoft Office document stored in the given <see cref="FH"/>.
       /// </summary>
       /// 
       /// <param name="filePackage">
-      /// The <see cref="XZ"/> from which to load the document.
+      /// The <see cref="FH"/> from which to load the document.
       /// </param>
       /// 
       /// <param name="zeroBasedFirstPageNumber">
@@ -281,14 +281,14 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// A new <see cref="ImGearDocument"/>.
       /// </returns>
       /// 
-      /// <seealso cref="XZ"/>
+      /// <seealso cref="FH"/>
       /// <seealso cref="ImGearDocument"/>
       /// 
       /// <exception cref="ImGearException">
       /// ImGearErrorCodes.DocumentHandlerFileMissing - The file parts needed to load the document were not found.
       /// </exception>
-      public override ImGearDocument FO(XZ filePackage, int zeroBasedFirstPageNumber,
-                                        int pageCount, WX loadFlags, TU loadOptions)
+      public override ImGearDocument FO(FH filePackage, int zeroBasedFirstPageNumber,
+                                        int pageCount, IW loadFlags, TU loadOptions)
       {
          if (filePackage == null)
          {
@@ -326,7 +326,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
       /// <summary>
       /// Saves an <see cref="ImGearDocument"/> into a Microsoft Office document at the
-      /// given <see cref="XZ"/>.
+      /// given <see cref="FH"/>.
       /// </summary>
       /// 
       /// <remarks>
@@ -360,7 +360,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <param name="saveFlags">
       /// This parameter is not used.
       /// </param>
-      public override void HO(ImGearDocument document, XZ filePackage,
+      public override void HO(ImGearDocument document, FH filePackage,
           int zeroBasedPageNumber, ImGearCompressions compression,
           ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU saveFlags)
       {

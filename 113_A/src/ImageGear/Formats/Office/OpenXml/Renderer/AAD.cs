@@ -442,7 +442,7 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		public override void TransformOutlineDimension(RZC dim)
 		{
 			Rect layoutRect = new Rect(dim.X, dim.Y, dim.Width, dim.Height);
-			MatrixTransform matrix = new MatrixTransform(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
+			System.Windows.Media.MatrixTransform matrix = new System.Windows.Media.MatrixTransform(this.m11, this.m12, this.m21, this.m22, this.offsetX, this.offsetY);
 			layoutRect = matrix.TransformBounds(layoutRect);
 			dim.K(layoutRect);
 		}
