@@ -81,10 +81,9 @@ namespace ImageGear.Formats
         {
             FH io = new StreamAdapter(stream, XY.A, false);
             KY filter = Find(io, null);
-            // A filter of whole pages loads the document itself (an Office document lays out its
-            // pages together).
+            // An Office filter loads the document itself: it lays out the document's pages together.
             GY documentFilter = filter as GY;
-            if (documentFilter != null)
+            if (documentFilter != null && (filter.A == ImGearFormats.DOCX || filter.A == ImGearFormats.XLSX || filter.A == ImGearFormats.PPTX))
             {
                 io.SB(0, EZ.A);
                 return documentFilter.JO(io, firstPage, count, IW.ONE_FILE, filter.MO());
