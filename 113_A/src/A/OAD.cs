@@ -33,13 +33,18 @@ namespace A
     private object C = new object();
 
     /// <summary>
+    /// The document whose pages the array holds; it loads the pages that are still null.
+    /// </summary>
+    internal ImGearDocument Document { get; set; }
+
+    /// <summary>
     /// Takes the list as given without copying, so S can hand over a list of cloned pages it
     /// already built.
     /// </summary>
     private OAD(System.Collections.ArrayList A, int B)
     {
       this.A = A;
-      // D is added to every index passed to BB, so index 0 of this array maps to page D of the
+      // D is added to every index passed to GetPage, so index 0 of this array maps to page D of the
       // document.
       D = B;
     }
@@ -111,12 +116,12 @@ namespace A
           // for page 5.
           if (base[index] == null)
           {
-            ImageGear.Formats.Office.ImGearPowerPointDocument A = this.B as ImageGear.Formats.Office.ImGearPowerPointDocument;
+            ImageGear.Formats.Office.ImGearPowerPointDocument A = this.Document as ImageGear.Formats.Office.ImGearPowerPointDocument;
             // Only a PowerPoint document can supply pages; for any other owner a null slot stays
             // null and null is returned.
             if (A != null)
             {
-              base[index] = (ImageGear.Core.ImGearPage)A.BB(D + index);
+              base[index] = (ImageGear.Core.ImGearPage)A.GetPage(D + index);
             }
           }
 
@@ -153,7 +158,7 @@ namespace A
       OAD C = new OAD(B, D);
       // The copy shares the same owning document, so its own null slots can still be loaded later
       // with the same D offset.
-      C.B = this.B;
+      C.Document = this.Document;
       C.IsReadOnly = this.IsReadOnly;
 
       return C;
@@ -229,7 +234,7 @@ namespace A
       {
         while (A.MoveNext())
         {
-          ImageGear.Core.ImGearPage B = (ImageGear.Core.ImGearPage)A.Current;
+          ImageGear.Formats.Office.ImGearPowerPointPage B = A.Current as ImageGear.Formats.Office.ImGearPowerPointPage;
 
           if (B != null)
           {

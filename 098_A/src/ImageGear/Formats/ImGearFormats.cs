@@ -111,6 +111,7 @@ namespace ImageGear.Formats
         PDF = (int)ImGearFormats.PDF << 16 | (int)ImGearCompressions.NONE,
         PS = (int)ImGearFormats.PS << 16 | (int)ImGearCompressions.NONE,
         DOC = (int)ImGearFormats.DOCX << 16 | (int)ImGearCompressions.NONE,
+        PPTX = (int)ImGearFormats.PPTX << 16 | (int)ImGearCompressions.NONE,
         XPS = (int)ImGearFormats.XPS << 16 | (int)ImGearCompressions.NONE,
         SVG = (int)ImGearFormats.SVG << 16 | (int)ImGearCompressions.NONE,
         DICOM = (int)ImGearFormats.DICOM << 16 | (int)ImGearCompressions.NONE,

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using ImageGear.Core;
 
 namespace ImageGear.Formats.Office
@@ -11,7 +12,7 @@ namespace ImageGear.Formats.Office
 		/// <summary>
 		/// Прочитанная презентация.
 		/// </summary>
-		private A.PGePowerPointPresentation mPresentation;
+		private A.OLD mPresentation;
 
 		/// <summary>
 		/// Индекс первой страницы документа.
@@ -24,12 +25,17 @@ namespace ImageGear.Formats.Office
 		private int mPageCount;
 
 		/// <summary>
+		/// The slide pages in the range, loaded on demand; the document's list holds them.
+		/// </summary>
+		private A.OAD mPages;
+
+		/// <summary>
 		/// Инициализирует новый экземпляр <see cref="ImGearPowerPointDocument"/>.
 		/// </summary>
 		/// <param name="pPresentation">Прочитанная презентация.</param>
 		/// <param name="pFirstPage">Индекс первой страницы.</param>
 		/// <param name="pPageCount">Количество страниц.</param>
-		internal ImGearPowerPointDocument(A.PGePowerPointPresentation pPresentation, int pFirstPage, int pPageCount)
+		internal ImGearPowerPointDocument(A.OLD pPresentation, int pFirstPage, int pPageCount)
 		{
 			mPresentation = pPresentation;
 			mFirstPage = pFirstPage;
@@ -42,7 +48,7 @@ namespace ImageGear.Formats.Office
 		/// <summary>
 		/// Возвращает страницы документа.
 		/// </summary>
-		public override ImGearDocumentPageArray Pages
+		public new List<ImGearPage> Pages
 		{
 			get
 			{
@@ -80,7 +86,7 @@ namespace ImageGear.Formats.Office
 		/// <summary>
 		/// Создает копию документа.
 		/// </summary>
-		public override ImGearDocument Clone()
+		public ImGearDocument Clone()
 		{
 			base.CheckDisposed();
 			// The clone gets its own presentation copy with the same page range, so disposing one
@@ -98,13 +104,13 @@ namespace ImageGear.Formats.Office
 			base.CheckDisposed();
 			// Only the upper bound is checked; the page array never holds indices below its first
 			// page.
-			if (pIndex >= mPresentation.SlideCount)
+			if (pIndex >= mPresentation.PageCount)
 			{
 				return null;
 			}
 
-			A.PGePowerPointSlide slide = mPresentation.GetSlide(pIndex);
-			return new ImGearPowerPointPage(this, new A.PGeSlideSource(slide), pIndex);
+			A.OIE slide = mPresentation.RenderPage(pIndex);
+			return new ImGearPowerPointPage(this, new A.OBE(slide), pIndex);
 		}
 
 		/// <summary>
@@ -121,10 +127,11 @@ namespace ImageGear.Formats.Office
 						mPresentation.Dispose();
 						// The page array is made writable again so it can be cleared;
 						// InitializePages locks it read-only.
-						A.PGePowerPointPageArray pages = m_Pages as A.PGePowerPointPageArray;
+						A.OAD pages = mPages;
 						if (pages != null)
 						{
 							pages.IsReadOnly = false;
+							pages.Clear();
 						}
 
 						m_Pages.Clear();
@@ -144,18 +151,18 @@ namespace ImageGear.Formats.Office
 		/// </summary>
 		private void InitializePages()
 		{
-			A.PGePowerPointPageArray pages = m_Pages as A.PGePowerPointPageArray;
+			A.OAD pages = mPages;
 			if (pages != null)
 			{
-				pages.Release();
+				pages.T();
 			}
 
-			int slideCount = mPresentation.SlideCount;
+			int slideCount = mPresentation.PageCount;
 			// The first page is clamped into range; with zero slides it becomes -1 and no pages
 			// are added.
 			int first = mFirstPage < 0 ? 0 : mFirstPage < slideCount ? mFirstPage : slideCount - 1;
 
-			pages = new A.PGePowerPointPageArray(first);
+			pages = new A.OAD(first);
 			pages.Document = this;
 
 			if (slideCount != 0)
@@ -171,7 +178,14 @@ namespace ImageGear.Formats.Office
 			}
 
 			pages.IsReadOnly = true;
-			m_Pages = pages;
+			mPages = pages;
+			// The document's list holds the pages: reading them through the array loads each slide.
+			m_Pages = new List<ImGearPage>();
+			foreach (ImGearPowerPointPage page in pages)
+			{
+				page.FB(this);
+				m_Pages.Add(page);
+			}
 		}
 	}
 }

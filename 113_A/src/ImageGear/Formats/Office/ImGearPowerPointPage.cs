@@ -33,7 +33,7 @@ namespace ImageGear.Formats.Office
 		/// <summary>
 		/// When the slide cannot be loaded, this returns Empty instead of throwing.
 		/// </summary>
-		internal override A.GY UB
+		internal override A.SY UB
 		{
 			get
 			{
@@ -45,11 +45,11 @@ namespace ImageGear.Formats.Office
 				{
 					return slide.UB;
 				}
-				return A.GY.Empty;
+				return A.SY.VVT;
 			}
 		}
 
-		internal override ImGearVectorPage WB
+		public override object WB
 		{
 			get
 			{
@@ -169,12 +169,12 @@ namespace ImageGear.Formats.Office
 			return rasterPage;
 		}
 
-		internal override void KB( A.CY item )
+		internal override void KB( A.OY item )
 		{
 			ImGearException.ThrowError( ImGearErrorCodes.NOT_SUPPORTED, A.WLD.B( 19023 ) );
 		}
 
-		internal override void MB( A.EY item )
+		internal override void MB( A.QY item )
 		{
 			ImGearException.ThrowError( ImGearErrorCodes.NOT_SUPPORTED, A.WLD.B( 19146 ) );
 		}
@@ -196,19 +196,19 @@ namespace ImageGear.Formats.Office
 			}
 		}
 
-		internal override void FB( ImGearDocument owner )
+		internal void FB( ImGearDocument owner )
 		{
-			base.FB( owner );
+			Document = owner;
 		}
 
-		internal override void GB()
+		internal void GB()
 		{
-			base.GB();
+			Document = null;
 			// After the page leaves its document, LoadSlide can no longer reload it.
 			pageIndex = -1;
 		}
 
-		internal override bool XB( ImGearSavingFormats format )
+		internal bool XB( ImGearSavingFormats format )
 		{
 			if( format == ImGearSavingFormats.PPTX )
 			{
@@ -225,8 +225,8 @@ namespace ImageGear.Formats.Office
 			if( document != null && pageIndex >= 0 )
 			{
 				// Builds a new slide from the source page's slide content. This relies on
-				// document.BB returning a page whose slide is already loaded.
-				ImGearPowerPointPage sourcePage = document.BB( pageIndex );
+				// document.GetPage returning a page whose slide is already loaded.
+				ImGearPowerPointPage sourcePage = document.GetPage( pageIndex );
 				slide = new A.OBE( sourcePage.slide.Content );
 				base.YB = slide.DIB;
 			}

@@ -64,7 +64,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             return false;
          }
 
-         return OLD.X(filePackage.OB);
+         return OLD.IsValid(filePackage.OB);
       }
 
       #endregion // CanLoadFile
@@ -94,13 +94,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <seealso cref="CO"/>
       public override int PN(FH storage, TU loadOptions)
       {
-         // -1 signals a null package. Any other value comes from OLD.Y.
+         // -1 signals a null package. Any other value comes from OLD.NumberOfPages.
          if (storage == null)
          {
             return -1;
          }
 
-         return OLD.Y(storage.OB);
+         return OLD.NumberOfPages(storage.OB);
       }
 
       #endregion // GetDocumentPageCount
@@ -188,13 +188,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          {
             // A package that cannot be opened throws an exception. A page index with no slide
             // returns null.
-            if (!doc.FB(filePackage.OB, false))
+            if (!doc.Load(filePackage.OB, false))
             {
                ImGearException.ThrowError(ImGearErrorCodes.DocumentHandlerFileMissing, WLD.B(367));
             }
 
             // Requests exactly one slide, starting at the given index.
-            OIE[] slides = doc.GB(zeroBasedPageNumber, 1);
+            OIE[] slides = doc.RenderPages(zeroBasedPageNumber, 1);
 
             if (slides == null || slides.Length < 1)
             { return null; }
@@ -299,7 +299,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          // ImGearPowerPointDocument.
          OLD doc = new OLD();
 
-         if (!doc.FB(filePackage.OB, false))
+         if (!doc.Load(filePackage.OB, false))
          {
             ImGearException.ThrowError(ImGearErrorCodes.DocumentHandlerFileMissing, WLD.B(367));
          }
@@ -310,11 +310,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             zeroBasedFirstPageNumber = 0;
          }
 
-         // A negative count means all remaining slides. For example, with W = 10 and start 3 the
+         // A negative count means all remaining slides. For example, with PageCount = 10 and start 3 the
          // count is 7; with start 12 it is 0.
          if (pageCount < 0)
          {
-            pageCount = Math.Max(0, doc.W - zeroBasedFirstPageNumber); //[-V3073]
+            pageCount = Math.Max(0, doc.PageCount - zeroBasedFirstPageNumber); //[-V3073]
          }
 
          return new ImGearPowerPointDocument(doc, zeroBasedFirstPageNumber, pageCount);
