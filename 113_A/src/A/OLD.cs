@@ -29,7 +29,7 @@ namespace A
         private List<OIE> pages;
         private System.Windows.ResourceDictionary textStyles;
         private System.Windows.ResourceDictionary textListStyles;
-        private BXC settings;
+        private PGeOfficeResourceInitializer settings;
 
         #endregion
 
@@ -123,7 +123,7 @@ namespace A
             this.textStyles = new System.Windows.ResourceDictionary();
             this.textListStyles = new System.Windows.ResourceDictionary();
             this.Defaults = new CDD();
-            this.settings = new BXC();
+            this.settings = new PGeOfficeResourceInitializer();
             this.Formatter = new MTC(this);
         }
 

@@ -13,10 +13,10 @@ namespace A
 		// Свойства печатной страницы документа.
 		private DocumentFormat.OpenXml.Wordprocessing.PageMargin m_PageMargin;
 		// Схема для цвета.
-		private List<PGeOfficeUtils.PGePair<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues,
+		private List<XXC.VXC<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues,
 			DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues>> m_ColorSchemeMapping;
 		// Размер страницы задаваемый пользователем (Используется только для шаблонов и слайдов).
-		private PGeOfficeUtils.PGePair<double, double> m_UserPageSize;
+		private XXC.VXC<double, double> m_UserPageSize;
 
 		/// <summary>
 		/// Инициализирует новый экземпляр <see cref="PGeOfficeResourceInitializer"/>.
@@ -43,7 +43,7 @@ namespace A
 		/// <summary>
 		/// Размер страницы задаваемый пользователем (Используется только для шаблонов и слайдов).
 		/// </summary>
-		public PGeOfficeUtils.PGePair<double, double> UserPageSize
+		public XXC.VXC<double, double> UserPageSize
 		{
 			get
 			{
@@ -73,7 +73,7 @@ namespace A
 		/// <summary>
 		/// Схема для цвета.
 		/// </summary>
-		public List<PGeOfficeUtils.PGePair<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues,
+		public List<XXC.VXC<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues,
 			DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues>> ColorSchemeMapping
 		{
 			get
