@@ -25,7 +25,7 @@ namespace ImageGear.Formats.Office
 		private int mPageCount;
 
 		/// <summary>
-		/// The slide pages in the range, loaded on demand; the document's list holds them.
+		/// The page array of the range: it loads a slide's page when the page is first read.
 		/// </summary>
 		private A.OAD mPages;
 
