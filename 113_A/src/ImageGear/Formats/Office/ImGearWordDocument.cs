@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
 using ImageGear.Core;
 namespace ImageGear.Formats.Office
@@ -31,7 +32,7 @@ namespace ImageGear.Formats.Office
 		/// <summary>
 		/// Accesses the pages for this document.
 		/// </summary>
-		public override ImGearDocumentPageArray Pages
+		public new List<ImGearPage> Pages
 		{
 			get
 			{
@@ -58,7 +59,7 @@ namespace ImageGear.Formats.Office
 			}
 		}
 
-		public override Core.ImGearDocument Clone()
+		public Core.ImGearDocument Clone()
 		{
 			CheckDisposed();
 			// Clones the underlying Word document and repaginates the copy with the same page
@@ -98,7 +99,7 @@ namespace ImageGear.Formats.Office
 			// events.
 			if (m_Pages != null)
 			{
-				foreach (ImGearPage page in m_Pages)
+				foreach (ImGearWordPage page in m_Pages)
 				{
 					if (page != null)
 					{
@@ -107,9 +108,8 @@ namespace ImageGear.Formats.Office
 				}
 			}
 
-		    var pages = new ImGearDocumentPageArray();
-			pages.B = this;
-			ImGearDocumentPageArray imPages = pages;
+		    var pages = new List<ImGearPage>();
+			List<ImGearPage> imPages = pages;
 
 			int atStart;
 
@@ -132,12 +132,13 @@ namespace ImageGear.Formats.Office
 					// Each page keeps its index in the full pagination, not its position in this
 					// range.
 					var page = new ImGearWordPage(new A.OBE(singlePages[i]), i);
+					page.FB(this);
 
 					imPages.Add(page);
 				}
 			}
 
-		    m_Pages = ImGearDocumentPageArray.P(imPages);
+		    m_Pages = imPages;
 		}
 
 		protected override void Dispose(bool disposing)

@@ -56,7 +56,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        internal override A.GY UB
+        internal override A.SY UB
         {
             get
             {
@@ -66,7 +66,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        internal override ImageGear.Core.ImGearVectorPage WB
+        public override object WB
         {
             get
             {
@@ -141,12 +141,12 @@ namespace ImageGear.Formats.Office
             return m_VectorPage.HC(topLeftLocation, imggearSize, resolutionX, resolutionY, 24);
         }
 
-        internal override void KB(A.CY item)
+        internal override void KB(A.OY item)
         {
             ImGearException.ThrowError(ImGearErrorCodes.InvalidOperation, "KB unimplemented");
         }
 
-        internal override void MB(A.EY item)
+        internal override void MB(A.QY item)
         {
             ImGearException.ThrowError(ImGearErrorCodes.InvalidOperation, "MB unimplemented");
         }
@@ -161,15 +161,15 @@ namespace ImageGear.Formats.Office
             m_VectorPage.LB(target);
         }
 
-        internal override void FB(ImageGear.Core.ImGearDocument document)
+        internal void FB(ImageGear.Core.ImGearDocument document)
         {
-            base.FB(document);
+            Document = document;
         }
 
-        internal override void GB()
+        internal void GB()
         {
-            // Base cleanup runs before the index is reset and subscribers are told.
-            base.GB();
+            // The page leaves its document before the index is reset and subscribers are told.
+            Document = null;
             m_pageIndex = -1;
 
             // Handlers are notified only if any are attached; the event args are null.
@@ -179,10 +179,10 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        internal override bool XB(ImGearSavingFormats format)
+        internal bool XB(ImGearSavingFormats format)
         {
             // PDF is the only format this page reports as savable.
-            var success = format == ImGearSavingFormats.Pdf;
+            var success = format == ImGearSavingFormats.PDF;
             if (success)
             {
                 return true;
