@@ -5,9 +5,9 @@ namespace A
     using ImageGear.Formats.Office;
     using LIBNAME = WLD;
 
-    internal class ExcelFormatFilter : XU
+    internal class HPC : XU
     {
-        public ExcelFormatFilter()
+        public HPC()
         {
             this.InitializeFormat();
         }
@@ -20,7 +20,7 @@ namespace A
         /// <summary>
         /// A missing source is reported as "not this format" rather than as an error.
         /// </summary>
-        public override bool CO(XZ source)
+        public override bool CO(FH source)
         {
             if (source == null)
             {
@@ -33,7 +33,7 @@ namespace A
         /// <summary>
         /// -1 marks a missing source; otherwise the count comes from FKD.P on the source.
         /// </summary>
-        public override int PN(XZ source, TU control)
+        public override int PN(FH source, TU control)
         {
             if (source == null)
             {
@@ -47,7 +47,7 @@ namespace A
         /// Raster page loading returns null without an error, while vector page loading below
         /// throws.
         /// </summary>
-        public override ImGearRasterPage EO(XZ source, int pageNumber, WX options, TU control)
+        public override ImGearRasterPage EO(FH source, int pageNumber, IW options, TU control)
         {
             return null;
         }
@@ -56,13 +56,13 @@ namespace A
         /// The return is never reached; it is there only because ThrowError is not known to the
         /// compiler to always throw.
         /// </summary>
-        public override ImGearPage DO(XZ source, int pageNumber, WX options, TU control)
+        public override ImGearPage DO(FH source, int pageNumber, IW options, TU control)
         {
             ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(1));
             return null;
         }
 
-        public override void GO(ImGearPage page, XZ destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU control)
+        public override void GO(ImGearPage page, FH destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU control)
         {
             ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(237));
         }
@@ -70,7 +70,7 @@ namespace A
         /// <summary>
         /// A null source yields null instead of an exception, unlike a source that FKD cannot read.
         /// </summary>
-        public override ImGearDocument FO(XZ source, int firstPage, int pageCount, WX options, TU control)
+        public override ImGearDocument FO(FH source, int firstPage, int pageCount, IW options, TU control)
         {
             if (source == null)
             {
@@ -87,7 +87,7 @@ namespace A
             return new ImGearExcelBookDocument(doc, firstPage, pageCount);
         }
 
-        public override void HO(ImGearDocument document, XZ destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU control)
+        public override void HO(ImGearDocument document, FH destination, int pageNumber, ImGearCompressions compression, ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, TU control)
         {
             ImGearException.ThrowError(ImGearErrorCodes.UnsupportedByFilter, LIBNAME.B(418));
         }

@@ -1,5 +1,6 @@
+using System.Collections.Generic;
+using A;
 using ImageGear.Core;
-using ImageGear.Formats.Office.Internal;
 
 namespace ImageGear.Formats.Office
 {
@@ -8,19 +9,20 @@ namespace ImageGear.Formats.Office
     /// </summary>
     public class ImGearExcelBookDocument : ImGearDocument
     {
-        private OfficeDocumentModel workbook;
-        private int renderWidth;
-        private int renderHeight;
+        private FKD workbook;
+        private LZC[] sheets;
+        private int firstSheet;
+        private int sheetCount;
 
-        internal ImGearExcelBookDocument(OfficeDocumentModel workbook, int renderWidth, int renderHeight)
+        internal ImGearExcelBookDocument(FKD workbook, int firstSheet, int sheetCount)
         {
             this.workbook = workbook;
-            this.renderWidth = renderWidth;
-            this.renderHeight = renderHeight;
+            this.firstSheet = firstSheet;
+            this.sheetCount = sheetCount;
             CreatePages();
         }
 
-        public override ImGearDocumentPageArray Pages
+        public new List<ImGearPage> Pages
         {
             get
             {
@@ -29,49 +31,49 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public override ImGearDocument Clone()
+        public ImGearDocument Clone()
         {
             base.CheckDisposed();
             // A disposed-then-cleared workbook gives no clone; otherwise the workbook model is
-            // deep-cloned with the same render size.
+            // deep-cloned with the same sheets.
             if (workbook == null)
             {
                 return null;
             }
-            return new ImGearExcelBookDocument(workbook.Clone(), renderWidth, renderHeight);
+            return new ImGearExcelBookDocument(workbook.Clone(), firstSheet, sheetCount);
         }
 
-        internal SheetRenderData[] RenderSheetPages(int sheetIndex, ImGearExcelPageOrder pageOrder, ref System.Windows.Size pageSize, bool scaleToFit, out int pageCount)
+        internal LZC[] X(int sheetIndex, ImGearExcelPageOrder pageOrder, ref System.Windows.Size pageSize, bool usePrintArea, out int pageCount)
         {
             pageCount = 0;
-            SheetRenderData[] result = null;
+            LZC[] result = null;
             if (workbook != null && sheetIndex >= 0)
             {
-                result = workbook.RenderSheet(sheetIndex, pageSize, (PageOrder)pageOrder, scaleToFit, out pageCount);
+                result = workbook.X(sheetIndex, pageSize, (QKD)pageOrder, usePrintArea, out pageCount);
                 // pageSize is replaced with the sheet's actual size after rendering; on invalid
                 // input it is left unchanged and null is returned.
-                pageSize = workbook.Sheets[sheetIndex].Size;
+                pageSize = workbook.Sheets[sheetIndex].S;
             }
             return result;
         }
 
-        internal SheetRenderData GetSheetData(int sheetIndex)
+        internal LZC Y(int sheetIndex)
         {
-            SheetRenderData result = null;
+            LZC result = null;
             if (workbook != null && sheetIndex >= 0)
             {
-                result = workbook.GetSheetData(sheetIndex);
+                result = sheets[sheetIndex];
             }
             return result;
         }
 
-        internal void SetSheetData(int sheetIndex, SheetRenderData sheetData)
+        internal void Z(int sheetIndex, LZC sheetData)
         {
             if (workbook != null && sheetIndex >= 0)
             {
                 if (sheetData != null)
                 {
-                    workbook.SetSheetData(sheetIndex, sheetData);
+                    workbook.Z(sheetIndex, sheetData);
                 }
             }
         }
@@ -99,7 +101,7 @@ namespace ImageGear.Formats.Office
 
         private void CreatePages()
         {
-            SheetRenderData[] sheets = workbook.RenderPages(renderWidth, renderHeight);
+            sheets = workbook.Y(firstSheet, sheetCount);
             // If rendering gives null, the existing pages are left as they are.
             if (sheets == null)
             {
@@ -113,26 +115,25 @@ namespace ImageGear.Formats.Office
                 {
                     if (oldPage != null)
                     {
-                        oldPage.Detach();
+                        oldPage.Document = null;
                     }
                 }
             }
 
-            ImGearDocumentPageArray pages = new ImGearDocumentPageArray();
-            pages.Document = this;
+            List<ImGearPage> pages = new List<ImGearPage>();
             if (sheets.Length != 0)
             {
                 int index = 0;
-                foreach (SheetRenderData sheet in sheets)
+                foreach (LZC sheet in sheets)
                 {
-                    ImGearExcelBookPage page = new ImGearExcelBookPage(this, index, new SvgVectorPage(sheet.SvgDocument));
-                    page.IsHidden = workbook.IsSheetHidden(index);
+                    ImGearExcelBookPage page = new ImGearExcelBookPage(this, index, new OBE(sheet.SvgDocument));
+                    page.IsHidden = workbook.IsSheetHidden(firstSheet + index);
+                    page.SetDocument(this);
                     pages.Add(page);
                     index++;
                 }
             }
-            // Pages are exposed read-only so callers cannot add or remove sheets.
-            m_Pages = ImGearDocumentPageArray.CreateReadOnly(pages);
+            m_Pages = pages;
         }
     }
 }

@@ -1,10 +1,7 @@
 using System.Windows;
-using System.Windows.Media.Media3D;
-using System.Xml.Linq;
-using DocumentFormat.OpenXml.Packaging;
+using A;
 using ImageGear.Core;
 using ImageGear.Formats;
-using ImageGear.Formats.Conversion;
 
 namespace ImageGear.Formats.Office
 {
@@ -20,7 +17,7 @@ namespace ImageGear.Formats.Office
         private int _sheetIndex = -1;
 
         // the SVG page
-        private SVGPage _svgPage;
+        private OBE _svgPage;
 
         /// <summary>
         /// Set only on pages made by Clone; such a page has no book to reload from, so its SVG page
@@ -35,12 +32,12 @@ namespace ImageGear.Formats.Office
         /// page with no book keeps the given one, since it cannot convert anything. svgPage is read
         /// for its DIB either way, so it must not be null.
         /// </summary>
-        internal ImGearExcelBookPage(ImGearExcelBookDocument excelBook, int index, SVGPage svgPage)
+        internal ImGearExcelBookPage(ImGearExcelBookDocument excelBook, int index, OBE svgPage)
         {
             // remember the book that we're going to belong to once we're loaded
             _excelBook = excelBook;
             _sheetIndex = index;
-            this.InternalDIB = svgPage.DIB;
+            this.YB = svgPage.DIB;
             _isCloned = false;
             IsHidden = false;
 
@@ -55,31 +52,10 @@ namespace ImageGear.Formats.Office
         public bool IsHidden { get { return _isHidden; } internal set { _isHidden = value; } }
 
         /// <summary>
-        /// Reading this forces the sheet conversion on a page that has not loaded yet.
-        /// </summary>
-        internal override Conversion.LineCapMode LineCapMode
-        {
-            get
-            {
-                // ensure we're loaded
-                if (_svgPage == null)
-                    LoadPage();
-
-                // now return what we've got
-                if (_svgPage != null)
-                    return _svgPage.LineCapMode;
-
-                // Round is returned only when loading produced nothing, for example on a book page
-                // whose sheet index is below zero.
-                return Conversion.LineCapMode.Round;
-            }
-        }
-
-        /// <summary>
         /// May still return null when there is no book and no valid sheet index, so callers must
         /// check.
         /// </summary>
-        internal override ImageGear.Core.ImGearVectorPage VectorPage
+        internal ImageGear.Core.ImGearVectorPage VectorPage
         {
             get
             {
@@ -126,7 +102,7 @@ namespace ImageGear.Formats.Office
             {
                 // The clone gets no book and index -1, so it never reloads and depends wholly on
                 // this copy.
-                clonePage = new ImGearExcelBookPage(null, -1, _svgPage.Clone() as SVGPage);
+                clonePage = new ImGearExcelBookPage(null, -1, _svgPage.Clone() as OBE);
                 clonePage._isCloned = true;
             }
 
@@ -184,14 +160,14 @@ namespace ImageGear.Formats.Office
             // Passed by ref because the book may change the requested size, and the new document
             // is built with the size it returns.
             Size newPageSize = new Size(pageWidth, pageHeight);
-            Conversion.SVGDocument[] pages = null;
+            LZC[] pages = null;
 
             try
             {
                 // Needs the book; on a cloned page _excelBook is null.
-                pages = _excelBook.Repaginate(_sheetIndex, pageOrder, ref newPageSize, usePrintArea, out pageCount);
+                pages = _excelBook.X(_sheetIndex, pageOrder, ref newPageSize, usePrintArea, out pageCount);
             }
-            catch (Conversion.NativeMethods.IGExcelPaginationException ex)
+            catch (KVC.IGExcelPaginationException ex)
             {
                 // Pagination errors surface as a general ImGear error that keeps the native
                 // message.
@@ -268,12 +244,12 @@ namespace ImageGear.Formats.Office
 
             if (_svgPage != null)
             {
-                page = _svgPage.Rasterize(resolutionX, resolutionY);
+                page = _svgPage.HC(resolutionX, resolutionY);
             }
             return page;
         }
 
-        internal override ImageGear.Core.ImGearRasterPage Rasterize(int Bpp, double Hres, double Vres)
+        internal override ImageGear.Core.ImGearRasterPage NB(int Bpp, double Hres, double Vres)
         {
             ImageGear.Core.ImGearRasterPage page = null;
 
@@ -284,7 +260,7 @@ namespace ImageGear.Formats.Office
             // we use our local methods to obtain the raster page
             if (_svgPage != null)
             {
-                page = _svgPage.Rasterize(Bpp, Hres, Vres);
+                page = _svgPage.NB(Bpp, Hres, Vres);
             }
 
             return page;
@@ -302,70 +278,33 @@ namespace ImageGear.Formats.Office
             if (_svgPage != null)
             {
                 // This overload always renders the region at 24 bits per pixel.
-                page = _svgPage.Rasterize(Pos, Size, Hres, Vres, 24);
+                page = _svgPage.HC(Pos, Size, Hres, Vres, 24);
             }
 
             return page;
         }
 
         /// <summary>
-        /// Resolution here comes from the converted sheet, so the setters below always throw.
+        /// Resolution here comes from the converted sheet, so the setter below always throws.
         /// </summary>
-        internal override void SetResX(Conversion.HorizontalResolution ResX)
-        {
-            ImGearException.ThrowError(ImGearErrorCodes.BadPageFunction, "SetResX");
-        }
-
-        internal override void SetResY(Conversion.VerticalResolution ResY)
-        {
-            ImGearException.ThrowError(ImGearErrorCodes.BadPageFunction, "SetResY");
-        }
-
-        internal override void SetResolution(int ResX, int ResY, int ResMeasure, int Mode)
+        internal void SetResolution(int ResX, int ResY, int ResMeasure, int Mode)
         {
             ImGearException.ThrowError(ImGearErrorCodes.BadPageFunction, "SetResolution");
         }
 
-        internal override void SetLineCapMode(ImageGear.Formats.Conversion.LineCapStyle Mode)
-        {
-            // ensure we're loaded
-            if (_svgPage == null)
-                LoadPage();
-
-            // pass on the request
-            if (_svgPage != null)
-            {
-                _svgPage.SetLineCapMode(Mode);
-            }
-        }
-
         /// <summary>
-        /// Adds nothing to the base; it only calls it.
+        /// Ties the page to its document.
         /// </summary>
-        internal override void SetDocument(ImageGear.Core.ImGearDocument Document)
+        internal void SetDocument(ImageGear.Core.ImGearDocument Document)
         {
-            base.SetDocument(Document);
+            base.Document = Document;
         }
 
-        internal override void SetPageNumber()
+        internal void SetPageNumber()
         {
-            base.SetPageNumber();
             // After renumbering, the page no longer maps to a sheet of the book, so a later
             // LoadPage does nothing.
             _sheetIndex = -1;
-        }
-
-        /// <summary>
-        /// Excel is the only save format this page reports as supported.
-        /// </summary>
-        internal override bool CanSaveAsFormat(ImGearSavingFormats Format)
-        {
-            switch (Format)
-            {
-                case ImGearSavingFormats.OFFICE_EXCEL:
-                    return true;
-            }
-            return false;
         }
 
         /// <summary>
@@ -378,13 +317,14 @@ namespace ImageGear.Formats.Office
             if (_excelBook != null && _sheetIndex >= 0)
             {
                 // convert the single sheet to its SVG equivalent
-                Conversion.SVGDocument svgDoc = _excelBook.ConvertSheet(_sheetIndex);
+                LZC svgDoc = _excelBook.Y(_sheetIndex);
+                _excelBook.Z(_sheetIndex, svgDoc);
 
                 // load the data into our own SVG page
-                _svgPage = new SVGPage(svgDoc.SvgDocument);
+                _svgPage = new OBE(svgDoc.SvgDocument);
 
                 // copy over the resolution information
-                this.InternalDIB = _svgPage.DIB;
+                this.YB = _svgPage.DIB;
             }
         }
     }

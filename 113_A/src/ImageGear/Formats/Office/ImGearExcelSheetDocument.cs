@@ -1,5 +1,6 @@
 namespace ImageGear.Formats.Office
 {
+    using System.Collections.Generic;
     using A;
     using System.Windows;
 
@@ -28,7 +29,7 @@ namespace ImageGear.Formats.Office
             this.LoadPages(sheetPages);
         }
 
-        public override ImageGear.Core.ImGearDocument Clone()
+        public ImageGear.Core.ImGearDocument Clone()
         {
             // Throws once disposed, like the Pages and size getters.
             base.CheckDisposed();
@@ -62,24 +63,21 @@ namespace ImageGear.Formats.Office
 
         private void LoadPages(LZC[] sheetPages)
         {
-            ImageGear.Core.ImGearDocumentPageArray pages;
-            ImageGear.Core.ImGearDocumentPageArray created = new ImageGear.Core.ImGearDocumentPageArray();
-            // The array is tied to this document before any page is added.
-            created.B = this;
-            pages = created;
+            List<ImageGear.Core.ImGearPage> pages = new List<ImageGear.Core.ImGearPage>();
             // An empty page list leaves an empty page array, not null.
             if (sheetPages.Length != 0)
             {
                 foreach (LZC sheetPage in sheetPages)
                 {
                     ImGearExcelSheetPage value = new ImGearExcelSheetPage(this, sheetPage, new OBE(sheetPage.SvgDocument));
+                    value.AttachDocument(this);
                     pages.Add(value);
                 }
             }
-            base.m_Pages = ImageGear.Core.ImGearDocumentPageArray.P(pages);
+            base.m_Pages = pages;
         }
 
-        public override ImageGear.Core.ImGearDocumentPageArray Pages
+        public new List<ImageGear.Core.ImGearPage> Pages
         {
             get
             {

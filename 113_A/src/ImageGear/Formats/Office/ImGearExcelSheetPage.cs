@@ -1,5 +1,5 @@
+using A;
 using ImageGear.Core;
-using ImageGear.Formats.Office.Internal;
 
 namespace ImageGear.Formats.Office
 {
@@ -10,15 +10,15 @@ namespace ImageGear.Formats.Office
     public class ImGearExcelSheetPage : ImGearVectorPage
     {
         private ImGearExcelSheetDocument document;
-        private SheetRenderData sheetData;
-        private SvgVectorPage renderedPage;
+        private LZC sheetData;
+        private OBE renderedPage;
         private bool isStandaloneCopy;
 
-        internal ImGearExcelSheetPage(ImGearExcelSheetDocument document, SheetRenderData sheetData, SvgVectorPage page)
+        internal ImGearExcelSheetPage(ImGearExcelSheetDocument document, LZC sheetData, OBE page)
         {
             this.document = document;
             this.sheetData = sheetData;
-            base.DibInternal = page.DIB;
+            base.YB = page.DIB;
             isStandaloneCopy = false;
             // With no document the page cannot re-render, so the given page is kept as the
             // rendered content.
@@ -28,7 +28,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        internal override VectorPageKind PageKind
+        internal override SY UB
         {
             get
             {
@@ -38,14 +38,14 @@ namespace ImageGear.Formats.Office
                 }
                 if (renderedPage != null)
                 {
-                    return renderedPage.PageKind;
+                    return renderedPage.UB;
                 }
-                // Falls back to Svg when the sheet could not be rendered.
-                return VectorPageKind.Svg;
+                // Falls back to a vector drawing when the sheet could not be rendered.
+                return SY.VVT;
             }
         }
 
-        internal override ImGearVectorPage InnerVectorPage
+        internal ImGearVectorPage InnerVectorPage
         {
             get
             {
@@ -77,7 +77,7 @@ namespace ImageGear.Formats.Office
             {
                 // The copy owns a cloned page and no document, so it keeps working after this page
                 // is detached or released. Returns null when rendering fails.
-                copy = new ImGearExcelSheetPage(null, null, renderedPage.Clone() as SvgVectorPage);
+                copy = new ImGearExcelSheetPage(null, null, renderedPage.Clone() as OBE);
                 copy.isStandaloneCopy = true;
             }
             return copy;
@@ -121,12 +121,12 @@ namespace ImageGear.Formats.Office
             }
             if (renderedPage != null)
             {
-                result = renderedPage.Render(resolutionX, resolutionY);
+                result = renderedPage.HC(resolutionX, resolutionY);
             }
             return result;
         }
 
-        internal override ImGearRasterPage RasterizeCore(int bitDepth, double resolutionX, double resolutionY)
+        internal override ImGearRasterPage NB(int bitDepth, double resolutionX, double resolutionY)
         {
             ImGearRasterPage result = null;
             if (renderedPage == null)
@@ -135,7 +135,7 @@ namespace ImageGear.Formats.Office
             }
             if (renderedPage != null)
             {
-                result = renderedPage.RasterizeCore(bitDepth, resolutionX, resolutionY);
+                result = renderedPage.NB(bitDepth, resolutionX, resolutionY);
             }
             return result;
         }
@@ -149,27 +149,22 @@ namespace ImageGear.Formats.Office
             }
             if (renderedPage != null)
             {
-                result = renderedPage.Render(origin, size, resolutionX, resolutionY, 24);
+                result = renderedPage.HC(origin, size, resolutionX, resolutionY, 24);
             }
             return result;
         }
 
-        internal override void Rotate(RotationKind rotation)
+        internal override void MB(QY rotation)
         {
-            ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_OPERATION, StringResources.Get(8997));
+            ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_OPERATION);
         }
 
-        internal override void Flip(FlipKind flip)
+        internal override void KB(OY cropArea)
         {
-            ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_OPERATION, StringResources.Get(9110));
+            ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_OPERATION);
         }
 
-        internal override void Crop(int left, int top, int width, int height)
-        {
-            ImGearException.ThrowError(ImGearErrorCodes.UNSUPPORTED_OPERATION, StringResources.Get(9227));
-        }
-
-        internal override void RenderTo(VectorRenderTarget target)
+        internal override void LB(ZX target)
         {
             if (renderedPage == null)
             {
@@ -177,28 +172,28 @@ namespace ImageGear.Formats.Office
             }
             if (renderedPage != null)
             {
-                renderedPage.RenderTo(target);
+                renderedPage.LB(target);
             }
         }
 
-        internal override void AttachDocument(ImGearDocument owner)
+        internal void AttachDocument(ImGearDocument owner)
         {
-            base.AttachDocument(owner);
+            base.Document = owner;
         }
 
         /// <summary>
         /// Without sheet data the page can no longer render, so later renders return null unless
         /// content is already cached.
         /// </summary>
-        internal override void Detach()
+        internal void Detach()
         {
-            base.Detach();
+            base.Document = null;
             sheetData = null;
         }
 
-        internal override bool SupportsSavingFormat(ImGearSavingFormats format)
+        internal bool SupportsSavingFormat(ImageGear.Formats.ImGearSavingFormats format)
         {
-            return format == ImGearSavingFormats.SVG;
+            return format == ImageGear.Formats.ImGearSavingFormats.SVG;
         }
 
         private void LoadRenderedPage()
@@ -206,10 +201,10 @@ namespace ImageGear.Formats.Office
             if (document != null && sheetData != null)
             {
                 // The document must prepare the sheet before its SvgDocument is read.
-                document.PrepareSheet(sheetData);
-                renderedPage = new SvgVectorPage(sheetData.SvgDocument);
+                document.DB(sheetData);
+                renderedPage = new OBE(sheetData.SvgDocument);
                 // Keeps the page's DIB in step with the newly rendered content.
-                base.DibInternal = renderedPage.DIB;
+                base.YB = renderedPage.DIB;
             }
         }
     }
