@@ -34,7 +34,7 @@ namespace A
 		/// Gets the chart kind of this instance.
 		/// </summary>
 		/// <value>The chart kind.</value>
-		public abstract LED O
+		public abstract ChartGroupKind O
 		{
 			get;
 		}
@@ -278,7 +278,7 @@ namespace A
 			}
 
 			// Modify each axis item value
-			if (O == LED.B)
+			if (O == ChartGroupKind.B)
 			{
 				Nullable<double>[] prevVals = null;
 				foreach (uint idx in X)
@@ -295,7 +295,7 @@ namespace A
 					prevVals = axis.VerticalValues.Values;
 				}
 			}
-			else if (O == LED.C)
+			else if (O == ChartGroupKind.C)
 			{
 				if (SeriesGrouping == GroupingValues.Stacked || SeriesGrouping == GroupingValues.PercentStacked)
 				{

@@ -17,7 +17,7 @@ namespace A
     private readonly DocumentFormat.OpenXml.Drawing.Charts.ValueAxis axisElement;
 
     public JLD(DocumentFormat.OpenXml.Drawing.Charts.ValueAxis valueAxis, NAD drawing, GRC chart) :
-      base(PID.B, valueAxis.AxisId.Val, drawing, chart, valueAxis.AxisPosition.Val, valueAxis.Scaling, valueAxis.TickLabelPosition.Val)
+      base(TVC.B, valueAxis.AxisId.Val, drawing, chart, valueAxis.AxisPosition.Val, valueAxis.Scaling, valueAxis.TickLabelPosition.Val)
     {
       axisElement = valueAxis;
       PE(axisElement.TextProperties);

@@ -72,10 +72,10 @@ namespace A
       ownerChart = chart;
       titleAxis = axis;
 
-      titleStyle = Parent.ParaStyles.D(null);
+      titleStyle = Parent.ParaStyles.D((DocumentFormat.OpenXml.Drawing.ListStyle)null);
       insets = new NLD(Parent.GF);
       UWC style = titleStyle.E(0);
-      style.R(new DocumentFormat.OpenXml.Drawing.ParagraphProperties()
+      style.UpdateAttributes(new DocumentFormat.OpenXml.Drawing.ParagraphProperties()
       {
         Alignment = TextAlignmentTypeValues.Center
       });
@@ -107,7 +107,7 @@ namespace A
       foreach (DocumentFormat.OpenXml.Drawing.Paragraph paragraph in paragraphs)
       {
         curLine = XHD.KE(paragraph, curLine, WE.BindingElement,
-          maxTextWidth, titleStyle, insets, Parent.FF, null, true);
+          maxTextWidth, titleStyle, insets, Parent.Framework, null, true);
         WE.SE(curLine);
       }
     }
@@ -239,7 +239,7 @@ namespace A
       {
         if (element is DocumentFormat.OpenXml.Drawing.BodyProperties)
         {
-          insets.I((DocumentFormat.OpenXml.Drawing.BodyProperties)element);
+          insets.LoadInstance((DocumentFormat.OpenXml.Drawing.BodyProperties)element);
           continue;
         }
         if (element is DocumentFormat.OpenXml.Drawing.ListStyle)
@@ -268,7 +268,7 @@ namespace A
         paragraphs.Add(paragraph);
 
         curLine = XHD.KE(paragraph, curLine, textContainer.BindingElement,
-          titleWidth, titleStyle, insets, Parent.FF, null, true);
+          titleWidth, titleStyle, insets, Parent.Framework, null, true);
 
         textContainer.SE(curLine);
       }
@@ -357,7 +357,7 @@ namespace A
 
       if (LineStyle != null)
       {
-        titleArea.GD = LineStyle.Width * TSC.B;
+        titleArea.GD = LineStyle.Width * TSC.LeftRightRatio;
         titleArea.HD = LineStyle.L(Parent.Style);
         titleArea.ID = LineStyle.T();
       }
@@ -439,7 +439,7 @@ namespace A
       // box lands where the layout asked.
       if (insets != null && insets.RotationAngle != 0)
       {
-        VBD org = new VBD(x, y, w, h);
+        BoundingBox org = new BoundingBox(x, y, w, h);
 
         new ZJD(insets.RotationAngle).R(org);
         x = x + x - org.X;

@@ -242,11 +242,11 @@ namespace A
         {
             double height = WE.BoundingBox.I, width = WE.BoundingBox.H;
             bool isVertical = false, isSwapped = false;
-            // Bar orientation is taken from the first group of type LED.B only; with no such
-            // group, both flags stay false.
+            // Bar orientation is taken from the first category axis only, as the bars take it
+            // from there; with no such axis, both flags stay false.
             foreach (SHD group in Parent.PlotArea.HG)
             {
-                if (group.Type == LED.B)
+                if (group.Type == TVC.A)
                 {
                     isVertical = group.IsVertical;
                     isSwapped = group.IsSwapped;
@@ -258,7 +258,7 @@ namespace A
             GTC currentGroup = null;
             int groupStart = 0;
             System.Collections.Generic.List<MLD> entries = new System.Collections.Generic.List<MLD>();
-            // Series of type LED.C are reordered within their own group. groupStart marks where
+            // Series of type ChartGroupKind.C are reordered within their own group. groupStart marks where
             // the current group begins in entries, so inserting at groupStart reverses that
             // group's order, while inserting at ++lastIndex keeps it.
             foreach (MLD item in Parent.F)
@@ -273,7 +273,7 @@ namespace A
                 {
                     // Non-standard groupings keep their order only when isVertical is set;
                     // standard grouping reverses only when both isVertical and isSwapped are set.
-                    case LED.C :
+                    case ChartGroupKind.C :
                         if (series.Parent.SeriesGrouping != DocumentFormat.OpenXml.Drawing.Charts.GroupingValues.Standard)
                         {
                             if (isVertical)
@@ -299,7 +299,7 @@ namespace A
                             entries.Insert(++lastIndex, series);
                             continue;
                         }
-                    // Other series are appended without moving lastIndex. A later LED.C group then
+                    // Other series are appended without moving lastIndex. A later ChartGroupKind.C group then
                     // starts at lastIndex + 1, which can fall before these appended entries.
                     default :
                         entries.Add(series);
@@ -381,7 +381,7 @@ namespace A
             WE.SE(label.WE);
             switch (entry.Parent.O)
             {
-                case LED.B :
+                case ChartGroupKind.B :
                     WED line = entry.YG(WE.BindingElement);
                     line.IsClosed = false;
                     line.UE();
@@ -392,7 +392,7 @@ namespace A
                     line.UC();
                     WE.SE(line);
                     break;
-                case LED.C :
+                case ChartGroupKind.C :
                     WED fill = entry.YG(WE.BindingElement, false);
                     fill.IsClosed = true;
 
@@ -646,7 +646,7 @@ namespace A
             }
             if (LineStyle != null)
             {
-                background.GD = LineStyle.Width * TSC.B;
+                background.GD = LineStyle.Width * TSC.LeftRightRatio;
                 background.HD = LineStyle.L(RG.Style);
                 background.ID = LineStyle.T();
             }
@@ -660,7 +660,7 @@ namespace A
                 // Only when every series is a bar type is the mark width set to half the height of
                 // a measured sample string; otherwise the fixed 24 is used. With no series,
                 // allBars stays true.
-                if (series.Parent.O != LED.C)
+                if (series.Parent.O != ChartGroupKind.C)
                 {
                     allBars = false;
                     break;

@@ -24,7 +24,7 @@ namespace A
 		private OTD initialRect;    // Axis.InitialRect
 		private List<KJE> majorTicks, minorTicks;
 		private SCD majorGridlines, minorGridlines;  // Gridlines
-		private PID axisType;
+		private TVC axisType;
 		private uint axisId;
 		private DC.AxisPositionValues position;
 		private DC.TickLabelPositionValues tickLabelPosition;
@@ -42,7 +42,7 @@ namespace A
 		private double logBase; // Axis.Scaling.LogBase
 		private double shiftLeft, shiftRight, shiftTop, shiftBottom;
 
-		protected SHD(PID type, uint id, NAD plotArea, GRC chartArea, DC.AxisPositionValues position, DC.Scaling scaling, DC.TickLabelPositionValues tickLabelPosition)
+		protected SHD(TVC type, uint id, NAD plotArea, GRC chartArea, DC.AxisPositionValues position, DC.Scaling scaling, DC.TickLabelPositionValues tickLabelPosition)
 			: base(plotArea.GG.OwnerDocument, plotArea.GG.Document)
 		{
 			this.Type = type;
@@ -53,7 +53,7 @@ namespace A
 			this.TickLabelPosition = tickLabelPosition;
 			this.scaling = scaling;
 			this.IsVertical = (this.Position == DC.AxisPositionValues.Left || this.Position == DC.AxisPositionValues.Right);
-			this.paraStyle = this.GG.ParaStyles.D(null);
+			this.paraStyle = this.GG.ParaStyles.D((DD.ListStyle)null);
 			this.CrossType = DC.CrossBetweenValues.Between;
 			this.Orientation = DC.OrientationValues.MinMax;
 			this.LogBase = 0;
@@ -134,7 +134,7 @@ namespace A
 			get { return this.SH * 3; }
 		}
 
-		public PID Type
+		public TVC Type
 		{
 			get { return this.axisType; }
 			private set { this.axisType = value; }
@@ -566,7 +566,7 @@ namespace A
 					label.WE.BoundingBox.I = this.LabelHeight;
 
 					if (this.FillStyle != null)
-						label.FillStyle = this.FillStyle.Q();
+						label.FillStyle = this.FillStyle.Clone();
 
 					label.PE(text, this.Paragraph ?? this.GG.Paragraph, this.paraStyle);
 					this.GG.WE.SE(label.WE);
@@ -595,7 +595,7 @@ namespace A
 			// When the crossing axis line style is "none", a gridline exactly on that axis's
 			// position is skipped. This leaves the gap where the hidden line would be instead of
 			// drawing over it.
-			bool isCrossingAxisNone = CZC.L(this.CrossingAxis.LineStyle).HasValue;
+			bool isCrossingAxisNone = this.CrossingAxis.LineStyle != null && this.CrossingAxis.LineStyle.L(this.GG.Style).HasValue;
 
 			if (this.majorGridlines != null)
 			{
@@ -797,9 +797,9 @@ namespace A
 			if (this.LogBase > 0)
 				return;
 
-			if (this.Type == PID.B)
+			if (this.Type == TVC.B)
 			{
-				// Axes of type PID.B split each major interval into five. Example: 4 majors give
+				// Axes of type TVC.B split each major interval into five. Example: 4 majors give
 				// 21 slots, minus 5 major positions, which leaves 16 minor ticks.
 				this.minorTicks = new List<KJE>(this.MajorTickCount * 5 + 1);
 				for (int i = 0; i <= this.MajorTickCount * 5; ++i)
@@ -836,7 +836,7 @@ namespace A
 			}
 			// Vertical axis labels align toward the axis line: left-aligned when the text sits to
 			// the right of the axis, right-aligned otherwise.
-			this.paraStyle.E(0).R(new DD.ParagraphProperties() { Alignment = text_align });
+			this.paraStyle.E(0).UpdateAttributes(new DD.ParagraphProperties() { Alignment = text_align });
 		}
 
 		public override void PE(DC.ChartShapeProperties properties)
@@ -1052,7 +1052,7 @@ namespace A
 
 		private void DrawMinorGridlines()
 		{
-			bool isCrossingAxisNone = CZC.L(this.CrossingAxis.LineStyle).HasValue;
+			bool isCrossingAxisNone = this.CrossingAxis.LineStyle != null && this.CrossingAxis.LineStyle.L(this.GG.Style).HasValue;
 
 			if (this.minorGridlines == null)
 				return;
@@ -1098,8 +1098,8 @@ namespace A
 
 		private OED CreateTickMark(KJE point, double length, DC.TickMarkValues tickMark)
 		{
-			// Tick lengths are in points and are converted to drawing units by TSC.B.
-			length *= TSC.B;
+			// Tick lengths are in points and are converted to drawing units by TSC.LeftRightRatio.
+			length *= TSC.LeftRightRatio;
 
 			double w2 = 0, h2 = 0;
 			// Outside ticks extend away from the plot: toward negative coordinates for Left and

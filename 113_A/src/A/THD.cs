@@ -11,7 +11,7 @@ namespace A
 	{
 		private readonly CategoryAxis _axis;
 		private double _maxWordWidth;
-		public THD( CategoryAxis axis, NAD xmlLinkProvider, GRC presentationBindingProvider ) : base( PID.A, (uint)( (UnsignedIntegerType)axis.AxisId ).Val, xmlLinkProvider, presentationBindingProvider, ( (AxisPositionValues)axis.AxisPosition.Val ), axis.Scaling, (TickLabelPositionValues)axis.TickLabelPosition.Val )
+		public THD( CategoryAxis axis, NAD xmlLinkProvider, GRC presentationBindingProvider ) : base( TVC.A, (uint)( (UnsignedIntegerType)axis.AxisId ).Val, xmlLinkProvider, presentationBindingProvider, ( (AxisPositionValues)axis.AxisPosition.Val ), axis.Scaling, (TickLabelPositionValues)axis.TickLabelPosition.Val )
 		{
 			_axis = axis;
 			PE( _axis.TextProperties );

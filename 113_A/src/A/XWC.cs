@@ -28,7 +28,7 @@ namespace A
         /// <summary>
         /// The text body settings of the frame.
         /// </summary>
-        protected NLD GF
+        public NLD GF
         {
             get { return this.AppShapeInfo; }
         }

@@ -9,7 +9,7 @@ namespace Drarivan.ImagXpressOfficeSdk
     /// Lays out a chart's plot area: it insets the bounds, collects category and value axes by id,
     /// positions them, and draws the area's fill and outline.
     /// </summary>
-    internal class PlotAreaParsing : DRC
+    internal class NAD : DRC
     {
         #region fields
 
@@ -26,7 +26,7 @@ namespace Drarivan.ImagXpressOfficeSdk
 
         #endregion
         #region constructors
-        public PlotAreaParsing(vCS.PlotArea plotArea, GRC plotArea2)
+        public NAD(vCS.PlotArea plotArea, GRC plotArea2)
             : base(plotArea2.Parent.OwnerDocument, plotArea2.Parent.Document)
         {
             this.plotAreaParsing = plotArea2;
@@ -52,14 +52,14 @@ namespace Drarivan.ImagXpressOfficeSdk
                 var catAx = arg as vCS.CategoryAxis;
                 if (catAx != null)
                 {
-                    injectedAxisLookup[catAx.AxisId.Val] = new DecorateCategoryAxis(catAx, this, plotArea2);
+                    injectedAxisLookup[catAx.AxisId.Val] = new THD(catAx, this, plotArea2);
                     continue;
                 }
 
                 var valAx = arg as vCS.ValueAxis;
                 if (valAx != null)
                 {
-                    injectedAxisLookup[valAx.AxisId.Val] = new DecorateValueAxis(valAx, this, plotArea2);
+                    injectedAxisLookup[valAx.AxisId.Val] = new JLD(valAx, this, plotArea2);
                 }
             }
 
@@ -72,7 +72,7 @@ namespace Drarivan.ImagXpressOfficeSdk
         public static double EG => 16;
 
         /// <summary>
-        /// The outline width scaled by TSC.B, or 0 when there is no line style.
+        /// The outline width scaled by TSC.LeftRightRatio, or 0 when there is no line style.
         /// </summary>
         public double FG
         {
@@ -83,7 +83,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                     return 0;
                 }
 
-                return LineStyle.Width * TSC.B;
+                return LineStyle.Width * TSC.LeftRightRatio;
             }
         }
         public OTD InitialRect
@@ -237,7 +237,7 @@ namespace Drarivan.ImagXpressOfficeSdk
 
             if (this.LineStyle != null)
             {
-                kp_PlotArea.GD = LineStyle.Width * TSC.B;
+                kp_PlotArea.GD = LineStyle.Width * TSC.LeftRightRatio;
                 kp_PlotArea.HD = LineStyle.L(parent.Style);
                 kp_PlotArea.ID = LineStyle.T();
             }

@@ -11,11 +11,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<double>( WLD.B( 14107 ) );
+                return ND<double>( WLD.B( 14107 ) );
             }
             set
             {
-                SetValue<double>(WLD.B(14107), value);
+                OD<double>(WLD.B(14107), value);
             }
         }
 
@@ -23,11 +23,11 @@ namespace Drarivan.ImageGearPresentationForWeb
         {
             get
             {
-                return GetValue<double>(WLD.B(14118));
+                return ND<double>(WLD.B(14118));
             }
             set
             {
-                SetValue<double>(WLD.B(14118), value);
+                OD<double>(WLD.B(14118), value);
             }
         }
 
@@ -35,49 +35,49 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Builds a closed frame with corners rounded by quadratic curves of radius 20 inside the
         /// given box.
         /// </summary>
-        public static XED Create( JSD pRelatedElement, JSD pParentElement, OTD pBoundingBox, Brush pStrokeBrush )
+        public static XED GE( JSD pRelatedElement, JSD pParentElement, OTD pBoundingBox, Brush pStrokeBrush )
         {
             JSD aBindingElement = pRelatedElement.Document.CreateElement( System.String.Empty, WLD.B( 15618 ), WLD.B( 1738 ) ) as JSD;
             XED aXED = new XED( aBindingElement, pRelatedElement );
 
-            aXED.Left = pBoundingBox.Left;
-            aXED.Top = pBoundingBox.Top;
-            aXED.ShapeWidth = pBoundingBox.Width;
-            aXED.ShapeHeight = pBoundingBox.Height;
+            aXED.QC = pBoundingBox.Left;
+            aXED.RC = pBoundingBox.Top;
+            aXED.ShapeWidth = pBoundingBox.H;
+            aXED.ShapeHeight = pBoundingBox.I;
 
-            aXED.StrokeBrush = pStrokeBrush;
+            aXED.KD = pStrokeBrush;
 
             double aLeft = pBoundingBox.Left;
             double aTop = pBoundingBox.Top;
 
-            double aRight = pBoundingBox.Left + pBoundingBox.Width;
-            double aBottom = pBoundingBox.Top + pBoundingBox.Height;
+            double aRight = pBoundingBox.Left + pBoundingBox.H;
+            double aBottom = pBoundingBox.Top + pBoundingBox.I;
 
             aXED.IsClosed = true;
-            aXED.Reset();
+            aXED.UE();
 
             // Starting 20 below the top-left corner lets the first curve turn into the top edge.
-            aXED.MoveTo( aLeft, aTop + 20, true );
-            aXED.Bezier3CurveTo( aLeft, aTop, aLeft + 20, aTop, true );
+            aXED.XC( aLeft, aTop + 20, true );
+            aXED.ZE( aLeft, aTop, aLeft + 20, aTop, true );
 
-            aXED.LineTo( aRight - 20, aTop, true );
-            aXED.Bezier3CurveTo( aRight, aTop, aRight, aTop + 20, true );
+            aXED.XE( aRight - 20, aTop, true );
+            aXED.ZE( aRight, aTop, aRight, aTop + 20, true );
             
-            aXED.LineTo( aRight, aBottom - 20, true );
-            aXED.Bezier3CurveTo( aRight, aBottom, aRight - 20, aBottom, true );
+            aXED.XE( aRight, aBottom - 20, true );
+            aXED.ZE( aRight, aBottom, aRight - 20, aBottom, true );
 
-            aXED.LineTo( aLeft + 20, aBottom, true );
-            aXED.Bezier3CurveTo( aLeft, aBottom, aLeft, aBottom - 20, true );
+            aXED.XE( aLeft + 20, aBottom, true );
+            aXED.ZE( aLeft, aBottom, aLeft, aBottom - 20, true );
 
-            aXED.UpdateData();
+            aXED.VE();
 
             // The computed bounds are overwritten with the caller's box, so the frame keeps the
             // given size rather than its stroke-widened one.
-            aXED.Refresh();
-            aXED.BoundingBox.Left = pBoundingBox.Left;
-            aXED.BoundingBox.Top = pBoundingBox.Top;
-            aXED.BoundingBox.Width = pBoundingBox.Width;
-            aXED.BoundingBox.Height = pBoundingBox.Height;
+            aXED.UC();
+            aXED.BoundingBox.F = pBoundingBox.Left;
+            aXED.BoundingBox.G = pBoundingBox.Top;
+            aXED.BoundingBox.H = pBoundingBox.H;
+            aXED.BoundingBox.I = pBoundingBox.I;
 
             // The frame is inserted before the parent element only when one is given; otherwise it
             // is left detached.

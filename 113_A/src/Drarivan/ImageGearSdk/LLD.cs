@@ -11,6 +11,7 @@ using Color = System.Windows.Media.Color;
 using GraphicFrame = DocumentFormat.OpenXml.Presentation.GraphicFrame;
 using Paragraph = DocumentFormat.OpenXml.Drawing.Paragraph;
 using Style = DocumentFormat.OpenXml.Drawing.Charts.Style;
+using Drarivan.VectorPack.Office.OpenXml;
 
 namespace Drarivan.ImageGearSdk
 {
@@ -19,7 +20,7 @@ namespace Drarivan.ImageGearSdk
 		private ChartPart CHART;
 		private WSC STYLE;
 		private Paragraph PARA;
-		private FYC FORM;
+		private ChartStyleInfo FORM;
 
 		/// <summary>
 		/// Starts with zero text insets, because a chart draws its own text inside the frame rather
@@ -34,7 +35,7 @@ namespace Drarivan.ImageGearSdk
 			GF.Inset.Right = 0;
 			GF.Inset.Bottom = 0;
 
-			Defaults = new FYC();
+			Defaults = new ChartStyleInfo();
 		}
 
 		#region Public Properties
@@ -56,7 +57,7 @@ namespace Drarivan.ImageGearSdk
 		/// <summary>
 		/// Get the chart's defaults.
 		/// </summary>
-		public FYC Defaults
+		public ChartStyleInfo Defaults
 		{
 			get { return FORM; }
 			private set { FORM = value; }
@@ -118,7 +119,7 @@ namespace Drarivan.ImageGearSdk
 		/// <returns></returns>
 		public OED TI()
 		{
-			OED result = OED.GE(FF.O.SP, FF.K);
+			OED result = OED.GE(Framework.O.SP, Framework.K);
 			result.HasFixedPosition = true;
 			return result;
 		}
@@ -136,13 +137,13 @@ namespace Drarivan.ImageGearSdk
 			double[] penPattern = null;
 			if (STROKE != null)
 			{
-				penWidth = STROKE.Width * TSC.B;
+				penWidth = STROKE.Width * TSC.LeftRightRatio;
 				pen = STROKE.L(Style);
 				penPattern = STROKE.T();
 			}
 			// A list for shadows is passed only when MAKESHADOW is set; shapes added to it get the
 			// pen after the main elements, so they are drawn on top of them.
-			GUC HD = new GUC(OBJ, null, null, STROKE);
+			HED HD = new HED(OBJ, null, null, STROKE);
 			List<KRC> SHADOW = (MAKESHADOW ? new List<KRC>(2) : null);
 			ICollection<OHD> ELES = HD.U(SHADOW);
 			foreach (OHD ELE in ELES)
@@ -182,7 +183,7 @@ namespace Drarivan.ImageGearSdk
 				ChartReference REF = ITEM as ChartReference;
 				if (REF != null)
 				{
-					ChartPart CHART = FF.P(REF.Id) as ChartPart;
+					ChartPart CHART = Framework.P(REF.Id) as ChartPart;
 					if (CHART != null)
 					{
 						HandleChart(CHART);
@@ -263,11 +264,11 @@ namespace Drarivan.ImageGearSdk
 				if (FillStyle.P)
 					BF(FRAME);
 				else
-					FRAME.KD = FillStyle.M(FF.L, new Rect(WE.BoundingBox.F, WE.BoundingBox.G, WE.BoundingBox.H, WE.BoundingBox.I), ShapeTransform != null ? ShapeTransform.RotationAngle : 0.0);
+					FRAME.KD = FillStyle.M(Framework.L, new Rect(WE.BoundingBox.F, WE.BoundingBox.G, WE.BoundingBox.H, WE.BoundingBox.I), ShapeTransform != null ? ShapeTransform.RotationAngle : 0.0);
 			if (LineStyle != null)
 			{
-				FRAME.GD = LineStyle.Width * TSC.B;
-				FRAME.HD = LineStyle.L(FF.L);
+				FRAME.GD = LineStyle.Width * TSC.LeftRightRatio;
+				FRAME.HD = LineStyle.L(Framework.L);
 				FRAME.ID = LineStyle.T();
 			}
 
@@ -292,7 +293,7 @@ namespace Drarivan.ImageGearSdk
 				{
 					// Reading the body properties may set insets, so they are forced back to zero
 					// afterwards.
-					GF.I(TXT.BodyProperties);
+					GF.LoadInstance(TXT.BodyProperties);
 
 					GF.Inset.Left = 0;
 					GF.Inset.Top = 0;
@@ -321,14 +322,14 @@ namespace Drarivan.ImageGearSdk
 		{
 			// Only the chosen branch of the alternate content is read; when no branch is chosen,
 			// nothing changes.
-			OpenXmlCompositeElement CHOICE = KRC.MD(ALT);
+			OpenXmlCompositeElement CHOICE = OPC.FF(ALT);
 			if (CHOICE == null)
 				return;
 			foreach (OpenXmlElement SHAPE in CHOICE.Elements())
 			{
 				Style ST = SHAPE as Style;
 				if (ST != null)
-					Defaults.B(ST);
+					Defaults.SetStyle(ST);
 			}
 		}
 		#endregion Chart Creation

@@ -19,6 +19,11 @@ namespace Drarivan.ImageGearSdk
 		/// Fallback palette, used when the style gives no colour for the series accent.
 		/// </summary>
 		private static readonly Color[] CLR = new Color[] { Colors.Blue, Colors.Red, Colors.Green, Colors.Purple, Colors.DarkCyan, Colors.Peru };
+
+		/// <summary>
+		/// The slide chart strings (MLD.resx): the default name of an unnamed series.
+		/// </summary>
+		private static readonly System.Resources.ResourceManager slideResxRM = new System.Resources.ResourceManager(typeof(MLD));
 		#endregion Private Static Fields
 
 		#region Private Fields
@@ -268,7 +273,7 @@ namespace Drarivan.ImageGearSdk
 		{
 			// Accent colours are picked by cycling through six scheme colours starting at value 4
 			// of the scheme colour enum.
-			Color2Type CLRTYPE = WSC.T((SchemeColorValues)(4 + INDEX % 6));
+			Color2Type CLRTYPE = WSC.GetColor((SchemeColorValues)(4 + INDEX % 6));
 			Color? CLR = new XGD(CLRTYPE).F(WSC);
 			Color CLR0 = CLR.HasValue ? CLR.Value : MLD.CLR[(INDEX % MLD.CLR.Length)];
 			// Later series are lightened toward white by INDEX mod 30 over 30. Index 15 mixes
@@ -299,7 +304,7 @@ namespace Drarivan.ImageGearSdk
 			if (LineStyle != null)
 			{
 				if (LineStyle.Width > 0)
-					WE.GD = LineStyle.Width * TSC.B;
+					WE.GD = LineStyle.Width * TSC.LeftRightRatio;
 				WE.ID = LineStyle.T();
 				Color? pen = LineStyle.L(XI.Style);
 				// A style with no colour still draws in the series colour, unless it says there is
@@ -334,7 +339,7 @@ namespace Drarivan.ImageGearSdk
 				{
 					// A gradient is built with empty bounds and used when there is one; otherwise
 					// a solid colour is taken from the fill.
-					GradientBrush GRAD = FillStyle.M(XI.FF.L, Rect.Empty, 0.0) as GradientBrush;
+					GradientBrush GRAD = FillStyle.M(XI.Framework.L, Rect.Empty, 0.0) as GradientBrush;
 					if (GRAD != null)
 						WE.KD = GRAD;
 					else
@@ -348,7 +353,7 @@ namespace Drarivan.ImageGearSdk
 			if (LineStyle != null)
 			{
 				if (LineStyle.Width > 0)
-					WE.GD = LineStyle.Width * TSC.B;
+					WE.GD = LineStyle.Width * TSC.LeftRightRatio;
 				WE.ID = LineStyle.T();
 				Color? pen = LineStyle.L(XI.Style);
 				WE.HD = pen.HasValue ? pen.Value : (LineStyle.IsNoFill ? null : new Color?(BH()));
@@ -369,7 +374,7 @@ namespace Drarivan.ImageGearSdk
 				if (FillStyle.P)
 					BF(WE);
 				else
-					WE.KD = FillStyle.M(XI.FF.L, RECT, 0.0);
+					WE.KD = FillStyle.M(XI.Framework.L, RECT, 0.0);
 			return WE;
 		}
 
@@ -495,7 +500,7 @@ namespace Drarivan.ImageGearSdk
 		/// <returns>default line color</returns>
 		private Color BH()
 		{
-			return BH(Index, XI.FF.L);
+			return BH(Index, XI.Framework.L);
 		}
 		#endregion Series Creation
 	}

@@ -31,12 +31,12 @@ namespace Drarivan.ImageGearSdk.Document.Formats
             this.barChart = barChart;
         }
 
-        public override LED Type
+        public override ChartGroupKind O
         {
-            get { return LED.Bar; }
+            get { return ChartGroupKind.C; }
         }
 
-        public override Drawing.Charts.DataLabelPositionValues BestLabelPos
+        public override Drawing.Charts.DataLabelPositionValues P
         {
             get
             {
@@ -51,25 +51,25 @@ namespace Drarivan.ImageGearSdk.Document.Formats
         /// <summary>
         /// Creates new instance of HTC (Bar Type Chart Object) and fills in all its members
         /// </summary>
-        public static GTC Create(Drawing.Charts.BarChart barChart, GRC parent)
+        public static GTC AB(Drawing.Charts.BarChart barChart, GRC parent)
         {
             // Prepare must run before the object is returned, since drawing relies on the parsed
             // rows, gap width and overlap.
             HTC htc = new HTC(barChart, parent);
-            htc.Prepare();
+            htc.AB();
             return htc;
         }
 
         /// <summary>
         /// Draws shape for each data point of each row in chart model
         /// </summary>
-        public override void DoDraw()
+        public override void Q()
         {
             // Ordinal of the series (row) being drawn
             UInt32 iO = 0;
-            foreach (MLD row in rows)
+            foreach (MLD row in U)
             {
-                int num = row.VerticalValuesCount;
+                int num = row.YI;
                 for (int i = 0; i < num; i++)
                 {
                     // Null for Standard grouping, so the bar then starts at the category axis
@@ -82,25 +82,25 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                     OTD rectData = GetRectangle(row, iO, i, prevRow, out bNegativeY);
                     if (rectData != null)
                     {
-                        WED bindingElement = row.SetShapeForColor(Parent.PlotArea.ShapeContainer.BindingElement, false);
+                        WED bindingElement = row.YG(Parent.PlotArea.WE.BindingElement, false);
 
                         bindingElement.IsClosed = true;
-                        bindingElement.ClearLineTo();
+                        bindingElement.UE();
 
                         // The four corners are added in order so the closed path outlines the
                         // rectangle; a negative width or height still gives a valid outline.
-                        bindingElement.MoveTo(rectData.X, rectData.Y, true);
-                        bindingElement.AddToLineTo(rectData.X + rectData.Width, rectData.Y, true);
-                        bindingElement.AddToLineTo(rectData.X + rectData.Width, rectData.Y + rectData.Height, true);
-                        bindingElement.AddToLineTo(rectData.X, rectData.Y + rectData.Height, true);
+                        bindingElement.XC(rectData.F, rectData.G, true);
+                        bindingElement.XE(rectData.F + rectData.H, rectData.G, true);
+                        bindingElement.XE(rectData.F + rectData.H, rectData.G + rectData.I, true);
+                        bindingElement.XE(rectData.F, rectData.G + rectData.I, true);
 
                         // Normalization comes before the offset so that the plot area's origin is
                         // applied to final coordinates, not to normalized ones.
-                        bindingElement.NormalizesVertical();
-                        bindingElement.HorizontalOffsetPoints(Parent.PlotArea.InitialRect.X, Parent.PlotArea.InitialRect.Y);
-                        bindingElement.InvalidatePoints();
+                        bindingElement.VE();
+                        bindingElement.WC(Parent.PlotArea.InitialRect.F, Parent.PlotArea.InitialRect.G);
+                        bindingElement.UC();
                         
-                        Parent.PlotArea.ShapeContainer.AddToShapes(bindingElement);
+                        Parent.PlotArea.WE.SE(bindingElement);
                     }
                 }
 
@@ -113,15 +113,15 @@ namespace Drarivan.ImageGearSdk.Document.Formats
         /// <summary>
         /// Calculates and draws labels for each data point of each row in chart model 
         /// </summary>
-        public override void DoDrawLabels()
+        public override void R()
         {
             // Ordinal of the series (row) being drawn
             UInt32 iO = 0;
-            foreach (MLD row in rows)
+            foreach (MLD row in U)
             {
-                if (row.HasDataLabels)
+                if (row.ZI)
                 {
-                    int num = row.VerticalValuesCount;
+                    int num = row.YI;
                     for (int i = 0; i < num; i++)
                     {
                         MLD prevRow = GetBarStackingPrevChart(row, i);  // Used only for stacking
@@ -130,7 +130,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                         // The rectangle is recomputed here with the same arguments as in DoDraw so
                         // labels line up with the drawn bars.
                         OTD rectData = GetRectangle(row, iO, i, prevRow, out bNegativeY);
-                        ERC sText = row.GetDataLabel(i);
+                        ERC sText = row.AJ(i);
                         if (sText != null)
                         {
                             double x = 0;
@@ -145,31 +145,31 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                                     // along Y; otherwise it is moved along X.
                                     if (bNegativeY)
                                     {
-                                        x = rectData.X + rectData.Width / 2 - sText.Bounds.Width / 2;
+                                        x = rectData.F + rectData.H / 2 - sText.VE.H / 2;
                                         // A positive height means the column grows downward from
                                         // its top edge, so the label goes above it; a negative
                                         // height puts it below.
-                                        if (rectData.Height > 0)
+                                        if (rectData.I > 0)
                                         {
-                                            y = rectData.Y - sText.Bounds.Height - LABEL_MARGIN;
+                                            y = rectData.G - sText.VE.I - LABEL_MARGIN;
                                         }
                                         else
                                         {
-                                            y = rectData.Y + LABEL_MARGIN;
+                                            y = rectData.G + LABEL_MARGIN;
                                         }
                                     }
                                     else
                                     {
-                                        y = rectData.Y + rectData.Height / 2 - sText.Bounds.Height / 2;
+                                        y = rectData.G + rectData.I / 2 - sText.VE.I / 2;
                                         // A negative width means the bar runs left of its origin,
                                         // so the label goes on the left side.
-                                        if (rectData.Width < 0)
+                                        if (rectData.H < 0)
                                         {
-                                            x = rectData.X + rectData.Width - sText.Bounds.Width - LABEL_MARGIN;
+                                            x = rectData.F + rectData.H - sText.VE.H - LABEL_MARGIN;
                                         }
                                         else
                                         {
-                                            x = rectData.X + rectData.Width + LABEL_MARGIN;
+                                            x = rectData.F + rectData.H + LABEL_MARGIN;
                                         }
                                     }
 
@@ -180,26 +180,26 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                                 {
                                     if (bNegativeY)
                                     {
-                                        x = rectData.X + rectData.Width / 2 - sText.Bounds.Width / 2;
-                                        if (rectData.Height > 0)
+                                        x = rectData.F + rectData.H / 2 - sText.VE.H / 2;
+                                        if (rectData.I > 0)
                                         {
-                                            y = rectData.Y + rectData.Height - sText.Bounds.Height - LABEL_MARGIN;
+                                            y = rectData.G + rectData.I - sText.VE.I - LABEL_MARGIN;
                                         }
                                         else
                                         {
-                                            y = rectData.Y + rectData.Height + LABEL_MARGIN;
+                                            y = rectData.G + rectData.I + LABEL_MARGIN;
                                         }
                                     }
                                     else
                                     {
-                                        y = rectData.Y + rectData.Height / 2 - sText.Bounds.Height / 2;
-                                        if (rectData.Width < 0)
+                                        y = rectData.G + rectData.I / 2 - sText.VE.I / 2;
+                                        if (rectData.H < 0)
                                         {
-                                            x = rectData.X - sText.Bounds.Width - LABEL_MARGIN;
+                                            x = rectData.F - sText.VE.H - LABEL_MARGIN;
                                         }
                                         else
                                         {
-                                            x = rectData.X + LABEL_MARGIN;
+                                            x = rectData.F + LABEL_MARGIN;
                                         }
                                     }
 
@@ -210,40 +210,40 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                                 {
                                     if (bNegativeY)
                                     {
-                                        x = rectData.X + rectData.Width / 2 - sText.Bounds.Width / 2;
-                                        if (rectData.Height < 0)
+                                        x = rectData.F + rectData.H / 2 - sText.VE.H / 2;
+                                        if (rectData.I < 0)
                                         {
-                                            y = rectData.Y - sText.Bounds.Height - LABEL_MARGIN;
+                                            y = rectData.G - sText.VE.I - LABEL_MARGIN;
                                         }
                                         else
                                         {
-                                            y = rectData.Y + LABEL_MARGIN;
+                                            y = rectData.G + LABEL_MARGIN;
                                         }
 
                                         // Inside end is kept only if the label fits within the
                                         // bar; otherwise the code falls through to inside base.
-                                        if (y + sText.Bounds.Height <= rectData.Y + rectData.Height)
+                                        if (y + sText.VE.I <= rectData.G + rectData.I)
                                         {
                                             break;
                                         }
                                     }
                                     else
                                     {
-                                        y = rectData.Y + rectData.Height / 2 - sText.Bounds.Height / 2;
-                                        if (rectData.Width > 0)
+                                        y = rectData.G + rectData.I / 2 - sText.VE.I / 2;
+                                        if (rectData.H > 0)
                                         {
-                                            x = rectData.X + rectData.Width - sText.Bounds.Width - LABEL_MARGIN;
+                                            x = rectData.F + rectData.H - sText.VE.H - LABEL_MARGIN;
                                             // The label must not start before the bar's left edge,
                                             // or it would spill out of a short bar.
-                                            if (x >= rectData.X)
+                                            if (x >= rectData.F)
                                             {
                                                 break;
                                             }
                                         }
                                         else
                                         {
-                                            x = rectData.X + rectData.Width + LABEL_MARGIN;
-                                            if (x + sText.Bounds.Width <= rectData.X)
+                                            x = rectData.F + rectData.H + LABEL_MARGIN;
+                                            if (x + sText.VE.H <= rectData.F)
                                             {
                                                 break;
                                             }
@@ -256,17 +256,17 @@ namespace Drarivan.ImageGearSdk.Document.Formats
 
                                 case Drawing.Charts.DataLabelPositionValues.Center:
                                 {
-                                    x = rectData.X + rectData.Width / 2 - sText.Bounds.Width / 2;
-                                    y = rectData.Y + rectData.Height / 2 - sText.Bounds.Height / 2;
+                                    x = rectData.F + rectData.H / 2 - sText.VE.H / 2;
+                                    y = rectData.G + rectData.I / 2 - sText.VE.I / 2;
                                     break;
                                 }
                             }
 
                             // The label box is moved to its final position and must be invalidated
                             // before being added, so its points are rebuilt.
-                            sText.TextLayoutBox.HorizontalOffsetPoints(x, y);
-                            sText.TextLayoutBox.InvalidatePoints();
-                            Parent.PlotArea.ShapeContainer.AddToShapes(sText.TextLayoutBox);
+                            sText.WE.WC(x, y);
+                            sText.WE.UC();
+                            Parent.PlotArea.WE.SE(sText.WE);
                         }
                     }
                 }
@@ -279,7 +279,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
         /// Reads additional properties stored in the bar chart and fills in other
         /// members of HTC needed for drawing (overlap, gapWidth)
         /// </summary>
-        protected override void ParseChart()
+        protected override void S()
         {
             foreach (DocumentFormat.OpenXml.OpenXmlElement element in barChart.Elements())
             {
@@ -289,13 +289,13 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 {
                     case Drawing.Charts.BarChartSeries _:
                         {
-                            ParseRow((Drawing.Charts.BarChartSeries)element);
+                            BB((Drawing.Charts.BarChartSeries)element);
                             continue;
                         }
 
                     case Drawing.Charts.AxisId _:
                         {
-                            ParseAxisId((Drawing.Charts.AxisId)element);
+                            CB((Drawing.Charts.AxisId)element);
                             continue;
                         }
 
@@ -381,17 +381,17 @@ namespace Drarivan.ImageGearSdk.Document.Formats
             SHD valueAxisScale = null;
 
             // Find X axis values (on normalized scale)
-            foreach (SHD axisScale in Parent.PlotArea.AxisScales)
+            foreach (SHD axisScale in Parent.PlotArea.HG)
             {
                 // Only the axes this chart is bound to are considered; a category axis gives the
                 // slot position and any other type is treated as the value axis.
-                if (IsOnAxis(axisScale.Id))
+                if (Y(axisScale.Id))
                 {
                     switch (axisScale.Type)
                     {
-                        case PID.Category:
+                        case TVC.A:
                             {
-                                origMinPoint = axisScale.GetNormalizedPointAt(iCol, true);
+                                origMinPoint = axisScale.XH(iCol, true);
                                 catAxisScale = axisScale;
                                 break;
                             }
@@ -399,10 +399,10 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                         default:
                             {
                                 valueAxisScale = axisScale;
-                                double? val = row.VerticalValues.GetValueAt(iCol);
+                                double? val = row.VerticalValues.G(iCol);
                                 if (val != null)
                                 {
-                                    valueAxisScaleMinPoint = axisScale.GetNormalizedPointAt(val.Value, true);
+                                    valueAxisScaleMinPoint = axisScale.XH(val.Value, true);
                                 }
 
                                 break;
@@ -421,27 +421,27 @@ namespace Drarivan.ImageGearSdk.Document.Formats
 
             // The bar's far end is the category slot position shifted by the normalized value.
             KJE valueAxisScaleMaxPoint = new KJE( // normalized values
-                            origMinPoint.X + valueAxisScaleMinPoint.X,
-                            origMinPoint.Y + valueAxisScaleMinPoint.Y);
+                            origMinPoint.C + valueAxisScaleMinPoint.C,
+                            origMinPoint.D + valueAxisScaleMinPoint.D);
 
             KJE origSecPoint = (prevRow != null) ? GetPrevChartValuePoint(prevRow, iCol) : null;
 
             // The category slot's bounds; without them the bar cannot be sized, so the point is
             // skipped.
-            XXC.VXC<KJE, KJE> minMax = catAxisScale.GetLimits(valueAxisScaleMaxPoint, true);
+            XXC.VXC<KJE, KJE> minMax = catAxisScale.YH(valueAxisScaleMaxPoint, true);
             if (minMax == null)
             {
                 return null;
             }
 
             double lenUsefulAfterScaleConvertion = Math.Abs(catAxisScale.IsVertical
-                    ? minMax.Second.Y - minMax.First.Y
-                    : minMax.Second.X - minMax.First.X);
+                    ? minMax.Second.D - minMax.First.D
+                    : minMax.Second.C - minMax.First.C);
 
-            // A slot holds rowsCount bars plus a gap of gapWidth bar lengths, minus the
+            // A slot holds V bars plus a gap of gapWidth bar lengths, minus the
             // overlapping parts. E.g. a slot of 100 with 3 series, gap 1.5 and overlap 0 gives 100
             // / 4.5 ≈ 22.2 per bar.
-            double elemLength = lenUsefulAfterScaleConvertion / (rowsCount + gapWidth - (rowsCount - 1) * overlap);
+            double elemLength = lenUsefulAfterScaleConvertion / (V + gapWidth - (V - 1) * overlap);
             // Half the gap goes before the first bar, so the group is centered in its slot.
             double lastGap = elemLength * gapWidth / 2;
             // The amount each bar shifts back onto the previous one; with overlap 1 all bars share
@@ -457,17 +457,17 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                     // A swapped axis reverses series order so the first series is drawn at the far
                     // end of the slot.
                     result = new OTD(
-                        minMax.Second.X,
-                        minMax.Second.Y + lastGap + (rowsCount - 1 - iRow) * elemLength - (rowsCount - 1 - iRow) * elemHeight,
-                        valueAxisScaleMaxPoint.X - minMax.Second.X,
+                        minMax.Second.C,
+                        minMax.Second.D + lastGap + (V - 1 - iRow) * elemLength - (V - 1 - iRow) * elemHeight,
+                        valueAxisScaleMaxPoint.C - minMax.Second.C,
                         elemLength);
                 }
                 else
                 {
                     result = new OTD(
-                        minMax.First.X,
-                        minMax.First.Y + lastGap + iRow * elemLength - iRow * elemHeight,
-                        valueAxisScaleMaxPoint.X - minMax.Second.X,
+                        minMax.First.C,
+                        minMax.First.D + lastGap + iRow * elemLength - iRow * elemHeight,
+                        valueAxisScaleMaxPoint.C - minMax.Second.C,
                         elemLength);
                 }
 
@@ -475,8 +475,8 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 // by the same amount, so its far end stays at its own value.
                 if (origSecPoint != null)
                 {
-                    result.X += (origSecPoint.X - minMax.First.X);
-                    result.Width -= (origSecPoint.X - minMax.First.X);
+                    result.F += (origSecPoint.C - minMax.First.C);
+                    result.H -= (origSecPoint.C - minMax.First.C);
                 }
             }
             else
@@ -485,25 +485,25 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 if (catAxisScale.IsSwapped)
                 {
                     result = new OTD(
-                        minMax.Second.X + lastGap + (rowsCount - 1 - iRow) * elemLength - (rowsCount - 1 - iRow) * elemHeight,
-                        valueAxisScaleMaxPoint.Y,
+                        minMax.Second.C + lastGap + (V - 1 - iRow) * elemLength - (V - 1 - iRow) * elemHeight,
+                        valueAxisScaleMaxPoint.D,
                         elemLength,
-                        minMax.First.Y - valueAxisScaleMaxPoint.Y);
+                        minMax.First.D - valueAxisScaleMaxPoint.D);
                 }
                 else
                 {
                     result = new OTD(
-                        minMax.First.X + lastGap + iRow * elemLength - iRow * elemHeight,
-                        valueAxisScaleMaxPoint.Y,
+                        minMax.First.C + lastGap + iRow * elemLength - iRow * elemHeight,
+                        valueAxisScaleMaxPoint.D,
                         elemLength,
-                        minMax.First.Y - valueAxisScaleMaxPoint.Y);
+                        minMax.First.D - valueAxisScaleMaxPoint.D);
                 }
 
                 if (origSecPoint != null)
                 {
                     // For columns only the height shrinks by the previous series' extent, since Y
                     // already sits at this value's end.
-                    result.Height -= (minMax.First.Y - origSecPoint.Y);
+                    result.I -= (minMax.First.D - origSecPoint.D);
                 }
             }
 
@@ -516,16 +516,16 @@ namespace Drarivan.ImageGearSdk.Document.Formats
         private KJE GetPrevChartValuePoint(MLD row, int iCol)
         {
             // Find value axis values (on normalized scale)
-            foreach (SHD axisScale in Parent.PlotArea.AxisScales)
+            foreach (SHD axisScale in Parent.PlotArea.HG)
             {
-                if (IsOnAxis(axisScale.Id))
+                if (Y(axisScale.Id))
                 {
-                    if (axisScale.Type == PID.Value)
+                    if (axisScale.Type == TVC.B)
                     {
-                        double? val = row.VerticalValues.GetValueAt(iCol);
+                        double? val = row.VerticalValues.G(iCol);
                         if (val != null)
                         {
-                            return axisScale.GetNormalizedPointAt(val.Value, true);
+                            return axisScale.XH(val.Value, true);
                         }
                     }
                 }
@@ -544,7 +544,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
             if (SeriesGrouping != Drawing.Charts.GroupingValues.Standard)
             {
                 // Find X axis values (on normalized scale)
-                double? val = row.ValueAxisValues.GetValueAt(iCol);
+                double? val = row.ValueAxisValues.G(iCol);
                 if (val == null)
                 {
                     return null;
@@ -555,8 +555,8 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                 // UInt32.MaxValue marks that no earlier series exists.
                 for (UInt32 nextRowIndex = GetBarStackingPrevChart(row.Index); nextRowIndex != UInt32.MaxValue; nextRowIndex = GetBarStackingPrevChart(nextRowIndex))
                 {
-                    MLD nextRow = GetRowByIndex(nextRowIndex);
-                    double? nextVal = nextRow.ValueAxisValues.GetValueAt(iCol);
+                    MLD nextRow = Z(nextRowIndex);
+                    double? nextVal = nextRow.ValueAxisValues.G(iCol);
                     if (nextVal != null
                     && Math.Sign(val.Value) * Math.Sign(nextVal.Value) >= 0)
                     {
@@ -576,7 +576,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
             // Stays UInt32.MaxValue when the given index comes first or is absent, which ends the
             // caller's loop.
             UInt32 ret = UInt32.MaxValue;
-            foreach (UInt32 ind in rowOrder)
+            foreach (UInt32 ind in X)
             {
                 if (ind == prevInd)
                 {

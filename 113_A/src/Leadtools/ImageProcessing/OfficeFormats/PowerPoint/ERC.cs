@@ -1,12 +1,12 @@
 using System;
 using System.Windows;
 
-using A = DocumentFormat.OpenXml.Drawing;
 using O = DocumentFormat.OpenXml;
 using P = DocumentFormat.OpenXml.Presentation;
 
 namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 {
+   using A = DocumentFormat.OpenXml.Drawing;
    //----------------------------------------------------------- 
 
    internal class ERC : DRC
@@ -46,7 +46,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          run.Text = new A.Text(text);
          clone.AppendChild(run);
 
-         XHD textBody = XHD.KE(clone, null, WE.BindingElement, width, Parent.ParaStyles, Parent.GF, Parent.FF, null, true);
+         XHD textBody = XHD.KE(clone, null, WE.BindingElement, width, Parent.ParaStyles, Parent.GF, Parent.Framework, null, true);
          // The box width is capped at the first line's width, so a short label does not take up
          // the full wrap width.
          textBody.BoundingBox.H = Math.Min(textBody.BoundingBox.H, textBody.FirstLineMetrics.Width);
@@ -79,13 +79,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             }
             else
             {
-               shape.KD = FillStyle.M(Parent.FF.L, new Rect(WE.BoundingBox.F, WE.BoundingBox.G, WE.BoundingBox.H, WE.BoundingBox.I), 0.0);
+               shape.KD = FillStyle.M(Parent.Framework.L, new Rect(WE.BoundingBox.F, WE.BoundingBox.G, WE.BoundingBox.H, WE.BoundingBox.I), 0.0);
             }
          }
 
          if (LineStyle != null)
          {
-            shape.GD = LineStyle.Width * TSC.B;
+            shape.GD = LineStyle.Width * TSC.LeftRightRatio;
             shape.HD = LineStyle.L(Parent.Style);
             shape.ID = LineStyle.T();
          }
@@ -106,7 +106,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          WE.BindingElement.SP.TN.N.Y = WE.BoundingBox.G;
 
          // The wrap width is clamped at zero, because a box can come out with a negative width.
-         XHD textBody = XHD.KE(clone, null, WE.BindingElement, Math.Max(0.0, WE.BoundingBox.H), paraStyles, Parent.GF, Parent.FF, null, true);
+         XHD textBody = XHD.KE(clone, null, WE.BindingElement, Math.Max(0.0, WE.BoundingBox.H), paraStyles, Parent.GF, Parent.Framework, null, true);
          WE.SE(textBody);
       }
    }
