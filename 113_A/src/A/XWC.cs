@@ -9,8 +9,7 @@ namespace A
     /// transform, then hands its graphic data to the loader of that kind (PE). Written from its
     /// callers GED, OwnedTable (which names it OwnedGraphicData) and LLD, and its twin
     /// GraphicFramePowerPointReader (PowerPointReader.GraphicFrame.cs, another version's). A table
-    /// loads through OwnedTable; the chart loader LLD stands on the chart engine, which is not
-    /// built, so a chart frame gives no object.
+    /// loads through OwnedTable, a chart through LLD.
     /// </summary>
     internal abstract class XWC : VWC
     {
@@ -52,9 +51,11 @@ namespace A
             if (data == null)
                 return null;
 
-            // A table is known by its a:tbl child; no loader of this map reads a chart.
+            // A table is known by its a:tbl child, a chart by its c:chart reference.
             if (data.GetFirstChild<Table>() != null)
                 return OwnedTable.CreateTable(frame, context, transform);
+            if (data.GetFirstChild<DocumentFormat.OpenXml.Drawing.Charts.ChartReference>() != null)
+                return LLD.PE(frame, context, transform);
 
             return null;
         }

@@ -309,14 +309,14 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             AC.LineChart chartLine = elem as AC.LineChart;
             if (chartLine != null)
             {
-               //BDD _chartData.Add(BDD.AB(chartLine, this));
+               _chartData.Add(BDD.AB(chartLine, this));
             }
             else
             {
                AC.ScatterChart chartScatter = elem as AC.ScatterChart;
                if (chartScatter != null)
                {
-                  //ADD _chartData.Add(ADD.AB(chartScatter, this));
+                  _chartData.Add(ADD.AB(chartScatter, this));
                }
                else
                {
