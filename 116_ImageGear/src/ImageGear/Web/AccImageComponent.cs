@@ -295,12 +295,10 @@ namespace ImageGear.Web
             {
                 PerformRepagination(ref thePage);
             }
-#if IMGEAR_OFFICE
             else if (theFormat.ID == ImGearFormats.DOCX || theFormat.ID == ImGearFormats.XLSX || theFormat.ID == ImGearFormats.PPTX)
             {
                 PerformRepagination(ref thePage, theFormat, m_data.QueryOptions);
             }
-#endif
             SetVectorGraphicsStyle(ref thePage, theFormat, m_data.QueryOptions);
             CommonForceMaximumBitsPerChannel(ref thePage);
             return thePage;
@@ -978,7 +976,6 @@ namespace ImageGear.Web
             {
                 PutString(FCF.B(294) + theCurrentPage.DIB.BitDepth.ToString(CultureInfo.InvariantCulture) + FCF.B(196));
             }
-#if IMGEAR_OFFICE
             if (theFormat.ID == ImGearFormats.XLSX)
             {
                 if (IsAddingPageCount(m_data.QueryOptions) == true)
@@ -1002,7 +999,6 @@ namespace ImageGear.Web
                 }
             }
             else
-#endif
             {
                 PutString(FCF.B(323));
             }
@@ -1029,12 +1025,10 @@ namespace ImageGear.Web
             SetContentType(FCF.B(4517));
         }
 
-#if IMGEAR_OFFICE
         private ImGearDocument repaginateExcellPage(ImGearPage theTempPage, Int32 sizeX, Int32 sizeY, Int32 pageOrder)
         {
             return ((ImGearExcelBookPage)theTempPage).Repaginate(sizeX, sizeY, (ImGearExcelPageOrder)pageOrder);
         }
-#endif
         /// <summary>
         /// This put a single string into the detination buffer
         /// </summary>
@@ -1753,7 +1747,6 @@ namespace ImageGear.Web
         }
         private void Office()
         {
-#if IMGEAR_OFFICE
             if (ImGearFileFormats.Filters.Contains(ImGearFormats.DOCX) == false)
             {
                 if (m_log != null && m_log.K(SourceLevels.Verbose))
@@ -1799,7 +1792,6 @@ namespace ImageGear.Web
                     m_log.F(level, A1);
                 }
             }
-#endif
         }
         private void Div()
         {
@@ -1986,7 +1978,6 @@ namespace ImageGear.Web
             thepdfPage.Dispose();
             page = repaginatedPage;
         }
-#if IMGEAR_OFFICE
         private void PerformRepagination(ref ImGearPage page, IImGearFormat imgFormat, NameValueCollection queryOptions)
         {
             double XResV = Convert.ToDouble(page.DIB.ImageResolution.XNumerator) / Convert.ToDouble(page.DIB.ImageResolution.XDenominator);
@@ -2028,7 +2019,6 @@ namespace ImageGear.Web
             }
             m_data.ImageScale = 1;
         }
-#endif
 
         private void SetParameter(IImGearFormat imgFormat, NameValueCollection queryOptions)
         {
