@@ -39,6 +39,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
+                case vA.ShapeTypeValues.RightTriangle:
+                    result = new ImageGear.Formats.Common.Shapes.RightTrianglePolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.Rectangle:
                     result = new JED(graphicElement, mt, adjustValueList, documentInfo);
                     break;
@@ -51,6 +55,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new VCD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+
+                case vA.ShapeTypeValues.Trapezoid:
+                    result = new ImageGear.Formats.Common.Shapes.TrapezoidPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.Pentagon:
                     result = new PentagonShape(graphicElement, mt, adjustValueList, documentInfo);
@@ -84,7 +92,7 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
-                case vA.ShapeTypeValues.Snip2DiagonalRectangle:
+                case vA.ShapeTypeValues.Snip2SameRectangle:
                     result = new TCD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
@@ -122,10 +130,26 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new YSC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.LeftUpArrow:
+                    result = new ImageGear.Formats.Common.Shapes.LeftUpArrowPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
+
+
+                case vA.ShapeTypeValues.CurvedRightArrow:
+                    result = new ImageGear.Formats.Common.Shapes.CurvedRightArrowPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.CurvedLeftArrow:
                     result = new BRC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.CurvedUpArrow:
+                    result = new ImageGear.Formats.Conversion.CurvedUpArrow(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.CurvedDownArrow:
+                    result = new ImageGear.Formats.Conversion.CurvedDownArrow(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
@@ -143,8 +167,20 @@ namespace Drarivan.ImagXpressOfficeSdk
                     break;
 
 
+                case vA.ShapeTypeValues.BentConnector3:
+                    result = new ImageGear.Formats.Common.Shapes.BentConnectorPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.CurvedConnector3:
                     result = new Drarivan.ImageGearOfficeSdk.CurvedConnectorShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.WedgeRectangleCallout:
+                    result = new ImageGear.Formats.Common.Shapes.WedgeRectCalloutPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.WedgeRoundRectangleCallout:
+                    result = new ZSC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
@@ -173,6 +209,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new AWC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.FlowChartTerminator:
+                    result = new ImageGear.Formats.Common.Shapes.FlowChartTerminatorPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
 
 
 
@@ -182,6 +222,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
                 case vA.ShapeTypeValues.FlowChartManualOperation:
                     result = new ZVC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartMagneticDrum:
+                    result = new ImageGear.Formats.Common.Shapes.FlowChartMagneticDrumPolygon(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 

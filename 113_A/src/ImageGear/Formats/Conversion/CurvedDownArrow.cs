@@ -8,7 +8,7 @@ namespace ImageGear.Formats.Conversion
   /// <summary>
   /// Specialized shape for the curved arrow pointing down.
   /// </summary>
-  internal class CurvedDownArrow : ShapeRule
+  internal class CurvedDownArrow : ZQC
   {
     // pairs of formula name and expression keys added before the paths are built
     private static readonly int[,] RenderFormulas =
@@ -63,7 +63,7 @@ namespace ImageGear.Formats.Conversion
     /// <param name="transform">Shape transform.</param>
     /// <param name="avLst">Shape Adjustment Value List.</param>
     /// <param name="createDefaultFormulas">Creates default built-in formulas.</param>
-    public CurvedDownArrow(Shape shape, Transform transform, AdjustValueList avLst, CreateDefaultFormulas createDefaultFormulas) :
+    public CurvedDownArrow(OED shape, Transform transform, AdjustValueList avLst, SCD createDefaultFormulas) :
       base(shape, transform, avLst, createDefaultFormulas)
     {
     }
@@ -71,11 +71,11 @@ namespace ImageGear.Formats.Conversion
     /// <summary>
     /// Overridable method to allow derived classes to add specific formulas.
     /// </summary>
-    protected override void AddAdditionalFormulas()
+    protected override void S()
     {
-      Formula.AddAdditionalFormula(StringTable.Get(3607), StringTable.Get(5012));
-      Formula.AddAdditionalFormula(StringTable.Get(3637), StringTable.Get(5031));
-      Formula.AddAdditionalFormula(StringTable.Get(5050), StringTable.Get(5012));
+      Formula.D(WLD.B(3607), WLD.B(5012));
+      Formula.D(WLD.B(3637), WLD.B(5031));
+      Formula.D(WLD.B(5050), WLD.B(5012));
     }
 
     /// <summary>
@@ -83,88 +83,88 @@ namespace ImageGear.Formats.Conversion
     /// </summary>
     /// <param name="pathNodes">Path nodes derived from the transformed paths.</param>
     /// <returns>Collection of render nodes, each respresenting one portion of the shape.</returns>
-    protected override ICollection<PathDataNode> GetRenderNodes(ICollection<TransformedPathNode> pathNodes)
+    protected override ICollection<OHD> R(ICollection<KRC> pathNodes)
     {
       // These must be registered before the points below are evaluated.
       for (int index = 0; index < RenderFormulas.GetLength(0); index++)
-        Formula.AddAdditionalFormula(StringTable.Get(RenderFormulas[index, 0]), StringTable.Get(RenderFormulas[index, 1]));
+        Formula.D(WLD.B(RenderFormulas[index, 0]), WLD.B(RenderFormulas[index, 1]));
 
-      var left = EvaluateX(StringTable.Get(3550));
-      var top = EvaluateY(StringTable.Get(3553));
-      var bottom = EvaluateY(StringTable.Get(3556));
-      var arcWidth = Formula.Evaluate(StringTable.Get(28121));
-      var arcHeight = Formula.Evaluate(StringTable.Get(7777));
-      var x1 = EvaluateX(StringTable.Get(4931));
-      var x2 = EvaluateX(StringTable.Get(4936));
-      var x3 = EvaluateX(StringTable.Get(3528));
-      var x4 = EvaluateX(StringTable.Get(10554));
-      var x5 = EvaluateX(StringTable.Get(12816));
-      var x6 = EvaluateX(StringTable.Get(12852));
-      var y1 = EvaluateY(StringTable.Get(3408));
-      var x7 = EvaluateX(StringTable.Get(28121));
-      var x8 = EvaluateX(StringTable.Get(5175));
-      var x9 = EvaluateX(StringTable.Get(5996));
-      var y2 = EvaluateY(StringTable.Get(6022));
-      var rotation = GetArcRotation();
+      var left = V(WLD.B(3550));
+      var top = W(WLD.B(3553));
+      var bottom = W(WLD.B(3556));
+      var arcWidth = Formula.E(WLD.B(28121));
+      var arcHeight = Formula.E(WLD.B(7777));
+      var x1 = V(WLD.B(4931));
+      var x2 = V(WLD.B(4936));
+      var x3 = V(WLD.B(3528));
+      var x4 = V(WLD.B(10554));
+      var x5 = V(WLD.B(12816));
+      var x6 = V(WLD.B(12852));
+      var y1 = W(WLD.B(3408));
+      var x7 = V(WLD.B(28121));
+      var x8 = V(WLD.B(5175));
+      var x9 = V(WLD.B(5996));
+      var y2 = W(WLD.B(6022));
+      var rotation = X();
       // The name says clockwise, but it holds IsCounterClockWise; the arcs below use it or its
       // inverse.
       var clockwise = IsCounterClockWise;
 
       // filled arrow body
-      var arrowPath = PathData.Create(Shape.BindingElement, StringTable.Get(29523));
+      var arrowPath = WED.GE(Shape.BindingElement, WLD.B(29523));
       arrowPath.IsClosed = true;
-      arrowPath.Init();
+      arrowPath.UE();
       // The arrow head is at the bottom edge, at x4, which mirrors the up arrow whose head sits at
       // the top.
-      arrowPath.MoveTo(x4, bottom, true);
-      arrowPath.LineTo(x2, y1, true);
-      arrowPath.LineTo(x3, y1, true);
+      arrowPath.XC(x4, bottom, true);
+      arrowPath.XE(x2, y1, true);
+      arrowPath.XE(x3, y1, true);
       // The inverted sweep runs the inner curve up to the top edge, and the plain sweep brings the
       // outer curve back down to the head.
-      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x7, top, true);
-      arrowPath.LineTo(x1, top, true);
-      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x5, y1, true);
-      arrowPath.LineTo(x6, y1, true);
-      arrowPath.ApplyTransformations(ShapeTransform);
-      arrowPath.Finish();
-      arrowPath.FinalizeGeometry();
+      arrowPath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x7, top, true);
+      arrowPath.XE(x1, top, true);
+      arrowPath.AF(arcWidth, arcHeight, rotation, false, clockwise, x5, y1, true);
+      arrowPath.XE(x6, y1, true);
+      arrowPath.WE(ShapeTransform);
+      arrowPath.VE();
+      arrowPath.UC();
 
       // shaded underside
-      var shadePath = PathData.Create(Shape.BindingElement, StringTable.Get(29556));
+      var shadePath = WED.GE(Shape.BindingElement, WLD.B(29556));
       shadePath.IsClosed = true;
-      shadePath.Init();
-      shadePath.MoveTo(x9, y2, true);
-      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x8, bottom, true);
-      shadePath.LineTo(left, bottom, true);
-      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x7, top, true);
-      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x9, y2, true);
-      shadePath.ApplyTransformations(ShapeTransform);
-      shadePath.Finish();
-      shadePath.FinalizeGeometry();
+      shadePath.UE();
+      shadePath.XC(x9, y2, true);
+      shadePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x8, bottom, true);
+      shadePath.XE(left, bottom, true);
+      shadePath.AF(arcWidth, arcHeight, rotation, false, clockwise, x7, top, true);
+      shadePath.AF(arcWidth, arcHeight, rotation, false, clockwise, x9, y2, true);
+      shadePath.WE(ShapeTransform);
+      shadePath.VE();
+      shadePath.UC();
 
       // outline
-      var outlinePath = PathData.Create(Shape.BindingElement, StringTable.Get(29589));
-      outlinePath.Init();
-      outlinePath.MoveTo(x9, y2, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x8, bottom, true);
-      outlinePath.LineTo(left, bottom, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x7, top, true);
-      outlinePath.LineTo(x1, top, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x5, y1, true);
-      outlinePath.LineTo(x6, y1, true);
-      outlinePath.LineTo(x4, bottom, true);
-      outlinePath.LineTo(x2, y1, true);
-      outlinePath.LineTo(x3, y1, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x7, top, true);
-      outlinePath.ApplyTransformations(ShapeTransform);
-      outlinePath.Finish();
-      outlinePath.FinalizeGeometry();
+      var outlinePath = WED.GE(Shape.BindingElement, WLD.B(29589));
+      outlinePath.UE();
+      outlinePath.XC(x9, y2, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x8, bottom, true);
+      outlinePath.XE(left, bottom, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, clockwise, x7, top, true);
+      outlinePath.XE(x1, top, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, clockwise, x5, y1, true);
+      outlinePath.XE(x6, y1, true);
+      outlinePath.XE(x4, bottom, true);
+      outlinePath.XE(x2, y1, true);
+      outlinePath.XE(x3, y1, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x7, top, true);
+      outlinePath.WE(ShapeTransform);
+      outlinePath.VE();
+      outlinePath.UC();
 
       // Body first, shade second and outline last, so the stroke lies over both fills.
-      var nodes = new List<PathDataNode>(3);
-      nodes.Add(new PathDataNode(arrowPath, false, PathFillModeValues.Norm));
-      nodes.Add(new PathDataNode(shadePath, false, PathFillModeValues.DarkenLess));
-      nodes.Add(new PathDataNode(outlinePath, true, PathFillModeValues.None));
+      var nodes = new List<OHD>(3);
+      nodes.Add(new OHD(arrowPath, false, PathFillModeValues.Norm));
+      nodes.Add(new OHD(shadePath, false, PathFillModeValues.DarkenLess));
+      nodes.Add(new OHD(outlinePath, true, PathFillModeValues.None));
       return nodes;
     }
   }

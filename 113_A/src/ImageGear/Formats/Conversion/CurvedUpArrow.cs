@@ -8,7 +8,7 @@ namespace ImageGear.Formats.Conversion
   /// <summary>
   /// Specialized shape for the curved arrow pointing up.
   /// </summary>
-  internal class CurvedUpArrow : ShapeRule
+  internal class CurvedUpArrow : ZQC
   {
     // pairs of formula name and expression keys added before the paths are built
     private static readonly int[,] RenderFormulas =
@@ -64,7 +64,7 @@ namespace ImageGear.Formats.Conversion
     /// <param name="transform">Shape transform.</param>
     /// <param name="avLst">Shape Adjustment Value List.</param>
     /// <param name="createDefaultFormulas">Creates default built-in formulas.</param>
-    public CurvedUpArrow(Shape shape, Transform transform, AdjustValueList avLst, CreateDefaultFormulas createDefaultFormulas) :
+    public CurvedUpArrow(OED shape, Transform transform, AdjustValueList avLst, SCD createDefaultFormulas) :
       base(shape, transform, avLst, createDefaultFormulas)
     {
     }
@@ -72,11 +72,11 @@ namespace ImageGear.Formats.Conversion
     /// <summary>
     /// Overridable method to allow derived classes to add specific formulas.
     /// </summary>
-    protected override void AddAdditionalFormulas()
+    protected override void S()
     {
-      Formula.AddAdditionalFormula(StringTable.Get(3607), StringTable.Get(5012));
-      Formula.AddAdditionalFormula(StringTable.Get(3637), StringTable.Get(5031));
-      Formula.AddAdditionalFormula(StringTable.Get(5050), StringTable.Get(5012));
+      Formula.D(WLD.B(3607), WLD.B(5012));
+      Formula.D(WLD.B(3637), WLD.B(5031));
+      Formula.D(WLD.B(5050), WLD.B(5012));
     }
 
     /// <summary>
@@ -84,89 +84,89 @@ namespace ImageGear.Formats.Conversion
     /// </summary>
     /// <param name="pathNodes">Path nodes derived from the transformed paths.</param>
     /// <returns>Collection of render nodes, each respresenting one portion of the shape.</returns>
-    protected override ICollection<PathDataNode> GetRenderNodes(ICollection<TransformedPathNode> pathNodes)
+    protected override ICollection<OHD> R(ICollection<KRC> pathNodes)
     {
       // Must run before the evaluations below, which look these names up.
       for (int index = 0; index < RenderFormulas.GetLength(0); index++)
-        Formula.AddAdditionalFormula(StringTable.Get(RenderFormulas[index, 0]), StringTable.Get(RenderFormulas[index, 1]));
+        Formula.D(WLD.B(RenderFormulas[index, 0]), WLD.B(RenderFormulas[index, 1]));
 
-      var left = EvaluateX(StringTable.Get(3550));
-      var top = EvaluateY(StringTable.Get(3553));
-      var bottom = EvaluateY(StringTable.Get(3556));
-      var arcWidth = Formula.Evaluate(StringTable.Get(28121));
+      var left = V(WLD.B(3550));
+      var top = W(WLD.B(3553));
+      var bottom = W(WLD.B(3556));
+      var arcWidth = Formula.E(WLD.B(28121));
       // arcWidth and arcHeight are radii for the ellipse used by every arc on the three paths.
-      var arcHeight = Formula.Evaluate(StringTable.Get(7777));
-      var x1 = EvaluateX(StringTable.Get(4931));
-      var x2 = EvaluateX(StringTable.Get(4936));
-      var x3 = EvaluateX(StringTable.Get(3528));
-      var x4 = EvaluateX(StringTable.Get(10554));
-      var x5 = EvaluateX(StringTable.Get(12816));
-      var x6 = EvaluateX(StringTable.Get(12852));
-      var y1 = EvaluateY(StringTable.Get(3408));
+      var arcHeight = Formula.E(WLD.B(7777));
+      var x1 = V(WLD.B(4931));
+      var x2 = V(WLD.B(4936));
+      var x3 = V(WLD.B(3528));
+      var x4 = V(WLD.B(10554));
+      var x5 = V(WLD.B(12816));
+      var x6 = V(WLD.B(12852));
+      var y1 = W(WLD.B(3408));
       // x7 uses the key of the formula that gives arcWidth, so the shade begins one arc width from
       // the left.
-      var x7 = EvaluateX(StringTable.Get(28121));
-      var x8 = EvaluateX(StringTable.Get(5175));
-      var x9 = EvaluateX(StringTable.Get(5996));
-      var y2 = EvaluateY(StringTable.Get(6022));
-      var rotation = GetArcRotation();
+      var x7 = V(WLD.B(28121));
+      var x8 = V(WLD.B(5175));
+      var x9 = V(WLD.B(5996));
+      var y2 = W(WLD.B(6022));
+      var rotation = X();
       // The name says clockwise, but it holds IsCounterClockWise; each arc below sets its sweep
       // from this value or its inverse.
       var clockwise = IsCounterClockWise;
 
       // filled arrow body
-      var arrowPath = PathData.Create(Shape.BindingElement, StringTable.Get(28604));
+      var arrowPath = WED.GE(Shape.BindingElement, WLD.B(28604));
       arrowPath.IsClosed = true;
-      arrowPath.Init();
-      arrowPath.MoveTo(x4, top, true);
-      arrowPath.LineTo(x6, y1, true);
-      arrowPath.LineTo(x5, y1, true);
+      arrowPath.UE();
+      arrowPath.XC(x4, top, true);
+      arrowPath.XE(x6, y1, true);
+      arrowPath.XE(x5, y1, true);
       // The two arcs that share one sweep make up the outer curve through the bottom, and the
       // inverted arc returns along the inner curve to the head.
-      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x1, bottom, true);
-      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x9, y2, true);
-      arrowPath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x3, y1, true);
-      arrowPath.LineTo(x2, y1, true);
-      arrowPath.ApplyTransformations(ShapeTransform);
-      arrowPath.Finish();
-      arrowPath.FinalizeGeometry();
+      arrowPath.AF(arcWidth, arcHeight, rotation, false, clockwise, x1, bottom, true);
+      arrowPath.AF(arcWidth, arcHeight, rotation, false, clockwise, x9, y2, true);
+      arrowPath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x3, y1, true);
+      arrowPath.XE(x2, y1, true);
+      arrowPath.WE(ShapeTransform);
+      arrowPath.VE();
+      arrowPath.UC();
 
       // shaded underside
-      var shadePath = PathData.Create(Shape.BindingElement, StringTable.Get(28633));
+      var shadePath = WED.GE(Shape.BindingElement, WLD.B(28633));
       shadePath.IsClosed = true;
-      shadePath.Init();
-      shadePath.MoveTo(x7, bottom, true);
-      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, left, top, true);
-      shadePath.LineTo(x8, top, true);
-      shadePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x1, bottom, true);
-      shadePath.ApplyTransformations(ShapeTransform);
-      shadePath.Finish();
-      shadePath.FinalizeGeometry();
+      shadePath.UE();
+      shadePath.XC(x7, bottom, true);
+      shadePath.AF(arcWidth, arcHeight, rotation, false, clockwise, left, top, true);
+      shadePath.XE(x8, top, true);
+      shadePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x1, bottom, true);
+      shadePath.WE(ShapeTransform);
+      shadePath.VE();
+      shadePath.UC();
 
       // outline
-      var outlinePath = PathData.Create(Shape.BindingElement, StringTable.Get(28662));
-      outlinePath.Init();
-      outlinePath.MoveTo(x9, y2, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x3, y1, true);
-      outlinePath.LineTo(x2, y1, true);
-      outlinePath.LineTo(x4, top, true);
-      outlinePath.LineTo(x6, y1, true);
-      outlinePath.LineTo(x5, y1, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, x1, bottom, true);
-      outlinePath.LineTo(x7, bottom, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, clockwise, left, top, true);
-      outlinePath.LineTo(x8, top, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x9, y2, true);
-      outlinePath.ArcTo(arcWidth, arcHeight, rotation, false, !clockwise, x1, bottom, true);
-      outlinePath.ApplyTransformations(ShapeTransform);
-      outlinePath.Finish();
-      outlinePath.FinalizeGeometry();
+      var outlinePath = WED.GE(Shape.BindingElement, WLD.B(28662));
+      outlinePath.UE();
+      outlinePath.XC(x9, y2, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x3, y1, true);
+      outlinePath.XE(x2, y1, true);
+      outlinePath.XE(x4, top, true);
+      outlinePath.XE(x6, y1, true);
+      outlinePath.XE(x5, y1, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, clockwise, x1, bottom, true);
+      outlinePath.XE(x7, bottom, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, clockwise, left, top, true);
+      outlinePath.XE(x8, top, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x9, y2, true);
+      outlinePath.AF(arcWidth, arcHeight, rotation, false, !clockwise, x1, bottom, true);
+      outlinePath.WE(ShapeTransform);
+      outlinePath.VE();
+      outlinePath.UC();
 
       // The order sets the drawing order: body, then shade over it, then the outline on top.
-      var nodes = new List<PathDataNode>(3);
-      nodes.Add(new PathDataNode(arrowPath, false, PathFillModeValues.Norm));
-      nodes.Add(new PathDataNode(shadePath, false, PathFillModeValues.DarkenLess));
-      nodes.Add(new PathDataNode(outlinePath, true, PathFillModeValues.None));
+      var nodes = new List<OHD>(3);
+      nodes.Add(new OHD(arrowPath, false, PathFillModeValues.Norm));
+      nodes.Add(new OHD(shadePath, false, PathFillModeValues.DarkenLess));
+      nodes.Add(new OHD(outlinePath, true, PathFillModeValues.None));
       return nodes;
     }
   }
