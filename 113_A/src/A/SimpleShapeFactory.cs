@@ -124,8 +124,17 @@ namespace A
                 case ShapeTypeValues.LeftUpArrow:
                     arc = new WTC(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.CurvedRightArrow:
+                    arc = new HalfFramePresetGeometry(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.CurvedLeftArrow:
+                    arc = new CurvedArrowShape(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.Cube:
                     arc = new PVC(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.Can:
+                    arc = new PlaqueTabsPresetGeometry(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.FoldedCorner:
                     arc = new YTC(owner, transform, adjustValues, drawingInfo);

@@ -209,6 +209,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new AWC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.FlowChartMultidocument:
+                    result = new BTC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.FlowChartTerminator:
                     result = new ImageGear.Formats.Common.Shapes.FlowChartTerminatorPolygon(graphicElement, mt, adjustValueList, documentInfo);
                     break;
