@@ -39,6 +39,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
+                case vA.ShapeTypeValues.Triangle:
+                    result = new Drarivan.VectorPack.Office.OpenXml.MoonLoader(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.RightTriangle:
                     result = new ImageGear.Formats.Common.Shapes.RightTrianglePolygon(graphicElement, mt, adjustValueList, documentInfo);
                     break;
@@ -121,6 +125,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new XCD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+
+                case vA.ShapeTypeValues.BentUpArrow:
+                    result = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.FramedWave(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.LeftRightArrow:
                     result = new FZC(graphicElement, mt, adjustValueList, documentInfo);
@@ -226,6 +234,14 @@ namespace Drarivan.ImagXpressOfficeSdk
 
                 case vA.ShapeTypeValues.FlowChartManualOperation:
                     result = new ZVC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartPunchedCard:
+                    result = new ShapeWithSymmetricMarginDrawer(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartPunchedTape:
+                    result = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.Cylinder(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
                 case vA.ShapeTypeValues.FlowChartMagneticDrum:
