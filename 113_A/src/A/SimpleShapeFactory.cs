@@ -80,6 +80,9 @@ namespace A
                 case ShapeTypeValues.Heptagon:
                     arc = new PSC(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.Octagon:
+                    arc = new ImageGear.Formats.Conversion.Octagon(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.Decagon:
                     arc = new SQC(owner, transform, adjustValues, drawingInfo);
                     break;
@@ -90,6 +93,9 @@ namespace A
                     break;
                 case ShapeTypeValues.Snip1Rectangle:
                     arc = new TKD(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.Snip2SameRectangle:
+                    arc = new ImageGear.Formats.Conversion.Snip2SameRectangle(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.Snip2DiagonalRectangle:
                     arc = new MSC(owner, transform, adjustValues, drawingInfo);
@@ -111,6 +117,9 @@ namespace A
                     break;
                 case ShapeTypeValues.UpArrow:
                     arc = new NCD(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.DownArrow:
+                    arc = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.WedgeRectCallout(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.BentUpArrow:
                     arc = new XKD(owner, transform, adjustValues, drawingInfo);
@@ -152,6 +161,12 @@ namespace A
                         case ShapeTypeValues.Cloud:
                             arc = new QVC(owner, transform, adjustValues, drawingInfo);
                             break;
+                        case ShapeTypeValues.BentConnector3:
+                            arc = new Drarivan.ImageGearFormatsOfficeSdk.ElbowConnectorShape(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.CurvedConnector3:
+                            arc = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.DoubleWave(owner, transform, adjustValues, drawingInfo);
+                            break;
                         case ShapeTypeValues.FlowChartProcess:
                             arc = new QSC(owner, transform, adjustValues, drawingInfo);
                             break;
@@ -160,6 +175,9 @@ namespace A
                             break;
                         case ShapeTypeValues.FlowChartInputOutput:
                             arc = new PQC(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.FlowChartPredefinedProcess:
+                            arc = new Drarivan.ImageGearFormatsOfficeSdk.VerticalDividersRectangle(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartInternalStorage:
                             arc = new QXC(owner, transform, adjustValues, drawingInfo);
@@ -172,8 +190,14 @@ namespace A
                             break;
                         // The preparation symbol is drawn as a hexagon by
                         // FlowChartPreparationShape, not by the Hexagon builder JFD.
+                        case ShapeTypeValues.FlowChartTerminator:
+                            arc = new Drarivan.VectorPack.Office.OpenXml.WedgeEllipseCalloutLoader(owner, transform, adjustValues, drawingInfo);
+                            break;
                         case ShapeTypeValues.FlowChartPreparation:
                             arc = new FlowChartPreparationShape(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.FlowChartManualInput:
+                            arc = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.FramedTunedSquare(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartManualOperation:
                             arc = new JID(owner, transform, adjustValues, drawingInfo);
@@ -192,6 +216,9 @@ namespace A
                             break;
                         case ShapeTypeValues.FlowChartMagneticDisk:
                             arc = new KFD(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.WedgeRectangleCallout:
+                            arc = new Drarivan.VectorPack.Office.OpenXml.TextBoxLoader(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.WedgeRoundRectangleCallout:
                             arc = new OCD(owner, transform, adjustValues, drawingInfo);

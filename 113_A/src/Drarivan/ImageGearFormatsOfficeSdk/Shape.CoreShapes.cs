@@ -16,7 +16,7 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 	/// -inner path (1): **modeNone**
 	/// </para>
 	/// </remarks>
-	internal class VerticalDividersRectangle : DesignableCustomGeometry
+	internal class VerticalDividersRectangle : OQC
 	{
 		/// <summary>
 		/// Object constructor.
@@ -25,7 +25,7 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 		/// <param name="parentTransform">Parent transform. Can be null.</param>
 		/// <param name="adjustValues">List of explicit values to use as shape's adjust values. Can be null.</param>
 		/// <param name="shapeDecorator">Shape decorator. Can be null.</param>
-		public VerticalDividersRectangle(DesigningContext designContext, Transform parentTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, IShapeDecorator shapeDecorator)
+		public VerticalDividersRectangle(ESC designContext, Transform parentTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD shapeDecorator)
 			: base(designContext, parentTransform, adjustValues, shapeDecorator)
 		{
 		}
@@ -35,60 +35,60 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 		/// </summary>
 		/// <param name="circulatingBindElements">Circulating bind elements.</param>
 		/// <returns>List of paths of this geometry.</returns>
-		protected override ICollection<GeomPath> PreparePathsList(ICollection<BindElement> circulatingBindElements)
+		protected override ICollection<VKD> R(ICollection<OPC> circulatingBindElements)
 		{
-			// Guides must be registered before X() and Y() look them up by name. They are added on
+			// Guides must be registered before V() and W() look them up by name. They are added on
 			// every call of this method.
-			Formula.AddGuide(StringTable.Get(3403), StringTable.Get(22860));
-			Formula.AddGuide(StringTable.Get(3413), StringTable.Get(27891));
+			Formula.D(WLD.B(3403), WLD.B(22860));
+			Formula.D(WLD.B(3413), WLD.B(27891));
 
-			double l = X(StringTable.Get(3550));
-			double r = X(StringTable.Get(3487));
-			double t = Y(StringTable.Get(3553));
-			double b = Y(StringTable.Get(3556));
-			double xDivider1 = X(StringTable.Get(3403));
-			double xDivider2 = X(StringTable.Get(3413));
+			double l = V(WLD.B(3550));
+			double r = V(WLD.B(3487));
+			double t = W(WLD.B(3553));
+			double b = W(WLD.B(3556));
+			double xDivider1 = V(WLD.B(3403));
+			double xDivider2 = V(WLD.B(3413));
 
 			// Text rectangle
-			TextRect.Left = Formula.Evaluate(StringTable.Get(22116));
-			TextRect.Top = Formula.Evaluate(StringTable.Get(3553));
+			T.Left = Formula.E(WLD.B(22116));
+			T.Top = Formula.E(WLD.B(3553));
 			// Right and bottom are distances counted back from the shape's Width and Height.
-			TextRect.Right = Width - Formula.Evaluate(StringTable.Get(3413));
-			TextRect.Bottom = Height - Formula.Evaluate(StringTable.Get(3556));
+			T.Right = Width - Formula.E(WLD.B(3413));
+			T.Bottom = Height - Formula.E(WLD.B(3556));
 
 			// outer path
-			PathActivity outerPath = PathActivity.Create(Shape.BindingElement, StringTable.Get(27908));
+			YUC outerPath = YUC.AG(Shape.BindingElement, WLD.B(27908));
 			// Only the outer frame is closed. The dividers are two open segments, each started
 			// with its own AddMoveTo.
 			outerPath.IsClosed = true;
-			outerPath.BeginPath();
-			outerPath.AddMoveTo(l, t, true);
-			outerPath.LineTo(r, t, true);
-			outerPath.LineTo(r, b, true);
-			outerPath.LineTo(l, b, true);
-			outerPath.ApplyTransform(ShapeTransform);
-			outerPath.EndPath();
-			outerPath.Finish();
+			outerPath.IH();
+			outerPath.CE(l, t, true);
+			outerPath.LH(r, t, true);
+			outerPath.LH(r, b, true);
+			outerPath.LH(l, b, true);
+			outerPath.KH(ShapeTransform);
+			outerPath.JH();
+			outerPath.ZD();
 
 			// inner path
-			PathActivity innerPath = PathActivity.Create(Shape.BindingElement, StringTable.Get(27963));
-			innerPath.BeginPath();
-			innerPath.AddMoveTo(xDivider1, t, true);
-			innerPath.LineTo(xDivider1, b, true);
-			innerPath.AddMoveTo(xDivider2, t, true);
-			innerPath.LineTo(xDivider2, b, true);
-			innerPath.ApplyTransform(ShapeTransform);
-			innerPath.EndPath();
-			innerPath.Finish();
+			YUC innerPath = YUC.AG(Shape.BindingElement, WLD.B(27963));
+			innerPath.IH();
+			innerPath.CE(xDivider1, t, true);
+			innerPath.LH(xDivider1, b, true);
+			innerPath.CE(xDivider2, t, true);
+			innerPath.LH(xDivider2, b, true);
+			innerPath.KH(ShapeTransform);
+			innerPath.JH();
+			innerPath.ZD();
 
 			// Create draw paths
-			GeomPath outerGeomPath = new GeomPath(outerPath, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
+			VKD outerGeomPath = new VKD(outerPath, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
 			// The path order, outer then inner, must match the indices listed in the class
 			// remarks. The inner path has no fill, so the dividers are stroked only.
-			GeomPath innerGeomPath = new GeomPath(innerPath, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.None);
+			VKD innerGeomPath = new VKD(innerPath, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.None);
 
 			// Pack draw paths in the collection
-			List<GeomPath> paths = new List<GeomPath>(2);
+			List<VKD> paths = new List<VKD>(2);
 			paths.Add(outerGeomPath);
 			paths.Add(innerGeomPath);
 
@@ -105,7 +105,7 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 	///	-outer path (0): **modeNone**
 	/// </para>
 	/// </remarks>
-	internal class ElbowConnectorShape : DesignableCustomGeometry
+	internal class ElbowConnectorShape : OQC
 	{
 		/// <summary>
 		/// Object constructor.
@@ -114,7 +114,7 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 		/// <param name="parentTransform">Parent transform. Can be null.</param>
 		/// <param name="adjustValues">List of explicit values to use as shape's adjust values. Can be null.</param>
 		/// <param name="shapeDecorator">Shape decorator. Can be null.</param>
-		public ElbowConnectorShape(DesigningContext designContext, Transform parentTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, IShapeDecorator shapeDecorator)
+		public ElbowConnectorShape(ESC designContext, Transform parentTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD shapeDecorator)
 			: base(designContext, parentTransform, adjustValues, shapeDecorator)
 		{
 		}
@@ -122,10 +122,10 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 		/// <summary>
 		/// Add shape's guides to this custom geometry description.
 		/// </summary>
-		protected override void AddGuidesToGdList()
+		protected override void S()
 		{
-			// This guide belongs to the adjust list, unlike the guide added in PreparePathsList.
-			Formula.AddGuide(StringTable.Get(3607), StringTable.Get(5031));
+			// This guide belongs to the adjust list, unlike the guide added in R.
+			Formula.D(WLD.B(3607), WLD.B(5031));
 		}
 
 		/// <summary>
@@ -133,42 +133,42 @@ namespace Drarivan.ImageGearFormatsOfficeSdk
 		/// </summary>
 		/// <param name="circulatingBindElements">Circulating bind elements.</param>
 		/// <returns>List of paths of this geometry.</returns>
-		protected override ICollection<GeomPath> PreparePathsList(ICollection<BindElement> circulatingBindElements)
+		protected override ICollection<VKD> R(ICollection<OPC> circulatingBindElements)
 		{
 			// This guide sets the x position of the vertical elbow segment.
-			Formula.AddGuide(StringTable.Get(3403), StringTable.Get(3676));
+			Formula.D(WLD.B(3403), WLD.B(3676));
 
-			double l = X(StringTable.Get(3550));
-			double r = X(StringTable.Get(3487));
-			double t = Y(StringTable.Get(3553));
-			double b = Y(StringTable.Get(3556));
-			double xDivider = X(StringTable.Get(3403));
+			double l = V(WLD.B(3550));
+			double r = V(WLD.B(3487));
+			double t = W(WLD.B(3553));
+			double b = W(WLD.B(3556));
+			double xDivider = V(WLD.B(3403));
 
 			// outer path
-			PathActivity outerPath = PathActivity.Create(Shape.BindingElement, StringTable.Get(29213));
-			outerPath.BeginPath();
-			outerPath.AddMoveTo(l, t, true);
-			outerPath.LineTo(xDivider, t, true);
-			outerPath.LineTo(xDivider, b, true);
-			outerPath.LineTo(r, b, true);
-			outerPath.ApplyTransform(ShapeTransform);
-			outerPath.EndPath();
-			outerPath.Finish();
+			YUC outerPath = YUC.AG(Shape.BindingElement, WLD.B(29213));
+			outerPath.IH();
+			outerPath.CE(l, t, true);
+			outerPath.LH(xDivider, t, true);
+			outerPath.LH(xDivider, b, true);
+			outerPath.LH(r, b, true);
+			outerPath.KH(ShapeTransform);
+			outerPath.JH();
+			outerPath.ZD();
 
 			// Add line ends
-			BindElement lineEnd = CreateHeadEnd(new Point(l, t), new Point(xDivider, t));
+			OPC lineEnd = BB(new Point(l, t), new Point(xDivider, t));
 			if (lineEnd != null)
 				circulatingBindElements.Add(lineEnd);
 
-			lineEnd = CreateTailEnd(new Point(xDivider, b), new Point(r, b));
+			lineEnd = CB(new Point(xDivider, b), new Point(r, b));
 			if (lineEnd != null)
 				circulatingBindElements.Add(lineEnd);
 
 			// Create draw paths
-			GeomPath outerGeomPath = new GeomPath(outerPath, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.None);
+			VKD outerGeomPath = new VKD(outerPath, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.None);
 
 			// Pack draw paths in the collection
-			List<GeomPath> paths = new List<GeomPath>(1);
+			List<VKD> paths = new List<VKD>(1);
 			paths.Add(outerGeomPath);
 
 			return paths;

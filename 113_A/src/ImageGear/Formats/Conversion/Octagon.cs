@@ -8,7 +8,7 @@ namespace ImageGear.Formats.Conversion
   /// <summary>
   /// Specialized shape for the octagon.
   /// </summary>
-  internal class Octagon : ShapeRule
+  internal class Octagon : OQC
   {
     // pairs of formula name and expression keys added before the path is built
     private static readonly int[,] RenderFormulas =
@@ -29,7 +29,7 @@ namespace ImageGear.Formats.Conversion
     /// <param name="transform">Shape transform.</param>
     /// <param name="avLst">Shape Adjustment Value List.</param>
     /// <param name="createDefaultFormulas">Creates default built-in formulas.</param>
-    public Octagon(Shape shape, Transform transform, AdjustValueList avLst, CreateDefaultFormulas createDefaultFormulas) :
+    public Octagon(ESC shape, Transform transform, AdjustValueList avLst, SCD createDefaultFormulas) :
       base(shape, transform, avLst, createDefaultFormulas)
     {
     }
@@ -37,9 +37,9 @@ namespace ImageGear.Formats.Conversion
     /// <summary>
     /// Overridable method to allow derived classes to add specific formulas.
     /// </summary>
-    protected override void AddAdditionalFormulas()
+    protected override void S()
     {
-      Formula.AddAdditionalFormula(StringTable.Get(6332), StringTable.Get(24300));
+      Formula.D(WLD.B(6332), WLD.B(24300));
     }
 
     /// <summary>
@@ -47,54 +47,54 @@ namespace ImageGear.Formats.Conversion
     /// </summary>
     /// <param name="pathNodes">Path nodes derived from the transformed paths.</param>
     /// <returns>Collection of render nodes, each respresenting one portion of the shape.</returns>
-    protected override ICollection<PathDataNode> GetRenderNodes(ICollection<TransformedPathNode> pathNodes)
+    protected override ICollection<VKD> R(ICollection<OPC> pathNodes)
     {
       // The formulas must be in place before any of the evaluations below refer to them.
       for (int index = 0; index < RenderFormulas.GetLength(0); index++)
-        Formula.AddAdditionalFormula(StringTable.Get(RenderFormulas[index, 0]), StringTable.Get(RenderFormulas[index, 1]));
+        Formula.D(WLD.B(RenderFormulas[index, 0]), WLD.B(RenderFormulas[index, 1]));
 
-      var left = EvaluateX(StringTable.Get(3550));
-      var right = EvaluateX(StringTable.Get(3487));
-      var x1 = EvaluateX(StringTable.Get(3403));
-      var x2 = EvaluateX(StringTable.Get(3413));
-      var top = EvaluateY(StringTable.Get(3553));
-      var bottom = EvaluateY(StringTable.Get(3556));
+      var left = V(WLD.B(3550));
+      var right = V(WLD.B(3487));
+      var x1 = V(WLD.B(3403));
+      var x2 = V(WLD.B(3413));
+      var top = W(WLD.B(3553));
+      var bottom = W(WLD.B(3556));
       // One key serves both x1 and y1, so the corner cut is the same size on both axes.
-      var y1 = EvaluateY(StringTable.Get(3403));
-      var y2 = EvaluateY(StringTable.Get(3418));
+      var y1 = W(WLD.B(3403));
+      var y2 = W(WLD.B(3418));
 
       // the text rectangle uses the same inset on the left and the top
-      TextRect.Left = Formula.Evaluate(StringTable.Get(4598));
-      TextRect.Top = Formula.Evaluate(StringTable.Get(4598));
-      TextRect.Right = Width - Formula.Evaluate(StringTable.Get(4626));
+      T.Left = Formula.E(WLD.B(4598));
+      T.Top = Formula.E(WLD.B(4598));
+      T.Right = Width - Formula.E(WLD.B(4626));
       // The right and bottom insets are subtracted from Width and Height to give edge positions.
-      TextRect.Bottom = Height - Formula.Evaluate(StringTable.Get(4682));
+      T.Bottom = Height - Formula.E(WLD.B(4682));
 
-      var path = PathData.Create(Shape.BindingElement, StringTable.Get(24319));
+      var path = YUC.AG(Shape.BindingElement, WLD.B(24319));
       path.IsClosed = true;
 
-      path.Init();
+      path.IH();
       // Eight points taken clockwise from the middle of the left edge; each corner is cut from an
       // edge point to a point on the next edge.
-      path.MoveTo(left, y1, true);
-      path.LineTo(x1, top, true);
-      path.LineTo(x2, top, true);
-      path.LineTo(right, y1, true);
-      path.LineTo(right, y2, true);
-      path.LineTo(x2, bottom, true);
-      path.LineTo(x1, bottom, true);
-      path.LineTo(left, y2, true);
+      path.CE(left, y1, true);
+      path.LH(x1, top, true);
+      path.LH(x2, top, true);
+      path.LH(right, y1, true);
+      path.LH(right, y2, true);
+      path.LH(x2, bottom, true);
+      path.LH(x1, bottom, true);
+      path.LH(left, y2, true);
 
       // The shape transform is applied after every point is added and before Finish, so the whole
       // outline moves as one.
-      path.ApplyTransformations(ShapeTransform);
+      path.KH(ShapeTransform);
 
-      path.Finish();
-      path.FinalizeGeometry();
+      path.JH();
+      path.ZD();
 
-      var nodes = new List<PathDataNode>(1);
+      var nodes = new List<VKD>(1);
       // A single closed path, stroked and filled normally.
-      nodes.Add(new PathDataNode(path, true, PathFillModeValues.Norm));
+      nodes.Add(new VKD(path, true, PathFillModeValues.Norm));
 
       return nodes;
     }

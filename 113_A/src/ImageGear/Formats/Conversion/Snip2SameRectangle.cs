@@ -8,7 +8,7 @@ namespace ImageGear.Formats.Conversion
   /// <summary>
   /// Specialized shape for the rectangle with both corners of one side snipped.
   /// </summary>
-  internal class Snip2SameRectangle : ShapeRule
+  internal class Snip2SameRectangle : OQC
   {
     // pairs of formula name and expression keys added before the path is built
     private static readonly int[,] RenderFormulas =
@@ -35,7 +35,7 @@ namespace ImageGear.Formats.Conversion
     /// <param name="transform">Shape transform.</param>
     /// <param name="avLst">Shape Adjustment Value List.</param>
     /// <param name="createDefaultFormulas">Creates default built-in formulas.</param>
-    public Snip2SameRectangle(Shape shape, Transform transform, AdjustValueList avLst, CreateDefaultFormulas createDefaultFormulas) :
+    public Snip2SameRectangle(ESC shape, Transform transform, AdjustValueList avLst, SCD createDefaultFormulas) :
       base(shape, transform, avLst, createDefaultFormulas)
     {
     }
@@ -43,10 +43,10 @@ namespace ImageGear.Formats.Conversion
     /// <summary>
     /// Overridable method to allow derived classes to add specific formulas.
     /// </summary>
-    protected override void AddAdditionalFormulas()
+    protected override void S()
     {
-      Formula.AddAdditionalFormula(StringTable.Get(3607), StringTable.Get(9429));
-      Formula.AddAdditionalFormula(StringTable.Get(3637), StringTable.Get(9418));
+      Formula.D(WLD.B(3607), WLD.B(9429));
+      Formula.D(WLD.B(3637), WLD.B(9418));
     }
 
     /// <summary>
@@ -54,53 +54,53 @@ namespace ImageGear.Formats.Conversion
     /// </summary>
     /// <param name="pathNodes">Path nodes derived from the transformed paths.</param>
     /// <returns>Collection of render nodes, each respresenting one portion of the shape.</returns>
-    protected override ICollection<PathDataNode> GetRenderNodes(ICollection<TransformedPathNode> pathNodes)
+    protected override ICollection<VKD> R(ICollection<OPC> pathNodes)
     {
       // These must be registered before the evaluations below, since the point formulas refer to
       // them.
       for (int index = 0; index < RenderFormulas.GetLength(0); index++)
-        Formula.AddAdditionalFormula(StringTable.Get(RenderFormulas[index, 0]), StringTable.Get(RenderFormulas[index, 1]));
+        Formula.D(WLD.B(RenderFormulas[index, 0]), WLD.B(RenderFormulas[index, 1]));
 
-      var left = EvaluateX(StringTable.Get(3550));
-      var right = EvaluateX(StringTable.Get(3487));
-      var top = EvaluateY(StringTable.Get(3553));
-      var bottom = EvaluateY(StringTable.Get(3556));
-      var x1 = EvaluateX(StringTable.Get(27450));
-      var x2 = EvaluateX(StringTable.Get(27457));
+      var left = V(WLD.B(3550));
+      var right = V(WLD.B(3487));
+      var top = W(WLD.B(3553));
+      var bottom = W(WLD.B(3556));
+      var x1 = V(WLD.B(27450));
+      var x2 = V(WLD.B(27457));
       // y1 comes from the same key as x1, so the top snip cuts the same distance across and down.
-      var y1 = EvaluateY(StringTable.Get(27450));
-      var y2 = EvaluateY(StringTable.Get(27520));
-      var x3 = EvaluateX(StringTable.Get(27485));
-      var x4 = EvaluateX(StringTable.Get(27492));
+      var y1 = W(WLD.B(27450));
+      var y2 = W(WLD.B(27520));
+      var x3 = V(WLD.B(27485));
+      var x4 = V(WLD.B(27492));
 
-      TextRect.Left = Formula.Evaluate(StringTable.Get(4598));
+      T.Left = Formula.E(WLD.B(4598));
       // The top text inset uses its own formula and is not the same as the left one.
-      TextRect.Top = Formula.Evaluate(StringTable.Get(4654));
-      TextRect.Right = Width - Formula.Evaluate(StringTable.Get(4626));
-      TextRect.Bottom = Height - Formula.Evaluate(StringTable.Get(4682));
+      T.Top = Formula.E(WLD.B(4654));
+      T.Right = Width - Formula.E(WLD.B(4626));
+      T.Bottom = Height - Formula.E(WLD.B(4682));
 
-      var path = PathData.Create(Shape.BindingElement, StringTable.Get(27640));
+      var path = YUC.AG(Shape.BindingElement, WLD.B(27640));
       path.IsClosed = true;
 
-      path.Init();
+      path.IH();
       // The top snips run from x1/x2 down to y1, and the bottom ones from x3/x4 up to y2, so each
       // pair of corners can be cut to its own size.
-      path.MoveTo(x1, top, true);
-      path.LineTo(x2, top, true);
-      path.LineTo(right, y1, true);
-      path.LineTo(right, y2, true);
-      path.LineTo(x4, bottom, true);
-      path.LineTo(x3, bottom, true);
-      path.LineTo(left, y2, true);
-      path.LineTo(left, y1, true);
+      path.CE(x1, top, true);
+      path.LH(x2, top, true);
+      path.LH(right, y1, true);
+      path.LH(right, y2, true);
+      path.LH(x4, bottom, true);
+      path.LH(x3, bottom, true);
+      path.LH(left, y2, true);
+      path.LH(left, y1, true);
 
-      path.ApplyTransformations(ShapeTransform);
+      path.KH(ShapeTransform);
 
-      path.Finish();
-      path.FinalizeGeometry();
+      path.JH();
+      path.ZD();
 
-      var nodes = new List<PathDataNode>(1);
-      nodes.Add(new PathDataNode(path, true, PathFillModeValues.Norm));
+      var nodes = new List<VKD>(1);
+      nodes.Add(new VKD(path, true, PathFillModeValues.Norm));
 
       // A single closed path, stroked and filled normally.
       return nodes;

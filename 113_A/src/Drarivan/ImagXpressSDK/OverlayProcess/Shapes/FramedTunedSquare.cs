@@ -4,42 +4,42 @@ namespace Drarivan.ImagXpressSdk.OverlayProcess.Shapes
     /// A closed four-point outline. The top-left corner sits at y1 instead of t, which slants the
     /// top edge.
     /// </summary>
-    internal class FramedTunedSquare : PresetShape
+    internal class FramedTunedSquare : OQC
     {
-        public FramedTunedSquare (ShapeEffectBase effect, System.Windows.Media.Transform shapeTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, ContainerEffect containerEffect) 
+        public FramedTunedSquare (ESC effect, System.Windows.Media.Transform shapeTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD containerEffect) 
             : base(effect, shapeTransform, adjustValues, containerEffect)
         {
         }
 
-        protected override System.Collections.Generic.ICollection<PathEffect> GeneratePathEffects(System.Collections.Generic.ICollection<ShapeElement> textLines)
+        protected override System.Collections.Generic.ICollection<VKD> R(System.Collections.Generic.ICollection<OPC> textLines)
         {
             // Formula List
-            Formula.Create(ResB.ShapeString3408, ResB.Const18790);
+            Formula.D(WLD.B(3408), WLD.B(18790));
 
-            double y1 = GetDimensionValueY(ResB.ShapeString3408);
-            double l = GetDimensionValueX(ResB.ShapeString3550);
-            double t = GetDimensionValueY(ResB.ShapeString3553);
-            double r = GetDimensionValueX(ResB.ShapeString3487);
-            double b = GetDimensionValueY(ResB.ShapeString3556);
+            double y1 = W(WLD.B(3408));
+            double l = V(WLD.B(3550));
+            double t = W(WLD.B(3553));
+            double r = V(WLD.B(3487));
+            double b = W(WLD.B(3556));
 
             // Adjust text rectangle dimensions based upon Left, Top , Right, and Bottom.
-            TextRectangle.Left = Formula.Compute(ResB.ShapeString3550);
-            TextRectangle.Top = Formula.Compute(ResB.ShapeString21178);
-            TextRectangle.Right = Width - Formula.Compute(ResB.ShapeString3487);
-            TextRectangle.Bottom = Height - Formula.Compute(ResB.ShapeString3556);
-            OfcPathBuilder path = OfcPathBuilder.Create(Shape.BindingElement, ResB.ShapePath29364);
+            T.Left = Formula.E(WLD.B(3550));
+            T.Top = Formula.E(WLD.B(21178));
+            T.Right = Width - Formula.E(WLD.B(3487));
+            T.Bottom = Height - Formula.E(WLD.B(3556));
+            YUC path = YUC.AG(Shape.BindingElement, WLD.B(29364));
             // Closing the path joins (l, b) back up to (l, y1).
             path.IsClosed = true;
-            path.BeginPath();
-            path.AddMoveToCommand(l, y1, true);
-            path.AddLineToCommand(r, t, true);
-            path.AddLineToCommand(r, b, true);
-            path.AddLineToCommand(l, b, true);
-            path.EndPath(ShapeTransform);
-            path.CompletePath();
-            path.Commit();
-            PathEffect pathEffect = new PathEffect(path, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
-            System.Collections.Generic.List<PathEffect> effects = new System.Collections.Generic.List<PathEffect>(1);
+            path.IH();
+            path.CE(l, y1, true);
+            path.LH(r, t, true);
+            path.LH(r, b, true);
+            path.LH(l, b, true);
+            path.KH(ShapeTransform);
+            path.JH();
+            path.ZD();
+            VKD pathEffect = new VKD(path, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
+            System.Collections.Generic.List<VKD> effects = new System.Collections.Generic.List<VKD>(1);
             effects.Add(pathEffect);
             return effects;
         }

@@ -3,66 +3,66 @@ namespace Drarivan.ImagXpressSdk.OverlayProcess.Shapes
     /// <summary>
     /// A rectangle callout whose outline comes from the formulas defined below.
     /// </summary>
-    internal class WedgeRectCallout : PresetShape
+    internal class WedgeRectCallout : OQC
     {
-        public WedgeRectCallout(ShapeEffectBase effect, System.Windows.Media.Transform shapeTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, ContainerEffect containerEffect)
+        public WedgeRectCallout(ESC effect, System.Windows.Media.Transform shapeTransform, DocumentFormat.OpenXml.Drawing.AdjustValueList adjustValues, SCD containerEffect)
             : base(effect, shapeTransform, adjustValues, containerEffect)
         {
         }
 
-        protected override void InitializeDefaultAdjustmentValues()
+        protected override void S()
         {
             // Default adjustment values, used when the shape gives none.
-            Formula.Create(ResB.ShapeString3607, ResB.Const5031);
-            Formula.Create(ResB.ShapeString3637, ResB.Const5031);
+            Formula.D(WLD.B(3607), WLD.B(5031));
+            Formula.D(WLD.B(3637), WLD.B(5031));
         }
 
-        protected override System.Collections.Generic.ICollection<PathEffect> GeneratePathEffects(System.Collections.Generic.ICollection<ShapeElement> textLines)
+        protected override System.Collections.Generic.ICollection<VKD> R(System.Collections.Generic.ICollection<OPC> textLines)
         {
             // Adjustment Value List
-            Formula.Create(ResB.ShapeString5059, ResB.Str18698);
-            Formula.Create(ResB.ShapeString5143, ResB.Str9896);
-            Formula.Create(ResB.ShapeString5101, ResB.Const5106);
-            Formula.Create(ResB.ShapeString4027, ResB.Str5216);
-            Formula.Create(ResB.ShapeString3408, ResB.Str28018);
-            Formula.Create(ResB.ShapeString3993, ResB.Str11123);
-            Formula.Create(ResB.ShapeString3403, ResB.Str4134);
-            Formula.Create(ResB.ShapeString3413, ResB.Str4226);
-            Formula.Create(ResB.ShapeString4095, ResB.Str28039);
-            Formula.Create(ResB.ShapeString3418, ResB.Str28066);
+            Formula.D(WLD.B(5059), WLD.B(18698));
+            Formula.D(WLD.B(5143), WLD.B(9896));
+            Formula.D(WLD.B(5101), WLD.B(5106));
+            Formula.D(WLD.B(4027), WLD.B(5216));
+            Formula.D(WLD.B(3408), WLD.B(28018));
+            Formula.D(WLD.B(3993), WLD.B(11123));
+            Formula.D(WLD.B(3403), WLD.B(4134));
+            Formula.D(WLD.B(3413), WLD.B(4226));
+            Formula.D(WLD.B(4095), WLD.B(28039));
+            Formula.D(WLD.B(3418), WLD.B(28066));
 
-            double l = GetDimensionValueX(ResB.ShapeString3550);
-            double r = GetDimensionValueX(ResB.ShapeString3487);
-            double t = GetDimensionValueY(ResB.ShapeString3553);
-            double b = GetDimensionValueY(ResB.ShapeString3556);
-            double x1 = GetDimensionValueX(ResB.ShapeString3403);
-            double y1 = GetDimensionValueY(ResB.ShapeString3408);
-            double x3 = GetDimensionValueX(ResB.ShapeString3413);
-            double x5 = GetDimensionValueX(ResB.ShapeString4129);
+            double l = V(WLD.B(3550));
+            double r = V(WLD.B(3487));
+            double t = W(WLD.B(3553));
+            double b = W(WLD.B(3556));
+            double x1 = V(WLD.B(3403));
+            double y1 = W(WLD.B(3408));
+            double x3 = V(WLD.B(3413));
+            double x5 = V(WLD.B(4129));
 
             // Adjust text rectangle dimensions based upon Left, Top , Right, and Bottom.
-            TextRectangle.Left = Formula.Compute(ResB.ShapeString3403);
-            TextRectangle.Top = Formula.Compute(ResB.ShapeString3553);
-            TextRectangle.Right = Width - Formula.Compute(ResB.ShapeString3413);
-            TextRectangle.Bottom = Height - Formula.Compute(ResB.ShapeString3418);
+            T.Left = Formula.E(WLD.B(3403));
+            T.Top = Formula.E(WLD.B(3553));
+            T.Right = Width - Formula.E(WLD.B(3413));
+            T.Bottom = Height - Formula.E(WLD.B(3418));
 
-            OfcPathBuilder path = OfcPathBuilder.Create(Shape.BindingElement, ResB.ShapePath28089);
+            YUC path = YUC.AG(Shape.BindingElement, WLD.B(28089));
             // The path is closed, so the last point at (x5, b) joins back to the starting point.
             path.IsClosed = true;
-            path.BeginPath();
-            path.AddMoveToCommand(l, y1, true);
-            path.AddLineToCommand(x1, y1, true);
-            path.AddLineToCommand(x1, t, true);
-            path.AddLineToCommand(x3, t, true);
-            path.AddLineToCommand(x3, y1, true);
-            path.AddLineToCommand(r, y1, true);
-            path.AddLineToCommand(x5, b, true);
-            path.EndPath(ShapeTransform);
-            path.CompletePath();
-            path.Commit();
+            path.IH();
+            path.CE(l, y1, true);
+            path.LH(x1, y1, true);
+            path.LH(x1, t, true);
+            path.LH(x3, t, true);
+            path.LH(x3, y1, true);
+            path.LH(r, y1, true);
+            path.LH(x5, b, true);
+            path.KH(ShapeTransform);
+            path.JH();
+            path.ZD();
             // Stroked and filled normally.
-            PathEffect pathEffect = new PathEffect(path, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
-            System.Collections.Generic.List<PathEffect> effects = new System.Collections.Generic.List<PathEffect>(1);
+            VKD pathEffect = new VKD(path, true, DocumentFormat.OpenXml.Drawing.PathFillModeValues.Norm);
+            System.Collections.Generic.List<VKD> effects = new System.Collections.Generic.List<VKD>(1);
             effects.Add(pathEffect);
             return effects;
         }
