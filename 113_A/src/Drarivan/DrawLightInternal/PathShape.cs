@@ -7,14 +7,14 @@ using DocumentFormat.OpenXml.Drawing;
 namespace Drarivan.DrawLightInternal
 {
   // First custom shape.
-  internal class PathShape : BaseShape
+  internal class PathShape : ZQC
   {
     private readonly Rectangle _pTextRect;
     private readonly PathList _pPathList;
     private double _scaleX;
     private double _scaleY;
 
-    public PathShape(IHost host, System.Windows.Media.Transform transform, ShapeGuideList pShapeGuides, AdjustValueList pAdjustValues, Rectangle pTextRect, PathList pPathList, OriginalSize size)
+    public PathShape(OED host, System.Windows.Media.Transform transform, ShapeGuideList pShapeGuides, AdjustValueList pAdjustValues, Rectangle pTextRect, PathList pPathList, SCD size)
       : base(host, transform, pAdjustValues, size)
     {
       _pTextRect = pTextRect;
@@ -27,37 +27,37 @@ namespace Drarivan.DrawLightInternal
         {
           ShapeGuide pGuide = pElement as ShapeGuide;
           if (pGuide != null && pGuide.Name != null && pGuide.Formula != null)
-            Formula.Add(pGuide.Name.Value, pGuide.Formula.Value);
+            Formula.D(pGuide.Name.Value, pGuide.Formula.Value);
         }
       }
     }
-    protected override ICollection<CanvasDrawing> BuildPolygons(ICollection<Polygon> polys)
+    protected override ICollection<OHD> R(ICollection<KRC> polys)
     {
       // Returns null when there is no path list or the shape has no positive width and height.
       if (_pPathList == null)
         return null;
 
-      double w = Formula.GetValueOf("w"); 
-      double h = Formula.GetValueOf("h");
+      double w = Formula.E("w"); 
+      double h = Formula.E("h");
       if (w <= 0 || h <= 0)
         return null;
 
       if (_pTextRect != null)
       {
         if (_pTextRect.Left != null)
-          ContentRectangle.Left = _scaleX * Formula.GetValueOf(_pTextRect.Left.Value);
+          T.Left = _scaleX * Formula.E(_pTextRect.Left.Value);
 
         if (_pTextRect.Top != null)
-          ContentRectangle.Top = _scaleY * Formula.GetValueOf(_pTextRect.Top.Value);
+          T.Top = _scaleY * Formula.E(_pTextRect.Top.Value);
 
         if (_pTextRect.Right != null)
-          ContentRectangle.Right = _scaleX * Formula.GetValueOf(_pTextRect.Right.Value);
+          T.Right = _scaleX * Formula.E(_pTextRect.Right.Value);
 
         if (_pTextRect.Bottom != null)
-          ContentRectangle.Bottom = _scaleY * Formula.GetValueOf(_pTextRect.Bottom.Value);
+          T.Bottom = _scaleY * Formula.E(_pTextRect.Bottom.Value);
       }
 
-      List<CanvasDrawing> ps = new List<CanvasDrawing>(2);
+      List<OHD> ps = new List<OHD>(2);
       foreach (OpenXmlElement pPathNode in _pPathList.Elements())
       {
         DocumentFormat.OpenXml.Drawing.Path pPath = pPathNode as DocumentFormat.OpenXml.Drawing.Path;
@@ -73,7 +73,7 @@ namespace Drarivan.DrawLightInternal
         // for each path.
         _scaleX = w / pathW;
         _scaleY = h / pathH;
-        ps.Add(new CanvasDrawing(BuildPath(pPath), pPath.Stroke == null ? true : pPath.Stroke.Value, pPath.Fill == null ? PathFillModeValues.Norm : pPath.Fill.Value));
+        ps.Add(new OHD(BuildPath(pPath), pPath.Stroke == null ? true : pPath.Stroke.Value, pPath.Fill == null ? PathFillModeValues.Norm : pPath.Fill.Value));
       }
       return ps;
     }
@@ -93,16 +93,16 @@ namespace Drarivan.DrawLightInternal
     /// </summary>
     private double GetX(string pStr)
     {
-      return StartX + (_scaleX * Formula.GetValueOf(pStr));
+      return StartX + (_scaleX * Formula.E(pStr));
     }
     private double GetY(string pStr)
     {
-      return StartY + (_scaleY * Formula.GetValueOf(pStr));
+      return StartY + (_scaleY * Formula.E(pStr));
     }
-    private PathSegmentsCollection BuildPath(DocumentFormat.OpenXml.Drawing.Path pPath)
+    private WED BuildPath(DocumentFormat.OpenXml.Drawing.Path pPath)
     {
-      PathSegmentsCollection collection = PathSegmentsCollection.FromNode(Shape.BindingElement, "CustomPath");
-      double _0X = GetZeroX();
+      WED collection = WED.GE(Shape.BindingElement, "CustomPath");
+      double _0X = X();
       foreach (OpenXmlElement pNode in pPath.Elements())
       {
         MoveTo moveTo = pNode as MoveTo;
@@ -110,7 +110,7 @@ namespace Drarivan.DrawLightInternal
         {
           double x = GetX(moveTo.Point.X);
           double y = GetY(moveTo.Point.Y);
-          collection.StartFigure(x, y, true);
+          collection.XC(x, y, true);
           continue;
         }
 
@@ -119,7 +119,7 @@ namespace Drarivan.DrawLightInternal
         {
           double x = GetX(lineTo.Point.X);
           double y = GetY(lineTo.Point.Y);
-          collection.AddLineTo(x, y, true);
+          collection.XE(x, y, true);
           continue;
         }
 
@@ -135,7 +135,7 @@ namespace Drarivan.DrawLightInternal
             double y1 = GetY(points[0].Y);
             double x2 = GetX(points[1].X);
             double y2 = GetY(points[1].Y);
-            collection.AddQuadraticBezierTo(x1, y1, x2, y2, true);
+            collection.ZE(x1, y1, x2, y2, true);
           }
           continue;
         }
@@ -153,7 +153,7 @@ namespace Drarivan.DrawLightInternal
             double y2 = GetY(points[1].Y);
             double x3 = GetX(points[2].X);
             double y3 = GetY(points[2].Y);
-            collection.AddBezierTo(x1, y1, x2, y2, x3, y3, true);
+            collection.YE(x1, y1, x2, y2, x3, y3, true);
           }
           continue;
         }
@@ -162,18 +162,18 @@ namespace Drarivan.DrawLightInternal
         if (pArc != null)
         {
           // Horizontal and vertical axis of ellipse.
-          double a = _scaleX * Formula.GetValueOf(pArc.WidthRadius);
-          double b = _scaleY * Formula.GetValueOf(pArc.HeightRadius);
+          double a = _scaleX * Formula.E(pArc.WidthRadius);
+          double b = _scaleY * Formula.E(pArc.HeightRadius);
 
           // Rotation angle and angle span.
-          double rotationAngle = Formula.GetValueOf(pArc.StartAngle);
-          double angleSpan = Formula.GetValueOf(pArc.SwingAngle);
+          double rotationAngle = Formula.E(pArc.StartAngle);
+          double angleSpan = Formula.E(pArc.SwingAngle);
 
           // Get ending point.
           double endAngle = rotationAngle + angleSpan;
           double x, y;
-          GetPointOnEllipse(endAngle, a, b, out x, out y); // Destination point.
-          collection.AddArcTo(a, b, _0X, false, true, x, y, true);
+          AB(endAngle, a, b, out x, out y); // Destination point.
+          collection.AF(a, b, _0X, false, true, x, y, true);
 
           continue;
         }
@@ -187,9 +187,9 @@ namespace Drarivan.DrawLightInternal
         }
       }
       // Here the path is scaled to the shape transform before adding ends.
-      collection.ScaleTo(ShapeTransform); // Scale to scale shape.
-      collection.EndAdding();
-      collection.Flush();
+      collection.WE(ShapeTransform); // Scale to scale shape.
+      collection.VE();
+      collection.UC();
       return collection;
     }
   }

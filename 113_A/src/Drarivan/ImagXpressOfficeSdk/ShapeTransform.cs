@@ -288,10 +288,19 @@ namespace Drarivan.ImagXpressOfficeSdk
                 return null;
             }
 
-            // No custom-geometry shape of this map is in any file (NFD draws custom geometry for
-            // the Word/Excel shapes, on their base), so a custom geometry gives no shape, as an
-            // unsupported preset does.
-            return null;
+            // Guide list, adjust list, text rectangle and path list are passed through as they
+            // are, and any of them may be null.
+            Drarivan.DrawLightInternal.PathShape customShape = new Drarivan.DrawLightInternal.PathShape(
+                graphicElement,
+                mt,
+                customGeometry.ShapeGuideList,
+                customGeometry.AdjustValueList,
+                customGeometry.Rectangle,
+                customGeometry.PathList,
+                docinfo
+            );
+
+            return customShape;
 
         }
     }
