@@ -91,6 +91,9 @@ namespace A
                 case ShapeTypeValues.Dodecagon:
                     arc = new DodecagonShape(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.RoundRectangle:
+                    arc = new ShapeWithSymmetricMarginOnlyDrawer(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.Snip1Rectangle:
                     arc = new TKD(owner, transform, adjustValues, drawingInfo);
                     break;

@@ -91,7 +91,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                 // Each rectangle variant with rounded or snipped corners maps to its own class and
                 // receives the adjust values for its corner sizes.
                 case vA.ShapeTypeValues.RoundRectangle:
-                    result = new KED(graphicElement, mt, adjustValueList, documentInfo);
+                    result = new Drarivan.VectorPack.Office.OpenXml.ArcLoader(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
@@ -199,6 +199,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new CRC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+
+                case vA.ShapeTypeValues.FlowChartAlternateProcess:
+                    result = new KED(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.FlowChartDecision:
                     result = new GZC(graphicElement, mt, adjustValueList, documentInfo);
