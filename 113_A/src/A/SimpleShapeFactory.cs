@@ -56,6 +56,9 @@ namespace A
                 case ShapeTypeValues.Line:
                     arc = new UKD(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.Triangle:
+                    arc = new Drarivan.VectorPack.Office.OpenXml.MoonLoader(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.RightTriangle:
                     arc = new NSC(owner, transform, adjustValues, drawingInfo);
                     break;
@@ -176,6 +179,9 @@ namespace A
                         case ShapeTypeValues.FlowChartAlternateProcess:
                             arc = new OVC(owner, transform, adjustValues, drawingInfo);
                             break;
+                        case ShapeTypeValues.FlowChartDecision:
+                            arc = new Drarivan.PPTXTool.PPTX.DiamondShape(owner, transform, adjustValues, drawingInfo);
+                            break;
                         case ShapeTypeValues.FlowChartInputOutput:
                             arc = new PQC(owner, transform, adjustValues, drawingInfo);
                             break;
@@ -219,6 +225,9 @@ namespace A
                             break;
                         case ShapeTypeValues.FlowChartMagneticDisk:
                             arc = new KFD(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.FlowChartMagneticDrum:
+                            arc = new Drarivan.PPTXTool.PPTX.HorizontalCylinderShape(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.WedgeRectangleCallout:
                             arc = new Drarivan.VectorPack.Office.OpenXml.TextBoxLoader(owner, transform, adjustValues, drawingInfo);

@@ -40,7 +40,7 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
                 case vA.ShapeTypeValues.Triangle:
-                    result = new Drarivan.VectorPack.Office.OpenXml.MoonLoader(graphicElement, mt, adjustValueList, documentInfo);
+                    result = new Drarivan.PPTXTool.PPTX.TriangleShape(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
                 case vA.ShapeTypeValues.RightTriangle:
@@ -167,7 +167,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                     break;
 
                 case vA.ShapeTypeValues.Can:
-                    result = new CanShape(graphicElement, mt, adjustValueList, documentInfo);
+                    result = new Drarivan.PPTXTool.PPTX.CanShape(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
                 case vA.ShapeTypeValues.FoldedCorner:
@@ -232,6 +232,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
+                case vA.ShapeTypeValues.FlowChartPreparation:
+                    result = new Drarivan.PPTXTool.PPTX.HexagonShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.FlowChartManualInput:
                     result = new PFD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
@@ -246,6 +250,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
                 case vA.ShapeTypeValues.FlowChartPunchedTape:
                     result = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.Cylinder(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartMagneticDisk:
+                    result = new CanShape(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
                 case vA.ShapeTypeValues.FlowChartMagneticDrum:

@@ -8,61 +8,61 @@ namespace Drarivan.PPTXTool.PPTX
     /// <summary>
     /// Represents a horizontally lying cylinder.
     /// </summary>
-    internal class HorizontalCylinderShape : VectorShape
+    internal class HorizontalCylinderShape : OQC
     {
-        public HorizontalCylinderShape(VectorShapeElement grfCtx, Transform transform, DOFDS.AdjustValueList avl
-            , IVectorCalculation calc)
+        public HorizontalCylinderShape(ESC grfCtx, Transform transform, DOFDS.AdjustValueList avl
+            , SCD calc)
             : base(grfCtx, transform, avl, calc)
         {
         }
 
         /// <summary>
-        /// Guide formulas must be created before any guide or FindValue lookup reads them.
+        /// Guide formulas must be created before any guide or E lookup reads them.
         /// </summary>
-        protected override ICollection<VectorDrawingMeta> CalcPreStageRetGeometryData(ICollection<VectorRetMeta> preStage)
+        protected override ICollection<VKD> R(ICollection<OPC> preStage)
         {
-            Formula.Create(StringResources.Get(3413), StringResources.Get(14982));
-            Formula.Create(StringResources.Get(14999), StringResources.Get(15004));
-            Formula.Create(StringResources.Get(15029), StringResources.Get(15034));
+            Formula.D(WLD.B(3413), WLD.B(14982));
+            Formula.D(WLD.B(14999), WLD.B(15004));
+            Formula.D(WLD.B(15029), WLD.B(15034));
 
-            double top = VerticalGuide(StringResources.Get(3553));
-            double bottom = VerticalGuide(StringResources.Get(3556));
-            double left = HorizontalGuide(StringResources.Get(14999));
-            double radiusX = Formula.FindValue(StringResources.Get(14999));
-            double radiusY = Formula.FindValue(StringResources.Get(15029));
-            double rotation = ArcRotation();
+            double top = W(WLD.B(3553));
+            double bottom = W(WLD.B(3556));
+            double left = V(WLD.B(14999));
+            double radiusX = Formula.E(WLD.B(14999));
+            double radiusY = Formula.E(WLD.B(15029));
+            double rotation = X();
             double right = EndX - radiusX;
 
-            TextArea.Left = Formula.FindValue(StringResources.Get(3550));
-            TextArea.Top = Formula.FindValue(StringResources.Get(3553));
-            TextArea.Right = Width - Formula.FindValue(StringResources.Get(3413));
-            TextArea.Bottom = Height - Formula.FindValue(StringResources.Get(3556));
+            T.Left = Formula.E(WLD.B(3550));
+            T.Top = Formula.E(WLD.B(3553));
+            T.Right = Width - Formula.E(WLD.B(3413));
+            T.Bottom = Height - Formula.E(WLD.B(3556));
 
             // The closed body is filled normally; the second path is stroke only and draws the
             // visible end arc on the right.
-            VectorPathGeometry geo_1 = VectorPathGeometry.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15059));
+            YUC geo_1 = YUC.AG(this.Shape.BindingElement, WLD.B(15059));
             geo_1.IsClosed = true;
-            geo_1.BeginPath();
-            geo_1.MoveAbsolute(left, top, true);
-            geo_1.LineAbsolute(right, top, true);
-            geo_1.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, right, bottom, true);
-            geo_1.LineAbsolute(left, bottom, true);
-            geo_1.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, left, top, true);
-            geo_1.TransformToNewPosition(ShapeTransform);
-            geo_1.FrenetTransform();
-            geo_1.ComputeNewBoundingBox();
+            geo_1.IH();
+            geo_1.CE(left, top, true);
+            geo_1.LH(right, top, true);
+            geo_1.OH(radiusX, radiusY, rotation, false, IsCounterClockWise, right, bottom, true);
+            geo_1.LH(left, bottom, true);
+            geo_1.OH(radiusX, radiusY, rotation, false, IsCounterClockWise, left, top, true);
+            geo_1.KH(ShapeTransform);
+            geo_1.JH();
+            geo_1.ZD();
 
-            VectorPathGeometry geo_2 = VectorPathGeometry.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15104));
-            geo_2.BeginPath();
-            geo_2.MoveAbsolute(right, bottom, true);
-            geo_2.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, right, top, true);
-            geo_2.TransformToNewPosition(ShapeTransform);
-            geo_2.FrenetTransform();
-            geo_2.ComputeNewBoundingBox();
+            YUC geo_2 = YUC.AG(this.Shape.BindingElement, WLD.B(15104));
+            geo_2.IH();
+            geo_2.CE(right, bottom, true);
+            geo_2.OH(radiusX, radiusY, rotation, false, IsCounterClockWise, right, top, true);
+            geo_2.KH(ShapeTransform);
+            geo_2.JH();
+            geo_2.ZD();
 
-            VectorDrawingMeta rtGeo_1 = new VectorDrawingMeta(geo_1, true, DOFDS.PathFillModeValues.Norm);
-            VectorDrawingMeta rtGeo_2 = new VectorDrawingMeta(geo_2, true, DOFDS.PathFillModeValues.None);
-            List<VectorDrawingMeta> geoLst = new List<VectorDrawingMeta>(2);
+            VKD rtGeo_1 = new VKD(geo_1, true, DOFDS.PathFillModeValues.Norm);
+            VKD rtGeo_2 = new VKD(geo_2, true, DOFDS.PathFillModeValues.None);
+            List<VKD> geoLst = new List<VKD>(2);
             geoLst.Add(rtGeo_1);
             geoLst.Add(rtGeo_2);
             return geoLst;
@@ -72,10 +72,10 @@ namespace Drarivan.PPTXTool.PPTX
     /// <summary>
     /// Represents a diamond.
     /// </summary>
-    internal class DiamondShape : VectorShape
+    internal class DiamondShape : OQC
     {
-        public DiamondShape(VectorShapeElement grfCtx, Transform transform, DOFDS.AdjustValueList avl
-            , IVectorCalculation calc)
+        public DiamondShape(ESC grfCtx, Transform transform, DOFDS.AdjustValueList avl
+            , SCD calc)
             : base(grfCtx, transform, avl, calc)
         {
         }
@@ -83,38 +83,38 @@ namespace Drarivan.PPTXTool.PPTX
         /// <summary>
         /// Guides must be defined before the coordinates below are read.
         /// </summary>
-        protected override ICollection<VectorDrawingMeta> CalcPreStageRetGeometryData(ICollection<VectorRetMeta> preStage)
+        protected override ICollection<VKD> R(ICollection<OPC> preStage)
         {
-            Formula.Create(StringResources.Get(4626), StringResources.Get(4753));
-            Formula.Create(StringResources.Get(4682), StringResources.Get(4770));
+            Formula.D(WLD.B(4626), WLD.B(4753));
+            Formula.D(WLD.B(4682), WLD.B(4770));
 
-            double left = HorizontalGuide(StringResources.Get(3550));
-            double right = HorizontalGuide(StringResources.Get(3487));
-            double top = VerticalGuide(StringResources.Get(3553));
-            double bottom = VerticalGuide(StringResources.Get(3556));
-            double midX = HorizontalGuide(StringResources.Get(4710));
-            double midY = VerticalGuide(StringResources.Get(4717));
+            double left = V(WLD.B(3550));
+            double right = V(WLD.B(3487));
+            double top = W(WLD.B(3553));
+            double bottom = W(WLD.B(3556));
+            double midX = V(WLD.B(4710));
+            double midY = W(WLD.B(4717));
 
-            TextArea.Left = Formula.FindValue(StringResources.Get(4792));
-            TextArea.Top = Formula.FindValue(StringResources.Get(4799));
-            TextArea.Right = Width - Formula.FindValue(StringResources.Get(4626));
-            TextArea.Bottom = Height - Formula.FindValue(StringResources.Get(4682));
+            T.Left = Formula.E(WLD.B(4792));
+            T.Top = Formula.E(WLD.B(4799));
+            T.Right = Width - Formula.E(WLD.B(4626));
+            T.Bottom = Height - Formula.E(WLD.B(4682));
 
             // The four corners are the midpoints of the box edges; IsClosed supplies the final
             // edge back to the start.
-            VectorPathGeometry geo_1 = VectorPathGeometry.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15149));
+            YUC geo_1 = YUC.AG(this.Shape.BindingElement, WLD.B(15149));
             geo_1.IsClosed = true;
-            geo_1.BeginPath();
-            geo_1.MoveAbsolute(left, midY, true);
-            geo_1.LineAbsolute(midX, top, true);
-            geo_1.LineAbsolute(right, midY, true);
-            geo_1.LineAbsolute(midX, bottom, true);
-            geo_1.TransformToNewPosition(ShapeTransform);
-            geo_1.FrenetTransform();
-            geo_1.ComputeNewBoundingBox();
+            geo_1.IH();
+            geo_1.CE(left, midY, true);
+            geo_1.LH(midX, top, true);
+            geo_1.LH(right, midY, true);
+            geo_1.LH(midX, bottom, true);
+            geo_1.KH(ShapeTransform);
+            geo_1.JH();
+            geo_1.ZD();
 
-            VectorDrawingMeta rtGeo_1 = new VectorDrawingMeta(geo_1, true, DOFDS.PathFillModeValues.Norm);
-            List<VectorDrawingMeta> geoLst = new List<VectorDrawingMeta>(1);
+            VKD rtGeo_1 = new VKD(geo_1, true, DOFDS.PathFillModeValues.Norm);
+            List<VKD> geoLst = new List<VKD>(1);
             geoLst.Add(rtGeo_1);
             return geoLst;
         }
@@ -125,10 +125,10 @@ namespace Drarivan.PPTXTool.PPTX
     /// <summary>
     /// Represents a triangle with an adjustable apex.
     /// </summary>
-    internal class TriangleShape : GeometryShape
+    internal class TriangleShape : ZQC
     {
-        public TriangleShape(ShapeElement grfCtx, Transform transform, DOFDS.AdjustValueList avl
-            , ICalculationHierarchy calc)
+        public TriangleShape(OED grfCtx, Transform transform, DOFDS.AdjustValueList avl
+            , SCD calc)
             : base(grfCtx, transform, avl, calc)
         {
         }
@@ -136,43 +136,43 @@ namespace Drarivan.PPTXTool.PPTX
         /// <summary>
         /// Registers the adjustment default before the shape guides are computed from it.
         /// </summary>
-        protected override void ApplyGuideValueList()
+        protected override void S()
         {
-            Formula.Create(StringResources.Get(6332), StringResources.Get(5031));
+            Formula.D(WLD.B(6332), WLD.B(5031));
         }
 
-        protected override ICollection<DrawingMeta> CalcPreStageRetGeometryData(ICollection<RetMeta> preStage)
+        protected override ICollection<OHD> R(ICollection<KRC> preStage)
         {
-            Formula.Create(StringResources.Get(1993), StringResources.Get(15241));
-            Formula.Create(StringResources.Get(3403), StringResources.Get(15274));
-            Formula.Create(StringResources.Get(3413), StringResources.Get(15301));
-            Formula.Create(StringResources.Get(4931), StringResources.Get(15328));
+            Formula.D(WLD.B(1993), WLD.B(15241));
+            Formula.D(WLD.B(3403), WLD.B(15274));
+            Formula.D(WLD.B(3413), WLD.B(15301));
+            Formula.D(WLD.B(4931), WLD.B(15328));
 
-            double left = HorizontalGuide(StringResources.Get(3550));
-            double right = HorizontalGuide(StringResources.Get(3487));
-            double top = VerticalGuide(StringResources.Get(3553));
-            double bottom = VerticalGuide(StringResources.Get(3556));
+            double left = V(WLD.B(3550));
+            double right = V(WLD.B(3487));
+            double top = W(WLD.B(3553));
+            double bottom = W(WLD.B(3556));
             // The apex x comes from the adjustable guide, so the top vertex can move along the top
             // edge.
-            double apexX = HorizontalGuide(StringResources.Get(3413));
+            double apexX = V(WLD.B(3413));
 
-            TextArea.Left = Formula.FindValue(StringResources.Get(3403));
-            TextArea.Top = Formula.FindValue(StringResources.Get(4787));
-            TextArea.Right = Width - Formula.FindValue(StringResources.Get(4931));
-            TextArea.Bottom = Height - Formula.FindValue(StringResources.Get(3556));
+            T.Left = Formula.E(WLD.B(3403));
+            T.Top = Formula.E(WLD.B(4787));
+            T.Right = Width - Formula.E(WLD.B(4931));
+            T.Bottom = Height - Formula.E(WLD.B(3556));
 
-            PathGeometryBinding geo_1 = PathGeometryBinding.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15351));
+            WED geo_1 = WED.GE(this.Shape.BindingElement, WLD.B(15351));
             geo_1.IsClosed = true;
-            geo_1.BeginPath();
-            geo_1.MoveAbsolute(left, bottom, true);
-            geo_1.LineAbsolute(apexX, top, true);
-            geo_1.LineAbsolute(right, bottom, true);
-            geo_1.TransformToNewPosition(ShapeTransform);
-            geo_1.FrenetTransform();
-            geo_1.ComputeNewBoundingBox();
+            geo_1.UE();
+            geo_1.XC(left, bottom, true);
+            geo_1.XE(apexX, top, true);
+            geo_1.XE(right, bottom, true);
+            geo_1.WE(ShapeTransform);
+            geo_1.VE();
+            geo_1.UC();
 
-            DrawingMeta rtGeo_1 = new DrawingMeta(geo_1, true, DOFDS.PathFillModeValues.Norm);
-            List<DrawingMeta> geoLst = new List<DrawingMeta>(1);
+            OHD rtGeo_1 = new OHD(geo_1, true, DOFDS.PathFillModeValues.Norm);
+            List<OHD> geoLst = new List<OHD>(1);
             geoLst.Add(rtGeo_1);
             return geoLst;
         }
@@ -181,10 +181,10 @@ namespace Drarivan.PPTXTool.PPTX
     /// <summary>
     /// Represents a rectangle.
     /// </summary>
-    internal class RectangleShape : GeometryShape
+    internal class RectangleShape : ZQC
     {
-        public RectangleShape(ShapeElement grfCtx, Transform transform, DOFDS.AdjustValueList avl
-            , ICalculationHierarchy calc)
+        public RectangleShape(OED grfCtx, Transform transform, DOFDS.AdjustValueList avl
+            , SCD calc)
             : base(grfCtx, transform, avl, calc)
         {
         }
@@ -192,21 +192,21 @@ namespace Drarivan.PPTXTool.PPTX
         /// <summary>
         /// Uses the raw start and end points with no guides, so the text area is left unchanged.
         /// </summary>
-        protected override ICollection<DrawingMeta> CalcPreStageRetGeometryData(ICollection<RetMeta> preStage)
+        protected override ICollection<OHD> R(ICollection<KRC> preStage)
         {
-            PathGeometryBinding geo_1 = PathGeometryBinding.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15368));
+            WED geo_1 = WED.GE(this.Shape.BindingElement, WLD.B(15368));
             geo_1.IsClosed = true;
-            geo_1.BeginPath();
-            geo_1.MoveAbsolute(StartX, StartY, true);
-            geo_1.LineAbsolute(EndX, StartY, true);
-            geo_1.LineAbsolute(EndX, EndY, true);
-            geo_1.LineAbsolute(StartX, EndY, true);
-            geo_1.TransformToNewPosition(ShapeTransform);
-            geo_1.FrenetTransform();
-            geo_1.ComputeNewBoundingBox();
+            geo_1.UE();
+            geo_1.XC(StartX, StartY, true);
+            geo_1.XE(EndX, StartY, true);
+            geo_1.XE(EndX, EndY, true);
+            geo_1.XE(StartX, EndY, true);
+            geo_1.WE(ShapeTransform);
+            geo_1.VE();
+            geo_1.UC();
 
-            DrawingMeta rtGeo_1 = new DrawingMeta(geo_1, true, DOFDS.PathFillModeValues.Norm);
-            List<DrawingMeta> geoLst = new List<DrawingMeta>(1);
+            OHD rtGeo_1 = new OHD(geo_1, true, DOFDS.PathFillModeValues.Norm);
+            List<OHD> geoLst = new List<OHD>(1);
             geoLst.Add(rtGeo_1);
             return geoLst;
         }
@@ -215,51 +215,51 @@ namespace Drarivan.PPTXTool.PPTX
     /// <summary>
     /// Represents a hexagon.
     /// </summary>
-    internal class HexagonShape : GeometryShape
+    internal class HexagonShape : ZQC
     {
-        public HexagonShape(ShapeElement grfCtx, Transform transform, DOFDS.AdjustValueList avl
-            , ICalculationHierarchy calc)
+        public HexagonShape(OED grfCtx, Transform transform, DOFDS.AdjustValueList avl
+            , SCD calc)
             : base(grfCtx, transform, avl, calc)
         {
         }
 
-        protected override ICollection<DrawingMeta> CalcPreStageRetGeometryData(ICollection<RetMeta> preStage)
+        protected override ICollection<OHD> R(ICollection<KRC> preStage)
         {
             // The guides defining the slanted side positions must exist before they are read
             // below.
-            Formula.Create(StringResources.Get(3413), StringResources.Get(3533));
-            Formula.Create(StringResources.Get(3403), StringResources.Get(15396));
-            Formula.Create(StringResources.Get(4931), StringResources.Get(15415));
-            Formula.Create(StringResources.Get(3408), StringResources.Get(15434));
+            Formula.D(WLD.B(3413), WLD.B(3533));
+            Formula.D(WLD.B(3403), WLD.B(15396));
+            Formula.D(WLD.B(4931), WLD.B(15415));
+            Formula.D(WLD.B(3408), WLD.B(15434));
 
-            double left = HorizontalGuide(StringResources.Get(3550));
-            double right = HorizontalGuide(StringResources.Get(3487));
-            double top = VerticalGuide(StringResources.Get(3553));
-            double bottom = VerticalGuide(StringResources.Get(3556));
-            double x1 = HorizontalGuide(StringResources.Get(3403));
-            double x2 = HorizontalGuide(StringResources.Get(4931));
-            double midY = VerticalGuide(StringResources.Get(3408));
+            double left = V(WLD.B(3550));
+            double right = V(WLD.B(3487));
+            double top = W(WLD.B(3553));
+            double bottom = W(WLD.B(3556));
+            double x1 = V(WLD.B(3403));
+            double x2 = V(WLD.B(4931));
+            double midY = W(WLD.B(3408));
 
-            TextArea.Left = Formula.FindValue(StringResources.Get(3559));
-            TextArea.Top = Formula.FindValue(StringResources.Get(3553));
-            TextArea.Right = Width - Formula.FindValue(StringResources.Get(3413));
-            TextArea.Bottom = Height - Formula.FindValue(StringResources.Get(3556));
+            T.Left = Formula.E(WLD.B(3559));
+            T.Top = Formula.E(WLD.B(3553));
+            T.Right = Width - Formula.E(WLD.B(3413));
+            T.Bottom = Height - Formula.E(WLD.B(3556));
 
-            PathGeometryBinding geo_1 = PathGeometryBinding.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15453));
+            WED geo_1 = WED.GE(this.Shape.BindingElement, WLD.B(15453));
             geo_1.IsClosed = true;
-            geo_1.BeginPath();
-            geo_1.MoveAbsolute(left, midY, true);
-            geo_1.LineAbsolute(x1, top, true);
-            geo_1.LineAbsolute(x2, top, true);
-            geo_1.LineAbsolute(right, midY, true);
-            geo_1.LineAbsolute(x2, bottom, true);
-            geo_1.LineAbsolute(x1, bottom, true);
-            geo_1.TransformToNewPosition(ShapeTransform);
-            geo_1.FrenetTransform();
-            geo_1.ComputeNewBoundingBox();
+            geo_1.UE();
+            geo_1.XC(left, midY, true);
+            geo_1.XE(x1, top, true);
+            geo_1.XE(x2, top, true);
+            geo_1.XE(right, midY, true);
+            geo_1.XE(x2, bottom, true);
+            geo_1.XE(x1, bottom, true);
+            geo_1.WE(ShapeTransform);
+            geo_1.VE();
+            geo_1.UC();
 
-            DrawingMeta rtGeo_1 = new DrawingMeta(geo_1, true, DOFDS.PathFillModeValues.Norm);
-            List<DrawingMeta> geoLst = new List<DrawingMeta>(1);
+            OHD rtGeo_1 = new OHD(geo_1, true, DOFDS.PathFillModeValues.Norm);
+            List<OHD> geoLst = new List<OHD>(1);
             geoLst.Add(rtGeo_1);
             return geoLst;
         }
@@ -268,10 +268,10 @@ namespace Drarivan.PPTXTool.PPTX
     /// <summary>
     /// Represents an upright cylinder.
     /// </summary>
-    internal class CanShape : GeometryShape
+    internal class CanShape : ZQC
     {
-        public CanShape(ShapeElement grfCtx, Transform transform, DOFDS.AdjustValueList avl
-            , ICalculationHierarchy calc)
+        public CanShape(OED grfCtx, Transform transform, DOFDS.AdjustValueList avl
+            , SCD calc)
             : base(grfCtx, transform, avl, calc)
         {
         }
@@ -279,75 +279,75 @@ namespace Drarivan.PPTXTool.PPTX
         /// <summary>
         /// Sets the default adjustment that controls the height of the end ellipses.
         /// </summary>
-        protected override void ApplyGuideValueList()
+        protected override void S()
         {
-            Formula.Create(StringResources.Get(6332), StringResources.Get(5012));
+            Formula.D(WLD.B(6332), WLD.B(5012));
         }
 
-        protected override ICollection<DrawingMeta> CalcPreStageRetGeometryData(ICollection<RetMeta> preStage)
+        protected override ICollection<OHD> R(ICollection<KRC> preStage)
         {
-            Formula.Create(StringResources.Get(6339), StringResources.Get(5074));
-            Formula.Create(StringResources.Get(1993), StringResources.Get(6381));
-            Formula.Create(StringResources.Get(3408), StringResources.Get(15494));
-            Formula.Create(StringResources.Get(3418), StringResources.Get(15523));
-            Formula.Create(StringResources.Get(4987), StringResources.Get(10634));
+            Formula.D(WLD.B(6339), WLD.B(5074));
+            Formula.D(WLD.B(1993), WLD.B(6381));
+            Formula.D(WLD.B(3408), WLD.B(15494));
+            Formula.D(WLD.B(3418), WLD.B(15523));
+            Formula.D(WLD.B(4987), WLD.B(10634));
 
-            double left = HorizontalGuide(StringResources.Get(3550));
-            double right = HorizontalGuide(StringResources.Get(3487));
-            double radiusX = Formula.FindValue(StringResources.Get(4710));
-            double radiusY = Formula.FindValue(StringResources.Get(3408));
-            double topY = VerticalGuide(StringResources.Get(3408));
-            double bottomY = VerticalGuide(StringResources.Get(4987));
+            double left = V(WLD.B(3550));
+            double right = V(WLD.B(3487));
+            double radiusX = Formula.E(WLD.B(4710));
+            double radiusY = Formula.E(WLD.B(3408));
+            double topY = W(WLD.B(3408));
+            double bottomY = W(WLD.B(4987));
             // The result is discarded; the call is kept only for whatever it evaluates in the
             // formula set.
-            Formula.FindValue(StringResources.Get(15544));
-            double rotation = ArcRotation();
+            Formula.E(WLD.B(15544));
+            double rotation = X();
 
-            TextArea.Left = Formula.FindValue(StringResources.Get(3550));
-            TextArea.Top = Formula.FindValue(StringResources.Get(3418));
-            TextArea.Right = Width - Formula.FindValue(StringResources.Get(3487));
-            TextArea.Bottom = Height - Formula.FindValue(StringResources.Get(4987));
+            T.Left = Formula.E(WLD.B(3550));
+            T.Top = Formula.E(WLD.B(3418));
+            T.Right = Width - Formula.E(WLD.B(3487));
+            T.Bottom = Height - Formula.E(WLD.B(4987));
 
             // Three passes: the body filled without stroke, the top ellipse filled lighter without
             // stroke, and an unfilled outline that draws every edge once on top.
-            PathGeometryBinding geo_1 = PathGeometryBinding.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15551));
+            WED geo_1 = WED.GE(this.Shape.BindingElement, WLD.B(15551));
             geo_1.IsClosed = true;
-            geo_1.BeginPath();
-            geo_1.MoveAbsolute(left, topY, true);
-            geo_1.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, right, topY, true);
-            geo_1.LineAbsolute(right, bottomY, true);
-            geo_1.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, left, bottomY, true);
-            geo_1.TransformToNewPosition(ShapeTransform);
-            geo_1.FrenetTransform();
-            geo_1.ComputeNewBoundingBox();
+            geo_1.UE();
+            geo_1.XC(left, topY, true);
+            geo_1.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, right, topY, true);
+            geo_1.XE(right, bottomY, true);
+            geo_1.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, left, bottomY, true);
+            geo_1.WE(ShapeTransform);
+            geo_1.VE();
+            geo_1.UC();
 
-            PathGeometryBinding geo_2 = PathGeometryBinding.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15560));
+            WED geo_2 = WED.GE(this.Shape.BindingElement, WLD.B(15560));
             geo_2.IsClosed = true;
-            geo_2.BeginPath();
-            geo_2.MoveAbsolute(left, topY, true);
-            geo_2.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, right, topY, true);
-            geo_2.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, left, topY, true);
-            geo_2.TransformToNewPosition(ShapeTransform);
-            geo_2.FrenetTransform();
-            geo_2.ComputeNewBoundingBox();
+            geo_2.UE();
+            geo_2.XC(left, topY, true);
+            geo_2.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, right, topY, true);
+            geo_2.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, left, topY, true);
+            geo_2.WE(ShapeTransform);
+            geo_2.VE();
+            geo_2.UC();
 
-            PathGeometryBinding geo_3 = PathGeometryBinding.CreateGeometry(this.Shape.BindingElement, StringResources.Get(15569));
-            geo_3.BeginPath();
-            geo_3.MoveAbsolute(right, topY, true);
-            geo_3.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, left, topY, true);
-            geo_3.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, right, topY, true);
-            geo_3.LineAbsolute(right, bottomY, true);
-            geo_3.ArcAbsolute(radiusX, radiusY, rotation, false, IsCounterClockWise, left, bottomY, true);
-            geo_3.LineAbsolute(left, topY, true);
-            geo_3.TransformToNewPosition(ShapeTransform);
-            geo_3.FrenetTransform();
-            geo_3.ComputeNewBoundingBox();
+            WED geo_3 = WED.GE(this.Shape.BindingElement, WLD.B(15569));
+            geo_3.UE();
+            geo_3.XC(right, topY, true);
+            geo_3.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, left, topY, true);
+            geo_3.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, right, topY, true);
+            geo_3.XE(right, bottomY, true);
+            geo_3.AF(radiusX, radiusY, rotation, false, IsCounterClockWise, left, bottomY, true);
+            geo_3.XE(left, topY, true);
+            geo_3.WE(ShapeTransform);
+            geo_3.VE();
+            geo_3.UC();
 
             // Order matters: the outline is last so it is drawn over both fills.
-            DrawingMeta rtGeo_1 = new DrawingMeta(geo_1, false, DOFDS.PathFillModeValues.Norm);
-            DrawingMeta rtGeo_2 = new DrawingMeta(geo_2, false, DOFDS.PathFillModeValues.Lighten);
-            DrawingMeta rtGeo_3 = new DrawingMeta(geo_3, true, DOFDS.PathFillModeValues.None);
-            List<DrawingMeta> geoLst = new List<DrawingMeta>(3);
+            OHD rtGeo_1 = new OHD(geo_1, false, DOFDS.PathFillModeValues.Norm);
+            OHD rtGeo_2 = new OHD(geo_2, false, DOFDS.PathFillModeValues.Lighten);
+            OHD rtGeo_3 = new OHD(geo_3, true, DOFDS.PathFillModeValues.None);
+            List<OHD> geoLst = new List<OHD>(3);
             geoLst.Add(rtGeo_1);
             geoLst.Add(rtGeo_2);
             geoLst.Add(rtGeo_3);

@@ -4,9 +4,9 @@ using DocumentFormat.OpenXml;
 
 namespace Drarivan.VectorPack.Office.OpenXml
 {
-    class MoonLoader : ZQC
+    class MoonLoader : OQC
     {
-        public MoonLoader(OED pathGeometry, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustValueList, SCD theme)
+        public MoonLoader(ESC pathGeometry, System.Windows.Media.Transform shapeTransform, AdjustValueList adjustValueList, SCD theme)
             : base(pathGeometry, shapeTransform, adjustValueList, theme)
         {
         }
@@ -25,7 +25,7 @@ namespace Drarivan.VectorPack.Office.OpenXml
         /// The formulas are added in this order, and each may depend on the ones added before it,
         /// so reordering them can break evaluation.
         /// </summary>
-        protected override ICollection<OHD> R(ICollection<KRC> pathParameter)
+        protected override ICollection<VKD> R(ICollection<OPC> pathParameter)
         {
             // add additional formulas
             Formula.D(WLD.B(1993), WLD.B(15241));
@@ -47,23 +47,23 @@ namespace Drarivan.VectorPack.Office.OpenXml
             T.Bottom = Height - Formula.E(WLD.B(3556));
 
             // define path commands
-            WED path = WED.GE(Shape.BindingElement, WLD.B(15351));
+            YUC path = YUC.AG(Shape.BindingElement, WLD.B(15351));
             path.IsClosed = true;
 
             // These steps run as a three-point closed outline: MoveTo, two LineTo calls, then
             // Close.
-            path.UE();
-            path.XC(Bx, Fy, true);
-            path.XE(Hx, Ey, true);
-            path.XE(Cx, Fy, true);
+            path.IH();
+            path.CE(Bx, Fy, true);
+            path.LH(Hx, Ey, true);
+            path.LH(Cx, Fy, true);
 
-            path.WE(ShapeTransform);
-            path.VE();
-            path.UC();
+            path.KH(ShapeTransform);
+            path.JH();
+            path.ZD();
 
-            OHD photoPackage = new OHD(path, true, PathFillModeValues.Norm);
+            VKD photoPackage = new VKD(path, true, PathFillModeValues.Norm);
 
-            List<OHD> packages = new List<OHD>(1);
+            List<VKD> packages = new List<VKD>(1);
             packages.Add(photoPackage);
             return packages;
         }
