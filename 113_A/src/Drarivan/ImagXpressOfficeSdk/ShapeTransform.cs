@@ -96,6 +96,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
+                case vA.ShapeTypeValues.Snip1Rectangle:
+                    result = new ImageGear.Formats.Conversion.Snip1Rectangle(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.Snip2SameRectangle:
                     result = new TCD(graphicElement, mt, adjustValueList, documentInfo);
                     break;

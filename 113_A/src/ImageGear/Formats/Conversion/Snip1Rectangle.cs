@@ -8,7 +8,7 @@ namespace ImageGear.Formats.Conversion
   /// <summary>
   /// Specialized shape for the rectangle with a single snipped corner.
   /// </summary>
-  internal class Snip1Rectangle : DrawingShapeRule
+  internal class Snip1Rectangle : ZQC
   {
     // pairs of formula name and expression keys added before the path is built
     private static readonly int[,] RenderFormulas =
@@ -27,7 +27,7 @@ namespace ImageGear.Formats.Conversion
     /// <param name="transform">Shape transform.</param>
     /// <param name="avLst">Shape Adjustment Value List.</param>
     /// <param name="createDefaultFormulas">Creates default built-in formulas.</param>
-    public Snip1Rectangle(DrawingShape shape, Transform transform, AdjustValueList avLst, DrawingDefaultFormulas createDefaultFormulas) :
+    public Snip1Rectangle(OED shape, Transform transform, AdjustValueList avLst, SCD createDefaultFormulas) :
       base(shape, transform, avLst, createDefaultFormulas)
     {
     }
@@ -35,9 +35,9 @@ namespace ImageGear.Formats.Conversion
     /// <summary>
     /// Overridable method to allow derived classes to add specific formulas.
     /// </summary>
-    protected override void AddAdditionalFormulas()
+    protected override void S()
     {
-      Formula.AddAdditionalFormula(StringTable.Get(6332), StringTable.Get(9429));
+      Formula.D(WLD.B(6332), WLD.B(9429));
     }
 
     /// <summary>
@@ -45,46 +45,46 @@ namespace ImageGear.Formats.Conversion
     /// </summary>
     /// <param name="pathNodes">Path nodes derived from the transformed paths.</param>
     /// <returns>Collection of render nodes, each respresenting one portion of the shape.</returns>
-    protected override ICollection<DrawingPathNode> GetRenderNodes(ICollection<DrawingTransformedPath> pathNodes)
+    protected override ICollection<OHD> R(ICollection<KRC> pathNodes)
     {
       // Must run before the evaluations that refer to these names.
       for (int index = 0; index < RenderFormulas.GetLength(0); index++)
-        Formula.AddAdditionalFormula(StringTable.Get(RenderFormulas[index, 0]), StringTable.Get(RenderFormulas[index, 1]));
+        Formula.D(WLD.B(RenderFormulas[index, 0]), WLD.B(RenderFormulas[index, 1]));
 
-      var left = EvaluateX(StringTable.Get(3550));
-      var right = EvaluateX(StringTable.Get(3487));
-      var top = EvaluateY(StringTable.Get(3553));
-      var bottom = EvaluateY(StringTable.Get(3556));
-      var x1 = EvaluateX(StringTable.Get(3403));
+      var left = V(WLD.B(3550));
+      var right = V(WLD.B(3487));
+      var top = W(WLD.B(3553));
+      var bottom = W(WLD.B(3556));
+      var x1 = V(WLD.B(3403));
       // The cut runs from (x1, top) to (right, y1), so only the top-right corner is removed.
-      var y1 = EvaluateY(StringTable.Get(3993));
+      var y1 = W(WLD.B(3993));
 
       // The left and bottom text edges use the shape's own left and bottom with no inset, and only
       // the top and right are pulled in.
-      TextRect.Left = Formula.Evaluate(StringTable.Get(3550));
-      TextRect.Top = Formula.Evaluate(StringTable.Get(4654));
-      TextRect.Right = Width - Formula.Evaluate(StringTable.Get(4626));
-      TextRect.Bottom = Height - Formula.Evaluate(StringTable.Get(3556));
+      T.Left = Formula.E(WLD.B(3550));
+      T.Top = Formula.E(WLD.B(4654));
+      T.Right = Width - Formula.E(WLD.B(4626));
+      T.Bottom = Height - Formula.E(WLD.B(3556));
 
-      var path = DrawingPathData.Create(Shape.BindingElement, StringTable.Get(29643));
+      var path = WED.GE(Shape.BindingElement, WLD.B(29643));
       path.IsClosed = true;
 
-      path.Init();
+      path.UE();
       // A five-point outline, with the cut corner replacing the usual top-right point.
-      path.MoveTo(left, top, true);
-      path.LineTo(x1, top, true);
-      path.LineTo(right, y1, true);
-      path.LineTo(right, bottom, true);
-      path.LineTo(left, bottom, true);
+      path.XC(left, top, true);
+      path.XE(x1, top, true);
+      path.XE(right, y1, true);
+      path.XE(right, bottom, true);
+      path.XE(left, bottom, true);
 
-      path.ApplyTransformations(ShapeTransform);
+      path.WE(ShapeTransform);
 
-      path.Finish();
-      path.FinalizeGeometry();
+      path.VE();
+      path.UC();
 
-      var nodes = new List<DrawingPathNode>(1);
+      var nodes = new List<OHD>(1);
       // A single closed path, stroked and filled normally.
-      nodes.Add(new DrawingPathNode(path, true, PathFillModeValues.Norm));
+      nodes.Add(new OHD(path, true, PathFillModeValues.Norm));
 
       return nodes;
     }
