@@ -56,6 +56,9 @@ namespace A
                 case ShapeTypeValues.Line:
                     arc = new UKD(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.Triangle:
+                    arc = new Drarivan.VectorPack.Office.OpenXml.MoonLoader(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.RightTriangle:
                     arc = new NSC(owner, transform, adjustValues, drawingInfo);
                     break;
@@ -80,6 +83,9 @@ namespace A
                 case ShapeTypeValues.Heptagon:
                     arc = new PSC(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.Octagon:
+                    arc = new ImageGear.Formats.Conversion.Octagon(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.Decagon:
                     arc = new SQC(owner, transform, adjustValues, drawingInfo);
                     break;
@@ -88,8 +94,14 @@ namespace A
                 case ShapeTypeValues.Dodecagon:
                     arc = new DodecagonShape(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.RoundRectangle:
+                    arc = new ShapeWithSymmetricMarginOnlyDrawer(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.Snip1Rectangle:
                     arc = new TKD(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.Snip2SameRectangle:
+                    arc = new ImageGear.Formats.Conversion.Snip2SameRectangle(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.Snip2DiagonalRectangle:
                     arc = new MSC(owner, transform, adjustValues, drawingInfo);
@@ -112,6 +124,9 @@ namespace A
                 case ShapeTypeValues.UpArrow:
                     arc = new NCD(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.DownArrow:
+                    arc = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.WedgeRectCallout(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.BentUpArrow:
                     arc = new XKD(owner, transform, adjustValues, drawingInfo);
                     break;
@@ -124,8 +139,17 @@ namespace A
                 case ShapeTypeValues.LeftUpArrow:
                     arc = new WTC(owner, transform, adjustValues, drawingInfo);
                     break;
+                case ShapeTypeValues.CurvedRightArrow:
+                    arc = new HalfFramePresetGeometry(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.CurvedLeftArrow:
+                    arc = new CurvedArrowShape(owner, transform, adjustValues, drawingInfo);
+                    break;
                 case ShapeTypeValues.Cube:
                     arc = new PVC(owner, transform, adjustValues, drawingInfo);
+                    break;
+                case ShapeTypeValues.Can:
+                    arc = new PlaqueTabsPresetGeometry(owner, transform, adjustValues, drawingInfo);
                     break;
                 case ShapeTypeValues.FoldedCorner:
                     arc = new YTC(owner, transform, adjustValues, drawingInfo);
@@ -143,14 +167,26 @@ namespace A
                         case ShapeTypeValues.Cloud:
                             arc = new QVC(owner, transform, adjustValues, drawingInfo);
                             break;
+                        case ShapeTypeValues.BentConnector3:
+                            arc = new Drarivan.ImageGearFormatsOfficeSdk.ElbowConnectorShape(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.CurvedConnector3:
+                            arc = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.DoubleWave(owner, transform, adjustValues, drawingInfo);
+                            break;
                         case ShapeTypeValues.FlowChartProcess:
                             arc = new QSC(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartAlternateProcess:
                             arc = new OVC(owner, transform, adjustValues, drawingInfo);
                             break;
+                        case ShapeTypeValues.FlowChartDecision:
+                            arc = new Drarivan.PPTXTool.PPTX.DiamondShape(owner, transform, adjustValues, drawingInfo);
+                            break;
                         case ShapeTypeValues.FlowChartInputOutput:
                             arc = new PQC(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.FlowChartPredefinedProcess:
+                            arc = new Drarivan.ImageGearFormatsOfficeSdk.VerticalDividersRectangle(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartInternalStorage:
                             arc = new QXC(owner, transform, adjustValues, drawingInfo);
@@ -163,8 +199,14 @@ namespace A
                             break;
                         // The preparation symbol is drawn as a hexagon by
                         // FlowChartPreparationShape, not by the Hexagon builder JFD.
+                        case ShapeTypeValues.FlowChartTerminator:
+                            arc = new Drarivan.VectorPack.Office.OpenXml.WedgeEllipseCalloutLoader(owner, transform, adjustValues, drawingInfo);
+                            break;
                         case ShapeTypeValues.FlowChartPreparation:
                             arc = new FlowChartPreparationShape(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.FlowChartManualInput:
+                            arc = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.FramedTunedSquare(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.FlowChartManualOperation:
                             arc = new JID(owner, transform, adjustValues, drawingInfo);
@@ -183,6 +225,12 @@ namespace A
                             break;
                         case ShapeTypeValues.FlowChartMagneticDisk:
                             arc = new KFD(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.FlowChartMagneticDrum:
+                            arc = new Drarivan.PPTXTool.PPTX.HorizontalCylinderShape(owner, transform, adjustValues, drawingInfo);
+                            break;
+                        case ShapeTypeValues.WedgeRectangleCallout:
+                            arc = new Drarivan.VectorPack.Office.OpenXml.TextBoxLoader(owner, transform, adjustValues, drawingInfo);
                             break;
                         case ShapeTypeValues.WedgeRoundRectangleCallout:
                             arc = new OCD(owner, transform, adjustValues, drawingInfo);

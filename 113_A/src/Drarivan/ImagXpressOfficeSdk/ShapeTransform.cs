@@ -39,6 +39,14 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
+                case vA.ShapeTypeValues.Triangle:
+                    result = new Drarivan.PPTXTool.PPTX.TriangleShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.RightTriangle:
+                    result = new ImageGear.Formats.Common.Shapes.RightTrianglePolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.Rectangle:
                     result = new JED(graphicElement, mt, adjustValueList, documentInfo);
                     break;
@@ -51,6 +59,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new VCD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+
+                case vA.ShapeTypeValues.Trapezoid:
+                    result = new ImageGear.Formats.Common.Shapes.TrapezoidPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.Pentagon:
                     result = new PentagonShape(graphicElement, mt, adjustValueList, documentInfo);
@@ -79,12 +91,16 @@ namespace Drarivan.ImagXpressOfficeSdk
                 // Each rectangle variant with rounded or snipped corners maps to its own class and
                 // receives the adjust values for its corner sizes.
                 case vA.ShapeTypeValues.RoundRectangle:
-                    result = new KED(graphicElement, mt, adjustValueList, documentInfo);
+                    result = new Drarivan.VectorPack.Office.OpenXml.ArcLoader(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
 
-                case vA.ShapeTypeValues.Snip2DiagonalRectangle:
+                case vA.ShapeTypeValues.Snip1Rectangle:
+                    result = new ImageGear.Formats.Conversion.Snip1Rectangle(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.Snip2SameRectangle:
                     result = new TCD(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
@@ -114,6 +130,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     break;
 
 
+                case vA.ShapeTypeValues.BentUpArrow:
+                    result = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.FramedWave(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.LeftRightArrow:
                     result = new FZC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
@@ -122,10 +142,26 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new YSC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.LeftUpArrow:
+                    result = new ImageGear.Formats.Common.Shapes.LeftUpArrowPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
+
+
+                case vA.ShapeTypeValues.CurvedRightArrow:
+                    result = new ImageGear.Formats.Common.Shapes.CurvedRightArrowPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.CurvedLeftArrow:
                     result = new BRC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.CurvedUpArrow:
+                    result = new ImageGear.Formats.Conversion.CurvedUpArrow(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.CurvedDownArrow:
+                    result = new ImageGear.Formats.Conversion.CurvedDownArrow(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
@@ -135,7 +171,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                     break;
 
                 case vA.ShapeTypeValues.Can:
-                    result = new CanShape(graphicElement, mt, adjustValueList, documentInfo);
+                    result = new Drarivan.PPTXTool.PPTX.CanShape(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
                 case vA.ShapeTypeValues.FoldedCorner:
@@ -143,8 +179,20 @@ namespace Drarivan.ImagXpressOfficeSdk
                     break;
 
 
+                case vA.ShapeTypeValues.BentConnector3:
+                    result = new ImageGear.Formats.Common.Shapes.BentConnectorPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.CurvedConnector3:
                     result = new Drarivan.ImageGearOfficeSdk.CurvedConnectorShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.WedgeRectangleCallout:
+                    result = new ImageGear.Formats.Common.Shapes.WedgeRectCalloutPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.WedgeRoundRectangleCallout:
+                    result = new ZSC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
@@ -155,6 +203,10 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new CRC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+
+                case vA.ShapeTypeValues.FlowChartAlternateProcess:
+                    result = new KED(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.FlowChartDecision:
                     result = new GZC(graphicElement, mt, adjustValueList, documentInfo);
@@ -173,8 +225,20 @@ namespace Drarivan.ImagXpressOfficeSdk
                     result = new AWC(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
+                case vA.ShapeTypeValues.FlowChartMultidocument:
+                    result = new BTC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartTerminator:
+                    result = new ImageGear.Formats.Common.Shapes.FlowChartTerminatorPolygon(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
 
+
+
+                case vA.ShapeTypeValues.FlowChartPreparation:
+                    result = new Drarivan.PPTXTool.PPTX.HexagonShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
 
                 case vA.ShapeTypeValues.FlowChartManualInput:
                     result = new PFD(graphicElement, mt, adjustValueList, documentInfo);
@@ -182,6 +246,22 @@ namespace Drarivan.ImagXpressOfficeSdk
 
                 case vA.ShapeTypeValues.FlowChartManualOperation:
                     result = new ZVC(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartPunchedCard:
+                    result = new ShapeWithSymmetricMarginDrawer(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartPunchedTape:
+                    result = new Drarivan.ImagXpressSdk.OverlayProcess.Shapes.Cylinder(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartMagneticDisk:
+                    result = new CanShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
+                case vA.ShapeTypeValues.FlowChartMagneticDrum:
+                    result = new ImageGear.Formats.Common.Shapes.FlowChartMagneticDrumPolygon(graphicElement, mt, adjustValueList, documentInfo);
                     break;
 
 
@@ -224,10 +304,19 @@ namespace Drarivan.ImagXpressOfficeSdk
                 return null;
             }
 
-            // No custom-geometry shape of this map is in any file (NFD draws custom geometry for
-            // the Word/Excel shapes, on their base), so a custom geometry gives no shape, as an
-            // unsupported preset does.
-            return null;
+            // Guide list, adjust list, text rectangle and path list are passed through as they
+            // are, and any of them may be null.
+            Drarivan.DrawLightInternal.PathShape customShape = new Drarivan.DrawLightInternal.PathShape(
+                graphicElement,
+                mt,
+                customGeometry.ShapeGuideList,
+                customGeometry.AdjustValueList,
+                customGeometry.Rectangle,
+                customGeometry.PathList,
+                docinfo
+            );
+
+            return customShape;
 
         }
     }
