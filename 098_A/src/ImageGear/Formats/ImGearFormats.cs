@@ -112,6 +112,7 @@ namespace ImageGear.Formats
         PS = (int)ImGearFormats.PS << 16 | (int)ImGearCompressions.NONE,
         DOC = (int)ImGearFormats.DOCX << 16 | (int)ImGearCompressions.NONE,
         PPTX = (int)ImGearFormats.PPTX << 16 | (int)ImGearCompressions.NONE,
+        OFFICE_EXCEL = (int)ImGearFormats.XLSX << 16 | (int)ImGearCompressions.NONE,
         XPS = (int)ImGearFormats.XPS << 16 | (int)ImGearCompressions.NONE,
         SVG = (int)ImGearFormats.SVG << 16 | (int)ImGearCompressions.NONE,
         DICOM = (int)ImGearFormats.DICOM << 16 | (int)ImGearCompressions.NONE,

@@ -308,6 +308,19 @@ namespace ImageGear.Formats.Office
         }
 
         /// <summary>
+        /// Excel is the only save format this page reports as supported.
+        /// </summary>
+        internal bool CanSaveAsFormat(ImGearSavingFormats Format)
+        {
+            switch (Format)
+            {
+                case ImGearSavingFormats.OFFICE_EXCEL:
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Lazily load the SVG page with the product of the native sheet conversion.
         /// </summary>
         private void LoadPage()
