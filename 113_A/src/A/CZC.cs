@@ -76,6 +76,14 @@ namespace A
                 return;
             }
 
+            // A style reference names the theme style's colour: merged into the fill read so far.
+            StyleMatrixReferenceType reference = element as StyleMatrixReferenceType;
+            if (reference != null)
+            {
+                if (K == null) K = new XGD(reference); else K.H(reference);
+                return;
+            }
+
             if (element is PatternFill || element is GroupFill)
             {
                 IsNoFill = false;
