@@ -29,6 +29,15 @@ namespace A
 
         public abstract bool ZN(ImGearPage page, ImGearCompressions compression, ImGearSaveOptions saveOptions);
 
+        /// <summary>
+        /// Whether the filter lays out a document's pages together (the Office filters), so that a
+        /// document is loaded through JO and not page by page.
+        /// </summary>
+        internal virtual bool LaysOutDocument
+        {
+            get { return false; }
+        }
+
         /// <summary>Pages are not read header first here: the registry loads them through HO.</summary>
         public override HY OO(FH stream, int pageIndex, bool loadMetadata, CY parameters)
         {

@@ -74,6 +74,12 @@ namespace A
             return VN(page, compression, saveOptions);
         }
 
+        /// <summary>An Office filter lays out a document's pages together: a document loads through FO.</summary>
+        internal override bool LaysOutDocument
+        {
+            get { return true; }
+        }
+
         /// <summary>The Office files carry no metadata the filters read.</summary>
         public override ImGearMetadataHead CO(FH stream, ImGearLoadOptions loadOptions)
         {

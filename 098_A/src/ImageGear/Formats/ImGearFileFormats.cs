@@ -81,9 +81,9 @@ namespace ImageGear.Formats
         {
             FH io = new StreamAdapter(stream, XY.A, false);
             KY filter = Find(io, null);
-            // An Office filter loads the document itself: it lays out the document's pages together.
+            // A filter that lays out a document's pages together loads the document itself.
             GY documentFilter = filter as GY;
-            if (documentFilter != null && (filter.A == ImGearFormats.DOCX || filter.A == ImGearFormats.XLSX || filter.A == ImGearFormats.PPTX))
+            if (documentFilter != null && documentFilter.LaysOutDocument)
             {
                 io.SB(0, EZ.A);
                 return documentFilter.JO(io, firstPage, count, IW.ONE_FILE, filter.MO());
