@@ -25,7 +25,8 @@ namespace ImageGear.Formats.Office
 		private int mPageCount;
 
 		/// <summary>
-		/// The page array of the range: it loads a slide's page when the page is first read.
+		/// The page array of the range, through which each slide's page is loaded; kept to release
+		/// the pages.
 		/// </summary>
 		private A.OAD mPages;
 
