@@ -199,6 +199,10 @@ namespace Drarivan.ImagXpressOfficeSdk
 
 
 
+                case vA.ShapeTypeValues.Star10:
+                    result = new Drarivan.DrawLightInternal.TenPointStarShape(graphicElement, mt, adjustValueList, documentInfo);
+                    break;
+
                 case vA.ShapeTypeValues.Cloud:
                     result = new CRC(graphicElement, mt, adjustValueList, documentInfo);
                     break;

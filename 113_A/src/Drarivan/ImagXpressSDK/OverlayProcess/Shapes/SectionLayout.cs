@@ -1,5 +1,7 @@
 namespace Drarivan.ImagXpressSdk.OverlayProcess.Shapes
 {
+    using OfcCollections = A.ValueTuples;
+
     /// <summary>
     /// Holds one section's page size, margins, header and footer parts, and the flags that choose
     /// among them for each rendered page.

@@ -19,12 +19,12 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 		public BorderStyle(BorderStyleElementKind style, double left, double top, double right, double bottom)
 		{
 			this.Style = style;
-			this.Margin = new NullableThickness(left, top, right, bottom);
+			this.Margin = new ZED(left, top, right, bottom);
 		}
 
 		public BorderStyleElementKind Style { get; set; }
 
-		public NullableThickness Margin { get; set; }
+		public ZED Margin { get; set; }
 
 		/// <summary>
 		/// True only for the two two-sided edge kinds, which are kept apart from the ordinary kinds
