@@ -252,7 +252,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
 
                 if (!enc.BillableIndicator)
                 {
-                    using (historyService)
+                    using (historyService = CreateService<IPatientHistoryEngine>())
                     {
                         enc.BillableIndicator = true;
 
@@ -357,6 +357,9 @@ namespace GalraNo.Manager.Api.PatientProcedure
 
             Contract.ClinicalChart.PatientProcedure proc = patientProcedure.MapUp<Contract.Api.ClinicalChart.PatientProcedure, Contract.ClinicalChart.PatientProcedure>();
 
+            // auditing
+            Contract.ClinicalChart.PatientProcedure oldValue = GetDetail(patientProcedure.PersonId, patientProcedure.UniqId);
+
             using (var smartTransaction = SmartTransactionManager.Begin())
             {
                 using (var sim = CreateService<IProcedureChargeEngine>())
@@ -378,9 +381,6 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 //Commit only if all steps are successful.
                 smartTransaction.Commit();
             }
-
-            // auditing
-            Contract.ClinicalChart.PatientProcedure oldValue = GetDetail(patientProcedure.PersonId, patientProcedure.UniqId);
 
             proc.LocationName = string.Empty;
             proc.ProviderName = string.Empty;
@@ -484,7 +484,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
                     PracticeId = Session.User.PracticeId,
                     PersonId = newPatientProcedureRequest.PersonId,
                     ProviderId = Session.GetContext<ApiContext>().ProviderId,
-                    ProviderName = Session.GetContext<ApiContext>().Provider.Description,
+                    ProviderName = (Session.GetContext<ApiContext>().Provider != null) ? Session.GetContext<ApiContext>().Provider.Description : String.Empty,
                     SourceProductId = Session.ProductId.ToString(),
                     LocationId = newPatientProcedureRequest.LocationId,
                     LocationName = newPatientProcedureRequest.LocationName,

@@ -112,7 +112,7 @@ namespace GalraNo.Manager.Api.Patient
 
                     // force primary care provider to selected provider for now.
                     addRequest.Person.PrimaryCareProviderId = Session.GetContext<ApiContext>().ProviderId;
-                    addRequest.Person.PrimaryCareProviderName = Session.GetContext<ApiContext>().Provider.Description;
+                    addRequest.Person.PrimaryCareProviderName = Session.GetContext<ApiContext>().Provider != null ? Session.GetContext<ApiContext>().Provider.Description : null;
 
                     addRequest.Patient.PrintStmtIndicator = true;
 

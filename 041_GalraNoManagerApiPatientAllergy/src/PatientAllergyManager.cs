@@ -59,7 +59,7 @@ namespace GalraNo.Manager.Api.PatientAllergy
                 DeleteAllowed = Session.User.HasPermission(PermissionType.Delete, PermissionTokenType.UiToken, Perms.PatientAllergy),
                 UpdateAllowed = Session.User.HasPermission(PermissionType.Update, PermissionTokenType.UiToken, Perms.PatientAllergy),
                 CurrentLocationName = this.Session.GetContext<ApiContext>().Location.LocationName,
-                CurrentProviderName = this.Session.GetContext<ApiContext>().Provider.LastName.ToFullName(this.Session.GetContext<ApiContext>().Provider.FirstName, this.Session.GetContext<ApiContext>().Provider.MiddleName),
+                CurrentProviderName = this.Session.GetContext<ApiContext>().Provider == null ? null : this.Session.GetContext<ApiContext>().Provider.LastName.ToFullName(this.Session.GetContext<ApiContext>().Provider.FirstName, this.Session.GetContext<ApiContext>().Provider.MiddleName),
                 DeletePromptForReason = PreferenceHelper.GetUniversalPreference<bool>(false, UniversalPreferenceKey.AllergyAllowDeleteWithReason),
                 DeleteReasonRequired = PreferenceHelper.GetUniversalPreference<bool>(false, UniversalPreferenceKey.AllergyPromptForDeleteReasons),
             };

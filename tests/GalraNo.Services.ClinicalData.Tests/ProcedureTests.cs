@@ -28,5 +28,18 @@ namespace GalraNo.Services.ClinicalData.Tests
             Assert.Equal("Office visit", manager.GetQuickPickSummary(locationId).Single().ServiceItemDescription);
             Assert.Empty(manager.GetQuickPickSummary(Guid.NewGuid()));
         }
+
+        [Fact]
+        public void NewProcedureOfAUserWithoutAProviderHasNoProviderName()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
+            TestDatabase.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, place_of_service, delete_ind)", "99213", "Office visit", "99213", 1, "11", "N");
+            var manager = ClinicalHost.SignedIn(new PatientProcedureManager(), new Permission(PermissionType.Add, PermissionTokenType.FEATURE, (long)PermPos.ProceduresDesktop));
+
+            var result = manager.GetNewPatientProcedure(new PatientProcedureNewRequest { PersonId = personId, EncounterId = encounterId, ProcedureMaster = new GalraNo.Contract.ProcedureMaster.ProcedureMaster { ServiceItemId = "99213" } });
+
+            Assert.Equal("Office visit", result.PatientProcedure.ServiceItemDesc);
+            Assert.Equal(string.Empty, result.PatientProcedure.ProviderName);
+        }
     }
 }
