@@ -291,6 +291,7 @@ namespace GalraNo.Engine.ImageProcessor
                 // lfHeight or lfWidth stays zero.
                 logFont.lfHeight = (int)(logFont.lfHeight * (graphics.DpiY / yDpi));
                 logFont.lfWidth = (int)(logFont.lfWidth * (graphics.DpiX / xDpi));
+                graphics.Dispose();
                 this.lfHeight = logFont.lfHeight;
                 this.lfWidth = logFont.lfWidth;
                 this.lfEscapement = logFont.lfEscapement;
