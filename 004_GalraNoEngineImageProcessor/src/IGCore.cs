@@ -87,7 +87,7 @@ namespace GalraNo.Engine.ImageProcessor
         private static extern int IG_clipboard_copy_A(IntPtr imageGearHandle, [MarshalAs(UnmanagedType.LPStruct)] AT_RECT lprcRectToCopy);
         
         [DllImport(LibName, CharSet=CharSet.Ansi, EntryPoint="IG_util_version_get")]
-        public static extern int IG_util_version_get([MarshalAs(UnmanagedType.LPStr)]string String);
+        public static extern int IG_util_version_get([MarshalAs(UnmanagedType.LPStr)]StringBuilder String);
         
         [DllImport(LibName, CharSet=CharSet.Ansi, EntryPoint="IG_version_numbers")]
         private static extern int IG_version_numbers_A(ref int lpVerMajor, ref int lpVerMinor, ref int lpVerUpdate);
