@@ -15,7 +15,7 @@ namespace GalraNo.Contract.Factory.ClinicalChart
         public static PatientMedication ConvertPatientMedication(MedicationMaster.MedicationMaster med)
         {
             PatientMedication patientMedication = new PatientMedication();
-            patientMedication.UniqueId = new Guid();
+            patientMedication.UniqueId = Guid.NewGuid();
             // A null source string is skipped, so the target keeps whatever value the
             // PatientMedication constructor gave it. The other guarded fields below follow the
             // same rule.
