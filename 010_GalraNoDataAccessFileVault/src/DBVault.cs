@@ -76,6 +76,7 @@ namespace GalraNo.DataAccess.FileVault
                     tableName = "binarydataemail";
                     tableIdColumn = "binaryid";
                     fileInfo = EHRDBRetrieve(tableName, tableIdColumn, request.EntityId.ToString(), request.Dsn);
+                    fileInfo.FileName = request.FileName;
                     break;
 
                 case DocumentRepository.OBSR:
@@ -205,8 +206,8 @@ namespace GalraNo.DataAccess.FileVault
 	                            tempFile = Path.Combine(filepath, Guid.NewGuid().ToString());
 
 	                            //Prepare the output stream to the temo file
-		                        var filestream = new FileStream(tempFile, FileMode.Create);
-	                            
+		                        using (var filestream = new FileStream(tempFile, FileMode.Create))
+		                        {
 		                        long readSize = chunkSize;
 			                   
 		                        while (readSize == chunkSize)
@@ -218,6 +219,7 @@ namespace GalraNo.DataAccess.FileVault
 		                            startIndex += chunkSize;
 		                        }
 	                            filestream.Close();
+		                        }
 	                        }
 					    }
 	                }
@@ -226,6 +228,10 @@ namespace GalraNo.DataAccess.FileVault
 			}
 			catch(Exception ex)
 			{
+                if (tempFile != "" && File.Exists(tempFile))
+                {
+                    try { File.Delete(tempFile); } catch { }
+                }
                 throw new ApplicationException("Unable to read data from DB. System message: " + ex.Message);
 			}
 
