@@ -165,6 +165,10 @@ namespace GalraNo.Manager.Api.PatientCharge
                 return returnValue;
             }
 
+            Session.GetContext<ApiContext>().ConfirmationItemType = ConfirmationItemType.None;
+            Session.GetContext<ApiContext>().ConfirmationMessages = new List<ConfirmationMessage>();
+            var savedProcedures = new List<PatientProcedure>();
+            bool encounterUpdateFailed = false;
             foreach (var procedure in patientProcedures)
             {
                 using (var smartTransaction = SmartTransactionManager.Begin())
@@ -192,12 +196,14 @@ namespace GalraNo.Manager.Api.PatientCharge
                                 ClinicalChartResult result = encounterEngine.Update(patientEncounter, smartTransaction.Id);
                                 if (!result.Succeeded)
                                 {
-                                    return returnValue;
+                                    encounterUpdateFailed = true;
+                                    break;
                                 }
                             }
                         }
                         FillInSimInformation(procedure, patientEncounter, smartTransaction.Id);
                         SmartTransactionManager.Commit(smartTransaction.Id);
+                        savedProcedures.Add(procedure);
                     }
                     catch (Exception)
                     {
@@ -215,11 +221,14 @@ namespace GalraNo.Manager.Api.PatientCharge
 
             Session.GetContext<ApiContext>().ConfirmationItemType = ConfirmationItemType.None;
             Session.GetContext<ApiContext>().ConfirmationMessages = new List<ConfirmationMessage>();
-            returnValue.Succeeded = true;
+            returnValue.Succeeded = !encounterUpdateFailed;
 
-            AuditAddProcedure(
-                patientProcedures, 
-                new ClinicalChartDataAccess().GetPersonName(patientProcedures.First().PersonId));
+            if (savedProcedures.Any())
+            {
+                AuditAddProcedure(
+                    savedProcedures, 
+                    new ClinicalChartDataAccess().GetPersonName(savedProcedures.First().PersonId));
+            }
 
             return returnValue;
         }
@@ -283,6 +292,10 @@ namespace GalraNo.Manager.Api.PatientCharge
             using (IPatientHistoryEngine engine = CreateService<IPatientHistoryEngine>())
             {
                 record = engine.GetEncounter(encounterId);
+            }
+            if (record == null)
+            {
+                return null;
             }
             using (ITimeZoneSettingsDataAccess teSettingsDataAccess = CreateService<ITimeZoneSettingsDataAccess>())
             {
@@ -620,6 +633,13 @@ namespace GalraNo.Manager.Api.PatientCharge
                 }
                 
                 returnConfirmationsMessages.Add(confirmationMessage);
+            }
+
+            var existingMessages = this.Session.GetContext<ApiContext>().ConfirmationMessages;
+            if (this.Session.GetContext<ApiContext>().ConfirmationItemType == ConfirmationItemType.MessagesFromSim
+                && existingMessages != null)
+            {
+                returnConfirmationsMessages.InsertRange(0, existingMessages);
             }
 
             this.Session.GetContext<ApiContext>().ConfirmationItemType = ConfirmationItemType.MessagesFromSim;

@@ -43,5 +43,22 @@ namespace GalraNo.Services.ClinicalData.Tests
             Assert.True(result.Succeeded);
             Assert.Equal(new[] { "Basic metabolic panel", "Blood count" }, manager.GetPatientProcedures(personId).Select(p => p.ServiceItemDesc).OrderBy(d => d));
         }
+
+        [Fact]
+        public void EveryAddedChargeIsConfirmed()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
+            TestDatabase.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "80048", "Basic metabolic panel", "80048", 1, 12.5m, "11", "N");
+            TestDatabase.Insert("service_item_mstr (service_item_id, description, cpt4_code_id, def_quantity, price, place_of_service, delete_ind)", "85025", "Blood count", "85025", 1, 0, "11", "N");
+            var manager = ClinicalHost.SignedIn(new PatientChargeManager(), new Permission(PermissionType.Create, PermissionTokenType.Unknown, 26));
+
+            var result = manager.Add(new List<PatientProcedure>
+            {
+                new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemLibId = Guid.NewGuid(), ServiceItemId = "80048", ServiceItemDesc = "Basic metabolic panel", Units = 1 },
+                new PatientProcedure { PersonId = personId, EncounterId = encounterId, ServiceItemLibId = Guid.NewGuid(), ServiceItemId = "85025", ServiceItemDesc = "Blood count", Units = 1 }
+            });
+
+            Assert.Equal(new[] { "Basic metabolic panel", "Blood count" }, result.ConfirmationMessages.Select(m => m.ItemDescription));
+        }
     }
 }
