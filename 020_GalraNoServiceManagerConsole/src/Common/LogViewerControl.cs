@@ -272,8 +272,9 @@ namespace GalraNo.ServiceManager.Console.Common
 				// new page list is bound.
 				logSearchBindingSource.DataSource = null;
 				logSearchNavigator.BindingSource = logSearchBindingSource;
-				// This handler is attached again on every search with no detach, so it runs once
-				// for each search already done.
+				// The handler is detached before it is attached, so it runs once per page change
+				// however many searches were done.
+				logSearchBindingSource.CurrentChanged -= logSearchBindingSource_CurrentChanged;
 				logSearchBindingSource.CurrentChanged += logSearchBindingSource_CurrentChanged;
 
 				//Search.
@@ -422,6 +423,7 @@ namespace GalraNo.ServiceManager.Console.Common
 			}
 			catch (Exception ex)
 			{
+				Utilities.CloseWaitMessage();
 				ErrorHandler.HandleException(ex, "Failed to show archived logs list.");
 			}
 		}
