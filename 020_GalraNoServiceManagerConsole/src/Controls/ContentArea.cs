@@ -221,6 +221,7 @@ namespace GalraNo.ServiceManager.Console.Controls
 				// Panes are placed left to right in collection order.
 				foreach (Control c in _contentArea.Controls)
 				{
+					c.Dock = DockStyle.None;
 					// With resizing off, each pane keeps its own size, and the next pane starts
 					// right after this pane's width.
 					if (!AllowResize) 
