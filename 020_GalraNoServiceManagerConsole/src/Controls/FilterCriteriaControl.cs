@@ -69,6 +69,10 @@ namespace GalraNo.ServiceManager.Console.Controls
 		{
 			if( disposing )
 			{
+				if(_closePictureBox != null && _closePictureBox.Image != null)
+				{
+					_closePictureBox.Image.Dispose();
+				}
 				if(components != null)
 				{
 					components.Dispose();
