@@ -66,6 +66,7 @@ namespace GalraNo.ServiceManager.Console.Controls
                     tsmi.Tag = sc;
                     cms.Items.Add(tsmi);
                 }
+                cms.Closed += delegate { this.BeginInvoke(new MethodInvoker(delegate { cms.Dispose(); })); };
                 cms.Show(Cursor.Position);
             }
             catch(Exception ex)
