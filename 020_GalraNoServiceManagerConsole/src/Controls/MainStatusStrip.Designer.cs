@@ -91,6 +91,8 @@ namespace GalraNo.ServiceManager.Console.Controls {
             this.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this._messageStatusLabel,
             this._statusProgressBar,
+            this._enterpriseStatusLabel,
+            this._practiceStatusLabel,
             this._dateTimeStatusLabel});
             this.RenderMode = System.Windows.Forms.ToolStripRenderMode.Professional;
             this.ShowItemToolTips = true;
