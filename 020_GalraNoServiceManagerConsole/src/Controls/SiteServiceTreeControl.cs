@@ -22,6 +22,7 @@ namespace GalraNo.ServiceManager.Console.Controls
 
         public event SiteServiceNodeChangeEvent SiteServiceChanged;
         MouseFilter filter = new MouseFilter();
+        private Font _regularNodeFont;
 
         #endregion
 
@@ -35,6 +36,14 @@ namespace GalraNo.ServiceManager.Console.Controls
             /// Clear out the tree...
             /// 
             _siteServiceTreeView.Nodes.Clear();
+            this.Disposed += (s, e) => { if (_regularNodeFont != null) _regularNodeFont.Dispose(); };
+        }
+
+        private Font RegularNodeFont()
+        {
+            if (_regularNodeFont == null)
+                _regularNodeFont = new Font(_siteServiceTreeView.Font, FontStyle.Regular);
+            return _regularNodeFont;
         }
 
         protected override void OnResize(EventArgs e)
@@ -223,7 +232,8 @@ namespace GalraNo.ServiceManager.Console.Controls
                     this.HideRefreshPanel(true);
                     if (this.DisplayLoadError != null)
                     { 
-                        this.DisplayLoadError.BeginInvoke(this, new DisplayLoadErrorArgs(e.Message, e), null, null);
+                        EventHandler<DisplayLoadErrorArgs> handler = this.DisplayLoadError;
+                        this.BeginInvoke((Display)(() => handler(this, new DisplayLoadErrorArgs(e.Message, e))));
                     }
                 }
             });
@@ -244,6 +254,9 @@ namespace GalraNo.ServiceManager.Console.Controls
 
             this.DisplayRefreshPanel();
 
+            if (!this.IsHandleCreated)
+                this.CreateHandle();
+
             ThreadPool.QueueUserWorkItem((s) =>
             {
                 try
@@ -255,8 +268,8 @@ namespace GalraNo.ServiceManager.Console.Controls
                         DiscoveryCache.Refresh(GlobalSettings.AutoUpgradeRepository);
 
                     // Tree nodes must be built on the UI thread, so the build is marshalled back
-                    // with Invoke. If the handle is not yet created, InvokeRequired is false and
-                    // nothing is built, leaving the wait panel up.
+                    // with Invoke. The handle is created before this work is queued, so
+                    // InvokeRequired holds here.
                     if (this.InvokeRequired)
                     {
                         Display display = delegate
@@ -271,9 +284,9 @@ namespace GalraNo.ServiceManager.Console.Controls
                     this.HideRefreshPanel(true);
                     if (this.DisplayLoadError != null)
                     {
-                        // BeginInvoke on a multicast delegate throws when more than one handler is
-                        // attached, so this path assumes a single subscriber.
-                        this.DisplayLoadError.BeginInvoke(this, new DisplayLoadErrorArgs(e.Message, e), null, null);
+                        // The handlers are raised on the UI thread through the control.
+                        EventHandler<DisplayLoadErrorArgs> handler = this.DisplayLoadError;
+                        this.BeginInvoke((Display)(() => handler(this, new DisplayLoadErrorArgs(e.Message, e))));
                     }
                 }
             });
@@ -358,7 +371,7 @@ namespace GalraNo.ServiceManager.Console.Controls
                                                         (int)Resources_Images.multipleServers1,
                                                         new TreeNode[] { tnCommon });
                         tnSite1.Tag = svc;
-                        tnSite1.NodeFont = new Font(_siteServiceTreeView.Font, FontStyle.Regular);
+                        tnSite1.NodeFont = RegularNodeFont();
                         tnSite1.Expand();
                         tnSite1.Name = tnServices.Name + @"\" + svc.Name;
 
@@ -450,7 +463,7 @@ namespace GalraNo.ServiceManager.Console.Controls
                                                         (int)Resources_Images.multipleServers1,
                                                         (int)Resources_Images.multipleServers1,
                                                         new TreeNode[] { tnCommon });
-                        tnSite1.NodeFont = new Font(_siteServiceTreeView.Font, FontStyle.Regular);
+                        tnSite1.NodeFont = RegularNodeFont();
                         tnSite1.Tag = site;
                         tnSite1.Expand();
                         tnSite1.Name = tnLoggingSites.Name + @"\" + site.Name;
