@@ -21,6 +21,7 @@ namespace GalraNo.ServiceManager.Console.Controls {
         private ToolStripButton _expandTsButton;
 
         private Size _originalSize = Size.Empty;
+        private Control _hookedParent;
 
         #endregion
 
@@ -119,7 +120,7 @@ namespace GalraNo.ServiceManager.Console.Controls {
         private void OnControlLoad(object sender, EventArgs e) {
             try {
                 // The parent's mouse moves are forwarded to the panel as a message as well.
-                Parent.MouseMove += OnParentMouseMove;
+                HookParent(Parent);
                 // Records the loaded size as the expanded size, so expanding works even if
                 // collapsing never happened first.
                 _originalSize = this.Size;
@@ -161,7 +162,22 @@ namespace GalraNo.ServiceManager.Console.Controls {
 
         #region Overridden Methods
 
+        protected override void OnParentChanged(EventArgs e) {
+            HookParent(Parent);
+            base.OnParentChanged(e);
+        }
+
+        private void HookParent(Control parent) {
+            if (_hookedParent != null)
+                _hookedParent.MouseMove -= OnParentMouseMove;
+            _hookedParent = parent;
+            if (_hookedParent != null)
+                _hookedParent.MouseMove += OnParentMouseMove;
+        }
+
         protected override void Dispose(bool disposing) {
+            if (disposing)
+                HookParent(null);
             if (disposing && (components != null)) {
                 components.Dispose();
             }
