@@ -299,9 +299,10 @@ namespace GalraNo.ServiceManager.Console.Dialogs
                 CloseWindow(DialogResult.Cancel);
                 if (_displayLoadError != null)
                 {
-                    // BeginInvoke on a multicast delegate throws ArgumentException when more than
-                    // one handler is subscribed.
-                    _displayLoadError.BeginInvoke(this, new GalraNo.ServiceManager.Console.Controls.DisplayLoadErrorArgs("The Auto Upgrade of the local repository has failed.", ex), null, null);
+                    // Each handler is started on its own because BeginInvoke on a multicast delegate
+                    // throws ArgumentException when more than one handler is subscribed.
+                    foreach (EventHandler<GalraNo.ServiceManager.Console.Controls.DisplayLoadErrorArgs> handler in _displayLoadError.GetInvocationList())
+                        handler.BeginInvoke(this, new GalraNo.ServiceManager.Console.Controls.DisplayLoadErrorArgs("The Auto Upgrade of the local repository has failed.", ex), null, null);
                 }
             }
         }
