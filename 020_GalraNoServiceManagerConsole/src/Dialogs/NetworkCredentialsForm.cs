@@ -41,8 +41,8 @@ namespace GalraNo.ServiceManager.Console.Dialogs
         {
             // Guards the index against the current Credentials sequence, whose order matches the
             // list items because both come from _credentialListView.Items. When the list is empty,
-            // Credentials is null and Count() throws.
-            if(Credentials.Count() > e.ItemIndex)
+            // Credentials is null, so it is checked before Count() is called.
+            if(Credentials != null && Credentials.Count() > e.ItemIndex)
             {
                 // This event also fires when an item is deselected. Returning here leaves the
                 // fields unchanged until a new selection arrives.
@@ -151,10 +151,10 @@ namespace GalraNo.ServiceManager.Console.Dialogs
                 else if (MessageBox.Show(this, "Removing network credential '" + _credentialListView.SelectedItems[0].Text + "'. Are you sure?", this.Text, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                 {
                     _credentialListView.SelectedItems[0].Remove();
-                    // After removal, either clear the editor when nothing is left, or select the
-                    // first item so the editor shows a valid entry.
+                    // After removal, either reset the editor to add mode when nothing is left, or
+                    // select the first item so the editor shows a valid entry.
                     if (_credentialListView.Items.Count == 0)
-                        ClearFields();
+                        OnNewCredentialButtonClick(this, null);
                     else
                         _credentialListView.Items[0].Selected = true;
                 }
