@@ -86,7 +86,7 @@ public class ServerManagementTests
     public void RemoteManagerIsUpgradedFromTheRepository()
     {
         var messages = Ui.CatchMessageBoxes();
-        string label = null;
+        string label = null, reselected = null;
         using (ServiceManagerForm form = _fixture.OpenConsole())
         {
             string release = Path.Combine(_fixture.Repository, ConsoleFixture.RemoteHost, "1.1.0.0");
@@ -102,11 +102,16 @@ public class ServerManagementTests
                 Assert.True(Control<Button>(dlg, "_upgradeServerButton").Enabled);
                 Control<Button>(dlg, "_upgradeServerButton").PerformClick();
                 label = Control<Label>(dlg, "_versionLabel").Text;
+                // Selected again, the server shows the version it has now.
+                Control<ListView>(dlg, "_serverListView").Items[0].Selected = false;
+                Control<ListView>(dlg, "_serverListView").Items[0].Selected = true;
+                reselected = Control<Label>(dlg, "_versionLabel").Text;
                 Control<Button>(dlg, "_cancelButton").PerformClick();
             });
             ServiceManagerBO.Instance.DisplayServerManagement(form);
         }
         Assert.Equal("Version: 1.1.0.0", label);
+        Assert.Equal("Version: 1.1.0.0", reselected);
         Assert.Equal("1.1", File.ReadAllText(Path.Combine(_fixture.AgentFolder, "ReleaseNotes.htm")));
         ConsoleFixture.WriteManifest(_fixture.AgentFolder, "1.0.0.0");
         Assert.Empty(messages);

@@ -700,8 +700,8 @@ namespace GalraNo.ServiceManager.Console.Dialogs
 
                 ComponentManifest minfo = null;
                 // Manifests are cached per server name for the life of the form, so reselecting a
-                // server does not contact it again. After an upgrade this cache still holds the
-                // old manifest.
+                // server does not contact it again. An upgrade drops the server's entry so the
+                // next selection fetches the manifest again.
                 if (_manifests.Keys.Any(s => s == server.Name))
                 {
                     minfo = _manifests[server.Name];
@@ -778,6 +778,7 @@ namespace GalraNo.ServiceManager.Console.Dialogs
                         // than the agent's manifest; otherwise the loop below simply re-reads the
                         // current version.
                         B.Server.RemoteManagerUpgrade(server.Address, credential, available[0].Manifest.SourcePath);
+                        _manifests.Remove(server.Name);
                     }
                 }
 
@@ -815,6 +816,11 @@ namespace GalraNo.ServiceManager.Console.Dialogs
                 {
                     _versionLabel.Text = "Remote Manager upgrade failed!";
                 }
+            }
+            catch (Exception ex)
+            {
+                Utilities.CloseWaitMessage();
+                ErrorHandler.HandleException(ex, "Failed to upgrade Remote Manager.");
             }
             finally
             {
