@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using GalraNo.Controls.WinForms.Misc;
 using GalraNo.ServiceManager.Console;
 using GalraNo.ServiceManager.Console.Common;
@@ -101,5 +102,16 @@ public class ViewTests
             Assert.Equal(1 + 1, full.Grid.Rows.Count);
         }
         Assert.Empty(messages);
+    }
+
+    [Fact]
+    public void LogEventWithoutDateFailsToDisplay()
+    {
+        using (LogResultsControl results = new LogResultsControl())
+        {
+            XElement log = XElement.Parse("<log><event><level>Info</level><message>Started</message></event></log>");
+            Exception failure = Assert.Throws<Exception>(() => results.DisplayData(log, 0, 1, 40));
+            Assert.IsType<NullReferenceException>(failure.InnerException);
+        }
     }
 }

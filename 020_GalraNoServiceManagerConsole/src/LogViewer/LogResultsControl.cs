@@ -102,7 +102,7 @@ namespace GalraNo.ServiceManager.Console.LogViewer
         {
             try
             {
-            	Bitmap blankImage = new Bitmap(16, 16);      
+            	Bitmap blankImage = Grid.BlankImage;      
             	Grid.Rows.Clear();
             	// Events are sorted only on a fresh load or when none are cached. Paged calls
             	// reuse the cached order, so moving between pages keeps the current sort.
@@ -130,8 +130,10 @@ namespace GalraNo.ServiceManager.Console.LogViewer
             		{
             			// Ordering fails when an event lacks the chosen column's element. It then
             			// falls back to sorting by date. That call flips the direction again and
-            			// uses the defaults, so totalRecords and pageSize are both 0.
-            			this.DisplayData(xmlData, "datetime");
+            			// keeps the same page settings.
+            			if (sortColumnName == "datetime")
+            				throw;
+            			this.DisplayData(xmlData, "datetime", offset, totalRecords, pageSize, isPaged);
             			return;
             		}
             	}
@@ -272,7 +274,7 @@ namespace GalraNo.ServiceManager.Console.LogViewer
                 int index = Convert.ToInt32(Grid.SelectedRows[0].Tag);
                 // SingleOrDefault throws if two rows in the full view share a Tag, and the cast
                 // throws if a Tag is not an int.
-                var row = FullView.Grid.Rows.Cast<DataGridViewRow>().SingleOrDefault(r => (int)r.Tag == index);
+                var row = FullView.Grid.Rows.Cast<DataGridViewRow>().SingleOrDefault(r => r.Tag != null && (int)r.Tag == index);
                 if (row != null)
                 {
                     FullView.Grid.CurrentCell = row.Cells[0];
