@@ -27,9 +27,9 @@ namespace GalraNo.ServiceManager.Console
                 Application.SetCompatibleTextRenderingDefault(false);
                 Application.Run(new ServiceManagerForm());
 
-                // Reached only after the main form closes; the process always exits with -1, even
-                // on a normal close.
-                Environment.Exit(-1);
+                // Reached only after the main form closes; the process exits with 0 on a
+                // normal close.
+                Environment.Exit(0);
             }
             catch (Exception ex)
             {
