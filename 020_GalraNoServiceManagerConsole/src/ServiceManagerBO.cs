@@ -69,8 +69,7 @@ namespace GalraNo.ServiceManager.Console
         }
 
         /// <summary>
-        /// Without a form, RefreshLocalRepository cannot subscribe to load errors and throws once
-        /// the version dialog returns OK.
+        /// Without a form, RefreshLocalRepository does not subscribe to load errors.
         /// </summary>
         protected ServiceManagerBO()
         {
@@ -342,6 +341,7 @@ namespace GalraNo.ServiceManager.Console
             {
                 this.SetRepositoryLocation(dlg.SelectedPath);
             }
+            dlg.Dispose();
 
             return result;
         }
@@ -359,15 +359,19 @@ namespace GalraNo.ServiceManager.Console
 
             SelectRepositoryVersions hydrateLocalRepositoryDialog = new SelectRepositoryVersions();
             bool returnResult = hydrateLocalRepositoryDialog.ShowDialog(owner) == DialogResult.OK;
+            hydrateLocalRepositoryDialog.Dispose();
            
             if (returnResult)
             {
-                var hyrdateDialog = new HydrateLocalRepositoryForm();
-                hyrdateDialog.DisplayLoadError += new EventHandler<Controls.DisplayLoadErrorArgs>(_managerForm.OnDisplayLoadError);
-                if(hyrdateDialog.ShowDialog(owner) != DialogResult.OK)
-                    return false;
-                else
-                    return true;
+                using (var hyrdateDialog = new HydrateLocalRepositoryForm())
+                {
+                    if (_managerForm != null)
+                        hyrdateDialog.DisplayLoadError += new EventHandler<Controls.DisplayLoadErrorArgs>(_managerForm.OnDisplayLoadError);
+                    if(hyrdateDialog.ShowDialog(owner) != DialogResult.OK)
+                        return false;
+                    else
+                        return true;
+                }
             }
             
             return false;
@@ -380,6 +384,7 @@ namespace GalraNo.ServiceManager.Console
             ServerManagementForm dlg = new ServerManagementForm();
 
             DialogResult result = dlg.ShowDialog(owner);
+            dlg.Dispose();
 
             // The tree is refreshed after OK, and also after a cancel if any saved server is still
             // unvalidated.
@@ -397,6 +402,7 @@ namespace GalraNo.ServiceManager.Console
         {
             var pluginManager = new EnablePluginsForm();
             var result = pluginManager.ShowDialog(owner);
+            pluginManager.Dispose();
             if (result == DialogResult.OK)
                 return true;
             return false;              

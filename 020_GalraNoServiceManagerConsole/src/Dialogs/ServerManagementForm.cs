@@ -493,6 +493,7 @@ namespace GalraNo.ServiceManager.Console.Dialogs
                     }
                     PopulateNetworkCredentials();
                 }
+                form1.Dispose();
             }
             catch (Exception ex)
             {
