@@ -222,9 +222,8 @@ namespace GalraNo.ServiceManager.Console.Summary
                 if (_server == null)
                     return;
 
-                // The panel is hidden while the remote calls fill it. If any step throws, it stays
-                // hidden, because the exception leaves the method before Visible is set back to
-                // true.
+                // The panel is hidden while the remote calls fill it. If any step throws, it is
+                // shown again before the exception leaves the method.
                 Visible = false;
  
                 Diagnostics = server.RemoteManagerDiagnostics();
@@ -268,10 +267,10 @@ namespace GalraNo.ServiceManager.Console.Summary
 
 
                 // Only the drive with instance "LogicalDisk.C:" is read. A missing counter comes
-                // back as 0, and 0 is then treated as 100% free, so the bar shows 0% used rather
-                // than 100%. A drive that really has 0% free is shown the same way.
+                // back as 0, and is then treated as 100% free, so the bar shows 0% used rather
+                // than 100%. A drive that really has 0% free is shown as full.
                 double dFree = (double)GetValue<double>("LogicalDisk.C:", "% Free Space");
-                if (dFree == 0) dFree = 100;
+                if (dFree == 0 && (Diagnostics == null || !Diagnostics.Rows.Any(d => d.Field<string>("Instance") == "LogicalDisk.C:" && d.Field<string>("FriendlyName") == "% Free Space"))) dFree = 100;
 
                 _diskProgressCtrl.StatusText = string.Format("Disk Usage {0}%", (100 - dFree) > 0 ? ((100 - dFree) < 1 ? "< 1" : ((int)(100 - dFree)).ToString()) : "0");
                 _diskProgressCtrl.ColorEnd = (100 - dFree) <= 50 ? Color.Green : (100 - dFree) <= 75 ? Color.Gold : Color.Red;
@@ -288,6 +287,7 @@ namespace GalraNo.ServiceManager.Console.Summary
             }
             catch (Exception eX)
             {
+                Visible = true;
                 throw new Exception("Failed to load server information.", eX);
             }
 
