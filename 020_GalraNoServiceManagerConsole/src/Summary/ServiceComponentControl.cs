@@ -103,9 +103,8 @@ namespace GalraNo.ServiceManager.Console.Summary
                 }
 
                 OutlookGridRow compRow = new OutlookGridRow();
-                // Server count is stored as text, so sorting on that column compares strings, and
-                // "10" sorts before "9".
-                compRow.CreateCells(this._gridControl, new Object[] { this._gridControl.BlankImage, service.ToString(), service.Servers.Count().ToString() });
+                // Server count is stored as a number, so sorting on that column compares numerically.
+                compRow.CreateCells(this._gridControl, new Object[] { this._gridControl.BlankImage, service.ToString(), service.Servers.Count() });
                 compRow.Tag = service;
                 this._gridControl.Rows.Add(compRow);
             }

@@ -131,7 +131,7 @@ namespace GalraNo.ServiceManager.Console.Summary
                 // collection is walked here.
                 row.CreateCells( _gridControl,
                                  _gridControl.BlankImage,
-                                 site.ToString(), site.Servers.Count().ToString() );
+                                 site.ToString(), site.Servers.Count() );
 
                 row.Tag = site;
 
