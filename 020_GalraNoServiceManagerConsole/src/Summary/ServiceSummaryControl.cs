@@ -38,7 +38,7 @@ namespace GalraNo.ServiceManager.Console.Summary
 					// panel empty with a blank title.
 					contentArea1.Clear();
 					Title = string.Empty;
-					if (value == null)
+					if (value == null || value.Length == 0)
 						return;
 					Cursor.Current = Cursors.WaitCursor;
 					foreach(GalraNo.ServiceManager.BL.Console.Discovery.Service service in value)
