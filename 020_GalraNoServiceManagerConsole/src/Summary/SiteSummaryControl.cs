@@ -67,10 +67,10 @@ namespace GalraNo.ServiceManager.Console.Summary
                     }
 
                     contentArea1.AllowResize = false;
-                    // An empty array passes the loop and then throws here; the catch restores the
-                    // cursor and rethrows. The name comes from the first site only, pluralised
+                    // An empty array leaves the title blank. The name comes from the first site only, pluralised
                     // when there are several, e.g. two sites give "<name> Instances".
-                    Title = value[0].FriendlyName + " Instance" + (value.Length > 1 ? "s" : String.Empty);
+                    if (value.Length > 0)
+                        Title = value[0].FriendlyName + " Instance" + (value.Length > 1 ? "s" : String.Empty);
                     pictureBox1.Image = GlobalSettings.LargeImageList.Images[17];
 
                     Cursor.Current = Cursors.Default;
