@@ -273,7 +273,7 @@ namespace GalraNo.Manager.Api.PatientProblems
 
 		public IEnumerable<ConfirmationMessage> GetConfirmationMessages()
 		{
-			IEnumerable<ConfirmationMessage> messages = Session.GetContext<ApiContext>().ConfirmationMessages;
+			IEnumerable<ConfirmationMessage> messages = new List<ConfirmationMessage>();
 
 			if (Session.GetContext<ApiContext>().ConfirmationItemType == ConfirmationItemType.PatientProblemList
 				&& Session.GetContext<ApiContext>().ConfirmationMessages != null
