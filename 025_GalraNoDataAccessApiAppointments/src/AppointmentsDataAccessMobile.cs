@@ -551,10 +551,12 @@ namespace GalraNo.DataAccess.Api.Appointments
             {
                 // Only the first matching resource is returned even if several share the provider;
                 // no match gives an empty list.
-                var data = new SmartDataTable("SELECT resource_id FROM resources WHERE phys_id = @providerId", db, new SmartParam("@providerId", providerId));
-                if (data.Count > 0)
+                using (var data = new SmartDataTable("SELECT resource_id FROM resources WHERE phys_id = @providerId", db, new SmartParam("@providerId", providerId)))
                 {
-                    result.Add(data[0]["resource_id"].GetSysGuidSafe());
+                    if (data.Count > 0)
+                    {
+                        result.Add(data[0]["resource_id"].GetSysGuidSafe());
+                    }
                 }
             }
 
