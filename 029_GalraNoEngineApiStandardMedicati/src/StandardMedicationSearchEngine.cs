@@ -36,10 +36,9 @@ namespace GalraNo.Engine.Api.StandardMedicationSearch
                 searchResults = da.Search(criteria);
             }
 
-            // The lambdas below capture this counter, so hits are numbered 0, 1, 2… in enumeration
-            // order, counting only hits that pass the filter. Enumerating the result twice
-            // continues from the last value, so a second pass starts at the previous count.
-            var id = 0;
+            // The lambdas below take the element index, so hits are numbered 0, 1, 2… in enumeration
+            // order, counting only hits that pass the filter. Every pass over the result starts
+            // again from 0.
 
             // Generic-only filtering applies only when exactly one flag is set. Both set, or
             // neither set, falls through to the unfiltered branch.
@@ -49,9 +48,9 @@ namespace GalraNo.Engine.Api.StandardMedicationSearch
                 // Null and "" both give false. Both operands are always evaluated, which is
                 // harmless here.
                 results = searchResults.Where(s => s.IsGenericInd)
-                  .Select(s => new SearchResultMobile
+                  .Select((s, i) => new SearchResultMobile
                   {
-                      Id = id++,
+                      Id = i,
                       IsControlledSubstance = !string.IsNullOrEmpty(s.MedRefDeaClassCode) & s.MedRefDeaClassCode != "0",
                       GcnSeqNo = s.GcnSeqNo,
                       GenericMedId = s.GenericMedId,
@@ -77,9 +76,9 @@ namespace GalraNo.Engine.Api.StandardMedicationSearch
                 // Same mapping as the generic branch, but it keeps only rows whose IsGenericInd is
                 // false.
                 results = searchResults.Where(s => !s.IsGenericInd)
-                  .Select(s => new SearchResultMobile
+                  .Select((s, i) => new SearchResultMobile
                   {
-                      Id = id++,
+                      Id = i,
                       IsControlledSubstance = !string.IsNullOrEmpty(s.MedRefDeaClassCode) & s.MedRefDeaClassCode != "0",
                       GcnSeqNo = s.GcnSeqNo,
                       GenericMedId = s.GenericMedId,
@@ -104,9 +103,9 @@ namespace GalraNo.Engine.Api.StandardMedicationSearch
             {
                 // No filter is applied, so every row from the data access layer is numbered and
                 // mapped.
-                results = searchResults.Select(s => new SearchResultMobile
+                results = searchResults.Select((s, i) => new SearchResultMobile
                 {
-                    Id = id++,
+                    Id = i,
                     IsControlledSubstance = !string.IsNullOrEmpty(s.MedRefDeaClassCode) & s.MedRefDeaClassCode != "0",
                     GcnSeqNo = s.GcnSeqNo,
                     GenericMedId = s.GenericMedId,
