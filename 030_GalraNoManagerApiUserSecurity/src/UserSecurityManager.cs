@@ -104,6 +104,15 @@ namespace GalraNo.Manager.Api.UserSecurity
                 this.Session.GetContext<ApiContext>().LocationId = locationId;
                 this.Session.GetContext<ApiContext>().ProviderId = providerId;
                 base.Session.ProductId = GalraNo.iFX.Contract.SourceApplication.Gold;
+
+                TimeZoneSettings timeZoneSettings;
+                using (var engine = base.CreateService<ITimeZoneSettingsEngine>())
+                {
+                    timeZoneSettings = engine.GetTimeZoneSettings(timeZone);
+                }
+                this.Session.GetContext<ApiContext>().TimeZoneSettings = timeZoneSettings;
+                base.Session.TimeZonesEnabled = timeZoneSettings.TimeZonesEnabled;
+                base.Session.TimeZoneReferenceId = timeZoneSettings.TimeZoneReferenceId;
                 base.Session.TimeZone = timeZone;
 
                 LoadPermissions();
@@ -126,7 +135,7 @@ namespace GalraNo.Manager.Api.UserSecurity
         public void Logout()
         {
             #region Logs
-            Logger.Info("iFX - " + string.Format(CultureInfo.CurrentUICulture, "LoggerUserLogout",
+            Logger.Info("iFX - " + string.Format(CultureInfo.CurrentUICulture, "LoggerUserLogout: User {0}, Enterprise {1}, Practice {2}, UserId {3}",
                 ListCache.Lists.Users.Where(u => u.UserId == base.Session.User.UserId).Select(u => (u.LastName + ", " + u.FirstName + " " + u.MiddleInitial).Trim()).SingleOrDefault(),
                 base.Session.User.EnterpriseId,
                 base.Session.User.PracticeId,
@@ -315,7 +324,7 @@ namespace GalraNo.Manager.Api.UserSecurity
         private void WriteSuccessfulLoginEventToLogs()
         {
             var userFullName = ListCache.Lists.Users.Where(u => u.UserId == base.Session.User.UserId).Select(u => (u.LastName + ", " + u.FirstName + " " + u.MiddleInitial).Trim()).SingleOrDefault();
-            Logger.Info("iFX - " + string.Format(CultureInfo.CurrentUICulture, "LoggerUserLogin",
+            Logger.Info("iFX - " + string.Format(CultureInfo.CurrentUICulture, "LoggerUserLogin: User {0}, Enterprise {1}, Practice {2}, UserId {3}",
                 userFullName,
                 base.Session.User.EnterpriseId,
                 base.Session.User.PracticeId,
