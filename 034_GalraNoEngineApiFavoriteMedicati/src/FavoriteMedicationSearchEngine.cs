@@ -87,15 +87,14 @@ namespace GalraNo.Engine.Api.FavoriteMedicationSearch
                 return null;
             }
 
-            // The lambda captures this counter, so the first record gets Id 0, the next 1, and so
-            // on, in the order the records are enumerated.
-            int id = 0;
+            // The projection takes the element index, so the first record gets Id 0, the next 1,
+            // and so on, in the order the records are enumerated, on every pass.
             // The projection is lazy and runs only when the caller enumerates. By then the data
             // access has been disposed, so the rows it returned must not need it.
             IEnumerable<SearchResultMobile> results =
-                searchResults.Select(s => new SearchResultMobile
+                searchResults.Select((s, i) => new SearchResultMobile
                               {
-                                  Id = id++,
+                                  Id = i,
                                   GcnSeqNo = s.GcnSeqNo,
                                   GenericMedId = s.GenericMedId, GenericMedName = s.GenericMedName,
                                   GroupName = s.GroupName,
