@@ -155,6 +155,15 @@ namespace GalraNo.Manager.Api.ProviderApprovalQueue
                 providerApprovalQueueItemSummary.RejectedQueueListings.Update(detailSetter);
                 providerApprovalQueueItemSummary.AbnormalQueueListings.Update(detailSetter);
             }
+            else
+            {
+                Action<QueueItemListing> formatSetter = b =>
+                    b.PersonDetails.DateOfBirth = this.FormatDate(b.PersonDetails.DateOfBirth);
+
+                providerApprovalQueueItemSummary.PendingQueueListings.Update(formatSetter);
+                providerApprovalQueueItemSummary.RejectedQueueListings.Update(formatSetter);
+                providerApprovalQueueItemSummary.AbnormalQueueListings.Update(formatSetter);
+            }
 
             if((Session != null) && (provider != null))
                 AuditLog.Context[Session.SessionId].Paq.QueueViewed(providerId, Formatter.ToFullName(provider.LastName, provider.FirstName, provider.MiddleName));
@@ -667,7 +676,7 @@ namespace GalraNo.Manager.Api.ProviderApprovalQueue
             }
             catch (Exception)
             {
-                throw new UnauthorizedAccessException();
+                throw;
             }
             this.AcceptDocument(signoffInformation);
         }
