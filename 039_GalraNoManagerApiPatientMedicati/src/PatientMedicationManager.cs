@@ -1255,7 +1255,7 @@ namespace GalraNo.Manager.Api.PatientMedication
         /// <summary>
         /// This method will be use by the mobile to recaculate the dose for the GCNSeqNo Provided
         /// </summary>
-        /// <param name="pediatricWeight">In Kg</param>
+        /// <param name="pediatricWeight">In Kg, or in pounds when isWeightInKg is false</param>
         [OperationBehavior(TransactionScopeRequired = false)]
         public string RecalculatePediatricDosing(Guid personId, int gcnSeqNo, double pediatricWeight, bool isWeightInKg)
         {
@@ -1271,7 +1271,7 @@ namespace GalraNo.Manager.Api.PatientMedication
                 criteria.PatientAgeInYears = patDemo.AgeInYears;
                 if (pediatricWeight > 0.0)
                 {
-                    criteria.PatientWeightInKg = pediatricWeight;
+                    criteria.PatientWeightInKg = isWeightInKg ? pediatricWeight : pediatricWeight * 0.45359237;
                 }
                     
             }
@@ -1471,6 +1471,7 @@ namespace GalraNo.Manager.Api.PatientMedication
                     
                     if (customOrder == null) 
                         return med; 
+                    customOrder.Duration = duration.ToString();
                 }
 
                 dosingQuantityAndDuration = engine.CalculateDosingQuantityAndDurationFromCustomDosageOrder(customOrder);
@@ -1536,6 +1537,7 @@ namespace GalraNo.Manager.Api.PatientMedication
                     customOrder = engine.GetCustomDosageOrderForId(med.CustomDosageId, Guid.Empty);
                     if (customOrder == null)
                         return med;
+                    customOrder.Duration = med.Duration.ToString();
                 }
 
                 dosingQuantityAndDuration = engine.CalculateDosingQuantityAndDurationFromCustomDosageOrder(customOrder);

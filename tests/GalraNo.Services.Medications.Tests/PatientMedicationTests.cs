@@ -104,6 +104,15 @@ namespace GalraNo.Services.Medications.Tests
         }
 
         [Fact]
+        public void PediatricDosePerKgConvertsAWeightInPounds()
+        {
+            TestDatabase.Insert("fdb_dose_range (gcn_seqno, min_age_days, max_age_days, dose_low, dose_high, dose_unit, per_kg_ind)", 301, 0, 6570, 10.0, 15.0, "mg", "Y");
+            var manager = MedicationsHost.SignedIn(new PatientMedicationManager());
+
+            Assert.StartsWith("Usual daily dose: 199.58", manager.RecalculatePediatricDosing(_personId, 301, 44, false));
+        }
+
+        [Fact]
         public void CustomDosageGivesTheSigQuantityAndStopDate()
         {
             var manager = MedicationsHost.SignedIn(new PatientMedicationManager());
