@@ -484,14 +484,14 @@ namespace GalraNo.DataAccess.ECLPatient
                 "select pe.enc_timestamp, pe.enc_timestamp_tz, iv.enc_id, pe.parent_enc_id, dm.description, d.doc_number, d.document_id, d.description" +
                 ", i.signoff_status " +
                 ",(select count(*) from page where document_id = d.document_id and delete_ind <> 'Y') as page_count, (select page_id from page where document_id = d.document_id and sequence_nbr = 1) as page_one_id" +
-                " from document d with (NOLOCK) inner join index_value iv with (NOLOCK) on d.document_id = iv.document_id and d.document_id = @imageId left join patient_encounter pe with (NOLOCK) on iv.enc_id = pe.enc_id inner join doc_type_mstr dm on d.doc_type_id = dm.doc_type_id left outer join patient_ics_images i with (NOLOCK) on d.document_id = i.document_id where iv.person_id = (select person_id from person where person_id = @personId and d.delete_ind = 'N') and d.doc_type_id in (" + documentTypeIDs + ")order by pe.enc_timestamp, dm.description, d.doc_number DESC, d.description";
+                " from document d with (NOLOCK) inner join (select document_id, enc_id, person_id, row_number() over (partition by document_id order by enc_id desc) rn from index_value with (NOLOCK) where person_id = @personId) iv on d.document_id = iv.document_id and iv.rn = 1 and d.document_id = @imageId left join patient_encounter pe with (NOLOCK) on iv.enc_id = pe.enc_id inner join doc_type_mstr dm on d.doc_type_id = dm.doc_type_id left outer join patient_ics_images i with (NOLOCK) on d.document_id = i.document_id where iv.person_id = (select person_id from person where person_id = @personId and d.delete_ind = 'N') and d.doc_type_id in (" + documentTypeIDs + ")order by pe.enc_timestamp, dm.description, d.doc_number DESC, d.description";
 
             using (DatabaseClient database = new DatabaseClient(GalraNo.Core.InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
             {
                 using (var table = new SmartDataTable(docQuery, database, false, new SmartParam("@personId", personId), new SmartParam("@imageId", ImageId)))
                 {
-                    // SingleOrDefault throws if the document has more than one index_value row,
-                    // because that join is not reduced to one row here.
+                    // The index_value join keeps one row per document (rn = 1), so
+                    // SingleOrDefault returns that document or null.
                     return (new EntityHelper<PatientIcsDocument>(table)).SingleOrDefault();
                 }
             }
@@ -647,7 +647,7 @@ namespace GalraNo.DataAccess.ECLPatient
                 "select pe.enc_timestamp, pe.enc_timestamp_tz, iv.enc_id, pe.parent_enc_id, dm.description, d.doc_number, d.document_id, d.description" +
                 ", i.signoff_status " +
                 ",(select count(*) from page where document_id = d.document_id and delete_ind <> 'Y') as page_count, (select page_id from page where document_id = d.document_id and sequence_nbr = 1) as page_one_id" +
-                " from document d with (NOLOCK) inner join index_value iv with (NOLOCK) on d.document_id = iv.document_id left join patient_encounter pe with (NOLOCK) on iv.enc_id = pe.enc_id inner join doc_type_mstr dm on d.doc_type_id = dm.doc_type_id left outer join patient_ics_images i with (NOLOCK) on d.document_id = i.document_id where iv.person_id = (select person_id from person where person_id = @personId and d.delete_ind = 'N') and d.doc_type_id in (" + documentTypeIDs + ")order by pe.enc_timestamp, dm.description, d.doc_number DESC, d.description";
+                " from document d with (NOLOCK) inner join (select document_id, enc_id, person_id, row_number() over (partition by document_id order by enc_id desc) rn from index_value with (NOLOCK) where person_id = @personId) iv on d.document_id = iv.document_id and iv.rn = 1 left join patient_encounter pe with (NOLOCK) on iv.enc_id = pe.enc_id inner join doc_type_mstr dm on d.doc_type_id = dm.doc_type_id left outer join patient_ics_images i with (NOLOCK) on d.document_id = i.document_id where iv.person_id = (select person_id from person where person_id = @personId and d.delete_ind = 'N') and d.doc_type_id in (" + documentTypeIDs + ")order by pe.enc_timestamp, dm.description, d.doc_number DESC, d.description";
 
 
             using (DatabaseClient database = new DatabaseClient(GalraNo.Core.InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
