@@ -175,7 +175,7 @@ namespace GalraNo.Manager.Api.PatientAllergy
             var patientAllergyAddResult = new PatientAllergyAddResultMobile();
 
             // check permissions
-            if (!Session.User.HasPermission(PermissionType.Delete, PermissionTokenType.UiToken, Perms.PatientAllergy))
+            if (!Session.User.HasPermission(PermissionType.Add, PermissionTokenType.UiToken, Perms.PatientAllergy))
             {
                 throw new Exception("Permission Denied");
             }
@@ -622,7 +622,7 @@ namespace GalraNo.Manager.Api.PatientAllergy
                 //AUDIT TRAIL
                 AuditLog.Context[base.Session.SessionId].ChartSummary.AllergyRemoved(patAllergy.PersonId, patAllergy.UniqueId, new ClinicalChartDataAccess().GetPersonName(personId), patAllergy.Description, trail);
                 
-                SigEventClient.Context[this.Session.SessionId].ChartSummary.AllergyDeleted(patAllergy.AllergyId, patAllergy.PersonId, patAllergy.EncounterId, patAllergy.AllergyTypeId, patAllergy.RxnDesc,patAllergy.DateOnset.ToShortDateString(), patAllergy.AllergyComment,patAllergy.DateResolved.ToShortTimeString(),patAllergy.AuditId);
+                SigEventClient.Context[this.Session.SessionId].ChartSummary.AllergyDeleted(patAllergy.AllergyId, patAllergy.PersonId, patAllergy.EncounterId, patAllergy.AllergyTypeId, patAllergy.RxnDesc,patAllergy.DateOnset.ToShortDateString(), patAllergy.AllergyComment,patAllergy.DateResolved.ToShortDateString(),patAllergy.AuditId);
             }
         }
         #endregion Delete

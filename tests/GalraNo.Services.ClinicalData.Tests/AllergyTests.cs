@@ -30,6 +30,18 @@ namespace GalraNo.Services.ClinicalData.Tests
         }
 
         [Fact]
+        public void AllergyIsAddedWithTheAddPermissionAlone()
+        {
+            Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
+            var manager = ClinicalHost.SignedIn(new PatientAllergyManager(), new Permission(PermissionType.Add, PermissionTokenType.UiToken, (long)Perms.PatientAllergy));
+
+            manager.AddAllergy(new PatientAllergyAddRequest { PatientAllergy = new PatientAllergyMobile { PersonId = personId, EncounterId = encounterId, AllergyId = "PCN", AllergyTypeId = 1, LegacyTypeId = 1 } });
+
+            manager.Session.User.Permissions = new PermissionSet(new[] { new Permission(PermissionType.View, PermissionTokenType.UiToken, (long)Perms.PatientAllergy) });
+            Assert.Single(manager.GetAllergies(personId));
+        }
+
+        [Fact]
         public void AllergyIsDeletedWithAKeptReason()
         {
             Guid personId = Guid.NewGuid(), encounterId = ClinicalHost.NewEncounter(personId);
