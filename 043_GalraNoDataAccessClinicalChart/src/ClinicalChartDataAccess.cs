@@ -45,7 +45,7 @@ namespace GalraNo.DataAccess.ClinicalChart
 	                                AND (date_resolved = '' OR date_resolved = '00000000' OR date_resolved IS NULL)
                             ) AS UnresolvedAllergiesCount,
 							(
-							SELECT DISTINCT count(icd9cm_code_id)
+							SELECT count(DISTINCT icd9cm_code_id)
                             FROM patient_diagnosis
                             WHERE	person_id = @personId
 	                                AND enterprise_id = @enterpriseId
