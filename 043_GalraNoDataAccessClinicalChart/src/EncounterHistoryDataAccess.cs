@@ -241,13 +241,14 @@ namespace GalraNo.DataAccess.ClinicalChart
             param.Add(new SmartParam("#enc_id", encounterId, ParameterDirection.Input));
             param.Add(new SmartParam("#practice_id", Session.PracticeId, ParameterDirection.Input));
 
-            // This replaces the result set up above. On success, the errors list added by the
-            // deletes below is not the one the caller sees.
+            // This replaces the result set up above. On success, the errors list is attached
+            // again so the deletes below report into the one the caller sees.
             result = this.ValidateEncounterDelete(personId, encounterId);
             if (!result.Succeeded)
             {
                 return result;
             }
+            result.Errors = errors;
 
             using (DatabaseClient dbClient = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
             {
@@ -316,8 +317,16 @@ namespace GalraNo.DataAccess.ClinicalChart
                     errors.Add(Resources.ErrorUpdateAppointments);
                 }
 
-                // The commit happens even when errors were added above.
-                dbClient.CommitSmartTransaction();
+                // The commit happens only when no errors were added above.
+                if (errors.Count == 0)
+                {
+                    dbClient.CommitSmartTransaction();
+                }
+                else
+                {
+                    dbClient.RollbackSmartTransaction();
+                    result.Succeeded = false;
+                }
 
                 Logger.Trace(strActionName + " end delete");
             }
@@ -577,7 +586,7 @@ namespace GalraNo.DataAccess.ClinicalChart
         /// <summary>
         /// Fetches one encounter with rendering-provider details, or null when it is missing or has
         /// none of the three indicators set. The refer name falls back to the stored name when the
-        /// joined provider description is null.
+        /// referring provider's description is null.
         /// </summary>
         public PatientEncounter GetEncounter(Guid encounterId)
         {
@@ -590,7 +599,7 @@ namespace GalraNo.DataAccess.ClinicalChart
                     , pe.site_id, pe.enc_nbr, pe.guar_id, pe.guar_type 
                     , pe.cob1_payer_id, pe.cob1_insured_person_id, pe.cob1_person_payer_id 
                     , pe.onset_date, pe.onset_time, pe.admit_date, pe.discharge_date, 
-                    ISNULL(provider_mstr.description, pe.refer_provider_name) AS refer_provider_name, salutory_name, pe.refer_provider_id, degree, salutory_name
+                    ISNULL((SELECT rp.description FROM provider_mstr rp WHERE rp.provider_id = pe.refer_provider_id), pe.refer_provider_name) AS refer_provider_name, salutory_name, pe.refer_provider_id, degree, salutory_name
                     FROM patient_encounter pe  WITH (NOLOCK) 
                     LEFT JOIN provider_mstr ON provider_mstr.provider_id=pe.rendering_provider_id 
                     WHERE enc_id = @pi_enc_id 
@@ -1325,8 +1334,8 @@ namespace GalraNo.DataAccess.ClinicalChart
             }
             if (count == 0)
             {
-                // The procedure's result code and message are not checked here.
-                dbClient.ExecuteStoredProcedure("ng_add_account",
+                // A non-zero result code from the procedure throws, which rolls back the add.
+                SmartParam[] acctParms = new SmartParam[] {
                     new SmartParam("po_result_code", DBNull.Value, DbDataTypes.Int, ParameterDirection.Output),
                     new SmartParam("po_result_message", DBNull.Value, DbDataTypes.VarChar, ParameterDirection.Output),
                     new SmartParam("pi_practice_id", encounter.PracticeId),
@@ -1336,7 +1345,12 @@ namespace GalraNo.DataAccess.ClinicalChart
                     new SmartParam("po_acct_nbr", DBNull.Value, DbDataTypes.Int, ParameterDirection.Output),
                     new SmartParam("pi_guar_id", encounter.GuarId),
                     new SmartParam("pi_guar_type", encounter.GuarType),
-                    new SmartParam("pi_user_id", encounter.CreatedBy));
+                    new SmartParam("pi_user_id", encounter.CreatedBy) };
+                dbClient.ExecuteStoredProcedure("ng_add_account", acctParms);
+                if (acctParms[0].Value.GetInt32Safe() != 0)
+                {
+                    throw new ApplicationException("ng_add_account returned :" + ((NGValue)acctParms[1].Value).GetString());
+                }
                 
                 Logger.Trace(strActionName + "called ng_add_account");
                 
