@@ -28,14 +28,14 @@ namespace GalraNo.DataAccess.Api.Demographics
        
             // Person is the driving table and both patient tables are left joined, so a person
             // with no patient rows still yields one row with those columns null. The race subquery
-            // joins every race row into one comma-separated list, and STUFF drops the first
-            // character of the leading ", " separator.
+            // joins every race row into one comma-separated list, and STUFF drops both
+            // characters of the leading ", " separator.
             var query = @"select home_phone,day_phone,alt_phone,p.cell_phone,email_address, address_line_1,address_line_2,city,state,zip,sex," +
             "ssn,p.Marital_status,p_.blood_type, p_.emer_phone,p_.emer_relation,p_.emer_addr1,p_.emer_addr2,p_.emer_city,p_.emer_state," +
             "p_.emer_zip,p_.emer_altphone,p_.emer_first,p_.emer_last,p_.emer_mi," +
             "pharmacy_code_1_id,pharmacy_code_2_id,p.primarycare_prov_name," +
             "pp.med_rec_nbr," +
-             "(SELECT  top 1 STUFF((SELECT ', ' + race FROM person_race_xref b WHERE b.person_id = a.person_id FOR XML PATH('')), 1, 1, '') FROM person_race_xref a where a.person_id  = @person_id) as race from person p " +
+             "(SELECT  top 1 STUFF((SELECT ', ' + race FROM person_race_xref b WHERE b.person_id = a.person_id FOR XML PATH('')), 1, 2, '') FROM person_race_xref a where a.person_id  = @person_id) as race from person p " +
             "left join patient_  p_ on p_.person_id = p.person_id " +
             "left join patient pp on pp.person_id = p.person_id " +
             "where p.person_id = @person_id";
