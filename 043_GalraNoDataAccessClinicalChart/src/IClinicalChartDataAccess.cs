@@ -32,10 +32,9 @@ namespace GalraNo.DataAccess.ClinicalChart
         Emails = 1 << 14,
         EquipmentReports = 1 << 15,
         /// <summary>
-        /// Problems spans bits 16, 14 and 13, so asking for it also sets Emails and Reports, and a
-        /// HasFlag test for Reports is true on Problems.
+        /// Problems uses bit 16 alone, so asking for it sets no other section.
         /// </summary>
-        Problems = 1 << 16 | 1 << 14 | 1 << 13,
+        Problems = 1 << 16,
         /// <summary>
         /// Sets bits 0 to 19, which covers every named section and the unused bits between them.
         /// </summary>
