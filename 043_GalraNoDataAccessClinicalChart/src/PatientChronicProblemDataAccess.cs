@@ -54,22 +54,24 @@ namespace GalraNo.DataAccess.ClinicalChart
             Logger.Trace("Thread " + Thread.CurrentThread.ManagedThreadId + " Fetching Patient Chronic Problems");
             IEnumerable<PatientChronicProblem> results;
 
+            var enterpriseId = m_enterpriseId;
+            var practiceId = m_practiceId;
             if (Session != null)
             {
-                m_enterpriseId = Session.EnterpriseId;
-                m_practiceId = Session.PracticeId;
+                enterpriseId = Session.EnterpriseId;
+                practiceId = Session.PracticeId;
             }
 
             var parameters = new List<SmartParam>();
             // The where clause is built from fixed fragments only, and every value is bound
             // through a parameter.
             var whereClause = "p.enterprise_id = @enterpriseId ";
-            parameters.Add(new SmartParam("@enterpriseId", m_enterpriseId));
+            parameters.Add(new SmartParam("@enterpriseId", enterpriseId));
 
             if (!enterpriseChart)
             {
                 whereClause += "AND p.practice_id = @practiceId ";
-                parameters.Add(new SmartParam("@practiceId", m_practiceId));
+                parameters.Add(new SmartParam("@practiceId", practiceId));
             }
 
             whereClause += "AND p.person_id = @personId ";
