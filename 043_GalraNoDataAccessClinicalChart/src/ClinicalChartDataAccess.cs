@@ -548,7 +548,7 @@ namespace GalraNo.DataAccess.ClinicalChart
 
             // Social histories are keyed by EncounterId, whereas family, medical and employment
             // histories use UniqueId. Two social entries for the same encounter throw.
-            return ret.ToDictionary(hs=>hs.EncounterId);
+            return ret == null ? new Dictionary<Guid, PatientSocialHistory>() : ret.ToDictionary(hs=>hs.EncounterId);
         }
 
         internal Dictionary<Guid, PatientEmploymentHistory> LoadPatientEmploymentHistories(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)
@@ -572,7 +572,7 @@ namespace GalraNo.DataAccess.ClinicalChart
 
             Logger.Trace(string.Format("Thread {0} patient social peds histories loaded", Thread.CurrentThread.ManagedThreadId));
 
-            return ret.ToDictionary(hs=>hs.EncounterId);
+            return ret == null ? new Dictionary<Guid, PatientSocialPedsHistory>() : ret.ToDictionary(hs=>hs.EncounterId);
         }
 
         internal Dictionary<Guid, PatientDiagnosis> LoadDiagnosis(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)

@@ -90,9 +90,9 @@ namespace GalraNo.DataAccess.ClinicalChart
             // Social history rows come back newest first (create_timestamp desc), so
             // FirstOrDefault keeps the most recent record only, and gives null when the patient
             // has none.
-            patientHistory.SocialHistory = GetSocialHistory(personId, isEnterpriseChart, m_enterpriseId, m_practiceId).FirstOrDefault();
+            patientHistory.SocialHistory = GetSocialHistory(personId, isEnterpriseChart, m_enterpriseId, m_practiceId)?.FirstOrDefault();
             patientHistory.EmploymentHistories = GetEmploymentHistory(personId, isEnterpriseChart, m_enterpriseId, m_practiceId);
-            patientHistory.SocialPedsHistory = GetSocialPedsHistory(personId, isEnterpriseChart, m_enterpriseId, m_practiceId).FirstOrDefault();
+            patientHistory.SocialPedsHistory = GetSocialPedsHistory(personId, isEnterpriseChart, m_enterpriseId, m_practiceId)?.FirstOrDefault();
             return patientHistory;
         }
 
@@ -303,6 +303,8 @@ namespace GalraNo.DataAccess.ClinicalChart
         public IEnumerable<PatientMedicalHistory> GetMedicalHistory(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)
         {
             Logger.Trace("Thread " + Thread.CurrentThread.ManagedThreadId + " Fetching Patient Medical History");
+            m_enterpriseId = enterpriseId ?? m_enterpriseId;
+            m_practiceId = practiceId ?? m_practiceId;
             //This function is called by clinical chart and also by payer management
             //from client application enterpriseId and practiceId will be null ,from where as payer management
             //will send the enterpriseId and practiceId explicitly, as it uses in proc mode.
@@ -359,6 +361,8 @@ namespace GalraNo.DataAccess.ClinicalChart
         public IEnumerable<TobaccoUsageType> GetTobaccoUsgeHistory(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)
         {
             Logger.Trace("Thread " + Thread.CurrentThread.ManagedThreadId + " Fetching Patient Tobacco Usage History");
+            m_enterpriseId = enterpriseId ?? m_enterpriseId;
+            m_practiceId = practiceId ?? m_practiceId;
             //This function is called by clinical chart and also by payer management
             //from client application enterpriseId and practiceId will be null ,from where as payer management
             //will send the enterpriseId and practiceId explicitly, as it uses in proc mode.
@@ -464,6 +468,8 @@ namespace GalraNo.DataAccess.ClinicalChart
         public IEnumerable<PatientSocialHistory> GetSocialHistory(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)
         {
             Logger.Trace("Thread " + Thread.CurrentThread.ManagedThreadId + " Fetching Patient Social History");
+            m_enterpriseId = enterpriseId ?? m_enterpriseId;
+            m_practiceId = practiceId ?? m_practiceId;
             //This function is called by clinical chart and also by payer management
             //from client application enterpriseId and practiceId will be null ,from where as payer management
             //will send the enterpriseId and practiceId explicitly, as it uses in proc mode.
@@ -570,6 +576,8 @@ namespace GalraNo.DataAccess.ClinicalChart
         public IEnumerable<PatientEmploymentHistory> GetEmploymentHistory(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)
         {
             Logger.Trace("Thread " + Thread.CurrentThread.ManagedThreadId + " Fetching Patient Employment History");
+            m_enterpriseId = enterpriseId ?? m_enterpriseId;
+            m_practiceId = practiceId ?? m_practiceId;
             //This function is called by clinical chart and also by payer management
             //from client application enterpriseId and practiceId will be null ,from where as payer management
             //will send the enterpriseId and practiceId explicitly, as it uses in proc mode.
@@ -625,6 +633,8 @@ namespace GalraNo.DataAccess.ClinicalChart
         public IEnumerable<PatientSocialPedsHistory> GetSocialPedsHistory(Guid personId, bool enterpriseChart, string enterpriseId, string practiceId)
         {
             Logger.Trace("Thread " + Thread.CurrentThread.ManagedThreadId + " Fetching Patient Social Peds/Adolescent History");
+            m_enterpriseId = enterpriseId ?? m_enterpriseId;
+            m_practiceId = practiceId ?? m_practiceId;
             //This function is called by clinical chart and also by payer management
             //from client application enterpriseId and practiceId will be null ,from where as payer management
             //will send the enterpriseId and practiceId explicitly, as it uses in proc mode.
