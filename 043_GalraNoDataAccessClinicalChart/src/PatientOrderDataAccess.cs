@@ -48,8 +48,8 @@ namespace GalraNo.DataAccess.ClinicalChart
 			u.user_id WHERE o.person_id = @personID AND o.delete_ind = 'N' ORDER BY o.create_timestamp DESC";
 
 		/// <summary>
-		/// Filters only by person and order number. The enterprise and practice values passed with
-		/// it are not referenced.
+		/// Filters by person and order number. Unless the person has an enterprise chart, it also
+		/// filters by the enterprise and practice values passed with it.
 		/// </summary>
 		private const string GetOrderDetailSql =
 		@"SELECT o.order_num, o.enc_id, o.person_id, o.ufo_num, o.delete_ind, o.generated_by, o.order_type, o.test_location, o.ordering_provider, o.enc_timestamp, 
@@ -59,7 +59,7 @@ namespace GalraNo.DataAccess.ClinicalChart
 			o.enc_timestamp_tz, u.last_name, u.first_name, u.mi, o.intrf_msg, o.practice_id, o.enterprise_id 
 			FROM lab_nor o LEFT JOIN provider_mstr p ON o.ordering_provider = p.provider_id LEFT JOIN 
 			location_mstr l ON o.test_location = l.location_id LEFT JOIN user_mstr u ON o.sign_off_person = 
-			u.user_id WHERE o.person_id = @personID AND o.order_num = @orderNum AND o.delete_ind = 'N' ORDER BY o.create_timestamp DESC";
+			u.user_id WHERE o.person_id = @personID AND o.order_num = @orderNum AND o.delete_ind = 'N' AND (@enterpriseChart = 'Y' OR (o.enterprise_id = @enterpriseID AND o.practice_id = @practiceID)) ORDER BY o.create_timestamp DESC";
         private string m_enterpriseId = string.Empty;
         private string m_practiceId = string.Empty;
 
@@ -134,9 +134,11 @@ namespace GalraNo.DataAccess.ClinicalChart
             SmartParam patientProblemEnterpriseId = new SmartParam("@enterpriseID", m_enterpriseId);
             SmartParam patientProblemPracticeId = new SmartParam("@practiceID", m_practiceId);
             SmartParam patientProblemOrderId = new SmartParam("@orderNum", orderNumber);
+            PersonRules p = new PersonRules();
+            SmartParam patientProblemEnterpriseChart = new SmartParam("@enterpriseChart", p.IsEnterpriseChart(m_enterpriseId, personId) ? "Y" : "N");
             using (var dbClient = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
             {
-                using (DBCommand command = dbClient.CreateDBCommand(GetOrderDetailSql, patientProblemPersonId, patientProblemEnterpriseId, patientProblemPracticeId, patientProblemOrderId))
+                using (DBCommand command = dbClient.CreateDBCommand(GetOrderDetailSql, patientProblemPersonId, patientProblemEnterpriseId, patientProblemPracticeId, patientProblemOrderId, patientProblemEnterpriseChart))
                 {
                     orders = this.GetOrders(dbClient, command.ExecuteReader(), convertDateTime);
                 }
