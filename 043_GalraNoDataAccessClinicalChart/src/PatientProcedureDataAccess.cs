@@ -369,7 +369,8 @@ namespace GalraNo.DataAccess.ClinicalChart
                 // A missing service item library falls back to the practice preference for the
                 // session's practice. It throws if that preference is also empty, since the
                 // procedure cannot be saved without a library.
-                procedure.ServiceItemLibId = PreferenceCache.Groups.Practice.SingleOrDefault(p => p.PracticeId == this.Session.PracticeId).Preference<Guid>(PracticePreferenceKey.DefaultServiceItemLibraryForPracticeAndDepartment);
+                var practicePreferences = PreferenceCache.Groups.Practice.SingleOrDefault(p => p.PracticeId == this.Session.PracticeId);
+                procedure.ServiceItemLibId = practicePreferences == null ? Guid.Empty : practicePreferences.Preference<Guid>(PracticePreferenceKey.DefaultServiceItemLibraryForPracticeAndDepartment);
                 if (procedure.ServiceItemLibId == Guid.Empty)
                 {
                     throw new ArgumentNullException(string.Format(Resources.ExceptionMissingValue, "PatientProcedure.ServiceItemLibId"));
