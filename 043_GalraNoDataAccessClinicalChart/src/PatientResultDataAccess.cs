@@ -72,8 +72,10 @@ namespace GalraNo.DataAccess.ClinicalChart
 
 			using (var client = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString))
 			{
-				var table = new SmartDataTable(sql, client, parms);
-				return GetResults(client, table);
+				using (var table = new SmartDataTable(sql, client, parms))
+				{
+					return GetResults(client, table);
+				}
 			}
 		}
 
