@@ -2917,7 +2917,7 @@ namespace GalraNo.DataAccess.ClinicalChart
                 }
                 comments += ". ";
             }
-            if (otherCall.ChkCounselPt != null && otherCall.ChkComCounsel != null)
+            if (updatedOtherCall.ChkCounselPt != null && updatedOtherCall.ChkComCounsel != null)
             {
                 if ((updatedOtherCall.ChkCounselPt.ToLower() == "y" && (otherCall.ChkCounselPt == null ||
                     (otherCall.ChkCounselPt != null && otherCall.ChkCounselPt.ToLower() != "y"))) ||
