@@ -81,6 +81,12 @@ namespace GalraNo.Manager.Api.PatientDiagnosis
         [OperationBehavior(TransactionScopeRequired = false)]
         public DiagnosisGroups GetGroups(Guid personId)
         {
+            if (!Session.User.HasPermission(PermissionType.View, PermissionTokenType.Normal, PermPos.Diagnoses))
+            {
+                Logger.Trace(string.Format("user ({0}) does not have permission to get diagnoses", Session.User.UserId));
+                return null;
+            }
+
             var diagnosisGroups = new DiagnosisGroups();
             using (var db = CreateService<IDiagnosisMasterDataAccess>())
             {
