@@ -123,7 +123,7 @@ namespace A
                     byte green = pixels[(x * 4) + 1];
                     byte red = pixels[(x * 4) + 2];
                     // check if match
-                    if (blue == imageBackGroundRemove.R && green == imageBackGroundRemove.G && red == imageBackGroundRemove.B)
+                    if (blue == imageBackGroundRemove.B && green == imageBackGroundRemove.G && red == imageBackGroundRemove.R)
                     {
                         // Matching pixels get all four bytes zeroed so they become fully
                         // transparent.
@@ -169,13 +169,14 @@ namespace A
                 {
                     int pixelColorIndex = x * info;
                     int destIndex = x * 4;
-                    byte blue = pixels[pixelColorIndex];
+                    bool isRgb = srcImage.Format == PixelFormats.Rgb24;
+                    byte blue = pixels[pixelColorIndex + (isRgb ? 2 : 0)];
                     byte green = pixels[pixelColorIndex + 1];
-                    // Bytes are read in memory order, so for Rgb24 the variable named blue holds
-                    // red.
-                    byte red = pixels[pixelColorIndex + 2];
+                    // Rgb24 stores red first, so its first and third bytes are read the other way
+                    // round.
+                    byte red = pixels[pixelColorIndex + (isRgb ? 0 : 2)];
                     // check if match then erase
-                    if (blue == imageBackGroundRemove.R && green == imageBackGroundRemove.G && red == imageBackGroundRemove.B)
+                    if (blue == imageBackGroundRemove.B && green == imageBackGroundRemove.G && red == imageBackGroundRemove.R)
                     {
                         destPixels[destIndex] = 0;
                         destPixels[destIndex + 1] = 0;
