@@ -674,7 +674,10 @@ namespace A
 			}
 			else if (C.IsMarkSelected && result != ImGearARTMarkHitTest.AMHT_MARKER)
 			{
-				return HitTestHandles(A.Bounds, B, D);
+				if (HitTestHandles(A.Bounds, B, D) == ImGearARTMarkHitTest.AMHT_MARKER)
+				{
+					return ImGearARTMarkHitTest.AMHT_MARKER;
+				}
 			}
 
 			return result;
