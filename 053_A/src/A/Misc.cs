@@ -67,6 +67,8 @@ namespace A {
          bitmap.MakeTransparent(System.Drawing.Color.FromArgb ( 255 , transparency.DisplayColor.Red, transparency.DisplayColor.Green, transparency.DisplayColor.Blue ) );
          MemoryStream output = new MemoryStream();
          bitmap.Save(output,System.Drawing.Imaging.ImageFormat.Png);         
+         bitmap.Dispose();
+         output.Position = 0;
          return output;
       }
       protected MemoryStream ToStream ( ImGearPage page ) {
