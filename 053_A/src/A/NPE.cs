@@ -189,9 +189,9 @@ namespace A
             if (initialDraw)
             {
                 // P and Q appear to be in pixels per metre (39.37 inches per metre). The 0.5 is
-                // subtracted before the cast truncates.
-                int resolutionX = (int)((pi.O.P - 0.5) / 39.37);
-                int resolutionY = (int)((pi.O.Q - 0.5) / 39.37);
+                // added so that the cast rounds to the nearest DPI.
+                int resolutionX = (int)(pi.O.P / 39.37 + 0.5);
+                int resolutionY = (int)(pi.O.Q / 39.37 + 0.5);
                 System.Drawing.Imaging.PixelFormat bufferType = (pi.W == true ? System.Drawing.Imaging.PixelFormat.Format32bppArgb : System.Drawing.Imaging.PixelFormat.Format32bppRgb);
                 // Both bitmap formats are 4 bytes per pixel, so the WPF rows copy across directly
                 // with stride width*4.
@@ -463,13 +463,14 @@ namespace A
             return transformGroup;
         }
         /// <summary>
-        /// Returns the smallest power of ten, up to 10^19, that makes the value an integer within
-        /// 0.0001. If none does, it throws too-many-decimal-places. For example, 72.25 gives 100.
+        /// Returns the smallest power of ten, up to 10^9, that makes the value an integer within
+        /// 0.0001. If none does, or the scaled value passes the int range, it throws
+        /// too-many-decimal-places. For example, 72.25 gives 100.
         /// </summary>
         private static int GetResolutionScale(double value)
         {
             double num = 1.0;
-            int num2 = 20;
+            int num2 = 10;
             double num3 = 0.0001;
             int i;
             for (i = 0; i < num2; i++)
@@ -480,7 +481,7 @@ namespace A
                 }
                 num *= 10.0;
             }
-            if (i >= num2)
+            if (i >= num2 || value * num > int.MaxValue)
             {
                 ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_TOO_MANY_DECIMAL_PLACES, KRE.B(356), (int)value);
             }
