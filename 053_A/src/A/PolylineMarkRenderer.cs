@@ -256,8 +256,8 @@ namespace A
                 SetDashPattern(ellipse.StrokeDashArray, Mark.Style);
                 // Canvas offsets place the top-left corner, so half the diameter is subtracted to
                 // centre the circle on the first head point.
-                System.Windows.Controls.Canvas.SetLeft(ellipse, head.H[0].X - diameter / 2.0);
-                System.Windows.Controls.Canvas.SetTop(ellipse, head.H[0].Y - diameter / 2.0);
+                System.Windows.Controls.Canvas.SetLeft(ellipse, (head.H != null ? head.H[0].X : head.I[0].X) - diameter / 2.0);
+                System.Windows.Controls.Canvas.SetTop(ellipse, (head.H != null ? head.H[0].Y : head.I[0].Y) - diameter / 2.0);
                 return ellipse;
             }
             return null;

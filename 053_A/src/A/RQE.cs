@@ -247,8 +247,8 @@ namespace A
                     base.SetDashPattern(ellipse.StrokeDashArray, Mark.Style);
                     // Ellipse has no centre property, so it is offset by half the diameter through
                     // the Canvas attached properties.
-                    Canvas.SetLeft(ellipse, head.H[0].X - diameter / 2.0);
-                    Canvas.SetTop(ellipse, head.H[0].Y - diameter / 2.0);
+                    Canvas.SetLeft(ellipse, (head.H != null ? head.H[0].X : head.I[0].X) - diameter / 2.0);
+                    Canvas.SetTop(ellipse, (head.H != null ? head.H[0].Y : head.I[0].Y) - diameter / 2.0);
                     return ellipse;
                 }
             }
