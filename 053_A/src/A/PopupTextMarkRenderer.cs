@@ -55,6 +55,7 @@ namespace A
                 {
                     System.Windows.Media.Imaging.BitmapImage bitmapImage = new System.Windows.Media.Imaging.BitmapImage();
                     bitmapImage.BeginInit();
+                    bitmapImage.CacheOption = System.Windows.Media.Imaging.BitmapCacheOption.OnLoad;
                     bitmapImage.StreamSource = stream;
                     bitmapImage.EndInit();
                     Image image = new Image();
