@@ -80,7 +80,7 @@ namespace A
             // For these orientations width and height are swapped so the box matches the text as
             // laid out on the rotated image.
             ImGearOrientationModes orientation = converter.Q;
-            if (orientation == ImGearOrientationModes.ImGearOrientationMode180 ||
+            if (orientation == ImGearOrientationModes.RightTop ||
                 orientation == ImGearOrientationModes.ImGearOrientationMode90Left ||
                 orientation == ImGearOrientationModes.ImGearOrientationModeTranspose ||
                 orientation == ImGearOrientationModes.ImGearOrientationModeTransverse)
@@ -213,8 +213,8 @@ namespace A
                     parameters.ImageResolution != null)
                 {
                     // For physical units the deltas are divided by the resolution, then by 39.37
-                    // (inches per metre). For example, 300 pixels at 3000 pixels per metre gives
-                    // 0.1 m, which becomes about 3.94 inches.
+                    // (inches per metre), as the ART part's ruler measures: 300 pixels at 300 per
+                    // inch gives 1 inch, about 0.0254 m, which the aspect ratio turns into the unit.
                     ImGearResolution imGearResolution = ImGearARTRuler.GetResolutionOrDefault(parameters.ImageResolution);
                     x *= (double)imGearResolution.XDenominator / (double)imGearResolution.XNumerator;
                     y *= (double)imGearResolution.YDenominator / (double)imGearResolution.YNumerator;
