@@ -44,8 +44,8 @@ namespace A
                 }
             }
 
-            // The label box is tested even when IsLabelVisible is false, so a hidden label area
-            // still counts as a hit.
+            // The label box counts only when IsLabelVisible is true, so a hidden label area
+            // is never a hit.
             ImGearARTText imGearARTText = TQE.EB(this.ruler, this.converter, this.parameters);
             DQE.XPE labelTest = new DQE.XPE(position, new Point[4]
             {
@@ -54,7 +54,7 @@ namespace A
                 new Point((double)(imGearARTText.X + imGearARTText.Width), (double)(imGearARTText.Y + imGearARTText.Height)),
                 new Point((double)imGearARTText.X, (double)(imGearARTText.Y + imGearARTText.Height))
             });
-            if (labelTest.E())
+            if (this.ruler.IsLabelVisible && labelTest.E())
             {
                 return ImGearARTMarkHitTest.ImGearARTMarkHitTestEdge;
             }

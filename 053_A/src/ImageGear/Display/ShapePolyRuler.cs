@@ -64,7 +64,7 @@ namespace ImageGear.Display
 
          // The box is axis-aligned and does not take text rotation into account.
          Hit.PointInClosedPolygon pointInClosedPolygon = new Hit.PointInClosedPolygon(polyPoint, textPoints);
-         if (pointInClosedPolygon.Eval())
+         if (mark.IsLabelVisible && pointInClosedPolygon.Eval())
          {
             return ImGearARTMarkHitTest.Fill;
          }
