@@ -239,8 +239,7 @@ namespace A
             if (steps > 0)
             {
                 int num = corners.IndexOf(start);
-                // The start must exactly equal one of the corners. The inset start from
-                // GetPinLocation never equals one when num1 or num2 is 1, and then no location is
+                // The start must exactly equal one of the corners. Otherwise no location is
                 // returned.
                 if (num < 0)
                 {
@@ -308,8 +307,8 @@ namespace A
             pointList.Add(new Point((double)rectangle.Left, (double)rectangle.Bottom));
             List<Point> corners = pointList;
             // The start corner is the one that appears as top-left in the current view
-            // orientation. num1 and num2 choose Right or Bottom, inset by one unit. With Left = 10
-            // and Width = 50, num1 = 1 gives X = 59.
+            // orientation. num1 and num2 choose Right or Bottom: Right is Left + Width - 1, so the
+            // start is one of the listed corners.
             Point start = new Point((double)rectangle.Left + (double)num1 * (double)(rectangle.Width - 1), (double)rectangle.Top + (double)num2 * (double)(rectangle.Height - 1));
             switch (alignment)
             {
@@ -336,8 +335,10 @@ namespace A
                 return;
             BitmapImage bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
+            bitmapImage.CacheOption = BitmapCacheOption.OnLoad;
             bitmapImage.StreamSource = stream;
             bitmapImage.EndInit();
+            stream.Dispose();
             FormatConvertedBitmap formatConvertedBitmap = new FormatConvertedBitmap((BitmapSource)bitmapImage, PixelFormats.Bgra32, (BitmapPalette)null, 0.0);
             // Bgra32 gives 32 bits per pixel, so this is 4 bytes per pixel. For a 16-pixel-wide
             // bitmap the stride is 64 bytes.
@@ -375,8 +376,8 @@ namespace A
             // top-left corner.
             Point point = nullable.HasValue ? nullable.GetValueOrDefault() : new Point((double)rectangle.Left, (double)rectangle.Top);
             // When the pin corner lies on the right or bottom edge, the image is pulled back 13
-            // units so it stays inside the box. With Right = 100 and a corner X of 99, 99 + 1 >=
-            // 100, so the pin is drawn at X = 86.
+            // units so it stays inside the box. With Right = 100 and a corner X of 100, 100 + 1 >=
+            // 100, so the pin is drawn at X = 87.
             if (point.X + 1.0 >= (double)rectangle.Right)
                 point.X -= 13.0;
             if (point.Y + 1.0 >= (double)rectangle.Bottom)
@@ -668,7 +669,7 @@ namespace A
             private ImGearRectangle bounds;
             public WOE(System.Windows.Controls.TextBlock textBlock, QC converter, ImGearRectangle markBounds)
             {
-                IImGearPoint rect = (IImGearPoint)new ImGearPoint((int)System.Windows.Controls.Canvas.GetLeft((UIElement)textBlock), (int)System.Windows.Controls.Canvas.GetTop((UIElement)textBlock));
+                IImGearPoint rect = (IImGearPoint)new ImGearPoint((int)System.Windows.Controls.Canvas.GetLeft((UIElement)textBlock.Parent), (int)System.Windows.Controls.Canvas.GetTop((UIElement)textBlock.Parent));
                 IImGearPoint location = converter.L(rect);
                 // One unit is added before converting back. The result is then capped to the mark
                 // bounds so the text bounds never exceed the mark.
