@@ -22,18 +22,21 @@ namespace ImageGear.ART
         }
 
         /// <summary>
-        /// Shared by all threads. Registration locks the dictionary, but lookups do not.
+        /// Shared by all threads. Registration and lookups both lock the dictionary.
         /// </summary>
         private static Dictionary<string, ImGearARTCustomPresentationController> controllers = new Dictionary<string, ImGearARTCustomPresentationController>();
 
         public static ImGearARTCustomPresentationController GetCustomController(string userType)
         {
             // Returns null for an unregistered user type instead of throwing.
-            if (controllers.ContainsKey(userType))
+            lock (controllers)
             {
-                return controllers[userType];
+                if (controllers.ContainsKey(userType))
+                {
+                    return controllers[userType];
+                }
+                return null;
             }
-            return null;
         }
 
         /// <summary>

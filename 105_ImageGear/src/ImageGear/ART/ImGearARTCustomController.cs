@@ -138,12 +138,15 @@ namespace ImageGear.ART
         /// <returns>The registered controller, or <b>null</b> if none is registered for <b>userType</b>.</returns>
         public static ImGearARTCustomDrawingController GetCustomController(string userType)
         {
-            // This lookup does not take the lock that registration takes.
-            if (controllers.ContainsKey(userType))
+            // This lookup takes the lock that registration takes.
+            lock (controllers)
             {
-                return controllers[userType];
+                if (controllers.ContainsKey(userType))
+                {
+                    return controllers[userType];
+                }
+                return null;
             }
-            return null;
         }
 
         /// <summary>

@@ -19,9 +19,8 @@ namespace ImageGear.ART.Forms
     public abstract class ImGearARTFormsMarkController
     {
         /// <summary>
-        /// Shared by every controller and keyed by user type name. Registration locks this
-        /// dictionary but lookups do not, so registering while other threads read it is not
-        /// covered.
+        /// Shared by every controller and keyed by user type name. Registration and lookups lock
+        /// this dictionary, so registering while other threads read it is covered.
         /// </summary>
         private static Dictionary<String, ImGearARTFormsMarkController> s_customControllers = new Dictionary<String, ImGearARTFormsMarkController>();
 
@@ -106,12 +105,15 @@ namespace ImageGear.ART.Forms
             if (userType == null)
                 return null;
 
-            if (s_customControllers.ContainsKey(userType))
+            lock (s_customControllers)
             {
-                return s_customControllers[userType];
-            }
+                if (s_customControllers.ContainsKey(userType))
+                {
+                    return s_customControllers[userType];
+                }
 
-            return null;
+                return null;
+            }
         }
 
 

@@ -56,10 +56,13 @@ namespace ImageGear.Windows.Controls
       /// </summary>
       public static ImGearAnnotatorMarkController GetCustomController(string customTypeName)
       {
-         if (CustomControllersDictionary.ContainsKey(customTypeName))
-            return CustomControllersDictionary[customTypeName];
+         lock (CustomControllersDictionary)
+         {
+            if (CustomControllersDictionary.ContainsKey(customTypeName))
+               return CustomControllersDictionary[customTypeName];
 
-         return null;
+            return null;
+         }
       }
 
       
