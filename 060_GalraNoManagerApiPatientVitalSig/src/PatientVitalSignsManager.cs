@@ -351,8 +351,8 @@ namespace GalraNo.Manager.Api.PatientVitalSigns
 			#region Waist Hip Ratio
 
             patientVitalSignsAddRequest.PatientVitalSigns.WaistHipRatio = 
-            CalculateWaistHipRatio(patientVitalSigns.WaistCircumference_In.Value, patientVitalSigns.WaistCircumference_Cm.Value,
-			patientVitalSigns.HipCircumference_In.Value, patientVitalSigns.HipCircumference_Cm.Value);
+            CalculateWaistHipRatio(patientVitalSigns.WaistCircumference_In.GetValueOrDefault(), patientVitalSigns.WaistCircumference_Cm.GetValueOrDefault(),
+			patientVitalSigns.HipCircumference_In.GetValueOrDefault(), patientVitalSigns.HipCircumference_Cm.GetValueOrDefault());
 
 			#endregion Waist Hip Ratio
 
@@ -361,18 +361,18 @@ namespace GalraNo.Manager.Api.PatientVitalSigns
 			// sent them.
 			if (patientDetails.PatientType == PatientTypes.Adult || patientDetails.PatientType == PatientTypes.Children)
 			{
-				if (patientVitalSigns.Height_Ft.Value > 0 || patientVitalSigns.Height_In.Value > 0 || patientVitalSigns.Weight_Lb.Value > 0)
+				if (patientVitalSigns.Height_Ft.GetValueOrDefault() > 0 || patientVitalSigns.Height_In.GetValueOrDefault() > 0 || patientVitalSigns.Weight_Lb.GetValueOrDefault() > 0)
 				{
-                    patientVitalSignsAddRequest.PatientVitalSigns.BMI = CalculateStandardBMI(patientVitalSigns.Weight_Lb.Value, patientVitalSigns.Height_Ft.Value, patientVitalSigns.Height_In.Value);
-                    patientVitalSignsAddRequest.PatientVitalSigns.BodySurfaceArea = CalculateStandardBSA(patientVitalSigns.Weight_Lb.Value, patientVitalSigns.Height_Ft.Value, patientVitalSigns.Height_In.Value);
+                    patientVitalSignsAddRequest.PatientVitalSigns.BMI = CalculateStandardBMI(patientVitalSigns.Weight_Lb.GetValueOrDefault(), patientVitalSigns.Height_Ft.GetValueOrDefault(), patientVitalSigns.Height_In.GetValueOrDefault());
+                    patientVitalSignsAddRequest.PatientVitalSigns.BodySurfaceArea = CalculateStandardBSA(patientVitalSigns.Weight_Lb.GetValueOrDefault(), patientVitalSigns.Height_Ft.GetValueOrDefault(), patientVitalSigns.Height_In.GetValueOrDefault());
 				}
 
 				// This runs after the imperial block. When both imperial and metric entries are
 				// present, the metric results overwrite the imperial ones.
-				if (patientVitalSigns.Height_Cm.Value > 0 || patientVitalSigns.Weight_Kg.Value > 0)
+				if (patientVitalSigns.Height_Cm.GetValueOrDefault() > 0 || patientVitalSigns.Weight_Kg.GetValueOrDefault() > 0)
 				{
-                    patientVitalSignsAddRequest.PatientVitalSigns.BMI = CalculateMetricBMI(patientVitalSigns.Weight_Kg.Value, patientVitalSigns.Height_Cm.Value);
-                    patientVitalSignsAddRequest.PatientVitalSigns.BodySurfaceArea = CalculateMetricBSA(patientVitalSigns.Weight_Kg.Value, patientVitalSigns.Height_Cm.Value);
+                    patientVitalSignsAddRequest.PatientVitalSigns.BMI = CalculateMetricBMI(patientVitalSigns.Weight_Kg.GetValueOrDefault(), patientVitalSigns.Height_Cm.GetValueOrDefault());
+                    patientVitalSignsAddRequest.PatientVitalSigns.BodySurfaceArea = CalculateMetricBSA(patientVitalSigns.Weight_Kg.GetValueOrDefault(), patientVitalSigns.Height_Cm.GetValueOrDefault());
 				}
 			}
 			#endregion BSA & BMI
@@ -435,8 +435,8 @@ namespace GalraNo.Manager.Api.PatientVitalSigns
 			value = (703 * weight) / Math.Pow((heightft * 12) + heightin, 2);
 
 			// With both weight and height at 0 the division gives NaN. NaN fails this test, so 0
-			// is returned.
-			if (value > 0)
+			// is returned. With height at 0 alone the result is infinity, which also returns 0.
+			if (value > 0 && !double.IsInfinity(value))
 			{
 				return Math.Round(value, 2, MidpointRounding.AwayFromZero);
 			}
@@ -483,7 +483,7 @@ namespace GalraNo.Manager.Api.PatientVitalSigns
 			// 70/30625*10000 = 22.857, stored as 22.86.
 			value = (weight / Math.Pow(heightcm, 2)) * 10000;
 
-			if (value > 0)
+			if (value > 0 && !double.IsInfinity(value))
 			{
 				return Math.Round(value, 2, MidpointRounding.AwayFromZero);
 			}

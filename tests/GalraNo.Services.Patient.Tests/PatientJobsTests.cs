@@ -96,6 +96,20 @@ namespace GalraNo.Services.Patient.Tests
         }
 
         [Fact]
+        public void VitalSignsInPoundsAndFeetAloneAreAdded()
+        {
+            var personId = Guid.NewGuid();
+            TestDatabase.Insert("person (person_id, person_nbr, last_name, first_name, sex, date_of_birth)", personId, 502, "Stone", "Ann", "F", "19800501");
+            TestDatabase.Insert("patient (person_id, practice_id, med_rec_nbr)", personId, "0001", 43);
+            var vitals = PatientHost.LogIn().CreateService<IPatientVitalSignsManager>();
+            var sign = new PatientVitalSigns { PersonId = personId, Height_Ft = 5, Height_In = 10, Weight_Lb = 150 };
+
+            vitals.Add(new PatientVitalSignsAddRequest { PatientVitalSigns = sign, EncounterLocationId = PatientHost.LocationId });
+
+            Assert.Equal(21.52, vitals.GetVitalSigns(personId, false).Single().BMI);
+        }
+
+        [Fact]
         public void DictationAudioIsWrittenToTheConfiguredFolderOverWcf()
         {
             var encounterId = Guid.NewGuid();
