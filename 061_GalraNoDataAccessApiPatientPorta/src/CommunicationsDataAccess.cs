@@ -296,6 +296,8 @@ namespace GalraNo.DataAccess.Api.PatientPortal
 
                 if (msgItem.Attachments != null)
                 {
+                    if (comm.Attachments == null)
+                        comm.Attachments = new GaldaRelCommAttachmentsCollection();
                     foreach (Attachment attachItem in msgItem.Attachments)
                     {
                         if (!comm.Attachments.Any(att => att.Id == attachItem.Id))
@@ -749,7 +751,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
             item.SenderType = commItem.SenderType.ToString();
             item.RecipientName = commItem.RecipientName;
             item.DeliveryDate = commItem.DeliveryDate;
-            item.ToListDisplay = commItem.ToList.ToString();
+            item.ToListDisplay = commItem.ToList != null ? commItem.ToList.ToString() : string.Empty;
             item.ToList = new List<GaldaRelUser>();
 
             if (commItem.ToList != null)
