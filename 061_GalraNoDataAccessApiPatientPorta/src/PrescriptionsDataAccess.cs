@@ -152,6 +152,11 @@ namespace GalraNo.DataAccess.Api.PatientPortal
                         medTransaction = medRenewalTrans.FirstOrDefault();
                     }
 
+                    if (medTransaction == null)
+                    {
+                        return prescriptionDetail;
+                    }
+
                     medTransaction.LoadNotes(connection);
                     // Get line items
                     medTransaction.LoadChildren(connection);
@@ -343,11 +348,11 @@ namespace GalraNo.DataAccess.Api.PatientPortal
             {
                 ClientDatabaseConnection connection = new ClientDatabaseConnection(dbClient, false);
                 MedRenewalTransCollection medRenewalTrans = new MedRenewalTransCollection(connection, requestResponse.RequestId.ToString());
-                MedicationRenewalTransaction medTransaction = medRenewalTrans.First();
-                medTransaction.LoadNotes(connection);
-
                 if (medRenewalTrans.Any())
                 {
+                    MedicationRenewalTransaction medTransaction = medRenewalTrans.First();
+                    medTransaction.LoadNotes(connection);
+
                     EmrUser galdaRelUser = new EmrUser();
                     galdaRelUser.Id = (string)Session.UserId.ToString();
                     galdaRelUser.EnterpriseId = Session.EnterpriseId;
@@ -429,7 +434,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
 
                     if (!requestResponse.IsForwarded)
                     {
-                        namespacedResultOK = medTransaction.Export(connection, galdaRelUser);
+                        namespacedResultOK = medTransaction.Export(connection, galdaRelUser) && namespacedResultOK;
                     }
                 }
             } 
