@@ -32,6 +32,7 @@ namespace GalraNo.Service.ApiHost
         /// </summary>
         private static readonly ManualResetEvent m_evStopThreads = new ManualResetEvent(false);
         private IContainer components;
+        private volatile Thread m_keepAliveThread;
 
         public ApiHost()
         {
@@ -163,6 +164,7 @@ namespace GalraNo.Service.ApiHost
         {
             // A foreground thread keeps the process alive until the stop event is set.
             Thread t = new Thread(KeepServiceAlive);
+            m_keepAliveThread = t;
             t.Start();
         }
 
@@ -205,6 +207,12 @@ namespace GalraNo.Service.ApiHost
             // Releases KeepServiceAlive. This runs after the hosts are closed and before logging
             // stops, so the thread's final trace can still be written.
             EVStopThreads.Set();
+
+            Thread keepAlive = m_keepAliveThread;
+            if (keepAlive != null)
+            {
+                keepAlive.Join();
+            }
 
             Logger.StopLogging();
         }
