@@ -138,7 +138,7 @@ namespace GalraNo.Engine.PatientHistory
                         addSettings.DefaultEncounterInsuranceIndicator = practiceDefaultsPreference.Preference<bool>(PracticeDefaultsKey.DefaultEncounterCoverages);
                         addSettings.DefaultEncounterDiagsIndicator = practiceDefaultsPreference.Preference<bool>(PracticeDefaultsKey.DefaultEncounterDiagnosis);
                         patientEncounter.BillableIndicator = practiceDefaultsPreference.Preference<bool>(PracticeDefaultsKey.DefaultBillableEncounters);
-                        patientEncounter.ClinicalIndicator = practiceDefaultsPreference.Preference<bool>(PracticeDefaultsKey.DefaultClinicalEncounters);
+                        patientEncounter.ClinicalIndicator = patientEncounter.ClinicalIndicator || practiceDefaultsPreference.Preference<bool>(PracticeDefaultsKey.DefaultClinicalEncounters);
                         patientEncounter.OpticalIndicator = practiceDefaultsPreference.Preference<bool>(PracticeDefaultsKey.DefaultOpticalEncounters);
                         
                         if (Session.ProductId == SourceApplication.PracticeManagement || Session.ProductId == SourceApplication.Focus)
