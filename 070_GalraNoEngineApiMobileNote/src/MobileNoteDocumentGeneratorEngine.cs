@@ -29,6 +29,7 @@ namespace GalraNo.Engine.Api.MobileNote
         #region Phone Document Generation
 
         // time zone of the encounter being merged
+        [ThreadStatic]
         private static int tempTimeZone;
 
         // phone note
@@ -112,9 +113,9 @@ namespace GalraNo.Engine.Api.MobileNote
             Practice practice = ListCache.Lists.Practices.Where(p => practiceId == p.PracticeId).SingleOrDefault();
             Location location = ListCache.Lists.Locations.Where(ll => locationId == ll.LocationId).SingleOrDefault();
             Provider provider = ListCache.Lists.Providers.Where(p => providerId == p.ProviderId).SingleOrDefault();
-            // Stored in a static field so UpdateDates can use the encounter's time zone after the
-            // merge. The field is shared by every instance and thread, so two documents built at
-            // once can stamp each other's time zone.
+            // Stored in a thread-static field so UpdateDates can use the encounter's time zone after
+            // the merge. Each thread keeps its own value, so documents built at once on different
+            // threads keep their own time zone.
             tempTimeZone = encounter.EncounterTimestampTimeZone;
             // The EncounterDateTime tag is the timestamp converted to the encounter's zone, while
             // the EncounterDate and EncounterTime tags use the raw timestamp, so the two can
