@@ -96,7 +96,7 @@ namespace GalraNo.Contract.Vault
     [MessageContract]
     public class StoreRequest : IExtensibleDataObject
     {
-        [DataMemberAttribute]
+        [MessageHeader]
         public List<Guid> Categories;
 
         [MessageHeader]
