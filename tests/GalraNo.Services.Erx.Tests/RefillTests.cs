@@ -67,6 +67,20 @@ namespace GalraNo.Services.Erx.Tests
         }
 
         [Fact]
+        public void DatabaseVersion81EDeniesARefillOfAMedicationNeverPrescribed()
+        {
+            GalraNo.Tests.Shared.TestDatabase.Insert("version (product_id, version, delete_ind, create_timestamp)", "PKG", "8.1E", "N", DateTime.Now);
+            Guid requestId = ErxHost.NewRefillRequest();
+            ErxHost.Scalar("UPDATE rx_refill_request SET ndc_id = @p0 WHERE request_id = @p1", "00093999901", requestId);
+            var manager = ErxHost.SignedIn(new ApiErxRefillManager());
+
+            var result = manager.Deny(new DeniedRefillRequest { PersonId = ErxHost.PersonId, RequestId = requestId, Reason = DenyReason.eMED_NOT_PRESCRIBED, Note = "not ours" });
+
+            Assert.True(result.Succeeded, string.Join("; ", result.Errors ?? new string[0]));
+            Assert.Contains("<Denied>", ErxHost.Scalar("SELECT message_text FROM surescripts_msg_export WHERE message_type = 'RefillResponse'").GetString());
+        }
+
+        [Fact]
         public void DeniedRefillQueuesTheReasonAndClosesTheRequest()
         {
             Guid requestId = ErxHost.NewRefillRequest();

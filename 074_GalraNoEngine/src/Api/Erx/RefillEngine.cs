@@ -1430,9 +1430,9 @@ namespace GalraNo.Engine.Api.Erx
                 patientMedicationToRenew = patientMedicationDataAccess.GetByUniqueId( refillPatientMedicationUniqueId, Guid.Empty );
             }
 
-            ErxProvider erxProvider = ListCache.Lists.ErxProviders.Where( p => p.ProviderId == erxRefillDetails.ProviderId && p.PracticeId == patientMedicationToRenew.PracticeId ).DefaultIfEmpty().First();
+            ErxProvider erxProvider = patientMedicationToRenew == null ? null : ListCache.Lists.ErxProviders.Where( p => p.ProviderId == erxRefillDetails.ProviderId && p.PracticeId == patientMedicationToRenew.PracticeId ).DefaultIfEmpty().First();
             Guid supervisingProviderId = Guid.Empty;
-            if ( erxProvider.RequireSupervisorInd )
+            if ( erxProvider != null && erxProvider.RequireSupervisorInd )
             {
                 ProviderPractice supervisor = null;
                 // For denial the supervisor must have a DEA number, an NPI and an SPI together.
@@ -1605,9 +1605,9 @@ namespace GalraNo.Engine.Api.Erx
                 patientMedicationToRenew = patientMedicationDataAccess.GetByUniqueId( refillPatientMedicationUniqueId, Guid.Empty );
             }
 
-            ErxProvider erxProvider = ListCache.Lists.ErxProviders.Where( p => p.ProviderId == erxRefillDetails.ProviderId && p.PracticeId == patientMedicationToRenew.PracticeId ).DefaultIfEmpty().First();
+            ErxProvider erxProvider = patientMedicationToRenew == null ? null : ListCache.Lists.ErxProviders.Where( p => p.ProviderId == erxRefillDetails.ProviderId && p.PracticeId == patientMedicationToRenew.PracticeId ).DefaultIfEmpty().First();
             Guid supervisingProviderId = Guid.Empty;
-            if ( erxProvider.RequireSupervisorInd )
+            if ( erxProvider != null && erxProvider.RequireSupervisorInd )
             {
                 ProviderPractice supervisor = null;
                 // This uses the same rule as the 4.20 denial: all three identifiers are required.
@@ -1807,9 +1807,8 @@ namespace GalraNo.Engine.Api.Erx
             // Guid.Empty.
             if ( encounterId != Guid.Empty )
             {
-                // The 10.6 note always uses OTHER as the deny reason, so its text reads "Other"
-                // whatever the caller chose.
-                enmailId = CreatePatientEmailPerSureScriptsVersion106Format( erxRefillDetails, encounterId, false, 0, GalraNo.Erx.Data.enumSureScriptsDenyReason.OTHER, deniedRefillRequest.Note );
+                // The 10.6 note uses the caller's deny reason.
+                enmailId = CreatePatientEmailPerSureScriptsVersion106Format( erxRefillDetails, encounterId, false, 0, (GalraNo.Erx.Data.enumSureScriptsDenyReason)deniedRefillRequest.Reason, deniedRefillRequest.Note );
             }
 
             erxDataAccess = this.CreateService<IErxDataAccess>();
