@@ -565,7 +565,8 @@ namespace GalraNo.DataAccess.ProviderApprovalQueue
                                                "FROM preferences pr, preference_list pl " +
                                                "WHERE pr.preference_id = pl.preference_id " +
                                                "AND (pl.user_id = @userId OR pl.user_id = -1) " +
-                                               "AND pr.preference_name = @prefName", database,
+                                               "AND pr.preference_name = @prefName " +
+                                               "ORDER BY CASE WHEN pl.user_id = -1 THEN 1 ELSE 0 END", database,
                                                new SmartParam("@userId", userId), new SmartParam("@prefName", prefName)))
             {
                 if (dt.Count > 0)
