@@ -449,17 +449,16 @@ namespace GalraNo.Engine.DrugUtilizationReview
             IEnumerable<PatientMedication> patMedList = null;
 
             // Lists every active unverified drug on the patient's record, whatever drug is being
-            // prescribed. The criteria argument is not read here. Unlike the duplicate check, no
-            // MinValue exception applies, so a drug with no stop date has StopDate.Date equal to
-            // MinValue and does not pass either filter.
+            // prescribed. The criteria argument is not read here. As in the duplicate check, a
+            // drug with no stop date (MinValue) is active and passes either filter.
             if (prefs.IncludeStoppedToday)
             {
                 // NDC_ID must be non-null for every medication, since ToUpper is called on it.
-                patMedList = patientMedications.Where(m => m.StopDate.Date >= DateTime.Now.Date && m.NDC_ID.ToUpper().StartsWith("UDM"));
+                patMedList = patientMedications.Where(m => (m.StopDate == DateTime.MinValue || m.StopDate.Date >= DateTime.Now.Date) && m.NDC_ID.ToUpper().StartsWith("UDM"));
             }
             else
             {
-                patMedList = patientMedications.Where(m => m.StopDate.Date > DateTime.Now.Date && m.NDC_ID.ToUpper().StartsWith("UDM"));
+                patMedList = patientMedications.Where(m => (m.StopDate == DateTime.MinValue || m.StopDate.Date > DateTime.Now.Date) && m.NDC_ID.ToUpper().StartsWith("UDM"));
             }
 
             if (patMedList != null)
@@ -695,7 +694,7 @@ namespace GalraNo.Engine.DrugUtilizationReview
                 causeText = criteria.GenericIndicator ? criteria.GenericName : criteria.BrandName;
             }
 
-            return GenerateDURCancelAudit(criteria.PersonId, cause, causeText, reasonText, transactionId);
+            return GenerateDURCancelAudit(criteria == null ? Guid.Empty : criteria.PersonId, cause, causeText, reasonText, transactionId);
         }
 
         /// <summary>
@@ -1310,9 +1309,9 @@ namespace GalraNo.Engine.DrugUtilizationReview
         private void CreateGeriatricPrecautionAlert(GeriatricPrecaution precaution, DURCriteria criteria, DURPreferences prefs, ref List<DrugInteractionProblem> interactionProblemList)
         {
             // Builds a geriatric problem whose warning lists the affected organ systems separated
-            // by commas. SeverityLevel is not assigned here, so the problem keeps the type's
-            // default value.
+            // by commas. SeverityLevel is taken from the precaution.
             DrugInteractionProblem dip = new DrugInteractionProblem();
+            dip.SeverityLevel = precaution.SeverityLevel;
             dip.Cause = criteria.GcnSeqNo.ToString();
             dip.CauseText = criteria.GenericIndicator ? criteria.GenericName : criteria.BrandName;
             dip.Description = Resources.DUR_DESC_GER_PRECAUTION;
@@ -1327,9 +1326,11 @@ namespace GalraNo.Engine.DrugUtilizationReview
             {
                 case (int)DURSeverityLevels.Contraindicated:
                     warning.Append(String.Format(Resources.DUR_WARNING_GER_PRECAUTION_SL_1, med));
+                    dip.SeverityDescription = Resources.PRECAUTIONS_CONTRAINDICATIONS;
                     break;
                 case (int)DURSeverityLevels.Serious:
                     warning.Append(String.Format(Resources.DUR_WARNING_GER_PRECAUTION_SL_2, med));
+                    dip.SeverityDescription = Resources.PRECAUTIONS_SEVERE;
                     break;
                 default:
                     // For unmatched levels the level number itself is formatted into the default
@@ -1653,11 +1654,10 @@ namespace GalraNo.Engine.DrugUtilizationReview
                     patientMedications = pdt.Get(personId);
                 }
 
-                // This filter compares the full StopDate with midnight of the server date. Any
-                // stop time on a later day passes, and so does any time today when
-                // IncludeStoppedToday is set.
+                // This filter compares the StopDate's date with the server date. A stop on a
+                // later day passes, and so does a stop today when IncludeStoppedToday is set.
                 var patientMedicationList = patientMedications.Where(m => m.StopDate == DateTime.MinValue ||
-                   (m.StopDate > serverNow.ServerTime.Date && !includeStoppedToday || m.StopDate >= serverNow.ServerTime.Date && includeStoppedToday));
+                   (m.StopDate.Date > serverNow.ServerTime.Date && !includeStoppedToday || m.StopDate.Date >= serverNow.ServerTime.Date && includeStoppedToday));
 
                 foreach (var m in patientMedicationList)
                 {
