@@ -186,6 +186,7 @@ namespace GalraNo.Engine.Api.ProviderApprovalQueue
                 var clientDb = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver, Settings.MainDbConnectionString);
 
                 List<QueueItemListing> queueItemListing = removeduplicates.Select(item => CreateQueueItemListing(item, dateTimeDisplayType, providerId, clientDb)).ToList();
+                clientDb.Dispose();
                 
                 queueItemListings = SortResults(queueItemListing, userPreferenceString).ToList();
             }
@@ -377,6 +378,10 @@ namespace GalraNo.Engine.Api.ProviderApprovalQueue
                 using (dataAccess as IDisposable)
                 {
                     itemList.AddRange(dataAccess.GetItems(base.Session.EnterpriseId, base.Session.PracticeId, providerLinkedToUser.ProviderId, base.Session.UserId, status == QueueItemStatus.Rejected ? RejectedFlag : PendingFlag));
+                    if (status == QueueItemStatus.Abnormal)
+                    {
+                        itemList.AddRange(dataAccess.GetItems(base.Session.EnterpriseId, base.Session.PracticeId, providerLinkedToUser.ProviderId, base.Session.UserId, RejectedFlag));
+                    }
                 }
 
                 if (status == QueueItemStatus.Abnormal)
@@ -390,6 +395,7 @@ namespace GalraNo.Engine.Api.ProviderApprovalQueue
                     itemType = (ItemType)Enum.Parse(typeof(ItemType), queueItemType.ToString());
                 }
 
+                itemList = itemList.Where(l => queueItemType == QueueItemType.All || l.ItemType == itemType).ToList();
                 if (limit != 0 && itemList.Any())
                 {
                     itemList =
