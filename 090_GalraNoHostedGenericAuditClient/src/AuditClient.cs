@@ -90,7 +90,8 @@ namespace GalraNo.Hosted.GenericAudit.Client
 				}
 
 			}
-				var msgQueue = new MessageQueue(auditQueuePath);
+			using (var msgQueue = new MessageQueue(auditQueuePath))
+			{
 
 				var typesToSerialize = new System.Type[1];
 				typesToSerialize[0] = typeof (GenericAuditMessage);
@@ -105,6 +106,7 @@ namespace GalraNo.Hosted.GenericAudit.Client
 				msg.Recoverable = true;
 
 				msgQueue.Send(msg);
+			}
 
 		}
 
