@@ -422,7 +422,7 @@ namespace GalraNo.DataAccess.ClinicalChart
 
 
         [OperationContract]
-        TelephoneCallResult Add(TelephoneCall telephoneCall);
+        TelephoneCallResult Add(TelephoneCall telephoneCall, Guid smartTransactionId);
 
         [OperationContract]
         IEnumerable<ContactDetail> GetContactDetails(Guid encounterId, string reason, Guid personId);

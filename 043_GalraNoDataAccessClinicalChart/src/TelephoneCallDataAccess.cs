@@ -9,6 +9,7 @@ using GalraNo.Core;
 using GalraNo.Data;
 using GalraNo.iFX.Cache;
 using GalraNo.iFX.Core;
+using GalraNo.iFX.Data;
 using GalraNo.iFX.Data.Entity;
 using GalraNo.iFX.Formatter;
 using GalraNo.iFX.Server.Core;
@@ -922,11 +923,12 @@ namespace GalraNo.DataAccess.ClinicalChart
         /// Add the telephone call.
         /// </summary>
         /// <param name="telephoneCall">Identifies the Contract.TelephoneCall.</param>
+        /// <param name="smartTransactionId">The caller's transaction, or Guid.Empty for none.</param>
         /// <returns>Returns encounter id.</returns>
-        public TelephoneCallResult Add(TelephoneCall telephoneCall)
+        public TelephoneCallResult Add(TelephoneCall telephoneCall, Guid smartTransactionId)
         {
             var telephoneCallResult = new TelephoneCallResult { SuccessFlag = false };
-            var dbClient = new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver,
+            var dbClient = smartTransactionId != Guid.Empty ? SmartTransactionManager.GetDatabaseClient(smartTransactionId) : new DatabaseClient(InstanceMgr.ProcessInstance, Settings.MainDbDriver,
                 Settings.MainDbConnectionString);
 
             try
@@ -1135,7 +1137,9 @@ namespace GalraNo.DataAccess.ClinicalChart
             }
             finally
             {
-                dbClient.Dispose();
+                // A transaction's client is closed by its commit or rollback.
+                if (smartTransactionId == Guid.Empty)
+                    dbClient.Dispose();
             }
 
             return telephoneCallResult;

@@ -387,11 +387,11 @@ namespace GalraNo.Manager.Api.TelephoneCall
                     }
                     telephoneCall.EncounterId = encounter.EncounterId;
                 }
-                tx.Commit();
-            }
-            using (ITelephoneCallDataAccess dataAccess = CreateService<ITelephoneCallDataAccess>())
-            {
-                result = dataAccess.Add(telephoneCall);
+                using (ITelephoneCallDataAccess dataAccess = CreateService<ITelephoneCallDataAccess>())
+                {
+                    result = dataAccess.Add(telephoneCall, tx.Id);
+                }
+                if (result.SuccessFlag) tx.Commit();
             }
             return result;
         }
