@@ -189,11 +189,13 @@ namespace A
 	internal class FAB : DAB
 	{
 		private short[] data;
+		private bool isSigned;
 
 		public FAB(SK image, ImGearLUT lut, ImGearMultichannelLUT multichannelLut, IImGearRGBQuad background, ImGearDisplayChannels displayChannels)
 			: base(image, lut, multichannelLut, background, displayChannels)
 		{
 			data = (short[])image.A;
+			isSigned = image.Signed;
 		}
 
 		protected override void W(int pixelOffset)
@@ -206,10 +208,10 @@ namespace A
 				for (int i = 0; i < ExtraChannelCount; i++)
 					PixelBuffer[4 + i] = Y((uint)((ushort)data[2 + i + pixelOffset] * 255 + (int)ChannelOffsets[i + 2]) / ChannelDivisors[i + 2]);
 			} else {
-				PixelBuffer[0] = PixelBuffer[1] = PixelBuffer[2] = (byte)D[data[pixelOffset]];
-				PixelBuffer[3] = (byte)D[data[pixelOffset + 1]];
+				PixelBuffer[0] = PixelBuffer[1] = PixelBuffer[2] = (byte)D[isSigned ? data[pixelOffset] : (ushort)data[pixelOffset]];
+				PixelBuffer[3] = (byte)D[isSigned ? data[pixelOffset + 1] : (ushort)data[pixelOffset + 1]];
 				for (int i = 0; i < ExtraChannelCount; i++)
-					PixelBuffer[4 + i] = (byte)D[data[pixelOffset + 2 + i]];
+					PixelBuffer[4 + i] = (byte)D[isSigned ? data[pixelOffset + 2 + i] : (ushort)data[pixelOffset + 2 + i]];
 			}
 		}
 	}
@@ -286,10 +288,12 @@ namespace A
 	internal class IAB : DAB
 	{
 		private short[] data;
+		private bool isSigned;
 
 		public IAB(SK image, ImGearLUT lut, ImGearMultichannelLUT multichannelLut, IImGearRGBQuad background, ImGearDisplayChannels displayChannels) : base(image, lut, multichannelLut, background, displayChannels)
 		{
 			data = (short[])image.A;
+			isSigned = image.Signed;
 		}
 
 		protected override void W(int pixelOffset)
@@ -298,7 +302,7 @@ namespace A
 				if (D == null)
 					PixelBuffer[i] = Y((uint)(255 * (ushort)data[pixelOffset++] + (int)ChannelOffsets[i]) / ChannelDivisors[i]);
 				else
-					PixelBuffer[i] = (byte)D[data[pixelOffset++]];
+					PixelBuffer[i] = (byte)D[isSigned ? data[pixelOffset++] : (ushort)data[pixelOffset++]];
 		}
 	}
 

@@ -129,11 +129,13 @@ namespace A
 	internal class NAB : LAB
 	{
 		private short[] data;
+		private bool isSigned;
 
 		public NAB(SK image, ImGearColorProfile profile, ImGearLUT lut, ImGearMultichannelLUT multichannelLut, ImGearDisplayChannels displayChannels, VG.RG filter)
 			: base(image, profile, lut, multichannelLut, displayChannels, filter)
 		{
 			data = (short[])image.A;
+			isSigned = image.Signed;
 		}
 
 		public override void W(int pixelOffset)
@@ -142,7 +144,7 @@ namespace A
 				if (D == null)
 					PixelBuffer[i] = Y((uint)(255 * (ushort)data[pixelOffset++] + (int)ChannelOffsets[i]) / ChannelDivisors[i]);
 				else
-					PixelBuffer[i] = (byte)D[data[pixelOffset++]];
+					PixelBuffer[i] = (byte)D[isSigned ? data[pixelOffset++] : (ushort)data[pixelOffset++]];
 		}
 	}
 
