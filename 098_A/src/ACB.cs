@@ -186,6 +186,7 @@ namespace A
 		        }
 		        // Extra channels beyond the budget are dropped whole, and all their bits count as
 		        // lost.
+		        int keptCount = i;
 		        while (i < imageDepths.Length)
 		        {
 		            lostBits += imageDepths[i];
@@ -195,11 +196,11 @@ namespace A
 		        {
 		            return ACB.ZBB.A;
 		        }
-		        resultDepths = new int[i];
+		        resultDepths = new int[keptCount];
 		        // The result keeps the format's own depths and then pads the surplus extra
 		        // channels with extraDepth.
-		        Array.Copy(supportedDepths, 0, resultDepths, 0, supportedDepths.Length);
-		        for (int index = supportedDepths.Length; index < i; index++)
+		        Array.Copy(supportedDepths, 0, resultDepths, 0, Math.Min(supportedDepths.Length, keptCount));
+		        for (int index = supportedDepths.Length; index < keptCount; index++)
 		        {
 		            resultDepths[index] = extraDepth;
 		        }
@@ -295,7 +296,7 @@ namespace A
 		                    // An exact indexed match for a gray-palette image does not replace a
 		                    // lossless match already found through gray. It also does not end the
 		                    // search, so a gray format later in the list can still win.
-		                    if (format.B.Color != ImGearColorSpaceIDs.I || !grayPalette || loss != 0 || !viaGray)
+		                    if (format.B.Color != ImGearColorSpaceIDs.I || !grayPalette || bestLoss != 0 || !viaGray)
 		                    {
 		                        viaIndexed = false;
 		                        viaGray = false;
