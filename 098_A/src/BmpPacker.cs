@@ -121,6 +121,8 @@ namespace A
 			if (hDib == IntPtr.Zero) throw new ArgumentNullException(QDB.B(6621));
 
 			IntPtr dataPos = TN.N(hDib);
+			try
+			{
 			// Transmute the byte array into a BitmapInfoHeader
 			TN.RN bmh = (TN.RN)Marshal.PtrToStructure(dataPos, typeof(TN.RN));
 
@@ -167,9 +169,12 @@ namespace A
 
 			dib.Palette = pal;
 
-			TN.O(hDib);
-
 			return dib;
+			}
+			finally
+			{
+				TN.O(hDib);
+			}
 		}
 		private ImGearRGBQuad[] ReadPalette(IntPtr HDib, TN.RN BMHeader)
 		{
