@@ -136,8 +136,8 @@ namespace A
 			// 256 unit and inner horizontal pixels count as 1, so ratios of 2.5 and 2.5 give 1600.
 			weightDivisor = (int) (horizontalRatio * verticalRatio * weightUnit);
 
-			// When N(0) is below 3, half the divisor is added on top of the half added at the
-			// final division. SB and TB also use a nonzero rounding to choose multiplying edge
+			// When N(0) is below 3, rounding is set to half the divisor; the final division
+			// adds its own half. SB and TB also use a nonzero rounding to choose multiplying edge
 			// sums before dividing them.
 			if (this.converter.N(0) < 3)
 				rounding = weightDivisor / 2;
@@ -678,10 +678,9 @@ namespace A
 					channel = 0;
 					for (; channel < channels; channel++)
 					{
-						// Half the divisor rounds to nearest, and rounding adds a further bias
-						// when it is set.
+						// Half the divisor rounds to nearest.
 						ulong half = (ulong)(weightDivisor >> 1);
-						ulong value = (edgeSums[channel] + innerSums[channel] + (ulong)rounding + half) / (ulong)weightDivisor;
+						ulong value = (edgeSums[channel] + innerSums[channel] + half) / (ulong)weightDivisor;
 
 						// The truncated byte is written first and replaced by 255 when the value
 						// overflowed. Palette indexes keep the truncated byte.
@@ -918,7 +917,7 @@ namespace A
 					for (; channel < channels; channel++)
 					{
 						ulong half = (ulong)(weightDivisor >> 1);
-						ulong value = (edgeSums[channel] + innerSums[channel] + (ulong)rounding + half) / (ulong)weightDivisor;
+						ulong value = (edgeSums[channel] + innerSums[channel] + half) / (ulong)weightDivisor;
 
 						target.F(channel, (ushort)value);
 
@@ -1150,7 +1149,7 @@ namespace A
 					for (; channel < channels; channel++)
 					{
 						ulong half = (ulong)(weightDivisor >> 1);
-						ulong value = (edgeSums[channel] + innerSums[channel] + (ulong)rounding + half) / (ulong)weightDivisor;
+						ulong value = (edgeSums[channel] + innerSums[channel] + half) / (ulong)weightDivisor;
 
 						target.F(channel, (uint)value);
 
