@@ -54,8 +54,8 @@ namespace A
 		/// <param name="height">The height of the rectangle to fill.</param>
 		public void J(Color color, int x, int y, int width, int height)
 		{
-			SolidBrush br = new SolidBrush(color);
-			graphics.FillRectangle(br, x, y, width, height);
+			using (SolidBrush br = new SolidBrush(color))
+				graphics.FillRectangle(br, x, y, width, height);
 		}
 
 		/// <summary>
