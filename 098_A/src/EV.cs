@@ -27,13 +27,13 @@ namespace A
         #region methods
 
         /// <summary>
-        /// Negative sums become 0 and sums above MaxValue become MaxValue. The int cast truncates
+        /// Negative sums become 0 and sums above MaxValue become MaxValue. The cast truncates
         /// toward zero, so callers pass sum + 0.5 to round. For example, 254.7 gives 255 and -0.3
         /// gives 0.
         /// </summary>
         protected uint ClampToMax(double value)
         {
-            return Math.Min((uint)Math.Max(0, (int)value), this.MaxValue);
+            return !(value > 0) ? 0u : value >= this.MaxValue ? this.MaxValue : (uint)value;
         }
 
         /// <summary>
@@ -164,6 +164,7 @@ namespace A
                 sum = (m20 * v0 + m21 * v1) + m22 * v2 + m23 * v3;
                 targetData[targetIndex++] = (short)(ushort)(MaxValue < sum ? MaxValue : 0 > sum ? 0 : sum);
 
+                targetIndex += targetStep - 3;
                 sourceIndex += sourceStep;
             }
         }
@@ -198,6 +199,7 @@ namespace A
                 sum = (m20 * v0 + m21 * v1) + m22 * v2;
                 targetData[targetIndex++] = (short)(ushort)(MaxValue < sum ? MaxValue : 0 > sum ? 0 : sum);
 
+                targetIndex += targetStep - 3;
                 sourceIndex += sourceStep;
             }
         }
