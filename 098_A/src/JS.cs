@@ -471,6 +471,7 @@ namespace A
 
 namespace A
 {
+    using System;
     using IG = ImageGear.Core;
 
     internal sealed class RgbToGrayIntConverter : PixelConverter
@@ -492,7 +493,8 @@ namespace A
             {
                 // Computed in double from the channels read as unsigned. Example: (1000, 0, 0)
                 // gives 301.
-                numArray2[num2] = (int)(uint)(((uint)numArray[num] * 0.301) + ((uint)numArray[num + 1] * 0.592) + ((uint)numArray[num + 2] * 0.109));
+                double grey = ((uint)numArray[num] * 0.301) + ((uint)numArray[num + 1] * 0.592) + ((uint)numArray[num + 2] * 0.109);
+                numArray2[num2] = (int)(uint)Math.Min(grey, valueRange.A);
                 num += sourceStride;
                 num2 += targetStride;
             }

@@ -53,6 +53,14 @@ namespace ImageGear.Core.Tests
 
             ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.RGB));
             Assert.Equal(new[] { 10, 0, 200 }, Samples(page.DIB.GetPixelCopy(1, 0)));
+
+            // White of 32 bits a channel stays white in gray.
+            page = new ImGearRasterPage(1, 1, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new int[] { 32, 32, 32 }, true);
+            ImGearPixel white = new ImGearPixel(3, 32);
+            white[0] = white[1] = white[2] = -1;
+            page.DIB.UpdatePixelFrom(0, 0, white);
+            ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.Gy));
+            Assert.Equal(-1, page.DIB.GetPixelCopy(0, 0)[0]);
         }
 
         [Fact]
