@@ -214,13 +214,16 @@ namespace A
             if (disposed) { throw (new System.ObjectDisposedException(GetType().ToString())); }
 
             // Attempt to read from memory
-            if ((!buffer.IsSpilled) && ((position + 1) <= buffer.Length))
+            lock (buffer)
             {
-                // Direct indexing is only correct while nothing has spilled, because StartOffset
-                // is then 0 and a stream position is also the array index. After the first spill
-                // every read goes through VB, which waits for the byte and throws
-                // EndOfStreamException at the end of the stream.
-                return (buffer.Data[position++]);
+                if ((!buffer.IsSpilled) && ((position + 1) <= buffer.Length))
+                {
+                    // Direct indexing is only correct while nothing has spilled, because StartOffset
+                    // is then 0 and a stream position is also the array index. After the first spill
+                    // every read goes through VB, which waits for the byte and throws
+                    // EndOfStreamException at the end of the stream.
+                    return (buffer.Data[position++]);
+                }
             }
 
             // Nothing available, get 1 byte from the buffer
@@ -269,13 +272,16 @@ namespace A
 
             // See whether the requested data is already in memory
             long endReadPos = position + count;
-            if ((!buffer.IsSpilled) && (endReadPos <= buffer.Length))
+            lock (buffer)
             {
-                // Same rule as in UB: the array index equals the stream position only while
-                // nothing has spilled.
-                System.Array.Copy(buffer.Data, (int)position, buf, offset, count);
-                position += (int)count;
-                return (int)count;
+                if ((!buffer.IsSpilled) && (endReadPos <= buffer.Length))
+                {
+                    // Same rule as in UB: the array index equals the stream position only while
+                    // nothing has spilled.
+                    System.Array.Copy(buffer.Data, (int)position, buf, offset, count);
+                    position += (int)count;
+                    return (int)count;
+                }
             }
 
 
@@ -348,7 +354,11 @@ namespace A
                         {
                             // Disposing the buffer closes and deletes the temporary file, so bytes
                             // below StartOffset can no longer be read.
-                            buffer.Dispose();
+                            lock (buffer)
+                            {
+                                reader.Stop();
+                                buffer.Dispose();
+                            }
                         }
                     }
                     disposed = true;
@@ -530,6 +540,8 @@ namespace A
                             disk.Dispose();
                         }
                         disk = null;
+                        dataEvent.Close();
+                        endEvent.Close();
 
                     }
                 }
@@ -550,7 +562,7 @@ namespace A
             /// </summary>
             public void WaitForData()
             {
-                dataEvent.WaitOne();
+                System.Threading.WaitHandle.WaitAny(new System.Threading.WaitHandle[] { dataEvent, endEvent });
             }
 
             /// <summary>
@@ -1062,6 +1074,19 @@ namespace A
             private StreamBuffer buffer;
 
             /// <summary>
+            /// True once the owner has asked the worker to stop
+            /// </summary>
+            private bool stopped;
+
+            /// <summary>
+            /// Ask the reader thread to stop. Call while holding the buffer lock.
+            /// </summary>
+            public void Stop()
+            {
+                stopped = true;
+            }
+
+            /// <summary>
             /// Constructor - builds the worker
             /// </summary>
             /// <param name="stm">Underlying stream</param>
@@ -1105,6 +1130,10 @@ namespace A
                     // Reserve room in the buffer for the next read.
                     lock (buffer)
                     {
+                        if (stopped)
+                        {
+                            return;
+                        }
                         offset = buffer.ReserveWrite(readSize);
                     }
 
@@ -1125,12 +1154,22 @@ namespace A
                         }
                         else
                         {
-                            throw;
+                            cnt = 0;
                         }
+                    }
+                    catch (System.Exception)
+                    {
+                        // Any other read failure ends the stream so waiting readers are released.
+                        cnt = 0;
                     }
 
                     lock (buffer)
                     {
+                        if (stopped)
+                        {
+                            return;
+                        }
+
                         // Notify the buffer that we read some data and it is
                         // ready to be consumed.
                         buffer.CommitWrite(cnt);
