@@ -57,10 +57,10 @@ namespace A
             }
 
             int colordepth = Img.BitsPerChannel;
-            // Results are clamped to 0..cmax before the cast: 255 for 8 bits and 65535 for 16
-            // bits.
-            int cmax = (1 << colordepth) - 1;
-            int cmin = 0;
+            // Results are clamped to cmin..cmax before the cast: 0..255 for unsigned 8 bits and
+            // -128..127 for signed 8 bits.
+            long cmax = Img.Signed ? (1L << (colordepth - 1)) - 1 : (1L << colordepth) - 1;
+            long cmin = Img.Signed ? -(1L << (colordepth - 1)) : 0;
             // The area is copied out in row-major order, so pos walks the ROI row by row. The
             // image changes only through UpdateAreaFrom at the end.
             ImGearPixelArray arr = Img.GetAreaCopy(rect.Left, rect.Top, rect.Right, rect.Bottom);
@@ -85,7 +85,7 @@ namespace A
                                 {
                                     val = cmax;
                                 }
-                                ((byte[])arr.A)[pos] = (byte)val;
+                                ((byte[])arr.A)[pos] = (byte)(sbyte)val;
                                 ++pos;
                             }
                         }
@@ -190,7 +190,7 @@ namespace A
                                 {
                                     val = cmax;
                                 }
-                                ((int[])arr.A)[pos] = (int)val;
+                                ((int[])arr.A)[pos] = (int)(uint)val;
                                 ++pos;
                             }
                         }
@@ -224,14 +224,14 @@ namespace A
 
             int colordepth = Img.BitsPerChannel;
             double atemp, btemp, ctemp, val;
-            int height, width;
+            double height, width;
             int pos = 0;
             int Width = rect.Width;
             int Height = rect.Height;
-            // The subtracted plane is zero at column Width>>1 and row Height>>1, apart from ctemp.
+            // The subtracted plane is zero at column (Width-1)/2 and row (Height-1)/2, apart from ctemp.
             // A width or height under 2 is rejected.
-            height = Height >> 1;
-            width = Width >> 1;
+            height = (Height - 1) / 2.0;
+            width = (Width - 1) / 2.0;
 
             if (height == 0 || width == 0)
             {
@@ -241,12 +241,12 @@ namespace A
             }
 
             int l, k;
-            int cmax = (1 << colordepth) - 1;
-            int cmin = 0;
+            long cmax = Img.Signed ? (1L << (colordepth - 1)) - 1 : (1L << colordepth) - 1;
+            long cmin = Img.Signed ? -(1L << (colordepth - 1)) : 0;
             // The fit reads its own copy of the area, so it sees the pixels before any change.
             MCB.FitPlane(Img, out atemp, out btemp, out ctemp, rect);
             // Without subtractOffset only the slopes are removed, so the region keeps its mean
-            // level. With it, the region is pulled toward 0 and negative results clamp to 0.
+            // level. With it, the region is pulled toward 0 and results below cmin clamp to cmin.
             if (!subtractOffset)
             {
                 ctemp = 0;

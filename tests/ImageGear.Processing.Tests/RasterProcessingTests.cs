@@ -70,6 +70,11 @@ namespace ImageGear.Processing.Tests
 
             ImGearRasterProcessing.RemoveTilt(page, false);
             Assert.Equal(page.DIB.GetPixelCopy(0, 0)[0], page.DIB.GetPixelCopy(8, 4)[0]);
+
+            // 32-bit samples keep their full range.
+            page = MakePage(3, 3, 32, (x, y) => 100);
+            ImGearRasterProcessing.AddTilt(page, 2.0, 1.0);
+            Assert.Equal(100 - 2 - 1, page.DIB.GetPixelCopy(0, 0)[0]);
         }
 
         [Fact]
