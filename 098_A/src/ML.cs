@@ -80,10 +80,10 @@ namespace A { internal class ML {
 		// size of destination image
 		int dstWidth=target.Width;
 		int dstHeight=target.Height;
-		// Origins are the source centre in fixed point (8192 = 1.0) plus 8191 so that the later
-		// >>13 rounds instead of truncating. Example: width 5 gives 2*8192+8191, which maps to
+		// Origins are the source centre in fixed point (8192 = 1.0) plus 4096 so that the later
+		// >>13 rounds instead of truncating. Example: width 5 gives 2*8192+4096, which maps to
 		// pixel 2 until the next step.
-		int originX=(srcWidth-1)*8192/2+8191, originY=(srcHeight-1)*8192/2+8191, channels=source.ChannelCount, bits=source.BitsPerChannel;
+		int originX=(srcWidth-1)*8192/2+4096, originY=(srcHeight-1)*8192/2+4096, channels=source.ChannelCount, bits=source.BitsPerChannel;
 		//starting iteration & end of iteration.
 		int halfWidth=dstWidth/2, lastY=dstHeight-1-dstHeight/2, lastX=dstWidth-1-halfWidth;
 		//loop counters for destination columns, rows and channels.
@@ -185,7 +185,7 @@ namespace A { internal class ML {
 		int srcHeight=source.Height;
 		int dstWidth=target.Width; // size of destination image
 		int dstHeight=target.Height;
-		// No +8191 rounding term here, unlike nearest sampling: the fraction is kept and used as a
+		// No +4096 rounding term here, unlike nearest sampling: the fraction is kept and used as a
 		// weight.
 		int originX=(srcWidth-1)*8192/2, originY=(srcHeight-1)*8192/2;
 		int channels=source.ChannelCount, bits=source.BitsPerChannel;
@@ -464,8 +464,8 @@ namespace A { internal class ML {
 					for(ch=0; ch<channels; ch++)
 					{
 						if(isSigned) {
-							top=i00[p00]-(i10[p10]-i00[p00])*weightX;
-							bottom=i01[p01]-(i11[p11]-i01[p01])*weightX;
+							top=i00[p00]-((double)i10[p10]-i00[p00])*weightX;
+							bottom=i01[p01]-((double)i11[p11]-i01[p01])*weightX;
 						}
 						else {
 							top=(uint)i00[p00]-((double)(uint)i10[p10]-(uint)i00[p00])*weightX;

@@ -125,6 +125,12 @@ namespace ImageGear.Core.Tests
             ImGearDIB half = ML.B(page.DIB, ImGearRotationValues.VALUE_180);
             Assert.Same(page.DIB, half);
             Assert.Equal(new[] { 20, 10, 200 }, Samples(half.GetPixelCopy(0, 0)));
+
+            // A turn by one degree leaves each pixel of a row near the centre in place.
+            StartEvaluation();
+            page = MakeRgbPage(5, 1);
+            ImGearProcessing.Rotate(page, 1.0, ImGearRotationModes.DEST_FULL, null);
+            Assert.Equal(new[] { 0, 0, 200 }, Samples(page.DIB.GetPixelCopy(0, 0)));
         }
 
         [Fact]
