@@ -172,7 +172,10 @@ namespace A
 				case 32:
 					filter = new Invert32(source, firstChannel, channelCount, rect, convertColor); break;
 			}			
-			filter.Apply();
+			if (filter != null)
+			{
+				filter.Apply();
+			}
 			return dib;
 		}		
 		public static ImGearDIB E(ImGearDIB dib, int threshold, int firstChannel, int channelCount, IImGearRectangle rect, bool convertColor)
@@ -296,8 +299,11 @@ namespace A
 					filter = new Normalize32(source, firstChannel, channelCount, rect, convertColor); break;
 			}			
 			// Measure must come first, because Apply scales by the extremes it collects.
-			filter.Measure();
-			filter.Apply();
+			if (filter != null)
+			{
+				filter.Measure();
+				filter.Apply();
+			}
 			return dib;
 		}
 		public static ImGearDIB I(ImGearDIB dib, ImGearContrastModes mode, int firstChannel, int channelCount, IImGearRectangle rect)
@@ -1448,6 +1454,7 @@ namespace A
 					// 50..200, M = 0 and L = 255: scale = 255 / 150 = 1.7, so 50 maps to 0, 125 to
 					// 127 and 200 to 255.
 					double scale = (L[channel] - M[channel]) / (double)(MaxValues[channel] - MinValues[channel]);
+					if (MaxValues[channel] == MinValues[channel]) continue;
 					if (Dib.Signed)
 					{						
 						while (pos < end)
@@ -1523,6 +1530,7 @@ namespace A
 					int min = M[channel];
 					int low = MinValues[channel];
 					double scale = (L[channel] - M[channel]) / (double)(MaxValues[channel] - MinValues[channel]);
+					if (MaxValues[channel] == MinValues[channel]) continue;
 					if (Dib.Signed)
 					{						
 						while (pos < end)
@@ -1600,6 +1608,7 @@ namespace A
 					// Uses long and double so that ranges spanning the full 32-bit span, signed or
 					// unsigned, fit without int overflow.
 					double scale = (N[channel] - O[channel]) / (double)(MaxValues32[channel] - MinValues32[channel]);
+					if (MaxValues32[channel] == MinValues32[channel]) continue;
 					if (Dib.Signed)
 					{						
 						while (pos < end)

@@ -117,6 +117,11 @@ namespace ImageGear.Processing.Tests
             ImGearRasterProcessing.StretchContrast(page);
             Assert.Equal(new[] { 0, 85, 170, 255 }, Levels(page));
 
+            // A flat region has no range to stretch and stays as it is.
+            page = MakePage(4, 1, 8, (x, y) => 100);
+            ImGearRasterProcessing.StretchContrast(page);
+            Assert.Equal(new[] { 100, 100, 100, 100 }, Levels(page));
+
             page = MakePage(4, 1, 8, (x, y) => 100 + x);
             ImGearRasterProcessing.EqualizeContrast(page);
             // Each level goes to the share of the samples at or below it.
