@@ -621,14 +621,15 @@ namespace A
 
             srcImg.P();
 
-            // Distances start at -(scale + step) and rise by one step per tap, and the radius
-            // handed to the filter is scale + step. For example, vscale 10.09 with step 1.009
-            // starts at -11.099 with radius 11.099.
-            double vdiff = -vscale - vtemp;
+            // Distances start at -(half-width * step), which is -(scale + step) for a full kernel,
+            // and rise by one step per tap, so the taps are centred. The radius handed to the
+            // filter is scale + step. For example, vscale 10.09 with step 1.009 starts at -11.099
+            // with radius 11.099.
+            double vdiff = -filt_halfheight * vtemp;
             for (s = 0; s < filt_height; s++)
             {
                 double vinterp = filter(vdiff, vscale + vtemp, sharpness);
-                double col_diff = -hscale - htemp;
+                double col_diff = -filt_halfwidth * htemp;
 
                 for (j = 0; j < filt_width; j++)
                 {
@@ -788,7 +789,10 @@ namespace A
                     temp_30bit = (int[])array;
                     for (i = 0; i < array.Length; i++)
                     {
-                        temp_30bit[i] = (int)(img_30bit[offset + pixl_array[i]] + fractpart[i] * (img_30bit[offset + pixh_array[i]] - img_30bit[offset + pixl_array[i]]));
+                        if (img.Signed)
+                            temp_30bit[i] = (int)(img_30bit[offset + pixl_array[i]] + fractpart[i] * ((long)img_30bit[offset + pixh_array[i]] - img_30bit[offset + pixl_array[i]]));
+                        else
+                            temp_30bit[i] = (int)(uint)((uint)img_30bit[offset + pixl_array[i]] + fractpart[i] * ((long)(uint)img_30bit[offset + pixh_array[i]] - (uint)img_30bit[offset + pixl_array[i]]));
                     }
                     break;
             }
@@ -963,7 +967,10 @@ namespace A
                         int[] i30bit = (int[])dstImage.A;
                         for (f = 0; f < pitch; f++)
                         {
-                            i30bit[dst_offset] = (int)(iBuffer[f] + fractpart * (iTowards[f] - iBuffer[f]));
+                            if (srcImage.Signed)
+                                i30bit[dst_offset] = (int)(iBuffer[f] + fractpart * ((long)iTowards[f] - iBuffer[f]));
+                            else
+                                i30bit[dst_offset] = (int)(uint)((uint)iBuffer[f] + fractpart * ((long)(uint)iTowards[f] - (uint)iBuffer[f]));
                             dst_offset++;
                         }
                         break;
@@ -1107,9 +1114,15 @@ namespace A
                         temp_30bit = (int[])array;
                         for (j = 0; j < channelCount; j++)
                         {
-                            coeff = -2 * (img_30bit[pos_high + j] - img_30bit[pos_low + j]);
+                            if (signed)
+                                coeff = -2 * ((long)img_30bit[pos_high + j] - img_30bit[pos_low + j]);
+                            else
+                                coeff = -2 * ((long)(uint)img_30bit[pos_high + j] - (uint)img_30bit[pos_low + j]);
                             coeff2 = coeff * -3.0 / 2.0;
-                            temp_30bit[temp++] = (int)(img_30bit[pos_low + j] + coeff * frac3 + coeff2 * frac2);
+                            if (signed)
+                                temp_30bit[temp++] = (int)(img_30bit[pos_low + j] + coeff * frac3 + coeff2 * frac2);
+                            else
+                                temp_30bit[temp++] = (int)(uint)((uint)img_30bit[pos_low + j] + coeff * frac3 + coeff2 * frac2);
                         }
                         break;
                 }
@@ -1261,9 +1274,15 @@ namespace A
                         int[] iArr2 = (int[])dstImg.A;
                         for (j = 0; j < pitch; j++)
                         {
-                            coeff = -2 * (iArr1[j] - iArr[j]);
+                            if (srcImg.Signed)
+                                coeff = -2 * ((long)iArr1[j] - iArr[j]);
+                            else
+                                coeff = -2 * ((long)(uint)iArr1[j] - (uint)iArr[j]);
                             coeff2 = coeff * -3.0 / 2.0;
-                            iArr2[dstOffset] = (int)(iArr[j] + coeff * frac3 + coeff2 * frac2);
+                            if (srcImg.Signed)
+                                iArr2[dstOffset] = (int)(iArr[j] + coeff * frac3 + coeff2 * frac2);
+                            else
+                                iArr2[dstOffset] = (int)(uint)((uint)iArr[j] + coeff * frac3 + coeff2 * frac2);
                             dstOffset++;
                         }
                         break;
@@ -1402,22 +1421,22 @@ namespace A
                                 {
                                     for (i = 0; i < channelCount; i++)
                                     {
-                                        img30Dest[off2++] = (img30Src[offset1 + i] +
+                                        img30Dest[off2++] = (int)(((long)img30Src[offset1 + i] +
                                         img30Src[delta2 + i] +
                                         img30Src[delta1 + i] +
-                                        img30Src[offset2 + i]) / 4;
+                                        img30Src[offset2 + i]) / 4);
                                     }
                                 }
                                 else
                                 {
                                     for (i = 0; i < channelCount; i++)
                                     {
-                                        // The int sum is reinterpreted as uint before dividing, so
-                                        // the division is unsigned.
-                                        img30Dest[off2++] = (int)((uint)(img30Src[offset1 + i] +
-                                        img30Src[delta2 + i] +
-                                        img30Src[delta1 + i] +
-                                        img30Src[offset2 + i]) / 4);
+                                        // Each sample is read as uint and summed in long before
+                                        // dividing, so the division is unsigned.
+                                        img30Dest[off2++] = (int)(((long)(uint)img30Src[offset1 + i] +
+                                        (uint)img30Src[delta2 + i] +
+                                        (uint)img30Src[delta1 + i] +
+                                        (uint)img30Src[offset2 + i]) / 4);
                                     }
                                 }
                                 offset1 = delta2;

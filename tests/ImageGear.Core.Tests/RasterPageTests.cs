@@ -142,6 +142,17 @@ namespace ImageGear.Core.Tests
             Assert.Equal(4, page.DIB.Width);
             Assert.Equal(new[] { 0, 0, 200 }, Samples(page.DIB.GetPixelCopy(1, 1)));
             Assert.Equal(new[] { 10, 10, 200 }, Samples(page.DIB.GetPixelCopy(3, 3)));
+
+            // Averaged white of 32 bits a sample stays white.
+            page = new ImGearRasterPage(2, 2, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new int[] { 32 }, true);
+            ImGearPixel white = new ImGearPixel(1, 32);
+            white[0] = -1;
+            for (int i = 0; i < 4; i++)
+            {
+                page.DIB.UpdatePixelFrom(i % 2, i / 2, white);
+            }
+            ImGearProcessing.Resize(page, 1, 1, ImGearInterpolationOptions.GetDefault(ImGearInterpolations.AVERAGE));
+            Assert.Equal(-1, page.DIB.GetPixelCopy(0, 0)[0]);
         }
 
         [Fact]
