@@ -314,7 +314,7 @@ namespace A
                         float outsideSum;
                         insideSum = 0.0f;
                         outsideSum = 0.0f;
-                        for (windowStart = index - half * width - half; windowStart < index - half * width + half; windowStart++)
+                        for (windowStart = index - half * width - half; windowStart < index - half * width - half + windowSize; windowStart++)
                         {
                             for (windowIndex = windowStart; windowIndex < windowStart + windowSize * width; windowIndex += width)
                             {
@@ -764,7 +764,7 @@ namespace A
                 previousCount = currentCount;
                 currentCount = 0;
             }
-            Array.Clear(output, 0, output.Length - 1);
+            Array.Clear(output, 0, output.Length);
 
             // A region is painted only if its A is strictly greater than minimumArea and one of
             // its pixels in source exceeds seedThreshold. Merged labels have A = 0 and fail the
