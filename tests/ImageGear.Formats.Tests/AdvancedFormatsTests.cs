@@ -59,6 +59,18 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void PlainPbmReadsUnseparatedBitsAndALastSampleWithNoSpaceAfterIt()
+        {
+            ImGearPage packed = ImGearFileFormats.LoadPage(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("P1\n4 1\n0110")), 0);
+            ImGearPage spaced = ImGearFileFormats.LoadPage(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("P1\n4 1\n0 1 1 0\n")), 0);
+            Assert.Equal((int[])spaced.DIB.GetRaster(0).Content, (int[])packed.DIB.GetRaster(0).Content);
+
+            ImGearPage grey = ImGearFileFormats.LoadPage(new MemoryStream(System.Text.Encoding.ASCII.GetBytes("P2\n2 1\n255\n7 200")), 0);
+            ImGearArrayRef row = grey.DIB.GetRaster(0);
+            Assert.Equal(200, ((byte[])row.Content)[row.Offset + 1]);
+        }
+
+        [Fact]
         public void SgiRoundTripKeepsEveryRgbSampleCompressedOrNot()
         {
             ImGearRasterPage page = new ImGearRasterPage(5, 2, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);

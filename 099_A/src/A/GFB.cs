@@ -175,8 +175,11 @@ namespace A
             byte[] buffer = buffer2;
 
             int num2 = 0;
-            this.SkipWhitespace(stream, end);
             byte num = stream.UB();
+            while ((num <= 0x20) && (stream.PB < end))
+            {
+                num = stream.UB();
+            }
             if (num == 35)
             {
                 position = stream.PB;
@@ -393,7 +396,7 @@ namespace A
             {
                 byte[] MaxValBytes;
 
-                if (page.DIB.BitsPerChannel == 8)
+                if (output.C[0] == 8)
                 {
                     MaxValBytes = NQ.D(byte.MaxValue);
                 }
@@ -723,7 +726,7 @@ namespace A
 
                         for (int i_value = 0; i_value < width_of_buffer; i_value++)
                         {
-                            ((byte[])tmp_row.Content)[tmp_row.Offset + i_value] = (byte)((((byte[])tmp_row.Content)[tmp_row.Offset + i_value] * 0xff) / image.Header.MaxValue);
+                            ((byte[])tmp_row.Content)[tmp_row.Offset + i_value] = (byte)((Math.Min((int)((byte[])tmp_row.Content)[tmp_row.Offset + i_value], image.Header.MaxValue) * 0xff) / image.Header.MaxValue);
                         }
                     }
                 }
@@ -758,7 +761,7 @@ namespace A
 
                     for (pixel = 0; pixel < dib.Width; ++pixel)
                     {
-                        num = tmp_text_stream.D();
+                        num = tmp_text_stream.ReadBit();
 
                         cur_pixel <<= 1;
 
@@ -932,13 +935,30 @@ namespace A
                     this.current = this.stream.UB();
                 }
 
-                while (((this.current >= 0x30) && (this.current <= 0x39)) && (this.stream.PB < this.end))
+                while ((this.current >= 0x30) && (this.current <= 0x39))
                 {
                     auto = (auto * 10) + (this.current - 0x30);
+                    if (this.stream.PB >= this.end)
+                    {
+                        this.current = (byte)Space;
+                        break;
+                    }
                     this.current = this.stream.UB();
                 }
 
                 return auto;
+            }
+
+            internal int ReadBit()
+            {
+                while ((this.current < 0x30) || (this.current > 0x39))
+                {
+                    this.current = this.stream.UB();
+                }
+
+                int bit = this.current - 0x30;
+                this.current = (this.stream.PB < this.end) ? this.stream.UB() : (byte)Space;
+                return bit;
             }
         }
         #endregion
