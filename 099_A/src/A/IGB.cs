@@ -253,12 +253,12 @@ internal class IGB : KY
 				stream.XB((byte)0x20); /* start each line with a space */
 			}
 			WriteValue(stream, values[i]);
+			lineCounter = lineCounter + 1;
 			if (lineCounter == ValuesPerLine)
 			{
 				lineCounter = 0;
 				stream.XB(OB);
 			}
-			lineCounter = lineCounter + 1;
 		}
 	}
 
@@ -314,7 +314,8 @@ internal class IGB : KY
 			WriteHeader(page, stream);
 			WriteImageData(page, stream, pageMetadata, converted, info);
 
-			long position = stream.SB(-1, EZ.B);
+			int valueCount = ((dib.Width % 8 == 0) ? dib.Width / 8 : dib.Width / 8 + 1) * dib.Height;
+			long position = stream.SB((valueCount % ValuesPerLine == 0) ? -3 : -1, EZ.B);
 			WriteString(stream, "};");
 			stream.XB(OB);
 		}
@@ -427,9 +428,13 @@ internal class IGB : KY
 		byte second = stream.UB();
 		byte low = (byte)PB[(int)first];
 		byte high = (byte)PB[(int)second];
-		if (low < ValuesPerLine || high < ValuesPerLine)
+		if (low < ValuesPerLine && high < ValuesPerLine)
 		{
 			retVal = (byte)((high << 4) | low);
+		}
+		else if (low < ValuesPerLine)
+		{
+			retVal = (byte)(low << 4);
 		}
 		return retVal;
 	}
@@ -450,6 +455,7 @@ internal class IGB : KY
 			if (info.JB == FGB.B)
 			{
 				scanline[j++] = ReadHexByte(stream); // 2 bytes per number
+				i++;
 			}
 		}
 	}
@@ -520,11 +526,11 @@ internal class IGB : KY
 			do
 			{
 				b = stream.UB();
-				if (b > 41 && b < 64)
+				if (b >= 48 && b <= 57)
 				{
 					number = number * 10 + (b - 48);
 				}
-                if (b <= 41 || b >= 64)
+                if (b < 48 || b > 57)
                 {
                     break;
                 }
