@@ -511,10 +511,14 @@ namespace A
                 if (failed) {
                     ImGearException.ThrowError((ImGearErrorCodes)21, JMB.B(448), 6, (int)compression);
                 }
+                long start = stream.PB;
                 if (mode != (ImGearSavingModes)0 && GO(stream)) {
                     if (!PrepareAppend(stream)) {
                         stream.SB(0, (EZ)0);
                     }
+                }
+                else {
+                    stream.SB(start, (EZ)0);
                 }
                 WriteHeader(page, stream, writeOptions, converter, compression);
                 switch (compression) {
