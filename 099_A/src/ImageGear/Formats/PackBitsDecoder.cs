@@ -86,6 +86,8 @@ namespace ImageGear.Formats
 			while (num < width)
 			{ 
 				n = (sbyte) input.UB();
+				if (n == -128)
+					continue; // -128 is a no-op
 			
 				if (n < 0)
 				{// Copy -n + 1 bytes from next byte
