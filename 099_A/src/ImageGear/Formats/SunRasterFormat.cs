@@ -501,7 +501,7 @@ namespace ImageGear.Formats
 				}//else
 
 				byte[] content = (byte[])(Array)arrayRef.Content;
-				for (int i = 0; i < (int)hdr.width; i++)
+				for (int i = 0; hdr.compression != RAS_TYPE_RGB && i < (int)hdr.width; i++)
 				{
 					tmp = content[arrayRef.Offset + 3 * i];
 					content[arrayRef.Offset + 3 * i] = content[arrayRef.Offset + 3 * i + 2];
@@ -542,9 +542,9 @@ namespace ImageGear.Formats
 				content = (byte[])(Array)arrayRef.Content;
 				for (int i = 0, j = 0; i < iPaddedW; i += 4, j += 3)
 				{
-					content[arrayRef.Offset + j] = tmpClrLine2[i + 1];
+					content[arrayRef.Offset + j] = tmpClrLine2[hdr.compression == RAS_TYPE_RGB ? i + 1 : i + 3];
 					content[arrayRef.Offset + j + 1] = tmpClrLine2[i + 2];
-					content[arrayRef.Offset + j + 2] = tmpClrLine2[i + 3];
+					content[arrayRef.Offset + j + 2] = tmpClrLine2[hdr.compression == RAS_TYPE_RGB ? i + 3 : i + 1];
 				}//for
 			}//for
 		}//ReadXrgb
@@ -701,19 +701,19 @@ namespace ImageGear.Formats
 						int readEntries = (int)amountPalette / 3;
 						YL = new ImGearRGBQuad[1 << (int)bitCount];
 
-						for (i = 0; i < YL.Length && i < readEntries; i++)
+						for (i = 0; i < readEntries; i++)
 						{
-							YL[i].Red = stream.UB();
+							if (i < YL.Length) YL[i].Red = stream.UB(); else stream.UB();
 						}//for
 		
-						for (i = 0; i < YL.Length && i < readEntries; i++)
+						for (i = 0; i < readEntries; i++)
 						{
-							YL[i].Green = stream.UB();
+							if (i < YL.Length) YL[i].Green = stream.UB(); else stream.UB();
 						}//for
 
-						for (i = 0; i < YL.Length && i < readEntries; i++)
+						for (i = 0; i < readEntries; i++)
 						{
-							YL[i].Blue = stream.UB();
+							if (i < YL.Length) YL[i].Blue = stream.UB(); else stream.UB();
 						}//for
 
 						break;
