@@ -433,8 +433,8 @@ namespace A
                                     }
                                     bool sixteenBit = false;
                                     int redIndex = 0;
-                                    int greenIndex = entries;
-                                    int blueIndex = entries * 2;
+                                    int greenIndex = colorMap.GetLength(0) / 3;
+                                    int blueIndex = greenIndex * 2;
                                     for (int j = 0; j < colorMapLength; j++)
                                     {
                                         if ((ushort)colorMap[j] > 255)

@@ -429,8 +429,8 @@ namespace A
 								}
 								bool isSixteenBit = false;
 								int redIndex = 0;
-								int greenIndex = entryCount;
-								int blueIndex = entryCount * 2;
+								int greenIndex = colorMap.GetLength(0) / 3;
+								int blueIndex = greenIndex * 2;
 								for (int i = 0; i < valueCount; i++)
 								{
 									if ((ushort)colorMap[i] > 255)
