@@ -105,10 +105,9 @@ namespace A
                     // value is written exactly where its entry says it is.
                     offset = X(start, count);
                     for (i = 0; i < tree.Children.Count; i++) {
-                        // The direct cast assumes every child is a leaf. The first pass checks for
-                        // this with "is", but this pass does not.
-                        leaf = (ImageGear.Core.ImGearMetadataLeaf)tree.Children[i];
-                        if (leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.Nil && !GBB((ImGearTIFTagIDs)leaf.Tag)) {
+                        // Children that are not leaves are skipped, as in the first pass.
+                        leaf = tree.Children[i] as ImageGear.Core.ImGearMetadataLeaf;
+                        if (leaf != null && leaf.NativeType != ImageGear.Formats.ImGearNativeDataTypes.Nil && !GBB((ImGearTIFTagIDs)leaf.Tag)) {
                             entry.B = (ushort)leaf.Tag;
                             typeInfo = WZ(leaf.NativeType);
                             entry.C = (short)typeInfo.A;
