@@ -576,10 +576,11 @@ namespace A
 				uint offset = (uint)A.JC();
 				ArrayList offsets = new ArrayList();
 				TSB directory = new TSB(baseOffset);
+				HashSet<uint> visited = new HashSet<uint>();
 				// The walk stops at a zero link, at an offset outside the stream, or at limit E. A
 				// directory that links to itself ends the walk, so a self-loop does not run
-				// forever.
-				while (offset != 0 && A.RB(offset + baseOffset) && offsets.Count < E)
+				// forever, and an offset already visited also ends it.
+				while (offset != 0 && A.RB(offset + baseOffset) && offsets.Count < E && visited.Add(offset))
 				{
 					A.SB(offset + baseOffset, NCB.A);
 					try { directory.M(A); }
@@ -743,7 +744,7 @@ namespace A
 						switch (B)
 						{
 							case ImGearTIFTagIDs.ImageResources:
-                                if (leaf.Data is Array)
+                                if (leaf.Data is byte[])
                                 {
                                     data = (byte[])leaf.Data;
                                     XZ resourceStream = XZ.CC(data, 0, data.Length, (PCB)1);
@@ -852,7 +853,7 @@ namespace A
 				leaf = EP(ImGearTIFTagIDs.JPEGINTERCHANGEFORMAT);
 				if (leaf != null)
 				{
-					if (BAB(leaf.Data) > 0 && GF == TIF.ImGearTIFFCompression.JPEG || GF == TIF.ImGearTIFFCompression.JPEG_2)
+					if (BAB(leaf.Data) > 0 && (GF == TIF.ImGearTIFFCompression.JPEG || GF == TIF.ImGearTIFFCompression.JPEG_2))
 					{
 						SH = (int)BAB(leaf.Data);
 						hasJpegStream = true;
