@@ -176,8 +176,8 @@ namespace A
 
         /// <summary>
         /// Writes the 4-byte file header, one bitmap directory entry whose length is still 0, and
-        /// then the bitmap header. The file id and format count can come from CLP metadata on the
-        /// image. A file id other than the expected value throws before anything is written.
+        /// then the bitmap header. The file id can come from CLP metadata on the image, and the
+        /// format count written is always 1. A file id other than the expected value throws before anything is written.
         /// </summary>
         private void WriteHeader(ImGearRasterPage image, FH stream, FX reader, ClipboardHeader header, ZWB.UWB dibOptions, out long imagepos)
         {
@@ -211,7 +211,8 @@ namespace A
                 ImGearException.ThrowError(ImGearErrorCodes.WARN_INVALID_SRC_COMBINATION, KBC.B(357), header.FileHeader.FileId, 0);
             }
             stream.XB((ushort)header.FileHeader.FileId);
-            // The format count is written as it stands, even though only one entry follows.
+            // Only one entry follows, so the format count is written as 1.
+            header.FileHeader.FormatCount = 1;
             stream.XB((ushort)header.FileHeader.FormatCount);
 
             FormatEntry dirHeader;
