@@ -328,9 +328,9 @@ namespace A
                 ImGearMetadataTree CImBranchComponent = XVB.BB(imBranchComponent, (ImGearMetadataFormats)1100, 20);
                 XVB.L(CImBranchComponent, ref rdSize, ref IImBranchComponent, ref JImBranchComponent, ref KImBranchComponent);
                 // Directory offsets are relative to A. The first link is therefore the size of the
-                // first sub-directory plus the current output position minus A.
+                // main block plus the current output position minus A.
                 if (IImBranchComponent != null || KImBranchComponent != null)
-                    rdSize = (int)(YSB.Y(IImBranchComponent) - A + C.PB);
+                    rdSize = (int)(YSB.Y(CImBranchComponent) - A + C.PB);
                 else
                     rdSize = 0;
                 YSB.Z(CImBranchComponent, C, (int)A, rdSize);
@@ -452,7 +452,7 @@ namespace A
             // Reads the nested directory at the source offset and writes it as a terminated
             // directory (E true), so its chain ends after one. The source position is then
             // restored for the remaining entries.
-            D.PB = C.E;
+            D.PB = C.E + A;
             YSB exifTags = new YSB((int)A);
             exifTags.M(D);
             this.XBB(B, exifTags, D, E, true);
