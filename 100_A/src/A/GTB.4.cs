@@ -159,12 +159,12 @@ namespace A{
 			// Steps back over the 4-byte next-offset just read and points it at the new IFD.
 			stream.SB(-4L, EZ.B);
 			stream.XB(newIfdOffset);
-			// In default mode the new page is spliced in before the old successor. nextOffset is
-			// moved one IFD ahead so the write below keeps the chain intact.
+			// In default mode the new page is spliced in before the old successor. nextOffset
+			// already holds that successor, so the write below keeps the chain intact.
 			if (mode == DefaultSavingMode && nextOffset != 0)
 			{
 				stream.SB((long)nextOffset, EZ.A);
-				nextOffset = GTB.YSB.N(stream);
+				GTB.YSB.N(stream);
 			}
 			stream.SB((long)newIfdOffset, EZ.A);
 			GTB.YSB.N(stream);
@@ -585,9 +585,8 @@ namespace A{
 			{
 				public int Compare(GTB.KSB x, GTB.KSB y)
 				{
-					// The difference wraps through ushort, so the comparison is not a true
-					// ordering when tag ids are more than 32767 apart.
-					return (int)((ushort)((ushort)x.A - (ushort)y.A));
+					// Tag ids are compared as unsigned 16-bit values.
+					return (int)(ushort)x.A - (int)(ushort)y.A;
 				}
 			}
 
@@ -828,7 +827,7 @@ namespace A{
 					switch (tagId)
 					{
 					case PhotoshopTag:
-						if (leaf.Data is Array)
+						if (leaf.Data is byte[])
 						{
 							byte[] photoshopData = (byte[])leaf.Data;
 							FH photoshopStream = FH.CC(photoshopData, 0, photoshopData.Length, XY.B);
