@@ -279,7 +279,7 @@ namespace A
                         ImGearWarning.D((ImGearErrorCodes)3, KBC.B(2159));
                         break;
                     case NSB.K:
-                        result = (float)value;
+                        result = CAB(type, 1, byteOrder, ZY.P(value, byteOrder));
                         break;
                     default:
                         if (byteOrder == XY.A)
@@ -1001,10 +1001,15 @@ namespace A
                     }
                 }
                 info.GH = offsets;
-                QO(page, stream, header);
-                // The full offset list is restored only on normal return; an exception from QO
-                // leaves the single-tile list in place.
-                info.GH = savedOffsets;
+                try
+                {
+                    QO(page, stream, header);
+                }
+                finally
+                {
+                    // The full offset list is restored whether QO returns or throws.
+                    info.GH = savedOffsets;
+                }
             }
         }
 
