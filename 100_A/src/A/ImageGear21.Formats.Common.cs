@@ -300,7 +300,7 @@ namespace A
 			{
 				if ((value & 1) == 1)
 				{
-					bits = value;
+					bits = (byte)(i + 1);
 				}
 				value = (byte)(value >> 1);
 			}
@@ -791,7 +791,7 @@ namespace A
 				ZY.O(channelValue, rgbBytes, 0, XY.B);
 				channelValue = GEB(page.Transparency.DisplayColor.Green, page.DIB.ChannelDepths[1]);
 				ZY.O(channelValue, rgbBytes, 2, XY.B);
-				channelValue = GEB(page.Transparency.DisplayColor.Blue, page.DIB.ChannelDepths[0]);
+				channelValue = GEB(page.Transparency.DisplayColor.Blue, page.DIB.ChannelDepths[2]);
 				ZY.O(channelValue, rgbBytes, 4, XY.B);
 				CEB(writer, chunkType, rgbBytes, rgbBytes.Length);
 			}
