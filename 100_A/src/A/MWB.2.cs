@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -81,25 +82,25 @@ namespace A
                 chromaticity = new ImGearMetadataTree(ImGearMetadataFormats.PNG, 1665684045);
                 ImGearMetadataTree point = null;
                 int offset = 0;
-                if (offset + 8 < data.Length)
+                if (offset + 8 <= data.Length)
                 {
                     point = new ImGearMetadataTree(ImGearMetadataFormats.PNG, 1883789696);
                     this.ZEB(ref data, ref offset, point);
                     chromaticity.Children.Add(point);
                 }
-                if (offset + 8 < data.Length)
+                if (offset + 8 <= data.Length)
                 {
                     point = new ImGearMetadataTree(ImGearMetadataFormats.PNG, 1883789697);
                     this.ZEB(ref data, ref offset, point);
                     chromaticity.Children.Add(point);
                 }
-                if (offset + 8 < data.Length)
+                if (offset + 8 <= data.Length)
                 {
                     point = new ImGearMetadataTree(ImGearMetadataFormats.PNG, 1883789698);
                     this.ZEB(ref data, ref offset, point);
                     chromaticity.Children.Add(point);
                 }
-                if (offset + 8 < data.Length)
+                if (offset + 8 <= data.Length)
                 {
                     point = new ImGearMetadataTree(ImGearMetadataFormats.PNG, 1883789699);
                     this.ZEB(ref data, ref offset, point);
@@ -549,7 +550,7 @@ namespace A
 
         private static bool WFB(string text, out double value)
         {
-            return double.TryParse(text, out value);
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
         }
 
         private static byte XFB(byte[] data, int length, ref int offset, string name)
@@ -605,7 +606,7 @@ namespace A
                                         if (text != null && offset > 0)
                                         {
                                             string weightText = MWB.VFB(data, length, ref offset, "Weight");
-                                            if (text != null && offset > 0)
+                                            if (weightText != null && offset > 0)
                                             {
                                                 double weight;
                                                 if (!MWB.WFB(weightText, out weight))
