@@ -356,7 +356,9 @@ namespace A {
             if (position < data.Length) {
                 if (compressionFlag > 0) {
                     compressedStream = FH.CC(data, position, data.Length - position, XY.B);
-                    UGB(compressedStream, 0, data.Length - position, ref text, ref textLength);
+                    if ((UGB(compressedStream, 0, data.Length - position, ref text, ref textLength) != 0) || (text == null)) {
+                        return;
+                    }
                     position = 0;
                 } else {
                     textLength = data.Length - position;
