@@ -33,8 +33,8 @@ internal partial class MWB : KY
                     WN.EB(data, 0, unpacked, 0, nibbles.Width);
                     for (int i = 0; i < nibbles.Width; i++)
                     {
-                        ((byte[])(raster.Content))[raster.Offset + i] = unpacked[i];
-                        ((byte[])(raster.Content))[raster.Offset + i + 1] = (byte)(255 - alpha[i]);
+                        ((byte[])(raster.Content))[raster.Offset + i * 2] = unpacked[i];
+                        ((byte[])(raster.Content))[raster.Offset + i * 2 + 1] = alpha[i];
                     }
                 }
                 break;
@@ -494,9 +494,9 @@ internal partial class MWB : KY
         for (i = 1; i < length; i += 4)
         {
             alpha = source[i + 3];
-            target[j++] = (byte)(source[i] * alpha / 255 + background.C * (255 - alpha) / 255);
+            target[j++] = (byte)(source[i + 2] * alpha / 255 + background.C * (255 - alpha) / 255);
             target[j++] = (byte)(source[i + 1] * alpha / 255 + background.B * (255 - alpha) / 255);
-            target[j++] = (byte)(source[i + 2] * alpha / 255 + background.A * (255 - alpha) / 255);
+            target[j++] = (byte)(source[i] * alpha / 255 + background.A * (255 - alpha) / 255);
         }
     }
 
@@ -962,6 +962,7 @@ internal partial class MWB : KY
         }
         catch (System.IO.EndOfStreamException)
         {
+            throw;
         }
     }
 
