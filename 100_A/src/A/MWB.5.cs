@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using ImageGear.Core;
 using ImageGear.Formats;
 
@@ -18,7 +19,7 @@ namespace A {
                 // The leaf must be tagged DOUBLE and also hold a boxed double. If either check
                 // fails, the default is kept.
                 if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.DOUBLE && metadataLeaf.Data != null && metadataLeaf.Data is double) {
-                    value = NQ.A(((double)metadataLeaf.Data).ToString());
+                    value = NQ.A(((double)metadataLeaf.Data).ToString(CultureInfo.InvariantCulture));
                 }
                 else {
                     ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, KBC.B(24174));
@@ -96,6 +97,7 @@ namespace A {
                         }
 
                         ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, KBC.B(24535));
+                        unit = 1;
                     }
                     else {
                         ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, KBC.B(24644));
@@ -124,7 +126,7 @@ namespace A {
                 if (metadataLeaf.NativeType is ImGearNativeDataTypes && (ImGearNativeDataTypes)metadataLeaf.NativeType == ImGearNativeDataTypes.DOUBLE && metadataLeaf.Data != null) {
                     if (metadataLeaf.Data is double)
                     {
-                        result = NQ.A(((double)metadataLeaf.Data).ToString());
+                        result = NQ.A(((double)metadataLeaf.Data).ToString(CultureInfo.InvariantCulture));
                     }
                     else {
                         ImGearWarning.D(ImGearErrorCodes.INVALID_METADATA_PARAMETERS_VALUES, fieldName + KBC.B(24989));
