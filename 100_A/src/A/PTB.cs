@@ -80,6 +80,7 @@ namespace A {
             // A full 8 means nothing is pending, so an empty byte is never emitted.
             if (bitsLeft < 8) {
                 WriteByte();
+                bitsLeft = 8;
             }
         }
 
