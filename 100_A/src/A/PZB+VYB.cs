@@ -243,7 +243,7 @@ namespace A
             public WYB(byte[] source, byte currentPage, byte pageCount, int offset, int length) : base(AYB.V, 14 + length)
             {
                 data = new byte[14 + length];
-                BN.O(source, 0, 0, 14);
+                BN.O(data, 0, 0, 14);
                 System.Array.Copy(source, offset, data, 14, length);
                 System.Array.Copy(NQ.A(KBC.B(32719)), 0, data, 0, KBC.B(32719).Length);
                 data[12] = currentPage;
