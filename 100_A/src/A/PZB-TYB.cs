@@ -155,8 +155,8 @@ namespace A
           stream.XB(this.MB);
           stream.XB(this.NB);
           int rowLength = this.RB.DIB.ChannelCount * this.RB.DIB.Width;
-          // Rows are written from the last raster row up to the first.
-          for (int row = this.RB.DIB.Height - 1; row >= 0; row--)
+          // Rows are written from the first raster row down to the last.
+          for (int row = 0; row < this.RB.DIB.Height; row++)
           {
             ImGearArrayRef raster = this.RB.DIB.GetRaster(row);
             // 24-bit rows are written in reverse byte order per pixel; other depths repeat each
