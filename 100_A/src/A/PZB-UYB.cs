@@ -266,7 +266,7 @@ namespace A
         this.extendedXmpGuid = guid.ToString();
         guidLeaf.Data = this.extendedXmpGuid;
         mainData = HSB.GB(mainTree);
-        if (extendedData.Length <= (UInt16.MaxValue - 33))
+        if (extendedData.Length <= (UInt16.MaxValue - UYB.ExtendedHeaderLength))
         {
           byte[][] pair = new byte[2][];
           pair[0] = mainData;
