@@ -111,7 +111,7 @@ namespace A
                     components[index].G = row / state.A.K % period * components[index].F;
                 }
             }
-            while (row <= endRow && row < dib.Height)
+            while (row < endRow && row < dib.Height)
             {
                 rasterRef = dib.GetRaster(row);
                 content = rasterRef.Content;
