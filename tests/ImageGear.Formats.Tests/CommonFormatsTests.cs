@@ -84,6 +84,20 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void BmpFourBitRunLengthSkipFromAnOddPixelKeepsThePixelsAroundIt()
+        {
+            // An 8x1 4-bit run-length file with an eight-entry palette: one pixel of index 5, a skip
+            // of 3, four pixels of index 7, then end of line and end of bitmap.
+            byte[] file = new byte[98];
+            byte[] header = { (byte)'B', (byte)'M', 98, 0, 0, 0, 0, 0, 0, 0, 86, 0, 0, 0,
+                40, 0, 0, 0, 8, 0, 0, 0, 1, 0, 0, 0, 1, 0, 4, 0, 2, 0, 0, 0, 12, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 8, 0, 0, 0, 0, 0, 0, 0 };
+            header.CopyTo(file, 0);
+            new byte[] { 1, 0x50, 0, 2, 3, 0, 4, 0x77, 0, 0, 0, 1 }.CopyTo(file, 86);
+            ImGearArrayRef row = ImGearFileFormats.LoadPage(new MemoryStream(file), 0).DIB.GetRaster(0);
+            Assert.Equal(new byte[] { 5, 0, 0, 0, 7, 7, 7, 7 }, ((byte[])row.Content).Skip(row.Offset).Take(8).ToArray());
+        }
+
+        [Fact]
         public void CmykPageIsConvertedToRgbRowsForBmp()
         {
             // Ten pixels: the converted rows are padded to whole four bytes as the BMP rows are.

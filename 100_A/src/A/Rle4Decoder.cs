@@ -91,9 +91,9 @@ namespace A
                         {
                             if (written + base.state.Codes[0] <= count)
                             {
-                                BN.O(buffer, position, base.state.Codes[0] / 2, 0);
+                                BN.O(buffer, position + written % 2, base.state.Codes[0] / 2, 0);
+                                position += (written + base.state.Codes[0]) / 2 - written / 2;
                                 written += base.state.Codes[0];
-                                position += base.state.Codes[0] / 2;
                             }
                             else
                             {
