@@ -84,6 +84,23 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void BmpRunLengthRunPastTheRowEndGoesOnInTheNextRow()
+        {
+            // A 4x3 8-bit run-length file with a two-entry palette: one run of 12 pixels of index 1,
+            // then end of line and end of bitmap.
+            byte[] file = { (byte)'B', (byte)'M', 68, 0, 0, 0, 0, 0, 0, 0, 62, 0, 0, 0,
+                40, 0, 0, 0, 4, 0, 0, 0, 3, 0, 0, 0, 1, 0, 8, 0, 1, 0, 0, 0, 6, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 2, 0, 0, 0, 0, 0, 0, 0,
+                0, 0, 0, 0, 255, 255, 255, 0,
+                12, 1, 0, 0, 0, 1 };
+            ImGearPage loaded = ImGearFileFormats.LoadPage(new MemoryStream(file), 0);
+            for (int y = 0; y < 3; y++)
+            {
+                ImGearArrayRef row = loaded.DIB.GetRaster(y);
+                Assert.Equal(new byte[] { 1, 1, 1, 1 }, ((byte[])row.Content).Skip(row.Offset).Take(4).ToArray());
+            }
+        }
+
+        [Fact]
         public void BmpFourBitRunLengthSkipFromAnOddPixelKeepsThePixelsAroundIt()
         {
             // An 8x1 4-bit run-length file with an eight-entry palette: one pixel of index 5, a skip

@@ -66,6 +66,7 @@ namespace A
                             written = count;
                             // The unfinished part stays in Codes[0] for the next row.
                             base.state.Codes[0] = (byte)(base.state.Codes[0] - count);
+                            return;
                         }
                     }
                     break;
@@ -91,7 +92,10 @@ namespace A
                     else
                     {
                         Fill(buffer, ref position, base.state.Codes[1], count - written);
+                        // The unfinished part stays in Codes[0] for the next row.
+                        base.state.Codes[0] = (byte)(base.state.Codes[0] - (count - written));
                         written = count;
+                        break;
                     }
                     continue;
                 }
