@@ -125,7 +125,7 @@ namespace A {
                 if (area != null) {
                     if (area is SUB.ClipboardArea) {
                         SUB.ClipboardArea clipboardArea = (SUB.ClipboardArea)area;
-                        if (clipboardArea.BmpArea.WL != null) {
+                        if (clipboardArea.BmpArea != null && clipboardArea.BmpArea.WL != null) {
                             metadata = new ImGearMetadataHead((ImGearMetadataFormats)3);
                             metadata.Child = clipboardArea.BmpArea.WL;
                         } else {
@@ -144,7 +144,8 @@ namespace A {
 
         private void WriteHeader(ImGearRasterPage page, XZ stream, RBB bmpData, SUB.ClipboardArea area, KXB.FXB bmpOptions, out long dataOffset) {
             // The file id and format count default to 50000 and 1, and can be taken from this
-            // filter's metadata tree (tags 1701 and 1702) if the page carries one.
+            // filter's metadata tree (tags 1701 and 1702) if the page carries one. The count
+            // written is always 1, since only one entry is written.
             dataOffset = 0L;
             area.Header.FileId = ClipboardFileId;
             area.Header.FormatCount = 1;
@@ -170,7 +171,7 @@ namespace A {
             }
 
             stream.XB((ushort)area.Header.FileId);
-            stream.XB((ushort)area.Header.FormatCount);
+            stream.XB((ushort)1);
             SUB.FormatEntry entry;
             entry = default(SUB.FormatEntry);
             entry.FormatId = 8;
