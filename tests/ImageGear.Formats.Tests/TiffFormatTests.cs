@@ -91,6 +91,29 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void DeflateRoundTripKeepsEveryRowOfEveryStrip()
+        {
+            // Larger than one strip: each strip's rows follow on from the last strip's.
+            ImGearRasterPage page = new ImGearRasterPage(240, 160, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 8 }, true);
+            for (int y = 0; y < 160; y++)
+            {
+                ImGearArrayRef row = page.DIB.GetRaster(y);
+                for (int x = 0; x < 240; x++)
+                {
+                    ((byte[])row.Content)[row.Offset + x] = (byte)(y + x);
+                }
+            }
+            ImGearPage loaded = RoundTrip(page, ImGearSavingFormats.TIF_DEFLATE);
+            Assert.Equal(160, loaded.DIB.Height);
+            for (int y = 0; y < 160; y++)
+            {
+                ImGearArrayRef actual = loaded.DIB.GetRaster(y);
+                Assert.Equal((byte)y, ((byte[])actual.Content)[actual.Offset]);
+                Assert.Equal((byte)(y + 239), ((byte[])actual.Content)[actual.Offset + 239]);
+            }
+        }
+
+        [Fact]
         public void TagsOfThePageMetadataAreWrittenAndReadBackButNotItsTileLayout()
         {
             ImGearRasterPage page = new ImGearRasterPage(9, 4, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);

@@ -56,11 +56,11 @@ internal class TUB : GTB.ETB
             if (this.settings.YH)
             {
                 // With this setting, rows are offset from the strip start, so the base row jumps
-                // to the last row only at the end of the strip.
+                // past the last row only at the end of the strip.
                 if (stripRow == this.rowsPerStrip - 1)
-                    currentRow = imageRow;
+                    currentRow = imageRow + 1;
             }
-            else if (stripRow != this.rowsPerStrip - 1)
+            else
                 currentRow++;
         }
     }
@@ -74,7 +74,7 @@ internal class TUB : GTB.ETB
         // Rows past the image height are left untouched, which pads the last strip.
         if (imageRow < this.image.Height)
         {
-            var region = this.settings.II.L(this.image, row, startColumn, columnCount, this.settings.II);
+            var region = this.settings.II.L(this.image, imageRow, startColumn, columnCount, this.settings.II);
             int[] words = (int[])region.Content;
             WN.S(words, this.rowBuffer, 0, this.rowBuffer.Length);
             GTB.DBB(this.settings, this.image, this.rowBuffer, row, byteOrder);
@@ -90,7 +90,7 @@ internal class TUB : GTB.ETB
             imageRow += row;
         if (imageRow < this.image.Height)
         {
-            var region = this.settings.II.L(this.image, row, startColumn, columnCount, this.settings.II);
+            var region = this.settings.II.L(this.image, imageRow, startColumn, columnCount, this.settings.II);
             WN.FB((byte[])region.Content, region.Offset, this.rowBuffer, this.rowBuffer.Length, this.columnCount);
             GTB.ABB(this.settings, this.image, this.rowBuffer, imageRow, byteOrder, startColumn, columnCount);
             Array.Copy(this.rowBuffer, 0, data, offset, this.rowBuffer.Length);
@@ -105,7 +105,7 @@ internal class TUB : GTB.ETB
             imageRow += row;
         if (imageRow < this.image.Height)
         {
-            var region = this.settings.II.L(this.image, row, startColumn, columnCount, this.settings.II);
+            var region = this.settings.II.L(this.image, imageRow, startColumn, columnCount, this.settings.II);
             short[] samples = (short[])region.Content;
             byte[] packed = (byte[])GTB.TAB(this.settings.II, this.image, this.settings.AI, this.settings.JE[0], this.settings.QH, isPlanar);
             WN.CB(samples, region.Offset, packed, packed.Length, columnCount * this.settings.QH);
@@ -121,7 +121,7 @@ internal class TUB : GTB.ETB
             imageRow += row;
         if (imageRow < this.image.Height)
         {
-            var region = this.settings.II.L(this.image, row, startColumn, columnCount, this.settings.II);
+            var region = this.settings.II.L(this.image, imageRow, startColumn, columnCount, this.settings.II);
             short[] samples = (short[])region.Content;
             for (int i = 0, j = 0; i < columnCount * this.settings.II.C.Length && j < rowBuffer.Length; i++)
             {
