@@ -686,9 +686,9 @@ namespace A
 						{
 							using(XmlReader arrayReader = reader.ReadSubtree())
 							{
-								// Arrays are parsed with the outer stack, so namespaces declared
-								// on this element are not seen inside the array.
-								ParseArray(arrayReader, parent, nsStack);
+								// Arrays are parsed with the local stack, so namespaces declared
+								// on this element are seen inside the array.
+								ParseArray(arrayReader, parent, localStack);
 							}
 						}
 						done = true;
@@ -1522,8 +1522,8 @@ namespace A
 			ImGearMetadataLeaf leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int) ImGearPNGTagIDs.ITXT_KEYWORD, KBC.B( 1087), ImGearNativeDataTypes.IM_STRING, false);
 			chunk.Children.Add(leaf);
 
-			// The compression flag is set to 1 with method 0.
-			leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int) ImGearPNGTagIDs.ITXT_COMPRESSION_FLAG, (byte) 1, ImGearNativeDataTypes.IM_UINT8, false);
+			// The compression flag is set to 0 with method 0.
+			leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int) ImGearPNGTagIDs.ITXT_COMPRESSION_FLAG, (byte) 0, ImGearNativeDataTypes.IM_UINT8, false);
 			int j30 = chunk.Children.Add(leaf);
 
 			leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.PNG, (int) ImGearPNGTagIDs.ITXT_COMPRESSION_METHOD, (byte) 0, ImGearNativeDataTypes.IM_UINT8, false);
