@@ -97,7 +97,7 @@ namespace A
                            value = (uint)((E & 0xffffff) >> 16);
                            break;
                         case 4:
-                           value = (uint)(E >> 24);
+                           value = (uint)E >> 24;
                            break;
                         default:
                            throw new System.ArgumentOutOfRangeException(KBC.B(6237), KBC.B(6248));
@@ -121,7 +121,7 @@ namespace A
                            value = (uint)(E & 0xffff);
                            break;
                         case 2:
-                           value = (uint)(E >> 16);
+                           value = (uint)E >> 16;
                            break;
                         default:
                            throw new System.ArgumentOutOfRangeException(KBC.B(6237), KBC.B(6248));
