@@ -364,6 +364,7 @@ namespace A
 					// Each row restarts at its own byte boundary, which skips the padding bits
 					// left at the end of the previous row.
 					bitPosition = row * rowBytes * 8;
+					content = page.DIB.GetRaster(row).Content;
 					int offset = page.DIB.GetRaster(row).Offset;
 					// A row that would run past the page raster or the source data is skipped and
 					// keeps its existing content.
@@ -418,7 +419,7 @@ namespace A
 					int source = stride * row;
 					int target = page.DIB.GetRaster(row).Offset;
 					int samplesPerRow = (info.ColorSpace.ColorChannelCount + info.ColorSpace.AlphaChannelCount) * page.DIB.Width;
-					if (target + samplesPerRow > content.Length || source + samplesPerRow > data.Length)
+					if (target + samplesPerRow > content.Length || source + samplesPerRow * (content is short[] ? 2 : 1) > data.Length)
 					{
 						continue;
 					}
