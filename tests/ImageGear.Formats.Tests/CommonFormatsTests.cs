@@ -84,6 +84,32 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void BmpWithTheCoreHeaderFindsItsPixelsPastThreeBytePaletteEntries()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(6, 2, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 8 }, true);
+            for (int i = 0; i < 6; i++)
+            {
+                ((byte[])page.DIB.GetRaster(1).Content)[page.DIB.GetRaster(1).Offset + i] = (byte)(40 * i + 3);
+            }
+            // Header type 0 is the 12-byte core header, whose palette entries have no reserved byte.
+            ImGearControlParameter headerType = ImGearFileFormats.Filters.Get(ImGearFormats.BMP).Parameters.GetByName("ReverseScanOrder");
+            MemoryStream stream = new MemoryStream();
+            headerType.Value = 0;
+            try
+            {
+                ImGearFileFormats.SavePage(page, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
+            }
+            finally
+            {
+                headerType.Value = 1;
+            }
+
+            stream.Position = 0;
+            ImGearArrayRef row = ImGearFileFormats.LoadPage(stream, 0).DIB.GetRaster(1);
+            Assert.Equal(new byte[] { 3, 43, 83, 123, 163, 203 }, ((byte[])row.Content).Skip(row.Offset).Take(6).ToArray());
+        }
+
+        [Fact]
         public void BmpRunLengthRunPastTheRowEndGoesOnInTheNextRow()
         {
             // A 4x3 8-bit run-length file with a two-entry palette: one run of 12 pixels of index 1,
@@ -112,6 +138,18 @@ namespace ImageGear.Formats.Tests
             new byte[] { 1, 0x50, 0, 2, 3, 0, 4, 0x77, 0, 0, 0, 1 }.CopyTo(file, 86);
             ImGearArrayRef row = ImGearFileFormats.LoadPage(new MemoryStream(file), 0).DIB.GetRaster(0);
             Assert.Equal(new byte[] { 5, 0, 0, 0, 7, 7, 7, 7 }, ((byte[])row.Content).Skip(row.Offset).Take(8).ToArray());
+        }
+
+        [Fact]
+        public void BmpThirtyTwoBitBitfieldsTakeEachChannelFromItsMask()
+        {
+            // A 2x1 file whose masks put red in the first byte of each pixel and blue in the third.
+            byte[] file = { (byte)'B', (byte)'M', 74, 0, 0, 0, 0, 0, 0, 0, 66, 0, 0, 0,
+                40, 0, 0, 0, 2, 0, 0, 0, 1, 0, 0, 0, 1, 0, 32, 0, 3, 0, 0, 0, 8, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0,
+                255, 0, 0, 0, 0, 255, 0, 0, 0, 0, 255, 0,
+                10, 20, 30, 0, 40, 50, 60, 0 };
+            ImGearArrayRef row = ImGearFileFormats.LoadPage(new MemoryStream(file), 0).DIB.GetRaster(0);
+            Assert.Equal(new byte[] { 10, 20, 30, 40, 50, 60 }, ((byte[])row.Content).Skip(row.Offset).Take(6).ToArray());
         }
 
         [Fact]

@@ -370,7 +370,10 @@ namespace A
                 header.DibHeader = (ZWB.TWB)dibDriver.OO(stream, index, true, dibOptions);
                 ImGearMetadataNode metadata = header.DibHeader.WL;
                 if (IsBitfieldsDib(metadata))
+                {
                     stream.SB(-12, EZ.B);	// step back 12 bytes for 32-bit bit-field bitmaps
+                    ((ZWB.TWB)header.DibHeader).AJ.F = 0;	// no masks were read, so the rows are read as plain 32-bit
+                }
 
                 // The result is a CLP tree holding the file id, the format count and copies of the
                 // bitmap leaves. It replaces the bitmap metadata.

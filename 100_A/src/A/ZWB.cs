@@ -242,7 +242,7 @@ namespace A
 				header.UC = this.Read24BitRows;
 				break;
 			case 32:
-				if (compression == 0 || compression == 3)
+				if ((compression == 0 || compression == 3) && !(header.XC == 1 && header.AJ.F == 3))
 				{
 					channelDepths = new int[3];
 					channelDepths[0] = (channelDepths[1] = (channelDepths[2] = 8));
@@ -1232,7 +1232,7 @@ namespace A
 							ImGearMetadataLeaf imGearMetadataLeaf = (ImGearMetadataLeaf)imGearMetadataNode;
 							if (imGearMetadataLeaf.Format != (ImGearMetadataFormats)1 || !(imGearMetadataLeaf.Data is int))
 							{
-								break;
+								continue;
 							}
 							switch (imGearMetadataLeaf.Tag)
 							{
@@ -1321,7 +1321,7 @@ namespace A
 			twb.FJ.B = 0;
 			twb.FJ.C = 0;
 			twb.FJ.D = 0;
-			int paletteSize = (palette == null) ? 0 : (palette.Length << 2);
+			int paletteSize = (palette == null) ? 0 : (palette.Length * ((options.ZB == 0) ? 3 : 4));
 			twb.FJ.E = 14 + paletteSize;
 			switch (options.ZB)
 			{
