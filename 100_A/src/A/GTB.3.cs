@@ -349,10 +349,10 @@ namespace A
                             rdSize = 0;
                         int bytesWrittenJ = YSB.Z(JImBranchComponent, C, (int)A, rdSize);
                     }
-                    if (KImBranchComponent != null)
-                    {
-                        int bytesWrittenK = YSB.Z(KImBranchComponent, C, (int)A, rdSize);
-                    }
+                }
+                if (KImBranchComponent != null)
+                {
+                    int bytesWrittenK = YSB.Z(KImBranchComponent, C, (int)A, 0);
                 }
             }
 

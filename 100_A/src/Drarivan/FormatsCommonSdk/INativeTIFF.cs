@@ -301,7 +301,7 @@ namespace Drarivan.FormatsCommonSdk
 				ZRB.L(exifRoot, ref nextOffset, ref exifHead, ref interoperabilityHead, ref gpsHead);
 
 				if (exifHead != null || gpsHead != null)
-					nextOffset = (int) (TYPE_IFD.GetTreeSize(exifHead) - startImageOffset + destFile.PB);
+					nextOffset = (int) (TYPE_IFD.GetTreeSize(exifRoot) - startImageOffset + destFile.PB);
 				else
 					nextOffset = 0;
 
@@ -325,10 +325,10 @@ namespace Drarivan.FormatsCommonSdk
 
 						TYPE_IFD.WriteTree(interoperabilityHead, destFile, (int) startImageOffset, nextOffset);
 					}
-					if (gpsHead != null)
-					{
-						TYPE_IFD.WriteTree(gpsHead, destFile, (int) startImageOffset, nextOffset);
-					}
+				}
+				if (gpsHead != null)
+				{
+					TYPE_IFD.WriteTree(gpsHead, destFile, (int) startImageOffset, 0);
 				}
 			}
 			return resultTagInfo;
@@ -407,7 +407,7 @@ namespace Drarivan.FormatsCommonSdk
 			resultTagInfo.Value = (int) (destFile.PB - destFileOffset);
 
 			long pos = sourceFile.PB;
-			sourceFile.PB = (long) sourceTagInfo.Value;
+			sourceFile.PB = (long) sourceTagInfo.Value + sourceFileOffset;
 			TYPE_IFD subIfd = new TYPE_IFD((int) sourceFileOffset);
 			subIfd.Read(sourceFile);
 			CopyIfd(destFileOffset, subIfd, sourceFile, destFile, true);
