@@ -201,6 +201,23 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void XmpLanguageOfAnAltItemAndFieldsOfAStructAreKeptThroughASave()
+        {
+            byte[] packet = System.Text.Encoding.UTF8.GetBytes("<x:xmpmeta xmlns:x='adobe:ns:meta/'><rdf:RDF xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#'>"
+                + "<rdf:Description rdf:about='' xmlns:dc='http://purl.org/dc/elements/1.1/' xmlns:ex='http://example.org/ex/'>"
+                + "<dc:title><rdf:Alt><rdf:li xml:lang='fr'>Radio</rdf:li></rdf:Alt></dc:title>"
+                + "<ex:scan rdf:parseType='Resource'><ex:dose>12</ex:dose></ex:scan></rdf:Description></rdf:RDF></x:xmpmeta>");
+            Stream file = GreyFile(110, new byte[] { 1, 2, 3, 4 }.Concat(packet).ToArray(),
+                new[] { new[] { 700, 1, packet.Length, 114 } });
+            MemoryStream saved = new MemoryStream();
+            ImGearFileFormats.SavePage(ImGearFileFormats.LoadPage(file, 0, new ImGearLoadOptions { ParseXMP = true }), saved, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW);
+            ImGearMetadataLeaf written = (ImGearMetadataLeaf)((ImGearMetadataTree)ImGearFileFormats.LoadPage(saved, 0).Metadata.Child).Children.LookUp(700);
+            string text = System.Text.Encoding.UTF8.GetString((byte[])written.Data);
+            Assert.Contains("xml:lang=\"fr\"", text);
+            Assert.Contains(">12</ex:dose>", text);
+        }
+
+        [Fact]
         public void DocumentSavedPageByPageReadsBackInOrderWithItsPageNumbers()
         {
             ImGearDocument document = new ImGearDocument();

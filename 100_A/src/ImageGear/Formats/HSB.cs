@@ -675,9 +675,9 @@ namespace ImageGear.Formats
                 reader.MoveToFirstAttribute();
                 do
                 {
-                    if (reader.Name == "x:xmpmeta")
+                    if (reader.Name == "rdf:parseType")
                     {
-                        // Only an attribute named "x:xmpmeta" with the value "Resource" switches
+                        // Only an attribute named "rdf:parseType" with the value "Resource" switches
                         // on struct reading. 'continue' skips the remaining checks for that
                         // attribute.
                         if (reader.Value == "Resource")
@@ -694,7 +694,7 @@ namespace ImageGear.Formats
                         local.Add(new NameSpacePair(prefix, nameSpace));
                     }
 
-                    if (reader.Name == "rdf:about")
+                    if (reader.Name == "xml:lang")
                     {
                         // On an rdf:li this value becomes an AltItemLocation leaf, which
                         // WriteContainer writes back as xml:lang.
@@ -754,9 +754,9 @@ namespace ImageGear.Formats
                             {
                                 using (XmlReader tmpReader = reader.ReadSubtree())
                                 {
-                                    // 'curr' is passed instead of 'local', so declarations made on
-                                    // this element are not in scope inside the container.
-                                    ReadContainer(tmpReader, itemTree, curr);
+                                    // 'local' is passed, so declarations made on this element are
+                                    // in scope inside the container.
+                                    ReadContainer(tmpReader, itemTree, local);
                                 }
                             }
                             stop = true;
