@@ -107,7 +107,7 @@ namespace A
                   {
                      // For byte data the inline limit is 4 elements, for 2-byte data it is 2, and
                      // for 4-byte data it is 1. Past that, E is an offset relative to B.
-                     A.SB(E + B + C, EZ.A);
+                     A.SB((uint)E + B + C, EZ.A);
                      value = A.UB();
                   }
                   break;
@@ -129,7 +129,7 @@ namespace A
                   }
                   else
                   {
-                     A.SB(E + B + C * 2, EZ.A);
+                     A.SB((uint)E + B + C * 2, EZ.A);
                      value = (uint)A.HC();
                   }
                   break;
@@ -141,7 +141,7 @@ namespace A
                   }
                   else
                   {
-                     A.SB(E + B + C * 4, EZ.A);
+                     A.SB((uint)E + B + C * 4, EZ.A);
                      value = (uint)A.JC();
                   }
                   break;
@@ -179,7 +179,7 @@ namespace A
 
                // we need to offset by the array
                long offset = A.PB;
-               A.SB(E + B + C * 4, EZ.A);
+               A.SB((uint)E + B + C * 4, EZ.A);
                A.XB(D); // save one uint
                A.SB(offset, EZ.A);
             }
@@ -316,9 +316,9 @@ namespace A
                      {
                         // RB checks that the end of the offset array lies within the stream before
                         // any offset is read from it.
-                        if (A.RB(entry.E + F + entry.J))
+                        if (A.RB((long)(uint)entry.E + F + entry.J))
                         {
-                           A.SB(entry.E + F + B * 4, EZ.A);
+                           A.SB((long)(uint)entry.E + F + B * 4, EZ.A);
                            offset = (uint)A.JC();
                         }
                      }

@@ -31,13 +31,13 @@ namespace A
 
 				if (size > 4)
 				{
-					if (stream.RB((long)(uint)(this.B[index].E + F + size)))
+					if (stream.RB((long)(uint)this.B[index].E + F + size))
 					{
-						stream.SB((long)(this.B[index].E + F), EZ.A);
+						stream.SB((long)(uint)this.B[index].E + F, EZ.A);
 						data = stream.PC(size);
 						value = GTB.CAB((GTB.NSB)(ushort)this.B[index].C, this.B[index].D, stream.FC, data);
 					}
-					else if (!stream.RB((long)(uint)(this.B[index].E + F + 1)))
+					else if (!stream.RB((long)(uint)this.B[index].E + F + 1))
 					{
 						value = null;
 					}
@@ -45,7 +45,7 @@ namespace A
 					{
 						int fullSize = size;
 						int available = P(stream, this.B[index], ref size);
-						stream.SB((long)(this.B[index].E + F), EZ.A);
+						stream.SB((long)(uint)this.B[index].E + F, EZ.A);
 						data = stream.PC(size);
 						if (fullSize - size > 0)
 						{
