@@ -51,7 +51,7 @@ namespace A
             }
             if (Start.Length == C)
             {
-                for (int A_i = 0; A_i < End.Length; A_i++)
+                for (int A_i = 0; A_i < Start.Length; A_i++)
                 {
                     int A_StartI = Start[A_i] & 255;
                     int A_I = A[B + A_i] & 255;
