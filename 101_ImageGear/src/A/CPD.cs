@@ -285,7 +285,8 @@ namespace A
             if (bitsPerComponent < 8 && componentCount == 1) //since we have to expand we'll do this since only 1 bit is defined
             {
                 data = this.ConvertTo8Bpp(data, imageAttrs, decodes);
-                bitsPerComponent = 8;
+                if (bitsPerComponent == 1)
+                    bitsPerComponent = 8;
             }   
             byte[] imBuffer = data;
             ImGearPage page = ImGearPDEImage.TH(imageAttrs.Width,
@@ -375,7 +376,7 @@ namespace A
                 {
                     using (ImGearPDEGraphicState gstate = this.image.GetGState())
                     {
-                        if (gstate.StrokeColorSpec != null)
+                        if (gstate.FillColorSpec != null)
                         {
                             string colorHex = this.colorHelper.L(gstate.FillColorSpec);
                             // The helper's string is read as a leading character followed by two
