@@ -405,10 +405,10 @@ namespace A {
         }
         if (count > 0) {
           values = new int[count];
-          // Copies the first count entries by position, so this keeps NaN values out only when
-          // every NaN sits at the end of the array.
-          for (int i = 0; i < count; i++) {
-            values[i] = ImGearPDF.DoubleToFixed(floats[i]);
+          // Copies the non-NaN entries in order, so NaN values are kept out wherever they sit.
+          int j = 0;
+          for (int i = 0; i < floats.GetLength(0); i++) {
+            if (!float.IsNaN(floats[i])) values[j++] = ImGearPDF.DoubleToFixed(floats[i]);
           }
         }
       }
@@ -423,12 +423,12 @@ namespace A {
       for (int i = 0; i < colorSpace.BaseColorComponents; i++) {
         // values[0] is the palette index; with three base components, index 2 reads table bytes 6
         // to 8.
-        baseValues[i] = table[colorSpace.BaseColorComponents * values[0] + i];
+        baseValues[i] = ImGearPDF.DoubleToFixed(table[colorSpace.BaseColorComponents * values[0] + i] / 255.0);
       }
       string baseName = colorSpace.BaseName.String;
       if (baseName == JRD.B(936)) {
-        // The raw table bytes are passed on as if fixed values, with the indexed space itself as
-        // the color space argument.
+        // The table bytes are scaled to fixed values, with the indexed space itself as the color
+        // space argument.
         return GrayToString(baseValues, colorSpace);
       }
       if (baseName == JRD.B(957)) {
@@ -674,6 +674,8 @@ namespace A {
                       ImGearPDFBasFixed gammaValue =  
                         (ImGearPDFBasFixed) gammaObj;
                       GammaGray = ImGearPDF.FixedToDouble(gammaValue.Value);
+                    } else if (gammaObj is ImGearPDFBasInt) {
+                      GammaGray = ((ImGearPDFBasInt) gammaObj).Value;
                     } else {
                       numbers = GetNumbers(dict, 3, gammaKey); 
                       if (numbers != null) Gamma = numbers;
