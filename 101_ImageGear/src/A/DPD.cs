@@ -586,7 +586,7 @@ namespace A
             ImGearPDFFixedRect imGearPDFFixedRect = null;
             using (ImGearPDEClip clip = element.GetClip())
             {
-                int num = clip.TJ;
+                int num = clip != null ? clip.TJ : 0;
                 if (num > 0)
                 {
                     for (int i = 0; i < num; i++)
@@ -795,6 +795,8 @@ namespace A
                     ImGearFileFormats.SaveDocument(this.scratchDocument, stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.PDF, null);
                     stream.Position = 0;
                     result = (ImGearPDFDocument)ImGearFileFormats.LoadDocument(stream, 0, 1);
+                    this.scratchDocument.Dispose();
+                    this.scratchDocument = null;
                 }
                 return result;
             }

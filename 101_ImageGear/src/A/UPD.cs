@@ -745,7 +745,7 @@ namespace A {
         {
             ImGearPDFFixedRect bounds = null;
             using (ImGearPDEClip clip = element.GetClip()) {
-                int count = clip.ME;
+                int count = clip != null ? clip.ME : 0;
                 if (count > 0) {
                     for (int index = 0; index < count; index++) {
                         using (ImGearPDEElement clipElement = clip.GetElement(index)) {
