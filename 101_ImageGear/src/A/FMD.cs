@@ -156,6 +156,8 @@ namespace A
 			FMD.PdfFilterOptions options = (FMD.PdfFilterOptions)filterOptions;
 			GPD target = null;
 			ImGearPDFDocument imGearPDFDocument = null;
+			GPD source = null;
+			bool disposeSource = true;
 			try
 			{
 				// In OVERWRITE mode the existing file content is ignored and a fresh document is
@@ -186,9 +188,7 @@ namespace A
 				{
 					target = GPD.YD();
 				}
-				GPD source = null;
 				int sourcePageIndex = 0;
-				bool disposeSource = true;
 				// A PDF page already belongs to a loaded document; it is copied from there and the
 				// source is not disposed, since the page still owns it.
 				if (page is ImGearPDFPage)
@@ -260,15 +260,14 @@ namespace A
 				// Seeks the file to its start so the save writes from offset 0.
 				long length = file.SB(0L, 0);
 				target.XU(options.SaveFlags, options.SaveParameter1, options.SaveParameter2, file);
-				// Runs only on success; on an exception an owned source document is not disposed
-				// here.
-				if (disposeSource)
-				{
-					source.Dispose();
-				}
 			}
 			finally
 			{
+				// An owned source document is released whether or not the save succeeded.
+				if (disposeSource && source != null)
+				{
+					source.Dispose();
+				}
 				if (target != null)
 				{
 					target.Dispose();
@@ -431,13 +430,18 @@ namespace A
 						ImGearPage imGearPage = ImGearLicense.F(document.Pages[i]);
 						KYD artPicture = document.Pages[i] is ImGearVectorPage ? (document.Pages[i] as ImGearVectorPage).WB as KYD : null;
 						// Vector pages go into a lazily created ImGearPDFDocument, which then
-						// replaces source; raster pages added before that point stay in the
-						// earlier document.
+						// replaces source; raster pages added before that point are copied
+						// into it first.
 						if (artPicture != null)
 						{
 							if (imGearPDFDocument == null)
 							{
 								imGearPDFDocument = new ImGearPDFDocument();
+								if (source.LR > 0)
+								{
+									imGearPDFDocument.FB.IU(-2, source, 0, source.LR, 0);
+								}
+								source.Dispose();
 								source = imGearPDFDocument.FB;
 								disposeSource = false;
 							}
