@@ -409,7 +409,7 @@ namespace A
                 {
                     stream.SB(position, (EZ)0);
                     byte[] buffer = new byte[length];
-                    stream.VB(buffer, (int)position, length);
+                    stream.VB(buffer, 0, length);
                     document = new GPD(format, buffer, password);
                 }
             }
@@ -1623,6 +1623,10 @@ namespace A
                     if (maskColorSpace != null)
                     {
                         maskColorSpace.Dispose();
+                    }
+                    if (conversion != null)
+                    {
+                        conversion.Dispose();
                     }
                 }
             }
