@@ -274,9 +274,13 @@ namespace A
         private SchemaProperty ReadProperty(ImGearMetadataNode node)
         {
             SchemaProperty property = new SchemaProperty();
-            // The description child may be missing. GetValue then casts null, and the cast of null
-            // succeeds, but FindChild then dereferences it and throws.
+            // The description child may be missing. The property is then returned with all fields
+            // null, so each missing field is reported by CheckSchemaProperties.
             ImGearMetadataNode description = FindChild((ImGearMetadataTree)node, LID.B(5082));
+            if (description == null)
+            {
+                return property;
+            }
 
             property.Name = GetValue(description, LID.B(5095));
             property.Value = GetValue(description, LID.B(5130));
