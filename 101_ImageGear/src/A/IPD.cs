@@ -185,11 +185,18 @@ namespace A
             byte[] bytes;
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
-                using (System.IO.Compression.GZipStream gzip = new System.IO.Compression.GZipStream(
-                    ms, System.IO.Compression.CompressionMode.Compress))
+                ms.WriteByte(0x78);
+                ms.WriteByte(0x9C);
+                using (System.IO.Compression.DeflateStream gzip = new System.IO.Compression.DeflateStream(
+                    ms, System.IO.Compression.CompressionMode.Compress, true))
                 {
                     gzip.Write(this.data, (int)table.Offset, (int)table.OrigLength);
                 }
+                uint adler = Adler32(this.data, (int)table.Offset, (int)table.OrigLength);
+                ms.WriteByte((byte)(adler >> 24));
+                ms.WriteByte((byte)(adler >> 16));
+                ms.WriteByte((byte)(adler >> 8));
+                ms.WriteByte((byte)adler);
                 bytes = ms.ToArray();
             }
             table.Data = bytes;
@@ -204,6 +211,17 @@ namespace A
                     table.Data[i] = (byte)(this.data[table.Offset + i]);
                 }
             }
+        }
+
+        private static uint Adler32(byte[] bytes, int offset, int count)
+        {
+            uint a = 1, b = 0;
+            for (int i = offset; i < offset + count; i++)
+            {
+                a = (a + bytes[i]) % 65521;
+                b = (b + a) % 65521;
+            }
+            return (b << 16) | a;
         }
 
         private uint ReadUInt32()
@@ -229,7 +247,7 @@ namespace A
             public uint Offset;
             public uint OrigLength;
             public uint CompLength;
-            public byte[] Data;
+            public byte[] Data = new byte[0];
         }
     }
 }
