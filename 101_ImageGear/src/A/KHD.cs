@@ -205,8 +205,10 @@ namespace A
 	    }
 
 	    PHD source = null;
-            Int32 sourcePage = 0;
 	    bool     ownsSource = true;
+	    try
+	    {
+            Int32 sourcePage = 0;
 	    // PDF pages reuse their owning document and page number. Raster pages are first rendered
 	    // into a fresh one-page document. Vector pages are rejected. A null page yields an empty
 	    // source.
@@ -274,15 +276,18 @@ namespace A
 	    Int64 position = stream.SB(0, default(NL));
 	    target.YI(pdfSettings.SaveFlags, pdfSettings.SaveValue1, pdfSettings.SaveValue2, stream);
 	    	
+	    }
+	    finally
+	    {
 	    // The source belongs to the caller's page when that page is already a PDF page. Disposing
 	    // it here would break the caller's page, so only a source built in this method is
-	    // disposed.
-	    if(ownsSource == true)
+	    // disposed, whether or not the save succeeded.
+	    if(ownsSource == true && source != null)
 	    {
         	source.Dispose();
 	    }
-	    
 	    target.Dispose();
+	    }
 	}
 
 	public override ImageGear.Core.ImGearMetadataHead YN(RL stream, ImageGear.Formats.ImGearLoadOptions loadOptions)
