@@ -317,11 +317,11 @@ namespace A
             
             if (fieldsNode != null)
             {
-                // If the fields node has no list child, list is null and the loop below throws
-                // NullReferenceException.
+                // If the fields node has no list child, list is null and the loop below reads no
+                // fields.
                 ImGearMetadataNode listNode = FindChild((ImGearMetadataTree)fieldsNode, LID.B(5475));
                 ImGearMetadataTree list = listNode as ImGearMetadataTree;                
-                for (int i = 0; i < list.Children.Count; i++)
+                for (int i = 0; list != null && i < list.Children.Count; i++)
                 {
                     valueType.Fields.Add(ReadField(list.Children[i]));
                 }
@@ -335,14 +335,13 @@ namespace A
             SchemaEntry schema = new SchemaEntry();
 
             ImGearMetadataNode description = FindChild((ImGearMetadataTree)node, LID.B(5082));            
-            // The kind node and its leaf are required. If either is missing, FindChild or the cast
-            // at the kind assignment throws.
+            // A missing kind node or leaf leaves the kind null, which is reported as a wrong kind.
             ImGearMetadataNode kindNode = FindChild((ImGearMetadataTree)node, LID.B(5482));
 
-            ImGearMetadataNode kindLeaf = FindChild((ImGearMetadataTree)kindNode, LID.B(5501));
+            ImGearMetadataNode kindLeaf = kindNode == null ? null : FindChild((ImGearMetadataTree)kindNode, LID.B(5501));
             schema.Schema = GetValue(description, LID.B(5508));
             schema.Prefix = GetValue(description, LID.B(5555));
-            schema.Kind = ((ImGearMetadataLeaf)kindLeaf).Data.ToString();
+            schema.Kind = kindLeaf == null ? null : ((ImGearMetadataLeaf)kindLeaf).Data.ToString();
             ImGearMetadataNode propertiesNode = FindChild((ImGearMetadataTree)description, LID.B(5590));
             // HasProperties records that a properties node exists, even when its list is empty.
             if (propertiesNode != null)
@@ -350,7 +349,7 @@ namespace A
                 schema.HasProperties = true;
                 ImGearMetadataNode listNode = FindChild((ImGearMetadataTree)propertiesNode, LID.B(5475));
                 ImGearMetadataTree list = listNode as ImGearMetadataTree;                
-                for (int i = 0; i < list.Children.Count; i++)
+                for (int i = 0; list != null && i < list.Children.Count; i++)
                 {
                     schema.Properties.Add(ReadProperty(list.Children[i]));
                 }
@@ -361,7 +360,7 @@ namespace A
             {
                 ImGearMetadataNode listNode = FindChild((ImGearMetadataTree)valueTypesNode, LID.B(5475));
                 ImGearMetadataTree list = listNode as ImGearMetadataTree;                
-                for (int i = 0; i < list.Children.Count; i++)
+                for (int i = 0; list != null && i < list.Children.Count; i++)
                 {
                     schema.ValueTypes.Add(ReadValueType(list.Children[i]));
                 }

@@ -347,10 +347,10 @@ namespace A
 
         private string GetChildValue(ImGearMetadataNode node, string name)
         {
-            // The node is cast to a tree without a check. A null node passes the cast, but the
-            // lookup below then reads from a null tree. Callers pass the result of a FindChild on
+            // The node is cast to a tree without a check. A null node gives null without a
+            // lookup. Callers pass the result of a FindChild on
             // "rdf:Description".
-            ImGearMetadataTree child = (ImGearMetadataTree)FindChild((ImGearMetadataTree)node, name);
+            ImGearMetadataTree child = node == null ? null : (ImGearMetadataTree)FindChild((ImGearMetadataTree)node, name);
             if (child == null)
             {
                 return null;
@@ -416,7 +416,7 @@ namespace A
             {
                 ImGearMetadataNode seqNode = FindChild((ImGearMetadataTree)fieldsNode, "rdf:Seq");
                 ImGearMetadataTree seq = seqNode as ImGearMetadataTree;
-                for (int i = 0; i < seq.Children.Count; i++)
+                for (int i = 0; seq != null && i < seq.Children.Count; i++)
                 {
                     valueType.Fields.Add(ReadValueTypeField(seq.Children[i]));
                 }
@@ -428,13 +428,13 @@ namespace A
         {
             SchemaInfo schema = new SchemaInfo();
             ImGearMetadataNode description = FindChild((ImGearMetadataTree)node, "rdf:Description");
-            // The type and attribute lookups have no null check. The attribute must exist and be a
-            // leaf, because the cast and Data read below run unconditionally.
+            // A missing type or attribute leaves the kind null. A present attribute must be a
+            // leaf, because the cast and Data read below run on it.
             ImGearMetadataNode typeNode = FindChild((ImGearMetadataTree)node, "rdf:type");
-            ImGearMetadataNode attribute = FindChild((ImGearMetadataTree)typeNode, "rdf:attribute");
+            ImGearMetadataNode attribute = typeNode == null ? null : FindChild((ImGearMetadataTree)typeNode, "rdf:attribute");
             schema.NamespaceUri = GetChildValue(description, "pdfuaid:about");
             schema.Prefix = GetChildValue(description, "pdfuaid:prefix");
-            schema.Kind = ((ImGearMetadataLeaf)attribute).Data.ToString();
+            schema.Kind = attribute == null ? null : ((ImGearMetadataLeaf)attribute).Data.ToString();
             ImGearMetadataNode propertiesNode = FindChild((ImGearMetadataTree)description, "rdf:Bag");
             // The property list is looked for only in the description. HasProperties records that
             // the container was present, even if it holds no items.
@@ -443,9 +443,9 @@ namespace A
                 schema.HasProperties = true;
                 ImGearMetadataNode propertiesSeqNode = FindChild((ImGearMetadataTree)propertiesNode, "rdf:Seq");
                 // The "as" cast gives null when the inner sequence is missing or is a leaf. The
-                // Children access right after it assumes the sequence is there.
+                // loop below then reads no items.
                 ImGearMetadataTree propertiesSeq = propertiesSeqNode as ImGearMetadataTree;
-                for (int i = 0; i < propertiesSeq.Children.Count; i++)
+                for (int i = 0; propertiesSeq != null && i < propertiesSeq.Children.Count; i++)
                 {
                     schema.Properties.Add(ReadProperty(propertiesSeq.Children[i]));
                 }
@@ -455,7 +455,7 @@ namespace A
             {
                 ImGearMetadataNode valueTypesSeqNode = FindChild((ImGearMetadataTree)valueTypesNode, "rdf:Seq");
                 ImGearMetadataTree valueTypesSeq = valueTypesSeqNode as ImGearMetadataTree;
-                for (int i = 0; i < valueTypesSeq.Children.Count; i++)
+                for (int i = 0; valueTypesSeq != null && i < valueTypesSeq.Children.Count; i++)
                 {
                     schema.ValueTypes.Add(ReadValueType(valueTypesSeq.Children[i]));
                 }
