@@ -484,7 +484,10 @@ namespace A
                             number.Append((char)c);
                             c = stream.ReadByte();
                         }
-                        stream.Seek(-1, SeekOrigin.Current);
+                        if (c != -1)
+                        {
+                            stream.Seek(-1, SeekOrigin.Current);
+                        }
                         string numberText = number.ToString();
                         if (numberText.IndexOf('.') >= 0)
                         {
@@ -530,7 +533,7 @@ namespace A
             {
                 baseFull += Path.DirectorySeparatorChar;
             }
-            string full = Path.GetFullPath(directory + name);
+            string full = Path.GetFullPath(Path.Combine(baseFull, name));
             if (!full.StartsWith(baseFull, StringComparison.OrdinalIgnoreCase))
             {
                 throw new IOException(JRD.B(23112) + name);
