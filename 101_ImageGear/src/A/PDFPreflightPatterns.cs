@@ -121,15 +121,18 @@ namespace A //IMPLEMENTATION SPECIFIC
               pStream.Close();
               this.EncodingData = null;
               ImGearPDFBasObj pEncoding = pFontDict.Get(new ImGearPDFAtom(JRD.B(14126)));
+              if (pEncoding is ImGearPDFBasArray)
               {
-                // Each cast below throws InvalidCastException, and a null object throws
-                // NullReferenceException, if the encoding entry does not have the expected array,
-                // dictionary and string nesting.
+                // Encoding data is read only when the encoding entry has the expected array,
+                // dictionary and string nesting; otherwise EncodingData stays null.
                 ImGearPDFBasObj pDifferences = ((ImGearPDFBasArray)pEncoding).Get(0u);
+                if (pDifferences is ImGearPDFBasDict)
                 {
                   ImGearPDFBasObj pEntryObj = ((ImGearPDFBasDict)pDifferences).Get(new ImGearPDFAtom(JRD.B(14157)));
+                  if (pEntryObj is ImGearPDFBasDict)
                   {
                     ImGearPDFBasObj pNameObj = ((ImGearPDFBasDict)pEntryObj).Get(new ImGearPDFAtom("Name")); // Name
+                    if (pNameObj is ImGearPDFBasString)
                     {
                       ImGearPDFBasObj pBaseEncoding = ((ImGearPDFBasDict)pEntryObj).Get(new ImGearPDFAtom("BaseEncoding")); // BaseEncoding
                       {
