@@ -27,8 +27,11 @@ namespace A
 			{
 				this.InitializePageMatrix();
 			}
-			// With no page, B is still null when this runs and Multiply would fail on it, unless
-			// matrices is empty.
+			else
+			{
+				this.B = this.Identity();
+			}
+			// With no page, B starts as the identity when this runs.
 			this.ApplyMatrices(matrices);
 		}
 		/// <summary>
@@ -242,21 +245,23 @@ namespace A
 		/// </summary>
 		public static double[,] R(double[,] matrix)
 		{
-			var inverse = new Matrix((float)matrix[0, 0], (float)matrix[0, 1], (float)matrix[1, 0], (float)matrix[1, 1], (float)matrix[2, 0], (float)matrix[2, 1]);
-			var array = new double[3, 3];
-			if (inverse.IsInvertible)
+			using (var inverse = new Matrix((float)matrix[0, 0], (float)matrix[0, 1], (float)matrix[1, 0], (float)matrix[1, 1], (float)matrix[2, 0], (float)matrix[2, 1]))
 			{
-				inverse.Invert();
-				array[0, 0] = (double)inverse.Elements[0];
-				array[0, 1] = (double)inverse.Elements[1];
-				array[1, 0] = (double)inverse.Elements[2];
-				array[1, 1] = (double)inverse.Elements[3];
-				array[2, 0] = (double)inverse.Elements[4];
-				array[2, 1] = (double)inverse.Elements[5];
-				array[2, 2] = 1.0;
-				return array;
+				var array = new double[3, 3];
+				if (inverse.IsInvertible)
+				{
+					inverse.Invert();
+					array[0, 0] = (double)inverse.Elements[0];
+					array[0, 1] = (double)inverse.Elements[1];
+					array[1, 0] = (double)inverse.Elements[2];
+					array[1, 1] = (double)inverse.Elements[3];
+					array[2, 0] = (double)inverse.Elements[4];
+					array[2, 1] = (double)inverse.Elements[5];
+					array[2, 2] = 1.0;
+					return array;
+				}
+				return null;
 			}
-			return null;
 		}
 		/// <summary>
 		/// Returns the combined matrix with the content matrix applied first and then B. When there
