@@ -77,6 +77,10 @@ namespace A
 		/// </summary>
 		private void NormalizeProperty(ImageGear.Core.ImGearMetadataTree tree, string[] path, int index)
 		{
+			if (tree == null)
+			{
+				return;
+			}
 			string text = path[index];
 			ImageGear.Core.ImGearMetadataNode imGearMetadataNode = this.FindChild(tree, text);
 			if (imGearMetadataNode == null)
