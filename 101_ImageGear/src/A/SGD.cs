@@ -1523,7 +1523,7 @@ namespace A
 
         private float[] InvertMatrix(float[] pMatrix)
         {
-            float Determinant = this.Determinant(pMatrix);
+            float Determinant = 1.0f / this.Determinant(pMatrix);
 
             float[] pInvert = new float[16];
 
@@ -2572,7 +2572,7 @@ namespace A
                         else if (elementName == LID.B(1745))
                         {
                             TextRun fontStreamI = ((TextRun)(artListTemp[artListTemp.Count - 1])).Clone();
-                            fontStreamI.Font.Style++;
+                            fontStreamI.Font.Style += (int)System.Drawing.FontStyle.Italic;
                             artListTemp.Add(fontStreamI);
                             pFontStream = fontStreamI;
                         }
@@ -2677,7 +2677,7 @@ namespace A
 
         private string ToRtf(string str, System.Collections.ArrayList artList)
         {
-            var RTF = new System.Windows.Forms.RichTextBox();
+            using var RTF = new System.Windows.Forms.RichTextBox();
             RTF.Text = str;
             int nSearch = 0;
             foreach (TextRun myPair in artList)
@@ -2700,7 +2700,7 @@ namespace A
         private System.Collections.ArrayList FromRtf(string strRTF)
         {
             var artList = new System.Collections.ArrayList();
-            var RTF = new System.Windows.Forms.RichTextBox();
+            using var RTF = new System.Windows.Forms.RichTextBox();
             RTF.Rtf = strRTF;
             TextRun pBufPair = null!;
             for (int i = 0; i < RTF.Text.Length; i++)
@@ -2969,7 +2969,7 @@ namespace A
                     AI();
 
                 var vxmf_rect = new ImageGear.Core.ImGearRectangle(612, 792);
-                PHD pTempDocument = PHD.OC();
+                using PHD pTempDocument = PHD.OC();
                 var temp_page = pTempDocument.BN(-1, vxmf_rect);
                 temp_page.Dispose();
                 pTempDocument.SN(0, HE, GE, 1, true);
@@ -2997,7 +2997,7 @@ namespace A
         public void BJ(ImageGear.Formats.PDF.ImGearPSType psType, ImageGear.Formats.PDF.ImGearPSLevel psLevel, ImageGear.Formats.PDF.ImGearPDFTextEncoding encoding, RL fpProgress)
         {
             ImageGear.Core.ImGearRectangle vxmf_rect = new ImageGear.Core.ImGearRectangle(612, 792);
-            PHD pTempDocument = PHD.OC();
+            using PHD pTempDocument = PHD.OC();
             SGD pTempPage = pTempDocument.BN(-1, vxmf_rect);
             pTempPage.Dispose();
             pTempDocument.SN(0, HE, this.GE, 1, true);
