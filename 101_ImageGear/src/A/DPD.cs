@@ -460,7 +460,7 @@ namespace A
                                 ImGearPDEContainer container = (ImGearPDEContainer)element;
                                 using (ImGearPDEContent smaskContent = container.GetContent())
                                 {
-                                    if (this.textBatch.CanBatch(smaskContent))
+                                    if (!this.isRerendering && this.textBatch.CanBatch(smaskContent))
                                         this.textBatch.Add(element);
                                     else
                                     {
@@ -496,7 +496,7 @@ namespace A
                                 ImGearPDEForm form = (ImGearPDEForm)element;
                                 using (ImGearPDEContent smaskContent = form.GetContent())
                                 {
-                                    if (this.textBatch.CanBatch(smaskContent))
+                                    if (!this.isRerendering && this.textBatch.CanBatch(smaskContent))
                                         this.textBatch.Add(element);
                                     else
                                     {
@@ -521,7 +521,7 @@ namespace A
                                 ImGearPDEGroup group = (ImGearPDEGroup)element;
                                 using (ImGearPDEContent smaskContent = group.GetContent())
                                 {
-                                    if (this.textBatch.CanBatch(smaskContent))
+                                    if (!this.isRerendering && this.textBatch.CanBatch(smaskContent))
                                         this.textBatch.Add(element);
                                     else
                                     {

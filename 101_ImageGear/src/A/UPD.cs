@@ -427,8 +427,10 @@ namespace A {
             result = true;
 
             // Releases a temporary document left over from text batches or clip extraction.
-            if (batchDocument != null)
+            if (batchDocument != null) {
                 batchDocument.Dispose();
+                batchDocument = null;
+            }
 
             this.A.Q();
 
@@ -585,7 +587,7 @@ namespace A {
                                     ImGearPDEContainer container = (ImGearPDEContainer)element;
 
                                     using (ImGearPDEContent inner = container.GetContent()) {
-                                        if (this.textBatch.H(inner)) {
+                                        if (!this.isRenderingBatch && this.textBatch.H(inner)) {
                                             this.textBatch.F(element);
                                         }
                                         else {
@@ -602,7 +604,7 @@ namespace A {
                                     ImGearPDEGroup group = (ImGearPDEGroup)element;
 
                                     using (ImGearPDEContent inner = group.GetContent()) {
-                                        if (this.textBatch.H(inner)) {
+                                        if (!this.isRenderingBatch && this.textBatch.H(inner)) {
                                             this.textBatch.F(element);
                                         }
                                         else {
@@ -646,7 +648,7 @@ namespace A {
                                     ImGearPDEForm form = (ImGearPDEForm)element;
 
                                     using (ImGearPDEContent inner = form.GetContent()) {
-                                        if (this.textBatch.H(inner)) {
+                                        if (!this.isRenderingBatch && this.textBatch.H(inner)) {
                                             this.textBatch.F(element);
                                         }
                                         else {
@@ -978,6 +980,9 @@ namespace A {
                 stream.Position = 0;
                 result = (ImGearPDFDocument)ImGearFileFormats.LoadDocument(stream, 0, 1);
             }
+
+            batchDocument.Dispose();
+            batchDocument = null;
 
             return result;
         }
