@@ -86,12 +86,12 @@ namespace A
 
             // Maps the image's own space to a unit square, then mirrors it vertically about its
             // middle. For a 200x100 image: scale by 0.005 and 0.01, shift by 50, flip Y, shift
-            // back by 50. Height / 2 is integer division, so an odd height such as 101 shifts by
-            // 50.
+            // back by 50. The half height is computed in floating point, so an odd height such as
+            // 101 shifts by 50.5.
             flip = XOD.N(flip, 1.0 / imageAttrs.Width, 1.0 / imageAttrs.Height, true);
-            flip = XOD.O(flip, 0, imageAttrs.Height / 2, true);
+            flip = XOD.O(flip, 0, imageAttrs.Height / 2.0, true);
             flip = XOD.N(flip, 1.0, -1.0, true);
-            flip = XOD.O(flip, 0, -imageAttrs.Height / 2, true);
+            flip = XOD.O(flip, 0, -imageAttrs.Height / 2.0, true);
             
 			this.Transform = YQD.QB(flip);
 

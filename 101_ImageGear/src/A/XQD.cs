@@ -90,11 +90,11 @@ namespace A
             // run bottom-up.
             double[,] matrix = this.state.S();
             matrix = ZLD.N(matrix, 1.0 / attributes.Width, 1.0 / attributes.Height, true);
-            // attributes.Height / 2 is integer division, so for an odd height of 5 the flip axis
-            // lies at 2, not 2.5.
-            matrix = ZLD.O(matrix, 0.0, attributes.Height / 2, true);
+            // The half height is computed in floating point, so for an odd height of 5 the flip
+            // axis lies at 2.5.
+            matrix = ZLD.O(matrix, 0.0, attributes.Height / 2.0, true);
             matrix = ZLD.N(matrix, 1.0, -1.0, true);
-            matrix = ZLD.O(matrix, 0.0, -attributes.Height / 2, true);
+            matrix = ZLD.O(matrix, 0.0, -attributes.Height / 2.0, true);
             this.Transform = KQD.QB(matrix);
             bool isMask = false;
             bool isColorMasked = false;
@@ -260,9 +260,9 @@ namespace A
             byte[] data = source.GetData();
             int components = colorSpace != null ? colorSpace.ColorComponents : 1;
             int bitsPerComponent = attributes.BitsPerComponent;
-            // Sub-8-bit single-component data is widened to 8 bits per sample before the page is
-            // built. Only a depth of exactly 1 is actually expanded.
-            if (bitsPerComponent < 8 && components == 1)
+            // 1-bit single-component data is widened to 8 bits per sample before the page is
+            // built. Other depths are passed on as they are.
+            if (bitsPerComponent == 1 && components == 1)
             {
                 data = this.ExpandOneBitSamples(data, attributes, decode);
                 bitsPerComponent = 8;
