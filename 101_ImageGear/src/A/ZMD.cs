@@ -80,8 +80,8 @@ namespace A
                 {
                     ImGearPDFBasObj B = (A as ImGearPDFBasDict).GDB(new ImGearPDFAtom(JRD.B(869)));
                     // Three keys are tried in order, and the first entry that is not null is used.
-                    if (B is ImGearPDFBasNull) B = (A as ImGearPDFBasDict).GDB(new ImGearPDFAtom(JRD.B(890)));
-                    if (B is ImGearPDFBasNull) B = (A as ImGearPDFBasDict).GDB(new ImGearPDFAtom(JRD.B(913)));
+                    if (B is ImGearPDFBasNull) { B.Dispose(); B = (A as ImGearPDFBasDict).GDB(new ImGearPDFAtom(JRD.B(890))); }
+                    if (B is ImGearPDFBasNull) { B.Dispose(); B = (A as ImGearPDFBasDict).GDB(new ImGearPDFAtom(JRD.B(913))); }
                     {
                         if (B is ImGearPDFBasArray)
                         {
