@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace A
@@ -162,10 +163,10 @@ namespace A
 				// Each item reuses its own prepared state element, which is moved into this text
 				// node by AppendChild.
 				stateXml.InnerText = item.Text.ToString();
-				// ToString uses the current culture, so the decimal separator follows the thread's
-				// culture settings.
-				stateXml.SetAttribute("x", item.X.ToString());
-				stateXml.SetAttribute("y", item.Y.ToString());
+				// ToString uses the invariant culture, so the decimal separator is always a period
+				// whatever the thread's culture settings.
+				stateXml.SetAttribute("x", item.X.ToString(CultureInfo.InvariantCulture));
+				stateXml.SetAttribute("y", item.Y.ToString(CultureInfo.InvariantCulture));
 				xmlElement2.AppendChild(stateXml);
 			}
 			xmlElement.AppendChild(xmlElement2);
