@@ -391,9 +391,8 @@ namespace ImageGear.Formats.PDF
       {
          try
          {
-            // The length here is in bytes: six elements give 24. The matte and colour mask setters
-            // pass an element count instead.
-            CPDEImage_SetDecodeArray(_elementObj, decodeArray, decodeArray.Length * Marshal.SizeOf(typeof(int)));
+            // The length here is the element count, as in the matte and colour mask setters.
+            CPDEImage_SetDecodeArray(_elementObj, decodeArray, decodeArray.Length);
          }
          catch(Exception ex)
          {
@@ -831,18 +830,18 @@ namespace ImageGear.Formats.PDF
                      igPage.DIB.UpdateRowFrom(0,i,imGearPixels);
                      break;
                   case 2:// 1-2/1-4
-                     // Masks and shifts for the four 2-bit fields of a byte, lowest bits first:
-                     // masks 0x03, 0x0C, 0x30, 0xC0 with shifts 0, 2, 4, 6.
+                     // Masks and shifts for the four 2-bit fields of a byte, highest bits first:
+                     // masks 0xC0, 0x30, 0x0C, 0x03 with shifts 6, 4, 2, 0.
                      int[] bitFlag =new int[4];
                      int[] bitIdx  =new int[4];
                      {
                         // 1-2
-                        //0000 0011|0000 1100|0011 0000|1100 0000
-                        int temp=0x03;
-                        int bitTemp=0;
+                        //1100 0000|0011 0000|0000 1100|0000 0011
+                        int temp=0xC0;
+                        int bitTemp=6;
                         for (int n=0;n<4;n++){
-                           bitFlag[n] =temp;  temp<<=2;
-                           bitIdx[n]  =bitTemp;  bitTemp+=2;
+                           bitFlag[n] =temp;  temp>>=2;
+                           bitIdx[n]  =bitTemp;  bitTemp-=2;
                         }
                      }
 
@@ -873,7 +872,7 @@ namespace ImageGear.Formats.PDF
                         row =igPage.DIB.GetRaster(i);
                         // Each 16-bit sample is built from two source bytes, one short per pixel.
                         for (int j = 0; j < igPage.DIB.Width; j++)
-                           ((short[])row.Content)[row.Offset+j]=((short)((data[srcSpan*i+j*2])+(data[srcSpan*i+j*2+1])<<8));
+                           ((short[])row.Content)[row.Offset+j]=((short)((data[srcSpan*i+j*2]<<8)|(data[srcSpan*i+j*2+1])));
                      }
                      else{
                         // 8-8
