@@ -105,15 +105,7 @@ namespace GalraNo.Manager.Api.UserSecurity
                 this.Session.GetContext<ApiContext>().ProviderId = providerId;
                 base.Session.ProductId = GalraNo.iFX.Contract.SourceApplication.Gold;
 
-                TimeZoneSettings timeZoneSettings;
-                using (var engine = base.CreateService<ITimeZoneSettingsEngine>())
-                {
-                    timeZoneSettings = engine.GetTimeZoneSettings(timeZone);
-                }
-                this.Session.GetContext<ApiContext>().TimeZoneSettings = timeZoneSettings;
-                base.Session.TimeZonesEnabled = timeZoneSettings.TimeZonesEnabled;
-                base.Session.TimeZoneReferenceId = timeZoneSettings.TimeZoneReferenceId;
-                base.Session.TimeZone = timeZone;
+                LoadTimeZone(timeZone);
 
                 LoadPermissions();
             }
@@ -299,15 +291,7 @@ namespace GalraNo.Manager.Api.UserSecurity
                 this.Session.GetContext<ApiContext>().ProviderId = providerId;
                 base.Session.ProductId = GalraNo.iFX.Contract.SourceApplication.Gold;
 
-                TimeZoneSettings timeZoneSettings;
-                using (var engine = base.CreateService<ITimeZoneSettingsEngine>())
-                {
-                    timeZoneSettings = engine.GetTimeZoneSettings(timeZone);
-                }
-                this.Session.GetContext<ApiContext>().TimeZoneSettings = timeZoneSettings;
-                base.Session.TimeZonesEnabled = timeZoneSettings.TimeZonesEnabled;
-                base.Session.TimeZoneReferenceId = timeZoneSettings.TimeZoneReferenceId;
-                base.Session.TimeZone = timeZone;
+                LoadTimeZone(timeZone);
 
                 LoadPermissions();
                 this.WriteSuccessfulLoginEventToLogs();
@@ -351,6 +335,22 @@ namespace GalraNo.Manager.Api.UserSecurity
                       ++_attemptNumber,
                       loginId,
                       string.Empty);
+        }
+
+        /// <summary>
+        /// Puts the time-zone settings for the selected time zone into the session.
+        /// </summary>
+        private void LoadTimeZone(string timeZone)
+        {
+            TimeZoneSettings timeZoneSettings;
+            using (var engine = base.CreateService<ITimeZoneSettingsEngine>())
+            {
+                timeZoneSettings = engine.GetTimeZoneSettings(timeZone);
+            }
+            this.Session.GetContext<ApiContext>().TimeZoneSettings = timeZoneSettings;
+            base.Session.TimeZonesEnabled = timeZoneSettings.TimeZonesEnabled;
+            base.Session.TimeZoneReferenceId = timeZoneSettings.TimeZoneReferenceId;
+            base.Session.TimeZone = timeZone;
         }
 
         /// <summary>
