@@ -192,7 +192,7 @@ namespace A
                 {
                     gzip.Write(this.data, (int)table.Offset, (int)table.OrigLength);
                 }
-                uint adler = Adler32(this.data, (int)table.Offset, (int)table.OrigLength);
+                uint adler = (uint)IVB.TB(1, this.data, (int)table.Offset, (int)table.OrigLength);
                 ms.WriteByte((byte)(adler >> 24));
                 ms.WriteByte((byte)(adler >> 16));
                 ms.WriteByte((byte)(adler >> 8));
@@ -211,17 +211,6 @@ namespace A
                     table.Data[i] = (byte)(this.data[table.Offset + i]);
                 }
             }
-        }
-
-        private static uint Adler32(byte[] bytes, int offset, int count)
-        {
-            uint a = 1, b = 0;
-            for (int i = offset; i < offset + count; i++)
-            {
-                a = (a + bytes[i]) % 65521;
-                b = (b + a) % 65521;
-            }
-            return (b << 16) | a;
         }
 
         private uint ReadUInt32()
