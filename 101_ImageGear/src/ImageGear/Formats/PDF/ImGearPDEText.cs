@@ -574,7 +574,7 @@ public ImGearPDETextItem GetItem(int index) {
         double result = 1;
         try {
                 result = ImGearPDF.FixedToDouble(
-                CPDEText_GetStrokeOpacity(PDFPtr, (uint)options, index));
+                CPDEText_GetStrokeOpacity(PDFPtr, index, (uint)options));
             }
         catch(Exception ex) {
                 DealExceptions(ex);
@@ -586,7 +586,7 @@ public ImGearPDETextItem GetItem(int index) {
         double result = 1;
         try {
                 result = ImGearPDF.FixedToDouble(
-                CPDEText_GetFillOpacity(PDFPtr, (uint)options, index));
+                CPDEText_GetFillOpacity(PDFPtr, index, (uint)options));
             }
         catch(Exception ex) {
                 DealExceptions(ex);
