@@ -238,7 +238,7 @@ namespace ImageGear.Formats.PDF
 				{
 					HandleException(ex);
 				}
-				return title.ToString();
+				return title != null ? title.ToString() : null;
 			}
 			set
 			{
@@ -556,14 +556,17 @@ namespace ImageGear.Formats.PDF
 				switch (color.ChannelCount)
 				{
 					case 1:
+						rgb.ColorType = COLORTYPE.GRAY;
 						rgb.color[0] = color[0];
 						break;
 					case 3:
+						rgb.ColorType = COLORTYPE.RGB;
 						rgb.color[0] = color[0];
 						rgb.color[1] = color[1];
 						rgb.color[2] = color[2];
 						break;
 					case 4:
+						rgb.ColorType = COLORTYPE.CMYK;
 						rgb.color[0] = color[0];
 						rgb.color[1] = color[1];
 						rgb.color[2] = color[2];
