@@ -193,6 +193,8 @@ namespace ImageGear.Formats.PDF
 			NTFile nTFile2 = null;
 			int num = 0;
 			bool flag = true;
+			try
+			{
 			// A page that is already PDF is copied from its own native file, and that file stays
 			// owned by the page, so the flag keeps it from being disposed below.
 			if (page is ImGearPDFPage)
@@ -245,11 +247,15 @@ namespace ImageGear.Formats.PDF
 			// old content that was read above.
 			io.Reset();
 			nTFile.Save(imGearPDFFormatParameters.PSType, imGearPDFFormatParameters.PSLevel, imGearPDFFormatParameters.TextEncoding, io);
-			if (flag)
-			{
-				nTFile2.Dispose();
 			}
-			nTFile.Dispose();
+			finally
+			{
+				if (flag && nTFile2 != null)
+				{
+					nTFile2.Dispose();
+				}
+				nTFile.Dispose();
+			}
 		}
 
 		/// <summary>
