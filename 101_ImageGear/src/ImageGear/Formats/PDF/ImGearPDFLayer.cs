@@ -289,6 +289,7 @@ namespace ImageGear.Formats.PDF
       // This factory has no try/catch, so native exceptions reach the caller directly. A zero
       // handle from create yields null.
       IntPtr hLayer = CPDOCG_Create(document.ptr, str.ptr);
+      str.Dispose();
       if (hLayer != IntPtr.Zero)
       {
         layer = new ImGearPDFLayer(hLayer);
