@@ -70,14 +70,20 @@ namespace ImageGear.Formats.PDF
                 // The native report is copied into a managed tree before any fixer runs, so the
                 // fixers work on managed objects and the native report can be deleted right after.
                 IntPtr rep = CPDFPreflight_VerifyAndFix(_handle, options._handle);
-                report = getReport(rep);
-                // Reset before walking the tree; an INCOMPLIANT_PAGE node sets it and every later
-                // fixer sees that page until another page node overwrites it.
-                _badPageNumber = -1;
-                fixReport(report, _doc, options);
-                // Deleted only after getReport and fixReport are done with it; if either throws,
-                // this call is skipped.
-                CPDFPreflightReport_Delete(rep);
+                try
+                {
+                    report = getReport(rep);
+                    // Reset before walking the tree; an INCOMPLIANT_PAGE node sets it and every later
+                    // fixer sees that page until another page node overwrites it.
+                    _badPageNumber = -1;
+                    fixReport(report, _doc, options);
+                }
+                finally
+                {
+                    // Deleted only after getReport and fixReport are done with it, even if either
+                    // throws.
+                    CPDFPreflightReport_Delete(rep);
+                }
                 // Status roll-up must come after the fixers, since fixers may turn a record's code
                 // into CONFORMS and mark it Fixed.
                 setReportStatusCode(report);
