@@ -84,7 +84,9 @@ namespace ImageGear.Formats.PDF
 						ImGearPDEImage imGearPDEImage = (ImGearPDEImage)element;
 						ImGearPDEColorSpace colorSpace = imGearPDEImage.GetColorSpace();
 						// This always reports false, so every image is converted.
-						if (!this.IsMatchingProfile(colorSpace, options.OutputIntentColorProfile))
+						bool isMatching = this.IsMatchingProfile(colorSpace, options.OutputIntentColorProfile);
+						colorSpace.Dispose();
+						if (!isMatching)
 						{
 							ImGearPage imGearPage = this.CreatePageFromImage(imGearPDEImage);
 							if (imGearPage == null)
@@ -119,12 +121,17 @@ namespace ImageGear.Formats.PDF
 							imGearPDEImage.GetDictionary().PutInt(new ImGearPDFAtom(ImGearStrings.Get(18707)), false, imGearPage.DIB.BitsPerChannel);
 							byte[] array2 = ImGearPDFPreflightFixerCMYK.Compress(array);
 							// DeflateStream writes raw deflate data with no zlib header, so the
-							// two-byte zlib header 0x78 0x9C is put in front. No Adler-32 trailer
-							// is added.
-							byte[] array3 = new byte[array2.Length + 2];
+							// two-byte zlib header 0x78 0x9C is put in front, and the Adler-32
+							// checksum of the uncompressed data is appended big-endian.
+							byte[] array3 = new byte[array2.Length + 6];
 							array3[0] = 120;
 							array3[1] = 156;
 							array2.CopyTo(array3, 2);
+							int adler = A.IVB.TB(1, array, 0, array.Length);
+							array3[array2.Length + 2] = (byte)(adler >> 24);
+							array3[array2.Length + 3] = (byte)(adler >> 16);
+							array3[array2.Length + 4] = (byte)(adler >> 8);
+							array3[array2.Length + 5] = (byte)adler;
 							imGearPDEImage.SetData(ImGearPDEImageDataFlags.ENCODED, array3);
 							imGearPDEImage.GetDictionary().PutName(new ImGearPDFAtom(ImGearStrings.Get(19878)), false, new ImGearPDFAtom(ImGearStrings.Get(1573)));
 						}
@@ -160,21 +167,22 @@ namespace ImageGear.Formats.PDF
 		}
 
 		/// <summary>
-		/// The output buffer is fixed at 25,000,000 bytes and the data is read with one Read call.
-		/// Longer output is cut off, the trailing bytes stay zero, and the returned buffer is
-		/// always full size.
+		/// The whole output is read until the stream ends, and the returned buffer is exactly
+		/// as long as the decompressed data.
 		/// </summary>
 		public static byte[] Decompress(byte[] data)
 		{
-			byte[] array = new byte[25000000];
 			using (MemoryStream memoryStream = new MemoryStream(data))
 			{
 				using (DeflateStream deflateStream = new DeflateStream(memoryStream, CompressionMode.Decompress))
 				{
-					int num = deflateStream.Read(array, 0, 25000000);
+					using (MemoryStream output = new MemoryStream())
+					{
+						deflateStream.CopyTo(output);
+						return output.ToArray();
+					}
 				}
 			}
-			return array;
 		}
 
 		private ImGearPDFBasArray CreateOutputIntents(ImGearPDFDocument document, ImGearPDFPreflightConvertOptions options)
@@ -241,7 +249,7 @@ namespace ImageGear.Formats.PDF
 
 		/// <summary>
 		/// The bit depth picks the layout: 1, 4 and 8 bits are gray or paletted, 9 to 16 are
-		/// single-channel gray, 24 is BGR and 32 is CMYK. Other depths fall through with no channel
+		/// single-channel gray, 24 is RGB and 32 is CMYK. Other depths fall through with no channel
 		/// array.
 		/// </summary>
 		private static ImGearPage CreateRasterPage(int width, int height, int bitDepth, byte[] data, byte[] colorTable, int[] decode)
@@ -292,7 +300,7 @@ namespace ImageGear.Formats.PDF
 					8,
 					8
 				};
-				imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.BGR);
+				imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
 				break;
 			case 32:
 				array = new int[]
@@ -361,12 +369,12 @@ namespace ImageGear.Formats.PDF
 					}
 					break;
 				}
-				// Each source byte holds two 4-bit samples; even pixels take the low nibble and
-				// odd pixels the high nibble.
+				// Each source byte holds two 4-bit samples; even pixels take the high nibble and
+				// odd pixels the low nibble.
 				case 4:
 					for (int l = 0; l < imGearPage.DIB.Width; l++)
 					{
-						((byte[])raster.Content)[raster.Offset + l] = (byte)((l % 2 > 0) ? ((data[num + l / 2] & 240) >> 4) : (data[num + l / 2] & 15));
+						((byte[])raster.Content)[raster.Offset + l] = (byte)((l % 2 > 0) ? (data[num + l / 2] & 15) : ((data[num + l / 2] & 240) >> 4));
 					}
 					break;
 				default:
