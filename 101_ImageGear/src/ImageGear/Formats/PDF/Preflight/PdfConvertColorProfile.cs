@@ -48,7 +48,7 @@ namespace ImageGear.Formats.PDF.Preflight
             if (options.OutputIntentColorProfile.ColorSpace == ImGearColorSpaceIDs.CMYK)
                 pdfColorSpaceId = 4;
             else if (options.OutputIntentColorProfile.ColorSpace == ImGearColorSpaceIDs.RGB)
-                pdfColorSpaceId = 1;
+                pdfColorSpaceId = 3;
 
             return pdfColorSpaceId;
         }
@@ -139,11 +139,16 @@ namespace ImageGear.Formats.PDF.Preflight
                                 image.GetDictionary().PutInt(new ImGearPDFAtom(PDFDefines.PDFC_BITSPERCOMPONENT), false, m_Page.DIB.BitsPerChannel);
 
                                 byte[] compressed_data = Compress(imgData);
-                                byte[] final_data = new byte[compressed_data.Length + 2];
+                                byte[] final_data = new byte[compressed_data.Length + 6];
                                 // DeflateStream writes raw deflate data. The two leading bytes
                                 // form the zlib header that a FlateDecode stream starts with.
                                 final_data[0] = 0x78; final_data[1] = 0x9c;
                                 compressed_data.CopyTo(final_data, 2);
+                                int adler = A.IVB.TB(1, imgData, 0, imgData.Length);
+                                final_data[final_data.Length - 4] = (byte)(adler >> 24);
+                                final_data[final_data.Length - 3] = (byte)(adler >> 16);
+                                final_data[final_data.Length - 2] = (byte)(adler >> 8);
+                                final_data[final_data.Length - 1] = (byte)adler;
                                 image.SetData(ImGearPDEImageDataFlags.ENCODED, final_data);
 
                                 // The Filter entry must name FlateDecode to match the encoded data
@@ -204,12 +209,16 @@ namespace ImageGear.Formats.PDF.Preflight
 
         public static byte[] DeCompress(Byte[] data)
         {
-            Byte[] dataBytes = new Byte[25000000];
+            Byte[] dataBytes;
             using (MemoryStream ms = new MemoryStream(data))
             {
                 using (DeflateStream ds = new DeflateStream(ms, CompressionMode.Decompress))
                 {
-                    ds.Read(dataBytes, 0, 25000000);
+                    using (MemoryStream output = new MemoryStream())
+                    {
+                        ds.CopyTo(output);
+                        dataBytes = output.ToArray();
+                    }
                 }
             }
             return dataBytes;
