@@ -730,7 +730,7 @@ namespace ImageGear.Formats.PDF.Preflight
                 string psFontName = pdfFontName;
 
                 // The quoted PDF name comes first, followed by one generic family chosen below.
-                string toReturn = "'" + psFontName + "'";
+                string toReturn = "'" + psFontName + "', ";
 
                 // See if this font is a branded named we mapped to some other name
                 string newGenericName = AdjustGenericFontName(psFontName);
