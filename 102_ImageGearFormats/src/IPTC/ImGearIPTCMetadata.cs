@@ -2813,7 +2813,7 @@ namespace ImageGear.Formats.IPTC
 				// Under the default unchecked context the cast to uint keeps only the low 32 bits.
 				// For example, 4294967296 would be stored as 0.
 				if (child != null)
-					child.SetTagAsUInt32Array(ImGearMetadataFormats.IPTCPhotoRecord, ImGearIPTCRecord7PreObjDatasetTags.MaxSubfileSize, PTHConvertValueToU32Array( value == null ? null : (uint?)value ));
+					child.SetTagAsUInt32Array(ImGearMetadataFormats.IPTCPrenObjectDescritorData, ImGearIPTCRecord7PreObjDatasetTags.MaxSubfileSize, PTHConvertValueToU32Array( value == null ? null : (uint?)value ));
 			}
 		}
 		#endregion
@@ -2839,7 +2839,7 @@ namespace ImageGear.Formats.IPTC
 
 				ImGearMetadataTree child = GetSubTree(7);
 				if (child != null)
-					child.SetTagAsUInt32Array(ImGearMetadataFormats.IPTCPhotoRecord, ImGearIPTCRecord7PreObjDatasetTags.ObjectDataSizeAnnounced, PTHConvertValueToU32Array( value == null ? null : (uint?)value ));
+					child.SetTagAsUInt32Array(ImGearMetadataFormats.IPTCPrenObjectDescritorData, ImGearIPTCRecord7PreObjDatasetTags.ObjectDataSizeAnnounced, PTHConvertValueToU32Array( value == null ? null : (uint?)value ));
 			}
 		}
 		#endregion
@@ -2865,7 +2865,7 @@ namespace ImageGear.Formats.IPTC
 
 				ImGearMetadataTree child = GetSubTree(7);
 				if (child != null)
-					child.SetTagAsUInt32Array(ImGearMetadataFormats.IPTCPhotoRecord, ImGearIPTCRecord7PreObjDatasetTags.MaximumObjectDataSize, PTHConvertValueToU32Array( value == null ? null : (uint?)value ));
+					child.SetTagAsUInt32Array(ImGearMetadataFormats.IPTCPrenObjectDescritorData, ImGearIPTCRecord7PreObjDatasetTags.MaximumObjectDataSize, PTHConvertValueToU32Array( value == null ? null : (uint?)value ));
 			}
 		}
 		#endregion
@@ -3004,12 +3004,12 @@ namespace ImageGear.Formats.IPTC
 		#endregion
 		#region ImGearIPTCMetadata.PTHConvertStringToObjectCycle null-aware ************************
 		/// <summary>
-		/// Accepts only a single character from "amp". Any accepted character other than 'p' gives
-		/// Morning.
+		/// Accepts only a single character from "ambp". 'p' gives Evening, 'b' gives Both, and any
+		/// other accepted character gives Morning.
 		/// </summary>
 		internal ImGearIPTCObjectCycle? PTHConvertStringToObjectCycle(string cycle)
 		{
-			string validChars = "amp";
+			string validChars = "ambp";
 
 			if (cycle == null)
 				return null;
@@ -3018,8 +3018,8 @@ namespace ImageGear.Formats.IPTC
 			if (validChars.IndexOf(cycle) < 0)
 				return null;
 
-			// Morning is the default because only the 'p' check changes the result for accepted
-			// input.
+			// Morning is the default because only the 'p' and 'b' checks change the result for
+			// accepted input.
 			ImGearIPTCObjectCycle retVal = ImGearIPTCObjectCycle.Morning;
 			if (cycle.IndexOf('p') == 0)
 				retVal = ImGearIPTCObjectCycle.Evening;
