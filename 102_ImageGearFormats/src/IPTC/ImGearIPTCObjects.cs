@@ -248,7 +248,7 @@ namespace ImageGear.Formats.IPTC
 
         internal static Object FromString(string StrBuffer)
         {
-            string colours = "AQSWRSVXZ";
+            string colours = "ACMWRSTVX";
 
             if (StrBuffer == null) { return null; }
             if (StrBuffer.Length < 2) { return null; }
