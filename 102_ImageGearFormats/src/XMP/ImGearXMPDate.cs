@@ -135,15 +135,15 @@ namespace ImageGear.Formats.XMP
                                     {
                                         value += MUD.B(4918) + string.Format(MUD.B(2753), Fraction.Value);
                                     }
-                                    // The offset sign is chosen from the hour value. The hour
-                                    // itself is then formatted with its own sign still attached.
+                                    // The offset sign is chosen from the hour value. The hour and
+                                    // minute are then formatted without their own signs.
                                     if (null != ZoneOffsetHour)
                                     {
                                         string zone = (ZoneOffsetHour.Value < 0) ? MUD.B(4899) : MUD.B(4921);
-                                        value += zone + string.Format(MUD.B(4902), ZoneOffsetHour.Value);
+                                        value += zone + string.Format(MUD.B(4902), Math.Abs(ZoneOffsetHour.Value));
                                         if (null != ZoneOffsetMinute)
                                         {
-                                            value += MUD.B(4915) + string.Format(MUD.B(4902), ZoneOffsetMinute.Value);
+                                            value += MUD.B(4915) + string.Format(MUD.B(4902), Math.Abs(ZoneOffsetMinute.Value));
                                         }
                                     }
                                 }
@@ -466,8 +466,8 @@ namespace ImageGear.Formats.XMP
             {
                 if (null != value)
                 {
-                    // Only non-negative minutes pass this check.
-                    if (value.Value < 0 || value.Value > 59)
+                    // Allows a signed offset from -59 to 59 minutes.
+                    if (value.Value < -59 || value.Value > 59)
                     {
                         ImGearException.ThrowError(ImGearErrorCodes.IMG_ERR_BADARGUMENT);
                     }
