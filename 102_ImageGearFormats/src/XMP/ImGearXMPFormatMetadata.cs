@@ -725,6 +725,12 @@ namespace ImageGear.Formats.XMP
 		internal void SetStructureFields(string prefix, string name, string fieldPrefix, string fieldNamespace, ImGearXMPKeyValue[] fields)
 		{
 			string qualifiedName = string.Format(MUD.B(1), prefix, name);
+			// A null field list only removes the property.
+			if (fields == null)
+			{
+				RemovePropertyNode(qualifiedName);
+				return;
+			}
 			ImGearMetadataTree descriptionNode = I.L(new HL[] { new HL(ImGearMetadataFormats.XMP, ImGearXMPTagIDs.DESCRIPTION) });
 			descriptionNode.Children.Remove(qualifiedName);
 			ImGearMetadataTree propertyNode = new ImGearMetadataTree(ImGearMetadataFormats.XMP, (int)ImGearXMPTagIDs.PROPERTY, qualifiedName);
