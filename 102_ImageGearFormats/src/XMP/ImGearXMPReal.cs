@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ImageGear.Core;
 
 namespace ImageGear.Formats.XMP
@@ -31,6 +32,7 @@ namespace ImageGear.Formats.XMP
         /// <param name="binRep">Qualifier. Not supported at this time.</param>
         public ImGearXMPReal(double value, string binRep)
         {
+            this.value = value;
         }
 
         /// <summary>
@@ -72,9 +74,9 @@ namespace ImageGear.Formats.XMP
 
             try
             {
-                // double.Parse follows the current culture, so decimal separators depend on the
+                // XMP reals use the invariant culture, so the decimal separator does not depend on the
                 // thread's culture.
-                r = new ImGearXMPReal(double.Parse(str));
+                r = new ImGearXMPReal(double.Parse(str, CultureInfo.InvariantCulture));
             }
             catch (FormatException)
             {
