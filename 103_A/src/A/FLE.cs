@@ -139,6 +139,7 @@ namespace A {
    TextAlignment alignment = textInfo.D;
    builder.R = fontSize;
    builder.M = family;
+   builder.N = style;
    builder.O = weight;
    builder.P = stretch;
    builder.Q = brush;

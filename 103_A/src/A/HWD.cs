@@ -8,7 +8,7 @@ namespace A
 {
 	/// <summary>
 	/// Lays text along a path (a textPath): S starts, T adds a run in the font and brush set
-	/// before it (R size, M family, O weight, P stretch, Q brush), V draws the runs along the path
+	/// before it (R size, M family, N style, O weight, P stretch, Q brush), V draws the runs along the path
 	/// from the start offset, each character turned to the path's direction, U ends. A run that
 	/// goes past the path's end is cut there.
 	/// </summary>
@@ -19,6 +19,8 @@ namespace A
 		public double R { get; set; }
 
 		public FontFamily M { get; set; }
+
+		public FontStyle N { get; set; }
 
 		public FontWeight O { get; set; }
 
@@ -33,7 +35,7 @@ namespace A
 
 		public void T(string text, Point origin)
 		{
-			Typeface typeface = new Typeface(this.M ?? new FontFamily("Arial"), FontStyles.Normal, this.O, this.P);
+			Typeface typeface = new Typeface(this.M ?? new FontFamily("Arial"), this.N, this.O, this.P);
 			foreach (char character in text)
 			{
 				this.characters.Add(new FormattedText(character.ToString(), CultureInfo.InvariantCulture, FlowDirection.LeftToRight, typeface, this.R, this.Q ?? Brushes.Black, 1.0));
