@@ -842,7 +842,7 @@ namespace A
                 {
                     if (isVertical)
                     {
-                        xy.X = xy.X + offsetValue;
+                        xy.X = xy.X - offsetValue;
                         if (isDy)
                         {
                             RenderSingleLineTextV(altGlyphNode, ref xy, XZD.U(altGlyphNode, child), dy, textTSpanCtx);
@@ -851,7 +851,7 @@ namespace A
                         {
                             RenderTextRunV(altGlyphNode, ref xy, XZD.U(altGlyphNode, child), dy, textTSpanCtx);
                         }
-                        xy.X -= offsetValue;
+                        xy.X += offsetValue;
                     }
                     else
                     {
