@@ -76,6 +76,18 @@ namespace ImageGear.Vector.Tests
         }
 
         [Fact]
+        public void DgnElementMarkedDeletedIsNotLoaded()
+        {
+            MemoryStream dgn = MakeDgnWithOneLine(100000, 200000, 400000, 600000);
+            // The high bit of the element's type byte marks it deleted.
+            dgn.GetBuffer()[1537] |= 0x80;
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(dgn, 0);
+
+            ImGearVectorEntityCont content = ((ImGearVectorEntityBlock)page.VectorData.GetContent()).GetEntityCont();
+            Assert.Equal(0, content.Count);
+        }
+
+        [Fact]
         public void DgnPageRasterizesItsLineOverTheBackground()
         {
             ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(MakeDgnWithOneLine(100000, 200000, 400000, 600000), 0);

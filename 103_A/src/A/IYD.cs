@@ -240,7 +240,7 @@ namespace A
 			reader.SB(126L, EZ.B);
 			reader.VB(array, 0, 16);
 			string name = new string(this.ToChars(array));
-			if (array.Length == 0)
+			if (array[0] == 0)
 			{
 				name = IYD.DefaultBlockName;
 			}
@@ -261,7 +261,7 @@ namespace A
 			byte[] array = new byte[17];
 			reader.VB(array, 0, 16);
 			string name = new string(this.ToChars(array));
-			if (array.Length == 0)
+			if (array[0] == 0)
 			{
 				name = IYD.DefaultBlockName;
 			}
@@ -1221,7 +1221,7 @@ namespace A
 			header.Level = (ushort)(low & 63);
 			header.Complex = (ushort)((low & 128) >> 8);
 			header.Type = (ushort)(high & 127);
-			header.Deleted = (ushort)((high & 128) >> 8);
+			header.Deleted = (ushort)((high & 128) >> 7);
 			header.WordsToFollow = (ushort)this.ReadInt16(reader);
 			header.XLow = (uint)this.ReadInt32(reader);
 			header.YLow = (uint)this.ReadInt32(reader);
