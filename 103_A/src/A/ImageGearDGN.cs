@@ -180,8 +180,8 @@ using SharpVectors.Dom.Svg;
 
                     resultY = resultX;
 
-                    // Alignments listed in neither case keep transX at 0; transY below follows the
-                    // same rule.
+                    // Alignments listed in neither case align the min edges; transY below follows
+                    // the same rule.
                     switch (this.appliedMeetOrSlice2)
                     {
                         case DKE.J:
@@ -195,7 +195,11 @@ using SharpVectors.Dom.Svg;
                         case DKE.K:
                         case DKE.H:
                         case DKE.E:
-                            transX = B.H - A.H * resultX;
+                            transX = B.F + B.H - resultX * (A.F + A.H);
+                            break;
+
+                        default:
+                            transX = B.F - resultX * A.F;
                             break;
                     }
 
@@ -210,7 +214,11 @@ using SharpVectors.Dom.Svg;
                         case DKE.K:
                         case DKE.J:
                         case DKE.I:
-                            transY = B.I - A.I * resultY;
+                            transY = B.G + B.I - resultY * (A.G + A.I);
+                            break;
+
+                        default:
+                            transY = B.G - resultY * A.G;
                             break;
                     }
                 }
