@@ -145,7 +145,9 @@ namespace A {
                 .J, _tempMatrix.K, _tempMatrix.L, _tempMatrix.M, _tempMatrix.N);
             double num = ResolveLength(_pattern.FG.C as NDE, KDE.B, bounds);
             double num2 = ResolveLength(_pattern.GG.C as NDE, KDE.A, bounds);
-            m.Matrix.TranslatePrepend(num, num2);
+            System.Windows.Media.Matrix _offsetMatrix = m.Matrix;
+            _offsetMatrix.TranslatePrepend(num, num2);
+            m.Matrix = _offsetMatrix;
             return m;
         }
     }
