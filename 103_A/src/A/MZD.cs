@@ -218,12 +218,18 @@ namespace A
             xamlPath = Path.GetFullPath(xamlPath);
             _directory = new DirectoryInfo(Path.GetDirectoryName(xamlPath));
 
-            bool result = SaveInternal(xamlPath);
+            bool result;
+            try
+            {
+                result = SaveInternal(xamlPath);
+            }
+            finally
+            {
+                Y = overwriteXaml;
+                Z = overwriteGz;
 
-            Y = overwriteXaml;
-            Z = overwriteGz;
-
-            this._directory = tempDirectory;
+                this._directory = tempDirectory;
+            }
 
             return result;
         }
@@ -618,6 +624,7 @@ namespace A
                         {
                             // Keeps the partial file written by GUD under an added suffix, so the
                             // fallback can create a fresh file under the original name.
+                            File.Delete(xaml + YOE.B(3927));
                             File.Move(xaml, xaml + YOE.B(3927));
                         }
 
@@ -819,7 +826,9 @@ namespace A
 
             System.Windows.Media.DrawingVisual visual = new DrawingVisual();
             DrawingContext context = visual.RenderOpen();
+            context.PushTransform(new TranslateTransform(-rBnd.X, -rBnd.Y));
             context.DrawDrawing(this._drawing);
+            context.Pop();
             context.Close();
 
             System.Windows.Media.Imaging.RenderTargetBitmap bmp =
