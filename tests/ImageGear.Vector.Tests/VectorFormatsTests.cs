@@ -222,6 +222,25 @@ namespace ImageGear.Vector.Tests
         }
 
         [Fact]
+        public void MetafileCircleInTwentyFourBitCoordinatesKeepsItsRadius()
+        {
+            // As above, with VDC integer precision 24 set in the picture body before a circle of
+            // radius 300 about 5,5.
+            byte[] cgm =
+            {
+                0x00, 0x21, 0, 0, 0x10, 0x22, 0, 1, 0x00, 0x61, 0, 0,
+                0x20, 0xC8, 0, 0, 0, 0, 0x03, 0xE8, 0x03, 0xE8, 0x00, 0x80,
+                0x30, 0x22, 0, 24,
+                0x41, 0x89, 0, 0, 5, 0, 0, 5, 0, 0x01, 0x2C, 0,
+                0x00, 0xA0, 0x00, 0x40,
+            };
+            ImGearVectPage page = (ImGearVectPage)ImGearFileFormats.LoadPage(new MemoryStream(cgm), 0);
+
+            ImGearVectorEntityCont content = ((ImGearVectorEntityBlock)page.VectorData.GetContent()).GetEntityCont();
+            Assert.Equal(300f, ((ImGearVectorEntityEllipse)content.GetEntity(0)).RadiusY);
+        }
+
+        [Fact]
         public void DxfFactoryRefusesWithoutLicence()
         {
             Assert.Throws<ImGearException>(() => ImGearCAD.CreateDXFFormat());

@@ -893,13 +893,13 @@ namespace A
                         value.E = 0u;
                         ReadBits(reader, bits, buffer);
                         value.C = buffer[0];
-                        value.D = buffer[1];
+                        value.B = buffer[1];
                         value.A = buffer[2];
-                        value.B = buffer[3];
+                        value.D = buffer[3];
                         result = (int)value.E;
-                        if (result > 8388608)
+                        if (result >= 8388608)
                         {
-                            result = -(16777215 - result);
+                            result = -(16777216 - result);
                         }
 
                         break;
@@ -2131,9 +2131,10 @@ namespace A
             while (reader.PB - start < length)
             {
                 ushort flagIndex = (ushort)ReadWord(reader);
+                ushort flagValue = (ushort)ReadWord(reader);
                 if (flagIndex < 18)
                 {
-                    VB[flagIndex] = (ushort)ReadWord(reader);
+                    VB[flagIndex] = flagValue;
                 }
             }
         }
@@ -4347,7 +4348,7 @@ namespace A
                     transform[10] = transform[15] = 1f;
                     UUD.VE(segmentBlock, current);
                     SC(transform, current, transform);
-                    UUD.UE(segmentBlock, current);
+                    UUD.UE(segmentBlock, transform);
                     UUD.WE(segmentBlock, offset.m_x, offset.m_y, offset.m_z, 0);
                     UUD.GF(copyBlock, ref container);
                     UUD.CF(container, segmentBlock);
@@ -4488,7 +4489,7 @@ namespace A
                     continue;
                 }
 
-                if (readCount >= pointCount || (length & 0x8000) == 0)
+                if (readCount >= knotCount || (length & 0x8000) == 0)
                 {
                     break;
                 }
@@ -4560,12 +4561,10 @@ namespace A
             {
                 bool found = false;
                 int highestPriority = -1;
-                int selectedIndex = 0;
                 for (int i = 0; i < YB; i++)
                 {
                     if (XB[i].C > highestPriority && XB[i].C < priorityLimit)
                     {
-                        selectedIndex = i;
                         highestPriority = XB[i].C;
                         found = true;
                     }
@@ -4576,12 +4575,20 @@ namespace A
                     break;
                 }
 
-                segmentBlock = IntPtr.Zero;
-                UUD.GN(H, XB[selectedIndex].A, 0, ref blockIndex);
-                UUD.HN(H, blockIndex, ref segmentBlock);
-                if (segmentBlock != IntPtr.Zero)
+                for (int i = 0; i < YB; i++)
                 {
-                    UUD.CF(container, segmentBlock);
+                    if (XB[i].C != highestPriority)
+                    {
+                        continue;
+                    }
+
+                    segmentBlock = IntPtr.Zero;
+                    UUD.GN(H, XB[i].A, 0, ref blockIndex);
+                    UUD.HN(H, blockIndex, ref segmentBlock);
+                    if (segmentBlock != IntPtr.Zero)
+                    {
+                        UUD.CF(container, segmentBlock);
+                    }
                 }
 
                 priorityLimit = highestPriority;
