@@ -369,7 +369,21 @@ namespace A
 
                     int cHR = 0;
 
-                    GP(hVectPage, ref hPtr, ref cHR, ibwHead.OutputFormat);
+                    int gpRet = GP(hVectPage, ref hPtr, ref cHR, ibwHead.OutputFormat);
+                    if (gpRet != 0)
+                    {
+                        if (hPtr != IntPtr.Zero)
+                        {
+                            OZD.H(hPtr);
+                        }
+
+                        int iExtndPos = 0;
+                        byte[] bytesReason = new byte[1024];
+
+                        OZD.M(OZD.L() - 1, ref iExtndPos, bytesReason, bytesReason.Length);
+
+                        ImageGear.Core.ImGearException.ThrowError(ImGearErrorCodes.ERR_UNSUPPORTED, HEE.B(bytesReason));
+                    }
                     // cHR is the size the native writer reported for hPtr.
                     byte[] bytesData = new byte[cHR];
 
