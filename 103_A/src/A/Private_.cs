@@ -456,7 +456,7 @@ namespace A {
 				// spaces, fall through to the regular expression.
 				string[] parts = text.Split(' ');
 
-				if(parts.Length!=4) {
+				if(parts.Length!=4||text.IndexOf(',')>=0) {
 					parts = separator.Split(text);
 				}
 
