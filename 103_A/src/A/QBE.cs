@@ -63,14 +63,17 @@ namespace A
 			{
 				font = new System.Drawing.Font(YOE.B(9307), 48f, (B <= 400) ? System.Drawing.FontStyle.Regular : System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Pixel, 1);
 			}
-			System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero);
-			// The result of this first measurement is discarded; only the second one feeds the
-			// ratio.
-			graphics.MeasureString(YOE.B(1232), font);
-			System.Drawing.SizeF sizeF = graphics.MeasureString(YOE.B(15061), font);
-			// Width over height of the sample string, divided by 40, gives a width factor that
-			// does not depend on the 48-pixel size.
-			return sizeF.Width / sizeF.Height / 40f;
+			using (font)
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
+			{
+				// The result of this first measurement is discarded; only the second one feeds the
+				// ratio.
+				graphics.MeasureString(YOE.B(1232), font);
+				System.Drawing.SizeF sizeF = graphics.MeasureString(YOE.B(15061), font);
+				// Width over height of the sample string, divided by 40, gives a width factor that
+				// does not depend on the 48-pixel size.
+				return sizeF.Width / sizeF.Height / 40f;
+			}
 		}
 
 		internal int KC()
