@@ -350,9 +350,7 @@ namespace A
                 return false;
             }
 
-            InternalConvert(_drawingGroup, sourcePath, outPath);
-
-            return true;
+            return InternalConvert(_drawingGroup, sourcePath, outPath);
         }
 
         private bool InternalConvert(Stream sourceStream, string outPath)
@@ -398,7 +396,7 @@ namespace A
             // We don't have source file path
             bool result = InternalConvert(_drawingGroup, outPath, outPath);
 
-            return true;
+            return result;
         }
 
         private bool InternalConvert(XmlReader sourceReader, string outPath)
@@ -497,11 +495,17 @@ namespace A
                     _isWriterError = true;
                     if (_saveXaml)
                     {
-                        // The partial output is kept under a new name before rewriting. File.Move
-                        // throws if a file with that name already exists.
+                        // The partial output is kept under a new name before rewriting. An earlier
+                        // copy with that name is replaced.
                         if (File.Exists(outPath))
                         {
-                            File.Move(outPath, outPath + YOE.B(3927));
+                            string backupPath = outPath + YOE.B(3927);
+                            if (File.Exists(backupPath))
+                            {
+                                File.SetAttributes(backupPath, FileAttributes.Normal);
+                                File.Delete(backupPath);
+                            }
+                            File.Move(outPath, backupPath);
                         }
                         XmlWriterSettings settings = new XmlWriterSettings();
                         settings.Indent = true;
