@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -621,7 +622,7 @@ namespace A
 
 			while (i < text.Length)
 			{
-				if (buffer[offset + i] != (byte)text[i])
+				if (offset + i >= buffer.Length || buffer[offset + i] != (byte)text[i])
 				{
 					break;
 				}
@@ -702,10 +703,15 @@ namespace A
 			stream.VB(buffer, 0, length);
 			stream.SB(0L, EZ.A);
 
-			byte terminator = 0;
+			byte terminator = 3;
 
-			for (; buffer[pos] == 32; pos++)
+			for (; pos < length && buffer[pos] == 32; pos++)
 			{
+			}
+
+			if (pos + 1 >= length)
+			{
+				return false;
 			}
 
 			if (MatchesAt(buffer, pos, HeaderSignature))
@@ -750,14 +756,14 @@ namespace A
 				return false;
 			}
 
-			if (buffer[pos] == 63 && buffer[pos + 1] == 73 && buffer[pos + 2] == 37 && buffer[pos + 3] == 4)
+			if (pos + 3 < length && buffer[pos] == 63 && buffer[pos + 1] == 73 && buffer[pos + 2] == 37 && buffer[pos + 3] == 4)
 			{
 				return true;
 			}
 
 			length -= 2;
 
-			for (; buffer[pos] == 59; pos++)
+			for (; pos < length && buffer[pos] == 59; pos++)
 			{
 			}
 
@@ -1537,7 +1543,7 @@ namespace A
 
 				try
 				{
-					value = (float)Convert.ToDouble(TerminatedString(tokenBuffer));
+					value = (float)Convert.ToDouble(TerminatedString(tokenBuffer), CultureInfo.InvariantCulture);
 
 					if (c == ',' || c == ' ')
 					{
@@ -1800,15 +1806,20 @@ namespace A
 				tokenBuffer[length - 1] = '\0';
 				length = 0;
 
+				if (TerminatedString(tokenBuffer).Trim().Length == 0)
+				{
+					continue;
+				}
+
 				if (readingKind)
 				{
 					string text = TerminatedString(tokenBuffer);
-					kind = Convert.ToInt32(text);
+					kind = (int)Convert.ToDouble(text, CultureInfo.InvariantCulture);
 					readingKind = false;
 					continue;
 				}
 
-				value = Convert.ToInt32(TerminatedString(tokenBuffer));
+				value = (int)Convert.ToDouble(TerminatedString(tokenBuffer), CultureInfo.InvariantCulture);
 				readingKind = true;
 
 				switch (kind)
@@ -2311,7 +2322,10 @@ namespace A
 					}
 
 					status = UUD.AQ(vertices, ref index);
-					ArcEndOffset(centerX, centerY, startAngle, endAngle, ref vertex.m_point.m_x, ref vertex.m_point.m_y, ref vertex.m_point.m_z);
+					ArcEndOffset(radius, radius, startAngle, endAngle, ref vertex.m_point.m_x, ref vertex.m_point.m_y, ref vertex.m_point.m_z);
+					vertex.m_point.m_x += IC;
+					vertex.m_point.m_y += JC;
+					status = UUD.ZP(vertices, index, ref vertex);
 				}
 				else
 				{
@@ -2898,9 +2912,9 @@ namespace A
 					float width = KB - IB;
 					float height = LB - JB;
 					float diagonal = (float)Math.Sqrt(width * width + height * height);
-					float patternLength = 0.04f;
+					float patternLength = 4f;
 					ReadNumber(stream, ref patternLength);
-					QB = patternLength * diagonal;
+					QB = patternLength / 100f * diagonal;
 				}
 			}
 		}
@@ -2972,6 +2986,9 @@ namespace A
 			}
 
 			int pointsStatus = UUD.GI(curve, ref points);
+			float startX = IC;
+			float startY = JC;
+			int segmentPoint = 0;
 
 			do
 			{
@@ -2980,7 +2997,14 @@ namespace A
 				if (result == 0)
 				{
 					result = (int)ReadNumber(stream, ref dy);
-					MoveTo(IC + dx, JC + dy);
+					MoveTo(startX + dx, startY + dy);
+
+					if (++segmentPoint == 3)
+					{
+						startX = IC;
+						startY = JC;
+						segmentPoint = 0;
+					}
 
 					if (CC && !XB)
 					{
@@ -3344,7 +3368,7 @@ namespace A
 				int status = UUD.GF(Q, ref group);
 				status = UUD.FN(P, ImGearVectEntities.ARC, YOE.B(29880), ref arc);
 				status = UUD.CF(group, arc);
-				status = UUD.ZO(arc, CreateLineStyle());
+				status = UUD.ZO(arc, CreateFillPattern());
 				color = CurrentColor();
 				status = UUD.XO(arc, ref color);
 				center.m_x = IC;
@@ -3413,7 +3437,7 @@ namespace A
 				height = 0f - height;
 			}
 
-			AB.F = (float)Math.Atan2(width * rise, height * run);
+			AB.F = (float)Math.Atan2(height * rise, width * run);
 		}
 
 		private void PolygonMode(FH stream)
@@ -3686,18 +3710,18 @@ namespace A
 				color = CurrentColor();
 				status = UUD.WO(line, ref color);
 
-				float width = KB - IB;
+				float height = LB - JB;
 
-				if (width < 0f)
+				if (height < 0f)
 				{
-					width = 0f - width;
+					height = 0f - height;
 				}
 
-				point.m_x = IC - NB * width;
-				point.m_y = JC;
+				point.m_x = IC;
+				point.m_y = JC - NB * height / 100f;
 				status = UUD.EQ(line, ref point);
-				point.m_x = IC + MB * width;
-				point.m_y = JC;
+				point.m_x = IC;
+				point.m_y = JC + MB * height / 100f;
 				status = UUD.GQ(line, ref point);
 			}
 		}
