@@ -318,7 +318,7 @@ namespace A
                     ImGearRasterPage impPage = (ImGearRasterPage)ImGearLicense.F(image);
                     System.IO.MemoryStream t = new System.IO.MemoryStream();
                     ImGearFileFormats.SavePage(impPage, t, 0, ImageGear.Formats.ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
-                    buffer  = t.GetBuffer();
+                    buffer  = t.ToArray();
                     if (buffer == null || buffer.Length == 0)
                     {
                         ImGearException.ThrowError(ImGearErrorCodes.IG_ERROR_NULL_PTR, YOE.B(6948));
