@@ -829,10 +829,12 @@ namespace A
 				}
 				else if (imageData.C.Length == 1 && imageData.C[0] == 4)
 				{
-					// 4-bit rows are handled with rowSize * 2 as the length and advance the offset
-					// by twice rowSize.
-					WN.FB((byte[])rowRef.Content, rowRef.Offset, data, offset, rowSize * 2);
-					offset += rowSize * 2;
+					// 4-bit rows hold one pixel a byte; each is packed two pixels a byte into its
+					// rowSize bytes of data.
+					byte[] packed = new byte[rowSize];
+					WN.FB((byte[])rowRef.Content, rowRef.Offset, packed, rowSize, dib.Width);
+					Array.Copy(packed, 0, data, offset, rowSize);
+					offset += rowSize;
 				}
 				else
 				{
@@ -1552,15 +1554,15 @@ namespace A
 			usedFonts.Clear();
 			// Only fonts created here are disposed. Fonts passed in through options belong to the
 			// caller.
-			if (serifFont != null && options.FontSerif == null)
+			if (serifFont != null && (options.FontSerif == null || options.UseUnicodeText))
 			{
 				((ImageGear.Formats.PDF.ImGearPDFObject)serifFont).Dispose();
 			}
-			if (sansFont != null && options.FontSans == null)
+			if (sansFont != null && (options.FontSans == null || options.UseUnicodeText))
 			{
 				((ImageGear.Formats.PDF.ImGearPDFObject)sansFont).Dispose();
 			}
-			if (courierFont != null && options.FontCourier == null)
+			if (courierFont != null && (options.FontCourier == null || options.UseUnicodeText))
 			{
 				((ImageGear.Formats.PDF.ImGearPDFObject)courierFont).Dispose();
 			}
