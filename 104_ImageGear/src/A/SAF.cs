@@ -341,7 +341,7 @@ private static ImGearRasterPage ConvertToRasterPage(ImGearRecPage recPage)
     unpackedRow=rowData;
     // If 1 or 4 bits/pixel than we need to up pack the data
     if (bitsPerPixel==1 || bitsPerPixel==4)
-      unpackedRow = new byte[width* rasterPage.DIB.ChannelCount * (rasterPage.DIB.BitsPerChannel/8)];
+      unpackedRow = new byte[width* rasterPage.DIB.ChannelCount];
 
     pixels = new ImGearPixelArray(rasterPage.DIB.Width,
       rasterPage.DIB.ChannelCount,
@@ -601,11 +601,11 @@ private static ImGearPDEFilterSpec CreateCompressionFilter(ImGearPDFDocument doc
     case ImGearCompressions.FAXG3_1D:
     case ImGearCompressions.FAXG42D:
     case ImGearCompressions.FAXG3_2D:
-      filter.Name = new ImGearPDFAtom("FlateDecode");
-      // Fax compressions are written with a Flate filter, and the Predictor value depends on the
+      filter.Name = new ImGearPDFAtom("CCITTFaxDecode");
+      // Fax compressions are written with a CCITTFax filter, and the K value depends on the
       // variant.
       parameters=new ImGearPDFBasDict(document,false,2);
-      key.String="Predictor";
+      key.String="K";
       switch(compression)
       {
         case ImGearCompressions.FAXG42D:
@@ -988,10 +988,10 @@ private static ImGearPDEImage BuildImage(ImGearDIB dib,
       default:
         if (stream.C.Length==1 && stream.C[0]==4)
         {
-          // A single 4-bit channel is expanded by BT.FB, and the offset moves on twice the packed
-          // row size.
+          // A single 4-bit channel is handled by BT.FB, and the offset moves on one packed
+          // row.
           BT.FB((byte[])rowRef.Content,rowRef.Offset,data,offset,rowSize*2);
-          offset+=rowSize*2;
+          offset+=rowSize;
         }
         else
         {
@@ -1305,10 +1305,10 @@ static private void AddStructureElement(ImGearPDFDocument document,
           element.PutName(new ImGearPDFAtom("Type"),
             false,
             new ImGearPDFAtom("StructElem"));
-          element.Put(new ImGearPDFAtom("Pg"),parentElement); // Add a /P entry for the page
+          element.Put(new ImGearPDFAtom("Pg"),pageDictionary); // Add a /Pg entry for the page
 
-          element.Put(new ImGearPDFAtom("K"), pageDictionary); // Add the page in /K for the OCR_Page struct element
-          element.PutInt(new ImGearPDFAtom("P"),false,mcid);
+          element.Put(new ImGearPDFAtom("P"), parentElement); // Add the parent element in /P
+          element.PutInt(new ImGearPDFAtom("K"),false,mcid);
 
           // add the structure type to the page's structure list
           kids.Put(kids.Length,element);
@@ -1739,7 +1739,7 @@ public static void BC(ImGearRecPage page, ImGearPDFDocument document,
 
           // In PDF/A mode, words collect in columnContent until a letter marks the end of a
           // column, and then the whole column becomes one tagged element. Words after the last
-          // end-of-column mark are never attached.
+          // end-of-column mark are attached once all letters are done.
           if ((letter.Makeup & ImGearRecLetterMakeupTypes.EndOfColumn) != 0)
           {
             AddStructureElement(document,pdfPage,content,extensions,knownState,columnContent,
@@ -1759,6 +1759,14 @@ public static void BC(ImGearRecPage page, ImGearPDFDocument document,
       wordLength=0;
       word="";
     }
+  }
+
+  if (columnContent!=null)
+  {
+    AddStructureElement(document,pdfPage,content,extensions,knownState,columnContent,
+      (int)ImGearPDEInsertElement.Append);
+    columnContent.Dispose();
+    columnContent=null;
   }
 
   /// CREATE THE IMAGE  
@@ -1806,11 +1814,11 @@ public static void BC(ImGearRecPage page, ImGearPDFDocument document,
   usedFonts.Clear();
 
   if (serifFont!=null)
-    if (options.FontSerif==null)
+    if (options.FontSerif==null || options.UseUnicodeText)
       serifFont.Dispose();
-  if (sansFont!=null && options.FontSans==null)
+  if (sansFont!=null && (options.FontSans==null || options.UseUnicodeText))
     sansFont.Dispose();
-  if (courierFont!=null && options.FontCourier==null)
+  if (courierFont!=null && (options.FontCourier==null || options.UseUnicodeText))
     courierFont.Dispose();
 
   if (knownState!=null)
