@@ -138,9 +138,8 @@ namespace ImageGear.Recognition
         {
             get
             {
-                // Counts enum names, not loaded entries, so this can be larger than the number of
-                // modules the indexer holds, and indexing up to Count can then go out of range.
-                return (Enum.GetNames(typeof(ImGearRecModule)).Length);
+                // Counts the loaded entries, so indexing from 0 up to Count stays in range.
+                return (this.m_recognitionModules.Count);
             }
         }
 
