@@ -33,6 +33,7 @@ namespace ImageGear.Recognition
         private ImGearRecRecognitionSettings m_recognition;
 
         private ImGearRecProgressEventHandler m_progress;
+        private bool m_cleanedUp;
 
         #endregion
 
@@ -275,8 +276,8 @@ namespace ImageGear.Recognition
         }
 
         /// <summary>
-        /// Not guarded against a second call. A Dispose after the finalizer has run would be
-        /// suppressed, but calling Dispose twice decreases the count twice.
+        /// Guarded against a second call: once this instance has decreased the count, later
+        /// calls return without changing it.
         /// </summary>
         private void Cleanup( bool disposing )
         {
@@ -290,6 +291,11 @@ namespace ImageGear.Recognition
             // decrement instance count
             lock ( s_lockObject )
             {
+                if ( this.m_cleanedUp )
+                {
+                    return;
+                }
+
                 // Only the last instance shuts the engine down. Instances created earlier only
                 // release their own settings handle, in the branch below.
                 if ( s_instanceCount == 1 )
@@ -328,6 +334,8 @@ namespace ImageGear.Recognition
                         this.Handle.Free();
                     }
                 }
+
+                this.m_cleanedUp = true;
 
                 // Keeps the count from going below zero when Cleanup runs more times than
                 // Initialize did.
