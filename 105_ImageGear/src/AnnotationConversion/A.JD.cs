@@ -62,7 +62,7 @@ namespace AnnotationConversion
 				object annotationFound = null;
 
 				// Searches only from position i on, because positions before i are already fixed.
-				for (int j = i; j < n; j++)
+				for (int j = i; j < this.items.Count; j++)
 				{
 					int id = -1;
 					try 
