@@ -119,6 +119,7 @@ namespace AnnotationConversion
             var extentSizes = gfx.MeasureString(angleText, systemFont);
 
             // Clean up.
+            systemFont.Dispose();
             gfx.Dispose();
             bitmap.Dispose();
 
