@@ -95,9 +95,9 @@ namespace AnnotationConversion
         {
             this.source = source;
 
-            ARTMark created = CreateMark();
-
             mark = null;
+
+            ARTMark created = CreateMark();
 
             if (created != null)
             {
@@ -550,6 +550,8 @@ namespace AnnotationConversion
                 {
                     case "Dekameter": label += "s"; break;
                     case "Kilometer": label = "Kilometres"; break;
+                    case "Inch": label = "Inches"; break;
+                    case "Foot": label = "Feet"; break;
                     default: label += "s"; break;
                 }
 
