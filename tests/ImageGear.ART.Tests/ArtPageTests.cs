@@ -77,6 +77,19 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
+        public void LegacyAnnotationLayerNamedWithBracesLoads()
+        {
+            string xml = "<?xml version=\"1.0\"?><NotateXpressAnnotations Version=\"1\"><Page><Layer><LayerName>{Review}</LayerName>"
+                + "<Rectangle PenColor=\"FF0000\" PenWidth=\"2\" FillColor=\"00FF00\"><ItemName>r</ItemName>"
+                + "<BoundingRectangle><Point X=\"10\" Y=\"10\"/><Point X=\"50\" Y=\"40\"/></BoundingRectangle></Rectangle></Layer></Page></NotateXpressAnnotations>";
+
+            ImGearARTPage page = ImGearART.LoadPage(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml)), 0);
+
+            Assert.Equal(1, page.MarkCount);
+            Assert.StartsWith("{Review}", page.MarkGet(0).ParentGroup.Name);
+        }
+
+        [Fact]
         public void BurnInPaintsTheMarksIntoANewPage()
         {
             ImGearRasterPage image = new ImGearRasterPage(40, 30, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);

@@ -269,7 +269,7 @@ namespace AnnotationConversion
 			{
 				// The layer name becomes part of a composite format string, so the counter is
 				// substituted by string.Format.
-				format = name + StringTable.GetString(0xB7D);
+				format = name.Replace("{", "{{").Replace("}", "}}") + StringTable.GetString(0xB7D);
 			}
 			// Formatting with an empty string gives the plain form, so a unique name gets no
 			// counter.
