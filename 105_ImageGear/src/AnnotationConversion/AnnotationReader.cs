@@ -130,14 +130,14 @@ namespace AnnotationConversion
         /// </summary>
         public static bool IsAnnotationDocument(System.IO.Stream stream)
         {
+            long position = stream.Position;
             try
             {
-                long position = stream.Position;
                 var doc = new System.Xml.XmlDocument();
                 // With no resolver, external DTDs and entities are not fetched while loading.
                 doc.XmlResolver = null;
                 doc.Load(stream);
-                // The position is restored only after a successful load. Malformed XML is reported
+                // The position is restored after the load, and also when it fails. Malformed XML is reported
                 // as false, while any other exception propagates to the caller.
                 stream.Position = position;
                 var annotationsNode = doc.SelectSingleNode("/" + typeof(NotateXpressAnnotations).Name);
@@ -145,6 +145,7 @@ namespace AnnotationConversion
             }
             catch (System.Xml.XmlException)
             {
+                stream.Position = position;
             }
             return false;
         }
