@@ -472,6 +472,7 @@ namespace AnnotationConversion
 			imGearARTXMLfont.Name = font.Name;
 			imGearARTXMLfont.Size = font.SizeInPoints;
 			imGearARTXMLfont.Style = (int)font.Style;
+			font.Dispose();
 			// Index 9 of BB acts as a flag, and 1 maps to DisablePPM.
 			if (data.BB[9] == 1)
 			{
@@ -484,6 +485,7 @@ namespace AnnotationConversion
 		{
 			System.Drawing.Font font = new System.Drawing.Font(fontXml.Name, fontXml.Size, (System.Drawing.FontStyle)fontXml.Style);
 			font.ToLogFont(data.X);
+			font.Dispose();
 			// The flag is only ever set here, never cleared, so a false DisablePPM leaves any
 			// earlier value in BB[9].
 			if (fontXml.DisablePPM)
@@ -1078,9 +1080,8 @@ namespace AnnotationConversion
 			if (field != null)
 			{
 				object value = field.GetValue(markObject.Item);
-				// The value is dereferenced without a null check, so a mark XML whose
-				// "secureObjectData" field holds null throws NullReferenceException here.
-				field = value.GetType().GetField("serializationString");
+				// A mark XML whose "secureObjectData" field holds null reports no secure data.
+				field = (value == null) ? null : value.GetType().GetField("serializationString");
 				if (field != null)
 				{
 					return field.GetValue(value) as string;
