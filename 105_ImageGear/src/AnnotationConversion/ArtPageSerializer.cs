@@ -291,13 +291,16 @@ namespace AnnotationConversion
                 }
                 catch (Exception)
                 {
+                    stream.Position = startPosition;
+                    throw;
                 }
             }
             else
             {
                 // With no page positions available, a complete new document is written from the
-                // starting point without truncating.
+                // starting point, replacing whatever followed it.
                 stream.Position = startPosition;
+                stream.SetLength(stream.Position);
                 XmlSerializer serializer = new XmlSerializer(typeof(ImGearARTDocumentXML));
                 ImGearARTDocumentXML document = ArtPageConverter.DocumentXmlFromPage(page);
                 serializer.Serialize(stream, document);
@@ -402,7 +405,14 @@ namespace AnnotationConversion
 
                             // Skips the page's contents so nested elements are not mistaken for
                             // further page tags and only top-level pages are counted.
-                            reader.Skip();
+                            int depth = reader.Depth;
+                            if (!reader.IsEmptyElement)
+                            {
+                                while (reader.Read() && reader.Depth > depth)
+                                {
+                                }
+                            }
+
                             pageCount++;
                         }
                     }
