@@ -20,7 +20,7 @@ namespace AnnotationConversion
         /// ImGearResolution is kept as a field and updated member by member; the setter copies the
         /// incoming values rather than keeping the caller's object.
         /// </summary>
-        ImGearResolution resolution;
+        ImGearResolution resolution = new ImGearResolution();
 
         int baseWidth;
         int baseHeight;
