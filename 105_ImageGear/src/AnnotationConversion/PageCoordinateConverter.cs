@@ -596,8 +596,8 @@ namespace AnnotationConversion
 
                 case ImGearOrientationModes.LEFT_TOP:
                     {
-                        int x1 = height - y;
-                        int y1 = width - x;
+                        int x1 = y;
+                        int y1 = x;
 
                         x = x1;
                         y = y1;
@@ -618,10 +618,10 @@ namespace AnnotationConversion
 
                 case ImGearOrientationModes.RIGHT_BOTTOM:
                     {
-                        // RIGHT_BOTTOM is inverted here by a plain transpose, unlike the
-                        // reflections used in ApplyOrientation.
-                        int nx = y;
-                        int ny = x;
+                        // RIGHT_BOTTOM is inverted here by undoing the reflections used in
+                        // ApplyOrientation.
+                        int nx = height - y;
+                        int ny = width - x;
 
                         x = nx;
                         y = ny;
