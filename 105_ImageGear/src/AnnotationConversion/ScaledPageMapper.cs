@@ -551,7 +551,7 @@ namespace AnnotationConversion
                         y = n1;
                         break;
 
-                    case ImGearOrientationModes.LEFT_TOP:
+                    case ImGearOrientationModes.RIGHT_BOTTOM:
                         // Transpose
                         int m0 = -y + height;
                         int m1 = -x + width;
@@ -559,7 +559,7 @@ namespace AnnotationConversion
                         y = m1;
                         break;
 
-                    case ImGearOrientationModes.RIGHT_BOTTOM:
+                    case ImGearOrientationModes.LEFT_TOP:
                         // Transpose
                         int w0 = y;
                         int w1 = x;
@@ -588,12 +588,12 @@ namespace AnnotationConversion
         {
             get
             {
-                // Combine's result is not assigned here, while SourceOrientation does assign it;
-                // base orientation therefore comes only from what Combine does to orient in place.
+                // Combine's result is assigned here, as in SourceOrientation;
+                // base orientation therefore comes from the annotation page orientation.
                 ImGearOrientation orient = new ImGearOrientation(ImGearOrientationModes.TOP_LEFT);
 
                 if (null != m_pAnnPage)
-                    ImGearOrientation.Combine(orient, m_pAnnPage.Orientation);
+                    orient = ImGearOrientation.Combine(orient, m_pAnnPage.Orientation);
 
                 return orient.Value;
             }
@@ -606,7 +606,7 @@ namespace AnnotationConversion
                 ImGearOrientation orient = new ImGearOrientation(ImGearOrientationModes.TOP_LEFT);
 
                 if (null != m_pAnnPage)
-                    ImGearOrientation.Combine(orient, m_pAnnPage.Orientation);
+                    orient = ImGearOrientation.Combine(orient, m_pAnnPage.Orientation);
 
                 if (null != m_pPageDisplay)
                     orient = ImGearOrientation.Combine(orient, m_pPageDisplay.Orientation);
