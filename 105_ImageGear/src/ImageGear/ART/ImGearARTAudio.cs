@@ -119,19 +119,22 @@ namespace ImageGear.ART
 
             // The icon is loaded from the assembly resources on every draw; the resource name must
             // match the embedded resource exactly.
-            System.IO.Stream redStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ImageGear21.Art.Resources.redIcon.bmp");
-            System.Drawing.Image image = System.Drawing.Image.FromStream(redStream);
-
+            using ( System.IO.Stream redStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("ImageGear21.Art.Resources.redIcon.bmp") )
+            using ( System.Drawing.Image image = System.Drawing.Image.FromStream(redStream) )
+            {
             // Green is used as the transparent color of the icon.
             System.Drawing.Color transColor = System.Drawing.Color.FromArgb(0, 255, 0);
             // SetColorKey takes a low and a high color; passing the same color for both makes only
             // pure green (0,255,0) transparent.
             System.Drawing.Color dummy = System.Drawing.Color.FromArgb(0, 255, 0);
-            System.Drawing.Imaging.ImageAttributes imageAttribs = new ImageAttributes();
+            using ( System.Drawing.Imaging.ImageAttributes imageAttribs = new ImageAttributes() )
+            {
             imageAttribs.SetColorKey(transColor, dummy);
             // Draws the whole source bitmap into toRect, so the icon scales to the mark's bounds
             // at every zoom level.
             graphics.DrawImage( image, toRect, 0, 0, image.Width, image.Height, System.Drawing.GraphicsUnit.Pixel, imageAttribs );
+            }
+            }
         }
 
         /// <summary>
