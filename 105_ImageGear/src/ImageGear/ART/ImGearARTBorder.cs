@@ -140,9 +140,10 @@ namespace ImageGear.ART
         protected void OnPropertyChanged(string name)
         {
             // With no subscribers the field is null, and raising the event does nothing.
-            if (propertyChanged != null)
+            PropertyChangedEventHandler handler = propertyChanged;
+            if (handler != null)
             {
-                propertyChanged(this, new PropertyChangedEventArgs(name));
+                handler(this, new PropertyChangedEventArgs(name));
             }
         }
 
@@ -151,9 +152,10 @@ namespace ImageGear.ART
         {
             // Listeners on this event receive the old and new values, which undo tracking can use.
             // It is raised separately from the plain name-only event.
-            if (artPropertyChanged != null)
+            ARTPropertyChangedEventHandler artHandler = artPropertyChanged;
+            if (artHandler != null)
             {
-                artPropertyChanged(this, new ImGearARTPropertyChangedEventArgs(name, oldValue, newValue));
+                artHandler(this, new ImGearARTPropertyChangedEventArgs(name, oldValue, newValue));
             }
         }
 
