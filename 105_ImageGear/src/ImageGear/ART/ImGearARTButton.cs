@@ -460,6 +460,7 @@ public class ImGearARTButton : ImGearARTMark {
             FillCol= g.ResolveColor(xmlData .Opacity,(int)FillColor.Red, (int)FillColor.Green, (int)FillColor.Blue);
             fillBru= new System.Drawing.SolidBrush(FillCol);
             graphics.FillRectangle(fillBru, winRect);
+            fillBru.Dispose();
         }
 
         if (TextColor != null) {
@@ -595,6 +596,13 @@ public class ImGearARTButton : ImGearARTMark {
             // The temporary graphics and bitmap are released after each paint.
             gfx.Dispose();
             tmp.Dispose();
+            attr.Dispose();
+            format.Dispose();
+            framePen.Dispose();
+            bottomPen.Dispose();
+            upPen.Dispose();
+            textBrush.Dispose();
+            font.Dispose();
         }
     }
     /// <summary>
@@ -998,7 +1006,7 @@ public class ImGearARTEncryption : ImGearARTMark {
             byte[] password;
             // Characters outside ASCII are encoded as '?', so such passwords lose information.
             password= System.Text.Encoding.ASCII.GetBytes(value);
-            if (xmlData.Data.Password!=password) { string previous=Password;
+            if (!SameBytes(xmlData.Data.Password, password)) { string previous=Password;
             xmlData.Data.Password = password;
             OnPropertyChanged(StringTable.GetString(690), previous, value);
             }
@@ -1027,6 +1035,14 @@ public class ImGearARTEncryption : ImGearARTMark {
     /// </returns>
     internal ImageGear.ART.XML.ImGearARTEncryptionXML GetXml() {
         return xmlData;
+    }
+    private static bool SameBytes(byte[] a, byte[] b) {
+        if (a == null || b == null) return a == b;
+        if (a.Length != b.Length) return false;
+        for (int i = 0; i < a.Length; i++) {
+            if (a[i] != b[i]) return false;
+        }
+        return true;
     }
     internal override Object GetStorageValue() {
         return GetXml();
@@ -1060,10 +1076,13 @@ public class ImGearARTEncryption : ImGearARTMark {
     /// </summary>
     public void Decrypt() { CheckAccess(ImGearARTAccessRights.Edit);
         if (encryptionState!= null) {
+            ImageGear.Core.ImGearROI preROI;
+            preROI= encryptionState.Page.ROI;
             encryptionState.Page.ROI= encryptionState.Roi;
-            if (Password!= null && Password.Length> 0) {
+            if (encryptionState.Password2!= null && encryptionState.Password2.Length> 0) {
                 ImageGear.Processing.ImGearRasterProcessing.Decrypt(encryptionState.Page, encryptionState.Password2);
             }
+            encryptionState.Page.ROI= preROI;
             encryptionState= null;
         }
     }
