@@ -243,21 +243,22 @@ namespace ImageGear.ART
             System.Drawing.Point[] arrow=new System.Drawing.Point[3];
             int dx=0;
             int dy=0;
+            int boxHeight = outlineBox.Height == 0 ? 1 : outlineBox.Height;
 
             // Decides which side of the box the callout leaves from by testing the anchor against
-            // the box's two diagonals. Both tests divide by the box height, so a box of zero
-            // height throws DivideByZeroException. The products use integer division, so the
+            // the box's two diagonals. Both tests divide by the box height, with a zero
+            // height treated as one. The products use integer division, so the
             // boundary is rounded toward zero.
             sp = new System.Drawing.Point(pcp.X - outlineBox.Left, pcp.Y - outlineBox.Top);
             // A positive value means the anchor lies above or to the right of the top-left to
             // bottom-right diagonal. Example: a 100x50 box at (0,0) with the anchor at (120,10)
             // gives 120 - 10*100/50 = 100, which is above zero.
-            if (sp.X-sp.Y*outlineBox.Width/outlineBox.Height > 0)
+            if (sp.X-sp.Y*outlineBox.Width/boxHeight > 0)
             {
                 sp = new System.Drawing.Point(pcp.X - outlineBox.Right, pcp.Y - outlineBox.Top);
                 // This tests against the other diagonal, measured from the top-right corner. When
                 // the anchor is also past it, the right side wins. Otherwise the top side is used.
-                if (sp.X+sp.Y*outlineBox.Width/outlineBox.Height > 0)
+                if (sp.X+sp.Y*outlineBox.Width/boxHeight > 0)
                 {
                     // The base half-width runs along the side being used. On a vertical side it is
                     // an eighth of the height, so the triangle base spans a quarter of that side.
@@ -284,7 +285,7 @@ namespace ImageGear.ART
                 // This is the same second-diagonal test as the branch above. Here a positive
                 // result picks the bottom side and anything else picks the left side.
                 sp = new System.Drawing.Point(pcp.X - outlineBox.Right, pcp.Y - outlineBox.Top);
-                if (sp.X+sp.Y*outlineBox.Width/outlineBox.Height > 0)
+                if (sp.X+sp.Y*outlineBox.Width/boxHeight > 0)
                 {
                     dx=outlineBox.Width/8;
                     if (pcp.X < (outlineBox.Left + outlineBox.Width/2))
