@@ -542,6 +542,7 @@ namespace ImageGear.ART
                 }
 
                 graphics.DrawCurve(pen, points, m_curve.Tension);
+                pen.Dispose();
             }
         }
 
