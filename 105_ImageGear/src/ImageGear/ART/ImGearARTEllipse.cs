@@ -383,12 +383,12 @@ namespace ImageGear.ART
                 // Check access rights
                 CheckAccess(ImGearARTAccessRights.Edit);
 
-                // The colour is converted before comparing, so the check is against a freshly
-                // created XML object and compares by reference.
+                // The colour is converted before storing; the check compares the colour values.
                 ImageGear.ART.XML.ImGearARTXMLrgb newColor;
                 newColor = ArtPageConverter.XmlRgbFromQuad(value);
+                IImGearRGBQuad curColor = FillColor;
 
-                if (m_oEllipseXML.FillColor != newColor)
+                if (curColor == null ? value != null : (value == null || curColor.Red != value.Red || curColor.Green != value.Green || curColor.Blue != value.Blue))
                 {
                     // Save the old value
                     IImGearRGBQuad oldVal = FillColor;
@@ -670,9 +670,11 @@ namespace ImageGear.ART
                                                 (int)FillColor.Red, 
                                                 (int)FillColor.Green, 
                                                 (int)FillColor.Blue);
-                // The brush and the border pen below are not disposed.
-                SolidBrush brhFill = new SolidBrush(coFill);
-                graphics.FillEllipse(brhFill, iRect);
+                // The brush and the border pen below are disposed after drawing.
+                using (SolidBrush brhFill = new SolidBrush(coFill))
+                {
+                    graphics.FillEllipse(brhFill, iRect);
+                }
             }
             // Draw the border
             if (this.Border != null)
@@ -682,11 +684,12 @@ namespace ImageGear.ART
                     float fWidth = painter.Owner.ToPixelLength(this.Border.Width);
                     System.Drawing.Color coBorder = 
                         painter.ResolveColor(opacity, (int)this.Border.Color.Red, (int)this.Border.Color.Green, (int)this.Border.Color.Blue);
-                    Pen penBorder = new Pen(coBorder, fWidth);
-
-                    // Set the border pen style
-                    ImGearARTBorder.ApplyDashStyle(penBorder, this.Border.Style);
-                    graphics.DrawEllipse(penBorder, iRect);
+                    using (Pen penBorder = new Pen(coBorder, fWidth))
+                    {
+                        // Set the border pen style
+                        ImGearARTBorder.ApplyDashStyle(penBorder, this.Border.Style);
+                        graphics.DrawEllipse(penBorder, iRect);
+                    }
                 }
             }
         }
