@@ -257,9 +257,8 @@ namespace ImageGear.ART
 
 			set
 			{
-				// This setter checks only View access, whereas the polygon's Visible setter checks
-				// Edit.
-				CheckAccess(ImGearARTAccessRights.View);
+				// This setter checks Edit access, like the polygon's Visible setter.
+				CheckAccess(ImGearARTAccessRights.Edit);
 
                 if (ellipse.Visible != value)
 				{
