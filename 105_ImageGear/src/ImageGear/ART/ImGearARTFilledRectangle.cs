@@ -671,6 +671,8 @@ public class ImGearARTFilledRectangle : ImGearARTMark
 		// a caller stays open.
 		bool groupingStarted = TryBeginGroupingHistory();
 		ImGearCore.ImGearRectangle newBounds = BaseRectangle.Bounds;
+		try
+		{
 
 			// The new bounds are computed from the bounds read before any setter runs. Setting X
 			// first moves the rectangle, so reading Bounds again after that would scale an already
@@ -680,10 +682,13 @@ public class ImGearARTFilledRectangle : ImGearARTMark
 			Y		= newBounds.Top;
 			Width	= newBounds.Width;
 			Height	= newBounds.Height;
+		}
+		finally
+		{
 			
-			// If a setter throws on an access check, this line is skipped and the group started
-			// above is left open.
+			// If a setter throws on an access check, the group started above is still ended.
 			if (groupingStarted) TryEndGroupingHistory();
+		}
 			
 		// notify observers of scale
 		OnMarkScaled(scaleX, scaleY);
