@@ -311,6 +311,13 @@ namespace ImageGear.ART
 				{
 					MarkEntry annotation = (MarkEntry)entries[index];
 					CheckPermissions(ImGearARTAccessRights.Delete, annotation.Mark);
+					if (annotation.Mark == null)
+					{
+						if (ParentPage != null)
+							ParentPage.marks.Remove(annotation);
+						entries.RemoveAt(index);
+						return;
+					}
 					// Encryption marks are decrypted before removal so the clone below holds the
 					// plain content.
 					if (annotation.Mark.Type == ImGearARTMarkType.ENCRYPTION)
@@ -409,18 +416,18 @@ namespace ImageGear.ART
 
 					MarkEntry annotation = (MarkEntry)entries[index];
 
+					// A mark may belong to only one group; attaching a mark that already has a
+					// parent throws.
+					if (value != null && value != annotation.Mark && value.ParentGroup != null)
+                        ImGearException.ThrowError(ImGearErrorCodes.ART_ANNOTATION_HAS_PARENT,
+                            (value.ParentGroup.ParentPage != null ? StringTable.GetString(6788) : StringTable.GetString(6719)));
+
 					// The previous mark is detached before the new one is attached.
 					if (annotation.Mark != null)
 						annotation.Mark.ParentGroup = null;
 
 					if (value != null)
 					{
-						// A mark may belong to only one group; attaching a mark that already has a
-						// parent throws.
-						if (value.ParentGroup != null)
-                            ImGearException.ThrowError(ImGearErrorCodes.ART_ANNOTATION_HAS_PARENT,
-                                (value.ParentGroup.ParentPage != null ? StringTable.GetString(6788) : StringTable.GetString(6719)));
-
 						value.ParentGroup = this;
 					}
 
@@ -551,6 +558,9 @@ namespace ImageGear.ART
             // ends it.
             bool isHistoryGrouping = this.ParentPage.History.IsGroupingHistoryOn;
 
+            foreach (MarkEntry entry in this.entries)
+                CheckPermissions(ImGearARTAccessRights.Edit, entry.Mark);
+
 			if (this.ParentPage.History.IsEnabled)
 			{
 				if (this.ParentPage.History.IsSelectionRecorded && !isHistoryGrouping)
@@ -559,9 +569,8 @@ namespace ImageGear.ART
 
             foreach (MarkEntry entry in this.entries)
             {
-                // Every mark needs Edit rights, even one whose state will not change; a denial
-                // partway through leaves earlier marks changed and skips closing the history
-                // group.
+                // Every mark needs Edit rights, even one whose state will not change; all marks
+                // are checked before any is changed.
                 CheckPermissions(ImGearARTAccessRights.Edit, entry.Mark);
 
                 if (entry.Selected != state)
