@@ -236,15 +236,17 @@ namespace ImageGear.ART
         }
 
         /// <summary>
-        /// Rotate and Flip do no access check, unlike Move.
+        /// Rotate and Flip check Move rights, like Move.
         /// </summary>
         public override void Rotate(ImageGear.Core.ImGearPoint center,
                                     ImageGear.Core.ImGearRotationValues rotationAngle) {
+            CheckAccess(ImGearARTAccessRights.Move);
             this.Shape.Rotate(center, rotationAngle);
             this.OnMarkRotated(center, rotationAngle);
         }
 
         public override void Flip(ImageGear.Core.ImGearPoint center, ImageGear.Core.ImGearFlipModes flipMode) {
+            CheckAccess(ImGearARTAccessRights.Move);
             this.Shape.Flip(center, flipMode);
             this.OnMarkFlipped(center, flipMode);
         }
@@ -252,13 +254,15 @@ namespace ImageGear.ART
         public override void Scale(double scaleX, double scaleY) {
             // The four setters below each raise their own event. Grouping them makes them one
             // history step, and it is closed only if this call opened it.
+            CheckAccess(ImGearARTAccessRights.Move);
+            CheckAccess(ImGearARTAccessRights.Resize);
             bool mark = TryBeginGroupingHistory();
             ImageGear.Core.ImGearRectangle rect = this.Shape.Bounds;
 
             rect = ImGearARTMark.ScaleRectangle(rect, scaleX, scaleY);
 
-            // Each setter checks Move or Resize rights, so a failure partway through leaves the
-            // rectangle partly updated.
+            // Move and Resize rights are checked above, before any setter runs, so the
+            // rectangle is not left partly updated.
             this.X = rect.Left;
             this.Y = rect.Top;
             this.Width = rect.Width;
