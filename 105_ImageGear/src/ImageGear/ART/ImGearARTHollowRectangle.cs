@@ -36,10 +36,10 @@ namespace ImageGear.ART
             // case opacity stays 255 and the highlighter flag is used instead.
             Rectangle.Opacity = isHighlighted ? (IsLegacyAppearanceModeEnabled ? 255 : MarkData.HighlighterOpacity) : 255;
 
-            // In legacy mode the highlighter flag is set regardless of isHighlighted.
+            // In legacy mode the highlighter flag follows isHighlighted.
             if (IsLegacyAppearanceModeEnabled)
             {
-                Rectangle.IsHighlighter = true;
+                Rectangle.IsHighlighter = isHighlighted;
             }
         }
 
