@@ -28,6 +28,8 @@ namespace ImageGear.ART
 			
 			bool flag = false;
 			BinaryPageStream b1 = null;
+			try
+			{
 			
 			if (xmlImage.Data != null)
 			{
@@ -96,9 +98,13 @@ namespace ImageGear.ART
 				Page.Transparency = new ImGearTransparency(xmlImage.TransparentColor.Red, xmlImage.TransparentColor.Green, xmlImage.TransparentColor.Blue);
 			}
 			
+			}
+			finally
+			{
 			if (b1 != null)
 			{
 				b1.Dispose();
+			}
 			}
 		}
 
@@ -896,6 +902,7 @@ namespace ImageGear.ART
 			{
 				HatchBrush brush = new HatchBrush(HatchStyle.DiagonalCross, Color.Red, Color.Transparent);
 				graphics.FillRectangle(brush, rectangle);
+				brush.Dispose();
 				ImGearOrientation imGearOrientation = ImGearOrientation.L(state.Owner.Orientation, Orientation);
 				StringFormat stringFormat = new StringFormat();
 				stringFormat.Alignment = StringAlignment.Center;
@@ -926,7 +933,13 @@ namespace ImageGear.ART
 				Graphics bitmapGraphics = Graphics.FromImage(bitmap);
 				bitmapGraphics.FillRectangle(brush2, 0f, 0f, width, height);
 				RectangleF layoutRectangle = new RectangleF(0f, 0f, width, height);
-				bitmapGraphics.DrawString(StringTable.GetString(1408), new Font(StringTable.GetString(1425), 16f), new SolidBrush(Color.White), layoutRectangle, stringFormat);
+				Font font = new Font(StringTable.GetString(1425), 16f);
+				SolidBrush textBrush = new SolidBrush(Color.White);
+				bitmapGraphics.DrawString(StringTable.GetString(1408), font, textBrush, layoutRectangle, stringFormat);
+				textBrush.Dispose();
+				font.Dispose();
+				stringFormat.Dispose();
+				brush2.Dispose();
 				RotateFlipType rotateFlipType = ImGearPageDisplay.AC(imGearOrientation.Value);
 				bitmap.RotateFlip(rotateFlipType);
 				bitmap.MakeTransparent(color);
@@ -944,6 +957,7 @@ namespace ImageGear.ART
 					Pen pen = new Pen(color2, penWidth);
 					ImGearARTBorder.ApplyDashStyle(pen, Border.Style);
 					graphics.DrawRectangle(pen, rectangle);
+					pen.Dispose();
 				}
 			}
 		}
