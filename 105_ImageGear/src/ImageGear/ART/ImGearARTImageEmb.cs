@@ -529,7 +529,8 @@ namespace ImageGear.ART
         /// </example>
         public override void Rotate(ImGearPoint center, ImGearRotationValues rotationAngle)
         {
-            // No access check is made before rotating, unlike in Move.
+            CheckAccess(ImGearARTAccessRights.Move);
+
             Inner.Rotate(center, rotationAngle);
             OnMarkRotated(center, rotationAngle);
         }
