@@ -520,7 +520,9 @@ namespace ImageGear.ART
 		/// <param name="rotationAngle">The rotation angle.</param>
 		public override void Rotate(ImGearPoint center, ImGearRotationValues rotationAngle) 
 		{
-            // Unlike Move and Scale, no access check is made before rotating or flipping.
+            // Rotating changes both the content and the position, so Edit and Move rights are checked.
+            CheckAccess(ImGearARTAccessRights.Edit);
+            CheckAccess(ImGearARTAccessRights.Move);
             Image.Rotate(center, rotationAngle);
 			OnMarkRotated(center, rotationAngle);
 		}
@@ -536,6 +538,8 @@ namespace ImageGear.ART
 		/// <param name="flipMode">Determines the axis that the mark should be flipped about.</param>
 		public override void Flip(ImGearPoint center, ImGearFlipModes flipMode) 
 		{
+            CheckAccess(ImGearARTAccessRights.Edit);
+            CheckAccess(ImGearARTAccessRights.Move);
             Image.Flip(center, flipMode);
 			OnMarkFlipped(center, flipMode);
 		}
@@ -547,9 +551,13 @@ namespace ImageGear.ART
 		/// <param name="scaleY">Vertical scaling factor.</param>
 		public override void Scale(double scaleX, double scaleY) 
 		{
+            CheckAccess(ImGearARTAccessRights.Move);
+            CheckAccess(ImGearARTAccessRights.Resize);
             // Four property writes follow; grouping makes them a single undo step when grouping
             // was not already on.
             bool historyGrouped = TryBeginGroupingHistory();
+            try
+            {
 
 			// Scaling works on the bounds and is then applied through the public setters, so each
 			// part is access-checked and raises its own notification.
@@ -557,18 +565,21 @@ namespace ImageGear.ART
 
 			rect = ImGearARTMark.ScaleRectangle(rect, scaleX, scaleY);
 
-			// X and Y are set before Width and Height; each setter checks its own rights, so a
-			// denied Resize leaves the mark moved but not resized.
+			// X and Y are set before Width and Height; Move and Resize rights were checked above,
+			// so a denied right stops the scale before anything is changed.
 			this.X = rect.Left;
 			this.Y = rect.Top;
 			this.Width = rect.Width;
 			this.Height = rect.Height;
-
+            }
+            finally
+            {
             // Only the call that began grouping ends it, so an outer grouping already in progress
             // is left open.
             if (historyGrouped)
             {
                 TryEndGroupingHistory();
+            }
             }
 
             // Raised after the history group is closed.
