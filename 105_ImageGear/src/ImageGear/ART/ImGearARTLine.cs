@@ -435,10 +435,9 @@ namespace ImageGear.ART
 			{
 				CheckAccess(ImGearARTAccessRights.Edit);
 				ImGearARTXMLrgb xmlvalue = ArtPageConverter.XmlRgbFromQuad(value);
-				// The new value is compared against the line colour, not the current head fill
-				// colour. Setting a head fill colour equal to the line colour is therefore skipped
-				// without any change or notification.
-				if (this.arrow.Line.Color != xmlvalue)
+				// The new value is compared against the current head fill colour, as Color compares
+				// against the line colour.
+				if (this.arrow.FillColor != xmlvalue)
 				{
 					IImGearRGBQuad oldValue = this.HeadFillColor;
 					this.arrow.FillColor = xmlvalue;
@@ -785,6 +784,7 @@ namespace ImageGear.ART
 						{
 							g.DrawImage(tmpImage, rect, 0, 0, rect.Width, rect.Height, GraphicsUnit.Pixel, attributes);
 						}
+						attributes.Dispose();
 					}
 				}
 			}
@@ -957,6 +957,9 @@ namespace ImageGear.ART
 			Point pt2 = ImGearARTLine.ConvertPoint(options.Owner, markPoint, ep);
 
 			g.DrawLine(p2, pt1.X, pt1.Y, pt2.X, pt2.Y);
+			p2.Dispose();
+			if (brush != null)
+				brush.Dispose();
 			
 		}
 
