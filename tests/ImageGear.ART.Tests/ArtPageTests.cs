@@ -62,6 +62,19 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
+        public void StatisticsReportEachPointChangeOnce()
+        {
+            ImGearARTPolyline polyline = new ImGearARTPolyline(
+                new[] { new ImGearPoint(0, 0), new ImGearPoint(10, 0), new ImGearPoint(10, 10) }, new ImGearRGBQuad(0, 0, 255));
+            int lengthNotices = 0;
+            polyline.Statistics.PropertyChanged += (sender, e) => { if (e.PropertyName == "Length") lengthNotices++; };
+
+            polyline.SetPoint(2, new ImGearPoint(10, 20));
+
+            Assert.Equal(1, lengthNotices);
+        }
+
+        [Fact]
         public void LegacyAnnotationXmlLoadsAsMarks()
         {
             string xml = "<?xml version=\"1.0\"?><NotateXpressAnnotations Version=\"1\"><Page><Layer><LayerName>Review</LayerName>"

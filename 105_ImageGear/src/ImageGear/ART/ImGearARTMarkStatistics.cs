@@ -35,7 +35,7 @@ namespace ImageGear.ART
 		// initializes the new object for the given mark using pixel units
 		public ImGearARTMarkStatistics(ImGearARTMark mark)
 		{
-			Mark = mark;
+			_mark = mark;
 			Unit = ImGearARTMeasurementUnit.Pixel;
 			Init();
 		}
@@ -380,8 +380,7 @@ namespace ImageGear.ART
 			if (Mark.Type == ImGearARTMarkType.PROTRACTOR)
 				_length = this.Length;
 
-			// Init runs from both the Mark setter and the constructor, so the constructor
-			// subscribes every handler twice and each event is delivered twice.
+			// Init runs once from the constructor, so every handler is subscribed once.
 			Mark.PropertyChanged += new PropertyChangedEventHandler(OnMarkPropertyChanged);
 			switch(Mark.Type)
 			{
@@ -634,7 +633,7 @@ namespace ImageGear.ART
 			ImGearPoint temp;
 			double x,y;
 			// Segments run from point i-1 to point i. When closed is true, the last-to-first
-			// segment is added; with an empty array, that closing step indexes outside the array.
+			// segment is added; an empty array adds nothing.
 			for (int i = 1; i < points.Length; i++)
 			{
 				temp = new ImGearPoint(points[i], points[i-1]);
@@ -642,7 +641,7 @@ namespace ImageGear.ART
 				y = _ConvertLengthY(temp.Y);
 				len += Math.Sqrt(x*x + y*y);
 			}
-			if (closed)
+			if (closed && points.Length > 0)
 			{
 				temp = new ImGearPoint(points[points.Length - 1], points[0]);
 				x = _ConvertLengthX(temp.X);
