@@ -633,7 +633,9 @@ namespace ImageGear.ART
         /// <param name="rotationAngle">The angle of the rotation.</param>
         public override void Rotate(ImGearPoint center, ImGearRotationValues rotationAngle)
         {
-            // Unlike Move, no access check is made here before rotating.
+            // Check access permissions
+            CheckAccess(ImGearARTAccessRights.Edit);
+
             TextElement.Rotate(center, rotationAngle);
             
             // Notify the page that the mark has been rotated
