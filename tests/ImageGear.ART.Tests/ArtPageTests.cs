@@ -75,6 +75,17 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
+        public void ClearingThePageBoundsLeavesNone()
+        {
+            ImGearARTPage page = new ImGearARTPage();
+            page.Bounds = new ImGearRectangle(0, 0, 40, 30);
+
+            page.Bounds = null;
+
+            Assert.Null(page.Bounds);
+        }
+
+        [Fact]
         public void LegacyAnnotationXmlLoadsAsMarks()
         {
             string xml = "<?xml version=\"1.0\"?><NotateXpressAnnotations Version=\"1\"><Page><Layer><LayerName>Review</LayerName>"

@@ -647,6 +647,7 @@ namespace ImageGear.ART
                Region region = new Region();
                region.Exclude(dst_rect);
                graphics.Clip = region;
+               region.Dispose();
             }
 
             try
@@ -713,6 +714,7 @@ namespace ImageGear.ART
                   // reset the saved region because we are done
                   Graphics graphics = where.GetGraphics();
                   graphics.Clip = savedRegion;
+                  savedRegion.Dispose();
                }
             }
 
@@ -2393,13 +2395,13 @@ namespace ImageGear.ART
          }
          set
          {
-            // Setting the same instance is a no-op. Any other value is wrapped in a new
-            // BoundsWrapper.
+            // Setting the same instance is a no-op. Null clears the bounds, and any other value
+            // is wrapped in a new BoundsWrapper.
             if (object.ReferenceEquals(m_bounds, value))
                return;
             CheckEditAccess();
             IImGearRectangle oldId = Bounds;
-            m_bounds = new BoundsWrapper(value);
+            m_bounds = value == null ? null : new BoundsWrapper(value);
             if (History.IsEnabled)
                History.RecordPagePropertyChange(this, StringTable.GetString(7468), oldId, value);
             OnPropertyChanged(StringTable.GetString(7468));
