@@ -792,6 +792,7 @@ namespace ImageGear.ART
                         else
                             graphics.DrawImage(tempImage, clipRegion, 0, 0, clipRegion.Width,
                             clipRegion.Height, GraphicsUnit.Pixel, imgAttributes);
+                        imgAttributes.Dispose();
 
                     }
                 }
@@ -824,6 +825,7 @@ namespace ImageGear.ART
                     // differ only where edges cross or enclose an area twice.
                     graphics.FillPolygon(solidBrush, points,
                         (this.FillRule == ImGearARTFillRule.NonZero) ? FillMode.Winding : FillMode.Alternate);
+                    solidBrush.Dispose();
                 }
                 if (this.Border != null)
                 {
@@ -852,6 +854,7 @@ namespace ImageGear.ART
                         }
                         ImGearARTBorder.ApplyDashStyle(pen, this.Border.Style);
                         graphics.DrawLines(pen, points);
+                        pen.Dispose();
                     }
                 }
         }
