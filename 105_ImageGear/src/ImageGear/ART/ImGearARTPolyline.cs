@@ -1242,6 +1242,8 @@ namespace ImageGear.ART
                     {
                         gDst.DrawImage(scratch, rect, 0, 0, rect.Width, rect.Height, GraphicsUnit.Pixel, attr);
                     }
+
+                    attr.Dispose();
                 }
             }
         }
@@ -1387,6 +1389,13 @@ namespace ImageGear.ART
                 {
                     gDst.DrawLines(penLine, pts);
                 }
+
+                penLine.Dispose();
+            }
+
+            if (brushFill != null)
+            {
+                brushFill.Dispose();
             }
         }
 
