@@ -149,8 +149,9 @@ namespace ImageGear.ART
 
                 // Fetch the default icon from the embedded resources.
                 Assembly assembly = Assembly.GetExecutingAssembly();
-                Stream stream = assembly.GetManifestResourceStream("ImageGear.ART.defaultIcons.popup.gif");
-                Image defaultImage = Image.FromStream(stream);
+                using (Stream stream = assembly.GetManifestResourceStream("ImageGear.ART.defaultIcons.popup.gif"))
+                using (Image defaultImage = Image.FromStream(stream))
+                {
                 
                 // Fetch the image size.
                 IImGearSize arstSize = GetDisplaySize();
@@ -164,6 +165,7 @@ namespace ImageGear.ART
                 
                 // Draw the new rectangle.
                 graphics.DrawImage(defaultImage, dst, src, GraphicsUnit.Pixel);
+                }
             }
 
 			if (this.IsOpen)
@@ -442,9 +444,11 @@ namespace ImageGear.ART
                     // Load the image.
                     if (stream != null)
                     {
-                        Image defaultImage = Image.FromStream(stream);
-                        width = defaultImage.Width;
-                        height = defaultImage.Height;
+                        using (Image defaultImage = Image.FromStream(stream))
+                        {
+                            width = defaultImage.Width;
+                            height = defaultImage.Height;
+                        }
                     }
                 }
             }
