@@ -692,6 +692,7 @@ namespace ImageGear.ART
 						ia.SetColorMatrix(matrix, System.Drawing.Imaging.ColorMatrixFlag.Default, System.Drawing.Imaging.ColorAdjustType.Bitmap);
 						DrawContent(state, p1, p, graphics);
 						graphics.DrawImage(p0, bounds, 0, 0, bounds.Width, bounds.Height, System.Drawing.GraphicsUnit.Pixel, ia);
+						ia.Dispose();
 					}
 				}
 			}
@@ -804,6 +805,8 @@ namespace ImageGear.ART
 				graphics.DrawImage(bitmap, destRect, 0, 0, (int) tempHeight, (int) tempWidth2, System.Drawing.GraphicsUnit.Pixel);
 				g.Dispose();
 				bitmap.Dispose();
+				scaledFont.Dispose();
+				brush.Dispose();
 			}
 			if (this.ArcRadius != 0)
 			{
@@ -827,6 +830,7 @@ namespace ImageGear.ART
 					graphics.DrawArc(tempPen, (float) (transTemp.X - arcDiam / 2), (float) (transTemp.Y - arcDiam / 2), (float) arcDiam, (float) arcDiam, (float) arcAngles.Key, (float) arcAngles.Value);
 				}
 			}
+			tempPen.Dispose();
 		}
 		
 		
@@ -1207,7 +1211,7 @@ namespace ImageGear.ART
 			// The radius matches the drawn arc: it is clamped to the shorter side, then padded by
 			// the pen width before scaling to page resolution.
 			int radius = (int) System.Math.Min(System.Math.Min(side1, side2), this.ArcRadius);
-			radius += renderSpaceBoundBuilder.ScaleToPageResolution(this.Width);
+			radius += this.Width;
 			radius = renderSpaceBoundBuilder.ScaleToPageResolution(radius);
 			// angle1 and angle2 from ComputeAngle have Y pointing up, so sine is subtracted from
 			// the page Y.
@@ -1300,7 +1304,7 @@ namespace ImageGear.ART
 			{
 				if (angle2 >= 0 && angle2 < 90)
 				{
-					transformedAngle.X -= radius;
+					transformedAngle.X += radius;
 				}
 				else if (angle2 >= 90 && angle2 < 180)
 				{
