@@ -593,8 +593,10 @@ namespace ImageGear.ART
                     FillColor.Red,
                     FillColor.Green,
                     FillColor.Blue);
-                SolidBrush brushColor = new SolidBrush(fillColor);
-                graphics.FillRectangle(brushColor, rect);
+                using (SolidBrush brushColor = new SolidBrush(fillColor))
+                {
+                    graphics.FillRectangle(brushColor, rect);
+                }
             }
            
             if (Border != null)
@@ -610,9 +612,11 @@ namespace ImageGear.ART
                         Border.Color.Green,
                         Border.Color.Blue);
 
-                    Pen borderColorAndWidth = new Pen(borderColor, Width);
-                    ImGearARTBorder.ApplyDashStyle(borderColorAndWidth, Border.Style);
-                    graphics.DrawRectangle(borderColorAndWidth, rect);
+                    using (Pen borderColorAndWidth = new Pen(borderColor, Width))
+                    {
+                        ImGearARTBorder.ApplyDashStyle(borderColorAndWidth, Border.Style);
+                        graphics.DrawRectangle(borderColorAndWidth, rect);
+                    }
                 }
             }
         }
