@@ -405,20 +405,25 @@ namespace ImageGear.ART
             // can begin. Only a caller that opened the group closes it, so a call nested inside an
             // outer group leaves that group open.
             bool grouping = TryBeginGroupingHistory();
-            ImGearRectangle newBounds = Inner.Bounds;
-
-            newBounds = ImGearARTMark.ScaleRectangle(newBounds, scaleX, scaleY);
-            // Each setter checks its own rights, so scaling that changes the position needs Move
-            // rights and scaling that changes the size needs Resize rights. Assigning through the
-            // setters rather than through Inner also keeps the per-property notifications.
-            X = newBounds.Left;
-            Y = newBounds.Top;
-            Width = newBounds.Width;
-            Height = newBounds.Height;
-
-            if (grouping)
+            try
             {
-                TryEndGroupingHistory();
+                ImGearRectangle newBounds = Inner.Bounds;
+
+                newBounds = ImGearARTMark.ScaleRectangle(newBounds, scaleX, scaleY);
+                // Each setter checks its own rights, so scaling that changes the position needs Move
+                // rights and scaling that changes the size needs Resize rights. Assigning through the
+                // setters rather than through Inner also keeps the per-property notifications.
+                X = newBounds.Left;
+                Y = newBounds.Top;
+                Width = newBounds.Width;
+                Height = newBounds.Height;
+            }
+            finally
+            {
+                if (grouping)
+                {
+                    TryEndGroupingHistory();
+                }
             }
             OnMarkScaled(scaleX, scaleY);
         }
