@@ -600,8 +600,8 @@ namespace ImageGear.ART
             {
                 // Apply zoom factor
                 float zoom = d.Handler.GetGraphics().DpiX / IdentityCoordinateConverter.DefaultDpi;
-                memRect.Width = d.Owner.ToPixelLength((int)(memRect.Width / zoom));
-                memRect.Height = d.Owner.ToPixelLength((int)(memRect.Height / zoom));
+                memRect.Width = Math.Max(1, d.Owner.ToPixelLength((int)(memRect.Width / zoom)));
+                memRect.Height = Math.Max(1, d.Owner.ToPixelLength((int)(memRect.Height / zoom)));
             }
             else
             {
@@ -611,10 +611,13 @@ namespace ImageGear.ART
                 memRect.Height = Math.Max(1, (int)(memRect.Height / resFactor));
             }
 
-            // A zero size would make the Bitmap constructor throw. Only the second branch clamps
+            // A zero size would make the Bitmap constructor throw. Both branches clamp
             // to 1.
             Bitmap memImg = new Bitmap(memRect.Width, memRect.Height, g);
             Graphics memGrf = Graphics.FromImage(memImg);
+            ImageAttributes memAttr = null;
+            try
+            {
 
             // Need to pass the graphics a rectangle in which to draw.
             mRtControl.PrintToDevice(memGrf, memRect);
@@ -624,7 +627,7 @@ namespace ImageGear.ART
             memImg.RotateFlip(flipType);
 
             // Set some attributes
-            ImageAttributes memAttr = new ImageAttributes();
+            memAttr = new ImageAttributes();
             ColorMatrix matrix = new ColorMatrix();
             matrix.Matrix00 = matrix.Matrix11 = matrix.Matrix22 = 1.0f;
             // Opacity is on a 0–255 scale and maps to alpha. For example, 128 gives about 0.50,
@@ -644,8 +647,10 @@ namespace ImageGear.ART
                         (int)FillColor.Red,
                         (int)FillColor.Green,
                         (int)FillColor.Blue);
-                    SolidBrush b = new SolidBrush(fillColor);
-                    g.FillRectangle(b, noResizeRect);
+                    using (SolidBrush b = new SolidBrush(fillColor))
+                    {
+                        g.FillRectangle(b, noResizeRect);
+                    }
                 }
             }
             else if (!mIsInEditMode && d.FillModeSetting != ViewState.FillMode.White)
@@ -680,13 +685,22 @@ namespace ImageGear.ART
 
                 // The border is drawn after the image so the text never covers it.
                 float borderWidth = d.Owner.ToPixelLength(Border.Width);
-                Pen borderPen = new Pen(color, borderWidth);
-                ImGearARTBorder.ApplyDashStyle(borderPen, Border.Style);
-                g.DrawRectangle(borderPen, noResizeRect);
+                using (Pen borderPen = new Pen(color, borderWidth))
+                {
+                    ImGearARTBorder.ApplyDashStyle(borderPen, Border.Style);
+                    g.DrawRectangle(borderPen, noResizeRect);
+                }
             }
-
-            memGrf.Dispose();
-            memImg.Dispose();
+            }
+            finally
+            {
+                if (memAttr != null)
+                {
+                    memAttr.Dispose();
+                }
+                memGrf.Dispose();
+                memImg.Dispose();
+            }
 
             // Update the live region
             mRtControl.Bounds = new Rectangle(noResizeRect.X, noResizeRect.Y, noResizeRect.Width, noResizeRect.Height);
