@@ -75,6 +75,22 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
+        public void RulerMeasuresTheSameOnACentimetreResolution()
+        {
+            ImGearARTPage page = new ImGearARTPage();
+            page.AspectKind = ImGearARTAspectKind.Other;
+            ImGearARTRuler ruler = new ImGearARTRuler(new ImGearPoint(0, 0), new ImGearPoint(300, 0), new ImGearRGBQuad(0, 0, 0));
+            ruler.AspectNumeratorX = ruler.AspectDenominatorX = ruler.AspectNumeratorY = ruler.AspectDenominatorY = 1;
+            Add(page, ruler);
+
+            page.Resolution = new ImGearResolution(300, 1, 300, 1, ImGearResolutionUnits.INCHES);
+            double perInch = ruler.Length;
+            page.Resolution = new ImGearResolution(11811, 100, 11811, 100, ImGearResolutionUnits.CENTIMETERS);
+
+            Assert.Equal(perInch, ruler.Length, 4);
+        }
+
+        [Fact]
         public void ClearingThePageBoundsLeavesNone()
         {
             ImGearARTPage page = new ImGearARTPage();

@@ -1195,6 +1195,7 @@ namespace ImageGear.ART
           
           // draw ruler
           graphics.DrawImage(rulerBitmap, bounds, 0, 0, bounds.Width, bounds.Height, GraphicsUnit.Pixel, attributes);
+          attributes.Dispose();
         }
       }
     }
@@ -1379,7 +1380,9 @@ namespace ImageGear.ART
 
         gArrow.Dispose();
         bmp.Dispose();
+        brush.Dispose();
       }
+      p.Dispose();
     }
 
     /// <summary>
@@ -1556,6 +1559,7 @@ namespace ImageGear.ART
           // This works on a copy, so the caller's resolution is left unchanged. A resolution whose
           // numerators are both zero is measured as 300 per inch.
           ImGearResolution pageResolution = GetResolutionOrDefault(resolution);
+          pageResolution.ConvertUnits(ImGearResolutionUnits.INCHES);
           x *= (double)pageResolution.XDenominator / pageResolution.XNumerator;
           y *= (double)pageResolution.YDenominator / pageResolution.YNumerator;
           // 39.37 is the number of inches in a meter. After dividing by pixels per unit, the value
