@@ -266,7 +266,7 @@ namespace ImageGear.ART
 			}
 			set 
 			{
-				CheckAccess(ImGearARTAccessRights.Move);
+				CheckAccess(ImGearARTAccessRights.Resize);
 				if (!m_text.AutoSize)
 				{
 					if (m_text.Bounds.Height != value)
@@ -1064,6 +1064,13 @@ namespace ImageGear.ART
             return new ImGearRectangle(X, Y, (int)Math.Round(szf_measured.Width), (int)Math.Round(szf_measured.Height));
 		}
 
+		private static void DisposeAll(params IDisposable[] items)
+		{
+			foreach (IDisposable item in items)
+				if (item != null)
+					item.Dispose();
+		}
+
 		private static bool IsPortrait(ImGearOrientationModes orient)
 		{
 			int value = (int)orient;
@@ -1135,6 +1142,7 @@ namespace ImageGear.ART
 				{
 					markBounds.Right = markBounds.Left;
 					markBounds.Bottom = markBounds.Top;
+					DisposeAll(brush, pen);
 					return;
 				}
 			}
@@ -1195,6 +1203,7 @@ namespace ImageGear.ART
                     }
                     catch (ArgumentException)
                     {
+                        DisposeAll(brushtext, font, brush, pen);
                         return;
                     }
 
@@ -1222,7 +1231,9 @@ namespace ImageGear.ART
 					graph.DrawImage(bitmapWithText, textRect, 0, 0, markRectF.Width, markRectF.Height, System.Drawing.GraphicsUnit.Pixel, ia);
 					graphWithText.Dispose();
 					bitmapWithText.Dispose();
+					font.Dispose();
 				}
+				brushtext.Dispose();
 			}
 
 			// draw pin
@@ -1319,6 +1330,9 @@ namespace ImageGear.ART
 						}
 					}		
 					graph.DrawImage(attachPin, rect, 0, 0, attachPin.Width, attachPin.Height, System.Drawing.GraphicsUnit.Pixel, imAttr);
+					imAttr.Dispose();
+					attachPin.Dispose();
+					s.Dispose();
 				}
 			}
 			// draw callout
@@ -1356,6 +1370,7 @@ namespace ImageGear.ART
 					graph.DrawLines(pen, lines);
 				}
 			}
+			DisposeAll(brush, pen);
 		}
 
 		// Draws the selection of this text ART mark, including the callout handle.
@@ -1370,6 +1385,8 @@ namespace ImageGear.ART
 				Point p2 = dt.Owner.ToScreenPoint(tia_p2);
 				graph.FillRectangle(brush, p2.X - 2, p2.Y - 2, 4, 4);
 				graph.DrawRectangle(frame, p2.X - 2, p2.Y - 2, 4, 4);
+				brush.Dispose();
+				frame.Dispose();
 			}
 		}
 
@@ -1662,7 +1679,8 @@ namespace ImageGear.ART
             bool bRet = true;
             try
             {
-                PageCoordinateConverter dt = new PageCoordinateConverter(pageView, pageDisplay, (ImGearARTPage)(pageDisplay.ARTPage), ((System.Windows.Forms.UserControl)(pageView)).CreateGraphics(), 0, 0);
+                Graphics editGraph = ((System.Windows.Forms.UserControl)(pageView)).CreateGraphics();
+                PageCoordinateConverter dt = new PageCoordinateConverter(pageView, pageDisplay, (ImGearARTPage)(pageDisplay.ARTPage), editGraph, 0, 0);
                 Rectangle markRect = dt.ToScreenRectangle(Bounds);
                 m_editor_ctrl = new TextBox();
                 m_editor_ctrl.Multiline = true;
@@ -1677,6 +1695,7 @@ namespace ImageGear.ART
                 else
                     m_editor_ctrl.BackColor = Color.White;
                 m_editor_ctrl.Font = dt.ScaleFont(m_text.Font, PageCoordinateConverter.DefaultDpi);
+                editGraph.Dispose();
                 if (AutoSize)
                 {
                     m_editor_ctrl.Left = markRect.Left - m_editor_ctrl.Margin.Left;
@@ -1718,6 +1737,8 @@ namespace ImageGear.ART
                     Text = m_editor_ctrl.Text;
             }
             ((System.Windows.Forms.UserControl)pageView).Controls.Remove(m_editor_ctrl);
+            if (m_editor_ctrl != null)
+                m_editor_ctrl.Dispose();
             ((System.Windows.Forms.UserControl)pageView).Update();
             m_editor_ctrl = null;
 		}
