@@ -410,12 +410,13 @@ public ImGearARTCallout Callout
 #region private void Callout_PropertyChanged(object sender, PropertyChangedEventArgs e)
 /// <summary>
 /// Forwards a callout change only when the sender wraps the same XmlCallout as the current callout,
-/// so events from a callout that has since been replaced are ignored. Throws if the current callout
-/// is null.
+/// so events from a callout that has since been replaced are ignored. Ignores events when the current
+/// callout is null.
 /// </summary>
 private void Callout_PropertyChanged(object sender, PropertyChangedEventArgs e)
 {
-	if ((object)((ImGearARTCallout)sender).XmlCallout == (object)TextMark.Callout.XmlCallout)
+	if (TextMark.Callout != null &&
+		(object)((ImGearARTCallout)sender).XmlCallout == (object)TextMark.Callout.XmlCallout)
 	{
 		OnPropertyChanged("Callout");
 	}
@@ -429,7 +430,8 @@ private void Callout_PropertyChanged(object sender, PropertyChangedEventArgs e)
 /// </summary>
 private void Callout_ARTPropertyChanged(object sender, ImGearARTPropertyChangedEventArgs e)
 {
-	if ((object)((ImGearARTCallout)sender).XmlCallout == (object)TextMark.Callout.XmlCallout)
+	if (TextMark.Callout != null &&
+		(object)((ImGearARTCallout)sender).XmlCallout == (object)TextMark.Callout.XmlCallout)
 	{
 		OnPropertyChanged("Callout." + e.PropertyName,
 			e.OldPropertyValue, e.NewPropertyValue);
@@ -519,6 +521,8 @@ public override void Scale(double scaleX, double scaleY)
 	// Only the call that started grouping may end it, so a Scale nested inside an outer group
 	// leaves that group open.
 	bool groupingStarted = TryBeginGroupingHistory();
+	try
+	{
 	ImGearRectangle bounds = TextMark.Bounds;
 	bounds = ScaleRectangle(bounds, scaleX, scaleY);
 
@@ -552,9 +556,13 @@ public override void Scale(double scaleX, double scaleY)
 		}
 	}
 
-	if (groupingStarted)
+	}
+	finally
 	{
-		TryEndGroupingHistory();
+		if (groupingStarted)
+		{
+			TryEndGroupingHistory();
+		}
 	}
 	OnMarkScaled(scaleX, scaleY);
 }
