@@ -515,15 +515,21 @@ namespace ImageGear.ART
 			rect = ScaleRectangle(rect,scaleX,scaleY);
 			// These assignments go through the public setters, so each one checks access rights
 			// and raises its own change notification inside the history group.
-			this.X = rect.Left;
-			this.Y = rect.Top;
-			this.Width = rect.Width;
-			this.Height = rect.Height;
-			// The font size is scaled as well, so the text keeps its proportion to the box.
-			this.FontSize = ScaleSize(InnerText.FontSize,scaleX,scaleY);
-			if (needToUndo)
+			try
 			{
-				TryEndGroupingHistory();
+				this.X = rect.Left;
+				this.Y = rect.Top;
+				this.Width = rect.Width;
+				this.Height = rect.Height;
+				// The font size is scaled as well, so the text keeps its proportion to the box.
+				this.FontSize = ScaleSize(InnerText.FontSize,scaleX,scaleY);
+			}
+			finally
+			{
+				if (needToUndo)
+				{
+					TryEndGroupingHistory();
+				}
 			}
    			// The scale event is raised only after the history group has been closed.
    			OnMarkScaled(scaleX, scaleY);
