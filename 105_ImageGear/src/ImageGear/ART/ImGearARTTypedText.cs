@@ -712,26 +712,27 @@ namespace ImageGear.ART {
       // that actually started a group ends it, so a scale inside an outer group leaves that group
       // open.
       bool groupingStarted = TryBeginGroupingHistory();
-      
-      // Bounds are captured once before any setter runs, so later setters cannot shift the
-      // rectangle being scaled.
-      var tbounds = TextElement.Bounds;
-      tbounds = ImGearARTMark.ScaleRectangle(tbounds, scaleX, scaleY);
-      // Going through the public setters means Move and Resize rights are checked and each changed
-      // side raises its own event inside the group.
-      X = tbounds.Left;
-      Y = tbounds.Top;
-      Width = tbounds.Width;
-      Height = tbounds.Height;
+      try {
+        // Bounds are captured once before any setter runs, so later setters cannot shift the
+        // rectangle being scaled.
+        var tbounds = TextElement.Bounds;
+        tbounds = ImGearARTMark.ScaleRectangle(tbounds, scaleX, scaleY);
+        // Going through the public setters means Move and Resize rights are checked and each changed
+        // side raises its own event inside the group.
+        X = tbounds.Left;
+        Y = tbounds.Top;
+        Width = tbounds.Width;
+        Height = tbounds.Height;
 
-      // The font scales with the box so text keeps its proportion to the bounds; the FontSize
-      // setter needs Edit rights, so scaling a mark without Edit throws midway after position and
-      // size already changed.
-      FontSize = ImGearARTMark.ScaleSize(TextElement.FontSize, scaleX, scaleY);
-
-      // Ending the group only when this call began it keeps nested grouping balanced.
-      if( groupingStarted ){
-        TryEndGroupingHistory();
+        // The font scales with the box so text keeps its proportion to the bounds; the FontSize
+        // setter needs Edit rights, so scaling a mark without Edit throws midway after position and
+        // size already changed.
+        FontSize = ImGearARTMark.ScaleSize(TextElement.FontSize, scaleX, scaleY);
+      } finally {
+        // Ending the group only when this call began it keeps nested grouping balanced.
+        if( groupingStarted ){
+          TryEndGroupingHistory();
+        }
       }
       // Raised after the group closes, so listeners see the finished state.
       OnMarkScaled( scaleX, scaleY);
