@@ -46,8 +46,12 @@ namespace A
 
          set
          {
-            // Each assignment adds a Scroll handler and creates a new Graphics; handlers and
-            // Graphics from an earlier view are not removed or disposed here.
+            // Each assignment adds a Scroll handler and creates a new Graphics; the handler and
+            // Graphics of an earlier view are removed and disposed here.
+            if (_PageView != null)
+               ((ScrollableControl)_PageView).Scroll -= new ScrollEventHandler(OnScroll);
+            if (_PageViewGraphics != null)
+               _PageViewGraphics.Dispose();
             _PageView = value;
             ((ScrollableControl)_PageView).Scroll += new ScrollEventHandler(OnScroll);
 
