@@ -210,11 +210,14 @@ namespace ImageGear.ART.Forms
             translatedPoints[3].X = point.X + markControllerData.ClickPrecision;
             translatedPoints[3].Y = point.Y + markControllerData.ClickPrecision;
 
-            markControllerData.Annotator.Page.ConvertCoordinates(
-                markControllerData.Annotator.PageView,
-                markControllerData.Annotator.PageView.Display,
-                markControllerData.Annotator.PageView.CreateGraphics(),
-                ImGearCoordConvModes.PageToControl, translatedPoints);
+            using (Graphics graphics = markControllerData.Annotator.PageView.CreateGraphics())
+            {
+                markControllerData.Annotator.Page.ConvertCoordinates(
+                    markControllerData.Annotator.PageView,
+                    markControllerData.Annotator.PageView.Display,
+                    graphics,
+                    ImGearCoordConvModes.PageToControl, translatedPoints);
+            }
 
             var comparer = new A.ImGearARTFormsPointComparer();
             Array.Sort(translatedPoints, comparer);
