@@ -110,13 +110,15 @@ namespace ImageGear.ART.Forms
                 Math.Min(normalizedPoints[0].Y, normalizedPoints[1].Y),
                 Math.Abs(normalizedPoints[1].X - normalizedPoints[0].X) + 1,
                 Math.Abs(normalizedPoints[1].Y - normalizedPoints[0].Y) + 1);
+
+            pen.Dispose();
         }
 
         internal static void FillRectanglePreview(Graphics gr, ImGearPoint[] points)
         {
             ImGearPoint[] normalizedPoints = NormalizePoints(points);
 
-            // This brush is not disposed here, unlike in the RoController drawing helpers.
+            // This brush is disposed here, as in the RoController drawing helpers.
             SolidBrush brush = new SolidBrush(ImGearARTFormsMarkController.DefaultPreviewColor);
 
             gr.FillRectangle(brush,
@@ -124,6 +126,8 @@ namespace ImageGear.ART.Forms
                 Math.Min(normalizedPoints[0].Y, normalizedPoints[1].Y),
                 Math.Abs(normalizedPoints[1].X - normalizedPoints[0].X) + 1,
                 Math.Abs(normalizedPoints[1].Y - normalizedPoints[0].Y) + 1);
+
+            brush.Dispose();
         }
 
 
@@ -171,11 +175,14 @@ namespace ImageGear.ART.Forms
             translatedPoints[15].X = boundsRectangle.Right + markControllerData.ClickPrecision;
             translatedPoints[15].Y = boundsRectangle.Bottom + markControllerData.ClickPrecision;
 
-            markControllerData.Annotator.Page.ConvertCoordinates(
-                markControllerData.Annotator.PageView,
-                markControllerData.Annotator.PageView.Display,
-                markControllerData.Annotator.PageView.CreateGraphics(),
-                ImGearCoordConvModes.PageToControl, translatedPoints);
+            using (Graphics viewGraphics = markControllerData.Annotator.PageView.CreateGraphics())
+            {
+                markControllerData.Annotator.Page.ConvertCoordinates(
+                    markControllerData.Annotator.PageView,
+                    markControllerData.Annotator.PageView.Display,
+                    viewGraphics,
+                    ImGearCoordConvModes.PageToControl, translatedPoints);
+            }
 
             var comparer = new A.ImGearARTFormsPointComparer();
             Array.Sort(translatedPoints, comparer);
