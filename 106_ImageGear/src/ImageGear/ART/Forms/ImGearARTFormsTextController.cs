@@ -70,7 +70,8 @@ namespace ImageGear.ART.Forms
       }
 
       // Test rectangle region
-      base.ManageCursor(mark, mousePoint, markControllerData);
+      if (textMark.Callout == null || markControllerData.PointId != 0)
+        base.ManageCursor(mark, mousePoint, markControllerData);
     }
 
     #region Public Methods
