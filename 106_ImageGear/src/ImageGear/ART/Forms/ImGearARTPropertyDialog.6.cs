@@ -458,9 +458,8 @@ namespace ImageGear.ART.Forms
 					}
 					else		//otherwise create a yellow pin
 					{
-						// The pin alignment is cast from the horizontal alignment combo index
-						// without the shift used for AlignmentH.
-						pTempMarkText.Pin = new ImGearARTPin(new ImGearRGBQuad(255,255,0), (ImGearARTPinAlignment)cmbAlignmentH.SelectedIndex);
+						// The pin alignment is cast from the pin alignment combo index.
+						pTempMarkText.Pin = new ImGearARTPin(new ImGearRGBQuad(255,255,0), (ImGearARTPinAlignment)cmbPinAlignment.SelectedIndex);
 					}
 					break;	
 			}

@@ -72,7 +72,7 @@ namespace ImageGear.ART.Forms
 		private System.Windows.Forms.ComboBox cmbCalloutType;
 		private System.Windows.Forms.ComboBox cmbFitMode;
 		private System.Windows.Forms.ComboBox cmbOrientation;
-		private System.Windows.Forms.TextBox cmbPinAlignment;
+		private System.Windows.Forms.ComboBox cmbPinAlignment;
 		private System.Windows.Forms.ComboBox cmbTextType;
 		private System.Windows.Forms.ComboBox comboBorderStyle;
 		private System.Windows.Forms.ComboBox comboCalloutFormatType;
@@ -225,7 +225,7 @@ namespace ImageGear.ART.Forms
 			this.cmbCalloutType = new System.Windows.Forms.ComboBox();
 			this.cmbFitMode = new System.Windows.Forms.ComboBox();
 			this.cmbOrientation = new System.Windows.Forms.ComboBox();
-			this.cmbPinAlignment = new System.Windows.Forms.TextBox();
+			this.cmbPinAlignment = new System.Windows.Forms.ComboBox();
 			this.cmbTextType = new System.Windows.Forms.ComboBox();
 			this.comboBorderStyle = new System.Windows.Forms.ComboBox();
 			this.comboCalloutFormatType = new System.Windows.Forms.ComboBox();
@@ -682,6 +682,7 @@ namespace ImageGear.ART.Forms
 			this.cmbOrientation.Name = "cmbOrientation";
 			this.cmbOrientation.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.cmbPinAlignment.Name = "cmbPinAlignment";
+			this.cmbPinAlignment.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.cmbTextType.Name = "cmbTextType";
 			this.cmbTextType.DropDownStyle = ComboBoxStyle.DropDownList;
 			this.comboBorderStyle.Name = "comboBorderStyle";
