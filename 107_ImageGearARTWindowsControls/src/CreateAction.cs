@@ -320,6 +320,7 @@ namespace ImageGear.ART.Windows.Controls
 					mark = _page.MarkGet(markId);
 
 					_annotator.SelectMark(mark, true);
+					bool imageFailed = false;
 					if (_markType == ImGearARTMarkType.Image)
 					{
 						const string filter = "All Files (*.*)|*.*";
@@ -345,6 +346,7 @@ namespace ImageGear.ART.Windows.Controls
 							}
 							catch (Exception)
 							{
+								imageFailed = true;
 							}
 							finally
 							{
@@ -355,8 +357,11 @@ namespace ImageGear.ART.Windows.Controls
 					}
 
 					// Raised for every mark that was added, including an image mark whose file
-					// dialog was cancelled.
-					CreateMark(this, new CreateMarkEventArgs(mark));
+					// dialog was cancelled; an image mark whose file failed to load is removed.
+					if (imageFailed)
+						_page.MarkRemove(markId);
+					else
+						CreateMark(this, new CreateMarkEventArgs(mark));
 				}
 			}
 
