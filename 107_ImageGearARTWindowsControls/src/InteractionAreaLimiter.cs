@@ -85,9 +85,9 @@ namespace ImageGear.ART.Windows.Controls
 
 		/// <summary>
 		/// A null rectangle leaves dx and dy untouched. Each delta is replaced by the gap between a
-		/// stored edge and the clamped edge of the rectangle shifted by (-dx, -dy). A positive
+		/// stored edge and the clamped edge of the rectangle shifted by (dx, dy). A positive
 		/// delta uses Right or Bottom; otherwise Left or Top is used. For example, Right 50 and dx
-		/// 20 with width at least 30 gives 30 - 50 = -20.
+		/// 20 with width at least 70 gives 70 - 50 = 20.
 		/// </summary>
 		public void Evaluate(IImGearRectangle rect, ref int dx, ref int dy)
 		{
@@ -101,9 +101,10 @@ namespace ImageGear.ART.Windows.Controls
 				int right = rect.Right;
 				int bottom = rect.Bottom;
 
-				rect.Offset(-dx, -dy);
+				IImGearRectangle moved = new ImGearRectangle(new ImGearPoint(left, top), new ImGearPoint(right, bottom));
+				moved.Offset(dx, dy);
 
-				IImGearRectangle newRect = Evaluate(rect);
+				IImGearRectangle newRect = Evaluate(moved);
 				
 				dx = (dx > 0) ? newRect.Right - right : newRect.Left - left;
 				dy = (dy > 0) ? newRect.Bottom - bottom : newRect.Top - top;

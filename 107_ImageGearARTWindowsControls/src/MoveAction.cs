@@ -33,9 +33,7 @@ namespace ImageGear.ART.Windows.Controls
 			{
 				int markDx = dx;
 				int markDy = dy;
-				ImGearRectangle moved = mark.Bounds;
-				moved.Offset(dx, dy);
-				InteractionLimiter.Evaluate(moved, ref markDx, ref markDy);
+				InteractionLimiter.Evaluate(mark.Bounds, ref markDx, ref markDy);
 				mark.Move(markDx, markDy);
 				_annotator.FireModifyEvent(new ModifyMarkEventArgs(mark, ModifyReason.Move));
 			}
