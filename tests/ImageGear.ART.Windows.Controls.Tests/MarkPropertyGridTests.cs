@@ -28,5 +28,19 @@ namespace ImageGear.ART.Windows.Controls.Tests
 			row.Value = 3;
 			Assert.Equal(3, wrapper.BorderWidth);
 		}
+
+		[Fact]
+		public void PickingAUnitRefreshesTheStatisticsRows()
+		{
+			var page = new ImGearRasterPage(40, 40, new ImGearColorSpace(ImGearColorSpaceIDs.RGB), new[] { 8, 8, 8 }, true);
+			var wrapper = new PropertyWrapperEllipse(new ImGearARTEllipse(new ImGearRectangle(1, 1, 30, 20), new ImGearRGBQuad(0, 0, 0)), page);
+			var row = new PropertyItem(wrapper, wrapper.BoundsPerimeter, typeof(PropertyWrapperEllipse).GetProperty("BoundsPerimeter"), false);
+			object shown = row.Value;
+
+			wrapper.StatisticsMeasurementUnits = ImGearARTMeasurementUnit.Centimeter;
+
+			Assert.NotEqual(shown, wrapper.BoundsPerimeter);
+			Assert.Equal(wrapper.BoundsPerimeter, row.Value);
+		}
 	}
 }

@@ -20,8 +20,8 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
                 // conversion uses this image's DPI.
                 untypedMark.Statistics.Resolution = page.DIB.ImageResolution;
                 untypedMark.Statistics.Unit = value;
-                // The change is raised as "Unit", not the property's own name.
-                this.OnPropertyChanged("Unit");
+                // Every property is raised as changed, since the statistics are recomputed in the new unit.
+                this.OnPropertyChanged();
             }
         }
 
