@@ -75,7 +75,7 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 				sld.ValueChanged += new RoutedPropertyChangedEventHandler<double>(sld_ValueChanged);
 				// Setting Value after subscribing raises sld_ValueChanged, which reformats the
 				// text to two decimals without writing the same value back.
-				sld.Value = (float)property.Value;
+				sld.Value = Convert.ToSingle(property.Value);
 
 				pnl.Children.Add(sld);
 			}
@@ -90,7 +90,7 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 
 			// Values outside MinValue..MaxValue are left in the box but never written, so the user
 			// can type past an intermediate out-of-range value.
-			if (result && value >= Property.MinValue && value <= Property.MaxValue && (float)Property.Value != value)
+			if (result && value >= Property.MinValue && value <= Property.MaxValue && Convert.ToSingle(Property.Value) != value)
 			{
 				Property.Value = value;
 			}
@@ -108,7 +108,7 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 
 			// The equality check stops a feedback loop, since writing Value raises
 			// PropertyChanged, which sets the slider again.
-			if ((float)Property.Value != (float)e.NewValue)
+			if (Convert.ToSingle(Property.Value) != (float)e.NewValue)
 			{
 				Property.Value = (float)e.NewValue;
 			}
@@ -142,9 +142,9 @@ namespace ImageGear.ART.Windows.Controls.MarkPropertyGrid
 			if (e.PropertyName == "Value")
 			{
 				currentValue = Property.Value;
-				// sld is null for read-only properties, so this line relies on Value changes
-				// arriving only for writable ones.
-				sld.Value = (float)currentValue;
+				// sld is null for read-only properties, so it is only updated when present.
+				if (sld != null)
+					sld.Value = Convert.ToSingle(currentValue);
 				txt.Text = CurrentValueToString();
 			}
 		}
