@@ -159,6 +159,8 @@ namespace ImageGear.ART.Windows.Controls
         void Canvas_ContextMenuClosing(object sender, System.Windows.Controls.ContextMenuEventArgs e)
         {
             View.Canvas.ContextMenu = oldContextMenu;
+            this.View.Canvas.ContextMenuClosing -= Canvas_ContextMenuClosing;
+            this.View.Canvas.ContextMenuOpening -= Canvas_ContextMenuOpening;
         }
 
         internal ImGearARTMark Mark { get; set; }
@@ -192,6 +194,8 @@ namespace ImageGear.ART.Windows.Controls
                 if (value == false)
                 {
                     View.Canvas.ContextMenu = oldContextMenu;
+                    this.View.Canvas.ContextMenuClosing -= Canvas_ContextMenuClosing;
+                    this.View.Canvas.ContextMenuOpening -= Canvas_ContextMenuOpening;
                 }
 
                 PopupWindow.IsOpen = value;
