@@ -504,11 +504,11 @@ namespace ImageGear.Dicom.Forms
                     TDB lineData = SagittalController.GetLineData( IGMprViewType.Axial );
                     if( _initialMprViewType == ImGearMprViewType.Coronal )
                     {
-                        delta = SagittalController.Left + lineData.StartPoint.Y;
+                        delta = SagittalController.Left + lineData.StartPoint.X;
                         AxialController.Left = SagittalController.Z1;
                         AxialController.Right = SagittalController.Z2;
-                        AxialController.Top = SagittalController.Top + lineData.StartPoint.X;
-                        AxialController.Bottom = SagittalController.Top + lineData.EndPoint.X;
+                        AxialController.Top = SagittalController.Top + lineData.StartPoint.Y;
+                        AxialController.Bottom = SagittalController.Top + lineData.EndPoint.Y;
                         AxialController.Z1 = SagittalController.Left;
                         AxialController.Z2 = SagittalController.Right;
                     }
