@@ -530,7 +530,7 @@ namespace ImageGear.Formats.CameraRaw
 										valueStream.FC = stream.FC;
 
 										KQB.HQB  makerNote = new KQB.HQB();
-										makerNote.EO(stream, stream.PB);
+										makerNote.EO(valueStream, valueStream.PB);
 
 										if (makerNote.PE != null)
 										{
