@@ -1112,9 +1112,9 @@ namespace A
             {
                 get
                 {
-                    // Only whole bytes per sample are counted, so a 1-bit image gives a row length
-                    // of 0.
-                    return this.D * (((this.E >> 3)) * this.A);
+                    // The bits in a row are rounded up to whole bytes, so a 1-bit image packs eight
+                    // pixels per byte.
+                    return (this.D * this.E * this.A + 7) >> 3;
                 }
             }
             /// <summary>
