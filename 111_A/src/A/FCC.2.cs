@@ -696,6 +696,10 @@ namespace A {
                         flag = true;
                         this.C = new TBC(HC);
                     }
+                    else
+                    {
+                        flag2 = QMB(this.B, this.C, A);
+                    }
                 }
                 else
                 {
