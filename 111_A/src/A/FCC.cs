@@ -549,6 +549,11 @@ namespace A
                         return 32;
                     case ImGearDICOMValueRepresentations.ShortText:
                     case ImGearDICOMValueRepresentations.UnlimitedText:
+                    case ImGearDICOMValueRepresentations.Time:
+                    case ImGearDICOMValueRepresentations.DateTime:
+                    case ImGearDICOMValueRepresentations.ApplicationEntity:
+                    case ImGearDICOMValueRepresentations.AgeString:
+                    case ImGearDICOMValueRepresentations.Date:
                         return 32;
                     }
                     return 0;
