@@ -768,7 +768,7 @@ namespace A
 			private ImGearDICOMValueRepresentations N(ImGearMetadataTree A)
 			{
 				int bitsAllocated = 0;
-				if (A.Children.LookUp(2621697) is ImGearMetadataLeaf imGearMetadataLeaf)
+				if (A.Children.LookUp(2621696) is ImGearMetadataLeaf imGearMetadataLeaf)
 				{
 					if (imGearMetadataLeaf.Data is Array)
 					{
