@@ -41,8 +41,7 @@ namespace A
 
         static TransferSyntaxTools()
         {
-            // The order matters. IdToUid and UidToId return the first match, and UidToId falls
-            // back to the last entry.
+            // The order matters. IdToUid and UidToId return the first match.
             Entries = new TransferSyntaxEntry[39];
             Entries[0] = new TransferSyntaxEntry(ImGearDICOMTransferSyntaxes.IMPLICIT_VR_LE, StringTable.Get(209511), StringTable.Get(209546));
             Entries[1] = new TransferSyntaxEntry(ImGearDICOMTransferSyntaxes.EXPLICIT_VR_LE, StringTable.Get(209667), StringTable.Get(209706));
@@ -128,8 +127,8 @@ namespace A
 
         public static TransferSyntaxEntry UidToId(string uid)
         {
-            // Only trailing NULs are removed here, so a UID padded with spaces will not match.
-            uid = uid.TrimEnd(new char[] { (char)0 });
+            // Trailing NULs and spaces are removed before matching.
+            uid = uid.TrimEnd(new char[] { (char)0, ' ' });
             foreach (TransferSyntaxEntry entry in TransferSyntaxTools.Entries)
             {
                 if (String.Compare(uid, entry.Uid, StringComparison.Ordinal) == 0)
@@ -140,9 +139,9 @@ namespace A
 
                 }  // if
             }
-            // An unknown UID returns the XML entry, which is last, rather than null. Callers
-            // cannot tell a true XML match from no match.
-            return TransferSyntaxTools.Entries[TransferSyntaxTools.Entries.Length - 1];
+            // An unknown UID returns an entry with the UNKNOWN syntax and empty strings, which
+            // is not in the table.
+            return new TransferSyntaxEntry(ImGearDICOMTransferSyntaxes.UNKNOWN, String.Empty, String.Empty);
         }  // UidToId
 
         #endregion
