@@ -512,6 +512,7 @@ namespace A
 					// labels below show raw sample values.
 					range.Min = minValue;
 					range.Max = maxValue;
+					unitFactor = 1f;
 				}
 				// The units factor is applied only to minValue and maxValue. range.Min and
 				// range.Max, used for the labels, keep their unscaled values.
@@ -525,8 +526,8 @@ namespace A
 				scale.m_x = 1f;
 				// This maps the channel's value span onto traceHeight page units. For example,
 				// -200..400 gives 100/600, about 0.167 per raw unit. Equal min and max make the
-				// span zero.
-				scale.m_y = (float)((double)traceHeight / (maxValue - minValue));
+				// span zero, and the scale is then 1.
+				scale.m_y = (maxValue - minValue != 0.0) ? (float)((double)traceHeight / (maxValue - minValue)) : 1f;
 				scale.m_z = 1f;
 				imGearVectorEntityPolyline.Scale(scale.m_x, scale.m_y, scale.m_z, true);
 				offset.m_x = 0f;
@@ -548,7 +549,7 @@ namespace A
 					drawZeroLine = true;
 				}
 				// This mirrors the previous case for a range wholly below zero.
-				if (maxValue < 0.0 && maxValue - minValue != 0.0 && (maxValue - minValue) * 1.0 / maxValue > 3.0)
+				if (maxValue < 0.0 && maxValue - minValue != 0.0 && (maxValue - minValue) * 1.0 / -maxValue > 3.0)
 				{
 					drawZeroLine = true;
 				}
