@@ -77,7 +77,7 @@ namespace A
                             for (int channel = 0; channel < 3; channel++)
                             {
                                 int index = x * 3 + channel;
-                                pixels[raster.Offset + index] = XQ(row, index);
+                                pixels[raster.Offset + index] = XQ(row, x);
                             }
                             x++;
                         }
