@@ -575,9 +575,8 @@ namespace A
             }
 
             /// <summary>
-            /// Writes three samples per pixel, row by row. When the interpretation is YBR_FULL,
-            /// including one converted from 4:2:2 just above, each row is written as the zeroed
-            /// buffer from CreateBuffer instead of the row content.
+            /// Writes three samples per pixel, row by row. A 4:2:2 interpretation is converted to
+            /// YBR_FULL just below, and each row is written from the row content.
             /// </summary>
             private void WriteInterleaved()
             {
@@ -593,7 +592,7 @@ namespace A
                     ImGearDICOMPhotoInterpretations interpretation = K.B;
                     if (interpretation == ImGearDICOMPhotoInterpretations.YBR_FULL)
                     {
-                        Output.XB(CreateBuffer(line, lineLength));
+                        Output.XB((byte[])line.Content, line.Offset, lineLength);
                     }
                     else
                     {
