@@ -556,7 +556,7 @@ namespace A
 				ptScale.m_x = 1;
 				// Stretches the value span max-min to zoomx (100) units of height. For a span of
 				// 400 raw units the factor is 0.25.
-				ptScale.m_y = (float)(zoomx/(max-min));
+				ptScale.m_y = (float)((max-min)!=0 ? zoomx/(max-min) : 1.0);
 				ptScale.m_z = 1;
 				zPly.Scale(ptScale.m_x,ptScale.m_y,ptScale.m_z,true);
 				ptPly.m_x = 0;
