@@ -494,6 +494,7 @@ namespace A
                 {
                     range.Minimum = minValue;
                     range.Maximum = maxValue;
+                    unitScale = 1.0f;
                 }
 
                   minValue *= unitScale;   
