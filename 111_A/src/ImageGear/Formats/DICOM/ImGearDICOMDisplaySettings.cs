@@ -149,6 +149,10 @@ namespace ImageGear.Formats.DICOM
                 res.Modality = Modality.Clone();
             if (VOI != null)
                 res.VOI = VOI.Clone();
+            if (PresentationLUT != null)
+                res.PresentationLUT = (ImGearFullLUT)PresentationLUT.Clone();
+            if (StandardDisplayLUT != null)
+                res.StandardDisplayLUT = (ImGearFullLUT)StandardDisplayLUT.Clone();
             res.Inverted = Inverted;
 
             return res;
