@@ -289,13 +289,13 @@ namespace ImageGear.Formats.DICOM
                 {
                     ImGearException.ThrowError((ImGearErrorCodes)9, global::A.StringTable.Get(247494));
                 }
-                // With an even width the lower half is exactly width/2. With an odd width it takes
-                // the larger half.
+                // With an even width the lower half is exactly width/2. With an odd width it is
+                // (width - 1)/2, the same as the upper half.
                 if (width % 2 == 0L)
                 {
                     return (int)this.center - (int)(width / 2L);
                 }
-                return (int)this.center - (int)(width + 1) / 2;
+                return (int)this.center - (int)(width - 1) / 2;
             }
         }
 
@@ -347,7 +347,7 @@ namespace ImageGear.Formats.DICOM
                 {
                     return center - width / 2;
                 }
-                return center - (width + 1) / 2;
+                return center - (width - 1) / 2;
             }
         }
 
