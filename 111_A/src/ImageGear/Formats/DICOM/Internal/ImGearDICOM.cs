@@ -710,7 +710,7 @@ ImGearMetadataFormats.DICOM, Y.Tag);
                                     // times the new frame count, e.g. 1024-byte frames with frame
                                     // 3 gives 3072.
                                     doc.Seek((long)(existingState.Image.pixelDataOffset - 4u), SeekMode.Begin);
-                                    doc.Write((uint)existingState.Image.lineAlignedPixelSize * frame);
+                                    doc.Write((uint)(existingState.Image.lineAlignedPixelSize * frame));
 
                                     // Pad with zeros up to the start of the new frame, at
                                     // pixelDataOffset plus frame size times (frame - 1), so the
