@@ -150,11 +150,12 @@ namespace AssemblyInfo
             // Check for code stream and then for the JP2 file signature
             //
             bool isJpeg = IsJpeg2KCodestream(source);
+            long pos = source.PB;
             try
             {
                 // The wrapped-file check runs only when the codestream check fails. It needs 23
-                // bytes: bytes 4 to 7 and 20 to 22 must match the fixed box signature. This read
-                // does not restore the position.
+                // bytes: bytes 4 to 7 and 20 to 22 must match the fixed box signature. The
+                // position is restored afterwards.
                 if(!isJpeg)
                 {
                     if(source.QB >= 23)
@@ -171,6 +172,10 @@ namespace AssemblyInfo
             }
             catch
             {}
+            finally
+            {
+                source.SB(pos, StreamSeekMode.A);
+            }
 
             return isJpeg;
         }
@@ -253,7 +258,7 @@ namespace AssemblyInfo
                 structAlloc = Marshal.AllocHGlobal(Marshal.SizeOf(ioData));
                 // The structure is marshalled before the native call, so the codec reads Context
                 // and MetadataHead from the unmanaged copy.
-                Marshal.StructureToPtr(ioData, structAlloc, true);
+                Marshal.StructureToPtr(ioData, structAlloc, false);
 
                 //
                 // Open the codestream
@@ -527,7 +532,7 @@ namespace AssemblyInfo
                 //
 
                 structAlloc = Marshal.AllocHGlobal(Marshal.SizeOf(ioData));
-                Marshal.StructureToPtr(ioData, structAlloc, true);
+                Marshal.StructureToPtr(ioData, structAlloc, false);
 
 
                 // The final argument 1 and the settings captured in LoadPage drive this second
