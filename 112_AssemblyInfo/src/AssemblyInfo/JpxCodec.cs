@@ -148,8 +148,9 @@ namespace AssemblyInfo
 				int Num_Components = 0;
 				p_Data = System.Runtime.InteropServices.Marshal.AllocHGlobal(
 					System.Runtime.InteropServices.Marshal.SizeOf(c_Data));
-				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, true);
+				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, false);
 				Jpeg2kNativeMethods.get_ig_jpx_net_header(p_Data, ref Data, Options.Weights, out p_Out);
+				Decompress_Tree.EncodeParams = Data;
 
 				Jpeg2kNativeMethods.DibBuffer c_Out = (Jpeg2kNativeMethods.DibBuffer)
 					System.Runtime.InteropServices.Marshal.PtrToStructure(p_Out,
