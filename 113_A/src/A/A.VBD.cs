@@ -127,10 +127,12 @@ namespace A
 		/// </summary>
 		public void Union(BoundingBox other)
 		{
+			double right = Math.Max(Right, other.Right);
+			double bottom = Math.Max(Bottom, other.Bottom);
 			X = Math.Min(X, other.X);
 			Y = Math.Min(Y, other.Y);
-			Width = Math.Max(Right, other.Right) - X;
-			Height = Math.Max(Bottom, other.Bottom) - Y;
+			Width = right - X;
+			Height = bottom - Y;
 		}
 
 		/// <summary>
