@@ -155,9 +155,9 @@ namespace A
             }
             OpenXmlElement element;
 
-            // Takes the first named cell style whose FormatId matches the style format index. This
-            // assumes CellStyles is present.
-            foreach (var child in styleSheet.CellStyles.Elements())
+            // Takes the first named cell style whose FormatId matches the style format index. When
+            // CellStyles is absent no cell style is resolved.
+            foreach (var child in styleSheet.CellStyles?.Elements() ?? Enumerable.Empty<OpenXmlElement>())
             {
                 element = child;
                 CellStyle style = element as CellStyle;
