@@ -241,7 +241,7 @@ namespace A
                         if (series.VerticalValues == null) { continue; }
                         if (series.VerticalValues.Values == null) { continue; }
                         series.VerticalValues.J(positive, negative);
-                        for (int i = 0; i < maxCount; i++)
+                        for (int i = 0; i < maxCount && i < series.VerticalValues.Values.Length; i++)
                         {
                             System.Nullable<double> value = series.VerticalValues.Values[i];
                             if (!value.HasValue) { continue; }
