@@ -170,7 +170,7 @@ namespace A
                 double itemWidth = item.LabelWidth + MarkAreaWidth;
                 // An item that does not fit starts a new row. The row count is forced to at least
                 // 1, so an item wider than the whole legend still gets a row of its own.
-                if (width - rowWidth - itemWidth < 0D)
+                if (entriesInRow > 0 && width - rowWidth - itemWidth < 0D)
                 {
                     rows.Add(new KeyValuePair<int, double>((entriesInRow <= 0) ? 1 : entriesInRow, rowWidth));
                     entriesInRow = 1;
@@ -291,8 +291,8 @@ namespace A
                     double markOffset = fullWidthMark ? 0D : (MarkWidth - markHeight) / 2;
                     box.IH();
                     box.CE(markLeft + markOffset, baseline, true);
-                    box.LH(markLeft + MarkWidth, baseline, true);
-                    box.LH(markLeft + MarkWidth, baseline - markHeight, true);
+                    box.LH(markLeft + MarkWidth - markOffset, baseline, true);
+                    box.LH(markLeft + MarkWidth - markOffset, baseline - markHeight, true);
                     box.LH(markLeft + markOffset, baseline - markHeight, true);
                     box.JH();
                     box.BE(QE.BoundingBox.F, QE.BoundingBox.G);
