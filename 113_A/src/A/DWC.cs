@@ -529,10 +529,11 @@ namespace A
 				default:
 					if( CustomTabStops != null )
 					{
-						// This takes the first stop that lies below position in list order. With
-						// an ascending list that is the smallest such stop, not the nearest.
-						foreach( FWC.EWC customTabStop in CustomTabStops )
+						// This walks the ascending list backwards, so the first stop found below
+						// position is the nearest one.
+						for( int index = CustomTabStops.Count - 1; index >= 0; index-- )
 						{
+							FWC.EWC customTabStop = CustomTabStops[ index ];
 							if( customTabStop.Position < position )
 							{
 								// Found the first custom tab stop before current position
