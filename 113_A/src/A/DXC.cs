@@ -134,8 +134,8 @@ namespace A
                 SheetName = (string)sheet.Settings.SheetDescription.Name;
                 // The date uses a fixed day.month.year pattern, whatever the culture.
                 CurrentDate = DateTime.Now.ToString("dd.MM.yyyy");
-                // "hh" is the 12-hour clock with no AM/PM marker, so 14:05 shows as "02:05".
-                CurrentTime = DateTime.Now.ToString("hh:mm");
+                // "HH" is the 24-hour clock, so 14:05 shows as "14:05".
+                CurrentTime = DateTime.Now.ToString("HH:mm");
 
                 // DG reads the page number, page count, date, time, path, file name and sheet name
                 // set above, so they must be filled in before this call.
@@ -176,8 +176,8 @@ namespace A
                     if (segment.Length <= 0)
                         continue;
 
-                    // The code is upper-cased before the lookup, so lower-case keys in the table
-                    // never match.
+                    // The code is looked up as written first, then upper-cased, so lower-case keys
+                    // in the table match their own code.
                     string code = segment.Substring(0, 1).ToUpper();
                     // The code table is built once, on first use, and then shared through ULD.R by
                     // every later call.
@@ -219,8 +219,16 @@ namespace A
                     }
 
                     int kind;
-                    if (!ULD.R.TryGetValue(code, out kind))
+                    if (!ULD.R.TryGetValue(segment.Substring(0, 1), out kind) && !ULD.R.TryGetValue(code, out kind))
                         continue;
+
+                    // Codes read before any section code go to a centre section.
+                    if (section == null && kind > 2)
+                    {
+                        section = VE(this, element, ImageGear.Formats.Office.Spreadsheets.IGTitleSection.Center);
+                        style = section.Content.Style == null ? new LPC(new Run()) : section.Content.Style.O();
+                        Content.Add(section.Content);
+                    }
 
                     switch (kind)
                     {
@@ -228,8 +236,8 @@ namespace A
                         // section and clears the list. This keeps each run in the section that was
                         // current when it was read.
                         case 0:
-                            // All cases from here on use the current section, so the text must
-                            // start a section before any formatting, field or text code.
+                            // All cases from here on use the current section, which is a centre
+                            // section when no section code came before them.
                             if (section != null)
                             {
                                 section.DG(document, runs);
@@ -329,7 +337,7 @@ namespace A
                             while (sizeEnd < segment.Length && "1234567890.".Contains(segment.Substring(sizeEnd, 1)))
                                 sizeEnd++;
                             double fontSize;
-                            double.TryParse(segment.Substring(0, sizeEnd), out fontSize);
+                            double.TryParse(segment.Substring(0, sizeEnd), NumberStyles.Float, CultureInfo.InvariantCulture, out fontSize);
                             rest = segment.Substring(sizeEnd);
                             // A size that does not parse, or is zero, leaves the current size
                             // unchanged. Any text after the digits is still emitted.
@@ -348,7 +356,7 @@ namespace A
                             rest = segment.Substring(7);
                             DocumentFormat.OpenXml.Spreadsheet.Color color = new DocumentFormat.OpenXml.Spreadsheet.Color();
                             bool resolved = false;
-                            // A code containing "00" or "50" is read as a theme colour. The first
+                            // A code containing "00" or "50" is first tried as a theme colour. The first
                             // two digits are the theme index and the next four are the tint in
                             // hundredths; for example "010050" gives theme 1 and tint 0.5. Any
                             // other code is taken as an RGB hex value.
@@ -358,12 +366,15 @@ namespace A
                                 uint.TryParse(colorCode.Substring(0, 2), out theme);
                                 double tint = double.NaN;
                                 double.TryParse(colorCode.Substring(2, 4), out tint);
-                                // Theme 0 ends this case, so the text that follows the colour code
-                                // is not emitted.
+                                // Theme 0 means the code is not a theme colour, so it is read as
+                                // an RGB hex value instead.
                                 if (theme == 0 || double.IsNaN(tint))
-                                    break;
-                                color.Theme = theme;
-                                color.Tint = tint / 100;
+                                    color.Rgb = HexBinaryValue.FromString(colorCode);
+                                else
+                                {
+                                    color.Theme = theme;
+                                    color.Tint = tint / 100;
+                                }
                             }
                             else
                             {
