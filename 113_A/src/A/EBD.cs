@@ -130,9 +130,8 @@ namespace A {
 					if (wc.CurrentFieldCode.BeginFound) {
 						var type = wc.CurrentFieldCode.FieldType;
 						if (type == DBD.J) {
-							// With -1 the first Begin marker in the block is taken whatever its
-							// level.
-							var fieldField = FindFieldBegin(parent, -1);
+							// With 0 only the untagged Begin marker of the open field is taken.
+							var fieldField = FindFieldBegin(parent, 0);
 							if (fieldField == null) {
 								// Any other kind of open field is dropped by removing its level-0
 								// Begin marker from the block.
