@@ -82,6 +82,7 @@ internal partial class EED
       this.FontReferenceColor = source.FontReferenceColor;
       this.Cap = source.Cap;
       this.IsHyperlink = source.IsHyperlink;
+      this.UseSymbolFont = source.UseSymbolFont;
     }
 
     public UWC Parent
@@ -481,7 +482,7 @@ internal partial class EED
               WB.Add(WLD.B(29200), 5);
               ULD.WB = WB;
           }
-          int b; if (ULD.WB.TryGetValue(a, out b))
+          int b; if (this.Parent != null && this.Parent.Pres != null && ULD.WB.TryGetValue(a, out b))
           {
               switch (b)
               {
