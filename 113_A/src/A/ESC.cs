@@ -137,7 +137,7 @@ namespace A
         {
             JSD e = ownerDocument.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD;
             ESC r = new ESC(e);
-            r.textRun = this.textRun.E(r);
+            r.textRun = this.textRun != null ? this.textRun.E(r) : null;
             r.IF(this);
 
             if (this.definitions != null)
