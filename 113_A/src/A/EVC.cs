@@ -51,9 +51,9 @@ namespace A
             }
             bool leftToRight = Document.EB(Style) == FlowDirection.LeftToRight;
             Point q = Pos;
-            // In right-to-left flow the left edge is pushed one width to the right of the
+            // In right-to-left flow the left edge is pulled one width to the left of the
             // position.
-            double left = q.X + (leftToRight ? 0 : Size.Width);
+            double left = q.X - (leftToRight ? 0 : Size.Width);
             double top = Pos.Y;
             double right = left + Size.Width;
             double bottom = top + Size.Height;
