@@ -460,6 +460,7 @@ namespace A
             }
             
             //Lock & Hide
+            cp.IsLocked = true;
             if(cellFormat.ApplyProtection != null && cellFormat.ApplyProtection.Value)
             {
                 // Defaults used when protection applies: locked and not hidden, overridden by any
