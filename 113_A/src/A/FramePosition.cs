@@ -509,9 +509,9 @@ namespace A
                         }
                         else if (rx > isState2.L)
                         {
-                            // When the object would pass the right limit L, the overshoot and also
-                            // the reference position r are subtracted.
-                            dx -= rx - isState2.L + r;
+                            // When the object would pass the right limit L, the overshoot is
+                            // subtracted.
+                            dx -= rx - isState2.L;
                         }
                     }
                     else if (dx < 0)
