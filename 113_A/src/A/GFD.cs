@@ -91,7 +91,10 @@ namespace A
                     DocumentFormat.OpenXml.Packaging.OpenXmlPart partById = document.WordDocument.MainDocumentPart.GetPartById(partId);
                     if (partById != null)
                     {
-                        return func(xpath, query.Prefix, query.NamespaceUri, partById.GetStream());
+                        using (System.IO.Stream partStream = partById.GetStream())
+                        {
+                            return func(xpath, query.Prefix, query.NamespaceUri, partStream);
+                        }
                     }
                 }
                 catch (Exception)
@@ -106,7 +109,10 @@ namespace A
             string text = null;
             foreach (DocumentFormat.OpenXml.Packaging.CustomXmlPart current in customXmlParts)
             {
-                text = func(xpath, query.Prefix, query.NamespaceUri, current.GetStream());
+                using (System.IO.Stream customStream = current.GetStream())
+                {
+                    text = func(xpath, query.Prefix, query.NamespaceUri, customStream);
+                }
                 if (text != null)
                 {
                     break;
