@@ -292,7 +292,10 @@ namespace A
 						}
 					}
 
-					prevVals = axis.VerticalValues.Values;
+					if (axis.VerticalValues != null)
+					{
+						prevVals = axis.VerticalValues.Values;
+					}
 				}
 			}
 			else if (O == ChartGroupKind.C)
