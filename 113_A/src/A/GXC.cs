@@ -550,7 +550,8 @@ namespace A
             Point itemSize = new Point(num, num);
             Row itemRow = SheetData.GetFirstChild<Row>();
 
-            // The loop has no upper bound and ends only once the running height passes y. With a
+            // The loop has no upper bound and ends once the running height passes y, or once no
+            // listed rows remain while unlisted rows take no height. With a
             // default height of 20 and no listed rows, y = 45 gives row 3 with rowOffset 5.
             for (uint num4 = 1; ; num4++)
             {
@@ -570,7 +571,15 @@ namespace A
                     itemRow = itemRow.NextSibling<Row>();
                 }
                 else if (Settings.HiddenRowsAsDefault)
+                {
+                    if (itemRow == null)
+                    {
+                        row = num4;
+                        rowOffset = y - itemSize.Y;
+                        break;
+                    }
                     continue;
+                }
                 else
                     typedItemHeight = Settings.DefaultRowHeight;
                 itemSize.Y += typedItemHeight;
@@ -953,7 +962,7 @@ namespace A
                                         }
                                         if (!text.StartsWith(WLD.B(22814)))
                                             continue;
-                                        text = (item4.EndsWith(WLD.B(22809)) ? text.Replace(WLD.B(22814), string.Empty).Replace(WLD.B(22809), string.Empty) : text.Replace(WLD.B(22814), string.Empty));
+                                        text = (text.EndsWith(WLD.B(22809)) ? text.Replace(WLD.B(22814), string.Empty).Replace(WLD.B(22809), string.Empty) : text.Replace(WLD.B(22814), string.Empty));
                                         double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out double typedImgHeight);
                                         itemSheetHeaderFooterDescription.ImgHeight = typedImgHeight * XAD.B;
                                     }
