@@ -180,7 +180,10 @@ namespace A
                 {
                     fileName = fileStream.Name;
                 }
-                Stream.Dispose();
+                if (Stream != null)
+                {
+                    Stream.Dispose();
+                }
                 if (fileName != null)
                 {
                     try
