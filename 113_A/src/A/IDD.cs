@@ -80,6 +80,8 @@ namespace A
                 //Create the path element.
                 clipPath = (idNode != null ? WPC.AG(idNode, clipName, true) : WPC.AG(idRectNode, clipName));
 
+                clipEffect.ClipPath = clipPath;
+
                 if (definitions != null)
                     definitions.Add(clipPath);
             }
