@@ -122,7 +122,7 @@ namespace A
                             height = context.O.I * heightScale;
                             heightRelative = true;
                             break;
-                        case "LM":
+                        case "TM":
                             height = context.M.Top * heightScale;
                             heightRelative = true;
                             break;
