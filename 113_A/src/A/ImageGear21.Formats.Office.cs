@@ -269,6 +269,7 @@ namespace A
         {
             Font font = new Font();
             LPC lpc = new LPC(run);
+            if (run.RunProperties != null)
             foreach (OpenXmlElement runProperty in run.RunProperties)
             {
                 Bold bold = runProperty as Bold;
