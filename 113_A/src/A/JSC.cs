@@ -248,8 +248,8 @@ namespace A
                         }
                     }
 
-                    r.AH = image2.OrigWidth * sx * sy;
-                    r.BH = image2.OrigHeight * sy * sx;
+                    r.AH = image2.OrigWidth * sx;
+                    r.BH = image2.OrigHeight * sy;
                     r.AJ = string.Format(CultureInfo.InvariantCulture, WLD.B(7780), image2.OrigWidth, image2.OrigHeight);
                 }
 
