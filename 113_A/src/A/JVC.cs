@@ -305,7 +305,7 @@ namespace A {
                     // and a black foreground with a percentage pattern. For Percent25 the mix
                     // fraction passed is 25 / 100.0 = 0.25. Every other combination, including any
                     // coloured pair, goes to the pattern object below instead.
-                    if (fillFound && percent != 0 && backCol == System.Windows.Media.Colors.White && col == System.Windows.Media.Colors.Black) {
+                    if (percent != 0 && backCol == System.Windows.Media.Colors.White && col == System.Windows.Media.Colors.Black) {
                         brush = new System.Windows.Media.SolidColorBrush(GHD.K(backCol, col, percent / 100.0d));
                         style.Setters.Add(BHD.F<T>(DQC.H, brush));
                     }
