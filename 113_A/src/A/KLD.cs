@@ -95,13 +95,13 @@ namespace A
     {
       DrawBoundary();
 
-      // The text origin sits inside the box by the left and top insets.
-      WE.BindingElement.SP.TN.N.X = WE.BoundingBox.F + insets.Inset.Left;
-      WE.BindingElement.SP.TN.N.Y = WE.BoundingBox.G + insets.Inset.Top;
+      // The text origin sits at the corner of the stored box, which holds the text only.
+      WE.BindingElement.SP.TN.N.X = WE.BoundingBox.F;
+      WE.BindingElement.SP.TN.N.Y = WE.BoundingBox.G;
 
       double maxTextWidth = VE.H;
-      // Clamped to zero so large insets cannot produce a negative wrap width.
-      maxTextWidth = Math.Max(0, maxTextWidth - (insets.Inset.Left + insets.Inset.Right));
+      // Clamped to zero so the wrap width is never negative.
+      maxTextWidth = Math.Max(0, maxTextWidth);
 
       XHD curLine = null;
       foreach (DocumentFormat.OpenXml.Drawing.Paragraph paragraph in paragraphs)
@@ -403,17 +403,17 @@ namespace A
 
       if (manualLayout.Left != null)
       {
-        // In factor mode the offset scales the computed position; in any other mode it is a
-        // fraction of the parent area measured from its origin.
+        // In factor mode the offset shifts the computed position by a fraction of the parent area;
+        // in any other mode it is a fraction of the parent area measured from its origin.
         if (manualLayout.LeftMode != null && manualLayout.LeftMode.Val == LayoutModeValues.Factor)
-          x = ownerChart.Parent.VE.F + x * manualLayout.Left.Val.Value;
+          x = x + ownerChart.Parent.VE.H * manualLayout.Left.Val.Value;
         else
           x = ownerChart.Parent.VE.F + ownerChart.Parent.VE.H * manualLayout.Left.Val.Value;
       }
       if (manualLayout.Top != null)
       {
         if (manualLayout.TopMode != null && manualLayout.TopMode.Val == LayoutModeValues.Factor)
-          y = ownerChart.Parent.VE.G + y * manualLayout.Top.Val.Value;
+          y = y + ownerChart.Parent.VE.I * manualLayout.Top.Val.Value;
         else
           y = ownerChart.Parent.VE.G + ownerChart.Parent.VE.I * manualLayout.Top.Val.Value;
       }
