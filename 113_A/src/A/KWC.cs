@@ -546,6 +546,7 @@ namespace A
          result.BoundingBox.Y = document.TN.N.Y;
 
          double maxWidth = result.BoundingBox.Width;
+         bool leftMarginApplied = false;
 
          if (result.Margin != null)
          {
@@ -557,6 +558,7 @@ namespace A
                if (result.Margin.Left.Value < maxWidth)
                {
                   document.TN.N.X += result.Margin.Left.Value;
+                  leftMarginApplied = true;
                   maxWidth -= result.Margin.Left.Value;
                }
             }
@@ -653,7 +655,7 @@ namespace A
 
          if (result.Margin != null)
          {
-            if (result.Margin.Left.HasValue)
+            if (result.Margin.Left.HasValue && leftMarginApplied)
             {
                // Need to undo our margin shift.
                document.TN.N.X -= result.Margin.Left.Value;
@@ -2359,7 +2361,7 @@ namespace A
                }
                else
                {
-                  BoundingBox.Width /= table.ColumnGrid.Count;
+                  BoundingBox.Width = maxWidth / table.ColumnGrid.Count;
                }
 
                // A cell spanning RI columns adds the widths of the following grid columns, limited
