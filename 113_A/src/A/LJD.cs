@@ -187,7 +187,7 @@ namespace A
 
                     if (null == dataPosition)
                     {
-                        break;
+                        continue;
                     }
 
                     XYC shape = series.NF(pointIndex);
