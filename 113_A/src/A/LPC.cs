@@ -197,10 +197,10 @@ namespace A
                     if (firstSetter.Property.Name == secondSetter.Property.Name)
                         if (firstSetter.TargetType == secondSetter.TargetType)
                         {
-                            // When both sides set this property, neither value reaches the result.
-                            // Because found is still set, the copy from first is skipped as well,
-                            // and the loop over second below also skips it. A value set on only
-                            // one side still passes through.
+                            // When both sides set the font family, the value from second is
+                            // taken as a whole. Because found is still set, the copy from first
+                            // is skipped, and the loop over second below also skips it. A value
+                            // set on only one side still passes through.
                             if (firstSetter.Property.Name != PPC.J.Name)
                             {
                                 // Indents are combined field by field through ZAD.D instead of
@@ -212,6 +212,8 @@ namespace A
                                 else
                                     result.Setters.Add(secondSetter.H());
                             }
+                            else
+                                result.Setters.Add(secondSetter.H());
                             found = true;
                             break;
                         }
