@@ -1242,10 +1242,12 @@ namespace A
                 JQC borders = Background.Create(this.BindingElement.SP, borderSettings, false);
                 if (borders != null)
                 {
+                    // The border rectangle replaces the shading one under the same id, so it
+                    // carries the shading fill.
                     this.DK<FJD>(LXC.shadingIdPrefix);
 
                     JSD first = this.BindingElement.FirstChild as JSD;
-                    FJD fR = FJD.GH(this.BindingElement.SP, first, this.CE, null);
+                    FJD fR = FJD.GH(this.BindingElement.SP, first, this.CE, shadingBackground);
 
                     if (first == null)
                     {
