@@ -313,14 +313,14 @@ namespace A
             double rowWidth = 0;
             // Greedy row wrapping: an entry that would overflow the legend width starts a new row.
             // Each row records its entry count and its used width, including trailing spacing. If
-            // the very first entry is wider than the legend, an empty row with count 1 is
-            // recorded, and later loops treat it as holding one entry.
+            // the very first entry is wider than the legend, no empty row is recorded before it.
             foreach (MLD series in entries)
             {
                 double itemWidth = series.LabelWidth + QG;
                 if (width - rowWidth - itemWidth < 0)
                 {
-                    rows.Add(new System.Collections.Generic.KeyValuePair<int, double>(count > 0 ? count : 1, rowWidth));
+                    if (count > 0)
+                        rows.Add(new System.Collections.Generic.KeyValuePair<int, double>(count, rowWidth));
                     count = 1;
                     rowWidth = itemWidth + MED.EntrySpacing;
                 }
@@ -598,18 +598,18 @@ namespace A
             {
                 if (manualLayout.Left != null)
                 {
-                    // In Factor mode, x and y scale the automatic position measured from the chart
-                    // origin and then add that origin back. Edge mode, the default, places the
-                    // legend at a fraction of the chart size.
+                    // In Factor mode, x and y shift the automatic position by a fraction of the
+                    // chart size. Edge mode, the default, places the legend at a fraction of the
+                    // chart size.
                     if (manualLayout.LeftMode != null && manualLayout.LeftMode.Val == DocumentFormat.OpenXml.Drawing.Charts.LayoutModeValues.Factor)
-                        x = RG.VE.F + x * manualLayout.Left.Val.Value;
+                        x = x + RG.VE.H * manualLayout.Left.Val.Value;
                     else
                         x = RG.VE.F + RG.VE.H * manualLayout.Left.Val.Value;
                 }
                 if (manualLayout.Top != null)
                 {
                     if (manualLayout.TopMode != null && manualLayout.TopMode.Val == DocumentFormat.OpenXml.Drawing.Charts.LayoutModeValues.Factor)
-                        y = RG.VE.G + y * manualLayout.Top.Val.Value;
+                        y = y + RG.VE.I * manualLayout.Top.Val.Value;
                     else
                         y = RG.VE.G + RG.VE.I * manualLayout.Top.Val.Value;
                 }
