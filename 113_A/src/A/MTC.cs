@@ -146,12 +146,8 @@ namespace A
                   
                   paragraph.BoundingBox.H = width;
                   
-                  // In right-to-left flow the right indent is the start side, so the box edge
-                  // moves left instead.
-                  if (!isLeftToRight)
-                  {
-                     paragraph.BoundingBox.F -= indentation.Right.Value;
-                  }
+                  // In right-to-left flow the right indent is the start side; the narrowed width
+                  // already moves the start edge, so the box's left edge stays.
                }
             }
 
@@ -477,7 +473,7 @@ namespace A
                               
                               inlineStart = (isLeftToRight ? lineStart + distance : lineStart - distance);
                               
-                              double lineOrigin = (isLeftToRight ? (lineStart) : (lineStart + width));
+                              double lineOrigin = lineStart;
 
                               inlineRun.Draw(inlineStart, (hasFixedPosition ? paragraph.BoundingBox.G : lineTop), verticalOffset, lineOrigin,
                                  (isLeftToRight ? (lineStart + width - inlineStart) : (width - (lineStart - inlineStart))), flowDirection, tabs, document);
