@@ -292,7 +292,7 @@ namespace A
          if (quotient == 0)
             return result + (lowerCase ? char.ToLower("ABCDEFGHIJKLMNOPQRSTUVWXYZ"[remainder], CultureInfo.InvariantCulture) : "ABCDEFGHIJKLMNOPQRSTUVWXYZ"[remainder]);
          else
-            return ToLetters(quotient, lowerCase) + ToLetters(remainder, lowerCase);
+            return ToLetters(quotient - 1, lowerCase) + ToLetters(remainder, lowerCase);
       }
       [SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase", Justification = "ONE MORE M$ NONSENSE.")]
       private static string ToRoman(int number, bool lowerCase)
