@@ -217,12 +217,12 @@ namespace A
         /// <returns>The border in effect.</returns>
         public static MsoBorder Merge(MsoBorder merged, MsoBorder content)
         {
-            // If either border is null, the content border is returned as it is, not a copy. So a
-            // border that exists only on the merged cell is dropped when the content border is
+            // If either border is null, the other border is returned as it is, not a copy. So a
+            // border that exists only on the merged cell is kept when the content border is
             // null.
             if (merged == null || content == null)
             {
-                return content;
+                return content ?? merged;
             }
 
             // Per edge, an edge present on one side only wins. When both are present, an edge
