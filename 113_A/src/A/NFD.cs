@@ -55,8 +55,10 @@ namespace A
 			{
 				return null;
 			}
-			// The text box is scaled by scaleX and scaleY while they still hold the previous
-			// call's values, or 0 on the first call, because they are set in the loop below.
+			// The text box is given in shape space, so it is scaled by 1 before the loop below
+			// sets the scale of each path.
+			scaleX = 1.0;
+			scaleY = 1.0;
 			if (textRectangle != null)
 			{
 				if (textRectangle.Left != null)
