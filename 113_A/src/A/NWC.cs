@@ -94,7 +94,7 @@ namespace A {
 
       if (argument == WLD.B(2213) || argument == WLD.B(2222)) {
         // date and time
-        string dateTimeFormatValue = instructionCode;
+        string dateTimeFormatValue = (-1 != firstWhiteSpace) ? instructionCode : String.Empty;
         // When the pattern does not match, the whole switch text is used as the .NET format string
         // as it stands. When it matches, the captured pattern has several tokens rewritten to one
         // common replacement before formatting.
@@ -110,8 +110,8 @@ namespace A {
           dateTimeFormatValue = dateTimeFormatValue.Replace(WLD.B(2403), WLD.B(2355));
         }
 
-        // An empty format falls back to a default chosen per keyword. This covers a bare keyword
-        // whose switch text equals the keyword only when a space was present.
+        // An empty format falls back to a default chosen per keyword. This covers a bare keyword,
+        // with or without a trailing space.
         if (String.IsNullOrEmpty(dateTimeFormatValue)) {
           dateTimeFormatValue = (argument == WLD.B(2222)) ? WLD.B(2410) : WLD.B(2413);
         }
