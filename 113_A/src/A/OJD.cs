@@ -39,7 +39,7 @@ namespace A
         protected override void S()
         {
             Formula.D("x2c", "*/ w 1 2");
-            Formula.D("y2c", "*/ w 1 2");
+            Formula.D("y2c", "*/ h 1 2");
         }
 
         /// <summary>
