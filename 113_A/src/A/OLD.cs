@@ -327,9 +327,16 @@ namespace A
                 // Earlier package and stream are released before reloading, so one instance can be
                 // loaded many times.
                 if (this.PresentationDocument != null)
+                {
                     this.PresentationDocument.Dispose(); // dispose existing doc
+                    this.PresentationDocument = null;
+                    this.PageCount = 0;
+                }
                 if (this.stream != null)
+                {
                     this.stream.Dispose(); // dispose existing stream
+                    this.stream = null;
+                }
 
                 // The open document works on this wrapper's stream, so the wrapper must stay alive
                 // until the document is disposed.
