@@ -240,7 +240,7 @@ namespace A
                 {
                     throw new FormatException(WLD.B(28702));
                 }
-                if (idx >= adjustments.Length)
+                if (adjustments == null || idx >= adjustments.Length)
                 {
                     throw new FormatException(WLD.B(28702));
                 }
