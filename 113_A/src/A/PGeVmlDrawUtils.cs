@@ -387,16 +387,15 @@ namespace A
 		private double Atan2(string s1, string s2)
 		{
 			double v1 = this.ResolveOperand(s1), v2 = this.ResolveOperand(s2);
-			// Only the quotient v2 / v1 is used, so the result stays within -90..90 degrees and
-			// does not tell quadrants apart; v1 = 0 gives ±90.
-			return RadiansToDegrees(Math.Atan(v2 / v1));
+			// The angle of the point (v1, v2), within -180..180 degrees; v1 = 0 gives ±90.
+			return RadiansToDegrees(Math.Atan2(v2, v1));
 		}
 
 		private double CosAtan2(string s1, string s2, string s3)
 		{
 			double v1 = this.ResolveOperand(s1), v2 = this.ResolveOperand(s2), v3 = this.ResolveOperand(s3);
-			// Scales v1 by the cosine of the angle of v3 / v2, again limited to -90..90 degrees.
-			return (v1 * Math.Cos(Math.Atan(v3 / v2)));
+			// Scales v1 by the cosine of the angle of the point (v2, v3).
+			return (v1 * Math.Cos(Math.Atan2(v3, v2)));
 		}
 
 		private double Cos(string s1, string s2)
@@ -445,8 +444,8 @@ namespace A
 		private double SinAtan2(string s1, string s2, string s3)
 		{
 			double v1 = this.ResolveOperand(s1), v2 = this.ResolveOperand(s2), v3 = this.ResolveOperand(s3);
-			// Scales v1 by the sine of the angle of v3 / v2, limited to -90..90 degrees.
-			return (v1 * Math.Sin(Math.Atan(v3 / v2)));
+			// Scales v1 by the sine of the angle of the point (v2, v3).
+			return (v1 * Math.Sin(Math.Atan2(v3, v2)));
 		}
 
 		private double Sin(string s1, string s2)
