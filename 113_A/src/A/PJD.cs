@@ -55,7 +55,7 @@ namespace A
             double dx = V("dx");
 
             // Left and top are coordinates; right and bottom are insets from the width and height.
-            T.Left = Formula.E("top");
+            T.Left = Formula.E("x6");
             T.Top = Formula.E("y6");
             T.Right = Width - Formula.E("dx");
             T.Bottom = Height - Formula.E("y10");
