@@ -147,10 +147,12 @@ namespace A {
         /// <param name="other">The rectangle to union with.</param>
         public void M(RZC other) {//>>
             // The other rectangle is only read, never changed.
+            double right = Math.Max(G, other.G),
+                   bottom = Math.Max(H, other.H);
             X = Math.Min(X, other.X);
             Y = Math.Min(Y, other.Y);
-            Width = Math.Max(G, other.G) - X;
-            Height = Math.Max(H, other.H) - Y;
+            Width = right - X;
+            Height = bottom - Y;
         }//>> end-of UnionRect
 
         /// <summary>
