@@ -1,6 +1,7 @@
 using DocumentFormat.OpenXml.Presentation;
 using DocumentFormat.OpenXml;
 using System.Diagnostics.CodeAnalysis;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using System.Xml;
@@ -58,11 +59,11 @@ namespace A {
         /// </summary>
         public void QD(double offset, Color color)
         {
-            string style = string.Format(WFD.B(8287), WFD.B(8318), PYC.M(color, false), WFD.B(8339), (color.A / 255.0).ToString());
+            string style = string.Format(WFD.B(8287), WFD.B(8318), PYC.M(color, false), WFD.B(8339), (color.A / 255.0).ToString(CultureInfo.InvariantCulture));
             JJD stop = BindingElement.SP.CreateElement(string.Empty, WFD.B(8364), WFD.B(2175)) as JJD;
-            // offset.ToString() follows the current culture, so the decimal separator can differ
-            // between machines.
-            stop.SetAttribute(WFD.B(8373), offset.ToString());
+            // offset is written with the invariant culture, so the decimal separator is the same
+            // on every machine.
+            stop.SetAttribute(WFD.B(8373), offset.ToString(CultureInfo.InvariantCulture));
             stop.SetAttribute(WFD.B(4564), style);
             BindingElement.AppendChild(stop);
         }
