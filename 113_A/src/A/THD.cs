@@ -63,8 +63,8 @@ namespace A
 				// category.
 				ValueOffset = 0.5;
 			}
-			// When MajorTickCount is 0 this divides by zero and gives an infinite or NaN step.
-			MajorTickStep = QH / MajorTickCount;
+			// When MajorTickCount is 0 the whole axis length is used as the step.
+			MajorTickStep = ( MajorTickCount > 0 ) ? QH / MajorTickCount : QH;
 			MinValue = 0;
 			MaxValue = MajorTickCount;
 			LabelStep = ( LabelSkip > 0 ) ? LabelSkip : 1;
