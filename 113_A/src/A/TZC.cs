@@ -75,8 +75,8 @@ namespace A {
 		/// current <see cref="YYB"/> object represents a paragraph break.
 		/// </summary>
 		public override bool WE {//>>Paragraph
-			// Always true for a tab, whatever its position or stops.
-			get { return true; }
+			// Always false for a tab, whatever its position or stops.
+			get { return false; }
 		}//<<Paragraph
 
 		/// <summary>
@@ -180,8 +180,9 @@ namespace A {
 			combinedStops.Sort();
 
 			for(int i = 0; i < combinedStops.Count - 1; i++) {
-				if (((object)combinedStops[i]) == (object)combinedStops[i + 1]) {
+				if (combinedStops[i].Position == combinedStops[i + 1].Position) {
 					combinedStops.RemoveAt(i + 1);
+					i--;
 				}
 			}
 			return combinedStops;
@@ -416,14 +417,16 @@ namespace A {
 			bool L2R = flowDirection == FlowDirection.LeftToRight;
 			if (CustomTabStops != null) {
 				foreach (UZC stop in CustomTabStops) {
-					// The first stop in list order beyond the position in the flow direction wins.
+					// The nearest stop beyond the position in the flow direction wins.
 					// The list is expected to be sorted ascending.
 					bool found = L2R ? stop.Position > position : stop.Position < position;
 					if (found) {
 						tabStop = stop.Position;
 						newStopType = NormalizeTabType(stop.TabType);
 						leader = GetLeaderChar(stop.Leader);
-						break;
+						if (L2R) {
+							break;
+						}
 					} 
 				}
 			}
