@@ -181,7 +181,7 @@ namespace A {
                 resolved = Clone();
                 resolved.Apply(cp.Settings.GetSchemeColor(schemeColor));
             } else {
-                resolved = this;
+                resolved = Clone();
             }
             return resolved.ApplyTransforms();
         }
@@ -350,8 +350,8 @@ namespace A {
             return Color.FromArgb(c.A, (byte)red, (byte)green, (byte)blue);
         }
         private static Color ToGray(Color c) {
-            // These weights add up to 0.99, so pure white (255,255,255) gives 252, not 255.
-            double gray = c.R * 0.21 + c.G * 0.71 + c.B * 0.07;
+            // These weights add up to 1, so pure white (255,255,255) stays 255.
+            double gray = (c.R * 21 + c.G * 72 + c.B * 7) / 100.0;
             return Color.FromArgb(c.A, (byte)gray, (byte)gray, (byte)gray);
         }
         /// <summary>
