@@ -130,6 +130,7 @@ namespace A
     {
       UAD E = new UAD();
       E.Parent = D;
+      E.Index = A;
       E.Height = D.Settings.DefaultRowHeight;
       OIE F = C.SvgDocument;
       // The cursor X is saved so it can be restored after the cells advance it, letting the next
