@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
+using System.Runtime.InteropServices;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Drawing;
 using System.Windows.Media;
@@ -276,8 +277,8 @@ namespace A
 
 						// Ratios are reset from the crop size, replacing the stretch ratios above.
 						// Example: a 50-pixel-wide crop in a 200-point box gives xRatio 4.0.
-						xRatio = (double)boundsWidth / cropRect.Value.Width;
-						yRatio = (double)boundsHeight / cropRect.Value.Height;
+						xRatio = (double)sizeWidth / cropRect.Value.Width;
+						yRatio = (double)sizeHeight / cropRect.Value.Height;
 					}
 					catch
 					{
@@ -585,7 +586,15 @@ namespace A
 							g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 							g.DrawImage(metafile, 0, 0, renderedBitmap.Width, renderedBitmap.Height);
 						}
-						return BitmapFrame.Create(Imaging.CreateBitmapSourceFromHBitmap(renderedBitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+						IntPtr hBitmap = renderedBitmap.GetHbitmap();
+						try
+						{
+							return BitmapFrame.Create(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+						}
+						finally
+						{
+							DeleteObject(hBitmap);
+						}
 					}
 				}
 			}
@@ -595,6 +604,10 @@ namespace A
 				return null;
 			}
 		}
+
+		[DllImport("gdi32.dll")]
+		[return: MarshalAs(UnmanagedType.Bool)]
+		private static extern bool DeleteObject(IntPtr hObject);
 		#endregion Helpers
 	}
 }
