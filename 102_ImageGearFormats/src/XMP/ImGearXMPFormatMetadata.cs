@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using ImageGear.Core;
 using A;
 
@@ -339,7 +340,7 @@ namespace ImageGear.Formats.XMP
 
 		internal void SetReal(string name, ImGearXMPReal value)
 		{
-			string text = value == null ? null : value.Value.ToString();
+			string text = value == null ? null : value.Value.ToString(CultureInfo.InvariantCulture);
 			SetPropertyValue(SchemaNamespace, name, text);
 		}
 
