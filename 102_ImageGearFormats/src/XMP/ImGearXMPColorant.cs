@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using ImageGear.Core;
 using ImageGear.Formats;
@@ -417,25 +418,24 @@ namespace ImageGear.Formats.XMP
             }
             if (null != cyan)
             {
-                // Reals are written with the current culture's default double formatting, which
-                // Parse reads back with double.Parse under the same culture.
+                // Reals are written in the invariant culture, which Parse reads back with.
                 elements.Add(new ImGearXMPKeyValue(MUD.B(4954),
-                    cyan.Value.ToString()));
+                    cyan.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != magenta)
             {
                 elements.Add(new ImGearXMPKeyValue(MUD.B(4963),
-                    magenta.Value.ToString()));
+                    magenta.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != yellow)
             {
                 elements.Add(new ImGearXMPKeyValue(MUD.B(4978),
-                    yellow.Value.ToString()));
+                    yellow.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != black)
             {
                 elements.Add(new ImGearXMPKeyValue(MUD.B(4991),
-                    black.Value.ToString()));
+                    black.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != red)
             {
@@ -455,7 +455,7 @@ namespace ImageGear.Formats.XMP
             if (null != cieL)
             {
                 elements.Add(new ImGearXMPKeyValue(MUD.B(2662),
-                    cieL.Value.ToString()));
+                    cieL.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != cieA)
             {
