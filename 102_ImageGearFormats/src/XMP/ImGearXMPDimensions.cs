@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using MUD = A.MUD;
 
@@ -148,12 +149,12 @@ namespace ImageGear.Formats.XMP
             if (null != width)
             {
                 elements.Add(new ImGearXMPKeyValue(MUD.B(5029),
-                    width.Value.ToString()));
+                    width.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != height)
             {
                 elements.Add(new ImGearXMPKeyValue(MUD.B(5032),
-                    height.Value.ToString()));
+                    height.Value.ToString(CultureInfo.InvariantCulture)));
             }
             if (null != unit)
             {
