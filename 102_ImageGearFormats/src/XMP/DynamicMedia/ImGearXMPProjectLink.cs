@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 using ImageGear.Core;
@@ -503,8 +504,8 @@ namespace ImageGear.Formats.XMP.DynamicMedia
             List<ImGearXMPKeyValue> list = new List<ImGearXMPKeyValue>();
 
             if (quality != null) { list.Add(new ImGearXMPKeyValue("quality", quality.Value.ToString())); }
-            if (frameSize != null) { list.Add(new ImGearXMPKeyValue("frameSize", frameSize.Value.ToString())); }
-            if (frameOverlappingPercentage != null) { list.Add(new ImGearXMPKeyValue("frameOverlappingPercentage", frameOverlappingPercentage.Value.ToString())); }
+            if (frameSize != null) { list.Add(new ImGearXMPKeyValue("frameSize", frameSize.Value.ToString(CultureInfo.InvariantCulture))); }
+            if (frameOverlappingPercentage != null) { list.Add(new ImGearXMPKeyValue("frameOverlappingPercentage", frameOverlappingPercentage.Value.ToString(CultureInfo.InvariantCulture))); }
 
             return (list.Count > 0) ? list.ToArray() : null;
         }
@@ -576,7 +577,7 @@ namespace ImageGear.Formats.XMP.DynamicMedia
 
             // Boolean and real values are written using their ToString text.
             if (useFileBeatsMarker != null) { list.Add(new ImGearXMPKeyValue("useFileBeatsMarker", useFileBeatsMarker.Value.ToString())); }
-            if (riseInDecibel != null) { list.Add(new ImGearXMPKeyValue("riseInDecibel", riseInDecibel.Value.ToString())); }
+            if (riseInDecibel != null) { list.Add(new ImGearXMPKeyValue("riseInDecibel", riseInDecibel.Value.ToString(CultureInfo.InvariantCulture))); }
             if (riseInTimeDuration != null) { list.Add(new ImGearXMPKeyValue("riseInTimeDuration", riseInTimeDuration.Value.ToString())); }
 
             return (list.Count > 0) ? list.ToArray() : null;
