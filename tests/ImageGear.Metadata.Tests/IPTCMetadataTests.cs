@@ -27,6 +27,16 @@ namespace ImageGear.Metadata.Tests
         }
 
         [Fact]
+        public void ObjectCycleBothIsReadBack()
+        {
+            ImGearIPTCMetadata written = new ImGearIPTCMetadata();
+            written.ObjectCycle = ImGearIPTCObjectCycle.Both;
+
+            ImGearIPTCMetadata read = new ImGearIPTCMetadata((ImGearMetadataTree)written.Node.Clone());
+            Assert.Equal(ImGearIPTCObjectCycle.Both, read.ObjectCycle);
+        }
+
+        [Fact]
         public void ClearingADatasetAddsNoRecord()
         {
             ImGearIPTCMetadata iptc = new ImGearIPTCMetadata();

@@ -55,6 +55,18 @@ namespace ImageGear.Metadata.Tests
             Assert.Equal("Clinic (US)", read.EnglishUnitedStates);
         }
 
+        [Fact]
+        public void ClearedFrameSizeIsRemovedFromTheTree()
+        {
+            ImGearDynamicMediaXMPMetadata written = new ImGearDynamicMediaXMPMetadata();
+            ImGearXMPDimensions size = new ImGearXMPDimensions();
+            size.Width = new ImGearXMPReal(640);
+            size.Height = new ImGearXMPReal(480);
+            written.VideoFrameSize = size;
+            written.VideoFrameSize = null;
+
+            Assert.Null(new ImGearDynamicMediaXMPMetadata((ImGearMetadataTree)written.Node.Clone()).VideoFrameSize);
+        }
 
         [Fact]
         public void NumberAndFlagValuesAreReadBackFromTheTree()
