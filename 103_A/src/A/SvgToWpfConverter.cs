@@ -371,9 +371,7 @@ namespace A
             }
 
             // We don't have source file path
-            InternalConvert(_drawingGroup, outPath, outPath);
-
-            return true;
+            return InternalConvert(_drawingGroup, outPath, outPath);
         }
 
         private bool InternalConvert(TextReader sourceReader, string outPath)
@@ -419,7 +417,7 @@ namespace A
             // We don't have source file path
             bool result = InternalConvert(_drawingGroup, outPath, outPath);
 
-            return true;
+            return result;
         }
 
         private bool InternalConvert(SW.Media.Drawing drawingInfo, string sourcePath, string outPath)
