@@ -3751,11 +3751,11 @@ namespace A
 					width = 0f - width;
 				}
 
-				point.m_x = IC;
-				point.m_y = JC - NB * width;
+				point.m_x = IC - NB * width / 100f;
+				point.m_y = JC;
 				status = UUD.EQ(line, ref point);
-				point.m_x = IC;
-				point.m_y = JC + MB * width;
+				point.m_x = IC + MB * width / 100f;
+				point.m_y = JC;
 				status = UUD.GQ(line, ref point);
 			}
 		}
