@@ -1494,8 +1494,8 @@ namespace A
 								}
 								// In archival mode, words collect into lineContent until a letter
 								// with Makeup bit 8 closes the line. That line then becomes one
-								// tagged element. Words after the last such letter stay in
-								// lineContent and are not added.
+								// tagged element. Words after the last such letter are added once
+								// all letters are done.
 								lineContent.AddElement(2147483646, pdeText);
 								if (((int)letter.Makeup & 8) != 0)
 								{
@@ -1513,6 +1513,12 @@ namespace A
 					wordLength = 0;
 					text = "";
 				}
+			}
+			if (lineContent != null)
+			{
+				CXE.AddTaggedContent(document, pdfPage, content, structTreeRoot, partElement, lineContent, 2147483646);
+				((ImageGear.Formats.PDF.ImGearPDFObject)lineContent).Dispose();
+				lineContent = null;
 			}
 			if (options.VisibleImage)
 			{
