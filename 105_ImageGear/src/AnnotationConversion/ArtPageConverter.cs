@@ -1091,9 +1091,8 @@ namespace AnnotationConversion
 		}
 
 		/// <summary>
-		/// This mirrors ReadSecureObjectData. It writes into the object already stored in the
-		/// "secureObjectData" field and never creates one, so a null field there throws
-		/// NullReferenceException.
+		/// This mirrors ReadSecureObjectData. It writes into the object stored in the
+		/// "secureObjectData" field, creating one when the field holds null.
 		/// </summary>
 		private static void WriteSecureObjectData(ImGearARTMarkObjectXML markObject, string serializationString)
 		{
@@ -1102,6 +1101,11 @@ namespace AnnotationConversion
 			if (field != null)
 			{
 				object value = field.GetValue(markObject.Item);
+				if (value == null)
+				{
+					value = Activator.CreateInstance(field.FieldType);
+					field.SetValue(markObject.Item, value);
+				}
 				field = value.GetType().GetField("serializationString");
 				if (field != null)
 				{
