@@ -497,7 +497,14 @@ namespace AnnotationConversion
                             // and is used for appends.
                             lastPage.PageIndex = lineInfo.LineNumber;
                             lastPage.Column = lineInfo.LinePosition;
-                            reader.Skip();
+                            int depth = reader.Depth;
+                            if (!reader.IsEmptyElement)
+                            {
+                                while (reader.Read() && reader.Depth > depth)
+                                {
+                                }
+                            }
+
                             pageCount++;
                         }
                     }
