@@ -2419,7 +2419,7 @@ namespace ImageGear.ART
             if (object.ReferenceEquals(m_bounds, value))
                return;
             IImGearRectangle oldId = m_bounds;
-            m_bounds = new BoundsWrapper(value);
+            m_bounds = value == null ? null : new BoundsWrapper(value);
             if (History.IsEnabled)
                History.RecordPagePropertyChange(this, StringTable.GetString(7481), oldId, value);
             OnPropertyChanged(StringTable.GetString(7468));
