@@ -1229,6 +1229,7 @@ namespace ImageGear.ART
 					cm.Matrix44 = 1;
 					ia.SetColorMatrix(cm, ColorMatrixFlag.Default, ColorAdjustType.Bitmap);            
 					graph.DrawImage(bitmapWithText, textRect, 0, 0, markRectF.Width, markRectF.Height, System.Drawing.GraphicsUnit.Pixel, ia);
+					ia.Dispose();
 					graphWithText.Dispose();
 					bitmapWithText.Dispose();
 					font.Dispose();
@@ -1359,6 +1360,8 @@ namespace ImageGear.ART
 				ImGearPoint tia_p2 = ArtPageConverter.PointFromCoords(X + Callout.X, Y + Callout.Y);
 				Point p2 = dt.Owner.ToScreenPoint(tia_p2);
 				MarkP = Callout.DrawCallout(graph, calloutPen, brush, markRect, p2);
+				if (calloutPen != pen)
+					calloutPen.Dispose();
 			}
 			if (pen != null)
 			{
