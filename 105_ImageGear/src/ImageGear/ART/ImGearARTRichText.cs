@@ -963,8 +963,10 @@ namespace ImageGear.ART
             mIsInEditMode = true;
             try
             {
-                ViewTransform d = new PageCoordinateConverter(pageView, pageDisplay, (ImGearARTPage)pageDisplay.ARTPage, ((UserControl)pageView).CreateGraphics(), 0, 0);
+                Graphics editGraph = ((UserControl)pageView).CreateGraphics();
+                ViewTransform d = new PageCoordinateConverter(pageView, pageDisplay, (ImGearARTPage)pageDisplay.ARTPage, editGraph, 0, 0);
                 Rectangle rectControl = d.ToScreenRectangle(Bounds);
+                editGraph.Dispose();
 
                 mRtControl.Bounds = rectControl;
 
