@@ -76,7 +76,9 @@ internal class ImGearARTFormsPopupController : ImageGear.ART.Forms.ImGearARTForm
                 ImGearPoint[] size = new ImGearPoint[2];
                 size[0] = new ImGearPoint(0, 0);
                 size[1] = new ImGearPoint(150, 100);
-                display.ConvertCoordinates(createData.Annotator.PageView, createData.Annotator.PageView.CreateGraphics(), ImGearCoordConvModes.IMAGE_TO_DEVICE, size);
+                using (System.Drawing.Graphics graphics = createData.Annotator.PageView.CreateGraphics()) {
+                    display.ConvertCoordinates(createData.Annotator.PageView, graphics, ImGearCoordConvModes.IMAGE_TO_DEVICE, size);
+                }
                 ImGearARTPopupText popup = mark as ImGearARTPopupText;
                 if (popup != null) {
                     // Reads the first point unchecked, so at least one point is required.
