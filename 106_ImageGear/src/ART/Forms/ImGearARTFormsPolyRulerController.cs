@@ -43,8 +43,7 @@ namespace ART.Forms
       /// <param name="previewData">ART forms preview data.</param>
       public override void DrawPreview(System.Collections.Generic.IEnumerable<ImGearPoint> points, ImGearARTFormsPreviewData previewData)
       {
-        // The preview is drawn as an open polyline through every point collected so far. The pen
-        // is not disposed here.
+        // The preview is drawn as an open polyline through every point collected so far.
         Pen pen = new Pen(ImGearARTFormsMarkController.DefaultPreviewColor);
 
         ImGearPoint[] cPoints = ImGearARTFormsMarkController.NormalizePoints(points);
@@ -58,6 +57,7 @@ namespace ART.Forms
         // DrawLines needs at least two points and throws with fewer.
         previewData.Graphics.DrawLines(pen, ColorPoints);
 
+        pen.Dispose();
       }
 
 
