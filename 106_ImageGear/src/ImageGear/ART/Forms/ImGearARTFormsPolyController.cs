@@ -109,6 +109,8 @@ namespace ImageGear.ART.Forms
 	            // Closing segment from the last point back to the first.
 	            graphics.DrawLine(draw_pen, points_array[points.Length - 1], points_array[0]);
 	        }
+
+	        draw_pen.Dispose();
 	    }
 	}
 }
