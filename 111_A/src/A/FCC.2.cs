@@ -287,14 +287,14 @@ namespace A {
             }
 
             /// <summary>
-            /// Chooses the raw pixel value representation from the element at tag 0x280101. A value
+            /// Chooses the raw pixel value representation from the element at tag 0x280100. A value
             /// above 8 gives a word string and anything else gives a byte string. A missing or
             /// absent value counts as 0, which gives the byte string.
             /// </summary>
             ImGearDICOMValueRepresentations N(ImGearMetadataTree A)
             {
                 int i = 0;
-                ImGearMetadataNode node = A.Children.LookUp(0x280101);
+                ImGearMetadataNode node = A.Children.LookUp(0x280100);
                 var vLeaf = node as ImGearMetadataLeaf;
                 if (vLeaf != null) {
                     var vLeafData = vLeaf.Data as Array;
