@@ -1076,6 +1076,10 @@ namespace A
 						useForcedSyntax = true;
 						C = new RDC(syntax);
 					}
+					else
+					{
+						detected = YOB(B, C, A);
+					}
 				}
 				else
 				{
