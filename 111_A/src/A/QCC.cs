@@ -507,7 +507,8 @@ namespace A
 				double min = 10000, max = -10000;
 				
 				// The scaling range is multiplied by 1000 only when the sensitivity unit code
-				// equals this one string. Otherwise it is left unchanged.
+				// equals this one string and the code is in the table. Otherwise it is left
+				// unchanged.
 				float valuemult = (float)((cunits.Equals(TDC.B(13659)))?1000.0:1.0);
 				for(int j=0;j<(int)num0;j++)
 				{
@@ -539,6 +540,7 @@ namespace A
 				{
 					zLookup.Min = min;
 					zLookup.Max = max;
+					valuemult = 1;
 				}
 
 				min *= valuemult;
@@ -586,7 +588,7 @@ namespace A
 
 				if(max < 0)
 				{
-					if((max-min)!=0 && (((max-min)*1.0)/max) > 3.0)
+					if((max-min)!=0 && (((max-min)*1.0)/-max) > 3.0)
 					{
 						bZeroVal = true;
 					}
