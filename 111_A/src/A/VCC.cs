@@ -509,7 +509,7 @@ namespace A
                 offset = new ImGearVectorPoint3D();
 
                 scale.m_x = (float)1.0;
-                scale.m_y = (float)( (float)channelHeight / ( maxValue - minValue ) );
+                scale.m_y = (float)( ( maxValue - minValue ) != 0 ? (float)channelHeight / ( maxValue - minValue ) : 1.0 );
                 scale.m_z = (float)1.0;
                 polyline.Scale( scale.m_x, scale.m_y, scale.m_z, true );
 
@@ -530,7 +530,7 @@ namespace A
                 {
                     drawBaseline = true;
                 }
-                if ( ( maxValue < 0 ) && ( maxValue - minValue != 0 ) && ( ( maxValue - minValue ) * 1 / maxValue ) > 3 )
+                if ( ( maxValue < 0 ) && ( maxValue - minValue != 0 ) && ( ( maxValue - minValue ) * 1 / -maxValue ) > 3 )
                 {
                     drawBaseline = true;
                 }
