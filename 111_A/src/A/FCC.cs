@@ -796,14 +796,14 @@ namespace A
             }
 
             /// <summary>
-            /// E/8 uses integer division, so an E of 1 gives 0 and Z is then zero. For 16 bits,
-            /// width 512 and one sample, Z is 1024.
+            /// The bits in a row are rounded up to whole bytes, so a 1-bit image packs eight pixels
+            /// per byte. For 16 bits, width 512 and one sample, Z is 1024.
             /// </summary>
             public int Z
             {
                 get
                 {
-                    return this.D * (this.E / 8 * this.A);
+                    return (this.D * this.E * this.A + 7) / 8;
                 }
             }
 
