@@ -971,7 +971,7 @@ namespace A
             {
                 get
                 {
-                    return (this.D * ((this.E >> 3) * this.A));
+                    return ((this.D * this.E * this.A + 7) >> 3);
                 }
             }
 
