@@ -404,7 +404,7 @@ namespace A
 					{
 						case ImGearDICOMPhotoInterpretations.YBR_FULL:
                             rowRef = Layout.K(Page.DIB, row, Layout);
-                            Writer.XB(CreateRowBuffer(rowRef, rowSize));
+                            Writer.XB((byte[])(rowRef.Content), rowRef.Offset, rowSize);
 							break;
 
 						default:
