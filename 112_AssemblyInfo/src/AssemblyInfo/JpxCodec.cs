@@ -103,7 +103,7 @@ namespace AssemblyInfo
 				// freeing it, or the managed references it holds are leaked.
 				p_Data = System.Runtime.InteropServices.Marshal.AllocHGlobal(
 					System.Runtime.InteropServices.Marshal.SizeOf(c_Data));
-				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, true);
+				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, false);
 				Result = Jpeg2kNativeMethods.ig_net_jpx_count_pages(p_Data, ref Data);
 			}
 			finally
@@ -473,7 +473,7 @@ namespace AssemblyInfo
 			{
 				p_Data = System.Runtime.InteropServices.Marshal.AllocHGlobal(
 					System.Runtime.InteropServices.Marshal.SizeOf(c_Data));
-				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, true);
+				System.Runtime.InteropServices.Marshal.StructureToPtr(c_Data, p_Data, false);
 				// Uses the EncodeParams and SourceImage captured in LoadPage; page info that lacks
 				// them makes this call fail.
 				int Result = Jpeg2kNativeMethods.ig_net_jpx_read(p_Data, ref POutput.EncodeParams, POutput.SourceImage.Weights, 1);
