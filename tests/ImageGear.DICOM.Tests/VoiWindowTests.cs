@@ -22,5 +22,18 @@ namespace ImageGear.DICOM.Tests
             Assert.Equal(2047, signed12.Max);
             Assert.Equal(0, signed12.Center);
         }
+
+        [Fact]
+        public void WindowOfAnOddWidthReadsBackTheBoundsItWasMadeFrom()
+        {
+            ImGearVOIWindow window = ImGearVOIWindow.CreateFromMinMax(0, 254);
+            Assert.Equal(255, window.Width);
+            Assert.Equal(0, window.Min);
+            Assert.Equal(254, window.Max);
+
+            ImGearVOIWindow window64 = ImGearVOIWindow.CreateFromMinMax64(0, 254);
+            Assert.Equal(0L, window64.Min64);
+            Assert.Equal(254L, window64.Max64);
+        }
     }
 }
