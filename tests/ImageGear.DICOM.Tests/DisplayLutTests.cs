@@ -44,6 +44,27 @@ namespace ImageGear.DICOM.Tests
         }
 
         [Fact]
+        public void CloneWithAPresentationLutMapsSamplesAsTheOriginalDoes()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(4, 4, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 8 }, true);
+            ImGearDICOMDisplaySettings settings = new ImGearDICOMDisplaySettings();
+            settings.VOI = new ImGearVOITransform();
+            settings.VOI.Window = new ImGearVOIWindow(128, 64);
+            settings.PresentationLUT = new ImGearFullLUT(8, false, 8, false);
+            for (int i = 0; i < 256; i++)
+            {
+                settings.PresentationLUT[i] = 255 - i;
+            }
+
+            ImGearFullLUT lut = (ImGearFullLUT)settings.BuildSummaryLUT(page.DIB);
+            ImGearFullLUT cloned = (ImGearFullLUT)settings.Clone().BuildSummaryLUT(page.DIB);
+            for (int i = 0; i < 256; i++)
+            {
+                Assert.Equal(lut[i], cloned[i]);
+            }
+        }
+
+        [Fact]
         public void InvertedDisplayIsTakenIntoTheSamplesOnceAndLeavesThemUnsigned()
         {
             ImGearRasterPage page = new ImGearRasterPage(2, 1, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 12 }, true);
