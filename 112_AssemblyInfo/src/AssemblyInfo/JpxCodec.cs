@@ -51,6 +51,7 @@ namespace AssemblyInfo
 		override public bool IsJpeg2KFile(DataSource source)
 		{
 			bool Result = false;
+			long pos = source.PB;
 			try
 			{
 				// Shorter sources are rejected before reading, so indexing up to Buffer[22] never
@@ -66,6 +67,10 @@ namespace AssemblyInfo
 				}
 			}
 			catch (Exception) { }
+			finally
+			{
+				source.SB(pos, StreamSeekMode.A);
+			}
 			return Result;
 		}
 
