@@ -574,6 +574,11 @@ namespace A
                     case ImGearDICOMValueRepresentations.ShortString:
                     case ImGearDICOMValueRepresentations.ShortText:
                     case ImGearDICOMValueRepresentations.UnlimitedText:
+                    case ImGearDICOMValueRepresentations.Time:
+                    case ImGearDICOMValueRepresentations.DateTime:
+                    case ImGearDICOMValueRepresentations.ApplicationEntity:
+                    case ImGearDICOMValueRepresentations.AgeString:
+                    case ImGearDICOMValueRepresentations.Date:
                         {
                             return A;
                         }
