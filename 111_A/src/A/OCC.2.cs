@@ -503,6 +503,11 @@ namespace A
                         case ImGearDICOMValueRepresentations.ShortString:
                         case ImGearDICOMValueRepresentations.ShortText:
                         case ImGearDICOMValueRepresentations.UnlimitedText:
+                        case ImGearDICOMValueRepresentations.Time:
+                        case ImGearDICOMValueRepresentations.DateTime:
+                        case ImGearDICOMValueRepresentations.ApplicationEntity:
+                        case ImGearDICOMValueRepresentations.AgeString:
+                        case ImGearDICOMValueRepresentations.Date:
                             // 0x20 is the space character, the pad byte for these text types.
                             // Every other type pads with 0.
                             return 0x20;
