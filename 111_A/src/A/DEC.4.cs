@@ -38,7 +38,7 @@ namespace A
                             for (int channel = 0; channel < 3; ++channel)
                             {
                                 int pixelIndex = p * 3 + channel;
-                                raster[pcRasterRef.Offset + pixelIndex] = this.BR(buffer, pixelIndex);
+                                raster[pcRasterRef.Offset + pixelIndex] = this.BR(buffer, p);
                             }
                         }
                     }
