@@ -342,12 +342,13 @@ namespace A
                 }
             }
 
-            //By default the hidden and locked properties are set to false..
+            //By default a cell is locked and not hidden..
+            formatting.IsLocked = true;
             if (cellFormat.ApplyProtection != null)
             {
                 // When ApplyProtection is true the cell starts as locked and not hidden, and
                 // explicit Protection values then override those defaults. If ApplyProtection is
-                // absent or false, both flags stay false.
+                // absent or false, the cell stays locked and not hidden.
                 if (cellFormat.ApplyProtection.Value)
                 {
                     formatting.IsLocked = true;
