@@ -188,7 +188,10 @@ namespace A
                     fileName = fs.Name;
                 }
 
-                stream.Dispose();
+                if (stream != null)
+                {
+                    stream.Dispose();
+                }
                 if (fileName != null)
                 {
                     try
