@@ -295,10 +295,10 @@ namespace A {
                         }
                     }
 
-                    // Both dimensions are scaled by the product of the two ratios, so horizontal
-                    // 0.5 and vertical 2 keep a 100 by 50 image at 100 by 50.
-                    imageShape.ShapeWidth = temp.OrigWidth * ratioHorz * ratioVert;
-                    imageShape.ShapeHeight = temp.OrigHeight * ratioVert * ratioHorz;
+                    // Each dimension is scaled by its own ratio, so horizontal 0.5 and vertical 2
+                    // make a 100 by 50 image 50 by 100.
+                    imageShape.ShapeWidth = temp.OrigWidth * ratioHorz;
+                    imageShape.ShapeHeight = temp.OrigHeight * ratioVert;
 
                     imageShape.BoundaryMode = string.Format(
                         System.Globalization.CultureInfo.InvariantCulture,
