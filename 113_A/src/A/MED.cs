@@ -413,14 +413,14 @@ namespace A
                     }
                     double baseline = markHeight + top;
                     // The bar is 60% of the baseline height. When it is not full width, it is
-                    // right-aligned within the mark area by offset, which can be negative if the
-                    // bar is taller than MarkWidth.
+                    // centred within the mark area by offset on both sides, which gives a square;
+                    // offset can be negative if the bar is taller than MarkWidth.
                     markHeight *= 0.6;
                     double offset = fullWidth ? 0 : (MarkWidth - markHeight) / 2;
                     fill.UE();
                     fill.XC(markLeft + offset, baseline, true);
-                    fill.XE(markLeft + MarkWidth, baseline, true);
-                    fill.XE(markLeft + MarkWidth, baseline - markHeight, true);
+                    fill.XE(markLeft + MarkWidth - offset, baseline, true);
+                    fill.XE(markLeft + MarkWidth - offset, baseline - markHeight, true);
                     fill.XE(markLeft + offset, baseline - markHeight, true);
                     fill.VE();
                     fill.WC(WE.BoundingBox.F, WE.BoundingBox.G);
