@@ -126,7 +126,7 @@ namespace A
 
             // A log axis starts at 1 or below but above zero; a linear axis always includes zero.
             if (LogBase > 0)
-                MinValue = MinValue < 0 ? 1 : Math.Min(1, MinValue);
+                MinValue = MinValue <= 0 ? 1 : Math.Min(1, MinValue);
             else
                 MinValue = Math.Min(0, MinValue);
         }
