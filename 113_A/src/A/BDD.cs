@@ -188,7 +188,7 @@ namespace A
 
                     if (null == dataPosition)
                     {
-                        break;
+                        continue;
                     }
 
                     ERC shape = series.AJ(pointIndex);
