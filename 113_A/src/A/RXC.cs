@@ -231,7 +231,7 @@ namespace A
         {
             double result = Resolve(first);
             double num = Resolve(second);
-            return ToDegrees(System.Math.Atan(num / result));
+            return ToDegrees(System.Math.Atan2(num, result));
         }
 
         private double CosineArcTangent(string first, string second, string third)
@@ -239,7 +239,7 @@ namespace A
             double result = Resolve(first);
             double num = Resolve(second);
             double num2 = Resolve(third);
-            return result * System.Math.Cos(System.Math.Atan(num2 / num));
+            return result * System.Math.Cos(System.Math.Atan2(num2, num));
         }
 
         private double Cosine(string first, string second)
@@ -294,7 +294,7 @@ namespace A
             double result = Resolve(first);
             double num = Resolve(second);
             double num2 = Resolve(third);
-            return result * System.Math.Sin(System.Math.Atan(num2 / num));
+            return result * System.Math.Sin(System.Math.Atan2(num2, num));
         }
 
         private double Sine(string first, string second)
