@@ -66,12 +66,12 @@ namespace A
         {
             DrawBoundary();
 
-            // The text origin sits inside the box by the left and top insets.
-            QE.BindingElement.SP.TN.N.X = PE.F + insets.Inset.Left;
-            QE.BindingElement.SP.TN.N.Y = PE.G + insets.Inset.Top;
+            // The text origin sits at the corner of the stored box, which holds the text only.
+            QE.BindingElement.SP.TN.N.X = PE.F;
+            QE.BindingElement.SP.TN.N.Y = PE.G;
 
-            // Clamped to zero so large insets cannot produce a negative wrap width.
-            double maxTextWidth = Math.Max(0, PE.H - (insets.Inset.Left + insets.Inset.Right));
+            // Clamped to zero so the wrap width is never negative.
+            double maxTextWidth = Math.Max(0, PE.H);
 
             GWC line = null;
             foreach (Paragraph paragraph in paragraphs)
@@ -330,17 +330,17 @@ namespace A
             OTD chartBox = ownerChart.Parent.PE;
             if (manualLayout.Left != null)
             {
-                // In factor mode the offset scales the computed position; otherwise it is a
-                // fraction of the chart measured from its origin.
+                // In factor mode the offset shifts the computed position by a fraction of the
+                // chart; otherwise it is a fraction of the chart measured from its origin.
                 if (manualLayout.LeftMode != null && manualLayout.LeftMode.Val == LayoutModeValues.Factor)
-                    x = chartBox.F + x * manualLayout.Left.Val.Value;
+                    x = x + chartBox.H * manualLayout.Left.Val.Value;
                 else
                     x = chartBox.F + chartBox.H * manualLayout.Left.Val.Value;
             }
             if (manualLayout.Top != null)
             {
                 if (manualLayout.TopMode != null && manualLayout.TopMode.Val == LayoutModeValues.Factor)
-                    y = chartBox.G + y * manualLayout.Top.Val.Value;
+                    y = y + chartBox.I * manualLayout.Top.Val.Value;
                 else
                     y = chartBox.G + chartBox.I * manualLayout.Top.Val.Value;
             }
