@@ -486,11 +486,11 @@ namespace A
                 {
                     if (manualLayout.LeftMode != null)
                     {
-                        // In Factor mode the value scales the computed position. In any other
-                        // mode, or when no mode is given, it is a fraction of the chart size
-                        // measured from the chart origin.
+                        // In Factor mode the value shifts the computed position by a fraction of
+                        // the chart size. In any other mode, or when no mode is given, it is a
+                        // fraction of the chart size measured from the chart origin.
                         left = manualLayout.LeftMode.Val == LayoutModeValues.Factor
-                            ? ChartSpace.PE.F + left * manualLayout.Left.Val.Value
+                            ? left + ChartSpace.PE.H * manualLayout.Left.Val.Value
                             : ChartSpace.PE.F + ChartSpace.PE.H * manualLayout.Left.Val.Value;
                     }
                     else
@@ -504,7 +504,7 @@ namespace A
                     if (manualLayout.TopMode != null)
                     {
                         top = manualLayout.TopMode.Val == LayoutModeValues.Factor
-                            ? ChartSpace.PE.G + top * manualLayout.Top.Val.Value
+                            ? top + ChartSpace.PE.I * manualLayout.Top.Val.Value
                             : ChartSpace.PE.G + ChartSpace.PE.I * manualLayout.Top.Val.Value;
                     }
                     else
