@@ -61,7 +61,7 @@ namespace A
             {
                 ValueOffset = 0.5;
             }
-            MajorTickStep = TF / MajorTickCount;
+            MajorTickStep = (MajorTickCount > 0) ? TF / MajorTickCount : TF;
             MinValue = 0;
             MaxValue = MajorTickCount;
             LabelStep = (LabelSkip > 0) ? LabelSkip : 1;
