@@ -875,8 +875,16 @@ namespace A
                         }
 
                         // The HBITMAP contents are copied into a WPF bitmap source before the GDI+
-                        // bitmap is disposed in the finally block.
-                        return BitmapFrame.Create(System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                        // bitmap is disposed in the finally block; the HBITMAP is deleted once copied.
+                        IntPtr hBitmap = bitmap.GetHbitmap();
+                        try
+                        {
+                            return BitmapFrame.Create(System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+                        }
+                        finally
+                        {
+                            DeleteObject(hBitmap);
+                        }
                     }
                     finally
                     {
@@ -894,5 +902,9 @@ namespace A
                 return null;
             }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
     }
 }
