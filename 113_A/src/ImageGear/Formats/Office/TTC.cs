@@ -358,7 +358,15 @@ namespace ImageGear.Formats.Office
               graphics.SmoothingMode       = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
               graphics.DrawImage( metafile, 0, 0, bitmap.Width, bitmap.Height );
             }
-            return BitmapFrame.Create( System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap( bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions() ) );
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+              return BitmapFrame.Create( System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap( hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions() ) );
+            }
+            finally
+            {
+              DeleteObject( hBitmap );
+            }
           }
         }
       }
@@ -367,5 +375,9 @@ namespace ImageGear.Formats.Office
         return null;
       }
     }
+
+    [System.Runtime.InteropServices.DllImport( "gdi32.dll" )]
+    [return: System.Runtime.InteropServices.MarshalAs( System.Runtime.InteropServices.UnmanagedType.Bool )]
+    private static extern bool DeleteObject( IntPtr hObject );
   }
 }
