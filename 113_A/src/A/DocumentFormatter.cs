@@ -155,12 +155,8 @@ namespace A
                   
                   paragraph.BoundingBox.Width = width;
                   
-                  // In right-to-left flow the right indent is the start side, so the box edge
-                  // moves left instead.
-                  if (!isLeftToRight)
-                  {
-                     paragraph.BoundingBox.X -= indentation.Right.Value;
-                  }
+                  // In right-to-left flow the right indent is the start side; the narrowed width
+                  // already moves the start edge, so the box's left edge stays.
                }
             }
 
@@ -487,7 +483,7 @@ namespace A
                               
                               inlineStart = (isLeftToRight ? lineStart + distance : lineStart - distance);
                               
-                              double lineOrigin = (isLeftToRight ? (lineStart) : (lineStart + width));
+                              double lineOrigin = lineStart;
 
                               // A tab is handed the paragraph's custom stops and the line it stands in,
                               // which it reads to find its stop and draw its leader.
