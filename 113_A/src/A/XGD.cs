@@ -555,7 +555,7 @@ namespace A
         private static Color ToGray(Color source)
         {
             // Weighted sum favoring green. The result is truncated, not rounded.
-            double gray = (source.R*0.21) + (source.G*0.71) + (source.B*0.07);
+            double gray = (source.R*21 + source.G*72 + source.B*7)/100.0;
             return Color.FromArgb(source.A, (byte) gray, (byte) gray, (byte) gray);
         }
 
