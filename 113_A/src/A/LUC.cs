@@ -307,8 +307,8 @@ namespace A
 
         /// <summary>
         /// number must be zero or more, since a negative remainder would index before the first
-        /// character. Values of at least the string length recurse on quotient and remainder. For
-        /// example, a number equal to the length gives the second character followed by the first.
+        /// character. Values of at least the string length recurse on quotient minus one and
+        /// remainder. For example, a number equal to the length gives the first character twice.
         /// </summary>
         private static string ToAlphabetic(int number, bool lowerCase)
         {
@@ -322,7 +322,7 @@ namespace A
                 return result + (lowerCase ? char.ToLower(WLD.B(8540)[remainder], System.Globalization.CultureInfo.InvariantCulture) : WLD.B(8540)[remainder]);
             }
 
-            return LUC.ToAlphabetic(quotient, lowerCase) + LUC.ToAlphabetic(remainder, lowerCase);
+            return LUC.ToAlphabetic(quotient - 1, lowerCase) + LUC.ToAlphabetic(remainder, lowerCase);
         }
 
         [SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase", Justification = "ONE MORE M$ NONSENSE.")]
