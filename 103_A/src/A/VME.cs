@@ -1806,20 +1806,20 @@ namespace A
 				tokenBuffer[length - 1] = '\0';
 				length = 0;
 
-				if (TerminatedString(tokenBuffer).Trim().Length == 0)
+				string text = TerminatedString(tokenBuffer);
+				if (text.Trim().Length == 0)
 				{
 					continue;
 				}
 
 				if (readingKind)
 				{
-					string text = TerminatedString(tokenBuffer);
 					kind = (int)Convert.ToDouble(text, CultureInfo.InvariantCulture);
 					readingKind = false;
 					continue;
 				}
 
-				value = (int)Convert.ToDouble(TerminatedString(tokenBuffer), CultureInfo.InvariantCulture);
+				value = (int)Convert.ToDouble(text, CultureInfo.InvariantCulture);
 				readingKind = true;
 
 				switch (kind)
