@@ -1006,7 +1006,7 @@ public class ImGearARTEncryption : ImGearARTMark {
             byte[] password;
             // Characters outside ASCII are encoded as '?', so such passwords lose information.
             password= System.Text.Encoding.ASCII.GetBytes(value);
-            if (!SameBytes(xmlData.Data.Password, password)) { string previous=Password;
+            if (!System.Collections.StructuralComparisons.StructuralEqualityComparer.Equals(xmlData.Data.Password, password)) { string previous=Password;
             xmlData.Data.Password = password;
             OnPropertyChanged(StringTable.GetString(690), previous, value);
             }
@@ -1035,14 +1035,6 @@ public class ImGearARTEncryption : ImGearARTMark {
     /// </returns>
     internal ImageGear.ART.XML.ImGearARTEncryptionXML GetXml() {
         return xmlData;
-    }
-    private static bool SameBytes(byte[] a, byte[] b) {
-        if (a == null || b == null) return a == b;
-        if (a.Length != b.Length) return false;
-        for (int i = 0; i < a.Length; i++) {
-            if (a[i] != b[i]) return false;
-        }
-        return true;
     }
     internal override Object GetStorageValue() {
         return GetXml();
