@@ -558,6 +558,8 @@ namespace ImageGear.ART
             // ends it.
             bool isHistoryGrouping = this.ParentPage.History.IsGroupingHistoryOn;
 
+            // Every mark needs Edit rights, even one whose state will not change; all marks are
+            // checked before any is changed.
             foreach (MarkEntry entry in this.entries)
                 CheckPermissions(ImGearARTAccessRights.Edit, entry.Mark);
 
@@ -569,10 +571,6 @@ namespace ImageGear.ART
 
             foreach (MarkEntry entry in this.entries)
             {
-                // Every mark needs Edit rights, even one whose state will not change; all marks
-                // are checked before any is changed.
-                CheckPermissions(ImGearARTAccessRights.Edit, entry.Mark);
-
                 if (entry.Selected != state)
                 {
                     entry.Selected = state;
