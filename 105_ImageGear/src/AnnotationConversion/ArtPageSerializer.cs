@@ -405,14 +405,7 @@ namespace AnnotationConversion
 
                             // Skips the page's contents so nested elements are not mistaken for
                             // further page tags and only top-level pages are counted.
-                            int depth = reader.Depth;
-                            if (!reader.IsEmptyElement)
-                            {
-                                while (reader.Read() && reader.Depth > depth)
-                                {
-                                }
-                            }
-
+                            SkipPageContents(reader);
                             pageCount++;
                         }
                     }
@@ -497,14 +490,7 @@ namespace AnnotationConversion
                             // and is used for appends.
                             lastPage.PageIndex = lineInfo.LineNumber;
                             lastPage.Column = lineInfo.LinePosition;
-                            int depth = reader.Depth;
-                            if (!reader.IsEmptyElement)
-                            {
-                                while (reader.Read() && reader.Depth > depth)
-                                {
-                                }
-                            }
-
+                            SkipPageContents(reader);
                             pageCount++;
                         }
                     }
@@ -545,6 +531,21 @@ namespace AnnotationConversion
 
             stream.Position = position;
             return locations;
+        }
+
+        /// <summary>
+        /// Reads on to the page's end tag, so the caller's next Read lands on whatever follows
+        /// the page, even with no whitespace in between.
+        /// </summary>
+        private static void SkipPageContents(XmlReader reader)
+        {
+            int depth = reader.Depth;
+            if (!reader.IsEmptyElement)
+            {
+                while (reader.Read() && reader.Depth > depth)
+                {
+                }
+            }
         }
     }
 }
