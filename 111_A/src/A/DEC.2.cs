@@ -336,15 +336,6 @@ namespace A
 				}
 			}
 
-			private byte[] CreateRowBuffer (ImGearArrayRef row, int size)
-			{
-				byte[] buffer;
-				
-				buffer = new byte[size];
-
-				return buffer;
-			}
-
 			private void WriteChannelBytes (byte[] source, int offset, int channel, int stride, int count)
 			{
 				for (int i = 0; i < count; i++)

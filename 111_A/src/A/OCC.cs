@@ -524,15 +524,6 @@ namespace A
             }
 
             /// <summary>
-            /// The returned buffer is always zero-filled. The line argument is not read.
-            /// </summary>
-            private byte[] CreateBuffer(ImGearArrayRef line, int length)
-            {
-                byte[] array = new byte[length];
-                return array;
-            }
-
-            /// <summary>
             /// Writes count samples of one channel, taken every stride bytes starting at offset +
             /// channel.
             /// </summary>
