@@ -883,7 +883,7 @@ namespace A
                         }
                         finally
                         {
-                            DeleteObject(hBitmap);
+                            UGD.DeleteObject(hBitmap);
                         }
                     }
                     finally
@@ -902,9 +902,5 @@ namespace A
                 return null;
             }
         }
-
-        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
-        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.Bool)]
-        private static extern bool DeleteObject(IntPtr hObject);
     }
 }

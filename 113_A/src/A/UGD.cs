@@ -607,7 +607,7 @@ namespace A
 
 		[DllImport("gdi32.dll")]
 		[return: MarshalAs(UnmanagedType.Bool)]
-		private static extern bool DeleteObject(IntPtr hObject);
+		internal static extern bool DeleteObject(IntPtr hObject);
 		#endregion Helpers
 	}
 }

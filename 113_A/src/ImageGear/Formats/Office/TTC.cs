@@ -365,7 +365,7 @@ namespace ImageGear.Formats.Office
             }
             finally
             {
-              DeleteObject( hBitmap );
+              A.UGD.DeleteObject( hBitmap );
             }
           }
         }
@@ -375,9 +375,5 @@ namespace ImageGear.Formats.Office
         return null;
       }
     }
-
-    [System.Runtime.InteropServices.DllImport( "gdi32.dll" )]
-    [return: System.Runtime.InteropServices.MarshalAs( System.Runtime.InteropServices.UnmanagedType.Bool )]
-    private static extern bool DeleteObject( IntPtr hObject );
   }
 }
