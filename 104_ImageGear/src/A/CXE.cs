@@ -818,6 +818,8 @@ namespace A
 			}
 			dataSize = rowSize * dib.Height;
 			byte[] data = new byte[dataSize];
+			// One row of packed 4-bit pixels, reused for every row.
+			byte[] packed = new byte[rowSize];
 			int offset = 0;
 			for (int row = 0; row < dib.Height; row++)
 			{
@@ -831,7 +833,6 @@ namespace A
 				{
 					// 4-bit rows hold one pixel a byte; each is packed two pixels a byte into its
 					// rowSize bytes of data.
-					byte[] packed = new byte[rowSize];
 					WN.FB((byte[])rowRef.Content, rowRef.Offset, packed, rowSize, dib.Width);
 					Array.Copy(packed, 0, data, offset, rowSize);
 					offset += rowSize;
