@@ -875,16 +875,8 @@ namespace A
                         }
 
                         // The HBITMAP contents are copied into a WPF bitmap source before the GDI+
-                        // bitmap is disposed in the finally block; the HBITMAP is deleted once copied.
-                        IntPtr hBitmap = bitmap.GetHbitmap();
-                        try
-                        {
-                            return BitmapFrame.Create(System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
-                        }
-                        finally
-                        {
-                            UGD.DeleteObject(hBitmap);
-                        }
+                        // bitmap is disposed in the finally block.
+                        return UGD.FrameFromBitmap(bitmap);
                     }
                     finally
                     {

@@ -586,15 +586,7 @@ namespace A
 							g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 							g.DrawImage(metafile, 0, 0, renderedBitmap.Width, renderedBitmap.Height);
 						}
-						IntPtr hBitmap = renderedBitmap.GetHbitmap();
-						try
-						{
-							return BitmapFrame.Create(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
-						}
-						finally
-						{
-							DeleteObject(hBitmap);
-						}
+						return FrameFromBitmap(renderedBitmap);
 					}
 				}
 			}
@@ -605,9 +597,25 @@ namespace A
 			}
 		}
 
+		/// <summary>
+		/// Copies a GDI+ bitmap into a WPF frame through an HBITMAP, which is deleted once copied.
+		/// </summary>
+		internal static BitmapFrame FrameFromBitmap(System.Drawing.Bitmap bitmap)
+		{
+			IntPtr hBitmap = bitmap.GetHbitmap();
+			try
+			{
+				return BitmapFrame.Create(Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions()));
+			}
+			finally
+			{
+				DeleteObject(hBitmap);
+			}
+		}
+
 		[DllImport("gdi32.dll")]
 		[return: MarshalAs(UnmanagedType.Bool)]
-		internal static extern bool DeleteObject(IntPtr hObject);
+		private static extern bool DeleteObject(IntPtr hObject);
 		#endregion Helpers
 	}
 }

@@ -358,15 +358,7 @@ namespace ImageGear.Formats.Office
               graphics.SmoothingMode       = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
               graphics.DrawImage( metafile, 0, 0, bitmap.Width, bitmap.Height );
             }
-            IntPtr hBitmap = bitmap.GetHbitmap();
-            try
-            {
-              return BitmapFrame.Create( System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap( hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions() ) );
-            }
-            finally
-            {
-              A.UGD.DeleteObject( hBitmap );
-            }
+            return A.UGD.FrameFromBitmap( bitmap );
           }
         }
       }
