@@ -386,13 +386,11 @@ namespace ImageGear.ART
                 // The colour is converted before storing; the check compares the colour values.
                 ImageGear.ART.XML.ImGearARTXMLrgb newColor;
                 newColor = ArtPageConverter.XmlRgbFromQuad(value);
-                IImGearRGBQuad curColor = FillColor;
+                // Save the old value
+                IImGearRGBQuad oldVal = FillColor;
 
-                if (curColor == null ? value != null : (value == null || curColor.Red != value.Red || curColor.Green != value.Green || curColor.Blue != value.Blue))
+                if (oldVal == null ? value != null : (value == null || oldVal.Red != value.Red || oldVal.Green != value.Green || oldVal.Blue != value.Blue))
                 {
-                    // Save the old value
-                    IImGearRGBQuad oldVal = FillColor;
-
                     // Set the fill color
                     m_oEllipseXML.FillColor = newColor;
 
