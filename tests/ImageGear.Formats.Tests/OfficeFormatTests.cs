@@ -1,4 +1,6 @@
 using System.IO;
+using System.Reflection;
+using System.Threading.Tasks;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using ImageGear.Formats.Office;
@@ -44,6 +46,17 @@ namespace ImageGear.Formats.Tests
             Assert.Equal(ImGearFormats.DOCX, ImGearFileFormats.Detect(docx).ID);
             Assert.Equal(ImGearFormats.XLSX, ImGearFileFormats.Detect(xlsx).ID);
             Assert.Null(ImGearFileFormats.Detect(zip));
+        }
+
+        [Fact]
+        public async Task AChartValueAxisWhoseValuesAreAllZeroGetsAStepOfOne()
+        {
+            // The value axis takes its step from the data range (UXC.QG); all values equal give a
+            // range of zero.
+            MethodInfo step = typeof(ImGearOffice).Assembly.GetType("A.UXC").GetMethod("QG");
+            Task<object> run = Task.Run(() => step.Invoke(null, new object[] { 0.0 }));
+            Assert.Same(run, await Task.WhenAny(run, Task.Delay(10000)));
+            Assert.Equal(1.0, (double)await run);
         }
     }
 }

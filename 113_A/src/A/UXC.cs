@@ -63,11 +63,11 @@ namespace A {
 		public static double QG( double range) { 
 			var step = 1.0;
 			// Scale the range into the band 4.762 to 47.619 by powers of ten, tracking the same
-			// factor in step. A range of 0 or less never leaves the second loop.
+			// factor in step. A range of 0 or less skips the second loop.
 			while ( range > 47.619) {
 				step *= 10.0;
 				range = range/10.0; }
-			while ( range < 4.762) {
+			while ( range > 0.0 && range < 4.762) {
 				step /= 10.0;
 				range *= 10.0; }
 			// Thresholds are 100/21, 200/21 and 400/21, so the tick count stays near 5 to 10.
