@@ -470,6 +470,14 @@ namespace A
 
 		public override void VC( XmlNode xmlDocument, XmlNode newParentXml )
 		{
+			if( newParentXml != null )
+			{
+				xmlDocument.InsertBefore( this.BindingElement, newParentXml );
+			}
+			else
+			{
+				xmlDocument.AppendChild( this.BindingElement );
+			}
 			foreach( QJD content in this.Content )
 			{
 				content.VC( xmlDocument, this.BindingElement );
