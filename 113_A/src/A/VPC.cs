@@ -74,8 +74,8 @@ namespace A
 			vpc.WD = centerY;
 			vpc.YF = radiusX;
 			vpc.ZF = radiusY;
-			vpc.BoundingBox.F = centerX - radiusX;
-			vpc.BoundingBox.G = centerY - radiusY;
+			vpc.BoundingBox.F = centerX - Math.Abs(radiusX);
+			vpc.BoundingBox.G = centerY - Math.Abs(radiusY);
 			vpc.BoundingBox.H = Math.Abs(radiusX) * 2.0;
 			vpc.BoundingBox.I = Math.Abs(radiusY) * 2.0;
 			if (insertBefore != null)
