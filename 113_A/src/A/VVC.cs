@@ -674,10 +674,11 @@ namespace A
             var labelWidthFull = LabelWidth + LE;
             var labelHeightFull = LabelHeight + LE;
 
-            // The loop limit is raised a little above MaxValue, so a value that reaches MaxValue
-            // by repeated addition is still labelled despite rounding drift. For example, 0.1
-            // added ten times is slightly off 1.0, and the limit becomes 1.05.
-            var maxValue = Math.Round(MaxValue + 0.05, 2);
+            // The loop limit is raised a little above MaxValue (by 0.05, or half a label step on a
+            // linear axis with a smaller step), so a value that reaches MaxValue by repeated
+            // addition is still labelled despite rounding drift. For example, 0.1 added ten times
+            // is slightly off 1.0, and the limit becomes 1.05.
+            var maxValue = LogBase > 0 || LabelStep >= 0.1 ? Math.Round(MaxValue + 0.05, 2) : MaxValue + LabelStep / 2;
 
             for (var value = MinValue; value <= maxValue; )
             {
