@@ -355,6 +355,9 @@ namespace A
         {
             tgAltered = null;
 
+            if (ShapeTransform == null)
+                return new Insets();
+
             // create the outer (first) part of the transform for the shape
             System.Windows.Media.TransformGroup ttg = ShapeTransform.CreateTransformForDeviceContext();
 
@@ -506,7 +509,7 @@ namespace A
             WE.BindingElement.SP.TN.N.Y = rcBound.G + m_appShapeInfo.Inset.Top;
             double RectHeight = rcBound.I;
             // A zero-height frame falls back to the transform height for vertical anchoring.
-            if (RectHeight <= 0.0)
+            if (RectHeight <= 0.0 && ShapeTransform != null)
                 RectHeight = ShapeTransform.BoundingBox.I;
 
             // create paragraphs
