@@ -250,6 +250,9 @@ namespace A
         /// <param name="themePart">The theme part object of the OOXML package.</param>
         private void LoadFormatScheme(FormatScheme formatScheme, ThemePart themePart)
         {
+            _lines.Clear();
+            _fills.Clear();
+            _backgrounds.Clear();
             LineStyleList lineStyleList = formatScheme.LineStyleList;
             // Non-outline children are skipped, so line indices count only outline entries.
             foreach (OpenXmlElement element in lineStyleList.Elements())
