@@ -100,9 +100,9 @@ namespace A
                         bool valueAxisVertical;
                         OTD rect = this.GetBarRect(series, seriesIndex, pointIndex, baseSeries, out valueAxisVertical);
                         XYC label = series.NF(pointIndex);
-                        // Points without a label object are skipped. The bar rectangle is still
-                        // computed for them.
-                        if (label == null)
+                        // Points without a label object or without a bar are skipped. The bar
+                        // rectangle is still computed for them.
+                        if (label == null || rect == null)
                             continue;
                         double x = 0;
                         double y = 0;
@@ -145,7 +145,7 @@ namespace A
                                     y = rect.G + LabelMargin;
                                 // When the label would spill past the bar's other end, the bar is
                                 // too short for InsideEnd, and the label falls back to InsideBase.
-                                if (y + label.PE.I > rect.G + rect.I)
+                                if (rect.I < 0 ? y < rect.G + rect.I : y + label.PE.I > rect.G + rect.I)
                                     insideBase = true;
                             }
                             else
@@ -197,10 +197,9 @@ namespace A
                         label.QE.ZD();
                         Parent.PlotArea.QE.QG(label.QE);
                     }
-                    // seriesIndex is increased per point and only for labelled series, unlike in Q
-                    // where it goes up once per series.
-                    ++seriesIndex;
                 }
+                // seriesIndex goes up once per series, as in Q.
+                ++seriesIndex;
             }
         }
 
