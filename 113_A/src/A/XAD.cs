@@ -382,9 +382,9 @@ namespace A
         public static WAD O(Color color)
         {
             // 0.0 - 1.0 の間で正規化
-            var r = (double)color.R / 256.0;
-            var g = (double)color.G / 256.0;
-            var b = (double)color.B / 256.0;
+            var r = (double)color.R / 255.0;
+            var g = (double)color.G / 255.0;
+            var b = (double)color.B / 255.0;
             var max = Math.Max(r, Math.Max(g, b));
             var min = Math.Min(r, Math.Min(g, b));
 
