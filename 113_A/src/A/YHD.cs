@@ -626,6 +626,7 @@ namespace A
                 // tx2, bg1 and bg2 map to the separate Text and Background values, so "text1" and
                 // "tx1" give different results.
                 case "dark1":
+                case "dk1":
                 case "text1":
                     themeColor = ThemeColorValues.Dark1;
                     break;
@@ -634,6 +635,7 @@ namespace A
                     themeColor = ThemeColorValues.Light1;
                     break;
                 case "dark2":
+                case "dk2":
                 case "text2":
                     themeColor = ThemeColorValues.Dark2;
                     break;
@@ -840,7 +842,7 @@ namespace A
 
         public static Color J(ADW.RgbColorModelPercentage color)
         {
-            return Color.FromScRgb(100.0f, (int)color.RedPortion / 255.0f, (int)color.GreenPortion / 255.0f, (int)color.BluePortion / 255.0f);
+            return Color.FromScRgb(100.0f, (int)color.RedPortion / 100000.0f, (int)color.GreenPortion / 100000.0f, (int)color.BluePortion / 100000.0f);
         }
 
         public static Color J(ADW.RgbColorModelHex color)
