@@ -12,10 +12,10 @@ namespace A {
 			private bool isLargeArc;
 			private bool sweepFlag;
 			/// <summary>
-			/// A set sweep flag maps to counterclockwise in WPF. This decides which way the arc
+			/// A set sweep flag maps to clockwise in WPF. This decides which way the arc
 			/// bounds are measured, so it must stay matched with the flag written by ToString.
 			/// </summary>
-			private ArcToSegment(string command, double startX, double startY, double radiusX, double radiusY, double rotationAngle, bool isLargeArc, bool sweepFlag, double endX, double endY) : base(command, startX, startY, endX, endY, new ArcSegment(new Point(endX, endY), new Size(radiusX, radiusY), rotationAngle, isLargeArc, sweepFlag ? SweepDirection.Counterclockwise : SweepDirection.Clockwise, isStroked: true)) {
+			private ArcToSegment(string command, double startX, double startY, double radiusX, double radiusY, double rotationAngle, bool isLargeArc, bool sweepFlag, double endX, double endY) : base(command, startX, startY, endX, endY, new ArcSegment(new Point(endX, endY), new Size(radiusX, radiusY), rotationAngle, isLargeArc, sweepFlag ? SweepDirection.Clockwise : SweepDirection.Counterclockwise, isStroked: true)) {
 				this.radiusX = radiusX;
 				this.radiusY = radiusY;
 				this.rotationAngle = rotationAngle;
