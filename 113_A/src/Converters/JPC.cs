@@ -232,11 +232,11 @@ namespace Converters
 						{
 							// Custom colours replace only the first 64 indices. Higher indices, or
 							// an empty or missing custom list, fall back to the built-in table.
-							// The custom list must hold at least index+1 entries, or the indexer
-							// throws.
+							// Indices past the end of the custom list also fall back to the
+							// built-in table.
 							if (aLocalProcessing.Settings.CustomColors != null)
 								if (aLocalProcessing.Settings.CustomColors.Count > 0)
-									if (aRef.Indexed.Value < 64)
+									if (aRef.Indexed.Value < 64 && aRef.Indexed.Value < aLocalProcessing.Settings.CustomColors.Count)
 										aColor = aLocalProcessing.Settings.CustomColors[(int)aRef.Indexed.Value];
 									else
 										aColor = JPC.ResolveIndexColor(aRef.Indexed.Value);
