@@ -2227,7 +2227,7 @@ namespace A
                 }
             }
 
-            if (language.EastAsia != null)
+            if ((language.EastAsia != null) && ((language.Bidi == null) || !language.Bidi.HasValue))
             {
                 if (language.EastAsia.HasValue)
                 {
