@@ -42,6 +42,9 @@ namespace Drarivan.DrawLightInternal
       if (w <= 0 || h <= 0)
         return null;
 
+      // The text rectangle uses shape coordinates, so it is not scaled.
+      _scaleX = 1;
+      _scaleY = 1;
       if (_pTextRect != null)
       {
         if (_pTextRect.Left != null)
