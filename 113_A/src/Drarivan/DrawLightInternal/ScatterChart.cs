@@ -45,6 +45,7 @@ namespace Drarivan.DrawLightInternal
           case ScatterStyleValues.LineMarker:
           case ScatterStyleValues.None:
           case ScatterStyleValues.Smooth:
+          case ScatterStyleValues.SmoothMarker:
             return SeriesType.Values;
           default:
             return SeriesType.None;
@@ -221,7 +222,7 @@ namespace Drarivan.DrawLightInternal
       // Set after the loop because the style element can come after the series elements.
       ShowMarker = (Style == ScatterStyleValues.Marker ||
         Style == ScatterStyleValues.LineMarker ||
-        Style == ScatterStyleValues.Smooth);
+        Style == ScatterStyleValues.SmoothMarker);
     }
     /// <summary>
     /// Each axis handler linked to this chart adds one coordinate. The two partial points are
