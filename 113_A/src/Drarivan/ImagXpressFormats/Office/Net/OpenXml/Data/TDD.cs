@@ -68,12 +68,12 @@ namespace Drarivan.ImagXpressFormats.Office.Net.OpenXml.Data
 		{
 			// The text before "(" is the command name. The text between the parentheses has
 			// whitespace runs changed to commas, so "10 20" and "10,20" parse the same way. An
-			// argument list such as "10, 20" yields an empty token.
+			// argument list such as "10, 20" yields no empty token.
 			int indexOfLeftP = command.IndexOf("(", StringComparison.Ordinal);
 			string transformName = command.Substring(0, indexOfLeftP);
 			string helper = command.Substring(indexOfLeftP + 1, command.Length - indexOfLeftP - 2).Trim();
 			helper = _reValue.Replace(helper, ",");
-			string[] pointStrings = helper.Split(',');
+			string[] pointStrings = helper.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			int pointCount = pointStrings.GetLength(0);
 			double[] points = new double[pointCount];
 			for(int i = 0; i < pointCount; i++)
