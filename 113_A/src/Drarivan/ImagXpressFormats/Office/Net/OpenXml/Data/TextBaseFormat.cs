@@ -495,7 +495,7 @@ namespace Drarivan.ImagXpressFormats.Office.Net.OpenXml.Data
 			if(this._useSymbolFont && this._symbolFont != null)
 				return ConvertFontType(this._symbolFont);
 			TextFontType f = ConvertFontType(this._latinFont);
-			if(f == null)
+			if(f == null && this.Parent.FileProcessInfo != null)
 			{
 				return this.Parent.FileProcessInfo.Settings.MinorFont.LatinFont;
 			}
