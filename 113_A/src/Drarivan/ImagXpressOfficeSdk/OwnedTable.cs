@@ -243,6 +243,7 @@ namespace Drarivan.ImagXpressOfficeSdk
                         {
                             if (tc.RowSpan.Value >= 2)
                             {
+                                col++;
                                 continue;
                             }
                         }
