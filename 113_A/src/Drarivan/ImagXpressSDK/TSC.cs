@@ -141,7 +141,7 @@ namespace Drarivan.ImagXpressSDK
 		{
 			if (isUpper)
 			{
-				return new TypeConverter().ConvertToString(color);
+				return String.Format(CultureInfo.InvariantCulture, "#{0:X2}{1:X2}{2:X2}", color.R, color.G, color.B);
 			}
 
 			String s = "#";
