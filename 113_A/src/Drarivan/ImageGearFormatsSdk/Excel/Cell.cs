@@ -194,7 +194,7 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
                         {
                         if (Content.Inlines.Count > 0)
                             {
-                            double minX = 0;
+                            double minX = double.NaN;
                             double maxX = 0;
 
                             PresentationRunElement element;
@@ -203,9 +203,9 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
                                 {
                                 element = inline as PresentationRunElement;
 
-                                // The value 0 is used to mean not set yet, so a run that starts
-                                // exactly at X 0 does not fix minX.
-                                if (minX == 0)
+                                // NaN is used to mean not set yet, so the first run always
+                                // sets minX.
+                                if (double.IsNaN(minX))
                                     minX = element.BoundingBox.X;
                                 else if (element.BoundingBox.X < minX)
                                     minX = element.BoundingBox.X;
@@ -519,8 +519,9 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
 
             record = cell.FormattingRecord;
             ComponentStyle style = new ComponentStyle(record.CellFormat);
-            // Throws if FormatId has no value, because .Value is read without a check.
-            style.Id = record.CellFormat.FormatId.Value.ToString();
+            // The Id is set only when FormatId has a value.
+            if (record.CellFormat.FormatId != null && record.CellFormat.FormatId.HasValue)
+                style.Id = record.CellFormat.FormatId.Value.ToString();
 
             if (record.Border != null)
                 style.ApplyBorder(record.Border, handler, workbook);
@@ -556,7 +557,8 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
 
             record = cell.FormattingRecord;
             ComponentStyle style = new ComponentStyle(record.CellFormat);
-            style.Id = record.CellFormat.FormatId.Value.ToString();
+            if (record.CellFormat.FormatId != null && record.CellFormat.FormatId.HasValue)
+                style.Id = record.CellFormat.FormatId.Value.ToString();
 
             if (record.Alignment != null)
                 style.ApplyAlignment(record.Alignment);
@@ -665,7 +667,11 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
                         // The date serial counts days from 1 January 1900 as day 1, e.g. serial 32
                         // gives 1 February 1900; the text uses the current culture.
                         DateTime numeric = new DateTime(1900, 1, 1);
-                        numeric = numeric.AddDays(Int32.Parse(rawCell.CellValue.InnerText, System.Globalization.CultureInfo.InvariantCulture) - 1);
+                        double serial;
+                        if (Double.TryParse(rawCell.CellValue.InnerText, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out serial))
+                            numeric = serial < 60 ? numeric.AddDays(serial - 1) : DateTime.FromOADate(serial);
+                        else
+                            numeric = DateTime.Parse(rawCell.CellValue.InnerText, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind);
                         cellValue = numeric.ToString();
                         if (cellContent.Style != null && null == cellContent.Style.GetInlineValue(GeneralData.JustificationProperty))
                             cellContent.Style.Setters.Add(SetterHelper.Create(GeneralData.JustificationProperty, formatter.Defaults.NumberJustification));
@@ -825,7 +831,7 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
                             // maxSize 5 gives ten '#', 1 gives two, and 0 gives none, leaving only
                             // the grouped integer part.
                             formatBuilder = string.Format(
-                                "###,###,###,{0}{0}{1}.{2}{2}{3}{3}{4}{4}{5}{5}",
+                                "###,###,###{0}{0}{1}.{2}{2}{3}{3}{4}{4}{5}{5}",
                                 maxSize > 0 ? "#" : string.Empty,
                                 maxSize > 0 ? "#" : string.Empty,
                                 maxSize > 1 ? "#" : string.Empty,
@@ -964,16 +970,19 @@ namespace Drarivan.ImageGearFormatsSdk.Excel
                     {
                     // In right-to-left layout the neighbour sits on the left side, so this cell's
                     // Left edge is compared with the neighbour's Right edge.
-                    compare = XmlUtils.CompareBorders(thisCell.Left, cell.Right);
-                    if (compare > 0)
+                    if (cell.Right != null)
                         {
-                        cell.Right = thisCell.Left.Clone();
-                        cell.Right.Preempt = true;
-                        }
-                    else
-                        {
-                        thisCell.Left = cell.Right.Clone();
-                        thisCell.Left.Preempt = true;
+                        compare = XmlUtils.CompareBorders(thisCell.Left, cell.Right);
+                        if (compare > 0)
+                            {
+                            cell.Right = thisCell.Left.Clone();
+                            cell.Right.Preempt = true;
+                            }
+                        else
+                            {
+                            thisCell.Left = cell.Right.Clone();
+                            thisCell.Left.Preempt = true;
+                            }
                         }
                     }
                 }
