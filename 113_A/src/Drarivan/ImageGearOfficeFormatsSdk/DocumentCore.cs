@@ -245,11 +245,13 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
                 if (WordDocument != null)
                 {
                     WordDocument.Dispose();
+                    WordDocument = null;
                 }
 
                 if (_memoryStream != null)
                 {
                     _memoryStream.Dispose();
+                    _memoryStream = null;
                 }
 
                 // The input stream is wrapped rather than opened directly. The package then works
@@ -916,9 +918,9 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
                 double docWidth = page.VisualHandler.ContentArea.Width;
 
                 Paragraph paragraph = element as Paragraph;
-                // This cast only succeeds when the page document's root is a Background. Otherwise
-                // the loaders receive null.
-                Background background = page.RootElement as Background;
+                // The page background is the first child of the page shape. Otherwise the loaders
+                // receive null.
+                Background background = page.RootElement.FirstChild as Background;
                 if (paragraph != null)
                 {
                     // The returned paragraph style is threaded into the next element, so spacing
@@ -1246,6 +1248,8 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
             _numberer.ClearLastUsedNumbering();
             _shapeTypeStorage.ClearData();
             _currentFieldCode.Clear();
+            _resources = new ResourceDictionary();
+            _tableResources = new ResourceDictionary();
         }
 
         /// <summary>
