@@ -646,10 +646,9 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
 
                 if (newWidth != bounds.Width || newHeight != bounds.Height)
                 {
-                    // A zero width or height here divides by zero, and the scale becomes infinite
-                    // or not a number.
-                    var scaleX = newWidth / bounds.Width;
-                    var scaleY = newHeight / bounds.Height;
+                    // A zero width or height keeps a scale of one on that axis.
+                    var scaleX = bounds.Width != 0 ? newWidth / bounds.Width : 1.0;
+                    var scaleY = bounds.Height != 0 ? newHeight / bounds.Height : 1.0;
                     return ApplyTransform(new ScaleTransform(scaleX, scaleY));
                 }
 
