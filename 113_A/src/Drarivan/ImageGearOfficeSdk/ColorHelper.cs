@@ -445,7 +445,7 @@ namespace Drarivan.ImageGearOfficeSdk
 
         public static Color GetColor(DocumentFormat.OpenXml.Drawing.RgbColorModelPercentage color)
         {
-            return Color.FromScRgb(100.0f, ((int)color.RedPortion) / 255f, ((int)color.GreenPortion) / 255f, ((int)color.BluePortion) / 255f);
+            return Color.FromScRgb(1.0f, ((int)color.RedPortion) / 100000f, ((int)color.GreenPortion) / 100000f, ((int)color.BluePortion) / 100000f);
         }
 
         public static Color GetColor(DocumentFormat.OpenXml.Drawing.RgbColorModelHex color)
