@@ -908,10 +908,11 @@ namespace Drarivan.ImageGearOfficeSdk
 
                 if (element is OpenXml.Luminance)
                 {
-                    // The Luminance element queues 1, not its value, so PerformModification sets
-                    // full luminance whatever the markup gives.
+                    // The Luminance element queues its value as a fraction, which
+                    // PerformModification sets as the luminance.
                     this.m_Operations.Add(new KeyValuePair<Operation, double>(
-                        Operation.Luminance, 1));
+                        Operation.Luminance,
+                        OoxmlConverter.ToPercent((int)((OpenXml.Luminance)element).Val)));
                     continue;
                 }
 
@@ -1411,11 +1412,12 @@ namespace Drarivan.ImageGearOfficeSdk
             OpenXml.RgbColorModelPercentage percentColor)
         {
             // FromScRgb takes linear-light components, and its 100 alpha is clamped to fully
-            // opaque; the percentage portions are divided by 255 here as they stand.
+            // opaque; the percentage portions, in thousandths of a percent, are divided by
+            // 100000 to give fractions.
             return System.Windows.Media.Color.FromScRgb(100F,
-                (int)percentColor.RedPortion / 255.0F,
-                (int)percentColor.GreenPortion / 255.0F,
-                (int)percentColor.BluePortion / 255.0F);
+                (int)percentColor.RedPortion / 100000.0F,
+                (int)percentColor.GreenPortion / 100000.0F,
+                (int)percentColor.BluePortion / 100000.0F);
         }
 
         private System.Windows.Media.Color GetColor(OpenXml.RgbColorModelHex hexColor)
@@ -1425,13 +1427,13 @@ namespace Drarivan.ImageGearOfficeSdk
 
         private Color GetColor(OpenXml.HslColor hslColor)
         {
-            // The HSL attribute values are cast to int and fed straight into GetColorFromHsb,
-            // which expects each part on a 0..255 scale; any missing attribute counts as 0.
+            // The HSL attribute values are converted to the 0..255 scale that GetColorFromHsb
+            // expects; any missing attribute counts as 0.
             ColorInfo.Hsb ansHsl = new ColorInfo.Hsb()
             {
-                Hue = (int)(hslColor.HueValue ?? 0),
-                Saturation = (int)(hslColor.SatValue ?? 0),
-                Luminance = (int)(hslColor.LumValue ?? 0)
+                Hue = OoxmlConverter.ToAngle((int)(hslColor.HueValue ?? 0)) / 360.0 * 255.0,
+                Saturation = OoxmlConverter.ToPercent((int)(hslColor.SatValue ?? 0)) * 255.0,
+                Luminance = OoxmlConverter.ToPercent((int)(hslColor.LumValue ?? 0)) * 255.0
             };
 
             return GetColorFromHsb(ansHsl);
