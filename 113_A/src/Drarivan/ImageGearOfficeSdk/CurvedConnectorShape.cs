@@ -76,14 +76,14 @@ namespace Drarivan.ImageGearOfficeSdk
 			pathGeometry.VE();
 			pathGeometry.UC();
 
-			// End decorations are made from each segment's own start and end points, so the tail
+			// End decorations are made from each end point and its nearest control point, so the tail
 			// and head follow the line's direction at each end.
-			KRC end = BB(new System.Windows.Point(l, t), new System.Windows.Point(x2, vCenter));
+			KRC end = BB(new System.Windows.Point(l, t), new System.Windows.Point(x1, t));
 			// An end is added only when its decoration exists.
 			if (end != null)
 				childContainerShapes.Add(end);
 
-			end = CB(new System.Windows.Point(x2, vCenter), new System.Windows.Point(r, b));
+			end = CB(new System.Windows.Point(x3, b), new System.Windows.Point(r, b));
 			if (end != null)
 				childContainerShapes.Add(end);
 
