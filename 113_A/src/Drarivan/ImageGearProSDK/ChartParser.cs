@@ -42,9 +42,9 @@ namespace Drarivan.ImageGearProSDK
             var r = textParagraph.AppendChild(run);
             var ip = GImpactedParagraph.Init(textParagraph, null, Element.BindingElement, maxRunWidth, Parent.ParagraphStyle,
                 Parent.Inset, Parent.Worksheet, null, true);
-            // The reported height is capped at the first line's width metric, so a wrapped or
-            // multi-line measurement never comes back taller than that value.
-            ip.BoundingBox.Height = Math.Min(ip.BoundingBox.Height, ip.FirstLineMetrics.Width);
+            // The box width is capped at the first line's width, so a short label does not take up
+            // the full wrap width; the height is the full laid-out height.
+            ip.BoundingBox.Width = Math.Min(ip.BoundingBox.Width, ip.FirstLineMetrics.Width);
             return ip.BoundingBox;
         }
         public BoundingRectangle GetResultTextRectangle(string text, DocumentFormat.OpenXml.Drawing.Paragraph paragraph)
