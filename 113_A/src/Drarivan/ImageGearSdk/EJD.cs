@@ -813,9 +813,12 @@ namespace Drarivan.ImageGearSdk
 
 			if (!string.IsNullOrEmpty(valueString))
 			{
-				// Parse throws a FormatException for text that is not a number once the suffix is
-				// cut off.
-				double offset = double.Parse(valueString, CultureInfo.InvariantCulture);
+				// Text that is not a number once the suffix is cut off gives 0.
+				double offset;
+				if (!double.TryParse(valueString, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out offset))
+				{
+					return 0d;
+				}
 				offset *= unitMul;
 
 				return offset;
@@ -892,9 +895,8 @@ namespace Drarivan.ImageGearSdk
 				double percentValue = 0.0;
 				stringValue = stringValue.Substring(0, stringValue.Length - 1);
 
-				// Parsed with the current culture, unlike the unit values, which use the invariant
-				// culture.
-				if (double.TryParse(stringValue, out percentValue))
+				// Parsed with the invariant culture, like the unit values.
+				if (double.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out percentValue))
 				{
 					percentValue = percentValue / 100.0;
 
@@ -910,7 +912,7 @@ namespace Drarivan.ImageGearSdk
 
 				stringValue = stringValue.Substring(0, stringValue.Length - 1);
 
-				if (double.TryParse(stringValue, out frationalValue))
+				if (double.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out frationalValue))
 				{
 					// For example "32768f" gives 0.5.
 					frationalValue = frationalValue / 65536.0;
@@ -925,7 +927,7 @@ namespace Drarivan.ImageGearSdk
 
 			// A value that failed as percent or fraction falls through to here, where the suffix
 			// is already cut off, and is retried as a plain number.
-			if (double.TryParse(stringValue, out defaultValue))
+			if (double.TryParse(stringValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out defaultValue))
 			{
 				return defaultValue > 1.0 ? 1.0 : defaultValue;
 			}
@@ -982,8 +984,8 @@ namespace Drarivan.ImageGearSdk
 				}
 
 				double angleValue = 0;
-				// Parsed with the current culture; unparsable text gives 0.
-				if (double.TryParse(rotationAngle, out angleValue))
+				// Parsed with the invariant culture; unparsable text gives 0.
+				if (double.TryParse(rotationAngle, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out angleValue))
 				{
 					return (angleValue / multiplicator);
 				}
