@@ -108,10 +108,10 @@ namespace Drarivan.ImageGearSdk
 			arc.GL = radiusHeight;
 
 			// Calculating and setting the bounding box.
-			arc.BoundingBox.X = centerX - radiusWidth;
-			arc.BoundingBox.Y = centerY - radiusHeight;
-			// The absolute radius keeps the size positive, while X and Y still subtract the signed
-			// radius.
+			arc.BoundingBox.X = centerX - Math.Abs(radiusWidth);
+			arc.BoundingBox.Y = centerY - Math.Abs(radiusHeight);
+			// The absolute radius keeps the size positive and places X and Y on the near side of the
+			// centre.
 			arc.BoundingBox.Width = Math.Abs(radiusWidth) * 2;
 			arc.BoundingBox.Height = Math.Abs(radiusHeight) * 2;
 
