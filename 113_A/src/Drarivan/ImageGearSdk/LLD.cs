@@ -86,14 +86,13 @@ namespace Drarivan.ImageGearSdk
 		{
 			double MUL = 1.0;
 			// Scales the value into the band 4.762 to 47.619 by powers of ten, counting the factor
-			// in MUL; a zero or negative value never enters that band and the second loop never
-			// ends.
+			// in MUL; a zero or negative value never enters that band, so it is left unscaled.
 			while (VAL > 47.619)
 			{
 				MUL *= 10;
 				VAL /= 10;
 			}
-			while (VAL < 4.762)
+			while (VAL > 0 && VAL < 4.762)
 			{
 				MUL /= 10;
 				VAL *= 10;
@@ -252,7 +251,7 @@ namespace Drarivan.ImageGearSdk
 			KRC FRAME;
 			// RoundedCorners is only honoured when it is present and true; otherwise a plain
 			// rectangle is used.
-			if (CHARTSPACE.RoundedCorners != null && (bool)CHARTSPACE.RoundedCorners.Val)
+			if (CHARTSPACE.RoundedCorners != null && (CHARTSPACE.RoundedCorners.Val == null || CHARTSPACE.RoundedCorners.Val.Value))
 				FRAME = XED.GE(WE.BindingElement, null, new OTD(WE.BoundingBox.F, WE.BoundingBox.G, WE.BoundingBox.H, WE.BoundingBox.I), null);
 			else
 				FRAME = RAD.GE(WE.BindingElement.SP, null, new OTD(WE.BoundingBox.F, WE.BoundingBox.G, WE.BoundingBox.H, WE.BoundingBox.I), null);
