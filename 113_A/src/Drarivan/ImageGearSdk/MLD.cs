@@ -390,7 +390,7 @@ namespace Drarivan.ImageGearSdk
 			if (!Y.HasValue)
 				return null;
 			// A missing format code makes ToString use the general format.
-			string TEXT = Y.Value.ToString(LABELD, CultureInfo.InvariantCulture);
+			string TEXT = Y.Value.ToString(string.Equals(LABELD, "General", StringComparison.OrdinalIgnoreCase) ? null : LABELD, CultureInfo.InvariantCulture);
 			// The first label only measures the text; the second is the one returned, sized to
 			// that measure plus half a unit of width.
 			ERC FIRST = new ERC(XI);
@@ -462,8 +462,8 @@ namespace Drarivan.ImageGearSdk
 				ShowValue SHOW = ELE as ShowValue;
 				if (SHOW != null)
 				{
-					// A missing value in the show-value element turns labels off.
-					HASLABEL = (bool)(SHOW.Val ?? false);
+					// A missing value in the show-value element turns labels on.
+					HASLABEL = (bool)(SHOW.Val ?? true);
 					continue;
 				}
 			}
