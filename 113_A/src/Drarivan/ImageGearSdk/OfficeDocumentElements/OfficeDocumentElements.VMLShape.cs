@@ -118,14 +118,14 @@ namespace Drarivan.ImageGearSdk.OfficeDocumentElements
             if( ( this.m_vmlRectangle.CoordinateSize != null ) || ( this.m_vmlRectangle.CoordinateOrigin != null ) )
             {
                 if (this.m_vmlRectangle.CoordinateOrigin != null)
-                    styleMap.StyleValues.Add( PAStyleSwitches.coordorigin, (string)this.m_vmlRectangle.CoordinateOrigin );
+                    styleMap.StyleValues[PAStyleSwitches.coordorigin] = (string)this.m_vmlRectangle.CoordinateOrigin;
                 else
-                    styleMap.StyleValues.Add( PAStyleSwitches.coordorigin, DWStyleSwitches.DefaultCoordOrigin );
+                    styleMap.StyleValues[PAStyleSwitches.coordorigin] = DWStyleSwitches.DefaultCoordOrigin;
 
                 if (this.m_vmlRectangle.CoordinateSize != null)
-                    styleMap.StyleValues.Add( DWStyleSwitches.CoordSize, (string)this.m_vmlRectangle.CoordinateSize );
+                    styleMap.StyleValues[DWStyleSwitches.CoordSize] = (string)this.m_vmlRectangle.CoordinateSize;
                 else
-                    styleMap.StyleValues.Add( DWStyleSwitches.CoordSize, DWStyleSwitches.DefaultCoordSize );
+                    styleMap.StyleValues[DWStyleSwitches.CoordSize] = DWStyleSwitches.DefaultCoordSize;
             }
         }
   
