@@ -205,11 +205,13 @@ namespace Drarivan.ImageGearSdk
         if (this.SpreadsheetDocument != null)
         {
           this.SpreadsheetDocument.Dispose();
+          this.SpreadsheetDocument = null;
         }
 
         if (this.fileReader != null)
         {
           this.fileReader.Dispose();
+          this.fileReader = null;
         }
 
         // Any earlier package and reader were disposed above, so reading again replaces the open
@@ -1149,6 +1151,7 @@ namespace Drarivan.ImageGearSdk
       this.Settings.Clear();
       this.SharedStrings.Clear();
       this.Sheets.Clear();
+      this.commonFonts.Clear();
     }
 
     private void InitializeFormatting()
