@@ -199,6 +199,7 @@ namespace Drarivan.ImageGearSharp.PresentationSdk
 
 					// Move to next line
 					currentTextIndex += line.Length;
+					previousLineBreak = line.GetTextLineBreak();
 
 					if (usingParagraph)
 					{
@@ -468,6 +469,8 @@ namespace Drarivan.ImageGearSharp.PresentationSdk
 			for (int index = 1; index < textBounds.Count; index++)
 			{
 				lastTextBounds = textBounds[index];
+				if (lastTextBounds.TextRunBounds is null)
+					continue;
 				for (int j = 0; j < lastTextBounds.TextRunBounds.Count; j++)
 					lastBounds.Union(lastTextBounds.TextRunBounds[j].Rectangle);
 			}
