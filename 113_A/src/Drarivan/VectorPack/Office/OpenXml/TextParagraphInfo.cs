@@ -75,7 +75,7 @@ namespace Drarivan.VectorPack.Office.OpenXml
         /// </summary>
         /// <param name="bodyProperties">The element from which to initalize the defaultProperties.</param>
         public TextParagraphInfo(TextParagraphPropertiesType bodyProperties, bool setDefaults)
-            : this(null)
+            : this((OfficeDocument)null)
         {
             // These defaults are applied before the element is loaded, so an indent or margin
             // given in the element still replaces them.
