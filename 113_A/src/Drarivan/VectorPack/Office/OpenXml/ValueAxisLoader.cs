@@ -143,9 +143,9 @@ namespace Drarivan.VectorPack.Office.OpenXml
 
             if (LogBase > 0)
             {
-                // A log axis starts at 1 or lower and never at a negative value; a linear axis
-                // always includes zero.
-                MinValue = MinValue < 0 ? 1.0 : Math.Min(1.0, MinValue);
+                // A log axis starts at 1 or lower and never at zero or a negative value; a linear
+                // axis always includes zero.
+                MinValue = MinValue <= 0 ? 1.0 : Math.Min(1.0, MinValue);
             }
             else
             {
