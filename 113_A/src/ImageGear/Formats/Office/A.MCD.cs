@@ -242,8 +242,8 @@ namespace ImageGear.Formats.Office
         /// <summary>
         /// Splits this block at limit against a copy. This keeps the leading children up to the
         /// overflowing one; the copy drops them and keeps the rest. delta is minus this block's
-        /// remaining height and is added to the copy's height. Returns false when the shapes differ
-        /// or nothing overflows.
+        /// remaining height and is added to the copy's height. Returns false when the shapes differ,
+        /// nothing overflows or nothing is left for the copy.
         /// </summary>
         public override bool RE(DQC other, double limit, out double delta)
         {
@@ -291,11 +291,11 @@ namespace ImageGear.Formats.Office
                     if (otherItem.NG(OWC.E))
                         ++i;
                     // i becomes the count of leading children to drop from the continuation; one
-                    // more is dropped when the child moved entirely or when the split left its
-                    // copy redundant.
+                    // more is dropped when the child moved entirely or when it could not be split,
+                    // leaving its copy redundant.
                     int k = 0;
 
-                    if (split)
+                    if (!split)
                         ++i;
                     while (i > 0)
                     {
@@ -303,6 +303,9 @@ namespace ImageGear.Formats.Office
                         continuation.Content.RemoveAt(k);
                         --i;
                     }
+
+                    if (continuation.Content.Count == 0)
+                        return false;
 
                     item = continuation.Content[k];
                     item.Previous = null;
