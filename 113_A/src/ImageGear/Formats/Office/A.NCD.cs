@@ -24,7 +24,8 @@ namespace ImageGear.Formats.Office
 
         /// <summary>
         /// Guides are defined in order because later formulas may refer to earlier ones; the text
-        /// rectangle T is inset to the shaft and the head base.
+        /// rectangle T is inset to the shaft, and its top is the last guide, where the head's sides
+        /// cross the shaft's edges.
         /// </summary>
         protected override ICollection<VKD> R(ICollection<OPC> guides)
         {
@@ -49,7 +50,7 @@ namespace ImageGear.Formats.Office
             double tipX = V(WLD.B(4129));
 
             T.Left = Formula.E(WLD.B(3403));
-            T.Top = Formula.E(WLD.B(3553));
+            T.Top = Formula.E(WLD.B(3408));
             T.Right = Width - Formula.E(WLD.B(3413));
             T.Bottom = Height - Formula.E(WLD.B(3556));
 
