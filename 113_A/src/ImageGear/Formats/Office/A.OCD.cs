@@ -111,12 +111,11 @@ namespace ImageGear.Formats.Office
             path.LH(tipBottomX, tipBottomY, true);
             path.LH(x1, bottom, true);
             path.LH(cornerX, bottom, true);
-            // The left side stops at tipLeft's y and closes back to the start, so this edge has
-            // the tip but no second segment.
+            // The left side runs y2, tip, y1 and then closes back to the start.
             path.NH(left, bottom, left, bottom - cornerSize, true);
             path.LH(left, y2, true);
             path.LH(tipLeftX, tipLeftY, true);
-            path.LH(left, tipLeftY, true);
+            path.LH(left, y1, true);
             bool fe = path.KH(ShapeTransform);
             path.JH();
             path.ZD();
