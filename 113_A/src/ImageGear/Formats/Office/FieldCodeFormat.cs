@@ -41,12 +41,12 @@ namespace ImageGear.Formats.Office
 
       #region Private Fields
 
-      internal static readonly Regex dateTimeRegex = new Regex(@"\s*\\@.(.*?).", 
+      internal static readonly Regex dateTimeRegex = new Regex(@"\s*\\@\s*(?<format>""[^""]*""|\S+)", 
          RegexOptions.IgnoreCase | RegexOptions.Compiled);
-      internal static readonly Regex fileSizeRegex = new Regex(@"\s*\\@.(.*?).(?:\s*\\([kKbBmM]))?.", 
+      internal static readonly Regex fileSizeRegex = new Regex(@"(?:\s*(?:\\@\s*(?<format>""[^""]*""|\S+)|\\(?<unit>[kKbBmM])\b))+", 
          RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
-      internal static readonly Regex pageFormatRegex = new Regex(@"\s*\\([a-zA-Z]*?)\s.", 
+      internal static readonly Regex pageFormatRegex = new Regex(@"\s*\\\*\s*(?<pageFormat>[a-zA-Z-]+)", 
          RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
       #endregion //Private Fields
@@ -247,6 +247,7 @@ namespace ImageGear.Formats.Office
                            cvt.CurrentFieldCode.FieldData = tempField.FieldData;
                            // The restored Begin marker is added back to the block where it was
                            // found, so FindEndFieldChar can locate the outer field's start again.
+                           refBlock.Inlines.Remove(tempField);
                            refBlock.AddBlock(tempField);
                            bFoundBlock = false;
                         }
@@ -445,16 +446,16 @@ namespace ImageGear.Formats.Office
          Match regexMatch = dateTimeRegex.Match(fieldData);
          if (regexMatch.Success)
          {
-            fieldData = regexMatch.Groups["@"].Value.Trim(Convert.ToChar('"'));
+            fieldData = regexMatch.Groups["format"].Value.Trim(Convert.ToChar('"'));
 
-            fieldData = fieldData.Replace("dd", "dd");
+            fieldData = fieldData.Replace("DDDD", "dddd");
+            fieldData = fieldData.Replace("DDD", "ddd");
             fieldData = fieldData.Replace("DD", "dd");
-            fieldData = fieldData.Replace("d", "dd");
-            fieldData = fieldData.Replace("D", "dd");
+            fieldData = fieldData.Replace("D", "d");
 
-            fieldData = fieldData.Replace("mm", "dd");
-            fieldData = fieldData.Replace("MM", "dd");
-            fieldData = fieldData.Replace("m", "dd");
+            fieldData = fieldData.Replace("mm", "mm");
+            fieldData = fieldData.Replace("MM", "MM");
+            fieldData = fieldData.Replace("m", "m");
          }
 
          if (string.IsNullOrEmpty(fieldData))
@@ -483,14 +484,14 @@ namespace ImageGear.Formats.Office
          // The size is shown in bytes unless the unit switch selects K or M. For example, 1536
          // bytes with K gives Math.Round(1.5), which is 2 under banker's rounding.
          long fileSize = cvt.FileInfo.Size;
-         string fieldData = cvt.CurrentFieldCode.FieldData;
+         string fieldData = string.Empty;
 
          Match regexMatch = fileSizeRegex.Match(cvt.CurrentFieldCode.FieldData);
          if (regexMatch.Success)
          {
-            fieldData = regexMatch.Groups["@"].Value.Trim(Convert.ToChar('"'));
+            fieldData = regexMatch.Groups["format"].Value.Trim(Convert.ToChar('"'));
 
-            string unit = regexMatch.Groups["unit"].Value.TrimStart(new char[] { '\\' });
+            string unit = regexMatch.Groups["unit"].Value.TrimStart(new char[] { '\\' }).ToUpperInvariant();
             switch (unit)
             {
                case "K": //K
@@ -503,7 +504,7 @@ namespace ImageGear.Formats.Office
          }
 
          // fieldData is passed to long.ToString as a numeric format string. When nothing matched,
-         // it is the raw switch text.
+         // it is empty and the default format is used.
          textBlock.AddContent(PlainTextFormat.ProcessPlainText(textBlock, 
             fileSize.ToString(fieldData, CultureInfo.InvariantCulture), context.CurrentContent()));
 
@@ -536,7 +537,7 @@ namespace ImageGear.Formats.Office
                foreach (OpenXmlElement checkedState in formFieldDataItem.ChildElements)
                {
                   if (checkedState is DefaultCheckBoxFormFieldState)
-                  { checkedField = ((OnOffType)checkedState).Val.Value; }
+                  { checkedField = ((OnOffType)checkedState).Val == null || ((OnOffType)checkedState).Val.Value; }
                }
 
                // Get the size of the checkbox
@@ -749,7 +750,8 @@ namespace ImageGear.Formats.Office
          switch(fieldData)
          {
             case "roman":
-               tempText = "(" + pageNumber + ")";
+               tempText = RomanNumberRepresentation.Convert(pageNumber,
+                  RomanNumberRepresentation.RomanNumberFormat.LowerCase);
                break;
             case "ROMAN":
                tempText = RomanNumberRepresentation.Convert(pageNumber,
