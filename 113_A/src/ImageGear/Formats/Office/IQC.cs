@@ -449,8 +449,9 @@ namespace ImageGear.Formats.Office {
     }
 
     public void Insert(int index, CQC element) {
-      // When the group is empty the index is ignored and the element is appended.
-      if (this.group.Count == 0) {
+      // When the group is empty the index is ignored and the element is appended, as it is for an
+      // index equal to Count.
+      if (this.group.Count == 0 || index == this.group.Count) {
         this.Add(element);
         return;
       }
@@ -459,7 +460,7 @@ namespace ImageGear.Formats.Office {
         return;
       }
 
-      // An index equal to Count throws here instead of appending.
+      // An index equal to Count was already appended above.
       var succElement = this.group[index];
 
       XmlNode newElement = this.BindingElement.InsertBefore(element.BindingElement, succElement.BindingElement);
