@@ -71,7 +71,8 @@ namespace ImageGear.Formats.Office
 		/// </summary>
 		public void ReleaseRenderCache()
 		{
-			// A detached clone has no document to reload from, so its slide is kept.
+			// A clone, or a page removed from its document, has no document to reload from, so its
+			// slide is kept.
 			if( !isDetached )
 			{
 				slide = null;
@@ -206,6 +207,7 @@ namespace ImageGear.Formats.Office
 			Document = null;
 			// After the page leaves its document, LoadSlide can no longer reload it.
 			pageIndex = -1;
+			isDetached = true;
 		}
 
 		internal bool XB( ImGearSavingFormats format )
