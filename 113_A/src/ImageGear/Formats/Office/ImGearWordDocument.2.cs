@@ -202,7 +202,10 @@ namespace ImageGear.Formats.Office
          try
          {
             if( WordDocument != null )
+            {
                WordDocument.Dispose();
+               WordDocument = null;
+            }
 
             if( _docStream != null )
                _docStream.Dispose();
@@ -231,6 +234,8 @@ namespace ImageGear.Formats.Office
 
          InitParsingResources();
          PreProcessPackage( docProps );
+         _styleStorage.Clear();
+         _numberingStorage.Clear();
          PopulateNumberingStorageBuffer();
          PopulateStyleStorageBuffer();
          return true;
