@@ -173,9 +173,10 @@ namespace ImageGear.Formats.Office
             m_pageIndex = -1;
 
             // Handlers are notified only if any are attached; the event args are null.
-            if (m_PageDestroyed != null)
+            EventHandler pageDestroyed = m_PageDestroyed;
+            if (pageDestroyed != null)
             {
-                m_PageDestroyed(this, null);
+                pageDestroyed(this, null);
             }
         }
 
