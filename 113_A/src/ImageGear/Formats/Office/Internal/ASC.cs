@@ -24,7 +24,8 @@ namespace ImageGear.Formats.Office.Internal
         {
             // A source with a null brush leaves the copy's brush null, so later
             // UpdateBrush(StyleMatrixReferenceType) builds a new one instead of merging. IsNoFill
-            // is not copied and starts false.
+            // is copied from the source.
+            isNoFill = toCopy.isNoFill;
             if (toCopy.brush != null)
             {
                 brush = toCopy.brush.Clone();
