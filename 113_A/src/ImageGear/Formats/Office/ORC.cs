@@ -383,6 +383,8 @@ namespace ImageGear.Formats.Office
 
                 double _lineHt = line.Height;
 
+                isFirstLine = t == 0;
+
                 hasLinesPlotted = false;
 
                 #region Metrics
@@ -1235,9 +1237,9 @@ namespace ImageGear.Formats.Office
                                     if (subspan.Run == text)
                                     {
                                         IList<TextBounds> boundsX = line.GetTextBounds(subspan.Run.Position, span.Length);
-                                        // Unlike the block formatters, this indexes
-                                        // TextRunBounds[0] directly, with no null fallback.
-                                        Rect boundsX2 = boundsX[0].TextRunBounds[0].Rectangle;
+                                        // This uses TextRunBounds[0], falling back to the
+                                        // text-level rectangle when no run-level bounds exist.
+                                        Rect boundsX2 = boundsX[0].TextRunBounds != null && boundsX[0].TextRunBounds.Count > 0 ? boundsX[0].TextRunBounds[0].Rectangle : boundsX[0].Rectangle;
 
                                         subspan.Run.BoundingBox.H = boundsX[0].Rectangle.Width;
                                         subspan.Run.BoundingBox.I = boundsX2.Height;
