@@ -133,8 +133,12 @@ namespace ImageGear.Formats.Office.OpenXml.Renderer
 				if (!string.IsNullOrEmpty(vmlColor))
 				{
 					// Only the text before the first space, newline or bracket is treated as the
-					// colour. For example, "red [2]" is read as "red".
-					int separator = vmlColor.IndexOfAny(new[] { ' ', '\n', '\t', '\f', '\r', '[', ']' });
+					// colour, except that an rgb function is kept whole up to its ')'. For example,
+					// "red [2]" is read as "red".
+					int searchStart = vmlColor.StartsWith(StaticStrings.RgbColor, StringComparison.OrdinalIgnoreCase)
+						? Math.Max(0, vmlColor.IndexOf(')'))
+						: 0;
+					int separator = vmlColor.IndexOfAny(new[] { ' ', '\n', '\t', '\f', '\r', '[', ']' }, searchStart);
 					if (separator != -1)
 					{
 						vmlColor = vmlColor.Substring(0, separator).Trim();
