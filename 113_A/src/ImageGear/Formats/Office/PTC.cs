@@ -118,6 +118,11 @@ namespace ImageGear.Formats.Office
         copy.Style = Style.S();
       }
       copy.OF = OF;
+      // The opacity is copied only when layout set it; an unset one reads as -1.
+      if ( XF >= 0 )
+      {
+        copy.XF = XF;
+      }
       copy.BoundingBox.X = BoundingBox.X;
       copy.BoundingBox.Y = BoundingBox.Y;
       copy.BoundingBox.Width = BoundingBox.Width;
