@@ -143,6 +143,16 @@ namespace ImageGear.Formats.Office.Presentation
 			else if (right.OpenXmlBorders.BetweenBorder != null)
 				return false;
 
+			if (left.OpenXmlBorders.BarBorder != null)
+			{
+				if (right.OpenXmlBorders.BarBorder == null)
+					return false;
+				if (!L(left.OpenXmlBorders.BarBorder, right.OpenXmlBorders.BarBorder))
+					return false;
+			}
+			else if (right.OpenXmlBorders.BarBorder != null)
+				return false;
+
 			return true;
 		}
 
