@@ -151,7 +151,7 @@ namespace ImageGear.Formats.Office
         {
             SVGRadialGradientBrushElement newSVGEL = new SVGRadialGradientBrushElement(((XmlDocument)document).CreateElement(string.Empty, SVGXmlNamespace.RadialGradientTagName, SVGXmlNamespace.SVG1_NS) as SVGXmlElement);
             // CloneTo is called on this element with the new one as its argument.
-            newSVGEL.CloneTo(this);
+            this.CloneTo(newSVGEL);
             return newSVGEL;
         }
     }
