@@ -13,7 +13,7 @@ namespace ImageGear.Formats.Office
     internal abstract class TransformBase
     {
         private static readonly Regex _regex = new Regex(@"\s*\w+\s*\(.*?\)", RegexOptions.Compiled);
-        private static readonly Regex _commaRegex = new Regex(@"\s*,\s*");
+        private static readonly Regex _commaRegex = new Regex(@"\s*,\s*|\s+");
 
         public static List<TransformBase> GetTransforms(SVGElementBase element)
         {
@@ -45,7 +45,7 @@ namespace ImageGear.Formats.Office
             string param = value.Substring(index + 1, value.Length - index - 2).Trim();
 
             // Collapses spaces around commas so the split below yields clean tokens; space-only
-            // separators such as "2 3" stay one token.
+            // separators such as "2 3" also become a comma.
             param = _commaRegex.Replace(param, ",");
 
             string[] tokens = param.Split(',');
@@ -174,7 +174,9 @@ namespace ImageGear.Formats.Office
 
         public override void ApplyTo(SVGRect rect)
         {
-            // Only the size is scaled; X and Y are left unchanged.
+            // Scale is about the origin, so the position is scaled along with the size.
+            rect.X *= _scaleX;
+            rect.Y *= _scaleY;
             rect.Width *= _scaleX;
             rect.Height *= _scaleY;
         }
