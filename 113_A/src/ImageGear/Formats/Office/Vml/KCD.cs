@@ -33,7 +33,8 @@ namespace ImageGear.Formats.Office.Vml
                 return null;
             }
 
-            ImagePart imagePart = ((OpenXmlPartContainer)doc.ActivePart).GetPartById(picData.BlipFill.Blip.Embed) as ImagePart;
+            OpenXmlPart part;
+            ImagePart imagePart = ((OpenXmlPartContainer)doc.ActivePart).TryGetPartById(picData.BlipFill.Blip.Embed, out part) ? part as ImagePart : null;
             if (imagePart == null)
             {
                 return null;
