@@ -559,7 +559,7 @@ namespace ImageGear.Formats.Office.Word
           vLine.Formatter.FormatParagraphHeight(p2, extra, vLine);
 
           p2.Style = curStyle;
-          return (space + nextSpacing.Top.Value * extra.FirstLineHeight.Value);
+          return (space + (nextSpacing.Top.SpacingType == SpacingType.Auto ? extra.FirstLineHeight.Value : nextSpacing.Top.Value * extra.FirstLineHeight.Value));
         }
       }
 
