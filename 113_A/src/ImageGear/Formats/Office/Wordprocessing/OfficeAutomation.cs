@@ -98,7 +98,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
             m_stream.Seek(0, SeekOrigin.Begin);
             try
             {
-                using (Package package = Package.Open(m_stream))
+                using (Package package = Package.Open(m_stream, FileMode.Open, FileAccess.Read))
                 {
                     // Only the first office document relationship is checked; any others are
                     // ignored.
