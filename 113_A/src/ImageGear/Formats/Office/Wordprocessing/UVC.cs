@@ -371,9 +371,9 @@ namespace ImageGear.Formats.Office.Wordprocessing
                                     }
                                     else if (tableIndentation.Right != null && tableIndentation.Right.Value != 0.0)
                                     {
-                                        // For right-to-left tables the right indent is added to
-                                        // maxWidth rather than subtracted.
-                                        maxWidth += tableIndentation.Right.Value;
+                                        // For right-to-left tables the right indent is taken off
+                                        // maxWidth, which moves the right edge inward.
+                                        maxWidth -= tableIndentation.Right.Value;
                                     }
                                 }
                                 
@@ -1333,10 +1333,12 @@ namespace ImageGear.Formats.Office.Wordprocessing
                     nextTable.Rows.RemoveAt(j);
                 }
 
-                // The first remaining row of next loses its link back. This assumes at least one
-                // row remains.
-                row = nextTable.Rows[j];
-                row.Previous = null;
+                // The first remaining row of next, if any, loses its link back.
+                if (nextTable.Rows.Count != 0)
+                {
+                    row = nextTable.Rows[j];
+                    row.Previous = null;
+                }
                 // The height of next is rebuilt from its remaining rows.
                 nextTable.BoundingBox.Height = 0.0;
                 for (j = 0; j < nextTable.Rows.Count; j++)
