@@ -132,16 +132,17 @@ namespace ImageGear.Formats.Office
                     {
                         beginRow = sheet.Settings.FirstPrintAreaCellReference.Row;
                         endRow = sheet.Settings.LastPrintAreaCellReference.Row;
-                        // rowCount stays a count while the loops below compare it against absolute
-                        // row numbers, so for a print area starting at row 3 with rows 3 to 7, the
-                        // loop runs 3 to 5.
-                        rowCount = sheet.Settings.LastPrintAreaCellReference.Row - sheet.Settings.FirstPrintAreaCellReference.Row + 1;
+                        // rowCount holds the last row number, since the loops below compare it
+                        // against absolute row numbers.
+                        rowCount = sheet.Settings.LastPrintAreaCellReference.Row;
                         beginColumn = sheet.Settings.FirstPrintAreaCellReference.Column;
                         endColumn = sheet.Settings.LastPrintAreaCellReference.Column;
-                        columnCount = sheet.Settings.LastPrintAreaCellReference.Column - sheet.Settings.FirstPrintAreaCellReference.Column + 1;
+                        columnCount = sheet.Settings.LastPrintAreaCellReference.Column;
                     }
                 }
             }
+
+            uint firstColumn = beginColumn;
 
             // PageSetup.Scale is a percentage, so 75 gives a factor of 0.75. With no scale set,
             // the factor is 1.
@@ -172,6 +173,10 @@ namespace ImageGear.Formats.Office
             // Row elements are sparse and ordered, so the loop walks every row number and keeps a
             // cursor on the next stored Row. rowIndex 0 means no stored row is left.
             DocumentFormat.OpenXml.Spreadsheet.Row row = sheetData.GetFirstChild<DocumentFormat.OpenXml.Spreadsheet.Row>();
+            while ((row != null) && (row.RowIndex.Value < beginRow))
+            {
+                row = row.NextSibling<DocumentFormat.OpenXml.Spreadsheet.Row>();
+            }
             uint rowIndex = (row != null) ? row.RowIndex.Value : 0;
             // The loop variable is moved back by one at a page break, so the increment revisits
             // the breaking row as the first row of the next page.
@@ -187,7 +192,7 @@ namespace ImageGear.Formats.Office
                     {
                         rowHeight = row.Height.Value * GlobalConstants.PointToSvgUnit * worksheetScaleFactor;
                     }
-                    else if (row.Hidden != null)
+                    if (row.Hidden != null)
                     {
                         if (row.Hidden.HasValue && row.Hidden.Value)
                         {
@@ -318,9 +323,8 @@ namespace ImageGear.Formats.Office
 
                     pages.Add(worksheetCollection);
                     // Resets the column and width state so the next row band starts again from
-                    // column 1.
-                    beginColumn = endColumn = 1;
-                    // Columns restart at 1 even when the print area begins later.
+                    // the first column of the range.
+                    beginColumn = endColumn = firstColumn;
                     beginRow = endRow = rowNumber + 1;
                     isPageWidthComplete = isPageHeightComplete = false;
                     worksheetWidth = worksheetHeight = 0;
