@@ -135,9 +135,9 @@ namespace ImageGear.Formats.OpenXml
 				// entirely.
 				if (0 <= levelIndex && levelIndex < this.numberings.Count)
 				{
-					// The level digit becomes a '#' format item; the remainder of the segment,
+					// The level digit becomes a '{0}' format item; the remainder of the segment,
 					// such as a trailing ".", is kept as literal text.
-					value = value.Replace(System.Convert.ToString(levelIndex + 1, System.Globalization.CultureInfo.InvariantCulture), "#");
+					value = value.Replace(System.Convert.ToString(levelIndex + 1, System.Globalization.CultureInfo.InvariantCulture), "{0}");
 					int number = this.numberings[levelIndex];
 					// A counter of zero or less is printed as 1.
 					result = result + string.Format(System.Globalization.CultureInfo.InvariantCulture, value, SpecialRun.Convert(number > 0 ? number : 1, style));
