@@ -202,8 +202,8 @@ namespace ImageGear.Formats.OpenXml
 
 				this.currentLevel = style.NumberingStyle.CurrentLevelIndex;
 
-				// The nested item shares the parent of the current item.
-				ListItem newListItem = new ListItem(this.currentLevel, this.listItem.Parent);
+				// The nested item takes the current item as its parent.
+				ListItem newListItem = new ListItem(this.currentLevel, this.listItem);
 				newListItem.Style = style;
 				if (list[this.currentLevel].Root != null)
 				{
