@@ -192,11 +192,11 @@ namespace ImageGear21.Formats.Office
             gradient.BG("cx", focusPositionX);
             gradient.BG("cy", focusPositionY);
 
-            // The focal point and focal radius are derived from the same two focus coordinates.
-            // For example, (0.2, 0.6) gives fx 0.4, fy 0.2 and fr 0.6.
-            gradient.BG("fx", (focusPositionX + focusPositionY) / 2);
-            gradient.BG("fy", focusPositionX);
-            gradient.BG("fr", focusPositionY);
+            // The focal point is placed at the focus coordinates with a zero focal radius.
+            // For example, (0.2, 0.6) gives fx 0.2, fy 0.6 and fr 0.
+            gradient.BG("fx", focusPositionX);
+            gradient.BG("fy", focusPositionY);
+            gradient.BG("fr", 0);
             gradient.KH = "pad";
 
             foreach (KeyValuePair<double, Color> color in colors)
@@ -287,7 +287,7 @@ namespace ImageGear21.Formats.Office
                     foreach (KeyValuePair<double, Color> color in result)
                     {
                         Color adjustedColor = color.Value;
-                        double offset = startOpacity > endOpacity ? color.Key : (1 - color.Key);
+                        double offset = startOpacity > endOpacity ? (1 - color.Key) : color.Key;
 
                         adjustedColor.A = (byte)(255 * opacityDifference * offset);
                         adjustedColors[color.Key] = adjustedColor;
