@@ -131,7 +131,7 @@ namespace ImageGear21.Formats.Office
                 }
                 else
                 {
-                    pathData = rectangles[1];
+                    pathData = rectangles[0];
                 }
 
                 double[] parsedPath = TryParsePath(pathData, pathSize);
