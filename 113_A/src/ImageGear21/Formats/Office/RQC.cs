@@ -29,9 +29,9 @@ namespace ImageGear21.Formats.Office
 
             T.Left = Formula.E("x2");
             T.Top = Formula.E("g0");
-            // The right inset is taken from y1, a vertical guide, and the bottom inset from x2.
-            T.Right = Width - Formula.E("y1");
-            T.Bottom = Height - Formula.E("x2");
+            // The right inset is taken from x2, a horizontal guide, and the bottom inset from y1.
+            T.Right = Width - Formula.E("x2");
+            T.Bottom = Height - Formula.E("y1");
 
             YUC path = YUC.AG(Shape.BindingElement, "leftUpArrow");
             path.IsClosed = true;
