@@ -133,6 +133,10 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
                   {
                      position = AC.TickLabelPositionValues.High;
                   }
+                  else if (axis.CrossesAt == Double.MinValue)
+                  {
+                     position = AC.TickLabelPositionValues.Low;
+                  }
                   else
                   {
                      if (axis.CrossesAt == null)
