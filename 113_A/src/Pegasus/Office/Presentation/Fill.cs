@@ -38,6 +38,7 @@ namespace Pegasus.Office.Presentation
             // FillProperty.
             if (fill.FillProperty != null)
                 this.FillProperty = fill.FillProperty.Clone();
+            this.IsNoFill = fill.IsNoFill;
         }
         #endregion //Ctors
 
@@ -78,6 +79,7 @@ namespace Pegasus.Office.Presentation
         public void SetFillProperty(SolidFill solidFill)
         {
             this.FillProperty = new FillProperty(solidFill);
+            this.IsNoFill = false;
         }
 
         /// <summary> Sets a fill property. </summary>
@@ -85,14 +87,15 @@ namespace Pegasus.Office.Presentation
         public void SetFillProperty(GradientFill gradientFill)
         {
             this.FillProperty = new FillProperty(gradientFill);
+            this.IsNoFill = false;
         }
 
         /// <summary> Sets a fill property. </summary>
         /// <param name="noFill">   The no fill. </param>
         public void SetFillProperty(NoFill noFill)
         {
-            // No fill resets the property to an empty FillProperty and sets IsNoFill; the other
-            // public overloads leave IsNoFill as it was.
+            // No fill resets the property to an empty FillProperty and sets IsNoFill; the solid and
+            // gradient overloads clear IsNoFill, and the style overloads leave it as it was.
             this.FillProperty = new FillProperty();
             this.IsNoFill = true;
         }
