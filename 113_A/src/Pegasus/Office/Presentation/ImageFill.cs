@@ -24,7 +24,9 @@ namespace Pegasus.Office.Presentation
                 {
                     // The embedded relationship id is looked up in the theme part; a missing or
                     // non-image part leaves Image null and IsValid false.
-                    this.Image = theme.GetPartById(blipFill.Blip.Embed) as ImagePart;
+                    OpenXmlPart part;
+                    if(blipFill.Blip.Embed != null && blipFill.Blip.Embed.HasValue && theme.TryGetPartById(blipFill.Blip.Embed.Value, out part))
+                        this.Image = part as ImagePart;
                     this.BlipFill = blipFill;
                 }
             }
