@@ -432,6 +432,10 @@ namespace Vintasoft.Imaging.Office.FormatsInternal.OpenXml.Drawing.Charts
                 else
                     shpSeries.FillBrush = FillStyle.GetValue(ChartDoc.Document, rc, 0);
             }
+            else
+            {
+                shpSeries.FillColor = CalculateColor(Index, ChartDoc.Document);
+            }
             return shpSeries;
         }
 
@@ -454,7 +458,7 @@ namespace Vintasoft.Imaging.Office.FormatsInternal.OpenXml.Drawing.Charts
             // Invariant culture keeps the decimal separator independent of the machine's settings.
             // The format code comes from the file's numbering format, and null means the default
             // numeric format.
-            txtLbl = num.Value.ToString(_labelFormat, System.Globalization.CultureInfo.InvariantCulture);
+            txtLbl = num.Value.ToString(string.Equals(_labelFormat, "General", StringComparison.OrdinalIgnoreCase) ? null : _labelFormat, System.Globalization.CultureInfo.InvariantCulture);
 
             // This shape is used only to measure the text. Its advance and line height set the
             // size of the real label shape.
@@ -492,9 +496,10 @@ namespace Vintasoft.Imaging.Office.FormatsInternal.OpenXml.Drawing.Charts
                 if (values != null)
                     return values[0];
             }
-            // An empty string, not null, is returned when there is no string reference. In that
-            // case the "SeriesN" default in Init is not applied.
-            return string.Empty;
+            if (text.NumericValue != null)
+                return text.NumericValue.Text;
+            // Null is returned when there is no name, so the "SeriesN" default in Init is applied.
+            return null;
         }
 
         /// <summary>
