@@ -14,8 +14,8 @@ namespace A {
             byte oldGreen = (byte)oldRGB[1];
             byte oldBlue = (byte)oldRGB[2];
 
-            // Differences may be negative, so results are clamped only at the top; values stay
-            // within 0..255 only if both colors fit in a byte.
+            // Differences may be negative, so results are clamped at both ends to stay
+            // within 0..255.
             int toggleRed = newRGB[0] - oldRGB[0];
             int toggleGreen = newRGB[1] - oldRGB[1];
             int toggleBlue = newRGB[2] - oldRGB[2];
@@ -55,9 +55,9 @@ namespace A {
                         if (newBlue > 255)
                             newBlue = 255;
 
-                        pixels[offset] = (byte)newRed;
-                        pixels[offset + 1] = (byte)newGreen;
-                        pixels[offset + 2] = (byte)newBlue;
+                        pixels[offset] = (byte)System.Math.Max(0, newRed);
+                        pixels[offset + 1] = (byte)System.Math.Max(0, newGreen);
+                        pixels[offset + 2] = (byte)System.Math.Max(0, newBlue);
                     }
 
                     offset += 3;
