@@ -124,6 +124,21 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void RippleTextureScalesA32BitMapToItsDepth()
+        {
+            // The 8-bit map above at 32 bits: rising by 2^28 a column from its zero, 2^31 - 1, it moves column x by 2x too.
+            ImGearRasterPage page = MakePage(8, 1, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x);
+            ImGearRasterPage map = new ImGearRasterPage(8, 1, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 32 }, true);
+            ImGearArrayRef raster = map.DIB.GetRaster(0);
+            for (int x = 0; x < 8; x++)
+            {
+                ((int[])raster.Content)[raster.Offset + x] = unchecked((int)(int.MaxValue + (uint)x * (1u << 28)));
+            }
+            ImGearEffects.RippleTexture(page, map, 1f, 1f, 0, 0, 0f, false);
+            Assert.Equal(new[] { 0, 30, 60, 70 }, new[] { At(page, 0, 0), At(page, 1, 0), At(page, 2, 0), At(page, 3, 0) });
+        }
+
+        [Fact]
         public void SpotlightLightsItsConeAndDarkensTheRest()
         {
             ImGearRasterPage page = MakePage(9, 9, ImGearColorSpaceIDs.RGB, (x, y, c) => 100);

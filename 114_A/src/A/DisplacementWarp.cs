@@ -128,7 +128,7 @@ namespace A
 				}
 				// Together with the earlier division, a 16-bit map gives factor = strength / 256 /
 				// 65536.
-				factor /= 1 << map.BitsPerChannel;
+				factor /= 1L << map.BitsPerChannel;
 			}
 		}
 
@@ -223,7 +223,7 @@ namespace A
 					}
 					else
 					{
-						weight = (int)(((long)mapUInts[rowOffset + mapChannels * mapColumn] - zeroLevel) * factor);
+						weight = (float)((long)mapUInts[rowOffset + mapChannels * mapColumn] - zeroLevel) * factor;
 						gradientX = (int)(mapUInts[rowOffset + mapChannels * nextColumn] - mapUInts[rowOffset + mapChannels * previousColumn]);
 						gradientY = (int)(mapUInts[nextRowOffset + mapChannels * mapColumn] - mapUInts[previousRowOffset + mapChannels * mapColumn]);
 					}
