@@ -125,11 +125,12 @@ namespace A
 						}
 					}
 					double average = (result[0] + result[1] + result[2]) / 3.0;
-					// Zeroing the channels leaves average unchanged, so the grey term below still
-					// contributes.
+					// Zeroing the channels and the average removes both the colour and grey terms
+					// below.
 					if (average < (double)threshold)
 					{
 						result[0] = (result[1] = (result[2] = 0.0));
+						average = 0.0;
 					}
 					index = i * offset + j * 3;
 					for (int n = 0; n < 3; n++)
