@@ -534,7 +534,7 @@ internal class LVE
 		                double c3 = 2.0 * ((sbyte)rowFrom[fromIndex, c] - (sbyte)rowTo[toIndex, c]);
 		                double c2 = -3.0 * ((sbyte)rowFrom[fromIndex, c] - (sbyte)rowTo[toIndex, c]);
 
-		                rowDst[nrow, c] = (int) ((byte) (c3 * distance3 + c2 * distance2 + (sbyte)rowFrom[fromIndex, c]));
+		                rowDst[nrow, c] = (int) ((sbyte) (c3 * distance3 + c2 * distance2 + (sbyte)rowFrom[fromIndex, c]));
 	                }
 	                else
 	                {
@@ -560,7 +560,7 @@ internal class LVE
 		                double c3 = 2.0 * ((ushort)rowFrom[fromIndex, c] - (ushort)rowTo[toIndex, c]);
 		                double c2 = -3.0 * ((ushort)rowFrom[fromIndex, c] - (ushort)rowTo[toIndex, c]);
 
-		                rowDst[nrow, c] = (int) ((short) (c3 * distance3 + c2 * distance2 + (ushort)rowFrom[fromIndex, c]));
+		                rowDst[nrow, c] = (int) ((ushort) (c3 * distance3 + c2 * distance2 + (ushort)rowFrom[fromIndex, c]));
 	                }
 	            }
 	            break;
