@@ -55,7 +55,7 @@ namespace A {
             int i;
 
             // top dilation
-            for (i = 1; i <= _dilation; ++i) {
+            for (i = 0; i < _dilation; ++i) {
                 _iBlur.Add(_inverseSrc, this.A, this.B);
             }
 
