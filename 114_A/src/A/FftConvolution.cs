@@ -42,14 +42,15 @@ internal class FftConvolution {
     }
     double[] plane = new double[width * height];
     double value;
-    // Results are clamped to [0, 2^bits - 1], even for signed images. For 8 bits that range is 0
-    // to 255.
-    long maxValue = (1L << bitsPerChannel) - 1;
-    int minValue = 0;
+    // Results are clamped to [0, 2^bits - 1] for unsigned images and to [-2^(bits-1), 2^(bits-1) - 1]
+    // for signed images. For 8 unsigned bits that range is 0 to 255.
+    long maxValue = dib.Signed ? (1L << (bitsPerChannel - 1)) - 1 : (1L << bitsPerChannel) - 1;
+    int minValue = dib.Signed ? (int) -(1L << (bitsPerChannel - 1)) : 0;
     int position = 0;
     ImGearArrayRef raster;
     for (int channel = 0; channel < channelCount; channel++) {
       int row, column;
+      position = 0;
       if (dib.Signed) {
 		switch (bitsPerChannel) {
 	  		case 8:
