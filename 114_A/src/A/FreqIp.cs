@@ -13,8 +13,8 @@ namespace A {
             int height = page.DIB.Height;
             /* Исходный цвет пространства,*/
             ImGearColorSpaceIDs colorSpace = page.DIB.ColorSpace.Value;
-            if (colorSpace != ImGearColorSpaceIDs.I)
-                ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.I));
+            if (colorSpace != ImGearColorSpaceIDs.RGB)
+                ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(ImGearColorSpaceIDs.RGB));
             // Border is the largest shrink across the three channels. For example, with scales
             // {1.0, 1.25, 2.0} on a 400x300 page, shrink is 0, 0.2 and 0.5, so border =
             // (int)(0.5*400) = 200. A scale of 1.0 gives shrink 0, and a scale below 1 gives a
@@ -53,7 +53,7 @@ namespace A {
             ImGearRasterProcessing.Merge(page, leftStrip, 0, 0, ImGearMergeModes.DST_IN);
             ImGearRasterProcessing.Merge(page, rightStrip, width - 1 - border, 0, ImGearMergeModes.DST_IN);
             ImGearRasterProcessing.Merge(page, bottomStrip, 0, height - 1 - border, ImGearMergeModes.DST_IN);
-            if (colorSpace != ImGearColorSpaceIDs.I)
+            if (colorSpace != ImGearColorSpaceIDs.RGB)
                 ImGearRasterProcessing.ConvertColorSpace(page, new ImGearColorSpace(colorSpace));
         }
 
