@@ -405,6 +405,27 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void SpatterOfABitonalPageLeavesWhatLiesOutsideItsRectangle()
+        {
+            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
+            ImGearEvaluationManager.Initialize();
+            ImGearRasterPage bitonal = new ImGearRasterPage(21, 4, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 1 }, true);
+            for (int y = 0; y < 4; y++)
+            {
+                for (int x = 0; x < 21; x++)
+                {
+                    ImGearPixel pixel = new ImGearPixel(1, 1);
+                    pixel[0] = x == 10 ? 0 : 1;
+                    bitonal.DIB.UpdatePixelFrom(x, y, pixel);
+                }
+            }
+            bitonal.ROI = new ImGearROIRectangle(0, 1, 5, 2);
+            ImGearEffects.Spatter(bitonal, 1, 0, 0);
+            // Only the white columns 0 to 4 of rows 1 and 2 are spattered; the ink column stays whole.
+            Assert.Equal(new[] { 0, 0, 0, 0, 1, 1 }, new[] { At(bitonal, 10, 0), At(bitonal, 10, 1), At(bitonal, 10, 2), At(bitonal, 10, 3), At(bitonal, 11, 1), At(bitonal, 2, 1) });
+        }
+
+        [Fact]
         public void DropShadowGrowsThePageAndShadesItsFarSides()
         {
             ImGearRasterPage page = MakePage(8, 8, ImGearColorSpaceIDs.RGB, (x, y, c) => x >= 2 && x < 5 && y >= 2 && y < 5 ? 200 : 100);

@@ -174,9 +174,13 @@ namespace A {
             for (j = 0; j < _height; j++) {
                 int iCounter = 1;
 
-                // The whole row is displaced here, not just the rectangle, so packed images ignore
-                // its left and right edges.
-                DisturbRow(j, runLengths, runStartIndices);
+                // Pixels outside the rectangle keep identity offsets, so they copy themselves.
+                for (i = 0; i < _width; i++) {
+                    runLengths[i] = i;
+                    runStartIndices[i] = j;
+                }
+                if (j >= this.B && j <= F)
+                    DisturbRow(j, runLengths, runStartIndices);
 
                 bool oldValue = false;
 
