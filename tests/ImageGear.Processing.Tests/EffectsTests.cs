@@ -333,6 +333,16 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void AgingKeepsToARectangleAwayFromTheLeftEdge()
+        {
+            ImGearRasterPage page = MakePage(8, 4, ImGearColorSpaceIDs.RGB, (x, y, c) => 200 - 100 * c);
+            page.ROI = new ImGearROIRectangle(2, 1, 4, 2);
+            ImGearEffects.Aging(page, 0.5, 0, 1, 0, 0, new double[] { 0.1, 0, 0 });
+            Assert.Equal(new[] { 175, 100, 50 }, new[] { At(page, 5, 2), At(page, 5, 2, 1), At(page, 5, 2, 2) });
+            Assert.Equal(new[] { 200, 100, 0 }, new[] { At(page, 6, 2), At(page, 6, 2, 1), At(page, 6, 2, 2) });
+        }
+
+        [Fact]
         public void FragmentSpreadsAPixelIntoFourShiftedCopies()
         {
             ImGearRasterPage page = MakePage(9, 3, ImGearColorSpaceIDs.Gy, (x, y, c) => x == 4 && y == 1 ? 200 : 0);

@@ -60,7 +60,7 @@ namespace A
             else
                 noiseTable = new int[1];
             random = new Random();
-            scratchColumns = new bool[C];
+            scratchColumns = new bool[E + 1];
             colorShift[0] = (int)(shift[0] * maxLongValue);
             colorShift[1] = (int)(shift[1] * maxLongValue);
             colorShift[2] = (int)(shift[2] * maxLongValue);
