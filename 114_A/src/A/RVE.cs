@@ -26,7 +26,7 @@ namespace A
 		{
 			int width = base.C;
 			int height = base.D;
-			BC = (int)Math.Sqrt((double)(width * width + height * height) + 0.5);
+			BC = (int)(Math.Sqrt((double)(width * width + height * height)) + 0.5);
 			double step = 1.0 / (double)(BC - 1);
 			DC = new double[BC];
 			double angularFactor = 6.2831853071795862 * (double)frequency * (double)BC;
