@@ -139,6 +139,15 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void RadialLightTakesANegativePhaseAsThePhaseAPeriodOn()
+        {
+            // A period of 4 samples, 0, 1/3, 2/3, 1; phase -pi starts half way, as pi does: 1 + wave / 2 times 100.
+            ImGearRasterPage page = MakePage(4, 1, ImGearColorSpaceIDs.Gy, (x, y, c) => 100);
+            ImGearEffects.FreeRadialLight(page, new ImGearPoint(0, 0), new float[] { 0f, 1f }, new float[] { 0.5f }, 0.25f, (float)-Math.PI, 0f);
+            Assert.Equal(new[] { 133, 150, 100 }, new[] { At(page, 0, 0), At(page, 1, 0), At(page, 2, 0) });
+        }
+
+        [Fact]
         public void SpotlightLightsItsConeAndDarkensTheRest()
         {
             ImGearRasterPage page = MakePage(9, 9, ImGearColorSpaceIDs.RGB, (x, y, c) => 100);

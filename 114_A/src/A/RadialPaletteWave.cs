@@ -30,6 +30,10 @@ namespace A
             // Phase sets the starting offset within one period; phase pi starts halfway through
             // waveShape.
             int shapeIndex = (int)(waveShape.Length * phase / 2f / System.Math.PI);
+            if (shapeIndex < 0)
+            {
+                shapeIndex = shapeIndex % waveShape.Length + waveShape.Length;
+            }
             int i = 0;
             while (i < profile.Length)
             {
