@@ -73,7 +73,7 @@ internal class RowBlendFilter : NL {
 		int[] sourceValues = (int[]) source;
 		while (targetIndex < end) {
 	  		// Widens to long so that multiplying by 8192 cannot overflow.
-	  		targetValues[targetIndex] = (int) (((long) targetValues[targetIndex] * 8192 + sourceValues[sourceIndex] * 2048) >> 13);
+	  		targetValues[targetIndex] = (int) (((long) targetValues[targetIndex] * 8192 + (long) sourceValues[sourceIndex] * 2048) >> 13);
 	  		targetIndex++;
 	  		sourceIndex++;
 		}
@@ -81,7 +81,7 @@ internal class RowBlendFilter : NL {
 		uint[] targetValues = (uint[]) target;
 		uint[] sourceValues = (uint[]) source;
 		while (targetIndex < end) {
-	  		targetValues[targetIndex] = (uint) ((long) (targetValues[targetIndex] * 8192UL + sourceValues[sourceIndex] * 2048U) >> 13);
+	  		targetValues[targetIndex] = (uint) ((long) (targetValues[targetIndex] * 8192UL + sourceValues[sourceIndex] * 2048UL) >> 13);
 	  		targetIndex++;
 	  		sourceIndex++;
 		}
