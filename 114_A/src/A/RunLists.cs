@@ -153,6 +153,7 @@ internal class RunLists {
       target.G[index + targetCount] = source.G[index];
     }
     target.B = targetCount + sourceCount;
+    target.C = target.C + source.C;
     // The second slot is set to null rather than removed, so the indices of the other regions stay
     // valid.
     list.C[second] = null;
