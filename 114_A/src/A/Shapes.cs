@@ -573,9 +573,10 @@ namespace A
 
         public virtual void BuildTable(int radius, double power)
         {
-            // A radius of 0 leaves any earlier table in place.
+            // A radius of 0 drops any earlier table, so the weight becomes a hard mask.
             if (radius == 0)
             {
+                this.table = null;
                 return;
             }
             // Example: radius 4 and power 2 give entries i²/16, so table[2] = 0.25 and table[4] =
