@@ -172,11 +172,11 @@ internal class ShearProcessor {
       case ImGearShearFillStyle.BACKGROUND:
 	Array.Copy(background, 0, target, (length - shift) * channels, shift * channels);
 	break;
-      // This repeats the first pixel, not the last one, at the right-hand end as well.
+      // This repeats the line's last pixel into the gap at the right-hand end.
       default:
 	int offset = (length - shift) * channels;
 	for (index = 0; index < shift; index++) {
-	  Array.Copy(source, 0, target, offset, channels);
+	  Array.Copy(source, (length - 1) * channels, target, offset, channels);
 	  offset += channels;
 	}
 	break;
