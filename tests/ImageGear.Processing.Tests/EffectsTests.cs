@@ -173,7 +173,7 @@ namespace ImageGear.Processing.Tests
             ImGearPixel wax = new ImGearPixel(3, 8);
             wax[0] = 255; wax[1] = 128; wax[2] = 0;
             ImGearEffects.HotWax(page, wax);
-            Assert.Equal(new[] { 192, 96, 0 }, new[] { At(page, 0, 2), At(page, 0, 2, 1), At(page, 0, 2, 2) });
+            Assert.Equal(new[] { 188, 94, 0 }, new[] { At(page, 0, 2), At(page, 0, 2, 1), At(page, 0, 2, 2) });
             Assert.True(At(page, 5, 2) < At(page, 0, 2));
         }
 

@@ -175,8 +175,8 @@ namespace A
 					if (clipped)
 					{
 						// Windows clipped at the border are scaled by their span relative to the
-						// full 7x7 area. For example, a corner span of 3x3 gives a factor of 9/49.
-						edge *= 1f * (right - left) * (bottom - top) / (radius * 2 + 1) / (radius * 2 + 1);
+						// full 7x7 area. For example, a corner span of 4x4 gives a factor of 16/49.
+						edge *= 1f * (right - left + 1) * (bottom - top + 1) / (radius * 2 + 1) / (radius * 2 + 1);
 					}
 					index = i * offset + j * 3;
 					for (int n = 0; n < 3; n++)
