@@ -235,6 +235,14 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void PerspectiveWithoutAFillPixelFillsWithZero()
+        {
+            ImGearRasterPage page = MakePage(8, 8, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x + y);
+            ImGearEffects.Perspective(page, new ImGearPoint(0, 0), new ImGearPoint(3, 0), new ImGearPoint(0, 3), new ImGearPoint(3, 3), null);
+            Assert.Equal(new[] { 77, 0, 0 }, new[] { At(page, 3, 3), At(page, 4, 0), At(page, 0, 7) });
+        }
+
+        [Fact]
         public void BoostSpreadsColourAndContrastAndKeepsStrengthAtLeastOne()
         {
             ImGearRasterPage page = MakePage(1, 1, ImGearColorSpaceIDs.RGB, (x, y, c) => 100 + 28 * c);

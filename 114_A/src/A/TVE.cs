@@ -83,7 +83,7 @@ namespace A
 			int quadA = sideY * crossX - sideX * crossY;
 			int quadBase = sideY * edgeX - sideX * edgeY;
 			int[] fillValues = new int[I];
-			for (int i = 0; i < I; i++)
+			for (int i = 0; FC != null && i < I; i++)
 			{
 				fillValues[i] = FC[i];
 			}
