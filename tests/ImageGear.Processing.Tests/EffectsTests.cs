@@ -341,6 +341,15 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void LensFlareAtThePageCentreTakesTheHorizontalAxis()
+        {
+            ImGearRasterPage page = MakePage(160, 120, ImGearColorSpaceIDs.RGB, (x, y, c) => 50);
+            // The hexagonal preset orients its hexagons by the way to the centre, which is none here.
+            ImGearEffects.LensFlare(page, new ImGearPoint(80, 60), 1, 1, ImGearLensFlareType.SingleLens35);
+            Assert.Equal(255, At(page, 80, 60));
+        }
+
+        [Fact]
         public void AgingPullsColourToGreyAndShiftsItsTint()
         {
             ImGearRasterPage page = MakePage(8, 4, ImGearColorSpaceIDs.RGB, (x, y, c) => 200 - 100 * c);

@@ -80,6 +80,12 @@ namespace A
 			double dx = midX - centerX;
 			double dy = midY - centerY;
 			double length = Math.Sqrt(dx*dx + dy*dy);
+			// At the centre itself there is no direction, so the horizontal axis is used.
+			if(length == 0.0)
+			{
+				dx = 1.0;
+				length = 1.0;
+			}
 			dirY = (double)dy / length;
 			dirX = (double)dx / length;
 
