@@ -106,7 +106,7 @@ namespace A
 				columnMap[index] = (int)(((column - offsetX) * patternScale) + 0.5) % patternWidth;
 			for (index = 0; index < rowMap.Length; ++index, ++row)
 				rowMap[index] = (int)(((row - offsetY) * patternScale) + 0.5) % patternHeight;
-			scale /= 1 << pattern.BitsPerChannel;
+			scale /= 1L << pattern.BitsPerChannel;
 		}
 
 		public override ImGearDIB DH()
@@ -191,7 +191,7 @@ namespace A
 					{
 						// The unsigned difference wraps when the later sample is smaller; the int
 						// cast turns the wrapped value back into a signed difference.
-						strength = (int)((dwords[rowStart + channelCount * patternColumn] - bias) * scale);
+						strength = (dwords[rowStart + channelCount * patternColumn] - bias) * scale;
 						dx = (int)(dwords[rowStart + channelCount * nextColumn] - dwords[rowStart + channelCount * previousColumn]);
 						dy = (int)(dwords[nextRowStart + channelCount * patternColumn] - dwords[previousRowStart + channelCount * patternColumn]);
 					}
