@@ -171,7 +171,7 @@ namespace A
 			IImGearRectangle roi
 			)
 		{
-			VYE filter = new VYE(image, null, smoothing, null);
+			VYE filter = new VYE(image, null, smoothing, roi);
 			filter.TJ(amplitude, waveX, waveY, lengthX, phaseX, lengthY, phaseY, angle);
 			if (image is SK)
 				return filter.DH();
