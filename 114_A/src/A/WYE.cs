@@ -49,7 +49,7 @@ namespace A
 				case ImGearRipplePattern.RIPPLE_RECTANGLE:
 					float[ ] horizontal = CreateRamp(width, invert);
 					float[ ] vertical = CreateRamp(height, invert);
-					VYE rops = new VYE(image, null, smoothing, null);
+					VYE rops = new VYE(image, null, smoothing, roi);
 					rops.TJ(
 						amplitude,
 						horizontal,
