@@ -148,6 +148,17 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void RippleFreeHandFoldsANegativePhaseIntoItsPeriod()
+        {
+            // A phase of -1 on a period of 4 is the phase 3.
+            ImGearRasterPage page = MakePage(8, 2, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x);
+            ImGearRasterPage same = MakePage(8, 2, ImGearColorSpaceIDs.Gy, (x, y, c) => 10 * x);
+            ImGearEffects.RippleFreeHand(page, 2f, new float[] { 0f, 1f }, new float[] { 0f, 0f }, 4, -1, 4, 0, 0f, 0f);
+            ImGearEffects.RippleFreeHand(same, 2f, new float[] { 0f, 1f }, new float[] { 0f, 0f }, 4, 3, 4, 0, 0f, 0f);
+            Assert.Equal(new[] { At(same, 0, 0), At(same, 1, 0), At(same, 2, 0), At(same, 3, 0) }, new[] { At(page, 0, 0), At(page, 1, 0), At(page, 2, 0), At(page, 3, 0) });
+        }
+
+        [Fact]
         public void SpotlightLightsItsConeAndDarkensTheRest()
         {
             ImGearRasterPage page = MakePage(9, 9, ImGearColorSpaceIDs.RGB, (x, y, c) => 100);

@@ -44,10 +44,17 @@ namespace A
 			{
 				periodY = 1;
 			}
-			// Phases are reduced modulo the period; a negative phase stays negative after %, so
-			// callers pass non-negative phases.
+			// Phases are reduced modulo the period; a negative remainder is folded back into range.
 			xPhase %= periodX;
 			yPhase %= periodY;
+			if (xPhase < 0)
+			{
+				xPhase += periodX;
+			}
+			if (yPhase < 0)
+			{
+				yPhase += periodY;
+			}
 			angle = (float)((double)angle * Math.PI / 180.0);
 			// Angles under about 0.057 degrees (0.001 radians) are treated as no rotation,
 			// skipping the trigonometry per pixel.
