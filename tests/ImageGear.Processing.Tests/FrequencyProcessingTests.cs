@@ -72,6 +72,21 @@ namespace ImageGear.Processing.Tests
         }
 
         [Fact]
+        public void PhaseImageSpreadsTheQuarterTurns()
+        {
+            // 1, i, -1 and -i have the phases 0, pi/2, pi and -pi/2, which spread over 0..255.
+            ImGearComplexObject value = new ImGearComplexObject(4, 1);
+            ImGearArrayRef re = value.GetRealDataRaster(0);
+            ImGearArrayRef im = value.GetImaginaryDataRaster(0);
+            ((double[])re.Content)[re.Offset] = 1;
+            ((double[])im.Content)[im.Offset + 1] = 1;
+            ((double[])re.Content)[re.Offset + 2] = -1;
+            ((double[])im.Content)[im.Offset + 3] = -1;
+            ImGearPage page = value.ToImage(ImGearCoObjConvType.PHASE);
+            Assert.Equal(new[] { 85, 170, 255, 0 }, new[] { page.DIB.GetPixelCopy(0, 0)[0], page.DIB.GetPixelCopy(1, 0)[0], page.DIB.GetPixelCopy(2, 0)[0], page.DIB.GetPixelCopy(3, 0)[0] });
+        }
+
+        [Fact]
         public void LowPassFilterSmoothsAnEdge()
         {
             StartBehindLicence();

@@ -118,8 +118,8 @@ namespace ImageGear.FreqIP
             toDoubleConvertion(data, conversionType);
 
             /* Get the least and the biggest values of data: it's needed for normalization. */
-            double minData = data[0];
-            double maxData = data[0];
+            double minData = pixelNumber > 0 ? data[0] : 0;
+            double maxData = pixelNumber > 0 ? data[0] : 0;
 
             for(i = 1; i < pixelNumber; i++) {
                 if(data[i] < minData) {
@@ -142,9 +142,9 @@ namespace ImageGear.FreqIP
                 maxPixelValue = 65535;
             }
 
-            // If all values are equal the divisor is zero, giving infinity or NaN and undefined
-            // pixel casts.
-            double normalizationCoefficient = maxPixelValue / (maxData - minData);
+            // If all values are equal the divisor would be zero, so a unit scale is used and
+            // every pixel is 0.
+            double normalizationCoefficient = maxData > minData ? maxPixelValue / (maxData - minData) : 1;
 
             ImGearRasterPage returnPage = new ImGearRasterPage(mWidth, mHeight, new ImGearColorSpace(ImGearColorSpaceIDs.I), new int[1] { bitDepth }, true);
 
@@ -176,7 +176,7 @@ namespace ImageGear.FreqIP
                         for(j = 0; j < mWidth; j++) {
                             // Full range reaches 65535, which stored through a short becomes the
                             // same 16-bit pattern as the unsigned page expects.
-                            rowS16[rowReference.Offset + j] = (short)((data[nextData + j] - minData) * normalizationCoefficient);
+                            rowS16[rowReference.Offset + j] = (short)(ushort)((data[nextData + j] - minData) * normalizationCoefficient);
                         } /* end for j */
                     } /* end for i */
                     break;
@@ -232,9 +232,8 @@ namespace ImageGear.FreqIP
                     for(i = 0; i < mHeight; i++) {
                         currentIndex = i * mWidth;
                         for(j = 0; j < mWidth; j++) {
-                            // A pixel with either part zero gets phase 0, even where Atan2 would
-                            // give ±π/2 or π.
-                            if(mReal[currentIndex + j] == 0 || mImaginary[currentIndex + j] == 0) {
+                            // A pixel with both parts zero gets phase 0.
+                            if(mReal[currentIndex + j] == 0 && mImaginary[currentIndex + j] == 0) {
                                 newData[currentIndex + j] = 0;
                             } else {
                                 newData[currentIndex + j] = Math.Atan2(mImaginary[currentIndex + j], mReal[currentIndex + j]);
@@ -246,12 +245,12 @@ namespace ImageGear.FreqIP
                     for(i = 0; i < mHeight; i++) {
                         currentIndex = i * mWidth;
                         for(j = 0; j < mWidth; j++) {
-                            // Log of the squared magnitude; exact zero maps to 0 rather than
+                            // Log of the magnitude; exact zero maps to 0 rather than
                             // negative infinity.
                             if(mReal[currentIndex + j] == 0 && mImaginary[currentIndex + j] == 0) {
                                 newData[currentIndex + j] = 0;
                             } else {
-                                newData[currentIndex + j] = Math.Log10(mReal[currentIndex + j] * mReal[currentIndex + j] + mImaginary[currentIndex + j] * mImaginary[currentIndex + j]);
+                                newData[currentIndex + j] = Math.Log10(Math.Sqrt(mReal[currentIndex + j] * mReal[currentIndex + j] + mImaginary[currentIndex + j] * mImaginary[currentIndex + j]));
                             }
                         } /* end for j */
                     } /* end for i */
