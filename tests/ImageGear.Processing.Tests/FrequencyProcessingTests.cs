@@ -97,5 +97,16 @@ namespace ImageGear.Processing.Tests
             Assert.InRange(before, 1, 199);
             Assert.InRange(after, 1, 199);
         }
+
+        [Fact]
+        public void HighPassFilterKeepsFineStripesAndDropsTheMean()
+        {
+            StartBehindLicence();
+            ImGearRasterPage page = MakeGrayPage(16, 16, (x, y) => x % 2 == 0 ? 0 : 200);
+            ImGearFrequencyProcessing.HighPassFilter(page, ImGearFreqIPFilterBrands.IDEAL, 0.5, 2, 0.5);
+            // The stripes lie at the highest frequency and pass; the mean 100 goes, so they swing about 0.
+            Assert.Equal(100, page.DIB.GetPixelCopy(1, 5)[0]);
+            Assert.Equal(0, page.DIB.GetPixelCopy(0, 5)[0]);
+        }
     }
 }

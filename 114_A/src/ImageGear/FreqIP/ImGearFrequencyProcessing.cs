@@ -1008,8 +1008,8 @@ namespace ImageGear.FreqIP.Filters
 							{
 								// Low and high cutoff hold the same value for this filter, so
 								// lowCutoff is the single cutoff here. A cutoff of 0 makes this
-								// division give infinity.
-								_lc_var_v = _lc_dist / lowCutoff;
+								// ratio 0.
+								_lc_var_v = lowCutoff / _lc_dist;
 								_lc_sLine[i] = Ideal(_lc_var_v);
 							}
 						}
@@ -1032,7 +1032,7 @@ namespace ImageGear.FreqIP.Filters
 							}
 							else 
 							{
-								_lc_var_v = _lc_dist / lowCutoff;
+								_lc_var_v = lowCutoff / _lc_dist;
 								_lc_sLine[i] = Butterworth(_lc_var_v);
 							}
 						}
@@ -1055,7 +1055,7 @@ namespace ImageGear.FreqIP.Filters
 							}
 							else 
 							{
-								_lc_var_v = (Double) _lc_dist / lowCutoff;
+								_lc_var_v = (Double) lowCutoff / _lc_dist;
 								_lc_sLine[i] = Gaussian(_lc_var_v);
 							}
 						}
@@ -1079,7 +1079,7 @@ namespace ImageGear.FreqIP.Filters
 							}
 							else 
 							{
-								_lc_var_v = _lc_dist / lowCutoff;
+								_lc_var_v = lowCutoff / _lc_dist;
 								_lc_sLine[i] = ChebyshevI(_lc_var_v);
 							}
 						}
@@ -1103,7 +1103,7 @@ namespace ImageGear.FreqIP.Filters
 							}
 							else 
 							{
-								_lc_var_v = _lc_dist / lowCutoff;
+								_lc_var_v = lowCutoff / _lc_dist;
 								_lc_sLine[i] = ChebyshevII(_lc_var_v);
 							}
 						}
