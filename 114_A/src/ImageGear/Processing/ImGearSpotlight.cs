@@ -85,7 +85,7 @@ namespace ImageGear.Processing
         }
 
         /// <summary>
-        /// Changing the angle does not recompute reach or the mask origin, which both use the sine.
+        /// Changing the angle recomputes reach and the mask origin, which both use the sine.
         /// </summary>
         public double OpeningAngle
         {
@@ -96,6 +96,9 @@ namespace ImageGear.Processing
                 tanValue = Math.Tan(openingAngle);
                 sinValue = Math.Sin(openingAngle);
                 cosValue = Math.Cos(openingAngle);
+                reach = (int)(radius / sinValue);
+
+                SetMask();
             }
         }
 
