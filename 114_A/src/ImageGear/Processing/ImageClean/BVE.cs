@@ -693,10 +693,11 @@ namespace ImageGear.Processing.ImageClean
 						AngleLine line = (AngleLine)VectorFuncs.At(candidateLines, lineIndex);
 						if (line != null)
 						{
-							// This recomputes rho in full pixels and keeps only the low 16 bits,
-							// while line.Rho holds the bin start (rhoIndex * 2). A dash joins a
-							// line when the two differ by less than 2 pixels.
-							int rho = ((xCenter * line.Cos + yCenter * line.Sin) >> 16) & 65535;
+							// This recomputes rho in full pixels and folds a negative rho to its
+							// absolute value as the voting does, while line.Rho holds the bin start
+							// (rhoIndex * 2). A dash joins a line when the two differ by less than 2
+							// pixels.
+							int rho = System.Math.Abs((xCenter * line.Cos + yCenter * line.Sin) >> 16);
 							double distance = rho - line.Rho;
 							if (System.Math.Abs(distance) < 2d)
 							{
@@ -1211,6 +1212,11 @@ namespace ImageGear.Processing.ImageClean
 						bounds.Right = lastX;
 					}
 				}
+			}
+
+			if (bounds.Right < bounds.Left)
+			{
+				return;
 			}
 
 			// 2 columns of margin are added on each side, clamped to the image.
