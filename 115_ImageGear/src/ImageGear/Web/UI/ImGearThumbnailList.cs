@@ -53,7 +53,7 @@ namespace ImageGear.Web.UI
         private string m_ThumbnailSelectedBGColor;
         private string m_ThumbnailBGColor;
         private string m_ThumbnailBorderColor;
-        private bool m_UseDefStyling;
+        private bool m_UseDefStyling = true;
         private int m_XSpacing;
         private int m_YSpacing;
         private int m_ThumbnailBorderWidth;
@@ -771,8 +771,8 @@ namespace ImageGear.Web.UI
 
 			if (dataSource != null)
 			{
-                // A missing identifier field is only traced. Binding continues, and
-                // DataBinder.GetPropertyValue below is called with that field name for every item.
+                // A missing identifier field is only traced. Binding continues, and every item is
+                // added without a document identifier.
                 if (string.IsNullOrEmpty(docIdField))
 				{
                     if (Tracing.GetInstance() != null)
@@ -796,7 +796,7 @@ namespace ImageGear.Web.UI
                         // Items with an empty identifier are still added, with no
                         // DocumentIdentifier. GenerateClientScript skips their attributes in Page
                         // mode.
-                        if (!string.IsNullOrEmpty(DataBinder.GetPropertyValue(obj, docIdField, null)))
+                        if (!string.IsNullOrEmpty(docIdField) && !string.IsNullOrEmpty(DataBinder.GetPropertyValue(obj, docIdField, null)))
 						{
                             wh.DocumentIdentifier = DataBinder.GetPropertyValue(obj, docIdField, null);
 						}
@@ -1257,7 +1257,6 @@ namespace ImageGear.Web.UI
                 // The one-thumbnail-per-document form depends on the client expanding the pages.
                 if (this.DataBindingType == ImGearDataBindingType.Document)
                 {
-                    contentScript = contentScript + "var registerString= \"";
                     for (docCount = 0; docCount < this.m_DocMaxWidthHeights.Count; docCount++)
                     {
                         WidthHeight widthHeight = this.m_DocMaxWidthHeights[docCount];
@@ -1277,8 +1276,9 @@ namespace ImageGear.Web.UI
                         }
                         if (!string.IsNullOrEmpty(widthHeight.DocumentCaption))
                         {
-                            contentScript = contentScript + "_DCAP=\"" + EncodeClientAttributeValue(widthHeight.DocumentCaption) + "\">";
+                            contentScript = contentScript + "_DCAP=\"" + EncodeClientAttributeValue(widthHeight.DocumentCaption) + "\"";
                         }
+                        contentScript = contentScript + ">";
                         // Each entry is terminated by the client ID plus an underscore, which the
                         // client script can use as a separator between entries.
                         contentScript = contentScript + "</dt>" + this.ClientID + "_";
@@ -1290,14 +1290,15 @@ namespace ImageGear.Web.UI
 
                     // pageNoInt and foundID are declared outside the loop. foundID is reset to
                     // false after every match so that one selected entry does not mark the
-                    // following entries as selected. pageNoInt keeps its last value when a page
-                    // number fails to parse.
+                    // following entries as selected. An entry whose page number fails to parse
+                    // is never matched against the selection.
                     string pageNum = "" ;
                     int pageNoInt = 0 ;
                     bool foundID = false;
                     for (docCount = 0; docCount < this.m_DocMaxWidthHeights.Count; docCount++)
                     {
                         pageNum = "";
+                        bool pageNoParsed = false;
                         WidthHeight widthHeight = this.m_DocMaxWidthHeights[docCount];
                         // Entries without a document identifier emit no dt attributes, only the
                         // trailing separator.
@@ -1313,6 +1314,7 @@ namespace ImageGear.Web.UI
                                     // ImGearSelectionPage.PageNumber. For example, " 3 " trims to
                                     // 3.
                                     pageNoInt = Convert.ToInt32(pageNum.Trim());
+                                    pageNoParsed = true;
                                 }
                                 catch (Exception ex)
                                 {
@@ -1352,7 +1354,7 @@ namespace ImageGear.Web.UI
                                     // exactly.
                                     if (page.DocumentIdentifier.Equals(widthHeight.DocumentIdentifier))
                                     {
-                                        if (page.PageNumber == pageNoInt)
+                                        if (pageNoParsed && page.PageNumber == pageNoInt)
                                         {
                                             foundID = true;
                                             break;
@@ -1365,32 +1367,39 @@ namespace ImageGear.Web.UI
                                 // The _GD="1" attribute is emitted only in Page binding mode,
                                 // which distinguishes page-level entries from document-level ones
                                 // for the client.
-                                contentScript = contentScript + "<dt _D=\"" + EncodeClientAttributeValue(widthHeight.DocumentIdentifier) + ("\" _GD=\"" + "1" + "\" _SP=\"") + EncodeClientAttributeValue(this.ImageServicePath) + ("\" _PGCAP=\"" + "" + "\" ");
+                                contentScript = contentScript + "<dt _D=\"" + EncodeClientAttributeValue(widthHeight.DocumentIdentifier) + ("\" _GD=\"" + "1" + "\" _SP=\"") + EncodeClientAttributeValue(this.ImageServicePath) + "\" ";
                                 contentScript = contentScript + "_P=\"" + EncodeClientAttributeValue(pageNum) + "\" ";
 
                                 if (!string.IsNullOrEmpty(widthHeight.PageCaption))
                                 {
-                                    contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\">";
+                                    contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\" ";
+                                }
+                                else
+                                {
+                                    contentScript = contentScript + " _PGCAP=\"\" ";
                                 }
                                 contentScript = contentScript + "class=\"dt-selected\" ";
-                                contentScript = contentScript + "</dt>";
                                 foundID = false;
 
                             }
                             else
                             {
-                                contentScript = contentScript + "<dt _D=\"" + EncodeClientAttributeValue(widthHeight.DocumentIdentifier) + ("\" _GD=\"" + "1" + "\" _SP=\"") + EncodeClientAttributeValue(this.ImageServicePath) + ("\" _PGCAP=\"" + "" + "\" ");
+                                contentScript = contentScript + "<dt _D=\"" + EncodeClientAttributeValue(widthHeight.DocumentIdentifier) + ("\" _GD=\"" + "1" + "\" _SP=\"") + EncodeClientAttributeValue(this.ImageServicePath) + "\" ";
                                 contentScript = contentScript + "_P=\"" + EncodeClientAttributeValue(pageNum) + "\" ";
                                 if (!string.IsNullOrEmpty(widthHeight.PageCaption))
                                 {
-                                    contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\">";
+                                    contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\" ";
                                 }
-                                contentScript = contentScript + "</dt>";
+                                else
+                                {
+                                    contentScript = contentScript + " _PGCAP=\"\" ";
+                                }
                             }
                             if (!string.IsNullOrEmpty(widthHeight.DocumentCaption))
                             {
-                                contentScript = contentScript + "_DCAP=\"" + EncodeClientAttributeValue(widthHeight.DocumentCaption) + "\">";
+                                contentScript = contentScript + "_DCAP=\"" + EncodeClientAttributeValue(widthHeight.DocumentCaption) + "\"";
                             }
+                            contentScript = contentScript + ">";
                         }
                         else
                         {
@@ -1417,7 +1426,7 @@ namespace ImageGear.Web.UI
             // The script is an immediately invoked function, so suffix, html and imageDivID stay
             // local to it. Only thumbnailListSuffix from scriptBlock2 is declared at the top level
             // of the block.
-            string scriptBlock1 = "(function() {    var suffix=\"" + suffix + ("\";    var html=\"" + contentScript) + ("\";    var imageDivID=\"ThumbnailListID" + suffix) +
+            string scriptBlock1 = "(function() {    var suffix=\"" + suffix + ("\";    var html=\"" + contentScript.Replace("\"", "\\\"")) + ("\";    var imageDivID=\"ThumbnailListID" + suffix) +
                                   "\";    var thumbnailsHTML=\"<div id='\"+imageDivID+\"'>\"+html+\"</div>\";" +
                                   "    var myError2; try{ var el = document.getElementById(imageDivID);el.innerHTML=thumbnailsHTML}catch(ex){ myError2= \"myError2: \" + ex.message; var el = document.getElementById(imageDivID + \"_exceptionName\"); if(el) {el.innerHTML=myError2;} } }());";
             string scriptBlock2 = "    var thumbnailListSuffix=\"" + suffix + "\" ";
