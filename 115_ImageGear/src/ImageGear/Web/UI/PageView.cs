@@ -218,7 +218,7 @@ namespace ImageGear.Web.UI
         {
             get
             {
-                if (this.magnifierMagnification > 1.5 && this.magnifierMagnification < 8.0)
+                if (this.magnifierMagnification >= 1.5 && this.magnifierMagnification <= 8.0)
                 {
                     return this.magnifierMagnification;
                 }
@@ -253,7 +253,7 @@ namespace ImageGear.Web.UI
         {
             get
             {
-                if (this.magnifierWidth > 25 && this.magnifierWidth <= 500)
+                if (this.magnifierWidth >= 25 && this.magnifierWidth <= 500)
                 {
                     return this.magnifierWidth;
                 }
@@ -286,7 +286,7 @@ namespace ImageGear.Web.UI
         {
             get
             {
-                if (this.magnifierHeight > 25 && this.magnifierHeight < 500)
+                if (this.magnifierHeight >= 25 && this.magnifierHeight <= 500)
                 {
                     return this.magnifierHeight;
                 }
@@ -816,7 +816,7 @@ namespace ImageGear.Web.UI
             var appPhysRoot = HttpContext.Current.Request.PhysicalApplicationPath;
             if (path[0] != '~')
             {
-                path = System.IO.Path.Combine(appPhysRoot, path);
+                path = System.IO.Path.Combine(appPhysRoot, path.TrimStart('/'));
                 path = System.IO.Path.GetFullPath(path);
                 if (!path.Contains(mapPath))
                     throw new HttpException(500, "The Header value is Invalid; the absolute request path is outside the application directory.");
@@ -824,7 +824,7 @@ namespace ImageGear.Web.UI
             }
             else if (!path.Contains(appRoot))
             {
-                path = path.Replace("/", mapPath);
+                path = HttpContext.Current.Server.MapPath(path);
                 path = System.IO.Path.GetFullPath(path);
                 if (!path.Contains(mapPath))
                     throw new HttpException(500, "The Header value is Invalid; the absolute request path is outside the application directory.");
@@ -1038,9 +1038,11 @@ namespace ImageGear.Web.UI
                         try
                         {
                             string[] parsedID = Web.ImGearService.UnencodeIdentifier(this.DocumentIdentifier, false);
-                            ArtConnection intern = new ArtConnection(parsedID[1]);
-                            intern.Write(parsedID[0], PageNumber, markupsXml);
-                            intern.Close();
+                            using (ArtConnection intern = new ArtConnection(parsedID[1]))
+                            {
+                                intern.Write(parsedID[0], PageNumber, markupsXml);
+                                intern.Close();
+                            }
                         }
                         catch (Exception ex)
                         {
@@ -1052,10 +1054,10 @@ namespace ImageGear.Web.UI
             if (this.ClientViewerState.ContainsKey("paintRectangle"))
             {
                 var vr = this.ClientViewerState["paintRectangle"] as Dictionary<string, object>;
-                float vrX = (float)(decimal)vr["x"];
-                float vrY = (float)(decimal)vr["y"];
-                float vrW = (float)(decimal)vr["width"];
-                float vrH = (float)(decimal)vr["height"];
+                float vrX = Convert.ToSingle(vr["x"], CultureInfo.InvariantCulture);
+                float vrY = Convert.ToSingle(vr["y"], CultureInfo.InvariantCulture);
+                float vrW = Convert.ToSingle(vr["width"], CultureInfo.InvariantCulture);
+                float vrH = Convert.ToSingle(vr["height"], CultureInfo.InvariantCulture);
                 this.ViewRectangle = new RectangleF(vrX, vrY, vrW, vrH);
             }
         }
@@ -1078,7 +1080,7 @@ namespace ImageGear.Web.UI
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected override void OnPreRender(System.EventArgs e)
         {
-            if (HttpContext.Current == null)
+            if (HttpContext.Current != null && this.Page.Header != null)
             {
                 HtmlLink link = new HtmlLink();
                 link.ID = "PresetMarksStyle";
@@ -1182,7 +1184,7 @@ namespace ImageGear.Web.UI
             string viewerState = RenderJson();
             Guid timestampID = Guid.NewGuid();
             String viewerStateKey = timestampID.ToString("N");
-            string dynamicPropertiesJS = "mu._encodeProperty('./IncludeResources/" + this.ClientID + "/" + viewerState + "')";
+            string dynamicPropertiesJS = "mu._encodeProperty('./IncludeResources/" + this.ClientID + "/" + HttpUtility.JavaScriptStringEncode(viewerState) + "')";
             string stateScript = "var " + viewerStateKey + "= " + dynamicPropertiesJS + "; _dataChange('_clientviewerstate_" + viewerStateKey + "');";
             string handlerCode = "mu_handler_code_" + viewerStateKey + "();";
             string startupScript = stateScript + " " + handlerCode;
@@ -1267,7 +1269,7 @@ namespace ImageGear.Web.UI
                 {
                     markupsJS.Append("},{'Type':'ClientArtEnable','v':false,'Source':");
                     markupsJS.Append("'");
-                    markupsJS.Append(ex.Message);
+                    markupsJS.Append(HttpUtility.JavaScriptStringEncode(ex.Message));
                     markupsJS.Append("'");
                     Tracing.D().F(-4, "Art exception" + ex.Message);
                 }
