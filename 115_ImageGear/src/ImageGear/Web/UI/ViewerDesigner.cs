@@ -122,11 +122,11 @@ namespace ImageGear.Web.UI
             // Member names are lowercased with the invariant culture before comparing. The
             // FontNameProperty and FontSizeProperty constants must therefore be lowercase to
             // match. A null new value for either font property throws at ToString.
-            if (ce.Member.Name.ToLower(CultureInfo.InvariantCulture) == Strings.Values.FontNameProperty)
+            if (null != ce.Member && ce.Member.Name.ToLower(CultureInfo.InvariantCulture) == Strings.Values.FontNameProperty)
             {
                 m_fontName = ce.NewValue.ToString();
             }
-            else if (ce.Member.Name.ToLower(CultureInfo.InvariantCulture) == Strings.Values.FontSizeProperty)
+            else if (null != ce.Member && ce.Member.Name.ToLower(CultureInfo.InvariantCulture) == Strings.Values.FontSizeProperty)
             {
                 m_fontSize = ce.NewValue.ToString();
             }
@@ -193,7 +193,8 @@ namespace ImageGear.Web.UI
                             ConfigurationSectionGroup configSectionGroup = config.GetSectionGroup(Strings.Values.SystemWeb);
                             if (null == configSectionGroup)
                             {
-                                config.SectionGroups.Add(Strings.Values.SystemWeb, new ConfigurationSectionGroup());
+                                configSectionGroup = new ConfigurationSectionGroup();
+                                config.SectionGroups.Add(Strings.Values.SystemWeb, configSectionGroup);
                             }
                             configSectionGroup.Sections.Add(CommonStrings.HttpHandlersSectionName, httpHandlerSection);
                         }
@@ -613,27 +614,24 @@ namespace ImageGear.Web.UI
                             }
                             else
                             {
-                                // When the node names the other service, its first attribute is
-                                // overwritten with configSectionName and the file is saved. The
+                                // When the node names the other service, the selector attribute
+                                // is overwritten with configSectionName and the file is saved. The
                                 // node therefore records only one service at a time.
-                                configSection.Attributes[0].InnerText = configSectionName;
+                                configSectionNameValue.Value = configSectionName;
                                 doc.Save(projectItem.PhysicalPath);
                                 foundConfigNode = true;
                             }
                         }
                        
                         // Reached only when the node exists but has no HttpContextItemNameConst
-                        // attribute. A new element is then appended under the configuration root.
+                        // attribute. The attribute is then added to that node.
                         if (!foundConfigNode)
                         {
-                           //create the configsection element
-                            node = doc.SelectSingleNode(Strings.Values.XmlConfiguration);
-                            XmlNode child = doc.CreateNode(XmlNodeType.Element, Strings.Values.UrlRoutingModule45, null);
-                            XmlAttribute nameAtt = doc.CreateAttribute(Strings.Values.Name);
+                           //add the selector attribute to the configsection element
+                            XmlAttribute nameAtt = doc.CreateAttribute(Strings.Values.HttpContextItemNameConst);
                             nameAtt.Value = Strings.Values.UrlRoutingModule45;
                             nameAtt.Value = configSectionName;                           
-                            XmlAttribute typeAtt = child.Attributes.Append(nameAtt);
-                            node.AppendChild(child);
+                            XmlAttribute typeAtt = configSection.Attributes.Append(nameAtt);
                             doc.Save(projectItem.PhysicalPath);
                            
                         }
@@ -717,7 +715,7 @@ namespace ImageGear.Web.UI
                                                         if (keyAttribute.Value.Equals(Strings.Values.ImRetrieveImageConfgImFldrPbl))
                                                         {
                                                             XmlAttribute valueAttribute = PerSeverNuPagesList[j].Attributes[Strings.Values.Key];
-                                                            if (String.IsNullOrEmpty(valueAttribute.Value))
+                                                            if (null == valueAttribute || String.IsNullOrEmpty(valueAttribute.Value))
                                                             {
                                                                 // After this notice, pageLimitFound stays false, so
                                                                 // the missing-value notice below is shown as well.
@@ -1189,7 +1187,7 @@ namespace ImageGear.Web.UI
                                     XmlNode child2 = doc.CreateNode(XmlNodeType.Element, Strings.Values.XmlAdd, null);
                                     //Create the new key attribute value pair
                                     XmlAttribute xmlAttNode = doc.CreateAttribute(Strings.Values.XmlKey);
-                                    xmlAttNode.Value = Strings.Values.ImRetrieveImageAppSetting;
+                                    xmlAttNode.Value = Strings.Values.DocViewDialogModeAS;
                                     child2.Attributes.Append(xmlAttNode);
                                     //Create the new value attribute value pair
                                     xmlAttNode = doc.CreateAttribute(Strings.Values.XmlValue);
@@ -1316,7 +1314,7 @@ namespace ImageGear.Web.UI
                                 // both keys reach the file or neither does.
                                 doc.Save(projectItem.PhysicalPath);
                                 MessageBox.Show(Strings.Values.DocFreezingSettingsSuccessMsg,
-                                Strings.Values.DocFreezingSettingsUpdateCaption, MessageBoxButtons.OK, MessageBoxIcon.Error,
+                                Strings.Values.DocFreezingSettingsUpdateCaption, MessageBoxButtons.OK, MessageBoxIcon.Information,
                                 MessageBoxDefaultButton.Button1, 0);
                             }
                         }
@@ -1388,6 +1386,7 @@ namespace ImageGear.Web.UI
                     // default, and the program path becomes just
                     // Strings.Values.NotepadBinFileName.
                     sProcess = (string)netKey.GetValue(Strings.Values.InstallDirRegKey, startProcess) + Strings.Values.NotepadBinFileName;
+                    netKey.Close();
                 }
                 Process newProcess = new Process();
                 newProcess.StartInfo.FileName = sProcess;
@@ -1662,10 +1661,9 @@ namespace ImageGear.Web.UI
                 }
 
                 XmlNodeList behaviorNodes = doc.SelectNodes(Strings.Values.XpathServiceBehaviors);
-                // All the remaining work, including the final dialog, runs only when
-                // XpathServiceBehaviors matches at least one node. Otherwise the method ends
-                // without a message.
-                if (null != behaviorNodes && behaviorNodes.Count > 0)
+                // All the remaining work, including the final dialog, runs when
+                // XpathServiceBehaviors returns a node list, even an empty one.
+                if (null != behaviorNodes)
                 {
                     for (int i = 0; i < behaviorNodes.Count; i++)
                     {
@@ -1735,11 +1733,14 @@ namespace ImageGear.Web.UI
                     }
                     if (!foundEndpoint)
                     {
-                        node = doc.SelectSingleNode(Strings.Values.XpathServiceBehaviors);
-                        XmlNode child = doc.CreateNode(XmlNodeType.Element, Strings.Values.XmlServiceHostingEnvironment, null);
-                        node.AppendChild(child);
                         node = doc.SelectSingleNode(Strings.Values.XpathServiceHostingSection);
-                        child = doc.CreateNode(XmlNodeType.Element, Strings.Values.XmlAdd, null);
+                        if (null == node)
+                        {
+                            node = doc.SelectSingleNode(Strings.Values.XpathServiceBehaviors);
+                            node.AppendChild(doc.CreateNode(XmlNodeType.Element, Strings.Values.XmlServiceHostingEnvironment, null));
+                            node = doc.SelectSingleNode(Strings.Values.XpathServiceHostingSection);
+                        }
+                        XmlNode child = doc.CreateNode(XmlNodeType.Element, Strings.Values.XmlAdd, null);
                         XmlAttribute a = doc.CreateAttribute(Strings.Values.Name);
                         a.Value = Strings.Values.ImRetrieveImageSvcHttp;
                         child.Attributes.Append(a);
