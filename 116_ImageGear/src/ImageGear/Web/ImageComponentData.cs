@@ -238,6 +238,8 @@ namespace ImageGear.Web
             // Attribute queries produce no image, so quality is left out of their names.
             if (this.Action != ImageAction.QueryAttribute)
                 s += "-" + this.ImageQuality.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            if (this.PageIndex != 0)
+                s += "-p" + this.PageIndex.ToString(System.Globalization.CultureInfo.InvariantCulture);
             if (this.Action == ImageAction.Scale ||
                         this.Action == ImageAction.ScaleCrop)
             {
