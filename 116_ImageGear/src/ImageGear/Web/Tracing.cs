@@ -175,8 +175,8 @@ namespace ImageGear.Web
 		{
 			// Relies on SourceLevels flag values growing as levels widen, so a switch at Verbose
 			// passes a check for Warning while a switch at Error fails it.
-			if ( m_zTraceSource.Switch.Level.CompareTo(zTraceLevel) 
-				>= 0 )
+			if ( m_zTraceSource.Switch.Level == SourceLevels.All ||
+				m_zTraceSource.Switch.Level.CompareTo(zTraceLevel) >= 0 )
 			{
 				return true ;
 			}
