@@ -70,6 +70,10 @@ namespace A
 
             // negotiate the encoded string back into a byte[]
             byte[] decodedBytes = System.Web.HttpServerUtility.UrlTokenDecode(value);
+            if (decodedBytes == null)
+            {
+                return string.Empty;
+            }
 
             // The capacity is half the byte count because every character came from two bytes.
             StringBuilder bufBuild = new StringBuilder(decodedBytes.Length / 2);
