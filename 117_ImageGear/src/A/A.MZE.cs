@@ -500,12 +500,13 @@ namespace A
                             }
 
                             // The first type whose members satisfy every requirement wins. The
-                            // break only leaves the inner type loop, so later modules are still
-                            // scanned.
+                            // found flags are cleared and the scan ends there.
                             if (AllTasksMatch() == true)
                             {
                                 _coreImageComponentType = ctx;
-                                break;
+                                foreach (MemberSignature item in _coreImageComponentMemberList)
+                                    item.Matched = false;
+                                return _coreImageComponentTaskList.Count;
                             }
                         }
 
