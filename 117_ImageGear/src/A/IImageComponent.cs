@@ -376,6 +376,8 @@ internal class ReflectedImageComponent : IImageComponent
                         }
                     }
                 }
+                if (_componentType != null)
+                    break;
             }
         }
         catch (System.Reflection.ReflectionTypeLoadException rtle)
