@@ -118,8 +118,8 @@ namespace A
             finally
             {
                 // Runs even if reading configuration throws. When that happens the count stays 0,
-                // so MAXIMUM_POOL_THREAD_COUNT becomes 0 and the arrays BB builds from it start
-                // with no room.
+                // so MAXIMUM_POOL_THREAD_COUNT becomes 0 and BB sizes the event array from
+                // MAXIMUM_THREAD_COUNT instead.
                 iUtilCount = 0;
                 MAXIMUM_THREAD_COUNT = 8;
                 // Example: 8 threads per type and 2 configured types give a pool of 16 slots for
@@ -393,11 +393,11 @@ namespace A
                 iUtilCount++;
                 int increment = Interlocked.Increment(ref currentProcessingThreads);
 
-                // A pool size of 0 leaves the events array empty, and later writes into it will
-                // fail.
+                // A pool size of 0 would leave the events array empty, so it is given room for at
+                // least one utility type.
                 tList = new List<Thread>(MAXIMUM_POOL_THREAD_COUNT);
                 threadList = new List<JAF>(MAXIMUM_POOL_THREAD_COUNT);
-                events = new AutoResetEvent[MAXIMUM_POOL_THREAD_COUNT];
+                events = new AutoResetEvent[Math.Max(MAXIMUM_POOL_THREAD_COUNT, MAXIMUM_THREAD_COUNT)];
                 AutoResetEvent ev = new AutoResetEvent(false);
                 events[0] = ev;
 
