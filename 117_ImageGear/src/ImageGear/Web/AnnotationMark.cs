@@ -1261,9 +1261,9 @@ namespace ImageGear.Web
         private static List<string> GetPropertyValueList(string content, ref int index, bool StopAtMatch)
         {
             // Splits the first JSON array found at or after index into its top-level elements,
-            // cutting at commas outside strings and braces. Empty pieces are dropped. With
-            // StopAtMatch true the brackets are left out. An empty or too-short content gives an
-            // empty list.
+            // cutting at commas outside strings and braces; a nested array's pieces are added in
+            // its place. Empty pieces are dropped. With StopAtMatch true the brackets are left
+            // out. An empty or too-short content gives an empty list.
             StringBuilder objectBuilder = new StringBuilder();
             List<string> collection = new List<string>();
 
@@ -1303,11 +1303,14 @@ namespace ImageGear.Web
                     }
                     else if (c == ImGearConstants.OPEN_BRACKET)
                     {
-                        List<string> tempList = GetPropertyValueList(content, ref index, false);
+                        List<string> tempList = GetPropertyValueList(content, ref i, false);
+                        // The nested call leaves i after the inner array; step back so the loop
+                        // increment lands on the next character.
+                        i--;
 
                         if (tempList.Count > ImGearConstants.NUMBER_ZERO)
                         {
-                            var result = collection.Concat(tempList);
+                            collection.AddRange(tempList);
                         }
                     }
                     else if (c == ImGearConstants.COMMA)
