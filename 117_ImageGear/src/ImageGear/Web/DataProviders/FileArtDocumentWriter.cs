@@ -62,6 +62,10 @@ namespace ImageGear.Web.DataProviders
                             return readMemoryStream;
                         }
                     }
+                    if (cachedFileStream == null)
+                    {
+                        throw new IOException("The art document file could not be opened for reading.");
+                    }
                     readStream(readMemoryStream, cachedFileStream);
                 }
                 return readMemoryStream;
@@ -136,6 +140,10 @@ namespace ImageGear.Web.DataProviders
                 this.usedInTransaction = false;
                 closeStreamIfNeeded();
                 return;
+            }
+            if (cachedFileStream == null)
+            {
+                throw new IOException("The art document file could not be opened for writing.");
             }
             readStream(cachedFileStream, cachedStream);
             cachedStream.Dispose();
