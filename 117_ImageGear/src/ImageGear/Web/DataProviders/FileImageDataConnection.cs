@@ -73,6 +73,11 @@ namespace ImageGear.Web.DataProviders
             foreach (KeyValuePair<string, FileImageDataConnectionTransactionCommand> keyValue in this._transactedCache)
             {
                 keyValue.Value.Commit();
+
+                if (this.ImageDocumentIsCached)
+                {
+                    HttpRuntime.Cache.Remove(Path.Combine(this.ImageDocumentsRootPath, keyValue.Key));
+                }
             }
 
             this.EndTransaction();
@@ -270,8 +275,8 @@ namespace ImageGear.Web.DataProviders
                     this._transactedCache.Add(docIdentifier, tranCommand);
                 }
                 
-                // Inside a transaction the cached entry is dropped when the write is queued, not
-                // when it is committed.
+                // Inside a transaction the cached entry is dropped when the write is queued, and
+                // again when it is committed.
                 tranCommand.PutDocumentData(data);                                
 
                 // we are sure to cache so remove it if it is a match
