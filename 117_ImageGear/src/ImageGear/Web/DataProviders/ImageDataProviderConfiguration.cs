@@ -71,12 +71,12 @@ namespace ImageGear.Web.DataProviders
         /// <value>
         /// The assembly.
         /// </value>
+        [ConfigurationProperty("assembly", IsRequired = false)]
         public string Assembly
         {
             get
             {
-                // This property has no ConfigurationProperty attribute, so the value is read by
-                // key only.
+                // The value is read by the key declared by the attribute above.
                 return (string)this["assembly"];
             }
             
@@ -92,6 +92,7 @@ namespace ImageGear.Web.DataProviders
         /// <value>
         /// The provider base class.
         /// </value>
+        [ConfigurationProperty("provider", IsRequired = false)]
         public string ProviderBaseClass
         {
             get
