@@ -6,6 +6,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Text;
+using System.Threading;
 using System.Configuration;
 using System.Collections.Specialized;
 using System.Globalization;
@@ -43,7 +44,7 @@ namespace ImageGear.Web
     [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single, ConcurrencyMode = ConcurrencyMode.Multiple)] //service shell instantiates ImGearService() singleton class object
     public partial class ImGearService : IImGearService
     {
-        private const double m_SCALE_FACTOR = 100000;
+        private const double m_SCALE_FACTOR = 100;
         private static long m_imageIndex = 0;
         private static DrarivanImage.ImageProcessing m_iprocess = null;
         private static object m_syncRoot = new Object();
@@ -120,7 +121,7 @@ namespace ImageGear.Web
                         ret[0] = decoded;
                     else
                     {
-                        if (sepidx>0)
+                        if (sepidx>=0)
                             ret[0] = decoded.Substring(sepidx + topSep.Length);
                         ret[1] = decoded.Remove(sepidx);
                     }
@@ -171,7 +172,7 @@ namespace ImageGear.Web
                 queryOptions.Add(WebPaths.Argument_Scale, WebPaths.ArgumentCropHighestScaleFactorValue);
             if (queryOptions[WebPaths.Argument_Quality] == null)
                 queryOptions.Add(WebPaths.Argument_Quality, WebPaths.ArgumentHighestQualityValue);
-            queryOptions.Add(WebPaths.Argument_Action, ImageAction.Full.ToString());
+            queryOptions[WebPaths.Argument_Action] = ImageAction.Full.ToString();
             System.IO.Stream ret = ImGearService.IgCommonPageAction(encodedDocumentIdentifier, nPageNumber, queryOptions);
             return ret;
         }
@@ -212,9 +213,9 @@ namespace ImageGear.Web
                 queryOptions.Add(WebPaths.Argument_Scale, WebPaths.ArgumentCropHighestScaleFactorValue);
             if (queryOptions[WebPaths.Argument_Quality] == null)
                 queryOptions.Add(WebPaths.Argument_Quality, WebPaths.ArgumentHighestQualityValue);
-            queryOptions.Add(WebPaths.Argument_Width, width);
-            queryOptions.Add(WebPaths.Argument_Height, height);
-            queryOptions.Add(WebPaths.Argument_Action, ImageAction.Thumbnail.ToString());
+            queryOptions[WebPaths.Argument_Width] = width;
+            queryOptions[WebPaths.Argument_Height] = height;
+            queryOptions[WebPaths.Argument_Action] = ImageAction.Thumbnail.ToString();
             System.IO.Stream ret = ImGearService.IgCommonPageAction(encodedDocumentIdentifier, nPageNumber, queryOptions);
             return ret;
         }
@@ -257,11 +258,11 @@ namespace ImageGear.Web
                 queryOptions.Add(WebPaths.Argument_Scale, WebPaths.ArgumentCropHighestScaleFactorValue);
             if (queryOptions[WebPaths.Argument_Quality] == null)
                 queryOptions.Add(WebPaths.Argument_Quality, WebPaths.ArgumentHighestQualityValue);
-            queryOptions.Add(WebPaths.Argument_X, x);
-            queryOptions.Add(WebPaths.Argument_Y, y);
-            queryOptions.Add(WebPaths.Argument_Width, width);
-            queryOptions.Add(WebPaths.Argument_Height, height);
-            queryOptions.Add(WebPaths.Argument_Action, ImageAction.ScaleCrop.ToString());
+            queryOptions[WebPaths.Argument_X] = x;
+            queryOptions[WebPaths.Argument_Y] = y;
+            queryOptions[WebPaths.Argument_Width] = width;
+            queryOptions[WebPaths.Argument_Height] = height;
+            queryOptions[WebPaths.Argument_Action] = ImageAction.ScaleCrop.ToString();
             System.IO.Stream ret = ImGearService.IgCommonPageAction(encodedDocumentIdentifier, nPageNumber, queryOptions);
             return ret;
         }
@@ -473,7 +474,7 @@ namespace ImageGear.Web
                     if (attrs != null)
                     {
                         string msg = string.Format(CultureInfo.InvariantCulture, "Query Image Obejct {0} error length={1} page={2}",
-                            attrs.Count, decodedIds[0], nPageNumber);
+                            decodedIds[0], attrs.Count, nPageNumber);
                         ImGearWebServicesTrace.Instance.Write(TraceLevel.Error, msg);
                     }
                     return ret;
@@ -1529,7 +1530,7 @@ namespace ImageGear.Web
                     }
                 }
             }
-            componentRef = DrarivanImage.ImageProcessing.AllocateComponents(controlType, m_imageIndex++);
+            componentRef = DrarivanImage.ImageProcessing.AllocateComponents(controlType, Interlocked.Increment(ref m_imageIndex) - 1);
 
             // overload allocates resources for thread when they has not yet been allocated
             return componentRef;
@@ -1648,6 +1649,15 @@ namespace ImageGear.Web
             // External caller client is querying document ids
             if (isEncoded)
                 helper.ImageSourceStream = RetrieveImageStream(encodedDocumentIdentifier);
+            else
+            {
+                string[] ids = UnencodeIdentifier(encodedDocumentIdentifier, false);
+                string topToken = !string.IsNullOrEmpty(ids[1]) ? ids[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
+                if (string.IsNullOrEmpty(topToken))
+                    helper.ImageSourceStream = ImageDataProviderManager.Provider.GetImage(ids[0]);
+                else
+                    helper.ImageSourceStream = ImageDataProviderManager.Providers[topToken].OpenImageData().OpenDocument(ids[0], WebServiceSettings.GetValue(WebPaths.Document_ProviderReadMode)).Read();
+            }
             // no source image stream exists NOT FOUND
             if (helper.ImageSourceStream == null)
             {
