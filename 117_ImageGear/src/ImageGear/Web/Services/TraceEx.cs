@@ -75,7 +75,7 @@ namespace ImageGear.Web.Services
 							_traceSource.Flush();
 							break;
 						case TraceEventType.Information:
-							// Information and Verbose events go through TraceInformation, so the
+							// Information events go through TraceInformation, so the
 							// id is dropped and the event type recorded is Information.
 							_traceSource.TraceInformation(info);
 							_traceSource.Flush();
@@ -85,7 +85,7 @@ namespace ImageGear.Web.Services
 							_traceSource.Flush();
 							break;
 						case TraceEventType.Verbose:
-							_traceSource.TraceInformation(info);
+							_traceSource.TraceEvent(traceEventType, id, info);
 							_traceSource.Flush();
 							break;
 						default:
@@ -144,9 +144,9 @@ namespace ImageGear.Web.Services
 
 		internal bool IsTracingEnabled(SourceLevels traceLevel)
 		{
-			// Tracing is enabled when the switch level is at least the requested level in enum
-			// order.
-			if(_traceSource.Switch.Level.CompareTo((Object)traceLevel) >= 0)
+			// Tracing is enabled when the switch level is at least the requested level, compared
+			// as unsigned values so that All ranks highest.
+			if(unchecked((uint)_traceSource.Switch.Level) >= unchecked((uint)traceLevel))
 				return true;
 			else
 				return false;
