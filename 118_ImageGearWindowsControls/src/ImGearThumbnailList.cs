@@ -193,6 +193,19 @@ namespace ImageGear.Windows.Controls {
             mTimer.Start();
 
             this.Unloaded += new RoutedEventHandler(ImGearThumbnailList_Unloaded);
+            this.Loaded += new RoutedEventHandler(ImGearThumbnailList_Loaded);
+        }
+
+        /// <summary>
+        /// Starts the timer again when the control is loaded after an unload.
+        /// </summary>
+        private void ImGearThumbnailList_Loaded(object sender, RoutedEventArgs e) {
+            if (mTimer == null) {
+                mTimer = new DispatcherTimer(DispatcherPriority.Background, this.Dispatcher);
+                mTimer.Interval = TimeSpan.FromMilliseconds(20);
+                mTimer.Tick += new EventHandler(timer_Tick);
+            }
+            mTimer.Start();
         }
 
         /// <summary>
@@ -561,6 +574,10 @@ namespace ImageGear.Windows.Controls {
                             }
                         }
 
+                        if ((resultParam.ThumbnailPage.Source as ImGearDocument).Pages.Count == 0) {
+                            SelectedPageDisplay = null;
+                            return;
+                        }
                         SelectedPageDisplay = new ImGearPresentationPageDisplay((resultParam.ThumbnailPage.Source as ImGearDocument).Pages[0], resultParam.ARTPage);
                         if (mNotifierARTPage != null) {
                             mNotifierARTPage.ValueChanged -= new EventHandler(m_NotifierARTPage_ValueChanged);
@@ -1677,9 +1694,10 @@ namespace ImageGear.Windows.Controls {
                 // it stands.
                 if (item is String) {
                     int index = (item as String).LastIndexOf('\\') + 1;
+                    string caption = item as String;
                     if (index > 0)
-                        item = (item as String).Substring(index, (item as String).Length - index);
-                    resultParam.Caption = item.ToString();
+                        caption = caption.Substring(index, caption.Length - index);
+                    resultParam.Caption = caption;
                 } else
                     resultParam.Caption = "";
             }
@@ -1788,9 +1806,9 @@ namespace ImageGear.Windows.Controls {
                             return;
                         }
 
-                        // A container starts its worker only once; a recycled container whose
-                        // worker already exists does not start another one here.
-                        if (c.BackgroundWorker == null) {
+                        // A container starts a worker when it has none or when its worker has been
+                        // cancelled; a running worker that was not cancelled is kept.
+                        if (c.BackgroundWorker == null || c.BackgroundWorker.CancellationPending) {
                             var backgroundWorker = new BackgroundWorker();
                             c.BackgroundWorker = backgroundWorker;
                             backgroundWorker.WorkerReportsProgress = false;
@@ -1837,7 +1855,7 @@ namespace ImageGear.Windows.Controls {
             // A container that was recycled or cleared while this worker waited for a slot has its
             // worker cancelled; stopping here avoids loading a page nobody will show.
             if (resultUI.BackgroundWorker != null) {
-                if (resultUI.BackgroundWorker.CancellationPending) {
+                if ((sender as BackgroundWorker).CancellationPending) {
                     e.Cancel = true;
                     return;
                 }
@@ -1851,6 +1869,8 @@ namespace ImageGear.Windows.Controls {
                 // cached thumbnail is reused instead of being decoded again.
                 if (thumbnailCache.ContainsKey(resultParam.ThumbnailPage)) {
                     resultParam.Page = thumbnailCache[resultParam.ThumbnailPage].Page;
+                    resultParam.Scale = thumbnailCache[resultParam.ThumbnailPage].Scale;
+                    resultParam.PageCount = thumbnailCache[resultParam.ThumbnailPage].PageCount;
                     e.Result = resultParam;
                     return;
                 }
@@ -1956,15 +1976,19 @@ namespace ImageGear.Windows.Controls {
         /// </summary>
         ImGearPage OpenPagePDF(Stream stream, int pageNumber) {
             ImGearPDF.Initialize();
-            ImGearPage pdfPage = ImGearFileFormats.LoadPage(stream, pageNumber);
+            ImGearPage pdfPage = null;
             MemoryStream rasterStream = new MemoryStream();
-            ImGearFileFormats.SavePage(pdfPage, rasterStream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.PNG);
-            // The stream must be rewound before it is read back, or the load starts at its end.
-            rasterStream.Position = 0;
-            if (pdfPage is ImGearPDFPage) {
-                (pdfPage as ImGearPDFPage).Dispose();
+            try {
+                pdfPage = ImGearFileFormats.LoadPage(stream, pageNumber);
+                ImGearFileFormats.SavePage(pdfPage, rasterStream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.PNG);
+                // The stream must be rewound before it is read back, or the load starts at its end.
+                rasterStream.Position = 0;
+            } finally {
+                if (pdfPage is ImGearPDFPage) {
+                    (pdfPage as ImGearPDFPage).Dispose();
+                }
+                ImGearPDF.Terminate();
             }
-            ImGearPDF.Terminate();
             return ImGearFileFormats.LoadPage(rasterStream, 0);
         }
 
