@@ -38,6 +38,9 @@ namespace ImageGear.Windows.Controls
 			// The list is cleared first, so a null source leaves the adapter empty.
 			adapter.items.Clear();
 
+			if (e.OldValue is INotifyCollectionChanged)
+				((INotifyCollectionChanged)e.OldValue).CollectionChanged -= new NotifyCollectionChangedEventHandler(adapter.ImGearThumbnailMultiPageAdapter_CollectionChanged);
+
 			if (adapter.ItemsSource == null)
 				return;
 
