@@ -202,7 +202,9 @@ namespace ImageGear.Windows.Controls
 			// anything outside it is removed.
 			CleanUpItems(itemX, itemX2);
 
-			return availableSize;
+			return new Size(
+				Double.IsInfinity(availableSize.Width) ? _extentSize.Width : availableSize.Width,
+				Double.IsInfinity(availableSize.Height) ? _extentSize.Height : availableSize.Height);
 		}
 
 
@@ -415,13 +417,13 @@ namespace ImageGear.Windows.Controls
 			// An unbounded width puts every realized child on one line. Otherwise at least one
 			// cell fits per line, even when the width is narrower than a cell.
 			if (availableSize.Width == Double.PositiveInfinity)
-				return this.Children.Count;
+				return Math.Max(1, this.Children.Count);
 			return Math.Max(1, (int)Math.Floor(availableSize.Width / (ChildWidth + XSpacing)));
 		}
 		private int GetPanelLineCountHorizontal(Size availableSize)
 		{
 			if (availableSize.Height == Double.PositiveInfinity)
-				return this.Children.Count;
+				return Math.Max(1, this.Children.Count);
 			return Math.Max(1, (int)Math.Floor(availableSize.Height / (ChildHeight + YSpacing)));
 		}
 
@@ -490,6 +492,19 @@ namespace ImageGear.Windows.Controls
 			if (size != _viewportSize)
 			{
 				_viewportSize = size;
+				if (ScrollOwner != null)
+					ScrollOwner.InvalidateScrollInfo();
+			}
+
+			//keep the offset within the current extent
+			double maxX = Math.Max(0, _extentSize.Width - _viewportSize.Width);
+			double maxY = Math.Max(0, _extentSize.Height - _viewportSize.Height);
+			if (_offset.X > maxX || _offset.Y > maxY)
+			{
+				_offset.X = Math.Min(_offset.X, maxX);
+				_offset.Y = Math.Min(_offset.Y, maxY);
+				_trans.X = -_offset.X;
+				_trans.Y = -_offset.Y;
 				if (ScrollOwner != null)
 					ScrollOwner.InvalidateScrollInfo();
 			}
