@@ -73,7 +73,7 @@ namespace ImageGear.Core
         {
             // Throws KeyNotFoundException for a missing key; only the getter reads, and the setter
             // always throws.
-            get { return _backingDict[key]; }
+            get { lock (_backingDict) return _backingDict[key]; }
             set { throw new InvalidOperationException(); }
         }
         /// <summary>
