@@ -27,7 +27,7 @@ namespace ImageGear.Windows.Controls
       {
         // This obsolete event is queued to the dispatcher when called off the UI thread, just like
         // OnScrollChanged.
-        Dispatcher.BeginInvoke(DispatcherPriority.Normal, MD, this, e);
+        Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnPageScrolled(e)));
       }
     }
 
@@ -39,12 +39,12 @@ namespace ImageGear.Windows.Controls
 
     protected void OnScrollChanged(ImGearScrollChangedEventArgs e)
     {
-      // Calls from another thread are queued to the dispatcher with the same handler and
-      // arguments, and this method returns at once. The switch below then runs only on the UI
+      // Calls from another thread queue this method to the dispatcher with the same arguments,
+      // and this method returns at once. The switch below then runs only on the UI
       // thread, where scroll bars and canvases can be touched.
       if (!CheckAccess())
       {
-        Dispatcher.BeginInvoke(DispatcherPriority.Normal, ND, this, e);
+        Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnScrollChanged(e)));
         return;
       }
 
@@ -158,7 +158,7 @@ namespace ImageGear.Windows.Controls
         UI(false);
         return;
       }
-      Dispatcher.BeginInvoke(DispatcherPriority.Normal, OD, this, e);
+      Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnMarkAdded(e)));
     }
 
     public event ImGearARTMarkEventHandler MarkZOrderChanged
@@ -176,7 +176,7 @@ namespace ImageGear.Windows.Controls
         UI(true);
         return;
       }
-      Dispatcher.BeginInvoke(DispatcherPriority.Normal, PD, this, e);
+      Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnMarkZOrderChanged(e)));
     }
 
     public event ImGearARTMarkEventHandler MarkRemoved
@@ -194,7 +194,7 @@ namespace ImageGear.Windows.Controls
         UI(false);
         return;
       }
-      Dispatcher.BeginInvoke(DispatcherPriority.Normal, QD, this, e);
+      Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnMarkRemoved(e)));
     }
 
     public event ImGearARTMarkEventHandler MarkSelectionChanged
@@ -212,7 +212,7 @@ namespace ImageGear.Windows.Controls
         UI(true);
         return;
       }
-      Dispatcher.BeginInvoke(DispatcherPriority.Normal, RD, this, e);
+      Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnMarkSelectionChanged(e)));
     }
 
     public event ImGearARTMarkEventHandler MarkChanged
@@ -230,7 +230,7 @@ namespace ImageGear.Windows.Controls
         UI(true);
         return;
       }
-      Dispatcher.BeginInvoke(DispatcherPriority.Normal, SD, this, e);
+      Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnMarkChanged(e)));
     }
 
     public event EventHandler RequerySuggested
@@ -433,7 +433,7 @@ namespace ImageGear.Windows.Controls
           try
           {
             IImGearFormat format = ImGearFileFormats.Detect(stream);
-            if (format.ID != ImGearFormats.UNKNOWN || openingArgs.OpenImages)
+            if (format.ID != ImGearFormats.UNKNOWN)
             {
               if (openingArgs.OpenDocument)
               {
