@@ -24,9 +24,9 @@ namespace ImageGear.Windows.Controls
         /// <summary>
         /// Maps the element's canvas rectangle to image pixels by converting its top-left and
         /// bottom-right corners. With no page or DIB it returns an empty rectangle. The origin is
-        /// the converted first corner, and the sizes are distances between the two converted
-        /// corners. For example, corners that convert to (100,40) and (60,90) give origin (100,40),
-        /// width 40 and height 50.
+        /// the smaller coordinate of the two converted corners on each axis, and the sizes are
+        /// distances between the two converted corners. For example, corners that convert to
+        /// (100,40) and (60,90) give origin (60,40), width 40 and height 50.
         /// </summary>
         private ImGearRectangle CalculateImageCoordsOfImageRectangle(FrameworkElement element)
         {
@@ -49,12 +49,12 @@ namespace ImageGear.Windows.Controls
             // after this call.
             Display.ConvertCoordinates(this, ImGearCoordConvModes.DisplayToImage, CornerPointCoords);
 
-            int imageX1 = (int)Math.Round(CornerPointCoords[0].X);
-            int imageY1 = (int)Math.Round(CornerPointCoords[0].Y);
+            int imageX1 = (int)Math.Round(Math.Min(CornerPointCoords[0].X, CornerPointCoords[1].X));
+            int imageY1 = (int)Math.Round(Math.Min(CornerPointCoords[0].Y, CornerPointCoords[1].Y));
             // Abs keeps width and height non-negative even when the converted corners come out in
             // reverse order.
-            int width = (int)Math.Abs(imageX1 - (int)Math.Round(CornerPointCoords[1].X));
-            int height = (int)Math.Abs(imageY1 - (int)Math.Round(CornerPointCoords[1].Y));
+            int width = (int)Math.Abs((int)Math.Round(CornerPointCoords[0].X) - (int)Math.Round(CornerPointCoords[1].X));
+            int height = (int)Math.Abs((int)Math.Round(CornerPointCoords[0].Y) - (int)Math.Round(CornerPointCoords[1].Y));
 
             return new ImGearRectangle(imageX1, imageY1, width, height);
         }
@@ -539,6 +539,11 @@ namespace ImageGear.Windows.Controls
                 case ImGearMouseTool.RectangleZoom:
                     {
                         if ((MouseToolSettings == null) || (MouseToolSettings.RectangleZoom == null))
+                        {
+                            return;
+                        }
+
+                        if (false == P)
                         {
                             return;
                         }
