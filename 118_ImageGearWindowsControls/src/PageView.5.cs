@@ -23,6 +23,23 @@ namespace ImageGear.Windows.Controls
             // Command state is refreshed before the null check, so commands are re-evaluated even
             // when the display is cleared and nothing else below runs.
             pageView.OnRequerySuggested(EventArgs.Empty);
+            if (e.OldValue != null)
+            {
+                ImGearPresentationPageDisplay oldDisplay = (ImGearPresentationPageDisplay)e.OldValue;
+                oldDisplay.PageScrolled -= pageView.Display_PageScrolled;
+                oldDisplay.ScrollChanged -= pageView.Display_ScrollChanged;
+                oldDisplay.PageZoomed -= pageView.Display_PageZoomed;
+                oldDisplay.LUTUpdated -= pageView.Display_LUTUpdated;
+                ImGearARTPage oldPage = oldDisplay.ARTPage as ImGearARTPage;
+                if (oldPage != null)
+                {
+                    oldPage.MarkChanged -= new ImGearARTMarkEventHandler(pageView.PageView_MarkChanged);
+                    oldPage.MarkAdded -= new ImGearARTMarkEventHandler(pageView.PageView_MarkAdded);
+                    oldPage.MarkRemoved -= new ImGearARTMarkEventHandler(pageView.PageView_MarkRemoved);
+                    oldPage.MarkZOrderChanged -= new ImGearARTMarkEventHandler(pageView.PageView_MarkZOrderChanged);
+                    oldPage.MarkSelectionChanged -= new ImGearARTMarkEventHandler(pageView.PageView_MarkSelectionChanged);
+                }
+            }
             if (e.NewValue == null)
                 return;
             ImGearPageDisplay display = null;
