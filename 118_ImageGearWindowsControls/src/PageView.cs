@@ -596,7 +596,7 @@ namespace ImageGear.Windows.Controls
             // handler is unhooked so it no longer holds this control's page.
             if (this.pageViewMagnifier != null)
             {
-                if (ElementCanvas.Children.Contains(this.pageViewMagnifier))
+                if (ElementCanvas != null && ElementCanvas.Children.Contains(this.pageViewMagnifier))
                 {
                     ElementCanvas.Children.Remove(this.pageViewMagnifier);
                 }
@@ -807,7 +807,7 @@ namespace ImageGear.Windows.Controls
                 OnScrollChanged();
             }
             else
-                this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, PageZoomedEvent, this, e);
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnPageZoomed(e)));
         }
 
         /// <summary>
