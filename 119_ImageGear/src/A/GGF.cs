@@ -495,12 +495,15 @@ namespace A
                 }
             }
 
+            bool wasCreating = currentOperation is VEF;
+            ImGearARTMarkType endedMarkType = this.Q.CH;
+
             EndOperation(true);
             I(x, y);
 
             if ((this.Q.CG() == true &&
-                this.Q.CH != ImGearARTMarkType.PolyRuler) ||
-                !(currentOperation is VEF))
+                endedMarkType != ImGearARTMarkType.PolyRuler) ||
+                !wasCreating)
             {
                 this.Q.JF(updateAll);
             }
