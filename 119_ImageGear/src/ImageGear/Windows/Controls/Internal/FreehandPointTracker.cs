@@ -144,22 +144,22 @@ namespace ImageGear.Windows.Controls.Internal
                         // This assumes the mark's SelectionPoints line up one to one with this
                         // tracker's points.
                         int count = ((ImGearARTPolyline)mark).SelectionPoints.Count;
-                        ((ImGearARTPolyline)mark).RemovePoints(index, count - index);
+                        ((ImGearARTPolyline)mark).RemovePoints(index + 1, count - index - 1);
                     }
                     else if (type == PolygonMarkType)
                     {
                         int count2 = ((ImGearARTPolygon)mark).SelectionPoints.Count;
-                        ((ImGearARTPolygon)mark).RemovePoints(index, count2 - index);
+                        ((ImGearARTPolygon)mark).RemovePoints(index + 1, count2 - index - 1);
                     }
                     else if (type == CurveMarkType)
                     {
                         int count3 = ((ImGearARTCurve)mark).SelectionPoints.Count;
-                        ((ImGearARTCurve)mark).RemovePoints(index, count3 - index);
+                        ((ImGearARTCurve)mark).RemovePoints(index + 1, count3 - index - 1);
                     }
                     else if (type == PolyRulerMarkType)
                     {
                         int count4 = ((ImGearARTPolyRuler)mark).SelectionPoints.Count;
-                        ((ImGearARTPolyRuler)mark).RemovePoints(index, count4 - index);
+                        ((ImGearARTPolyRuler)mark).RemovePoints(index + 1, count4 - index - 1);
                     }
                 }
                 ImageGear.Core.ImGearPoint[] array = new ImageGear.Core.ImGearPoint[index + 1];
