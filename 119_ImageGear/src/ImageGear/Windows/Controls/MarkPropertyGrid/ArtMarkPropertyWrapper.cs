@@ -189,7 +189,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid {
 
             //For SharePoint(“Inch (in)")
             if (String.Compare(unitName, "Inch (in)", StringComparison.OrdinalIgnoreCase) == 0) {
-                return ImGearARTMeasurementUnit.Foot;
+                return ImGearARTMeasurementUnit.Inch;
             }
 
 
