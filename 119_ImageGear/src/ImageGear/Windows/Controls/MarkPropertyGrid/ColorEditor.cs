@@ -215,8 +215,12 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
          if (e.PropertyName == "Value")
             if ((Color)currentValue != (Color)Property.Value)
             {
+               bool wasInitialized = initialized;
+               initialized = false;
                currentValue = Property.Value;
                GetValue();
+               currentValue = Property.Value;
+               initialized = wasInitialized;
             }
       }
 
