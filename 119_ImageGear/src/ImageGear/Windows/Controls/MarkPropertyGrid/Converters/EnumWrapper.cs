@@ -19,7 +19,7 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
 
     /// <summary>
     /// Hashing and equality use only Value, never Name, so Value must not be null. Equals compares
-    /// Value directly against obj.
+    /// Value against another wrapper's Value, or directly against obj otherwise.
     /// </summary>
     public override int GetHashCode()
     {
@@ -28,7 +28,8 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
 
     public override bool Equals(object obj)
     {
-      return Value.Equals(obj);
+      var other = obj as EnumWrapper;
+      return Value.Equals(other != null ? other.Value : obj);
     }
   }
 }
