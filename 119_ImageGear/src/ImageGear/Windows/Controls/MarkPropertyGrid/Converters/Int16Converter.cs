@@ -30,9 +30,9 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
 
         internal override string ToString(object value, NumberFormatInfo formatInfo)
         {
-            // "N0" adds group separators and no decimals, e.g. 12345 gives "12,345" with a comma
-            // separator.
-            return ((Int16)value).ToString("N0", formatInfo);
+            // "G" writes plain digits with no group separators, e.g. 12345 gives "12345", so the
+            // text can be parsed back.
+            return ((Int16)value).ToString("G", formatInfo);
         }
 
         internal override Type TargetType
