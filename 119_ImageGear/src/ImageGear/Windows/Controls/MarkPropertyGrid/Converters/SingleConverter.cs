@@ -34,9 +34,9 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid.Converters
         internal override string ToString(object value, NumberFormatInfo formatInfo)
         {
             float val = (float)value;
-            // The "E" format is always exponential notation with six decimals. For example, 1.5f
-            // gives "1.500000E+000".
-            return val.ToString("E", formatInfo);
+            // The "R" format gives the shortest string that parses back to the same value. For
+            // example, 1.5f gives "1.5".
+            return val.ToString("R", formatInfo);
         }
         internal override bool AllowHex
         {
