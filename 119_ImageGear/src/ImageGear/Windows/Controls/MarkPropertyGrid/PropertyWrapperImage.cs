@@ -340,6 +340,8 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
             {
                 // Clears both image sources first, so whichever branch runs next leaves the mark
                 // with at most one source.
+                ImGearPage previousPage = this.mark.Page;
+                string previousFileName = this.mark.FileName;
                 this.mark.Page = null;
                 this.mark.FileName = string.Empty;
 
@@ -361,12 +363,16 @@ namespace ImageGear.Windows.Controls.MarkPropertyGrid
                                     // Only the first page, index 0, of a multi-page file is
                                     // loaded.
                                     ImGearPage p = ImGearFileFormats.LoadPage(input, 0);
-                                    // If loading throws, the exception is swallowed and the mark
-                                    // is left with neither a page nor a file name.
+                                    // If loading throws, the mark's previous page and file
+                                    // name are put back and the error is passed on, so the
+                                    // grid's row reports it through ValueError.
                                     this.mark.Page = p;
                                 }
                                 catch (Exception)
                                 {
+                                    this.mark.Page = previousPage;
+                                    this.mark.FileName = previousFileName;
+                                    throw;
                                 }
                             }
                         }
