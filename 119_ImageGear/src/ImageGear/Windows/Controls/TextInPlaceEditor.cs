@@ -98,7 +98,7 @@ namespace  ImageGear.Windows.Controls
 
             // Image units per view pixel. For example, 200 image rows shown in 100 pixels give 2,
             // so a 4-unit border is drawn 2 pixels wide.
-            double zoomFactor = textBounds.Height / height;
+            double zoomFactor = Math.Abs(textBounds.Height) / height;
 
             this.grid = new Grid();
             // The grid adds a 5-pixel margin on each side so the grips stay visible. The popup
@@ -233,7 +233,7 @@ namespace  ImageGear.Windows.Controls
             }
 
             // Image units per view pixel, used to scale the border width.
-            double zoomFactor = noteBounds.Height / viewHeight;
+            double zoomFactor = Math.Abs(noteBounds.Height) / viewHeight;
 
             Grid container = new Grid();
             container.Width = viewWidth + MARGIN_FOR_GRIP * 2;
