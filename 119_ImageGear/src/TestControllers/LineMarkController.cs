@@ -98,9 +98,9 @@ namespace TestControllers {
         /// <param name="createMarkData">State and other potentially useful info about the drag.</param>
         /// <returns>True, if mark creation can continue, otherwise false.</returns>
         public override bool CanCreateMark(IEnumerable<ImGearPoint> points, ImGearAnnotatorCreateMarkData createMarkData) {
-            // Creation is always allowed, even with fewer than two points. DrawInProgressMark
+            // Creation is allowed once at least two points exist. DrawInProgressMark
             // indexes the first two points.
-            return true;
+            return CreatePointsArray(points).Length >= 2;
         }
 
         #endregion
