@@ -735,6 +735,8 @@ namespace ImageGear.Windows.Controls {
                     if (disposing && _backgroundWorker != null)
                     {
                         _backgroundWorker.CancelAsync();
+                        _backgroundWorker.Dispose();
+                        _autoResetEvent.Close();
                     }
                 }
                 finally
@@ -760,9 +762,9 @@ namespace ImageGear.Windows.Controls {
             ImGearMprController controller
                 = d as ImGearMprController;
 
-            // Rejects indexes at or past PageCount, and any change made before SetPages has
-            // supplied pages.
-            if (controller.Pages == null || ((int)e.NewValue) >= controller.PageCount)
+            // Rejects negative indexes, indexes at or past PageCount, and any change made before
+            // SetPages has supplied pages.
+            if (controller.Pages == null || ((int)e.NewValue) < 0 || ((int)e.NewValue) >= controller.PageCount)
             {
                 throw new IndexOutOfRangeException("Required view type is not valid.");
             }
@@ -846,6 +848,10 @@ namespace ImageGear.Windows.Controls {
 
         private void _backgroundWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null && !this._isDisposed)
+            {
+                _backgroundWorker.RunWorkerAsync();
+            }
         }
 
         private void UpdateDisplay(ART_MPRLine_Mark mark, ImGearRasterPage markImage)
