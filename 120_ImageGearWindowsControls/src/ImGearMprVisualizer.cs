@@ -245,12 +245,11 @@ namespace ImageGear.Windows.Controls
 
             if (ActiveController != null)
             {
-                // Middle of the page range, as an offset from its start. Min 0 and Max 99 give
-                // (100 - 0) / 2 = 50. Min 10 and Max 19 give 5, which the clamp below raises to
-                // 10.
-                int pageNumber = (ActiveController.MaximumPageNumber + 1 - ActiveController.MinimumPageNumber) / 2;
+                // Middle of the page range, its start plus half its length. Min 0 and Max 99 give
+                // 0 + (100 - 0) / 2 = 50. Min 10 and Max 19 give 10 + 5 = 15.
+                int pageNumber = ActiveController.MinimumPageNumber + (ActiveController.MaximumPageNumber + 1 - ActiveController.MinimumPageNumber) / 2;
                 // Clamps into [MinimumPageNumber, MaximumPageNumber], so the result is always a
-                // valid page even when the offset falls below the minimum.
+                // valid page.
                 pageNumber = Math.Min(Math.Max(pageNumber, ActiveController.MinimumPageNumber), ActiveController.MaximumPageNumber);
 
                 // Assigning an unchanged PageNumber would raise no change, so the notification is
@@ -683,9 +682,9 @@ namespace ImageGear.Windows.Controls
             // Every call overwrites the stored time, so each click is measured against the click
             // just before it, whichever view received it.
             m_lastTime = DateTime.UtcNow;
-            // Returns true only when no more than 300 ms have passed since the previous click.
-            // With the constructor's timestamp, a click within 300 ms of construction also counts.
-            if ((m_lastTime - tempLastTime).TotalMilliseconds > 300)
+            // Returns true only when more than 300 ms have passed since the previous click.
+            // With the constructor's timestamp, a click within 300 ms of construction does not count.
+            if ((m_lastTime - tempLastTime).TotalMilliseconds <= 300)
                 return false;
 
             return true;
