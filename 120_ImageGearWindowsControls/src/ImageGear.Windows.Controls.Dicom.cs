@@ -32,9 +32,9 @@ namespace ImageGear.Windows.Controls
 			ImGearDoublePoint[] points = new ImGearDoublePoint[lineMark.SelectionPoints.Count];
 			for (int i = 0; i < points.Length; i++)
 				points[i] = presentationState.ConvertMarkToDevicePoint(new ImGearDoublePoint(lineMark.SelectionPoints[i].X, lineMark.SelectionPoints[i].Y));
-			// Both ends are shifted 2 device pixels right and down. The circles and the line share
-			// these shifted points.
-			ImGearPoint[] pen1 = new ImGearPoint[2] { new ImGearPoint((int)points[0].X + 2, (int)points[0].Y + 2), new ImGearPoint((int)points[1].X + 2, (int)points[1].Y + 2) };
+			// Both ends are drawn at their device positions. The circles and the line share
+			// these points.
+			ImGearPoint[] pen1 = new ImGearPoint[2] { new ImGearPoint((int)points[0].X, (int)points[0].Y), new ImGearPoint((int)points[1].X, (int)points[1].Y) };
 			DrawOnBoxPoints(pen1, presentationState, lineMark);
 			DrawOnLines(pen1, presentationState, lineMark);
         }
