@@ -546,6 +546,8 @@ namespace ImageGear.Windows.Forms
             // Figure out appropriate thumbnail size, i.e. size of this image, but
             // we need to recalculate size of the image considering device resolution
             Graphics graphics = this.CreateGraphics();
+            try
+            {
             // Non-positive resolutions count as 1. ratio is the smaller of the two fit factors, so
             // the thumbnail keeps its proportions inside the 240x194 box. For example, a 1000x500
             // page with equal resolutions on both axes becomes 240x120. Each side is kept at least
@@ -562,10 +564,17 @@ namespace ImageGear.Windows.Forms
             // Read current page and create thumbnail
             pagePreviewBox.BackColor = Color.Gray;
             // The thumbnail is rendered at this form's screen DPI.
+            System.Drawing.Image oldImage = pagePreviewBox.Image;
             pagePreviewBox.Image = IGThumbnail.Create(page, (int)width, (int)height,
                                                       pagePreviewBox.BackColor,
                                                      (int)graphics.DpiX, (int)graphics.DpiY);
-            graphics.Dispose();
+            if (oldImage != null)
+              oldImage.Dispose();
+            }
+            finally
+            {
+              graphics.Dispose();
+            }
 
             // Set last, so an exception above leaves the page counted as not shown.
             currPageNumber = pageNumber;
@@ -573,8 +582,11 @@ namespace ImageGear.Windows.Forms
         }
         catch
         {
+          System.Drawing.Image oldImage = pagePreviewBox.Image;
           pagePreviewBox.Image = null;
-          pageResolution.Text = pageBitDepth.Text = pageChannelDepths.Text = pageColorSpace.Text = pageSize.Text = "Failed to retrieve";
+          if (oldImage != null)
+            oldImage.Dispose();
+          pageResolution.Text = pageBitDepth.Text = pageChannelDepths.Text = pageColorSpace.Text = pageSize.Text = pageCompression.Text = pageResolutionCount.Text = pageColorProfile.Text = "Failed to retrieve";
         }
       }  
     }
@@ -652,7 +664,7 @@ namespace ImageGear.Windows.Forms
       // Next block is description block
       position = nextTagOffset;
       // Check if we are in profile data body range
-      if ((position + nextTagSize) >= ProfileData.Length)
+      if ((position + nextTagSize) > ProfileData.Length)
         return "Error reading profile.";
       // Read tag signature and switch to appropriate handler
       string description = null;
@@ -669,6 +681,8 @@ namespace ImageGear.Windows.Forms
           position += 4;
           uint descriptionLength = IGConverter.ToUInt32(ProfileData, (int)position, IGByteOrder.BigEndian);
           position += 4;
+          if ((long)position + descriptionLength > (long)nextTagOffset + nextTagSize || (long)position + descriptionLength > ProfileData.Length)
+            return "Error reading profile.";
           description = Encoding.Default.GetString(ProfileData, (int)position, (int)descriptionLength);
           break;
         }
