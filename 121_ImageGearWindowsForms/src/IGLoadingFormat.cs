@@ -21,13 +21,18 @@ namespace ImageGear.Windows.Forms
 		/// </summary>
 		public int CompareTo(Object obj)
 		{
+			IGLoadingFormat other = (IGLoadingFormat)obj;
 			if (this.ID == ImGearFormats.None)
 			{
-				return -1;
+				return (other.ID == ImGearFormats.None) ? 0 : -1;
+			}
+			else if (other.ID == ImGearFormats.None)
+			{
+				return 1;
 			}
 			else
 			{
-				return this.Filter.CompareTo(((IGLoadingFormat)obj).Filter);
+				return this.Filter.CompareTo(other.Filter);
 			}
 		}
 

@@ -101,6 +101,37 @@ namespace ImageGear.Windows.Forms.Tests
         }
 
         [Fact]
+        public void LoadPageBoxDetectsTheFormatWhenNoneIsPicked()
+        {
+            RegisterFormats();
+            string path = Path.GetTempFileName();
+            try
+            {
+                using (FileStream stream = File.Create(path))
+                {
+                    ImGearFileFormats.SavePage(PageViewTests.MakePage(255, 255), stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
+                }
+                EventHandler idle = null;
+                idle = (sender, e) =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Load Page");
+                    if (box == null)
+                        return;
+                    Application.Idle -= idle;
+                    Descendants(box).OfType<TextBox>().First().Text = path;
+                    ((Button)box.AcceptButton).PerformClick();
+                };
+                Application.Idle += idle;
+                ImGearPage page = ImGearWinForms.LoadPage(null);
+                Assert.Equal(40, page.DIB.Width);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void FileInfoBoxDescribesTheFileAndItsPage()
         {
             RegisterFormats();
