@@ -19,9 +19,10 @@ namespace ImageGear.Windows.Forms
 		/// </summary>
 		public int CompareTo(Object obj)
 		{
-			if (this.ID == ImGearSavingFormats.Unknown)
+			ImGearSavingFormats otherID = ((IGSavingFormat)obj).ID;
+			if (this.ID == ImGearSavingFormats.Unknown || otherID == ImGearSavingFormats.Unknown)
 			{
-				return -1;
+				return (this.ID == otherID) ? 0 : ((this.ID == ImGearSavingFormats.Unknown) ? -1 : 1);
 			}
 			else
 			{
