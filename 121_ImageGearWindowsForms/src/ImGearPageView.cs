@@ -77,6 +77,8 @@ namespace ImageGear.Windows.Forms
 			}
 			set
 			{
+				if (pageDisplay != null)
+					pageDisplay.ScrollChanged -= new ImageGear.Display.ImGearScrollChangedEventHandler(pageDisplay_ScrollChanged);
 				pageDisplay = value;
                 if (pageDisplay != null)
                 {
@@ -607,8 +609,9 @@ namespace ImageGear.Windows.Forms
                         int hScroll = hScrollBarSize.Height;
                         int vScroll = vScrollBarSize.Width;
 
-                        e.Graphics.FillRectangle(new SolidBrush(BackColor), hScrollBarSize.Width, vScrollBarSize.Height,
-                            hScrollBarSize.Height, vScrollBarSize.Width);
+                        using (SolidBrush brush = new SolidBrush(BackColor))
+                            e.Graphics.FillRectangle(brush, hScrollBarSize.Width, vScrollBarSize.Height,
+                                hScrollBarSize.Height, vScrollBarSize.Width);
                     }
 
                     // Callers draw last, on top of the page. The registered callback runs before
@@ -622,7 +625,8 @@ namespace ImageGear.Windows.Forms
                 else
                 {
                     this.SetStyle(ControlStyles.Opaque, false);
-                    e.Graphics.FillRectangle(new SolidBrush(BackColor), 0, 0, Width, Height);
+                    using (SolidBrush brush = new SolidBrush(BackColor))
+                        e.Graphics.FillRectangle(brush, 0, 0, Width, Height);
                     base.OnPaint(e);
                 }
 			}
