@@ -534,13 +534,16 @@ namespace ImageGear.Windows.Forms.Thumbnails
 							}
 						}
 					}
-					SortItems(sort);
+					if ( this.InvokeRequired ) { this.Invoke( (MethodInvoker)delegate { SortItems(sort); } ); }
+					else { SortItems(sort); }
 				}
 			} catch {} 
 		}
 
 		private ImGearLoadingSelection MakeSelection(string fileName)
 		{
+			try
+			{
 			using ( FileStream inputStream = new ImGearLocalFile( fileName ).OpenToRead() )
 			{
 				IImGearFormat format = null;
@@ -561,6 +564,8 @@ namespace ImageGear.Windows.Forms.Thumbnails
 					return loadSelection;
 				}
 			}
+			}
+			catch ( Exception ) {}
 			return null;
 		}
 
@@ -573,6 +578,7 @@ namespace ImageGear.Windows.Forms.Thumbnails
 				// null takes the item off the panel.
 				OnItemBeforeDelete( this, new ImGearThumbnailItemEventArgs(item) );
 				item.Parent = null;
+				item.Dispose();
 			}
 			items.Clear();
 			SetItemLocation();
@@ -584,6 +590,7 @@ namespace ImageGear.Windows.Forms.Thumbnails
 			OnItemBeforeDelete( this, new ImGearThumbnailItemEventArgs(item) );
 			item.Parent = null;
 			items.Remove(item);
+			item.Dispose();
 			SetItemLocation();
 		}
 
@@ -1087,6 +1094,7 @@ namespace ImageGear.Windows.Forms.Thumbnails
 					isDrop = true;
 					
 					System.Windows.Forms.DataObject picturesData = FilesToClipboard( false, itemsToDrag );
+					if ( picturesData == null ) { isDrop = false; }
 					if ( picturesData != null )
 					{
 						DragDropEffects effect = control.DoDragDrop( picturesData, DragDropEffects.Copy | DragDropEffects.Move );
@@ -1098,6 +1106,7 @@ namespace ImageGear.Windows.Forms.Thumbnails
 							// ItemBeforeDelete is not raised for them.
 							foreach( ImGearThumbnailItem item in itemsToDrag )
 							{
+								if ( item == null || item.Source == null || item.Source.File == null ) { continue; }
 								item.Parent = null;
 								allItems.Remove( item );
 							}
