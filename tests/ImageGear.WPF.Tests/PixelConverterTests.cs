@@ -26,5 +26,20 @@ namespace ImageGear.WPF.Tests
 			for (int i = 0; i < pixels.Length; i++)
 				Assert.Equal(pixels[i], unpacked[i, 0]);
 		}
+
+		[Fact]
+		public void SixteenBitPixelsKeepTheirLeadingChannels()
+		{
+			ImGearPixelArray rgba = new ImGearPixelArray(2, 4, 16);
+			for (int i = 0; i < 2; i++)
+				for (int j = 0; j < 4; j++)
+					rgba[i, j] = 1000 * (i + 1) + j;
+
+			ImGearPixelArray rgb = new ImGearPixelArray(2, 3, 16);
+			new ChannelCountPixelConverter(4, 3, 16).ConvertPixels(rgba, rgb, 2);
+			for (int i = 0; i < 2; i++)
+				for (int j = 0; j < 3; j++)
+					Assert.Equal(1000 * (i + 1) + j, rgb[i, j]);
+		}
 	}
 }

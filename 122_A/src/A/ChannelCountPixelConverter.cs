@@ -37,15 +37,14 @@ namespace A
         }
 
         /// <summary>
-        /// Copies the leading min(source, target) byte-count channels of each pixel. For example, 4
-        /// channels down to 3 at 8 bits copies 3 per pixel and drops the fourth. The byte count
-        /// equals the channel count only when channels are 8 bits wide. Any extra target channels
-        /// keep whatever the newly allocated buffer holds.
+        /// Copies the leading min(source, target) channels of each pixel. For example, 4
+        /// channels down to 3 at 8 bits copies 3 per pixel and drops the fourth. Any extra target
+        /// channels keep whatever the newly allocated buffer holds.
         /// </summary>
         private void CopyChannels(uint pixelCount)
         {
-            uint sourceBytes = this.sourceBitsPerPixel >> 3;
-            uint targetBytes = this.targetBitsPerPixel >> 3;
+            uint sourceBytes = this.sourceBitsPerPixel / this.bitsPerChannel;
+            uint targetBytes = this.targetBitsPerPixel / this.bitsPerChannel;
             uint copyCount = Math.Min(sourceBytes, targetBytes);
             for (int i = 0; i < pixelCount; i++)
             {
