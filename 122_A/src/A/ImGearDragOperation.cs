@@ -134,6 +134,7 @@ namespace A
                             return true;
                         }
                     }
+                    m_bDragging = false;
                 }
             }
             return false;
