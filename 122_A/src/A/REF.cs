@@ -277,7 +277,7 @@ namespace A
                 // at 0. REPLACE then throws, and other modes write only the new frame.
                 try
                 {
-                    WmpBitmapDecoder decoder = new WmpBitmapDecoder(stream.OB, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.Default);
+                    WmpBitmapDecoder decoder = new WmpBitmapDecoder(stream.OB, BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad);
                     frameCount = decoder.Frames.Count;
                     for (int i = 0; i < frameCount; i++)
                     {
@@ -333,17 +333,34 @@ namespace A
         {
             MemoryStream containerStream = new MemoryStream();
             Package package = Package.Open(containerStream, FileMode.Create, FileAccess.ReadWrite);
-            Uri packageUri = new Uri(YEF.B(0x1ac9));
-            // The package is registered only while the ColorContext is created from the URI, then
-            // unregistered. A second call while it is registered would collide on the same URI.
-            PackageStore.AddPackage(packageUri, package);
-            Uri partUri = new Uri(YEF.B(0x1ada), UriKind.Relative);
-            PackagePart part = package.CreatePart(partUri, YEF.B(0x1af3));
-            part.GetStream().Write(profileData, 0, profileData.Length);
-            Uri profileUri = PackUriHelper.Create(packageUri, part.Uri);
-            ColorContext context = new ColorContext(profileUri);
-            PackageStore.RemovePackage(packageUri);
-            return context;
+            try
+            {
+                Uri packageUri = new Uri(YEF.B(0x1ac9));
+                // The package is registered only while the ColorContext is created from the URI, then
+                // unregistered. A second call while it is registered would collide on the same URI.
+                PackageStore.AddPackage(packageUri, package);
+                try
+                {
+                    Uri partUri = new Uri(YEF.B(0x1ada), UriKind.Relative);
+                    PackagePart part = package.CreatePart(partUri, YEF.B(0x1af3));
+                    using (Stream partStream = part.GetStream())
+                    {
+                        partStream.Write(profileData, 0, profileData.Length);
+                    }
+                    Uri profileUri = PackUriHelper.Create(packageUri, part.Uri);
+                    ColorContext context = new ColorContext(profileUri);
+                    return context;
+                }
+                finally
+                {
+                    PackageStore.RemovePackage(packageUri);
+                }
+            }
+            finally
+            {
+                package.Close();
+                containerStream.Close();
+            }
         }
 
         /// <summary>
