@@ -139,7 +139,7 @@ namespace A
 
 					}
 
-					// Stays 0 when no whitelisted type has A equal to 1024, which clamps the
+					// Stays 0 when no whitelisted type has the requested A, which clamps the
 					// request to B = 0.
 					int maxbpp = 0;
 
@@ -147,7 +147,7 @@ namespace A
 					int i = WhitelistedWicTraits.Length;
 					while (i-- > 0)
 					{
-						if (1024 == (int)WhitelistedWicTraits[i].GearType.A)
+						if ((int)imtype.A == (int)WhitelistedWicTraits[i].GearType.A)
 						{
 							maxbpp = System.Math.Max(maxbpp, WhitelistedWicTraits[i].GearType.B);
 						}
