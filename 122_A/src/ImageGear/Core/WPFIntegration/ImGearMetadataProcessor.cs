@@ -124,8 +124,8 @@ namespace ImageGear.Core.WPFIntegration
                     //fix record number, convert it to ushort
                     short[] newValue = new short[1];
                     byte[] b = (byte[])((ImGearMetadataLeaf)node).Data;
-                    // Example: bytes {1, 2} give 2 + 1 * 255 = 257.
-                    newValue[0] = (short)(b[1] + b[0] * 255);
+                    // Example: bytes {1, 2} give 2 + 1 * 256 = 258.
+                    newValue[0] = (short)(b[1] + b[0] * 256);
                     ((ImGearMetadataLeaf)node).Data = newValue;
                     ((ImGearMetadataLeaf)node).NativeType = ImGearNativeDataTypes.ushortType;
                 }
@@ -193,9 +193,9 @@ namespace ImageGear.Core.WPFIntegration
                                 //fix record number, convert it back to byte[]
                                 short[] b = (short[])((ImGearMetadataLeaf)node1).Data;
                                 byte[] newValue = new byte[2];
-                                // Example: 257 gives a low byte of 257 % 255 = 2 and a high byte
-                                // of 257 >> 8 = 1.
-                                newValue[1] = (byte)(b[0] % 255);                                
+                                // Example: 258 gives a low byte of 258 % 256 = 2 and a high byte
+                                // of 258 >> 8 = 1.
+                                newValue[1] = (byte)(b[0] % 256);                                
                                 newValue[0] = (byte)(b[0] >> 8);
                                 ((ImGearMetadataLeaf)node1).Data = newValue;
                             }
@@ -213,7 +213,7 @@ namespace ImageGear.Core.WPFIntegration
             //refill tree
             for (int i = 0; i < datasetCount; i++)
             {
-                ImGearMetadataLeaf node = (ImGearMetadataLeaf)newMeta.Children[0];
+                ImGearMetadataNode node = (ImGearMetadataNode)newMeta.Children[0];
                 newMeta.Children.RemoveAt(0);
                 destMeta.Children.Add(node);
             }
@@ -267,7 +267,7 @@ namespace ImageGear.Core.WPFIntegration
                     else if (node is ImGearMetadataLeaf) //Metadata fild
                     {
                         // On failure null is written at the query instead. An exception from that
-                        // second SetQuery is not caught.
+                        // second SetQuery is ignored.
                         try
                         {
                             //ignore settings for MD and XMP
@@ -278,7 +278,13 @@ namespace ImageGear.Core.WPFIntegration
                         {
                             string msg = exp.Message;
 
-                            destMetadata.SetQuery(fullDestQuery, null);
+                            try
+                            {
+                                destMetadata.SetQuery(fullDestQuery, null);
+                            }
+                            catch (System.Exception)
+                            {
+                            }
                         }
                     };
                 }
