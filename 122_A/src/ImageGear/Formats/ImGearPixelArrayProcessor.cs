@@ -220,7 +220,7 @@ namespace ImageGear.Formats
         {
             uint srcBytesPerPixel = m_srcBitsPerPixel >> 3;
             uint destBytesPerPixel = m_destBitsPerPixel >> 3;
-            uint channels = System.Math.Min(srcBytesPerPixel, destBytesPerPixel);
+            uint channels = System.Math.Min(m_srcBitsPerPixel / m_depth, m_destBitsPerPixel / m_depth);
 
             //copy the channels both formats have
             for (int i = 0; i < width; i++)
@@ -276,7 +276,8 @@ namespace ImageGear.Formats
                     byte data = (byte)m_srcData[i, 0];
                     for (int j = 0; j < 8; j++)
                     {
-                        m_destData[i * 8 + 7 - j, 0] = (data % 2 == 1) ? 1 : 0;
+                        if (i * 8 + 7 - j < width)
+                            m_destData[i * 8 + 7 - j, 0] = (data % 2 == 1) ? 1 : 0;
                         data >>= 1;
                     }
                 }
@@ -287,9 +288,12 @@ namespace ImageGear.Formats
                 for (int i = 0; i < lineStep; i++)
                 {
                     byte data = (byte)m_srcData[i, 0];
-                    m_destData[i * 4 + 3, 0] = data & 3;
-                    m_destData[i * 4 + 2, 0] = (data & 12) >> 2;
-                    m_destData[i * 4 + 1, 0] = (data & 48) >> 4;
+                    if (i * 4 + 3 < width)
+                        m_destData[i * 4 + 3, 0] = data & 3;
+                    if (i * 4 + 2 < width)
+                        m_destData[i * 4 + 2, 0] = (data & 12) >> 2;
+                    if (i * 4 + 1 < width)
+                        m_destData[i * 4 + 1, 0] = (data & 48) >> 4;
                     m_destData[i * 4, 0] = (data & 192) >> 6;
                 }
             }
@@ -301,7 +305,8 @@ namespace ImageGear.Formats
                 for (int i = 0; i < lineStep; i++)
                 {
                     byte data = (byte)m_srcData[i, 0];
-                    m_destData[i * 2 + 1, 0] = data & 15;
+                    if (i * 2 + 1 < width)
+                        m_destData[i * 2 + 1, 0] = data & 15;
                     m_destData[i * 2, 0] = (data & 240) >> 4;
                 }
             }
@@ -390,7 +395,7 @@ namespace ImageGear.Formats
                 {
                     // The first pixel of each group goes into the top two bits, mirroring
                     // UnpackPixels.
-                    m_destData[i, 0] = m_srcData[i * 4 + 3, 0] | (m_srcData[i * 4 + 2, 0] << 2) | (m_srcData[i * 4 + 1, 0] << 4) | (m_srcData[i * 4, 0] << 6);
+                    m_destData[i, 0] = (i * 4 + 3 < width ? m_srcData[i * 4 + 3, 0] : 0) | ((i * 4 + 2 < width ? m_srcData[i * 4 + 2, 0] : 0) << 2) | ((i * 4 + 1 < width ? m_srcData[i * 4 + 1, 0] : 0) << 4) | (m_srcData[i * 4, 0] << 6);
                 }
             }
             else if (m_srcBitsPerPixel == 4) //Indexed4 and gray4
@@ -399,7 +404,7 @@ namespace ImageGear.Formats
                 {
                     // The even pixel goes into the high nibble and the odd pixel into the low
                     // nibble.
-                    m_destData[i, 0] = (m_srcData[i * 2 + 1, 0]) | (m_srcData[i * 2, 0] << 4);
+                    m_destData[i, 0] = (i * 2 + 1 < width ? m_srcData[i * 2 + 1, 0] : 0) | (m_srcData[i * 2, 0] << 4);
                 }
             }
         }
