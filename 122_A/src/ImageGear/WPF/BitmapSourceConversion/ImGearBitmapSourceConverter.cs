@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 
 using A;
 
@@ -541,7 +542,15 @@ namespace ImageGear.WPF.BitmapSourceConversion
             {
                 return null;
             }
-            BitmapSource bitmapSource = this.BitmapSourceFromBitmap(thumbnailBitmap);
+            BitmapSource bitmapSource;
+            try
+            {
+                bitmapSource = this.BitmapSourceFromBitmap(thumbnailBitmap);
+            }
+            finally
+            {
+                thumbnailBitmap.Dispose();
+            }
 
             return bitmapSource;
         }
@@ -553,13 +562,25 @@ namespace ImageGear.WPF.BitmapSourceConversion
 		/// <returns></returns>
 		public BitmapSource BitmapSourceFromBitmap(System.Drawing.Bitmap bitmap)
 		{
-			// GetHbitmap creates a GDI handle that nothing here releases.
-			BitmapSource bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-				bitmap.GetHbitmap( ), IntPtr.Zero, Int32Rect.Empty,
-				System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions( ));
+			// GetHbitmap creates a GDI handle that is released once the copy is made.
+			IntPtr hBitmap = bitmap.GetHbitmap( );
+			BitmapSource bitmapSource;
+			try
+			{
+				bitmapSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+					hBitmap, IntPtr.Zero, Int32Rect.Empty,
+					System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions( ));
+			}
+			finally
+			{
+				DeleteObject(hBitmap);
+			}
 
 			return bitmapSource;
 		}
+
+		[DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
 		#endregion
 
 		#region Resize Methods
@@ -622,9 +643,8 @@ namespace ImageGear.WPF.BitmapSourceConversion
 							cy = 1;
 						}
 
-						// The destination is built from the raw product, not from cx and cy. Their
-						// minimum of 1 does not reach it.
-						destination = new ImageGear.Core.ImGearRectangle((int)(sourceWidth*resize), (int)(sourceHeight*resize));
+						// The destination is built from cx and cy, so each side is at least 1.
+						destination = new ImageGear.Core.ImGearRectangle(cx, cy);
 					}
 				}
 			}
