@@ -142,9 +142,16 @@ namespace ImageGear.WPF.Formats
             ImGearSavingModes savingMode, ImGearSaveOptions saveOptions, FormatParameters parameters)
         {
             ImGearXPSDocument imGearDocument = new ImGearXPSDocument();
-            int InsertPageIndex = imGearDocument.InsertPage(0, sourcePage, sourcePage.DIB.Width, sourcePage.DIB.Height);
-            ImGearSaveDocument(imGearDocument, destinationFile, destinationPageIndex, compression, savingMode,
-                              saveOptions, parameters);
+            try
+            {
+                int InsertPageIndex = imGearDocument.InsertPage(0, sourcePage, sourcePage.DIB.Width, sourcePage.DIB.Height);
+                ImGearSaveDocument(imGearDocument, destinationFile, destinationPageIndex, compression, savingMode,
+                                  saveOptions, parameters);
+            }
+            finally
+            {
+                imGearDocument.Dispose();
+            }
 
         }
 
@@ -197,6 +204,10 @@ namespace ImageGear.WPF.Formats
             if ((SavingMode != ImageGear.Formats.ImGearSavingModes.Create) && ImGearIsFileType(File))
             {
                 xpsDoc = new ImGearXPSDocument(File.FileStream);
+            }
+            else if (SavingMode != ImageGear.Formats.ImGearSavingModes.Create)
+            {
+                xpsDoc = ImGearXPSDocument.CreateNew();
             }
 
             ImGearXPSDocument firstDoc = null;
@@ -264,6 +275,10 @@ namespace ImageGear.WPF.Formats
             // The document is written from the start of the stream.
             long oldpos = File.Seek(0, System.IO.SeekOrigin.Begin);
             xpsDoc.SaveAsOOXPS(File);
+            if (xpsDoc != firstDoc)
+                xpsDoc.Dispose();
+            if (firstDoc != document)
+                firstDoc.Dispose();
 
         }
     }
