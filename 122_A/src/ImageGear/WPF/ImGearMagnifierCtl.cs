@@ -183,6 +183,13 @@ namespace ImageGear.WPF
             get { return (ImGearPageView)this.GetValue(SourceViewProperty); }
             set
             {
+                if (this.SourceView != null)
+                {
+                    this.SourceView.MouseMove -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseMove);
+                    this.SourceView.MouseDown -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseDown);
+                    this.SourceView.MouseUp -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseUp);
+                    this.SourceView.SizeChanged -= sourceView_SizeChanged;
+                }
                 if (value != null)
                 {
                     value.MouseMove += new System.Windows.Forms.MouseEventHandler(sourceView_MouseMove);
@@ -192,13 +199,6 @@ namespace ImageGear.WPF
 
                     // Update the zooming if we already have a dest set
                     IndicateNewPosition();
-                }
-                else if (this.SourceView != null)
-                {
-                    this.SourceView.MouseMove -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseMove);
-                    this.SourceView.MouseDown -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseDown);
-                    this.SourceView.MouseUp -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseUp);
-                    this.SourceView.SizeChanged -= sourceView_SizeChanged;
                 }
                 this.SetValue(SourceViewProperty, value);
             }
@@ -381,7 +381,7 @@ namespace ImageGear.WPF
 
             if ((e.Button & System.Windows.Forms.MouseButtons.Left) == System.Windows.Forms.MouseButtons.Left)
             {
-                if (SourceView.Bounds.Contains(new System.Drawing.Point(e.X, e.Y)))
+                if (SourceView.ClientRectangle.Contains(new System.Drawing.Point(e.X, e.Y)))
                 {
                     if (IsPopUp)
                     {
@@ -423,6 +423,9 @@ namespace ImageGear.WPF
                 if (m_zoomView == null)
                 {
                     m_zoomView = new ImGearPageView();
+                }
+                if (m_zoomView.Page != SourceView.Page || m_zoomView.Width != PopupWidth || m_zoomView.Height != PopupHeight)
+                {
                     m_zoomView.Page = SourceView.Page;
                     m_zoomView.Width = PopupWidth;
                     m_zoomView.Height = PopupHeight;
@@ -444,6 +447,7 @@ namespace ImageGear.WPF
             if (bitmap != null)
             {
                 MagnifiedImage = m_conv.BitmapSourceFromBitmap(bitmap);
+                bitmap.Dispose();
             }
         }
 
