@@ -78,25 +78,25 @@ namespace ImageGear.WPF
             {
                 // Subscribes the new view and draws the frame at once so the overview shows the
                 // current position.
-                if (value != null)
-                {
-                    value.MouseMove += new System.Windows.Forms.MouseEventHandler(sourceView_MouseMove);
-                    value.MouseDown += new System.Windows.Forms.MouseEventHandler(sourceView_MouseDown);
-                    value.MouseUp += new System.Windows.Forms.MouseEventHandler(sourceView_MouseUp);
-                    value.Invalidated += new System.Windows.Forms.InvalidateEventHandler(sourceView_Invalidated);
-                    DrawPanSourceWindow();
-                }
-                else if (this.SourceView != null)
+                if (this.SourceView != null)
                 {
                     this.SourceView.MouseMove -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseMove);
                     this.SourceView.MouseDown -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseDown);
                     this.SourceView.MouseUp -= new System.Windows.Forms.MouseEventHandler(sourceView_MouseUp);
                     this.SourceView.Invalidated -= new System.Windows.Forms.InvalidateEventHandler(sourceView_Invalidated);
                 }
+                if (value != null)
+                {
+                    value.MouseMove += new System.Windows.Forms.MouseEventHandler(sourceView_MouseMove);
+                    value.MouseDown += new System.Windows.Forms.MouseEventHandler(sourceView_MouseDown);
+                    value.MouseUp += new System.Windows.Forms.MouseEventHandler(sourceView_MouseUp);
+                    value.Invalidated += new System.Windows.Forms.InvalidateEventHandler(sourceView_Invalidated);
+                }
                
-                  // Stored last, so the handlers above run before the new view is readable through
-                  // the getter.
+                  // Stored before drawing, so the frame is computed from the new view.
                   SetValue(SourceViewProperty, value);
+                  if (value != null)
+                      DrawPanSourceWindow();
             }
         }
 
@@ -279,6 +279,8 @@ namespace ImageGear.WPF
         /// </summary>
         private void MovePanSourceWindow(int x, int y)
         {
+            if (this.SourceView == null)
+                return;
 
             // 
             // Window clicked - translate from window coordinates to
