@@ -541,9 +541,9 @@ namespace ImageGear.WPF
 			{
 				num2 = 0;
 			}
-			// Small items with a large TitleHeight give a zero or negative height here; Size
-			// throws on negative values.
-			float num3 = num - num2;
+			// Small items with a large TitleHeight would give a negative height here; Size
+			// throws on negative values, so the height is kept at zero or more.
+			float num3 = Math.Max(0, num - num2);
 			float num4 = (float)(ItemWidth - 2 * Interior - 2 * BorderWidth);
 			SetValue(ImGearThumbnailCtl.ImageSizeProperty, new Size(num4, num3));
 			// A cell is one item plus its spacing; defaults give 120 x 120.
@@ -875,7 +875,15 @@ namespace ImageGear.WPF
 				foreach (object droppedFile in droppedFiles)
 				{
 					string fileName = droppedFile.ToString();
-					ImageGear.Windows.Forms.ImGearLoadingSelection selection = DetectSelection(fileName);
+					ImageGear.Windows.Forms.ImGearLoadingSelection selection;
+					try
+					{
+						selection = DetectSelection(fileName);
+					}
+					catch
+					{
+						selection = null;
+					}
 					if (selection != null)
 					{
 						AddFile(selection);
@@ -934,6 +942,7 @@ namespace ImageGear.WPF
 			_magnifierPopup.MouseMove += magnifierForm_MouseMove;
 			_magnifierPopup.MouseDown += magnifierForm_MouseDown;
 			_magnifierPopup.MouseLeave += magnifierForm_MouseMove;
+			base.MouseMove -= ImGearThumbnailCtl_MouseMove;
 			base.MouseMove += ImGearThumbnailCtl_MouseMove;
 			_magnifierPopup.CaptureMouse();
 			// The popup is the image area scaled by ZoomFactor; at the default 2.5 the 92 x 52
@@ -1143,7 +1152,15 @@ namespace ImageGear.WPF
 					}
 					foreach (FileInfo file in files)
 					{
-						ImageGear.Windows.Forms.ImGearLoadingSelection selection = DetectSelection(file.FullName);
+						ImageGear.Windows.Forms.ImGearLoadingSelection selection;
+						try
+						{
+							selection = DetectSelection(file.FullName);
+						}
+						catch
+						{
+							continue;
+						}
 						if (selection != null)
 						{
 							_pendingLoads++;
