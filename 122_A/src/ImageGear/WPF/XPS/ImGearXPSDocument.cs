@@ -100,10 +100,11 @@ namespace ImageGear.WPF.XPS
                 if (xpsDoc != null)
                 {
                     FixedDocumentSequence fds = xpsDoc.GetFixedDocumentSequence();
-                    // The sequence is fetched before the package is removed from PackageStore, and
-                    // the count is read from the sequence already obtained.
+                    // The sequence is fetched and the count is read before the package is removed
+                    // from PackageStore.
+                    int pageCount = fds.DocumentPaginator.PageCount;
                     closeXpsDocument(xpsDoc);
-                    return fds.DocumentPaginator.PageCount;
+                    return pageCount;
                 }
                 else
                 {
@@ -141,34 +142,42 @@ namespace ImageGear.WPF.XPS
                 IXpsFixedDocumentSequenceReader sequence = xpsDoc.FixedDocumentSequenceReader;
                 ICollection<IXpsFixedDocumentReader> documents = sequence.FixedDocuments;
                 
-                IEnumerator<IXpsFixedDocumentReader> docRdr = documents.GetEnumerator();
-                
-                // The result of MoveNext is not checked, so a sequence with no fixed documents
-                // fails on Current.
-                bool flag = docRdr.MoveNext();
-                ICollection<IXpsFixedPageReader> pages = docRdr.Current.FixedPages;
-
-                foreach(IXpsFixedPageReader pge in pages)
+                try
                 {
-                    if (pge.PageNumber == pageNumber)
+                    IEnumerator<IXpsFixedDocumentReader> docRdr = documents.GetEnumerator();
+                    
+                    // The result of MoveNext is not checked, so a sequence with no fixed documents
+                    // fails on Current.
+                    bool flag = docRdr.MoveNext();
+                    ICollection<IXpsFixedPageReader> pages = docRdr.Current.FixedPages;
+
+                    foreach(IXpsFixedPageReader pge in pages)
                     {
-                        XpsThumbnail thumb = pge.Thumbnail;
-                        if (thumb != null)
+                        if (pge.PageNumber == pageNumber)
                         {
-                            // The thumbnail part is read through a second package opened on the
-                            // same stream, separate from the one held by xpsDoc.
-                            Package pkgXps = Package.Open(stm);
-                            PackagePart pkp = pkgXps.GetPart(thumb.Uri);
-                            Stream stm2 = pkp.GetStream(FileMode.Open, FileAccess.Read);
-                            page = (ImGearRasterPage)(ImGearFileFormats.LoadPage(stm2, 0));
-                            stm2.Close();
-                            break;
+                            XpsThumbnail thumb = pge.Thumbnail;
+                            if (thumb != null)
+                            {
+                                // The thumbnail part is read through a second package opened on the
+                                // same stream, separate from the one held by xpsDoc.
+                                using (Package pkgXps = Package.Open(stm))
+                                {
+                                    PackagePart pkp = pkgXps.GetPart(thumb.Uri);
+                                    using (Stream stm2 = pkp.GetStream(FileMode.Open, FileAccess.Read))
+                                    {
+                                        page = (ImGearRasterPage)(ImGearFileFormats.LoadPage(stm2, 0));
+                                    }
+                                }
+                                break;
+                            }
                         }
                     }
                 }
-
-                closeXpsDocument(xpsDoc);
-                xpsDoc.Close();
+                finally
+                {
+                    closeXpsDocument(xpsDoc);
+                    xpsDoc.Close();
+                }
             }
             return page;
         }
@@ -194,8 +203,8 @@ namespace ImageGear.WPF.XPS
             getPropertiesFromXPSDocument(m_doc, this.Metadata);
 
             int endIndex = count;
-            // -1 means no upper limit. In the loop, startPage + int.MaxValue overflows to a
-            // negative number for any startPage above 0, and then the loop body never runs.
+            // -1 means no upper limit. The loop compares the offset from startPage, so the bound
+            // does not overflow.
             if (endIndex == -1)
                 endIndex = int.MaxValue;
 
@@ -204,7 +213,7 @@ namespace ImageGear.WPF.XPS
             FixedDocumentSequence fds = m_doc.GetFixedDocumentSequence();
 
             // loading all pages of a document
-            for (int i = startPage; i < startPage + endIndex; ++i)
+            for (int i = startPage; i - startPage < endIndex; ++i)
             {
                 ImGearXPSPage page = (ImGearXPSPage)ImGearXPSPage.FromDocument(fds, i);
                 if (page == null)
@@ -403,26 +412,32 @@ namespace ImageGear.WPF.XPS
             Package pkgXps = Package.Open(stream, FileMode.Create, FileAccess.ReadWrite);
             XpsDocument doc = null;
 
-            //Create new XpsDocument by using the overload with the pre-loaded 
-            //Package and *no* pre-created uri
-            doc = new XpsDocument(pkgXps);
-
-            XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(doc);
-
-            writeDocument(writer, 0, this.m_Pages.Count - 1, 1, false);
-
-            ImGearMetadataHead head = this.Metadata;
-            if (head == null || head.Child == null)
+            try
             {
-                if (m_Pages.Count != 0 && (m_Pages[0].Metadata != null && m_Pages[0].Metadata.Child != null))
-                    head = m_Pages[0].Metadata;
+                //Create new XpsDocument by using the overload with the pre-loaded 
+                //Package and *no* pre-created uri
+                doc = new XpsDocument(pkgXps);
+
+                XpsDocumentWriter writer = XpsDocument.CreateXpsDocumentWriter(doc);
+
+                writeDocument(writer, 0, this.m_Pages.Count - 1, 1, false);
+
+                ImGearMetadataHead head = this.Metadata;
+                if (head == null || head.Child == null)
+                {
+                    if (m_Pages.Count != 0 && (m_Pages[0].Metadata != null && m_Pages[0].Metadata.Child != null))
+                        head = m_Pages[0].Metadata;
+                }
+
+                if (head != null && head.Child != null)
+                    setPropertiesToXPSDocument(head, doc);
             }
-
-            if (head != null && head.Child != null)
-                setPropertiesToXPSDocument(head, doc);
-
-            doc.Close();
-            pkgXps.Close();
+            finally
+            {
+                if (doc != null)
+                    doc.Close();
+                pkgXps.Close();
+            }
         }
 
         /// <summary>
