@@ -145,10 +145,10 @@ namespace ImageGear.WPF.XPS {
                 return;
             }
             // The resolution here is divided by 39.37, the number of inches in a metre, so this
-            // value is taken as pixels per metre and turned into dots per inch. Subtracting 0.5
-            // before truncation rounds down; 3779.5 gives 95.99, which truncates to 95, not 96.
-            int dpiX = (int)((renderParams.O.P - 0.5) / 39.37);
-            int dpiY = (int)((renderParams.O.Q - 0.5) / 39.37);
+            // value is taken as pixels per metre and turned into dots per inch. Adding 0.5 after
+            // the division rounds to the nearest whole dpi; 3780 gives 96.01, which becomes 96.
+            int dpiX = (int)(renderParams.O.P / 39.37 + 0.5);
+            int dpiY = (int)(renderParams.O.Q / 39.37 + 0.5);
             System.Windows.Media.Imaging.RenderTargetBitmap bitmap = new System.Windows.Media.Imaging.RenderTargetBitmap(renderParams.Q.Width, renderParams.Q.Height, dpiX, dpiY, System.Windows.Media.PixelFormats.Default);
             System.Windows.Shapes.Rectangle background = new System.Windows.Shapes.Rectangle();
             System.Windows.Media.SolidColorBrush backgroundBrush = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromArgb(255, renderParams.T, renderParams.U, renderParams.V));
