@@ -5,6 +5,8 @@ using System.Net;
 using System.Net.Sockets;
 using System.Xml;
 
+using GalraNo.Api.Edge.Installer.Engine;
+using GalraNo.Api.Edge.Installer.Logger;
 using GalraNo.Api.Edge.Installer.Manager;
 using GalraNo.Api.Edge.Installer.Startup;
 
@@ -64,6 +66,32 @@ namespace GalraNo.Api.Edge.Installer.Tests
 				command.CommandText = "SELECT option_value FROM configuration_options WHERE app_name = 'API' AND instance_name = 'URL' AND key_name = 'URL'";
 				Assert.Equal(string.Format("http://{0}:888/Edge.Test", Environment.MachineName), command.ExecuteScalar());
 			}
+		}
+
+		// in this class, so that it does not run beside the test above: both change the working directory
+		[Fact]
+		public void InstallService_InstallsFromAFolderWhosePathHasSpaces()
+		{
+			var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + " edge installer")).FullName;
+			foreach (var file in new[] { "GalraNo.Api.Edge.Host.Service.exe", "GalraNo.Api.Edge.Host.Service.exe.config" })
+			{
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(folder, file));
+			}
+			var directory = Environment.CurrentDirectory;
+			bool installed;
+			try
+			{
+				Environment.CurrentDirectory = folder;
+				var logger = new Logger.Logger();
+				installed = new InstallerEngine(logger, new ConsoleWriter(logger)).InstallService();
+			}
+			finally
+			{
+				Environment.CurrentDirectory = directory;
+			}
+
+			Assert.True(installed);
+			Assert.True(File.Exists(Path.Combine(folder, "GalraNo.Api.Edge.Host.Service.InstallState")));
 		}
 	}
 }

@@ -79,7 +79,7 @@ namespace GalraNo.Api.Edge.Installer.Engine
 			var process = new Process();
 			var exeService = new FileInfo("GalraNo.Api.Edge.Host.Service.exe").FullName;
 
-			process.StartInfo.Arguments = string.Format("{0}", exeService);
+			process.StartInfo.Arguments = string.Format("\"{0}\"", exeService);
 			process.StartInfo.CreateNoWindow = true;
 			process.StartInfo.FileName = fileUtil;
 			process.StartInfo.UseShellExecute = false;
@@ -87,14 +87,19 @@ namespace GalraNo.Api.Edge.Installer.Engine
 			process.StartInfo.RedirectStandardOutput = true;
 			process.Start();
 
-			// Only stdout is read; stderr is redirected but never read, so a large stderr output
-			// could block the child.
+			// Stdout is read while stderr is drained asynchronously, so neither pipe can fill up
+			// and block the child.
+			var stdErrTask = process.StandardError.ReadToEndAsync();
 			var errors = process.StandardOutput.ReadToEnd();
+			var stdErr = stdErrTask.Result;
 			process.WaitForExit();
+			var exitCode = process.ExitCode;
+			process.Dispose();
+			errors += stdErr;
 
-			// Success is judged by the absence of the word "Exception" in the output; the exit
-			// code is not checked.
-			if (errors.Contains("Exception"))
+			// Success requires a zero exit code, no stderr output, and no word "Exception" in
+			// the output.
+			if (exitCode != 0 || !string.IsNullOrWhiteSpace(stdErr) || errors.Contains("Exception"))
 			{
 				m_ConsoleWriter.WriteError(errors);
 				m_ConsoleWriter.WriteError("Installation failed.");
