@@ -189,7 +189,7 @@ namespace A
           Step *= 10;
           length /= 10;
         }
-        while (length < 4.762)
+        while (length > 0 && length < 4.762)
         {
           Step /= 10;
           length *= 10;
