@@ -459,10 +459,11 @@ namespace A
 			if (this.TickLabelPosition == DC.TickLabelPositionValues.None)
 				return;
 
-			// The upper bound is padded by 0.05 and rounded, so the last label still prints when
+			// The upper bound is padded by 0.05 and rounded (by half a label step when a linear
+			// step is smaller), so the last label still prints when
 			// accumulating LabelStep drifts slightly past MaxValue. Example: MaxValue 10 gives a
 			// limit of 10.05.
-			double width = this.LabelWidth + this.RE, height = this.LabelHeight + this.RE, maxValue = Math.Round(this.MaxValue + 0.05, 2);
+			double width = this.LabelWidth + this.RE, height = this.LabelHeight + this.RE, maxValue = this.LogBase > 0 || this.LabelStep >= 0.1 ? Math.Round(this.MaxValue + 0.05, 2) : this.MaxValue + this.LabelStep / 2;
 
 			// Log axes step multiplicatively and linear axes additively. A zero LabelStep on a
 			// linear axis, or a LogBase of 1 or less, would never reach the bound.
