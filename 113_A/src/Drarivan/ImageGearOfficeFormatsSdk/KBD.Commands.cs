@@ -52,7 +52,7 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
         partial class CBarcTo
         {
             public CBarcTo(double start_X, double start_Y, double radiusX, double radiusY, double angle, bool isLargeArc, bool isSweep, double end_X, double end_Y, bool relative)
-                : base(string.Empty, start_X, start_Y, end_X, end_Y, new ArcSegment(new Point(end_X, end_Y), new Size(radiusX, radiusY), angle, isLargeArc, isSweep ? SweepDirection.Counterclockwise : SweepDirection.Clockwise, true))
+                : base(string.Empty, start_X, start_Y, end_X, end_Y, new ArcSegment(new Point(end_X, end_Y), new Size(radiusX, radiusY), angle, isLargeArc, isSweep ? SweepDirection.Clockwise : SweepDirection.Counterclockwise, true))
             {
                 M = radiusX;
                 N = radiusY;
