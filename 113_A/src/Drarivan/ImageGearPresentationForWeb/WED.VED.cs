@@ -14,7 +14,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             public VED(double pStartX, double pStartY, double pSizeWidth, double pSizeHeight, double pAngle, bool pIsLargeArc, bool pSweep, double pEndX, double pEndY, bool pRelative)
                 // No file holds the string entries of the arc command (relative or absolute), as its
                 // siblings have for theirs, so the arc is written without a command.
-                : base(string.Empty, pStartX, pStartY, pEndX, pEndY, new ArcSegment(new Point(pEndX, pEndY), new Size(pSizeWidth, pSizeHeight), pAngle, pIsLargeArc, pSweep ? SweepDirection.Counterclockwise : SweepDirection.Clockwise, true))
+                : base(string.Empty, pStartX, pStartY, pEndX, pEndY, new ArcSegment(new Point(pEndX, pEndY), new Size(pSizeWidth, pSizeHeight), pAngle, pIsLargeArc, pSweep ? SweepDirection.Clockwise : SweepDirection.Counterclockwise, true))
             {
                 mSizeWidth = pSizeWidth;
                 mSizeHeight = pSizeHeight;
