@@ -38,7 +38,7 @@ namespace A
         }
 
         /// <summary>
-        /// Line, Marker and Smooth map to ChartGroupKind.B, which makes Prepare build a connecting path. Every
+        /// Line, Marker, Smooth and SmoothMarker map to ChartGroupKind.B, which makes Prepare build a connecting path. Every
         /// other style, including the default LineMarker, maps to ChartGroupKind.A and builds no path.
         /// </summary>
         public override ChartGroupKind ChartKind
@@ -50,6 +50,7 @@ namespace A
                     case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Line:
                     case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Marker:
                     case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Smooth:
+                    case DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.SmoothMarker:
                         return ChartGroupKind.B;
                     default:
                         return ChartGroupKind.A;
@@ -236,9 +237,9 @@ namespace A
                 }
             }
 
-            // The line-only and smooth styles still turn markers on here. Only None and Marker
-            // leave ShowMarker false, which does not mirror the O mapping.
-            ShowMarker = ((Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.LineMarker) || (Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Line) || (Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Smooth));
+            // The line-only style still turns markers on here, and the smooth style does not. None,
+            // Marker and Smooth leave ShowMarker false, which does not mirror the O mapping.
+            ShowMarker = ((Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.LineMarker) || (Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.Line) || (Style == DocumentFormat.OpenXml.Drawing.Charts.ScatterStyleValues.SmoothMarker));
         }
 
         /// <summary>
