@@ -459,8 +459,13 @@ namespace A
                         AlignAsNumber(cellContent, document.Defaults.NumberJustification);
                         break;
                     case CellValues.Date:
-                        // The serial counts days from 1 January 1900 as day 1.
-                        cellValue = new DateTime(1900, 1, 1).AddDays(int.Parse(rawCell.CellValue.InnerText, CultureInfo.InvariantCulture) - 1).ToString();
+                        // The serial counts days from 1 January 1900 as day 1; from 1 March 1900 it is
+                        // an OLE date, past the leap day 1900 lacks. Text is read as an ISO date.
+                        double serial;
+                        if (double.TryParse(rawCell.CellValue.InnerText, NumberStyles.Float, CultureInfo.InvariantCulture, out serial))
+                            cellValue = (serial < 60 ? new DateTime(1900, 1, 1).AddDays(serial - 1) : DateTime.FromOADate(serial)).ToString();
+                        else
+                            cellValue = DateTime.Parse(rawCell.CellValue.InnerText, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind).ToString();
                         AlignAsNumber(cellContent, document.Defaults.NumberJustification);
                         break;
                     case CellValues.InlineString:
