@@ -581,7 +581,7 @@ namespace A
                     bool fitted = false;
                     do
                     {
-                        string format = string.Format(CultureInfo.InvariantCulture, "###,###,###,{0}{0}{1}.{2}{2}{3}{3}{4}{4}{5}{5}", maxSize > 0 ? "#" : string.Empty, maxSize > 0 ? "#" : string.Empty, maxSize > 1 ? "#" : string.Empty, maxSize > 2 ? "#" : string.Empty, maxSize > 3 ? "#" : string.Empty, maxSize > 4 ? "#" : string.Empty);
+                        string format = string.Format(CultureInfo.InvariantCulture, "###,###,###{0}{0}{1}.{2}{2}{3}{3}{4}{4}{5}{5}", maxSize > 0 ? "#" : string.Empty, maxSize > 0 ? "#" : string.Empty, maxSize > 1 ? "#" : string.Empty, maxSize > 2 ? "#" : string.Empty, maxSize > 3 ? "#" : string.Empty, maxSize > 4 ? "#" : string.Empty);
                         value = wholeNumber ? wholeValue.ToString(format, CultureInfo.InvariantCulture) : numberValue.ToString(format, CultureInfo.InvariantCulture);
                         if (document.Formatter.J(null, value, cellContent.Style).Width + buffer <= cellWidth)
                         {
