@@ -131,7 +131,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
                         // labels line up with the drawn bars.
                         OTD rectData = GetRectangle(row, iO, i, prevRow, out bNegativeY);
                         ERC sText = row.AJ(i);
-                        if (sText != null)
+                        if (sText != null && rectData != null)
                         {
                             double x = 0;
                             double y = 0;
@@ -222,7 +222,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
 
                                         // Inside end is kept only if the label fits within the
                                         // bar; otherwise the code falls through to inside base.
-                                        if (y + sText.VE.I <= rectData.G + rectData.I)
+                                        if (rectData.I < 0 ? y >= rectData.G + rectData.I : y + sText.VE.I <= rectData.G + rectData.I)
                                         {
                                             break;
                                         }
