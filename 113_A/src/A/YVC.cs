@@ -43,7 +43,7 @@ namespace A
             double headBase = W(WLD.B(3418));
             double tipX = V(WLD.B(4129));
             T.Left = Formula.E(WLD.B(3403));
-            T.Top = Formula.E(WLD.B(3553));
+            T.Top = Formula.E(WLD.B(3408));
             T.Right = Width - Formula.E(WLD.B(3413));
             T.Bottom = Height - Formula.E(WLD.B(3556));
             WED path = WED.GE(Shape.BindingElement, WLD.B(18775));
