@@ -821,6 +821,7 @@ namespace A
                metrics = new EDD(line, line.Height, 0);
 
                position += line.Length;
+               lineBreak = line.GetTextLineBreak();
                
                if (updateRun)
                {
