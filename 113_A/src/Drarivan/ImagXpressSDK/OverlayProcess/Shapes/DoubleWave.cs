@@ -48,16 +48,16 @@ namespace Drarivan.ImagXpressSdk.OverlayProcess.Shapes
             path.ZD();
             // get the line connection points
             System.Windows.Point p1 = new System.Windows.Point(l, t);
-            // The arrowhead direction at each end is taken from the end point and the join point
-            // of the two curves.
-            System.Windows.Point p2 = new System.Windows.Point(x2, y2);
+            // The arrowhead direction at each end is taken from the end point and its nearest
+            // control point, so it follows the curve there.
+            System.Windows.Point p2 = new System.Windows.Point(x1, t);
 
             OPC line = BB(p1, p2);
             if (line != null)
             {
                 textLines.Add(line);
             }
-            line = CB(p2, new System.Windows.Point(r, b));
+            line = CB(new System.Windows.Point(x4, b), new System.Windows.Point(r, b));
             if (line != null)
             {
                 textLines.Add(line);
