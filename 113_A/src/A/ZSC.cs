@@ -140,9 +140,9 @@ namespace A
                 path.ZE(l, b, l, b - radius, true);
                 path.XE(l, y2, true);
                 path.XE(leftPointX, leftPointY, true);
-                // Ends level with the left notch point; IsClosed draws the last edge back to
+                // Ends at y1, as the other sides' notches do; IsClosed draws the last edge back to
                 // (l,cornerY).
-                path.XE(l, leftPointY, true);
+                path.XE(l, y1, true);
             }
             // The result is ignored; the shape is always returned as fillable.
             bool canFill = path.WE(ShapeTransform);
