@@ -249,7 +249,7 @@ namespace A
             if (!value.HasValue)
                 return null;
             // A missing format code makes ToString use the general format.
-            string text = value.Value.ToString(labelFormat, CultureInfo.InvariantCulture);
+            string text = value.Value.ToString(string.Equals(labelFormat, "General", StringComparison.OrdinalIgnoreCase) ? null : labelFormat, CultureInfo.InvariantCulture);
             // The first box only measures the text; the second is the one returned, sized to that
             // measure plus half a unit of width.
             OTD size = new XYC(IF).VG(text, Paragraph ?? IF.Paragraph, IF.PE.H);
@@ -310,8 +310,8 @@ namespace A
                 ShowValue show = child as ShowValue;
                 if (show != null)
                 {
-                    // A missing value in the show-value element turns labels off.
-                    showLabels = show.Val ?? false;
+                    // A missing value in the show-value element turns labels on.
+                    showLabels = show.Val ?? true;
                 }
             }
         }
