@@ -116,6 +116,10 @@ namespace A
                     {
                         position = TickLabelPositionValues.High;
                     }
+                    else if (axis.CrossesAt == double.MinValue)
+                    {
+                        position = TickLabelPositionValues.Low;
+                    }
                     else if (axis.CrossesAt == null)
                     {
                         // With no crossing point, the crossing is at 0, or at 1 on a log axis.
