@@ -135,6 +135,7 @@ namespace ImageGear.Formats.Office
             {
               scaleY = (double)targetHeight / (double)sourceRect.Value.Height;
             }
+            memoryStream.Seek( 0L, SeekOrigin.Begin );
             BitmapImage bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
             bitmapImage.StreamSource = memoryStream;
@@ -162,6 +163,9 @@ namespace ImageGear.Formats.Office
           }
           catch
           {
+            // The uncropped image is kept, so the scale goes back to target over native size.
+            scaleX = targetWidth > 0 ? (double)targetWidth / (double)originalWidth : 1.0;
+            scaleY = targetHeight > 0 ? (double)targetHeight / (double)originalHeight : 1.0;
           }
           finally
           {
@@ -173,6 +177,7 @@ namespace ImageGear.Formats.Office
           MemoryStream scaledStream = null;
           try
           {
+            memoryStream.Seek( 0L, SeekOrigin.Begin );
             BitmapImage bitmapImage2 = new BitmapImage();
             bitmapImage2.BeginInit();
             bitmapImage2.StreamSource = memoryStream;
