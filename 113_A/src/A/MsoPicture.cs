@@ -312,6 +312,7 @@ namespace A
                         targetHeight = desiredHeight;
                     }
 
+                    buffer.Seek(0, SeekOrigin.Begin);
                     var sourceImage = new BitmapImage();
                     sourceImage.BeginInit();
                     sourceImage.StreamSource = buffer;
@@ -362,6 +363,7 @@ namespace A
                 // Perform transformation...
                 if (Math.Abs(1 - scaleX) > 0.001 || Math.Abs(1 - scaleY) > 0.001)
                 {
+                    buffer.Seek(0, SeekOrigin.Begin);
                     var scaledSource = new BitmapImage();
                     scaledSource.BeginInit();
                     scaledSource.StreamSource = buffer;
@@ -529,6 +531,7 @@ namespace A
                     MemoryStream croppedBuffer = null;
                     try
                     {
+                        buffer.Seek(0, SeekOrigin.Begin);
                         var sourceImage = new BitmapImage();
                         sourceImage.BeginInit();
                         sourceImage.StreamSource = buffer;
@@ -569,6 +572,7 @@ namespace A
                     MemoryStream scaledBuffer = null;
                     try
                     {
+                        buffer.Seek(0, SeekOrigin.Begin);
                         var sourceImage = new BitmapImage();
                         sourceImage.BeginInit();
                         sourceImage.StreamSource = buffer;
