@@ -165,12 +165,9 @@ namespace A
 			}
 		}
 
-		/// <summary>
-		/// Region passed here is not forwarded; the warp always covers the whole image.
-		/// </summary>
 		public static ImGearDIB Apply(ImGearDIB source, float amplitude, float[] xProfile, float[] yProfile, int xPeriod, int xPhase, int yPeriod, int yPhase, float smoothing, float angle, IImGearRectangle region)
 		{
-			WaveWarp warp = new WaveWarp(source, null, smoothing, null);
+			WaveWarp warp = new WaveWarp(source, null, smoothing, region);
 			warp.Configure(amplitude, xProfile, yProfile, xPeriod, xPhase, yPeriod, yPhase, angle);
 			if (source is EP)
 			{
