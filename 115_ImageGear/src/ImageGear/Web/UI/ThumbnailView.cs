@@ -659,7 +659,7 @@ namespace ImageGear.Web.UI
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected override void OnPreRender(EventArgs e)
         {
-            if (HttpContext.Current == null)
+            if (HttpContext.Current != null && Page.Header != null)
             {
                 HtmlLink link = new HtmlLink();
                 link.ID = YBF.B(4428);
