@@ -478,7 +478,7 @@ namespace A
                             short[] recordVersion = new short[1];
                             byte[] versionBytes = (byte[])((ImGearMetadataLeaf)node).Data;
                             {
-                                recordVersion[0] = (short)(versionBytes[1] + (versionBytes[0]) * 255);
+                                recordVersion[0] = (short)(versionBytes[1] + (versionBytes[0]) * 256);
                                 ((ImGearMetadataLeaf)node).Data = recordVersion;
                                 ((ImGearMetadataLeaf)node).NativeType = ImGearNativeDataTypes.U16;
                             }
@@ -543,7 +543,7 @@ namespace A
                                         short[] recordVersion = (short[])((ImGearMetadataLeaf)dataset).Data;
                                         byte[] versionBytes = new byte[2];
                                         {
-                                            versionBytes[1] = (byte)((recordVersion[0]) % 255);
+                                            versionBytes[1] = (byte)((recordVersion[0]) % 256);
                                             versionBytes[0] = (byte)((recordVersion[0]) >> 8);
                                             ((ImGearMetadataLeaf)dataset).Data = versionBytes;
                                         }
@@ -554,7 +554,7 @@ namespace A
                 tree.Children.Clear();
                 for (int count = datasets.Children.Count, index = 0; index < count; index++)
                 {
-                    ImGearMetadataLeaf dataset = (ImGearMetadataLeaf)datasets.Children[0];
+                    ImGearMetadataNode dataset = (ImGearMetadataNode)datasets.Children[0];
                     {
                         datasets.Children.RemoveAt(0);
                         tree.Children.Add(dataset);
@@ -615,7 +615,13 @@ namespace A
                                     {
                                         // When a value is rejected, the query is set to null
                                         // instead of leaving the old value in place.
-                                        metadata.SetQuery(query, null);
+                                        try
+                                        {
+                                            metadata.SetQuery(query, null);
+                                        }
+                                        catch (Exception)
+                                        {
+                                        }
                                     }
                                 }
                             }
