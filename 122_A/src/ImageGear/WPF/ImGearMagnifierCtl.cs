@@ -196,11 +196,12 @@ namespace ImageGear.WPF
                     value.MouseDown += new System.Windows.Forms.MouseEventHandler(sourceView_MouseDown);
                     value.MouseUp += new System.Windows.Forms.MouseEventHandler(sourceView_MouseUp);
                     value.SizeChanged += sourceView_SizeChanged;
-
-                    // Update the zooming if we already have a dest set
-                    IndicateNewPosition();
                 }
                 this.SetValue(SourceViewProperty, value);
+
+                // Update the zooming if we already have a dest set
+                if (value != null)
+                    IndicateNewPosition();
             }
         }
 
