@@ -85,8 +85,9 @@ namespace A
 
         /// <summary>
         /// Starts a drag only once after D is called, and only while the left button is down. After
-        /// a Move drop, the selected items are collected first and then deleted, so the deletions
-        /// do not shift the indexes being read. Returns true only in that case.
+        /// a Move drop, the selected items with a file (the ones dragged) are collected first and
+        /// then deleted, so the deletions do not shift the indexes being read. Returns true only in
+        /// that case.
         /// </summary>
         public bool F(ImGearThumbnailCtl control, ObservableCollection<ImGearThumbnailItem> items, MouseEventArgs e)
         {
@@ -106,7 +107,7 @@ namespace A
                                 ArrayList movedItems = new ArrayList();
                                 for (int index = items.Count - 1; index >= 0; index--)
                                 {
-                                    if (items[index].Selected)
+                                    if (items[index].Selected && items[index].Source != null && items[index].Source.File != null)
                                     {
                                         movedItems.Add(items[index]);
                                     }
@@ -118,6 +119,7 @@ namespace A
                                 return true;
                             }
                         }
+                        this.isDragging = false;
                     }
                 }
             return false;
