@@ -852,14 +852,15 @@ namespace A
 
         /// <summary>
         /// Fields left unset in the source become 0. LumValue is the only input for F, the field
-        /// that D, E and F scale.
+        /// that D, E and F scale. The hue in 60000ths of a degree and the saturation and luminance
+        /// in thousandths of a percent are brought to the 0..255 scale that HSLToRGB expects.
         /// </summary>
         public static Color J(ADW.HslColor color)
         {
             TSC.SSC hsl = new TSC.SSC();
-            hsl.H = color.HueValue != null ? (int)color.HueValue.Value : 0;
-            hsl.S = color.SatValue != null ? (int)color.SatValue.Value : 0;
-            hsl.V = color.LumValue != null ? (int)color.LumValue.Value : 0;
+            hsl.H = color.HueValue != null ? TSC.Deg(color.HueValue.Value) / 360.0 * 255.0 : 0;
+            hsl.S = color.SatValue != null ? color.SatValue.Value / 100000.0 * 255.0 : 0;
+            hsl.V = color.LumValue != null ? color.LumValue.Value / 100000.0 * 255.0 : 0;
             return TSC.HSLToRGB(hsl);
         }
     }

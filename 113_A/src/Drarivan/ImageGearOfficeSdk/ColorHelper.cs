@@ -454,15 +454,16 @@ namespace Drarivan.ImageGearOfficeSdk
         }
 
         /// <summary>
-        /// Missing hue, saturation or luminance each default to 0. The values pass to HSLToRGB
-        /// unchanged, with no rescaling here.
+        /// Missing hue, saturation or luminance each default to 0. The hue in 60000ths of a degree
+        /// and the saturation and luminance in thousandths of a percent are brought to the 0..255
+        /// scale that HSLToRGB expects.
         /// </summary>
         public static Color GetColor(DocumentFormat.OpenXml.Drawing.HslColor color)
         {
             TSC.SSC colorHSL = new TSC.SSC();
-            colorHSL.H = color.HueValue == null ? 0 : color.HueValue.Value;
-            colorHSL.S = color.SatValue == null ? 0 : color.SatValue.Value;
-            colorHSL.V = color.LumValue == null ? 0 : color.LumValue.Value;
+            colorHSL.H = color.HueValue == null ? 0 : TSC.Deg(color.HueValue.Value) / 360.0 * 255.0;
+            colorHSL.S = color.SatValue == null ? 0 : color.SatValue.Value / 100000.0 * 255.0;
+            colorHSL.V = color.LumValue == null ? 0 : color.LumValue.Value / 100000.0 * 255.0;
 
             return TSC.HSLToRGB(colorHSL);
         }
