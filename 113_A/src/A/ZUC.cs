@@ -297,8 +297,8 @@ namespace A
                                 {
                                     // For left-to-right, the left indentation moves the start and
                                     // narrows the width. For right-to-left, the right indentation
-                                    // widens the width, which moves the right-hand anchor used
-                                    // just below.
+                                    // narrows the width, which moves the right-hand anchor used
+                                    // just below inward.
                                     page.TN.N.X += indentation.Left.Value;
                                     width -= indentation.Left.Value;
                                 }
@@ -309,7 +309,7 @@ namespace A
                             if (indentation.Right != null)
                             {
                                 if (indentation.Right.Value != 0)
-                                    width += indentation.Right.Value;
+                                    width -= indentation.Right.Value;
                             }
                         }
                     }
