@@ -1307,7 +1307,9 @@ namespace ImageGear.Formats.Office
             {
                 current = bounds[index];
 
-                // Later entries are expected to carry non-null TextRunBounds.
+                // A later entry without run-level bounds adds nothing.
+                if (current.TextRunBounds == null)
+                    continue;
                 for (int i = 0; i < current.TextRunBounds.Count; i++)
                     union.Union(current.TextRunBounds[i].Rectangle);
             }
