@@ -43,21 +43,19 @@ namespace Drarivan.DrawLightInternal
         return null;
 
       // The text rectangle uses shape coordinates, so it is not scaled.
-      _scaleX = 1;
-      _scaleY = 1;
       if (_pTextRect != null)
       {
         if (_pTextRect.Left != null)
-          T.Left = _scaleX * Formula.E(_pTextRect.Left.Value);
+          T.Left = Formula.E(_pTextRect.Left.Value);
 
         if (_pTextRect.Top != null)
-          T.Top = _scaleY * Formula.E(_pTextRect.Top.Value);
+          T.Top = Formula.E(_pTextRect.Top.Value);
 
         if (_pTextRect.Right != null)
-          T.Right = _scaleX * Formula.E(_pTextRect.Right.Value);
+          T.Right = Formula.E(_pTextRect.Right.Value);
 
         if (_pTextRect.Bottom != null)
-          T.Bottom = _scaleY * Formula.E(_pTextRect.Bottom.Value);
+          T.Bottom = Formula.E(_pTextRect.Bottom.Value);
       }
 
       List<OHD> ps = new List<OHD>(2);
