@@ -118,7 +118,7 @@ namespace Drarivan.ImageGearOfficeSdk
                     // The document's custom palette replaces the built-in one only when it is
                     // non-empty and the index is below 64 and within it. Indexes 64 and up always
                     // go to the built-in table.
-                    if (openXmlApi.Settings.CustomColors != null && openXmlApi.Settings.CustomColors.Count > 0 && color.Indexed.Value < 64 && color.Indexed.Value < openXmlApi.Settings.CustomColors.Count)
+                    if (openXmlApi.Settings.CustomColors != null && color.Indexed.Value < 64 && color.Indexed.Value < openXmlApi.Settings.CustomColors.Count)
                     {
                         result = openXmlApi.Settings.CustomColors[(int)color.Indexed.Value];
                     }
