@@ -875,15 +875,7 @@ namespace ImageGear.WPF
 				foreach (object droppedFile in droppedFiles)
 				{
 					string fileName = droppedFile.ToString();
-					ImageGear.Windows.Forms.ImGearLoadingSelection selection;
-					try
-					{
-						selection = DetectSelection(fileName);
-					}
-					catch
-					{
-						selection = null;
-					}
+					ImageGear.Windows.Forms.ImGearLoadingSelection selection = DetectSelection(fileName);
 					if (selection != null)
 					{
 						AddFile(selection);
@@ -1152,15 +1144,7 @@ namespace ImageGear.WPF
 					}
 					foreach (FileInfo file in files)
 					{
-						ImageGear.Windows.Forms.ImGearLoadingSelection selection;
-						try
-						{
-							selection = DetectSelection(file.FullName);
-						}
-						catch
-						{
-							continue;
-						}
+						ImageGear.Windows.Forms.ImGearLoadingSelection selection = DetectSelection(file.FullName);
 						if (selection != null)
 						{
 							_pendingLoads++;
@@ -1278,8 +1262,10 @@ namespace ImageGear.WPF
 
 		private ImageGear.Windows.Forms.ImGearLoadingSelection DetectSelection(string fileName)
 		{
-			// Opening can throw for a missing or locked file; only the detection call is guarded,
-			// so the caller sees that exception.
+			// Opening can throw for a missing or locked file; that also gives null, so the callers
+			// skip the file and go on with the others.
+			try
+			{
 			using (FileStream stream = new ImageGear.Windows.Forms.ImGearLocalFile(fileName).OpenToRead())
 			{
 				ImageGear.Formats.IImGearFormat format;
@@ -1297,6 +1283,10 @@ namespace ImageGear.WPF
 				{
 					return new ImageGear.Windows.Forms.ImGearLoadingSelection(new ImageGear.Windows.Forms.ImGearLocalFile(fileName), format.ID);
 				}
+			}
+			}
+			catch
+			{
 			}
 			return null;
 		}
