@@ -1094,7 +1094,6 @@ namespace ImageGear.Windows.Forms.Thumbnails
 					isDrop = true;
 					
 					System.Windows.Forms.DataObject picturesData = FilesToClipboard( false, itemsToDrag );
-					if ( picturesData == null ) { isDrop = false; }
 					if ( picturesData != null )
 					{
 						DragDropEffects effect = control.DoDragDrop( picturesData, DragDropEffects.Copy | DragDropEffects.Move );
@@ -1113,6 +1112,7 @@ namespace ImageGear.Windows.Forms.Thumbnails
 							return true;
 						}
 					}
+					else { isDrop = false; }
 				}
 				return false;
 			}
