@@ -218,8 +218,6 @@ namespace ImageGear.Formats
         /// </summary>
         private void CopyChannels(uint width)
         {
-            uint srcBytesPerPixel = m_srcBitsPerPixel >> 3;
-            uint destBytesPerPixel = m_destBitsPerPixel >> 3;
             uint channels = System.Math.Min(m_srcBitsPerPixel / m_depth, m_destBitsPerPixel / m_depth);
 
             //copy the channels both formats have
