@@ -121,8 +121,7 @@ namespace ImageGear.Web
                         ret[0] = decoded;
                     else
                     {
-                        if (sepidx>=0)
-                            ret[0] = decoded.Substring(sepidx + topSep.Length);
+                        ret[0] = decoded.Substring(sepidx + topSep.Length);
                         ret[1] = decoded.Remove(sepidx);
                     }
                 }
