@@ -1386,20 +1386,7 @@ namespace ImageGear.Web
             try
             {
                 // unencode the argument
-                string[] decodedIds = UnencodeIdentifier(encodedDocument);
-                string topToken = !string.IsNullOrEmpty(decodedIds[1]) ? decodedIds[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
-
-                if (string.IsNullOrEmpty(topToken))
-                {
-                    retStream = ImageDataProviderManager.Provider.GetImage(decodedIds[0]);
-                }
-                else
-                {
-                    ImageDataProvider provider = ImageDataProviderManager.Providers[topToken];
-                    ImageDataConnection connection = provider.OpenImageData();
-                    ImageDocumentDataConnection doc = connection.OpenDocument(decodedIds[0],WebServiceSettings.GetValue(WebPaths.Document_ProviderReadMode));
-                    retStream = doc.Read();
-                }
+                retStream = ReadImageStream(UnencodeIdentifier(encodedDocument));
             }
             catch (ImGearException imException)
             {
@@ -1418,6 +1405,29 @@ namespace ImageGear.Web
             {
                 WebOperationContext.Current.OutgoingResponse.StatusCode = HttpStatusCode.NotFound;
                 return null;
+            }
+            return retStream;
+        }
+
+        /// <summary>
+        /// Reads a document's image data from the provider its decoded identifier names, or from the
+        /// default provider when it names none.
+        /// </summary>
+        private static System.IO.Stream ReadImageStream(string[] decodedIds)
+        {
+            System.IO.Stream retStream;
+            string topToken = !string.IsNullOrEmpty(decodedIds[1]) ? decodedIds[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
+
+            if (string.IsNullOrEmpty(topToken))
+            {
+                retStream = ImageDataProviderManager.Provider.GetImage(decodedIds[0]);
+            }
+            else
+            {
+                ImageDataProvider provider = ImageDataProviderManager.Providers[topToken];
+                ImageDataConnection connection = provider.OpenImageData();
+                ImageDocumentDataConnection doc = connection.OpenDocument(decodedIds[0],WebServiceSettings.GetValue(WebPaths.Document_ProviderReadMode));
+                retStream = doc.Read();
             }
             return retStream;
         }
@@ -1649,14 +1659,7 @@ namespace ImageGear.Web
             if (isEncoded)
                 helper.ImageSourceStream = RetrieveImageStream(encodedDocumentIdentifier);
             else
-            {
-                string[] ids = UnencodeIdentifier(encodedDocumentIdentifier, false);
-                string topToken = !string.IsNullOrEmpty(ids[1]) ? ids[1] : WebServiceSettings.GetValue(WebPaths.Document_OptDefaultProviderName);
-                if (string.IsNullOrEmpty(topToken))
-                    helper.ImageSourceStream = ImageDataProviderManager.Provider.GetImage(ids[0]);
-                else
-                    helper.ImageSourceStream = ImageDataProviderManager.Providers[topToken].OpenImageData().OpenDocument(ids[0], WebServiceSettings.GetValue(WebPaths.Document_ProviderReadMode)).Read();
-            }
+                helper.ImageSourceStream = ReadImageStream(UnencodeIdentifier(encodedDocumentIdentifier, false));
             // no source image stream exists NOT FOUND
             if (helper.ImageSourceStream == null)
             {
