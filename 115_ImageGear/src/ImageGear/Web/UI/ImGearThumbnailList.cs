@@ -1370,14 +1370,7 @@ namespace ImageGear.Web.UI
                                 contentScript = contentScript + "<dt _D=\"" + EncodeClientAttributeValue(widthHeight.DocumentIdentifier) + ("\" _GD=\"" + "1" + "\" _SP=\"") + EncodeClientAttributeValue(this.ImageServicePath) + "\" ";
                                 contentScript = contentScript + "_P=\"" + EncodeClientAttributeValue(pageNum) + "\" ";
 
-                                if (!string.IsNullOrEmpty(widthHeight.PageCaption))
-                                {
-                                    contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\" ";
-                                }
-                                else
-                                {
-                                    contentScript = contentScript + " _PGCAP=\"\" ";
-                                }
+                                contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\" ";
                                 contentScript = contentScript + "class=\"dt-selected\" ";
                                 foundID = false;
 
@@ -1386,14 +1379,7 @@ namespace ImageGear.Web.UI
                             {
                                 contentScript = contentScript + "<dt _D=\"" + EncodeClientAttributeValue(widthHeight.DocumentIdentifier) + ("\" _GD=\"" + "1" + "\" _SP=\"") + EncodeClientAttributeValue(this.ImageServicePath) + "\" ";
                                 contentScript = contentScript + "_P=\"" + EncodeClientAttributeValue(pageNum) + "\" ";
-                                if (!string.IsNullOrEmpty(widthHeight.PageCaption))
-                                {
-                                    contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\" ";
-                                }
-                                else
-                                {
-                                    contentScript = contentScript + " _PGCAP=\"\" ";
-                                }
+                                contentScript = contentScript + " _PGCAP=\"" + EncodeClientAttributeValue(widthHeight.PageCaption) + "\" ";
                             }
                             if (!string.IsNullOrEmpty(widthHeight.DocumentCaption))
                             {
