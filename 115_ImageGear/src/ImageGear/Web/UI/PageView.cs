@@ -1041,7 +1041,6 @@ namespace ImageGear.Web.UI
                             using (ArtConnection intern = new ArtConnection(parsedID[1]))
                             {
                                 intern.Write(parsedID[0], PageNumber, markupsXml);
-                                intern.Close();
                             }
                         }
                         catch (Exception ex)
