@@ -184,13 +184,7 @@ namespace ImageGear.Windows.Controls {
 
             m_GenerationResults = new List<GenerationResult>();
 
-            // Timer to request more items to be rendered:
-            mTimer = new DispatcherTimer(DispatcherPriority.Background, this.Dispatcher);
-            // Every 20 ms, at background priority, queued thumbnail results are applied to their
-            // containers.
-            mTimer.Interval = TimeSpan.FromMilliseconds(20);
-            mTimer.Tick += new EventHandler(timer_Tick);
-            mTimer.Start();
+            StartTimer();
 
             this.Unloaded += new RoutedEventHandler(ImGearThumbnailList_Unloaded);
             this.Loaded += new RoutedEventHandler(ImGearThumbnailList_Loaded);
@@ -200,8 +194,18 @@ namespace ImageGear.Windows.Controls {
         /// Starts the timer again when the control is loaded after an unload.
         /// </summary>
         private void ImGearThumbnailList_Loaded(object sender, RoutedEventArgs e) {
+            StartTimer();
+        }
+
+        /// <summary>
+        /// Makes the timer when there is none, at construction or after an unload, and starts it.
+        /// </summary>
+        private void StartTimer() {
             if (mTimer == null) {
+                // Timer to request more items to be rendered:
                 mTimer = new DispatcherTimer(DispatcherPriority.Background, this.Dispatcher);
+                // Every 20 ms, at background priority, queued thumbnail results are applied to
+                // their containers.
                 mTimer.Interval = TimeSpan.FromMilliseconds(20);
                 mTimer.Tick += new EventHandler(timer_Tick);
             }
