@@ -1872,9 +1872,10 @@ namespace ImageGear.Windows.Controls {
                 // Another worker for the same page may have finished while this one waited, so the
                 // cached thumbnail is reused instead of being decoded again.
                 if (thumbnailCache.ContainsKey(resultParam.ThumbnailPage)) {
-                    resultParam.Page = thumbnailCache[resultParam.ThumbnailPage].Page;
-                    resultParam.Scale = thumbnailCache[resultParam.ThumbnailPage].Scale;
-                    resultParam.PageCount = thumbnailCache[resultParam.ThumbnailPage].PageCount;
+                    ThumbnailCacheItem savedThumbnail = thumbnailCache[resultParam.ThumbnailPage];
+                    resultParam.Page = savedThumbnail.Page;
+                    resultParam.Scale = savedThumbnail.Scale;
+                    resultParam.PageCount = savedThumbnail.PageCount;
                     e.Result = resultParam;
                     return;
                 }
