@@ -127,14 +127,6 @@ namespace ImageGear.Formats.Office
           MemoryStream croppedStream = null;
           try
           {
-            if ( targetWidth > 0 )
-            {
-              scaleX = (double)targetWidth / (double)sourceRect.Value.Width;
-            }
-            if ( targetHeight > 0 )
-            {
-              scaleY = (double)targetHeight / (double)sourceRect.Value.Height;
-            }
             memoryStream.Seek( 0L, SeekOrigin.Begin );
             BitmapImage bitmapImage = new BitmapImage();
             bitmapImage.BeginInit();
@@ -160,12 +152,19 @@ namespace ImageGear.Formats.Office
                 croppedStream = null;
               }
             }
+            // Set only once the crop has not failed: a failure keeps the uncropped image, and with
+            // it the scale of target over native size.
+            if ( targetWidth > 0 )
+            {
+              scaleX = (double)targetWidth / (double)sourceRect.Value.Width;
+            }
+            if ( targetHeight > 0 )
+            {
+              scaleY = (double)targetHeight / (double)sourceRect.Value.Height;
+            }
           }
           catch
           {
-            // The uncropped image is kept, so the scale goes back to target over native size.
-            scaleX = targetWidth > 0 ? (double)targetWidth / (double)originalWidth : 1.0;
-            scaleY = targetHeight > 0 ? (double)targetHeight / (double)originalHeight : 1.0;
           }
           finally
           {
