@@ -452,10 +452,6 @@ namespace ImageGear.Formats.Office
             fieldData = fieldData.Replace("DDD", "ddd");
             fieldData = fieldData.Replace("DD", "dd");
             fieldData = fieldData.Replace("D", "d");
-
-            fieldData = fieldData.Replace("mm", "mm");
-            fieldData = fieldData.Replace("MM", "MM");
-            fieldData = fieldData.Replace("m", "m");
          }
 
          if (string.IsNullOrEmpty(fieldData))
