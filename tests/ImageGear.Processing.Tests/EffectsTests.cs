@@ -11,7 +11,7 @@ namespace ImageGear.Processing.Tests
     /// <summary>The effects, started in the evaluation module's mode, which their verifier's licence check lets through.</summary>
     public class EffectsTests
     {
-        private static ImGearRasterPage MakePage(int width, int height, ImGearColorSpaceIDs space, Func<int, int, int, int> value)
+        private static ImGearRasterPage MakePage(int width, int height, ImGearColorSpaceIDs space, Func<int, int, int, int> value, int depth = 8)
         {
             ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
             ImGearEvaluationManager.Initialize();
@@ -19,14 +19,14 @@ namespace ImageGear.Processing.Tests
             int[] depths = new int[channels];
             for (int c = 0; c < channels; c++)
             {
-                depths[c] = 8;
+                depths[c] = depth;
             }
             ImGearRasterPage page = new ImGearRasterPage(width, height, new ImGearColorSpace(space), depths, true);
             for (int y = 0; y < height; y++)
             {
                 for (int x = 0; x < width; x++)
                 {
-                    ImGearPixel pixel = new ImGearPixel(channels, 8);
+                    ImGearPixel pixel = new ImGearPixel(channels, depth);
                     for (int c = 0; c < channels; c++)
                     {
                         pixel[c] = value(x, y, c);
@@ -428,16 +428,7 @@ namespace ImageGear.Processing.Tests
             Assert.True(moved > 0);
 
             // A bitonal page goes through its rows' runs: its ink column spreads the same way.
-            ImGearRasterPage bitonal = new ImGearRasterPage(21, 40, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 1 }, true);
-            for (int y = 0; y < 40; y++)
-            {
-                for (int x = 0; x < 21; x++)
-                {
-                    ImGearPixel pixel = new ImGearPixel(1, 1);
-                    pixel[0] = x == 10 ? 0 : 1;
-                    bitonal.DIB.UpdatePixelFrom(x, y, pixel);
-                }
-            }
+            ImGearRasterPage bitonal = MakePage(21, 40, ImGearColorSpaceIDs.Gy, (x, y, c) => x == 10 ? 0 : 1, 1);
             ImGearEffects.Spatter(bitonal, 1, 0, 0);
             int ink = 0;
             for (int y = 0; y < 40; y++)
@@ -454,18 +445,7 @@ namespace ImageGear.Processing.Tests
         [Fact]
         public void SpatterOfABitonalPageLeavesWhatLiesOutsideItsRectangle()
         {
-            ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;
-            ImGearEvaluationManager.Initialize();
-            ImGearRasterPage bitonal = new ImGearRasterPage(21, 4, new ImGearColorSpace(ImGearColorSpaceIDs.Gy), new[] { 1 }, true);
-            for (int y = 0; y < 4; y++)
-            {
-                for (int x = 0; x < 21; x++)
-                {
-                    ImGearPixel pixel = new ImGearPixel(1, 1);
-                    pixel[0] = x == 10 ? 0 : 1;
-                    bitonal.DIB.UpdatePixelFrom(x, y, pixel);
-                }
-            }
+            ImGearRasterPage bitonal = MakePage(21, 4, ImGearColorSpaceIDs.Gy, (x, y, c) => x == 10 ? 0 : 1, 1);
             bitonal.ROI = new ImGearROIRectangle(0, 1, 5, 2);
             ImGearEffects.Spatter(bitonal, 1, 0, 0);
             // Only the white columns 0 to 4 of rows 1 and 2 are spattered; the ink column stays whole.

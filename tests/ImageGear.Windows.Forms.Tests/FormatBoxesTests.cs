@@ -27,7 +27,7 @@ namespace ImageGear.Windows.Forms.Tests
                 ImGearCommonFormats.Initialize();
         }
 
-        private static T Answer<T>(string title, string path, Func<T> show)
+        private static T Answer<T>(string title, string path, Func<T> show, bool pickBmp = true)
         {
             EventHandler idle = null;
             idle = (sender, e) =>
@@ -38,9 +38,12 @@ namespace ImageGear.Windows.Forms.Tests
                 Application.Idle -= idle;
                 Control[] controls = Descendants(box).ToArray();
                 controls.OfType<TextBox>().First().Text = path;
-                ComboBox formats = controls.OfType<ComboBox>().Last();
-                IImGearFormat bmp = ImGearFileFormats.Filters.Get(ImGearFormats.BMP);
-                formats.SelectedIndex = formats.Items.Cast<object>().ToList().FindIndex(item => item.ToString() == bmp.FullName + " (" + bmp.DefaultExtension + ")");
+                if (pickBmp)
+                {
+                    ComboBox formats = controls.OfType<ComboBox>().Last();
+                    IImGearFormat bmp = ImGearFileFormats.Filters.Get(ImGearFormats.BMP);
+                    formats.SelectedIndex = formats.Items.Cast<object>().ToList().FindIndex(item => item.ToString() == bmp.FullName + " (" + bmp.DefaultExtension + ")");
+                }
                 ((Button)box.AcceptButton).PerformClick();
             };
             Application.Idle += idle;
@@ -111,18 +114,7 @@ namespace ImageGear.Windows.Forms.Tests
                 {
                     ImGearFileFormats.SavePage(PageViewTests.MakePage(255, 255), stream, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.BMP);
                 }
-                EventHandler idle = null;
-                idle = (sender, e) =>
-                {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "Load Page");
-                    if (box == null)
-                        return;
-                    Application.Idle -= idle;
-                    Descendants(box).OfType<TextBox>().First().Text = path;
-                    ((Button)box.AcceptButton).PerformClick();
-                };
-                Application.Idle += idle;
-                ImGearPage page = ImGearWinForms.LoadPage(null);
+                ImGearPage page = Answer("Load Page", path, () => ImGearWinForms.LoadPage(null), pickBmp: false);
                 Assert.Equal(40, page.DIB.Width);
             }
             finally
