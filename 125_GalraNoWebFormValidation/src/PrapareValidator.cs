@@ -44,6 +44,11 @@ namespace GalraNo.WebForm.Validation
             if (request == null)
                 return "Invalid Request";
 
+            if (string.IsNullOrEmpty(request.SiteId))
+                return "SiteId is required";
+            if (string.IsNullOrEmpty(request.PracticeId))
+                return "PracticeId is required.";
+
             var accessToken = GetAccessToken(request.SiteId, request.ApiOauthTokenUrl);
             var taskCustomPickListValues = GetCustomPickListValues(accessToken, request.ApiBaseUrl);
             var taskPediatricAgeFromRoute = GetPediatricAgeFromRoute(accessToken, request.PracticeId, request.ApiBaseUrl);
@@ -53,17 +58,16 @@ namespace GalraNo.WebForm.Validation
             int pediatricAge = taskPediatricAgeFromRoute.Result;
             var customPickListValues = taskCustomPickListValues.Result;
 
-            if (string.IsNullOrEmpty(request.SiteId))
-                return "SiteId is required";
             if (!request.DOB.HasValue || !request.DOB.HasValue)
                 return "DOB is required.";
             if (request.DOB.Value > DateTime.Now)
                 return "Date Of Birth cannot be in the future";
-            var time = DateTime.Now - request.DOB.Value;
-            var age = new DateTime(time.Ticks).Year - 1;
+            var today = DateTime.Today;
+            var dob = request.DOB.Value.Date;
+            var age = today.Year - dob.Year;
+            if (dob > today.AddYears(-age))
+                age--;
             var pediatric = age <= pediatricAge;
-            if (string.IsNullOrEmpty(request.PracticeId))
-                return "PracticeId is required.";
             if (!request.PerformedDate.HasValue || !request.PerformedDate.HasValue)
                 return "PerformedDate is required.";
             if (request.PerformedDate.Value > DateTime.UtcNow)
@@ -263,7 +267,7 @@ namespace GalraNo.WebForm.Validation
                 return "Invalid MainInsurance. 'Does not apply (For Pediatric)' is not valid for an adult patient.";
 
             var mainInsurance = request.MainInsurance.Trim().ToLower();
-            if ((mainInsurance == "question not administered" && !pediatric) || (mainInsurance != "question not administered" && pediatric))
+            if ((mainInsurance == "question not administered" && !pediatric) || (mainInsurance != "question not administered" && mainInsurance != "does not apply (for pediatric)" && pediatric))
                    return "Invalid MainInsurance";
 
             if (!pediatric)
@@ -676,7 +680,7 @@ namespace GalraNo.WebForm.Validation
 
                 var tokenResponse = JsonConvert.DeserializeObject<NGAuthTokenReponse>(response.Content);
                 if (tokenResponse == null)
-                    return "Unable to deserialize auth token reponse";
+                    throw new Exception("Unable to deserialize auth token reponse");
 
                 return tokenResponse.access_token;
             }
@@ -710,7 +714,7 @@ namespace GalraNo.WebForm.Validation
 
                 var pickListResult = JsonConvert.DeserializeObject<PageResult<CustomPickListResponse>>(pickListResponse.Content);
 
-                List<CustomPickList> resultList = null;
+                List<CustomPickList> resultList = new List<CustomPickList>();
 
                 if (pickListResult != null && pickListResult.Items.Count() > 0)
                 {

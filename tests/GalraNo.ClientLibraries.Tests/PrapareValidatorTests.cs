@@ -52,5 +52,19 @@ namespace GalraNo.ClientLibraries.Tests
         {
             Assert.Equal("Invalid CurrentEmploymentSituation", Validate(form => form.Replace("Full-time work", "Astronaut")));
         }
+
+        [Fact]
+        public void FormWithoutPracticeIdIsToldSoBeforeTheGatewayIsCalled()
+        {
+            Assert.Equal("PracticeId is required.", Validate(form => form.Replace("\"0001\"", "\"\"")));
+        }
+
+        [Fact]
+        public void PediatricPatientMayAnswerThatInsuranceDoesNotApply()
+        {
+            Assert.Equal("Success", Validate(form => form.Replace("1980-05-01", "2015-05-01")
+                .Replace("\"Private insurance\",\"MainInsuranceDetails\":\"Private insurance\"", "\"does not apply (for pediatric)\"")
+                .Replace("\"RefuseToAnswerIncomeInfo\":\"\"", "\"RefuseToAnswerIncomeInfo\":\"does not apply (for pediatric)\"")));
+        }
     }
 }
