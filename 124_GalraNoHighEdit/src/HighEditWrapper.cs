@@ -100,9 +100,7 @@ namespace GalraNo.HighEdit
 
             try
             {
-                // 4162 is 0x1042, which is OF_CREATE 0x1000 plus OF_SHARE_DENY_NONE 0x0040 plus
-                // OF_READWRITE 0x0002. That is the same value as OF_DEFHESAVE.
-                var result = (int) Win32Api.SendMessage(Handle, NativeHighEdit.HE_SAVEDATA, (IntPtr) 4162, filePathPtr);
+                var result = (int) Win32Api.SendMessage(Handle, NativeHighEdit.HE_SAVEDATA, (IntPtr) NativeHighEdit.OF_DEFHESAVE, filePathPtr);
                 Trace.WriteLine($"Calling HE_SAVEDATA with '{destinationPath}' returned: {result}");
                 return result;
             }
@@ -145,8 +143,8 @@ namespace GalraNo.HighEdit
 
             try
             {
-                // This uses the same open flags as SaveData: 4162 equals OF_DEFHESAVE.
-                var result = (int) Win32Api.SendMessage(Handle, NativeHighEdit.HE_SAVERTF, (IntPtr) 4162, filePathPtr);
+                // This uses the same open flags as SaveData.
+                var result = (int) Win32Api.SendMessage(Handle, NativeHighEdit.HE_SAVERTF, (IntPtr) NativeHighEdit.OF_DEFHESAVE, filePathPtr);
                 Trace.WriteLine($"Calling HE_SAVERTF with '{destinationPath}' returned: {result}");
                 return result;
             }
