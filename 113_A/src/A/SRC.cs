@@ -17,7 +17,7 @@ namespace A
 {
    /// <summary>
    /// The numbering marker of a list paragraph (NumberingAssist under another map, moved out of
-   /// SRC.CLASS.cs): J, L and M are its GetNumberingPlainText, DishOffCopy and GenerateContent.
+   /// InlineObjectRun.cs): J, L and M are its GetNumberingPlainText, DishOffCopy and GenerateContent.
    /// </summary>
    internal class SRC
    {

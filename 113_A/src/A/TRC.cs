@@ -6,7 +6,7 @@ namespace A
     /// <summary>
     /// One level of a numbered list: its items (the markers ParagraphMarker adds), the number G the
     /// next item takes and the numbering style H, both also dependency properties (A, B) a paragraph
-    /// style may set. (ListNode under another version's names, moved out of SRC.CLASS.cs: its Number
+    /// style may set. (ListNode under another version's names, moved out of InlineObjectRun.cs: its Number
     /// is G, its Style H, as ParagraphMarker calls them, its list item ParagraphMarker and its marker
     /// NumberingAssist the Word map's SRC.)
     /// </summary>
