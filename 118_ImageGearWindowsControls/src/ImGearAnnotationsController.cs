@@ -4,7 +4,7 @@ namespace ImageGear.Windows.Controls
     /// The bridge from the page view to the annotation component that sets the view's annotation
     /// mode (PageView.AnnotationMode): mark editing, running the marks' actions, or viewing only.
     /// The component implements it; the view finds the component by a name from its string table
-    /// (see the annotation loading in PageView.2.cs).
+    /// (see the annotation loading in PageView.EventsAndFileOpen.cs).
     /// </summary>
     public abstract class ImGearAnnotationsController
     {

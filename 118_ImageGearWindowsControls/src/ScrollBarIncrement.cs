@@ -73,7 +73,7 @@ namespace ImageGear.Windows.Controls
             return Value * viewportSize;
         }
 
-        // The name the page view's scroll bars (PageView.6.cs) ask for the step by.
+        // The name the page view's scroll bars (PageView.ScrollingAndCommands.cs) ask for the step by.
         internal double C(double viewportSize)
         {
             return GetIncrement(viewportSize);
