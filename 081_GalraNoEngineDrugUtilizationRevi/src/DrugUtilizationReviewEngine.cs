@@ -2096,7 +2096,7 @@ namespace GalraNo.Engine.DrugUtilizationReview
 
             //We need to show the actual diag description in case they put in an "X"  
             // only add the "nav description" when the other diag is there
-            if (contraindication.NavCode != 1) // not equal to monotherapy, so we need to show the nav description as well
+            if (contraindication.NavCode != (int)ContraindicationNavCode.Monotherapy) // not equal to monotherapy, so we need to show the nav description as well
             {
                 medName = String.Format(Resources.DUR_WARNING_DETAIL_CONTRAINDICATION_ADDITIONAL, contraindication.Description, diagnosisDescription);
             }
