@@ -62,7 +62,7 @@ namespace GalraNo.DataAccess.ClinicalChart
             {
                 // Keys are fresh random Guids, one per row, so they never collide but carry no
                 // meaning and differ on every call.
-                return GetTemplateAudit(dbClient, m_enterpriseId, personId, addlSql, parameters).ToDictionary(xyz => Guid.NewGuid());
+                return GetTemplateAudit(dbClient, m_enterpriseId, personId, addlSql, parameters).ToDictionary(ta => Guid.NewGuid());
             }
         }
 
