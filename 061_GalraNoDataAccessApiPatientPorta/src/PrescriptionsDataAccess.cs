@@ -279,7 +279,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
                     {
                         medTransaction.ReadWhen = DateTime.UtcNow;
                         EmrUser galdaRelUser = new EmrUser();
-                        galdaRelUser.Id = (string)Session.UserId.ToString();
+                        galdaRelUser.Id = Session.UserId.ToString();
                         galdaRelUser.EnterpriseId = Session.EnterpriseId;
                         galdaRelUser.PracticeId = Session.PracticeId;
                         medTransaction.Save(connection, galdaRelUser);
@@ -323,7 +323,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
                     medTransaction.Notes.Insert(0, galdaRelNote);
                     
                     EmrUser galdaRelUser = new EmrUser();
-                    galdaRelUser.Id = (string)Session.UserId.ToString();
+                    galdaRelUser.Id = Session.UserId.ToString();
                     galdaRelUser.EnterpriseId = Session.EnterpriseId;
                     galdaRelUser.PracticeId = Session.PracticeId;
                     bool succeeded = medTransaction.Save(connection, galdaRelUser);
@@ -354,7 +354,7 @@ namespace GalraNo.DataAccess.Api.PatientPortal
                     medTransaction.LoadNotes(connection);
 
                     EmrUser galdaRelUser = new EmrUser();
-                    galdaRelUser.Id = (string)Session.UserId.ToString();
+                    galdaRelUser.Id = Session.UserId.ToString();
                     galdaRelUser.EnterpriseId = Session.EnterpriseId;
                     galdaRelUser.PracticeId = Session.PracticeId;
                     if (requestResponse.IsForwarded)
