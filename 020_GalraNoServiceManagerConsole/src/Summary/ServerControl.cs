@@ -269,7 +269,7 @@ namespace GalraNo.ServiceManager.Console.Summary
                 // Only the drive with instance "LogicalDisk.C:" is read. A missing counter comes
                 // back as 0, and is then treated as 100% free, so the bar shows 0% used rather
                 // than 100%. A drive that really has 0% free is shown as full.
-                double dFree = (double)GetValue<double>("LogicalDisk.C:", "% Free Space");
+                double dFree = GetValue<double>("LogicalDisk.C:", "% Free Space");
                 if (dFree == 0 && (Diagnostics == null || !Diagnostics.Rows.Any(d => d.Field<string>("Instance") == "LogicalDisk.C:" && d.Field<string>("FriendlyName") == "% Free Space"))) dFree = 100;
 
                 _diskProgressCtrl.StatusText = string.Format("Disk Usage {0}%", (100 - dFree) > 0 ? ((100 - dFree) < 1 ? "< 1" : ((int)(100 - dFree)).ToString()) : "0");
