@@ -437,7 +437,7 @@ namespace GalraNo.Manager.Api.PatientProcedure
                 // we need to create an encounter for this
                 if (newPatientProcedureRequest.EncounterId == Guid.Empty)
                 {
-                    if (!Session.User.OperationAllowed(891))
+                    if (!Session.User.OperationAllowed(Operation.Encounter_Add))
                     {
                         throw new System.ApplicationException(Resources.ExceptionEncounterAddPermsDenied);
                     }
