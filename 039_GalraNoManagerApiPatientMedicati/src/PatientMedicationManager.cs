@@ -156,7 +156,7 @@ namespace GalraNo.Manager.Api.PatientMedication
             using (var transaction = SmartTransactionManager.Begin())
             {
                 // does the user have the perms to add an encounter
-                var addAllowed = Session.User.OperationAllowed(891);
+                var addAllowed = Session.User.OperationAllowed(Operation.Encounter_Add);
 
                 PatientEncounter patientEncounter;
 
