@@ -202,7 +202,7 @@ namespace GalraNo.Manager.Api.PatientAllergy
                 #region CREATE ENCOUNTER
                 if (patientAllergyAddRequest.PatientAllergy.EncounterId == Guid.Empty)
                 {
-                    if (!Session.User.OperationAllowed(891))
+                    if (!Session.User.OperationAllowed(Operation.Encounter_Add))
                     {
                         throw new ApplicationException(string.Format(CultureInfo.CurrentUICulture, Resources.ExceptionEncounterAddPermsDenied));
                     }
@@ -413,7 +413,7 @@ namespace GalraNo.Manager.Api.PatientAllergy
                 #region CREATE ENCOUNTER
                 if (patientAllergyAddRequest.PatientAllergy.EncounterId == Guid.Empty)
                 {
-                    if (!Session.User.OperationAllowed(891))
+                    if (!Session.User.OperationAllowed(Operation.Encounter_Add))
                     {
                         throw new ApplicationException(string.Format(CultureInfo.CurrentUICulture, Resources.ExceptionEncounterAddPermsDenied));
                     }
