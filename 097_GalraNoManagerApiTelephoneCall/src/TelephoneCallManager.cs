@@ -363,7 +363,7 @@ namespace GalraNo.Manager.Api.TelephoneCall
             {
                 if (telephoneCall.EncounterId == Guid.Empty)
                 {
-                    if (!Session.User.OperationAllowed(891))
+                    if (!Session.User.OperationAllowed(Operation.Encounter_Add))
                     {
                         throw new ApplicationException(string.Format(CultureInfo.CurrentUICulture, Resources.ExceptionEncounterAddPermsDenied));
                     }
