@@ -239,8 +239,8 @@ namespace A
                 Point point3 = KB(new System.Windows.Point(o, num6));
                 Point point4 = KB(new System.Windows.Point(num5, num6));
                 Point point5 = KB(new System.Windows.Point(num5, o2));
-                Container.PositionX = new YRC(Math.Min(Math.Min(point2.X, point3.X), Math.Min(point4.X, point5.X)));
-                Container.PositionY = new YRC(Math.Min(Math.Min(point2.Y, point3.Y), Math.Min(point4.Y, point5.Y)));
+                Container.PositionX = new FramePosition(Math.Min(Math.Min(point2.X, point3.X), Math.Min(point4.X, point5.X)));
+                Container.PositionY = new FramePosition(Math.Min(Math.Min(point2.Y, point3.Y), Math.Min(point4.Y, point5.Y)));
             }
         }
 

@@ -436,8 +436,8 @@ namespace A
 				// is then zeroed so the offset is not applied twice.
 				if (this.BaseElement == null)
 				{
-					this.Container.PositionX = new YRC(this.Pos.X);
-					this.Container.PositionY = new YRC(this.Pos.Y);
+					this.Container.PositionX = new FramePosition(this.Pos.X);
+					this.Container.PositionY = new FramePosition(this.Pos.Y);
 
 					this.CorrectMargin();
 
@@ -645,7 +645,7 @@ namespace A
 						this.FB(wrap);
 				}
 
-				this.Container.PositionX = YRC.CalculateX(YRC.SetFramePositionX(this.Container.PositionX.Value, margin, value, relative, this.ParentParagraph), this.Size.Width, this.Container.Wrapping != null && this.Container.Wrapping.C, this.ParentParagraph, this.Style, this.Document);
+				this.Container.PositionX = FramePosition.CalculateX(FramePosition.SetFramePositionX(this.Container.PositionX.Value, margin, value, relative, this.ParentParagraph), this.Size.Width, this.Container.Wrapping != null && this.Container.Wrapping.C, this.ParentParagraph, this.Style, this.Document);
 			}
 
 			value = null;
@@ -681,7 +681,7 @@ namespace A
 					this.FB(wrap);
 			}
 
-			this.Container.PositionY = YRC.CalculateY(YRC.SetFramePositionY(this.Container.PositionY.Value, margin, value, relative, this.ParentParagraph), this.Size.Height, this.Container.Wrapping != null && this.Container.Wrapping.C, this.ParentParagraph, this.Style, this.Document);
+			this.Container.PositionY = FramePosition.CalculateY(FramePosition.SetFramePositionY(this.Container.PositionY.Value, margin, value, relative, this.ParentParagraph), this.Size.Height, this.Container.Wrapping != null && this.Container.Wrapping.C, this.ParentParagraph, this.Style, this.Document);
 		}
 
 		//*!CreateM::ObjectRenderer.SetWrapping(W::TextWrap)

@@ -16,7 +16,7 @@ namespace A
     /// to) into a single offset value and a kind, and builds the matching anchor position elements
     /// when writing. Value holds the offset and Kind holds what that offset is measured from.
     /// </summary>
-    internal class YRC
+    internal class FramePosition
     {
         internal enum HorizontalAlignment { Left, Center, Right, Inside, Outside, Auto }
 
@@ -31,17 +31,17 @@ namespace A
 
         private double offset;
 
-        public YRC()
+        public FramePosition()
             : this(0, XRC.Page)
         { }
 
-        public YRC(double isX)
+        public FramePosition(double isX)
         {
             Value = isX;
             Kind = XRC.Page;
         }
 
-        public YRC(double isX, XRC ieKind)
+        public FramePosition(double isX, XRC ieKind)
         {
             Value = isX;
             Kind = ieKind;
@@ -74,7 +74,7 @@ namespace A
         /// <summary>
         /// A null position is reported as not absolute rather than throwing.
         /// </summary>
-        public static bool IsAbsolute(YRC isFraming)
+        public static bool IsAbsolute(FramePosition isFraming)
         {
             return isFraming != null ? IsAbsolute(isFraming.Kind) : false;
         }
@@ -82,7 +82,7 @@ namespace A
         /// <summary>
         /// A null position is reported as not being margin based.
         /// </summary>
-        public static bool IsMargin(YRC isFraming)
+        public static bool IsMargin(FramePosition isFraming)
         {
             return isFraming != null ? isFraming.Kind == XRC.Margin : false;
         }
@@ -101,7 +101,7 @@ namespace A
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static YRC CalculateX(HorizontalPosition isPosition, double isObjectWidth, bool isOverlap, LXC ieFramePr, DGD isStylePr, LCD isState)
+        public static FramePosition CalculateX(HorizontalPosition isPosition, double isObjectWidth, bool isOverlap, LXC ieFramePr, DGD isStylePr, LCD isState)
         {
             // Only one of these is set. An explicit offset fills dx, and an alignment fills
             // ieAlignmentLocation. The RelativeFrom handling below relies on a null alignment
@@ -527,7 +527,7 @@ namespace A
                 }
             }
 
-            return new YRC(dx, ieKind);
+            return new FramePosition(dx, ieKind);
         }
 
         /// <summary>
@@ -543,7 +543,7 @@ namespace A
         /// <returns>Fixed new Y offset of the object</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
-        public static YRC CalculateY(VerticalPosition isPosition, double isObjectHeight, bool isOverlap, LXC ieFramePr, DGD isStylePr, LCD isState)
+        public static FramePosition CalculateY(VerticalPosition isPosition, double isObjectHeight, bool isOverlap, LXC ieFramePr, DGD isStylePr, LCD isState)
         {
             // Works the same way as CalculateX. Either an explicit offset fills dy or an alignment
             // fills ieAlignmentLocation, and an unknown or missing value gives null.
@@ -876,7 +876,7 @@ namespace A
                 }
             }
 
-            return new YRC(dy, ieKind);
+            return new FramePosition(dy, ieKind);
         }
 
         /// <summary>

@@ -39,20 +39,20 @@ namespace Drarivan.ImageGearKnowledgebase {
 			if (frameProperties.XAlign != null && frameProperties.XAlign.HasValue) {
 				// Any alignment value without a case here leaves AlignX at Auto.
 				switch (frameProperties.XAlign.Value) {
-				case W.HorizontalAlignmentValues.Left: this.AlignX = YRC.HorizontalAlignment.Left; break;
-				case W.HorizontalAlignmentValues.Center: this.AlignX = YRC.HorizontalAlignment.Center; break;
-				case W.HorizontalAlignmentValues.Right: this.AlignX = YRC.HorizontalAlignment.Right; break;
-				case W.HorizontalAlignmentValues.Inside: this.AlignX = YRC.HorizontalAlignment.Inside; break;
-				case W.HorizontalAlignmentValues.Outside: this.AlignX = YRC.HorizontalAlignment.Outside; break;
+				case W.HorizontalAlignmentValues.Left: this.AlignX = FramePosition.HorizontalAlignment.Left; break;
+				case W.HorizontalAlignmentValues.Center: this.AlignX = FramePosition.HorizontalAlignment.Center; break;
+				case W.HorizontalAlignmentValues.Right: this.AlignX = FramePosition.HorizontalAlignment.Right; break;
+				case W.HorizontalAlignmentValues.Inside: this.AlignX = FramePosition.HorizontalAlignment.Inside; break;
+				case W.HorizontalAlignmentValues.Outside: this.AlignX = FramePosition.HorizontalAlignment.Outside; break;
 				}
 			}
 			if (frameProperties.YAlign != null && frameProperties.YAlign.HasValue) {
 				switch (frameProperties.YAlign.Value) {
-				case W.VerticalAlignmentValues.Top: this.AlignY = YRC.VerticalAlignment.Top; break;
-				case W.VerticalAlignmentValues.Center: this.AlignY = YRC.VerticalAlignment.Center; break;
-				case W.VerticalAlignmentValues.Bottom: this.AlignY = YRC.VerticalAlignment.Bottom; break;
-				case W.VerticalAlignmentValues.Inside: this.AlignY = YRC.VerticalAlignment.Inside; break;
-				case W.VerticalAlignmentValues.Outside: this.AlignY = YRC.VerticalAlignment.Outside; break;
+				case W.VerticalAlignmentValues.Top: this.AlignY = FramePosition.VerticalAlignment.Top; break;
+				case W.VerticalAlignmentValues.Center: this.AlignY = FramePosition.VerticalAlignment.Center; break;
+				case W.VerticalAlignmentValues.Bottom: this.AlignY = FramePosition.VerticalAlignment.Bottom; break;
+				case W.VerticalAlignmentValues.Inside: this.AlignY = FramePosition.VerticalAlignment.Inside; break;
+				case W.VerticalAlignmentValues.Outside: this.AlignY = FramePosition.VerticalAlignment.Outside; break;
 				}
 			}
 			if (frameProperties.X != null && frameProperties.X.HasValue) {
@@ -64,8 +64,8 @@ namespace Drarivan.ImageGearKnowledgebase {
 				// alignment is switched to Outside. This relies on AnchorY and AlignY having been
 				// read earlier in this constructor.
 				if (this.Y < 0) {
-					if (this.AnchorY != W.VerticalAnchorValues.Text && this.AlignY == YRC.VerticalAlignment.Auto) {
-						this.AlignY = YRC.VerticalAlignment.Outside;
+					if (this.AnchorY != W.VerticalAnchorValues.Text && this.AlignY == FramePosition.VerticalAlignment.Auto) {
+						this.AlignY = FramePosition.VerticalAlignment.Outside;
 					}
 				}
 			}
@@ -94,8 +94,8 @@ namespace Drarivan.ImageGearKnowledgebase {
 			this.HeightRule = W.HeightRuleValues.Auto;
 			this.AnchorX = W.HorizontalAnchorValues.Page;
 			this.AnchorY = W.VerticalAnchorValues.Margin;
-			this.AlignX = YRC.HorizontalAlignment.Auto;
-			this.AlignY = YRC.VerticalAlignment.Auto;
+			this.AlignX = FramePosition.HorizontalAlignment.Auto;
+			this.AlignY = FramePosition.VerticalAlignment.Auto;
 			this.SpaceX = 0;
 			this.SpaceY = 0;
 			this.WrapType = W.TextWrappingValues.Around;
@@ -110,8 +110,8 @@ namespace Drarivan.ImageGearKnowledgebase {
 		public W.HeightRuleValues HeightRule { get; private set; }
 		public W.HorizontalAnchorValues AnchorX { get; private set; }
 		public W.VerticalAnchorValues AnchorY { get; private set; }
-		public YRC.HorizontalAlignment AlignX { get; private set; }
-		public YRC.VerticalAlignment AlignY { get; private set; }
+		public FramePosition.HorizontalAlignment AlignX { get; private set; }
+		public FramePosition.VerticalAlignment AlignY { get; private set; }
 		public double SpaceX { get; private set; }
 		public double SpaceY { get; private set; }
 		public W.TextWrappingValues WrapType { get; private set; }
@@ -408,7 +408,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 		}
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-		private YRC GetPositionX(double frameWidth, LXC anchor, DGD style, LCD layout) {
+		private FramePosition GetPositionX(double frameWidth, LXC anchor, DGD style, LCD layout) {
             double position = X;
             double offset = 0;
             XRC type = XRC.B;
@@ -416,20 +416,20 @@ namespace Drarivan.ImageGearKnowledgebase {
             GIE sectionProperties = anchor.BindingElement.SP.TN;
             switch (AnchorX) {
 			case W.HorizontalAnchorValues.Text: {
-				if (AlignX != YRC.HorizontalAlignment.Auto) {
+				if (AlignX != FramePosition.HorizontalAlignment.Auto) {
 					position = 0d;
 					switch (AlignX) {
-					case YRC.HorizontalAlignment.Left:
+					case FramePosition.HorizontalAlignment.Left:
 						break;
-					case YRC.HorizontalAlignment.Center:
+					case FramePosition.HorizontalAlignment.Center:
 						// Example: an anchor 400 wide and a frame 100 wide give an offset of 150.
 						// Math.Abs means a frame wider than its anchor is still shifted right.
 						offset = Math.Abs(anchor.BoundingBox.Width - frameWidth) / 2;
 						break;
-					case YRC.HorizontalAlignment.Right:
+					case FramePosition.HorizontalAlignment.Right:
 						offset = Math.Abs(anchor.BoundingBox.Width - frameWidth);
 						break;
-					case YRC.HorizontalAlignment.Outside:
+					case FramePosition.HorizontalAlignment.Outside:
 						offset = Math.Abs(anchor.BoundingBox.Width - frameWidth);
 						break;
 					}
@@ -456,24 +456,24 @@ namespace Drarivan.ImageGearKnowledgebase {
 			}
 			case W.HorizontalAnchorValues.Margin:
 				type = XRC.D;
-				if (AlignX != YRC.HorizontalAlignment.Auto) {
+				if (AlignX != FramePosition.HorizontalAlignment.Auto) {
 					switch (AlignX) {
-					case YRC.HorizontalAlignment.Left:
+					case FramePosition.HorizontalAlignment.Left:
 						position = 0d;
 						offset = sectionProperties.M.Left;
 						break;
-					case YRC.HorizontalAlignment.Center:
+					case FramePosition.HorizontalAlignment.Center:
 						position = sectionProperties.M.Left;
 						offset = Math.Abs(anchor.BoundingBox.Width - frameWidth) / 2;
 						break;
-					case YRC.HorizontalAlignment.Right:
+					case FramePosition.HorizontalAlignment.Right:
 						position = sectionProperties.M.Left;
 						offset = Math.Abs(anchor.BoundingBox.Width - frameWidth);
 						break;
-					case YRC.HorizontalAlignment.Inside:
+					case FramePosition.HorizontalAlignment.Inside:
 						position = sectionProperties.M.Left;
 						break;
-					case YRC.HorizontalAlignment.Outside:
+					case FramePosition.HorizontalAlignment.Outside:
 						position = sectionProperties.M.Left;
 						offset = Math.Abs(anchor.BoundingBox.Width - frameWidth);
 						break;
@@ -488,18 +488,18 @@ namespace Drarivan.ImageGearKnowledgebase {
 				break;
 			case W.HorizontalAnchorValues.Page:
 				type = XRC.D;
-				if (AlignX != YRC.HorizontalAlignment.Auto) {
+				if (AlignX != FramePosition.HorizontalAlignment.Auto) {
 					position = 0d;
 					switch (AlignX) {
-					case YRC.HorizontalAlignment.Left:
+					case FramePosition.HorizontalAlignment.Left:
 						break;
-					case YRC.HorizontalAlignment.Center:
+					case FramePosition.HorizontalAlignment.Center:
 						offset = (sectionProperties.L - frameWidth) / 2;
 						break;
-					case YRC.HorizontalAlignment.Right:
+					case FramePosition.HorizontalAlignment.Right:
 						offset = sectionProperties.L - frameWidth;
 						break;
-					case YRC.HorizontalAlignment.Outside:
+					case FramePosition.HorizontalAlignment.Outside:
 						offset = sectionProperties.L - frameWidth;
 						break;
 					}
@@ -507,12 +507,12 @@ namespace Drarivan.ImageGearKnowledgebase {
 				break;
 			}
 			position += offset;
-			YRC result = new YRC(position, type);
+			FramePosition result = new FramePosition(position, type);
 			return result;
 		}
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-		private YRC GetPositionY(double frameHeight, double spacing, LXC anchor, DGD style, LCD layout) {
+		private FramePosition GetPositionY(double frameHeight, double spacing, LXC anchor, DGD style, LCD layout) {
             double position = Y;
             double offset = 0;
             XRC type = XRC.B;
@@ -530,25 +530,25 @@ namespace Drarivan.ImageGearKnowledgebase {
 				break;
 			case W.VerticalAnchorValues.Margin:
 				type = XRC.D;
-				if (AlignY != YRC.VerticalAlignment.Auto) {
+				if (AlignY != FramePosition.VerticalAlignment.Auto) {
 					switch (AlignY) {
-					case YRC.VerticalAlignment.Top:
+					case FramePosition.VerticalAlignment.Top:
 						position = 0d;
 						offset = sectionProperties.M.Top;
 						break;
-					case YRC.VerticalAlignment.Center:
+					case FramePosition.VerticalAlignment.Center:
 						position = sectionProperties.M.Top;
 						offset = (textArea.I - frameHeight) / 2;
 						break;
-					case YRC.VerticalAlignment.Bottom:
+					case FramePosition.VerticalAlignment.Bottom:
 						position = sectionProperties.M.Top;
 						offset = textArea.I - frameHeight;
 						break;
-					case YRC.VerticalAlignment.Inside:
+					case FramePosition.VerticalAlignment.Inside:
 						position = 0d;
 						offset = sectionProperties.M.Top;
 						break;
-					case YRC.VerticalAlignment.Outside:
+					case FramePosition.VerticalAlignment.Outside:
 						position = sectionProperties.M.Top;
 						offset = textArea.I - frameHeight;
 						break;
@@ -559,23 +559,23 @@ namespace Drarivan.ImageGearKnowledgebase {
 				break;
 			case W.VerticalAnchorValues.Page:
 				type = XRC.D;
-				if (AlignY != YRC.VerticalAlignment.Auto) {
+				if (AlignY != FramePosition.VerticalAlignment.Auto) {
 					position = 0d;
 					switch (AlignY) {
-					case YRC.VerticalAlignment.Top:
+					case FramePosition.VerticalAlignment.Top:
 						break;
-					case YRC.VerticalAlignment.Center:
+					case FramePosition.VerticalAlignment.Center:
 						offset = (sectionProperties.K - frameHeight) / 2;
 						break;
-					case YRC.VerticalAlignment.Bottom:
+					case FramePosition.VerticalAlignment.Bottom:
 						offset = sectionProperties.K - frameHeight;
 						break;
-					case YRC.VerticalAlignment.Inside:
+					case FramePosition.VerticalAlignment.Inside:
 						// Page Inside and Outside use a fixed distance of 24 from the top or
 						// bottom edge.
 						offset = 24;
 						break;
-					case YRC.VerticalAlignment.Outside:
+					case FramePosition.VerticalAlignment.Outside:
 						offset = (sectionProperties.K - frameHeight) - 24;
 						break;
 					}
@@ -598,7 +598,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 					position = Math.Max(0, position - (bottom - sectionProperties.K));
 				}
 			}
-			YRC result = new YRC(position, type);
+			FramePosition result = new FramePosition(position, type);
 			return result;
 		}
 	}

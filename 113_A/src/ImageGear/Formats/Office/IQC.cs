@@ -15,9 +15,9 @@ namespace ImageGear.Formats.Office {
 
     private GCD groupBoundingBox;
 
-    private YRC positionX;
+    private FramePosition positionX;
 
-    private YRC positionY;
+    private FramePosition positionY;
 
     /// <summary>
     /// formatStart is only created for groups; a clone made with isGroup false gets it copied from
@@ -68,7 +68,7 @@ namespace ImageGear.Formats.Office {
       }
     }
 
-    public YRC PositionX {
+    public FramePosition PositionX {
       get {
         return this.positionX;
       }
@@ -78,7 +78,7 @@ namespace ImageGear.Formats.Office {
       }
     }
 
-    public YRC PositionY {
+    public FramePosition PositionY {
       get {
         return this.positionY;
       }
@@ -246,13 +246,13 @@ namespace ImageGear.Formats.Office {
       if (this.IsFloater) {
         // A floater whose own position applies and which is already positioned does not shift
         // along that axis.
-        if (YRC.IsAbsolute(this.positionX)) {
+        if (FramePosition.IsAbsolute(this.positionX)) {
           if (this.formatStart.IsPositioned) {
             originX = 0;
           }
         }
 
-        if (YRC.IsAbsolute(this.positionY)) {
+        if (FramePosition.IsAbsolute(this.positionY)) {
           if (this.formatStart.IsPositioned) {
             originY = 0;
           }
@@ -295,11 +295,11 @@ namespace ImageGear.Formats.Office {
         flow = FlowDirection.LeftToRight;
       }
 
-      if (YRC.IsAbsolute(this.positionX)) {
+      if (FramePosition.IsAbsolute(this.positionX)) {
         originX = this.positionX.Value;
       }
 
-      if (YRC.IsAbsolute(this.positionY)) {
+      if (FramePosition.IsAbsolute(this.positionY)) {
         originY = this.positionY.Value;
       }
 
@@ -309,11 +309,11 @@ namespace ImageGear.Formats.Office {
       double ofsX = originX - this.BoundingBox.X;
       double ofsY = originY - this.BoundingBox.Y;
 
-      if (YRC.IsMargin(this.positionX)) {
+      if (FramePosition.IsMargin(this.positionX)) {
         ofsX += this.positionX.Value;
       }
 
-      if (YRC.IsMargin(this.positionY)) {
+      if (FramePosition.IsMargin(this.positionY)) {
         ofsY += this.positionY.Value;
       }
 
