@@ -9,7 +9,7 @@ namespace A
     /// shape's own attributes and falling back to its shapetype for path, stroke, fill, adjustments
     /// and coordinate system.
     /// </summary>
-    internal class DFD : DVC
+    internal class DFD : ObjectRenderer
     {
         private DocumentFormat.OpenXml.Vml.Shape shape;
         private DocumentFormat.OpenXml.Vml.Shapetype shapeType;
@@ -23,7 +23,7 @@ namespace A
         private System.Windows.Media.RotateTransform rotation;
 
 
-        public DFD(DocumentFormat.OpenXml.Vml.Shape shape, LXC output, DGD runStyle, LCD document, DVC parent) : base(shape, output, runStyle, document, parent)
+        public DFD(DocumentFormat.OpenXml.Vml.Shape shape, LXC output, DGD runStyle, LCD document, ObjectRenderer parent) : base(shape, output, runStyle, document, parent)
         {
             this.shape = shape;
             // The shapetype may be null when the shape names no type or the storage has none;

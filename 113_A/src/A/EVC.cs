@@ -8,10 +8,10 @@ namespace A
     /// Draws a rounded rectangle shape as one closed path of four straight edges joined by
     /// quarter-curve corners, then adds it to the shape's container.
     /// </summary>
-    internal class EVC : DVC
+    internal class EVC : ObjectRenderer
     {
         private RoundRectangle roundRectangle;
-        public EVC(RoundRectangle element, LXC target, DGD context, LCD layout, DVC parent)
+        public EVC(RoundRectangle element, LXC target, DGD context, LCD layout, ObjectRenderer parent)
             :
             base(element, target, context, layout, parent)
         {

@@ -7,11 +7,11 @@ namespace A
     /// VML group: builds each supported child shape into its own container, and builds nested
     /// groups recursively with this group as their parent.
     /// </summary>
-    internal class NDD : DVC
+    internal class NDD : ObjectRenderer
     {
         private DocumentFormat.OpenXml.Vml.Group groupElement;
 
-        public NDD(DocumentFormat.OpenXml.Vml.Group element, LXC paragraph, DGD style, LCD document, DVC parent) : base(element, paragraph, style, document, parent)
+        public NDD(DocumentFormat.OpenXml.Vml.Group element, LXC paragraph, DGD style, LCD document, ObjectRenderer parent) : base(element, paragraph, style, document, parent)
         {
             groupElement = element;
         }

@@ -9,11 +9,11 @@ namespace A
     /// its twin under another version's names, RectangleVMLElement, on the names its sibling, the
     /// rounded rectangle EVC, uses.
     /// </summary>
-    internal class NKD : DVC
+    internal class NKD : ObjectRenderer
     {
         private Rectangle rectangle;
 
-        public NKD(Rectangle element, LXC target, DGD context, LCD layout, DVC parent)
+        public NKD(Rectangle element, LXC target, DGD context, LCD layout, ObjectRenderer parent)
             : base(element, target, context, layout, parent)
         {
             rectangle = element;

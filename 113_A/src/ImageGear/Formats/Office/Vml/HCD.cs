@@ -9,11 +9,11 @@ namespace ImageGear.Formats.Office.Vml
     /// <summary>
     /// Turns a VML oval into an ellipse vector object, placed from the shape's position and size.
     /// </summary>
-    internal class HCD : DVC
+    internal class HCD : ObjectRenderer
     {
         private DocumentFormat.OpenXml.Vml.Oval m_oval;
 
-        public HCD(DocumentFormat.OpenXml.Vml.Oval oval, LXC container, DGD parent, LCD doc, DVC baseSource)
+        public HCD(DocumentFormat.OpenXml.Vml.Oval oval, LXC container, DGD parent, LCD doc, ObjectRenderer baseSource)
             : base(oval, container, parent, doc, baseSource)
         {
             this.m_oval = oval;

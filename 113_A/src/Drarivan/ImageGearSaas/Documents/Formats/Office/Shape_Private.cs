@@ -14,11 +14,11 @@ namespace Drarivan.ImageGearSaas.Documents.Formats.Office
 {
     #region QYC
 
-    internal class QYC : DVC
+    internal class QYC : ObjectRenderer
     {
         private vml.Line line;
 
-        public QYC(vml.Line line, LXC owner, DGD document, LCD layout, DVC baseShape) : base(line, owner, document, layout, baseShape)
+        public QYC(vml.Line line, LXC owner, DGD document, LCD layout, ObjectRenderer baseShape) : base(line, owner, document, layout, baseShape)
         {
             this.line = line;
         }

@@ -19,7 +19,7 @@ namespace A
 	/// flip, EB the rotation and FB the text box inset (the attribute key FB reads). The container
 	/// is a group IQC whose adjustments (HH) are the renderer's coordinate transforms.
 	/// </summary>
-	internal abstract class DVC
+	internal abstract class ObjectRenderer
 	{
 		#region members
 
@@ -69,7 +69,7 @@ namespace A
 		/// <summary>
 		/// Gets or set base element of item to represent.
 		/// </summary>
-		private DVC baseElement;
+		private ObjectRenderer baseElement;
 
 		//*!CreateP::ObjectRenderer.Document
 		/// <summary>
@@ -125,14 +125,14 @@ namespace A
 
 		//*!CreateM::ObjectRenderer.ObjectRenderer(OpenXmlElement,Paragraph,DocumentStyle,Document,ObjectRenderer)
 		/// <summary>
-		/// Initializes a new instance of the <see cref="DVC"/> class.
+		/// Initializes a new instance of the <see cref="ObjectRenderer"/> class.
 		/// </summary>
 		/// <param name="element">Element which define shape.</param>
 		/// <param name="paragraph"><see cref="Paragraph"/> element which refers to the specified element.</param>
 		/// <param name="params"><see cref="DGD"/> of element.</param>
 		/// <param name="document"><see cref="Document"/> element.</param>
 		/// <param name="baseElement">Base element.</param>
-		protected DVC(OpenXmlElement element, LXC paragraph, DGD @params, LCD document, DVC baseElement)
+		protected ObjectRenderer(OpenXmlElement element, LXC paragraph, DGD @params, LCD document, ObjectRenderer baseElement)
 		{
 			this.element = element;
 			this.ParentParagraph = paragraph;
@@ -237,7 +237,7 @@ namespace A
 		/// <summary>
 		/// Gets or set base element of item to represent.
 		/// </summary>
-		protected DVC BaseElement
+		protected ObjectRenderer BaseElement
 		{
 			get
 			{
