@@ -17,7 +17,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
   {
     private const String ElementName = "tr";
 
-    private KKD height;
+    private RuledValue height;
     private List<KWC> cells;
     private ZUC parent;
     private RowFlags flags;
@@ -28,7 +28,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <param name="element">Bound element.</param>
     private LYC(JSD element) : base(element)
     {
-      Height = new KKD();
+      Height = new RuledValue();
       Cells = new List<KWC>();
       Parent = null;
       Flags = RowFlags.A;
@@ -37,12 +37,12 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <summary>
     /// Height Dependency Property.
     /// </summary>
-    public static readonly DependencyProperty HD = DependencyProperty.Register(WLD.B(23487), typeof(KKD), typeof(LYC), new PropertyMetadata(new KKD()));
+    public static readonly DependencyProperty HD = DependencyProperty.Register(WLD.B(23487), typeof(RuledValue), typeof(LYC), new PropertyMetadata(new RuledValue()));
 
     /// <summary>
     /// Table row height.
     /// </summary>
-    public KKD Height
+    public RuledValue Height
     {
       get
       {
@@ -160,7 +160,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
           return;
         }// End of if clause.
 
-        KKD r = null;
+        RuledValue r = null;
         // The height is replaced only when the new style actually sets HD. A style without it
         // leaves the previous height in place.
         if (Style.Y(HD, ref r))
@@ -975,15 +975,15 @@ namespace ImageGear.Formats.Office.Wordprocessing
     {
       if (rowHeight.Val != null)
       {
-        // A zero height adds no setter, so the row keeps the KKD default from the HD metadata. Val
+        // A zero height adds no setter, so the row keeps the RuledValue default from the HD metadata. Val
         // is unsigned, so this test only excludes zero.
         if (rowHeight.Val.Value > 0)
         {
           // Row heights are read in twentieths of a point; dividing by 20 gives points, and JDD.B
           // scales points to display units. For example, Val 360 gives 18 points before scaling.
-          KKD h = new KKD(rowHeight.Val.Value / 20.0 * JDD.B);
+          RuledValue h = new RuledValue(rowHeight.Val.Value / 20.0 * JDD.B);
           // Only AtLeast and Exact change the rule. Auto, or a missing type, keeps the rule that
-          // KKD sets by default.
+          // RuledValue sets by default.
           if (rowHeight.HeightType != null && rowHeight.HeightType.HasValue == true)
           {
             switch (rowHeight.HeightType.Value)

@@ -3,7 +3,7 @@ namespace A {
     /// Holds a numeric value together with a rule of type RowHeightRule; a new instance starts at zero with
     /// RowHeightRule.Auto.
     /// </summary>
-    internal class KKD {
+    internal class RuledValue {
         //---------------------------------------------------------------------
         #region Fields
 
@@ -15,7 +15,7 @@ namespace A {
         //---------------------------------------------------------------------
         #region Construction
 
-        public KKD() {
+        public RuledValue() {
             Reset();
         }
 
@@ -23,7 +23,7 @@ namespace A {
         /// Only the value is taken from the caller; the rule is always set to RowHeightRule.Auto, the same rule
         /// Reset uses.
         /// </summary>
-        public KKD(double value) {
+        public RuledValue(double value) {
             Value = value;
             Rule = RowHeightRule.Auto;
         }
