@@ -5,15 +5,15 @@ namespace A
     /// <summary>
     /// Numbers the list paragraphs of a Word layout (LCD.Numberer): H gives a laid-out paragraph its
     /// list marker. The items of one numbering instance at one level are counted in one list node
-    /// TRC from the level's start value; an item of a lower level starts the deeper levels again,
+    /// ListNode from the level's start value; an item of a lower level starts the deeper levels again,
     /// and a new node hangs under the last item of the level above it. No file holds this class
     /// (DocumentCore, another version's LCD, calls it DocumentNumberer); written from its callers,
-    /// the list node TRC, the marker ParagraphMarker and the numbering style MYC.NumberingStyle
-    /// gives (its TRC.A start value, TRC.B marker and its numbering MYC).
+    /// the list node ListNode, the marker ParagraphMarker and the numbering style MYC.NumberingStyle
+    /// gives (its ListNode.A start value, ListNode.B marker and its numbering MYC).
     /// </summary>
     internal class DocumentNumberer
     {
-        private readonly Dictionary<int, SortedList<int, TRC>> lists = new Dictionary<int, SortedList<int, TRC>>();
+        private readonly Dictionary<int, SortedList<int, ListNode>> lists = new Dictionary<int, SortedList<int, ListNode>>();
 
         public void H(LXC paragraph, DGD listStyle, LCD document)
         {
@@ -24,10 +24,10 @@ namespace A
             }
 
             int level = numbering.CurrentLevelIndex < 0 ? 0 : numbering.CurrentLevelIndex;
-            SortedList<int, TRC> levels;
+            SortedList<int, ListNode> levels;
             if (!lists.TryGetValue(numbering.NumberID, out levels))
             {
-                levels = new SortedList<int, TRC>();
+                levels = new SortedList<int, ListNode>();
                 lists.Add(numbering.NumberID, levels);
             }
 
@@ -37,11 +37,11 @@ namespace A
                 levels.RemoveAt(levels.Count - 1);
             }
 
-            TRC node;
+            ListNode node;
             if (!levels.TryGetValue(level, out node))
             {
-                TRC parent = levels.Count > 0 ? levels.Values[levels.Count - 1] : null;
-                node = new TRC(level, parent != null ? parent.LastItem : null);
+                ListNode parent = levels.Count > 0 ? levels.Values[levels.Count - 1] : null;
+                node = new ListNode(level, parent != null ? parent.LastItem : null);
                 node.ParagraphStyle = listStyle;
                 levels.Add(level, node);
             }

@@ -248,7 +248,7 @@ namespace A
                 var bbox = new RZC(this.BoundingBox.X, maxAscent, this.BoundingBox.Width, this.BoundingBox.Height);
 
                 SRC indentationFirstLine = null;
-                if (this.Style.Y(TRC.B, ref indentationFirstLine))
+                if (this.Style.Y(ListNode.B, ref indentationFirstLine))
                 {
                     if (indentationFirstLine.Offset != 0.0)
                     {

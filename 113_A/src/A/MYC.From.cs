@@ -150,7 +150,7 @@ namespace A
                         if (numberingIndentation.FirstLine == null)
                         {
                             // Search for the marker in the numbering style.
-                            var paragraphPagePropertyEntry = numberingStyle.X(TRC.B);
+                            var paragraphPagePropertyEntry = numberingStyle.X(ListNode.B);
 
                             // check the marker offset.
                             if (paragraphPagePropertyEntry != null)
@@ -212,7 +212,7 @@ namespace A
                             {
                                 if (level.StartNumberingValue.Val.HasValue)
                                 {
-                                    result.Setters.Add(BHD.F(TRC.A, level.StartNumberingValue.Val.Value));
+                                    result.Setters.Add(BHD.F(ListNode.A, level.StartNumberingValue.Val.Value));
                                 }
                             }
 
@@ -265,7 +265,7 @@ namespace A
 
                             // The marker entry is always added, even when format, text or
                             // justification are null.
-                            result.Setters.Add(BHD.F(TRC.B, new SRC(numberingFormat, levelText, leveLJustification, firstlineOffset)));
+                            result.Setters.Add(BHD.F(ListNode.B, new SRC(numberingFormat, levelText, leveLJustification, firstlineOffset)));
                             if (levelStyleIdName != null)
                             {
                                 // The level's style id replaces the id of the result only when the

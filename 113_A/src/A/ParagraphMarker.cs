@@ -9,7 +9,7 @@ namespace A
     /// </summary>
     internal class ParagraphMarker
     {
-        private TRC root;
+        private ListNode root;
         private SRC numberingText;
         private int index;
 
@@ -17,7 +17,7 @@ namespace A
         {
         }
 
-        public TRC Root
+        public ListNode Root
         {
             get
             {
@@ -61,7 +61,7 @@ namespace A
         /// the marker's own slot offset by the paragraph's G value. The style is applied last,
         /// after the marker is placed in the paragraph.
         /// </summary>
-        public static void Create(TRC paragraph, LXC style, LCD hintingSize)
+        public static void Create(ListNode paragraph, LXC style, LCD hintingSize)
         {
             ParagraphMarker marker = new ParagraphMarker();
             marker.Root = paragraph;

@@ -10,20 +10,20 @@ namespace A
     /// is G, its Style H, as ParagraphMarker calls them, its list item ParagraphMarker and its marker
     /// NumberingAssist the Word map's SRC.)
     /// </summary>
-    internal class TRC : DependencyObject
+    internal class ListNode : DependencyObject
     {
         #region Private Fields
 
         private List<ParagraphMarker> items;
         private int level;
-        private TRC next;
+        private ListNode next;
         private ParagraphMarker parentItem;
 
         #endregion
 
         #region Constructors
 
-        public TRC(int level, ParagraphMarker parentItem)
+        public ListNode(int level, ParagraphMarker parentItem)
         {
             this.Items = new List<ParagraphMarker>();
             this.Level = level;
@@ -39,14 +39,14 @@ namespace A
         /// An unset number (G) reads as 1.
         /// </summary>
         public static readonly DependencyProperty A = DependencyProperty.Register("KJ.WKB.H",
-            typeof(int), typeof(TRC), new PropertyMetadata(1));
+            typeof(int), typeof(ListNode), new PropertyMetadata(1));
 
         /// <summary>
         /// The default value is a single SRC instance, shared by every node that never
         /// sets its style (H).
         /// </summary>
         public static readonly DependencyProperty B = DependencyProperty.Register("LWE.KJ.WKB.H",
-            typeof(SRC), typeof(TRC), new PropertyMetadata(new SRC()));
+            typeof(SRC), typeof(ListNode), new PropertyMetadata(new SRC()));
 
         #endregion
 
@@ -76,7 +76,7 @@ namespace A
             private set { this.level = value; }
         }
 
-        public TRC Next
+        public ListNode Next
         {
             get { return this.next; }
             set { this.next = value; }
@@ -119,12 +119,12 @@ namespace A
                     return;
 
                 int magicNumber = 1;
-                if(value.Y<int>(TRC.A, ref magicNumber))
+                if(value.Y<int>(ListNode.A, ref magicNumber))
                 {
                     this.G = magicNumber;
                 }
                 SRC numberingAssist = null;
-                if(value.Y<SRC>(TRC.B, ref numberingAssist))
+                if(value.Y<SRC>(ListNode.B, ref numberingAssist))
                 {
                     this.H = numberingAssist;
                 }
