@@ -4,7 +4,7 @@ namespace A
     using System.Windows.Media.TextFormatting;
 
     /// <summary>
-    /// The typography of a Word text run (OYC.TypographyProperties): kerning and small capitals, as
+    /// The typography of a Word text run (SpecificTextProperties.TypographyProperties): kerning and small capitals, as
     /// the run's style carries them; every other feature keeps the value WPF text formatting takes
     /// by default. X reads the style and tells whether it gives any of them. (The text run's twin
     /// TextRun, under another version's names, sets these properties as TypographyProperties.)
@@ -37,7 +37,7 @@ namespace A
             {
                 // The run is kerned when its size, in points (DQC.K is in JDD.B units a point),
                 // reaches the threshold, given in half points.
-                double size = OYC.GetDefaultFontSize(style);
+                double size = SpecificTextProperties.GetDefaultFontSize(style);
                 style.Y<double>(DQC.K, ref size);
                 kerning = kerningSize > 0 && size / JDD.B >= kerningSize / 2.0;
             }

@@ -258,7 +258,7 @@ namespace A
             // line is pulled from it.
             this.source.B = paragraph;
 
-            MDD paragraphProperties = new MDD(flowDirection, alignment, isFirstLine, false, new OYC(null), TextWrapping.Wrap, lineSpacing, firstLineIndent, 0.0);
+            MDD paragraphProperties = new MDD(flowDirection, alignment, isFirstLine, false, new SpecificTextProperties(null), TextWrapping.Wrap, lineSpacing, firstLineIndent, 0.0);
 
             while (position < textLength)
             {
@@ -623,7 +623,7 @@ namespace A
 
          this.source.B = paragraph;
 
-         MDD paragraphProperties = new MDD(flowDirection, alignment, isFirstLine, false, new OYC(null), TextWrapping.Wrap, lineSpacing, 0.0, 0.0);
+         MDD paragraphProperties = new MDD(flowDirection, alignment, isFirstLine, false, new SpecificTextProperties(null), TextWrapping.Wrap, lineSpacing, 0.0, 0.0);
 
          while (position < textLength)
          {
@@ -773,7 +773,7 @@ namespace A
 
          this.measureSource.Item = run;
          
-         MDD paragraphProperties = new MDD(flowDirection, alignment, false, false, new OYC(null), TextWrapping.NoWrap, lineSpacing, 0.0, 0.0);
+         MDD paragraphProperties = new MDD(flowDirection, alignment, false, false, new SpecificTextProperties(null), TextWrapping.NoWrap, lineSpacing, 0.0, 0.0);
 
          while (position < run.Text.Length)
          {

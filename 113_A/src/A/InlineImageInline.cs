@@ -320,12 +320,12 @@ namespace A
     {
         public static readonly System.Windows.DependencyProperty H = System.Windows.DependencyProperty.Register(WLD.B(1456), typeof(System.Windows.Media.Brush), typeof(DQC), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
         public static readonly System.Windows.DependencyProperty I = System.Windows.DependencyProperty.Register(WLD.B(2138), typeof(CachedColorsShading), typeof(DQC), new System.Windows.PropertyMetadata((System.Windows.PropertyChangedCallback)null));
-        public static readonly System.Windows.DependencyProperty J = System.Windows.DependencyProperty.Register(WLD.B(1477), typeof(System.Windows.Media.FontFamily), typeof(DQC), new System.Windows.PropertyMetadata((object)OYC.A.FontFamily));
+        public static readonly System.Windows.DependencyProperty J = System.Windows.DependencyProperty.Register(WLD.B(1477), typeof(System.Windows.Media.FontFamily), typeof(DQC), new System.Windows.PropertyMetadata((object)SpecificTextProperties.A.FontFamily));
         /// <summary>
-        /// Font size defaults to OYC.B. TE uses negative infinity as its own marker for "not set",
+        /// Font size defaults to SpecificTextProperties.B. TE uses negative infinity as its own marker for "not set",
         /// so that value is never written out.
         /// </summary>
-        public static readonly System.Windows.DependencyProperty K = System.Windows.DependencyProperty.Register(WLD.B(1513), typeof(double), typeof(DQC), new System.Windows.PropertyMetadata((object)OYC.B));
+        public static readonly System.Windows.DependencyProperty K = System.Windows.DependencyProperty.Register(WLD.B(1513), typeof(double), typeof(DQC), new System.Windows.PropertyMetadata((object)SpecificTextProperties.B));
         public static readonly System.Windows.DependencyProperty L = System.Windows.DependencyProperty.Register(WLD.B(1530), typeof(System.Windows.FontStretch), typeof(DQC), new System.Windows.PropertyMetadata((object)System.Windows.FontStretches.Normal));
         public static readonly System.Windows.DependencyProperty M = System.Windows.DependencyProperty.Register(WLD.B(1553), typeof(System.Windows.FontStyle), typeof(DQC), new System.Windows.PropertyMetadata((object)System.Windows.FontStyles.Normal));
         public static readonly System.Windows.DependencyProperty N = System.Windows.DependencyProperty.Register(WLD.B(1572), typeof(System.Windows.FontWeight), typeof(DQC), new System.Windows.PropertyMetadata((object)System.Windows.FontWeights.Normal));

@@ -68,12 +68,12 @@ namespace A
         /// <summary>
         /// The current font family to be used.
         /// </summary>
-        public static readonly DependencyProperty XC = DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(LXC), new PropertyMetadata(OYC.A.FontFamily));
+        public static readonly DependencyProperty XC = DependencyProperty.Register("FontFamily", typeof(FontFamily), typeof(LXC), new PropertyMetadata(SpecificTextProperties.A.FontFamily));
 
         /// <summary>
         /// The current font size to be used.
         /// </summary>
-        public static readonly DependencyProperty YC = DependencyProperty.Register("FontSize", typeof(double), typeof(LXC), new PropertyMetadata(OYC.B));
+        public static readonly DependencyProperty YC = DependencyProperty.Register("FontSize", typeof(double), typeof(LXC), new PropertyMetadata(SpecificTextProperties.B));
 
         /// <summary>
         /// Specifies the frame properties of the paragraph.

@@ -43,7 +43,7 @@ namespace A
         {
             if (textSourceCharacterIndex < this.item.Text.Length)
             {
-                return new RTC(this.item.Text, textSourceCharacterIndex, this.item.Text.Length - textSourceCharacterIndex, new OYC(this.item.Style), this.item);
+                return new RTC(this.item.Text, textSourceCharacterIndex, this.item.Text.Length - textSourceCharacterIndex, new SpecificTextProperties(this.item.Style), this.item);
             }
             return new TextEndOfParagraph(1);
         }

@@ -61,7 +61,7 @@ namespace A {
         public TextRun VE() {//>>
             // The run always covers the owner's whole text from offset 0 and uses the owner's
             // style.
-            return new RTC(owner.Text, 0, owner.Text.Length, new OYC(owner.Style), owner);
+            return new RTC(owner.Text, 0, owner.Text.Length, new SpecificTextProperties(owner.Style), owner);
         }//>> end-of CreateTextRun
         #endregion implicit QYC members
 

@@ -20,7 +20,7 @@ namespace A
             this.IsPositioned = false;
             // One character position in the line, as the Excel map's run gives it.
             this.characterBuffer = new CharacterBufferReference(WLD.B(1303), 0);
-            this.properties = new OYC(inline.Style);
+            this.properties = new SpecificTextProperties(inline.Style);
         }
 
         private URC(FQC inline, TextRunProperties properties)

@@ -749,7 +749,7 @@ namespace ImageGear.Formats.Office
             double fontSize = 0;
             if (!this.Y<double>(DQC.K, ref fontSize))
             {
-                fontSize = OYC.GetDefaultFontSize(this);
+                fontSize = SpecificTextProperties.GetDefaultFontSize(this);
                 this.Setters.Add(BHD.F(DQC.K, fontSize));
             }
         }

@@ -10,7 +10,7 @@ namespace A
     /// overlay replaces only the entries it contains. (SpecificTextProperties under another
     /// version's names: A is A, B B and FontSize GetDefaultFontSize.)
     /// </summary>
-    internal class OYC : TextRunProperties
+    internal class SpecificTextProperties : TextRunProperties
     {
         public static readonly Typeface A = new Typeface(
                 new FontFamily(WLD.B(1498)),
@@ -29,7 +29,7 @@ namespace A
         private CFD textTypography;
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Performance", "CA1805:DoNotInitializeUnnecessarily", Justification = "Initialization is needed to avoid a warning treated as error.")]
-        public OYC(DGD styleOverlay)
+        public SpecificTextProperties(DGD styleOverlay)
         {
             this.backgroundBrush = null;
             this.baseLineAlignment = BaselineAlignment.Baseline;
