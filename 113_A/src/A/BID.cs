@@ -341,7 +341,7 @@ namespace A {
             Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         public static double E(LXC previous, LXC next, LCD layout) {
             EID previousSpacing = null, nextSpacing = null;
-            WZC previousBorders = null, nextBorders = null;
+            BorderState previousBorders = null, nextBorders = null;
             var previousStyle = (DGD) null;
             var nextStyle = (DGD) null;
 
@@ -366,7 +366,7 @@ namespace A {
             // set, stands in for the missing top edge.
             if (previousBorders != null && nextStyle != null)
                 if (previousStyle.Id == nextStyle.Id)
-                    if (WZC.M(previousBorders, nextBorders)) {
+                    if (BorderState.M(previousBorders, nextBorders)) {
                         if (previousBorders.Top != null)
                             if (nextBorders.Top != null)
                                 nextBorders.Top = null;

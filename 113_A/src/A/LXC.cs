@@ -53,7 +53,7 @@ namespace A
         /// <summary>
         /// Defines the border that shall be displayed around the paragraph.
         /// </summary>
-        public static readonly DependencyProperty VB = DependencyProperty.Register("Shading", typeof(WZC), typeof(LXC), new PropertyMetadata(null));
+        public static readonly DependencyProperty VB = DependencyProperty.Register("Shading", typeof(BorderState), typeof(LXC), new PropertyMetadata(null));
 
         /// <summary>
         /// The margin of the paragraph.
@@ -263,7 +263,7 @@ namespace A
                     }
                 }
 
-                WZC borders = null;
+                BorderState borders = null;
                 if (this.Style.Y(VB, ref borders))
                 {
                     borders.O(bbox, false);
@@ -1260,7 +1260,7 @@ namespace A
                 }
             }
 
-            WZC borderStyle = null;
+            BorderState borderStyle = null;
             if (this.Style.Y(LXC.VB, ref borderStyle))
             {
                 this.WJ(borderStyle);
@@ -1916,9 +1916,9 @@ namespace A
         /// Applies the given border formatting to this paragraph.
         /// </summary>
         /// <param name="wrt">The border settings of the paragraph.</param>
-        public void WJ(WZC wrt)
+        public void WJ(BorderState wrt)
         {
-            WZC.K(wrt, this, this.CE, this.OwnContent);
+            BorderState.K(wrt, this, this.CE, this.OwnContent);
         }
 
         /// <summary>
@@ -2184,7 +2184,7 @@ namespace A
                 return true;
             }
 
-            WZC border = null;
+            BorderState border = null;
             if (direct.Y(LXC.VB, ref border))
             {
                 return true;
@@ -2292,7 +2292,7 @@ namespace A
                 if (index != 0)
                 {
                     // Clear out bottom border and spacing when we're split.
-                    WZC border = null;
+                    BorderState border = null;
                     if (this.Style.Y(VB, ref border))
                     {
                         border.Bottom = null;
@@ -2521,12 +2521,12 @@ namespace A
 
             if (null != this.Style)
             {
-                WZC borders = null;
+                BorderState borders = null;
                 if (this.Style.Y(VB, ref borders))
                 {
                     if (null != formerNPLine.Style)
                     {
-                        WZC previousBorders = null;
+                        BorderState previousBorders = null;
                         if (formerNPLine.Style.Y(VB, ref previousBorders))
                         {
                             RZC rect = null;
@@ -2536,7 +2536,7 @@ namespace A
                                 {
                                     rect = this.CE;
                                     rect.Height += diff;
-                                    WZC.L(borders, IGBorderEdgeType.Left, this, rect, this.OwnContent);
+                                    BorderState.L(borders, IGBorderEdgeType.Left, this, rect, this.OwnContent);
                                 }
                             }
 
@@ -2550,7 +2550,7 @@ namespace A
                                         rect.Height += diff;
                                     }
 
-                                    WZC.L(borders, IGBorderEdgeType.Right, this, rect, this.OwnContent);
+                                    BorderState.L(borders, IGBorderEdgeType.Right, this, rect, this.OwnContent);
                                 }
                             }
                         }

@@ -218,7 +218,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 				// zero or below.
 				if (box.BoundingBox.Height < this.Height) {
 					box.BoundingBox.Height = this.Height;
-					double gap = WZC.N(box.Style, true, true); // Removing extra bottom gap if present
+					double gap = BorderState.N(box.Style, true, true); // Removing extra bottom gap if present
 					if (gap != 0.0) {
 						if (gap < box.BoundingBox.Height) {
 							box.BoundingBox.Height -= gap;
@@ -229,7 +229,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 			case W.HeightRuleValues.Exact:
 				if (box.BoundingBox.Height < this.Height) {
 					box.BoundingBox.Height = this.Height;
-					double gap2 = WZC.N(box.Style, true, true); // Removing extra bottom gap if present
+					double gap2 = BorderState.N(box.Style, true, true); // Removing extra bottom gap if present
 					if (gap2 != 0.0) {
 						if (gap2 < box.BoundingBox.Height) {
 							box.BoundingBox.Height -= gap2;
@@ -284,16 +284,16 @@ namespace Drarivan.ImageGearKnowledgebase {
 						if (last.Style != null) {
 							if (box.Style != null) {
 								if (last.Style.Id == box.Style.Id) {
-									WZC lastBorders = null;
-									WZC borders = null;
-									bool cr = last.Style.Y<WZC>(LXC.VB, ref lastBorders);
-									bool ct = box.Style.Y<WZC>(LXC.VB, ref borders);
+									BorderState lastBorders = null;
+									BorderState borders = null;
+									bool cr = last.Style.Y<BorderState>(LXC.VB, ref lastBorders);
+									bool ct = box.Style.Y<BorderState>(LXC.VB, ref borders);
 									// When adjacent boxes share a style and matching borders, they
 									// are drawn as one bordered block. The inter-paragraph spacing
 									// is removed and the inner top and bottom borders are dropped.
 									// If the box then has no top border and a between border
 									// exists, that border is used as its top.
-									if (WZC.M(lastBorders, borders)) {
+									if (BorderState.M(lastBorders, borders)) {
 										y -= spacing;
 										if (lastBorders.Top != null && borders.Top != null) {
 											borders.Top = null;
@@ -371,8 +371,8 @@ namespace Drarivan.ImageGearKnowledgebase {
 			if (clip) {
 				RZC clipBounds = box.BoundingBox.P();
 				if (box.Style != null) {
-					WZC clipBorders = null;
-					if (box.Style.Y<WZC>(LXC.VB, ref clipBorders)) {
+					BorderState clipBorders = null;
+					if (box.Style.Y<BorderState>(LXC.VB, ref clipBorders)) {
 						clipBorders.O(clipBounds, true);
 					}
 				}
@@ -580,8 +580,8 @@ namespace Drarivan.ImageGearKnowledgebase {
 						break;
 					}
 				} else if (style != null) {
-					WZC borders = null;
-					if (style.Y<WZC>(LXC.VB, ref borders)) {
+					BorderState borders = null;
+					if (style.Y<BorderState>(LXC.VB, ref borders)) {
 						if (!PKD.P(borders.Top)) {
 							offset = borders.Top.J;
 						}

@@ -791,7 +791,7 @@ namespace ImageGear.Formats.Office
 
         public void IB(ParagraphBorders borders, LCD documentConverter)
         {
-            WZC.Convert(borders, this, documentConverter);
+            BorderState.Convert(borders, this, documentConverter);
         }
 
         public void JB(NumberingProperties numberingProperties, LCD documentConverter)

@@ -10,12 +10,12 @@ namespace A
 {
 	/// <summary>
 	/// Holds the parsed border edges of one paragraph together with the source border element,
-	/// which is kept so equality can be judged on the raw attributes. (WZC under another
+	/// which is kept so equality can be judged on the raw attributes. (BorderState under another
 	/// version's names: SetOnSpec is Convert, the two InitializeForEdge K and L, AreBorderEqual M,
 	/// GetPBdrmetrics N, ApplySize O; its edges are the Word map's borders PKD, its spec the style
 	/// DGD, its layout node the paragraph LXC and its rectangle RZC.)
 	/// </summary>
-	internal class WZC : ICloneable
+	internal class BorderState : ICloneable
 	{
 		private const string BorderBindingProp = "pBdr";
 
@@ -30,7 +30,7 @@ namespace A
 		/// <summary>
 		/// Any edge may be null, meaning the source element had no border of that kind.
 		/// </summary>
-		private WZC(ParagraphBorders borders, PKD left, PKD top, PKD right, PKD bottom, PKD between, PKD bar)
+		private BorderState(ParagraphBorders borders, PKD left, PKD top, PKD right, PKD bottom, PKD between, PKD bar)
 		{
 			this.OpenXmlBorders = borders;
 			this.Left = left;
@@ -164,9 +164,9 @@ namespace A
 		/// Shallow copy: the edges and the border element are shared with the original, so changing
 		/// an edge object in place affects both states.
 		/// </summary>
-		public WZC Clone()
+		public BorderState Clone()
 		{
-			return new WZC(this.OpenXmlBorders, this.Left, this.Top, this.Right, this.Bottom, this.Between, this.Bar);
+			return new BorderState(this.OpenXmlBorders, this.Left, this.Top, this.Right, this.Bottom, this.Between, this.Bar);
 		}
 
 		object ICloneable.Clone()
@@ -182,7 +182,7 @@ namespace A
 		{
 			// paragraphBorders must be non-null; it is dereferenced for every edge and kept for
 			// later comparisons.
-			WZC borderState = new WZC(paragraphBorders, null, null, null, null, null, null);
+			BorderState borderState = new BorderState(paragraphBorders, null, null, null, null, null, null);
 			if (paragraphBorders.LeftBorder != null)
 				borderState.Left = PKD.Q(paragraphBorders.LeftBorder, context);
 			if (paragraphBorders.TopBorder != null)
@@ -203,7 +203,7 @@ namespace A
 		/// Sets up all four drawn edges on the layout node. Between and bar borders are not
 		/// initialised here.
 		/// </summary>
-		public static void K(WZC borders, LXC layoutNode, RZC layoutRect, List<CQC> descendants)
+		public static void K(BorderState borders, LXC layoutNode, RZC layoutRect, List<CQC> descendants)
 		{
 			// The first inline's binding supplies paragraph properties. It is null when the node
 			// has no inlines.
@@ -232,7 +232,7 @@ namespace A
 		/// Single-edge variant of the method above. It passes the same neighbour edges per side,
 		/// and does nothing for edge types other than the four sides.
 		/// </summary>
-		public static void L(WZC borders, IGBorderEdgeType edge, LXC layoutNode, RZC layoutRect, List<CQC> descendants)
+		public static void L(BorderState borders, IGBorderEdgeType edge, LXC layoutNode, RZC layoutRect, List<CQC> descendants)
 		{
 			JSD paraProps = layoutNode.Inlines.Count > 0 ? layoutNode.Inlines[0].BindingElement : null;
 			if (borders == null)
@@ -263,7 +263,7 @@ namespace A
 		/// absent in both or equal attribute by attribute. A null state is never equal, not even to
 		/// another null. The bar border is not compared.
 		/// </summary>
-		public static bool M(WZC b1, WZC b2)
+		public static bool M(BorderState b1, BorderState b2)
 		{
 			// OpenXmlBorders is dereferenced below without a check, so both states must have been
 			// built with a border element.
@@ -276,7 +276,7 @@ namespace A
 				if (b2.OpenXmlBorders.LeftBorder == null)
 					return false;
 
-				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.LeftBorder, b2.OpenXmlBorders.LeftBorder))
+				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.LeftBorder, b2.OpenXmlBorders.LeftBorder))
 					return false;
 			}
 			else
@@ -290,7 +290,7 @@ namespace A
 				if (b2.OpenXmlBorders.TopBorder == null)
 					return false;
 
-				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.TopBorder, b2.OpenXmlBorders.TopBorder))
+				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.TopBorder, b2.OpenXmlBorders.TopBorder))
 					return false;
 			}
 			else
@@ -304,7 +304,7 @@ namespace A
 				if (b2.OpenXmlBorders.RightBorder == null)
 					return false;
 
-				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.RightBorder, b2.OpenXmlBorders.RightBorder))
+				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.RightBorder, b2.OpenXmlBorders.RightBorder))
 					return false;
 			}
 			else
@@ -318,7 +318,7 @@ namespace A
 				if (b2.OpenXmlBorders.BottomBorder == null)
 					return false;
 
-				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.BottomBorder, b2.OpenXmlBorders.BottomBorder))
+				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.BottomBorder, b2.OpenXmlBorders.BottomBorder))
 					return false;
 			}
 			else
@@ -332,7 +332,7 @@ namespace A
 				if (b2.OpenXmlBorders.BetweenBorder == null)
 					return false;
 
-				if (!WZC.AreBorderEqual(b1.OpenXmlBorders.BetweenBorder, b2.OpenXmlBorders.BetweenBorder))
+				if (!BorderState.AreBorderEqual(b1.OpenXmlBorders.BetweenBorder, b2.OpenXmlBorders.BetweenBorder))
 					return false;
 			}
 			else
@@ -357,7 +357,7 @@ namespace A
 			if (spec == null)
 				return 0;
 
-			WZC borderState = null;
+			BorderState borderState = null;
 			if (!spec.Y(LXC.VB, ref borderState))
 				return 0;
 
