@@ -171,7 +171,7 @@ namespace A
             }
 
             AFD tableBorderException = null;
-            if (this.Style.Y(ZUC.VB, ref tableBorderException))
+            if (this.Style.Y(TableView.VB, ref tableBorderException))
             {
                this.TableBorderException = tableBorderException;
             }
@@ -483,7 +483,7 @@ namespace A
             Justification = "Impossible to reduce the complexity, this code is easy to understand."
          )
       ]
-      public static KWC UG(int A, DocumentFormat.OpenXml.Wordprocessing.TableCell B, double C, KWC D, ZUC E, LYC F, DGD G, LKD H, LCD I)
+      public static KWC UG(int A, DocumentFormat.OpenXml.Wordprocessing.TableCell B, double C, KWC D, TableView E, LYC F, DGD G, LKD H, LCD I)
       {
          // We need to find the effective style for this cell by combining the style declared in the parent row (with the conditional formatting flags of the table)
          // with the style declared locally on the cell.
@@ -498,7 +498,7 @@ namespace A
          if (B.TableCellProperties != null)
          {
             conditionalFlags = null;
-            F.Style.Y(ZUC.ZB, ref conditionalFlags);
+            F.Style.Y(TableView.ZB, ref conditionalFlags);
 
             // Parent
             cell = DGD.Q
@@ -964,7 +964,7 @@ namespace A
 
          if (A.ConditionalFormatStyle != null)
          {
-            DGD conditional = ZUC.AI(A.ConditionalFormatStyle, B, C, D, E);
+            DGD conditional = TableView.AI(A.ConditionalFormatStyle, B, C, D, E);
 
             if (conditional != null)
             {
@@ -1150,7 +1150,7 @@ namespace A
             foreach (DQC element in this.Content)
             {
                DQC item = element;
-               ZUC table = item as ZUC;
+               TableView table = item as TableView;
 
                if (table != null)
                {
@@ -2038,7 +2038,7 @@ namespace A
 
                if (tableElement != null)
                {
-                  ZUC table = ZUC.UG(tableElement, lastParagraph, maxWidth, cell.BindingElement, null, converter);
+                  TableView table = TableView.UG(tableElement, lastParagraph, maxWidth, cell.BindingElement, null, converter);
 
                   if (table != null)
                   {
@@ -2275,7 +2275,7 @@ namespace A
       }
 
       // Given the maximum width that this cell can extend to and our style properties, I set the correct width for this cell in our own bounding box.
-      private void SetWidth(ZUC table, double maxWidth)
+      private void SetWidth(TableView table, double maxWidth)
       {
          // A cell width in twips (or with no unit) is the starting width, and the grid can widen
          // it. Under autofit with IgnoreCellWidth, the width is capped by the grid's suggested
@@ -2392,7 +2392,7 @@ namespace A
             Justification = "This is easily mainatainable."
          )
       ]
-      private void ResolveBorders(bool isLastRow, bool isLastCell, ZUC table, FlowDirection flow)
+      private void ResolveBorders(bool isLastRow, bool isLastCell, TableView table, FlowDirection flow)
       {
          /*
          * This method handles borders for the given cell.

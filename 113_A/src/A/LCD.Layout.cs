@@ -19,7 +19,7 @@ namespace A
     /// InitializeNumberingDefinitionsPart, GetStyle, GetNumberingInstanceRef,
     /// EvaluateFlowDirection, Layout, LoadDocumentContent, NewPage, NewEmptyPage,
     /// GetDocumentBackground), on this map's style DGD, whose builders are the AI methods of the
-    /// table ZUC, row LYC, cell KWC, paragraph LXC and run MKD, its numbering MYC and its page OIE,
+    /// table TableView, row LYC, cell KWC, paragraph LXC and run MKD, its numbering MYC and its page OIE,
     /// made as the PowerPoint core OLD makes a slide's page (CreateEmptySlide, GetBackgroundColor).
     /// Each new page takes its header PTC and footer EGD, which nothing else builds. Z starts and
     /// ends the text formatter (Formatter) as DocumentCore's Layout does; a page size below the
@@ -111,7 +111,7 @@ namespace A
                 Table table = element as Table;
                 if (table != null)
                 {
-                    ZUC.UG(table, previous, width, root, null, this);
+                    TableView.UG(table, previous, width, root, null, this);
                     // A table breaks the chain: the element after it has no previous paragraph.
                     previous = null;
                     continue;
@@ -269,7 +269,7 @@ namespace A
                 DGD result = null;
                 if (style.StyleTableProperties != null)
                 {
-                    result = ZUC.AI(style.StyleTableProperties, this);
+                    result = TableView.AI(style.StyleTableProperties, this);
                 }
 
                 if (style.TableStyleConditionalFormattingTableRowProperties != null)

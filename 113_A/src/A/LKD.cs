@@ -2,7 +2,7 @@ namespace A
 {
     /// <summary>
     /// The look of a table (w:tblLook): which of the table style's conditional formats apply. Made
-    /// from the bit mask the table's properties give (ZUC.AI), with the bits TableView.Process
+    /// from the bit mask the table's properties give (TableView.AI), with the bits TableView.Process
     /// (TableLook), this engine's table under another version's names, sets for the flags: first
     /// row 0x0020, last row 0x0040, first column 0x0080, last column 0x0100, no horizontal bands
     /// 0x0200, no vertical bands 0x0400. (TableView calls it CellSpacing.)

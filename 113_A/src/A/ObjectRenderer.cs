@@ -558,7 +558,7 @@ namespace A
 						Table table = item as Table;
 						if (table != null)
 						{
-							ZUC item1 = ZUC.UG(table, previous, width, this.Container.BindingElement, current, this.Document);
+							TableView item1 = TableView.UG(table, previous, width, this.Container.BindingElement, current, this.Document);
 							if (item1 != null)
 								this.Container.Add(item1);
 							// A table breaks the chain, so the next paragraph does not continue

@@ -4,7 +4,7 @@ namespace A
     using DocumentFormat.OpenXml.Wordprocessing;
 
     /// <summary>
-    /// The conditional formats a table part takes part in (w:cnfStyle), as ZUC.AI matches them
+    /// The conditional formats a table part takes part in (w:cnfStyle), as TableView.AI matches them
     /// against the table look LKD. (TableView, this engine's table under another version's names,
     /// calls it TableConditionalFormatting.) Each flag is read from its attribute; a Val string, the
     /// twelve flags as digits in the order of the schema, gives those the attributes leave unset.

@@ -147,14 +147,14 @@ namespace Drarivan.ImageGearPresentationForWeb
 
             // If no table border setter exists yet one is added; otherwise its value is replaced
             // by the merge result.
-            BHD aStyle = pMaker.X(ZUC.VB);
+            BHD aStyle = pMaker.X(TableView.VB);
             if (aStyle == null)
             {
-                pMaker.Setters.Add(BHD.F(ZUC.VB, aBorsers));
+                pMaker.Setters.Add(BHD.F(TableView.VB, aBorsers));
                 return;
             }
 
-            aStyle.Value = CreateTableBorder(aStyle, BHD.F(ZUC.VB, aBorsers)).Value;
+            aStyle.Value = CreateTableBorder(aStyle, BHD.F(TableView.VB, aBorsers)).Value;
         }
 
         /// <summary>
@@ -171,7 +171,7 @@ namespace Drarivan.ImageGearPresentationForWeb
             if ( aCurrent == null )
                 return pParent.G();
 
-            return BHD.F(ZUC.VB, aCurrent.Clone() );
+            return BHD.F(TableView.VB, aCurrent.Clone() );
         }
 
         /// <summary>

@@ -374,7 +374,7 @@ namespace ImageGear.Formats.Office
 
                 if (element is Table table)
                 {
-                    var tableItem = ZUC.UG(table, previous, width, target.BindingElement, context, layout);
+                    var tableItem = TableView.UG(table, previous, width, target.BindingElement, context, layout);
 
                     if (tableItem != null)
                     {

@@ -292,7 +292,7 @@ namespace ImageGear.Formats.Office
                     {
                         result.Setters.Add(DID.Merge(derivedSetter, baseSetterTemp));
                     }
-                    else if (derivedSetter.Property.Name == ZUC.VB.Name)
+                    else if (derivedSetter.Property.Name == TableView.VB.Name)
                     {
                         result.Setters.Add(AFD.CreateTableBorder(derivedSetter, baseSetterTemp));
                     }

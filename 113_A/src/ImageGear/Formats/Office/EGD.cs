@@ -165,7 +165,7 @@ namespace ImageGear.Formats.Office
                 Table table = element as Table;
                 if (table != null)
                 {
-                    ZUC tempTable = ZUC.UG(table, lastParagraph, maxWidth, footerElement.BindingElement, null, documentConverter);
+                    TableView tempTable = TableView.UG(table, lastParagraph, maxWidth, footerElement.BindingElement, null, documentConverter);
                     if (tempTable != null)
                     {
                         footerElement.Content.Add(tempTable);

@@ -161,7 +161,7 @@ namespace ImageGear.Formats.Office
             break;
           case W.Table table:
             {
-              ZUC tableElement = ZUC.UG( table, previous, width, header.BindingElement, null, context );
+              TableView tableElement = TableView.UG( table, previous, width, header.BindingElement, null, context );
               if ( tableElement != null )
               {
                 header.Content.Add( (DQC)tableElement );

@@ -13,7 +13,7 @@ namespace Atalasoft.ImageGear.Formats.Office
 		/// Returns null when the content control has no content or holds no TableCell. Only the
 		/// first TableCell is read; any later cells are ignored.
 		/// </summary>
-		public static KWC ReadCell(int index, SdtCell sdtCell, double width, KWC previous, ZUC table, LYC layout, DGD style, LKD settings, LCD context)
+		public static KWC ReadCell(int index, SdtCell sdtCell, double width, KWC previous, TableView table, LYC layout, DGD style, LKD settings, LCD context)
 		{
 			SdtContentCell content = sdtCell.SdtContentCell;
 			if (content == null)

@@ -19,7 +19,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
 
     private RuledValue height;
     private List<KWC> cells;
-    private ZUC parent;
+    private TableView parent;
     private RowFlags flags;
 
     /// <summary>
@@ -74,7 +74,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <summary>
     /// Owner.
     /// </summary>
-    public ZUC Parent
+    public TableView Parent
     {
       get
       {
@@ -185,7 +185,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <param name="tableStyle">Table style.</param>
     /// <param name="tableLook">Table look.</param>
     /// <param name="documentDefaults">Document defaults.</param>
-    public static LYC UG(TableRow element, Double table, LYC previous, ZUC parent, DGD tableStyle, LKD tableLook, LCD documentDefaults)
+    public static LYC UG(TableRow element, Double table, LYC previous, TableView parent, DGD tableStyle, LKD tableLook, LCD documentDefaults)
     {
       DGD rowStyle = tableStyle.S();
       OIE document = parent.BindingElement.SP;
@@ -332,7 +332,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
         TableCellSpacing cellSpacing = elem as TableCellSpacing;
         if (cellSpacing != null)
         {
-          ZUC.BI(ret, cellSpacing);
+          TableView.BI(ret, cellSpacing);
         }// End of if clause.
       }// End of loop.
 
@@ -359,7 +359,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
         {
           // Conditional formatting is resolved against the table style's id, or against no id if
           // there is no table style.
-          DGD conditionalStyle = ZUC.AI(conditionalFormatStyle, tableStyle != null ? tableStyle.Id : null, tableLook, (PRC)null, defaults);
+          DGD conditionalStyle = TableView.AI(conditionalFormatStyle, tableStyle != null ? tableStyle.Id : null, tableLook, (PRC)null, defaults);
           if (conditionalStyle != null)
           {
             ret = DGD.Q(ret, conditionalStyle, defaults);
@@ -376,7 +376,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
         TableCellSpacing cellSpacing = elem as TableCellSpacing;
         if (cellSpacing != null)
         {
-          ZUC.BI(ret, cellSpacing);
+          TableView.BI(ret, cellSpacing);
           continue;
         }// End of if clause.
       }// End of loop.
@@ -411,27 +411,27 @@ namespace ImageGear.Formats.Office.Wordprocessing
 
       if (element.TableCellMarginDefault != null)
       {
-        ZUC.CI(ret, element.TableCellMarginDefault, flowDirection);
+        TableView.CI(ret, element.TableCellMarginDefault, flowDirection);
       }// End of if clause.
 
       if (element.TableCellSpacing != null)
       {
-        ZUC.BI(ret, element.TableCellSpacing);
+        TableView.BI(ret, element.TableCellSpacing);
       }// End of if clause.
 
       if (element.TableIndentation != null)
       {
-        ZUC.EI(ret, element.TableIndentation, flowDirection);
+        TableView.EI(ret, element.TableIndentation, flowDirection);
       }// End of if clause.
 
       if (element.TableJustification != null)
       {
-        ZUC.DI(ret, element.TableJustification);
+        TableView.DI(ret, element.TableJustification);
       }// End of if clause.
 
       if (element.TableLook != null)
       {
-        exceptionFlags = ZUC.FI(element.TableLook);
+        exceptionFlags = TableView.FI(element.TableLook);
       }// End of if clause.
 
       return ret;
@@ -956,7 +956,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
       return null;
     }// End of FK method
 
-    public void ZI(LYC previous, ZUC parent)
+    public void ZI(LYC previous, TableView parent)
     {
       Parent = parent;
       Previous = previous;

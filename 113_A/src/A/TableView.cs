@@ -15,7 +15,7 @@ using TextAlignment = System.Windows.TextAlignment;
 namespace A
 {
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-    internal class ZUC : DQC
+    internal class TableView : DQC
     {
         #region Fields
 
@@ -33,19 +33,19 @@ namespace A
 
         #region Dependency Properties
 
-        public static readonly DependencyProperty VB = DependencyProperty.Register("Border", typeof(AFD), typeof(ZUC), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty VB = DependencyProperty.Register("Border", typeof(AFD), typeof(TableView), new PropertyMetadata((PropertyChangedCallback)null));
 
-        public static readonly DependencyProperty CellSpacingProperty = DependencyProperty.Register("CellSpacing", typeof(double), typeof(ZUC), new PropertyMetadata(0.0));
+        public static readonly DependencyProperty CellSpacingProperty = DependencyProperty.Register("CellSpacing", typeof(double), typeof(TableView), new PropertyMetadata(0.0));
 
-        public static readonly DependencyProperty HorizontalAlignmentProperty = DependencyProperty.Register("HorizontalAlignment", typeof(TextAlignment), typeof(ZUC), new PropertyMetadata(TextAlignment.Left));
+        public static readonly DependencyProperty HorizontalAlignmentProperty = DependencyProperty.Register("HorizontalAlignment", typeof(TextAlignment), typeof(TableView), new PropertyMetadata(TextAlignment.Left));
 
-        public static readonly DependencyProperty IndentationProperty = DependencyProperty.Register("Indentation", typeof(ZED), typeof(ZUC), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty IndentationProperty = DependencyProperty.Register("Indentation", typeof(ZED), typeof(TableView), new PropertyMetadata((PropertyChangedCallback)null));
 
-        public static readonly DependencyProperty ZB = DependencyProperty.Register("TableConditionalFormatting", typeof(PRC), typeof(ZUC), new PropertyMetadata((PropertyChangedCallback)null));
+        public static readonly DependencyProperty ZB = DependencyProperty.Register("TableConditionalFormatting", typeof(PRC), typeof(TableView), new PropertyMetadata((PropertyChangedCallback)null));
 
-        public static readonly DependencyProperty LayoutTypeProperty = DependencyProperty.Register("LayoutType", typeof(IGTableLayoutType), typeof(ZUC), new PropertyMetadata(IGTableLayoutType.Auto));
+        public static readonly DependencyProperty LayoutTypeProperty = DependencyProperty.Register("LayoutType", typeof(IGTableLayoutType), typeof(TableView), new PropertyMetadata(IGTableLayoutType.Auto));
 
-        public static readonly DependencyProperty WidthProperty = DependencyProperty.Register("Width", typeof(double), typeof(ZUC), new PropertyMetadata(0.0));
+        public static readonly DependencyProperty WidthProperty = DependencyProperty.Register("Width", typeof(double), typeof(TableView), new PropertyMetadata(0.0));
 
         #endregion Dependency Properties
 
@@ -68,12 +68,12 @@ namespace A
         {
             get
             {
-                return (double)this.GetValue(ZUC.CellSpacingProperty);
+                return (double)this.GetValue(TableView.CellSpacingProperty);
             }
 
             private set
             {
-                this.SetValue(ZUC.CellSpacingProperty, value);
+                this.SetValue(TableView.CellSpacingProperty, value);
             }
         }
 
@@ -81,12 +81,12 @@ namespace A
         {
             get
             {
-                return (TextAlignment)this.GetValue(ZUC.HorizontalAlignmentProperty);
+                return (TextAlignment)this.GetValue(TableView.HorizontalAlignmentProperty);
             }
 
             private set
             {
-                this.SetValue(ZUC.HorizontalAlignmentProperty, value);
+                this.SetValue(TableView.HorizontalAlignmentProperty, value);
             }
         }
 
@@ -94,12 +94,12 @@ namespace A
         {
             get
             {
-                return (ZED)this.GetValue(ZUC.IndentationProperty);
+                return (ZED)this.GetValue(TableView.IndentationProperty);
             }
 
             private set
             {
-                this.SetValue(ZUC.IndentationProperty, value);
+                this.SetValue(TableView.IndentationProperty, value);
             }
         }
 
@@ -107,12 +107,12 @@ namespace A
         {
             get
             {
-                return (IGTableLayoutType)this.GetValue(ZUC.LayoutTypeProperty);
+                return (IGTableLayoutType)this.GetValue(TableView.LayoutTypeProperty);
             }
 
             private set
             {
-                this.SetValue(ZUC.LayoutTypeProperty, value);
+                this.SetValue(TableView.LayoutTypeProperty, value);
             }
         }
 
@@ -120,12 +120,12 @@ namespace A
         {
             get
             {
-                return (double)this.GetValue(ZUC.WidthProperty);
+                return (double)this.GetValue(TableView.WidthProperty);
             }
 
             private set
             {
-                this.SetValue(ZUC.WidthProperty, value);
+                this.SetValue(TableView.WidthProperty, value);
             }
         }
 
@@ -141,22 +141,22 @@ namespace A
                     return;
 
                 AFD border = null;
-                if (this.Style.Y(ZUC.VB, ref border))
+                if (this.Style.Y(TableView.VB, ref border))
                     this.Border = border;
                 double cellSpacing = 0.0;
-                if (this.Style.Y(ZUC.CellSpacingProperty, ref cellSpacing))
+                if (this.Style.Y(TableView.CellSpacingProperty, ref cellSpacing))
                     this.UH = cellSpacing;
                 TextAlignment horizontalAlignment = TextAlignment.Left;
-                if (this.Style.Y(ZUC.HorizontalAlignmentProperty, ref horizontalAlignment))
+                if (this.Style.Y(TableView.HorizontalAlignmentProperty, ref horizontalAlignment))
                     this.HorizontalAlignment = horizontalAlignment;
                 ZED indentation = null;
-                if (this.Style.Y(ZUC.IndentationProperty, ref indentation))
+                if (this.Style.Y(TableView.IndentationProperty, ref indentation))
                     this.Indentation = indentation;
                 IGTableLayoutType layoutType = IGTableLayoutType.Auto;
-                if (this.Style.Y(ZUC.LayoutTypeProperty, ref layoutType))
+                if (this.Style.Y(TableView.LayoutTypeProperty, ref layoutType))
                     this.XH = layoutType;
                 double width = 0.0;
-                if (this.Style.Y(ZUC.WidthProperty, ref width))
+                if (this.Style.Y(TableView.WidthProperty, ref width))
                     this.Width = width;
             }
         }
@@ -200,7 +200,7 @@ namespace A
 
         #region Constructors
 
-        private ZUC(JSD element)
+        private TableView(JSD element)
             : base(element)
         {
             this.Rows = new List<LYC>();
@@ -212,7 +212,7 @@ namespace A
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static ZUC UG(Table element, LXC previousView, double width, JSD parentElement, DGD style, LCD data)
+        public static TableView UG(Table element, LXC previousView, double width, JSD parentElement, DGD style, LCD data)
         {
             // The document's default table style is the base. A style passed in by the caller is
             // merged over it, and the table's own properties are merged over both.
@@ -243,9 +243,9 @@ namespace A
 
             double leftX = page.TN.N.X;
 
-            ZUC tableBindingView = new ZUC(page.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
+            TableView tableBindingView = new TableView(page.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
             // TableIndex is per thread and only grows, so ids stay unique on a thread.
-            tableBindingView.OF = TableName + ZUC.TableIndex++.ToString(CultureInfo.InvariantCulture);
+            tableBindingView.OF = TableName + TableView.TableIndex++.ToString(CultureInfo.InvariantCulture);
             // NegativeInfinity marks that no row has been laid out yet. The first TableRow
             // replaces it, so properties and the grid are applied before X is fixed.
             tableBindingView.BoundingBox.X = double.NegativeInfinity; // temporary
@@ -262,7 +262,7 @@ namespace A
                 if (tableProperties != null)
                 {
                     ushort tableLook;
-                    tableStyle = DGD.Q(tableStyle, ZUC.AI(tableProperties, out tableLook, data), data);
+                    tableStyle = DGD.Q(tableStyle, TableView.AI(tableProperties, out tableLook, data), data);
                     // The table look from the properties sets which conditional formats the rows
                     // may apply. The look (LKD) stays null if no properties element comes before
                     // the rows.
@@ -320,7 +320,7 @@ namespace A
                         // The first row's outer cell margins are pulled outside the text column.
                         // Its left margin moves the table left and widens it, and its right margin
                         // widens it. For example, margins of 5.4 on both sides widen 400 to 410.8.
-                        ZED thickness = ZUC.ProcessRowMargins(tableRow, tableStyle, cellSpacing, data);
+                        ZED thickness = TableView.ProcessRowMargins(tableRow, tableStyle, cellSpacing, data);
                         if (thickness.Left != null)
                         {
                             page.TN.N.X -= thickness.Left.Value;
@@ -401,16 +401,16 @@ namespace A
                 style.IB(properties.TableBorders, align, data);
 
             if (properties.TableCellMarginDefault != null)
-                ZUC.CI(style, properties.TableCellMarginDefault, align);
+                TableView.CI(style, properties.TableCellMarginDefault, align);
 
             if (properties.TableCellSpacing != null)
-                ZUC.BI(style, properties.TableCellSpacing);
+                TableView.BI(style, properties.TableCellSpacing);
 
             if (properties.TableIndentation != null)
-                ZUC.EI(style, properties.TableIndentation, align);
+                TableView.EI(style, properties.TableIndentation, align);
 
             if (properties.TableJustification != null)
-                ZUC.DI(style, properties.TableJustification);
+                TableView.DI(style, properties.TableJustification);
 
             return style;
         }
@@ -430,22 +430,22 @@ namespace A
                 resultingStyle.IB(properties.TableBorders, align, data);
 
             if (properties.TableCellMarginDefault != null)
-                ZUC.CI(resultingStyle, properties.TableCellMarginDefault, align);
+                TableView.CI(resultingStyle, properties.TableCellMarginDefault, align);
 
             if (properties.TableCellSpacing != null)
-                ZUC.BI(resultingStyle, properties.TableCellSpacing);
+                TableView.BI(resultingStyle, properties.TableCellSpacing);
 
             if (properties.TableIndentation != null)
-                ZUC.EI(resultingStyle, properties.TableIndentation, align);
+                TableView.EI(resultingStyle, properties.TableIndentation, align);
             if (properties.TableJustification != null)
-                ZUC.DI(resultingStyle, properties.TableJustification);
+                TableView.DI(resultingStyle, properties.TableJustification);
             if (properties.TableLayout != null)
             {
                 if ((properties.TableLayout.Type != null) && (properties.TableLayout.Type.Value == TableLayoutValues.Fixed))
                     resultingStyle.Setters.Add(BHD.F(LayoutTypeProperty, IGTableLayoutType.Fixed));
             }
             if (properties.TableLook != null)
-                tableLook = ZUC.FI(properties.TableLook);
+                tableLook = TableView.FI(properties.TableLook);
             if (properties.TableStyle != null)
             {
                 if (properties.TableStyle.Val != null)
@@ -494,14 +494,14 @@ namespace A
             PRC conditionalFormatting = new PRC(properties);
             if (conditionalFormatting.FirstRow && mask.FirstRow)
             {
-                resultingStyle = ZUC.AI(baseStyleElement, TableStyleOverrideValues.FirstRow, data);
+                resultingStyle = TableView.AI(baseStyleElement, TableStyleOverrideValues.FirstRow, data);
             }
 
             if (conditionalFormatting.LastRow)
             {
                 if (mask.LastRow)
                 {
-                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.LastRow, data), data);
+                    resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.LastRow, data), data);
                 }
             }
 
@@ -509,13 +509,13 @@ namespace A
             {
                 if (mask.FirstColumn)
                 {
-                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.FirstColumn, data), data);
+                    resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.FirstColumn, data), data);
                 }
             }
 
             if (conditionalFormatting.LastColumn && mask.LastColumn)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.LastColumn, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.LastColumn, data), data);
             }
 
             // When horizontal banding is off, a vertical band that carries top or bottom borders
@@ -523,7 +523,7 @@ namespace A
             // and right borders.
             if (conditionalFormatting.OddVerticalBand && !mask.NoVerticalBand)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band1Vertical, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.Band1Vertical, data), data);
                 DID borders = null;
                 // resultingStyle is never null here, because the Merge just above produced it.
                 resultingStyle.Y(KWC.VB, ref borders);
@@ -539,7 +539,7 @@ namespace A
 
             if (conditionalFormatting.EvenVerticalBand && !mask.NoVerticalBand)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band2Vertical, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.Band2Vertical, data), data);
                 DID borders = null;
                 resultingStyle.Y(KWC.VB, ref borders);
                 if (borders != null)
@@ -556,7 +556,7 @@ namespace A
             {
                 if (!mask.NoHorizontalBand)
                 {
-                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band1Horizontal, data), data);
+                    resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.Band1Horizontal, data), data);
                     DID borders = null;
                     resultingStyle.Y(KWC.VB, ref borders);
                     if (borders != null && mask.NoVerticalBand)
@@ -571,7 +571,7 @@ namespace A
             {
                 if (!mask.NoHorizontalBand)
                 {
-                    resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.Band2Horizontal, data), data);
+                    resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.Band2Horizontal, data), data);
                     DID borders = null;
                     resultingStyle.Y(KWC.VB, ref borders);
                     if (borders != null && mask.NoVerticalBand)
@@ -584,22 +584,22 @@ namespace A
 
             if (conditionalFormatting.NorthEastCell)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.NorthEastCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.NorthEastCell, data), data);
             }
 
             if (conditionalFormatting.NorthWestCell)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.NorthWestCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.NorthWestCell, data), data);
             }
 
             if (conditionalFormatting.SouthEastCell)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.SouthEastCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.SouthEastCell, data), data);
             }
 
             if (conditionalFormatting.SouthWestCell)
             {
-                resultingStyle = DGD.Q(resultingStyle, ZUC.AI(baseStyleElement, TableStyleOverrideValues.SouthWestCell, data), data);
+                resultingStyle = DGD.Q(resultingStyle, TableView.AI(baseStyleElement, TableStyleOverrideValues.SouthWestCell, data), data);
             }
 
             if (resultingStyle != null)
@@ -842,7 +842,7 @@ namespace A
         /// <inheritdoc/>
         public override CQC GE(OIE page)
         {
-            ZUC newTable = new ZUC(page.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
+            TableView newTable = new TableView(page.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD);
 
             LYC lastRow = null;
             foreach (LYC row in rows)
@@ -1044,7 +1044,7 @@ namespace A
         public override bool RE(DQC nextView, double parentBottom, out double move)
         {
             move = 0.0;
-            ZUC nextPart = nextView as ZUC;
+            TableView nextPart = nextView as TableView;
             if (nextPart == null)
                 return false;
 
@@ -1059,7 +1059,7 @@ namespace A
                 LYC row = Rows[rowIndex];
 
                 if ((row.Flags & RowFlags.D) != 0)
-                    ZUC.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, parentBottom, row);
+                    TableView.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, parentBottom, row);
 
                 double bottom = row.SI;
                 if (bottom <= parentBottom && !row.NG(OWC.B))
@@ -1137,7 +1137,7 @@ namespace A
             }
 
             stretching = bottom - bottomLimit;
-            return !RE(GE(this.BindingElement.SP) as ZUC, bottomLimit, out bottom);
+            return !RE(GE(this.BindingElement.SP) as TableView, bottomLimit, out bottom);
         }
 
         public void GI(LYC row)
@@ -1181,16 +1181,16 @@ namespace A
                                     result.IB(tsProperties.TableBorders, direction, context);
 
                                 if (tsProperties.TableCellMarginDefault != null)
-                                    ZUC.CI(result, tsProperties.TableCellMarginDefault, direction);
+                                    TableView.CI(result, tsProperties.TableCellMarginDefault, direction);
 
                                 if (tsProperties.TableCellSpacing != null)
-                                    ZUC.BI(result, tsProperties.TableCellSpacing);
+                                    TableView.BI(result, tsProperties.TableCellSpacing);
 
                                 if (tsProperties.TableIndentation != null)
-                                    ZUC.EI(result, tsProperties.TableIndentation, direction);
+                                    TableView.EI(result, tsProperties.TableIndentation, direction);
 
                                 if (tsProperties.TableJustification != null)
-                                    ZUC.DI(result, tsProperties.TableJustification);
+                                    TableView.DI(result, tsProperties.TableJustification);
                             }
 
                             if (properties.TableStyleConditionalFormattingTableRowProperties != null)
@@ -1251,7 +1251,7 @@ namespace A
                     if (cell.TableCellProperties != null)
                     {
                         PRC parentMask = null;
-                        resultStyle.Y(ZUC.ZB, ref parentMask);
+                        resultStyle.Y(TableView.ZB, ref parentMask);
 
                         resultStyle = DGD.Q(resultStyle, KWC.AI(cell.TableCellProperties, mapStyle != null ? mapStyle.Id : null, mask, parentMask, data), data);
                     }
@@ -1301,14 +1301,14 @@ namespace A
         }
 
         // Split a table that does not fit to the page vertically.
-        private ZUC SplitVertical(OIE page, double bottom, LCD data, bool isContinuation)
+        private TableView SplitVertical(OIE page, double bottom, LCD data, bool isContinuation)
         {
             List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows = null;
             for (int rowIndex = 0; rowIndex < this.Rows.Count; rowIndex++)
             {
                 LYC row = this.Rows[rowIndex];
                 if ((row.Flags & RowFlags.D) != 0)
-                    ZUC.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, bottom, row);
+                    TableView.AppendCellsWithMergeCandidate(ref cellsWithMergeCandidatesRows, rowIndex, bottom, row);
 
                 // Rows that fit keep scanning. A repeated row forces a split even if it fits, so
                 // its content can be carried onto the continuation part.
@@ -1320,7 +1320,7 @@ namespace A
                 // The clone is made before any rows are removed, so its row indexes match this
                 // table's indexes at the moment of the split. RE and ProcessMergeCandidates
                 // rely on that match.
-                ZUC tableCopy = this.GE(page) as ZUC;
+                TableView tableCopy = this.GE(page) as TableView;
                 JSD pageRoot = page.SN as JSD;
                 pageRoot.AppendChild(tableCopy.BindingElement);
 
@@ -1532,7 +1532,7 @@ namespace A
         /// own RE already handled it. Columns beyond the continuation row's cell count are
         /// skipped to avoid indexing past its end.
         /// </summary>
-        private void ProcessMergeCandidates(List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows, LYC row, int rowIndex, double bottom, LYC nextRow, ZUC nextPart)
+        private void ProcessMergeCandidates(List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows, LYC row, int rowIndex, double bottom, LYC nextRow, TableView nextPart)
         {
             foreach (ValueTuples.Pair<int, int> row_columnPair in cellsWithMergeCandidatesRows)
             {
