@@ -339,7 +339,7 @@ namespace A {
         [System.Diagnostics.CodeAnalysis.SuppressMessage(
             "Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity",
             Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static double E(LXC previous, LXC next, LCD layout) {
+        public static double E(LXC previous, LXC next, WordCore layout) {
             EID previousSpacing = null, nextSpacing = null;
             BorderState previousBorders = null, nextBorders = null;
             var previousStyle = (DGD) null;
@@ -531,7 +531,7 @@ namespace A {
         /// without measuring laid-out lines; a line height is measured with the style's formatter
         /// instead. A null style gives 0.
         /// </summary>
-        public static double F(DGD style, DGD previousStyle, LCD layout) {
+        public static double F(DGD style, DGD previousStyle, WordCore layout) {
             if (style == null)
                 return 0;
             EID previousSpacing = null, spacing = null;

@@ -178,7 +178,7 @@ namespace A
 		/// Builds a state from the paragraph border element and stores it on the spec under the
 		/// layout node's border-state property. Only edges present in the source are created.
 		/// </summary>
-		public static void Convert(ParagraphBorders paragraphBorders, DGD spec, LCD context)
+		public static void Convert(ParagraphBorders paragraphBorders, DGD spec, WordCore context)
 		{
 			// paragraphBorders must be non-null; it is dereferenced for every edge and kept for
 			// later comparisons.

@@ -1,7 +1,7 @@
 namespace A
 {
     /// <summary>
-    /// The document defaults the Word layout reads (LCD.LoadStyles sets them): the default
+    /// The document defaults the Word layout reads (WordCore.LoadStyles sets them): the default
     /// paragraph style Q and run style P of the styles part's document defaults, and the ids of the
     /// styles marked default for tables, paragraphs, numbering and runs. (The converter context,
     /// this class's twin under other names, holds the same ids.)

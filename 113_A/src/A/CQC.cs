@@ -424,7 +424,7 @@ namespace A
       this.BoundingBox.Y += dy;
     }
 
-    public virtual void ME(double x, double y, double width, double height, double baseline, System.Windows.FlowDirection flowDirection, LCD context)
+    public virtual void ME(double x, double y, double width, double height, double baseline, System.Windows.FlowDirection flowDirection, WordCore context)
     {
       // Arrange keeps the attributes and the box in sync; the base ignores size, baseline and flow
       // direction.

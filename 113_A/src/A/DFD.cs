@@ -23,7 +23,7 @@ namespace A
         private System.Windows.Media.RotateTransform rotation;
 
 
-        public DFD(DocumentFormat.OpenXml.Vml.Shape shape, LXC output, DGD runStyle, LCD document, ObjectRenderer parent) : base(shape, output, runStyle, document, parent)
+        public DFD(DocumentFormat.OpenXml.Vml.Shape shape, LXC output, DGD runStyle, WordCore document, ObjectRenderer parent) : base(shape, output, runStyle, document, parent)
         {
             this.shape = shape;
             // The shapetype may be null when the shape names no type or the storage has none;
@@ -35,7 +35,7 @@ namespace A
         /// <summary>
         /// Builds the shape and hands its container to the output only after Z has filled it.
         /// </summary>
-        public static void Z(DocumentFormat.OpenXml.Vml.Shape shape, LXC output, DGD runStyle, LCD document)
+        public static void Z(DocumentFormat.OpenXml.Vml.Shape shape, LXC output, DGD runStyle, WordCore document)
         {
             DFD dFD = new DFD(shape, output, runStyle, document, null);
             dFD.Z();

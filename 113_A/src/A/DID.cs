@@ -69,7 +69,7 @@ namespace A
         /// <param name="style">Style which receives the borders</param>
         /// <param name="flowDirection">Display flow</param>
         /// <param name="table">Formatting table </param>
-        public static void Convert(DocumentFormat.OpenXml.Wordprocessing.TableCellBorders borderData, DGD style, FlowDirection flowDirection, LCD table)
+        public static void Convert(DocumentFormat.OpenXml.Wordprocessing.TableCellBorders borderData, DGD style, FlowDirection flowDirection, WordCore table)
         {
             // Start and end borders are read after left and right, so they override them when both
             // are given.

@@ -16,16 +16,16 @@ namespace A
    /// Provides layout and measure methods for OpenXML format content.
    /// </summary>
    /// <remarks>
-   /// <para>The Word core's text formatter (LCD.Formatter; DocumentFormatter is the name its twin
+   /// <para>The Word core's text formatter (WordCore.Formatter; DocumentFormatter is the name its twin
    /// DocumentCore gives it), written from its callers after the PowerPoint map's MTC: I, J and K
-   /// are MTC's F, H and G on the Word map's paragraph LXC, run MKD, style DGD and core LCD.</para>
+   /// are MTC's F, H and G on the Word map's paragraph LXC, run MKD, style DGD and core WordCore.</para>
    /// </remarks>
    /// <remarks>
    /// <para>This class measures and formats supplied OpenXML format content according supplied parameters using the <see cref="TextFormatter"/> class.</para>
    /// </remarks>
    internal class DocumentFormatter : IDisposable
    {
-      private LCD document;
+      private WordCore document;
 
       private QTC source;
 
@@ -45,7 +45,7 @@ namespace A
       ///<summary>
       ///Constructor
       ///</summary>
-      public DocumentFormatter(LCD document)
+      public DocumentFormatter(WordCore document)
       {
          this.document = document;
          this.source = new QTC();
@@ -92,7 +92,7 @@ namespace A
       /// </remarks>
       public void I(LXC paragraph)
       {
-         LCD document = this.document;
+         WordCore document = this.document;
          DGD style = paragraph.Style;
          // Flow direction comes from the document's resolution of the style here, while K and J
          // read it from the style property instead.
@@ -561,7 +561,7 @@ namespace A
       /// <param name="document">Document defaults and settings</param>
       public void K(LXC paragraph, STC measures)
       {
-         LCD document = this.document;
+         WordCore document = this.document;
          double lineSpacing = 0;
          int textLength = paragraph.OJ;
 
@@ -736,7 +736,7 @@ namespace A
       /// <param name="document">Document defaults and settings</param>
       public EDD J(MKD run, string text, DGD style)
       {
-         LCD document = this.document;
+         WordCore document = this.document;
          // A run passed in has its own metrics written back; for a temporary run only the line
          // metrics are returned.
          bool updateRun = true;

@@ -3,11 +3,11 @@ namespace A
     using System.Collections.Generic;
 
     /// <summary>
-    /// Numbers the list paragraphs of a Word layout (LCD.Numberer): H gives a laid-out paragraph its
+    /// Numbers the list paragraphs of a Word layout (WordCore.Numberer): H gives a laid-out paragraph its
     /// list marker. The items of one numbering instance at one level are counted in one list node
     /// ListNode from the level's start value; an item of a lower level starts the deeper levels again,
     /// and a new node hangs under the last item of the level above it. No file holds this class
-    /// (DocumentCore, another version's LCD, calls it DocumentNumberer); written from its callers,
+    /// (DocumentCore, another version's WordCore, calls it DocumentNumberer); written from its callers,
     /// the list node ListNode, the marker ParagraphMarker and the numbering style MYC.NumberingStyle
     /// gives (its ListNode.A start value, ListNode.B marker and its numbering MYC).
     /// </summary>
@@ -15,7 +15,7 @@ namespace A
     {
         private readonly Dictionary<int, SortedList<int, ListNode>> lists = new Dictionary<int, SortedList<int, ListNode>>();
 
-        public void H(LXC paragraph, DGD listStyle, LCD document)
+        public void H(LXC paragraph, DGD listStyle, WordCore document)
         {
             MYC numbering = listStyle.NumberingStyle;
             if (numbering == null)

@@ -11,7 +11,7 @@ namespace A
     internal class EVC : ObjectRenderer
     {
         private RoundRectangle roundRectangle;
-        public EVC(RoundRectangle element, LXC target, DGD context, LCD layout, ObjectRenderer parent)
+        public EVC(RoundRectangle element, LXC target, DGD context, WordCore layout, ObjectRenderer parent)
             :
             base(element, target, context, layout, parent)
         {
@@ -21,7 +21,7 @@ namespace A
         /// Builds a top-level shape with no parent, draws it, and hands its container to the
         /// target.
         /// </summary>
-        public static void Z(RoundRectangle element, LXC target, DGD context, LCD layout)
+        public static void Z(RoundRectangle element, LXC target, DGD context, WordCore layout)
         {
             EVC shape = new EVC(element, target, context, layout, null);
             shape.Z();

@@ -18,7 +18,7 @@ namespace A
         /// style. Dashed styles get a dash pattern, and heavy styles use a 1.0 pen instead of 0.5;
         /// an explicit none adds nothing.
         /// </summary>
-        public static void C(DGD style, DocumentFormat.OpenXml.Wordprocessing.Underline underline, Brush defaultBrush, LCD context)
+        public static void C(DGD style, DocumentFormat.OpenXml.Wordprocessing.Underline underline, Brush defaultBrush, WordCore context)
         {
             TextDecoration decoration = TextDecorations.Underline[0].Clone();
             Brush brush = JVC.A(underline.Color, underline.ThemeColor, underline.ThemeShade, underline.ThemeTint, defaultBrush as SolidColorBrush, context);

@@ -73,7 +73,7 @@ namespace A
         public static int P(Stream stream)
         {
             int count = 0;
-            LCD.HoldsPackage(stream, probe =>
+            WordCore.HoldsPackage(stream, probe =>
             {
                 using (SpreadsheetDocument document = SpreadsheetDocument.Open(probe, false))
                 {

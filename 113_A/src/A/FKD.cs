@@ -42,7 +42,7 @@ namespace A
         /// </summary>
         public static bool O(Stream stream)
         {
-            return LCD.HoldsPackage(stream, probe =>
+            return WordCore.HoldsPackage(stream, probe =>
             {
                 using (SpreadsheetDocument document = SpreadsheetDocument.Open(probe, false))
                 {

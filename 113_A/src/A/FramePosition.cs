@@ -101,7 +101,7 @@ namespace A
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static FramePosition CalculateX(HorizontalPosition isPosition, double isObjectWidth, bool isOverlap, LXC ieFramePr, DGD isStylePr, LCD isState)
+        public static FramePosition CalculateX(HorizontalPosition isPosition, double isObjectWidth, bool isOverlap, LXC ieFramePr, DGD isStylePr, WordCore isState)
         {
             // Only one of these is set. An explicit offset fills dx, and an alignment fills
             // ieAlignmentLocation. The RelativeFrom handling below relies on a null alignment
@@ -543,7 +543,7 @@ namespace A
         /// <returns>Fixed new Y offset of the object</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
-        public static FramePosition CalculateY(VerticalPosition isPosition, double isObjectHeight, bool isOverlap, LXC ieFramePr, DGD isStylePr, LCD isState)
+        public static FramePosition CalculateY(VerticalPosition isPosition, double isObjectHeight, bool isOverlap, LXC ieFramePr, DGD isStylePr, WordCore isState)
         {
             // Works the same way as CalculateX. Either an explicit offset fills dy or an alignment
             // fills ieAlignmentLocation, and an unknown or missing value gives null.

@@ -59,7 +59,7 @@ namespace A
         /// Run properties inside the control's properties change the style of the content that
         /// follows, so a properties element placed after the content has no effect.
         /// </summary>
-        public static void A(DocumentFormat.OpenXml.Wordprocessing.SdtRun sdtRun, LXC output, DGD runStyle, LCD document)
+        public static void A(DocumentFormat.OpenXml.Wordprocessing.SdtRun sdtRun, LXC output, DGD runStyle, WordCore document)
         {
             foreach (DocumentFormat.OpenXml.OpenXmlElement current in sdtRun.Elements())
             {
@@ -78,7 +78,7 @@ namespace A
 
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "It is by design, any thrown exception means missing of requested text.")]
-        public static string B(string xpath, string prefix, string namespaceUri, string partId, LCD document)
+        public static string B(string xpath, string prefix, string namespaceUri, string partId, WordCore document)
         {
             GFD.NamespacedXPathQuery query = new GFD.NamespacedXPathQuery();
             query.Prefix = prefix;
@@ -122,7 +122,7 @@ namespace A
         }
 
 
-        private static DGD ApplyRunProperties(DocumentFormat.OpenXml.Wordprocessing.SdtProperties properties, DGD runStyle, LCD document)
+        private static DGD ApplyRunProperties(DocumentFormat.OpenXml.Wordprocessing.SdtProperties properties, DGD runStyle, WordCore document)
         {
             foreach (DocumentFormat.OpenXml.OpenXmlElement current in properties.Elements())
             {
@@ -136,7 +136,7 @@ namespace A
         }
 
 
-        private static void ProcessContent(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, LXC output, DGD runStyle, LCD document)
+        private static void ProcessContent(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, LXC output, DGD runStyle, WordCore document)
         {
             foreach (DocumentFormat.OpenXml.OpenXmlElement item in elements)
             {

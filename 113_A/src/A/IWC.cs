@@ -28,7 +28,7 @@ namespace A
 			{
 				return false;
 			}
-			return LCD.V(stream.OB);
+			return WordCore.V(stream.OB);
 		}
 
 		public override int PN(FH stream, TU options)
@@ -62,7 +62,7 @@ namespace A
 				return null;
 			}
 
-			LCD lcd = new LCD();
+			WordCore lcd = new WordCore();
 			EFD convertOptions = new EFD();
 		    // White background so page areas that nothing is drawn on render as white.
 		    convertOptions.Background = Color.FromRgb(255, 255, 255);

@@ -27,7 +27,7 @@ namespace A {
         /// <param name="implementationClass">Conversion from FlowDocument to Presentation.</param>
         /// <returns>A SolidColorBrush based on the parameters passed.</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static Brush A(DocumentFormat.OpenXml.Wordprocessing.Color color, DGD style, LCD implementationClass) {
+        public static Brush A(DocumentFormat.OpenXml.Wordprocessing.Color color, DGD style, WordCore implementationClass) {
             Brush brush = null;
             var col = new System.Windows.Media.Color();
 
@@ -94,7 +94,7 @@ namespace A {
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
-        public static void B<T>(DocumentFormat.OpenXml.Wordprocessing.Shading shading, DGD style, LCD b) where T : DQC {
+        public static void B<T>(DocumentFormat.OpenXml.Wordprocessing.Shading shading, DGD style, WordCore b) where T : DQC {
             // The fill colour is resolved first, then the foreground colour. Each tries the theme
             // first and then the explicit value. The theme entry wins whenever it carries an RGB
             // value.
@@ -457,7 +457,7 @@ namespace A {
         /// <param name="implementationClass">Conversion between implementation classes and all others.</param>
         /// <returns>A brush with the passed in parameters.</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static Brush A(DocumentFormat.OpenXml.StringValue val, DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues> themeColor, DocumentFormat.OpenXml.StringValue themeShade, DocumentFormat.OpenXml.StringValue themeTint, SolidColorBrush automaticColor, LCD implementationClass)  {
+        public static Brush A(DocumentFormat.OpenXml.StringValue val, DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues> themeColor, DocumentFormat.OpenXml.StringValue themeShade, DocumentFormat.OpenXml.StringValue themeTint, SolidColorBrush automaticColor, WordCore implementationClass)  {
             if (val != null) {
                 // A value equal to UTC.A returns at once, before the theme is checked. The theme
                 // colour therefore never overrides it.

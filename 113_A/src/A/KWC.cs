@@ -483,7 +483,7 @@ namespace A
             Justification = "Impossible to reduce the complexity, this code is easy to understand."
          )
       ]
-      public static KWC UG(int A, DocumentFormat.OpenXml.Wordprocessing.TableCell B, double C, KWC D, TableView E, LYC F, DGD G, LKD H, LCD I)
+      public static KWC UG(int A, DocumentFormat.OpenXml.Wordprocessing.TableCell B, double C, KWC D, TableView E, LYC F, DGD G, LKD H, WordCore I)
       {
          // We need to find the effective style for this cell by combining the style declared in the parent row (with the conditional formatting flags of the table)
          // with the style declared locally on the cell.
@@ -715,7 +715,7 @@ namespace A
                {
                   document.TN.N.Y -= excess;
                   RZC strut = new RZC(result.BoundingBox.X, document.TN.N.Y, result.BoundingBox.Width, excess);
-                  FJD spacer = FJD.GH(result.BindingElement.SP, null, strut, LCD.W(document));
+                  FJD spacer = FJD.GH(result.BindingElement.SP, null, strut, WordCore.W(document));
                   result.KF(spacer, true);
                   result.BoundingBox.Height -= excess;
                }
@@ -914,7 +914,7 @@ namespace A
          XmlNode ignoredNextInOldRow = oldRow.BindingElement.InsertAfter(C.BindingElement, aBookend);
       }
 
-      public static DGD AI(DocumentFormat.OpenXml.Wordprocessing.StyleTableCellProperties A, LCD B)
+      public static DGD AI(DocumentFormat.OpenXml.Wordprocessing.StyleTableCellProperties A, WordCore B)
       {
          DGD result = new DGD(A);
 
@@ -947,7 +947,7 @@ namespace A
             Justification = "Impossible to reduce the complexity, this code is easy to understand."
          )
       ]
-      public static DGD AI(DocumentFormat.OpenXml.Wordprocessing.TableCellProperties A, string B, LKD C, PRC D, LCD E)
+      public static DGD AI(DocumentFormat.OpenXml.Wordprocessing.TableCellProperties A, string B, LKD C, PRC D, WordCore E)
       {
          DGD result = new DGD(A);
          result.OpenXmlStyleType = StyleValues.Table;
@@ -1065,7 +1065,7 @@ namespace A
          return result;
       }
 
-      public static DGD AI(DocumentFormat.OpenXml.Wordprocessing.TableStyleConditionalFormattingTableCellProperties A, LCD B)
+      public static DGD AI(DocumentFormat.OpenXml.Wordprocessing.TableStyleConditionalFormattingTableCellProperties A, WordCore B)
       {
          DGD result = new DGD(A);
          result.OpenXmlStyleType = StyleValues.Table;
@@ -2009,7 +2009,7 @@ namespace A
             Justification = "Impossible to reduce the complexity, this code is easy to understand."
          )
       ]
-      private static void AddContent(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, double maxWidth, KWC cell, DGD style, LCD converter)
+      private static void AddContent(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, double maxWidth, KWC cell, DGD style, WordCore converter)
       {
          // We support paragraphs, nested tables and SDT blocks in a table cell.
          // This is the previous paragraph.

@@ -358,12 +358,12 @@ namespace A
         /// <param name="pn">The element that holds this paragraph (section or table cell).</param>
         /// <param name="layoutWidth">The width in which the layout occurs in.</param>
         /// <param name="direct">The direct formatting to be applied.</param>
-        /// <param name="d">The LCD instance.</param>
+        /// <param name="d">The WordCore instance.</param>
         /// <returns>The newly constructed paragraph.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static LXC UG(Paragraph src, LXC previous, JSD pn, double layoutWidth, DGD direct, LCD d)
+        public static LXC UG(Paragraph src, LXC previous, JSD pn, double layoutWidth, DGD direct, WordCore d)
         {
             // This is the formatting that we use in formatting the paragraph
             DGD p = direct != null ? DGD.Q(d.Defaults.Q, direct, d) : d.Defaults.Q;
@@ -667,10 +667,10 @@ namespace A
         /// and creates a formatting instance from it.
         /// </summary>
         /// <param name="props">The paragraph property element.</param>
-        /// <param name="d">The LCD instance.</param>
+        /// <param name="d">The WordCore instance.</param>
         /// <returns>The direct formatting object that has been constructed.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(ParagraphPropertiesBaseStyle props, LCD d)
+        public static DGD AI(ParagraphPropertiesBaseStyle props, WordCore d)
         {
             DGD direct = new DGD(props);
             FlowDirection dir = d.Defaults.FlowDirection;
@@ -782,11 +782,11 @@ namespace A
         /// and creates a formatting instance from it.
         /// </summary>
         /// <param name="props">The paragraph property element.</param>
-        /// <param name="d">The LCD instance.</param>
+        /// <param name="d">The WordCore instance.</param>
         /// <returns>The direct formatting object that has been constructed.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static DGD AI(ParagraphProperties props, LCD d)
+        public static DGD AI(ParagraphProperties props, WordCore d)
         {
             DGD direct = new DGD(props);
             FlowDirection dir = d.Defaults.FlowDirection;
@@ -979,10 +979,10 @@ namespace A
         /// and creates a formatting instance from it.
         /// </summary>
         /// <param name="props">The paragraph property style.</param>
-        /// <param name="d">The LCD instance.</param>
+        /// <param name="d">The WordCore instance.</param>
         /// <returns>The direct formatting object that has been constructed.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(StyleParagraphProperties props, LCD d)
+        public static DGD AI(StyleParagraphProperties props, WordCore d)
         {
             DGD direct = new DGD(props);
             FlowDirection dir = d.Defaults.FlowDirection;
@@ -1079,10 +1079,10 @@ namespace A
         /// and creates a formatting instance from it.
         /// </summary>
         /// <param name="props">The paragraph property element.</param>
-        /// <param name="d">The LCD instance.</param>
+        /// <param name="d">The WordCore instance.</param>
         /// <returns>The direct formatting object that has been constructed.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(PreviousParagraphProperties props, LCD d)
+        public static DGD AI(PreviousParagraphProperties props, WordCore d)
         {
             DGD direct = new DGD(props);
             FlowDirection dir = d.Defaults.FlowDirection;
@@ -1301,8 +1301,8 @@ namespace A
         /// <param name="height">The height to process.</param>
         /// <param name="avail">The total height available.</param>
         /// <param name="flow">The flowing direction to process.</param>
-        /// <param name="d">The LCD owning this element.</param>
-        public override void ME(double x, double y, double width, double height, double avail, FlowDirection flow, LCD d)
+        /// <param name="d">The WordCore owning this element.</param>
+        public override void ME(double x, double y, double width, double height, double avail, FlowDirection flow, WordCore d)
         {
             var offsetX = x - this.BoundingBox.X;
             var offsetY = y - this.BoundingBox.Y;
@@ -1930,8 +1930,8 @@ namespace A
         /// paragraph.</param>
         /// <param name="firstLineSpace">The space to add to the left indentation of this paragraph
         /// that will generate the first line indentation feature.</param>
-        /// <param name="d">The LCD instance. Required for relayout.</param>
-        public void XJ(CQC artificialSpace, SRC firstLineSpace, LCD d)
+        /// <param name="d">The WordCore instance. Required for relayout.</param>
+        public void XJ(CQC artificialSpace, SRC firstLineSpace, WordCore d)
         {
             if (artificialSpace.BoundingBox.Width > firstLineSpace.Offset)
             {
@@ -2022,8 +2022,8 @@ namespace A
         /// <param name="elements">The inline instructions to convert.</param>
         /// <param name="p">The paragraph to which add the converted instructions.</param>
         /// <param name="m">The direct formatting for the inline items.</param>
-        /// <param name="d">The LCD instance.</param>
-        private static void RH(IEnumerable<OpenXmlElement> elements, LXC p, DGD m, LCD d)
+        /// <param name="d">The WordCore instance.</param>
+        private static void RH(IEnumerable<OpenXmlElement> elements, LXC p, DGD m, WordCore d)
         {
             foreach (OpenXmlElement elem in elements)
             {
@@ -2345,10 +2345,10 @@ namespace A
         /// <param name="out2">The document section.</param>
         /// <param name="limit">The vertical limit.</param>
         /// <param name="self">The element splitting us that we currently examine (-1 if none).</param>
-        /// <param name="d">The LCD instance.</param>
+        /// <param name="d">The WordCore instance.</param>
         /// <param name="floaterSplit">To kick in an extra rule if we are being called as a result of a floater split.</param>
         /// <returns>The new paragraph we split at.</returns>
-        private LXC JI(ref OIE doc, ref JSD out2, double limit, int self, LCD d, bool floaterSplit)
+        private LXC JI(ref OIE doc, ref JSD out2, double limit, int self, WordCore d, bool floaterSplit)
         {
             double hb;
             bool obstructedFloaters = false;
@@ -2490,7 +2490,7 @@ namespace A
                 }
 
                 RZC rect = new RZC(this.BoundingBox.X - 1, limit, width + 2, preserve);
-                FJD f = FJD.GH(this.BindingElement.SP, null, rect, LCD.W(this.BindingElement.SP));
+                FJD f = FJD.GH(this.BindingElement.SP, null, rect, WordCore.W(this.BindingElement.SP));
                 this.KF(f, true);
             }
 

@@ -392,7 +392,7 @@ namespace A
         /// <returns>The initialized MKD.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static MKD UG(DocumentFormat.OpenXml.Wordprocessing.Run run, LXC table, DGD previousStyle, LCD styleCollection)
+        public static MKD UG(DocumentFormat.OpenXml.Wordprocessing.Run run, LXC table, DGD previousStyle, WordCore styleCollection)
         {
             #region Input validation
 
@@ -536,7 +536,7 @@ namespace A
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(RunPropertiesBaseStyle styleProperties, LCD styleCollection)
+        public static DGD AI(RunPropertiesBaseStyle styleProperties, WordCore styleCollection)
         {
             #region Input Validation
 
@@ -701,7 +701,7 @@ namespace A
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static DGD AI(StyleRunProperties styleProperties, LCD styleCollection)
+        public static DGD AI(StyleRunProperties styleProperties, WordCore styleCollection)
         {
             #region Input Validation
 
@@ -861,7 +861,7 @@ namespace A
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(RunProperties styleProperties, LCD styleCollection, bool containsText)
+        public static DGD AI(RunProperties styleProperties, WordCore styleCollection, bool containsText)
         {
             #region Input Validation
 
@@ -1141,7 +1141,7 @@ namespace A
         /// <returns>The computed run style.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(NumberingSymbolRunProperties styleProperties, LCD styleCollection)
+        public static DGD AI(NumberingSymbolRunProperties styleProperties, WordCore styleCollection)
         {
             #region Input Validation
 
@@ -1626,7 +1626,7 @@ namespace A
         /// <param name="lineHeight">Ignored for a single line.</param>
         /// <param name="flow">Specifies the designated flow direction to use w/o the line formatter.</param>
         /// <param name="formatter">The formatter to use with this item.</param>
-        public override void ME(double left, double top, double below, double width, double lineHeight, FlowDirection flow, LCD formatter)
+        public override void ME(double left, double top, double below, double width, double lineHeight, FlowDirection flow, WordCore formatter)
         {
             // Restore formatting if necessary.
             if (!this.IsFormatted)
@@ -1975,7 +1975,7 @@ namespace A
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
-        private static bool Compose(IEnumerable<OpenXmlElement> content, MKD text, LXC table, DGD style, OIE binding, LCD styleCollection)
+        private static bool Compose(IEnumerable<OpenXmlElement> content, MKD text, LXC table, DGD style, OIE binding, WordCore styleCollection)
         {
             // Initialize the run content.
             bool isFormatted = false;
@@ -2095,7 +2095,7 @@ namespace A
         /// <param name="table">Specifies the source paragraph.</param>
         /// <param name="style">Specifies the style of the run.</param>
         /// <param name="styleCollection">Specifies the style factory.</param>
-        private static void ComposePicture(Picture picture, LXC table, DGD style, LCD styleCollection)
+        private static void ComposePicture(Picture picture, LXC table, DGD style, WordCore styleCollection)
         {
             styleCollection.ShapeTypeStorage.B(picture);
             foreach (OpenXmlElement item in picture.Elements())
@@ -2131,7 +2131,7 @@ namespace A
         /// <param name="table">Specifies the source paragraph.</param>
         /// <param name="style">Specifies the style of the run.</param>
         /// <param name="styleCollection">Specifies the style factory.</param>
-        private static void ComposeDrawing(DocumentFormat.OpenXml.Wordprocessing.Drawing drawing, LXC table, DGD style, LCD styleCollection)
+        private static void ComposeDrawing(DocumentFormat.OpenXml.Wordprocessing.Drawing drawing, LXC table, DGD style, WordCore styleCollection)
         {
             DocumentFormat.OpenXml.Drawing.Wordprocessing.Inline inline = drawing.Inline;
             if ((inline == null) || (inline.Graphic == null) || (inline.Graphic.GraphicData == null))

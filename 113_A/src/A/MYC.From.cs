@@ -169,7 +169,7 @@ namespace A
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "The complexity cannot be reduced without making the code harder to read.")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "The number of coupled types cannot be reduced.")]
-        public DGD NumberingStyle(DGD paragraph, LCD hintingSize)
+        public DGD NumberingStyle(DGD paragraph, WordCore hintingSize)
         {
             // With no level chosen, the paragraph style id is the only way to find a level, so a
             // paragraph without an id gets no numbering style.
@@ -289,7 +289,7 @@ namespace A
         /// Builds the numbering style, trims the paragraph's negative first line when the marker
         /// already carries the offset, then merges paragraph and numbering style.
         /// </summary>
-        public DGD NumberingStyleWithSelectedFix(DGD paragraph, LCD hintingSize)
+        public DGD NumberingStyleWithSelectedFix(DGD paragraph, WordCore hintingSize)
         {
             DGD numberingStyle = this.NumberingStyle(paragraph, hintingSize);
 

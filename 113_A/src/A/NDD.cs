@@ -11,7 +11,7 @@ namespace A
     {
         private DocumentFormat.OpenXml.Vml.Group groupElement;
 
-        public NDD(DocumentFormat.OpenXml.Vml.Group element, LXC paragraph, DGD style, LCD document, ObjectRenderer parent) : base(element, paragraph, style, document, parent)
+        public NDD(DocumentFormat.OpenXml.Vml.Group element, LXC paragraph, DGD style, WordCore document, ObjectRenderer parent) : base(element, paragraph, style, document, parent)
         {
             groupElement = element;
         }
@@ -20,7 +20,7 @@ namespace A
         /// Entry point for a top-level group. It has no parent shape, and its container is added to
         /// the paragraph only after the whole group is laid out.
         /// </summary>
-        public static void Z(DocumentFormat.OpenXml.Vml.Group element, LXC paragraph, DGD style, LCD document)
+        public static void Z(DocumentFormat.OpenXml.Vml.Group element, LXC paragraph, DGD style, WordCore document)
         {
             NDD vml = new NDD(element, paragraph, style, document, null);
             vml.Z();

@@ -13,7 +13,7 @@ namespace A
     {
         private Rectangle rectangle;
 
-        public NKD(Rectangle element, LXC target, DGD context, LCD layout, ObjectRenderer parent)
+        public NKD(Rectangle element, LXC target, DGD context, WordCore layout, ObjectRenderer parent)
             : base(element, target, context, layout, parent)
         {
             rectangle = element;

@@ -18,7 +18,7 @@ namespace A {
     /// <param name="renderer">The renderer.</param>
     /// <param name="currentStyle">The current style.</param>
     /// <param name="documentDefinitions">The document definitions.</param>
-    public static void A(SimpleField simpleField, LXC renderer, DGD currentStyle, LCD documentDefinitions) {
+    public static void A(SimpleField simpleField, LXC renderer, DGD currentStyle, WordCore documentDefinitions) {
       // the simple field may be a code that we can handle,
       // so let's examine it, before rendering its child elements
       if (RenderSpecialField(simpleField, renderer, currentStyle, documentDefinitions)) {
@@ -39,7 +39,7 @@ namespace A {
     /// True if the field has been rendered.
     /// </returns>
     [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-    private static bool RenderSpecialField(SimpleField simpleField, LXC renderer, DGD currentStyle, LCD documentDefinitions) {
+    private static bool RenderSpecialField(SimpleField simpleField, LXC renderer, DGD currentStyle, WordCore documentDefinitions) {
       // A field with no instruction is not special, and the caller then renders its child elements
       // instead.
       string instructionCode;
@@ -167,7 +167,7 @@ namespace A {
     /// <param name="renderer">The renderer.</param>
     /// <param name="currentStyle">The current style.</param>
     /// <param name="documentDefinitions">The document definitions.</param>
-    private static void RenderChildren(IEnumerable<OpenXmlElement> children, LXC renderer, DGD currentStyle, LCD documentDefinitions) {
+    private static void RenderChildren(IEnumerable<OpenXmlElement> children, LXC renderer, DGD currentStyle, WordCore documentDefinitions) {
       foreach (OpenXmlElement child in children) {
         switch (child) {
           case Run run:
@@ -199,7 +199,7 @@ namespace A {
     /// <returns>
     /// The updated style.
     /// </returns>
-    private static DGD UpdateStyle(SimpleField simpleField, DGD style, LCD documentDefinitions) {
+    private static DGD UpdateStyle(SimpleField simpleField, DGD style, WordCore documentDefinitions) {
       // Only the first child Run's properties restyle the generated text. A first Run without
       // properties leaves the style unchanged, and later runs are ignored.
       foreach (OpenXmlElement child in simpleField.Elements()) {

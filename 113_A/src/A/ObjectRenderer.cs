@@ -75,7 +75,7 @@ namespace A
 		/// <summary>
 		/// Gets or sets <see cref="Document"/> instance.
 		/// </summary>
-		private LCD document;
+		private WordCore document;
 
 		//*!CreateP::ObjectRenderer.Style
 		/// <summary>
@@ -132,7 +132,7 @@ namespace A
 		/// <param name="params"><see cref="DGD"/> of element.</param>
 		/// <param name="document"><see cref="Document"/> element.</param>
 		/// <param name="baseElement">Base element.</param>
-		protected ObjectRenderer(OpenXmlElement element, LXC paragraph, DGD @params, LCD document, ObjectRenderer baseElement)
+		protected ObjectRenderer(OpenXmlElement element, LXC paragraph, DGD @params, WordCore document, ObjectRenderer baseElement)
 		{
 			this.element = element;
 			this.ParentParagraph = paragraph;
@@ -253,7 +253,7 @@ namespace A
 		/// <summary>
 		/// Gets or sets <see cref="Document"/> instance.
 		/// </summary>
-		protected LCD Document
+		protected WordCore Document
 		{
 			get
 			{

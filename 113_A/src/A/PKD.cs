@@ -167,7 +167,7 @@ namespace A
         /// A missing style value is treated as Nil. Nil and None skip the colour and width lookup
         /// and give a hidden border.
         /// </summary>
-        public static PKD Q(Wordprocessing.BorderType A, LCD B)
+        public static PKD Q(Wordprocessing.BorderType A, WordCore B)
         {
             Wordprocessing.BorderValues a = A.Val != null && A.Val.HasValue ? A.Val.Value : Wordprocessing.BorderValues.Nil;
             if (a == Wordprocessing.BorderValues.Nil || a == Wordprocessing.BorderValues.None)
@@ -380,7 +380,7 @@ namespace A
         /// theme scheme has a hex value for it. Otherwise the explicit colour is used. If neither
         /// is present, the brush is null.
         /// </summary>
-        private static Brush Q(Wordprocessing.BorderType A, LCD B, out Double C, out Double D)
+        private static Brush Q(Wordprocessing.BorderType A, WordCore B, out Double C, out Double D)
         {
             C = 0.0;
             D = 0.0;

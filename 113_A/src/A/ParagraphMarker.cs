@@ -61,7 +61,7 @@ namespace A
         /// the marker's own slot offset by the paragraph's G value. The style is applied last,
         /// after the marker is placed in the paragraph.
         /// </summary>
-        public static void Create(ListNode paragraph, LXC style, LCD hintingSize)
+        public static void Create(ListNode paragraph, LXC style, WordCore hintingSize)
         {
             ParagraphMarker marker = new ParagraphMarker();
             marker.Root = paragraph;

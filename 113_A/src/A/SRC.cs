@@ -173,7 +173,7 @@ namespace A
       /// A null text means the marker is generated from the level text and the item's number. A
       /// non-null text is drawn as given.
       /// </summary>
-      public void M(LXC paragraph, string text, LCD doc)
+      public void M(LXC paragraph, string text, WordCore doc)
       {
          if(RRC.None == Style)
             return;

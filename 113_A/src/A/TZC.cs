@@ -318,7 +318,7 @@ namespace A {
         /// <param name="maxWidth">Maximum width of the tab.</param>
         /// <param name="flowDirection">Direction of flow of text in a top-level paragraph set.</param>
         /// <param name="formatter">Formatter.</param>
-        public override void ME(double startPositionX, double startPositionY, double boundary, double tabPosition, double maxWidth, FlowDirection flowDirection, LCD formatter) {//>>
+        public override void ME(double startPositionX, double startPositionY, double boundary, double tabPosition, double maxWidth, FlowDirection flowDirection, WordCore formatter) {//>>
             base.ME(startPositionX, startPositionY, boundary, tabPosition, maxWidth, flowDirection, formatter);
 
 			// Clear means no aligned custom stop was found. NoLeader means no leader is drawn.

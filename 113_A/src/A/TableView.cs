@@ -212,7 +212,7 @@ namespace A
         [SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static TableView UG(Table element, LXC previousView, double width, JSD parentElement, DGD style, LCD data)
+        public static TableView UG(Table element, LXC previousView, double width, JSD parentElement, DGD style, WordCore data)
         {
             // The document's default table style is the base. A style passed in by the caller is
             // merged over it, and the table's own properties are merged over both.
@@ -389,7 +389,7 @@ namespace A
             return tableBindingView;
         }
 
-        public static DGD AI(StyleTableProperties properties, LCD data)
+        public static DGD AI(StyleTableProperties properties, WordCore data)
         {
             DGD style = new DGD(properties);
             FlowDirection align = data.Defaults.FlowDirection;
@@ -416,7 +416,7 @@ namespace A
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(TableProperties properties, out ushort tableLook, LCD data)
+        public static DGD AI(TableProperties properties, out ushort tableLook, WordCore data)
         {
             DGD resultingStyle = new DGD(properties);
             resultingStyle.OpenXmlStyleType = StyleValues.Table;
@@ -479,7 +479,7 @@ namespace A
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD AI(ConditionalFormatStyle properties, string id, LKD mask, PRC match, LCD data)
+        public static DGD AI(ConditionalFormatStyle properties, string id, LKD mask, PRC match, WordCore data)
         {
             DGD baseStyle = data.BB(id);
             if (baseStyle == null || baseStyle.OpenXmlStyle == null)
@@ -1023,7 +1023,7 @@ namespace A
         }
 
         /// <inheritdoc/>
-        public override void ME(double x, double y, double width, double height, double baseline, FlowDirection direction, LCD data)
+        public override void ME(double x, double y, double width, double height, double baseline, FlowDirection direction, WordCore data)
         {
             if (direction == FlowDirection.RightToLeft)
             {
@@ -1151,7 +1151,7 @@ namespace A
         /// paragraph, run, table, row and cell settings in that order. The result is null if the
         /// style has no such block.
         /// </summary>
-        private static DGD AI(Style extendsStyle, TableStyleOverrideValues overrideType, LCD context)
+        private static DGD AI(Style extendsStyle, TableStyleOverrideValues overrideType, WordCore context)
         {
             TableStyleProperties properties = null;
 
@@ -1215,7 +1215,7 @@ namespace A
         /// null when the row has no cells or no padding resolves. A non-zero table look in the
         /// exceptions replaces the mask for the cells that follow.
         /// </summary>
-        private static ZED ProcessRowMargins(TableRow element, DGD mapStyle, LKD mask, LCD data)
+        private static ZED ProcessRowMargins(TableRow element, DGD mapStyle, LKD mask, WordCore data)
         {
             ZED margins = new ZED(null);
             DGD resultStyle = mapStyle != null ? mapStyle.S() : new DGD(element);
@@ -1301,7 +1301,7 @@ namespace A
         }
 
         // Split a table that does not fit to the page vertically.
-        private TableView SplitVertical(OIE page, double bottom, LCD data, bool isContinuation)
+        private TableView SplitVertical(OIE page, double bottom, WordCore data, bool isContinuation)
         {
             List<ValueTuples.Pair<int, int>> cellsWithMergeCandidatesRows = null;
             for (int rowIndex = 0; rowIndex < this.Rows.Count; rowIndex++)

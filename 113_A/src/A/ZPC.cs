@@ -10,7 +10,7 @@ namespace A
    /// </summary>
    internal static class ZPC
     {
-      public static void A(DocumentFormat.OpenXml.Wordprocessing.Hyperlink hyperlink, LXC container, DGD style, LCD context)
+      public static void A(DocumentFormat.OpenXml.Wordprocessing.Hyperlink hyperlink, LXC container, DGD style, WordCore context)
       {
         // Children are converted into a new anchor element by temporarily making it the
         // container's binding-element substitution, so whatever the child converters emit lands
@@ -110,7 +110,7 @@ namespace A
       /// content-control runs go to their converters; alternate content is reduced to its fallback
       /// branch, which is walked recursively. Any other element type is silently skipped.
       /// </summary>
-      private static void ConvertChildren(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, LXC container, DGD style, LCD context)
+      private static void ConvertChildren(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, LXC container, DGD style, WordCore context)
       {
         foreach (DocumentFormat.OpenXml.OpenXmlElement element in elements)
         {

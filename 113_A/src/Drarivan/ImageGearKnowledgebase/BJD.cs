@@ -172,7 +172,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1505:AvoidUnmaintainableCode", Justification = "This is easily mainatainable.")]
-        public LXC Q(JSD container, LXC previous, LXC box, DGD style, MKD numbering, W.Paragraph paragraph, double spacing, LCD layout) {
+        public LXC Q(JSD container, LXC previous, LXC box, DGD style, MKD numbering, W.Paragraph paragraph, double spacing, WordCore layout) {
 			bool autoWidth = false;
 			double width = this.Width;
 			double originalWidth = box.BoundingBox.Width;
@@ -408,7 +408,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 		}
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-		private FramePosition GetPositionX(double frameWidth, LXC anchor, DGD style, LCD layout) {
+		private FramePosition GetPositionX(double frameWidth, LXC anchor, DGD style, WordCore layout) {
             double position = X;
             double offset = 0;
             XRC type = XRC.B;
@@ -512,7 +512,7 @@ namespace Drarivan.ImageGearKnowledgebase {
 		}
 
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-		private FramePosition GetPositionY(double frameHeight, double spacing, LXC anchor, DGD style, LCD layout) {
+		private FramePosition GetPositionY(double frameHeight, double spacing, LXC anchor, DGD style, WordCore layout) {
             double position = Y;
             double offset = 0;
             XRC type = XRC.B;

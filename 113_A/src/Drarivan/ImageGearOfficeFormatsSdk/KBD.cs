@@ -220,7 +220,7 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
             double newHeight,
             double dpiScaleFactor,
             System.Windows.FlowDirection FlowDirection,
-            LCD pageBorder)
+            WordCore pageBorder)
         {
             if (!(commands.Count > 0)) return;
 

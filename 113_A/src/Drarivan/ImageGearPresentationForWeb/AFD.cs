@@ -108,7 +108,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Explicit left and right borders are set first so start and end borders, mapped by flow
         /// direction, override them.
         /// </summary>
-        public static void Init(TableBorders pTableBorders, DGD pMaker, FlowDirection pDirection, LCD pRect)
+        public static void Init(TableBorders pTableBorders, DGD pMaker, FlowDirection pDirection, WordCore pRect)
         {
             AFD aBorsers = new AFD();
             if (pTableBorders.LeftBorder != null)

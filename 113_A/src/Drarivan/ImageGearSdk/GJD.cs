@@ -161,7 +161,7 @@ namespace Drarivan.ImageGearSdk
 		/// <param name="awidth">Anchor width to adjust to.</param>
 		/// <param name="direction">Anchor text flow direction to consider.</param>
 		/// <param name="flow">Anchor mnemonics.</param>
-		public override void ME(double x, double y, double ax, double ay, double awidth, System.Windows.FlowDirection direction, LCD flow)
+		public override void ME(double x, double y, double ax, double ay, double awidth, System.Windows.FlowDirection direction, WordCore flow)
 		{
 			if (direction == System.Windows.FlowDirection.RightToLeft)
 			{

@@ -71,7 +71,7 @@ namespace ImageGear.Formats.Office
         /// produces no children. On a page-level parent the result may be split, so the returned
         /// block can be a continuation on a later page rather than the one appended here.
         /// </summary>
-        public static MCD UG(SdtBlock block, LXC previous, JSD parent, double width, DGD context, LCD layout)
+        public static MCD UG(SdtBlock block, LXC previous, JSD parent, double width, DGD context, WordCore layout)
         {
             if (block.SdtContentBlock == null)
                 return null;
@@ -189,7 +189,7 @@ namespace ImageGear.Formats.Office
         /// For right-to-left flow the block is anchored at its right edge, so x is shifted by the
         /// width; children then get left-to-right coordinates relative to the new origin.
         /// </summary>
-        public override void ME(double x, double y, double C, double D, double E, System.Windows.FlowDirection flowDirection, LCD layout)
+        public override void ME(double x, double y, double C, double D, double E, System.Windows.FlowDirection flowDirection, WordCore layout)
         {
             if (flowDirection == System.Windows.FlowDirection.RightToLeft)
             {
@@ -341,7 +341,7 @@ namespace ImageGear.Formats.Office
         /// it to null, and a nested control passes on its own last paragraph. For AlternateContent
         /// only the chosen branch is processed, recursively.
         /// </summary>
-        private static void AddElements(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, MCD target, LXC previous, double width, DGD context, LCD layout)
+        private static void AddElements(IEnumerable<DocumentFormat.OpenXml.OpenXmlElement> elements, MCD target, LXC previous, double width, DGD context, WordCore layout)
         {
             foreach (var element in elements)
             {
@@ -402,7 +402,7 @@ namespace ImageGear.Formats.Office
         /// placed on a new page, then repeats on that copy while it still overflows. Returns the
         /// last page's block, or this when nothing overflows or the copy ends up empty.
         /// </summary>
-        private MCD SplitToPage(OIE document, double limit, LCD layout, bool isContinuation)
+        private MCD SplitToPage(OIE document, double limit, WordCore layout, bool isContinuation)
         {
             for (int i = 0; i < Content.Count; i++)
             {

@@ -197,7 +197,7 @@ namespace ImageGear.Formats.Office
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static DGD Q(DGD derivedStyle, DGD baseStyle, LCD documentConverter)
+        public static DGD Q(DGD derivedStyle, DGD baseStyle, WordCore documentConverter)
         {
             // A null on either side returns the other argument itself, not a copy, so callers may
             // end up sharing and later mutating that instance.
@@ -545,7 +545,7 @@ namespace ImageGear.Formats.Office
         /// Setters pushed into parentStyle by TransferParentFormatting are merged back in here, and
         /// this style takes the base role so its values override the parent's.
         /// </summary>
-        public DGD U(LCD documentConverter)
+        public DGD U(WordCore documentConverter)
         {
             if (this.parentStyle != null)
             {
@@ -754,7 +754,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public bool DB(RunFonts fonts, LCD documentConverter)
+        public bool DB(RunFonts fonts, WordCore documentConverter)
         {
             return RunFontsHelper.ApplyRunFonts(fonts, this, documentConverter);
         }
@@ -764,12 +764,12 @@ namespace ImageGear.Formats.Office
             EID.C(spacing, this);
         }
 
-        public System.Windows.Media.Brush FB(Color color, LCD documentConverter)
+        public System.Windows.Media.Brush FB(Color color, WordCore documentConverter)
         {
             return JVC.A(color, this, documentConverter);
         }
 
-        public void GB<T>(Shading shading, LCD documentConverter) where T : DQC
+        public void GB<T>(Shading shading, WordCore documentConverter) where T : DQC
         {
             JVC.B<T>(shading, this, documentConverter);
         }
@@ -779,22 +779,22 @@ namespace ImageGear.Formats.Office
             JVC.C<MKD>(highlight, this);
         }
 
-        public void IB(TableBorders borders, FlowDirection flowDirection, LCD documentConverter)
+        public void IB(TableBorders borders, FlowDirection flowDirection, WordCore documentConverter)
         {
             AFD.Init(borders, this, flowDirection, documentConverter);
         }
 
-        public void IB(TableCellBorders borders, FlowDirection flowDirection, LCD documentConverter)
+        public void IB(TableCellBorders borders, FlowDirection flowDirection, WordCore documentConverter)
         {
             DID.Convert(borders, this, flowDirection, documentConverter);
         }
 
-        public void IB(ParagraphBorders borders, LCD documentConverter)
+        public void IB(ParagraphBorders borders, WordCore documentConverter)
         {
             BorderState.Convert(borders, this, documentConverter);
         }
 
-        public void JB(NumberingProperties numberingProperties, LCD documentConverter)
+        public void JB(NumberingProperties numberingProperties, WordCore documentConverter)
         {
             if (numberingProperties.NumberingId != null && numberingProperties.NumberingId.Val != null)
             {

@@ -41,7 +41,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        public static EGD UG(OIE pageView, LCD documentConverter)
+        public static EGD UG(OIE pageView, WordCore documentConverter)
         {
             double pageNumberVerticalPosition;
             Footer footer = documentConverter.GetFooter(out pageNumberVerticalPosition);
@@ -145,7 +145,7 @@ namespace ImageGear.Formats.Office
             }
         }
 
-        private static void Convert(IEnumerable<OpenXmlElement> elements, EGD footerElement, double maxWidth, LCD documentConverter)
+        private static void Convert(IEnumerable<OpenXmlElement> elements, EGD footerElement, double maxWidth, WordCore documentConverter)
         {
             LXC lastParagraph = null;
             foreach (OpenXmlElement element in elements)

@@ -287,7 +287,7 @@ namespace ImageGear.Formats.Office {
       }
     }
 
-    public override void ME(double originX, double originY, double showImageOriginX, double showImageOriginY, double scale, FlowDirection flow, LCD mappingContext) {
+    public override void ME(double originX, double originY, double showImageOriginX, double showImageOriginY, double scale, FlowDirection flow, WordCore mappingContext) {
       // For right-to-left flow the group's left edge is moved by its width, and children are then
       // placed left to right.
       if (flow == FlowDirection.RightToLeft) {

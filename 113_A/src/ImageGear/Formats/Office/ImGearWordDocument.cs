@@ -9,13 +9,13 @@ namespace ImageGear.Formats.Office
 	/// </summary>
 	public class ImGearWordDocument : ImGearDocument
 	{
-		private A.LCD m_WordDocument;
+		private A.WordCore m_WordDocument;
 
 		private int m_FirstPage;
 		private int m_PageCount;
 
 		internal ImGearWordDocument(
-			A.LCD wordDocument,
+			A.WordCore wordDocument,
 			int firstPage, 
 			int pageCount)
 		{

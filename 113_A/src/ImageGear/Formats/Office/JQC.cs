@@ -178,7 +178,7 @@ namespace ImageGear.Formats.Office {
     /// <param name="scale">Geometry scale.</param>
     /// <param name="flow">The direction in which glyphs flow.</param>
     /// <param name="mappingContext">Defines a context for mapping operations, which contains information about avaialble content and how to handle it.</param>
-    public override void ME(double originX, double originY, double showImageOriginX, double showImageOriginY, double scale, FlowDirection flow, LCD mappingContext) {
+    public override void ME(double originX, double originY, double showImageOriginX, double showImageOriginY, double scale, FlowDirection flow, WordCore mappingContext) {
       // By default do nothing; more work pertinent to the specific element should be done in an override of this method.
     }
 

@@ -46,7 +46,7 @@ namespace ImageGear.Formats.Office
 		/// Builds the page header and advances the document cursor below it. Returns null, with the
 		/// cursor left unchanged, when there is no header or nothing in it was laid out.
 		/// </summary>
-		public static PTC UG( OIE document, LCD context )
+		public static PTC UG( OIE document, WordCore context )
 		{
 			double headerTop;
 			W.Header header = context.FB( out headerTop );
@@ -145,7 +145,7 @@ namespace ImageGear.Formats.Office
     /// prior paragraph; a table breaks the chain. AlternateContent is unwrapped and handled by
     /// recursion.
     /// </summary>
-    private static void RH( IEnumerable<OpenXmlElement> elements, PTC header, double width, LCD context )
+    private static void RH( IEnumerable<OpenXmlElement> elements, PTC header, double width, WordCore context )
     {
       LXC previous = null;
       foreach ( OpenXmlElement item in elements )

@@ -289,7 +289,7 @@ namespace ImageGear.Formats.Office
       }
     }
 
-    public override void ME( double x, double y, double availableWidth, double lineHeight, double baseline, FlowDirection flowDirection, LCD context )
+    public override void ME( double x, double y, double availableWidth, double lineHeight, double baseline, FlowDirection flowDirection, WordCore context )
     {
       // In right-to-left flow, x is the right edge, so the image is shifted left by its width.
       if ( flowDirection == FlowDirection.RightToLeft )

@@ -10,12 +10,12 @@ namespace ImageGear21.Formats.Office
     /// </summary>
     internal class NQC
     {
-        private LCD m_diagram;
+        private WordCore m_diagram;
         private LXC m_context;
         private OpenXmlElement m_element;
         private EJD m_defaultRectangle;
 
-        public NQC(LCD diagram, LXC context, OpenXmlElement element, EJD defaultRectangle)
+        public NQC(WordCore diagram, LXC context, OpenXmlElement element, EJD defaultRectangle)
         {
             m_diagram = diagram;
             m_context = context;

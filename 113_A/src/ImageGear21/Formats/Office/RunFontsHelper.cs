@@ -17,7 +17,7 @@ namespace ImageGear21.Formats.Office
       /// For each script, a theme reference wins over an explicit name. When neither is present,
       /// the theme default is used: minor for character styles, major for all others.
       /// </summary>
-      public static bool ApplyRunFonts(RunFonts runFonts, DGD style, LCD theme)
+      public static bool ApplyRunFonts(RunFonts runFonts, DGD style, WordCore theme)
       {
          // check for asciiTheme
          string font = null;
@@ -74,7 +74,7 @@ namespace ImageGear21.Formats.Office
       }
 
       [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-      public static bool MergeRunFonts(DGD style, DGD styleParent, DGD target, LCD theme)
+      public static bool MergeRunFonts(DGD style, DGD styleParent, DGD target, WordCore theme)
       {
          if (style == null || styleParent == null)
             return false;
@@ -249,7 +249,7 @@ namespace ImageGear21.Formats.Office
       /// Rebuilds the family from the complexScript and eastAsia fonts only, leaving ascii and
       /// highAnsi out. It overwrites any font family setter already on the style.
       /// </summary>
-      public static bool ApplyComplexAndEastAsiaFonts(DGD style, LCD theme)
+      public static bool ApplyComplexAndEastAsiaFonts(DGD style, WordCore theme)
       {
          // Returns false without touching the setters when the style has no RunFonts.
          if (style.RunFonts == null)

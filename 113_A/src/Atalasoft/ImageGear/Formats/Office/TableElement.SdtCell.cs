@@ -13,7 +13,7 @@ namespace Atalasoft.ImageGear.Formats.Office
 		/// Returns null when the content control has no content or holds no TableCell. Only the
 		/// first TableCell is read; any later cells are ignored.
 		/// </summary>
-		public static KWC ReadCell(int index, SdtCell sdtCell, double width, KWC previous, TableView table, LYC layout, DGD style, LKD settings, LCD context)
+		public static KWC ReadCell(int index, SdtCell sdtCell, double width, KWC previous, TableView table, LYC layout, DGD style, LKD settings, WordCore context)
 		{
 			SdtContentCell content = sdtCell.SdtContentCell;
 			if (content == null)
@@ -43,7 +43,7 @@ namespace Atalasoft.ImageGear.Formats.Office
 			return null;
 		}
 
-		private static DGD ApplyRunProperties(SdtProperties properties, DGD style, LCD context)
+		private static DGD ApplyRunProperties(SdtProperties properties, DGD style, WordCore context)
 		{
 			foreach (OpenXmlElement child in properties.Elements())
 			{

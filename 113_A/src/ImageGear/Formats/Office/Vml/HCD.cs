@@ -13,7 +13,7 @@ namespace ImageGear.Formats.Office.Vml
     {
         private DocumentFormat.OpenXml.Vml.Oval m_oval;
 
-        public HCD(DocumentFormat.OpenXml.Vml.Oval oval, LXC container, DGD parent, LCD doc, ObjectRenderer baseSource)
+        public HCD(DocumentFormat.OpenXml.Vml.Oval oval, LXC container, DGD parent, WordCore doc, ObjectRenderer baseSource)
             : base(oval, container, parent, doc, baseSource)
         {
             this.m_oval = oval;
@@ -22,7 +22,7 @@ namespace ImageGear.Formats.Office.Vml
         /// <summary>
         /// Builds the ellipse, then adds the creator's container to the given container.
         /// </summary>
-        public static void Z(DocumentFormat.OpenXml.Vml.Oval oval, LXC container, DGD parent, LCD doc)
+        public static void Z(DocumentFormat.OpenXml.Vml.Oval oval, LXC container, DGD parent, WordCore doc)
         {
             HCD creator = new HCD(oval, container, parent, doc, null);
             creator.Z();

@@ -17,7 +17,7 @@ namespace ImageGear.Formats.Office.Vml
         /// Returns null when the picture has no blip, no embed id, or when the id does not resolve
         /// to an image part of the active part.
         /// </summary>
-        public static FQC A(Picture picData, int width, int height, OIE bindingElement, DGD parent, LCD doc)
+        public static FQC A(Picture picData, int width, int height, OIE bindingElement, DGD parent, WordCore doc)
         {
             if (picData.BlipFill == null)
             {

@@ -185,7 +185,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <param name="tableStyle">Table style.</param>
     /// <param name="tableLook">Table look.</param>
     /// <param name="documentDefaults">Document defaults.</param>
-    public static LYC UG(TableRow element, Double table, LYC previous, TableView parent, DGD tableStyle, LKD tableLook, LCD documentDefaults)
+    public static LYC UG(TableRow element, Double table, LYC previous, TableView parent, DGD tableStyle, LKD tableLook, WordCore documentDefaults)
     {
       DGD rowStyle = tableStyle.S();
       OIE document = parent.BindingElement.SP;
@@ -347,7 +347,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <param name="tableLook">Table look.</param>
     /// <param name="defaults">Document defaults.</param>
     /// <returns>Composite style instance.</returns>
-    public static DGD AI(TableRowProperties element, DGD tableStyle, LKD tableLook, LCD defaults)
+    public static DGD AI(TableRowProperties element, DGD tableStyle, LKD tableLook, WordCore defaults)
     {
       DGD ret = new DGD(element);
 
@@ -391,7 +391,7 @@ namespace ImageGear.Formats.Office.Wordprocessing
     /// <param name="exceptionFlags">Table look flags.</param>
     /// <param name="defaults">Document defaults.</param>
     /// <returns>Composite style instance.</returns>
-    public static DGD AI(TablePropertyExceptions element, out UInt16 exceptionFlags, LCD defaults)
+    public static DGD AI(TablePropertyExceptions element, out UInt16 exceptionFlags, WordCore defaults)
     {
       DGD ret = new DGD(element);
 

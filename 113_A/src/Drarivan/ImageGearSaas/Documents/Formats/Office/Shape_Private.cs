@@ -18,12 +18,12 @@ namespace Drarivan.ImageGearSaas.Documents.Formats.Office
     {
         private vml.Line line;
 
-        public QYC(vml.Line line, LXC owner, DGD document, LCD layout, ObjectRenderer baseShape) : base(line, owner, document, layout, baseShape)
+        public QYC(vml.Line line, LXC owner, DGD document, WordCore layout, ObjectRenderer baseShape) : base(line, owner, document, layout, baseShape)
         {
             this.line = line;
         }
 
-        public static void Z(vml.Line line, LXC owner, DGD document, LCD layout)
+        public static void Z(vml.Line line, LXC owner, DGD document, WordCore layout)
         {
             QYC shape = new QYC(line, owner, document, layout, null);
             shape.Z();

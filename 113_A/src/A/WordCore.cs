@@ -14,7 +14,7 @@ namespace A
     /// on: it detects and opens a WordprocessingML package and reads the page size of its body
     /// section. (The layout members that the engine calls come with the engine's layout classes.)
     /// </summary>
-    internal partial class LCD : IDisposable
+    internal partial class WordCore : IDisposable
     {
         private bool disposed;
         private MemoryStream memoryStream;
@@ -27,7 +27,7 @@ namespace A
         private bool evenAndOddHeaders;
         private List<CGD.AGD<ThemeColorValues, ThemeColorValues>> colorSchemeMapping;
 
-        public LCD()
+        public WordCore()
         {
             Defaults = new CDD();
             ShapeTypeStorage = new CJD();
@@ -171,9 +171,9 @@ namespace A
         /// A copy that opens its own copy of the package stream, so the two never share one open
         /// package.
         /// </summary>
-        public LCD X()
+        public WordCore X()
         {
-            LCD clone = new LCD();
+            WordCore clone = new WordCore();
             if (WordDocument != null)
             {
                 clone.memoryStream = new MemoryStream(memoryStream.ToArray());
@@ -320,7 +320,7 @@ namespace A
         /// </summary>
         /// <summary>
         /// Reads the document's numbering definitions and styles, which the layout uses (in
-        /// LCD.Layout.cs, with the layout engine).
+        /// WordCore.Layout.cs, with the layout engine).
         /// </summary>
         partial void LoadStyles();
 

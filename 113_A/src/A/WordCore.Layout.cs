@@ -15,7 +15,7 @@ namespace A
     /// The layout part of the Word core: the styles and numbering definitions the layout engine
     /// looks up (BB, GetNumberingStyle), the flow direction a style gives (EB), the pages (Z lays
     /// the body out, HB starts a new page, W gives a page's background), the list numbering
-    /// (Numberer) and the render options (IB). Written after DocumentCore, another version's LCD (Initialize,
+    /// (Numberer) and the render options (IB). Written after DocumentCore, another version's WordCore (Initialize,
     /// InitializeNumberingDefinitionsPart, GetStyle, GetNumberingInstanceRef,
     /// EvaluateFlowDirection, Layout, LoadDocumentContent, NewPage, NewEmptyPage,
     /// GetDocumentBackground), on this map's style DGD, whose builders are the AI methods of the
@@ -25,7 +25,7 @@ namespace A
     /// ends the text formatter (Formatter) as DocumentCore's Layout does; a page size below the
     /// formatter's measured minimum (DocumentCore's IGWordPaginationException) is not checked.
     /// </summary>
-    internal partial class LCD
+    internal partial class WordCore
     {
         private readonly Dictionary<string, DGD> styles = new Dictionary<string, DGD>();
         private readonly Dictionary<int, MYC> numberings = new Dictionary<int, MYC>();
