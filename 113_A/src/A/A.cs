@@ -35,7 +35,7 @@ namespace A
         /// Collects the Runs of the item in document order. If several Text children exist, the
         /// last one wins.
         /// </summary>
-        static internal MPC F(DocumentFormat.OpenXml.Spreadsheet.SharedStringItem item, FKD document)
+        static internal MPC F(DocumentFormat.OpenXml.Spreadsheet.SharedStringItem item, ExcelCore document)
         {
             MPC result = new MPC();
 
@@ -55,7 +55,7 @@ namespace A
             return result;
         }
 
-        internal void G(GWC container, FKD document)
+        internal void G(GWC container, ExcelCore document)
         {
             // A null document adds nothing, even for plain text.
             if (document == null)
@@ -465,7 +465,7 @@ namespace A
         /// Keeps the position attributes and the box in step. Size, baseline and direction are not
         /// used at this level.
         /// </summary>
-        public virtual void CE(double x, double y, double width, double height, double baseline, System.Windows.FlowDirection flowDirection, FKD document)
+        public virtual void CE(double x, double y, double width, double height, double baseline, System.Windows.FlowDirection flowDirection, ExcelCore document)
         {
             VD = BoundingBox.F = x;
             WD = BoundingBox.G = y;

@@ -10,9 +10,9 @@ namespace A
     internal class ABD : TextSource
     {
         private GWC runProvider;
-        private FKD properties;
+        private ExcelCore properties;
 
-        public ABD(FKD properties) => this.properties = properties;
+        public ABD(ExcelCore properties) => this.properties = properties;
 
         public GWC C
         {

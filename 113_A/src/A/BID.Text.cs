@@ -32,7 +32,7 @@ namespace A
             }
         }
 
-        public TextRun HE(FKD context)
+        public TextRun HE(ExcelCore context)
         {
             return new TextCharacters(BindingElement.InnerText, new QUC(owner != null ? owner.Style : null, context));
         }

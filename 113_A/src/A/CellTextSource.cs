@@ -10,8 +10,8 @@ namespace A
     internal class CellTextSource : TextSource
     {
         private OZC content;
-        private FKD context;
-        public CellTextSource(FKD context)
+        private ExcelCore context;
+        public CellTextSource(ExcelCore context)
         {
             this.context = context;
         }

@@ -150,7 +150,7 @@ namespace A
             }
 
 
-            protected void DG(FKD document, JSD element, string text)
+            protected void DG(ExcelCore document, JSD element, string text)
             {
                 LPC style = new LPC(new Run());
                 LRC section = null;

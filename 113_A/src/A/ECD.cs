@@ -21,7 +21,7 @@ namespace A
             }
         }
 
-        public override TextRun HE(FKD context)
+        public override TextRun HE(ExcelCore context)
         {
             return new TextEndOfLine(1);
         }

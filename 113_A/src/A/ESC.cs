@@ -26,7 +26,7 @@ namespace A
         /// The text run is created only when a document is given, so groups built through the
         /// private constructor have no text run until one is copied in.
         /// </summary>
-        protected ESC(JSD e, FKD document) : base(e)
+        protected ESC(JSD e, ExcelCore document) : base(e)
         {
             if (document != null)
             {
@@ -110,12 +110,12 @@ namespace A
             }
         }
 
-        public static ESC AG(OIE ownerDocument, FKD document)
+        public static ESC AG(OIE ownerDocument, ExcelCore document)
         {
             return AG(ownerDocument, null, document);
         }
 
-        public static ESC AG(OIE ownerDocument, string s, FKD document)
+        public static ESC AG(OIE ownerDocument, string s, ExcelCore document)
         {
             JSD e = ownerDocument.CreateElement(string.Empty, WLD.B(3127), WLD.B(1738)) as JSD;
             ESC r = new ESC(e, document);
@@ -283,7 +283,7 @@ namespace A
         /// Every child moves by the same offset so the layout inside the group is kept, and the
         /// group's left edge becomes the smallest child left.
         /// </summary>
-        public override void CE(double left, double top, double width, double height, double pageWidth, FlowDirection fd, FKD document)
+        public override void CE(double left, double top, double width, double height, double pageWidth, FlowDirection fd, ExcelCore document)
         {
             double dx = left - this.BoundingBox.F;
             double dy = top - this.BoundingBox.G;
@@ -320,7 +320,7 @@ namespace A
             }
         }
 
-        public override TextRun HE(FKD document)
+        public override TextRun HE(ExcelCore document)
         {
             return this.textRun;
         }

@@ -27,11 +27,11 @@ namespace A
                 return false;
             }
 
-            return FKD.O(source.OB);
+            return ExcelCore.O(source.OB);
         }
 
         /// <summary>
-        /// -1 marks a missing source; otherwise the count comes from FKD.P on the source.
+        /// -1 marks a missing source; otherwise the count comes from ExcelCore.P on the source.
         /// </summary>
         public override int PN(FH source, TU control)
         {
@@ -40,7 +40,7 @@ namespace A
                 return -1;
             }
 
-            return FKD.P(source.OB);
+            return ExcelCore.P(source.OB);
         }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace A
         }
 
         /// <summary>
-        /// A null source yields null instead of an exception, unlike a source that FKD cannot read.
+        /// A null source yields null instead of an exception, unlike a source that ExcelCore cannot read.
         /// </summary>
         public override ImGearDocument FO(FH source, int firstPage, int pageCount, IW options, TU control)
         {
@@ -77,7 +77,7 @@ namespace A
                 return null;
             }
 
-            FKD doc = new FKD();
+            ExcelCore doc = new ExcelCore();
             // A false result from R is treated as a damaged file and reported as FileIsCorrupted.
             if (!doc.R(source.OB, false))
             {

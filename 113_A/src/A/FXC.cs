@@ -15,7 +15,7 @@ namespace A
 	{
 		private Size pageSize;
 
-		private FKD parent;
+		private ExcelCore parent;
 
 		private int pagesCount;
 
@@ -25,7 +25,7 @@ namespace A
 
 		private bool usePrintArea;
 
-		internal FKD Parent
+		internal ExcelCore Parent
 		{
 			get
 			{
@@ -133,7 +133,7 @@ namespace A
 
 		internal virtual double W => 0.0;
 
-		internal FXC(FKD owner)
+		internal FXC(ExcelCore owner)
 		{
 			Parent = owner;
 			PageOrder = QKD.A;
@@ -141,7 +141,7 @@ namespace A
 			PagesRunLength = 0;
 		}
 
-		internal static LZC[] BB(FKD owner, Size size, bool useCustomSize)
+		internal static LZC[] BB(ExcelCore owner, Size size, bool useCustomSize)
 		{
 			FXC sheet = new FXC(owner);
 			// The sheet is registered with its owner before its size is set. If the size check

@@ -223,7 +223,7 @@ namespace A
         }
 
         /// <inheritdoc/>
-        public override void CE(double A, double B, double C, double D, double E, FlowDirection F, FKD G)
+        public override void CE(double A, double B, double C, double D, double E, FlowDirection F, ExcelCore G)
         {
             // A root group takes the base placement logic, while a nested group only shifts its
             // position and transform offsets and ignores the size, direction and remaining

@@ -411,7 +411,7 @@ namespace A
       double D,
       double E,
       FlowDirection F,
-      FKD G)
+      ExcelCore G)
     {
       double num1 = A - BoundingBox.F;
       double num2 = B - BoundingBox.G;
@@ -456,7 +456,7 @@ namespace A
       }
     }
 
-    public TextRun HE(int A, FKD B)
+    public TextRun HE(int A, ExcelCore B)
     {
       int position = 0;
       int index = 0;
@@ -599,7 +599,7 @@ namespace A
       MsoBorder.Render(A, this, UD, OwnContent);
     }
 
-    public void ZH(OPC A, MVC B, FKD C)
+    public void ZH(OPC A, MVC B, ExcelCore C)
     {
       if (A.BoundingBox.H > B.Offset && Style != null)
       {

@@ -35,7 +35,7 @@ namespace A
         {
             get { return 1.075; }
         }
-        internal GXC(Worksheet A, FKD B)
+        internal GXC(Worksheet A, ExcelCore B)
             : base(B)
         {
             worksheet = A;
@@ -171,7 +171,7 @@ namespace A
                 if (Settings.UserPageSize != null) return new Size(Settings.UserPageSize.First, Settings.UserPageSize.Second);
                 Size itemSize = Parent.Defaults.PageSize;
                 if (Settings.PageSetup != null && Settings.PageSetup.PaperSize != null&& Settings.PageSetup.PaperSize.HasValue)
-                    itemSize = FKD.W(Settings.PageSetup.PaperSize.Value);
+                    itemSize = ExcelCore.W(Settings.PageSetup.PaperSize.Value);
                 if (Settings.PageSetup != null && Settings.PageSetup.Orientation != null && Settings.PageSetup.Orientation.HasValue && Settings.PageSetup.Orientation.Value == OrientationValues.Landscape)
                     itemSize = new Size(itemSize.Height, itemSize.Width);
                 return itemSize;
@@ -238,7 +238,7 @@ namespace A
         /// Order matters here. The sheet is added to Sheets before the settings and print area are
         /// read, because both look up this sheet by the last index.
         /// </summary>
-        internal static LZC[] BB(WorksheetPart worksheetPart, FKD document, Size pageSize, bool useCustomPageSize)
+        internal static LZC[] BB(WorksheetPart worksheetPart, ExcelCore document, Size pageSize, bool useCustomPageSize)
         {
             var sheet = worksheetPart.Worksheet;
             var itemFormatter = new GXC(sheet, document);

@@ -81,7 +81,7 @@ namespace A
             this.WD = this.BoundingBox.G;
         }
 
-        public override void CE(double left, double top, double width, double height, double pageWidth, FlowDirection fd, FKD document)
+        public override void CE(double left, double top, double width, double height, double pageWidth, FlowDirection fd, ExcelCore document)
         {
         }
 

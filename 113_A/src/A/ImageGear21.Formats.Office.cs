@@ -265,7 +265,7 @@ namespace A
         /// Only bold, italic, underline, size, font name, colour and strike are carried into the
         /// spreadsheet font; other run properties are ignored.
         /// </summary>
-        public static LPC LI(Run run, FKD context)
+        public static LPC LI(Run run, ExcelCore context)
         {
             Font font = new Font();
             LPC lpc = new LPC(run);
@@ -309,7 +309,7 @@ namespace A
         [SuppressMessage("Microsoft.Usage", "CA1806:DoNotIgnoreMethodResults", Justification = "Return value is not necessary.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static OZC IG(DocumentFormat.OpenXml.Drawing.Run run, GWC paragraph, EED baseProperties, NLD defaults, FKD context)
+        public static OZC IG(DocumentFormat.OpenXml.Drawing.Run run, GWC paragraph, EED baseProperties, NLD defaults, ExcelCore context)
         {
             DocumentFormat.OpenXml.Drawing.RunProperties runProperties = run.RunProperties;
             EED qdd = baseProperties.W(runProperties);
@@ -524,7 +524,7 @@ namespace A
           double width,
           double height,
           FlowDirection flowDirection,
-          FKD context)
+          ExcelCore context)
         {
             // Formatting happens once, before positions are read from the bounding box.
             if (!IsFormatted)
@@ -556,7 +556,7 @@ namespace A
             WD = BoundingBox.G = y + offset;
         }
 
-        public override TextRun HE(FKD context)
+        public override TextRun HE(ExcelCore context)
         {
             if (Content.Count == 0)
                 return new TextHidden(1);
@@ -650,7 +650,7 @@ namespace A
         /// ahead of it; tabs after text are appended with the following pieces as new runs, each
         /// with its own style copy. E.g. "\ta\tb" gives tab, "a", tab, "b".
         /// </summary>
-        private bool SplitAtTabs(GWC paragraph, FKD context)
+        private bool SplitAtTabs(GWC paragraph, ExcelCore context)
         {
             if (Text == null || Text.Length < 2)
                 return false;

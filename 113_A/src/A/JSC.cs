@@ -20,11 +20,11 @@ namespace A
     {
         private readonly ESC groupShape;
         private OIE ownerDocument;
-        private FKD document;
+        private ExcelCore document;
         private DZC fillStyle;
         private SCD lineStyle;
 
-        protected JSC(OIE ownerDocument, FKD document)
+        protected JSC(OIE ownerDocument, ExcelCore document)
         {
             this.document = document;
             this.ownerDocument = ownerDocument;
@@ -39,7 +39,7 @@ namespace A
             private set { this.ownerDocument = value; }
         }
 
-        public FKD Document
+        public ExcelCore Document
         {
             get { return this.document; }
             private set { this.document = value; }

@@ -149,7 +149,7 @@ namespace A
         /// in from the base.
         /// </summary>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
-        public static LPC N(LPC first, LPC second, FKD context)
+        public static LPC N(LPC first, LPC second, ExcelCore context)
         {
             if (first == null)
                 return second;
@@ -568,7 +568,7 @@ namespace A
         /// merged back underneath this style's own setters. The merge may change suppressedStyle
         /// and this object, because it clears their BasedOn.
         /// </summary>
-        public LPC R(FKD context)
+        public LPC R(ExcelCore context)
         {
             if (suppressedStyle != null)
                 return N(suppressedStyle, this, context);
@@ -773,17 +773,17 @@ namespace A
                     Setters.Add(XFD.G(GWC.XC, TextWrapping.Wrap));
         }
 
-        public System.Windows.Media.Brush AB(DocumentFormat.OpenXml.Spreadsheet.Color color, FKD context)
+        public System.Windows.Media.Brush AB(DocumentFormat.OpenXml.Spreadsheet.Color color, ExcelCore context)
         {
             return ColorHelper.GetBrush(color, this, context);
         }
 
-        public void BB(DocumentFormat.OpenXml.Spreadsheet.Fill fill, FKD context)
+        public void BB(DocumentFormat.OpenXml.Spreadsheet.Fill fill, ExcelCore context)
         {
             ColorHelper.GetBrush<NRC>(fill, this, context);
         }
 
-        public void CB(DocumentFormat.OpenXml.Spreadsheet.Font font, FKD context)
+        public void CB(DocumentFormat.OpenXml.Spreadsheet.Font font, ExcelCore context)
         {
             System.Windows.Media.Brush brush = null;
             if (font.Bold != null)
@@ -814,17 +814,17 @@ namespace A
                 ApplyVerticalTextAlignment(font.VerticalTextAlignment);
         }
 
-        public void DB(DocumentFormat.OpenXml.Spreadsheet.Border border, GXC target, FKD context)
+        public void DB(DocumentFormat.OpenXml.Spreadsheet.Border border, GXC target, ExcelCore context)
         {
             WFD.L(border, this, target, context);
         }
 
-        public void EB(DocumentFormat.OpenXml.Spreadsheet.NumberingFormat format, FKD context)
+        public void EB(DocumentFormat.OpenXml.Spreadsheet.NumberingFormat format, ExcelCore context)
         {
             VID.G(format, this, context);
         }
 
-        public void EB(uint formatId, FKD context)
+        public void EB(uint formatId, ExcelCore context)
         {
             VID.G(formatId, this, context);
         }

@@ -134,7 +134,7 @@ namespace A
         /// Lays the runs out in the section: the text block takes the section's box, the runs are
         /// added to it and the block is formatted.
         /// </summary>
-        internal void DG(FKD document, List<RPC> runs)
+        internal void DG(ExcelCore document, List<RPC> runs)
         {
             Content.BoundingBox.F = BoundingBox.F;
             Content.BoundingBox.G = BoundingBox.G;
@@ -152,7 +152,7 @@ namespace A
         /// The style of a section's text: wrapped, aligned to the section's side, in the
         /// workbook's first font, right to left on a right-to-left sheet.
         /// </summary>
-        protected static LPC EG(LRC section, FKD document)
+        protected static LPC EG(LRC section, ExcelCore document)
         {
             LPC style = new LPC(new DocumentFormat.OpenXml.Spreadsheet.Run());
             style.W(GWC.XC, TextWrapping.Wrap);

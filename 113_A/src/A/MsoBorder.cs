@@ -152,7 +152,7 @@ namespace A
         /// <param name="border">The MS border.</param>
         /// <param name="style">The rendering element.</param>
         /// <param name="properties">The properties of the parent layout. Contains possibly subsituted fonts and cached measurements.</param>
-        public static void Apply(DocumentFormat.OpenXml.Spreadsheet.Border border, LPC style, FKD properties)
+        public static void Apply(DocumentFormat.OpenXml.Spreadsheet.Border border, LPC style, ExcelCore properties)
         {
             // Only the four outer edges are read from the Open XML border. Between and bar stay
             // null here.

@@ -26,7 +26,7 @@ namespace A
         private XID imageRun;
 
         /// <summary>The layout properties the image was created with.</summary>
-        private FKD layoutProperties;
+        private ExcelCore layoutProperties;
 
         /// <summary>The pixel width of the original bitmap data.</summary>
         private int origWidth;
@@ -44,7 +44,7 @@ namespace A
         /// <summary>Initializes a new instance of the <see cref="MsoPicture"/> class.</summary>
         /// <param name="element">A MS Office format rendering element to append this child to.</param>
         /// <param name="properties">The properties to create the image run with.</param>
-        private MsoPicture(JSD element, FKD properties)
+        private MsoPicture(JSD element, ExcelCore properties)
             : base(element)
         {
             // The image run is created with this picture as its owner.
@@ -55,7 +55,7 @@ namespace A
         /// <param name="properties">The properties to create the image run with.</param>
         /// <param name="element">An XmlElement to append this child to.</param>
         /// <param name="createRun">True to create the image run, false to not.</param>
-        private MsoPicture(FKD properties, JSD element, bool createRun)
+        private MsoPicture(ExcelCore properties, JSD element, bool createRun)
             : base(element)
         {
             // Only this constructor keeps the layout properties. XD passes them on when cloning,
@@ -141,7 +141,7 @@ namespace A
         /// <param name="desiredHeight">The desired height in pixels (given it is not invalid).</param>
         /// <param name="properties">The rendered properties.</param>
         /// <returns>An image.</returns>
-        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, FKD properties)
+        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, ExcelCore properties)
         {
             // Neither a source nor a fill rectangle is passed. There is no crop, and the desired
             // size is not applied, because size changes in the main overload are gated on a fill
@@ -157,7 +157,7 @@ namespace A
         /// <param name="blipFill">The blip fill holding the source and fill rectangles.</param>
         /// <param name="properties">The rendered properties.</param>
         /// <returns>An image.</returns>
-        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, OpenXmlDrawing.BlipFill blipFill, FKD properties)
+        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, OpenXmlDrawing.BlipFill blipFill, ExcelCore properties)
         {
             // The fill rectangle comes from the blip fill's first Stretch child, if any. A null
             // blip fill gives no crop and no fill.
@@ -174,7 +174,7 @@ namespace A
         /// <param name="blipFill">The blip fill holding the source and fill rectangles.</param>
         /// <param name="properties">The rendered properties.</param>
         /// <returns>An image.</returns>
-        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, DocumentFormat.OpenXml.Drawing.Spreadsheet.BlipFill blipFill, FKD properties)
+        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, DocumentFormat.OpenXml.Drawing.Spreadsheet.BlipFill blipFill, ExcelCore properties)
         {
             // Same as the drawing overload, for the spreadsheet form of the blip fill.
             return Create(element, stream, desiredWidth, desiredHeight, blipFill != null ? blipFill.SourceRectangle : null, GetFillRectangle(blipFill), properties);
@@ -190,7 +190,7 @@ namespace A
         /// <param name="properties">The rendered properties.</param>
         /// <returns>An image.</returns>
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "It is by design, any thrown exception means unsupported image type.")]
-        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, OpenXmlDrawing.SourceRectangle sourceRectangle, OpenXmlDrawing.FillRectangle fillRectangle, FKD properties)
+        public static MsoPicture Create(JSD element, Stream stream, int desiredWidth, int desiredHeight, OpenXmlDrawing.SourceRectangle sourceRectangle, OpenXmlDrawing.FillRectangle fillRectangle, ExcelCore properties)
         {
             BitmapFrame frame = null;
             try
@@ -466,7 +466,7 @@ namespace A
         /// <returns>An image.</returns>
         [SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope", Justification = "Shut up.")]
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "It is by design, any thrown exception means unsupported image type.")]
-        public static MsoPicture Create(FKD properties, OIE document, Stream stream, int desiredWidth, int desiredHeight, double x, double y, OpenXmlDrawing.SourceRectangle sourceRectangle)
+        public static MsoPicture Create(ExcelCore properties, OIE document, Stream stream, int desiredWidth, int desiredHeight, double x, double y, OpenXmlDrawing.SourceRectangle sourceRectangle)
         {
             // This overload has no metafile fallback; any decode failure returns null. The desired
             // size always drives scaling here, whether or not a fill rectangle exists.
@@ -761,7 +761,7 @@ namespace A
         /// <param name="fifth">The fifth offset.</param>
         /// <param name="flowDirection">The text flow direction for left-to-right or right-to-left rendering.</param>
         /// <param name="properties">The properties of this or the parent layout, containing possibly subsituted fonts and cached measurements.</param>
-        public override void CE(double first, double second, double third, double fourth, double fifth, FlowDirection flowDirection, FKD properties)
+        public override void CE(double first, double second, double third, double fourth, double fifth, FlowDirection flowDirection, ExcelCore properties)
         {
             // For right-to-left flow, the first offset moves left by the image width so the
             // picture ends at the given coordinate instead of starting there.
@@ -776,7 +776,7 @@ namespace A
         /// <summary>Gets the text run to use as the text or object to be rendered.</summary>
         /// <param name="properties">The properties of this or the parent layout, containing possibly subsituted fonts and cached measurements.</param>
         /// <returns>The content.</returns>
-        public override TextRun HE(FKD properties)
+        public override TextRun HE(ExcelCore properties)
         {
             return this.imageRun;
         }

@@ -215,7 +215,7 @@ namespace A
         /// The cell of a worksheet cell element on the page, or null for a hidden column. A cell of
         /// a merged range hands its content to the range's master.
         /// </summary>
-        internal static NRC IG(Cell rawCell, UAD parent, MZC page, GXC sheet, FKD document, JSD output)
+        internal static NRC IG(Cell rawCell, UAD parent, MZC page, GXC sheet, ExcelCore document, JSD output)
         {
             NTC cellReference = new NTC((rawCell.CellReference != null && rawCell.CellReference.HasValue) ? rawCell.CellReference.Value : string.Empty);
             if (sheet.ColumnDescriptions.B(cellReference.G))
@@ -262,7 +262,7 @@ namespace A
         /// <summary>
         /// The cell of a column that the row holds no cell element for: its box and gridlines.
         /// </summary>
-        internal static NRC IG(uint column, UAD parent, GXC sheet, FKD document, JSD output)
+        internal static NRC IG(uint column, UAD parent, GXC sheet, ExcelCore document, JSD output)
         {
             if (sheet.ColumnDescriptions.B(column))
             {
@@ -278,7 +278,7 @@ namespace A
             return cell;
         }
 
-        private static NRC Create(UAD parent, GXC sheet, FKD document, JSD output, double columnWidth, Cell rawCell)
+        private static NRC Create(UAD parent, GXC sheet, ExcelCore document, JSD output, double columnWidth, Cell rawCell)
         {
             OIE doc = output.SP;
             bool rightToLeft = sheet.Settings.RightToLeft;
@@ -299,7 +299,7 @@ namespace A
         /// <summary>
         /// The cell format of the cell's style index, or of its row's when the cell has none.
         /// </summary>
-        private static FDD FindFormattingRecord(NRC cell, FKD document)
+        private static FDD FindFormattingRecord(NRC cell, ExcelCore document)
         {
             uint styleIndex = 0;
             if (cell.OpenXmlCell != null && cell.OpenXmlCell.StyleIndex != null && cell.OpenXmlCell.StyleIndex.HasValue)
@@ -314,7 +314,7 @@ namespace A
             return document.FindCellFormat(styleIndex);
         }
 
-        private static LPC ApplyStyle(NRC cell, GXC sheet, FKD document)
+        private static LPC ApplyStyle(NRC cell, GXC sheet, ExcelCore document)
         {
             FDD record = cell.formattingRecord;
             if (record == null)
@@ -350,7 +350,7 @@ namespace A
             return style;
         }
 
-        private static LPC FindFont(NRC cell, FKD document)
+        private static LPC FindFont(NRC cell, ExcelCore document)
         {
             FDD record = cell.formattingRecord;
             if (record == null)
@@ -430,7 +430,7 @@ namespace A
         /// The text of the cell by its type: a shared string, a number or date (aligned as the
         /// workbook aligns numbers), an inline string or a boolean; then formatted into the cell.
         /// </summary>
-        internal void FindCellContents(FKD document)
+        internal void FindCellContents(ExcelCore document)
         {
             Cell rawCell = OpenXmlCell;
             GWC cellContent = Content;
@@ -532,7 +532,7 @@ namespace A
         /// Shortens a number that does not fit the cell: fewer decimal places, then grouped digits
         /// with fewer places, then as many '#' as fit, as a spreadsheet shows it.
         /// </summary>
-        private void DesiredDecimalPlaces(OZC contentItem, GWC cellContent, FKD document)
+        private void DesiredDecimalPlaces(OZC contentItem, GWC cellContent, ExcelCore document)
         {
             // Margin added to every measured width before it is compared with the content width.
             const double buffer = 5.33;

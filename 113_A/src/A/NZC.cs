@@ -15,7 +15,7 @@ namespace A
         /// One underline in the font's brush; every underline kind draws the same thin line, and
         /// an explicit None adds none.
         /// </summary>
-        public static void A(LPC style, DocumentFormat.OpenXml.Spreadsheet.Underline underline, Brush brush, FKD context)
+        public static void A(LPC style, DocumentFormat.OpenXml.Spreadsheet.Underline underline, Brush brush, ExcelCore context)
         {
             TextDecorationCollection decorations = new TextDecorationCollection(TextDecorations.Underline);
             TextDecoration decoration = decorations[0].Clone();

@@ -7,6 +7,6 @@ namespace A
     /// </summary>
     internal interface QPC
     {
-        TextRun HE(FKD context);
+        TextRun HE(ExcelCore context);
     }
 }

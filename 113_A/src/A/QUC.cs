@@ -22,7 +22,7 @@ namespace A
         private TextDecorationCollection decorations;
         private Typeface typeface;
 
-        public QUC(LPC style, FKD context)
+        public QUC(LPC style, ExcelCore context)
         {
             // Defaults are no background, the current UI culture, a size of 11 * XAD.B, black text
             // and no decorations.

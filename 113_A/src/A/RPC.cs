@@ -129,7 +129,7 @@ namespace A
 			}
 		}
 
-		public abstract TextRun HE(FKD context);
+		public abstract TextRun HE(ExcelCore context);
 
 		public abstract int GE { get; }
 

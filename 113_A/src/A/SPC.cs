@@ -26,7 +26,7 @@ namespace A
 			}
 		}
 
-		public SPC(LPC style, FKD context) : base(null)
+		public SPC(LPC style, ExcelCore context) : base(null)
 		{
 			this.Style = style;
 			this.textRun = new XID(this, context);
@@ -81,12 +81,12 @@ namespace A
 		{
 		}
 
-		public override TextRun HE(FKD context)
+		public override TextRun HE(ExcelCore context)
 		{
 			return this.textRun;
 		}
 
-		public override void CE(double x, double y, double lineExtent, double tabStop, double availableWidth, FlowDirection flowDirection, FKD context)
+		public override void CE(double x, double y, double lineExtent, double tabStop, double availableWidth, FlowDirection flowDirection, ExcelCore context)
 		{
 			base.CE(x, y, lineExtent, tabStop, availableWidth, flowDirection, context);
 			if (flowDirection != FlowDirection.LeftToRight)

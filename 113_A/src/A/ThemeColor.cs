@@ -175,7 +175,7 @@ namespace A {
         /// The placeholder value phClr is never looked up; it resolves from whatever colour is
         /// already set here, or to null when none is.
         /// </summary>
-        public Nullable<Color> Resolve(FKD cp) {
+        public Nullable<Color> Resolve(ExcelCore cp) {
             ThemeColor resolved;
             if (schemeColor != DOC.SchemeColorValues.PhColor) {
                 resolved = Clone();
@@ -185,10 +185,10 @@ namespace A {
             }
             return resolved.ApplyTransforms();
         }
-        public Brush ResolveBrush(FKD cp) {
+        public Brush ResolveBrush(ExcelCore cp) {
             return ResolveBrush(cp, Rect.Empty, 0.0);
         }
-        public Brush ResolveBrush(FKD cp, Rect r, double rotation) {
+        public Brush ResolveBrush(ExcelCore cp, Rect r, double rotation) {
             return ResolveBrush(cp, r, rotation, -1.0, -1.0);
         }
         /// <summary>
@@ -198,7 +198,7 @@ namespace A {
         /// because no stop resolved, does this fall back to a solid colour. Null is returned when
         /// nothing resolves.
         /// </summary>
-        public Brush ResolveBrush(FKD cp, Rect r, double rotation, double tint, double shade) {
+        public Brush ResolveBrush(ExcelCore cp, Rect r, double rotation, double tint, double shade) {
             Brush b = null;
             if (gradientFill != null) {
                 b = CreateGradientBrush(cp, r, rotation);
@@ -703,7 +703,7 @@ namespace A {
         /// Stops that resolve to no colour are dropped. Returning null when no stop is left lets
         /// ResolveBrush fall back to a solid colour.
         /// </summary>
-        private Brush CreateGradientBrush(FKD cp, Rect r, Double rotation) {
+        private Brush CreateGradientBrush(ExcelCore cp, Rect r, Double rotation) {
             // Resolve the GradientStops
             GradientStopCollection gsc = new GradientStopCollection();
             if (gradientFill.GradientStopList != null) {

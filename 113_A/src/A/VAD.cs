@@ -88,7 +88,7 @@ namespace A
     }
 
     /// <returns>Returns parsed Column.</returns>
-    internal static VAD E(Column A, FKD B)
+    internal static VAD E(Column A, ExcelCore B)
     {
       VAD C = new VAD();
 

@@ -74,7 +74,7 @@ namespace A
         /// A null format adds nothing to the style; a missing id or code leaves 0 or null in the
         /// new format.
         /// </summary>
-        internal static void G(NumberingFormat format, LPC style, FKD document)
+        internal static void G(NumberingFormat format, LPC style, ExcelCore document)
         {
             VID numberFormat = null;
             if (null != format)
@@ -92,7 +92,7 @@ namespace A
         /// Ids outside the built-in list add no setter, so the style keeps whatever number format
         /// it already had.
         /// </summary>
-        internal static void G(uint formatId, LPC style, FKD document)
+        internal static void G(uint formatId, LPC style, ExcelCore document)
         {
             VID numberFormat = null;
             if (formatId >= 0)
@@ -123,7 +123,7 @@ namespace A
         /// as the last item's text. The base date setting is read first because both formatters
         /// depend on it.
         /// </summary>
-        internal void I(OZC cell, FKD document)
+        internal void I(OZC cell, ExcelCore document)
         {
             this.dateCompatibility = document.Settings.BaseDateCompatibility;
             foreach (BID item in cell.Content)

@@ -112,7 +112,7 @@ namespace A
 		/// Places the ellipse with its box's top-left corner at (x,y), so the center is offset by
 		/// the radii.
 		/// </summary>
-		public override void CE(double x, double y, double lineExtent, double tabStop, double availableWidth, FlowDirection flowDirection, FKD context)
+		public override void CE(double x, double y, double lineExtent, double tabStop, double availableWidth, FlowDirection flowDirection, ExcelCore context)
 		{
 			this.VD = x + this.YF;
 			this.WD = y + this.ZF;

@@ -55,7 +55,7 @@ namespace A
         /// <summary>
         /// Builds a border from Open XML and adds it as a setter to the style entry.
         /// </summary>
-        public static void L(DocumentFormat.OpenXml.Spreadsheet.Border border, LPC stylePartEntry, GXC entityContext, FKD measurer)
+        public static void L(DocumentFormat.OpenXml.Spreadsheet.Border border, LPC stylePartEntry, GXC entityContext, ExcelCore measurer)
         {
             WFD wfd = new WFD(border, null, null, null, null, null, null);
             if (border.LeftBorder != null)

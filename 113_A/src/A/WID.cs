@@ -16,7 +16,7 @@ namespace A
         /// Entries keep document order, because cells refer to shared strings by position; elements
         /// that are not string items are skipped without taking a position.
         /// </summary>
-        internal static WID A(DocumentFormat.OpenXml.Spreadsheet.SharedStringTable table, FKD document)
+        internal static WID A(DocumentFormat.OpenXml.Spreadsheet.SharedStringTable table, ExcelCore document)
         {
             WID strings = new WID();
             foreach (DocumentFormat.OpenXml.OpenXmlElement element in table.Elements())

@@ -61,7 +61,7 @@ namespace A
         }
 
         /// <summary>
-        /// A theme that is not a slide's: the workbook (FKD) gives its own theme's fonts, colours
+        /// A theme that is not a slide's: the workbook (ExcelCore) gives its own theme's fonts, colours
         /// and styles to the text and shape styles that draw on it.
         /// </summary>
         protected WSC()

@@ -101,7 +101,7 @@ namespace A
         }
 
         /// <summary>
-        /// The package probe of the Word and Excel cores (V, FKD.O): whether holds, which opens the
+        /// The package probe of the Word and Excel cores (V, ExcelCore.O): whether holds, which opens the
         /// stream as its kind of package, accepts it. The stream is left at the position it had.
         /// </summary>
         internal static bool HoldsPackage(Stream stream, Func<Stream, bool> holds)

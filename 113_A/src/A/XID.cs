@@ -23,7 +23,7 @@ namespace A
 
         bool isPositioned;
 
-        public XID(RPC inline, FKD document)
+        public XID(RPC inline, ExcelCore document)
         {
             this.Inline = inline;
             this.IsPositioned = false;
@@ -124,7 +124,7 @@ namespace A
             return copy;
         }
 
-        public void F(double first, double second, double third, double fourth, double fifth, FlowDirection flowDirection, FKD document)
+        public void F(double first, double second, double third, double fourth, double fifth, FlowDirection flowDirection, ExcelCore document)
         {
             this.Inline.CE(first, second, third, fourth, fifth, flowDirection, document);
         }

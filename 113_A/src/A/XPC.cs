@@ -33,7 +33,7 @@ namespace A
         /// A null properties object or a missing style gives a None border with no brush and zero
         /// width. CreateBrush is therefore only reached with non-null properties.
         /// </summary>
-        public static XPC V(BorderPropertiesType properties, FKD context)
+        public static XPC V(BorderPropertiesType properties, ExcelCore context)
         {
             BorderStyleValues g;
             BorderStyleValues a;
@@ -360,7 +360,7 @@ namespace A
             return a;
         }
 
-        private static Brush CreateBrush(BorderPropertiesType properties, FKD context, out double lineWidth, out double lineSpacing)
+        private static Brush CreateBrush(BorderPropertiesType properties, ExcelCore context, out double lineWidth, out double lineSpacing)
         {
             lineWidth = 0.0;
             lineSpacing = 0.0;

@@ -76,7 +76,7 @@ namespace A
             return title;
         }
 
-        static LPC CreateTitleStyle(YGD title, FKD sheet)
+        static LPC CreateTitleStyle(YGD title, ExcelCore sheet)
         {
             LPC style = LRC.EG(title, sheet);
             // Title text is aligned to the top of its region.

@@ -153,7 +153,7 @@ namespace A {
 			}
 		}
 
-		public override void CE(double x, double y, double width, double height, double angle, FlowDirection flowDirection, FKD context) {
+		public override void CE(double x, double y, double width, double height, double angle, FlowDirection flowDirection, ExcelCore context) {
 			if (segments.Count == 0) {
 				return;
 			}

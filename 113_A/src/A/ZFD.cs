@@ -18,7 +18,7 @@ namespace A
         /// Works out the vertical gap between two paragraphs. currentParagraph may be null, but
         /// nextParagraph is always dereferenced.
         /// </summary>
-        public static double C(GWC currentParagraph, GWC nextParagraph, FKD measurer)
+        public static double C(GWC currentParagraph, GWC nextParagraph, ExcelCore measurer)
         {
             ZFD currentSpacing = null;
             ZFD nextSpacing = null;

@@ -13,7 +13,7 @@ namespace Drarivan.ImageGearOfficeSdk
     internal static partial class ColorHelper
     {
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static Brush GetBrush(SpreadsheetColor color, LPC orgResult, FKD openXmlApi)
+        public static Brush GetBrush(SpreadsheetColor color, LPC orgResult, ExcelCore openXmlApi)
         {
             Brush brush = null;
 
@@ -36,7 +36,7 @@ namespace Drarivan.ImageGearOfficeSdk
         /// <summary>
         /// Only PatternFill is read. A Fill without one adds nothing to the style.
         /// </summary>
-        public static void GetBrush<T>(Fill fill, LPC orgResult, FKD openXmlApi) where T : OPC
+        public static void GetBrush<T>(Fill fill, LPC orgResult, ExcelCore openXmlApi) where T : OPC
         {
             PatternFill patternFill = fill.PatternFill;
 

@@ -96,7 +96,7 @@ namespace Drarivan.ImageGearOfficeSdk
         /// Only the first one present is used. foundColor is false for a null color or when no
         /// source resolves, and the result is then the default all-zero Color.
         /// </summary>
-        public static Color GetColor(ColorType color, FKD openXmlApi, out bool foundColor)
+        public static Color GetColor(ColorType color, ExcelCore openXmlApi, out bool foundColor)
         {
             foundColor = false;
             Color result = new Color();

@@ -9,12 +9,12 @@ namespace ImageGear.Formats.Office
     /// </summary>
     public class ImGearExcelBookDocument : ImGearDocument
     {
-        private FKD workbook;
+        private ExcelCore workbook;
         private LZC[] sheets;
         private int firstSheet;
         private int sheetCount;
 
-        internal ImGearExcelBookDocument(FKD workbook, int firstSheet, int sheetCount)
+        internal ImGearExcelBookDocument(ExcelCore workbook, int firstSheet, int sheetCount)
         {
             this.workbook = workbook;
             this.firstSheet = firstSheet;

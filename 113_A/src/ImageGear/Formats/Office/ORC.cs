@@ -12,7 +12,7 @@ namespace ImageGear.Formats.Office
     // Lays out text blocks using WPF text formatting
     internal class ORC : IDisposable
     {
-        FKD file;
+        ExcelCore file;
         ABD documentSource;
         CellTextSource emptyInlineSource;
         TextFormatter _textFormatter;
@@ -21,7 +21,7 @@ namespace ImageGear.Formats.Office
         /// <summary>
         /// Constructor
         /// </summary>
-        public ORC(FKD file)
+        public ORC(ExcelCore file)
         {
             this.file = file;
             this.documentSource = new ABD(file);

@@ -21,7 +21,7 @@ namespace ImageGear.Formats.Office.Common
    internal interface ITextRunProvider
    {
       int Priority { get; }
-      System.Windows.Media.TextFormatting.TextRun CreateTextRun(FKD source);
+      System.Windows.Media.TextFormatting.TextRun CreateTextRun(ExcelCore source);
    }
 
    internal enum ParameterCollectionKind

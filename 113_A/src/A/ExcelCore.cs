@@ -11,14 +11,14 @@ namespace A
     /// <summary>
     /// The Excel document core that the Excel filter (ExcelFormatFilter) and workbook document
     /// work on: it detects and opens a SpreadsheetML package and reads its theme. (Its layout, in
-    /// FKD.Layout.cs, reads the settings, cell formats and shared strings and lays out the sheets.)
+    /// ExcelCore.Layout.cs, reads the settings, cell formats and shared strings and lays out the sheets.)
     /// </summary>
-    internal partial class FKD : WSC, IDisposable
+    internal partial class ExcelCore : WSC, IDisposable
     {
         private bool disposed;
         private MemoryStream memoryStream;
 
-        public FKD()
+        public ExcelCore()
         {
             Defaults = new GDD();
             Settings = new WorkbookInfo();
@@ -229,7 +229,7 @@ namespace A
         }
 
         /// <summary>
-        /// The layout's formatter, sheets, shared strings and cell formats (FKD.Layout.cs).
+        /// The layout's formatter, sheets, shared strings and cell formats (ExcelCore.Layout.cs).
         /// </summary>
         partial void InitializeLayout();
 

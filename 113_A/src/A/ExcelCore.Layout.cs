@@ -15,7 +15,7 @@ namespace A
     /// sheets laid out as pages (Y for the book, one page a sheet; X to paginate one sheet; Z to
     /// draw one page).
     /// </summary>
-    internal partial class FKD
+    internal partial class ExcelCore
     {
         private Dictionary<uint, FDD> cellFormats;
 
@@ -209,9 +209,9 @@ namespace A
         /// state with this one (the book document's Clone); a workbook never read gives an empty
         /// copy.
         /// </summary>
-        public FKD Clone()
+        public ExcelCore Clone()
         {
-            FKD copy = new FKD();
+            ExcelCore copy = new ExcelCore();
             if (SpreadsheetDocument != null && memoryStream != null)
             {
                 memoryStream.Position = 0;
