@@ -20,7 +20,7 @@ namespace A
         /// </summary>
         private readonly bool showMasterShapes = true;
 
-        private CUC(SlidePart slidePart, WSC theme, FFD layout, FFD master, JSD root, OLD document)
+        private CUC(SlidePart slidePart, WSC theme, FFD layout, FFD master, JSD root, PowerPointCore document)
         {
             this.slidePart = slidePart;
             this.slide = slidePart.Slide;
@@ -37,7 +37,7 @@ namespace A
         /// <summary>
         /// Gets the document the slide belongs to.
         /// </summary>
-        public OLD K { get; private set; }
+        public PowerPointCore K { get; private set; }
 
         /// <summary>
         /// Gets the theme and colour map of the slide.
@@ -106,7 +106,7 @@ namespace A
         /// Loads the shapes of a slide, with those of its master and layout when shown, into the
         /// root element of the output page.
         /// </summary>
-        public static void Q(SlidePart slidePart, JSD root, OLD document)
+        public static void Q(SlidePart slidePart, JSD root, PowerPointCore document)
         {
             SlideMasterPart masterPart = slidePart.SlideLayoutPart.SlideMasterPart;
             Pml.SlideMaster master = masterPart.SlideMaster;

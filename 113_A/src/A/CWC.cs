@@ -15,6 +15,6 @@ namespace A
         /// <summary>
         /// Runnable contents for the specified document.
         /// </summary>
-        TextRun DD(OLD document);
+        TextRun DD(PowerPointCore document);
     }
 }

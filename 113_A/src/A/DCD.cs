@@ -22,7 +22,7 @@ namespace A
         private TextDecorationCollection decorations;
         private Typeface typeface;
 
-        public DCD(YXC style, OLD context)
+        public DCD(YXC style, PowerPointCore context)
         {
             // Defaults are no background, the current UI culture, a size of 11 * TSC.LeftRightRatio, black text
             // and no decorations.

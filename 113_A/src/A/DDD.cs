@@ -12,13 +12,13 @@ namespace A
         /// Stays null until the Formatter setter runs; GetTextRun dereferences it without a check.
         /// </summary>
         private XHD formatter;
-        private OLD textRuns;
+        private PowerPointCore textRuns;
 
         /// <summary>
         /// Initialize a new instance of the <see cref="DDD"/> class
         /// </summary>
         /// <param name="textRuns"></param>
-        public DDD(OLD textRuns)
+        public DDD(PowerPointCore textRuns)
         {
             this.textRuns = textRuns;
         }

@@ -17,7 +17,7 @@ namespace A {
         private readonly OED rootPath;
 
         private OIE owner;
-        private OLD document;
+        private PowerPointCore document;
         private DZC fill;
         private SCD lineStyle;
 
@@ -30,7 +30,7 @@ namespace A {
         /// <param name="document">
         /// The current document.
         /// </param>
-        protected DRC(OIE ownerDocument, OLD document) {
+        protected DRC(OIE ownerDocument, PowerPointCore document) {
             this.Document = document;
             this.OwnerDocument = ownerDocument;
 
@@ -53,7 +53,7 @@ namespace A {
         /// <summary>
         /// Gets the document.
         /// </summary>
-        public OLD Document {
+        public PowerPointCore Document {
             get { return this.document; }
 
             private set { this.document = value; }

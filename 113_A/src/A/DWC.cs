@@ -162,7 +162,7 @@ namespace A
 		/// </summary>
 		/// <param name="formatter"></param>
 		/// <returns>The first <see cref="TextRun"/> object that represents the text format</returns>
-		public abstract TextRun DD( OLD formatter );
+		public abstract TextRun DD( PowerPointCore formatter );
 		#endregion
 	}
 }
@@ -283,7 +283,7 @@ namespace A
 		List<EWC> customTabStops;
 		#endregion
 		[System.Diagnostics.CodeAnalysis.SuppressMessage( "Microsoft.Usage", "CA2214:DoNotCallOverridableMethodsInConstructors", Justification = "By design overriden method cannot be called in the constructor." )]
-		public FWC( YXC style, OLD formatter )
+		public FWC( YXC style, PowerPointCore formatter )
 			: base( null )
 		{
 			Style = style;
@@ -491,7 +491,7 @@ namespace A
 		/// <summary>
 		/// Returns the tab run of this box.
 		/// </summary>
-		public override TextRun DD( OLD formatter )
+		public override TextRun DD( PowerPointCore formatter )
 		{
 			return tabRun;
 		}
@@ -500,7 +500,7 @@ namespace A
 		/// Custom stops must be sorted ascending. In the left-to-right case, the first stop past
 		/// position is the nearest one.
 		/// </summary>
-		public override void XC( double position, double top, double height, double tabStop, double maxWidth, FlowDirection flowDirection, OLD formatter )
+		public override void XC( double position, double top, double height, double tabStop, double maxWidth, FlowDirection flowDirection, PowerPointCore formatter )
 		{
 			base.XC( position, top, height, tabStop, maxWidth, flowDirection, formatter );
 			switch( flowDirection )

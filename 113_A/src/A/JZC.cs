@@ -22,7 +22,7 @@ namespace A
         /// Works out the vertical gap between two paragraphs. currentParagraph may be null, but
         /// nextParagraph is always dereferenced.
         /// </summary>
-        public static double E(XHD currentParagraph, XHD nextParagraph, OLD measurer)
+        public static double E(XHD currentParagraph, XHD nextParagraph, PowerPointCore measurer)
         {
             JZC currentSpacing = null;
             JZC nextSpacing = null;

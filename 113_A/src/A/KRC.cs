@@ -261,7 +261,7 @@ namespace A
         /// <summary>
         /// Places the object at x, y in a space of the given size.
         /// </summary>
-        public virtual void XC(double x, double y, double width, double height, double baseline, FlowDirection flowDirection, OLD document)
+        public virtual void XC(double x, double y, double width, double height, double baseline, FlowDirection flowDirection, PowerPointCore document)
         {
             QC = BoundingBox.F = x;
             RC = BoundingBox.G = y;

@@ -38,7 +38,7 @@ namespace A
       ///<summary>
       ///Constructor
       ///</summary>
-      public MTC(OLD document)
+      public MTC(PowerPointCore document)
       {
          this.source = new DDD(document);
          this.measureSource = new PLD(document);
@@ -82,7 +82,7 @@ namespace A
       /// <para>This method processes input content according to supplied parameters
       /// using the <see cref="TextFormatter"/> object.</para>
       /// </remarks>
-      public void F(XHD paragraph, OLD document)
+      public void F(XHD paragraph, PowerPointCore document)
       {
          YXC style = paragraph.Style;
          // Flow direction comes from the document's resolution of the style here, while G and H
@@ -538,7 +538,7 @@ namespace A
       /// <param name="paragraph">Paragraph to measure.</param>
       /// <param name="measures">Requested measures, filled in by this method</param>
       /// <param name="document">Document defaults and settings</param>
-      public void G(XHD paragraph, VJD measures, OLD document)
+      public void G(XHD paragraph, VJD measures, PowerPointCore document)
       {
          double lineSpacing = 0;
          int textLength = paragraph.ZF;
@@ -712,7 +712,7 @@ namespace A
       /// <param name="text">Text used when no run is given</param>
       /// <param name="style">Style used when no run is given</param>
       /// <param name="document">Document defaults and settings</param>
-      public EDD H(VHD run, string text, YXC style, OLD document)
+      public EDD H(VHD run, string text, YXC style, PowerPointCore document)
       {
          // A run passed in has its own metrics written back; for a temporary run only the line
          // metrics are returned.

@@ -18,7 +18,7 @@ namespace A
         {
         }
 
-        OED(JSD element, OLD properties) : base(element)
+        OED(JSD element, PowerPointCore properties) : base(element)
         {
             if (properties != null)
                 textRun = new KTC(this, properties);
@@ -81,12 +81,12 @@ namespace A
             }
         }
 
-        public static OED GE(OIE document, OLD properties)
+        public static OED GE(OIE document, PowerPointCore properties)
         {
             return GE(document, null, properties);
         }
 
-        public static OED GE(OIE document, string name, OLD properties)
+        public static OED GE(OIE document, string name, PowerPointCore properties)
         {
             // The same element name is used here and in the clone, so copies serialize the same
             // way as groups created directly.
@@ -166,7 +166,7 @@ namespace A
             }
         }
 
-        public override void XC(double x, double y, double availableWidth, double availableHeight, double lineSpacing, System.Windows.FlowDirection flowDirection, OLD properties)
+        public override void XC(double x, double y, double availableWidth, double availableHeight, double lineSpacing, System.Windows.FlowDirection flowDirection, PowerPointCore properties)
         {
             // Children keep their offsets relative to the group. The whole group is shifted so its
             // box lands at (x, y) plus the margins.
@@ -184,7 +184,7 @@ namespace A
                 BoundingBox.F = x;
         }
 
-        public override System.Windows.Media.TextFormatting.TextRun DD(OLD properties)
+        public override System.Windows.Media.TextFormatting.TextRun DD(PowerPointCore properties)
         {
             return textRun;
         }

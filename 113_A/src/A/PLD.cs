@@ -6,12 +6,12 @@ namespace A
     internal class PLD : System.Windows.Media.TextFormatting.TextSource
     {
         private VHD textBlock;
-        private OLD document;
+        private PowerPointCore document;
 
         /// <summary>
         /// Constructor: default.
         /// </summary>
-        public PLD(OLD office)
+        public PLD(PowerPointCore office)
         {
             // The document is passed to each run so styles can be resolved against it.
             this.document = office;

@@ -77,13 +77,13 @@ namespace A
         /// Gets a <see cref="TextRun"/> that represents this text sequence.
         /// </summary>
         /// <param name="theme">
-        /// A <see cref="OLD"/> that specifies formatting
+        /// A <see cref="PowerPointCore"/> that specifies formatting
         /// for the current text.
         /// </param>
         /// <returns>
         /// An instance of the <see cref="TextRun"/> container class.
         /// </returns>
-        public TextRun DD(OLD theme)
+        public TextRun DD(PowerPointCore theme)
         {
             // Use body style, which knows the paragraph level.
             return new VFD(containingBody.Text, 0, containingBody.Text.Length, new DCD(containingBody.Style, theme), containingBody);

@@ -105,7 +105,7 @@ namespace A
     /// <summary>
     /// Performs resize of the element with specified values.
     /// </summary>
-    public override void XC(double A, double B, double C, double D, double E, FlowDirection F, OLD G)
+    public override void XC(double A, double B, double C, double D, double E, FlowDirection F, PowerPointCore G)
     {
       if (F == FlowDirection.RightToLeft)
       {

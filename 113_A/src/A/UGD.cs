@@ -43,7 +43,7 @@ namespace A
 		/// </summary>
 		/// <param name="bindingElement">A reference to the image shape&#39;s XML Element Node.</param>
 		/// <param name="textProps">The current text properties in effect.</param>
-		private UGD(JSD bindingElement, OLD textProps)
+		private UGD(JSD bindingElement, PowerPointCore textProps)
 		  : base(bindingElement)
 		{
 			textRun = new KTC(this, textProps);
@@ -114,7 +114,7 @@ namespace A
 		/// <param name="boundsWidth">The width of the original bounding box which defines the display size, in Points.</param>
 		/// <param name="boundsHeight">The height of the original bounding box which defines the display size, in Points.</param>
 		/// <param name="textProps">The current text properties in effect.</param>
-		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, OLD textProps)
+		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, PowerPointCore textProps)
 		{
 			return GE(bindingElement, imageStream, boundsWidth, boundsHeight, null, null, textProps);
 		}
@@ -128,7 +128,7 @@ namespace A
 		/// <param name="boundsHeight">The height of the original bounding box which defines the display size, in Points.</param>
 		/// <param name="blipFill">Fill blip for texture fills.</param>
 		/// <param name="textProps">The current text properties in effect.</param>
-		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, DocumentFormat.OpenXml.Presentation.BlipFill blipFill, OLD textProps)
+		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, DocumentFormat.OpenXml.Presentation.BlipFill blipFill, PowerPointCore textProps)
 		{
 			return GE(bindingElement, imageStream, boundsWidth, boundsHeight,
 			  null != blipFill ? blipFill.SourceRectangle : null, DF(blipFill), textProps);
@@ -143,7 +143,7 @@ namespace A
 		/// <param name="boundsHeight">The height of the original bounding box which defines the display size, in Points.</param>
 		/// <param name="blipFill">Fill blip for texture fills.</param>
 		/// <param name="textProps">The current text properties in effect.</param>
-		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, DocumentFormat.OpenXml.Drawing.BlipFill blipFill, OLD textProps)
+		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, DocumentFormat.OpenXml.Drawing.BlipFill blipFill, PowerPointCore textProps)
 		{
 			return GE(bindingElement, imageStream, boundsWidth, boundsHeight,
 			  null != blipFill ? blipFill.SourceRectangle : null, DF(blipFill), textProps);
@@ -160,7 +160,7 @@ namespace A
 		/// <param name="fillRect">Destination rectangle that defines bounds of a stretched texture fill. NULL if image does not stretch to fit shape bounds.</param>
 		/// <param name="textProps">The current text properties in effect.</param>
 		[SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "It is by design, any thrown exception means unsupported image type.")]
-		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, SourceRectangle srcRect, FillRectangle fillRect, OLD textProps)
+		public static UGD GE(JSD bindingElement, Stream imageStream, int boundsWidth, int boundsHeight, SourceRectangle srcRect, FillRectangle fillRect, PowerPointCore textProps)
 		{
 			// The frame comes from the first decoder frame, or from rendering a metafile when WPF
 			// reports the format unsupported; any other exception, or a failed metafile render,
@@ -440,7 +440,7 @@ namespace A
 		/// </summary>
 		/// <param name="props">The current text properties in effect.</param>
 		/// <returns>An inline text run. The contents of the run are this image.</returns>
-		public override System.Windows.Media.TextFormatting.TextRun DD(OLD props)
+		public override System.Windows.Media.TextFormatting.TextRun DD(PowerPointCore props)
 		{
 			// The same run instance is always returned, whatever properties are passed, so the
 			// image flows as a single inline element.

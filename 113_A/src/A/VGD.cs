@@ -111,7 +111,7 @@ namespace A
 		/// <summary>
 		/// Override <see cref="KRC.XC"/>
 		/// </summary>
-		public override void XC(double x, double y, double width, double height, double offsetY, FlowDirection flowDir, OLD props)
+		public override void XC(double x, double y, double width, double height, double offsetY, FlowDirection flowDir, PowerPointCore props)
 		{
 			// Layout places the box at x,y and sets the position by adding the stored offsets,
 			// which matches the factory's corner when x,y equals position minus offset.

@@ -254,7 +254,7 @@ namespace A
 			Justification = "Return value is not necessary." )]
 		[SuppressMessage( "Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", 
 			Justification = "Impossible to reduce the number of types to which it is coupled." )]
-		public static VHD KE( Run xmlRun, XHD presentation, EED parentStyle, NLD renderingBinding, OLD attributeBinding )
+		public static VHD KE( Run xmlRun, XHD presentation, EED parentStyle, NLD renderingBinding, PowerPointCore attributeBinding )
 		{
 			RunProperties textStyle = xmlRun.RunProperties;
 			EED itemTypeStyle = parentStyle.W( textStyle );
@@ -517,7 +517,7 @@ namespace A
 			}
 		}
 
-	    public override void XC( double x, double baseline, double extraLeading, double allocatedWidth, double ascent, FlowDirection paraFlow, OLD renderingBinding )
+	    public override void XC( double x, double baseline, double extraLeading, double allocatedWidth, double ascent, FlowDirection paraFlow, PowerPointCore renderingBinding )
 	    {
 	        if( !this.IsFormatted )
 	        {
@@ -540,7 +540,7 @@ namespace A
 	        this.RC = this.BoundingBox.G = baseline + extraLeading;
 	    }
 
-	    public override TextRun DD( OLD renderingBinding )
+	    public override TextRun DD( PowerPointCore renderingBinding )
 		{
 			if( this.Content.Count == 0 )
 			{
@@ -809,7 +809,7 @@ namespace A
 			}
 		}
 
-		private bool SplitAtTabs( XHD paragraph, OLD attributeBinding )
+		private bool SplitAtTabs( XHD paragraph, PowerPointCore attributeBinding )
 		{
 			// A text of one character cannot hold a tab and any text next to it.
 			if( this.Text == null || this.Text.Length < 2 )

@@ -18,7 +18,7 @@ namespace A
         /// The owning drawing; it supplies the text validators that LoadStyles uses to build the
         /// list styles, so it must be set before any load call.
         /// </summary>
-        private readonly OLD _drawing;
+        private readonly PowerPointCore _drawing;
 
         /// <summary>
         /// Theme format schemes normally list three entries per style list; the capacity is only a
@@ -51,7 +51,7 @@ namespace A
         /// Constructor of the Slide Theme Color encapsulates the information about the theme of the slide.
         /// </summary>
         /// <param name="oldParent">The OOXMLLogicalDrawing as the parent container</param>
-        public WSC(OLD oldParent)
+        public WSC(PowerPointCore oldParent)
         {
             if (oldParent == null)
             {

@@ -20,7 +20,7 @@ namespace A
     /// EvaluateFlowDirection, Layout, LoadDocumentContent, NewPage, NewEmptyPage,
     /// GetDocumentBackground), on this map's style DGD, whose builders are the AI methods of the
     /// table TableView, row LYC, cell KWC, paragraph LXC and run MKD, its numbering MYC and its page OIE,
-    /// made as the PowerPoint core OLD makes a slide's page (CreateEmptySlide, GetBackgroundColor).
+    /// made as the PowerPoint core PowerPointCore makes a slide's page (CreateEmptySlide, GetBackgroundColor).
     /// Each new page takes its header PTC and footer EGD, which nothing else builds. Z starts and
     /// ends the text formatter (Formatter) as DocumentCore's Layout does; a page size below the
     /// formatter's measured minimum (DocumentCore's IGWordPaginationException) is not checked.
@@ -73,7 +73,7 @@ namespace A
         /// </summary>
         public static Brush W(OIE page)
         {
-            return new SolidColorBrush(OLD.GetBackgroundColor(page));
+            return new SolidColorBrush(PowerPointCore.GetBackgroundColor(page));
         }
 
         /// <summary>
@@ -332,7 +332,7 @@ namespace A
         /// A page with the section's margins: the first of a layout takes the size asked for (the
         /// document's own when it is empty, which then stays the document's page size), the others
         /// the first one's. The page is an svg root with a background rectangle of the document's
-        /// background colour (the system window colour when it has none), as OLD makes a slide's
+        /// background colour (the system window colour when it has none), as PowerPointCore makes a slide's
         /// page; its header and footer are laid out on it.
         /// </summary>
         private OIE NewPage(Size size, bool setDocPageSize)

@@ -556,7 +556,7 @@ namespace A
       /// Moves the paragraph to an absolute place and shifts each child by the same delta; a QC of
       /// -1 means the run had no explicit position, so its box left is used.
       /// </summary>
-      public override void XC(double left, double top, double overflowWidth, double overflowHeight, double actualScale, System.Windows.FlowDirection flowDirection, OLD contentSource)
+      public override void XC(double left, double top, double overflowWidth, double overflowHeight, double actualScale, System.Windows.FlowDirection flowDirection, PowerPointCore contentSource)
       {
          double deltaX = left - BoundingBox.F;
          double deltaY = top - BoundingBox.G;
@@ -638,7 +638,7 @@ namespace A
       /// </summary>
       /// <param name="characterPosition">The character position within the paragraph.</param>
       /// <param name="contentSource">The content source used to build the run.</param>
-      public TextRun DD(int characterPosition, OLD contentSource)
+      public TextRun DD(int characterPosition, PowerPointCore contentSource)
       {
          int lengthSoFar = 0;
          int i = 0;
@@ -753,7 +753,7 @@ namespace A
       /// If the bullet is wider than its offset and reaches past the first line start, the
       /// first-line indent grows so text clears the bullet, then the paragraph is formatted again.
       /// </summary>
-      public void FG(KRC bullet, LUC bulletDefinition, OLD contentSource)
+      public void FG(KRC bullet, LUC bulletDefinition, PowerPointCore contentSource)
       {
          if (bullet.BoundingBox.H > bulletDefinition.Offset && (Style != null))
          {

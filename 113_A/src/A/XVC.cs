@@ -17,7 +17,7 @@ namespace A
         /// properties. Dashed styles get a dash pattern, and heavy styles use a 1.0 pen instead of
         /// 0.5.
         /// </summary>
-        public static void A(YXC properties, Underline underline, Brush defaultBrush, OLD context)
+        public static void A(YXC properties, Underline underline, Brush defaultBrush, PowerPointCore context)
         {
             var decorations = new TextDecorationCollection(TextDecorations.Underline);
             if (decorations.Count == 0)

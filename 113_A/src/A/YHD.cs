@@ -20,7 +20,7 @@ namespace A
         /// <param name="o">WordML-to-XAML conversion options.</param>
         /// <returns>A <see cref="Brush"/> object.</returns>
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static Brush A(DocumentFormat.OpenXml.Wordprocessing.Color c, YXC setters, OLD o)
+        public static Brush A(DocumentFormat.OpenXml.Wordprocessing.Color c, YXC setters, PowerPointCore o)
         {
             SolidColorBrush brush = null;
 
@@ -109,7 +109,7 @@ namespace A
         /// <param name="o">WordML-to-XAML conversion options.</param>
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Impossible to reduce the complexity, this code is easy to understand.")]
         [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Impossible to reduce the number of types to which it is coupled.")]
-        public static void B<TTarget>(Shading c, YXC setters, OLD o)  where TTarget:BWC
+        public static void B<TTarget>(Shading c, YXC setters, PowerPointCore o)  where TTarget:BWC
         {
             // Background color. The theme fill wins. Next comes an explicit fill that differs from
             // AXC.A. Last comes the system color found on the matched theme entry.
@@ -438,7 +438,7 @@ namespace A
         /// <param name="themeTint">Hex value of tint to be applied to <paramref name="themeColor"/>.</param>
         /// <param name="currentColor">Graphical foreground at a point in the document reading flow.</param>
         /// <returns>A <see cref="Brush"/> object.</returns>
-        public static Brush A(DocumentFormat.OpenXml.StringValue val, DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues> themeColor, DocumentFormat.OpenXml.StringValue themeShade, DocumentFormat.OpenXml.StringValue themeTint, SolidColorBrush currentColor, OLD o)
+        public static Brush A(DocumentFormat.OpenXml.StringValue val, DocumentFormat.OpenXml.EnumValue<DocumentFormat.OpenXml.Wordprocessing.ThemeColorValues> themeColor, DocumentFormat.OpenXml.StringValue themeShade, DocumentFormat.OpenXml.StringValue themeTint, SolidColorBrush currentColor, PowerPointCore o)
         {
             if (val != null)
             {

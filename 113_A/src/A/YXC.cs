@@ -102,7 +102,7 @@ namespace A
 
         #region Merging
 
-        public static YXC R(YXC first, YXC second, OLD context)
+        public static YXC R(YXC first, YXC second, PowerPointCore context)
         {
             if (first == null)
                 return second;
@@ -524,7 +524,7 @@ namespace A
         /// merged back underneath this style's own setters. The merge may change suppressedStyle
         /// and this object, because it clears their BasedOn.
         /// </summary>
-        public YXC V(OLD context)
+        public YXC V(PowerPointCore context)
         {
             if (suppressedStyle != null)
                 return R(suppressedStyle, this, context);

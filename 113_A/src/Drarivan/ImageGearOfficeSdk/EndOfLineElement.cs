@@ -34,7 +34,7 @@ namespace Drarivan.ImageGearOfficeSdk
 		/// <summary>
 		/// The length of 1 here matches the count of 1 given above.
 		/// </summary>
-		public override TextRun DD(OLD textSource)
+		public override TextRun DD(PowerPointCore textSource)
 		{
 			return new TextEndOfLine(1);
 		}

@@ -228,7 +228,7 @@ namespace Drarivan.ImageGearPresentationForWeb
         /// Moves the path so its stroked box's top-left lands on the given offsets; the other
         /// parameters are not used here.
         /// </summary>
-        public override void XC(double pLeftOffset, double pTopOffset, double pParentWidth, double pParentHeight, double pScale, FlowDirection pFlowDirection, OLD pMoveBy)
+        public override void XC(double pLeftOffset, double pTopOffset, double pParentWidth, double pParentHeight, double pScale, FlowDirection pFlowDirection, PowerPointCore pMoveBy)
         {
             if (iItems.Count == 0)
                 return;

@@ -12,7 +12,7 @@ namespace ImageGear.Formats.Office
 		/// <summary>
 		/// Прочитанная презентация.
 		/// </summary>
-		private A.OLD mPresentation;
+		private A.PowerPointCore mPresentation;
 
 		/// <summary>
 		/// Индекс первой страницы документа.
@@ -36,7 +36,7 @@ namespace ImageGear.Formats.Office
 		/// <param name="pPresentation">Прочитанная презентация.</param>
 		/// <param name="pFirstPage">Индекс первой страницы.</param>
 		/// <param name="pPageCount">Количество страниц.</param>
-		internal ImGearPowerPointDocument(A.OLD pPresentation, int pFirstPage, int pPageCount)
+		internal ImGearPowerPointDocument(A.PowerPointCore pPresentation, int pFirstPage, int pPageCount)
 		{
 			mPresentation = pPresentation;
 			mFirstPage = pFirstPage;

@@ -18,7 +18,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
         private bool isPositioned;
         private bool isHidden;
 
-        public KTC(DWC inline, OLD tpro) : this(inline)
+        public KTC(DWC inline, PowerPointCore tpro) : this(inline)
         {
             properties = new DCD(Inline.Style, tpro);
         }
@@ -134,7 +134,7 @@ namespace Drarivan.ImageGearSdk.Document.Formats
         /// <param name="flowDirection"> Flow direction of the text. </param>
         /// <param name="m_CustomTabStops"> Custom tab stops for the inline, if any. </param>
         /// <param name="tpro"> Text properties passed on to the inline. </param>
-        public void Draw(double x, double y, double width, double height, double offset, FlowDirection flowDirection, List<FWC.EWC> m_CustomTabStops, OLD tpro)
+        public void Draw(double x, double y, double width, double height, double offset, FlowDirection flowDirection, List<FWC.EWC> m_CustomTabStops, PowerPointCore tpro)
         {
             // Tab stops are passed only to FWC inlines; other types ignore them.
             if (m_CustomTabStops != null)

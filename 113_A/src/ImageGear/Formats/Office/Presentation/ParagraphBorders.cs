@@ -36,7 +36,7 @@ namespace ImageGear.Formats.Office.Presentation
 		/// Builds an EKD only for edges present in the Open XML element, so absent edges stay null.
 		/// The result reaches the style as a setter rather than being returned.
 		/// </summary>
-		public static void J(OfxWord.ParagraphBorders openXmlBorders, YXC style, OLD brushAccessor)
+		public static void J(OfxWord.ParagraphBorders openXmlBorders, YXC style, PowerPointCore brushAccessor)
 		{
 			// Starts with every edge null so that only the edges found below are filled in.
 			var border = new ParagraphBorders(openXmlBorders, null, null, null, null, null, null);

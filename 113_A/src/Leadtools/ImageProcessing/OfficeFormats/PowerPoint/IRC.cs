@@ -64,7 +64,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             return false;
          }
 
-         return OLD.IsValid(filePackage.OB);
+         return PowerPointCore.IsValid(filePackage.OB);
       }
 
       #endregion // CanLoadFile
@@ -94,13 +94,13 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
       /// <seealso cref="CO"/>
       public override int PN(FH storage, TU loadOptions)
       {
-         // -1 signals a null package. Any other value comes from OLD.NumberOfPages.
+         // -1 signals a null package. Any other value comes from PowerPointCore.NumberOfPages.
          if (storage == null)
          {
             return -1;
          }
 
-         return OLD.NumberOfPages(storage.OB);
+         return PowerPointCore.NumberOfPages(storage.OB);
       }
 
       #endregion // GetDocumentPageCount
@@ -184,7 +184,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
          // The document is disposed when this method returns. The page gets its own wrapper around
          // the slide.
-         using (OLD doc = new OLD())
+         using (PowerPointCore doc = new PowerPointCore())
          {
             // A package that cannot be opened throws an exception. A page index with no slide
             // returns null.
@@ -297,7 +297,7 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
 
          // Not disposed here, because the document is handed on to the returned
          // ImGearPowerPointDocument.
-         OLD doc = new OLD();
+         PowerPointCore doc = new PowerPointCore();
 
          if (!doc.Load(filePackage.OB, false))
          {

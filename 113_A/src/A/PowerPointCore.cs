@@ -19,7 +19,7 @@ namespace A
     /// <summary>
     /// The MS Office core connector class.
     /// </summary>
-    internal class OLD : IDisposable, ICloneable
+    internal class PowerPointCore : IDisposable, ICloneable
     {
         #region Fields
 
@@ -117,7 +117,7 @@ namespace A
         /// <summary>
         /// Constructor: default.
         /// </summary>
-        public OLD()
+        public PowerPointCore()
         {
             this.pages = new List<OIE>();
             this.textStyles = new System.Windows.ResourceDictionary();
@@ -130,7 +130,7 @@ namespace A
         /// <summary>
         /// Destructor.
         /// </summary>
-        ~OLD()
+        ~PowerPointCore()
         {
             this.Dispose(false);
         }
@@ -290,12 +290,12 @@ namespace A
         }
 
         /// <summary>
-        /// Clones the instance of <see cref="OLD"/>.
+        /// Clones the instance of <see cref="PowerPointCore"/>.
         /// </summary>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Reliability", "CA2000:Dispose objects before losing scope", Justification = "No need to dispose the clone.")]
-        public OLD Clone()
+        public PowerPointCore Clone()
         {
-            OLD newOfficeDocument = new OLD();
+            PowerPointCore newOfficeDocument = new PowerPointCore();
             if (this.PresentationDocument != null)
             {
                 // The clone gets its own stream and package, so disposing either instance leaves
@@ -344,7 +344,7 @@ namespace A
 
                 // The marker part is removed from the copied stream before the SDK opens it; the
                 // caller's stream is not touched here.
-                OLD.RemoveMarkerPart(this.stream.Stream);
+                PowerPointCore.RemoveMarkerPart(this.stream.Stream);
 
                 this.PresentationDocument = DocumentFormat.OpenXml.Packaging.PresentationDocument.Open(this.stream.Stream, this.IsEditable = isEditable);
                 this.FileInfo = new USC(inputStream);
@@ -416,7 +416,7 @@ namespace A
         #region Private methods
 
         /// <summary>
-        /// Releases all resources used by the <see cref="OLD"/> object.
+        /// Releases all resources used by the <see cref="PowerPointCore"/> object.
         /// </summary>
         private void Dispose(bool isDisposing)
         {
@@ -627,7 +627,7 @@ namespace A
         }
 
         /// <summary>
-        /// Initializes this instance of <see cref="OLD"/>.
+        /// Initializes this instance of <see cref="PowerPointCore"/>.
         /// </summary>
         private void Initialize()
         {
