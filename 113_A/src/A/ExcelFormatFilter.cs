@@ -5,9 +5,9 @@ namespace A
     using ImageGear.Formats.Office;
     using LIBNAME = WLD;
 
-    internal class HPC : XU
+    internal class ExcelFormatFilter : XU
     {
-        public HPC()
+        public ExcelFormatFilter()
         {
             this.InitializeFormat();
         }

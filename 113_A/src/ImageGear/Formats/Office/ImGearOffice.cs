@@ -16,7 +16,7 @@ namespace ImageGear.Formats.Office
 
         public static IImGearFormat CreateExcelFormat()
         {
-            return new HPC();
+            return new ExcelFormatFilter();
         }
 
         public static IImGearFormat CreatePowerPointFormat()
