@@ -10,7 +10,7 @@ namespace A
     using DocumentFormat.OpenXml.Wordprocessing;
 
     /// <summary>
-    /// The Word document core that the Word filter (IWC) and document (ImGearWordDocument) work
+    /// The Word document core that the Word filter (WordFormatFilter) and document (ImGearWordDocument) work
     /// on: it detects and opens a WordprocessingML package and reads the page size of its body
     /// section. (The layout members that the engine calls come with the engine's layout classes.)
     /// </summary>

@@ -26,7 +26,7 @@ namespace ImageGear.Formats.Office
 
         public static IImGearFormat CreateWordFormat()
         {
-            return new IWC();
+            return new WordFormatFilter();
         }
     }
 }

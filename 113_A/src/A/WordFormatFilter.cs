@@ -6,9 +6,9 @@ namespace A
 	/// <summary>
 	/// Format handler for Word files: it can detect and open them but cannot save them.
 	/// </summary>
-	internal class IWC : XU
+	internal class WordFormatFilter : XU
     {
-        public IWC()
+        public WordFormatFilter()
             : base()
         {
             InitializeData();
