@@ -8,7 +8,7 @@ namespace A
     /// (Content, an OIE) over a DIB of the page's size at 96 DPI. It is drawn and rasterized by the
     /// WPF renderer a presentation display registers (ImGearVectorPage.WpfRenderer) from its WPF
     /// content VB, the page's render cache, which the Word page releases. Written from its callers
-    /// (IRC, the Word, Excel and PowerPoint documents and pages). No file turns the SVG document into
+    /// (PowerPointFormatFilter, the Word, Excel and PowerPoint documents and pages). No file turns the SVG document into
     /// WPF content, so VB stays empty and the renderer gives no raster page.
     /// </summary>
     internal class OBE : ImGearVectorPage

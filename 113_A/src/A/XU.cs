@@ -4,7 +4,7 @@ using ImageGear.Formats;
 namespace A
 {
     /// <summary>
-    /// The core's filter base GY under the Office map's names: the Office filters (WordFormatFilter, ExcelFormatFilter, IRC)
+    /// The core's filter base GY under the Office map's names: the Office filters (WordFormatFilter, ExcelFormatFilter, PowerPointFormatFilter)
     /// override its options IO, detection CO, page count PN, raster page EO, page DO, page saving GO,
     /// document FO, document saving HO and VN, whether a page can be saved; the core's
     /// members hand on to them. Their options TU are the core's CY (the project file's alias).

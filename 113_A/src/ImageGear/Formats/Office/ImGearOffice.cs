@@ -21,7 +21,7 @@ namespace ImageGear.Formats.Office
 
         public static IImGearFormat CreatePowerPointFormat()
         {
-            return new IRC();
+            return new PowerPointFormatFilter();
         }
 
         public static IImGearFormat CreateWordFormat()

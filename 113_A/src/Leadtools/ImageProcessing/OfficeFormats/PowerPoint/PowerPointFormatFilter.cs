@@ -10,11 +10,11 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
    /// Implementation of the IGXDocumentService interface for Microsoft Office
    /// files.
    /// </summary>
-   internal class IRC : XU
+   internal class PowerPointFormatFilter : XU
    {
       #region Public Constructors
 
-      public IRC()
+      public PowerPointFormatFilter()
          : base()
       {
          this.InitializeService();
@@ -424,5 +424,5 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
          }
       }
       #endregion OfficeFileLoaderFlags
-   } // class IRC
+   } // class PowerPointFormatFilter
 }
