@@ -13,7 +13,7 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new IGB());
             ImGearFileFormats.Filters.Add(new GFB());
             ImGearFileFormats.Filters.Add(new NFB());
-            ImGearFileFormats.Filters.Add(new DLB());
+            ImGearFileFormats.Filters.Add(new PsdFormat());
             ImGearFileFormats.Filters.Add(new ELB());
             ImGearFileFormats.Filters.Add(new XLB());
         }

@@ -3,7 +3,7 @@ using ImageGear.Formats;
 
 namespace A
 {
-  internal class ELB : DLB
+  internal class ELB : PsdFormat
   {
     #region Constructor
 

@@ -14,7 +14,7 @@ namespace A
     /// documents of 1, 8 or 16 bits are read, grayscale, RGB and CMYK pages written, raw or
     /// with PackBits rows.
     /// </summary>
-    internal class DLB : KY
+    internal class PsdFormat : KY
     {
         #region Helper Classes
         private class PsdHeader : HY
@@ -47,7 +47,7 @@ namespace A
         #endregion
 
         #region construction, destruction and initialization
-        public DLB()
+        public PsdFormat()
             : base()
         {
             FP();
