@@ -14,7 +14,7 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new GFB());
             ImGearFileFormats.Filters.Add(new NFB());
             ImGearFileFormats.Filters.Add(new PsdFormat());
-            ImGearFileFormats.Filters.Add(new ELB());
+            ImGearFileFormats.Filters.Add(new PsbFormat());
             ImGearFileFormats.Filters.Add(new XLB());
         }
 

@@ -8,7 +8,7 @@ namespace A
 
     /// <summary>
     /// The PSD filter: reads the composite image of a Photoshop document and writes a page as a
-    /// document without layers. Version 1 is PSD; ELB reads and writes version 2, the large
+    /// document without layers. Version 1 is PSD; PsbFormat reads and writes version 2, the large
     /// document (PSB), through the same code, whose lengths of the layer section and of the
     /// PackBits rows are twice as wide. Bitmap, grayscale, duotone, indexed, RGB, CMYK and Lab
     /// documents of 1, 8 or 16 bits are read, grayscale, RGB and CMYK pages written, raw or

@@ -26,7 +26,7 @@ namespace ImageGear.Formats
             filters.Add(new global::A.JIB());
             filters.Add(new global::A.OEB());
             filters.Add(new global::A.PsdFormat());
-            filters.Add(new global::A.ELB());
+            filters.Add(new global::A.PsbFormat());
             filters.Add(new global::A.XLB());
         }
     }

@@ -3,14 +3,14 @@ using ImageGear.Formats;
 
 namespace A
 {
-  internal class ELB : PsdFormat
+  internal class PsbFormat : PsdFormat
   {
     #region Constructor
 
     /// <summary>
     /// Constructor.
     /// </summary>
-    public ELB()
+    public PsbFormat()
     {
     }
     #endregion
