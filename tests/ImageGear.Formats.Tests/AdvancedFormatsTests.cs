@@ -15,7 +15,7 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new NFB());
             ImGearFileFormats.Filters.Add(new PsdFormat());
             ImGearFileFormats.Filters.Add(new PsbFormat());
-            ImGearFileFormats.Filters.Add(new XLB());
+            ImGearFileFormats.Filters.Add(new ModcaFormat());
         }
 
         [Fact]

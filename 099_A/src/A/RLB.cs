@@ -4,7 +4,7 @@ namespace A
     using ImageGear.Formats;
 
     /// <summary>
-    /// The IOCA image segment that opens the image picture data of an MO:DCA page (XLB): its
+    /// The IOCA image segment that opens the image picture data of an MO:DCA page (ModcaFormat): its
     /// self-defining fields, each an id byte and a length byte (or X'FE' with a second id byte
     /// and a two-byte length), up to the first image data field.
     /// </summary>
@@ -116,7 +116,7 @@ namespace A
         /// <summary>
         /// Writes the 23 bytes that open the image segment before the first image data field: the
         /// begin segment and image content fields, the image size (unit base ten inches, the page's
-        /// resolution and size), the encoding (the compression id of the encoder XLB.BP picks for
+        /// resolution and size), the encoding (the compression id of the encoder ModcaFormat.BP picks for
         /// the compression, recording algorithm 1) and a data element size of 1 bit.
         /// </summary>
         public static void WriteInformationBlock(ImGearRasterPage page, FH stream, ImGearCompressions compression)

@@ -27,7 +27,7 @@ namespace ImageGear.Formats
             filters.Add(new global::A.OEB());
             filters.Add(new global::A.PsdFormat());
             filters.Add(new global::A.PsbFormat());
-            filters.Add(new global::A.XLB());
+            filters.Add(new global::A.ModcaFormat());
         }
     }
 }

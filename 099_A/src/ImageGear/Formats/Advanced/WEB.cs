@@ -10,7 +10,7 @@ namespace ImageGear.Formats.Advanced
   /// <summary>
   /// Block reader and writer like VEB, but reading also follows an outer record whose length is
   /// given separately. On write, every block gets a record header, and the first block also gets
-  /// the information block. The image data stream of an MO:DCA page (XLB), as a stream over the
+  /// the information block. The image data stream of an MO:DCA page (ModcaFormat), as a stream over the
   /// file's source for the fax codecs.
   /// </summary>
   internal class NLB : StreamAdapter

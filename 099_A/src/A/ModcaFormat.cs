@@ -15,7 +15,7 @@ namespace A
     /// header: a ushort length that counts the header itself, a uint record id, and a ushort that
     /// readers skip.
     /// </summary>
-    internal class XLB : KY
+    internal class ModcaFormat : KY
     {
         /// <summary>
         /// This is the smallest legal record length. A shorter length ends every scan, because
@@ -23,7 +23,7 @@ namespace A
         /// </summary>
         private const ushort RecordHeaderLength = (ushort)8;
 
-        public XLB()
+        public ModcaFormat()
         {
             InitializeFormatInfo();
         }
@@ -212,24 +212,24 @@ namespace A
         {
             stream.SB(0L, (EZ)0);
             stream.FC = (XY)1;
-            new XLB.ULB();
+            new ModcaFormat.ULB();
             try
             {
                 while (true)
                 {
                     ushort length = (ushort)stream.HC();
-                    XLB.SLB id = (XLB.SLB)(uint)stream.JC();
+                    ModcaFormat.SLB id = (ModcaFormat.SLB)(uint)stream.JC();
                     stream.HC();
 
-                    if (length < XLB.RecordHeaderLength)
+                    if (length < ModcaFormat.RecordHeaderLength)
                     {
                         break;
                     }
-                    if (id == XLB.SLB.C || id == XLB.SLB.L)
+                    if (id == ModcaFormat.SLB.C || id == ModcaFormat.SLB.L)
                     {
                         return true;
                     }
-                    stream.SB((long)(length - XLB.RecordHeaderLength), (EZ)1);
+                    stream.SB((long)(length - ModcaFormat.RecordHeaderLength), (EZ)1);
                 }
             }
             catch (Exception)
@@ -244,7 +244,7 @@ namespace A
         /// </summary>
         public override JY ZO(FH stream, bool load, CY options)
         {
-            XLB.VLB pageList = new XLB.VLB();
+            ModcaFormat.VLB pageList = new ModcaFormat.VLB();
             pageList.P(stream);
             pageList.Q();
             return pageList;
@@ -285,7 +285,7 @@ namespace A
             // pageIndex.
             int imageCount = -1;
             stream.FC = (XY)1;
-            XLB.ULB info = new XLB.ULB();
+            ModcaFormat.ULB info = new ModcaFormat.ULB();
             stream.SB(0, (EZ)0);
             while (reading) {
                 ushort length = (ushort)stream.HC();
@@ -421,7 +421,7 @@ namespace A
 
         public override CY MO()
         {
-            XLB.WLB writeOptions = new XLB.WLB();
+            ModcaFormat.WLB writeOptions = new ModcaFormat.WLB();
             return writeOptions;
         }
 
@@ -436,7 +436,7 @@ namespace A
             int[] channels = new Int32[1];
             channels[0] = 1;
             bitsPerChannel = channels;
-            XLB.ULB pageInfo = (XLB.ULB)info;
+            ModcaFormat.ULB pageInfo = (ModcaFormat.ULB)info;
             rasterPage = new ImGearRasterPage(pageInfo.D.D, pageInfo.D.E, new ImGearColorSpace((ImGearColorSpaceIDs)2), bitsPerChannel, false);
             ImGearPage imGearPage = rasterPage;
             imGearPage.DIB.ImageResolution = pageInfo.D.H;
@@ -505,7 +505,7 @@ namespace A
         public override void BP(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions saveOptions, CY options)
         {
             stream.FC = (XY)1;
-            XLB.WLB writeOptions = (XLB.WLB)options;
+            ModcaFormat.WLB writeOptions = (ModcaFormat.WLB)options;
             using (FX converter = DP(page, options, compression, saveOptions)) {
                 bool failed = converter == null;
                 if (failed) {
@@ -630,7 +630,7 @@ namespace A
         /// record here is what TN, CX and VLB.P count as a page, and SLB.E carries the values OO
         /// reads back.
         /// </summary>
-        private void WriteHeader(ImGearRasterPage page, FH stream, XLB.WLB options, FX converter, ImGearCompressions compression)
+        private void WriteHeader(ImGearRasterPage page, FH stream, ModcaFormat.WLB options, FX converter, ImGearCompressions compression)
         {
             if (stream.PB == 0) {
                 new ULB();
@@ -751,7 +751,7 @@ namespace A
         /// </summary>
         public class ULB : HY
         {
-            public XLB.TLB D;
+            public ModcaFormat.TLB D;
             
             public RLB.PLB CE;
 
@@ -787,21 +787,21 @@ namespace A
                 ArrayList offsets = new ArrayList();
                 stream.SB((long)0, (EZ)0);
                 stream.FC = (XY)1;
-                new XLB.ULB();
+                new ModcaFormat.ULB();
                 try {
                     while (true) {
                         ushort length = (ushort)stream.HC();
                         SLB id = (SLB)(uint)stream.JC();
                         stream.HC();
-                        if (length < XLB.RecordHeaderLength) {
+                        if (length < ModcaFormat.RecordHeaderLength) {
                             break;
                         }
                         if (id == SLB.C) {
                             offsets.Add((int)stream.PB);
-                            stream.SB((long)(length - XLB.RecordHeaderLength), (EZ)1);
+                            stream.SB((long)(length - ModcaFormat.RecordHeaderLength), (EZ)1);
                         }
                         else {
-                            stream.SB((long)(length - XLB.RecordHeaderLength), (EZ)1);
+                            stream.SB((long)(length - ModcaFormat.RecordHeaderLength), (EZ)1);
                         }
                     }
                 }
