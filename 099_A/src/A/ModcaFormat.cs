@@ -130,7 +130,7 @@ namespace A
         
         /// <summary>
         /// Decodes one page's pixels. info must be the ULB from OO, and the stream must still be
-        /// where OO left it, just past what RLB.AX read.
+        /// where OO left it, just past what IocaImageSegment.AX read.
         /// </summary>
         public override void QO(ImGearRasterPage page, FH stream, HY info)
         {
@@ -145,7 +145,7 @@ namespace A
                         // up only if reading the page info left the stream exactly there.
                         stream.SB(-4L, (EZ)1);
                         // D.F is the decoder's byte budget: the part of the SLB.L payload left
-                        // after RLB.AX.
+                        // after IocaImageSegment.AX.
                         NLB his = new NLB(stream.OB, stream.FC, false, 65535, pageInfo.D.F);
                         packbits.L(his, 0, page.DIB, (int)pageInfo.D.E, 0, false, false, false);
                     }
@@ -345,10 +345,10 @@ namespace A
                         break;
                 }
             }
-            // Measures how much of the payload RLB.AX reads, so the decoder budget covers only
+            // Measures how much of the payload IocaImageSegment.AX reads, so the decoder budget covers only
             // what remains.
             long start = stream.PB;
-            info.CE = RLB.AX(stream);
+            info.CE = IocaImageSegment.AX(stream);
             // The image header's width and height replace those read from SLB.E.
             info.D.D = info.CE.D.D;
             info.D.E = info.CE.D.E;
@@ -569,9 +569,9 @@ namespace A
                         break;
                     case (ImGearCompressions)14:
                         {
-                            // This encoder sizes its output from RLB.ZW() instead of the fixed
+                            // This encoder sizes its output from IocaImageSegment.ZW() instead of the fixed
                             // 8153 used in the other cases.
-                            NLB output = new NLB(stream.OB, stream.FC, false, RLB.ZW(), page, stream, compression);
+                            NLB output = new NLB(stream.OB, stream.FC, false, IocaImageSegment.ZW(), page, stream, compression);
                             PTB encoder = (PTB)new RTB(output, false, false, page.DIB.Width);
                             encoder.Q();
                             for (int i = 0; i < page.DIB.Height; i++) {
@@ -753,7 +753,7 @@ namespace A
         {
             public ModcaFormat.TLB D;
             
-            public RLB.PLB CE;
+            public IocaImageSegment.PLB CE;
 
             public ULB()
             {

@@ -204,7 +204,7 @@ namespace ImageGear.Formats.Advanced
       // The information block goes only before the first block and lies inside the record length
       // counted above.
       if (_NumPreviousBlocks == 0)
-        RLB.WriteInformationBlock(_BufferedPage, _StreamIO, this._Compression);
+        IocaImageSegment.WriteInformationBlock(_BufferedPage, _StreamIO, this._Compression);
 
       iStream.WriteByte(0xFE);
       iStream.WriteByte(0x92);

@@ -8,7 +8,7 @@ namespace A
     /// self-defining fields, each an id byte and a length byte (or X'FE' with a second id byte
     /// and a two-byte length), up to the first image data field.
     /// </summary>
-    internal class RLB
+    internal class IocaImageSegment
     {
         /// <summary>
         /// The image segment's parameters: D and E the width and height in pixels, F the
@@ -28,7 +28,7 @@ namespace A
 
         public class PLB
         {
-            public RLB.QLB D;
+            public IocaImageSegment.QLB D;
 
             /// <summary>
             /// The compression of the compression id: X'80' Modified Huffman, X'81' Modified READ,
@@ -65,9 +65,9 @@ namespace A
         /// image data field, leaving the stream at its first data byte. The recording algorithm
         /// is 1 (RIDIC) unless the encoding field says otherwise.
         /// </summary>
-        public static RLB.PLB AX(FH stream)
+        public static IocaImageSegment.PLB AX(FH stream)
         {
-            RLB.PLB segment = new RLB.PLB();
+            IocaImageSegment.PLB segment = new IocaImageSegment.PLB();
             segment.D.K = 1;
             segment.D.I = 1;
             while (true)
