@@ -12,7 +12,7 @@ namespace ImageGear.Formats.Tests
         {
             ImGearFileFormats.Filters.Add(new IGB());
             ImGearFileFormats.Filters.Add(new GFB());
-            ImGearFileFormats.Filters.Add(new NFB());
+            ImGearFileFormats.Filters.Add(new SgiFormat());
             ImGearFileFormats.Filters.Add(new PsdFormat());
             ImGearFileFormats.Filters.Add(new PsbFormat());
             ImGearFileFormats.Filters.Add(new ModcaFormat());

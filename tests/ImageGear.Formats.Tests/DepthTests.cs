@@ -17,7 +17,7 @@ namespace ImageGear.Formats.Tests
             ImGearFileFormats.Filters.Add(new GTB());
             ImGearFileFormats.Filters.Add(new MUB());
             ImGearFileFormats.Filters.Add(new ZWB());
-            ImGearFileFormats.Filters.Add(new NFB());
+            ImGearFileFormats.Filters.Add(new SgiFormat());
             ImGearFileFormats.Filters.Add(new PsdFormat());
             ImGearFileFormats.Filters.Add(new NVB());
         }

@@ -21,7 +21,7 @@ namespace ImageGear.Formats
         {
             filters.Add(new global::A.IGB());
             filters.Add(new global::A.GFB());
-            filters.Add(new global::A.NFB());
+            filters.Add(new global::A.SgiFormat());
             filters.Add(new global::A.OGB());
             filters.Add(new global::A.JIB());
             filters.Add(new global::A.OEB());

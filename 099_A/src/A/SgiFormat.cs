@@ -10,7 +10,7 @@ namespace A
     using ImageGear.Core;
     using ImageGear.Formats;
 
-    class NFB:KY
+    class SgiFormat:KY
     {
         #region Helper Classes
         private class SgiHeader:HY
@@ -62,7 +62,7 @@ namespace A
         #region private fields
         #endregion
         #region construction, destruction and initialization
-        public NFB()
+        public SgiFormat()
             :base()
         {
             InitializeFormatInfo();
