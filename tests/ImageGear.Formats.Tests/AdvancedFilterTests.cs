@@ -6,14 +6,14 @@ using Xunit;
 namespace ImageGear.Formats.Tests
 {
     /// <summary>
-    /// The advanced formats' Scitex CT (OGB) and fax file (JIB) filters, registered the way
+    /// The advanced formats' Scitex CT (ScitexCtFormat) and fax file (JIB) filters, registered the way
     /// ImGearAdvancedFormats.Initialize does after its licence check.
     /// </summary>
     public class AdvancedFilterTests
     {
         static AdvancedFilterTests()
         {
-            ImGearFileFormats.Filters.Add(new OGB());
+            ImGearFileFormats.Filters.Add(new ScitexCtFormat());
             ImGearFileFormats.Filters.Add(new JIB());
         }
 

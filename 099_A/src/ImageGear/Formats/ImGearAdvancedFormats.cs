@@ -22,7 +22,7 @@ namespace ImageGear.Formats
             filters.Add(new global::A.IGB());
             filters.Add(new global::A.GFB());
             filters.Add(new global::A.SgiFormat());
-            filters.Add(new global::A.OGB());
+            filters.Add(new global::A.ScitexCtFormat());
             filters.Add(new global::A.JIB());
             filters.Add(new global::A.OEB());
             filters.Add(new global::A.PsdFormat());

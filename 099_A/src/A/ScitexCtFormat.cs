@@ -6,9 +6,9 @@ using System.IO;
 
 namespace A
 {
-	internal class OGB : KY
+	internal class ScitexCtFormat : KY
 	{
-		public OGB()
+		public ScitexCtFormat()
 		{
 			this.Initialize();
 		}
@@ -80,7 +80,7 @@ namespace A
 		{
 			int[] bitsPerChannel = new int[] { 8, 8, 8, 8 };
 			ImGearColorSpace imGearColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.CMYK);
-			OGB.PageInfo pageInfo = (OGB.PageInfo)info;
+			ScitexCtFormat.PageInfo pageInfo = (ScitexCtFormat.PageInfo)info;
 			// Non-positive sizes are rejected before any page memory is allocated.
 			if (pageInfo.Parameters.Width <= 0 || pageInfo.Parameters.Height <= 0)
 			{
@@ -100,9 +100,9 @@ namespace A
 		/// Header layout: the name at 0, file type and length at 80, the control block at 1024, and
 		/// data from 2048. OO and GO read the same offsets.
 		/// </summary>
-		private void WriteHeader(ImGearRasterPage page, FH stream, int pageIndex, OGB.SaveState state)
+		private void WriteHeader(ImGearRasterPage page, FH stream, int pageIndex, ScitexCtFormat.SaveState state)
 		{
-			OGB.PageInfo pageInfo = new OGB.PageInfo();
+			ScitexCtFormat.PageInfo pageInfo = new ScitexCtFormat.PageInfo();
 			if (stream is FH)
 			{
 				FH fileStream = stream;
@@ -150,7 +150,7 @@ namespace A
 			state.Header = pageInfo;
 		}
 
-		private void WriteImage(ImGearRasterPage page, FH stream, OGB.SaveState state, FX transform)
+		private void WriteImage(ImGearRasterPage page, FH stream, ScitexCtFormat.SaveState state, FX transform)
 		{
 			int paddedWidth;
 			int yellowOffset;
@@ -188,7 +188,7 @@ namespace A
 
 		public override void BP(ImGearRasterPage page, FH stream, int pageIndex, ImGearCompressions compression, ImGearSavingModes mode, ImGearSaveOptions options, CY state)
 		{
-			OGB.SaveState saveState = (OGB.SaveState)state;
+			ScitexCtFormat.SaveState saveState = (ScitexCtFormat.SaveState)state;
 			// AUTO is mapped to NONE before the transform is built.
 			if (compression == ImGearCompressions.AUTO)
 			{
@@ -207,13 +207,13 @@ namespace A
 
 		public override CY MO()
 		{
-			OGB.SaveState saveState = new OGB.SaveState();
+			ScitexCtFormat.SaveState saveState = new ScitexCtFormat.SaveState();
 			return saveState;
 		}
 
 		public override HY OO(FH stream, int pageIndex, bool readMetadata, CY state)
 		{
-			OGB.PageInfo pageInfo = new OGB.PageInfo();
+			ScitexCtFormat.PageInfo pageInfo = new ScitexCtFormat.PageInfo();
 			stream.SB(80, EZ.A);
 			pageInfo.FileType = (KGB.JGB)stream.HC();
 			pageInfo.Length = KGB.O(stream);
@@ -251,7 +251,7 @@ namespace A
 			int channel;
 			int column;
 			int source;
-			OGB.PageInfo pageInfo = (OGB.PageInfo)info;
+			ScitexCtFormat.PageInfo pageInfo = (ScitexCtFormat.PageInfo)info;
 			int width = pageInfo.Parameters.Width;
 			int paddedWidth = width;
 			short bit = 1;
@@ -368,7 +368,7 @@ namespace A
 		{
 			public int Length;
 
-			public OGB.PageInfo.ControlBlock Parameters;
+			public ScitexCtFormat.PageInfo.ControlBlock Parameters;
 
 			public KGB.JGB FileType;
 
@@ -408,7 +408,7 @@ namespace A
 
 		private class SaveState : CY
 		{
-			public OGB.PageInfo Header;
+			public ScitexCtFormat.PageInfo Header;
 
 			public SaveState()
 			{
