@@ -11,7 +11,7 @@ namespace ImageGear.Formats.Tests
         static AdvancedFormatsTests()
         {
             ImGearFileFormats.Filters.Add(new IGB());
-            ImGearFileFormats.Filters.Add(new GFB());
+            ImGearFileFormats.Filters.Add(new PbmFormat());
             ImGearFileFormats.Filters.Add(new SgiFormat());
             ImGearFileFormats.Filters.Add(new PsdFormat());
             ImGearFileFormats.Filters.Add(new PsbFormat());

@@ -20,7 +20,7 @@ namespace ImageGear.Formats
         private static void AddFilters(ImGearFileFilters filters)
         {
             filters.Add(new global::A.IGB());
-            filters.Add(new global::A.GFB());
+            filters.Add(new global::A.PbmFormat());
             filters.Add(new global::A.SgiFormat());
             filters.Add(new global::A.ScitexCtFormat());
             filters.Add(new global::A.JIB());

@@ -8,7 +8,7 @@ using ImageGear.Core;
 
 namespace A
 {
-    internal class GFB : KY
+    internal class PbmFormat : KY
     {
         #region Consts Definitions
         private const char MagicPrefix = 'P';
@@ -34,7 +34,7 @@ namespace A
         private const int CommentTag = 5;
         #endregion
 
-        public GFB()
+        public PbmFormat()
         {
             InitializeFormatInfo();
             AddControlParameters();
@@ -590,7 +590,7 @@ namespace A
             this.D = JMB.B(788);
         }
 
-        private void ReadGray(GFB.PbmImage image, SK dib, FH stream)
+        private void ReadGray(PbmFormat.PbmImage image, SK dib, FH stream)
         {
             int width_of_buffer = dib.Width;
             int real_depth = dib.BitDepth;
@@ -598,14 +598,14 @@ namespace A
             int input_value;
 
             // We have ASCII string, so create text stream
-            GFB.FFB tmp_text_stream;
+            PbmFormat.FFB tmp_text_stream;
             if (image.Header.SubType == PlainGray)
             {
-                tmp_text_stream = new GFB.FFB(stream);
+                tmp_text_stream = new PbmFormat.FFB(stream);
             }
             else
             {
-                tmp_text_stream = new GFB.FFB();
+                tmp_text_stream = new PbmFormat.FFB();
             }
 
             try
@@ -662,20 +662,20 @@ namespace A
             }
         }
 
-        private void ReadColor(GFB.PbmImage image, SK dib, FH stream)
+        private void ReadColor(PbmFormat.PbmImage image, SK dib, FH stream)
         {
             int input_value;
             int width_of_buffer = ((dib.Width * dib.BitDepth + 7) & ~7) >> 3;
 
             // We have ASCII string, so create text stream
-            GFB.FFB tmp_text_stream;
+            PbmFormat.FFB tmp_text_stream;
             if (image.Header.SubType == PlainColor)
             {
-                tmp_text_stream = new GFB.FFB(stream);
+                tmp_text_stream = new PbmFormat.FFB(stream);
             }
             else
             {
-                tmp_text_stream = new GFB.FFB();
+                tmp_text_stream = new PbmFormat.FFB();
             }
 
             try
@@ -741,14 +741,14 @@ namespace A
             }
         }
 
-        private void ReadPlainBitmap(GFB.PbmImage image, WY dib, FH stream)
+        private void ReadPlainBitmap(PbmFormat.PbmImage image, WY dib, FH stream)
         {
             int num;
 
             int width_of_buffer = ((dib.Width * dib.BitDepth + 7) & ~7) >> 3;
             byte[] tmp_row = new byte[width_of_buffer];
 
-            GFB.FFB tmp_text_stream = new GFB.FFB(stream);// We have ASCII string, so create text stream
+            PbmFormat.FFB tmp_text_stream = new PbmFormat.FFB(stream);// We have ASCII string, so create text stream
 
             int[] tmp_bitonal_array = WN.O(dib.Width);
             try
@@ -799,7 +799,7 @@ namespace A
             }
         }
 
-        private void ReadRawBitmap(GFB.PbmImage image, WY dib, FH stream)
+        private void ReadRawBitmap(PbmFormat.PbmImage image, WY dib, FH stream)
         {
             int width_of_buffer = ((dib.Width * dib.BitDepth + 7) & ~7) >> 3;
             byte[] tmp_row = new byte[width_of_buffer];
@@ -829,7 +829,7 @@ namespace A
             }
         }
 
-        private void ReadBitmap(GFB.PbmImage image, WY dib, FH stream)
+        private void ReadBitmap(PbmFormat.PbmImage image, WY dib, FH stream)
         {
             if (image.Header.SubType == PlainBitmap)
             {
