@@ -62,7 +62,7 @@ namespace ImageGear.Formats
         NONE = 0,
         RLE = 1,
         CCITT_HUFFMAN = 2,
-        // The name the IMG filter (099, OEB) gives the run-length (modified Huffman) coding of G3.
+        // The name the IMG filter (099, ImgFormat) gives the run-length (modified Huffman) coding of G3.
         G3RLE = CCITT_HUFFMAN,
         CCITT_G3 = 3,
         CCITT_G3_2D = 4,

@@ -24,7 +24,7 @@ namespace ImageGear.Formats
             filters.Add(new global::A.SgiFormat());
             filters.Add(new global::A.ScitexCtFormat());
             filters.Add(new global::A.JIB());
-            filters.Add(new global::A.OEB());
+            filters.Add(new global::A.ImgFormat());
             filters.Add(new global::A.PsdFormat());
             filters.Add(new global::A.PsbFormat());
             filters.Add(new global::A.ModcaFormat());

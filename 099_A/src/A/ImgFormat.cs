@@ -6,7 +6,7 @@ using System.IO;
 
 namespace A
 {
-    class OEB : KY
+    class ImgFormat : KY
     {
         public struct ImgHeader
         {
@@ -43,7 +43,7 @@ namespace A
             }
         }
 
-        public OEB()
+        public ImgFormat()
         {
             InitMembers();
         }
