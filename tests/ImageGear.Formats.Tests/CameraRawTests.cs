@@ -209,7 +209,7 @@ namespace ImageGear.Formats.Tests
             // Behind the Canon filter, as the library registers them: it reads the file as TIFF, finds
             // no image in its first directory and throws, which is its "not mine".
             ImGearFileFormats.Filters.Insert(0, new ImageGear.Formats.CameraRaw.RawSony());
-            ImGearFileFormats.Filters.Insert(0, new OQB());
+            ImGearFileFormats.Filters.Insert(0, new RawCanon());
             file.Position = 0;
             Assert.IsType<ImageGear.Formats.CameraRaw.RawSony>(ImGearFileFormats.Detect(file));
             ImGearEvaluationManager.Mode = ImGearEvaluationMode.Watermark;

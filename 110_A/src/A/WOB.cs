@@ -72,7 +72,7 @@ namespace A
         public void L()
         {
             ImageGear.Core.ImGearRasterPage embedded = LoadEmbeddedPage();
-            short[] curve = Info.JE <= 12 ? ((OQB.MQB)Info).BG : null;
+            short[] curve = Info.JE <= 12 ? ((RawCanon.MQB)Info).BG : null;
             int rowStep = Info.FE / ((ImageGear.Core.ImGearPage)embedded).DIB.Height;
             int colStep = Info.GE / ((ImageGear.Core.ImGearPage)embedded).DIB.Width;
             for (int row = 0; row < Info.FE / rowStep; row++)
@@ -98,7 +98,7 @@ namespace A
             ImageGear.Core.ImGearRasterPage embedded = LoadEmbeddedPage();
             ImageGear.Core.ImGearArrayRef sourceRef = ((ImageGear.Core.ImGearPage)embedded).DIB.GetRaster(0);
             short[] source = (short[])sourceRef.Content;
-            OQB.LQB slices = ((OQB.MQB)Info).OG;
+            RawCanon.LQB slices = ((RawCanon.MQB)Info).OG;
             if (slices == null)
             {
                 ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.ERR_UNSUPPORTED, XRB.B(2093));
@@ -127,8 +127,8 @@ namespace A
         public void N()
         {
             ImageGear.Core.ImGearRasterPage embedded = LoadEmbeddedPage();
-            OQB.MQB canon = (OQB.MQB)Info;
-            OQB.LQB slices = canon.OG;
+            RawCanon.MQB canon = (RawCanon.MQB)Info;
+            RawCanon.LQB slices = canon.OG;
             if (slices == null)
             {
                 ImageGear.Core.ImGearException.ThrowError(ImageGear.Core.ImGearErrorCodes.ERR_UNSUPPORTED, XRB.B(2093));
@@ -1113,7 +1113,7 @@ namespace A
             case ANB.CameraModelIDs.CANON_POWERSHOT_G11:
             case ANB.CameraModelIDs.CANON_POWERSHOT_S90:
             case ANB.CameraModelIDs.CANON_POWERSHOT_SX1_IS:
-                if (((OQB.MQB)Info).QG)
+                if (((RawCanon.MQB)Info).QG)
                 {
                     D = new WOB.NOB(N);
                 }
@@ -1134,7 +1134,7 @@ namespace A
                 D = new WOB.NOB(P);
                 return;
             case ANB.CameraModelIDs.CANON_EOS_1DMarkIII:
-                if (((OQB.MQB)Info).QG)
+                if (((RawCanon.MQB)Info).QG)
                 {
                     D = new WOB.NOB(N);
                 }

@@ -23,7 +23,7 @@ namespace ImageGear.Formats
             // Canon, Hasselblad, Pentax and Sony filters on the camera raw base follow.
             // ImGearPhaseOneFilter (another version's filter API) is not built yet.
             filters.Add(new global::ImageGear.Formats.Common.UQB());
-            filters.Add(new global::A.OQB());
+            filters.Add(new global::A.RawCanon());
             filters.Add(new global::A.DNB());
             filters.Add(new global::A.HNB());
             filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());

@@ -6,9 +6,9 @@ namespace A
 	using ImageGear.Core;
 	using ImageGear.Formats;
 
-	internal class OQB : ANB
+	internal class RawCanon : ANB
 	{
-		public OQB()
+		public RawCanon()
 		{
 			InitializeFields();
 		}
@@ -981,11 +981,11 @@ namespace A
 			{
 				ImageGear.Core.ImGearException.ThrowError((ImGearErrorCodes)10, XRB.B(9263));
 			}
-			OQB.MQB info = new OQB.MQB();
+			RawCanon.MQB info = new RawCanon.MQB();
 			info.TE = this.DetectCameraModel(tiffTree);
 			if (info.LE == 0)
 			{
-				OQB.EZ(A, ref tiffTree);
+				RawCanon.EZ(A, ref tiffTree);
 			}
 			info.CN(tiffTree);
 			info.YM();
@@ -1004,7 +1004,7 @@ namespace A
 		public override ImageGear.Core.ImGearRasterPage RO(HY A)
 		{
 			ImageGear.Core.ImGearRasterPage page = base.RO(A);
-			page.Orientation = new ImageGear.Core.ImGearOrientation(((object)A is OQB.MQB) ? ((OQB.MQB)(object)A).XE : ImGearOrientationModes.TOP_LEFT);
+			page.Orientation = new ImageGear.Core.ImGearOrientation(((object)A is RawCanon.MQB) ? ((RawCanon.MQB)(object)A).XE : ImGearOrientationModes.TOP_LEFT);
 			return page;
 		}
 		private bool IsSupportedModel(ImageGear.Core.ImGearMetadataTree tiffTree)
@@ -1041,12 +1041,12 @@ namespace A
 		}
 		public override IY WO(FH A, int B, bool C, CY D)
 		{
-			OQB.NQB context = new OQB.NQB(A);
+			RawCanon.NQB context = new RawCanon.NQB(A);
 			return context;
 		}
 		public override ImageGear.Core.ImGearRasterPage YO(IY A)
 		{
-			OQB.NQB context = (OQB.NQB)A;
+			RawCanon.NQB context = (RawCanon.NQB)A;
 			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
 			{
 				return context.AF.RO(context.ZE);
@@ -1055,7 +1055,7 @@ namespace A
 		}
 		public override void XO(ImageGear.Core.ImGearRasterPage A, FH B, IY C)
 		{
-			OQB.NQB context = (OQB.NQB)C;
+			RawCanon.NQB context = (RawCanon.NQB)C;
 			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
 			{
 				context.AF.QO(A, B, context.ZE);
@@ -1087,7 +1087,7 @@ namespace A
 		{
 			#region Inicialización de campos
 
-			public OQB.LQB OG;
+			public RawCanon.LQB OG;
 			public int[] PG;
 			public bool QG;
 			public int RG;
@@ -1238,10 +1238,10 @@ namespace A
 			}
 			private void ReadRawImageInfo(ImageGear.Core.ImGearMetadataTree tiffTree)
 			{
-				ImageGear.Core.ImGearMetadataNode node = OQB.MQB.FO(tiffTree, 20, 2);
+				ImageGear.Core.ImGearMetadataNode node = RawCanon.MQB.FO(tiffTree, 20, 2);
 				if ((node == null) || !(node is ImageGear.Core.ImGearMetadataTree))
 				{
-					node = OQB.MQB.FO(tiffTree, 330, 1);
+					node = RawCanon.MQB.FO(tiffTree, 330, 1);
 				}
 				if (node != null)
 				{
@@ -1259,7 +1259,7 @@ namespace A
 							int[] values = GTB.HAB(leaf.Data);
 							if ((values != null) && (values.Length == 3))
 							{
-								this.OG = new OQB.LQB(values[0], values[1], values[2]);
+								this.OG = new RawCanon.LQB(values[0], values[1], values[2]);
 							}
 						}
 						leaf = ANB.CX(rawTree, 0x123);
@@ -1375,9 +1375,9 @@ namespace A
 
 			public NQB(FH A) : base()
 			{
-				OQB filter = new OQB();
+				RawCanon filter = new RawCanon();
 				long position = A.SB(0L, 0);
-				OQB.MQB info = (OQB.MQB)filter.OO(A, 0, true, filter.MO(), new DY(), new ImGearLoadOptions());
+				RawCanon.MQB info = (RawCanon.MQB)filter.OO(A, 0, true, filter.MO(), new DY(), new ImGearLoadOptions());
 				this.UG = info.TE.C;
 				if (this.UG != ANB.CameraModelIDs.CANON_EOS_1D)
 				{
@@ -1397,8 +1397,8 @@ namespace A
 			private void ReadRawImage(FH stream)
 			{
 				ImageGear.Core.ImGearMetadataTree tiffTree = new ImageGear.Core.ImGearMetadataTree(ImGearMetadataFormats.TIFF, 0x44c);
-				OQB.EZ(stream, ref tiffTree);
-				ImageGear.Core.ImGearMetadataNode node = OQB.MQB.FO(tiffTree, 20, 0);
+				RawCanon.EZ(stream, ref tiffTree);
+				ImageGear.Core.ImGearMetadataNode node = RawCanon.MQB.FO(tiffTree, 20, 0);
 				if (node != null)
 				{
 					ImageGear.Core.ImGearMetadataTree directoryTree = (ImageGear.Core.ImGearMetadataTree)node;
