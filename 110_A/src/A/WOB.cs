@@ -880,7 +880,7 @@ namespace A
             case ANB.CameraModelIDs.HASSELBLAD_CFV:
             case ANB.CameraModelIDs.HASSELBLAD_H3D:
             case ANB.CameraModelIDs.HASSELBLAD_H4D:
-                if (((DNB.RawImage)Info).PreviewData != null)
+                if (((RawHasselblad.RawImage)Info).PreviewData != null)
                 {
                     D = new WOB.NOB(EB);
                 }

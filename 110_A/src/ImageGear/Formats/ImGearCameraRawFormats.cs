@@ -24,7 +24,7 @@ namespace ImageGear.Formats
             // ImGearPhaseOneFilter (another version's filter API) is not built yet.
             filters.Add(new global::ImageGear.Formats.Common.UQB());
             filters.Add(new global::A.RawCanon());
-            filters.Add(new global::A.DNB());
+            filters.Add(new global::A.RawHasselblad());
             filters.Add(new global::A.HNB());
             filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());
             //filters.Add(new global::ImageGear.Formats.ImGearPhaseOneFilter());

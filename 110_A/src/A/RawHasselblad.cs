@@ -7,7 +7,7 @@ using ImageGear.Formats;
 namespace A
 {
 	/// <exclude/>
-	internal class DNB : ANB
+	internal class RawHasselblad : ANB
 	{
 		// Tags used by this format
 		private const int PreviewImageStartTag = 46275; // PREVIEW_IMAGE_START tag
@@ -33,9 +33,9 @@ namespace A
 			};
 
 		/// <summary>
-		/// Initializes a new instance of the DNB class.
+		/// Initializes a new instance of the RawHasselblad class.
 		/// </summary>
-		public DNB()
+		public RawHasselblad()
 		{
 			Initialize();
 		}
