@@ -148,8 +148,8 @@ namespace ImageGear.Formats.Tests
                     data[17 + 2 * (8 * y + x)] = (byte)sample;
                 }
             }
-            HNB filter = new HNB();
-            HNB.PefImage image = new HNB.PefImage();
+            RawPentax filter = new RawPentax();
+            RawPentax.PefImage image = new RawPentax.PefImage();
             image.TE = new ANB.TMB("", "", ANB.CameraModelIDs.PENTAX_ISTD, 12, ANB.MMB.D, 8, 8, 0, 0, 0, 0, 0, 0, 4095, 0.0);
             image.GE = 8;
             image.FE = 8;

@@ -8,7 +8,7 @@ namespace A
 {
 	/// <summary>
 	/// The camera raw base: the camera tables and the metadata look-ups that the camera filters
-	/// (RawCanon, RawHasselblad, HNB, RawSony, ImGearPhaseOneFilter) share. The filter part of the class (the decode
+	/// (RawCanon, RawHasselblad, RawPentax, RawSony, ImGearPhaseOneFilter) share. The filter part of the class (the decode
 	/// pipeline and the raw image VMB) is not written yet; it goes in another part of this class.
 	/// </summary>
 	internal abstract partial class ANB

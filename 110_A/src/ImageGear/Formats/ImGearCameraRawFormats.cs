@@ -25,7 +25,7 @@ namespace ImageGear.Formats
             filters.Add(new global::ImageGear.Formats.Common.UQB());
             filters.Add(new global::A.RawCanon());
             filters.Add(new global::A.RawHasselblad());
-            filters.Add(new global::A.HNB());
+            filters.Add(new global::A.RawPentax());
             filters.Add(new global::ImageGear.Formats.CameraRaw.RawSony());
             //filters.Add(new global::ImageGear.Formats.ImGearPhaseOneFilter());
         }

@@ -9,14 +9,14 @@ namespace A
 	/// <summary>
 	/// Main class for PEF (Pentax Electronic File).
 	/// </summary>
-	internal class HNB : ANB
+	internal class RawPentax : ANB
 	{
 		#region Constructor
 
 		/// <summary>
-		/// Initializes a new instance of the HNB class.
+		/// Initializes a new instance of the RawPentax class.
 		/// </summary>
-		public HNB()
+		public RawPentax()
 		{
 			Initialize();
 		}
