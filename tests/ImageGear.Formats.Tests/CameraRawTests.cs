@@ -150,7 +150,7 @@ namespace ImageGear.Formats.Tests
             }
             RawPentax filter = new RawPentax();
             RawPentax.PefImage image = new RawPentax.PefImage();
-            image.TE = new ANB.TMB("", "", ANB.CameraModelIDs.PENTAX_ISTD, 12, ANB.MMB.D, 8, 8, 0, 0, 0, 0, 0, 0, 4095, 0.0);
+            image.TE = new CameraRawCodec.TMB("", "", CameraRawCodec.CameraModelIDs.PENTAX_ISTD, 12, CameraRawCodec.MMB.D, 8, 8, 0, 0, 0, 0, 0, 0, 4095, 0.0);
             image.GE = 8;
             image.FE = 8;
             image.LE = 16;

@@ -6,7 +6,7 @@ namespace A
 	/// </summary>
 	internal partial class FQB
 	{
-		internal class CQB : ANB.VMB
+		internal class CQB : CameraRawCodec.VMB
 		{
 			/// <summary>The width of the rotated sensor (GG), whether it is turned (HG), the left (IG) and top (JG) margins, the rows (KG) and row length (LG) of the raw data and the shift of the sensor layout (ZN).</summary>
 			public int GG;

@@ -6,7 +6,7 @@ namespace A
 	/// </summary>
 	internal partial class GRB
 	{
-		internal class ARB : ANB.VMB
+		internal class ARB : CameraRawCodec.VMB
 		{
 			/// <summary>The decoding table number.</summary>
 			public int NH;

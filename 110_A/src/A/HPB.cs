@@ -6,7 +6,7 @@ namespace A
 	/// </summary>
 	internal partial class HPB
 	{
-		internal class FPB : ANB.VMB
+		internal class FPB : CameraRawCodec.VMB
 		{
 			/// <summary>The TIFF compression number.</summary>
 			public int GF;

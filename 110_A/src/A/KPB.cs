@@ -7,7 +7,7 @@ namespace A
 	/// </summary>
 	internal partial class KPB
 	{
-		internal class IPB : ANB.VMB
+		internal class IPB : CameraRawCodec.VMB
 		{
 			/// <summary>The raw format number.</summary>
 			public int JC;

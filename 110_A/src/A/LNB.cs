@@ -15,14 +15,14 @@ namespace A
 			public int D;
 		}
 
-		internal class JNB : ANB.VMB
+		internal class JNB : CameraRawCodec.VMB
 		{
 			/// <summary>Whether the data are Huffman coded.</summary>
 			public bool GN;
 			/// <summary>Whether the rows are interlaced.</summary>
 			public bool HN;
 			/// <summary>The packing variant.</summary>
-			public ANB.LMB GF;
+			public CameraRawCodec.LMB GF;
 			/// <summary>The compression record.</summary>
 			public KNB HF;
 		}

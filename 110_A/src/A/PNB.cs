@@ -6,7 +6,7 @@ namespace A
 	/// </summary>
 	internal partial class PNB
 	{
-		internal class MNB : ANB.VMB
+		internal class MNB : CameraRawCodec.VMB
 		{
 			/// <summary>Whether the raw data are packed the way the older bodies pack them.</summary>
 			public bool MN;

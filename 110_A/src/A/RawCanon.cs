@@ -6,7 +6,7 @@ namespace A
 	using ImageGear.Core;
 	using ImageGear.Formats;
 
-	internal class RawCanon : ANB
+	internal class RawCanon : CameraRawCodec
 	{
 		public RawCanon()
 		{
@@ -22,20 +22,20 @@ namespace A
 			D = XRB.B(8175);
 			#endregion
 		}
-		private ANB.TMB[] GetCameraModels()
+		private CameraRawCodec.TMB[] GetCameraModels()
 		{
-			ANB.TMB[] result;
+			CameraRawCodec.TMB[] result;
 
-			ANB.TMB[] models = new ANB.TMB[] 
+			CameraRawCodec.TMB[] models = new CameraRawCodec.TMB[] 
 			{
 				// EOS Digital Rebel XTi
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8186),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -49,12 +49,12 @@ namespace A
 				),
 				// EOS Digital Rebel XTi
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8229),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -68,12 +68,12 @@ namespace A
 				),
 				// EOS Digital Rebel XTi
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8262),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -87,12 +87,12 @@ namespace A
 				),
 				// EOS Digital Rebel XT
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8299),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2314,
 					3474,
 					2328,
@@ -106,12 +106,12 @@ namespace A
 				),
 				// EOS Digital Rebel XT
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8336),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2314,
 					3474,
 					2328,
@@ -125,12 +125,12 @@ namespace A
 				),
 				// EOS 350D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8377),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_350D_DIGITAL,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_350D_DIGITAL,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2314,
 					3474,
 					2328,
@@ -144,12 +144,12 @@ namespace A
 				),
 				// EOS 5D Mark II
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8410),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_5DMarkII,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_5DMarkII,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3753,
 					5634,
 					3804,
@@ -163,12 +163,12 @@ namespace A
 				),
 				// EOS 50D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8439),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_50D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_50D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3177,
 					4770,
 					3228,
@@ -182,12 +182,12 @@ namespace A
 				),
 				// EOS 550D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8454),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_550D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_550D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3465,
 					5202,
 					3516,
@@ -201,12 +201,12 @@ namespace A
 				),
 				// EOS 5D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8471),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_5D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_5D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2920,
 					4386,
 					2954,
@@ -220,12 +220,12 @@ namespace A
 				),
 				// EOS 7D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8484),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_7D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_7D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3465,
 					5202,
 					3516,
@@ -239,12 +239,12 @@ namespace A
 				),
 				// EOS 7D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8484),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_7D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_7D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3465,
 					5202,
 					3516,
@@ -258,12 +258,12 @@ namespace A
 				),
 				// EOS-1D Mark III
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8497),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DMarkIII,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIII,
 					16,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2600,
 					3908,
 					2622,
@@ -277,12 +277,12 @@ namespace A
 				),
 				// EOS-1D Mark IV
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8528),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DMarkIV,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIV,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3273,
 					4916,
 					3318,
@@ -296,12 +296,12 @@ namespace A
 				),
 				// EOS-1Ds Mark III
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8557),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DsMarkIII,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DsMarkIII,
 					16,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3752,
 					5640,
 					3774,
@@ -315,12 +315,12 @@ namespace A
 				),
 				// EOS-1Ds Mark II
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8590),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DsMarkII,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DsMarkII,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3336,
 					5010,
 					3349,
@@ -334,12 +334,12 @@ namespace A
 				),
 				// EOS-1Ds
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8621),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DS,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DS,
 					12,
-					ANB.MMB.B,
+					CameraRawCodec.MMB.B,
 					2718,
 					4082,
 					0,
@@ -353,12 +353,12 @@ namespace A
 				),
 				// EOS-1D Mark II N
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8636),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DMarkIIN,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIIN,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2348,
 					3522,
 					2360,
@@ -372,12 +372,12 @@ namespace A
 				),
 				// EOS-1D Mark II
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8669),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DMarkII,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkII,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2348,
 					3522,
 					2360,
@@ -391,12 +391,12 @@ namespace A
 				),
 				// EOS 40D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8698),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_40D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_40D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3908,
 					2622,
@@ -410,12 +410,12 @@ namespace A
 				),
 				// EOS 30D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8713),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_30D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_30D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2348,
 					3522,
 					2360,
@@ -429,12 +429,12 @@ namespace A
 				),
 				// EOS 20D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8728),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_20D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_20D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2348,
 					3522,
 					2360,
@@ -448,12 +448,12 @@ namespace A
 				),
 				// EOS 20D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8743),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_20D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_20D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2348,
 					3522,
 					2360,
@@ -467,12 +467,12 @@ namespace A
 				),
 				// PowerShot G9
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8760),
 					"",
-					ANB.CameraModelIDs.CANON_POWERSHOT_G9,
+					CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G9,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3024,
 					4032,
 					3048,
@@ -486,12 +486,12 @@ namespace A
 				),
 				// EOS 1D X
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8785),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1DX,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1DX,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3482,
 					5218,
 					3584,
@@ -505,12 +505,12 @@ namespace A
 				),
 				// EOS-1D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8802),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1D,
 					12,
-					ANB.MMB.B,
+					CameraRawCodec.MMB.B,
 					1662,
 					2496,
 					0,
@@ -524,12 +524,12 @@ namespace A
 				),
 				// EOS 450D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8815),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_450D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_450D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2856,
 					4290,
 					2876,
@@ -543,12 +543,12 @@ namespace A
 				),
 				// EOS 450D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8832),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_450D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_450D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2856,
 					4290,
 					2876,
@@ -562,12 +562,12 @@ namespace A
 				),
 				// EOS 450D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8875),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_450D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_450D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2856,
 					4290,
 					2876,
@@ -581,12 +581,12 @@ namespace A
 				),
 				// EOS 500D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8914),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_500D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_500D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3178,
 					4770,
 					3204,
@@ -600,12 +600,12 @@ namespace A
 				),
 				// EOS 500D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8931),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_500D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_500D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3178,
 					4770,
 					3204,
@@ -619,12 +619,12 @@ namespace A
 				),
 				// EOS 500D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8958),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_500D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_500D,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3178,
 					4770,
 					3204,
@@ -638,12 +638,12 @@ namespace A
 				),
 				// EOS 1000D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(8997),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1000D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1000D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -657,12 +657,12 @@ namespace A
 				),
 				// EOS 1000D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9016),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1000D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1000D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -676,12 +676,12 @@ namespace A
 				),
 				// EOS 1000D
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9057),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_1000D,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_1000D,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -695,12 +695,12 @@ namespace A
 				),
 				// EOS D2000C
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9094),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_D2000C,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C,
 					12,
-					ANB.MMB.B,
+					CameraRawCodec.MMB.B,
 					1160,
 					1736,
 					1160,
@@ -714,12 +714,12 @@ namespace A
 				),
 				// EOS K215
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9115),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_K215,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_K215,
 					14,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					3752,
 					5640,
 					3774,
@@ -733,12 +733,12 @@ namespace A
 				),
 				// EOS K236
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9132),
 					"",
-					ANB.CameraModelIDs.CANON_EOS_K236,
+					CameraRawCodec.CameraModelIDs.CANON_EOS_K236,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2602,
 					3906,
 					2622,
@@ -752,12 +752,12 @@ namespace A
 				),
 				// PowerShot G10
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9149),
 					"",
-					ANB.CameraModelIDs.CANON_POWERSHOT_G10,
+					CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G10,
 					12,
-					ANB.MMB.E,
+					CameraRawCodec.MMB.E,
 					3326,
 					4432,
 					3348,
@@ -771,12 +771,12 @@ namespace A
 				),
 				// PowerShot G11
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9176),
 					"",
-					ANB.CameraModelIDs.CANON_POWERSHOT_G11,
+					CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G11,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2760,
 					3684,
 					2784,
@@ -790,12 +790,12 @@ namespace A
 				),
 				// PowerShot S90
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9203),
 					"",
-					ANB.CameraModelIDs.CANON_POWERSHOT_S90,
+					CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S90,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2760,
 					3684,
 					2784,
@@ -809,12 +809,12 @@ namespace A
 				),
 				// PowerShot SX1 IS
 
-				new ANB.TMB(
+				new CameraRawCodec.TMB(
 					XRB.B(9230),
 					"",
-					ANB.CameraModelIDs.CANON_POWERSHOT_SX1_IS,
+					CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_SX1_IS,
 					12,
-					ANB.MMB.D,
+					CameraRawCodec.MMB.D,
 					2760,
 					3960,
 					2772,
@@ -832,7 +832,7 @@ namespace A
 			
 			return result;
 		}
-		private ANB.TMB DetectCameraModel(ImageGear.Core.ImGearMetadataTree tiffTree)
+		private CameraRawCodec.TMB DetectCameraModel(ImageGear.Core.ImGearMetadataTree tiffTree)
 		{
 			ImageGear.Core.ImGearMetadataLeaf leaf;
 			string make = "";
@@ -841,8 +841,8 @@ namespace A
 			int samplesPerPixel = 0;
 			ImageGear.Core.ImGearMetadataTree makerNotes = null;
 			int rawOffset = 0;
-			ANB.UMB modelTable = new ANB.UMB(this.GetCameraModels());
-			leaf = ANB.CX(tiffTree, 0x10f);
+			CameraRawCodec.UMB modelTable = new CameraRawCodec.UMB(this.GetCameraModels());
+			leaf = CameraRawCodec.CX(tiffTree, 0x10f);
 			if (leaf != null)
 			{
 				if (leaf.Data is string)
@@ -850,7 +850,7 @@ namespace A
 					make = (string)leaf.Data;
 				}
 			}
-			leaf = ANB.CX(tiffTree, 0x110);
+			leaf = CameraRawCodec.CX(tiffTree, 0x110);
 			if (leaf != null)
 			{
 				if (leaf.Data is string)
@@ -858,12 +858,12 @@ namespace A
 					modelName = (string)leaf.Data;
 				}
 			}
-			leaf = ANB.CX(tiffTree, 0x106);
+			leaf = CameraRawCodec.CX(tiffTree, 0x106);
 			if (leaf != null)
 			{
 				photometric = GTB.FAB(leaf.Data);
 			}
-			leaf = ANB.CX(tiffTree, 0x115);
+			leaf = CameraRawCodec.CX(tiffTree, 0x115);
 			if (leaf != null)
 			{
 				samplesPerPixel = GTB.FAB(leaf.Data);
@@ -876,14 +876,14 @@ namespace A
 			{
 				if (make.IndexOf(XRB.B(5301)) != 0)
 				{
-					return ANB.UMB.B;
+					return CameraRawCodec.UMB.B;
 				}
 			}
-			ANB.TMB cameraModel = modelTable.C(modelName);
-			makerNotes = ANB.DX(tiffTree);
+			CameraRawCodec.TMB cameraModel = modelTable.C(modelName);
+			makerNotes = CameraRawCodec.DX(tiffTree);
 			if (makerNotes != null)
 			{
-				leaf = ANB.CX(makerNotes, 0x81);
+				leaf = CameraRawCodec.CX(makerNotes, 0x81);
 				if (leaf != null)
 				{
 					rawOffset = GTB.FAB(leaf.Data);
@@ -895,8 +895,8 @@ namespace A
 				{
 					switch (cameraModel.C)
 					{
-						case ANB.CameraModelIDs.CANON_EOS_1DS:
-						case ANB.CameraModelIDs.CANON_EOS_1D:
+						case CameraRawCodec.CameraModelIDs.CANON_EOS_1DS:
+						case CameraRawCodec.CameraModelIDs.CANON_EOS_1D:
 							if ((photometric == 2) && (samplesPerPixel == 3))
 							{
 								if (rawOffset > 0)
@@ -906,7 +906,7 @@ namespace A
 							}
 							break;
 
-						case ANB.CameraModelIDs.CANON_EOS_D2000C:
+						case CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C:
 							if ((photometric == 2) && (samplesPerPixel == 3))
 							{
 								if (rawOffset == 0)
@@ -929,10 +929,10 @@ namespace A
 							}
 							break;
 					}
-					return ANB.UMB.B;
+					return CameraRawCodec.UMB.B;
 				}
 			}
-			return ANB.UMB.B;
+			return CameraRawCodec.UMB.B;
 		}
 		internal static void EZ(FH A, ref ImageGear.Core.ImGearMetadataTree B)
 		{
@@ -994,7 +994,7 @@ namespace A
 			{
 				info.DN((ImageGear.Core.ImGearMetadataTree)(tiffTree.Clone()));
 			}
-			ANB.WMB options = (ANB.WMB)D;
+			CameraRawCodec.WMB options = (CameraRawCodec.WMB)D;
 			info.UE = options.J;
 			info.VE = options.K;
 			info.WE = options.L;
@@ -1009,8 +1009,8 @@ namespace A
 		}
 		private bool IsSupportedModel(ImageGear.Core.ImGearMetadataTree tiffTree)
 		{
-			ANB.TMB cameraModel = this.DetectCameraModel(tiffTree);
-			return (cameraModel.C != ANB.CameraModelIDs.UNKNOWN);
+			CameraRawCodec.TMB cameraModel = this.DetectCameraModel(tiffTree);
+			return (cameraModel.C != CameraRawCodec.CameraModelIDs.UNKNOWN);
 		}
 		public override bool GO(FH A, ref DY B)
 		{
@@ -1032,7 +1032,7 @@ namespace A
 						ImageGear.Core.ImGearMetadataHead head = new ImageGear.Core.ImGearMetadataHead(ImGearMetadataFormats.TIFF);
 						head.Child = (ImGearMetadataNode)tiffInfo.WL.Clone();
 						B.A = head;
-						ANB.EX(A, B, 0L);
+						CameraRawCodec.EX(A, B, 0L);
 						return this.IsSupportedModel(tiffInfo.WL);
 					}
 				}
@@ -1047,7 +1047,7 @@ namespace A
 		public override ImageGear.Core.ImGearRasterPage YO(IY A)
 		{
 			RawCanon.NQB context = (RawCanon.NQB)A;
-			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
+			if (context.UG == CameraRawCodec.CameraModelIDs.CANON_EOS_1D || context.UG == CameraRawCodec.CameraModelIDs.CANON_EOS_1DS || context.UG == CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C)
 			{
 				return context.AF.RO(context.ZE);
 			}
@@ -1056,7 +1056,7 @@ namespace A
 		public override void XO(ImageGear.Core.ImGearRasterPage A, FH B, IY C)
 		{
 			RawCanon.NQB context = (RawCanon.NQB)C;
-			if (context.UG == ANB.CameraModelIDs.CANON_EOS_1D || context.UG == ANB.CameraModelIDs.CANON_EOS_1DS || context.UG == ANB.CameraModelIDs.CANON_EOS_D2000C)
+			if (context.UG == CameraRawCodec.CameraModelIDs.CANON_EOS_1D || context.UG == CameraRawCodec.CameraModelIDs.CANON_EOS_1DS || context.UG == CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C)
 			{
 				context.AF.QO(A, B, context.ZE);
 				return;
@@ -1083,7 +1083,7 @@ namespace A
 				this.C = C;
 			}
 		}
-		internal class MQB : ANB.VMB
+		internal class MQB : CameraRawCodec.VMB
 		{
 			#region Inicialización de campos
 
@@ -1103,13 +1103,13 @@ namespace A
 				int whiteBalanceIndex;
 				int index;
 				int channel;
-				ImageGear.Core.ImGearMetadataTree makerNotes = ANB.DX(tiffTree);
+				ImageGear.Core.ImGearMetadataTree makerNotes = CameraRawCodec.DX(tiffTree);
 				if (makerNotes != null)
 				{
-					if (this.TE.C == ANB.CameraModelIDs.CANON_POWERSHOT_G9)
+					if (this.TE.C == CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G9)
 					{
 						whiteBalanceIndex = 0;
-						leaf = ANB.CX(makerNotes, 4);
+						leaf = CameraRawCodec.CX(makerNotes, 4);
 						if (leaf != null)
 						{
 							if (leaf.Data != null)
@@ -1124,7 +1124,7 @@ namespace A
 								}
 							}
 						}
-						leaf = ANB.CX(makerNotes, 0x29);
+						leaf = CameraRawCodec.CX(makerNotes, 0x29);
 						if (leaf != null)
 						{
 							if (leaf.Data != null)
@@ -1145,7 +1145,7 @@ namespace A
 							}
 						}
 					}
-					leaf = ANB.CX(makerNotes, 0x10);
+					leaf = CameraRawCodec.CX(makerNotes, 0x10);
 					if (leaf != null)
 					{
 						if (leaf.Data is int)
@@ -1153,12 +1153,12 @@ namespace A
 							this.TG = GTB.GAB(leaf.Data);
 						}
 					}
-					leaf = ANB.CX(makerNotes, 0x81);
+					leaf = CameraRawCodec.CX(makerNotes, 0x81);
 					if (leaf != null)
 					{
 						this.LE = GTB.FAB(leaf.Data);
 					}
-					leaf = ANB.CX(makerNotes, 0x4001);
+					leaf = CameraRawCodec.CX(makerNotes, 0x4001);
 					if (leaf != null)
 					{
 						if (leaf.Data is System.Array)
@@ -1188,7 +1188,7 @@ namespace A
 								this.PE[channel ^ (channel >> 1)] = (double)(colorData[position++]);
 							}
 							this.PE = (double[])(global::A.BN.K(this.PE, 3));
-							if ((this.TE.C == ANB.CameraModelIDs.CANON_EOS_1DMarkIII) && (this.PE[2] >= this.PE[1]))
+							if ((this.TE.C == CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIII) && (this.PE[2] >= this.PE[1]))
 							{
 								if (this.PE[1] >= this.PE[0])
 								{
@@ -1207,7 +1207,7 @@ namespace A
 			}
 			private void ReadCameraInfo(ImageGear.Core.ImGearMetadataTree tiffTree)
 			{
-				ANB.GX(this, tiffTree);
+				CameraRawCodec.GX(this, tiffTree);
 				this.OE = XRB.B(5301) + XRB.B(1071) + this.TE.A;
 				ImageGear.Core.ImGearMetadataLeaf orientationLeaf = tiffTree.Children.L((ImGearTIFTagIDs)274);
 				if (orientationLeaf != null)
@@ -1248,12 +1248,12 @@ namespace A
 					if (node is ImageGear.Core.ImGearMetadataTree)
 					{
 						ImageGear.Core.ImGearMetadataTree rawTree = (ImageGear.Core.ImGearMetadataTree)node;
-						ImageGear.Core.ImGearMetadataLeaf leaf = ANB.CX(rawTree, 0x111);
+						ImageGear.Core.ImGearMetadataLeaf leaf = CameraRawCodec.CX(rawTree, 0x111);
 						if (leaf != null)
 						{
 							this.LE = GTB.FAB(leaf.Data);
 						}
-						leaf = ANB.CX(rawTree, 0xc640);
+						leaf = CameraRawCodec.CX(rawTree, 0xc640);
 						if (leaf != null)
 						{
 							int[] values = GTB.HAB(leaf.Data);
@@ -1262,7 +1262,7 @@ namespace A
 								this.OG = new RawCanon.LQB(values[0], values[1], values[2]);
 							}
 						}
-						leaf = ANB.CX(rawTree, 0x123);
+						leaf = CameraRawCodec.CX(rawTree, 0x123);
 						if (leaf != null)
 						{
 							if (leaf.Data is short[])
@@ -1279,11 +1279,11 @@ namespace A
 			}
 			public void TN()
 			{
-				if (this.TE.C != ANB.CameraModelIDs.CANON_EOS_1D)
+				if (this.TE.C != CameraRawCodec.CameraModelIDs.CANON_EOS_1D)
 				{
-					if (this.TE.C != ANB.CameraModelIDs.CANON_EOS_1DS)
+					if (this.TE.C != CameraRawCodec.CameraModelIDs.CANON_EOS_1DS)
 					{
-						if (this.TE.C != ANB.CameraModelIDs.CANON_EOS_D2000C)
+						if (this.TE.C != CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C)
 						{
 							this.RE = new ImGearRectangle(
 								new ImGearPoint(
@@ -1300,9 +1300,9 @@ namespace A
 			{
 				this.ReadCameraInfo(A);
 				this.ReadMakerNotes(A);
-				if ((this.TE.C == ANB.CameraModelIDs.CANON_EOS_1D) || (this.TE.C == ANB.CameraModelIDs.CANON_EOS_1DS))
+				if ((this.TE.C == CameraRawCodec.CameraModelIDs.CANON_EOS_1D) || (this.TE.C == CameraRawCodec.CameraModelIDs.CANON_EOS_1DS))
 				{
-					this.PE = ANB.VMB.XM(this.TE);
+					this.PE = CameraRawCodec.VMB.XM(this.TE);
 					this.PE = (double[])global::A.BN.K(this.PE, 3);
 				}
 				else
@@ -1367,7 +1367,7 @@ namespace A
 
 			public HY ZE;
 			public KY AF;
-			public ANB.CameraModelIDs UG;
+			public CameraRawCodec.CameraModelIDs UG;
 			public KY DF;
 			public HY CF;
 			public long VG;
@@ -1379,11 +1379,11 @@ namespace A
 				long position = A.SB(0L, 0);
 				RawCanon.MQB info = (RawCanon.MQB)filter.OO(A, 0, true, filter.MO(), new DY(), new ImGearLoadOptions());
 				this.UG = info.TE.C;
-				if (this.UG != ANB.CameraModelIDs.CANON_EOS_1D)
+				if (this.UG != CameraRawCodec.CameraModelIDs.CANON_EOS_1D)
 				{
-					if (this.UG != ANB.CameraModelIDs.CANON_EOS_1DS)
+					if (this.UG != CameraRawCodec.CameraModelIDs.CANON_EOS_1DS)
 					{
-						if (this.UG != ANB.CameraModelIDs.CANON_EOS_D2000C)
+						if (this.UG != CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C)
 						{
 							this.ReadRawImage(A);
 							return;
@@ -1402,7 +1402,7 @@ namespace A
 				if (node != null)
 				{
 					ImageGear.Core.ImGearMetadataTree directoryTree = (ImageGear.Core.ImGearMetadataTree)node;
-					ImageGear.Core.ImGearMetadataLeaf leaf = ANB.CX(directoryTree, 0x201);
+					ImageGear.Core.ImGearMetadataLeaf leaf = CameraRawCodec.CX(directoryTree, 0x201);
 					if (leaf != null)
 					{
 						this.VG = GTB.FAB(leaf.Data);

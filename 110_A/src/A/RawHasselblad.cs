@@ -7,7 +7,7 @@ using ImageGear.Formats;
 namespace A
 {
 	/// <exclude/>
-	internal class RawHasselblad : ANB
+	internal class RawHasselblad : CameraRawCodec
 	{
 		// Tags used by this format
 		private const int PreviewImageStartTag = 46275; // PREVIEW_IMAGE_START tag
@@ -18,16 +18,16 @@ namespace A
 		private const String HasselbladMake = "Hasselblad";
 
 		// Camera ImageInfo name to ID translation
-		private ANB.TMB[] CameraModels = new ANB.TMB[]
+		private CameraRawCodec.TMB[] CameraModels = new CameraRawCodec.TMB[]
 			{
-				new ANB.TMB(XRB.B(1050), String.Empty,
-					ANB.CameraModelIDs.HASSELBLAD_CFV, 0, ANB.MMB.D, 0, 0, 0, 0, 0, 0, 0, 0, 32767,
+				new CameraRawCodec.TMB(XRB.B(1050), String.Empty,
+					CameraRawCodec.CameraModelIDs.HASSELBLAD_CFV, 0, CameraRawCodec.MMB.D, 0, 0, 0, 0, 0, 0, 0, 0, 32767,
 					-0.25),
-				new ANB.TMB(XRB.B(1057), String.Empty,
-					ANB.CameraModelIDs.HASSELBLAD_H3D, 0, ANB.MMB.B, 5444, 7248, 0, 0, 4, 7, 0, 0,
+				new CameraRawCodec.TMB(XRB.B(1057), String.Empty,
+					CameraRawCodec.CameraModelIDs.HASSELBLAD_H3D, 0, CameraRawCodec.MMB.B, 5444, 7248, 0, 0, 4, 7, 0, 0,
 					32000, -0.25),
-				new ANB.TMB(XRB.B(1064), String.Empty,
-					ANB.CameraModelIDs.HASSELBLAD_H4D, 0, ANB.MMB.B, 5502, 7328, 0, 0, 4, 41, 0, 0,
+				new CameraRawCodec.TMB(XRB.B(1064), String.Empty,
+					CameraRawCodec.CameraModelIDs.HASSELBLAD_H4D, 0, CameraRawCodec.MMB.B, 5502, 7328, 0, 0, 4, 41, 0, 0,
 					32000, -0.25
 				),
 			};
@@ -144,7 +144,7 @@ namespace A
 						head.Child = (ImGearMetadataNode)tiffImage.WL.Clone();
 
 						B.A = head;
-						ANB.EX(A, B, 0);
+						CameraRawCodec.EX(A, B, 0);
 
 						return IsSupported(tiffImage.WL);
 					}
@@ -156,7 +156,7 @@ namespace A
 		private bool IsSupported(ImGearMetadataTree A)
 		{
 			byte[] B;
-			return GetCameraModel(ref A, out B).C != ANB.CameraModelIDs.UNKNOWN;
+			return GetCameraModel(ref A, out B).C != CameraRawCodec.CameraModelIDs.UNKNOWN;
 		}
 
 		/// <summary>
@@ -164,23 +164,23 @@ namespace A
 		/// replaced by that tree, and the caller's reference changes too. B receives the preview
 		/// bytes only when the MOV template tag is present.
 		/// </summary>
-		private ANB.TMB GetCameraModel(ref ImGearMetadataTree A, out byte[] B)
+		private CameraRawCodec.TMB GetCameraModel(ref ImGearMetadataTree A, out byte[] B)
 		{
 			B = null;
 			String model = String.Empty;
-			ANB.UMB table = new ANB.UMB(CameraModels);
+			CameraRawCodec.UMB table = new CameraRawCodec.UMB(CameraModels);
 			
 			ImGearMetadataLeaf leaf;
-			leaf = ANB.CX(A, MovImageTemplateTag); // MOV_IMAGE_TEMPLATE
+			leaf = CameraRawCodec.CX(A, MovImageTemplateTag); // MOV_IMAGE_TEMPLATE
 
 			if (leaf != null)
 			{
-				leaf = ANB.CX(A, PreviewImageStartTag); // PREVIEW_IMAGE_START
+				leaf = CameraRawCodec.CX(A, PreviewImageStartTag); // PREVIEW_IMAGE_START
 				if (leaf != null && (leaf.Data is byte[]))
 					B = (byte[])leaf.Data;
 			}
 
-			leaf = ANB.CX(A, MakerNotesTag); // MAKER_NOTES
+			leaf = CameraRawCodec.CX(A, MakerNotesTag); // MAKER_NOTES
 			if (leaf != null && leaf.Data is byte[])
 			{
 				GTB tiffFilter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
@@ -194,11 +194,11 @@ namespace A
 				}
 			}
 
-			ImGearMetadataTree imageInfo = ANB.DX(A);
+			ImGearMetadataTree imageInfo = CameraRawCodec.DX(A);
 
 			if (imageInfo != null)
 			{
-				leaf = ANB.CX(imageInfo, 21); // IMAGEINFO_MODEL
+				leaf = CameraRawCodec.CX(imageInfo, 21); // IMAGEINFO_MODEL
 				if (leaf != null)
 				{
 					if (leaf.Data is String)
@@ -215,7 +215,7 @@ namespace A
 			if (model.Length > XRB.B(1029).Length + 1)
 				model = model.Remove(0, XRB.B(1029).Length + 1);
 
-			ANB.TMB entry = table.C(model);
+			CameraRawCodec.TMB entry = table.C(model);
 			return entry;
 		}
 		#endregion
@@ -321,28 +321,28 @@ namespace A
 			public void LoadMetadata(ImGearMetadataTree A)
 			{
 				//Call Meta Data
-				ANB.GX(this, A);
+				CameraRawCodec.GX(this, A);
 
 				// Extract the raw image directory.
 				ImGearMetadataTree rawIfd = A.Children.M(ImGearTIFTagIDs.SUB_IFDS);
 
-				ImGearMetadataLeaf leaf = ANB.CX(rawIfd, 256); // ImageWidth
+				ImGearMetadataLeaf leaf = CameraRawCodec.CX(rawIfd, 256); // ImageWidth
 				if (leaf != null)
 					GE = GTB.FAB(leaf.Data);
 
-				leaf = ANB.CX(rawIfd, 257); // ImageLength
+				leaf = CameraRawCodec.CX(rawIfd, 257); // ImageLength
 				if (leaf != null)
 					FE = GTB.FAB(leaf.Data);
 
-				leaf = ANB.CX(rawIfd, 258); // BitsPerSample
+				leaf = CameraRawCodec.CX(rawIfd, 258); // BitsPerSample
 				if (leaf != null)
 					JE = GTB.FAB(leaf.Data);
 
-				leaf = ANB.CX(rawIfd, 277); // SamplesPerPixel
+				leaf = CameraRawCodec.CX(rawIfd, 277); // SamplesPerPixel
 				if (leaf != null)
 					KE = GTB.FAB(leaf.Data);
 
-				leaf = ANB.CX(rawIfd, 273); // StripOffsets
+				leaf = CameraRawCodec.CX(rawIfd, 273); // StripOffsets
 				if (leaf != null)
 					LE = GTB.FAB(leaf.Data);
 
@@ -354,7 +354,7 @@ namespace A
 				// White balance multipliers are the reciprocals of AsShotNeutral, so a neutral of
 				// 0.5 becomes a multiplier of 2.0. With fewer than three values the multipliers
 				// stay at 1.0.
-				leaf = ANB.CX(A, 50728); // AsShotNeutral
+				leaf = CameraRawCodec.CX(A, 50728); // AsShotNeutral
 				ImGearRationalInt[] neutral = (leaf != null) ? leaf.Data as ImGearRationalInt[] : null;
 				if (neutral != null && neutral.Length >= 3)
 				{

@@ -9,7 +9,7 @@ namespace A
 	/// <summary>
 	/// Main class for PEF (Pentax Electronic File).
 	/// </summary>
-	internal class RawPentax : ANB
+	internal class RawPentax : CameraRawCodec
 	{
 		#region Constructor
 
@@ -34,12 +34,12 @@ namespace A
 		#region Camera Model ID Table
 
 		// The table that defines the mapping between the internal camera names
-		// and the ANB.CameraModelIDs enumeration.
-		private ANB.TMB[] GetCameraModels()
+		// and the CameraRawCodec.CameraModelIDs enumeration.
+		private CameraRawCodec.TMB[] GetCameraModels()
 		{
-			ANB.TMB[] result;
-			ANB.TMB[] table;
-			table = new ANB.TMB[10];
+			CameraRawCodec.TMB[] result;
+			CameraRawCodec.TMB[] table;
+			table = new CameraRawCodec.TMB[10];
 
 			table[0] = new TMB(XRB.B(1153), String.Empty,
 					CameraModelIDs.PENTAX_ISTDS, 0, MMB.D,
@@ -93,7 +93,7 @@ namespace A
 		/// in the table, and the file has photometric -32733, 12 bits per sample, 1 sample per
 		/// pixel and maker notes.
 		/// </summary>
-		private ANB.TMB GetCameraModel(ImGearMetadataTree A)
+		private CameraRawCodec.TMB GetCameraModel(ImGearMetadataTree A)
 		{
 			ImGearMetadataLeaf leaf;
 			String make = "";
@@ -102,25 +102,25 @@ namespace A
 			int bitsPerSample = 0;
 			int samplesPerPixel = 0;
 			ImGearMetadataTree makerNotes = null;
-			ANB.UMB table = new ANB.UMB(GetCameraModels());
+			CameraRawCodec.UMB table = new CameraRawCodec.UMB(GetCameraModels());
 
 			// Get Raw Make and Model
-			leaf = ANB.CX(A, 271);
+			leaf = CameraRawCodec.CX(A, 271);
 			if (leaf != null)
 			{
 				if (leaf.Data is String)
 					make = (String)leaf.Data;
 			}
-			leaf = ANB.CX(A, 272);
+			leaf = CameraRawCodec.CX(A, 272);
 			if (leaf != null && leaf.Data is String)
 				model = (String)leaf.Data;
-			leaf = ANB.CX(A, 262);
+			leaf = CameraRawCodec.CX(A, 262);
 			if (leaf != null)
 				photometric = GTB.FAB(leaf.Data);
-			leaf = ANB.CX(A, 258);
+			leaf = CameraRawCodec.CX(A, 258);
 			if (leaf != null)
 				bitsPerSample = GTB.FAB(leaf.Data);
-			leaf = ANB.CX(A, 277);
+			leaf = CameraRawCodec.CX(A, 277);
 			if (leaf != null)
 				samplesPerPixel = GTB.FAB(leaf.Data);
 
@@ -138,7 +138,7 @@ namespace A
 				return UMB.B;
 
 			TMB entry = table.C(model);
-			makerNotes = ANB.DX(A);
+			makerNotes = CameraRawCodec.DX(A);
 
 			if (entry.C != 0 && photometric == -32733
 				&& bitsPerSample == 12 && samplesPerPixel == 1 && makerNotes != null)
@@ -230,7 +230,7 @@ namespace A
 			}
 
 			// Get Tiff Meta Data.
-			ImGearMetadataTree metadata = ANB.FX(A, ref B);
+			ImGearMetadataTree metadata = CameraRawCodec.FX(A, ref B);
 
 			return (metadata != null) ? IsSupported(metadata) : false;
 		}
@@ -366,15 +366,15 @@ namespace A
 			/// </summary>
 			private void LoadMakerNotes(ImGearMetadataTree A)
 			{
-				ImGearMetadataTree makerNotes = ANB.DX(A);
+				ImGearMetadataTree makerNotes = CameraRawCodec.DX(A);
 
 				if (makerNotes != null)
 				{
-					ImGearMetadataLeaf leaf = ANB.CX(makerNotes, 512);
+					ImGearMetadataLeaf leaf = CameraRawCodec.CX(makerNotes, 512);
 					if (leaf != null)
 						QE = GTB.HAB(leaf.Data);
 
-					leaf = ANB.CX(makerNotes, 513);
+					leaf = CameraRawCodec.CX(makerNotes, 513);
 
 					if (leaf != null)
 					{
@@ -392,13 +392,13 @@ namespace A
 
 			private void LoadImageInfo(ImGearMetadataTree A)
 			{
-				ANB.GX(this, A);
+				CameraRawCodec.GX(this, A);
 
-				ImGearMetadataLeaf leaf = ANB.CX(A, 256);
+				ImGearMetadataLeaf leaf = CameraRawCodec.CX(A, 256);
 				if (leaf != null)
 					GE = GTB.FAB(leaf.Data);
 
-				leaf = ANB.CX(A, 257);
+				leaf = CameraRawCodec.CX(A, 257);
 				if (leaf != null)
 					FE = GTB.FAB(leaf.Data);
 
@@ -481,7 +481,7 @@ namespace A
 
 				// Get preview image raw offset.
 				ImGearMetadataTree metadata = (ImGearMetadataTree)tiffImage.WL.Clone();
-				ImGearMetadataLeaf offsetLeaf = ANB.CX(metadata, 513);
+				ImGearMetadataLeaf offsetLeaf = CameraRawCodec.CX(metadata, 513);
 
 				if (offsetLeaf != null)
 					PreviewOffset = GTB.FAB(offsetLeaf.Data);

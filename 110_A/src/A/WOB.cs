@@ -4,11 +4,11 @@ namespace A
     {
         private FH stream;
         private ImageGear.Core.ImGearRasterPage page;
-        private ANB.VMB rawInfo;
+        private CameraRawCodec.VMB rawInfo;
         public delegate void NOB();
         public WOB.NOB D;
 
-        public WOB(FH stream, ANB.VMB info, ImageGear.Core.ImGearRasterPage page)
+        public WOB(FH stream, CameraRawCodec.VMB info, ImageGear.Core.ImGearRasterPage page)
         {
             this.stream = stream;
             this.rawInfo = info;
@@ -16,7 +16,7 @@ namespace A
             this.SelectLoader();
         }
 
-        private ANB.CameraModelIDs ModelId
+        private CameraRawCodec.CameraModelIDs ModelId
         {
             get
             {
@@ -24,7 +24,7 @@ namespace A
             }
         }
 
-        private ANB.VMB Info
+        private CameraRawCodec.VMB Info
         {
             get
             {
@@ -633,12 +633,12 @@ namespace A
         private bool IsSplitNikonRaw()
         {
             LNB.JNB nikon = (LNB.JNB)Info;
-            if (nikon.GF != ANB.LMB.D)
+            if (nikon.GF != CameraRawCodec.LMB.D)
             {
                 return false;
             }
 
-            if (Info.TE.C != ANB.CameraModelIDs.NIKON_D100)
+            if (Info.TE.C != CameraRawCodec.CameraModelIDs.NIKON_D100)
             {
                 return true;
             }
@@ -657,7 +657,7 @@ namespace A
             int row = 0;
             int col = 0;
             XY byteOrder = XY.A;
-            if (fuji.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S2PRO)
+            if (fuji.TE.C == CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S2PRO)
             {
                 byteOrder = XY.B;
             }
@@ -690,7 +690,7 @@ namespace A
                 }
             }
 
-            if (fuji.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S2PRO)
+            if (fuji.TE.C == CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S2PRO)
             {
                 ImageGear.Processing.ImGearProcessing.Rotate((ImageGear.Core.ImGearPage)Page, 90d, ImageGear.Processing.ImGearRotationModes.EXPAND, null);
             }
@@ -874,12 +874,12 @@ namespace A
 
         private void SelectLoader()
         {
-            ANB.CameraModelIDs model = Info.TE.C;
+            CameraRawCodec.CameraModelIDs model = Info.TE.C;
             switch (model)
             {
-            case ANB.CameraModelIDs.HASSELBLAD_CFV:
-            case ANB.CameraModelIDs.HASSELBLAD_H3D:
-            case ANB.CameraModelIDs.HASSELBLAD_H4D:
+            case CameraRawCodec.CameraModelIDs.HASSELBLAD_CFV:
+            case CameraRawCodec.CameraModelIDs.HASSELBLAD_H3D:
+            case CameraRawCodec.CameraModelIDs.HASSELBLAD_H4D:
                 if (((RawHasselblad.RawImage)Info).PreviewData != null)
                 {
                     D = new WOB.NOB(EB);
@@ -890,31 +890,31 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.OLYMPUS_C5050Z:
-            case ANB.CameraModelIDs.OLYMPUS_C740UZ:
-            case ANB.CameraModelIDs.OLYMPUS_C770UZ:
-            case ANB.CameraModelIDs.OLYMPUS_C5060WZ:
-            case ANB.CameraModelIDs.OLYMPUS_C8080WZ:
-            case ANB.CameraModelIDs.OLYMPUS_C7070WZ:
-            case ANB.CameraModelIDs.OLYMPUS_C70Z_C7000Z:
-            case ANB.CameraModelIDs.OLYMPUS_SP350:
-            case ANB.CameraModelIDs.OLYMPUS_SP500UZ:
-            case ANB.CameraModelIDs.OLYMPUS_SP510UZ:
-            case ANB.CameraModelIDs.OLYMPUS_SP550UZ:
-            case ANB.CameraModelIDs.OLYMPUS_SP560UZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C5050Z:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C740UZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C770UZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C5060WZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C8080WZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C7070WZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_C70Z_C7000Z:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_SP350:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_SP500UZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_SP510UZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_SP550UZ:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_SP560UZ:
                 D = new WOB.NOB(GB);
                 return;
-            case ANB.CameraModelIDs.OLYMPUS_E1:
-            case ANB.CameraModelIDs.OLYMPUS_E10:
-            case ANB.CameraModelIDs.OLYMPUS_E20:
-            case ANB.CameraModelIDs.OLYMPUS_E400:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E1:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E10:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E20:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E400:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.OLYMPUS_E500:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E500:
                 D = new WOB.NOB(X);
                 return;
-            case ANB.CameraModelIDs.OLYMPUS_E300:
-            case ANB.CameraModelIDs.OLYMPUS_E330:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E300:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E330:
                 if (((PNB.MNB)Info).MN)
                 {
                     D = new WOB.NOB(Y);
@@ -925,42 +925,42 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.OLYMPUS_E420:
-            case ANB.CameraModelIDs.OLYMPUS_E450:
-            case ANB.CameraModelIDs.OLYMPUS_E520:
-            case ANB.CameraModelIDs.OLYMPUS_EP1:
-            case ANB.CameraModelIDs.OLYMPUS_EPL1:
-            case ANB.CameraModelIDs.OLYMPUS_E3:
-            case ANB.CameraModelIDs.OLYMPUS_E410:
-            case ANB.CameraModelIDs.OLYMPUS_E510:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E420:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E450:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E520:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_EP1:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_EPL1:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E3:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E410:
+            case CameraRawCodec.CameraModelIDs.OLYMPUS_E510:
                 D = new WOB.NOB(V);
                 return;
-            case ANB.CameraModelIDs.PENTAX_ISTD:
+            case CameraRawCodec.CameraModelIDs.PENTAX_ISTD:
                 D = new WOB.NOB(U);
                 return;
-            case ANB.CameraModelIDs.PENTAX_ISTDS:
-            case ANB.CameraModelIDs.PENTAX_ISTDS2:
-            case ANB.CameraModelIDs.PENTAX_ISTDL2:
-            case ANB.CameraModelIDs.PENTAX_K100D:
-            case ANB.CameraModelIDs.PENTAX_K110D:
-            case ANB.CameraModelIDs.SAMSUNG_GX1S:
-            case ANB.CameraModelIDs.PENTAX_ISTDL:
+            case CameraRawCodec.CameraModelIDs.PENTAX_ISTDS:
+            case CameraRawCodec.CameraModelIDs.PENTAX_ISTDS2:
+            case CameraRawCodec.CameraModelIDs.PENTAX_ISTDL2:
+            case CameraRawCodec.CameraModelIDs.PENTAX_K100D:
+            case CameraRawCodec.CameraModelIDs.PENTAX_K110D:
+            case CameraRawCodec.CameraModelIDs.SAMSUNG_GX1S:
+            case CameraRawCodec.CameraModelIDs.PENTAX_ISTDL:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.PENTAX_K10D:
+            case CameraRawCodec.CameraModelIDs.PENTAX_K10D:
                 D = new WOB.NOB(J);
                 return;
-            case ANB.CameraModelIDs.KODAK_DCS760M:
-            case ANB.CameraModelIDs.KODAK_P850:
-            case ANB.CameraModelIDs.KODAK_P880:
-            case ANB.CameraModelIDs.KODAK_DCS760C:
-            case ANB.CameraModelIDs.KODAK_DCS_Pro_14n:
-            case ANB.CameraModelIDs.KODAK_DCS_Pro_14nx:
-            case ANB.CameraModelIDs.KODAK_DCS_Pro_SLRc:
-            case ANB.CameraModelIDs.KODAK_DCS_Pro_SLRn:
-            case ANB.CameraModelIDs.KODAK_DCS720X:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS760M:
+            case CameraRawCodec.CameraModelIDs.KODAK_P850:
+            case CameraRawCodec.CameraModelIDs.KODAK_P880:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS760C:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_14n:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_14nx:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_SLRc:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_SLRn:
+            case CameraRawCodec.CameraModelIDs.KODAK_DCS720X:
                 XPB.VPB kodak = (XPB.VPB)Info;
-                if (kodak.GF == ANB.LMB.B)
+                if (kodak.GF == CameraRawCodec.LMB.B)
                 {
                     if (kodak.GN)
                     {
@@ -981,33 +981,33 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.NIKON_D1:
-            case ANB.CameraModelIDs.NIKON_D1H:
-            case ANB.CameraModelIDs.NIKON_D1X:
-            case ANB.CameraModelIDs.NIKON_D100:
-            case ANB.CameraModelIDs.NIKON_D2H:
-            case ANB.CameraModelIDs.NIKON_D200:
-            case ANB.CameraModelIDs.NIKON_E5000:
-            case ANB.CameraModelIDs.NIKON_E5400:
-            case ANB.CameraModelIDs.NIKON_E5700:
-            case ANB.CameraModelIDs.NIKON_E8700:
-            case ANB.CameraModelIDs.NIKON_E8800:
-            case ANB.CameraModelIDs.NIKON_D40:
-            case ANB.CameraModelIDs.NIKON_D40X:
-            case ANB.CameraModelIDs.NIKON_D50:
-            case ANB.CameraModelIDs.NIKON_D70:
-            case ANB.CameraModelIDs.NIKON_D80:
-            case ANB.CameraModelIDs.NIKON_D3:
-            case ANB.CameraModelIDs.NIKON_D300:
-            case ANB.CameraModelIDs.NIKON_D2X:
-            case ANB.CameraModelIDs.NIKON_E8400:
-            case ANB.CameraModelIDs.NIKON_D60:
-            case ANB.CameraModelIDs.NIKON_D3X:
-            case ANB.CameraModelIDs.NIKON_D300S:
-            case ANB.CameraModelIDs.NIKON_D90:
-            case ANB.CameraModelIDs.NIKON_D700:
-            case ANB.CameraModelIDs.NIKON_D3000:
-            case ANB.CameraModelIDs.NIKON_D5000:
+            case CameraRawCodec.CameraModelIDs.NIKON_D1:
+            case CameraRawCodec.CameraModelIDs.NIKON_D1H:
+            case CameraRawCodec.CameraModelIDs.NIKON_D1X:
+            case CameraRawCodec.CameraModelIDs.NIKON_D100:
+            case CameraRawCodec.CameraModelIDs.NIKON_D2H:
+            case CameraRawCodec.CameraModelIDs.NIKON_D200:
+            case CameraRawCodec.CameraModelIDs.NIKON_E5000:
+            case CameraRawCodec.CameraModelIDs.NIKON_E5400:
+            case CameraRawCodec.CameraModelIDs.NIKON_E5700:
+            case CameraRawCodec.CameraModelIDs.NIKON_E8700:
+            case CameraRawCodec.CameraModelIDs.NIKON_E8800:
+            case CameraRawCodec.CameraModelIDs.NIKON_D40:
+            case CameraRawCodec.CameraModelIDs.NIKON_D40X:
+            case CameraRawCodec.CameraModelIDs.NIKON_D50:
+            case CameraRawCodec.CameraModelIDs.NIKON_D70:
+            case CameraRawCodec.CameraModelIDs.NIKON_D80:
+            case CameraRawCodec.CameraModelIDs.NIKON_D3:
+            case CameraRawCodec.CameraModelIDs.NIKON_D300:
+            case CameraRawCodec.CameraModelIDs.NIKON_D2X:
+            case CameraRawCodec.CameraModelIDs.NIKON_E8400:
+            case CameraRawCodec.CameraModelIDs.NIKON_D60:
+            case CameraRawCodec.CameraModelIDs.NIKON_D3X:
+            case CameraRawCodec.CameraModelIDs.NIKON_D300S:
+            case CameraRawCodec.CameraModelIDs.NIKON_D90:
+            case CameraRawCodec.CameraModelIDs.NIKON_D700:
+            case CameraRawCodec.CameraModelIDs.NIKON_D3000:
+            case CameraRawCodec.CameraModelIDs.NIKON_D5000:
                 if (((LNB.JNB)Info).GN)
                 {
                     D = new WOB.NOB(BB);
@@ -1022,97 +1022,97 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_A1:
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_A2:
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_5D:
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_7D_or_ALPHA:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_A1:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_A2:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_5D:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7D_or_ALPHA:
                 D = new WOB.NOB(GB);
                 return;
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_5:
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_7:
-            case ANB.CameraModelIDs.MINOLTA_DIMAGE_7Hi:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_5:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7:
+            case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7Hi:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.SONY_DSC_F828:
-            case ANB.CameraModelIDs.SONY_DSC_V3:
+            case CameraRawCodec.CameraModelIDs.SONY_DSC_F828:
+            case CameraRawCodec.CameraModelIDs.SONY_DSC_V3:
                 D = new WOB.NOB(K);
                 return;
-            case ANB.CameraModelIDs.SONY_DSC_R1:
+            case CameraRawCodec.CameraModelIDs.SONY_DSC_R1:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.SONY_DSLR_A100:
-            case ANB.CameraModelIDs.SONY_DSLR_A200:
-            case ANB.CameraModelIDs.SONY_DSLR_A230:
-            case ANB.CameraModelIDs.SONY_DSLR_A300:
-            case ANB.CameraModelIDs.SONY_DSLR_A330:
-            case ANB.CameraModelIDs.SONY_DSLR_A350:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A100:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A200:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A230:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A300:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A330:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A350:
                 D = new WOB.NOB(AB);
                 return;
-            case ANB.CameraModelIDs.SONY_DSLR_A550:
-            case ANB.CameraModelIDs.SONY_DSLR_A900:
-            case ANB.CameraModelIDs.SONY_NEX_3:
-            case ANB.CameraModelIDs.SONY_NEX_5:
-            case ANB.CameraModelIDs.SONY_DSLR_A700:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A550:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A900:
+            case CameraRawCodec.CameraModelIDs.SONY_NEX_3:
+            case CameraRawCodec.CameraModelIDs.SONY_NEX_5:
+            case CameraRawCodec.CameraModelIDs.SONY_DSLR_A700:
                 D = new WOB.NOB(Z);
                 return;
-            case ANB.CameraModelIDs.FUJI_FINEPIX_F700:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_F710:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_E550:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_E900:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S2PRO:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S20PRO:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S3PRO:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S5PRO:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S5000:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S5200:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S5600:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S6000fd:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S6500fd:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S7000:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S9000:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S9100:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S9500:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S9600:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S100FS:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_F700:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_F710:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_E550:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_E900:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S2PRO:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S20PRO:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S3PRO:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5PRO:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5000:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5200:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5600:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S6000fd:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S6500fd:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S7000:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S9000:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S9100:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S9500:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S9600:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S100FS:
                 D = new WOB.NOB(MB);
                 return;
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S200EXR:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S200EXR:
                 D = new WOB.NOB(DB);
                 return;
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S5100:
-            case ANB.CameraModelIDs.FUJI_FINEPIX_S5500:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5100:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5500:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.FUJI_FINEPIX_HS10HS11:
+            case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_HS10HS11:
                 D = new WOB.NOB(GB);
                 return;
-            case ANB.CameraModelIDs.CANON_EOS_1D:
-            case ANB.CameraModelIDs.CANON_EOS_1DS:
-            case ANB.CameraModelIDs.CANON_EOS_D2000C:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DS:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_D2000C:
                 D = new WOB.NOB(L);
                 return;
-            case ANB.CameraModelIDs.CANON_EOS_1DMarkII:
-            case ANB.CameraModelIDs.CANON_EOS_20D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkII:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_20D:
                 D = new WOB.NOB(O);
                 return;
-            case ANB.CameraModelIDs.CANON_EOS_1DMarkIV:
-            case ANB.CameraModelIDs.CANON_EOS_1DsMarkII:
-            case ANB.CameraModelIDs.CANON_EOS_7D:
-            case ANB.CameraModelIDs.CANON_EOS_5DMarkII:
-            case ANB.CameraModelIDs.CANON_EOS_50D:
-            case ANB.CameraModelIDs.CANON_EOS_550D:
-            case ANB.CameraModelIDs.CANON_EOS_1DsMarkIII:
-            case ANB.CameraModelIDs.CANON_EOS_40D:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G9:
-            case ANB.CameraModelIDs.CANON_EOS_450D:
-            case ANB.CameraModelIDs.CANON_EOS_500D:
-            case ANB.CameraModelIDs.CANON_EOS_1000D:
-            case ANB.CameraModelIDs.CANON_EOS_K215:
-            case ANB.CameraModelIDs.CANON_EOS_K236:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G10:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G11:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S90:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_SX1_IS:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIV:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DsMarkII:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_7D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_5DMarkII:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_50D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_550D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DsMarkIII:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_40D:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G9:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_450D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_500D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1000D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_K215:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_K236:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G10:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G11:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S90:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_SX1_IS:
                 if (((RawCanon.MQB)Info).QG)
                 {
                     D = new WOB.NOB(N);
@@ -1123,17 +1123,17 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.CANON_EOS_1DX:
-            case ANB.CameraModelIDs.CANON_EOS_5D:
-            case ANB.CameraModelIDs.CANON_EOS_30D:
-            case ANB.CameraModelIDs.CANON_EOS_350D_DIGITAL:
-            case ANB.CameraModelIDs.CANON_EOS_KISS_DIGITAL_N:
-            case ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT:
-            case ANB.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi:
-            case ANB.CameraModelIDs.CANON_EOS_1DMarkIIN:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DX:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_5D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_30D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_350D_DIGITAL:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_KISS_DIGITAL_N:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XT:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_DIGITAL_REBEL_XTi:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIIN:
                 D = new WOB.NOB(P);
                 return;
-            case ANB.CameraModelIDs.CANON_EOS_1DMarkIII:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_1DMarkIII:
                 if (((RawCanon.MQB)Info).QG)
                 {
                     D = new WOB.NOB(N);
@@ -1144,102 +1144,102 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.CANON_EOS_10D:
-            case ANB.CameraModelIDs.CANON_EOS_D30:
-            case ANB.CameraModelIDs.CANON_EOS_D60:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G1:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G2:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G3:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G5:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_G6:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_PRO1:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_PRO90IS:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S30:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S40:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S45:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S50:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S60:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S70:
-            case ANB.CameraModelIDs.CANON_EOS_300D_DIGITAL:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_10D:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_D30:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_D60:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G1:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G2:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G3:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G5:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_G6:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_PRO1:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_PRO90IS:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S30:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S40:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S45:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S50:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S60:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S70:
+            case CameraRawCodec.CameraModelIDs.CANON_EOS_300D_DIGITAL:
                 D = new WOB.NOB(LoadBlockHuffman);
                 return;
-            case ANB.CameraModelIDs.CANON_POWERSHOT_600:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_600:
                 D = new WOB.NOB(OB);
                 return;
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A5:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_PRO70:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A50:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A5Zoom:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A5:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_PRO70:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A50:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A5Zoom:
                 D = new WOB.NOB(RB);
                 return;
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A460:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A610:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A620:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A630:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A640:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A720:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S2_IS:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_S3_IS:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A460:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A610:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A620:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A630:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A640:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A720:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S2_IS:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_S3_IS:
                 D = new WOB.NOB(QB);
                 return;
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A470:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A530:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_A650:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_SD300:
-            case ANB.CameraModelIDs.CANON_POWERSHOT_SX110IS:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A470:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A530:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_A650:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_SD300:
+            case CameraRawCodec.CameraModelIDs.CANON_POWERSHOT_SX110IS:
                 D = new WOB.NOB(PB);
                 return;
-            case ANB.CameraModelIDs.LEICA_DIGILUX2:
+            case CameraRawCodec.CameraModelIDs.LEICA_DIGILUX2:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ30:
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ50:
-            case ANB.CameraModelIDs.PANASONIC_DMC_L1:
-            case ANB.CameraModelIDs.PANASONIC_DMC_LX1:
-            case ANB.CameraModelIDs.PANASONIC_DMC_LX2:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ30:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ50:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_L1:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_LX1:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_LX2:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ18:
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ8:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ18:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ8:
                 D = new WOB.NOB(X);
                 return;
-            case ANB.CameraModelIDs.PANASONIC_DMC_L10:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_L10:
                 D = new WOB.NOB(W);
                 return;
-            case ANB.CameraModelIDs.PANASONIC_DMC_FX150:
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ28:
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ35:
-            case ANB.CameraModelIDs.PANASONIC_DMC_FZ38:
-            case ANB.CameraModelIDs.PANASONIC_DMC_G1:
-            case ANB.CameraModelIDs.PANASONIC_DMC_GH1:
-            case ANB.CameraModelIDs.PANASONIC_DMC_G2:
-            case ANB.CameraModelIDs.PANASONIC_DMC_LX3:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FX150:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ28:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ35:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ38:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_G1:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_GH1:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_G2:
+            case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_LX3:
                 D = new WOB.NOB(HB);
                 return;
-            case ANB.CameraModelIDs.LEAF_DCB2:
-            case ANB.CameraModelIDs.LEAF_3024x1944:
-            case ANB.CameraModelIDs.LEAF_VOLARE:
-            case ANB.CameraModelIDs.LEAF_CANTARE:
+            case CameraRawCodec.CameraModelIDs.LEAF_DCB2:
+            case CameraRawCodec.CameraModelIDs.LEAF_3024x1944:
+            case CameraRawCodec.CameraModelIDs.LEAF_VOLARE:
+            case CameraRawCodec.CameraModelIDs.LEAF_CANTARE:
                 D = new WOB.NOB(CB);
                 return;
-            case ANB.CameraModelIDs.LEAF_CATCHLIGHT:
+            case CameraRawCodec.CameraModelIDs.LEAF_CATCHLIGHT:
                 D = new WOB.NOB(EB);
                 return;
-            case ANB.CameraModelIDs.LEAF_VALEO6:
-            case ANB.CameraModelIDs.LEAF_VALEO11:
-            case ANB.CameraModelIDs.LEAF_VALEO22:
-            case ANB.CameraModelIDs.LEAF_VALEO17:
-            case ANB.CameraModelIDs.LEAF_CMOST:
+            case CameraRawCodec.CameraModelIDs.LEAF_VALEO6:
+            case CameraRawCodec.CameraModelIDs.LEAF_VALEO11:
+            case CameraRawCodec.CameraModelIDs.LEAF_VALEO22:
+            case CameraRawCodec.CameraModelIDs.LEAF_VALEO17:
+            case CameraRawCodec.CameraModelIDs.LEAF_CMOST:
                 D = new WOB.NOB(Y);
                 return;
-            case ANB.CameraModelIDs.LEAF_APTUS_17:
-            case ANB.CameraModelIDs.LEAF_APTUS_22:
-            case ANB.CameraModelIDs.LEAF_APTUS_54S:
-            case ANB.CameraModelIDs.LEAF_APTUS_65:
-            case ANB.CameraModelIDs.LEAF_APTUS_65S:
-            case ANB.CameraModelIDs.LEAF_APTUS_75:
-            case ANB.CameraModelIDs.LEAF_APTUS_75S:
-            case ANB.CameraModelIDs.LEAF_AFI_7:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_17:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_22:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_54S:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_65:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_65S:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_75:
+            case CameraRawCodec.CameraModelIDs.LEAF_APTUS_75S:
+            case CameraRawCodec.CameraModelIDs.LEAF_AFI_7:
                 HPB.FPB leaf = (HPB.FPB)rawInfo;
                 if (leaf.GF == 0 || leaf.GF == 1)
                 {
@@ -1251,45 +1251,45 @@ namespace A
                 }
 
                 return;
-            case ANB.CameraModelIDs.MAMIYA_ZD:
+            case CameraRawCodec.CameraModelIDs.MAMIYA_ZD:
                 D = new WOB.NOB(GB);
                 return;
-            case ANB.CameraModelIDs.AVT_F_080C:
-            case ANB.CameraModelIDs.AVT_F_145C:
-            case ANB.CameraModelIDs.AVT_F_510C:
+            case CameraRawCodec.CameraModelIDs.AVT_F_080C:
+            case CameraRawCodec.CameraModelIDs.AVT_F_145C:
+            case CameraRawCodec.CameraModelIDs.AVT_F_510C:
                 D = new WOB.NOB(FB);
                 return;
-            case ANB.CameraModelIDs.AVT_F_510C_unpacked:
-            case ANB.CameraModelIDs.AVT_F_810C:
+            case CameraRawCodec.CameraModelIDs.AVT_F_510C_unpacked:
+            case CameraRawCodec.CameraModelIDs.AVT_F_810C:
                 D = new WOB.NOB(EB);
                 return;
-            case ANB.CameraModelIDs.CASIO_EX_P505:
-            case ANB.CameraModelIDs.CASIO_EX_P600:
-            case ANB.CameraModelIDs.CASIO_EX_P700:
-            case ANB.CameraModelIDs.CASIO_EX_S100:
-            case ANB.CameraModelIDs.CASIO_EX_Z50:
-            case ANB.CameraModelIDs.CASIO_EX_Z55:
-            case ANB.CameraModelIDs.CASIO_QV_R41:
-            case ANB.CameraModelIDs.CASIO_QV_R51:
+            case CameraRawCodec.CameraModelIDs.CASIO_EX_P505:
+            case CameraRawCodec.CameraModelIDs.CASIO_EX_P600:
+            case CameraRawCodec.CameraModelIDs.CASIO_EX_P700:
+            case CameraRawCodec.CameraModelIDs.CASIO_EX_S100:
+            case CameraRawCodec.CameraModelIDs.CASIO_EX_Z50:
+            case CameraRawCodec.CameraModelIDs.CASIO_EX_Z55:
+            case CameraRawCodec.CameraModelIDs.CASIO_QV_R41:
+            case CameraRawCodec.CameraModelIDs.CASIO_QV_R51:
                 D = new WOB.NOB(GB);
                 return;
-            case ANB.CameraModelIDs.CASIO_QV_4000:
+            case CameraRawCodec.CameraModelIDs.CASIO_QV_4000:
                 this.stream.FC = XY.B;
                 D = new WOB.NOB(EB);
                 return;
-            case ANB.CameraModelIDs.IMACON:
+            case CameraRawCodec.CameraModelIDs.IMACON:
                 D = new WOB.NOB(EB);
                 return;
-            case ANB.CameraModelIDs.PHASEONE_H10:
-            case ANB.CameraModelIDs.PHASEONE_H20:
-            case ANB.CameraModelIDs.PHASEONE_H25:
-            case ANB.CameraModelIDs.PHASEONE_LIGHTPHASE:
-            case ANB.CameraModelIDs.PHASEONE_P20:
-            case ANB.CameraModelIDs.PHASEONE_P25:
-            case ANB.CameraModelIDs.PHASEONE_P30:
-            case ANB.CameraModelIDs.PHASEONE_P40PLUS:
-            case ANB.CameraModelIDs.PHASEONE_P45PLUS:
-            case ANB.CameraModelIDs.PHASEONE_P65PLUS:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_H10:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_H20:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_H25:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_LIGHTPHASE:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_P20:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_P25:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_P30:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_P40PLUS:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_P45PLUS:
+            case CameraRawCodec.CameraModelIDs.PHASEONE_P65PLUS:
                 if (((KPB.IPB)Info).JC < 3)
                 {
                     D = new WOB.NOB(S);
@@ -1607,75 +1607,75 @@ namespace A
             private delegate void HeaderReader(FH Stream);
             private KY tiffFilter;
             private HY header;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
             private WOB.WNB.HeaderReader readHeader;
             private WOB.WNB.PageProcessor postProcess;
             private WOB.WNB.ByteOrderProvider byteOrder;
 
-            public WNB(ANB.VMB info)
+            public WNB(CameraRawCodec.VMB info)
             {
                 rawInfo = info;
                 this.tiffFilter = (GTB)ImageGear.Formats.ImGearFileFormats.Filters.Get(ImageGear.Formats.ImGearFormats.TIFF);
-                ANB.CameraModelIDs model = rawInfo.TE.C;
+                CameraRawCodec.CameraModelIDs model = rawInfo.TE.C;
                 switch (model)
                 {
-                case ANB.CameraModelIDs.FUJI_FINEPIX_S5100:
-                case ANB.CameraModelIDs.FUJI_FINEPIX_S5500:
+                case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5100:
+                case CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5500:
                     byteOrder = new WOB.WNB.ByteOrderProvider(this.LittleEndian);
                     readHeader = new WOB.WNB.HeaderReader(this.CreateUncompressedHeader);
                     return;
-                case ANB.CameraModelIDs.LEAF_VALEO6:
-                case ANB.CameraModelIDs.LEAF_VALEO11:
-                case ANB.CameraModelIDs.LEAF_VALEO22:
-                case ANB.CameraModelIDs.LEAF_VALEO17:
-                case ANB.CameraModelIDs.LEAF_APTUS_17:
-                case ANB.CameraModelIDs.LEAF_APTUS_22:
-                case ANB.CameraModelIDs.LEAF_APTUS_54S:
-                case ANB.CameraModelIDs.LEAF_APTUS_65:
-                case ANB.CameraModelIDs.LEAF_APTUS_65S:
-                case ANB.CameraModelIDs.LEAF_APTUS_75:
-                case ANB.CameraModelIDs.LEAF_APTUS_75S:
-                case ANB.CameraModelIDs.LEAF_AFI_7:
-                case ANB.CameraModelIDs.LEAF_CMOST:
+                case CameraRawCodec.CameraModelIDs.LEAF_VALEO6:
+                case CameraRawCodec.CameraModelIDs.LEAF_VALEO11:
+                case CameraRawCodec.CameraModelIDs.LEAF_VALEO22:
+                case CameraRawCodec.CameraModelIDs.LEAF_VALEO17:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_17:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_22:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_54S:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_65:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_65S:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_75:
+                case CameraRawCodec.CameraModelIDs.LEAF_APTUS_75S:
+                case CameraRawCodec.CameraModelIDs.LEAF_AFI_7:
+                case CameraRawCodec.CameraModelIDs.LEAF_CMOST:
                     readHeader = new WOB.WNB.HeaderReader(this.ReadLeafHeader);
                     return;
-                case ANB.CameraModelIDs.LEICA_DIGILUX2:
-                case ANB.CameraModelIDs.NIKON_D300:
-                case ANB.CameraModelIDs.PANASONIC_DMC_FZ30:
-                case ANB.CameraModelIDs.PANASONIC_DMC_FZ50:
-                case ANB.CameraModelIDs.PANASONIC_DMC_L1:
-                case ANB.CameraModelIDs.PANASONIC_DMC_LX1:
-                case ANB.CameraModelIDs.PANASONIC_DMC_LX2:
+                case CameraRawCodec.CameraModelIDs.LEICA_DIGILUX2:
+                case CameraRawCodec.CameraModelIDs.NIKON_D300:
+                case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ30:
+                case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_FZ50:
+                case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_L1:
+                case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_LX1:
+                case CameraRawCodec.CameraModelIDs.PANASONIC_DMC_LX2:
                     readHeader = new WOB.WNB.HeaderReader(this.CreateUncompressedHeader);
                     postProcess = new WOB.WNB.PageProcessor(this.ChangeDepth);
                     return;
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_5:
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_7:
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_7Hi:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_5:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7Hi:
                     readHeader = new WOB.WNB.HeaderReader(this.CreateUncompressedHeader);
                     postProcess = new WOB.WNB.PageProcessor(this.ChangeDepthScaled);
                     return;
-                case ANB.CameraModelIDs.OLYMPUS_E1:
-                case ANB.CameraModelIDs.OLYMPUS_E10:
-                case ANB.CameraModelIDs.OLYMPUS_E20:
-                case ANB.CameraModelIDs.OLYMPUS_E400:
-                case ANB.CameraModelIDs.OLYMPUS_E300:
-                case ANB.CameraModelIDs.OLYMPUS_E330:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_E1:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_E10:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_E20:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_E400:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_E300:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_E330:
                     readHeader = new WOB.WNB.HeaderReader(this.ReadTiffHeader);
                     postProcess = new WOB.WNB.PageProcessor(this.ChangeDepth);
                     return;
-                case ANB.CameraModelIDs.PENTAX_ISTD:
-                case ANB.CameraModelIDs.PENTAX_ISTDS:
-                case ANB.CameraModelIDs.PENTAX_ISTDS2:
-                case ANB.CameraModelIDs.PENTAX_ISTDL2:
-                case ANB.CameraModelIDs.PENTAX_K100D:
-                case ANB.CameraModelIDs.PENTAX_K110D:
-                case ANB.CameraModelIDs.SAMSUNG_GX1S:
-                case ANB.CameraModelIDs.PENTAX_ISTDL:
+                case CameraRawCodec.CameraModelIDs.PENTAX_ISTD:
+                case CameraRawCodec.CameraModelIDs.PENTAX_ISTDS:
+                case CameraRawCodec.CameraModelIDs.PENTAX_ISTDS2:
+                case CameraRawCodec.CameraModelIDs.PENTAX_ISTDL2:
+                case CameraRawCodec.CameraModelIDs.PENTAX_K100D:
+                case CameraRawCodec.CameraModelIDs.PENTAX_K110D:
+                case CameraRawCodec.CameraModelIDs.SAMSUNG_GX1S:
+                case CameraRawCodec.CameraModelIDs.PENTAX_ISTDL:
                     readHeader = new WOB.WNB.HeaderReader(this.ReadPentaxHeader);
                     postProcess = new WOB.WNB.PageProcessor(this.ChangeDepthScaled);
                     return;
-                case ANB.CameraModelIDs.SONY_DSC_R1:
+                case CameraRawCodec.CameraModelIDs.SONY_DSC_R1:
                     readHeader = new WOB.WNB.HeaderReader(this.CreateUncompressedHeader);
                     byteOrder = new WOB.WNB.ByteOrderProvider(this.BigEndian);
                     return;
@@ -1745,7 +1745,7 @@ namespace A
                     {
                         DY metadata = new DY { A = new ImageGear.Core.ImGearMetadataHead(ImageGear.Formats.ImGearMetadataFormats.TIFF) { Child = node } };
                         GTB.WSB tiffHeader = (GTB.WSB)this.tiffFilter.OO(stream, 0, false, ((KY)this.tiffFilter).MO(), metadata, new ImageGear.Formats.ImGearLoadOptions());
-                        if (rawInfo.TE.C == ANB.CameraModelIDs.PENTAX_ISTD)
+                        if (rawInfo.TE.C == CameraRawCodec.CameraModelIDs.PENTAX_ISTD)
                         {
                             tiffHeader.JE[0] = 16;
                         }
@@ -1775,12 +1775,12 @@ namespace A
                 offsets[0] = rawInfo.LE;
                 offsetTarget.GH = offsets;
                 tiffHeader.SH = tiffHeader.L;
-                if (rawInfo.TE.C == ANB.CameraModelIDs.MINOLTA_DIMAGE_5
-            || rawInfo.TE.C == ANB.CameraModelIDs.MINOLTA_DIMAGE_7
-            || rawInfo.TE.C == ANB.CameraModelIDs.MINOLTA_DIMAGE_7Hi
-            || rawInfo.TE.C == ANB.CameraModelIDs.SONY_DSC_R1
-            || rawInfo.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S5100
-            || rawInfo.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S5500)
+                if (rawInfo.TE.C == CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_5
+            || rawInfo.TE.C == CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7
+            || rawInfo.TE.C == CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7Hi
+            || rawInfo.TE.C == CameraRawCodec.CameraModelIDs.SONY_DSC_R1
+            || rawInfo.TE.C == CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5100
+            || rawInfo.TE.C == CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S5500)
                 {
                     tiffHeader.RH = ImageGear.Formats.ImGearPhotoInterpretations.MIN_IS_BLACK;
                 }
@@ -1819,7 +1819,7 @@ namespace A
             private SK dib;
             private HPB.FPB leaf;
 
-            public PlanarLoader(FH stream, ImageGear.Core.ImGearRasterPage page, ANB.VMB info)
+            public PlanarLoader(FH stream, ImageGear.Core.ImGearRasterPage page, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.page = page;
@@ -1835,7 +1835,7 @@ namespace A
                 int left = leaf.IE;
                 int height = leaf.DE;
                 int width = leaf.EE;
-                if (leaf.TE.E == ANB.MMB.A)
+                if (leaf.TE.E == CameraRawCodec.MMB.A)
                 {
                     target = ImageGear.Core.ImGearDIB.M(width, height, ((ImageGear.Core.ImGearDIB)dib).ColorSpace, ((ImageGear.Core.ImGearDIB)dib).ChannelDepths, true);
                 }
@@ -1885,9 +1885,9 @@ namespace A
         {
             private FH stream;
             private SK dib;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
 
-            public BlockLoader(FH stream, SK dib, ANB.VMB info)
+            public BlockLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -1897,7 +1897,7 @@ namespace A
             public void Load()
             {
                 this.stream.SB((long)rawInfo.LE, EZ.A);
-                if (rawInfo.TE.C == ANB.CameraModelIDs.FUJI_FINEPIX_S200EXR)
+                if (rawInfo.TE.C == CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_S200EXR)
                 {
                     this.stream.FC = XY.A;
                 }
@@ -1912,9 +1912,9 @@ namespace A
         {
             private FH stream;
             private SK dib;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
 
-            public UnpackedLoader(FH stream, SK dib, ANB.VMB info)
+            public UnpackedLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -1945,9 +1945,9 @@ namespace A
         {
             private FH stream;
             private SK dib;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
 
-            public EightBitLoader(FH stream, SK dib, ANB.VMB info)
+            public EightBitLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -2005,19 +2005,19 @@ namespace A
             private int rowWidth;
             private FH stream;
             private SK dib;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
             public WOB.PackedLoader.RowFinisher finishRow;
             public WOB.PackedLoader.RowPreparer prepareRow;
             public WOB.PackedLoader.RowMapper mapRow;
             public WOB.PackedLoader.BufferFilter filterBuffer;
 
-            public PackedLoader(FH stream, SK dib, ANB.VMB info)
+            public PackedLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.dib = dib;
                 this.stream = stream;
                 this.rawInfo = info;
                 int width;
-                if (this.rawInfo.TE.C != ANB.CameraModelIDs.NIKON_D100 && this.rawInfo.TE.C != ANB.CameraModelIDs.NIKON_D3)
+                if (this.rawInfo.TE.C != CameraRawCodec.CameraModelIDs.NIKON_D100 && this.rawInfo.TE.C != CameraRawCodec.CameraModelIDs.NIKON_D3)
                 {
                     width = info.EE;
                 }
@@ -2028,48 +2028,48 @@ namespace A
 
                 this.rowWidth = width;
                 this.filterBuffer = new WOB.PackedLoader.BufferFilter(this.KeepBuffer);
-                ANB.CameraModelIDs model = this.rawInfo.TE.C;
+                CameraRawCodec.CameraModelIDs model = this.rawInfo.TE.C;
                 switch (model)
                 {
-                case ANB.CameraModelIDs.KODAK_P850:
-                case ANB.CameraModelIDs.KODAK_P880:
-                case ANB.CameraModelIDs.KODAK_DCS760C:
-                case ANB.CameraModelIDs.KODAK_DCS_Pro_14n:
-                case ANB.CameraModelIDs.KODAK_DCS_Pro_14nx:
-                case ANB.CameraModelIDs.KODAK_DCS_Pro_SLRc:
-                case ANB.CameraModelIDs.KODAK_DCS_Pro_SLRn:
-                case ANB.CameraModelIDs.KODAK_DCS720X:
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_A1:
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_A2:
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_5D:
-                case ANB.CameraModelIDs.MINOLTA_DIMAGE_7D_or_ALPHA:
-                case ANB.CameraModelIDs.MAMIYA_ZD:
-                case ANB.CameraModelIDs.CASIO_EX_P505:
+                case CameraRawCodec.CameraModelIDs.KODAK_P850:
+                case CameraRawCodec.CameraModelIDs.KODAK_P880:
+                case CameraRawCodec.CameraModelIDs.KODAK_DCS760C:
+                case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_14n:
+                case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_14nx:
+                case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_SLRc:
+                case CameraRawCodec.CameraModelIDs.KODAK_DCS_Pro_SLRn:
+                case CameraRawCodec.CameraModelIDs.KODAK_DCS720X:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_A1:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_A2:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_5D:
+                case CameraRawCodec.CameraModelIDs.MINOLTA_DIMAGE_7D_or_ALPHA:
+                case CameraRawCodec.CameraModelIDs.MAMIYA_ZD:
+                case CameraRawCodec.CameraModelIDs.CASIO_EX_P505:
                     this.prepareRow = new WOB.PackedLoader.RowPreparer(this.NoPrepare);
                     this.mapRow = new WOB.PackedLoader.RowMapper(this.SameRow);
                     return;
-                case ANB.CameraModelIDs.OLYMPUS_C5050Z:
-                case ANB.CameraModelIDs.OLYMPUS_C740UZ:
-                case ANB.CameraModelIDs.OLYMPUS_C770UZ:
-                case ANB.CameraModelIDs.OLYMPUS_C5060WZ:
-                case ANB.CameraModelIDs.OLYMPUS_C8080WZ:
-                case ANB.CameraModelIDs.OLYMPUS_C7070WZ:
-                case ANB.CameraModelIDs.OLYMPUS_C70Z_C7000Z:
-                case ANB.CameraModelIDs.OLYMPUS_SP350:
-                case ANB.CameraModelIDs.OLYMPUS_SP500UZ:
-                case ANB.CameraModelIDs.OLYMPUS_SP510UZ:
-                case ANB.CameraModelIDs.OLYMPUS_SP550UZ:
-                case ANB.CameraModelIDs.OLYMPUS_SP560UZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C5050Z:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C740UZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C770UZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C5060WZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C8080WZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C7070WZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_C70Z_C7000Z:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_SP350:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_SP500UZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_SP510UZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_SP550UZ:
+                case CameraRawCodec.CameraModelIDs.OLYMPUS_SP560UZ:
                     this.prepareRow = new WOB.PackedLoader.RowPreparer(this.SeekInterlaced);
                     this.mapRow = new WOB.PackedLoader.RowMapper(this.InterlacedRow);
                     return;
-                case ANB.CameraModelIDs.CASIO_EX_P600:
-                case ANB.CameraModelIDs.CASIO_EX_P700:
-                case ANB.CameraModelIDs.CASIO_EX_S100:
-                case ANB.CameraModelIDs.CASIO_EX_Z50:
-                case ANB.CameraModelIDs.CASIO_EX_Z55:
-                case ANB.CameraModelIDs.CASIO_QV_R41:
-                case ANB.CameraModelIDs.CASIO_QV_R51:
+                case CameraRawCodec.CameraModelIDs.CASIO_EX_P600:
+                case CameraRawCodec.CameraModelIDs.CASIO_EX_P700:
+                case CameraRawCodec.CameraModelIDs.CASIO_EX_S100:
+                case CameraRawCodec.CameraModelIDs.CASIO_EX_Z50:
+                case CameraRawCodec.CameraModelIDs.CASIO_EX_Z55:
+                case CameraRawCodec.CameraModelIDs.CASIO_QV_R41:
+                case CameraRawCodec.CameraModelIDs.CASIO_QV_R51:
                     this.prepareRow = new WOB.PackedLoader.RowPreparer(this.NoPrepare);
                     this.mapRow = new WOB.PackedLoader.RowMapper(this.SameRow);
                     this.finishRow = new WOB.PackedLoader.RowFinisher(this.SkipPadding);
@@ -2094,7 +2094,7 @@ namespace A
 
                 if (this.rawInfo is LNB.JNB)
                 {
-                    if (((LNB.JNB)this.rawInfo).GF == ANB.LMB.D)
+                    if (((LNB.JNB)this.rawInfo).GF == CameraRawCodec.LMB.D)
                     {
                         this.filterBuffer = new WOB.PackedLoader.BufferFilter(this.RemovePadding);
                     }
@@ -2162,7 +2162,7 @@ namespace A
                 if (rawInfo is LNB.JNB)
                 {
                     LNB.JNB nikon = (LNB.JNB)rawInfo;
-                    if (nikon.GF == ANB.LMB.D)
+                    if (nikon.GF == CameraRawCodec.LMB.D)
                     {
                         bytes += rowWidth / 10;
                     }
@@ -2189,9 +2189,9 @@ namespace A
 
                         byte[] buffer = stream.PC(rowBytes);
                         filterBuffer(ref buffer);
-                        if (rawInfo.TE.C != ANB.CameraModelIDs.OLYMPUS_C770UZ
-                    && rawInfo.TE.C != ANB.CameraModelIDs.FUJI_FINEPIX_HS10HS11
-                    && rawInfo.TE.C != ANB.CameraModelIDs.OLYMPUS_C740UZ)
+                        if (rawInfo.TE.C != CameraRawCodec.CameraModelIDs.OLYMPUS_C770UZ
+                    && rawInfo.TE.C != CameraRawCodec.CameraModelIDs.FUJI_FINEPIX_HS10HS11
+                    && rawInfo.TE.C != CameraRawCodec.CameraModelIDs.OLYMPUS_C740UZ)
                         {
                             WN.BB(buffer, 0, (short[])target.Content, target.Offset, rowWidth);
                         }
@@ -2241,7 +2241,7 @@ namespace A
             private SK dib;
             private XPB.VPB kodak;
 
-            public BlockDiffLoader(FH stream, SK dib, ANB.VMB info)
+            public BlockDiffLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.dib = dib;
                 this.stream = stream;
@@ -2386,7 +2386,7 @@ namespace A
             private SK dib;
             private XPB.VPB kodak;
 
-            public BlockDiffColorLoader(FH stream, SK dib, ANB.VMB info)
+            public BlockDiffColorLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.dib = dib;
                 this.stream = stream;
@@ -2529,21 +2529,21 @@ namespace A
             private delegate short SampleMapper(int col, short diff, ushort[] hpred);
             private FH stream;
             private SK dib;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
             private WOB.RNB decoder;
             private WOB.HuffmanLoader.SampleMapper mapSample;
             private short[] curve;
             private WOB.HuffmanLoader.DiffReader readDiff;
             private ushort[] verticalPredictors = new ushort[4];
 
-            public HuffmanLoader(FH stream, SK dib, ANB.VMB info, byte[] table)
+            public HuffmanLoader(FH stream, SK dib, CameraRawCodec.VMB info, byte[] table)
             {
                 this.dib = dib;
                 this.stream = stream;
                 this.rawInfo = info;
                 this.decoder = new WOB.RNB(this.stream, table);
                 this.readDiff = new WOB.HuffmanLoader.DiffReader(this.ReadDiff);
-                if (this.rawInfo.TE.C == ANB.CameraModelIDs.PENTAX_K10D)
+                if (this.rawInfo.TE.C == CameraRawCodec.CameraModelIDs.PENTAX_K10D)
                 {
                     this.mapSample = new WOB.HuffmanLoader.SampleMapper(this.Predicted);
                 }
@@ -2644,11 +2644,11 @@ namespace A
         {
             private FH stream;
             private SK dib;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
             private ulong bitBuffer;
             private int bitCount;
 
-            public LosslessJpegLoader(FH stream, SK dib, ANB.VMB info)
+            public LosslessJpegLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -2773,7 +2773,7 @@ namespace A
             private ulong bitBuffer;
             private int bitCount;
 
-            public PhaseOneLoader(FH stream, SK dib, ANB.VMB info)
+            public PhaseOneLoader(FH stream, SK dib, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.dib = dib;
@@ -2924,10 +2924,10 @@ namespace A
             private const int KeyOffset = 164600;
             private const int KeyLength = 40;
             private ImageGear.Formats.CameraRaw.RawSony.Sr2Decryptor decryptor;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
             private FH stream;
 
-            public EncryptedLoader(FH stream, ANB.VMB info)
+            public EncryptedLoader(FH stream, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 rawInfo = info;
@@ -3005,7 +3005,7 @@ namespace A
             private FH stream;
             private WOB.CurveCompressedLoader.RowDecoder decodeRow;
 
-            public CurveCompressedLoader(FH stream, ANB.VMB info, ImageGear.Core.ImGearPage page)
+            public CurveCompressedLoader(FH stream, CameraRawCodec.VMB info, ImageGear.Core.ImGearPage page)
             {
                 sonyInfo = info as ImageGear.Formats.CameraRaw.RawSony.SonyReadPage;
                 this.stream = stream;
@@ -3120,9 +3120,9 @@ namespace A
         private class ColumnDiffLoader
         {
             private WOB.SNB reader;
-            private ANB.VMB rawInfo;
+            private CameraRawCodec.VMB rawInfo;
 
-            public ColumnDiffLoader(FH stream, ANB.VMB info)
+            public ColumnDiffLoader(FH stream, CameraRawCodec.VMB info)
             {
                 this.rawInfo = info;
                 this.reader = new WOB.SNB(stream);
@@ -3233,7 +3233,7 @@ namespace A
             private WOB.QNB secondTree;
             private int lowBits = 1;
 
-            public BlockHuffmanLoader(FH stream, ImageGear.Core.ImGearRasterPage page, ANB.VMB info)
+            public BlockHuffmanLoader(FH stream, ImageGear.Core.ImGearRasterPage page, CameraRawCodec.VMB info)
             {
                 this.stream = stream;
                 this.dib = (SK)page.DIB;

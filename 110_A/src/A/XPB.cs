@@ -6,10 +6,10 @@ namespace A
 	/// </summary>
 	internal partial class XPB
 	{
-		internal class VPB : ANB.VMB
+		internal class VPB : CameraRawCodec.VMB
 		{
 			/// <summary>The packing variant.</summary>
-			public ANB.LMB GF;
+			public CameraRawCodec.LMB GF;
 			/// <summary>Whether the data are Huffman coded.</summary>
 			public bool GN;
 			/// <summary>The TIFF compression number.</summary>

@@ -7,7 +7,7 @@ using ImageGear.Formats;
 
 namespace ImageGear.Formats.CameraRaw
 {
-	internal partial class RawSony : ANB
+	internal partial class RawSony : CameraRawCodec
 	{
 		public RawSony()
 		{
@@ -571,7 +571,7 @@ namespace ImageGear.Formats.CameraRaw
 			/// <param name="tree"></param>
 			public void ReadTags(ImGearMetadataTree tree, FH stream)	
 			{
-				ANB.GX(this, tree);
+				CameraRawCodec.GX(this, tree);
 
 				ImGearMetadataLeaf leaf;
 

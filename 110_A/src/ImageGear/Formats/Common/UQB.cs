@@ -131,7 +131,7 @@ namespace ImageGear.Formats.Common
 					ImGearMetadataHead head = new ImGearMetadataHead(ImGearMetadataFormats.TIFF);
 					head.Child = tree;
 					info.A = head;
-					ANB.EX(source, info, Offset);
+					CameraRawCodec.EX(source, info, Offset);
 					return tree;
 				}
 			}
@@ -666,7 +666,7 @@ namespace ImageGear.Formats.Common
 					cropInfo.Right = cropInfo.Left + nw;
 					cropInfo.Bottom = cropInfo.Top + nh;
 				}
-				ANB.JX(raster);
+				CameraRawCodec.JX(raster);
 				ImGearProcessing.Crop(raster, cropInfo.Left, cropInfo.Top, cropInfo.Width, cropInfo.Height);
 				if (!(info as UQB.RawPageInfo).IsDiagonalLayout)
 				{

@@ -13,7 +13,7 @@ namespace A
 	/// hand their raw image to (the loader WOB unpacks the sensor data; black level, white level,
 	/// demosaic, white balance and tone follow, as in the DNG filter UQB).
 	/// </summary>
-	internal abstract partial class ANB : KY
+	internal abstract partial class CameraRawCodec : KY
 	{
 		/// <summary>The processing options: raw processing (J), white balance (K) and tone (L).</summary>
 		internal class WMB : CY
@@ -124,11 +124,11 @@ namespace A
 		private static readonly string WhiteBalanceParameterName = XRB.B(200);
 		private static readonly string ToneParameterName = XRB.B(251);
 
-		protected ANB()
+		protected CameraRawCodec()
 		{
-			this.G.B(new ImGearControlParameter(ANB.ProcessRawParameterName, true));
-			this.G.B(new ImGearControlParameter(ANB.WhiteBalanceParameterName, true));
-			this.G.B(new ImGearControlParameter(ANB.ToneParameterName, true));
+			this.G.B(new ImGearControlParameter(CameraRawCodec.ProcessRawParameterName, true));
+			this.G.B(new ImGearControlParameter(CameraRawCodec.WhiteBalanceParameterName, true));
+			this.G.B(new ImGearControlParameter(CameraRawCodec.ToneParameterName, true));
 		}
 
 		/// <summary>Reads the metadata the cameras share into A: bits and samples of the first directory.</summary>
@@ -162,9 +162,9 @@ namespace A
 		public override CY MO()
 		{
 			WMB options = new WMB();
-			options.J = (bool)this.G.GetByName(ANB.ProcessRawParameterName).Value;
-			options.K = (bool)this.G.GetByName(ANB.WhiteBalanceParameterName).Value;
-			options.L = (bool)this.G.GetByName(ANB.ToneParameterName).Value;
+			options.J = (bool)this.G.GetByName(CameraRawCodec.ProcessRawParameterName).Value;
+			options.K = (bool)this.G.GetByName(CameraRawCodec.WhiteBalanceParameterName).Value;
+			options.L = (bool)this.G.GetByName(CameraRawCodec.ToneParameterName).Value;
 			return options;
 		}
 
@@ -221,7 +221,7 @@ namespace A
 			}
 			if (info.WE)
 				ImGearCameraRawProcessing.ApplyToneCurve(A, 1.0, info.TE.O);
-			ANB.JX(A);
+			CameraRawCodec.JX(A);
 		}
 
 		/// <summary>Scales each colour channel of A by its multiplier against green's.</summary>

@@ -11,7 +11,7 @@ namespace A
 	/// (RawCanon, RawHasselblad, RawPentax, RawSony, ImGearPhaseOneFilter) share. The filter part of the class (the decode
 	/// pipeline and the raw image VMB) is not written yet; it goes in another part of this class.
 	/// </summary>
-	internal abstract partial class ANB
+	internal abstract partial class CameraRawCodec
 	{
 		/// <summary>The cameras the filters know. UNKNOWN (0) is the entry of no camera.</summary>
 		internal enum CameraModelIDs
