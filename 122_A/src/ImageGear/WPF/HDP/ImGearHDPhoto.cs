@@ -16,7 +16,7 @@ namespace ImageGear.WPF.HDP
       {
          ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, A.VHF.B(6089));
 
-         return A.REF.MNB();
+         return A.HDPhotoFormat.MNB();
       }
    }
 }

@@ -19,7 +19,7 @@ namespace A
     /// HD Photo format handler. It recognises the header, reads frames through WIC's
     /// WmpBitmapDecoder and writes through WmpBitmapEncoder.
     /// </summary>
-    internal class REF : KY
+    internal class HDPhotoFormat : KY
     {
         /// <summary>
         /// The header is read big-endian, so this matches file bytes 49 49 BC 01.
@@ -28,7 +28,7 @@ namespace A
         private const int Signature = 0x4949BC01;
         private const int SignatureVersionZero = 0x4949BC00;
 
-        public REF()
+        public HDPhotoFormat()
         {
             this.InitializeFormatInfo();
             this.InitializeControlParameters();
@@ -36,10 +36,10 @@ namespace A
 
         public static IImGearFormat MNB()
         {
-            return new REF();
+            return new HDPhotoFormat();
         }
 
-        ~REF()
+        ~HDPhotoFormat()
         {
         }
 
@@ -399,7 +399,7 @@ namespace A
         {
             internal WmpBitmapSourceConverter()
             {
-                base.A = new REF.WmpPixelFormats();
+                base.A = new HDPhotoFormat.WmpPixelFormats();
             }
         }
 
@@ -425,11 +425,11 @@ namespace A
             {
             }
 
-            internal static REF.WmpOptions FromParameters(ImGearControlParameters parameters)
+            internal static HDPhotoFormat.WmpOptions FromParameters(ImGearControlParameters parameters)
             {
                 // Each cast must match the boxed type stored in InitializeControlParameters. A
                 // parameter whose value has a different type fails here with InvalidCastException.
-                return new REF.WmpOptions { Lossless = (bool)parameters.GetByName(YEF.B(0x1790)).Value, ImageQualityLevel = (float)parameters.GetByName(YEF.B(0x17a1)).Value, UseCodecOptions = (bool)parameters.GetByName(YEF.B(0x17ba)).Value, QualityLevel = (byte)parameters.GetByName(YEF.B(0x17e5)).Value, OverlapLevel = (byte)parameters.GetByName(YEF.B(0x1806)).Value, SubsamplingLevel = (byte)parameters.GetByName(YEF.B(0x1827)).Value, HorizontalTileSlices = (short)parameters.GetByName(YEF.B(0x1850)).Value, VerticalTileSlices = (short)parameters.GetByName(YEF.B(0x188b)).Value, FrequencyOrder = (bool)parameters.GetByName(YEF.B(0x18c2)).Value, InterleavedAlpha = (bool)parameters.GetByName(YEF.B(0x18f1)).Value, AlphaQualityLevel = (byte)parameters.GetByName(YEF.B(0x1924)).Value, CompressedDomainTranscode = (bool)parameters.GetByName(YEF.B(0x194f)).Value, ImageDataDiscardLevel = (byte)parameters.GetByName(YEF.B(0x1994)).Value, AlphaDataDiscardLevel = (byte)parameters.GetByName(YEF.B(0x19c7)).Value, IgnoreOverlap = (bool)parameters.GetByName(YEF.B(0x19fa)).Value };
+                return new HDPhotoFormat.WmpOptions { Lossless = (bool)parameters.GetByName(YEF.B(0x1790)).Value, ImageQualityLevel = (float)parameters.GetByName(YEF.B(0x17a1)).Value, UseCodecOptions = (bool)parameters.GetByName(YEF.B(0x17ba)).Value, QualityLevel = (byte)parameters.GetByName(YEF.B(0x17e5)).Value, OverlapLevel = (byte)parameters.GetByName(YEF.B(0x1806)).Value, SubsamplingLevel = (byte)parameters.GetByName(YEF.B(0x1827)).Value, HorizontalTileSlices = (short)parameters.GetByName(YEF.B(0x1850)).Value, VerticalTileSlices = (short)parameters.GetByName(YEF.B(0x188b)).Value, FrequencyOrder = (bool)parameters.GetByName(YEF.B(0x18c2)).Value, InterleavedAlpha = (bool)parameters.GetByName(YEF.B(0x18f1)).Value, AlphaQualityLevel = (byte)parameters.GetByName(YEF.B(0x1924)).Value, CompressedDomainTranscode = (bool)parameters.GetByName(YEF.B(0x194f)).Value, ImageDataDiscardLevel = (byte)parameters.GetByName(YEF.B(0x1994)).Value, AlphaDataDiscardLevel = (byte)parameters.GetByName(YEF.B(0x19c7)).Value, IgnoreOverlap = (bool)parameters.GetByName(YEF.B(0x19fa)).Value };
             }
 
             public void ApplyTo(WmpBitmapEncoder encoder)
@@ -461,7 +461,7 @@ namespace A
             {
             }
 
-            public void PrepareSave(ImGearRasterPage page, REF.WmpOptions options, FH stream, FX info)
+            public void PrepareSave(ImGearRasterPage page, HDPhotoFormat.WmpOptions options, FH stream, FX info)
             {
             }
 
