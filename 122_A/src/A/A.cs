@@ -18,9 +18,9 @@ using ImageGear.WPF;
 using ImageGear.WPF.XPS;
 namespace A
 {
-    internal class TDF : GY
+    internal class XPSFormat : GY
     {
-        public TDF()
+        public XPSFormat()
         {
             BP();
             BQ();
@@ -44,14 +44,14 @@ namespace A
             return options;
         }
 
-        ~TDF()
+        ~XPSFormat()
         {
 
         }
 
         public static IImGearFormat MNB()
         {
-            return new TDF();
+            return new XPSFormat();
         }
 
         private void BP()

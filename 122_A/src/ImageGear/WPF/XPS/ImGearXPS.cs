@@ -21,7 +21,7 @@ namespace ImageGear.WPF.XPS
         {
             ImGearLicense.I(ImageGear.Internal.LicenseComponent.Formats, "zqZaqaBamqGwVd1nxLJ@1Rg");
 
-            return A.TDF.MNB();
+            return A.XPSFormat.MNB();
         }
 
     }
