@@ -70,7 +70,7 @@ namespace ImageGear.Formats.DICOM
         SequenceDelimitationItem = unchecked((int)0xFFFEE0DD),
 
         // Nodes of the metadata tree that hold no element of their own, with the ids the parser
-        // gives them (ImGDICOMParser: preamble 5, file meta information 6, data set 7, root 48).
+        // gives them (DEC.AEC.ZDC.cs: preamble 5, file meta information 6, data set 7, root 48).
         Preamble = 5,
         FileMetaInformation = 6,
         DataSet = 7,
