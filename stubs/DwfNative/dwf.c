@@ -1,6 +1,6 @@
 /*
  * Stand-in for the DWF library igdwf21nu.dll that ImageGear.Vector (103) imports through DwfNative
- * for its DWF format (DwfFormat in A/Writer.cs). The library (a DWF package engine) can't be had
+ * for its DWF format (DwfFormat in A/DwfFormat.cs). The library (a DWF package engine) can't be had
  * here. This stand-in detects a DWF by the "(DWF V" mark that opens the file; it reads no page
  * content and writes none: counting, reading and writing pages record an error that the caller
  * reads through DWFGetError. ImageGear.Vector.dll.config maps the DLL name to this library.
