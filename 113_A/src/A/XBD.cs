@@ -5,7 +5,7 @@ namespace A
     /// whole table A, the horizontal bands B and D, the vertical bands C and E, the first and last
     /// column F and H, the first and last row G and I, and the corner cells J (north-east), K
     /// (north-west), L (south-east) and M (south-west). Written from its caller TableStyleResolver
-    /// (A.YBD.cs).
+    /// (TableStyleResolver.cs).
     /// </summary>
     internal enum XBD
     {
