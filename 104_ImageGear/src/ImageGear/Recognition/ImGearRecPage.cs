@@ -161,11 +161,11 @@ namespace ImageGear.Recognition
             A.RecUtils.CheckError(num);
             for (uint index = 0; (long)index < count; ++index)
             {
-                int num1 = (int)(byte)(destination[(int)index] & (int)byte.MaxValue);
-                int num2 = (int)(byte)(destination[(int)index] >> 8 & (int)byte.MaxValue);
-                int num3 = (int)(byte)(destination[(int)index] >> 16 & (int)byte.MaxValue);
-                int num4 = (int)(byte)(destination[(int)index] >> 24 & (int)byte.MaxValue);
-                colorList.Add(Color.FromArgb(num4, num1, num2, num3));
+                int red = (int)(byte)(destination[(int)index] & (int)byte.MaxValue);
+                int green = (int)(byte)(destination[(int)index] >> 8 & (int)byte.MaxValue);
+                int blue = (int)(byte)(destination[(int)index] >> 16 & (int)byte.MaxValue);
+                int alpha = (int)(byte)(destination[(int)index] >> 24 & (int)byte.MaxValue);
+                colorList.Add(Color.FromArgb(alpha, red, green, blue));
             }
             return colorList;
         }
@@ -206,24 +206,24 @@ namespace ImageGear.Recognition
         {
             // The colour and string tables are read before the loop, so every letter is built from
             // the same lists.
-            int num1 = A.NativeMethods.kRecGetLetters(this.handle, ImageIndex.Original, out var source, out var count);
-            A.RecUtils.CheckError(num1);
+            int num = A.NativeMethods.kRecGetLetters(this.handle, ImageIndex.Original, out var source, out var count);
+            A.RecUtils.CheckError(num);
             var recLetterArray = new ImGearRecLetter[count];
             var structure = new A.MAF();
-            IntPtr num2 = source;
-            List<KeyValuePair<uint, string>> keyValuePairList1 = this.FC();
-            List<KeyValuePair<uint, string>> keyValuePairList2 = this.GC();
+            IntPtr letterPtr = source;
+            List<KeyValuePair<uint, string>> choices = this.FC();
+            List<KeyValuePair<uint, string>> suggestions = this.GC();
             List<Color> colorList = this.HC();
             for (int index = 0; index < count; ++index)
             {
-                Marshal.PtrToStructure(num2, (object)structure);
+                Marshal.PtrToStructure(letterPtr, (object)structure);
                 // Steps by the marshalled struct size, which assumes the native array is packed
                 // the same way.
-                num2 += Marshal.SizeOf((object)structure);
-                recLetterArray[index] = new ImGearRecLetter(structure, keyValuePairList1, keyValuePairList2, colorList);
+                letterPtr += Marshal.SizeOf((object)structure);
+                recLetterArray[index] = new ImGearRecLetter(structure, choices, suggestions, colorList);
             }
-            num1 = A.NativeMethods.kRecFree(source);
-            A.RecUtils.CheckError(num1);
+            num = A.NativeMethods.kRecFree(source);
+            A.RecUtils.CheckError(num);
             return recLetterArray;
         }
 
@@ -237,8 +237,8 @@ namespace ImageGear.Recognition
             if (letters.Length == 0)
                 ImGearException.ThrowError(ImGearErrorCodes.INVALID_ARGUMENT, A.ABF.B(5950));
             var structure = new A.MAF();
-            IntPtr num1 = Marshal.AllocCoTaskMem(Marshal.SizeOf((object)structure) * letters.Length);
-            var ptr = num1;
+            IntPtr buffer = Marshal.AllocCoTaskMem(Marshal.SizeOf((object)structure) * letters.Length);
+            var ptr = buffer;
             try
             {
                 for (int index = 0; index < letters.Length; ++index)
@@ -248,14 +248,14 @@ namespace ImageGear.Recognition
                     ptr += Marshal.SizeOf((object)structure);
                 }
                 int letterCount = letters.Length;
-                int num2 = A.NativeMethods.kRecSetLetters(A.ZZE.A, this.handle, ImageIndex.Original, num1, letterCount);
-                A.RecUtils.CheckError(num2);
+                int num = A.NativeMethods.kRecSetLetters(A.ZZE.A, this.handle, ImageIndex.Original, buffer, letterCount);
+                A.RecUtils.CheckError(num);
             }
             finally
             {
                 // The unmanaged block is always freed; the native call is expected to copy the
                 // letters rather than keep the pointer.
-                Marshal.FreeCoTaskMem(num1);
+                Marshal.FreeCoTaskMem(buffer);
             }
         }
 
