@@ -161,10 +161,10 @@ namespace ImageGear.Recognition
             A.RecUtils.CheckError(num);
             for (uint index = 0; (long)index < count; ++index)
             {
-                int red = (int)(byte)(destination[(int)index] & (int)byte.MaxValue);
-                int green = (int)(byte)(destination[(int)index] >> 8 & (int)byte.MaxValue);
-                int blue = (int)(byte)(destination[(int)index] >> 16 & (int)byte.MaxValue);
-                int alpha = (int)(byte)(destination[(int)index] >> 24 & (int)byte.MaxValue);
+                int red = destination[(int)index] & byte.MaxValue;
+                int green = destination[(int)index] >> 8 & byte.MaxValue;
+                int blue = destination[(int)index] >> 16 & byte.MaxValue;
+                int alpha = destination[(int)index] >> 24 & byte.MaxValue;
                 colorList.Add(Color.FromArgb(alpha, red, green, blue));
             }
             return colorList;
