@@ -821,7 +821,7 @@ namespace ImageGear.Web
 
 			info.ItemElementName = ItemChoiceType.TEXT;
 
-			ImGearARTTextXML text2 = new ImGearARTTextXML();
+			ImGearARTTextXML textXml = new ImGearARTTextXML();
 
 			byte[] cRGB = null;
 
@@ -829,82 +829,82 @@ namespace ImageGear.Web
 			// base class.
 			if (_BORDERVISIBLE)
 			{
-				text2.Border = base.CommonStyleXmlObject();
+				textXml.Border = base.CommonStyleXmlObject();
 			}
 			
 			// Fill is written only when it is visible and has a color, so hidden fill leaves
 			// FillColor null in the XML.
 			if (_FILLVISIBLE && _FILLCOLOR != null)
 			{
-				text2.FillColor = new ImGearARTXMLrgb();
+				textXml.FillColor = new ImGearARTXMLrgb();
 				cRGB = ArtMarkConverter.GetRGBFromHTML(_FILLCOLOR);
-				text2.FillColor.Red = cRGB[0];
-				text2.FillColor.Green = cRGB[1];
-				text2.FillColor.Blue = cRGB[2];
+				textXml.FillColor.Red = cRGB[0];
+				textXml.FillColor.Green = cRGB[1];
+				textXml.FillColor.Blue = cRGB[2];
 			}
 
-			text2.Bounds = base.CommonMarKRectXmlObject();
+			textXml.Bounds = base.CommonMarKRectXmlObject();
 
 			// A callout element is written if either flag is set, so a visible line forces a
 			// callout even when the callout itself is hidden.
 			if (_CALLOUTVISIBLE || _CALLOUTLINEVISIBLE)
 			{
-				text2.Callout = new ImGearARTXMLcallout();
+				textXml.Callout = new ImGearARTXMLcallout();
 
 				if (_CALLOUTLINEVISIBLE)
 				{
-					text2.Callout.Line = new ImGearARTXMLline();
+					textXml.Callout.Line = new ImGearARTXMLline();
 					if (_CALLOUTCOLOR != null)
 					{
-						text2.Callout.Line.Color = new ImGearARTXMLrgb();
+						textXml.Callout.Line.Color = new ImGearARTXMLrgb();
 						cRGB = ArtMarkConverter.GetRGBFromHTML(_CALLOUTCOLOR);
-						text2.Callout.Line.Color.Red = cRGB[0];
-						text2.Callout.Line.Color.Green = cRGB[1];
-						text2.Callout.Line.Color.Blue = cRGB[2];
+						textXml.Callout.Line.Color.Red = cRGB[0];
+						textXml.Callout.Line.Color.Green = cRGB[1];
+						textXml.Callout.Line.Color.Blue = cRGB[2];
 					}
 
-					text2.Callout.Line.Style = (int)_CALLOUTLINESTYLE;
+					textXml.Callout.Line.Style = (int)_CALLOUTLINESTYLE;
 					// Convert.ToInt32 rounds half to even, so a width of 2.5 becomes 2 and 3.5
 					// becomes 4.
-					text2.Callout.Line.Width = Convert.ToInt32(_CALLOUTWIDTH);
+					textXml.Callout.Line.Width = Convert.ToInt32(_CALLOUTWIDTH);
 				}
 
-				text2.Callout.Type = (int)_CALLOUTTYPE;
-				text2.Callout.X = Convert.ToInt32(_CALLOUTPOINT.X);
-				text2.Callout.Y = Convert.ToInt32(_CALLOUTPOINT.Y);
+				textXml.Callout.Type = (int)_CALLOUTTYPE;
+				textXml.Callout.X = Convert.ToInt32(_CALLOUTPOINT.X);
+				textXml.Callout.Y = Convert.ToInt32(_CALLOUTPOINT.Y);
 			}
 
-			text2.Font = new ImGearARTXMLfont();
-			text2.Font.DisablePPM = false;
-			text2.Font.Name = _FONTNAME;
-			text2.Font.Size = (float)_FONTSIZE;
-			text2.Font.Style = (int)_FONTSTYLE;
-			text2.Orientation = (int)_TEXTORIENTATION;
+			textXml.Font = new ImGearARTXMLfont();
+			textXml.Font.DisablePPM = false;
+			textXml.Font.Name = _FONTNAME;
+			textXml.Font.Size = (float)_FONTSIZE;
+			textXml.Font.Style = (int)_FONTSTYLE;
+			textXml.Orientation = (int)_TEXTORIENTATION;
 			// This is the inverse of the nibble split in the XML constructor.
-			text2.Alignment = (int)_HORIZONTALALIGNMENT | (int)_VERTICALALIGNMENT;
-			text2.Pin = null;
-			text2.Text = _TEXTVALUE;
+			textXml.Alignment = (int)_HORIZONTALALIGNMENT | (int)_VERTICALALIGNMENT;
+			textXml.Pin = null;
+			textXml.Text = _TEXTVALUE;
 
 			if (_TEXTCOLOR != null)
 			{
-				text2.TextColor = new ImGearARTXMLrgb();
+				textXml.TextColor = new ImGearARTXMLrgb();
 				cRGB = ArtMarkConverter.GetRGBFromHTML(_TEXTCOLOR);
-				text2.TextColor.Red = cRGB[0];
-				text2.TextColor.Green = cRGB[1];
-				text2.TextColor.Blue = cRGB[2];
+				textXml.TextColor.Red = cRGB[0];
+				textXml.TextColor.Green = cRGB[1];
+				textXml.TextColor.Blue = cRGB[2];
 			}
 
 			// Fractional opacity is rounded to the nearest integer, with halves going to the even
 			// value.
-			text2.TextOpacity = Convert.ToInt32(_TEXTOPACITY);
-			text2.TextType = 0;
-			text2.Mark = new ImGearARTMarkXML();
-			text2.Mark.Visible = this.V;
-			text2.Mark.Type = (int)MarkType.Text;
-			text2.Mark.UserData = string.Empty;
-			text2.Opacity = Convert.ToInt32(this.O);
+			textXml.TextOpacity = Convert.ToInt32(_TEXTOPACITY);
+			textXml.TextType = 0;
+			textXml.Mark = new ImGearARTMarkXML();
+			textXml.Mark.Visible = this.V;
+			textXml.Mark.Type = (int)MarkType.Text;
+			textXml.Mark.UserData = string.Empty;
+			textXml.Opacity = Convert.ToInt32(this.O);
 
-			info.Item = text2;
+			info.Item = textXml;
 
 			return info;
 		}
