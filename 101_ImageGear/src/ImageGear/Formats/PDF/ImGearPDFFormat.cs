@@ -191,17 +191,17 @@ namespace ImageGear.Formats.PDF
 				nTFile = NTFile.Create();
 			}
 			NTFile nTFile2 = null;
-			int num = 0;
-			bool flag = true;
+			int sourceIndex = 0;
+			bool disposeSource = true;
 			try
 			{
 			// A page that is already PDF is copied from its own native file, and that file stays
-			// owned by the page, so the flag keeps it from being disposed below.
+			// owned by the page, so disposeSource keeps it from being disposed below.
 			if (page is ImGearPDFPage)
 			{
 				nTFile2 = ((ImGearPDFPage)page).NativePage.File;
-				num = ((ImGearPDFPage)page).NativePage.Index;
-				flag = false;
+				sourceIndex = ((ImGearPDFPage)page).NativePage.Index;
+				disposeSource = false;
 			}
 			else if (page is ImGearVectorPage)
 			{
@@ -220,7 +220,7 @@ namespace ImageGear.Formats.PDF
 				}
 				ImGearRasterPage page2 = ImGearLicense.PrepareRasterPage(page);
 				nTFile2.AddRasterPage(0, page2, compression, imGearPDFFormatParameters.TextEncoding, imGearPDFFormatParameters.RasterFlag, imGearPDFFormatParameters.PageOption1, imGearPDFFormatParameters.PageOption2, imageColorspace);
-				num = 0;
+				sourceIndex = 0;
 			}
 			else
 			{
@@ -231,16 +231,16 @@ namespace ImageGear.Formats.PDF
 			case ImGearSavingModes.OVERWRITE:
 				// -1 and -2 are position codes the native insert takes for overwrite and append;
 				// INSERT and REPLACE use the caller's page_index instead.
-				nTFile.InsertPages(-1, nTFile2, num, 1, 0);
+				nTFile.InsertPages(-1, nTFile2, sourceIndex, 1, 0);
 				break;
 			case ImGearSavingModes.APPEND:
-				nTFile.InsertPages(-2, nTFile2, num, 1, 0);
+				nTFile.InsertPages(-2, nTFile2, sourceIndex, 1, 0);
 				break;
 			case ImGearSavingModes.INSERT:
-				nTFile.InsertPages(page_index, nTFile2, num, 1, 0);
+				nTFile.InsertPages(page_index, nTFile2, sourceIndex, 1, 0);
 				break;
 			case ImGearSavingModes.REPLACE:
-				nTFile.ReplacePages(page_index, nTFile2, num, 1, true);
+				nTFile.ReplacePages(page_index, nTFile2, sourceIndex, 1, true);
 				break;
 			}
 			// The stream is rewound so the whole merged file is written from the start, over the
@@ -250,7 +250,7 @@ namespace ImageGear.Formats.PDF
 			}
 			finally
 			{
-				if (flag && nTFile2 != null)
+				if (disposeSource && nTFile2 != null)
 				{
 					nTFile2.Dispose();
 				}
@@ -268,38 +268,38 @@ namespace ImageGear.Formats.PDF
 			ImGearPDFDocument imGearPDFDocument = null;
 			NTFile nTFile = NTFile.Open(io, imGearPDFFormatParameters.PageOption1, imGearPDFFormatParameters.PageOption2, imGearPDFFormatParameters.LoadText, imGearPDFFormatParameters.LoadFlag);
 			imGearPDFDocument = new ImGearPDFDocument(nTFile, forced_colorspace);
-			int num = 0;
+			int firstPage = 0;
 			// start is clamped to the range [0, PageCount-1]. Example: 10 pages with start 15
 			// gives 9.
 			if (start < 0)
 			{
-				num = 0;
+				firstPage = 0;
 			}
 			else if (start >= nTFile.PageCount)
 			{
-				num = nTFile.PageCount - 1;
+				firstPage = nTFile.PageCount - 1;
 			}
 			else
 			{
-				num = start;
+				firstPage = start;
 			}
-			int num2 = 0;
+			int pageCount = 0;
 			// A negative or too-large page count means "to the end". Example: 10 pages, start 7,
 			// pages 5 gives 3.
-			if (pages >= 0 && pages <= nTFile.PageCount - num)
+			if (pages >= 0 && pages <= nTFile.PageCount - firstPage)
 			{
-				num2 = pages;
+				pageCount = pages;
 			}
 			else
 			{
-				num2 = nTFile.PageCount - num;
+				pageCount = nTFile.PageCount - firstPage;
 			}
-			for (int i = num; i < num + num2; i++)
+			for (int i = firstPage; i < firstPage + pageCount; i++)
 			{
 				((ImGearPDFDocumentPageArray)imGearPDFDocument.Pages).AppendPage(null);
 			}
-			imGearPDFDocument.FirstPageIndex = num;
-			imGearPDFDocument.LoadedPageCount = num2;
+			imGearPDFDocument.FirstPageIndex = firstPage;
+			imGearPDFDocument.LoadedPageCount = pageCount;
 			imGearPDFDocument.Metadata.Format = ImGearMetadataFormats.PDF;
 			// The metadata tree is forced to PDF tags 15 for the root and 16 for its first child,
 			// so later metadata saves can recognise it.
@@ -399,11 +399,11 @@ namespace ImageGear.Formats.PDF
 				nTFile = NTFile.Create();
 			}
 			NTFile nTFile2 = null;
-			bool flag = true;
+			bool disposeSource = true;
 			if (document is ImGearPDFDocument)
 			{
 				nTFile2 = ((ImGearPDFDocument)document).NativeFile;
-				flag = false;
+				disposeSource = false;
 			}
 			else if (document != null)
 			{
@@ -427,26 +427,26 @@ namespace ImageGear.Formats.PDF
 			}
 			// A PDF source copies only its loaded window, from FirstPageIndex for LoadedPageCount
 			// pages; any other source copies every page from 0.
-			int num = 0;
-			int num2 = (document != null) ? document.Pages.Count : 0;
+			int firstPage = 0;
+			int pageCount = (document != null) ? document.Pages.Count : 0;
 			if (document is ImGearPDFDocument)
 			{
-				num = ((ImGearPDFDocument)document).FirstPageIndex;
-				num2 = ((ImGearPDFDocument)document).LoadedPageCount;
+				firstPage = ((ImGearPDFDocument)document).FirstPageIndex;
+				pageCount = ((ImGearPDFDocument)document).LoadedPageCount;
 			}
 			switch (saving_mode)
 			{
 			case ImGearSavingModes.OVERWRITE:
-				nTFile.InsertPages(-1, nTFile2, num, num2, 0);
+				nTFile.InsertPages(-1, nTFile2, firstPage, pageCount, 0);
 				break;
 			case ImGearSavingModes.APPEND:
-				nTFile.InsertPages(-2, nTFile2, num, num2, 0);
+				nTFile.InsertPages(-2, nTFile2, firstPage, pageCount, 0);
 				break;
 			case ImGearSavingModes.INSERT:
-				nTFile.InsertPages(document_index, nTFile2, num, num2, 0);
+				nTFile.InsertPages(document_index, nTFile2, firstPage, pageCount, 0);
 				break;
 			case ImGearSavingModes.REPLACE:
-				nTFile.ReplacePages(document_index, nTFile2, num, num2, true);
+				nTFile.ReplacePages(document_index, nTFile2, firstPage, pageCount, true);
 				break;
 			}
 			long position = io.Seek(0L, ImGearSeekOrigin.Begin);
@@ -462,7 +462,7 @@ namespace ImageGear.Formats.PDF
 			}
 			finally
 			{
-				if (flag)
+				if (disposeSource)
 				{
 					nTFile2.Dispose();
 				}
