@@ -103,36 +103,36 @@ namespace ImageGear.Formats.PDF
 							// Integer division assumes whole bytes per pixel after conversion.
 							// Example: 32-bit CMYK gives 4 bytes, so a 10x10 image needs 400
 							// bytes.
-							int num = imGearPage.DIB.BitDepth / 8;
-							byte[] array = new byte[imGearPage.DIB.Height * imGearPage.DIB.Width * num];
-							int num2 = 0;
+							int bytesPerPixel = imGearPage.DIB.BitDepth / 8;
+							byte[] pixels = new byte[imGearPage.DIB.Height * imGearPage.DIB.Width * bytesPerPixel];
+							int pixelIndex = 0;
 							// Rows are copied without any row padding, so the stream is tightly
 							// packed as the image dictionary expects.
 							for (int k = 0; k < imGearPage.DIB.Height; k++)
 							{
 								ImGearArrayRef raster = imGearPage.DIB.GetRaster(k);
-								for (int l = 0; l < imGearPage.DIB.Width * num; l++)
+								for (int l = 0; l < imGearPage.DIB.Width * bytesPerPixel; l++)
 								{
-									array[num2++] = ((byte[])raster.Content)[raster.Offset + l];
+									pixels[pixelIndex++] = ((byte[])raster.Content)[raster.Offset + l];
 								}
 							}
 							imGearPDEImage.GetFilterArray();
 							imGearPDEImage.GetDictionary().PutName(new ImGearPDFAtom(ImGearStrings.Get(18686)), false, new ImGearPDFAtom(this.GetColorSpaceName(options)));
 							imGearPDEImage.GetDictionary().PutInt(new ImGearPDFAtom(ImGearStrings.Get(18707)), false, imGearPage.DIB.BitsPerChannel);
-							byte[] array2 = ImGearPDFPreflightFixerCMYK.Compress(array);
+							byte[] compressed = ImGearPDFPreflightFixerCMYK.Compress(pixels);
 							// DeflateStream writes raw deflate data with no zlib header, so the
 							// two-byte zlib header 0x78 0x9C is put in front, and the Adler-32
 							// checksum of the uncompressed data is appended big-endian.
-							byte[] array3 = new byte[array2.Length + 6];
-							array3[0] = 120;
-							array3[1] = 156;
-							array2.CopyTo(array3, 2);
-							int adler = A.IVB.TB(1, array, 0, array.Length);
-							array3[array2.Length + 2] = (byte)(adler >> 24);
-							array3[array2.Length + 3] = (byte)(adler >> 16);
-							array3[array2.Length + 4] = (byte)(adler >> 8);
-							array3[array2.Length + 5] = (byte)adler;
-							imGearPDEImage.SetData(ImGearPDEImageDataFlags.ENCODED, array3);
+							byte[] zlibData = new byte[compressed.Length + 6];
+							zlibData[0] = 120;
+							zlibData[1] = 156;
+							compressed.CopyTo(zlibData, 2);
+							int adler = A.IVB.TB(1, pixels, 0, pixels.Length);
+							zlibData[compressed.Length + 2] = (byte)(adler >> 24);
+							zlibData[compressed.Length + 3] = (byte)(adler >> 16);
+							zlibData[compressed.Length + 4] = (byte)(adler >> 8);
+							zlibData[compressed.Length + 5] = (byte)adler;
+							imGearPDEImage.SetData(ImGearPDEImageDataFlags.ENCODED, zlibData);
 							imGearPDEImage.GetDictionary().PutName(new ImGearPDFAtom(ImGearStrings.Get(19878)), false, new ImGearPDFAtom(ImGearStrings.Get(1573)));
 						}
 					}
@@ -210,18 +210,18 @@ namespace ImageGear.Formats.PDF
 		{
 			ImGearPDEColorSpace colorSpace = image.GetColorSpace();
 			ImGearPDEImageAttrs attributes = image.GetAttributes();
-			int[] array = null;
+			int[] decode = null;
 			if ((attributes.Flags & ImGearPDEImageAttrFlags.HAVE_DECODE) != 0)
 			{
-				array = attributes.Decode;
+				decode = attributes.Decode;
 			}
 			ImGearPDEFilterArray filterArray = image.GetFilterArray();
-			byte[] array2 = null;
+			byte[] colorTable = null;
 			// An indexed colour space carries a lookup table, which becomes the palette of the
 			// raster.
 			if (colorSpace.Name.String == ImGearStrings.Get(18392))
 			{
-				array2 = colorSpace.GetCTable();
+				colorTable = colorSpace.GetCTable();
 			}
 			byte[] data = image.GetData();
 			// Example: 3 components at 8 bits each give a 24-bit depth, and a 5-pixel-wide row
@@ -235,7 +235,7 @@ namespace ImageGear.Formats.PDF
 				colorSpace.Dispose();
 				return null;
 			}
-			ImGearPage result = ImGearPDFPreflightFixerCMYK.CreateRasterPage(attributes.Width, attributes.Height, bitDepth, data, array2, array);
+			ImGearPage result = ImGearPDFPreflightFixerCMYK.CreateRasterPage(attributes.Width, attributes.Height, bitDepth, data, colorTable, decode);
 			colorSpace.Dispose();
 			// Only the matrix of the last image read is kept.
 			this.imageMatrix = image.GetMatrix();
@@ -257,13 +257,13 @@ namespace ImageGear.Formats.PDF
 			ImGearPage imGearPage = null;
 			ImGearRGBQuad[] palette = null;
 			ImGearColorSpace imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.NA);
-			int[] array = null;
+			int[] channelDepths = null;
 			switch (bitDepth)
 			{
 			case 1:
 			case 4:
 			case 8:
-				array = new int[]
+				channelDepths = new int[]
 				{
 					bitDepth
 				};
@@ -287,14 +287,14 @@ namespace ImageGear.Formats.PDF
 			case 14:
 			case 15:
 			case 16:
-				array = new int[]
+				channelDepths = new int[]
 				{
 					bitDepth
 				};
 				imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.GRAY);
 				break;
 			case 24:
-				array = new int[]
+				channelDepths = new int[]
 				{
 					8,
 					8,
@@ -303,7 +303,7 @@ namespace ImageGear.Formats.PDF
 				imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
 				break;
 			case 32:
-				array = new int[]
+				channelDepths = new int[]
 				{
 					8,
 					8,
@@ -313,7 +313,7 @@ namespace ImageGear.Formats.PDF
 				imageColorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.CMYK);
 				break;
 			}
-			imGearPage = new ImGearRasterPage(width, height, imageColorSpace, array, true);
+			imGearPage = new ImGearRasterPage(width, height, imageColorSpace, channelDepths, true);
 			imGearPage.DIB.Palette = palette;
 			if (imGearPage.DIB.Palette != null)
 			{
@@ -339,8 +339,8 @@ namespace ImageGear.Formats.PDF
 					}
 				}
 			}
-			int num = 0;
-			int num2 = (imGearPage.DIB.Width * imGearPage.DIB.BitDepth + 7) / 8;
+			int rowOffset = 0;
+			int rowBytes = (imGearPage.DIB.Width * imGearPage.DIB.BitDepth + 7) / 8;
 			for (int j = 0; j < imGearPage.DIB.Height; j++)
 			{
 				ImGearArrayRef raster = imGearPage.DIB.GetRaster(j);
@@ -351,19 +351,19 @@ namespace ImageGear.Formats.PDF
 					ImGearPixel pixel = new ImGearPixel(imGearPage.DIB.ChannelCount, imGearPage.DIB.BitsPerChannel);
 					for (int k = 0; k < imGearPage.DIB.Width; k++)
 					{
-						int num3 = k / 8;
+						int byteIndex = k / 8;
 						// PDF packs 1-bit samples most significant bit first. Example: pixel 0 has
 						// mask 128 and pixel 7 has mask 1.
-						int num4 = (int)Math.Pow(2.0, (double)(7 - k % 8));
+						int bitMask = (int)Math.Pow(2.0, (double)(7 - k % 8));
 						if (decode != null)
 						{
 							// With a Decode array, set bits map to the rounded second entry and
 							// clear bits to the first.
-							pixel[0] = (((data[num + num3] & num4) > 0) ? ImGearPDF.FixedRoundToInt(decode[1]) : ImGearPDF.FixedRoundToInt(decode[0]));
+							pixel[0] = (((data[rowOffset + byteIndex] & bitMask) > 0) ? ImGearPDF.FixedRoundToInt(decode[1]) : ImGearPDF.FixedRoundToInt(decode[0]));
 						}
 						else
 						{
-							pixel[0] = (((data[num + num3] & num4) > 0) ? 1 : 0);
+							pixel[0] = (((data[rowOffset + byteIndex] & bitMask) > 0) ? 1 : 0);
 						}
 						imGearPage.DIB.UpdatePixelFrom(k, j, pixel);
 					}
@@ -374,17 +374,17 @@ namespace ImageGear.Formats.PDF
 				case 4:
 					for (int l = 0; l < imGearPage.DIB.Width; l++)
 					{
-						((byte[])raster.Content)[raster.Offset + l] = (byte)((l % 2 > 0) ? (data[num + l / 2] & 15) : ((data[num + l / 2] & 240) >> 4));
+						((byte[])raster.Content)[raster.Offset + l] = (byte)((l % 2 > 0) ? (data[rowOffset + l / 2] & 15) : ((data[rowOffset + l / 2] & 240) >> 4));
 					}
 					break;
 				default:
 					raster = imGearPage.DIB.GetRaster(j);
-					Array.Copy(data, num, (byte[])raster.Content, raster.Offset, num2);
+					Array.Copy(data, rowOffset, (byte[])raster.Content, raster.Offset, rowBytes);
 					break;
 				}
 				// Source rows are read at the packed row length, (Width*BitDepth+7)/8 bytes,
 				// whatever the padding of the target raster.
-				num += num2;
+				rowOffset += rowBytes;
 			}
 			return imGearPage;
 		}
