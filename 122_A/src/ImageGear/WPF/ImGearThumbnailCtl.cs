@@ -531,21 +531,21 @@ namespace ImageGear.WPF
 			// Image area is the item box less padding and border on both sides, and less the title
 			// band when titles are not collapsed. With defaults 100 - 2*1 - 2*3 - 40 = 52 high and
 			// 100 - 8 = 92 wide.
-			int num = ItemHeight - 2 * Interior - 2 * BorderWidth;
-			int num2;
+			int innerHeight = ItemHeight - 2 * Interior - 2 * BorderWidth;
+			int titleBandHeight;
 			if (TitlesVisibility != Visibility.Collapsed)
 			{
-				num2 = TitleHeight;
+				titleBandHeight = TitleHeight;
 			}
 			else
 			{
-				num2 = 0;
+				titleBandHeight = 0;
 			}
 			// Small items with a large TitleHeight would give a negative height here; Size
 			// throws on negative values, so the height is kept at zero or more.
-			float num3 = Math.Max(0, num - num2);
-			float num4 = (float)(ItemWidth - 2 * Interior - 2 * BorderWidth);
-			SetValue(ImGearThumbnailCtl.ImageSizeProperty, new Size(num4, num3));
+			float imageHeight = Math.Max(0, innerHeight - titleBandHeight);
+			float imageWidth = (float)(ItemWidth - 2 * Interior - 2 * BorderWidth);
+			SetValue(ImGearThumbnailCtl.ImageSizeProperty, new Size(imageWidth, imageHeight));
 			// A cell is one item plus its spacing; defaults give 120 x 120.
 			SetValue(ImGearThumbnailCtl.CellSizeProperty, new Size(ItemWidth + XSpacing, ItemHeight + YSpacing));
 			// Items recompute their layout from the new sizes.
