@@ -101,18 +101,18 @@ namespace ImageGear.Recognition
         /// </summary>
         public char ConvertCodePageToUnicode(byte value)
         {
-            uint num1 = 1;
-            byte num2 = value;
-            int num3 = A.NativeMethods.kRecConvertCodePage2Unicode(this.Handle.Value, ref num2, ref num1, out var characters);
-            A.RecUtils.CheckError(num3);
+            uint count = 1;
+            byte codePageByte = value;
+            int num = A.NativeMethods.kRecConvertCodePage2Unicode(this.Handle.Value, ref codePageByte, ref count, out var characters);
+            A.RecUtils.CheckError(num);
             return characters;
         }
 
         public byte ConvertUnicodeToCodePage(char value)
         {
-            uint num1 = 1;
-            int num2 = A.NativeMethods.kRecConvertUnicode2CodePage(this.Handle.Value, value, out var chars, ref num1);
-            A.RecUtils.CheckError(num2);
+            uint count = 1;
+            int num = A.NativeMethods.kRecConvertUnicode2CodePage(this.Handle.Value, value, out var chars, ref count);
+            A.RecUtils.CheckError(num);
             return chars;
         }
 
