@@ -544,7 +544,7 @@ namespace ImageGear.WPF
 			// Small items with a large TitleHeight would give a negative height here; Size
 			// throws on negative values, so the height is kept at zero or more.
 			float imageHeight = Math.Max(0, innerHeight - titleBandHeight);
-			float imageWidth = (float)(ItemWidth - 2 * Interior - 2 * BorderWidth);
+			float imageWidth = ItemWidth - 2 * Interior - 2 * BorderWidth;
 			SetValue(ImGearThumbnailCtl.ImageSizeProperty, new Size(imageWidth, imageHeight));
 			// A cell is one item plus its spacing; defaults give 120 x 120.
 			SetValue(ImGearThumbnailCtl.CellSizeProperty, new Size(ItemWidth + XSpacing, ItemHeight + YSpacing));
