@@ -19,19 +19,19 @@ namespace ImageGear.Recognition
         {
             if (this.codePages.Count != 0)
                 return;
-            var stringBuilder1 = new StringBuilder(256);
-            var stringBuilder2 = new StringBuilder(256);
+            var nameBuilder = new StringBuilder(256);
+            var descriptionBuilder = new StringBuilder(256);
             var loaded = new ArrayList();
-            int num1;
-            for (int num2 = A.NativeMethods.kRecGetFirstCodePage(stringBuilder1, stringBuilder1.Capacity); num2 == 0; num2 = A.NativeMethods.kRecGetNextCodePage(stringBuilder1, stringBuilder1.Capacity))
+            int num;
+            for (int enumStatus = A.NativeMethods.kRecGetFirstCodePage(nameBuilder, nameBuilder.Capacity); enumStatus == 0; enumStatus = A.NativeMethods.kRecGetNextCodePage(nameBuilder, nameBuilder.Capacity))
             {
-                string str1 = stringBuilder1.ToString();
+                string name = nameBuilder.ToString();
                 // Each name is looked up for its description and type, and a failed lookup throws
                 // partway, and nothing from this enumeration is kept.
-                num1 = A.NativeMethods.kRecGetCodePageInfo(str1, stringBuilder2, stringBuilder2.Capacity, out var recOutputCodePageType);
-                A.RecUtils.CheckError(num1);
-                string str2 = stringBuilder2.ToString();
-                var recCodePage = new ImGearRecCodePage(str1, str2, recOutputCodePageType);
+                num = A.NativeMethods.kRecGetCodePageInfo(name, descriptionBuilder, descriptionBuilder.Capacity, out var recOutputCodePageType);
+                A.RecUtils.CheckError(num);
+                string description = descriptionBuilder.ToString();
+                var recCodePage = new ImGearRecCodePage(name, description, recOutputCodePageType);
                 loaded.Add(recCodePage);
             }
             this.codePages = loaded;

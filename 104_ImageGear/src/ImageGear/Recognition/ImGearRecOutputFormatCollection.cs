@@ -31,15 +31,15 @@ namespace ImageGear.Recognition
             if (this.formats.Count != 0)
                 return;
             var stringBuilder = new StringBuilder(256);
-            int num1;
-            for (int num2 = A.NativeMethods.RecGetFirstOutputFormat(stringBuilder, stringBuilder.Capacity); num2 == 0; num2 = A.NativeMethods.RecGetNextOutputFormat(stringBuilder, stringBuilder.Capacity))
+            int num;
+            for (int enumStatus = A.NativeMethods.RecGetFirstOutputFormat(stringBuilder, stringBuilder.Capacity); enumStatus == 0; enumStatus = A.NativeMethods.RecGetNextOutputFormat(stringBuilder, stringBuilder.Capacity))
             {
                 string name = stringBuilder.ToString();
                 if (!ImGearRecOutputFormatCollection.B(name))
                 {
                     var fafC = new A.FAF();
-                    num1 = A.NativeMethods.RecGetOutputFormatInfo(name, out fafC);
-                    A.RecUtils.CheckError(num1);
+                    num = A.NativeMethods.RecGetOutputFormatInfo(name, out fafC);
+                    A.RecUtils.CheckError(num);
                     var recOutputFormat = new ImGearRecOutputFormat(name, fafC.C);
                     this.formats.Add(recOutputFormat);
                 }
