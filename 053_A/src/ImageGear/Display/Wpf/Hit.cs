@@ -42,10 +42,6 @@ namespace ImageGear.Display.Wpf
         {
             public static Point ConvertToMediaPoint(IImGearPoint point) { return ToPoint(point); }
 
-            public static double[] LengthSqr(double[] vector) { return Perpendicular(vector); }
-
-            public static double[] Substract(double[] first, double[] second) { return Subtract(first, second); }
-
             public static ImGearPoint ConvertToPoint(double[] vector) { return ToImGearPoint(vector); }
         }
     }

@@ -228,7 +228,7 @@ namespace ImageGear.Display.Wpf
             v2 = __;
          }
          
-         double[] v3 = Hit.YMath.LengthSqr(Hit.YMath.Substract(v2, v1));
+         double[] v3 = Hit.YMath.Perpendicular(Hit.YMath.Subtract(v2, v1));
 
          double[] v3Neg = Hit.YMath.Multiply(v3, -1.0);
 
