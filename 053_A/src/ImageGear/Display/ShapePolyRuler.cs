@@ -30,7 +30,7 @@ namespace ImageGear.Display
       public ImGearARTMarkHitTest Eval()
       {
          // The location is rounded to integer screen coordinates, as in the polygon hit test.
-         Point polyPoint = Hit.YMath.ConvertToMediaPoint(converter.IntPoint((IImGearDoublePoint)this.imageLocation));
+         Point polyPoint = Hit.YMath.ToPoint(converter.IntPoint((IImGearDoublePoint)this.imageLocation));
 
          ImGearPoint[][] points = XAMLPolyRulerVisual.Points(mark, converter);
 
@@ -41,8 +41,8 @@ namespace ImageGear.Display
             for (int j = 0; j < points[i].Length - 1; j++)
             {
                Point[] polyPoints = { 
-                                       Hit.YMath.ConvertToMediaPoint((IImGearPoint)points[i][j]), 
-                                       Hit.YMath.ConvertToMediaPoint((IImGearPoint)points[i][j + 1])
+                                       Hit.YMath.ToPoint((IImGearPoint)points[i][j]), 
+                                       Hit.YMath.ToPoint((IImGearPoint)points[i][j + 1])
                                     };
                Hit.PointInClosedLine pointInLine = new Hit.PointInClosedLine(polyPoint, polyPoints, mark.Width);
                if (pointInLine.Eval() == true)

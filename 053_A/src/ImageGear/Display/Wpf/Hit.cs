@@ -40,9 +40,6 @@ namespace ImageGear.Display.Wpf
 
         public class YMath : GeometryHelper.VectorMath
         {
-            public static Point ConvertToMediaPoint(IImGearPoint point) { return ToPoint(point); }
-
-            public static ImGearPoint ConvertToPoint(double[] vector) { return ToImGearPoint(vector); }
         }
     }
 }

@@ -237,8 +237,8 @@ namespace ImageGear.Display.Wpf
          double[] v3Neglh = Hit.YMath.Multiply(v3Neg, lineHeight / 2.0);
 
          ImGearPoint[] points = {
-            Hit.YMath.ConvertToPoint(Hit.YMath.Add(v1, v3Lh)),
-            Hit.YMath.ConvertToPoint(Hit.YMath.Add(v1, v3Neglh))
+            Hit.YMath.ToImGearPoint(Hit.YMath.Add(v1, v3Lh)),
+            Hit.YMath.ToImGearPoint(Hit.YMath.Add(v1, v3Neglh))
          };
          
          return points;
