@@ -9,7 +9,7 @@ namespace A
 	/// <summary>
 	/// The camera raw base: the camera tables and the metadata look-ups that the camera filters
 	/// (RawCanon, RawHasselblad, RawPentax, RawSony, ImGearPhaseOneFilter) share. The filter part of the class (the decode
-	/// pipeline and the raw image VMB) is not written yet; it goes in another part of this class.
+	/// pipeline and the raw image VMB) is in CameraRawCodec.Filter.cs.
 	/// </summary>
 	internal abstract partial class CameraRawCodec
 	{
