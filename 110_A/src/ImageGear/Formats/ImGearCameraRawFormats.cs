@@ -21,7 +21,7 @@ namespace ImageGear.Formats
         {
             // The camera raw (DNG) filter reads through the TIFF filter of the common formats; the
             // Canon, Hasselblad, Pentax and Sony filters on the camera raw base follow.
-            // ImGearPhaseOneFilter (another version's filter API) is not built yet.
+            // ImGearPhaseOneFilter (another version's filter API) is left out of the build.
             filters.Add(new global::ImageGear.Formats.Common.UQB());
             filters.Add(new global::A.RawCanon());
             filters.Add(new global::A.RawHasselblad());
