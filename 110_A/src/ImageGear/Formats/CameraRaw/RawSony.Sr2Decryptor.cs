@@ -2,8 +2,7 @@ using System;
 
 namespace ImageGear.Formats.CameraRaw
 {
-	/// <remarks>Moved out of RawSony.cs: the Sony loader of WOB decrypts with it, while the rest of
-	/// RawSony (another version's filter API) is not built.</remarks>
+	/// <remarks>The Sony loader of WOB decrypts with it.</remarks>
 	internal partial class RawSony
 	{
 		/// <summary>
