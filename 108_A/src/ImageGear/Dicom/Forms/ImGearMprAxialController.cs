@@ -74,27 +74,27 @@ namespace ImageGear.Dicom.Forms
         /// </summary>
         internal override TDB GetLineData(IGMprViewType viewType)
         {
-            int num;
+            int markIndex;
             switch (viewType)
             {
             case IGMprViewType.Coronal:
-                num = this.coronalMarkIndex;
+                markIndex = this.coronalMarkIndex;
                 break;
             case IGMprViewType.Sagittal:
-                num = this.sagittalMarkIndex;
+                markIndex = this.sagittalMarkIndex;
                 break;
             case IGMprViewType.Oblique:
-                num = this.obliqueMarkIndex;
+                markIndex = this.obliqueMarkIndex;
                 break;
             default:
-                num = -1;
+                markIndex = -1;
                 break;
             }
-            if (num < 0)
+            if (markIndex < 0)
             {
                 return null;
             }
-            return base.GetLineData(num);
+            return base.GetLineData(markIndex);
         }
 
         internal override ICollection<ImGearPageView> GetViewCollection(IGMprViewType viewType)
