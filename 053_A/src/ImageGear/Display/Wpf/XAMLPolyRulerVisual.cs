@@ -334,20 +334,20 @@ namespace ImageGear.Display.Wpf
                }
             }
 
-            double lenght = System.Math.Sqrt((tX * tX) + (tY * tY));
-            length += lenght;
+            double segmentLength = System.Math.Sqrt((tX * tX) + (tY * tY));
+            length += segmentLength;
          }
 
          string precisionFormat = "";
 
          precisionFormat += "0.";
          // Precision is clamped to 0..10. For example, 2 gives the format "0.00" and 0 gives "0.".
-         int i2 = System.Math.Min(mark.Precision, 10);
+         int decimals = System.Math.Min(mark.Precision, 10);
 
-         if (i2 < 0)
-            i2 = 0;
+         if (decimals < 0)
+            decimals = 0;
 
-         while (i2-- > 0)
+         while (decimals-- > 0)
             precisionFormat += "0";
          
          retStr = length.ToString(precisionFormat, System.Globalization.CultureInfo.CurrentCulture);
