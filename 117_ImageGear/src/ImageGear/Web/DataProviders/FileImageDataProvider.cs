@@ -179,8 +179,8 @@ namespace ImageGear.Web.DataProviders
       {
         if ((logging != null) && logging.K(System.Diagnostics.SourceLevels.Information))
         {
-          string str2 = string.Format(System.Globalization.CultureInfo.InvariantCulture, RDF.B(30440), new object[] { path });
-          logging.I(str2);
+          string message = string.Format(System.Globalization.CultureInfo.InvariantCulture, RDF.B(30440), new object[] { path });
+          logging.I(message);
         }
 
         // Each call opens a fresh connection carrying the current settings.
@@ -190,14 +190,14 @@ namespace ImageGear.Web.DataProviders
 
         if (imageData == null)
         {
-          string str2 = RDF.B(30483) + documentIdentifier;
-          logging.F(2, str2);
+          string message = RDF.B(30483) + documentIdentifier;
+          logging.F(2, message);
           return imageData;
         }
         else if ((logging != null) && logging.K(System.Diagnostics.SourceLevels.Information))
         {
-          string str2 = string.Format(System.Globalization.CultureInfo.InvariantCulture, RDF.B(30596), new object[] { path });
-          logging.I(str2);
+          string message = string.Format(System.Globalization.CultureInfo.InvariantCulture, RDF.B(30596), new object[] { path });
+          logging.I(message);
         }
       }
       catch (Exception e)
