@@ -102,31 +102,31 @@ namespace ImageGear.Formats.PDF.Preflight
                                 if (IsColorSpaceApplicableForConversion(cs, options.OutputIntentColorProfile))
                                     continue;
 
-                                ImGearPage m_Page = image.ToImGearPage(default(ImGearRGBQuad));
+                                ImGearPage imgPage = image.ToImGearPage(default(ImGearRGBQuad));
                                 m_currentCTM = image.GetMatrix();
 
                                 // RGB images below 8 bits per pixel go to BGR first, before the
                                 // conversion to the target space.
-                                if (m_Page.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB && m_Page.DIB.BitDepth < 8)
+                                if (imgPage.DIB.ColorSpace.Value == ImGearColorSpaceIDs.RGB && imgPage.DIB.BitDepth < 8)
                                 {
-                                    ImGearRasterProcessing.ConvertColorSpace((ImGearRasterPage)m_Page, new ImGearColorSpace(ImGearColorSpaceIDs.BGR));
+                                    ImGearRasterProcessing.ConvertColorSpace((ImGearRasterPage)imgPage, new ImGearColorSpace(ImGearColorSpaceIDs.BGR));
                                 }
-                                ImGearRasterProcessing.ConvertColorSpace((ImGearRasterPage)m_Page, new ImGearColorSpace(options.OutputIntentColorProfile.ColorSpace));
+                                ImGearRasterProcessing.ConvertColorSpace((ImGearRasterPage)imgPage, new ImGearColorSpace(options.OutputIntentColorProfile.ColorSpace));
 
                                 // Bytes per pixel come from the bit depth. Example: 24 bits on a
                                 // 100x10 image gives 3 bytes per pixel and 3000 bytes in all. Rows
                                 // are copied without any padding between them.
-                                int pagesize = (m_Page.DIB.BitDepth / 8);
-                                byte[] imgData = new byte[m_Page.DIB.Height * m_Page.DIB.Width * pagesize];
-                                int imgItterator = 0;
+                                int bytesPerPixel = (imgPage.DIB.BitDepth / 8);
+                                byte[] imgData = new byte[imgPage.DIB.Height * imgPage.DIB.Width * bytesPerPixel];
+                                int imgIndex = 0;
 
-                                for (jj = 0; jj < m_Page.DIB.Height; jj++)
+                                for (jj = 0; jj < imgPage.DIB.Height; jj++)
                                 {
-                                    ImGearArrayRef buffer = m_Page.DIB.GetRaster(jj);
+                                    ImGearArrayRef buffer = imgPage.DIB.GetRaster(jj);
 
-                                    for (int k = 0; k < (m_Page.DIB.Width) * (pagesize); k++)
+                                    for (int k = 0; k < (imgPage.DIB.Width) * (bytesPerPixel); k++)
                                     {
-                                        imgData[imgItterator++] = ((byte[])buffer.Content)[buffer.Offset + k];
+                                        imgData[imgIndex++] = ((byte[])buffer.Content)[buffer.Offset + k];
                                     }
                                 }
 
@@ -136,7 +136,7 @@ namespace ImageGear.Formats.PDF.Preflight
                                 image.GetDictionary().PutName(new ImGearPDFAtom(PDFDefines.PDFC_COLORSPACE), false, new ImGearPDFAtom(GetOIProfileName(options)));
 
                                 // Change image Bit Depth
-                                image.GetDictionary().PutInt(new ImGearPDFAtom(PDFDefines.PDFC_BITSPERCOMPONENT), false, m_Page.DIB.BitsPerChannel);
+                                image.GetDictionary().PutInt(new ImGearPDFAtom(PDFDefines.PDFC_BITSPERCOMPONENT), false, imgPage.DIB.BitsPerChannel);
 
                                 byte[] compressed_data = Compress(imgData);
                                 byte[] final_data = new byte[compressed_data.Length + 6];
