@@ -493,18 +493,18 @@ namespace Drarivan.PPTXTool.PPTX
         /// </summary>
         public static BindStyle Combine(BindStyle bStyle_1, BindStyle bStyle_2)
         {
-            ShapeStyle i1 = bStyle_1.Value as ShapeStyle;
-            if (i1 == null)
+            ShapeStyle first = bStyle_1.Value as ShapeStyle;
+            if (first == null)
                 return bStyle_2.Clone();
 
-            ShapeStyle i2 = bStyle_2.Value as ShapeStyle;
-            if (i2 == null)
+            ShapeStyle second = bStyle_2.Value as ShapeStyle;
+            if (second == null)
                 return bStyle_1.Clone();
 
-            ShapeStyle iF = new ShapeStyle();
-            iF.Left = QEDStyle.CustomizeNewValueType(i1.Left, i2.Left);
-            iF.Right = QEDStyle.CustomizeNewValueType(i1.Right, i2.Right);
-            iF.FirstLine = QEDStyle.CustomizeNewValueType(i1.FirstLine, i2.FirstLine);
+            ShapeStyle combined = new ShapeStyle();
+            combined.Left = QEDStyle.CustomizeNewValueType(first.Left, second.Left);
+            combined.Right = QEDStyle.CustomizeNewValueType(first.Right, second.Right);
+            combined.FirstLine = QEDStyle.CustomizeNewValueType(first.FirstLine, second.FirstLine);
             return BindStyle.CreateBindingContainer(BindingObject.Indentation, iF);
         }
     }
