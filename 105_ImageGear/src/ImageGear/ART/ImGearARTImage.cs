@@ -26,21 +26,21 @@ namespace ImageGear.ART
 		{
 			xmlImage = xml;
 			
-			bool flag = false;
-			BinaryPageStream b1 = null;
+			bool hasData = false;
+			BinaryPageStream dataStream = null;
 			try
 			{
 			
 			if (xmlImage.Data != null)
 			{
-				b1 = BinaryPageStream.FromBytes(xmlImage.Data);
-				if (b1.Length > 0L)
+				dataStream = BinaryPageStream.FromBytes(xmlImage.Data);
+				if (dataStream.Length > 0L)
 				{
-					flag = true;
+					hasData = true;
 				}
 			}
 			
-			if (flag)
+			if (hasData)
 			{
 #if IMAGEGEAR_VECTOR
 				if (ImGearFileFormats.Filters.Contains(ImGearFormats.CGM))
@@ -49,7 +49,7 @@ namespace ImageGear.ART
 					ImGearControlParameter byName = filter.ControlParameters.GetByName(StringTable.GetString(1323));
 					float aspectRatio = (float)xmlImage.AspectRatio;
 					byName.Value = aspectRatio;
-					Page = ImGearFileFormats.D(b1, 0);
+					Page = ImGearFileFormats.D(dataStream, 0);
 					if (Page is ImGearVectorPage)
 					{
 						ImGearVectPage imGearVectPage = Page as ImGearVectPage;
@@ -79,7 +79,7 @@ namespace ImageGear.ART
 				else
 #endif
 				{
-					Page = ImGearFileFormats.LoadPage(b1, 0);
+					Page = ImGearFileFormats.LoadPage(dataStream, 0);
 				}
 			}
 			else if (xmlImage.FileName != null)
@@ -101,9 +101,9 @@ namespace ImageGear.ART
 			}
 			finally
 			{
-			if (b1 != null)
+			if (dataStream != null)
 			{
-				b1.Dispose();
+				dataStream.Dispose();
 			}
 			}
 		}
@@ -407,13 +407,13 @@ namespace ImageGear.ART
 				else
 				{
 					string fileName = FileName;
-					bool flag = fileName != value;
+					bool fileNameChanged = fileName != value;
 					xmlImage.Data = null;
 					xmlImage.FileName = value;
 					
 					if (value != string.Empty)
 					{
-						if (flag || Page == null)
+						if (fileNameChanged || Page == null)
 						{
 							try
 							{
@@ -431,7 +431,7 @@ namespace ImageGear.ART
 						}
 					}
 					
-					if (flag)
+					if (fileNameChanged)
 					{
 						OnPropertyChanged(StringTable.GetString(1226), fileName, value);
 					}
