@@ -44,10 +44,10 @@ namespace ImageGear.Formats.DICOM
             {
                 get
                 {
-                    int num = 0;
-                    while (1 << num < this.EntryCount)
-                        ++num;
-                    return num;
+                    int bits = 0;
+                    while (1 << bits < this.EntryCount)
+                        ++bits;
+                    return bits;
                 }
             }
 
