@@ -219,14 +219,8 @@ namespace ImageGear.Display.Wpf
 
       private static ImGearPoint[] Lines(ImGearPoint start, ImGearPoint end, double lineHeight)
       {
-         double[] v1;
-         double[] v2; 
-         {
-            double[] _ = { start.X, start.Y };
-            v1 = _;
-            double[] __ = { end.X, end.Y };
-            v2 = __;
-         }
+         double[] v1 = { start.X, start.Y };
+         double[] v2 = { end.X, end.Y };
          
          double[] v3 = Hit.YMath.Perpendicular(Hit.YMath.Subtract(v2, v1));
 
