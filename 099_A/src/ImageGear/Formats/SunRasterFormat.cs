@@ -644,22 +644,22 @@ namespace ImageGear.Formats
 				{
 					// write colors of palette
 					ImGearRGBQuad[] quad = outPage.B.B;
-					int num = 1 << ((int)bitCount);
+					int entryCount = 1 << ((int)bitCount);
 					int i;
 					// write red entries of palette
-					for (i = 0; i < num; i++)
+					for (i = 0; i < entryCount; i++)
 					{
 						stream.XB(quad[i].Red);
 					}//for
 		
 					// write green entries of palette
-					for (i = 0; i < num; i++)
+					for (i = 0; i < entryCount; i++)
 					{
 						stream.XB(quad[i].Green);
 					}//for
 		
 					// write blue entries of palette
-					for (i = 0; i < num; i++)
+					for (i = 0; i < entryCount; i++)
 					{
 						stream.XB(quad[i].Blue);
 					}//for
