@@ -23,18 +23,16 @@ namespace ImageGear.Formats
 			int next = 0;
 			byte[] mess = new byte[2];
 			byte runCount;
-			int num;
 			byte[] rd = rawData;
 
 
-			num = n;
-			for (int cur = 0; cur < num; cur = next)
+			for (int cur = 0; cur < n; cur = next)
 			{
 				
 				next = cur + 1;
 				
 				// For runs of two or more bytes
-				for (;((next < num) && (rd[offset + next] == rd[offset + cur])) && ( (next-cur) < 128); next++ );
+				for (;((next < n) && (rd[offset + next] == rd[offset + cur])) && ( (next-cur) < 128); next++ );
 				
 				if (next - cur > 1)
 				{
@@ -46,11 +44,11 @@ namespace ImageGear.Formats
 				}
 				
 				// Gather bytes that differ from their predecessor
-				for (;(next < num) &&
+				for (;(next < n) &&
 					(rd[offset + next] != rd[offset + next - 1]) && ( (next-cur) < 128); next++);
 				
 				// leave a starting repeat for the next run
-				if ((next < num) && (rd[offset + next] == rd[offset + next - 1]))
+				if ((next < n) && (rd[offset + next] == rd[offset + next - 1]))
 					next--;
 
 				// For non-repeating sequences -- first byte is number of unchanged bytes - 1,
