@@ -66,11 +66,11 @@ namespace ImageGear.Windows.Controls
             } 
 
             // A direct cast, so a non-rectangle mark throws InvalidCastException here.
-            ImageGear.ART.ImGearARTRectangle obj = (ImageGear.ART.ImGearARTRectangle)mark; 
-            obj.X = markBounds.Left; 
-            obj.Y = markBounds.Top; 
-            obj.Width = markBounds.Width; 
-            obj.Height = markBounds.Height; 
+            ImageGear.ART.ImGearARTRectangle rectangle = (ImageGear.ART.ImGearARTRectangle)mark; 
+            rectangle.X = markBounds.Left; 
+            rectangle.Y = markBounds.Top; 
+            rectangle.Width = markBounds.Width; 
+            rectangle.Height = markBounds.Height; 
         }
 
 		public override IImGearMarkEditorWindow GetPropertiesWindow()
@@ -148,11 +148,11 @@ namespace ImageGear.Windows.Controls
                 markBounds.Bottom = temp; 
             } 
 
-            ImageGear.ART.ImGearARTText obj = (ImageGear.ART.ImGearARTText)mark; 
-            obj.X = markBounds.Left; 
-            obj.Y = markBounds.Top; 
-            obj.Width = markBounds.Width; 
-            obj.Height = markBounds.Height; 
+            ImageGear.ART.ImGearARTText textMark = (ImageGear.ART.ImGearARTText)mark; 
+            textMark.X = markBounds.Left; 
+            textMark.Y = markBounds.Top; 
+            textMark.Width = markBounds.Width; 
+            textMark.Height = markBounds.Height; 
         }
 
         /// <summary>
