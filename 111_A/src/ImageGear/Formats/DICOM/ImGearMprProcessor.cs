@@ -223,13 +223,13 @@ namespace ImageGear.Formats.DICOM
             if (pages == null)
                 throw new ArgumentNullException("pages");
 
-            List<ImGearPage> array = new List<ImGearPage>(pages.Count);
+            List<ImGearPage> pageList = new List<ImGearPage>(pages.Count);
             foreach (ImGearPage page in pages)
-                array.Add(page);
+                pageList.Add(page);
 
             // The page array is copied into a list because the shared check takes a sequence. The
             // count is not used here.
-            int count = ValidatePagesCore(array);
+            int count = ValidatePagesCore(pageList);
         }
 
         public static void ValidatePages(IEnumerable<ImGearPage> pages)
