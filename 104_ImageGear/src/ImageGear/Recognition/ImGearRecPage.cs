@@ -86,7 +86,7 @@ namespace ImageGear.Recognition
             // The native buffer is freed right after copying, so only the managed copy is read.
             num = A.NativeMethods.kRecFree(source);
             A.RecUtils.CheckError(num);
-            bool flag = false;
+            bool keySeen = false;
             string str = "";
             uint key = 0;
             // A trailing run with no closing null is not added.
@@ -97,14 +97,14 @@ namespace ImageGear.Recognition
                     if (!string.IsNullOrEmpty(str))
                         keyValuePairList.Add(new KeyValuePair<uint, string>(key, str));
                     str = string.Empty;
-                    flag = false;
+                    keySeen = false;
                 }
-                else if (flag)
+                else if (keySeen)
                     str += destination[(int)index].ToString();
                 else
                 {
                     key = index;
-                    flag = true;
+                    keySeen = true;
                 }
             }
             return keyValuePairList;
@@ -121,7 +121,7 @@ namespace ImageGear.Recognition
             Marshal.Copy(source, destination, 0, count);
             num = A.NativeMethods.kRecFree(source);
             A.RecUtils.CheckError(num);
-            bool flag = false;
+            bool keySeen = false;
             string str = "";
             uint key = 0;
             for (uint index = 0; (long)index < count; ++index)
@@ -131,14 +131,14 @@ namespace ImageGear.Recognition
                     if (!string.IsNullOrEmpty(str))
                         keyValuePairList.Add(new KeyValuePair<uint, string>(key, str));
                     str = string.Empty;
-                    flag = false;
+                    keySeen = false;
                 }
-                else if (flag)
+                else if (keySeen)
                     str += destination[(int)index].ToString();
                 else
                 {
                     key = index;
-                    flag = true;
+                    keySeen = true;
                 }
             }
             return keyValuePairList;
