@@ -190,7 +190,7 @@ namespace ImageGear.Formats.PDF
 			{
 				nTFile = NTFile.Create();
 			}
-			NTFile nTFile2 = null;
+			NTFile sourceFile = null;
 			int sourceIndex = 0;
 			bool disposeSource = true;
 			try
@@ -199,7 +199,7 @@ namespace ImageGear.Formats.PDF
 			// owned by the page, so disposeSource keeps it from being disposed below.
 			if (page is ImGearPDFPage)
 			{
-				nTFile2 = ((ImGearPDFPage)page).NativePage.File;
+				sourceFile = ((ImGearPDFPage)page).NativePage.File;
 				sourceIndex = ((ImGearPDFPage)page).NativePage.Index;
 				disposeSource = false;
 			}
@@ -212,35 +212,35 @@ namespace ImageGear.Formats.PDF
 			{
 				// Raster pages go into a temporary one-page file at index 0, which is then copied
 				// like any PDF source page.
-				nTFile2 = NTFile.Create();
+				sourceFile = NTFile.Create();
 				ImGearColorSpaceIDs imageColorspace = ImGearColorSpaceIDs.NA;
 				if (save_options != null)
 				{
 					imageColorspace = save_options.ForceColorspace;
 				}
 				ImGearRasterPage page2 = ImGearLicense.PrepareRasterPage(page);
-				nTFile2.AddRasterPage(0, page2, compression, imGearPDFFormatParameters.TextEncoding, imGearPDFFormatParameters.RasterFlag, imGearPDFFormatParameters.PageOption1, imGearPDFFormatParameters.PageOption2, imageColorspace);
+				sourceFile.AddRasterPage(0, page2, compression, imGearPDFFormatParameters.TextEncoding, imGearPDFFormatParameters.RasterFlag, imGearPDFFormatParameters.PageOption1, imGearPDFFormatParameters.PageOption2, imageColorspace);
 				sourceIndex = 0;
 			}
 			else
 			{
-				nTFile2 = NTFile.Create();
+				sourceFile = NTFile.Create();
 			}
 			switch (saving_mode)
 			{
 			case ImGearSavingModes.OVERWRITE:
 				// -1 and -2 are position codes the native insert takes for overwrite and append;
 				// INSERT and REPLACE use the caller's page_index instead.
-				nTFile.InsertPages(-1, nTFile2, sourceIndex, 1, 0);
+				nTFile.InsertPages(-1, sourceFile, sourceIndex, 1, 0);
 				break;
 			case ImGearSavingModes.APPEND:
-				nTFile.InsertPages(-2, nTFile2, sourceIndex, 1, 0);
+				nTFile.InsertPages(-2, sourceFile, sourceIndex, 1, 0);
 				break;
 			case ImGearSavingModes.INSERT:
-				nTFile.InsertPages(page_index, nTFile2, sourceIndex, 1, 0);
+				nTFile.InsertPages(page_index, sourceFile, sourceIndex, 1, 0);
 				break;
 			case ImGearSavingModes.REPLACE:
-				nTFile.ReplacePages(page_index, nTFile2, sourceIndex, 1, true);
+				nTFile.ReplacePages(page_index, sourceFile, sourceIndex, 1, true);
 				break;
 			}
 			// The stream is rewound so the whole merged file is written from the start, over the
@@ -250,9 +250,9 @@ namespace ImageGear.Formats.PDF
 			}
 			finally
 			{
-				if (disposeSource && nTFile2 != null)
+				if (disposeSource && sourceFile != null)
 				{
-					nTFile2.Dispose();
+					sourceFile.Dispose();
 				}
 				nTFile.Dispose();
 			}
@@ -398,16 +398,16 @@ namespace ImageGear.Formats.PDF
 			{
 				nTFile = NTFile.Create();
 			}
-			NTFile nTFile2 = null;
+			NTFile sourceFile = null;
 			bool disposeSource = true;
 			if (document is ImGearPDFDocument)
 			{
-				nTFile2 = ((ImGearPDFDocument)document).NativeFile;
+				sourceFile = ((ImGearPDFDocument)document).NativeFile;
 				disposeSource = false;
 			}
 			else if (document != null)
 			{
-				nTFile2 = NTFile.Create();
+				sourceFile = NTFile.Create();
 				ImGearColorSpaceIDs imageColorspace = ImGearColorSpaceIDs.NA;
 				if (save_options != null)
 				{
@@ -418,12 +418,12 @@ namespace ImageGear.Formats.PDF
 				for (int i = document.Pages.Count; i > 0; i--)
 				{
 					ImGearRasterPage page = ImGearLicense.PrepareRasterPage(document.Pages[i - 1]);
-					nTFile2.AddRasterPage(0, page, compression, imGearPDFFormatParameters.TextEncoding, imGearPDFFormatParameters.RasterFlag, imGearPDFFormatParameters.PageOption1, imGearPDFFormatParameters.PageOption2, imageColorspace);
+					sourceFile.AddRasterPage(0, page, compression, imGearPDFFormatParameters.TextEncoding, imGearPDFFormatParameters.RasterFlag, imGearPDFFormatParameters.PageOption1, imGearPDFFormatParameters.PageOption2, imageColorspace);
 				}
 			}
 			else
 			{
-				nTFile2 = NTFile.Create();
+				sourceFile = NTFile.Create();
 			}
 			// A PDF source copies only its loaded window, from FirstPageIndex for LoadedPageCount
 			// pages; any other source copies every page from 0.
@@ -437,16 +437,16 @@ namespace ImageGear.Formats.PDF
 			switch (saving_mode)
 			{
 			case ImGearSavingModes.OVERWRITE:
-				nTFile.InsertPages(-1, nTFile2, firstPage, pageCount, 0);
+				nTFile.InsertPages(-1, sourceFile, firstPage, pageCount, 0);
 				break;
 			case ImGearSavingModes.APPEND:
-				nTFile.InsertPages(-2, nTFile2, firstPage, pageCount, 0);
+				nTFile.InsertPages(-2, sourceFile, firstPage, pageCount, 0);
 				break;
 			case ImGearSavingModes.INSERT:
-				nTFile.InsertPages(document_index, nTFile2, firstPage, pageCount, 0);
+				nTFile.InsertPages(document_index, sourceFile, firstPage, pageCount, 0);
 				break;
 			case ImGearSavingModes.REPLACE:
-				nTFile.ReplacePages(document_index, nTFile2, firstPage, pageCount, true);
+				nTFile.ReplacePages(document_index, sourceFile, firstPage, pageCount, true);
 				break;
 			}
 			long position = io.Seek(0L, ImGearSeekOrigin.Begin);
@@ -464,7 +464,7 @@ namespace ImageGear.Formats.PDF
 			{
 				if (disposeSource)
 				{
-					nTFile2.Dispose();
+					sourceFile.Dispose();
 				}
 				nTFile.Dispose();
 			}
