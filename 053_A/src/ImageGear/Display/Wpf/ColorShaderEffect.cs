@@ -116,12 +116,12 @@ namespace ImageGear.Display.Wpf
          // restored.
          wrappingFE.Visibility = Visibility.Hidden;
 
-         double dpi = 96;
-         double dpi2 = 96;
+         double dpiX = 96;
+         double dpiY = 96;
 
          // The canvas must have an explicit Width and Height. NaN or zero would give an invalid
          // bitmap size.
-         RenderTargetBitmap target = new RenderTargetBitmap((int)content.Width, (int)content.Height, dpi, dpi2, PixelFormats.Pbgra32);
+         RenderTargetBitmap target = new RenderTargetBitmap((int)content.Width, (int)content.Height, dpiX, dpiY, PixelFormats.Pbgra32);
 
          target.Render(content);
 
