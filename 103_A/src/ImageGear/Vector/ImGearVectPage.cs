@@ -91,11 +91,11 @@ namespace ImageGear.Vector {
             // Scale factors relative to 96 per inch. For example, 300 dpi on an 800-pixel-wide
             // page gives 800 × 300 / 96 = 2500 pixels. Adding 0.5 before truncating rounds to the
             // nearest pixel.
-            double num = ((double) resolutionX) / 96;
-            double num2 = ((double) resolutionY) / 96;
+            double scaleX = ((double) resolutionX) / 96;
+            double scaleY = ((double) resolutionY) / 96;
             // The new page is then tagged with the requested resolution in inches, so its pixel
             // size and stated resolution agree.
-            ImGearRasterPage raster = RenderToRaster((int) ((DIB.Width * num) + 0.5), (int) ((DIB.Height * num2) + 0.5));
+            ImGearRasterPage raster = RenderToRaster((int) ((DIB.Width * scaleX) + 0.5), (int) ((DIB.Height * scaleY) + 0.5));
             ((ImGearPage) raster).DIB.ImageResolution = new ImGearResolution(resolutionX, 1, resolutionY, 1, ImGearResolutionUnits.INCHES);
             return raster;
         }
