@@ -307,7 +307,7 @@ int result = 0;
 
 /// <summary>
 /// Encodes the text as UTF-16 little-endian. GetBytes never writes the byte-order mark. For "Hi",
-/// t1 is 4, the bytes are 48 00 69 00, and the array holds 5 bytes including the appended zero.
+/// byteCount is 4, the bytes are 48 00 69 00, and the array holds 5 bytes including the appended zero.
 /// </summary>
 public void Add(ImGearPDETextFlags options, int index,string text, 
         ImGearPDEFont font, ImGearPDEGraphicState graphicsState, 
@@ -315,14 +315,14 @@ public void Add(ImGearPDETextFlags options, int index,string text,
     try
     {
         System.Text.UnicodeEncoding encoding = new System.Text.UnicodeEncoding(false,true);
-        int t1 = encoding.GetByteCount (text);
+        int byteCount = encoding.GetByteCount (text);
 
-        byte [] bytes = new byte [t1 + 1];
+        byte [] bytes = new byte [byteCount + 1];
         int t2 = encoding.GetBytes(
             text, 0, text.Length,
             bytes, 0);
         // The native call receives no length, so a zero byte follows the encoded text.
-        bytes[t1] = 0;
+        bytes[byteCount] = 0;
         CPDEText_AddEncoded(PDFPtr, options, index, bytes, 
             font.PDFPtr, graphicsState.PDFPtr, textState, textMatrix);
 
