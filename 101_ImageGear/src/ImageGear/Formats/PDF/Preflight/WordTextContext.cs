@@ -114,10 +114,10 @@ namespace ImageGear.Formats.PDF.Preflight
                 return true;
             }
 
-            string xml1 = m_currentWordDef.StateXml.OuterXml;
-            string xml2 = wordInfo.StateXml.OuterXml;
+            string currentXml = m_currentWordDef.StateXml.OuterXml;
+            string newXml = wordInfo.StateXml.OuterXml;
 
-            if (xml1 != xml2)
+            if (currentXml != newXml)
             {
                 return true;
             }
