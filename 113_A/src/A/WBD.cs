@@ -5,7 +5,7 @@ namespace A
     /// <summary>
     /// The options of a slide table (a:tblPr) that choose which table style parts apply: the
     /// column bands B, the row bands C, the first column D, the first row E, the last column F and
-    /// the last row G (none is A). Written from its caller TableStyleResolver (TableStyleResolver.cs).
+    /// the last row G (none is A). Written from its caller TableStyleResolver.
     /// </summary>
     [Flags]
     internal enum WBD
