@@ -16,6 +16,8 @@ namespace GalraNo.DataAccess.FileVault
 
         [MessageHeader] public string FileName;
 
+        [MessageHeader] public string BasePath;
+
         [MessageHeader] public string Dsn;
 
         [MessageHeader] public string Uid;

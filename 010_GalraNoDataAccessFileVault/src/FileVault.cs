@@ -158,6 +158,11 @@ namespace GalraNo.DataAccess.FileVault
                 Logger.Trace("NGFileInfo.Retrieve() cannot find file: " + request.FileName);
                 throw new FileNotFoundException("File not found: ", request.FileName);
             }
+			if (!IsInsideFolder(request.BasePath, fileName))
+			{
+                Logger.Trace("NGFileInfo.Retrieve() rejected file name outside base path: " + request.FileName);
+                throw new UnauthorizedAccessException("File name must stay inside the base path: " + request.FileName);
+			}
 
             var fi = new FileInfo(fileName);
 

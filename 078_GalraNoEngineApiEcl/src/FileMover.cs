@@ -29,10 +29,12 @@ namespace GalraNo.Engine.Api.Ecl
             }
             var fileRequest = new DataAccess.FileVault.FileRequest {Dsn = fp.Dsn, Repository = request.repository, EntityId = request.EntityId};
 
-            // Only FILE storage builds a full path from Location, SubLocation and FileName. Other
-            // storage types pass the bare stored name to the vault.
+            // Only FILE storage builds a full path from Location, SubLocation and FileName, and the
+            // vault keeps it inside Location and SubLocation. Other storage types pass the bare
+            // stored name to the vault.
             if (fp.StorageType == StorageType.FILE)
             {
+                fileRequest.BasePath = Path.Combine(fp.Location, fp.SubLocation);
                 fileRequest.FileName = Path.Combine(fp.Location, fp.SubLocation);
                 fileRequest.FileName = Path.Combine(fileRequest.FileName, fp.FileName);
             }

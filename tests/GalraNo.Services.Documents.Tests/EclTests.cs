@@ -100,5 +100,18 @@ namespace GalraNo.Services.Documents.Tests
             Assert.Throws<ImageGear.Core.ImGearException>(() => ecl.GetPatientEclItemPage(PersonId, imageId, DocumentRepository.EHRImage, 1, FileFormat.JPG));
             Assert.Equal("Unable to locate the requested document file.", Assert.Throws<Exception>(() => ecl.GetPatientEclItemPage(PersonId, Guid.NewGuid(), DocumentRepository.EHRImage, 1, FileFormat.JPG)).Message);
         }
+
+        [Fact]
+        public void ImageFiledOutsideTheImageFolderIsNotRead()
+        {
+            var ecl = NewChart();
+            Guid imageId = Guid.NewGuid();
+            Directory.CreateDirectory(Settings.EhrImageFolder);
+            string outside = Path.GetFullPath("EhrImagesElsewhere.png");
+            File.WriteAllBytes(outside, new byte[] { 1, 2, 3 });
+            DocumentsHost.Execute("INSERT INTO patient_images (image_id, image_desc, person_id, enc_id, enterprise_id, practice_id, orig_image_file, file_format) VALUES (@p0, 'Chest X-ray', @p1, @p2, '00001', '0001', @p3, 'PNG')", imageId, PersonId, EncounterId, outside);
+
+            Assert.Throws<UnauthorizedAccessException>(() => ecl.GetPatientEclItemPage(PersonId, imageId, DocumentRepository.EHRImage, 1, FileFormat.JPG));
+        }
     }
 }
