@@ -52,7 +52,7 @@ namespace GalraNo.Engine.Api.Ecl
         private const int PERM_POS_FAX_IMAGE = 675;
         /// <summary>
         /// Composite format slot {0} receives the logged-in user's formatted name. The server
-        /// date/time is appended after a space, e.g. "Electronically Signed By: Jane Doe 01/02/2020
+        /// date/time is appended after a space, e.g. "Electronically Signed By: Doe, Jane 01/02/2020
         /// 10:00".
         /// </summary>
         private const string ProviderSignoffText = "Electronically Signed By: {0}";
@@ -719,10 +719,9 @@ namespace GalraNo.Engine.Api.Ecl
                 Provider signOffProvider = ListCache.Lists.Providers.Where(p => p.ProviderId == signOffProviderId).Single();
                 string signOffProviderFullName = Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, signOffProvider.MiddleName);
                 User loggedInUser = ListCache.Lists.Users.Where(u => u.UserId == _session.User.UserId).Single();
-                // The user's name is formatted first-last-middle initial, while the provider's
-                // name above is formatted last-first-middle. Both strings feed the comparison
-                // below.
-                string loggedInUserName = Formatter.ToFullName(loggedInUser.FirstName, loggedInUser.LastName, loggedInUser.MiddleInitial);
+                // The user's name is formatted last-first-middle initial, as the provider's name
+                // above is. Both strings feed the comparison below.
+                string loggedInUserName = Formatter.ToFullName(loggedInUser.LastName, loggedInUser.FirstName, loggedInUser.MiddleInitial);
                 string signOffString = string.Format(ProviderSignoffText, loggedInUserName) + " " + serverDateTime;
 
                 // Case is ignored. Any other difference in the formatted names adds the "on behalf
@@ -771,7 +770,7 @@ namespace GalraNo.Engine.Api.Ecl
                 Provider signOffProvider = ListCache.Lists.Providers.Where(p => p.ProviderId == signOffProviderId).Single();
                 string signOffProviderFullName = Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, signOffProvider.MiddleName);
                 User loggedInUser = ListCache.Lists.Users.Where(u => u.UserId == _session.User.UserId).Single();
-                string loggedInUserName = Formatter.ToFullName(loggedInUser.FirstName, loggedInUser.LastName, loggedInUser.MiddleInitial);
+                string loggedInUserName = Formatter.ToFullName(loggedInUser.LastName, loggedInUser.FirstName, loggedInUser.MiddleInitial);
                 string signOffString = string.Format(ProviderSignoffText, loggedInUserName) + " " + serverDateTime;
 
                 if (string.Compare(signOffProviderFullName, loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
@@ -896,7 +895,7 @@ namespace GalraNo.Engine.Api.Ecl
                 Provider signOffProvider = ListCache.Lists.Providers.Where(p => p.ProviderId == signOffProviderId).Single();
                 string signOffProviderFullName = Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, signOffProvider.MiddleName);
                 User loggedInUser = ListCache.Lists.Users.Where(u => u.UserId == _session.User.UserId).Single();
-                string loggedInUserName = Formatter.ToFullName(loggedInUser.FirstName, loggedInUser.LastName, loggedInUser.MiddleInitial);
+                string loggedInUserName = Formatter.ToFullName(loggedInUser.LastName, loggedInUser.FirstName, loggedInUser.MiddleInitial);
                 string signOffString = string.Format(ProviderSignoffText, loggedInUserName) + " " + serverDateTime;
 
                 if (string.Compare(signOffProviderFullName, loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)

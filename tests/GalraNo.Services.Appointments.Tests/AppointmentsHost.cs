@@ -42,6 +42,9 @@ namespace GalraNo.Services.Appointments.Tests
         // A signing provider's queue with an RTF operation report filed in the EHR document folder.
         public static readonly Guid SignerId = Guid.NewGuid();
         public static readonly Guid ReportId = Guid.NewGuid();
+        // The logged-in user's own provider record, with a report of her own to sign.
+        public static readonly Guid SelfId = Guid.NewGuid();
+        public static readonly Guid OwnReportId = Guid.NewGuid();
         public static readonly string Today = DateTime.Today.ToString("yyyyMMdd");
 
         public AppointmentsHost()
@@ -99,6 +102,9 @@ namespace GalraNo.Services.Appointments.Tests
             TestDatabase.Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", SignerId, "Dr. Hart", "Hart", "Eve", "MD", "N");
             TestDatabase.Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id, file_format)",
                 ReportId, "Operation report", PersonId, "00001", "0001", SignerId, "P", "FILEMON", DateTime.Now, encounterId, "RTF");
+            TestDatabase.Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", SelfId, "Dr. Lane", "Lane", "Ada", "MD", "N");
+            TestDatabase.Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id, file_format)",
+                OwnReportId, "Clinic report", PersonId, "00001", "0001", SelfId, "P", "FILEMON", DateTime.Now, encounterId, "RTF");
 
             // As the API host does for each session.
             SessionManager.SessionAddedEvent += OnSessionAdded;
