@@ -56,7 +56,7 @@ namespace GalraNo.Manager.Api.DiagnosisMaster
             // on null is allowed and disposes nothing.
             using (diagnosisMasterDataAccess as IDisposable)
             {
-                return diagnosisMasterDataAccess.SearchDiagnoses(searchPhrase);
+                return diagnosisMasterDataAccess.SearchDiagnoses(searchPhrase, startWith);
             }
         }
 

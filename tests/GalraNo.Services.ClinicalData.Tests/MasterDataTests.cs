@@ -44,6 +44,7 @@ namespace GalraNo.Services.ClinicalData.Tests
             ClinicalHost.Hosted<IDiagnosisMasterManager>(ClinicalHost.Base + "1/GalraNo/DiagnosisMasterManager", manager =>
             {
                 Assert.Equal(new[] { "401.9" }, manager.Search("hypertension", false).Select(d => d.DiagnosisCodeId));
+                Assert.Empty(manager.Search("hypertension", true));
                 Assert.Equal("Asthma", manager.Search("493", true).Single().Description);
             });
         }

@@ -22,12 +22,12 @@ namespace GalraNo.DataAccess.DiagnosisMaster
 
         private const string PatientDiagnoses = "SELECT DISTINCT pd.diagnosis_code_id, pd.icd9cm_code_id, pd.description FROM patient_diagnosis pd WHERE pd.person_id = @personId ";
 
-        public IEnumerable<DiagnosisMaster> SearchDiagnoses(string searchPhrase)
+        public IEnumerable<DiagnosisMaster> SearchDiagnoses(string searchPhrase, bool startWith)
         {
             return ReadCodes(CodeColumns + "WHERE (dcm.delete_ind IS NULL OR dcm.delete_ind = 'N') " +
                              "AND (dcm.diagnosis_code_id LIKE @searchPhrase OR dcm.icd9cm_code_id LIKE @searchPhrase OR dcm.description LIKE @searchPhrase) " +
                              "ORDER BY dcm.diagnosis_code_id",
-                             new SmartParam("@searchPhrase", "%" + searchPhrase + "%"));
+                             new SmartParam("@searchPhrase", (startWith ? string.Empty : "%") + searchPhrase + "%"));
         }
 
         public IEnumerable<DiagnosisCategory> GetDiagnosisFavorites()

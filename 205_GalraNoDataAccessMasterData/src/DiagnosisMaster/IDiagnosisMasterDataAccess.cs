@@ -12,7 +12,7 @@ namespace GalraNo.DataAccess.DiagnosisMaster
     public interface IDiagnosisMasterDataAccess : GalraNo.iFX.Contract.IService
     {
         [OperationContract]
-        IEnumerable<Contract.DiagnosisMaster.DiagnosisMaster> SearchDiagnoses(string searchPhrase);
+        IEnumerable<Contract.DiagnosisMaster.DiagnosisMaster> SearchDiagnoses(string searchPhrase, bool startWith);
 
         /// <summary>
         /// The practice's shared favorite lists (categories that belong to no provider).
