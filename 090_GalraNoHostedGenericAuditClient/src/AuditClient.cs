@@ -100,7 +100,8 @@ namespace GalraNo.Hosted.GenericAudit.Client
 				// is written as XML of that type.
 				var msg = new Message(gam, new XmlMessageFormatter(typesToSerialize));
 				msg.Priority = MessagePriority.Normal;
-				msg.Label = gam.Message;
+				// The label takes at most 124 characters; the whole text travels in the body.
+				msg.Label = gam.Message != null && gam.Message.Length > 124 ? gam.Message.Substring(0, 124) : gam.Message;
 				// Recoverable messages are written to disk by the queue, so they survive a restart
 				// of the queue service.
 				msg.Recoverable = true;

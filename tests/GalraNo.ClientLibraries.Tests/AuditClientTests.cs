@@ -40,6 +40,13 @@ namespace GalraNo.ClientLibraries.Tests
             Assert.Equal("None", message.UserName);
             Assert.Contains("<Name>Ann Lee</Name>", message.Data);
             Assert.Equal("", message.OldData);
+
+            // A text longer than a label takes is cut in the label and kept whole in the body.
+            var longText = new string('x', 200);
+            new AuditClient().LogAudit(new AuditObject { Message = longText });
+            sent = queue.Receive(TimeSpan.FromSeconds(10));
+            Assert.Equal(longText.Substring(0, 124), sent.Label);
+            Assert.Equal(longText, ((GenericAuditMessage)sent.Body).Message);
         }
     }
 }
