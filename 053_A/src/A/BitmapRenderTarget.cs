@@ -47,7 +47,7 @@ namespace A
         {
             int pixelWidth = renderTarget.PixelWidth;
             int pixelHeight = renderTarget.PixelHeight;
-            ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.Gy);
+            ImGearColorSpace colorSpace = new ImGearColorSpace(ImGearColorSpaceIDs.RGB);
             // Pixels are written as 3 bytes each, 8 bits per channel.
             ImGearRasterPage rasterPage = new ImGearRasterPage(pixelWidth, pixelHeight, colorSpace, new int[3] { 8, 8, 8 }, true);
             byte[] rowPixels = new byte[pixelWidth * 4];
