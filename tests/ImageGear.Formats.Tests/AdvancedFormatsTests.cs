@@ -153,6 +153,19 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void ModcaImageDataCountsAByteBeforeABlockOnceTowardItsRecord()
+        {
+            // Two blocks in a 9-byte record (the first block's own header is not counted), one
+            // byte of other data between them, then a record with a third block.
+            byte[] data = { 0xFE, 0x92, 0, 2, 1, 2, 0x00, 0xFE, 0x92, 0, 2, 3, 4, 0, 13, 0xD3, 0xEE, 0xFB, 0, 0, 0, 0xFE, 0x92, 0, 1, 5 };
+            ImageGear.Formats.Advanced.NLB reader = new ImageGear.Formats.Advanced.NLB(new MemoryStream(data), XY.B, false, 65535, 9);
+            for (int i = 1; i <= 5; i++)
+            {
+                Assert.Equal(i, reader.ReadByte());
+            }
+        }
+
+        [Fact]
         public void InitialisersUnderTheEvaluationModuleRegisterTheirFilters()
         {
             // As the image processor's InitFormats runs them, behind the licence check that the

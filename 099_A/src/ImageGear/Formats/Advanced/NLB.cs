@@ -115,7 +115,7 @@ namespace ImageGear.Formats.Advanced
             mbyte = (byte)iStream.ReadByte();
           }
 
-          if (_ReadSpanInBuffer != 0)
+          if (_ReadSpanInBuffer != 0 && 0xfe == nbyte)
             _ReadSpanBetweenBlocks++;
 
           if (_ReadSpanBetweenBlocks == _TotalSpanLength)
