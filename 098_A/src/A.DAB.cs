@@ -99,9 +99,9 @@ namespace A
 			if (E != null) {
 				// The left-hand index is evaluated first, so each LUT reads and writes the same
 				// decremented slot, and offset ends at the pixel start.
-				target[--offset] = (byte)E.BlueLUT[target[offset]];
-				target[--offset] = (byte)E.GreenLUT[target[offset]];
 				target[--offset] = (byte)E.RedLUT[target[offset]];
+				target[--offset] = (byte)E.GreenLUT[target[offset]];
+				target[--offset] = (byte)E.BlueLUT[target[offset]];
 			}
 		}
 
