@@ -91,6 +91,11 @@ namespace ImageGear.Formats.Tests
                 {
                     Assert.Equal(((byte[])row.Content)[row.Offset + i], ((byte[])loadedRow.Content)[loadedRow.Offset + i]);
                 }
+
+                // Saved again with the other compression, the loaded page's file takes that one.
+                MemoryStream resaved = new MemoryStream();
+                ImGearFileFormats.SavePage((ImGearRasterPage)loaded, resaved, 0, ImGearSavingModes.OVERWRITE, (ImGearSavingFormats)((int)ImGearFormats.SGI << 16 | (int)(compression == ImGearCompressions.RLE ? ImGearCompressions.NONE : ImGearCompressions.RLE)));
+                Assert.Equal(compression == ImGearCompressions.RLE ? 0 : 1, resaved.ToArray()[2]);
             }
         }
 

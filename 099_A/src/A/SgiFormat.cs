@@ -321,10 +321,6 @@ namespace A
             SgiHeader header = new SgiHeader();
             
             header.Magic = 474;
-            if (saveState.UseRle)
-                header.Storage = 1;
-            else
-                header.Storage = 0;
             header.BytesPerChannel = 1;
             header.XSize = (ushort)page.DIB.Width;
             header.YSize = (ushort)page.DIB.Height;
@@ -338,6 +334,10 @@ namespace A
             header.PixMax = 255;
             header.ColorMap = 0;
             ApplyMetadata(page,header);
+            if (saveState.UseRle)
+                header.Storage = 1;
+            else
+                header.Storage = 0;
 
             FileStream fileStream = stream.OB as FileStream;
             if (fileStream != null)
