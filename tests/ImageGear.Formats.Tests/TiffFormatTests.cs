@@ -249,6 +249,46 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void PlanarRgbOf32BitSamplesIsReadIntoEveryPixel()
+        {
+            // A 2x2 page, one strip a plane (PlanarConfiguration 2); sample c of pixel p is
+            // 1000 (c + 1) + p.
+            BinaryWriter file = new BinaryWriter(new MemoryStream());
+            file.Write(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 });
+            int[][] entries = { new[] { 256, 3, 1, 2 }, new[] { 257, 3, 1, 2 }, new[] { 258, 3, 3, 134 }, new[] { 259, 3, 1, 1 },
+                new[] { 262, 3, 1, 2 }, new[] { 273, 4, 3, 140 }, new[] { 277, 3, 1, 3 }, new[] { 278, 3, 1, 2 },
+                new[] { 279, 4, 3, 152 }, new[] { 284, 3, 1, 2 } };
+            file.Write((short)entries.Length);
+            foreach (int[] entry in entries)
+            {
+                file.Write((short)entry[0]);
+                file.Write((short)entry[1]);
+                file.Write(entry[2]);
+                file.Write(entry[3]);
+            }
+            file.Write(0);
+            file.Write(new short[] { 32, 32, 32 }.SelectMany(System.BitConverter.GetBytes).ToArray());
+            file.Write(new[] { 164, 180, 196, 16, 16, 16 }.SelectMany(System.BitConverter.GetBytes).ToArray());
+            for (int c = 0; c < 3; c++)
+            {
+                for (int p = 0; p < 4; p++)
+                {
+                    file.Write(1000 * (c + 1) + p);
+                }
+            }
+            file.BaseStream.Position = 0;
+            ImGearPage page = ImGearFileFormats.LoadPage(file.BaseStream, 0);
+            for (int y = 0; y < 2; y++)
+            {
+                ImGearArrayRef row = page.DIB.GetRaster(y);
+                for (int i = 0; i < 6; i++)
+                {
+                    Assert.Equal(1000 * (i % 3 + 1) + 2 * y + i / 3, ((int[])row.Content)[row.Offset + i]);
+                }
+            }
+        }
+
+        [Fact]
         public void G4RoundTripKeepsEveryBitonalPixel()
         {
             ImGearRasterPage page = new ImGearRasterPage(40, 6, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);

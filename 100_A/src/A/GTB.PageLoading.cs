@@ -470,6 +470,29 @@ namespace A
             }
         }
 
+        internal static void BBB(WSB metadata, ImGearDIB dib, int[] buffer, int offset, int count, int row,
+            XY converter, int channel)
+        {
+            if (metadata.FI == RSB.B)
+            {
+                for (int i = 1; i < count; i++)
+                {
+                    buffer[offset + i] = buffer[offset + i] + buffer[offset + i - 1];
+                }
+            }
+
+            ImGearArrayRef raster = dib.GetRaster(row);
+            int[] target = (int[]) (object) raster.Content;
+            int targetOffset = raster.Offset + channel;
+            int step = metadata.QH;
+            int rasterLength = ((SK) dib).P();
+            int end = System.Math.Min(buffer.Length, offset + count);
+            for (int destIndex = 0, srcIndex = offset; destIndex < rasterLength && srcIndex < end; destIndex += step, srcIndex++)
+            {
+                target[targetOffset + destIndex] = buffer[srcIndex];
+            }
+        }
+
         internal static void BBB(WSB metadata, ImGearDIB dib, byte[] buffer, int offset, int count, int row,
             XY converter, int channel)
         {

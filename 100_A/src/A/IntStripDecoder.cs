@@ -20,14 +20,17 @@ namespace A
         public override int W(FH stream, int firstRow, int options)
         {
             int length = this.row.Length;
-            // In the packed layout rows are decoded from the stream but not stored in the image.
             bool packed = this.settings.VH == GTB.LSB.A;
             int rowIndex = firstRow;
             int rowCount = 0;
             while (rowCount < this.rowsPerStrip && rowIndex < this.image.Height)
             {
                 this.decoder.DB(stream, this.row, 0, length);
-                if (!packed)
+                if (packed)
+                {
+                    GTB.BBB(this.settings, this.image, this.row, 0, length, rowIndex, stream.FC, options);
+                }
+                else
                 {
                     GTB.WAB(this.settings, this.image, this.row, 0, length, rowIndex, stream.FC);
                 }
