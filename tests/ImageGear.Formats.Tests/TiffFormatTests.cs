@@ -181,6 +181,26 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void IptcDatasetsLongerThanTheTwoByteLengthAreWrittenInTheExtendedForm()
+        {
+            // Caption and keyword past 32767 bytes, each with a 4-byte extended length, then the
+            // object name.
+            byte[] iptc = new byte[] { 0x1C, 2, 120, 0x80, 4, 0, 0, 0x80, 0xE8 }.Concat(Enumerable.Repeat((byte)'a', 33000))
+                .Concat(new byte[] { 0x1C, 2, 25, 0x80, 4, 0, 0, 0x9C, 0x40 }).Concat(Enumerable.Repeat((byte)'b', 40000))
+                .Concat(new byte[] { 0x1C, 2, 5, 0, 4, (byte)'T', (byte)'e', (byte)'s', (byte)'t' }).ToArray();
+            Stream file = GreyFile(110, new byte[] { 1, 2, 3, 4 }.Concat(iptc).ToArray(), new[] { new[] { 33723, 7, iptc.Length, 114 } });
+            ImGearPage page = ImGearFileFormats.LoadPage(file, 0);
+            for (int pass = 0; pass < 2; pass++)
+            {
+                ImGearMetadataTree record = ((ImGearMetadataTree)page.Metadata.Child).Children.M(ImGearTIFTagIDs.IPTC, 2);
+                Assert.Equal(33000, ((string)record.Children.L(120).Data).Length);
+                Assert.Equal(40000, ((string)record.Children.L(25).Data).Length);
+                Assert.Equal("Test", record.Children.L(5).Data);
+                page = RoundTrip((ImGearRasterPage)page, ImGearSavingFormats.TIF_LZW);
+            }
+        }
+
+        [Fact]
         public void XmpPacketIsParsedWhenTheLoadOptionsAskAndWrittenBack()
         {
             byte[] packet = System.Text.Encoding.UTF8.GetBytes("<x:xmpmeta xmlns:x='adobe:ns:meta/'><rdf:RDF xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#'>"

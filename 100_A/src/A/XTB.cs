@@ -559,16 +559,16 @@ namespace A {
 			}
 			// Lengths below this limit fit in the plain two-byte length field. Larger data gets an
 			// extended-length form: a 4-byte length is placed before the data and the length field
-			// is set to a fixed marker value.
-			if (encoded.Length < 33023) {
+			// holds the top bit and the count of those bytes, 4.
+			if (encoded.Length < 32768) {
 				entry.Length = (short)encoded.Length;
 			}
 			else {
 				int[] lengths = new int[1];
 				lengths[0] = encoded.Length;
-				entry.Length = 1024;
+				entry.Length = unchecked((short)(32768 | 4));
 				entry.Data = (byte[])BN.K((Array)entry.Data, 4);
-				byte[] lengthBytes = BN.A(4, lengths, 0, XY.A);
+				byte[] lengthBytes = BN.A(4, lengths, 0, byteOrder);
 				lengthBytes.CopyTo(entry.Data, 0);
 			}
 			// The encoded value is appended after any length prefix already in entry.Data, copied
