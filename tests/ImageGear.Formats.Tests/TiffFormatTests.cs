@@ -181,6 +181,21 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void TagAfterTheIptcTreeIsWrittenAndThePageKeepsItsIptc()
+        {
+            Stream file = GreyFile(110, new byte[] { 1, 2, 3, 4, 0x1C, 2, 5, 0, 4, (byte)'T', (byte)'e', (byte)'s', (byte)'t' },
+                new[] { new[] { 33723, 7, 9, 114 } });
+            ImGearPage page = ImGearFileFormats.LoadPage(file, 0);
+            ImGearMetadataTree tiff = (ImGearMetadataTree)page.Metadata.Child;
+            byte[] artist = System.Text.Encoding.ASCII.GetBytes("Dr. Ames\0");
+            tiff.Children.Add(new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.ARTIST, artist, ImGearNativeDataTypes.BYTE, false));
+            ImGearMetadataTree read = (ImGearMetadataTree)RoundTrip((ImGearRasterPage)page, ImGearSavingFormats.TIF_LZW).Metadata.Child;
+            Assert.Equal(artist, read.Children.L(ImGearTIFTagIDs.ARTIST).Data);
+            Assert.Equal("Test", read.Children.M(ImGearTIFTagIDs.IPTC, 2).Children.L(5).Data);
+            Assert.Equal("Test", tiff.Children.M(ImGearTIFTagIDs.IPTC, 2).Children.L(5).Data);
+        }
+
+        [Fact]
         public void IptcDatasetsLongerThanTheTwoByteLengthAreWrittenInTheExtendedForm()
         {
             // Caption and keyword past 32767 bytes, each with a 4-byte extended length, then the

@@ -168,12 +168,9 @@ namespace A
                          case 34377:
                            continue;
                          // A subtree for the press-caption tag is serialized to bytes and written
-                         // as a UChar leaf. It is detached from its parent first, so the tree no
-                         // longer holds it as a subtree.
+                         // as a UChar leaf. The page's tree keeps the subtree.
                          case (int)ImGearTIFTagIDs.IPTC:
                            byte[] bytes = XTB.M((ImGearMetadataTree)node);
-                           if (node.Parent != null)
-                              node.K();
                            leaf = new ImGearMetadataLeaf(ImGearMetadataFormats.TIFF, (int)ImGearTIFTagIDs.IPTC, bytes, ImGearNativeDataTypes.BYTE, false);
                            break;
                         default:
