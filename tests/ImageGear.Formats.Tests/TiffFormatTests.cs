@@ -341,5 +341,38 @@ namespace ImageGear.Formats.Tests
                 Assert.Equal((int[])page.DIB.GetRaster(y).Content, (int[])loaded.DIB.GetRaster(y).Content);
             }
         }
+
+        [Fact]
+        public void FaxCompatibleG3IsCodedWithTheFillBitsItsOptionsTagClaims()
+        {
+            ImGearRasterPage page = new ImGearRasterPage(1728, 6, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);
+            for (int y = 0; y < 6; y++)
+            {
+                for (int x = 0; x < 1728; x++)
+                {
+                    ((int[])page.DIB.GetRaster(y).Content)[x] = (x / (y + 2)) % 2;
+                }
+            }
+            GTB filter = (GTB)ImGearFileFormats.Filters.Get(ImGearFormats.TIFF);
+            GTB.ZSB options = (GTB.ZSB)filter.MO();
+            options.X = true;
+            MemoryStream stream = new MemoryStream();
+            filter.BP(page, FH.ZB(stream), 0, ImGearCompressions.CCITT_G3, ImGearSavingModes.OVERWRITE, null, options);
+            stream.Position = 0;
+            ImGearPage loaded = ImGearFileFormats.LoadPage(stream, 0);
+            ImGearMetadataTree tags = (ImGearMetadataTree)loaded.Metadata.Child;
+            Assert.Equal(4, System.Convert.ToInt32(tags.Children.L(ImGearTIFTagIDs.T4_OPTIONS).Data));
+            // With fill bits every end-of-line code (eleven 0s, then 1) ends on a byte boundary.
+            string bits = string.Concat(stream.ToArray().Skip(System.Convert.ToInt32(tags.Children.L(ImGearTIFTagIDs.STRIP_OFFSETS).Data))
+                .Take(System.Convert.ToInt32(tags.Children.L(ImGearTIFTagIDs.STRIP_BYTE_COUNTS).Data)).Select(b => System.Convert.ToString(b, 2).PadLeft(8, '0')));
+            for (int i = bits.IndexOf("000000000001"); i >= 0; i = bits.IndexOf("000000000001", i + 1))
+            {
+                Assert.Equal(0, (i + 12) % 8);
+            }
+            for (int y = 0; y < 6; y++)
+            {
+                Assert.Equal((int[])page.DIB.GetRaster(y).Content, (int[])loaded.DIB.GetRaster(y).Content);
+            }
+        }
     }
 }

@@ -117,12 +117,11 @@ namespace A
 					EI = SSB.A;
 					break;
 				case ImGearTIFFCompression.GROUP_3:
-					// DI is read here before it is assigned from the options further down, so the
-					// Fill variant depends on the value DI held before this call.
+					// The Fill variant follows the fax-compatible option, which DI takes further down.
 					if (compression != ImGearCompressions.CCITT_G3_2D)
-						EI = DI ? SSB.C : SSB.B;
+						EI = filter_opts.X ? SSB.C : SSB.B;
 					else
-						EI = DI ? SSB.E : SSB.D;
+						EI = filter_opts.X ? SSB.E : SSB.D;
 					break;
 				case ImGearTIFFCompression.GROUP_4:
 					EI = SSB.F;
