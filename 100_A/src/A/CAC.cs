@@ -129,7 +129,7 @@ namespace A
 				stream.SB(position, EZ.A);
 				this.jpeg = this.KB(stream, this.info);
 				stream.SB((long)this.jpeg.E.CB, EZ.A);
-				if (this.jpeg.F == null || this.jpeg.A.I == 0 || this.jpeg.A.I == PZB.DYB.F)
+				if (this.jpeg.F == null || this.jpeg.A.I == 0 || this.jpeg.A.I == PZB.DYB.F || this.jpeg.N == PZB.CYB.B)
 				{
 					return;
 				}
