@@ -173,8 +173,8 @@ namespace ImageGear.Formats.XMP.IPTC
 
         public ImGearXMPSeq<ImGearXMPString> Creator
         {
-            get { return this.GetStringSeq("CreatorContactInfoCiAdrRegion"); }
-            set { this.SetStringSeq("CreatorContactInfoCiAdrRegion", value); }
+            get { return this.GetStringSeq("creator"); }
+            set { this.SetStringSeq("creator", value); }
         }
 
         public ImGearXMPContactInfo CreatorContactInfo
