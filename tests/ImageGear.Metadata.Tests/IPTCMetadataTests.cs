@@ -37,6 +37,16 @@ namespace ImageGear.Metadata.Tests
         }
 
         [Fact]
+        public void AudioTypeTextTakesAChannelDigitAndRefusesALetter()
+        {
+            Assert.Null(ImGearIPTCAudioType.FromString("TA"));
+
+            ImGearIPTCAudioType textOnly = (ImGearIPTCAudioType)ImGearIPTCAudioType.FromString("0T");
+            Assert.Equal(ImGearIPTCAudioChannelMode.NoObjectdata, textOnly.ChannelMode);
+            Assert.Equal(ImGearIPTCAudioContentType.TextOnly, textOnly.ContentType);
+        }
+
+        [Fact]
         public void ClearingADatasetAddsNoRecord()
         {
             ImGearIPTCMetadata iptc = new ImGearIPTCMetadata();
