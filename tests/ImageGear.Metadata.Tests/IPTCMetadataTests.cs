@@ -37,6 +37,17 @@ namespace ImageGear.Metadata.Tests
         }
 
         [Fact]
+        public void StereoAudioTypeIsReadBack()
+        {
+            ImGearIPTCMetadata written = new ImGearIPTCMetadata();
+            written.AudioType = new ImGearIPTCAudioType { ChannelMode = ImGearIPTCAudioChannelMode.Stereo, ContentType = ImGearIPTCAudioContentType.Actuality };
+
+            ImGearIPTCAudioType? read = new ImGearIPTCMetadata((ImGearMetadataTree)written.Node.Clone()).AudioType;
+            Assert.Equal(ImGearIPTCAudioChannelMode.Stereo, read.Value.ChannelMode);
+            Assert.Equal(ImGearIPTCAudioContentType.Actuality, read.Value.ContentType);
+        }
+
+        [Fact]
         public void AudioTypeTextTakesAChannelDigitAndRefusesALetter()
         {
             Assert.Null(ImGearIPTCAudioType.FromString("TA"));

@@ -3213,7 +3213,7 @@ namespace ImageGear.Formats.IPTC
 		#endregion
 		#region ImGearIPTCMetadata.PTHConvertStringToAudioType null-aware *************************
 		/// <summary>
-		/// Audio type is two characters: a channel-mode digit 0 or 1, then a content letter from
+		/// Audio type is two characters: a channel-mode digit 0, 1 or 2, then a content letter from
 		/// the accepted set. For example, "1A" gives channel mode 1 and Actuality. Extra characters
 		/// are ignored.
 		/// </summary>
@@ -3227,7 +3227,7 @@ namespace ImageGear.Formats.IPTC
 			if (at.Length < 2)
 				return null;
 			str = at.Substring(0, 1);
-			if (str != "0" && str != "1")
+			if (str != "0" && str != "1" && str != "2")
 				return null;
 			if (validValues.IndexOf(at.Substring(1, 1)) < 0)
 				return null;

@@ -253,7 +253,7 @@ namespace ImageGear.Formats.IPTC
             if (StrBuffer == null) { return null; }
             if (StrBuffer.Length < 2) { return null; }
             String temp = StrBuffer.Substring(0, 1);
-            if (temp != "0" && temp != "1") { return null; }
+            if (temp != "0" && temp != "1" && temp != "2") { return null; }
             if (colours.IndexOf(StrBuffer.Substring(1, 1)) < 0) { return null; }
 
             ImGearIPTCAudioType ObjData = new ImGearIPTCAudioType();
