@@ -55,5 +55,13 @@ namespace ImageGear.Vector.Tests
             Assert.Equal("0.5", rect.DQ("opacity"));
             Assert.Equal("red", rect.WE("").K("fill").EB);
         }
+
+        [Fact]
+        public void TextEventInitialisedWithANamespaceTakesTheGivenType()
+        {
+            SDE textEvent = new SDE("http://www.w3.org/2001/xml-events", "textInput", true, true, null, "a");
+
+            Assert.Equal("textInput", textEvent.I);
+        }
     }
 }

@@ -873,7 +873,7 @@ public string JC
         
         public void LC(string namespaceUri, string eventType, bool canBubble, bool cancelable, HOE view, string data)
         {
-            this.UB(namespaceUri, this.I, canBubble, cancelable);
+            this.UB(namespaceUri, eventType, canBubble, cancelable);
             this.view = view;
             this.data = data;
         }
