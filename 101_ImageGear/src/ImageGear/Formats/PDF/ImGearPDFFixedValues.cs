@@ -26,9 +26,9 @@ namespace ImageGear.Formats.PDF
 		MAX = int.MaxValue,
 		MIN = int.MinValue,
 		/// <summary>
-		/// NEGATIVE_INFINITY equals MAX, and POSITIVE_INFINITY equals MIN.
+		/// NEGATIVE_INFINITY equals MIN, and POSITIVE_INFINITY equals MAX.
 		/// </summary>
-		NEGATIVE_INFINITY = 2147483647,
-		POSITIVE_INFINITY = int.MinValue
+		NEGATIVE_INFINITY = int.MinValue,
+		POSITIVE_INFINITY = 2147483647
 	}
 }
