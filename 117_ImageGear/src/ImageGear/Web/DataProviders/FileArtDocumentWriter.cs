@@ -201,7 +201,7 @@ namespace ImageGear.Web.DataProviders
 
             // Rejects identifiers that resolve outside the root, such as ones with "..", before
             // any file is opened.
-            if (!isWithinRoot(p1, this.filename, !networkPath))
+            if (!isWithinRoot(p1, this.filename))
             {
                 throw new ArgumentException("The document identifier does not resolve to a file inside the art documents root folder.");
             }
@@ -265,11 +265,10 @@ namespace ImageGear.Web.DataProviders
             }
         }
 
-        private static bool isWithinRoot(String root, String path, bool requireSeparator)
+        private static bool isWithinRoot(String root, String path)
         {
             String fullRoot = Path.GetFullPath(root);
-            if (requireSeparator
-                && !fullRoot.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)
+            if (!fullRoot.EndsWith(Path.DirectorySeparatorChar.ToString(), StringComparison.Ordinal)
                 && !fullRoot.EndsWith(Path.AltDirectorySeparatorChar.ToString(), StringComparison.Ordinal))
             {
                 fullRoot += Path.DirectorySeparatorChar;
