@@ -10,3 +10,4 @@ using System.Runtime.InteropServices;
 [assembly: AssemblyCopyright("Copyright © 1990-2021 Drarivan")]
 [assembly: AssemblyTrademark("Drarivan ImageGear for .NET")]
 [assembly: Guid("3fe70bd1-f1a0-4835-a70b-4158b97b8477")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("ImageGear.Web.Tests")]

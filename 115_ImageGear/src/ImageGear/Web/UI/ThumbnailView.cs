@@ -525,7 +525,7 @@ namespace ImageGear.Web.UI
                 {
                     sb.Append(YBF.B(5536));
                     sb.Append(YBF.B(5565));
-                    sb.Append(e.Message);
+                    sb.Append(HttpUtility.JavaScriptStringEncode(e.Message));
                     sb.Append(YBF.B(5565));
                     Tracing.D().F(LogLevelError, YBF.B(5568) + e.Message);
                 }
