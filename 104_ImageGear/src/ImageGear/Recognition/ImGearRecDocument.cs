@@ -68,10 +68,19 @@ namespace ImageGear.Recognition
         }
 
         /// <summary>
-        /// The finalizer runs the same release, so a native error there throws on the finalizer
-        /// thread.
+        /// The finalizer runs the same release; an error there is dropped, as no caller is left to
+        /// take it and it would end the process on the finalizer thread.
         /// </summary>
-        ~ImGearRecDocument() => this.Release();
+        ~ImGearRecDocument()
+        {
+            try
+            {
+                this.Release();
+            }
+            catch
+            {
+            }
+        }
 
         public void Dispose()
         {
