@@ -451,11 +451,9 @@ namespace ImageGear.Recognition
         /// </summary>
         public ReadOnlyCollection<string> AlternativeCharacters
         {
-            // This property returns the suggestions list, and WordSuggestions returns the
-            // alternatives list.
             get
             {
-                return suggestions;
+                return alternatives;
             }
         }
 
@@ -466,7 +464,7 @@ namespace ImageGear.Recognition
         {
             get
             {
-                return alternatives;
+                return suggestions;
             }
         }
 

@@ -220,7 +220,7 @@ namespace ImageGear.Recognition
                 // Steps by the marshalled struct size, which assumes the native array is packed
                 // the same way.
                 letterPtr += Marshal.SizeOf((object)structure);
-                recLetterArray[index] = new ImGearRecLetter(structure, choices, suggestions, colorList);
+                recLetterArray[index] = new ImGearRecLetter(structure, suggestions, choices, colorList);
             }
             num = A.NativeMethods.kRecFree(source);
             A.RecUtils.CheckError(num);
