@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using AnnotationConversion;
 using ImageGear.ART;
@@ -13,6 +14,11 @@ namespace ImageGear.ART.Tests
     /// </summary>
     public class ArtPageTests
     {
+        static ArtPageTests()
+        {
+            ImGearARTCustomController.RegisterCustomMark("NoteMark", typeof(NoteMark));
+        }
+
         private static ImGearARTPage MakePage()
         {
             ImGearARTPage page = new ImGearARTPage();
@@ -59,6 +65,45 @@ namespace ImageGear.ART.Tests
         {
             ImGearARTPage page = MakePage();
             AssertSameMarks(page, RoundTrip(page, ImGearARTSaveType.LEGACY));
+        }
+
+        /// <summary>A custom mark as a library user writes one, registered under its user type: its text goes into its user data on save.</summary>
+        private class NoteMark : ImGearARTCustomMark
+        {
+            public string Text;
+
+            public NoteMark(IDictionary<string, string> userDataAttributes)
+                : base(userDataAttributes)
+            {
+            }
+
+            public override string UserType
+            {
+                get { return "NoteMark"; }
+            }
+
+            public override ImGearRectangle Bounds
+            {
+                get { return new ImGearRectangle(0, 0, 10, 10); }
+            }
+
+            protected override void SavePropertiesToUserData()
+            {
+                UserData = Text;
+            }
+        }
+
+        [Fact]
+        public void CustomMarkSavesItsLatestPropertiesIntoTheXml()
+        {
+            ImGearARTPage page = new ImGearARTPage();
+            NoteMark mark = new NoteMark(null);
+            Add(page, mark);
+            mark.Text = "Checked";
+
+            ImGearART.SavePage(page, new MemoryStream(), 0, ImGearSavingModes.OVERWRITE, ImGearARTSaveType.XML);
+
+            Assert.Equal("Checked", ImGearARTMark.DeserializeObject(mark.GetXmlCustomMark().Mark.UserData));
         }
 
         [Fact]

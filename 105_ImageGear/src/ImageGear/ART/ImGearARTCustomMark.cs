@@ -157,10 +157,9 @@ namespace ImageGear.ART
             {
                 if (xmlClass.Mark != null)
                 {
-                    // The user data is serialized before the subclass writes its properties to it,
-                    // so those writes reach the XML only on the next Refresh.
-                    xmlClass.Mark.UserData = SerializeUserData();
+                    // The subclass writes its properties to the user data before it is serialized.
                     SavePropertiesToUserData();
+                    xmlClass.Mark.UserData = SerializeUserData();
                     xmlClass.UserType = UserType;
                     this.SaveAttributes(xmlClass.Mark);
                 }
