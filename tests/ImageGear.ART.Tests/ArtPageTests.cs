@@ -67,10 +67,16 @@ namespace ImageGear.ART.Tests
             AssertSameMarks(page, RoundTrip(page, ImGearARTSaveType.LEGACY));
         }
 
-        /// <summary>A custom mark as a library user writes one, registered under its user type: its text goes into its user data on save.</summary>
+        /// <summary>A custom mark as a library user writes one, registered under its user type: its text goes into its user data on save and is read from it after a load.</summary>
         private class NoteMark : ImGearARTCustomMark
         {
-            public string Text;
+            private string text;
+
+            public string Text
+            {
+                get { return text ?? UserData as string; }
+                set { text = value; }
+            }
 
             public NoteMark(IDictionary<string, string> userDataAttributes)
                 : base(userDataAttributes)
@@ -94,16 +100,18 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
-        public void CustomMarkSavesItsLatestPropertiesIntoTheXml()
+        public void CustomMarkLoadsBackWithItsLatestPropertiesAndVisibility()
         {
             ImGearARTPage page = new ImGearARTPage();
             NoteMark mark = new NoteMark(null);
             Add(page, mark);
             mark.Text = "Checked";
+            mark.Visible = false;
 
-            ImGearART.SavePage(page, new MemoryStream(), 0, ImGearSavingModes.OVERWRITE, ImGearARTSaveType.XML);
+            ImGearARTMark back = RoundTrip(page, ImGearARTSaveType.XML).MarkGet(0);
 
-            Assert.Equal("Checked", ImGearARTMark.DeserializeObject(mark.GetXmlCustomMark().Mark.UserData));
+            Assert.Equal("Checked", Assert.IsType<NoteMark>(back).Text);
+            Assert.False(back.Visible);
         }
 
         [Fact]

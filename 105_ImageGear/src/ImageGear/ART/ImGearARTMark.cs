@@ -520,7 +520,11 @@ namespace ImageGear.ART
             var markType = ImGearARTCustomController.GetCustomMark(customType);
             if (markType != null)
             {
-                return (ImGearARTMark)Activator.CreateInstance(markType, new object[] { attrs });
+                // The new mark takes the loaded mark data too (visibility, user data), which
+                // Attach reads back.
+                ImGearARTCustomMark custom = (ImGearARTCustomMark)Activator.CreateInstance(markType, new object[] { attrs });
+                custom.GetXmlCustomMark().Mark = mark.Mark;
+                return custom;
             }
             return null;
         }
