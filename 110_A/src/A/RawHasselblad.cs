@@ -80,9 +80,10 @@ namespace A
 			}
 
 			RawImage image = new RawImage(A);
-			// GetCameraModel may replace metadataTree with the maker-notes tree, so LoadMetadata
-			// below reads that tree.
-			image.TE = GetCameraModel(ref metadataTree, out image.PreviewData);
+			// GetCameraModel may replace the tree it is given with the maker-notes tree, so it gets
+			// its own reference and LoadMetadata below reads the file's tree.
+			ImGearMetadataTree modelTree = metadataTree;
+			image.TE = GetCameraModel(ref modelTree, out image.PreviewData);
 			image.LoadMetadata(metadataTree);
 
 			// An embedded preview is decoded from its own byte array, so the strip offset into the
