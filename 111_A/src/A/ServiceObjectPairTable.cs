@@ -192,7 +192,7 @@ namespace A
 			new YEC(ImGearDICOMServiceObjectPairs.RT_IMG_STORAGE, StringTable.Get(236442), StringTable.Get(236501)),
 			new YEC(ImGearDICOMServiceObjectPairs.RT_DOSE_STORAGE, StringTable.Get(236534), StringTable.Get(236593)),
 			new YEC(ImGearDICOMServiceObjectPairs.RT_STRUCTURE_SET_STORAGE, StringTable.Get(236624), StringTable.Get(236683)),
-			new YEC(ImGearDICOMServiceObjectPairs.RT_BRACHY_TREATMENT_RECORD_STORAGE, StringTable.Get(236732), StringTable.Get(236791)),
+			new YEC(ImGearDICOMServiceObjectPairs.RT_BEAMS_TREATMENT_RECORD_STORAGE, StringTable.Get(236732), StringTable.Get(236791)),
 			new YEC(ImGearDICOMServiceObjectPairs.RT_PLAN_STORAGE, StringTable.Get(236858), StringTable.Get(236917)),
 			new YEC(ImGearDICOMServiceObjectPairs.RT_BRACHY_TREATMENT_RECORD_STORAGE, StringTable.Get(236948), StringTable.Get(237007)),
 			new YEC(ImGearDICOMServiceObjectPairs.RT_TREATMENT_SUMMARY_RECORD_STORAGE, StringTable.Get(237076), StringTable.Get(237135)),
