@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
 using ImageGear.Windows.Forms;
@@ -189,7 +190,16 @@ namespace ImageGear.ART.Forms
                     // looked up as "mm".
                     currentLabel = currentLabel.Replace("/Inch", "");
 
-                    ImGearARTMeasurementUnit currentMU = GetMeasurementUnitFromLabel(currentLabel);
+                    // A label that names no unit counts as inches, as when the dialog is set up.
+                    ImGearARTMeasurementUnit currentMU;
+                    try
+                    {
+                      currentMU = GetMeasurementUnitFromLabel(currentLabel);
+                    }
+                    catch (KeyNotFoundException)
+                    {
+                      currentMU = ImGearARTMeasurementUnit.Inch;
+                    }
 
                     // Returns early, skipping the re-render, when the mark already shows this
                     // unit. This also stops the handler from rewriting a label it has just set
@@ -211,7 +221,15 @@ namespace ImageGear.ART.Forms
                     string pCurrentLabel = unitpolyruler.Label;
                     pCurrentLabel = pCurrentLabel.Replace("/Inch", "");
 
-                    ImGearARTMeasurementUnit pCurrentMU = GetMeasurementUnitFromLabel(pCurrentLabel);
+                    ImGearARTMeasurementUnit pCurrentMU;
+                    try
+                    {
+                      pCurrentMU = GetMeasurementUnitFromLabel(pCurrentLabel);
+                    }
+                    catch (KeyNotFoundException)
+                    {
+                      pCurrentMU = ImGearARTMeasurementUnit.Inch;
+                    }
 
                     if (pCurrentMU.Name == Maxunits.Name)
                       return;
