@@ -43,6 +43,24 @@ namespace ImageGear.ART.Forms.Tests
         }
 
         [Fact]
+        public void PropertiesOfALineWithSquareHeadsShowTheSquareAtBothEnds()
+        {
+            using (Form form = new Form())
+            {
+                ImGearARTLine line = new ImGearARTLine(new ImGearPoint(2, 2), new ImGearPoint(20, 12), new ImGearRGBQuad(255, 0, 0));
+                line.StartHeadType = ImGearARTLineHeadType.SQUARE;
+                line.EndHeadType = ImGearARTLineHeadType.SQUARE;
+
+                using (Form properties = PropertiesWindow(form, line))
+                {
+                    Assert.Equal(9, ((ComboBox)properties.Controls.Find("comboStartHeadType", true)[0]).SelectedIndex);
+                    Assert.Equal(9, ((ComboBox)properties.Controls.Find("comboEndHeadType", true)[0]).SelectedIndex);
+                }
+                Assert.Equal(ImGearARTLineHeadType.SQUARE, line.EndHeadType);
+            }
+        }
+
+        [Fact]
         public void RulerWhoseLabelNamesNoUnitShowsInchesAndTakesANewUnit()
         {
             using (Form form = new Form())

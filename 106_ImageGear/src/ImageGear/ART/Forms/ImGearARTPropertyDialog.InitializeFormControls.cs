@@ -82,6 +82,7 @@ namespace ImageGear.ART.Forms
       comboEndHeadType.Items.Add(Language.Str(5648));
       comboEndHeadType.Items.Add(Language.Str(5663));
       comboEndHeadType.Items.Add(Language.Str(5676));
+      comboEndHeadType.Items.Add(Language.Str(5626));
       comboScaleMode.Items.Add(Language.Str(5687));
       comboScaleMode.Items.Add(Language.Str(5722));
       comboScaleMode.Items.Add(Language.Str(5741));
