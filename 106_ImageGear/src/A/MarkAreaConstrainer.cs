@@ -83,9 +83,9 @@ namespace A
 		}
 
 		/// <summary>
-		/// The offsets are subtracted from the bounds, so a positive offset moves the rectangle
-		/// left or up. Each offset is cut back to the distance the clamped rectangle can still
-		/// move. The bounds rectangle itself is moved in place.
+		/// The offsets are added to the bounds, so a positive offset moves the rectangle right or
+		/// down. Each offset is cut back to the distance the clamped rectangle can still move. The
+		/// bounds rectangle itself is moved in place.
 		/// </summary>
 		internal void ClampOffset(IImGearRectangle bounds, ref int offsetX, ref int offsetY)
 		{
@@ -99,7 +99,7 @@ namespace A
 				int top = bounds.Top;
 				int right = bounds.Right;
 				int bottom = bounds.Bottom;
-				bounds.Offset(-offsetX, -offsetY);
+				bounds.Offset(offsetX, offsetY);
 				IImGearRectangle imGearRectangle = this.ClampRectangle(bounds);
 
 				// The sign selects which edge to measure against. With right = 100, an offset of
