@@ -103,7 +103,8 @@ namespace A
             OED copy = new OED(element);
             // The clone gets deep copies of its children; the handler list is copied, but the
             // handlers themselves are shared.
-            copy.textRun = textRun.ForInline(copy);
+            if (textRun != null)
+                copy.textRun = textRun.ForInline(copy);
             copy.ZC(this);
             foreach (KRC child in children)
                 copy.SE(child.SC(document));
