@@ -262,18 +262,14 @@ namespace A
         }
 
         /// <summary>
-        /// Theme lookup runs on a copy so the scheme color's RGB value and the theme's own
-        /// modifiers are added to the copy, never to this instance. The same XGD can then be
-        /// resolved again against another theme. With no theme, or while the scheme color is still
-        /// PhColor, the stored color is used as it is.
+        /// Resolution runs on a copy so the scheme color's RGB value, the theme's own modifiers and
+        /// the modified color go to the copy, never to this instance. The same XGD can then be
+        /// resolved again, against another theme too. With no theme, or while the scheme color is
+        /// still PhColor, the stored color is used as it is.
         /// </summary>
         public Color? F(WSC theme)
         {
-            XGD resolved =
-                (schemeColor != SchemeColorValues.PhColor) &&
-                (theme != null)
-                    ? E()
-                    : this;
+            XGD resolved = E();
             if ((schemeColor != SchemeColorValues.PhColor) &&
                 (theme != null))
             {
