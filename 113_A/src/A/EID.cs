@@ -511,12 +511,11 @@ namespace A {
                 return result + previousSpacing.Bottom.Value * previous.LastLineHeight;
             }
 
-            // This compares the previous last line height against the next fixed "before"; the
-            // "after" line count itself is not used in this branch.
+            // This compares the previous "after" lines against the next fixed "before".
             if (nextSpacing.Top.SpacingType == ZGD.B)
                 return result + (contextualSpacing
-                    ? Math.Abs(previous.LastLineHeight - nextSpacing.Top.Value)
-                    : Math.Max(previous.LastLineHeight, nextSpacing.Top.Value));
+                    ? Math.Abs(previousSpacing.Bottom.Value * previous.LastLineHeight - nextSpacing.Top.Value)
+                    : Math.Max(previousSpacing.Bottom.Value * previous.LastLineHeight, nextSpacing.Top.Value));
             var nextMetrics = new STC();
             nextMetrics.FirstLineHeight = 0;
             layout.Formatter.K(next, nextMetrics);
