@@ -300,9 +300,9 @@ namespace A
                 if (!A.M || !B.M)
                 {
                     if (B.M)
-                        return -1;
+                        return 1;
 
-                    return 1;
+                    return -1;
                 }
                 return 0;
             }
