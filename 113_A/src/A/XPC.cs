@@ -75,7 +75,7 @@ namespace A
         {
             // A hidden border is skipped entirely, so its existing shape is neither changed nor
             // removed.
-            if (border == null || border.S)
+            if (border != null && border.S)
                 return;
             // The shape name is the prefix plus the edge name, which lets a later render find and
             // reuse this edge's shape.
