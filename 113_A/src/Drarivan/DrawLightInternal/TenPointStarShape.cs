@@ -20,8 +20,6 @@ namespace Drarivan.DrawLightInternal
     protected override void S()
     {
       Formula.D("adj", "val 8000");
-      Formula.D("a", "pin 2286 adj 10800");
-      Formula.D("2a", "val 8000");
     }
     /// <summary>
     /// Guides are added on every call, and their order matters because each one may use earlier
@@ -29,6 +27,8 @@ namespace Drarivan.DrawLightInternal
     /// </summary>
     protected override ICollection<OHD> R(ICollection<KRC> polys)
     {
+      Formula.D("a", "pin 2286 adj 10800");
+      Formula.D("2a", "val a");
       Formula.D("swAng", "val 60000");
       Formula.D("t", "+- 10800 0 2a");
       Formula.D("tSwAng", "+- 0 0 swAng");
