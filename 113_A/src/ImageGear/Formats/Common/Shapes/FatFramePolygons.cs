@@ -195,9 +195,9 @@ namespace ImageGear.Formats.Common.Shapes {
 			// because it is running upward.
 			builder.XE(left, y2, true);
 			builder.XE(leftTipX, leftTipY, true);
-			// The path ends at (left, leftTipY) and Close draws the rest of the left edge back to
-			// the start.
-			builder.XE(left, leftTipY, true);
+			// The path ends at (left, y1), as the other sides' detours do, and Close draws the rest
+			// of the left edge back to the start.
+			builder.XE(left, y1, true);
 			builder.WE(base.ShapeTransform);
 			builder.VE();
 			builder.UC();
