@@ -97,7 +97,7 @@ namespace Drarivan.VectorPack.Office.OpenXml
             path.LH(B1x, T2y, true);
             path.LH(E4x, E4y, true);
             // The last point stays on the left edge, and IsClosed joins it back to the start.
-            path.LH(B1x, E4y, true);
+            path.LH(B1x, T1y, true);
 
             // The return value is not used; the fill does not depend on it.
             bool isFill = path.KH(ShapeTransform);
