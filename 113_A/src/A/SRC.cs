@@ -496,7 +496,8 @@ namespace A
       /// <summary>
       /// Bijective base-N over the letters in the resource string, where N is its length. When
       /// index is N or more, the quotient and the remainder are converted separately and joined.
-      /// The quotient recursion is itself zero-based and uses the same letter table.
+      /// The quotient counts from one, so it is lowered by one for its recursion, which uses the
+      /// same letter table.
       /// </summary>
       private static string GetAlphaNumberingAsString(int index, bool isLowerCase)
       {
@@ -512,7 +513,7 @@ namespace A
             return result + (isLowerCase ? char.ToLower(letters[remainder], CultureInfo.InvariantCulture) : letters[remainder]);
          }
 
-         return GetAlphaNumberingAsString(quotient, isLowerCase) + GetAlphaNumberingAsString(remainder, isLowerCase);
+         return GetAlphaNumberingAsString(quotient - 1, isLowerCase) + GetAlphaNumberingAsString(remainder, isLowerCase);
       }
 
       [SuppressMessage("Microsoft.Globalization", "CA1308:NormalizeStringsToUppercase", Justification = "ONE MORE M$ NONSENSE.")]
