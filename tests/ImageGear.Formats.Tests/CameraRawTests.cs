@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using A;
 using ImageGear.Core;
 using ImageGear.Evaluation;
@@ -183,29 +184,19 @@ namespace ImageGear.Formats.Tests
             // The raw directory (8x6, 16-bit, its strip at 300) in the SubIFD of the first
             // directory, which is turned to the right and carries maker notes in TIFF form: an
             // upright 4x4 image of their own.
-            byte[] notes = Concat(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 },
-                Ifd(8, Entry(256, 4, 4), Entry(257, 4, 4), Entry(273, 4, 0), Entry(274, 3, 1)));
+            byte[] notes = new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 }
+                .Concat(Ifd(8, Entry(256, 4, 4), Entry(257, 4, 4), Entry(273, 4, 0), Entry(274, 3, 1))).ToArray();
             Func<int, byte[]> ifd0 = subIfd => Ifd(8, Entry(274, 3, 6), Entry(330, 4, subIfd),
                 new object[] { 50459, 7, notes.Length, notes });
             int subStart = 8 + ifd0(0).Length;
-            byte[] file = Concat(new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 }, ifd0(subStart),
-                Ifd(subStart, Entry(256, 4, 8), Entry(257, 4, 6), Entry(258, 3, 16), Entry(277, 3, 1), Entry(273, 4, 300)));
+            byte[] file = new byte[] { 0x49, 0x49, 42, 0, 8, 0, 0, 0 }.Concat(ifd0(subStart))
+                .Concat(Ifd(subStart, Entry(256, 4, 8), Entry(257, 4, 6), Entry(258, 3, 16), Entry(277, 3, 1), Entry(273, 4, 300))).ToArray();
 
             RawHasselblad filter = new RawHasselblad();
             RawHasselblad.RawImage image = (RawHasselblad.RawImage)filter.OO(FH.CC(file, 0, file.Length, XY.A), 0, false, filter.MO(), new DY(), new ImGearLoadOptions());
 
             Assert.Equal(new[] { 8, 6, 16, 300 }, new[] { image.GE, image.FE, image.JE, image.LE });
             Assert.Equal(ImGearOrientationModes.RIGHT_TOP, image.OrientationMode);
-        }
-
-        private static byte[] Concat(params byte[][] parts)
-        {
-            MemoryStream all = new MemoryStream();
-            foreach (byte[] part in parts)
-            {
-                all.Write(part, 0, part.Length);
-            }
-            return all.ToArray();
         }
 
         [Fact]
