@@ -182,25 +182,25 @@ namespace Leadtools.ImageProcessing.OfficeFormats.PowerPoint
             return null;
          }
 
-         // The document is disposed when this method returns. The page gets its own wrapper around
-         // the slide.
-         using (PowerPointCore doc = new PowerPointCore())
+         // Not disposed when a page is returned, because the slide's shapes stay bound to the
+         // document and its pictures are decoded from the package's streams when drawn.
+         PowerPointCore doc = new PowerPointCore();
+
+         // A package that cannot be opened throws an exception. A page index with no slide
+         // returns null.
+         if (!doc.Load(filePackage.OB, false))
          {
-            // A package that cannot be opened throws an exception. A page index with no slide
-            // returns null.
-            if (!doc.Load(filePackage.OB, false))
-            {
-               ImGearException.ThrowError(ImGearErrorCodes.DocumentHandlerFileMissing, WLD.B(367));
-            }
-
-            // Requests exactly one slide, starting at the given index.
-            OIE[] slides = doc.RenderPages(zeroBasedPageNumber, 1);
-
-            if (slides == null || slides.Length < 1)
-            { return null; }
-
-            return new ImGearPowerPointPage(null, new OBE(slides[0]), 0);
+            doc.Dispose();
+            ImGearException.ThrowError(ImGearErrorCodes.DocumentHandlerFileMissing, WLD.B(367));
          }
+
+         // Requests exactly one slide, starting at the given index.
+         OIE[] slides = doc.RenderPages(zeroBasedPageNumber, 1);
+
+         if (slides == null || slides.Length < 1)
+         { doc.Dispose(); return null; }
+
+         return new ImGearPowerPointPage(null, new OBE(slides[0]), 0);
       }
 
       #endregion // LoadPage
