@@ -44,7 +44,7 @@ namespace ImageGear.Processing
 		public static void Solarize( ImGearRasterPage page, int threshold, ImGearContrastModes mode, ImGearChannelRange channels )
 		{
 			VerifyPage( page );
-			Solarize( page, threshold, ImGearContrastModes.BrightnessLevel, channels, new ImGearContrastOptions() );
+			Solarize( page, threshold, mode, channels, new ImGearContrastOptions() );
 		}
 
 		public static void Solarize( ImGearRasterPage page, int threshold, ImGearContrastModes mode, ImGearChannelRange channels, ImGearContrastOptions options )
