@@ -54,6 +54,12 @@ namespace ImageGear.Web.Tests
             {
                 Assert.Equal(image, ((MemoryStream)document.Read()).ToArray());
             }
+            using (Stream file = provider.GetImage("page.tif"))
+            {
+                MemoryStream read = new MemoryStream();
+                file.CopyTo(read);
+                Assert.Equal(image, read.ToArray());
+            }
             using (ArtDocumentDataConnection document = provider.OpenArtData().OpenDocument("page.tif"))
             {
                 Assert.Equal(art, ((MemoryStream)document.Read()).ToArray());

@@ -1237,10 +1237,10 @@ namespace ImageGear.Web.DataProviders
                     }
 
                     // Open the document specified by file name 
-                    if (!string.IsNullOrEmpty(sqlStmt))
+                    if (!string.IsNullOrEmpty(dbNameValue))
                     {
                         var docFile = System.IO.Path.Combine(
-                            this.imageDirectory, sqlStmt);
+                            this.imageDirectory, dbNameValue);
                         filestream = new FileStream(
                             docFile,
                             FileMode.Open, FileAccess.Read);
