@@ -275,7 +275,10 @@ namespace ImageGear.Web
 			base.GetMarkJsonStrings(ref graphicsJson);
 			graphicsJson.AppendFormat(ImGearConstants.json_artEllipeData_IsStrokeEnabled_open, this.isStrokeEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearConstants.json_artEllipeData_ES, this.fillColor.ToLower(CultureInfo.InvariantCulture));
+			if (this.fillColor != null)
+			{
+				graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearConstants.json_artEllipeData_ES, this.fillColor.ToLower(CultureInfo.InvariantCulture));
+			}
 
 			graphicsJson.AppendFormat(CultureInfo.InvariantCulture, ImGearConstants.json_artEllipeData_IsFillEnabled_open, this.isFillEnabled.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
