@@ -307,8 +307,11 @@ namespace ImageGear.Web
       appendTo.AppendFormat(RDF.B(1051),
         bLineVisible.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
-      appendTo.AppendFormat(RDF.B(1070),
-        fillColor.ToLower(CultureInfo.InvariantCulture));
+      if (fillColor != null)
+      {
+        appendTo.AppendFormat(RDF.B(1070),
+          fillColor.ToLower(CultureInfo.InvariantCulture));
+      }
 
       appendTo.AppendFormat(RDF.B(3470),
         bFillVisible.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));

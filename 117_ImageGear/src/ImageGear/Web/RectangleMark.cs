@@ -302,8 +302,11 @@ namespace ImageGear.Web
             inputString.AppendFormat(ImGearConstants.LineVisibleXML,
                                     lineVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));            
 
-            inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearConstants.FillColorXML,
-                                      fillColor.ToLower(System.Globalization.CultureInfo.InvariantCulture));
+            if (fillColor != null)
+            {
+                inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearConstants.FillColorXML,
+                                          fillColor.ToLower(System.Globalization.CultureInfo.InvariantCulture));
+            }
             
             inputString.AppendFormat(System.Globalization.CultureInfo.InvariantCulture, ImGearConstants.FillVisibleXML,
                                      fillVisible.ToString(System.Globalization.CultureInfo.InvariantCulture).ToLower(System.Globalization.CultureInfo.InvariantCulture));

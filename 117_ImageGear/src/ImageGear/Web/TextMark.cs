@@ -754,8 +754,10 @@ namespace ImageGear.Web
 
 			base.GetMarkJsonStrings(ref MarkInfo);
 			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYBORDERVISIBLE, _BORDERVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
-			// Fill color is lower-cased without a null check, so a null fill color throws here.
-			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFILLCOLOR, _FILLCOLOR.ToLower(CultureInfo.InvariantCulture));
+			if (_FILLCOLOR != null)
+			{
+				MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFILLCOLOR, _FILLCOLOR.ToLower(CultureInfo.InvariantCulture));
+			}
 			MarkInfo.AppendFormat("\"{0}\":\"{1}\",", ImGearConstants.KEYFILLVISIBLE, _FILLVISIBLE.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
 
 			int a = 0;
