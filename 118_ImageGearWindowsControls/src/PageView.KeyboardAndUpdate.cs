@@ -186,15 +186,21 @@ namespace ImageGear.Windows.Controls
 			{
 				if (AnnotationsAreAvailable())
 				{
-					// handle shift keys
-					if ((Key.LeftShift == e.Key) || (Key.RightShift == e.Key))
+					try
 					{
-						SetShiftKeyPressed(false);
+						// handle shift keys
+						if ((Key.LeftShift == e.Key) || (Key.RightShift == e.Key))
+						{
+							SetShiftKeyPressed(false);
+						}
+						// handle ctrl keys
+						if ((Key.LeftCtrl == e.Key) || (Key.RightCtrl == e.Key))
+						{
+							SetControlKeyPressed(false);
+						}
 					}
-					// handle ctrl keys
-					if ((Key.LeftCtrl == e.Key) || (Key.RightCtrl == e.Key))
+					catch (ImageGear.ART.ImGearARTAccessDeniedException)
 					{
-						SetControlKeyPressed(false);
 					}
 				}
 			}
