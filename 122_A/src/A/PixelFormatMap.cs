@@ -112,7 +112,7 @@ namespace A
         /// </summary>
         internal AEF GetSupportedType(AEF type)
         {
-            AEF result = type;
+            AEF result = new AEF(type.A, type.B, type.C);
 
             if (0 != (result.A & ImGearColorSpaceIDs.WholePixelFlag))
             {
