@@ -428,7 +428,7 @@ namespace ImageGear.WPF.Formats
 
                 // Sets a query on the new metadata object before the page's metadata is written
                 // into it.
-                metaData.SetQuery("System.Photo.PeopleTags", 4096U);
+                metaData.SetQuery("/ifd/PaddingSchema:Padding", 4096U);
                 CreateMetadataReader().WriteData(metaData, "wmphoto", "ApplicationUse", (ImGearMetadataTree)page.Metadata.Child);
 
                 return metaData;
