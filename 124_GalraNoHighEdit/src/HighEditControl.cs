@@ -193,13 +193,21 @@ namespace GalraNo.HighEdit
 
         private static void Log(string message, EventLogEntryType type)
         {
-            if (!EventLog.SourceExists("GalraNo.HighEdit"))
+            try
             {
-                // Creating an event source needs administrative rights. Without them, this throws
-                // out of Log and out of Initialize.
-                EventLog.CreateEventSource("GalraNo.HighEdit", "Application");
+                if (!EventLog.SourceExists("GalraNo.HighEdit"))
+                {
+                    // Creating an event source needs administrative rights.
+                    EventLog.CreateEventSource("GalraNo.HighEdit", "Application");
+                }
+                EventLog.WriteEntry("GalraNo.HighEdit", message, type);
             }
-            EventLog.WriteEntry("GalraNo.HighEdit", message, type);
+            catch (Exception)
+            {
+                // Without those rights the message goes to the trace, and Initialize still
+                // returns false.
+                Trace.WriteLine(message);
+            }
         }
 
         #region Disposable
