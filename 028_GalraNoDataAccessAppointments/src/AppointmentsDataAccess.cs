@@ -207,7 +207,7 @@ namespace GalraNo.DataAccess.Appointments
                 // back on date and begintime returns every row at those slots, so two bookings or
                 // several resources at the same time all appear.
                 string command = "WITH all_appointments as (" + baseCommand + ")," +
-                        "dates AS (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date < GETDATE() ORDER BY date DESC, time DESC UNION ALL SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date >= GETDATE() ORDER BY date, time) " +
+                        "dates AS (SELECT * FROM (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date < GETDATE() ORDER BY date DESC, time DESC) l UNION ALL SELECT * FROM (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date >= GETDATE() ORDER BY date, time) n) " +
                         "SELECT * FROM all_appointments a WHERE EXISTS (SELECT * FROM dates d WHERE a.appt_date = d.date AND a.begintime = d.time)";
 
                 var smartParameters = new List<SmartParam>();
