@@ -103,7 +103,7 @@ namespace A
                     System.Collections.Generic.List<Color> colors = new System.Collections.Generic.List<Color>();
                     for (int i = 0; i < 256; i++)
                     {
-                        colors.Add(Color.FromRgb(dib[54 + i * 4], dib[54 + i * 4 + 1], dib[54 + i * 4 + 2]));
+                        colors.Add(Color.FromRgb(dib[54 + i * 4 + 2], dib[54 + i * 4 + 1], dib[54 + i * 4]));
                     }
                     palette = new BitmapPalette(colors);
                     format = PixelFormats.Indexed8;
