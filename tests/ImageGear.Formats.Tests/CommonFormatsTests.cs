@@ -205,6 +205,23 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void GifMetadataUpdateReplacesTheCommentBeforeTheFirstImage()
+        {
+            // One white pixel, its comment "old" before the image.
+            byte[] gif = { 71, 73, 70, 56, 57, 97, 1, 0, 1, 0, 0x80, 0, 0, 0, 0, 0, 255, 255, 255,
+                0x21, 0xFE, 3, (byte)'o', (byte)'l', (byte)'d', 0, 0x2C, 0, 0, 0, 0, 1, 0, 1, 0, 0, 2, 2, 0x44, 1, 0, 0x3B };
+            ImGearMetadataHead metadata = ImGearFileFormats.LoadPage(new MemoryStream(gif), 0).Metadata;
+            ((ImGearMetadataTree)metadata.Child).Children.L(ImGearGIFTagIDs.gifeHeaderExtension).Data = "new";
+            MemoryStream updated = new MemoryStream();
+            new MUB().FO(FH.ZB(new MemoryStream(gif)), FH.ZB(updated), metadata, 0);
+
+            updated.Position = 0;
+            ImGearMetadataTree tree = (ImGearMetadataTree)ImGearFileFormats.LoadPage(updated, 0).Metadata.Child;
+            Assert.Equal("new", tree.Children.L(ImGearGIFTagIDs.gifeHeaderExtension).Data);
+            Assert.Equal(gif.Length, updated.Length);
+        }
+
+        [Fact]
         public void SunRasterRunLengthRoundTripKeepsEveryRgbSample()
         {
             // Row 0 is one long run of 0x80 bytes, longer than a run can say; row 1 has no runs.

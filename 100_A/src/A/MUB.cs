@@ -403,6 +403,9 @@ namespace A {
 					case 33:
 						if (!isTarget) {
 							CopyExtensionBlock(source, target);
+						} else {
+							long position = target.SB(-1L, (EZ)1);
+							SkipExtension(source, source.UB());
 						}
 						break;
 					case 44:
