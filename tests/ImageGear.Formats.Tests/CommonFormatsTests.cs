@@ -222,6 +222,17 @@ namespace ImageGear.Formats.Tests
         }
 
         [Fact]
+        public void GifSecondPageIsFoundPastTheFirstPagesPlainText()
+        {
+            // A 1x1 page with a text "hi" before it, then a 2x1 page.
+            byte[] gif = { 71, 73, 70, 56, 57, 97, 2, 0, 1, 0, 0x80, 0, 0, 0, 0, 0, 255, 255, 255,
+                0x21, 1, 12, 0, 0, 0, 0, 2, 0, 1, 0, 1, 1, 0, 1, 2, (byte)'h', (byte)'i', 0,
+                0x2C, 0, 0, 0, 0, 1, 0, 1, 0, 0, 2, 2, 0x44, 1, 0, 0x2C, 0, 0, 0, 0, 2, 0, 1, 0, 0, 2, 2, 4, 10, 0, 0x3B };
+
+            Assert.Equal(2, ImGearFileFormats.LoadPage(new MemoryStream(gif), 1).DIB.Width);
+        }
+
+        [Fact]
         public void SunRasterRunLengthRoundTripKeepsEveryRgbSample()
         {
             // Row 0 is one long run of 0x80 bytes, longer than a run can say; row 1 has no runs.

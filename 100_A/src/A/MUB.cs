@@ -731,6 +731,7 @@ namespace A {
 		{
 			try {
 				stream.SB((long)13, (EZ)1);
+				SkipSubBlocks(stream);
 			} catch {
 				SkipSubBlocks(stream);
 			}
