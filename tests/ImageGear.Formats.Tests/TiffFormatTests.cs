@@ -345,10 +345,10 @@ namespace ImageGear.Formats.Tests
         [Fact]
         public void FaxCompatibleG3IsCodedWithTheFillBitsItsOptionsTagClaims()
         {
-            ImGearRasterPage page = new ImGearRasterPage(1728, 6, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);
+            ImGearRasterPage page = new ImGearRasterPage(2432, 6, new ImGearColorSpace(ImGearColorSpaceIDs.I), new[] { 1 }, true);
             for (int y = 0; y < 6; y++)
             {
-                for (int x = 0; x < 1728; x++)
+                for (int x = 0; x < 2432; x++)
                 {
                     ((int[])page.DIB.GetRaster(y).Content)[x] = (x / (y + 2)) % 2;
                 }

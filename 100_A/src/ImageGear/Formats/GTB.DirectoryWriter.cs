@@ -418,7 +418,7 @@ namespace A
 		{ 
 			// Only the listed fax widths are accepted. Each failed check throws, so the return
 			// that follows is never reached.
-			if (dib.Width != 1728 && dib.Width != 2048 && dib.Width != 2482) 
+			if (dib.Width != 1728 && dib.Width != 2048 && dib.Width != 2432) 
 			{
 				ImGearException.ThrowError(ImGearErrorCodes.INVALID_IMAGE_PARAMETERS, "Unusual image dimension while encoding fax data.", 0, 0);
 				return;
