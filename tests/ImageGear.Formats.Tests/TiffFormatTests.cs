@@ -219,7 +219,7 @@ namespace ImageGear.Formats.Tests
         public void XmpPacketIsParsedWhenTheLoadOptionsAskAndWrittenBack()
         {
             byte[] packet = System.Text.Encoding.UTF8.GetBytes("<x:xmpmeta xmlns:x='adobe:ns:meta/'><rdf:RDF xmlns:rdf='http://www.w3.org/1999/02/22-rdf-syntax-ns#'>"
-                + "<rdf:Description rdf:about='' xmlns:dc='http://purl.org/dc/elements/1.1/'><dc:format>image/tiff</dc:format></rdf:Description></rdf:RDF></x:xmpmeta>");
+                + "<rdf:Description rdf:about='' xmlns:dc='http://purl.org/dc/elements/1.1/'><dc:format>image/png</dc:format></rdf:Description></rdf:RDF></x:xmpmeta>");
             Stream file = GreyFile(110, new byte[] { 1, 2, 3, 4 }.Concat(packet).ToArray(),
                 new[] { new[] { 700, 1, packet.Length, 114 } });
             ImGearLoadOptions parse = new ImGearLoadOptions { ParseXMP = true };
@@ -228,7 +228,10 @@ namespace ImageGear.Formats.Tests
             for (int pass = 0; pass < 2; pass++)
             {
                 ImGearMetadataTree xmp = ((ImGearMetadataTree)page.Metadata.Child).Children.M(ImGearTIFTagIDs.XMP);
-                Assert.Equal("dc:format", xmp.Children.M(1, 5, 6).Name);
+                ImGearMetadataTree format = xmp.Children.M(1, 5, 6);
+                Assert.Equal("dc:format", format.Name);
+                // A save sets the format entry to the MIME type of the format saved.
+                Assert.Equal(pass == 0 ? "image/png" : ImGearFileFormats.Filters.Get(ImGearFormats.TIFF).MIMEType, format.Children.L(ImGearXMPTagIDs.Value).Data);
                 MemoryStream saved = new MemoryStream();
                 ImGearFileFormats.SavePage(page, saved, 0, ImGearSavingModes.OVERWRITE, ImGearSavingFormats.TIF_LZW);
                 page = ImGearFileFormats.LoadPage(saved, 0, parse);

@@ -1828,20 +1828,15 @@ namespace ImageGear.Formats
             }
         }
         /// <summary>
-        /// Writes the MIME type of 'format' into the first leaf found under the listed names. A
-        /// filter with no MIME type stores "" instead of null.
+        /// Writes the MIME type of 'format' into the value of the dc:format property, when the
+        /// tree holds one. A filter with no MIME type stores "" instead of null.
         /// </summary>
         internal static void MC(ImGearMetadataTree xAttribs, ImGearFormats format)
         {
             // Point to the format entry and set it to the MIME type of the file format
             ImGearMetadataNodeList fields = xAttribs.Children;
-            ImGearMetadataLeaf leaf = fields.LookUpLeaf(new string[]
-            {
-               "FinalPageStrippedDataSize",
-               "FinalPageBitmapSize",
-               "RotatedBitmapSize",
-               "FinalPageRotatedSize"
-            });
+            ImGearMetadataTree formatTree = fields.M("http://purl.org/dc/elements/1.1/", ImGearXMPTagIDs.Alias, "dc:format");
+            ImGearMetadataLeaf leaf = (formatTree != null) ? formatTree.Children.L(ImGearXMPTagIDs.Value) : null;
             if (leaf != null)
             {
                 IImGearFormat filter = ImGearFileFormats.Filters.Get(format);
