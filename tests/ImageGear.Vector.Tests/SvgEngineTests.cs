@@ -57,6 +57,14 @@ namespace ImageGear.Vector.Tests
         }
 
         [Fact]
+        public void RgbColourComponentGivenAsANumberReadsBackAsAPercentage()
+        {
+            YWD colour = new YWD(51, 102, 255);
+
+            Assert.Equal(20.0, ((ZAE)colour.D).UB(VIE.C), 6);
+        }
+
+        [Fact]
         public void TextEventInitialisedWithANamespaceTakesTheGivenType()
         {
             SDE textEvent = new SDE("http://www.w3.org/2001/xml-events", "textInput", true, true, null, "a");

@@ -1424,7 +1424,7 @@ public WDE(string text, bool readOnly) :
                     {
                         if ((this.SB == VIE.B))
                         {
-                            result = (this.T * 255d);
+                            result = ((this.T / 255d) * 100d);
                         }
                     }
                     break;
