@@ -30,9 +30,9 @@ namespace GalraNo.DataAccess.FileVault
 			}
 			try
 			{
+                var fileBytes = DecodeBytes(storeImageRequest);
                 using (var filestream = new FileStream(filePathName, FileMode.Create, FileAccess.Write))
                 {
-                    var fileBytes = DecodeBytes(storeImageRequest);
                     filestream.Write(fileBytes, 0, fileBytes.Length);
                 }
 			}

@@ -82,6 +82,19 @@ namespace GalraNo.Services.Documents.Tests
         }
 
         [Fact]
+        public void StoreWithAPayloadThatIsNotBase64LeavesTheStoredFileAsItWas()
+        {
+            Directory.CreateDirectory(Settings.EhrImageFolder);
+            File.WriteAllBytes(Path.Combine(Settings.EhrImageFolder, "kept.png"), new byte[] { 1, 2, 3 });
+            using (var vault = new GalraNo.DataAccess.FileVault.FileVault())
+            {
+                Assert.Throws<FormatException>(() => vault.Store(new StoreImageRequest { BasePath = Settings.EhrImageFolder, FileName = "kept.png", BinaryType = FileFormat.PNG, FileBytes = "data:image/png;base64,not base-64" }));
+            }
+
+            Assert.Equal(new byte[] { 1, 2, 3 }, File.ReadAllBytes(Path.Combine(Settings.EhrImageFolder, "kept.png")));
+        }
+
+        [Fact]
         public void ImagePageStopsAtTheImagingLibraryWithNoLicence()
         {
             // Unlicensed, the host's start registers no image formats (ImageProcessor.InitFormats
