@@ -109,6 +109,25 @@ namespace ImageGear.Recognition.Tests
         }
 
         [Fact]
+        public void DocumentWhoseDataFileCannotBeDeletedIsClosedOnce()
+        {
+            StartEvaluation();
+            Assert.Equal(0, NativeMethods.RecInitPlus("", ""));
+            using (ImGearRecognition recognition = new ImGearRecognition())
+            {
+                // A folder stands at the data file's path, so the delete after the close throws.
+                string dataFile = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+                IntPtr handle;
+                RecUtils.CheckError(NativeMethods.RecCreateDoc(recognition.OutputManager.Handle.Value, dataFile, out handle, 0));
+                ImGearRecDocument document = new ImGearRecDocument(recognition.OutputManager.Handle, handle, dataFile, true);
+
+                Assert.Throws<UnauthorizedAccessException>(() => document.Dispose());
+                Assert.Equal(IntPtr.Zero, document.R);
+                Directory.Delete(dataFile);
+            }
+        }
+
+        [Fact]
         public void RefusesToStartWithoutALicence()
         {
             ImGearLicense.D(null);

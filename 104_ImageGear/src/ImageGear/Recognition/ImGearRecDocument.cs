@@ -92,13 +92,13 @@ namespace ImageGear.Recognition
         {
             if (!(this.R != IntPtr.Zero))
                 return;
-            // The handle is cleared only after the native close and file delete succeed, so a
-            // throw leaves R set and Release can run again.
+            // The handle is cleared as soon as the native close succeeds, so a failed close leaves
+            // R set and Release can run again, while a failed file delete never closes it twice.
             int num = A.NativeMethods.RecCloseDoc(this.Handle.Value, this.R);
             A.RecUtils.CheckError(num);
+            this.R = IntPtr.Zero;
             if (true == this.deleteFileOnRelease)
                 File.Delete(this.dataFile);
-            this.R = IntPtr.Zero;
         }
 
         /// <summary>
