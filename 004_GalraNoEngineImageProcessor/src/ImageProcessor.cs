@@ -577,6 +577,7 @@ namespace GalraNo.Engine.ImageProcessor
             {
                 Logger.Error($"Convert Doc Page To Image - TxText Exception while converting page to JPG (Thread Id: {Thread.CurrentThread.ManagedThreadId}) - Repository: EHRDocument, Id: {convertInfo.EntityID}, PageNum: {convertInfo.PageNumber}");
                 Logger.Error(ex.ToString());
+                throw;
             }
             finally
             {
@@ -741,6 +742,7 @@ namespace GalraNo.Engine.ImageProcessor
             catch (Exception ex)
             {
                 Logger.Error(ex.ToString());
+                throw;
             }
             finally
             {

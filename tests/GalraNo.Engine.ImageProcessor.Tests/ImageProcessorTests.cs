@@ -133,6 +133,14 @@ namespace GalraNo.Engine.ImageProcessor.Tests
         }
 
         [Fact]
+        public void DocumentTheTextControlCannotLoadFailsThePageConversion()
+        {
+            var processor = new ImageProcessor();
+            Assert.ThrowsAny<Exception>(() => processor.ConvertDocumentPageToImage(new EHRDocumentPageConversionInfo { InputFileFormat = FileFormat.DOC, PageNumber = 1, InputFileStream = new MemoryStream(Encoding.UTF8.GetBytes("Note")) }));
+            Assert.ThrowsAny<Exception>(() => processor.ConvertDocumentPageToRTF(new EHRDocumentPageConversionInfo { InputFileFormat = FileFormat.DOC, PageNumber = 1, InputFileStream = new MemoryStream(Encoding.UTF8.GetBytes("Note")) }));
+        }
+
+        [Fact]
         public void TempFileHoldsTheStreamUnderTempFiles()
         {
             string path = new ImageProcessor().GetTempFilePath(new EHRDocumentPageConversionInfo { InputFileStream = new MemoryStream(new byte[] { 1, 2, 3 }) });
