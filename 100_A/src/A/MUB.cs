@@ -404,7 +404,7 @@ namespace A {
 						if (!isTarget) {
 							CopyExtensionBlock(source, target);
 						} else {
-							long position = target.SB(-1L, (EZ)1);
+							target.SB(-1L, (EZ)1);
 							SkipExtension(source, source.UB());
 						}
 						break;
