@@ -204,6 +204,20 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
+        public void ReplacingAGroupByIndexSwapsItsMarksOnThePage()
+        {
+            ImGearARTPage page = MakePage();
+            ImGearARTPage other = new ImGearARTPage();
+            Add(other, new ImGearARTRectangle(new ImGearRectangle(30, 20, 6, 6), new ImGearRGBQuad(0, 255, 0)));
+            page.GroupArray[0] = other.GroupArray[0].Clone();
+
+            ImGearARTPage back = RoundTrip(page, ImGearARTSaveType.LEGACY);
+
+            Assert.Equal(1, back.MarkCount);
+            Assert.Equal(255, ((ImGearARTRectangle)back.MarkGet(0)).FillColor.Green);
+        }
+
+        [Fact]
         public void WithoutALicenceMarksAreNotAdded()
         {
             ImGearARTPage page = new ImGearARTPage();

@@ -186,8 +186,10 @@ namespace ImageGear.ART
 					{
 						ImGearARTGroup oldgroup = groups[index] as ImGearARTGroup;
 						// Both Delete on the old group and Create on the new one are required; the
-						// old group has lost its page before Create is checked.
+						// old group has lost its marks and its page before Create is checked, as in
+						// RemoveAt.
 						Check(ImGearARTAccessRights.Delete, oldgroup);
+						if (oldgroup != null) oldgroup.RemoveAll();
 						if (oldgroup != null) oldgroup.ParentPage = null; 
 						Check(ImGearARTAccessRights.Create, value);
 						if (value != null)
@@ -196,6 +198,8 @@ namespace ImageGear.ART
 							if (value.ParentPage != null) 
 								ImGearException.ThrowError(ImGearErrorCodes.BAD_PARAMETER, StringTable.GetString(6855));
 							value.ParentPage = m_page;
+							// The new group's entries join the page's mark list, as in Add.
+							foreach (MarkEntry entry in value.entries) m_page.marks.Add(entry);
 						}
 						// Null is accepted here and leaves an empty slot.
 						groups[index] = value;
