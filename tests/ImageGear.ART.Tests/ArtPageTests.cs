@@ -115,6 +115,19 @@ namespace ImageGear.ART.Tests
         }
 
         [Fact]
+        public void PointMarkWithoutUserDataLoadsBackWithItsAttributes()
+        {
+            ImGearARTPage page = new ImGearARTPage();
+            ImGearARTPoint point = new ImGearARTPoint(new ImGearPoint(5, 5), new ImGearRGBQuad(255, 0, 0));
+            point.UserDataAttributes["Reviewer"] = "Ann";
+            Add(page, point);
+
+            ImGearARTMark back = RoundTrip(page, ImGearARTSaveType.XML).MarkGet(0);
+
+            Assert.Equal("Ann", back.UserDataAttributes["Reviewer"]);
+        }
+
+        [Fact]
         public void StatisticsReportEachPointChangeOnce()
         {
             ImGearARTPolyline polyline = new ImGearARTPolyline(

@@ -531,13 +531,14 @@ namespace ImageGear.ART
 
 			if (m_serializedMark != null)
 			{
-				// Attributes are loaded only when user data is present and not empty; otherwise
-				// the mark keeps its current attributes.
+				// User data is read only when present and not empty; the saved attributes are
+				// loaded either way, as Refresh saves them either way.
 				if (m_serializedMark.Mark != null && m_serializedMark.Mark.UserData != null && m_serializedMark.Mark.UserData.Length > 0)
 				{
 					SetUserDataText(m_serializedMark.Mark.UserData);
-					LoadAttributes(m_serializedMark.Mark);
 				}
+				if (m_serializedMark.Mark != null)
+					LoadAttributes(m_serializedMark.Mark);
 			}
 		}
 
