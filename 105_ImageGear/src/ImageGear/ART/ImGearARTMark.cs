@@ -765,15 +765,18 @@ namespace ImageGear.ART
                 state.FillModeSetting = previousFillMode;
 
                 state.Owner.Origin = previousOffset;
+                g.Dispose();
 
                 if (pt.X >= 0 && pt.X < width && pt.Y >= 0 && pt.Y < height)
                 {
                     Color c = bm.GetPixel(pt.X, pt.Y);
                     if (c.R != 0)
                     {
+                        bm.Dispose();
                         return ImGearARTMarkHitTest.ONMARK;
                     }
                 }
+                bm.Dispose();
             }
             return ImGearARTMarkHitTest.OUTSIDE;
         }
