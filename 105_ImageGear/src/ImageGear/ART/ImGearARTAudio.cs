@@ -299,13 +299,14 @@ namespace ImageGear.ART
             // User data is cleared first, so a mark with no stored user data attaches with none
             // instead of keeping stale values.
             userDataValue = null;
-            // Attributes are loaded only when user data is non-empty; a mark with empty user data
-            // keeps its current attributes.
+            // User data is read only when non-empty; the saved attributes are loaded either way, as
+            // Refresh saves them either way.
             if ((xmlAudio != null) && (xmlAudio.Mark != null) && (xmlAudio.Mark.UserData != null) && (xmlAudio.Mark.UserData.Length > 0))
             {
                 SetUserDataText(xmlAudio.Mark.UserData);
-                LoadAttributes(xmlAudio.Mark);
             }
+            if ((xmlAudio != null) && (xmlAudio.Mark != null))
+                LoadAttributes(xmlAudio.Mark);
         }
         #endregion // ImGearARTMark Overridden Members
 

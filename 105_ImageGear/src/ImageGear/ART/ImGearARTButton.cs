@@ -706,15 +706,16 @@ public class ImGearARTButton : ImGearARTMark {
     }
     internal override void Attach(LoadEventsHolder holder)
     {
-        // Any previous user data is cleared first. Attributes are loaded only when the stored user
-        // data is a non-empty string.
+        // Any previous user data is cleared first. User data is read only when the stored user
+        // data is a non-empty string; the attributes are loaded either way.
         userDataValue= null;
         if (xmlData!=null && xmlData.Mark!=null && xmlData.Mark.UserData!=null) {
             if (xmlData.Mark.UserData.Length>0) {
                 SetUserDataText(xmlData.Mark.UserData);
-                LoadAttributes(xmlData.Mark);
             }
         }
+        if (xmlData!=null && xmlData.Mark!=null)
+            LoadAttributes(xmlData.Mark);
     }
 }
 /// <summary>
@@ -1174,9 +1175,10 @@ public class ImGearARTEncryption : ImGearARTMark {
         if (xmlData!=null && xmlData.Mark!=null && xmlData.Mark.UserData!=null) {
             if (xmlData.Mark.UserData.Length>0) {
                 SetUserDataText(xmlData.Mark.UserData);
-                LoadAttributes(xmlData.Mark);
             }
         }
+        if (xmlData!=null && xmlData.Mark!=null)
+            LoadAttributes(xmlData.Mark);
     }
     /// <summary>
     /// Remembers the page, region and password used for one encryption, so Decrypt can reverse

@@ -732,8 +732,8 @@ namespace ImageGear.ART
         }
 
         /// <summary>
-        /// User data is cleared first, and both user data and attributes are restored only when the
-        /// stored text is non-empty.
+        /// User data is cleared first and restored only when the stored text is non-empty; the
+        /// attributes are restored whenever the stored mark is there.
         /// </summary>
         internal override void Attach(LoadEventsHolder e)
         {
@@ -745,9 +745,9 @@ namespace ImageGear.ART
                     if (m_curve.Mark.UserData.Length > 0)
                     {
                         SetUserDataText(m_curve.Mark.UserData);
-                        LoadAttributes(m_curve.Mark);
                     }
                 }
+                LoadAttributes(m_curve.Mark);
             }
         }
 

@@ -907,17 +907,17 @@ namespace ImageGear.ART
             {
                 if (m_oEllipseXML.Mark.UserData != null)
                 {
-                    // Attributes are loaded only when user data is present and not empty, so a
-                    // mark with empty user data keeps its default attributes.
+                    // User data is read only when present and not empty; the attributes are
+                    // loaded either way.
                     if (m_oEllipseXML.Mark.UserData.Length > 0)
                     {
                         // read from the user data...
                         SetUserDataText(m_oEllipseXML.Mark.UserData);
-
-                        // read properties...
-                        LoadAttributes(m_oEllipseXML.Mark);
                     }
                 }
+
+                // read properties...
+                LoadAttributes(m_oEllipseXML.Mark);
             }
         }
     }

@@ -483,14 +483,14 @@ namespace ImageGear.ART
 			userDataValue = null;
 			if (xmlClass != null && xmlClass.Mark != null && xmlClass.Mark.UserData != null)
 			{
-				// Empty user data text is skipped, so the attributes are loaded only when text is
-				// present.
+				// Empty user data text is skipped; the attributes are loaded either way.
 				if (xmlClass.Mark.UserData.Length > 0)
 				{
 					SetUserDataText(xmlClass.Mark.UserData);
-					LoadAttributes(xmlClass.Mark);
 				}
 			}
+			if (xmlClass != null && xmlClass.Mark != null)
+				LoadAttributes(xmlClass.Mark);
 		}
 	}
 }

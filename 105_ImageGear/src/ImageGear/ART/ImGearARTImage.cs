@@ -1113,9 +1113,9 @@ namespace ImageGear.ART
 						if (xmlImage.Mark.UserData.Length > 0)
 						{
 							SetUserDataText(xmlImage.Mark.UserData);
-							LoadAttributes(xmlImage.Mark);
 						}
 					}
+					LoadAttributes(xmlImage.Mark);
 				}
 			}
 		}

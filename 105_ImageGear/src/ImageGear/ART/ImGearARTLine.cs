@@ -1360,9 +1360,9 @@ namespace ImageGear.ART
 					if (this.arrow.Mark.UserData.Length > 0)
 					{
 						SetUserDataText(this.arrow.Mark.UserData);
-						LoadAttributes(this.arrow.Mark);
 					}
 				}
+				LoadAttributes(this.arrow.Mark);
 			}
 		}
 	}

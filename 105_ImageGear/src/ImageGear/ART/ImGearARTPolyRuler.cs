@@ -1652,9 +1652,9 @@ namespace ImageGear.ART
                 if (P_ImGearARTPolyRulerXML.Mark.UserData != null && P_ImGearARTPolyRulerXML.Mark.UserData.Length > 0)
                 {
                     SetUserDataText(P_ImGearARTPolyRulerXML.Mark.UserData);
-
-                    LoadAttributes(P_ImGearARTPolyRulerXML.Mark);
                 }
+
+                LoadAttributes(P_ImGearARTPolyRulerXML.Mark);
             }
 
         }

@@ -938,8 +938,8 @@ namespace ImageGear.ART
 
         internal override void Attach(LoadEventsHolder holder)
         {
-            // Old user data is cleared first. Attributes are loaded only when the stored user data
-            // is non-empty.
+            // Old user data is cleared first. User data is read only when the stored user data is
+            // non-empty; the attributes are loaded either way.
             userDataValue = null;
             if (this.xml != null)
             {
@@ -948,9 +948,10 @@ namespace ImageGear.ART
                     if (this.xml.Mark.UserData.Length > 0)
                     {
                         SetUserDataText(this.xml.Mark.UserData);
-                        LoadAttributes(this.xml.Mark);
                     }
                 }
+                if (this.xml.Mark != null)
+                    LoadAttributes(this.xml.Mark);
             }
         }
 

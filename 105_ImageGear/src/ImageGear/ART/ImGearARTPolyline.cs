@@ -1768,12 +1768,12 @@ namespace ImageGear.ART
             {
                 if (m_polyline.Mark != null)
                 {
-                    // Attributes are loaded only together with non-empty user data.
+                    // User data is read only when non-empty; the attributes are loaded either way.
                     if (m_polyline.Mark.UserData != null && m_polyline.Mark.UserData.Length > 0)
                     {
                         this.SetUserDataText(m_polyline.Mark.UserData);
-                        this.LoadAttributes(m_polyline.Mark);
                     }
+                    this.LoadAttributes(m_polyline.Mark);
                 }
             }
         }

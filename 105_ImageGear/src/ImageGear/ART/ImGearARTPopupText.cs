@@ -240,9 +240,10 @@ namespace ImageGear.ART
 				if (m_xml.Mark.UserData.Length > 0)
 				{
 					SetUserDataText(m_xml.Mark.UserData);
-					LoadAttributes(m_xml.Mark);
 				}
 			}
+			if (m_xml != null && m_xml.Mark != null)
+				LoadAttributes(m_xml.Mark);
 		}
         internal IImGearSize GetDisplaySize()
         {

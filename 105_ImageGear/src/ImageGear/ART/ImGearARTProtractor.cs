@@ -1373,6 +1373,9 @@ namespace ImageGear.ART
 				if (this.protractorXml.Mark != null && this.protractorXml.Mark.UserData != null && this.protractorXml.Mark.UserData.Length > 0)
 				{
 					SetUserDataText(this.protractorXml.Mark.UserData);
+				}
+				if (this.protractorXml.Mark != null)
+				{
 					LoadAttributes(this.protractorXml.Mark);
 				}
 			}

@@ -800,16 +800,16 @@ namespace ImageGear.ART
 
         internal override void Attach(LoadEventsHolder holder)
         {
-            // Clears the cached user data first. Only non-empty stored data is reloaded, and
-            // attributes are loaded only along with it.
+            // Clears the cached user data first. Only non-empty stored data is reloaded; the
+            // attributes are loaded either way.
             userDataValue = null;
             if (markXml != null && markXml.Mark != null)
             {
                 if (markXml.Mark.UserData != null && markXml.Mark.UserData.Length > 0)
                 {
                     SetUserDataText(markXml.Mark.UserData);
-                    LoadAttributes(markXml.Mark);
                 }
+                LoadAttributes(markXml.Mark);
             }
         }
     }

@@ -935,11 +935,14 @@ namespace ImageGear.ART
             userDataValue = null;
             if (mRtControl.RtfXml != null)
             {
-                // Attributes are loaded only when user data is present, and userDataValue is
-                // cleared first so stale data never survives a reload.
+                // User data is read only when present, and userDataValue is cleared first so
+                // stale data never survives a reload; the attributes are loaded either way.
                 if (mRtControl.RtfXml.Mark != null && mRtControl.RtfXml.Mark.UserData != null && mRtControl.RtfXml.Mark.UserData.Length > 0)
                 {
                     SetUserDataText(mRtControl.RtfXml.Mark.UserData);
+                }
+                if (mRtControl.RtfXml.Mark != null)
+                {
                     LoadAttributes(mRtControl.RtfXml.Mark);
                 }
             }

@@ -1825,8 +1825,8 @@ namespace ImageGear.ART
 
     internal override void Attach(LoadEventsHolder holder)
     {
-      // Earlier user data is cleared even when the XML has none. Attributes are loaded only when
-      // user data is present and non-empty.
+      // Earlier user data is cleared even when the XML has none. User data is read only when
+      // present and non-empty; the attributes are loaded either way.
       userDataValue = null;
 
       if ((_rulerXML != null) && (_rulerXML.Mark != null))
@@ -1836,9 +1836,9 @@ namespace ImageGear.ART
           if (_rulerXML.Mark.UserData.Length > 0)
           {
             SetUserDataText(_rulerXML.Mark.UserData);
-            LoadAttributes(_rulerXML.Mark);
           }
         }
+        LoadAttributes(_rulerXML.Mark);
       }
     }
   }

@@ -1429,8 +1429,9 @@ namespace ImageGear.ART
 				if (m_text.Mark != null && m_text.Mark.UserData != null && m_text.Mark.UserData.Length > 0)
 				{
 					SetUserDataText(m_text.Mark.UserData);
-					LoadAttributes(m_text.Mark);
 				}
+				if (m_text.Mark != null)
+					LoadAttributes(m_text.Mark);
 			}
 		}
 
