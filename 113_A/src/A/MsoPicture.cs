@@ -330,11 +330,11 @@ namespace A
                     {
                         encoder.Save(croppedBuffer);
 
-                        // The scale maps the cropped area onto the desired size and replaces any
-                        // scale from the fill step. Example: a crop 400 wide with desired width
-                        // 100 gives scaleX 0.25.
-                        scaleX = (Double)desiredWidth / cropRectangle.Value.Width;
-                        scaleY = (Double)desiredHeight / cropRectangle.Value.Height;
+                        // The scale maps the cropped area onto the target size (the desired size
+                        // where one is given) and replaces any scale from the fill step. Example:
+                        // a crop 400 wide with desired width 100 gives scaleX 0.25.
+                        scaleX = (Double)targetWidth / cropRectangle.Value.Width;
+                        scaleY = (Double)targetHeight / cropRectangle.Value.Height;
                     }
                     catch
                     {
@@ -544,10 +544,10 @@ namespace A
                         encoder = new PngBitmapEncoder();
                         encoder.Frames.Add(BitmapFrame.Create(cropped));
 
-                        // As in the other overload, the scale fits the crop into the desired size
+                        // As in the other overload, the scale fits the crop into the target size
                         // and overrides the earlier scale. No dpi adjustment follows on this path.
-                        scaleX = (Double)desiredWidth / cropRectangle.Value.Width;
-                        scaleY = (Double)desiredHeight / cropRectangle.Value.Height;
+                        scaleX = (Double)targetWidth / cropRectangle.Value.Width;
+                        scaleY = (Double)targetHeight / cropRectangle.Value.Height;
 
                         croppedBuffer = new MemoryStream();
                         encoder.Save(croppedBuffer);
