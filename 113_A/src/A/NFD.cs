@@ -200,10 +200,10 @@ namespace A
 									double startAngle = Formula.E(arcTo.StartAngle);
 									double swingAngle = Formula.E(arcTo.SwingAngle);
 									// The arc end point is found from the start angle plus the
-									// swing; the arc is always drawn with the same sweep flag,
-									// whatever the sign of the swing.
+									// swing; a negative swing turns the arc the other way, and a
+									// swing beyond 180 degrees takes the large arc.
 									AB(startAngle + swingAngle, radiusX, radiusY, out double arcEndX, out double arcEndY);
-									geometry.OH(radiusX, radiusY, rotation, false, true, arcEndX, arcEndY, true);
+									geometry.OH(radiusX, radiusY, rotation, System.Math.Abs(swingAngle) > 180.0, swingAngle >= 0.0, arcEndX, arcEndY, true);
 								}
 								else
 								{

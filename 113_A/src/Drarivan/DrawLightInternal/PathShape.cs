@@ -174,7 +174,7 @@ namespace Drarivan.DrawLightInternal
           double endAngle = rotationAngle + angleSpan;
           double x, y;
           AB(endAngle, a, b, out x, out y); // Destination point.
-          collection.AF(a, b, _0X, false, true, x, y, true);
+          collection.AF(a, b, _0X, System.Math.Abs(angleSpan) > 180.0, angleSpan >= 0.0, x, y, true);
 
           continue;
         }
