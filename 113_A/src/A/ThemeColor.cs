@@ -767,7 +767,7 @@ namespace A {
                 rotateWithShape = gradientFill.RotateWithShape.Value;
             }
             if (linFill != null) {
-                var angle = XAD.D(linFill.Angle);
+                var angle = linFill.Angle != null ? XAD.D(linFill.Angle.Value) : 0.0;
                 // take account shape rotation if applicable
                 if (rotateWithShape && rotation > 0.0) {
                     angle = angle + rotation >= 360.0 ? angle + rotation - 360.0 : angle + rotation;

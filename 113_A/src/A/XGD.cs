@@ -1114,7 +1114,8 @@ namespace A
             }
             if (linear != null)
             {
-                double angle = TSC.Deg((int) linear.Angle);
+                // The angle attribute is optional; an omitted angle is 0.
+                double angle = linear.Angle != null ? TSC.Deg(linear.Angle.Value) : 0;
                 // The shape rotation is added to the gradient angle only for positive rotations,
                 // and only when rotate-with-shape is on (true by default). For example, 315 + 90 =
                 // 405 becomes 45.

@@ -357,7 +357,7 @@ namespace Drarivan.ImageGearSaas.Documents.Formats.Office
 
         private static System.Windows.Media.GradientBrush CreateLinearBrush(DocumentFormat.OpenXml.Drawing.LinearGradientFill linearFill, System.Windows.Media.GradientStopCollection stops, RZC bounds, double rotation)
         {
-            double angle = JDD.H(linearFill.Angle);
+            double angle = linearFill.Angle != null ? JDD.H(linearFill.Angle.Value) : 0.0;
             if (rotation > 0.0)
             {
                 // The rotation is added with a single wrap, so a sum of 400 gives 40. Only
