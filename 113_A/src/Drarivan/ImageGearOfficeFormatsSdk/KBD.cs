@@ -113,15 +113,15 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
             return vmlInk;
         }
         /// <summary>
-        /// The copy shares the same command list object with this path, so moving, transforming or
-        /// clearing commands on either one changes both.
+        /// The copy gets its own copies of the commands, so moving, transforming or clearing
+        /// commands on either one leaves the other as it was.
         /// </summary>
         public override CQC GE(OIE maker)
         {
             JSD stub = maker.CreateElement(string.Empty, WLD.B(15618), WLD.B(1738)) as JSD;
             KBD vmlInk = new KBD(stub, null);
             vmlInk.CG(this);
-            vmlInk.commands = this.commands;
+            vmlInk.commands = this.commands.ConvertAll(command => command.Copy());
             vmlInk.isInsertedBefore = this.isInsertedBefore;
             vmlInk.OwnerElement = this.OwnerElement;
             vmlInk.IsClosed = this.IsClosed;
@@ -407,6 +407,11 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
                 this.EndY = end_Y;
             }
 
+            public virtual CBcommand Copy()
+            {
+                return (CBcommand)MemberwiseClone();
+            }
+
             public double StartX { get { return startX; } private set { startX = value; } }
             public double StartY { get { return startY; } private set { startY = value; } }
             public double EndX { get { return endX; } private set { endX = value; } }
@@ -581,6 +586,12 @@ namespace Drarivan.ImageGearOfficeFormatsSdk
 
                 Rect geometryBounds = pathGeometry.Bounds;
                 this.bounds = new RZC(geometryBounds.X, geometryBounds.Y, geometryBounds.Width, geometryBounds.Height);
+            }
+            public override CBcommand Copy()
+            {
+                CBpathCommand copy = (CBpathCommand)base.Copy();
+                copy.bounds = bounds.P();
+                return copy;
             }
             public override double Left
             {
