@@ -589,7 +589,7 @@ namespace A
 
       // The level text may reference the numbers of this level and of its parent levels ("%1", "%2", ...).
       // A reference to the current level is replaced by the item's number and ends the search; a reference
-      // to a parent level is replaced by the decimal number of the parent item.
+      // to a parent level is replaced by the decimal number of the ancestor item at that level.
       private string GetNumberingText(string levelText)
       {
          if(string.IsNullOrEmpty(levelText))
@@ -622,9 +622,15 @@ namespace A
                if(numberIndex < OwnerItem.Root.Level)
                {
                   // Parent levels are always rendered as decimal, whatever this level's style is.
-                  // The root's own Number is used when there is no parent item.
+                  // The parent items are walked up to the one of the referenced level; the root's own
+                  // Number is used when there is none.
+                  ParagraphMarker parentItem = OwnerItem.Root.ParentItem;
+                  while(parentItem != null && parentItem.Root.Level > numberIndex)
+                  {
+                     parentItem = parentItem.Root.ParentItem;
+                  }
                   format = string.Format(CultureInfo.InvariantCulture, format,
-                     J(OwnerItem.Root.ParentItem != null ? OwnerItem.Root.ParentItem.Index : OwnerItem.Root.G, RRC.Decimal));
+                     J(parentItem != null ? parentItem.Index : OwnerItem.Root.G, RRC.Decimal));
                   replaced = true;
                }
             }
