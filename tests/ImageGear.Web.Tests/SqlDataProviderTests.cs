@@ -39,14 +39,17 @@ namespace ImageGear.Web.Tests
                 { "deleteCatalogCommandText", "DELETE FROM ImageGearArt WHERE ImageName = @name; INSERT INTO ImageGearArt (ImageName, ArtXml) VALUES (@name, @data)" },
             });
 
+            // Each is read before it is stored, on the same connection: not there yet.
             byte[] image = { 0x49, 0x49, 0x2A, 0x00, 1, 2, 3 };
             using (ImageDocumentDataConnection document = provider.OpenImageData().OpenDocument("page.tif", null))
             {
+                Assert.Null(document.Read());
                 document.Create(new MemoryStream(image));
             }
             byte[] art = Encoding.UTF8.GetBytes("<ArtDocument><ArtPage /></ArtDocument>");
             using (ArtDocumentDataConnection document = provider.OpenArtData().OpenDocument("page.tif"))
             {
+                Assert.Equal(0, document.Read().Length);
                 document.Write(new MemoryStream(art));
             }
 

@@ -110,14 +110,15 @@ namespace A
                     }
 
 
-                    // The reader is closed only on the path that returns data; the empty-result
-                    // paths leave it open on the connection.
+                    // The reader is closed on every path, so the shared connection takes the
+                    // next command.
                     SqlDataReader reader = command.ExecuteReader();
                     string imageOut = string.Empty;
                     ms = new System.IO.MemoryStream();
 
                     // No matching row and a null column both yield an empty stream at position
                     // zero rather than null; null is returned only when there is no connection.
+                    using (reader)
                     if (reader.HasRows)
                     {
 
@@ -304,6 +305,7 @@ namespace A
                     SqlDataReader reader = command.ExecuteReader();
                     string imageOut = string.Empty;
 
+                    using (reader)
                     if (reader.HasRows)
                     {
                         JCF cache = new JCF();
