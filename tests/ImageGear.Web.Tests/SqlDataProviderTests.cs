@@ -30,7 +30,7 @@ namespace ImageGear.Web.Tests
             SqlImageDataProvider provider = new SqlImageDataProvider();
             provider.Initialize("sql", new NameValueCollection {
                 { "connectionName", "ImageGearDb" }, { "catalogConnectionString", "ImageGearDb" },
-                { "constraint", "@name" }, { "connectionCacheTime", "260" }, { "databaseQueryTimeout", "NVarChar" },
+                { "constraint", "@name" }, { "connectionCacheTime", "260" }, { "queryTimeout", "true" }, { "databaseQueryTimeout", "NVarChar" },
                 { "catalogCandelete", "false" }, { "connectionFileDirectory", folder },
                 { "primaryKeyName", "SELECT ImagePath FROM ImageGearImages WHERE ImageName = @name" }, { "catalogViewName", "ImagePath" },
                 { "insertCatalogCommandText", "DELETE FROM ImageGearImages WHERE ImageName = @name; INSERT INTO ImageGearImages (ImageName, ImagePath) VALUES (@name, @data)" },

@@ -1246,7 +1246,7 @@ namespace ImageGear.Web.DataProviders
                             FileMode.Open, FileAccess.Read);
 
                         // Cache the document if caching is enabled
-                        if (this.isCachingEnabled)
+                        if (this.isCachingEnabled && HttpContext.Current != null)
                         {
                             // The file is cached only if its length is within maxCachedImageSize;
                             // for example, with the default limit a 600 KB file is not cached.
