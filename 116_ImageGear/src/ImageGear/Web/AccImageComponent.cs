@@ -980,7 +980,7 @@ namespace ImageGear.Web
             {
                 if (IsAddingPageCount(m_data.QueryOptions) == true)
                 {
-                    ImGearDocument myOtherDoc = repaginateExcellPage(theCurrentPage, sizeX, sizeY, PaginationOrder);
+                    ImGearDocument myOtherDoc = repaginateExcellPage(theCurrentPage, PaginationSize.Width, PaginationSize.Height, PaginationOrder);
                     try
                     {
                         PutString(FCF.B(4349) + myOtherDoc.Pages.Count.ToString() + FCF.B(196));
