@@ -262,7 +262,9 @@ namespace ImageGear.Web {
         internal override void GetMarkJsonStrings(ref StringBuilder sb) {
             sb.AppendFormat(RDF.B(983), RDF.B(26360), typeof(LineMark).Namespace.ToString());
             base.GetMarkJsonStrings(ref sb);
-            sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
+            if (_headFillColor != null) {
+                sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
+            }
             sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
             sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
             sb.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26444), _startHeadLength.ToString(CultureInfo.InvariantCulture));

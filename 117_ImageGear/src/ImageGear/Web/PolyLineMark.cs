@@ -347,9 +347,11 @@ namespace ImageGear.Web
             // Booleans are lower-cased so the output reads "true"/"false" rather than
             // "True"/"False".
             aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(30729), _isClosed.ToString(CultureInfo.InvariantCulture).ToLower(CultureInfo.InvariantCulture));
-            // Throws if the head fill color is null, which the browser-data constructor allows
-            // when that key's value is null.
-            aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
+            // A null head fill color is left out, as the XML writer leaves it out.
+            if (_headFillColor != null)
+            {
+                aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26377), _headFillColor.ToLower(CultureInfo.InvariantCulture));
+            }
             aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26402), ((int)_startHeadType).ToString(CultureInfo.InvariantCulture));
             aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26423), _startHeadAngle.ToString(CultureInfo.InvariantCulture));
             aInPageData.AppendFormat(CultureInfo.InvariantCulture, RDF.B(26444), _startHeadLength.ToString(CultureInfo.InvariantCulture));
