@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Specialized;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using ImageGear.Core;
 using ImageGear.Evaluation;
 using ImageGear.Formats;
@@ -58,6 +60,18 @@ namespace ImageGear.Web.Tests
             ImGearPage thumbnail = ImGearFileFormats.LoadPage(Serve(ImageAction.Thumbnail), 0);
             Assert.Equal(10, thumbnail.DIB.Width);
             Assert.Equal(5, thumbnail.DIB.Height);
+        }
+
+        /// <summary>Thumbnails of one image at two sizes are written under two file names.</summary>
+        [Fact]
+        public void ThumbnailsOfTwoSizesAreNamedApart()
+        {
+            MethodInfo fileName = typeof(ImageComponentData).GetMethod("X", BindingFlags.NonPublic | BindingFlags.Instance);
+            ImageComponentData small = Request(ImageAction.Thumbnail);
+            ImageComponentData large = Request(ImageAction.Thumbnail);
+            small.ImageRequestUrl = large.ImageRequestUrl = new Uri("http://localhost/images/page.tif");
+            large.ImageThumbnail = new Size(20, 20);
+            Assert.NotEqual(fileName.Invoke(small, null), fileName.Invoke(large, null));
         }
     }
 }

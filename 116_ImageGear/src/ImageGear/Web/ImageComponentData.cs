@@ -259,6 +259,13 @@ namespace ImageGear.Web
                 s += @"-" + this.ImageCropBox.Height.ToString(
                     System.Globalization.CultureInfo.InvariantCulture);
             }
+            if (this.Action == ImageAction.Thumbnail)
+            {
+                s += @"-" + this.ImageThumbnail.Width.ToString(
+                    System.Globalization.CultureInfo.InvariantCulture);
+                s += @"-" + this.ImageThumbnail.Height.ToString(
+                    System.Globalization.CultureInfo.InvariantCulture);
+            }
 
             // Only the processed URL supplies an extension; names built from the request URL or a
             // GUID have none.
