@@ -804,7 +804,7 @@ namespace A
             {
                 // Skips leading characters from position onward and leaves position at the first
                 // character not in the set.
-                if (" \\t\\n\\r".IndexOf(chars[position]) == -1)
+                if (" \t\n\r".IndexOf(chars[position]) == -1)
                 {
                     break;
                 }
