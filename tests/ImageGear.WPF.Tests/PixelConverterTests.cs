@@ -27,6 +27,24 @@ namespace ImageGear.WPF.Tests
 				Assert.Equal(pixels[i], unpacked[i, 0]);
 		}
 
+		[Theory]
+		[InlineData(2)]
+		[InlineData(4)]
+		public void TwoAndFourBitRowsPackAndUnpackWithTheirLastPartialByte(int depth)
+		{
+			int[] pixels = { 3, 0, 1, 2, 3, 1, 0, 2, 1, 3, 2 };
+			ImGearPixelArray row = new ImGearPixelArray(pixels.Length, 1, 8);
+			for (int i = 0; i < pixels.Length; i++)
+				row[i, 0] = pixels[i];
+
+			ImGearPixelArray packed = new ImGearPixelArray(8, 1, 8);
+			new MEF((uint)depth).ConvertPixels(row, packed, (uint)pixels.Length);
+			ImGearPixelArray unpacked = new ImGearPixelArray(pixels.Length, 1, 8);
+			new LEF((uint)depth).ConvertPixels(packed, unpacked, (uint)pixels.Length);
+			for (int i = 0; i < pixels.Length; i++)
+				Assert.Equal(pixels[i], unpacked[i, 0]);
+		}
+
 		[Fact]
 		public void SixteenBitPixelsKeepTheirLeadingChannels()
 		{

@@ -35,9 +35,9 @@ namespace A
         private void Allocate(uint width)
         {
             // The output row is sized by PixelConverter.CalculateStride from the bit depth and width. The input row keeps
-            // one byte per pixel.
+            // one byte per pixel, with zeroed room for the whole last byte.
             uint packedWidth = PixelConverter.CalculateStride(this.bitsPerPixel, width);
-            this.inputRow = new ImGearPixelArray((int)width, 1, 8);
+            this.inputRow = new ImGearPixelArray((int)((width + 7) & ~7u), 1, 8);
             this.outputRow = new ImGearPixelArray((int)packedWidth, 1, 8);
         }
 
@@ -85,8 +85,8 @@ namespace A
             {
                 for (int j = 0; j < byteCount; j++)
                 {
-                    // Reads four input pixels per output byte, including pixels past the width in
-                    // the last byte.
+                    // Reads four input pixels per output byte; in the last byte, pixels past the
+                    // width are the input row's zeroed room.
                     this.outputRow[j, 0] = (this.inputRow[(j * 4) + 3, 0] | (this.inputRow[(j * 4) + 2, 0] << 2)) | ((this.inputRow[(j * 4) + 1, 0] << 4) | (this.inputRow[j * 4, 0] << 6));
                 }
             }
