@@ -771,7 +771,8 @@ namespace A
                     for (i = 0; i < header.ZSize; i ++)
                     {
                         rows [i] = stream.PC(width);
-                        stream.SB((rowStart + i * width * header.YSize), EZ.A);
+                        // On to this row of the next channel; after the last channel, to the next row of the first.
+                        stream.SB((i + 1 < header.ZSize) ? (rowStart + (i + 1) * width * header.YSize) : (rowStart + width), EZ.A);
                     }
                 }
                 ImGearArrayRef raster = page.DIB.GetRaster(height - row - 1);
