@@ -127,6 +127,8 @@ namespace ImageGear.Formats.Tests
             Assert.Equal(ImGearMetadataFormats.TIFF, read.Format);
             Assert.Equal(artist, read.Children.L(ImGearTIFTagIDs.ARTIST).Data);
             Assert.Equal(9, System.Convert.ToInt32(read.Children.L(ImGearTIFTagIDs.IMAGE_WIDTH).Data));
+            // The save time in TIFF's own form, "YYYY:MM:DD HH:MM:SS".
+            Assert.Matches(@"^\d{4}:\d\d:\d\d \d\d:\d\d:\d\d$", (string)read.Children.L(ImGearTIFTagIDs.DATE_TIME).Data);
             // The strips are the encoder's own layout: an old tile width is not copied.
             Assert.Null(read.Children.L(ImGearTIFTagIDs.TILE_WIDTH));
         }

@@ -659,7 +659,7 @@ namespace A
             DateTime now_dt = DateTime.Now;
 			// The invariant culture keeps the digits and separators the same whatever the
 			// machine's locale is.
-			dt_string = now_dt.ToString("yyyy.MM.dd HH:mm:ss", CultureInfo.InvariantCulture);
+			dt_string = now_dt.ToString("yyyy:MM:dd HH:mm:ss", CultureInfo.InvariantCulture);
 			Set_Tag_and_Value(ImGearTIFTagIDs.DATE_TIME, dt_string, ImGearNativeDataTypes.ASCII);
 
 			if (!filter_opts.X)
