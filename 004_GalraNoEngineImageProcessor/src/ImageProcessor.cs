@@ -1401,9 +1401,18 @@ namespace GalraNo.Engine.ImageProcessor
                 {
                     // The stored PID is used only to look up the executable name. Every process
                     // with that name on this machine is then terminated through WMI, not just the
-                    // one this service started. If PDFConverterPID is still 0, GetProcessById
-                    // throws out of this method.
-                    Process _p = Process.GetProcessById((int)PDFConverterPID);
+                    // one this service started. When no process has the stored PID, the converter
+                    // has exited: nothing is left to terminate, and the next pass starts it again.
+                    Process _p;
+                    try
+                    {
+                        _p = Process.GetProcessById((int)PDFConverterPID);
+                    }
+                    catch (ArgumentException)
+                    {
+                        GalraNo.Core.Logging.Logger.Trace("client timeout " + ex.Message);
+                        continue;
+                    }
                     string _pname = _p.ProcessName + ".exe";
                     ManagementScope Scope;
                     Scope = new ManagementScope("\\\\" + Environment.MachineName + "\\root\\cimv2");

@@ -140,6 +140,48 @@ namespace GalraNo.Engine.ImageProcessor.Tests
             Assert.ThrowsAny<Exception>(() => processor.ConvertDocumentPageToRTF(new EHRDocumentPageConversionInfo { InputFileFormat = FileFormat.DOC, PageNumber = 1, InputFileStream = new MemoryStream(Encoding.UTF8.GetBytes("Note")) }));
         }
 
+        /// <summary>A PDF converter whose first call fails, as when it crashes; later calls get a white page.</summary>
+        [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single)]
+        public class CrashingConverter : IPDFConversion
+        {
+            public int Calls;
+
+            public ngIGConversionDataReturn ConvertPdf(ngIGConversionData data)
+            {
+                if (Calls++ == 0)
+                {
+                    throw new FaultException("Converter crashed");
+                }
+                var jpg = new MemoryStream();
+                using (var bitmap = new Bitmap(60, 40))
+                {
+                    bitmap.Save(jpg, System.Drawing.Imaging.ImageFormat.Jpeg);
+                }
+                jpg.Position = 0;
+                return new ngIGConversionDataReturn { TotalPages = 1, jpg = jpg };
+            }
+
+            public void SigTerminate()
+            {
+            }
+        }
+
+        [Fact]
+        public void PdfPageIsRetriedAfterTheConverterCrashed()
+        {
+            // The stored converter id names no running process, as after the converter crashed.
+            typeof(ImageProcessor).GetField("PDFConverterPID", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, (uint)int.MaxValue);
+            var converter = new CrashingConverter();
+            using (var host = new ServiceHost(converter))
+            {
+                host.AddServiceEndpoint(typeof(IPDFConversion), new BasicHttpBinding(), "http://localhost:9010/PdfConversion");
+                host.Open();
+                EclConversionStreamOutput jpg = new ImageProcessor().ApplyEHRAnnotation(new EHRDocumentPageConversionInfo { EntityID = Guid.NewGuid(), InputFileFormat = FileFormat.PDF, OutputFileFormat = FileFormat.JPG, PageNumber = 1, InputFileStream = new MemoryStream(Encoding.ASCII.GetBytes("%PDF-1.4")) });
+                Assert.Equal(2, converter.Calls);
+                Assert.Equal(1, jpg.TotalPages);
+            }
+        }
+
         [Fact]
         public void TempFileHoldsTheStreamUnderTempFiles()
         {
