@@ -719,14 +719,15 @@ namespace GalraNo.Engine.Api.Ecl
                 Provider signOffProvider = ListCache.Lists.Providers.Where(p => p.ProviderId == signOffProviderId).Single();
                 string signOffProviderFullName = Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, signOffProvider.MiddleName);
                 User loggedInUser = ListCache.Lists.Users.Where(u => u.UserId == _session.User.UserId).Single();
-                // The user's name is formatted last-first-middle initial, as the provider's name
-                // above is. Both strings feed the comparison below.
+                // The user's name is formatted last-first-middle initial, in the order of the
+                // provider's name above. Both feed the comparison below.
                 string loggedInUserName = Formatter.ToFullName(loggedInUser.LastName, loggedInUser.FirstName, loggedInUser.MiddleInitial);
                 string signOffString = string.Format(ProviderSignoffText, loggedInUserName) + " " + serverDateTime;
 
-                // Case is ignored. Any other difference in the formatted names adds the "on behalf
-                // of" suffix.
-                if (string.Compare(signOffProviderFullName, loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
+                // The user's record holds only a middle initial, so the provider's name is compared
+                // with its middle name cut to the initial. Case is ignored. Any other difference in
+                // the formatted names adds the "on behalf of" suffix.
+                if (string.Compare(Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, string.IsNullOrEmpty(signOffProvider.MiddleName) ? null : signOffProvider.MiddleName.Substring(0, 1)), loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
                 {
                     signOffString += " " + string.Format(OnBehalfOfSignoffText, signOffProviderFullName);
                 }
@@ -773,7 +774,7 @@ namespace GalraNo.Engine.Api.Ecl
                 string loggedInUserName = Formatter.ToFullName(loggedInUser.LastName, loggedInUser.FirstName, loggedInUser.MiddleInitial);
                 string signOffString = string.Format(ProviderSignoffText, loggedInUserName) + " " + serverDateTime;
 
-                if (string.Compare(signOffProviderFullName, loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
+                if (string.Compare(Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, string.IsNullOrEmpty(signOffProvider.MiddleName) ? null : signOffProvider.MiddleName.Substring(0, 1)), loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
                 {
                     signOffString += " " + string.Format(OnBehalfOfSignoffText, signOffProviderFullName);
                 }
@@ -898,7 +899,7 @@ namespace GalraNo.Engine.Api.Ecl
                 string loggedInUserName = Formatter.ToFullName(loggedInUser.LastName, loggedInUser.FirstName, loggedInUser.MiddleInitial);
                 string signOffString = string.Format(ProviderSignoffText, loggedInUserName) + " " + serverDateTime;
 
-                if (string.Compare(signOffProviderFullName, loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
+                if (string.Compare(Formatter.ToFullName(signOffProvider.LastName, signOffProvider.FirstName, string.IsNullOrEmpty(signOffProvider.MiddleName) ? null : signOffProvider.MiddleName.Substring(0, 1)), loggedInUserName, StringComparison.OrdinalIgnoreCase) != 0)
                 {
                     signOffString += " " + string.Format(OnBehalfOfSignoffText, signOffProviderFullName);
                 }

@@ -50,7 +50,7 @@ namespace GalraNo.Services.Appointments.Tests
         public AppointmentsHost()
         {
             System.IO.File.Delete(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "galrano.db"));
-            TestDatabase.Insert("user_mstr (user_id, login_id, password, last_name, first_name)", 1, "ada", "pw-1", "Lane", "Ada");
+            TestDatabase.Insert("user_mstr (user_id, login_id, password, last_name, first_name, mi)", 1, "ada", "pw-1", "Lane", "Ada", "M");
             TestDatabase.Insert("enterprise (enterprise_id, enterprise_name, delete_ind)", "00001", "North Clinics", "N");
             TestDatabase.Insert("practice (practice_id, enterprise_id, practice_name, delete_ind)", "0001", "00001", "Main Street", "N");
             TestDatabase.Insert("security_groups (group_id, enterprise_id, practice_id)", 10, "00001", "0001");
@@ -102,7 +102,7 @@ namespace GalraNo.Services.Appointments.Tests
             TestDatabase.Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", SignerId, "Dr. Hart", "Hart", "Eve", "MD", "N");
             TestDatabase.Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id, file_format)",
                 ReportId, "Operation report", PersonId, "00001", "0001", SignerId, "P", "FILEMON", DateTime.Now, encounterId, "RTF");
-            TestDatabase.Insert("provider_mstr (provider_id, description, last_name, first_name, degree, delete_ind)", SelfId, "Dr. Lane", "Lane", "Ada", "MD", "N");
+            TestDatabase.Insert("provider_mstr (provider_id, description, last_name, first_name, middle_name, degree, delete_ind)", SelfId, "Dr. Lane", "Lane", "Ada", "Mae", "MD", "N");
             TestDatabase.Insert("patient_documents (document_id, document_desc, person_id, enterprise_id, practice_id, paq_provider_id, signoff_status, app_created_by, create_timestamp, enc_id, file_format)",
                 OwnReportId, "Clinic report", PersonId, "00001", "0001", SelfId, "P", "FILEMON", DateTime.Now, encounterId, "RTF");
 

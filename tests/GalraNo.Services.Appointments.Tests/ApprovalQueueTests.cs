@@ -56,12 +56,13 @@ namespace GalraNo.Services.Appointments.Tests
             Assert.Contains("on behalf of", signed);
             Assert.Empty(queue.GetQueueItemSummary(AppointmentsHost.SignerId, QueueItemType.All).PendingQueueListings);
 
-            // A provider signing her own report signs in her own name alone.
+            // A provider signing her own report signs in her own name alone, though her user
+            // record holds only her middle initial.
             string own = Path.Combine(Settings.EhrDocumentFolder, AppointmentsHost.OwnReportId.ToString());
             File.WriteAllText(own, "{\\rtf1\\ansi Seen today.\\par }");
             Assert.Equal("Success", Assert.Single(queue.BatchAccept(AppointmentsHost.SelfId, new List<Guid> { AppointmentsHost.OwnReportId })).ItemStatus);
             signed = File.ReadAllText(own);
-            Assert.Contains("Electronically Signed By: Lane, Ada ", signed);
+            Assert.Contains("Electronically Signed By: Lane, Ada M ", signed);
             Assert.DoesNotContain("on behalf of", signed);
         }
     }
