@@ -205,9 +205,11 @@ namespace GalraNo.DataAccess.Appointments
                 // Two one-row picks: the latest slot strictly before GETDATE() and the earliest on
                 // or after it, so at most two distinct date and time pairs come back. Matching
                 // back on date and begintime returns every row at those slots, so two bookings or
-                // several resources at the same time all appear.
+                // several resources at the same time all appear. A slot is its yyyyMMdd date and
+                // HHmm begin time as text, compared with GETDATE() in the same form, so a slot later
+                // today is the next one.
                 string command = "WITH all_appointments as (" + baseCommand + ")," +
-                        "dates AS (SELECT * FROM (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date < GETDATE() ORDER BY date DESC, time DESC) l UNION ALL SELECT * FROM (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date >= GETDATE() ORDER BY date, time) n) " +
+                        "dates AS (SELECT * FROM (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date + ' ' + begintime < CONVERT(char(8), GETDATE(), 112) + ' ' + REPLACE(CONVERT(char(5), GETDATE(), 108), ':', '') ORDER BY date DESC, time DESC) l UNION ALL SELECT * FROM (SELECT TOP 1 appt_date AS date, begintime AS time FROM all_appointments WHERE appt_date + ' ' + begintime >= CONVERT(char(8), GETDATE(), 112) + ' ' + REPLACE(CONVERT(char(5), GETDATE(), 108), ':', '') ORDER BY date, time) n) " +
                         "SELECT * FROM all_appointments a WHERE EXISTS (SELECT * FROM dates d WHERE a.appt_date = d.date AND a.begintime = d.time)";
 
                 var smartParameters = new List<SmartParam>();

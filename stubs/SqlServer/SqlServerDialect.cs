@@ -29,6 +29,16 @@ namespace GalraNo.Stubs.SqlServer
             sql = Regex.Replace(sql, @"'\s*\+(?!\s*\d)|(?<!\d\s*)\+\s*'", m => m.Value.Replace("+", "||"), Options);
             // Functions whose first argument is a type or date part take it as text.
             sql = Regex.Replace(sql, @"\b(CONVERT|DATEADD|DATEDIFF|DATEPART)\s*\(\s*(\w+(?:\s*\(\s*\d+\s*\))?)\s*,", "$1('$2',", Options);
+            // A TOP in a derived table ends that table with a LIMIT.
+            Match inner;
+            while ((inner = Regex.Match(sql, @"\(\s*SELECT\s+(?:DISTINCT\s+)?(TOP\s*(\d+)\s*)", Options)).Success)
+            {
+                int end = inner.Index + 1;
+                for (int depth = 0; depth > 0 || sql[end] != ')'; end++)
+                    depth += sql[end] == '(' ? 1 : sql[end] == ')' ? -1 : 0;
+                sql = sql.Substring(0, end) + " LIMIT " + inner.Groups[2].Value + sql.Substring(end);
+                sql = sql.Remove(inner.Groups[1].Index, inner.Groups[1].Length);
+            }
             Match top = Regex.Match(sql, @"^(\s*SELECT\s+(?:DISTINCT\s+)?)TOP\s*(?:\(\s*(\w+|@\w+)\s*\)|(\d+|@\w+))\s*", Options);
             if (top.Success)
                 sql = top.Groups[1].Value + sql.Substring(top.Length) + " LIMIT " + (top.Groups[2].Success ? top.Groups[2].Value : top.Groups[3].Value);

@@ -3,6 +3,7 @@ using System.Linq;
 using GalraNo.Contract.Api.ProviderApprovalQueue;
 using GalraNo.Contract.Appointments;
 using GalraNo.Contract.Tablet.ProviderDashboard;
+using GalraNo.Tests.Shared;
 using Xunit;
 using IApiAppointmentsManager = GalraNo.Contract.Api.Appointments.IAppointmentsManager;
 using ITabletApprovalQueueManager = GalraNo.Contract.Tablet.ProviderApprovalQueue.IProviderApprovalQueueManager;
@@ -48,6 +49,25 @@ namespace GalraNo.Services.Appointments.Tests
 
             Assert.True(engine.Delete(added.UniqueId).Succeeded);
             Assert.DoesNotContain(security.CreateService<IApiAppointmentsManager>().GetPatientAppointments(DateTime.Today, DateTime.Today, AppointmentsHost.PersonId), a => a.BeginTime == "1400");
+        }
+
+        [Fact]
+        public void NextAppointmentIsTheOneLaterTodayAndLastTheOneBefore()
+        {
+            // On a resource of its own: a visit yesterday morning and one in the last minute of today.
+            var resource = Guid.NewGuid();
+            TestDatabase.Insert("resources (resource_id, description, phys_id, practice_id, delete_ind)", resource, "Room 3", Guid.NewGuid(), "0001", "N");
+            foreach (var slot in new[] { DateTime.Today.AddDays(-1).AddHours(9), DateTime.Today.AddMinutes(23 * 60 + 59) })
+            {
+                var apptId = Guid.NewGuid();
+                TestDatabase.Insert("appointments (appt_id, practice_id, appt_date, begintime, endtime, duration, event_id, location_id, person_id, workflow_status, cancel_ind, delete_ind)",
+                    apptId, "0001", slot.ToString("yyyyMMdd"), slot.ToString("HHmm"), slot.ToString("HHmm"), 30, AppointmentsHost.EventId, AppointmentsHost.LocationId, AppointmentsHost.PersonId, "Booked", "N", "N");
+                TestDatabase.Insert("appointment_members (appt_id, appt_date, practice_id, resource_id, delete_ind)", apptId, slot.ToString("yyyyMMdd"), "0001", resource, "N");
+            }
+
+            var engine = AppointmentsHost.LogIn().CreateService<GalraNo.Engine.Api.Appointments.IAppointmentsEngine>();
+            var nextAndLast = engine.GetNextAndLastAppointmentsByResource(false, AppointmentsHost.PersonId, false, new[] { resource });
+            Assert.Equal(new[] { DateTime.Today.AddDays(-1).AddHours(9), DateTime.Today.AddMinutes(23 * 60 + 59) }, nextAndLast.Select(a => a.ApptDate).OrderBy(d => d));
         }
 
         [Fact]
